@@ -1,0 +1,47 @@
+using TalveDor;
+using System.Xml;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// Settings for a swept-frequency signal; adds one frequency value to the base signal settings.
+    /// </summary>
+    public class SaoFreqAttri : SignalAttri
+    {
+        public const string XML_FREQVALUE = "FreqValue";
+
+        public float m_fltFreqValue;
+
+        public SaoFreqAttri()
+        {
+            m_fltFreqValue = 0.0f;
+        }
+
+        public override void SaveSignalAttri(XmlElement node)
+        {
+            XmlElement subNode;
+
+            subNode = (XmlElement)node.OwnerDocument.CreateElement(XML_FREQVALUE);
+            // Written with the current culture's number format, so a file saved under a
+            // comma-decimal culture may not parse elsewhere.
+            subNode.InnerText = m_fltFreqValue.ToString();
+            node.AppendChild(subNode);
+
+            base.SaveSignalAttri(node);
+        }
+
+        public override void LoadSignalAttri(System.Xml.XmlNode node)
+        {
+            XmlNode subNode;
+
+            subNode = node.SelectSingleNode(XML_FREQVALUE);
+            if (subNode != null)
+            {
+                // A missing element leaves the value unchanged; unparsable text sets it to 0.
+                float.TryParse(subNode.InnerText, out m_fltFreqValue);
+            }
+
+            base.LoadSignalAttri(node);
+        }
+    }
+}

@@ -1,0 +1,55 @@
+namespace Algorithm
+{
+    using ObdeVio;
+    using System;
+    using System.Xml;
+
+    /// <summary>
+    /// Shaft material and geometry passed to the torque calculation. The stored element names match
+    /// these field names, so renaming a field breaks saved projects.
+    /// </summary>
+    public class TorqueParam : ICloneable
+    {
+        public float fltElasticity;
+        public float fltInsideDia;
+        public float fltOutsideDia;
+        public float fltPosion;
+
+        public object Clone()
+        {
+            TorqueParam param = new TorqueParam();
+            param.fltOutsideDia = this.fltOutsideDia;
+            param.fltElasticity = this.fltElasticity;
+            param.fltPosion = this.fltPosion;
+            param.fltInsideDia = this.fltInsideDia;
+            return param;
+        }
+
+        public void LoadParamNode(XmlNode node)
+        {
+            // A value missing from the node loads as 0 rather than keeping the previous value.
+            float num = 0f;
+            float num2 = 0f;
+            float num3 = 0f;
+            float num4 = 0f;
+            ExtFun.GetValue(node, "fltOutsideDia", ref num);
+            ExtFun.GetValue(node, "fltInsideDia", ref num2);
+            ExtFun.GetValue(node, "fltElasticity", ref num3);
+            ExtFun.GetValue(node, "fltPosion", ref num4);
+            this.fltOutsideDia = num;
+            this.fltElasticity = num3;
+            this.fltPosion = num4;
+            this.fltInsideDia = num2;
+            return;
+        }
+
+        public void SaveParamNode(XmlElement node)
+        {
+            ExtFun.AddChild(node, "fltOutsideDia", this.fltOutsideDia);
+            ExtFun.AddChild(node, "fltInsideDia", this.fltInsideDia);
+            ExtFun.AddChild(node, "fltElasticity", this.fltElasticity);
+            ExtFun.AddChild(node, "fltPosion", this.fltPosion);
+            return;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using roadDl = ZalneBex;
+using System.ComponentModel;
+using roadFenbeVel = FenbeVel;
+using roadDhAlgo = ZalneBex;
+using roadDhCurveCtrlGlobal = DHCurveCtrlGlobal;
+using roadObdeVio = ObdeVio;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// DHWinWidth.xaml 的交互逻辑
+    /// </summary>
+    public partial class DHWinWidth : Window, INotifyPropertyChanged
+    {
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using ObdeVio;
+
+namespace DORVAREN.Demarcate
+{
+    /// <summary>
+    ///  批量标定设置窗口
+    /// </summary>
+    public partial class DecmarcateMapping : Window
+    {
+        private int m_instrumentId;
+
+        public DecmarcateMapping()
+        {
+            InitializeComponent();
+            Init();
+        }
+
+        /// <summary>
+        /// Marks each known item selected when its Name exactly matches (case-sensitive) an item
+        /// the default instrument supports; unmatched items start unchecked.
+        /// </summary>
+        private void Init()
+        {
+            int instrumentPort;
+            DemarcateEnv.Instance.GetDefaultInstrumentInfo(out m_instrumentId, out instrumentPort);
+            List<DemarcateItem> lstDecmarcateItems = DemarcateItemFactory.ReadAll();
+            var supportedItems = DemarcateItemFactory.ReadSupportedItems(this.m_instrumentId);
+            for (int i = 0; i < lstDecmarcateItems.Count; i++)
+            {
+                lstDecmarcateItems[i].IsSelected = supportedItems.FindIndex(x => x.Name.Equals(lstDecmarcateItems[i].Name)) > -1;
+            }
+            this.txtInstrument.Text = MultiLanguage.GetText(35350) + Channel.IniCfgQuery.GetInstrumentName(m_instrumentId, instrumentPort);
+            this.lsbItems.ItemsSource = lstDecmarcateItems;
+        }
+
+        private void btnSubmit_Click(object sender, RoutedEventArgs e)
+        {
+            List<string> selectedItems = new List<string>();
+            for (int i = 0; i < this.lsbItems.Items.Count; i++)
+            {
+                // Only realized rows have containers; a null container is skipped, so only
+                // generated rows are read.
+                ListBoxItem container = this.lsbItems.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
+                if (container != null)
+                {
+                    // Relies on the ItemContainerStyle template in the XAML: child 0 must be a
+                    // StackPanel whose first child is the CheckBox, or these casts fail.
+                    DependencyObject tree = System.Windows.Media.VisualTreeHelper.GetChild(container, 0);
+                    CheckBox element = (tree as StackPanel).Children[0] as CheckBox;
+                    DemarcateItem item = container.DataContext as DemarcateItem;
+                    if (item != null && element.IsChecked != null && element.IsChecked.Value)
+                    {
+                        selectedItems.Add(item.Name);
+                    }
+                }
+            }
+            // At least one item is required; nothing is saved and the window stays open otherwise.
+            if (selectedItems.Count < 1)
+            {
+                MessageBox.Show(MultiLanguage.GetText(35351), MultiLanguage.GetText(35348), MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
+            DemarcateItemFactory.SaveDecmarcateItemMap(m_instrumentId, selectedItems.ToArray());
+            DialogResult = true;
+            this.Close();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = false;
+            this.Close();
+        }
+
+        /// <summary>
+        /// Escape closes without setting DialogResult, so ShowDialog returns false as with Cancel.
+        /// </summary>
+        private void OnPreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Escape)
+            {
+                Close();
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Hardware;
+using System.Windows.Media.Chart;
+using System.Windows.Media.Media3D;
+using LORDELIX.ControlLibary;
+using LORDELIX.CommonInterface;
+using LORDELIX.UserControls.Common;
+
+namespace LORDELIX.UserControls
+{
+	/// <summary>
+	/// AnalysisEvents.xaml 的交互逻辑
+	/// </summary>
+	public partial class AnalysisEvents : UserControl, IDisposable
+	{
+		/// <summary>
+		/// Empty body. The control holds nothing that needs releasing here.
+		/// </summary>
+		public void Dispose()
+		{
+		}
+
+		
+	}
+}

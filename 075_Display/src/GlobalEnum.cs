@@ -1,0 +1,197 @@
+namespace Display
+{
+    /// <summary>
+    /// 谱图统计数据的类型
+    /// </summary>
+    public enum SPECTRUM_TYPE
+    {
+        SPECTRUM_TYPE_EU,               // EU
+        SPECTRUM_TYPE_EUrms,            // EUrms
+        SPECTRUM_TYPE_EUEU,             // EU·EU
+        SPECTRUM_TYPE_EUrmsEUrms,       // EUrms·EUrms
+        SPECTRUM_TYPE_EUEUHZ,           // (EU·EU)/Hz
+        SPECTRUM_TYPE_EUrmsEUrmsHZ,     // (EUrms·EUrms)/Hz
+        SPECTRUM_TYPE_EURootHZ,         // EU/(Hz)^1/2
+
+        SPECTRUM_TYPE_EUrmsRootHZ,      // EUrms/ (Hz)^1/2
+
+        /// <summary>
+        /// Appended after the commented units, so existing ordinal values are unchanged.
+        /// </summary>
+        SPECTRUM_TYPE_EU2
+    }
+
+    /// <summary>
+    /// 谱图的状态
+    /// </summary>
+    public enum CURSOR_TYPE
+    {
+        /// <summary>
+        /// Explicit values fix the numbers; CURSOR_TYPE_THREE is 9, added after BANDWIDTH rather
+        /// than next to DOUBLE.
+        /// </summary>
+        CURSOR_TYPE_NONE = 0,
+        CURSOR_TYPE_SINGLE = 1,
+        CURSOR_TYPE_DOUBLE = 2,
+        /// <summary>
+        /// Both DOUBLE and DBL exist as separate modes with values 2 and 3.
+        /// </summary>
+        CURSOR_TYPE_DBL = 3,
+        CURSOR_TYPE_FOUR = 4,
+        CURSOR_TYPE_PEAK = 5,
+        CURSOR_TYPE_PEAK_NEGATIVE = 6,      //峰值负
+        CURSOR_TYPE_SIDEFREQ = 7,           //边频带
+        CURSOR_TYPE_BANDWIDTH = 8,          //带宽
+        CURSOR_TYPE_THREE = 9               //3光标
+    }
+
+    public enum CHART_STYLE
+    {
+        DEFAULT = 0,
+        BLACK,
+        WHITE,
+        CUSTOM
+    }
+
+    public enum AXIS_X_TYPE
+    {
+        AXIS_XTYPE_LIN = 0,         //线性
+        AXIS_XTYPE_LOG              //对数
+    }
+
+    public enum AXIS_Y_TYPE
+    {
+        AXIS_YTYPE_LIN = 0,         //线性
+        AXIS_YTYPE_LOG,             //对数
+        /// <summary>
+        /// DB is a third Y scaling beside linear and logarithmic.
+        /// </summary>
+        AXIS_YTYPE_DB               //波德图
+    }
+
+    public enum SCALE_TYPE
+    {
+        SCALE_TYPE_DEFAULT = 0,     //默认显示
+        SCALE_TYPE_AUTO,            //自动刻度
+        SCALE_TYPE_FIXED            //固定刻度
+    }
+
+    public enum CAL_TYPE_X
+    {
+        CAL_TYPE_X_NONE = 0,
+        CAL_TYPE_X_TIME_RELATIVELY,
+        CAL_TYPE_X_TIME_ABSOLUTE,
+        CAL_TYPE_X_TIME_GPS,
+        CAL_TYPE_X_TIME_COMPUTER,
+        CAL_TYPE_X_DEG
+    }
+
+    /// <summary>
+    /// Values run from 0 in declaration order, so inserting an item shifts every later number;
+    /// append new items at the end.
+    /// </summary>
+    public enum STAT_ITEM
+    {
+        STAT_ITEM_MAX = 0,                     //最大值
+        STAT_ITEM_MIN,                         //最小值
+        STAT_ITEM_AVE,                         //平均值
+        STAT_ITEM_VIR,                         //均方根值
+        STAT_ITEM_VIR1,                        //峰值因数
+        /// <summary>
+        /// PSP and SZE have no description; their meaning is not defined here.
+        /// </summary>
+        STAT_ITEM_PSP,
+        STAT_ITEM_CREST,                       //峰稳度
+        STAT_ITEM_FORM,                        //波形因数
+        STAT_ITEM_PULSE,                       //脉冲因数
+        STAT_ITEM_CLF,                         //裕度因数
+        STAT_ITEM_SKEWNESS,                    //偏度因数
+        STAT_ITEM_KURTOSIS,                    //峭度因数
+        STAT_ITEM_SZE,
+        STAT_ITEM_TOTAL_VALUE,                 //总值
+        STAT_ITEM_SLOPE,                       //斜率
+        STAT_ITEM_AREA,                        //面积
+        STAT_ITEM_COMPOSE_STRESS,              //综合应力
+        STAT_ITEM_OFFSETCOIEF,                 //偏移系数
+        STAT_ITEM_SAMEAVE1,                    //1频段对齐均值
+        STAT_ITEM_SAMEAVE2,                    //2频段对齐均值
+        STAT_ITEM_SAMEAVE3,                    //3频段对齐均值
+        STAT_ITEM_SINAD,                       //信纳比
+        STAT_ITEM_SPEED,                       //接近速度
+        STAT_ITEM_SOUND,                       //接近加速度
+        /// <summary>
+        /// The TTEM spelling is part of the public name and must be kept by callers.
+        /// </summary>
+        STAT_TTEM_TWOSTAT                      //断电稳态值
+    }
+
+    public enum AXISX_FORMAT_TYPE
+    {
+        FULLTIME = 0,                       //全时间
+        SECOND                              //秒
+    }
+
+    /// <summary>
+    /// Non = 0 is the default value of any uninitialized field of this type, meaning no marker is
+    /// drawn.
+    /// </summary>
+    public enum SHARP_TYPR
+    {
+        Non = 0,                            //无图形
+        ROTUNDITY,                          //圆度
+        RECTANGLE,                          //矩形
+        TRIANGLE,                           //三角形
+        STAR,                               //星形
+    }
+
+    public enum SHARP_RENDERTYPE
+    {
+        Boder = 0,                          //带边框图形
+        Fill                                //填充图形
+    }
+
+    public enum VALUE_TYPE
+    {
+        PEAK_VALUE = 0,                     //峰值
+        PP_VALUE,                           //峰峰值
+        RMS_VALUE,                          //有效值
+        AVE_VALUE                           //平均值
+    }
+
+    public enum XY_DRAWTYPE
+    {
+        GENERAL = 0,                        //常规
+        INCREASE,                           //递增
+        DESCENDING,                         //递减
+    }
+
+    public enum SIGNAL_CAL_TYPE
+    {
+        CAL_TYPE_Y_MAGNITUDE = 0,           //幅值
+        CAL_TYPE_Y_REAL,                    //实部
+        CAL_TYPE_Y_IMAGINARY,               //虚部
+        CAL_TYPE_Y_PHASE,                   //相位
+        CAL_TYPE_Y_UNWRAPPHASE,             //非包角相位
+        CAL_TYPE_Y_COMPLEX                  //复数
+    }
+
+    /// <summary>
+    /// fltUpLevel and fltLowLevel are float while x and y are double.
+    /// </summary>
+    public struct RefSpec
+    {
+        public double x;                //x值
+        public double y;                //y值
+        public float fltUpLevel;        //参考上带冲击值
+        public float fltLowLevel;       //参考下带冲击值
+    }
+
+    /// <summary>
+    /// Plain value pair; copies are independent because this is a struct.
+    /// </summary>
+    public struct DbPOS
+    {
+        public double x;
+        public double y;
+    }
+}

@@ -1,0 +1,36 @@
+using Common;
+using LORDELIX.GridTabelCommon;
+using ObdeVio;
+using FenbeVel;
+using ExportDataInterface;
+using ExportDataInterface.ExportData;
+using HardChannel;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using Xceed.Wpf.DataGrid;
+using Xceed.Wpf.DataGrid.Export;
+using Xceed.Wpf.DataGrid.Print;
+using CheckBox = System.Windows.Controls.CheckBox;
+using MessageBox = System.Windows.MessageBox;
+
+namespace ViewControl {
+    /// <summary>
+    /// A table view over signals: it reports which signal types it accepts, builds channels named
+    /// by NameType, and shows a ListCollectionView in its grid.
+    /// </summary>
+    internal interface ITable {
+        List<int> GetSupportSiganlType();
+        BaseChannel CreateBaseChannel(Algorithm.Signal signal, NameType nameType);
+        System.Windows.Controls.DataGrid DataGrid {
+            get;
+        }
+        void SetDataSource(System.Windows.Data.ListCollectionView dataView);
+        /// <summary>
+        /// Returns the width of the column at the given index in the grid.
+        /// </summary>
+        double GetColumnWidth(int columnIndex);
+        void Dispose();
+        UserControl GetUserControl();
+    }
+}

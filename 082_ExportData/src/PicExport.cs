@@ -1,0 +1,57 @@
+using System.Windows;
+using ViewControl;
+using DHEvent;
+using System.Windows.Controls;
+using ObdeVio;
+using ViewControlInterface;
+using FenbeVel;
+using ExportDataInterface;
+
+namespace ExportData
+{
+    /// <summary>
+    /// Saves the control's exported image to the chosen file.
+    /// </summary>
+    public class PicExport : DataExport
+    {
+        protected override void SelectFileName()
+        {
+            base.SetFileName(4055);
+        }
+        protected override int SaveData(CommonControl baseControl)
+        {
+            return this.FileSaveAsBMP(baseControl);
+        }
+
+        /// <summary>
+        /// Each check shows its own message and stops the export, so an image is only saved from a
+        /// control that exists, allows export and has an image.
+        /// </summary>
+        protected override bool InitParam()
+        {
+            if (m_BaseControl == null)
+            {
+                WpfUtil.WinMsgBox(4026, DHMsgBoxIcon.ICON_WARNING);
+                return false;
+            }
+            if (!m_BaseControl.m_CanExportToWord)
+            {
+                WpfUtil.WinMsgBox(4042, DHMsgBoxIcon.ICON_INFORMATION);
+                return false;
+            }
+            if (m_BaseControl.ExportImage == null)
+            {
+                WpfUtil.WinMsgBox(4032, DHMsgBoxIcon.ICON_WARNING);
+                return false;
+            }
+
+            return true;
+        }
+        private int FileSaveAsBMP(CommonControl baseControl)
+        {
+            // Format follows whatever ExportImage.Save picks for the file name.
+            baseControl.ExportImage.Save(m_FileName);
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ExportData
+{
+    public partial class TextExport : DataExport
+    {
+    }
+}

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using ObdeVio;
+using Algorithm;
+using System.IO;
+namespace ExportDatas
+{
+    /// <summary>
+    /// 分离方式导出
+    /// </summary>
+    internal class UFFSplitSave : UFFSave
+    {
+        public UFFSplitSave()
+        {
+        }
+
+        protected override int SaveData(long dataCount, StrList fns = null)
+        {
+            return SaveToUFF(dataCount, m_ExportParam.m_IsOutPutSourceData, fns);
+        }
+
+        /// <summary>
+        /// Each channel is written to a new file with no appending. The return codes are the same
+        /// as in the combined mode.
+        /// </summary>
+        private int SaveToUFF(long dataCount, bool bOutPutSourceData, StrList fns = null)
+        {
+            int res = 0;
+            int nStep = 100 / m_SignalCount;
+            List<bool> noData = new List<bool>();
+            //每个通道单独新建一个文件
+            foreach (Signal F in m_Signals)
+            {
+                if (ProgressBarUtil.m_IsExportCanceled)
+                {
+                    break;
+                }
+                OutputData(noData, F, false);
+            }
+
+            if (ProgressBarUtil.m_IsExportCanceled)
+            {
+                Directory.Delete(m_FileName, true);
+                return 4;
+            }
+
+            if (noData.Count == m_SignalCount)
+            {
+                res = 2;
+            }
+            return res;
+        }
+    }
+}

@@ -1,0 +1,227 @@
+namespace Channel
+{
+    //通道类型
+    public enum CHANNEL_STYLE
+    {
+        ANALOG_CHANNEL_STYLE,//模拟通道
+        EXTRA_RENNELIA_CHANNEL_STYLE,//转速通道
+        EXTRA_SIGNAL_CHANNEL_STYLE,//频率通道
+        CAN_CHANNEL_STYLE,//cav通道
+        GPS_CHANNEL_STYLE,//gpars信号通道
+        EXTRA_PLUS_CHANNEL_STYLE,//脉冲通道
+        AUDIO_CHANNEL_STYLE,//麦克风
+        VIDEO_CHANNEL_STYLE,//视频通道
+        IO_CHANNEL_STYLE,//IO口通道
+        CLK1588_CHANNEL_STYLE,//时钟同步专用通道
+        OUT_CHANNEL_STYLE,//输出通道
+        DIGITAL_CHANNEL_STYLE,//数字通道
+        WIFIINTENSION_CHANNEL_STYLE,/*中心主机波段强度*/
+        CAN_SERIAL_CHANNEL_STYLE,//CAN串口通道
+        MIC_CHANNEL_STYLE,//MIC通道
+        PCI1553_CHANNEL_STYLE,//PCI1553信号
+        VALROLOR_IO_STYLE,//Moog的IO通道
+        EXTRA_STAT_CHANNEL_STYLE,//ZXIRIG-IIstat通道
+        RS422_CHANNEL_STYLE,//RS422
+        PWM_CHANNEL_STYLE,//PWM
+        FLEXRAY_CHANNEL_STYLE//Flexray
+
+    }
+
+    //中心主机的类型
+    public enum INSTRUMENT_TYPE
+    {
+        INSTRUMENT_TYPE_5935,//5935中心主机
+        INSTRUMENT_TYPE_5932,//5932中心主机
+        INSTRUMENT_TYPE_5935N,//5935N动态信号中心主机
+        INSTRUMENT_TYPE_3813,//3813电荷中心主机
+        INSTRUMENT_TYPE_3817,//3817中心主机
+        INSTRUMENT_TYPE_3817N,//3817N动态信号中心主机
+        INSTRUMENT_TYPE_3815N,//3815N动态信号中心主机
+        INSTRUMENT_TYPE_5910EX,//5910EX网络中心主机
+        INSTRUMENT_TYPE_5920,//5920中心主机
+        INSTRUMENT_TYPE_5939A,//5939A便携采集主机
+        INSTRUMENT_TYPE_CoalMineAnalyser,//煤矿瓦斯分析仪
+        INSTRUMENT_TYPE_5970,//5970动态信号中心主机
+        INSTRUMENT_TYPE_5923,//5923动态信号中心主机
+        INSTRUMENT_TYPE_5902,//5902采集卡
+        INSTRUMENT_TYPE_5906,//5906信号调理卡
+        INSTRUMENT_TYPE_3817G,//3817G中心主机
+        INSTRUMENT_TYPE_5926,//5926动态信号中心主机
+        INSTRUMENT_TYPE_5905,//5905电压信号调理卡
+        INSTRUMENT_TYPE_5907,//5907滤波调理卡
+        INSTRUMENT_TYPE_5928, //5928动态信号中心主机
+        INSTRUMENT_TYPE_5951,//5951动态信号中心主机
+        INSTRUMENT_TYPE_5908F,//5908电源转换卡
+        INSTRUMENT_TYPE_1307,//1307无线接收站
+        INSTRUMENT_TYPE_590708,//5907ZA/5908K调理卡
+        INSTRUMENT_TYPE_8305,//8305硫铁分析仪
+        INSTRUMENT_TYPE_5953A,//5953A动态信号中心主机
+        INSTRUMENT_TYPE_3817F,//3817F采集主机
+        INSTRUMENT_TYPE_5922,//5922动态信号中心主机
+        INSTRUMENT_TYPE_3817J,//3817J采集主机
+        INSTRUMENT_TYPE_5927=30,//5927动态信号中心主机
+        INSTRUMENT_TYPE_5939,//5939网络中心主机
+        INSTRUMENT_TYPE_5958,//5958动态信号中心控制器
+        INSTRUMENT_TYPE_5929,//5929动态信号中心主机
+        INSTRUMENT_TYPE_5959,//5959动态信号便携采集仪
+        INSTRUMENT_TYPE_5910,//5910网络控制器
+        INSTRUMENT_TYPE_5956,//5956动态信号前端
+        INSTRUMENT_TYPE_5960,//5960
+        INSTRUMENT_TYPE_8300,//8300新型控制仪主机
+        INSTRUMENT_TYPE_8301,//8301新型数据采集主机
+        INSTRUMENT_TYPE_5957N,
+        INSTRUMENT_TYPE_8301_2,//煤矿通风瓦斯实时监测预警系统数据采集主机8301
+        INSTRUMENT_TYPE_5910NET = 48,//5910NET网络主机
+        INSTRUMENT_TYPE_3816,//3816数据采集主机
+        INSTRUMENT_TYPE_3820,//3820数据采集主机
+        INSTRUMENT_TYPE_3821,//3821数据采集主机
+        INSTRUMENT_TYPE_3819,//3819数据采集主机
+        INSTRUMENT_TYPE_5905_WIA,//5905无线信号调理卡
+        INSTRUMENT_TYPE_5907_WIA,//5907无线滤波调理卡
+        INSTRUMENT_TYPE_5921,//5921动态信号中心主机
+        INSTRUMENT_TYPE_8302,//8302直流电阻测量系统
+        INSTRUMENT_TYPE_5916,//5916量板
+        INSTRUMENT_TYPE_5907K,//5907K 5908K 电压调理转换卡
+        INSTRUMENT_TYPE_5905H,//5905H 电压信号调理卡
+        INSTRUMENT_TYPE_5991,//5991动态信号数据采集控制器
+        INSTRUMENT_TYPE_5930,//5930系列动态信号控制器
+        INSTRUMENT_TYPE_1205W,//1205W无线应变响应仪
+        INSTRUMENT_TYPE_5916H,//5916H热电阻信号调理/多功能测量卡
+        INSTRUMENT_TYPE_5981,//5981
+        INSTRUMENT_TYPE_5638,//5638航空驱化信号采集仪
+        INSTRUMENT_TYPE_5916A,
+        INSTRUMENT_TYPE_5982,//军标控制器
+        INSTRUMENT_TYPE_5908K,//5908K电压转调理卡
+        INSTRUMENT_TYPE_8303,//8303硫铁矿分选控制系统
+        INSTRUMENT_TYPE_TTC,//核心版控制器
+        INSTRUMENT_TYPE_3818N,//3818N动态信号中心主机
+        INSTRUMENT_TYPE_8306,//8306质量检测信号监控器
+        INSTRUMENT_TYPE_8306A,//8306质量检测信号监控器
+        INSTRUMENT_TYPE_5906Z,//航空航天振动信号调理卡
+        INSTRUMENT_TYPE_3843,//航空航天型采集仪
+        INSTRUMENT_TYPE_3818N_20=77,//3818N型动态信号主机
+        INSTRUMENT_TYPE_5965,//5965大容量存储阵列
+        INSTRUMENT_TYPE_5966,//5966系列产品
+        INSTRUMENT_TYPE_5930_EX,//5930_EX系列产品
+        INSTRUMENT_TYPE_3822,
+        INSTRUMENT_TYPE_5631,
+        INSTRUMENT_TYPE_3816N,
+        INSTRUMENT_TYPE_5930N=85,
+        INSTRUMENT_TYPE_5916B,
+        INSTRUMENT_TYPE_5953E,
+        INSTRUMENT_TYPE_5908L,
+        INSTRUMENT_TYPE_3818_3A=90,//3818_3A(军标GJB2350089项目)
+        INSTRUMENT_TYPE_3817F_LINUX,
+        INSTRUMENT_TYPE_ELECCHEM,
+        INSTRUMENT_TYPE_5902_24BIT,
+        INSTRUMENT_TYPE_5902_Ex,
+        INSTRUMENT_TYPE_TKC,//T控制器
+        INSTRUMENT_TYPE_5862K,
+        INSTRUMENT_TYPE_3823_Invalid,
+        INSTRUMENT_TYPE_5983,//5983设备
+        INSTRUMENT_TYPE_8304,//8304锰矿X射线冶金分析系统
+        INSTRUMENT_TYPE_5916D,//是5916B的升级（是标准的量板，UVP、SIM800值不一样）
+        INSTRUMENT_TYPE_8300N,//8300N新型控制仪主机（自带客户端软件）
+        INSTRUMENT_TYPE_5907_1394,//5907型滤波调理卡（1394接口）
+        INSTRUMENT_TYPE_5905_ZA,//5905-ZA型信号调理卡（网络接口）
+        INSTRUMENT_TYPE_5927N,//5927N型动态信号中心主机（320路）
+        INSTRUMENT_TYPE_5902A,//5902A型采集卡（网络接口）
+        INSTRUMENT_TYPE_8303B,//8303硫铁B型分选控制系统(新增对TTC卡的支持)
+        INSTRUMENT_TYPE_8301N,//8301N数据采集主机
+        INSTRUMENT_TYPE_5960E,//5960E网络控制器
+        INSTRUMENT_TYPE_ROMS,//芯驱分配系统
+        INSTRUMENT_TYPE_DTSC,//多通道温度巡检仪
+        INSTRUMENT_TYPE_3841G,//航空航天型地面数据采集设备
+        INSTRUMENT_TYPE_5862B,// 无标准的TTC类型
+        INSTRUMENT_TYPE_5902B,//5902B型采集卡（网络接口）
+        INSTRUMENT_TYPE_5925N,//5925N型网络高速动态信号中心主机（320路）
+        INSTRUMENT_TYPE_5977,//煤矿监测系统
+        INSTRUMENT_TYPE_3818Y,//特殊要求主机
+        INSTRUMENT_TYPE_5980,//本安电压调理模块
+        INSTRUMENT_TYPE_5979,//本安电荷调理模块
+        INSTRUMENT_TYPE_8301_3,//煤矿瓦斯监测预警系统（全断面高速二次计权声级计）
+        INSTRUMENT_TYPE_5928W,//5928W
+        INSTRUMENT_TYPE_5922D,//矿井瓦斯抽采监控系统地面上位机主机
+        INSTRUMENT_TYPE_3840W,
+        INSTRUMENT_TYPE_5978,//煤矿生产安全基础大数据平台主机
+        INSTRUMENT_TYPE_8300EX,//8300-EX
+        INSTRUMENT_TYPE_5968,//5968系列幅值模块
+        INSTRUMENT_TYPE_5902_Integral,//一体机采集板
+        INSTRUMENT_TYPE_5960D,//5960D采集控制器
+        INSTRUMENT_TYPE_5907Ex,//5907Ex
+        INSTRUMENT_TYPE_3820N,//2016手持式动态信号采集仪
+        INSTRUMENT_TYPE_3821N,//动态信号采集仪
+        INSTRUMENT_TYPE_HUMS,//飞机健康管理系统
+        INSTRUMENT_TYPE_3816Ex,//自主项目（网络接口）
+        INSTRUMENT_TYPE_5953F_1,//内置时标32卡通道PCM适配器
+        INSTRUMENT_TYPE_5953F_2,
+        INSTRUMENT_TYPE_5953F,
+        INSTRUMENT_TYPE_5971,//5971动态信号采集卡
+        INSTRUMENT_TYPE_8307,//高温应变
+        INSTRUMENT_TYPE_5916Ex,
+        INSTRUMENT_TYPE_5906B = 140,//5906B
+        INSTRUMENT_TYPE_5970N,//5970N型网格主机
+        INSTRUMENT_TYPE_5979B,//5979B型本安阻抗变换模块
+        INSTRUMENT_TYPE_8306C,//8306C型质量检测预警系统采集主机
+        INSTRUMENT_TYPE_5953H,//5953H多通道高速便携采集仪
+        INSTRUMENT_TYPE_5929A,
+        INSTRUMENT_TYPE_5921A,
+        INSTRUMENT_TYPE_5916K,
+        INSTRUMENT_TYPE_3823, //3823轨道车故障诊断系统采集主机设备
+        INSTRUMENT_TYPE_5905I,
+        INSTRUMENT_TYPE_5693,
+        INSTRUMENT_TYPE_Ex1629,//增加阻抗卡208通道支持
+        INSTRUMENT_TYPE_YDD_2,//5907_YDD_2（19路数字对象测试）
+        INSTRUMENT_TYPE_5916L,//5916量板
+        INSTRUMENT_TYPE_5905J,//压力卡
+        INSTRUMENT_TYPE_5972N,
+        INSTRUMENT_TYPE_8301N_A,
+        INSTRUMENT_TYPE_8300N_A,
+        INSTRUMENT_TYPE_8302N,
+        INSTRUMENT_TYPE_5975W_6W,//5975W 5976W
+        INSTRUMENT_TYPE_5977ND,
+        INSTRUMENT_TYPE_3840A,            //3840-型机
+        INSTRUMENT_TYPE_5972,
+
+}
+
+    //中心主机的接口类型
+    public enum INSTRUMENT_INTERFACE_TYPE
+    {
+        INTERFACE_TYPE_EPP,//epp接口
+        INTERFACE_TYPE_1394,//1394接口
+        INTERFACE_TYPE_USB,//USB接口
+        INTERFACE_TYPE_COM,//COM口
+        INTERFACE_TYPE_DEMO,//演示口
+        INTERFACE_TYPE_EISA,//eisa接口
+        INTERFACE_TYPE_NET,//网络接口
+        INTERFACE_TYPE_KILOMEGANET,//千兆网口
+        INTERFACE_TYPE_WIRELESS,//无线接口
+        INTERFACE_TYPE_PCI,//PCI
+        INTERFACE_TYPE_EtherCAT//EtherCAT总线接口
+    }
+
+    //桥路的连接类型
+    public enum BRIDGE_TYPE
+    {
+        BRIDGE_QUARTER_TYPE=0, //1/4桥
+        BRIDGE_HALF_TYPE=1,//半桥
+        BRIDGE_FULL_TYPE//全桥
+    }
+
+    //五网格中信号调理卡的类型
+    public enum CARD_TYPE_28000
+    {
+        CARD_TYPE_28314,//电荷调理卡
+        CARD_TYPE_28144//模拟量调理卡
+    }
+
+    //五网格中信号调理卡的采集类型
+    public enum CARD_MEASURE_TYPE_28000
+    {
+        CARD_MEASURE_TYPE_CURRENT,//电流
+        CARD_MEASURE_TYPE_VOLTAGE,//电压
+        CARD_MEASURE_TYPE_CHARGE,//电荷
+        CARD_MEASURE_TYPE_IEPE//IEPE
+    }
+}

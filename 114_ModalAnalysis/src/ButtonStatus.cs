@@ -1,0 +1,14 @@
+namespace ModalAnalysis
+{
+    /// <summary>
+    /// The buttons whose action is currently in progress.
+    /// </summary>
+    internal enum ButtonStatus
+    {
+        None,
+        Del,
+        Save,
+        SaveAs,
+        CalData
+    }
+}

@@ -1,0 +1,11 @@
+namespace ModalAnalysis
+{
+    /// <summary>
+    /// Chooses between the two measurement types.
+    /// </summary>
+    public enum MeasureType
+    {
+        MA,
+        OMA
+    }
+}

@@ -1,0 +1,14 @@
+namespace ObdeVio
+{
+    using System;
+
+    /// <summary>
+    /// Carries a file name and whether it is the analysis case to event handlers.
+    /// </summary>
+    public class FileEventArgs : EventArgs
+    {
+        public bool IsAnalysis { get; set; }
+
+        public string FileName { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Windows;
+
+namespace Display.Primitives
+{
+    /// <summary>
+    /// Delegate type for the SelectedItemChanged event.
+    /// </summary>
+    public delegate void SelectedItemChangedEventHandler(object sender, SelectedItemChangedEventArgs e);
+}

@@ -1,0 +1,43 @@
+using AnalysisInterface;
+using System.Xml;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// Signal attribute that carries a StockWaveParam and reads and writes it in the same XML node
+    /// as the base attribute settings.
+    /// </summary>
+    public class StockWaveAttri : SignalAttri
+    {
+        public StockWaveParam stockWaveParam;
+
+        public StockWaveAttri()
+        {
+            stockWaveParam = new StockWaveParam();
+        }
+
+        public override void LoadSignalAttri(XmlNode node)
+        {
+            if (node == null) return;
+            if (stockWaveParam != null)
+                stockWaveParam.LoadSignalParam(node);
+            base.LoadSignalAttri(node);
+        }
+
+        public override void SaveSignalAttri(XmlElement node)
+        {
+            if (node == null)
+                return;
+            if (stockWaveParam != null)
+                stockWaveParam.SaveSignalParam(node);
+            base.SaveSignalAttri(node);
+        }
+
+        public override SignalAttri Clone()
+        {
+            // MemberwiseClone is shallow, so the clone shares the same stockWaveParam object;
+            // editing the parameters of one copy changes the other.
+            return (SignalAttri)this.MemberwiseClone();
+        }
+    }
+}

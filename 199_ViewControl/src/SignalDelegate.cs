@@ -1,0 +1,18 @@
+using System;
+using Algorithm;
+using ObdeVio;
+using CommonInterface;
+using System.Windows;
+using ExternForm;
+
+namespace ViewControl
+{
+	/// <summary>
+	/// Callbacks supplied by the owner of a signal view.
+	/// </summary>
+	public class SignalDelegate
+	{
+		public Func<Signal> GetDesSiganl;
+		public Action<string>MouseDoubleClick;
+	}
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using ViewControlInterface;
+
+namespace ViewControl
+{
+    public class TwoDDefine
+    {
+        /// <summary>
+        /// Chart name id shared by the plug-in registration and the embedded control, so both
+        /// resolve the same chart type.
+        /// </summary>
+        public const int CHAT_NAMEID = 2417;
+
+        public TwoDDefine()
+        {
+        }
+    }
+}

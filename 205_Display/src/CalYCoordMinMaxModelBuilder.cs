@@ -1,0 +1,6 @@
+using DataBaseManager;
+using DataBaseAnalysisIO;
+
+namespace Display
+{
+}

@@ -1,0 +1,143 @@
+using Algorithm;
+using DisplayCommon.Model;
+
+namespace Display
+{
+    /// <summary>
+    /// Picks the cursor model from the cursor type and, for normal cursors, the Y signal type, then
+    /// fills in shared data and geometry.
+    /// </summary>
+    public class CreateCalCursorPels_Common_Builder : ICreateCalCursorPels_Type_Builder
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override CalCursorPels CreateModel(BaseLineController singleline)
+        {
+            Condition condition = (Condition)singleline.GetCondition();
+            CalCursorPels cursorPels = null;
+            bool useValrolorData = false;
+            int measureType = singleline.GetOriginDataCondition().m_YAxisDataCondition.m_nMeasureType;
+            // Measure types 56 and 57 ask for Valrolor data, but it is only turned on below if the
+            // condition also allows delta.
+            if (measureType == 56 || measureType == 57)
+            {
+                useValrolorData = true;
+            }
+
+            switch (condition.m_Cursor.GetCursorType())
+            {
+                case CURSOR_TYPE.NONE:
+                case CURSOR_TYPE.POWER:
+                case CURSOR_TYPE.THD:
+                case CURSOR_TYPE.AREA:
+                {
+                    cursorPels = new CalCursorPels_Common();
+                    break;
+                }
+                // Listed signal types take the common model, types 15, 60 and 61 take the
+                // histogram model, and octave signals take the octave model; any other signal type
+                // falls back to common.
+                case CURSOR_TYPE.NORMAL:
+                {
+                    int signalType = condition.m_YSignalType;
+                    switch (signalType)
+                    {
+                        case 11:
+                        case 12:
+                        case 26:
+                        case 62:
+                        case 135:
+                        case 142:
+                        case 156:
+                        case 169:
+                        {
+                            cursorPels = new CalCursorPels_Common();
+                            break;
+                        }
+                        case 15:
+                        case 60:
+                        case 61:
+                        {
+                            cursorPels = new CalCursorPelsPels_Histogram();
+                            break;
+                        }
+                        default:
+                        {
+                            if (SIGNAL_TYPE.IsOctaveSignal(signalType))
+                            {
+                                cursorPels = new CalCursorPels_Octave();
+                            }
+                            else
+                            {
+                                cursorPels = new CalCursorPels_Common();
+                            }
+
+                            break;
+                        }
+                    }
+
+                    break;
+                }
+                // Double cursors need the harmonic count from the condition and the shared middle
+                // data.
+                case CURSOR_TYPE.DBL:
+                {
+                    CalDBLCursorPels dblPels = new CalDBLCursorPels();
+                    cursorPels = dblPels;
+                    dblPels.SetHarmonicCount(((Condition)singleline.GetCondition()).m_nHarmonicCount);
+                    dblPels.m_MiddleData = this.m_MiddleData;
+                    break;
+                }
+                case CURSOR_TYPE.NEGATIVES:
+                {
+                    CalNegativeCursorPels negativePels = new CalNegativeCursorPels();
+                    cursorPels = negativePels;
+                    ((CalSingleCursorPels)negativePels).m_MiddleData = this.m_MiddleData;
+                    break;
+                }
+                case CURSOR_TYPE.PEAK:
+                {
+                    CalPeakCursorPels peakPels = new CalPeakCursorPels();
+                    cursorPels = peakPels;
+                    ((CalSingleCursorPels)peakPels).m_MiddleData = this.m_MiddleData;
+                    ((CalCursorPels)peakPels).m_LineArea = (SingleLineArea)singleline.GetLineArea();
+                    break;
+                }
+                case CURSOR_TYPE.SIDEFREQ:
+                {
+                    // The side frequency count goes to the constructor, so it is fixed when the
+                    // model is created.
+                    CalSideFreqCursorPels sideFreqPels = new CalSideFreqCursorPels(((Condition)singleline.GetCondition()).m_nSideFreqCount);
+                    sideFreqPels.m_MiddleData = this.m_MiddleData;
+                    cursorPels = sideFreqPels;
+                    break;
+                }
+                // Unknown cursor types fall back to the common model, so every branch assigns a
+                // model.
+                default:
+                {
+                    cursorPels = new CalCursorPels_Common();
+                    break;
+                }
+            }
+
+            // Every branch sets a model, so this early return does not happen with the cases
+            // shown.
+            if (cursorPels == null)
+                return cursorPels;
+
+            cursorPels.m_bUseDelta = ((Condition)singleline.GetCondition()).IsCanUseDelta();
+            // Valrolor data needs both a Valrolor measure type and a condition that allows delta, so it is
+            // never on without delta.
+            cursorPels.m_bUseValrolorData = useValrolorData && ((Condition)singleline.GetCondition()).IsCanUseDelta();
+            cursorPels.m_Chat = this.m_Chat;
+            cursorPels.m_Condition = (Condition)singleline.GetCondition();
+            cursorPels.m_CalXPels = singleline.GetCalXPels();
+            cursorPels.m_CalYPels = singleline.GetCalYPels();
+            cursorPels.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            cursorPels.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+            cursorPels.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            cursorPels.m_Cursor = (CURSOR)singleline.GetCursor();
+            return cursorPels;
+        }
+    }
+}

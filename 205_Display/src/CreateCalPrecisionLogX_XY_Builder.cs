@@ -1,0 +1,25 @@
+namespace Display
+{
+    public class CreateCalPrecisionLogX_XY_Builder : ICreateCalPrecisionLogX_Type_Builder
+    {
+        public override CalPrecisionLogX CreateModel(BaseLineController singleline)
+        {
+            Condition condition = (Condition)singleline.GetCondition();
+            CalPrecisionLogX calPrecision = null;
+            // Only a log X axis gets a precision calculator; any other X type yields null.
+            if (condition.m_nXType == AXIS_X_TYPE.AXIS_X_TYPE_LOG)
+            {
+                calPrecision = new CalPrecisionLogX();
+                calPrecision.m_Information = singleline.GetInformation();
+                calPrecision.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+                // The scale comes from the line's condition, read again here.
+                calPrecision.m_Scale = ((Condition)singleline.GetCondition()).m_Scale;
+            }
+            else
+            {
+                calPrecision = null;
+            }
+            return calPrecision;
+        }
+    }
+}

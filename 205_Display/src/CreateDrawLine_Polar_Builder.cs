@@ -1,0 +1,26 @@
+namespace Display
+{
+    /// <summary>
+    /// Only the line draw type gets a polar line drawer.
+    /// </summary>
+    public class CreateDrawLine_Polar_Builder : ICreateDrawLine_Builder
+    {
+        public override IDrawLine CreateModel(BaseLineController singleline)
+        {
+            Condition o = (Condition)singleline.GetCondition();
+
+            DrawLineBase g = null;
+            // Any other draw type returns null, so callers must handle a missing drawer.
+            if (o.m_nDrawType != XY_DRAWTYPE.XY_DRAW_LINES)
+                return null;
+            g = new DrawLine_Polar();
+
+            g.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+            g.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
+            g.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            g.m_MiddleData = m_MiddleData;
+            return g;
+        }
+
+    }
+}

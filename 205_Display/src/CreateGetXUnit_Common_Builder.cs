@@ -1,0 +1,69 @@
+using DataBaseManager;
+using DataBaseAnalysisIO;
+
+namespace Display
+{
+    public class CreateGetXUnit_Common_Builder : ICreateGetXUnit_Type_Builder
+    {
+        /// <summary>
+        /// Picks the X-unit provider from the line's Y signal type. Unlisted types fall back to the
+        /// common provider.
+        /// </summary>
+        public override GetUnit CreateModel(BaseLineController singleline)
+        {
+            Condition con = singleline.GetCondition();
+            GetUnit getxunit = null;
+
+            switch (con.m_YSignalType)
+            {
+
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.Cyc_Peflow):
+                    GetXUnit_Cyc getxunitcyc = new GetXUnit_Cyc();
+                    getxunitcyc.m_MiddleData = m_MiddleData;
+                    getxunit = getxunitcyc;
+                    break;
+
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.Torque):
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.Rennelia_U):
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.Rennelia_P):
+                    GetXUnit_Torque getxunittorque = new GetXUnit_Torque();
+                    getxunittorque.m_Condition = con;
+                    getxunit = getxunittorque;
+                    break;
+
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.Cyc_Peflow_I):
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.Rennelia_V):
+                    getxunit = new GetXUnit_Common();
+                    break;
+                // In a C# switch the position of default does not matter. PelsFlow below still
+                // matches its own case.
+                default:
+                    getxunit = new GetXUnit_Common();
+                    break;
+                case (int)(UserCommonDefine.Y_SIGNALTYPE.PelsFlow):
+                    // For PelsFlow, the common unit is used when the Bode view shows rennelia values.
+                    // Otherwise GetXUnit_S is used.
+                    if (con.IsBodeShowRenneliaValue() == true)
+                    {
+                        getxunit = new GetXUnit_Common();
+                    }
+                    else
+                    {
+                        getxunit = new GetXUnit_S();
+                    }
+
+
+                    break;
+            }
+            // The condition is assigned to every provider here. This repeats the earlier
+            // assignment made for the torque and rennelia types.
+            con = singleline.GetCondition();
+            getxunit.m_Condition = con;
+
+
+            getxunit.m_OriDataCondition = singleline.GetOriginDataCondition();
+            getxunit.m_Information = singleline.GetInformation();
+            return getxunit;
+        }
+    }
+}

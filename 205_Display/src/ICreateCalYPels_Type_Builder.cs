@@ -1,0 +1,40 @@
+using System.Runtime.CompilerServices;
+using Display;
+using Display.BaseClass;
+using Display.BaseClassInterface;
+using Display.LineExtend;
+using Display.OwnerDefineStyle;
+using DisplayCommon;
+using DisplayCommon.BaseInterface;
+using DisplayCommon.CommonDefine;
+using DisplayCommon.CommonStructure;
+using DisplayInterface;
+using ViewCommon;
+using WindowsFormsControlLibrary1;
+
+namespace Display
+{
+	/// <summary>
+	/// Base factory for the Y pixel calculator of a line; the base always returns null.
+	/// </summary>
+	public class ICreateCalYPels_Type_Builder
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ICreateCalYPels_Type_Builder()
+        {
+           
+        }
+
+		public MiddleData m_MiddleData;
+
+		/// <summary>
+		/// Always null unless overridden by a subclass.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public virtual CalYPels CreateModel(BaseLineController singleline)
+		{
+			return null;
+		}
+        
+	}
+}

@@ -1,0 +1,39 @@
+using System.Runtime.CompilerServices;
+using Display;
+using Display.BaseClass;
+using Display.BaseClassInterface;
+using Display.LineExtend;
+using Display.OwnerDefineStyle;
+using DisplayCommon;
+using DisplayCommon.BaseInterface;
+using DisplayCommon.CommonDefine;
+using DisplayCommon.CommonStructure;
+using DisplayInterface;
+using ViewCommon;
+using WindowsFormsControlLibrary1;
+
+namespace Display
+{
+	/// <summary>
+	/// Base factory for the match condition of one plotted line; this version always returns null,
+	/// so a subclass must override CreateModel to supply a model.
+	/// </summary>
+	public class ICreateMatchConditionBuilder
+	{
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ICreateMatchConditionBuilder()
+        {
+        }
+        
+		public MiddleData m_MiddleData;
+    	
+		/// <summary>
+		/// Returns null here; callers must handle a null result when no subclass overrides this.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public virtual IMatchCondition CreateModel(BaseLineController singleLineController)
+        {
+            return null;
+        }
+	}
+}

@@ -1,0 +1,20 @@
+namespace Display
+{
+    /// <summary>
+    /// Zoom cursor that starts in zoom-out mode.
+    /// </summary>
+    public class DrawCursor_ZoomInOut : CDrawCursor_Part
+    {
+        //------------------------------------------------------------------------------------------------
+        // 기    능 : 생성자
+        // 인    수 : 없음
+        // 반    환 : 없음
+        //------------------------------------------------------------------------------------------------
+        public DrawCursor_ZoomInOut() : base()
+        {
+            // The two flags are set as a pair so that exactly one glass mode is on at start.
+            m_GlassZommOut = true;
+            m_GlassZommIn = false;
+        }
+    }
+}
