@@ -80,5 +80,7 @@ namespace FenbeVel
             // All fields still hold their defaults (0, 0, false, false) when this call runs.
             InitializeCell(this);
         }
+
+        static partial void InitializeCell(CachedExcelGridCell cell);
     }
 }

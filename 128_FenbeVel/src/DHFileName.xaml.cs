@@ -12,6 +12,27 @@ namespace FenbeVel
     /// </summary>
     public partial class DHFileName : DHWindow
     {
+        public DHFileName() : this(0)
+        {
+        }
+
+        /// <summary>
+        /// filter 为 0 时不提供保存类型选择；否则以该多语言文本（以“|”分隔）列出可选保存类型
+        /// </summary>
+        public DHFileName(int filter)
+        {
+            InitializeComponent();
+            if (filter == 0)
+            {
+                saveType.Visibility = Visibility.Collapsed;
+            }
+            else
+            {
+                cmbType.ItemsSource = MultiLanguage.GetText(filter).Split('|');
+                cmbType.SelectedIndex = 0;
+            }
+        }
+
         #region Property： ReturnResult
         /// <summary>
         /// ReturnResult: 是否返回窗口成功操作的结果

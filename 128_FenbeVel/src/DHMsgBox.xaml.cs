@@ -38,8 +38,8 @@ namespace FenbeVel
 
         public static bool Show(string text, DHMsgBoxIcon button = DHMsgBoxIcon.Information, Window window = null, bool autoClose = false, int countDown = 9)
         {
-            // The title is the AppName value from AuthQuery.
-            return Show(text, AuthQuery.GetValue(AuthQuery.CfgOption.AppName), button, window, autoClose, countDown);
+            // The title is the productName value from AuthQuery.
+            return Show(text, AuthQuery.GetValue(AuthQuery.CfgOption.productName), button, window, autoClose, countDown);
         }
 
         public static bool Show(int textID, string caption, DHMsgBoxIcon button = DHMsgBoxIcon.Information, Window window = null, bool autoClose = false, int countDown = 9)
@@ -49,8 +49,8 @@ namespace FenbeVel
         public static bool Show(int textID, DHMsgBoxIcon button = DHMsgBoxIcon.Information, Window window = null, bool autoClose = false, int countDown = 9)
         {
             // Both the text and the title are resolved here. The text comes from the language
-            // table and the title from the AppName setting.
-            return Show(MultiLanguage.GetText(textID), AuthQuery.GetValue(AuthQuery.CfgOption.AppName), button, window, autoClose, countDown);
+            // table and the title from the productName setting.
+            return Show(MultiLanguage.GetText(textID), AuthQuery.GetValue(AuthQuery.CfgOption.productName), button, window, autoClose, countDown);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace FenbeVel
         {
             // Auto close is always off in this overload, and the default countdown of 9 is passed
             // but not used.
-            return ShowDialog(strText, AuthQuery.GetValue(AuthQuery.CfgOption.AppName), button,window,false,9, isShowNo, isShowCancel);
+            return ShowDialog(strText, AuthQuery.GetValue(AuthQuery.CfgOption.productName), button,window,false,9, isShowNo, isShowCancel);
 
         }
 

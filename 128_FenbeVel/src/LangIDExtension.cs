@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Markup;
 using ObdeVio;
-using PELVORO;
 
 namespace FenbeVel
 {

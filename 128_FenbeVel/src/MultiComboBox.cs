@@ -212,7 +212,7 @@ namespace FenbeVel
         {
             ComboBoxItem item = sender as ComboBoxItem;
 
-            CheckBox checkBox = VisualTreeTool.FindVisualChild<CheckBox>(item);
+            CheckBox checkBox = ExcelGrid.GetVisualChild<CheckBox>(item);
 
             if (checkBox != null)
             {

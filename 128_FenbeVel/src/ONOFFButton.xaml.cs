@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using PELVORO;
-using Mitebex;
 
 namespace FenbeVel
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-using LORDELIX.Theming.Controls;
 
 using ObdeVio;
 
@@ -54,7 +53,7 @@ namespace FenbeVel
 
             // The box title comes from configuration; an empty value falls back to the fixed
             // product title below.
-            title = AuthQuery.GetValue(AuthQuery.CfgOption.BoxTitle) as string;
+            title = AuthQuery.GetValue(AuthQuery.CfgOption.productName) as string;
             if (title == "")
             {
                 title = "DORVAREN";

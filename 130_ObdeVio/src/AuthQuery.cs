@@ -85,8 +85,8 @@ namespace ObdeVio
                 {
                     // Remove drops only the first match, so a key listed twice in the licence
                     // stays enabled after one disabled plugin entry.
-                    if (keys.Contains(ExtensionMethods.ToGuid(item.Attributes["key"].Value)))
-                        keys.Remove(ExtensionMethods.ToGuid(item.Attributes["key"].Value));
+                    if (keys.Contains(ExtFun.ToGuid(item.Attributes["key"].Value)))
+                        keys.Remove(ExtFun.ToGuid(item.Attributes["key"].Value));
                 }
                 nodes = null;
             }
@@ -142,7 +142,7 @@ namespace ObdeVio
                 {
                     if (string.IsNullOrEmpty(ss[i]))
                         continue;
-                    lst.Add(ExtensionMethods.ToInt(ss[i]));
+                    lst.Add(ExtFun.ToInt(ss[i]));
                 }
             }
             catch (Exception) { lst.Clear(); }
@@ -211,7 +211,7 @@ namespace ObdeVio
                     // JALNETEC/PluginManage root to give one well-formed document before the
                     // PluginManage node is selected.
                     str = string.Format("<JALNETEC><PluginManage>{0}</PluginManage></JALNETEC>", str);
-                    xn = ExtensionMethods.ToXmlNode(str, "//PluginManage");
+                    xn = ExtFun.ToXmlNode(str, "//PluginManage");
                 }
                 return xn;
             }
@@ -375,7 +375,7 @@ namespace ObdeVio
                     {
                         if (child.Name == "sn")
                         {
-                            keyList.Add(ExtensionMethods.ToGuid(child.InnerText));
+                            keyList.Add(ExtFun.ToGuid(child.InnerText));
                         }
                     }
                 }
@@ -485,7 +485,7 @@ namespace ObdeVio
 
             // The count is read as text from the licence; if it is missing, GetValue gives "" and
             // ToInt decides the result, and only a positive count produces groups.
-            int count = ExtensionMethods.ToInt(GetValue(CfgOption.HardWareGroupCount));
+            int count = ExtFun.ToInt(GetValue(CfgOption.HardWareGroupCount));
 
             if (count > 0)
             {

@@ -13,7 +13,7 @@ namespace ObdeVio
     /// return object and cast inside, so passing a value of the wrong type throws
     /// InvalidCastException at run time.
     /// </summary>
-    public static class ExtensionMethods
+    public static class ExtFun
     {
         #region 字符串拓展方法
         static string m_OutPutFormat = "{0}\t\t{1}";

@@ -1,13 +1,13 @@
 namespace ObdeVio
 {
     /// <summary>
-    /// These are combined bitwise. FOR_SILENT is 68, which already includes FOR_ALLOWUNDO's 64.
+    /// These are combined bitwise. FOF_SILENT is 68, which already includes FOF_ALLOWUNDO's 64.
     /// </summary>
     public enum FLIE_FLAGS
     {
-        FOR_ALLOWUNDO = 64,
-        FOR_NOCONFIRMATION = 16,
-        FOR_SILENT = 68,
-        FOR_NOERRORUI = 1024,
+        FOF_ALLOWUNDO = 64,
+        FOF_NOCONFIRMATION = 16,
+        FOF_SILENT = 68,
+        FOF_NOERRORUI = 1024,
     }
 }

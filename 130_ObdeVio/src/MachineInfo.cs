@@ -74,7 +74,7 @@ namespace ObdeVio
                 {
                     // Invalid input skips every adapter, so the loop ends and the method returns 2
                     // without changing anything.
-                    if (ExtensionMethods.IsNotValid(ip) || ExtensionMethods.IsNotValid(submask))
+                    if (ExtFun.IsNotValid(ip) || ExtFun.IsNotValid(submask))
                     {
                         continue;
                     }

@@ -1,0 +1,14 @@
+namespace FenbeVel
+{
+    /// <summary>
+    /// DHMsgBox 的图标类型
+    /// </summary>
+    public enum DHMsgBoxIcon
+    {
+        None,
+        Information,
+        Warning,
+        Error,
+        Question,
+    }
+}
