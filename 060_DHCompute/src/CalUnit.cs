@@ -13,7 +13,7 @@ namespace DHCompute
     {
         private int m_nDataCount;
         private float[] m_buffer;
-        private CreateAssembly m_CreateAssembly = null;
+        private CreateAssembly m_CreateAssembly = new CreateAssembly();
         private string m_strFormat;
         private object myInstance;
         private MethodInfo m_methodinfo;
@@ -79,7 +79,7 @@ namespace DHCompute
                 SymbolType type = ea.m_expressstore.GetSymbolType(i);
                 switch (type)
                 {
-                    case SymbolType.Function:
+                    case SymbolType.FunString:
 
                         {
                             sbSource.Append(funtion.GetFunName(strSym));
@@ -93,7 +93,7 @@ namespace DHCompute
                     case SymbolType.Space:
                         break;
 
-                    case SymbolType.Variable:
+                    case SymbolType.Signal:
                         {
                             // Identical variable tokens share one "S" parameter. Numbering starts
                             // at 1 in the order of first appearance.
@@ -191,7 +191,7 @@ namespace DHCompute
                 if (i + 1 < ea.m_expressstore.DataCount && ea.m_expressstore.GetValue(i + 1) == "^")
                 {
                     int j = strSym.Length;
-                    if (type == SymbolType.Variable)
+                    if (type == SymbolType.Signal)
                     {
                         j = ("S" + m_SignalIndex[strSym]).Length;
                     }

@@ -669,8 +669,17 @@ namespace ObdeVio
             /// <summary>
             /// 是否支持海外文档模式
             /// </summary>
-            HaiWai
+            HaiWai,
 
+            /// <summary>
+            /// 是否检查试用期
+            /// </summary>
+            CheckLegal,
+
+            /// <summary>
+            /// 试用截止日期
+            /// </summary>
+            AppEdate
         }
 
         #endregion
