@@ -42,9 +42,8 @@ namespace FlowDesigner
                     // 开始点的X在结束点右方
                     if (startPoint.X > endPoint.X)
                     {
-                        // Both branches give the same route: the vertical leg sits at the start's
-                        // X minus 30, whichever side the end is on.
-                        middlePoint1 = new Point(startPoint.X - DefaultWidth, startPoint.Y);
+                        // The end lies further left, so the vertical leg runs 30 left of the end.
+                        middlePoint1 = new Point(endPoint.X - DefaultWidth, startPoint.Y);
                         points.Add(middlePoint1);
 
                         middlePoint2 = new Point(middlePoint1.X, endPoint.Y);

@@ -50,10 +50,8 @@ namespace FlowDesigner
                     }
                     else
                     {
-                        // The vertical leg is halfway between the two X values, truncated to a
-                        // whole number. X values 10.6 and 20 give (int)30.6 / 2 = 15, and Y is
-                        // truncated too.
-                        middlePoint1 = new Point((int)(endPoint.X + startPoint.X) / 2, (int)startPoint.Y);
+                        // The vertical leg is halfway between the two X values.
+                        middlePoint1 = new Point((endPoint.X + startPoint.X) / 2, startPoint.Y);
                         points.Add(middlePoint1);
 
                         middlePoint2 = new Point(middlePoint1.X, endPoint.Y);

@@ -425,7 +425,7 @@ namespace FlowDesigner
 
             ToolBoxItemsProperty = DependencyProperty.Register("ToolBoxItems", typeof(ObservableCollection<ActivityFactoryGroup>), type);
             ToolBoxVisibilityProperty = DependencyProperty.Register("ToolBoxVisibility", typeof(Visibility), type);
-            CopyParamVisibilityProperty = DependencyProperty.Register("CopyParamVisibilityProperty", typeof(Visibility), type);
+            CopyParamVisibilityProperty = DependencyProperty.Register("CopyParamVisibility", typeof(Visibility), type);
         }
         #endregion
 
