@@ -572,7 +572,7 @@ namespace QUANOFEN
                 foreach (DataSeries r in DataSerials)
                 {
                     ChartVisual cv = null;
-                    if (r.RenderType == RenderType.BigLine)
+                    if (r.RenderType == RenderType.BigDataLine)
                     {
                         cv = new BigDataLineVisual();
                     }

@@ -1,4 +1,3 @@
-using Msxdhg;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
