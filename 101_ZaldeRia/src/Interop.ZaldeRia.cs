@@ -630,7 +630,7 @@ namespace ZaldeRia {
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Dispose() {
-            Finalize();
+            ReleaseConnection();
             // Called after Finalize, so finalization is suppressed only once that cleanup has
             // returned without throwing.
             System.GC.SuppressFinalize(this);

@@ -16,7 +16,7 @@ namespace ZaldeRia
 	[ComSourceInterfaces("DHHardWareLib._IRenbeToEvents\0\0")]
 	
 	[ComImport]
-	public class RenbeToClass : IRenbeTo, RenbeTo, _IRenbeToEvents_Event
+	public partial class RenbeToClass : IRenbeTo, RenbeTo, _IRenbeToEvents_Event
 	{
 		// Methods
 		[DispId(1)]
@@ -1326,13 +1326,13 @@ namespace ZaldeRia
 		/// </summary>
 		[DispId(405)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		public extern virtual void GetAllChnData_NanjingCompass([In]int nBufferSize, [In]int BufferPoint, out int nTotalDataPos, out int nReceiveCount, out int nChnCount, [MarshalAs(UnmanagedType.BStr)] out string strGPSTime, out int ReturnValue);
+		public extern virtual void GetAllChnData_BelveTix([In]int nBufferSize, [In]int BufferPoint, out int nTotalDataPos, out int nReceiveCount, out int nChnCount, [MarshalAs(UnmanagedType.BStr)] out string strGPSTime, out int ReturnValue);
 		[DispId(406)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		public extern virtual void GetAllChnDataEx_NanjingCompass([MarshalAs(UnmanagedType.Struct)] out object varChnData, out int nTotalDataPos, out int nReceiveCount, out int nChnCount, [MarshalAs(UnmanagedType.BStr)] out string strGPSTime, out int ReturnValue);
+		public extern virtual void GetAllChnDataEx_BelveTix([MarshalAs(UnmanagedType.Struct)] out object varChnData, out int nTotalDataPos, out int nReceiveCount, out int nChnCount, [MarshalAs(UnmanagedType.BStr)] out string strGPSTime, out int ReturnValue);
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(407)]
-		public extern virtual void GetGPSSynchStatus_NanjingCompass(out int nSynchStatus);
+		public extern virtual void GetGPSSynchStatus_BelveTix(out int nSynchStatus);
 		[DispId(408)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public extern virtual void GetLayoutFileNameBaseInstrumentType([In]int nInstrumentType, [In]int nInterfaceType, [MarshalAs(UnmanagedType.BStr)] out string strFileName, [MarshalAs(UnmanagedType.BStr)] out string strHardWareFileName);

@@ -1,7 +1,4 @@
 namespace AxDHHardWareLib {
-    [System.Windows.Forms.AxHost.ClsidAttribute("{be2ddc3d-230e-4a6a-9502-30d3af268705}")]
-    [System.ComponentModel.DesignTimeVisible(true)]
-    [System.ComponentModel.DefaultEvent("StatusChange")]
     public partial class AxRenbeTo : System.Windows.Forms.AxHost {
         /// <summary>
         /// NoInlining keeps this wrapper as its own stack frame, so a failure inside the component
@@ -92,7 +89,7 @@ namespace AxDHHardWareLib {
             // Unlike the direct ocx calls beside it, this setter goes through
             // InvokeSetUseMultimeter with the ocx reference. Keep that path when editing so the
             // call shape stays as the helper expects.
-            this.InvokeSetUseMultimeter(this.ocx, bUse);
+            InvokeSetUseMultimeter(this.ocx, bUse);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -178,7 +175,7 @@ namespace AxDHHardWareLib {
             }
             // The parameter is named returnValue but is an input here. It is forwarded through
             // InvokeSetDelLinuxData rather than a direct ocx call.
-            this.InvokeSetDelLinuxData(this.ocx, returnValue);
+            InvokeSetDelLinuxData(this.ocx, returnValue);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -188,7 +185,7 @@ namespace AxDHHardWareLib {
             }
             // This only sends the request. The answer is read separately through GetPower, so
             // calling GetPower first returns whatever the component currently holds.
-            this.InvokeSendGetPower(this.ocx);
+            InvokeSendGetPower(this.ocx);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -240,7 +237,7 @@ namespace AxDHHardWareLib {
             }
             // The parameter name returnValue is really the value being set. It goes through the
             // Invoke helper like the other setters that have no out parameter.
-            this.InvokeSetSignalSourceUseType(this.ocx, returnValue);
+            InvokeSetSignalSourceUseType(this.ocx, returnValue);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -248,7 +245,7 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetDemoStatus", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            this.InvokeSetDemoStatus(this.ocx, bDemoStatus);
+            InvokeSetDemoStatus(this.ocx, bDemoStatus);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -320,7 +317,7 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("WireLessChange", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            this.InvokeWireLessChange(this.ocx, bWireLess);
+            InvokeWireLessChange(this.ocx, bWireLess);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -417,7 +414,7 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ShowSupportSetupInterface", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            this.InvokeShowSupportSetupInterface(this.ocx);
+            InvokeShowSupportSetupInterface(this.ocx);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -453,7 +450,7 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetContinueTestCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            this.InvokeSetContinueTestCount(this.ocx, nCount, tmSample);
+            InvokeSetContinueTestCount(this.ocx, nCount, tmSample);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -481,7 +478,7 @@ namespace AxDHHardWareLib {
             }
             // DHQuit still needs a live ocx. Calling it after the control is gone throws here
             // instead of reaching the component.
-            this.InvokeDHQuit(this.ocx);
+            InvokeDHQuit(this.ocx);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -1,8 +1,5 @@
 namespace AxDHHardWareLib
 {
-    [System.Windows.Forms.AxHost.ClsidAttribute("{be2ddc3d-230e-4a6a-9502-30d3af268705}")]
-    [System.ComponentModel.DesignTimeVisible(true)]
-    [System.ComponentModel.DefaultEvent("StatusChange")]
     public partial class AxRenbeTo : System.Windows.Forms.AxHost
     {
         /// <summary>
@@ -321,13 +318,8 @@ namespace AxDHHardWareLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ECSetSampleStopResetFlag", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            // The component method takes this value by ref rather than out, so it must hold a
-            // definite value before the call; zero is what the component receives if it reads it
-            // before writing.
             returnValue = 0;
-            // Whatever the component leaves in the ref slot becomes the result, so the zero set
-            // just above is only the starting value the call sees.
-            this.ocx.ECSetSampleStopResetFlag(nReset, ref returnValue);
+            this.ocx.ECSetSampleStopResetFlag(nReset, out returnValue);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -347,12 +339,8 @@ namespace AxDHHardWareLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ECSetMultiSampleFlag", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            // As in ECSetSampleStopResetFlag, the component takes this by ref, so it is set to
-            // zero first to give the call a definite input.
             returnValue = 0;
-            // The component may overwrite the zero with its own status; if it leaves the slot
-            // alone, the caller gets zero back.
-            this.ocx.ECSetMultiSampleFlag(nFlag, ref returnValue);
+            this.ocx.ECSetMultiSampleFlag(nFlag, out returnValue);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -1,11 +1,9 @@
 using System.ComponentModel;
 using System.Security.Permissions;
 using ZaldeRia;
+using _RenbeTo = ZaldeRia.IRenbeTo;
 namespace AxDHHardWareLib
 {
-    [ System.Windows.Forms.AxHost.ClsidAttribute("{be2ddc3d-230e-4a6a-9502-30d3af268705}")    ]
-    [System.ComponentModel.DesignTimeVisible(true)    ]
-    [System.ComponentModel.DefaultEvent("StatusChange")    ]
     public  partial class AxRenbeTo : System.Windows.Forms.AxHost
     {
         /// <summary>

@@ -5,9 +5,6 @@ using System.Runtime.CompilerServices;
 
 namespace AxDHHardWareLib
 {
-    [AxHost.ClsidAttribute("{be2ddc3d-230e-4a6a-9502-30d3af268705}")]
-    [DesignTimeVisibleAttribute(true)]
-    [DefaultEvent("StatusChange")]
     public partial class AxRenbeTo : AxHost
     {
         /// <summary>
@@ -242,72 +239,72 @@ namespace AxDHHardWareLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnStatusChange(object sender, _IRenbeToEvents_StatusChangeEvent e)
         {
-            if ((this.OnStatusChange != null))
+            if ((this.StatusChange != null))
             {
-                this.OnStatusChange(sender, e);
+                this.StatusChange(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnSampleDataChange(object sender, _IRenbeToEvents_SampleDataChangeEvent e)
         {
-            if ((this.OnSampleDataChange != null))
+            if ((this.SampleDataChange != null))
             {
-                this.OnSampleDataChange(sender, e);
+                this.SampleDataChange(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnRebackDataChange(object sender, _IRenbeToEvents_RebackDataChangeEvent e)
         {
-            if ((this.OnRebackDataChange != null))
+            if ((this.RebackDataChange != null))
             {
-                this.OnRebackDataChange(sender, e);
+                this.RebackDataChange(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnSampleDataChange32(object sender, _IRenbeToEvents_SampleDataChange32Event e)
         {
-            if ((this.OnSampleDataChange32 != null))
+            if ((this.SampleDataChange32 != null))
             {
-                this.OnSampleDataChange32(sender, e);
+                this.SampleDataChange32(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnRebackDataChange32(object sender, _IRenbeToEvents_RebackDataChange32Event e)
         {
-            if ((this.OnRebackDataChange32 != null))
+            if ((this.RebackDataChange32 != null))
             {
-                this.OnRebackDataChange32(sender, e);
+                this.RebackDataChange32(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnSampleDataChange64(object sender, _IRenbeToEvents_SampleDataChange64Event e)
         {
-            if ((this.OnSampleDataChange64 != null))
+            if ((this.SampleDataChange64 != null))
             {
-                this.OnSampleDataChange64(sender, e);
+                this.SampleDataChange64(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnRebackDataChange64(object sender, _IRenbeToEvents_RebackDataChange64Event e)
         {
-            if ((this.OnRebackDataChange64 != null))
+            if ((this.RebackDataChange64 != null))
             {
-                this.OnRebackDataChange64(sender, e);
+                this.RebackDataChange64(sender, e);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RaiseOnSampleDataChangeVb(object sender, _IRenbeToEvents_SampleDataChangeVbEvent e)
         {
-            if ((this.OnSampleDataChangeVb != null))
+            if ((this.SampleDataChangeVb != null))
             {
-                this.OnSampleDataChangeVb(sender, e);
+                this.SampleDataChangeVb(sender, e);
             }
         }
 

@@ -66,11 +66,8 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GetServerExistLinkMacInfo", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            // C# requires a ref argument to be definitely assigned. The out parameter is set to
-            // null first so it can be passed by ref, which means the control receives null as its
-            // starting value.
             macXML = null;
-            this.ocx.GetServerExistLinkMacInfo(serverIP, ref macXML);
+            this.ocx.GetServerExistLinkMacInfo(serverIP, out macXML);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -78,10 +75,8 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GetServerCanLinkMacInfo", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            // The out value is set to null before the ref call for the same definite-assignment
-            // reason.
             macXML = null;
-            this.ocx.GetServerCanLinkMacInfo(serverIP, ref macXML);
+            this.ocx.GetServerCanLinkMacInfo(serverIP, out macXML);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -89,10 +84,8 @@ namespace AxDHHardWareLib {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ModifyServerLinkMacInfo", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            // The out result is set to zero so it can be passed by ref. If the control leaves it
-            // untouched, the caller sees 0.
             returnValue = 0;
-            this.ocx.ModifyServerLinkMacInfo(serverIP, macXML, ref returnValue);
+            this.ocx.ModifyServerLinkMacInfo(serverIP, macXML, out returnValue);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -1,13 +1,10 @@
 #pragma warning disable 1591
 
-namespace AxZaldeRia {
+namespace AxDHHardWareLib {
     using System.ComponentModel;
     using System.Windows.Forms;
     
     
-    [System.Windows.Forms.AxHost.ClsidAttribute("{be2ddc3d-230e-4a6a-9502-30d3af268705}")]
-    [System.ComponentModel.DesignTimeVisibleAttribute(true)]
-    [System.ComponentModel.DefaultEventAttribute("StatusChange")]
     public partial class AxRenbeTo : System.Windows.Forms.AxHost {
         
         /// <summary>

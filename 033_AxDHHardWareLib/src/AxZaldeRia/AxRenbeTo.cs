@@ -1,13 +1,10 @@
-namespace AxZaldeRia
+namespace AxDHHardWareLib
 {
     using System.ComponentModel;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices.ComTypes;
     using System.Windows.Forms;
 
-    [ClsidAttribute("{be2ddc3d-230e-4a6a-9502-30d3af268705}")]
-    [DefaultEvent("StatusChange")]
-    [DesignTimeVisible(true)]
     public partial class AxRenbeTo : AxHost
     {
 
@@ -105,14 +102,8 @@ namespace AxZaldeRia
             {
                 throw new AxHost.InvalidActiveXStateException("ECModifyParam", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            // The control's method takes returnValue by ref, not out, so it must hold a value
-            // before the call. Without this line the C# compiler rejects passing an unassigned out
-            // parameter by ref. Zero is only the value the control sees on entry; callers get
-            // whatever the control leaves there.
             returnValue = 0;
-            // If the control never writes returnValue, the caller sees the zero set above rather
-            // than a result from the control.
-            this.ocx.ECModifyParam(nFlagType, varFlagValue, ref returnValue);
+            this.ocx.ECModifyParam(nFlagType, varFlagValue, out returnValue);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
