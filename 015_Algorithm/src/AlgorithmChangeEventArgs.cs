@@ -11,9 +11,9 @@ namespace Algorithm
         /// Both fields are stored as passed and either may be null.
         /// </summary>
         public Group m_ChangeGroup;
-        public GalvaRex m_ChangeAlgorithm;
+        public DHAlgorithm m_ChangeAlgorithm;
 
-        public AlgorithmChangeEventArgs(Group group, GalvaRex algorithm)
+        public AlgorithmChangeEventArgs(Group group, DHAlgorithm algorithm)
         {
             this.m_ChangeGroup = group;
             this.m_ChangeAlgorithm = algorithm;

@@ -98,6 +98,17 @@ namespace Algorithm
             return cycCount;
         }
 
+        //字节位置向上取整到多采同步周期的边界
+        public long NextBoundaryPos(long bytePos)
+        {
+            long cycBytes = (long)m_ValidCountInCyclePeriod * m_SaveBytes;
+            if (cycBytes <= 0)
+            {
+                return bytePos;
+            }
+            return (bytePos + cycBytes - 1) / cycBytes * cycBytes;
+        }
+
         //通过一个通道ID,计算其索引值
         public int GetChnIndex(int channelID)
         {

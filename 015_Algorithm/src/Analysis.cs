@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Linq;
 using System.IO;
 
-using DHQuery;
 
 namespace Algorithm
 {
@@ -28,7 +27,7 @@ namespace Algorithm
         /// The constructor creates this query, and Clone hands the same instance to the copy.
         /// Groups get it through InitGroup.
         /// </summary>
-        public DHQuery.DHQuery m_AlgorithmQuery = null;
+        public DHQuery m_AlgorithmQuery = null;
         public IQuery m_Query = null;
 
         protected string m_AnalysisMethodType = "";
@@ -95,16 +94,17 @@ namespace Algorithm
         public Analysis()
         {
             m_CanSelUnits = new List<string>();
-            m_AlgorithmQuery = new DHQuery.DHQuery();
+            m_AlgorithmQuery = new DHQuery();
             m_Groups = new List<Group>();
             m_GroupIndex = 0;
             m_AnalysisVersion = 0;
             m_IsOnLine = false;
             m_IsSaveData = true;
 
-            // Created in the constructor so that InitGroup can hand it to every group. Clone
-            // replaces it with a copy bound to the new analysis.
-            m_CustomLink = new CustomLink(this);
+            // CustomLink is abstract: an analysis with links (e.g. AnalysisMath with MathLink) sets
+            // its own link in its constructor; every use checks for null. Clone replaces it with a
+            // copy bound to the new analysis.
+            m_CustomLink = null;
             m_IsReadSucess = true;
         }
 

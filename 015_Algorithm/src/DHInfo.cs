@@ -165,13 +165,13 @@ namespace Algorithm
         /// <returns></returns>
         public static bool IsPluginVisible(bool isAnalysis, ObdeVio.MenuShowType showType)
         {
-            // Visibility depends on both the item's IsAnalysis flag and the display mode: All
-            // always shows; Analysis shows only items used on the K-line layer; General shows only
-            // items not used there; Indicator hides every item. A mode not listed here falls
+            // Visibility depends on both the item's IsAnalysis flag and the display mode: Both
+            // always shows; Analysis shows only items used on the K-line layer; Measure shows only
+            // items not used there; None hides every item. A mode not listed here falls
             // through to true.
             switch (showType)
             {
-                case ObdeVio.MenuShowType.All:
+                case ObdeVio.MenuShowType.Both:
                     {
                         break;
                     }
@@ -181,20 +181,20 @@ namespace Algorithm
                             return false;
                         break;
                     }
-                case ObdeVio.MenuShowType.General:
+                case ObdeVio.MenuShowType.Measure:
                     {
                         if (isAnalysis)
                             return false;
                         break;
                     }
-                // Indicator mode hides the item whatever isAnalysis is, so no plugin entry appears
+                // None hides the item whatever isAnalysis is, so no plugin entry appears
                 // in that mode.
-                case ObdeVio.MenuShowType.Indicator:
+                case ObdeVio.MenuShowType.None:
                     {// 如果是指标,返回 false
                         return false;
                     }
             }
-            // Reached for All, for Analysis and General when the flag matches, and for any other
+            // Reached for Both, for Analysis and Measure when the flag matches, and for any other
             // MenuShowType value.
             return true;
         }
@@ -231,7 +231,7 @@ namespace Algorithm
         {
             IsAnalysis = true;
             IsLayoutButton = false;
-            m_MenuShowType = ObdeVio.MenuShowType.All;
+            m_MenuShowType = ObdeVio.MenuShowType.Both;
             ChartMenuInfo = new ChartMenuInfo();
             IsPlugin = false;
             IsExistUserControl = false;

@@ -205,7 +205,7 @@ namespace Algorithm
         public void SaveLayOut()
         {
             XmlElement item     = null;
-            XmlDocument xmlDoc  = ObdeVio.Utility.NewXmlDoc(Xml_Users, ref item);
+            XmlDocument xmlDoc  = ObdeVio.Utility.NewXmlDoc(Xml_Users, out item);
 
             foreach (DHUser user in m_lstUser)
             {

@@ -36,6 +36,19 @@ namespace Algorithm
         /// SetDataType so that a reset follows.
         /// </summary>
         int m_nDataBufferType; //설정
+        /// <summary>
+        /// 块数据的元素类型(DATA_TYPE_FLOAT/DATA_TYPE_DOUBLE)，由Signal.ChangeDataType设置
+        /// </summary>
+        int m_nBlockDataType = DATA_TYPE_FLOAT;
+
+        public DataBuffer(int dataType)
+        {
+            m_TimeSerial = new TimeSerial();
+            m_StatSerial = new StatSerial();
+            m_BlockSerial = new BlockSerial();
+            m_JumpSerial = new JumpSerial();
+            m_nDataBufferType = dataType;
+        }
 
         /// <summary>
         /// Time-serial storage for repeated samples, used when the type is TIME_SERIAL_DATA.
@@ -744,6 +757,41 @@ namespace Algorithm
             // Overwrites the newest stat entry in place rather than adding a new one.
             m_StatSerial.ReplaceLastStatData(dataCount, lstData);
         }
+
+        public int GetIntantDataIndex() { return GetInstantIndex(); }
+        public long GetSerialBufferStartPos() { return m_TimeSerial.GetStartPos(); }
+        public long GetSerialBufferEndPos() { return m_TimeSerial.GetEndDataPos(); }
+        /// <summary>
+        /// 清空缓冲中的数据，缓冲大小与类型不变
+        /// </summary>
+        public void ReInitBuffer() { Reset(); }
+        public void SetXDataDelta(float delta) { m_TimeSerial.SetDelta(delta); }
+        public int GetBlockMaxIndex() { return m_BlockSerial.GetMaxBlockIndex(); }
+        public int GetBlockMinIndex() { return m_BlockSerial.GetMinBlockIndex(); }
+        public int GetBlockSize() { return m_BlockSerial.GetAnalysisBlockSize(); }
+        public void DelBufferBlockData(int blockIndex) { m_BlockSerial.DelBlockData(blockIndex); }
+        public float GetStatMinPos() { return m_StatSerial.GetMinStatPos(); }
+        public bool GetJumpCountIsNotZero() { return m_JumpSerial.IsExistData(); }
+        public bool GetDataCountsIsNotZero() { return IsExistData(); }
+        public int GetBlockDataType() { return m_nBlockDataType; }
+        public void SetBlockDataType(int dataType) { m_nBlockDataType = dataType; }
+        /// <summary>
+        /// 时间序列按连续波形显示
+        /// </summary>
+        public bool IsSerialShowData() { return IsTimeSerial(); }
+        /// <summary>
+        /// 块缓冲的序列类型(FLOAT_SERIAL_TYPE/COMPLEX_SERIAL_TYPE)，作为SetBlockBufferSize的第二个参数
+        /// </summary>
+        public int GetBlockSplitCount() { return m_BlockSerial.GetSerialType(); }
+        /// <summary>
+        /// 帧数据不在0到2的缓冲类型中，这里的缓冲没有帧序列
+        /// </summary>
+        public bool IsFrameSerial() { return m_nDataBufferType > STAT_DATA; }
+        public void SetFrameBufferSize(int bufferCount) { m_TimeSerial.SetMaxBufferSize(bufferCount, FLOAT_SERIAL_TYPE); }
+        /// <summary>
+        /// 数据的序列类型，1(COMPLEX_SERIAL_TYPE)表示实部虚部交替存放
+        /// </summary>
+        public int CalDataType() { return IsBlockSerial() ? m_BlockSerial.GetSerialType() : m_TimeSerial.GetSerialDataType(); }
     }//class
 
 }//namespace

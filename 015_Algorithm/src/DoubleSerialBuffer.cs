@@ -1,4 +1,3 @@
-using Algorithm.Data;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;

@@ -116,7 +116,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("EventCollect Save " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("EventCollect Save " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -253,7 +253,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("AddEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("AddEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -263,7 +263,7 @@ namespace Algorithm
             //刷新列表界面上的事件列表
             if (SampleEventStatusChanged != null)
             {
-                SampleEventMessageArgs args = new SampleEventMessageArgs(sampleEvent);
+                SampleEventMessageArgs args = new SampleEventMessageArgs();
                 args.SampleEvent = sampleEvent;
                 SampleEventStatusChanged(this, args);
             }
@@ -313,7 +313,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("RemoveEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("RemoveEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -357,7 +357,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("ChangeStopStoreEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("ChangeStopStoreEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -385,7 +385,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("GetSampleEventCount " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("GetSampleEventCount " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
                 nCount = 0;
             }
             finally
@@ -678,7 +678,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("GetSampleEventInfo " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("GetSampleEventInfo " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -743,7 +743,7 @@ namespace Algorithm
             }
             catch (Exception exp)
             {
-                Utility.WriteLog("delEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog("delEvent " + exp.Message + exp.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {

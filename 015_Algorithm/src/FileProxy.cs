@@ -13,7 +13,7 @@ namespace Algorithm
     {
         #region 成员变量
         protected FileStream m_File = null;
-        protected List<FileStream> m_lstExtraFile;      //用于支持超出2G或4G的场景
+        protected List<FileStream> m_lstExtraFile = new List<FileStream>();      //用于支持超出2G或4G的场景
         protected FileStream m_JumpFile;
         /// <summary>
         /// 是否需要跳转文件,64位的操作系统使用大页面技术提高速度，所以多数情况下不需要跳转文件。如果跳转文件相关访问有问题，则再启用

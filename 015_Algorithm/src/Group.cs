@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using AlgorithmQuery;
 using System.IO;
 using System.Windows;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -200,7 +198,7 @@ namespace Algorithm
         /// <summary>
         /// 组信号列表
         /// </summary>
-        public List<DHAlgorithm.DHAlgorithm> Algorithms
+        public List<DHAlgorithm> Algorithms
         {
             get { return m_Algorithms; }
         }
@@ -247,7 +245,7 @@ namespace Algorithm
         /// <summary>
         /// 算法列表
         /// </summary>
-        protected List<DHAlgorithm.DHAlgorithm> m_Algorithms;
+        protected List<DHAlgorithm> m_Algorithms;
 
         /// <summary>
         /// 目录字符
@@ -293,7 +291,7 @@ namespace Algorithm
         public Group()
         {
             m_GroupDir = "";
-            m_Algorithms = new List<DHAlgorithm.DHAlgorithm>();
+            m_Algorithms = new List<DHAlgorithm>();
             m_IsOnLine = false;
             m_IsSaveData = true;
             m_IsHighSpeedSample = false;
@@ -325,7 +323,7 @@ namespace Algorithm
             bool result = true;
             for (int i = 0; i < Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = Algorithms[i];
+                DHAlgorithm alg = Algorithms[i];
                 for (int j = 0; j < alg.DesSignals.Count; j++)
                 {
                     if (result != alg.DesSignals[j].IsStoreData())
@@ -349,7 +347,7 @@ namespace Algorithm
             int groupStatus = 2;
             for (int i = 0; i < Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = Algorithms[i];
+                DHAlgorithm alg = Algorithms[i];
                 if (alg.DesSignals.Count == 0)
                 {
                     continue;
@@ -370,11 +368,11 @@ namespace Algorithm
             bool isOffLine = false;
             for (int i = 0; i < Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = Algorithms[i];
+                DHAlgorithm alg = Algorithms[i];
 
                 for (int j = 0; j < alg.DesSignals.Count; j++)
                 {
-                    if (alg.DesSignals[j].GetSignalStatus() == (int)Signal.SignalStatus.SIGNAL_STATUS_OFFLINE)
+                    if (alg.DesSignals[j].GetSignalStatus() == SignalAttri.SIGNAL_STATUS_OFFLINE)
                     {
                         isOffLine = true;
                         break;
@@ -393,7 +391,7 @@ namespace Algorithm
         {
             for (int i = 0; i < Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = Algorithms[i];
+                DHAlgorithm alg = Algorithms[i];
 
                 for (int j = 0; j < alg.DesSignals.Count; j++)
                 {
@@ -549,7 +547,7 @@ namespace Algorithm
 
                     // Which concrete algorithm gets built for each type number is decided by the
                     // subclass.
-                    DHAlgorithm.DHAlgorithm alg = this.CreateDHAlgorithm(nAlgType);
+                    DHAlgorithm alg = this.CreateDHAlgorithm(nAlgType);
                     alg.LoadDHAlgorithm(child, m_GroupDir, isNew, isOnLine);
                 }
             }
@@ -605,7 +603,7 @@ namespace Algorithm
         /// 增加算法组中的一个算法
         /// </summary>
         /// <param name="algorithm">算法实例</param>
-        public void AddAlgorithm(DHAlgorithm.DHAlgorithm algorithm)
+        public void AddAlgorithm(DHAlgorithm algorithm)
         {
             // A null algorithm is ignored and raises no event.
             if (algorithm == null)
@@ -648,7 +646,7 @@ namespace Algorithm
         /// 删除组内的算法
         /// </summary>
         /// <param name="algorithm">算法实例</param>
-        public virtual void DeleteAlgorithm(DHAlgorithm.DHAlgorithm algorithm)
+        public virtual void DeleteAlgorithm(DHAlgorithm algorithm)
         {
             if (algorithm == null)
             {
@@ -804,12 +802,12 @@ namespace Algorithm
         /// <param name="desSignal">信号</param>
         /// <param name="alg">算法</param>
         /// <returns>查找成功返回</returns>
-        public bool GetAlgorithm(Signal desSignal, out DHAlgorithm.DHAlgorithm alg)
+        public bool GetAlgorithm(Signal desSignal, out DHAlgorithm alg)
         {
             alg = null;
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm temp = m_Algorithms[i];
+                DHAlgorithm temp = m_Algorithms[i];
 
                 for (int j = 0; j < temp.DesSignals.Count; j++)
                 {
@@ -833,7 +831,7 @@ namespace Algorithm
         {
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm temp = m_Algorithms[i];
+                DHAlgorithm temp = m_Algorithms[i];
 
                 for (int j = 0; j < temp.SourceSignals.Count; j++)
                 {
@@ -851,11 +849,11 @@ namespace Algorithm
         /// </summary>
         /// <param name="sourceSignal">原始信号</param>
         /// <returns>算法</returns>
-        public DHAlgorithm.DHAlgorithm FindAlgBaseSourceSignal(Signal sourceSignal)
+        public DHAlgorithm FindAlgBaseSourceSignal(Signal sourceSignal)
         {
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm temp = m_Algorithms[i];
+                DHAlgorithm temp = m_Algorithms[i];
 
                 for (int j = 0; j < temp.SourceSignals.Count; j++)
                 {
@@ -901,7 +899,7 @@ namespace Algorithm
                 return new List<Signal>();
             }
 
-            DHAlgorithm.DHAlgorithm alg = this.FindAlgBaseSourceSignal(_signal);
+            DHAlgorithm alg = this.FindAlgBaseSourceSignal(_signal);
             if (alg != null)
             {
                 return alg.DesSignals;
@@ -915,11 +913,11 @@ namespace Algorithm
         /// </summary>
         /// <param name="desSignal">目标信号</param>
         /// <returns>算法</returns>
-        public DHAlgorithm.DHAlgorithm FindAlgBaseDesSignal(Signal desSignal)
+        public DHAlgorithm FindAlgBaseDesSignal(Signal desSignal)
         {
             for (int algIndex = 0; algIndex < m_Algorithms.Count; ++algIndex)
             {
-                DHAlgorithm.DHAlgorithm alg = m_Algorithms[algIndex];
+                DHAlgorithm alg = m_Algorithms[algIndex];
                 for (int sigIndex = 0; sigIndex < alg.DesSignals.Count; ++sigIndex)
                 {
                     if (alg.DesSignals[sigIndex] == desSignal)
@@ -952,13 +950,13 @@ namespace Algorithm
         /// </summary>
         /// <param name="t">类型</param>
         /// <returns>创建算法</returns> 
-        public abstract DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int t);
+        public abstract DHAlgorithm CreateDHAlgorithm(int t);
 
         /// <summary>
         /// 初始化算法
         /// </summary>
         /// <param name="alg">算法</param>
-        protected void InitialAlgorithm(DHAlgorithm.DHAlgorithm alg)
+        protected void InitialAlgorithm(DHAlgorithm alg)
         {
             // All shared references and the directory are assigned before InitAlgorithm, so
             // initialization can already use them.
@@ -1053,9 +1051,9 @@ namespace Algorithm
             // list.
             group.InitialGroup();
 
-            foreach (DHAlgorithm.DHAlgorithm alg in m_Algorithms)
+            foreach (DHAlgorithm alg in m_Algorithms)
             {
-                DHAlgorithm.DHAlgorithm temp = (DHAlgorithm.DHAlgorithm)alg.Clone(group, passParam, group.m_GroupDir, isNew);
+                DHAlgorithm temp = (DHAlgorithm)alg.Clone(group, passParam, group.m_GroupDir, isNew);
                 // Clones go through AddAlgorithm, so EventAddAlgorithm fires once per cloned
                 // algorithm. Handlers attached to the source group are not copied to the clone.
                 group.AddAlgorithm(temp);
@@ -1073,7 +1071,7 @@ namespace Algorithm
             m_IsSaveData = true;
             m_IsHighSpeedSample = false;
 
-            foreach (DHAlgorithm.DHAlgorithm alg in Algorithms)
+            foreach (DHAlgorithm alg in Algorithms)
             {
                 alg.StopSample();
             }
@@ -1085,7 +1083,7 @@ namespace Algorithm
         /// <param name="dictionary">信号序列号 到信号的映射</param>
         public virtual void ReplaceSourceSignalAfterClone(Dictionary<string, Signal> dictionary)
         {
-            foreach (DHAlgorithm.DHAlgorithm alg in Algorithms)
+            foreach (DHAlgorithm alg in Algorithms)
             {
                 alg.ReplaceSourceSignalAfterClone(dictionary);
             }
@@ -1105,7 +1103,7 @@ namespace Algorithm
             ITimeAnalysisQuery sourceTimeAnalysis,
             ITimeAnalysisQuery desTimeAnalysis)
         {
-            foreach (DHAlgorithm.DHAlgorithm alg in Algorithms)
+            foreach (DHAlgorithm alg in Algorithms)
             {
                 alg.ReplaceSourceSignalAfterCloneOtherRun(sourceserials, signals, look,
                     sourceTimeAnalysis, desTimeAnalysis);
@@ -1232,7 +1230,7 @@ namespace Algorithm
         {
             for (int i = 0; i < Algorithms.Count; ++i)
             {
-                DHAlgorithm.DHAlgorithm alg = m_Algorithms[i];
+                DHAlgorithm alg = m_Algorithms[i];
                 alg.RepalceSourceSignalAfterOpenRun(find);
             }
         }
@@ -1248,7 +1246,7 @@ namespace Algorithm
         {
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = m_Algorithms[i];
+                DHAlgorithm alg = m_Algorithms[i];
                 alg.RepalceSourceSignalAfterCloneOtherRun(iFind, sourceTimeAnalysis, desTimeAnalysis);
             }
         }
@@ -1261,7 +1259,7 @@ namespace Algorithm
         {
             // The algorithms to delete are collected first, because DeleteAlgorithm removes
             // entries from m_Algorithms and would shift the indexes of a live loop.
-            List<DHAlgorithm.DHAlgorithm> delAlgList = new List<DHAlgorithm.DHAlgorithm>();
+            List<DHAlgorithm> delAlgList = new List<DHAlgorithm>();
 
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
@@ -1576,7 +1574,7 @@ namespace Algorithm
             // AutoLink again does not duplicate algorithms.
             for (int i = 0; i < desSignals.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = FindAlgBaseSourceSignal(desSignals[i]);
+                DHAlgorithm alg = FindAlgBaseSourceSignal(desSignals[i]);
                 if (alg == null)
                 {
                     notlinkSignals.Add(desSignals[i]);
@@ -1638,7 +1636,7 @@ namespace Algorithm
         {
             List<Signal> curSignals = sourceGroup.GetAllDesSignals();
 
-            List<DHAlgorithm.DHAlgorithm> delAlgList = new List<DHAlgorithm.DHAlgorithm>();
+            List<DHAlgorithm> delAlgList = new List<DHAlgorithm>();
 
             // 依次找到原始信号不在源组中的算法
             for (int i = 0; i < Algorithms.Count; i++)
@@ -1680,12 +1678,12 @@ namespace Algorithm
         {
             List<Signal> desSignals = sourceGroup.GetAllDesSignals();
 
-            List<DHAlgorithm.DHAlgorithm> delAlgList = new List<DHAlgorithm.DHAlgorithm>();
+            List<DHAlgorithm> delAlgList = new List<DHAlgorithm>();
 
             for (int i = 0; i < desSignals.Count; i++)
             {
                 // 判断是否该信号在当前组存在绑定算法
-                DHAlgorithm.DHAlgorithm alg = FindAlgBaseSourceSignal(desSignals[i]);
+                DHAlgorithm alg = FindAlgBaseSourceSignal(desSignals[i]);
                 if (alg == null)
                 {
                     continue;
@@ -1875,7 +1873,7 @@ namespace Algorithm
 
             for (int i = 0; i < notlinkSignals.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = null;
+                DHAlgorithm alg = null;
                 // A null factory, or a factory that returns null, skips that signal and adds no
                 // outputs for it.
                 if (createalg != null)
@@ -1899,7 +1897,7 @@ namespace Algorithm
         /// 自动创建算法的委托
         /// </summary>
         /// <returns>创建的算法</returns>
-        protected delegate DHAlgorithm.DHAlgorithm AutoCreateAlg();
+        protected delegate DHAlgorithm AutoCreateAlg();
 
         #endregion
         /// <summary>
@@ -1921,7 +1919,7 @@ namespace Algorithm
             // 循环每个算法切换界面图形模式
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = m_Algorithms[i];
+                DHAlgorithm alg = m_Algorithms[i];
 
                 alg.SwitchMenu(menuName);
             }
@@ -1938,7 +1936,7 @@ namespace Algorithm
             // 循环每个算法切换界面图形模式
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
-                DHAlgorithm.DHAlgorithm alg = m_Algorithms[i];
+                DHAlgorithm alg = m_Algorithms[i];
 
                 alg.SwitchModule(moduelType);
             }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using ACPTool;
 using System.Windows.Controls;
 
 namespace Algorithm

@@ -7,7 +7,7 @@ namespace Algorithm
     /// Signal lookup by run serial number; results are written into the caller's list passed by
     /// ref.
     /// </summary>
-    public interface IFindSignal
+    public partial interface IFindSignal
     {
         /// <summary>
         /// 查找某一信号

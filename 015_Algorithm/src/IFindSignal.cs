@@ -4,7 +4,7 @@ namespace Algorithm
     /// Looks a signal up within a specific run, unlike ILookupSignal, whose lookups are not scoped
     /// by run.
     /// </summary>
-    public interface IFindSignal
+    public partial interface IFindSignal
     {
         /// <summary>
         /// 根据某个设备，信号ID，信号序列号查找某个信号

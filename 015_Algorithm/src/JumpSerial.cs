@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 
 using ObdeVio;
-using ObdeVio.legacy;
 
 namespace Algorithm
 {
@@ -35,7 +34,7 @@ namespace Algorithm
             }
             catch (Exception e)
             {
-                Utility.WriteLog("JumpData IsExistData " + e.Message + e.StackTrace, Utility.LogLevel.ERROR); 
+                Utility.WriteLog("JumpData IsExistData " + e.Message + e.StackTrace, Utility.LogLevel.Error); 
 
                 return false;
             }
@@ -74,7 +73,7 @@ namespace Algorithm
                 }
                 catch (Exception e)
                 {
-                    Utility.WriteLog("GetMaxJumpValue " + e.Message + e.StackTrace, Utility.LogLevel.ERROR); 
+                    Utility.WriteLog("GetMaxJumpValue " + e.Message + e.StackTrace, Utility.LogLevel.Error); 
 
                     return 0.0f;
                 }
@@ -118,7 +117,7 @@ namespace Algorithm
                 }
                 catch(Exception e)
                 {
-                    Utility.WriteLog("AddJumpData " + e.Message + e.StackTrace, Utility.LogLevel.ERROR);
+                    Utility.WriteLog("AddJumpData " + e.Message + e.StackTrace, Utility.LogLevel.Error);
                 }
             }
         }
@@ -279,7 +278,7 @@ namespace Algorithm
                 }
                 catch (Exception e)
                 {
-                    Utility.WriteLog("GetJumpData " + e.Message + e.StackTrace, Utility.LogLevel.ERROR);
+                    Utility.WriteLog("GetJumpData " + e.Message + e.StackTrace, Utility.LogLevel.Error);
                     lstData = new JUMPDATA[0];
                     return 0; 
                 }

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 
-using ELDEVIAAlgorithm;
-using ELDEVIAAlgorithm.Interface;
 
 namespace Algorithm
 {

@@ -1,5 +1,4 @@
 using System;
-using Algorithm.Param;
 
 namespace Algorithm
 {

@@ -1,4 +1,3 @@
-using OneBoardAnalysis;
 namespace Algorithm
 {
     /// <summary>

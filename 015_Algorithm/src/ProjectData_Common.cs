@@ -1,12 +1,8 @@
 namespace Algorithm
 {
-	using DHAlgorithm;
-	using DHAlgorithm.CalData;
-	using DHAlgorithm.CalData.Zoji;
 	using System;
 	using System.Collections.Generic;
 	using System.Windows;
-	using LinearFunction;
 	using System.Drawing.Imaging;
 	using System.Linq;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace Algorithm
 {

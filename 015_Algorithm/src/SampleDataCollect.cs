@@ -175,7 +175,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("IsExistInvalidDataRange " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("IsExistInvalidDataRange " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
                 return false;
             }
@@ -322,7 +322,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("SetStartSample " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("SetStartSample " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
         }
@@ -535,7 +535,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("CopyAllInvalidRange " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("CopyAllInvalidRange " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
 
@@ -678,7 +678,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("GetSuperAddInfoNoExistSampleData " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("GetSuperAddInfoNoExistSampleData " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
 
@@ -708,7 +708,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("ResetAllDelCount " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("ResetAllDelCount " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
         }
@@ -898,7 +898,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("GetExistDataMaxMin " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("GetExistDataMaxMin " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
             dbEndTime = m_nTotalDataCount / fltSaveSampleFreq;
@@ -1846,7 +1846,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("SaveInvalidRange " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("SaveInvalidRange " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
         }
@@ -1866,7 +1866,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("GetSampleDataRangeCount " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("GetSampleDataRangeCount " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                     return 0;
                 }
             }
@@ -1899,7 +1899,7 @@ namespace Algorithm
                     }
                     catch (Exception ex)
                     {
-                        ObdeVio.Utility.WriteLog("GetInvalidRangeUseIgnore " + ex.Message + ex.StackTrace);
+                        ObdeVio.Utility.WriteLog("GetInvalidRangeUseIgnore " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                     }
                 }
             }
@@ -2459,7 +2459,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("EditInvalidRange " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("EditInvalidRange " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
         }
@@ -2530,7 +2530,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog("AddInvalidRange " + ex.Message + ex.StackTrace);
+                    ObdeVio.Utility.WriteLog("AddInvalidRange " + ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
         }

@@ -1,4 +1,3 @@
-using Msxdhg.Framework;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

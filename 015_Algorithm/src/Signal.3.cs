@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Msxdhg;
 
 namespace Algorithm
 {
@@ -445,7 +444,7 @@ namespace Algorithm
 
             // The measure type is set first, before the clock, sampling, trigger and block-size
             // settings are copied from the source.
-            SetMeasureType(sourceSignal.m_SignalAttri.m_Meastype, sourceSignal.m_SignalAttri.m_MeasModel);
+            SetMeasureType(sourceSignal.m_SignalAttri.m_MeasureType, sourceSignal.m_SignalAttri.m_MeterageType);
             m_SignalAttri.m_nChannelGroupID = (ushort)sourceSignal.GetChannelGroupID();
             m_SignalAttri.m_MachineID = (ushort)sourceSignal.GetMachineID();
             m_SignalAttri.m_MacChnID = (ushort)sourceSignal.GetMacChnID();
@@ -456,24 +455,23 @@ namespace Algorithm
             m_SignalAttri.m_LinkGroupDBID = ((SignalAttri)sourceSignal.GetAttri()).m_LinkGroupDBID;
             m_SignalAttri.m_IsAssicate = ((SignalAttri)sourceSignal.GetAttri()).m_IsAssicate;
 
-            SetClockMode(sourceSignal.GetClockMode(), true);
-            // Only the statistic frequency at index 0 of the source is copied.
-            SetSampleFreq(sourceSignal.GetStatDataFreq(0), 1);
+            SetClockMode(sourceSignal.GetSampleClockMode(), true);
+            SetSampleFreq(sourceSignal.GetSampleFreq(), 1);
             SetSampleMode(sourceSignal.GetSampleMode(), true);
 
             SetTrigMode(sourceSignal.GetTrigMode(), true);
-            SetSampleBlockSize(sourceSignal.GetSampleBlockSize(true), true);
-            // Only sample parameter 0 of the source is carried over as the sample time.
-            SetSampleTime(sourceSignal.GetSampleParam(0));
-            SetAnalysisBlockSize(sourceSignal.GetAnalysisBlockSize(true));
+            SetSampleBlockSize(sourceSignal.GetSampleBlockSize(), true);
+            // Only the start time of instant 0 of the source is carried over as the sample time.
+            SetSampleTime(sourceSignal.GetStartSampleTime(0));
+            SetAnalysisBlockSize(sourceSignal.GetAnalysisBlockSize());
             SetTotalDataCount(sourceSignal.GetTotalDataCount());
-            SetDelayPoints(sourceSignal.GetTrigDelayCount(), sourceSignal.GetTrigDelayTime(), true);
+            SetDelayPoints(sourceSignal.GetTrigDelayCount(), sourceSignal.IsPostiveDelay(), true);
             SetModalParam(sourceSignal.m_SignalAttri.m_ModalParam);
 
             //更新信号范围
             if (IsAutoGetScale())
             {
-                UpdateMaxMinCoordValue(sourceSignal.GetStatDataMaxValue(), sourceSignal.GetStatDataMinValue());
+                UpdateMaxMinCoordValue(sourceSignal.GetMaxCoordValue(), sourceSignal.GetMinCoordValue());
             }
 
             return true;
@@ -506,9 +504,9 @@ namespace Algorithm
         /// </summary>
         public void FireDelSignalEvent()
         {
-            if (ah != null)
+            if (EventDelSignal != null)
             {
-                ah(this, new SignalEventArgs(this));//发出消息
+                EventDelSignal(this, new SignalEventArgs(this));//发出消息
             }
         }
         #endregion
@@ -564,9 +562,9 @@ namespace Algorithm
 
                 m_SignalAttri.m_SerialNumber = serialNum;
 
-                if (at != null)
+                if (EventSignalSerialChanged != null)
                 {
-                    at(this, new SignalInfoChangeEventArgs(this,serial1112));
+                    EventSignalSerialChanged(this, new SignalInfoChangeEventArgs(this,serial1112));
                 }
             }
         }
@@ -602,7 +600,7 @@ namespace Algorithm
         //信号名称
         public string GetName()
         {
-            return m_SignalAttri.GetNodeName();
+            return m_SignalAttri.GetSignalName();
         }
         /// <summary>
         /// Both arguments are ignored; this returns the same node name as GetName().

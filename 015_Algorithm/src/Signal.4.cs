@@ -29,12 +29,12 @@ namespace Algorithm
             // The stored name is replaced even when it is equal to the old one. The notification
             // with the old name is raised only on a real change.
             oldName = GetName();
-            m_SignalAttri.SetName(newName);
+            m_SignalAttri.SetSignalName(newName);
             if (oldName != newName)
             {
-                if (au != null)
+                if (EventSignalNameChanged != null)
                 {
-                    au(this, new SignalInfoChangeEventArgs(this, oldName));
+                    EventSignalNameChanged(this, new SignalInfoChangeEventArgs(this, oldName));
                 }
             }
 
@@ -67,9 +67,9 @@ namespace Algorithm
             m_SignalAttri.m_StateValid = (byte)isValid;
             if (value != isValid)
             {
-                if (af != null)
+                if (EventValidChanged != null)
                 {
-                    af(this, new SignalEventArgs(this));
+                    EventValidChanged(this, new SignalEventArgs(this));
                 }
             }
         }
@@ -97,9 +97,9 @@ namespace Algorithm
             // The storage flag raises its notification only on an actual change.
             if (isStoreData != value)
             {
-                if (ag != null)
+                if (EventStatusChanged != null)
                 {
-                    ag(this, new SignalEventArgs(this));
+                    EventStatusChanged(this, new SignalEventArgs(this));
                 }
             }
         }
@@ -128,9 +128,9 @@ namespace Algorithm
             this.m_SignalAttri.m_Status = (byte)signalStatus;
             if (state != signalStatus)
             {
-                if (this.ag != null)
+                if (this.EventStatusChanged != null)
                 {
-                    this.ag(this, new SignalEventArgs(this));
+                    this.EventStatusChanged(this, new SignalEventArgs(this));
                 }
             }
         }
@@ -148,9 +148,9 @@ namespace Algorithm
             // The in-use flag raises its notification only when it actually changes.
             if (isUse != valueStat)
             {
-                if (ag != null)
+                if (EventStatusChanged != null)
                 {
-                    ag(this, new SignalEventArgs(this));
+                    EventStatusChanged(this, new SignalEventArgs(this));
                 }
             }
         }
@@ -329,7 +329,7 @@ namespace Algorithm
             // The header gets the value read back from the attributes rather than the raw
             // argument, so the two stay equal.
             m_Header.m_SampleFrequency = sampleFreqNew;
-            UpdateSampleParam();
+            InitSignalDelta();
             // The frequency-change notification fires only when the read-back frequency differs
             // from the old one. A ratio change that leaves the frequency unchanged raises nothing
             // here.
@@ -400,7 +400,7 @@ namespace Algorithm
             m_SignalAttri.m_ClockMode = (byte)clockMode;
             // Unlike the sample and trigger modes, the clock mode is not copied to the header. The
             // sample parameters are recomputed instead.
-            UpdateSampleParam();
+            InitSignalDelta();
             if (isFireEvent)
             {
                 FireSampleParamChange();
@@ -601,7 +601,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsModalRef()
         {
-            return m_SignalAttri.m_ModalParam.IsRef();
+            return m_SignalAttri.m_ModalParam.IsRef;
         }
 
         /// <summary>

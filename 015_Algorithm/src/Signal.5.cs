@@ -40,9 +40,9 @@ namespace Algorithm
         {
             // The handler is null when no one is subscribed, so the event is raised only when
             // there is a subscriber.
-            if(aq != null)
+            if(ModalParamChanged != null)
             {
-                aq(this, new SignalEventArgs(this));
+                ModalParamChanged(this, new SignalEventArgs(this));
             }
         }
 
@@ -55,54 +55,54 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void FireFreqChanged()
         {
-            if (this.ak != null)
+            if (this.EventSampleFreqChanged != null)
             {
-                this.ak(this, new SignalEventArgs(this));
+                this.EventSampleFreqChanged(this, new SignalEventArgs(this));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FireSampleParamChange()
         {
-            if (this.ao != null)
+            if (this.EventSampleParamChanged != null)
             {
-                this.ao(this, new SignalEventArgs(this));
+                this.EventSampleParamChanged(this, new SignalEventArgs(this));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void FirSampleTimeChanged()
         {
-            if (this.ap != null)
+            if (this.EventSampleTimeChanged != null)
             {
-                this.ap(this, new SignalEventArgs(this));
+                this.EventSampleTimeChanged(this, new SignalEventArgs(this));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void FireBaseInfoChanged()
         {
-            if (this.al != null)
+            if (this.EventBaseChanged != null)
             {
-                this.al(this, new SignalEventArgs(this));
+                this.EventBaseChanged(this, new SignalEventArgs(this));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void FireUnitChanged(string oldUnit)
         {
-            if (this.am != null)
+            if (this.EventUnitChanged != null)
             {
-                this.am(this, new SignalInfoChangeEventArgs(this, oldUnit));
+                this.EventUnitChanged(this, new SignalInfoChangeEventArgs(this, oldUnit));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void FireMeasureTypeInfoChanged()
         {
-            if (this.ar != null)
+            if (this.EventMeasureTypeChanged != null)
             {
-                this.ar(this, new SignalEventArgs(this));
+                this.EventMeasureTypeChanged(this, new SignalEventArgs(this));
             }
         }
 
@@ -296,7 +296,7 @@ namespace Algorithm
                 return true;
             }
 
-            return m_Query.IsDAQDataOnline(this.m_SignalAttri.m_MachineID);
+            return m_Query.IsRebackDataOnLine(this.m_SignalAttri.m_MachineID);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -380,10 +380,11 @@ namespace Algorithm
                 result = 0;
             }
 
-            DataType dataType = this.m_DataBuffer.GetDataType();              
+            // Statistic buffers show 20 seconds, time-serial buffers 10 seconds in continuous mode.
+            int dataType = this.m_DataBuffer.GetDataType();              
             switch (dataType)
             {
-                case DataType.sINT16:
+                case DataBuffer.STAT_DATA:
                     {
                         if(this.IsContinueSampleMode())
                         {
@@ -397,7 +398,7 @@ namespace Algorithm
                         }
                     }
                     break;
-                case DataType.rINT16:
+                case DataBuffer.TIME_SERIAL_DATA:
                     {
                         if (this.IsContinueSampleMode())
                         {
@@ -411,7 +412,7 @@ namespace Algorithm
                                     // Without a query the screen size stays at the 1024 default.
                                     break;
                                 }
-                                if (m_Query.IsDAQDataOnline(this.m_SignalAttri.m_MachineID))
+                                if (m_Query.IsRebackDataOnLine(this.m_SignalAttri.m_MachineID))
                                 {
                                     int count = (int)(10 * GetSampleFreq());
                                     if (count > result)
@@ -653,7 +654,7 @@ namespace Algorithm
                 {
                     if (this.m_AssciateSignal.m_DataOperator != null)
                     {
-                        pointCount = this.m_AssciateSignal.m_DataOperator.GetValidSize();
+                        pointCount = this.m_AssciateSignal.m_DataOperator.GetTotalBlockCount();
                         if (blockIndex >= pointCount)
                         {
                             blockIndex = (int)(pointCount - 1);
@@ -665,7 +666,7 @@ namespace Algorithm
             {
                 if (this.m_DataOperator != null)
                 {
-                    pointCount = this.m_DataOperator.GetValidSize();
+                    pointCount = this.m_DataOperator.GetTotalBlockCount();
                     if (blockIndex >= pointCount)
                     {
                         blockIndex = (int)(pointCount - 1);
@@ -691,9 +692,9 @@ namespace Algorithm
             }
             else
             {
-                // Each instant holds GetSampleRate points, so the point count divided by that rate
+                // Each instant holds GetSampleRate points, so the total data count divided by that rate
                 // gives the number of instants. Continuous modes always report one instant.
-                return (int)(this.GetPointCount() / this.GetSampleRate());
+                return (int)(this.GetTotalDataCount() / this.GetSampleRate());
             }                        
         }
     }

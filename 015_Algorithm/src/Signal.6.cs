@@ -9,6 +9,7 @@ namespace Algorithm
     {
         public Signal()
         {
+            InitSignalAttri();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -54,18 +55,18 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FireBlockSizeChanged()
         {
-            if (this.an != null)
+            if (this.EventAnalysisBlockSizeChanged != null)
             {
-                this.an(this, new SignalEventArgs(this));
+                this.EventAnalysisBlockSizeChanged(this, new SignalEventArgs(this));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SelectAreaPointChanged()
         {
-            if (this.aw != null)
+            if (this.EventDataSelectAreaPointChanged != null)
             {
-                this.aw(this, new SignalEventArgs(this));
+                this.EventDataSelectAreaPointChanged(this, new SignalEventArgs(this));
             }
         }
 
@@ -153,9 +154,9 @@ namespace Algorithm
             // No ordering between max and min is enforced.
             this.m_SignalAttri.m_MaxScaleValue = max;
             this.m_SignalAttri.m_MinScaleValue = min;
-            if (this.aj != null)
+            if (this.CoordinateChanged != null)
             {
-                this.aj(this, new SignalEventArgs(this));
+                this.CoordinateChanged(this, new SignalEventArgs(this));
             }
         }
 
@@ -232,8 +233,8 @@ namespace Algorithm
             // is the sample block size divided by the sample ratio: block 4096 with ratio 4 gives
             // 1024.
             bool hasDelay = this.IsContinueSampleMode();
-            int sampleFreq = this.GetSampleFreq();
-            int sampleRatio = CalSampleRatio(sampleFreq, hasDelay);
+            float sampleFreq = this.GetSampleFreq();
+            int sampleRatio = PickupJumpData.CalJumpCount(sampleFreq, hasDelay);
 
             // Buffers are reset first, so even a signal with no pick-jump data still gets its
             // memory and data buffers cleared.
@@ -249,7 +250,8 @@ namespace Algorithm
                 analysisBlockSize = sampleBlockSize / sampleRatio;
             }
 
-            this.m_PickJumpData.Reset(sampleRatio, hasDelay, analysisBlockSize);
+            this.m_PickJumpData.SetJumpCount(sampleRatio, hasDelay, analysisBlockSize);
+            this.m_PickJumpData.ResetJumpDataBuffer();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearAssicate()
@@ -557,7 +559,7 @@ namespace Algorithm
         public virtual DateTime GetValueTime(long time, double value, int nAbType, out int uSecond,long pos = 0)
         {
             // Realtime queries go to the associated signal when one is set; otherwise the time is
-            // computed as an offset in seconds from the begin time.
+            // computed as an offset in seconds from the begin time (time, in DateTime binary form).
             if (this.IsRealTime())
             {
                 if (this.m_AssciateSignal != null)
@@ -569,7 +571,7 @@ namespace Algorithm
                 // seconds.
                 double tmp = (value - (long)value) * 1000;
                 uSecond = (int)((tmp - (long)tmp) * 1000);
-                return this.GetBeginTime().AddSeconds(value);
+                return DateTime.FromBinary(time).AddSeconds(value);
             }
             else
             {
@@ -580,9 +582,9 @@ namespace Algorithm
                 uSecond = (int)((tmp - (long)tmp) * 1000);
                 if (this.m_SampleDataCollect != null)
                 {
-                    return this.m_SampleDataCollect.CalValueTime(time, value);
+                    return this.m_SampleDataCollect.GetValueTime(time, value);
                 }
-                return this.GetBeginTime().AddSeconds(value);
+                return DateTime.FromBinary(time).AddSeconds(value);
             }
         }
     }

@@ -81,14 +81,14 @@ namespace Algorithm
             try
             {
                 DataChangedEventArgs signalArgs = new DataChangedEventArgs(this);
-                if (ae != null)
+                if (EventDataChanged != null)
                 {
-                    ae(this, signalArgs);
+                    EventDataChanged(this, signalArgs);
                 }
             }
             catch (Exception ex)
             {
-                WriteLogger("Algorithm.Signal.FireDataChangedEvent\t" + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Warning);
+                ObdeVio.Utility.WriteLog("Algorithm.Signal.FireDataChangedEvent\t" + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Warn);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsExistFireDataChangedEvent()
         {
-            if (ae != null)
+            if (EventDataChanged != null)
             {
                 return true;
             }
@@ -134,7 +134,7 @@ namespace Algorithm
             // affect this signal. A null header stays null.
             signal.m_SignalAttri = (SignalAttri)m_SignalAttri.Clone();
             signal.m_strMessageName = m_strMessageName;
-            signal.SetDescribe(GetDescribe());
+            signal.SetSignalDetail(GetSignalDetail());
             signal.m_Header = m_Header == null ? null : (SignalHeader)m_Header.Clone();
             return signal;
         }
@@ -194,9 +194,9 @@ namespace Algorithm
                 return;
             }
             m_DataBuffer.SetBlockDataType(nDataType);
-            if (av != null)
+            if (EventDataTypeChanged != null)
             {
-                av(this, new SignalEventArgs(this));
+                EventDataTypeChanged(this, new SignalEventArgs(this));
             }
         }
 
@@ -259,7 +259,7 @@ namespace Algorithm
                 nCacheCount = 1024;
                 if (m_Query != null)
                 {
-                    nCacheCount = m_Query.GetFrameBufferCount();
+                    nCacheCount = m_Query.GetSerialBufferCount();
                 }
                 m_DataBuffer.SetFrameBufferSize(nCacheCount);
             }
@@ -473,7 +473,7 @@ namespace Algorithm
             long readSize;
             float[] val;
             int i;
-            jumpDataCount = FastHelper.CalJumpSerialSize(GetSampleFreq(), IsContinueSampleMode());
+            jumpDataCount = PickupJumpData.CalJumpCount(GetSampleFreq(), IsContinueSampleMode());
             readIndex = CalStartJumpIndex(nInstantIndex, jumpDataCount, start);
             readSize = CalReadJumpCount(nInstantIndex, jumpDataCount, start, count);
 
@@ -609,11 +609,11 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Close()
         {
-            if (ai != null)
+            if (EventSignalClosed != null)
             {
                 // Listeners are told to stop reading and release resources. The method itself
                 // always returns true.
-                ai(this, new SignalEventArgs(this));
+                EventSignalClosed(this, new SignalEventArgs(this));
             }
             return true;
         }

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-using Utility;
-using DHAlgorithm;
-using DHCommon;
-using Channel = DHAlgorithm.Channel;
-using DHAlgorithm.Reference;
 namespace Algorithm
 {
     /// <summary>
@@ -22,8 +17,8 @@ namespace Algorithm
         /// <returns></returns>
         public static int SortSignal(Signal first, Signal second)
         {
-            // Orders by signal type, then channel group, machine, channel, associate chan ID and
-            // associate channel ID. The first field that differs decides, and 0 is returned only
+            // Orders by signal type, then channel group, machine, channel, channel on the machine and
+            // cell on the machine. The first field that differs decides, and 0 is returned only
             // when all six are equal.
             if (first.GetSignalType() > second.GetSignalType())
             {
@@ -53,15 +48,15 @@ namespace Algorithm
 
                         if (first.GetChannelID() == second.GetChannelID())
                         {
-                            if (first.GetAssociateChanID() > second.GetAssociateChanID())
+                            if (first.GetMacChnID() > second.GetMacChnID())
                                 return 1;
 
-                            if (first.GetAssociateChanID() == second.GetAssociateChanID())
+                            if (first.GetMacChnID() == second.GetMacChnID())
                             {
-                                if (first.GetAssociateChannelID() > second.GetAssociateChannelID())
+                                if (first.GetMacCellID() > second.GetMacCellID())
                                     return 1;
 
-                                if (first.GetAssociateChannelID() == second.GetAssociateChannelID())
+                                if (first.GetMacCellID() == second.GetMacCellID())
                                     return 0;
                             }
                         }
@@ -199,12 +194,12 @@ namespace Algorithm
             signal.SetColor(color);
             signal.SetUnit(unit);
             signal.SetSampleFreq(freq,1);
-            signal.SetMaxMinCoord(maxCoord,minCoord);
+            signal.SetMaxMinCoordValue(maxCoord,minCoord);
             signal.SetSignalType(signalType);
             signal.SetDataBuffer(new DataBuffer(dataType));
-            signal.SetSignalName(signalName);
+            signal.ChangeSignalName(signalName);
             signal.SetAnalysisBlockSize(analysisBlockSize);
-            ((SignalAttri) signal.GetSignalAttri()).m_IsRealTime = true;
+            ((SignalAttri) signal.GetAttri()).m_IsRealTime = true;
             signal.InitSignal();
 
             var eventcollect = new EventCollect();
@@ -221,10 +216,10 @@ namespace Algorithm
             // the full length.
             if (length > -1)
             {
-                dataCollect.Init(freq, length);
+                dataCollect.SetTotalDataCount(freq, length);
                 if (dataType == 1)
                 {
-                    signal.SetMaxBufferSize(blockSize, signalType == 26 ? 1 : 0);
+                    signal.SetBlockBufferSize(blockSize, signalType == 26 ? 1 : 0);
                 }
                 else if (dataType == 0)
                 {
@@ -554,14 +549,14 @@ namespace Algorithm
             // When the source analysis has a comparison base for this type, the signal is found by
             // serial there and then mapped to the corresponding signal of the destination
             // analysis.
-            var bHasCompBaseSignalType = sourceTimeAnalysis.HasCompBaseSignalType(signalType);
+            var bHasCompBaseSignalType = sourceTimeAnalysis.IsTimeAnalysisSignal(signalType);
             if (!bHasCompBaseSignalType)
             {
                 sourceSignal = (Signal)iFind.FindSignal(signalType, serialNumber);
             }
             else
             {
-                sourceSignal = (Signal)sourceTimeAnalysis.FindTimeAnalysisSignalBySerialNumber(signalType, serialNumber);
+                sourceSignal = sourceTimeAnalysis.FindSourceSignal(signalType, serialNumber);
                 sourceSignal = desTimeAnalysis.FindSignalBaseSourceSignal(sourceSignal);
             }
 
@@ -581,14 +576,14 @@ namespace Algorithm
             }
 
             // The wait tip is shown before the setting lookup and the limit check.
-            m_Query.ShowWaitTip("");
+            m_Query.ShowTip("");
 
             // Default cap used when the "StatMaxReadCount" setting is missing or not an integer.
             // In that case g_MaxReadCount stays 0, so the setting is read again on the next call.
             int maxCount = 1048576;
             if (g_MaxReadCount == 0)
             {
-                string stMaxCount = (string)m_Query.GetValueString("StatMaxReadCount");
+                string stMaxCount = (string)m_Query.GetDataValue("StatMaxReadCount");
                 if (!string.IsNullOrEmpty(stMaxCount))
                 {
                     int value;

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Drawing;
 using ObdeVio;
 using Algorithm;
-using GCD = ObdeVio.GlobalStruct.ChannelData;
 
 namespace Algorithm
 {

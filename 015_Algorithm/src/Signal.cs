@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Threading;
 
-using Msxdhg;    //GPS串行数据
 
 
 namespace Algorithm

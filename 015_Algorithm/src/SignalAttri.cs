@@ -332,6 +332,10 @@ namespace Algorithm
         /// 采集设备通道组和通道信息
         /// </summary>
         public int m_nChannelGroupID;
+        /// <summary>
+        /// 关联的通道组数据库ID，由InitSignal从源信号复制
+        /// </summary>
+        public int m_LinkGroupDBID;
 
         /// <summary>
         /// 采集设备ID，根据xml进行重建用
@@ -1365,7 +1369,7 @@ namespace Algorithm
             List<NoteMark> lstDel = new List<NoteMark>();
             foreach (NoteMark note in m_lstNote)
             {
-                if (note.m_NoteType != NOTE_TYPE.NOTE_DOT)
+                if (note.m_NoteType != NOTE_TYPE.NOTE_POS)
                 {
                     continue;
                 }

@@ -7,6 +7,37 @@ namespace Algorithm
     /// </summary>
     public class SignalInfo
     {
+        public SignalInfo()
+        {
+        }
+
+        /// <summary>
+        /// 从信号读取信息；信号为null时各项保持未设置
+        /// </summary>
+        public SignalInfo(Signal signal)
+        {
+            if (signal == null)
+                return;
+            m_SignalType = signal.GetSignalType();
+            m_SerialNumber = signal.GetSerialNumber();
+            m_Name = signal.GetName();
+            m_Detail = signal.GetSignalDetail();
+            m_Unit = signal.GetUnit();
+            m_SampleFreq = signal.GetSampleFreq();
+            m_Valid = signal.IsSignalValid();
+            m_IsSignalOn = signal.IsSignalStatusON();
+            m_IsOnLine = signal.IsRealTime();
+            m_MachineIP = signal.GetMachineIP();
+            m_ChannelGroupID = signal.GetChannelGroupID();
+            m_ChannelId = signal.GetChannelID();
+            m_InstrumentType = signal.GetInstrumentType();
+            m_MachineID = signal.GetMachineID();
+            m_MacChnID = signal.GetMacChnID();
+            m_CellID = signal.GetMacCellID();
+            m_MeasureType = signal.GetMeasureType();
+            m_MeterageType = signal.GetMeterageType();
+        }
+
         /// <summary>
         /// -1 marks a type that has not been set, and it sorts before any assigned non-negative
         /// type in Sort.

@@ -6,13 +6,20 @@ namespace Algorithm
     public class SignalInfoChangeEventArgs : SignalEventArgs
     {
         /// <summary>
-        /// Left null by the constructor; callers set it after creation.
+        /// The previous value (old name, serial number or unit); left null by the one-argument
+        /// constructor.
         /// </summary>
         public string strData;
 
         public SignalInfoChangeEventArgs(Signal signal)
             : base(signal)
         {
+        }
+
+        public SignalInfoChangeEventArgs(Signal signal, string data)
+            : base(signal)
+        {
+            strData = data;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using LibCLTClient.FileManager;
 
 namespace Algorithm
 {

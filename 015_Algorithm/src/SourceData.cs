@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
-using ObdeVio.MultiFile;
-using ObdeVio.Utility;
-using Msxdhg;
-using PlotUtil.UnManagedCode.StructData;
-using Wells.MultiFrequency.Enumration;
-using Wells.MultiFrequency.StructDefine;
+using ObdeVio;
+using static ObdeVio.Utility;
 
 namespace Algorithm
 {
@@ -37,6 +33,15 @@ namespace Algorithm
     }
     public partial class SourceDataOperator
     {
+        /// <summary>
+        /// 静态读写方法共用的源数据文件、多频信息、采集数据和位置表；未设置时方法返回false或0
+        /// </summary>
+        static IFile m_sourceSaveTo;
+        static MultiFreqBase m_multiFrequencyBase;
+        static CDataCollect m_dataCollect;
+        static List<DATAPOS> m_dataPostionList = new List<DATAPOS>();
+        static List<BLOCK_POS> m_blockSamplePos = new List<BLOCK_POS>();
+
         #region "读/存储原始数据"
         public static bool WriteToFile( long seekPos, byte[] data, int dataOffset, int saveByteSize)
         {
@@ -105,14 +110,14 @@ namespace Algorithm
         {
             // The same size is used for allocation and copy, so the buffer and the returned array
             // always match.
-            IntPtr ptr = Marshal.AllocHGlobal(PulbicStaticFuncion.GetSizeOfStruct<T>());
+            IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(T)));
             try
             {
                 // fDeleteOld is false because the fresh buffer holds no earlier structure whose
                 // references would need releasing.
                 Marshal.StructureToPtr(strct, ptr, false);
 
-                byte[] bytes = IntPtr2byte(ptr, PulbicStaticFuncion.GetSizeOfStruct<T>());
+                byte[] bytes = IntPtr2byte(ptr, Marshal.SizeOf(typeof(T)));
                 return bytes;
             }
             finally

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Plot;
-using ChannelQueue;
-using Base;
-using GalvaRex;
 
 
 namespace Algorithm
@@ -62,7 +58,7 @@ namespace Algorithm
 
             int byteSize = readCount * sizeof(double);
             byte[] buf = new byte[byteSize];
-            int ret = m_FileProxy.GetData(lPos, buf, 0, byteSize);
+            int ret = m_FileProxy.ReadData(lPos, buf, 0, byteSize);
             // The proxy may return fewer bytes than asked for, so the count is recomputed and any
             // trailing partial double is dropped.
             readCount = ret / sizeof(double);
@@ -136,7 +132,7 @@ namespace Algorithm
                     {
                         srtPos = nPosInFile + shareIndex * m_DataByteSize + perShareByteCount * sampleByteSize;
                         srtPointer = fill0Count + perShareByteCount * m_DataByteSize;
-                        m_FileProxy.SetData(srtPos, buffer, srtPointer, m_DataByteSize);
+                        m_FileProxy.WriteData(srtPos, buffer, srtPointer, m_DataByteSize);
                         perShareByteCount++;
                     }
                 }
@@ -165,7 +161,7 @@ namespace Algorithm
             lock (m_lock)
             {
                 dataOffset = GetInstantDataOffset(instantBlockIndex, 0);
-                m_FileProxy.SetData(dataOffset + m_FileHeadSize + bytepos, buffer, byteOffset, bytecount);
+                m_FileProxy.WriteData(dataOffset + m_FileHeadSize + bytepos, buffer, byteOffset, bytecount);
                 // The returned position is rounded by m_MultiFreqRead to the next boundary, not
                 // simply bytepos + bytecount. The instant block offset is taken at position 0, so
                 // bytepos is relative to the block start.
@@ -307,14 +303,14 @@ namespace Algorithm
                     // Segment start relative to pos, converted to bytes, so each segment reads
                     // from its own slice of the caller's buffer.
                     fill0Count = (int)CountToByte(nTotalDataPos - pos) + byteOffset;
-                    m_FileProxy.SetData(nPosInFile, buffer, fill0Count, (int)CountToByte(singleChlDataCount));
+                    m_FileProxy.WriteData(nPosInFile, buffer, fill0Count, (int)CountToByte(singleChlDataCount));
                 }
                 dataPos = null;
             }
             else
             {
                 dataOffset = GetInstantDataOffset(instantBlockIndex, pos);
-                m_FileProxy.SetData(dataOffset + m_FileHeadSize, buffer, byteOffset, (int)CountToByte(perChnCount));
+                m_FileProxy.WriteData(dataOffset + m_FileHeadSize, buffer, byteOffset, (int)CountToByte(perChnCount));
             }
 
             // The return value differs by mode. Continuous mode returns the next position on the
@@ -371,13 +367,13 @@ namespace Algorithm
                             nPosInFile = CountToByte(nPosInFile) + m_FileHeadSize;
                         }
                         fill0Count = (int)CountToByte(nTotalDataPos - pos) + byteOffset;
-                        m_FileProxy.SetData(nPosInFile, point, fill0Count, (int)CountToByte(singleChlDataCount));
+                        m_FileProxy.WriteData(nPosInFile, point, fill0Count, (int)CountToByte(singleChlDataCount));
                     }
                 }
                 else
                 {
                     dataOffset = GetInstantDataOffset(instantBlockIndex, pos);
-                    m_FileProxy.SetData(dataOffset + m_FileHeadSize, point, byteOffset, (int)CountToByte(perChnCount));
+                    m_FileProxy.WriteData(dataOffset + m_FileHeadSize, point, byteOffset, (int)CountToByte(perChnCount));
                 }
             }
 

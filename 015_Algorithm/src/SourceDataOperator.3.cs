@@ -21,7 +21,7 @@ namespace Algorithm
                 dataSection = new List<DATAPOS>();
                 return false;
             }
-            if (m_DataCollect.IsTimeSerial)
+            if (m_DataCollect.IsContinueSample())
             {
                 // Continuous recordings derive their sections from the save map rather than from
                 // fixed block sizes.
@@ -80,7 +80,7 @@ namespace Algorithm
                 {
                     lock (m_lock)
                     {
-                        if (m_DataCollect.IsTimeSerial)
+                        if (m_DataCollect.IsContinueSample())
                         {
                             realReadCount = ReadTimeSerialData(dataIndex, Pos, readCount, out dataPos, out data);
                         }
@@ -94,7 +94,7 @@ namespace Algorithm
                 {
                     // On any failure the read reports zero samples, and the outputs keep whatever
                     // was assigned before the exception.
-                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Verbose);
+                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Debug);
                     realReadCount = 0;
                 }
                 return realReadCount;
@@ -143,7 +143,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Verbose);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Debug);
                 return 0;
             }
         }
@@ -170,7 +170,7 @@ namespace Algorithm
             {
                 lock (m_lock)
                 {
-                    if (!m_DataCollect.IsTimeSerial)
+                    if (!m_DataCollect.IsContinueSample())
                     {
                         int instantBlockSize = GetInstantBlockSize();
                         // Triggered data is clipped to one block; the offset is computed from the
@@ -195,7 +195,7 @@ namespace Algorithm
                     {
                         long totalCnt = GetTotalDataCount();
 
-                        int freqDivisor = m_MultiFreqRead.GetFreqDivisor(dataIndex);
+                        int freqDivisor = m_MultiFreqRead.GetChannelSampleRate(dataIndex);
                         // A channel sampled at a divided rate holds only total / divisor points;
                         // for example, 10000 total with divisor 4 gives 2500, so pos is checked
                         // against that figure.
@@ -219,7 +219,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Verbose);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Debug);
                 data = new byte[0];
                 return 0;
             }
@@ -287,7 +287,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Verbose);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Debug);
                 readCnt = 0;
             }
             return readCnt;
@@ -326,7 +326,7 @@ namespace Algorithm
                 // Monitor.Enter with a ref flag ensures the finally block releases the lock only
                 // if it was actually taken, even when an exception interrupts the entry.
                 Monitor.Enter(m_lock, ref isLockSuccess);
-                if (m_DataCollect.IsTimeSerial)
+                if (m_DataCollect.IsContinueSample())
                 {
                     long totalCount = GetTotalDataCount();
                     long residue = totalCount - pos;
@@ -425,7 +425,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Verbose);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Debug);
                 readSize = 0;
             }
             finally

@@ -2,7 +2,7 @@ namespace Algorithm
 {
     using System;
     using System.Collections.Generic;
-    using ObdeVio.Utility;
+    using static ObdeVio.Utility;
 
     public partial class SourceDataOperator
     {
@@ -114,7 +114,7 @@ namespace Algorithm
                     stuDataPos.nPerDataCount = 0L;
                     listDataPos[i] = stuDataPos;
                     data.Add(new byte[0]);
-                    LogTrace.Log("ReadTimeSerialData  ReadSectionSerialData error iStart " + stuDataPos.nTotalDataPos.ToString() + " iCount " + stuDataPos.nPerDataCount.ToString(), LogLevel.Fatal);
+                    WriteLog("ReadTimeSerialData  ReadSectionSerialData error iStart " + stuDataPos.nTotalDataPos.ToString() + " iCount " + stuDataPos.nPerDataCount.ToString(), LogLevel.Fatal);
                     continue;
                 }
                 totalCount += readDataCount;
@@ -351,7 +351,7 @@ namespace Algorithm
             {
                 return 0L;
             }
-            if (!this.m_FileProxy.CanWrite)
+            if (!this.m_FileProxy.IsOpen())
             {
                 return 0L;
             }
@@ -368,11 +368,11 @@ namespace Algorithm
                     long num = this.SingleBlockCountToByte(blockIndex, dataIndex);
                     // Only the first m_DataByteSize bytes of the buffer are written for this
                     // block.
-                    this.m_FileProxy.Write(num + this.m_FileHeadSize, buffer, 0, this.m_DataByteSize);
+                    this.m_FileProxy.WriteData(num + this.m_FileHeadSize, buffer, 0, this.m_DataByteSize);
                 }
                 catch (Exception exception)
                 {
-                    LogTrace.Log(exception.Message + exception.StackTrace, LogLevel.Error);
+                    WriteLog(exception.Message + exception.StackTrace, LogLevel.Error);
                     // A failed write is only logged, and it returns the same next index as a
                     // successful one.
                     return (blockIndex + 1);

@@ -1,8 +1,7 @@
-using DHAlgorithm.Msxdhg;
-using ObdeVio.Utility;
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
+using static ObdeVio.Utility;
 
 /**
 * IFile保存数据的过程
@@ -54,12 +53,12 @@ namespace Algorithm
                     // bytes.
                     Buffer.BlockCopy(buffer, 0, m_TmpData, 0, m_DataByteSize);
                     //然后保存源数据
-                    m_FileProxy.SaveData(offset + m_FileHeadSize, m_TmpData, 0,
+                    m_FileProxy.WriteData(offset + m_FileHeadSize, m_TmpData, 0,
                         m_DataByteSize);
                 }
                 catch (Exception ex)
                 {
-                    LogToConsole(ex.Message + ex.StackTrace, LogLevel.Error);
+                    WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                     // Returns the next block number, so sequential saves can pass the result
                     // straight back in.
                     return blockIndex + 1;
@@ -104,11 +103,11 @@ namespace Algorithm
                     // the lock so the shared buffer is not swapped while another save is using it.
                     ConvertComplexToByte(buffer, count, ref m_TmpData);
                     //然后保存源数据
-                    m_FileProxy.SaveData(offset + m_FileHeadSize, m_TmpData, 0, m_DataByteSize);
+                    m_FileProxy.WriteData(offset + m_FileHeadSize, m_TmpData, 0, m_DataByteSize);
                 }
                 catch (Exception ex)
                 {
-                    LogToConsole(ex.Message + ex.StackTrace, LogLevel.Error);
+                    WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                     return blockIndex + 1;
                 }
             }
@@ -173,7 +172,7 @@ namespace Algorithm
             {
                 System.Threading.Monitor.Enter(sync_object = m_lock, ref isLockTaken);
                 data = new byte[m_DataByteSize];
-                var size = m_FileProxy.LoadData(offset, data, 0, m_DataByteSize);
+                var size = m_FileProxy.ReadData(offset, data, 0, m_DataByteSize);
                 // Dividing by the block size turns the byte count into whole blocks, so a full
                 // read returns 1 and a short read near the end of the file returns 0, which
                 // callers treat as "no data".
@@ -182,7 +181,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                LogToConsole(ex.Message + ex.StackTrace, LogLevel.Error);
+                WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                 data = new byte[0];
                 return 0;
             }
@@ -247,7 +246,7 @@ namespace Algorithm
                 return 0;
             }
             data = new byte[count * oneDataBytes];
-            copyBytes(tmpData, startPos * oneDataBytes, data, 0, count * oneDataBytes);
+            Buffer.BlockCopy(tmpData, startPos * oneDataBytes, data, 0, count * oneDataBytes);
 
             return count;
         }
@@ -264,7 +263,7 @@ namespace Algorithm
             }
             var sz = dataTpm.Length / 4;
             data = new float[sz];
-            copyBytes(dataTpm, 0, data, 0, sz * 4);
+            Buffer.BlockCopy(dataTpm, 0, data, 0, sz * 4);
             return size;
         }
 
@@ -301,7 +300,7 @@ namespace Algorithm
             // oneDataMultipleFlt keep their old values; only a null or short array is replaced.
             if (data == null || data.Length < count * oneDataMultipleFlt)
                 data = new float[count * oneDataMultipleFlt];
-            copyBytes(fileData, startPos * oneDataMultipleFlt * 4, data, 0, count * oneDataMultipleFlt * 4);
+            Buffer.BlockCopy(fileData, startPos * oneDataMultipleFlt * 4, data, 0, count * oneDataMultipleFlt * 4);
 
             return count;
         }
@@ -363,7 +362,7 @@ namespace Algorithm
             if (data == null || data.Length < count)
                 data = new fcomplex[count];
             float[] dataMatrix = new float[count * 2];
-            copyBytes(fileData, startPos * 4 * 2, dataMatrix, 0, dataMatrix.Length * 4);
+            Buffer.BlockCopy(fileData, startPos * 4 * 2, dataMatrix, 0, dataMatrix.Length * 4);
             int i = 0;
             while (i < count)
             {
@@ -393,12 +392,12 @@ namespace Algorithm
                 // saveIndex and saveDataCount are counts that CountToByte turns into bytes. The
                 // write lands at an absolute position past the header and does not depend on block
                 // numbering.
-                m_FileProxy.SaveData(CountToByte(saveIndex) + m_FileHeadSize, buffer, 0,
+                m_FileProxy.WriteData(CountToByte(saveIndex) + m_FileHeadSize, buffer, 0,
                     (int)CountToByte(saveDataCount));
             }
             catch (Exception ex)
             {
-                LogToConsole(ex.Message + ex.StackTrace, LogLevel.Error);
+                WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                 // Returns the index just past the written records, so the caller can chain the
                 // next save from it.
                 return saveIndex + saveDataCount;
@@ -437,15 +436,15 @@ namespace Algorithm
                 }
                 // offset is counted in floats, so it is scaled by 4 to get the byte position in
                 // the source array.
-                copyBytes(buffer, offset * 4, m_TmpData, 0, byteNum);
+                Buffer.BlockCopy(buffer, offset * 4, m_TmpData, 0, byteNum);
                 try
                 {
-                    m_FileProxy.SaveData(CountToByte(saveIndex) + m_FileHeadSize, m_TmpData, 0,
+                    m_FileProxy.WriteData(CountToByte(saveIndex) + m_FileHeadSize, m_TmpData, 0,
                         byteNum);
                 }
                 catch (Exception ex)
                 {
-                    LogToConsole(ex.Message + ex.StackTrace, LogLevel.Error);
+                    WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                     return saveIndex + saveDataCount;
                 }
             }

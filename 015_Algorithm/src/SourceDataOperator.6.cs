@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
+using static ObdeVio.Utility;
 using System.Text;
-using ObdeVio.Utility;
 
 namespace Algorithm
 {
@@ -72,7 +72,7 @@ namespace Algorithm
                 {
                     // Any read failure is logged and reported as an empty result instead of being
                     // thrown.
-                    CDHLogger.Log(ex.Message + ex.StackTrace, LogLevel.Error);
+                    WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                     data = new byte[0];
                     return 0;
                 }
@@ -125,7 +125,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    CDHLogger.Log(ex.Message + ex.StackTrace, LogLevel.Error);
+                    WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                     return 0;
                 }
             }
@@ -166,7 +166,7 @@ namespace Algorithm
                 catch (Exception ex)
                 {
                     data = new byte[0];
-                    CDHLogger.Log(ex.Message + ex.StackTrace, LogLevel.Error);
+                    WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                     return 0;
                 }
             }

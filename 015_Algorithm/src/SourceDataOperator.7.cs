@@ -142,7 +142,7 @@ namespace Algorithm
                 offset += 4;
 
                 //存储压缩位置
-                byte[] posValue = (byte[])SwitchToBytes(pos);
+                byte[] posValue = BitConverter.GetBytes((UInt32)pos);
                 this.m_FileProxy.WriteData(offset, posValue, 0, 4);
                 offset += 4;
             }
@@ -206,7 +206,7 @@ namespace Algorithm
                 }
                 catch (Exception ex)
                 {
-                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LEV_ERROR);
+                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 }
             }
             return 0;
@@ -494,7 +494,7 @@ namespace Algorithm
             {
                 // On any failure the caller gets an empty list and false, never a partial one.
                 lstPos.Clear();
-                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LEV_ERROR);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 return false;
             }
             finally
@@ -660,7 +660,7 @@ namespace Algorithm
                 // Failures clear the list and return false. The finally block still releases the
                 // lock.
                 lstPos.Clear();
-                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LEV_ERROR);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 return false;
             }
             finally

@@ -103,7 +103,7 @@ namespace Algorithm
                     // partial list.
                     lstPos.Clear();
 
-                    Utility.WriteLog(ex.Message + ex.StackTrace);
+                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                     return false;
                 }
             }
@@ -198,7 +198,7 @@ namespace Algorithm
                 {
                     lstPos.Clear();
 
-                    Utility.WriteLog(ex.Message + ex.StackTrace);
+                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                     return false;
                 }
             }
@@ -283,7 +283,7 @@ namespace Algorithm
                 }
                 catch (System.Exception ex)
                 {
-                    Utility.WriteLog(ex.Message + ex.StackTrace);
+                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                     return 0;
                 }
             }
@@ -375,7 +375,7 @@ namespace Algorithm
                 }
                 catch (System.Exception ex)
                 {
-                    Utility.WriteLog(ex.Message + ex.StackTrace);
+                    Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                     data = new byte[0];
                     return 0;
                 }

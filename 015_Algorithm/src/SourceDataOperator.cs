@@ -133,7 +133,7 @@ namespace Algorithm
                 // Without multi-rate setup, every channel maps to index 0.
                 return 0;
             }
-			return m_MultiFreqRead.GetSignalChnIndex(channelID);
+			return m_MultiFreqRead.GetChnIndex(channelID);
 		}
 
         public void ChangeSaveMode(byte  nSaveMode)

@@ -61,7 +61,7 @@ namespace Algorithm
                     control.Resources.MergedDictionaries.Add(
                         new ResourceDictionary
                         {
-                            Source = new Uri("/DH.Theming;component/Source/DHAssets.xaml", UriKind.Relative)
+                            Source = new Uri("/LORDELIX.Theming;component/Source/DHAssets.xaml", UriKind.Relative)
                         });
 
                     // 检查是否需要设置基本参数

@@ -17,7 +17,7 @@ namespace Common
             // The style is looked up once here; if the key is absent the cast yields null and the
             // default look is used.
             ResourceDictionary dict = new ResourceDictionary();
-            dict.Source = new Uri("/DH.Theming;component/Source/DHAnimationStyle.xaml", UriKind.Relative);
+            dict.Source = new Uri("/LORDELIX.Theming;component/Source/DHAnimationStyle.xaml", UriKind.Relative);
 
             this.m_ContentControl = new ContentControl();
             // The indicator starts collapsed so its animation only runs between ShowEx and HideEx.

@@ -8,9 +8,9 @@ namespace Algorithm
         private float m_fcoef;
         private float m_fs;
         private FFT m_fft;
-        private Spectrum.WIN_TYPE m_nrefWintype;
-        private Spectrum.WIN_TYPE m_nnorefWintype;
-        private Spectrum.AVERAGE_TYPE m_nAvetype;
+        private WIN_TYPE m_nrefWintype;
+        private WIN_TYPE m_nnorefWintype;
+        private AVERAGE_TYPE m_nAvetype;
         private float[] m_prefWincoef;
         private float[] m_pnorefWincoef;
         private float[] m_pfftrefreal;
@@ -22,7 +22,7 @@ namespace Algorithm
         private fcomplex[] m_pbuffer;
         private fcomplex[] m_pbufferback;
 
-        public void SetParams(int nFFT, float fs, Spectrum.WIN_TYPE nnorefWintype, Spectrum.AVERAGE_TYPE nAvetype, Spectrum.WIN_TYPE nrefWintype, double fPara1 = 0.0f, double fPara2 = 0.99, float fltExp = -3.0f)
+        public void SetParams(int nFFT, float fs, WIN_TYPE nnorefWintype, AVERAGE_TYPE nAvetype, WIN_TYPE nrefWintype, double fPara1 = 0.0f, double fPara2 = 0.99, float fltExp = -3.0f)
         {
             m_navetimes = 0;
             m_nfft = nFFT;
@@ -173,7 +173,7 @@ namespace Algorithm
             m_fft.GetReal(m_pfftnorefreal);
             m_fft.GetImag(m_pfftnorefimag);
 
-            if (m_nAvetype != default(Spectrum.AVERAGE_TYPE))
+            if (m_nAvetype != default(AVERAGE_TYPE))
             {
                 for (int i = 0; i < m_nfft; i++)
                 {

@@ -1,5 +1,4 @@
 using System;
-using Algorithem.Utility;
 using System.Runtime.CompilerServices;
 
 namespace Algorithm

@@ -2,20 +2,6 @@ using System;
 
 namespace Algorithm
 {
-    public enum WIN_TYPE
-    {
-        WIN_TYPE_RECTANGLE = 0,
-        WIN_TYPE_HANNING,
-        WIN_TYPE_HAMMING,
-        WIN_TYPE_FLATTOP,
-        WIN_TYPE_TRIANGLE,
-        WIN_TYPE_BLACKMAN,
-        WIN_TYPE_EXPONENT,
-        WIN_TYPE_FORCE,
-        WIN_TYPE_HANN,
-        WIN_TYPE_KAISER
-    }
-
     public class Spectrum
     {
         public const int SPECTRUM_TYPE_EU = 0;

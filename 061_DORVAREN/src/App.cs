@@ -32,7 +32,7 @@ namespace DORVAREN
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             this.Startup += new StartupEventHandler(App_Startup);
             this.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(App_DispatcherUnhandledException);   
-            this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("/DH.Theming;component/Source/DHAssets.xaml", UriKind.Relative) });
+            this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("/LORDELIX.Theming;component/Source/DHAssets.xaml", UriKind.Relative) });
             this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("/DH.CustomControls;component/Themes/Office2010/Silver.xaml", UriKind.Relative) });
             m_strLastString = "";
             m_nSameCount = 1;

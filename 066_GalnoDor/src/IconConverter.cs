@@ -14,7 +14,7 @@ namespace GalnoDor
         {
             if (value == null)
                 return null;
-            return "/DH.Theming;Component/Source/Images/" + value;
+            return "/LORDELIX.Theming;Component/Source/Images/" + value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -23,7 +23,7 @@ namespace MilaRix
             // missing, the cast gives null and the content has no style.
             ResourceDictionary resDic = new ResourceDictionary()
             {
-                Source = new Uri("/DH.Theming;component/Source/DHAnimationStyle.xaml", UriKind.Relative)
+                Source = new Uri("/LORDELIX.Theming;component/Source/DHAnimationStyle.xaml", UriKind.Relative)
             };
             m_ContentControl = new ContentControl();
             m_ContentControl.Visibility = Visibility.Hidden;

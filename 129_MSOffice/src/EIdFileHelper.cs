@@ -113,7 +113,7 @@ namespace MSOffice
             {
                 if (!MSExcel.Open(fileName))
                 {
-                    WpfUtil.WinMsgBox(7268, DHMsgBoxIcon.Alert);
+                    WpfUtil.WinMsgBox(7268, DHMsgBoxIcon.Warning);
                     return false;
                 }
 
@@ -124,7 +124,7 @@ namespace MSOffice
                 // another language is rejected.
                 if (str != strCheckHead)
                 {
-                    WpfUtil.WinMsgBox(7269, DHMsgBoxIcon.Alert);
+                    WpfUtil.WinMsgBox(7269, DHMsgBoxIcon.Warning);
                     return false;
                 }
 

@@ -677,8 +677,8 @@ namespace MSOffice
                 if (tagStr == MeasureTempChanInfo.HeatResisMeasureHeatTag)//热阻测量
                 {
                     // Each type has an NI and a run variant of the measure type. Both pressure
-                    // tags share the run type RunElect.
-                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.NIHeatResis : SecondAmpMeasureType.RunHeatResis);
+                    // tags share the run type PressTest.
+                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.HeatResisMeasureHeat_Out : SecondAmpMeasureType.HeatResisMeasureHeat);
 
                     intergral = MeasureTempChanInfo.IntergralType;
                     inputMode = MeasureTempChanInfo.HeatResisDefaultInputMode;
@@ -687,7 +687,7 @@ namespace MSOffice
                 }
                 else if (tagStr == MeasureTempChanInfo.HeatTempMeasureHeatTag)//温差测量
                 {
-                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.NIHeatVolt : SecondAmpMeasureType.RunHeatVolt);
+                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.HeatTempMeasureHeat_Out : SecondAmpMeasureType.HeatTempMeasureHeat);
 
                     intergral = MeasureTempChanInfo.IntergralType;
                     inputMode = MeasureTempChanInfo.PressAndHeatTempDefaultInputMode;
@@ -696,7 +696,7 @@ namespace MSOffice
                 }
                 else if (tagStr == MeasureTempChanInfo.PressElecTag)//压力电压测量
                 {
-                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.NIElecPress : SecondAmpMeasureType.RunElect);
+                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.PressElec_Out : SecondAmpMeasureType.PressTest);
                     blowUpMacWorkType = MeasureTempChanInfo.PressElec;
 
                     inputMode = MeasureTempChanInfo.PressAndHeatTempDefaultInputMode;
@@ -706,7 +706,7 @@ namespace MSOffice
                 }
                 else if (tagStr == MeasureTempChanInfo.PressResisTag)//压力电阻测量
                 {
-                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.NIResisPress : SecondAmpMeasureType.RunElect);
+                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.PressResis_Out : SecondAmpMeasureType.PressTest);
                     blowUpMacWorkType = MeasureTempChanInfo.PressResis;
 
                     inputMode = MeasureTempChanInfo.PressAndHeatTempDefaultInputMode;
@@ -719,14 +719,14 @@ namespace MSOffice
                     // grouped with pressure sensors and matched against the pressure calibration.
                     isVltChn = true;
 
-                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.NIVlt : SecondAmpMeasureType.RunVlt);
+                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.ElecMeasure_Out : SecondAmpMeasureType.ElecMeasure);
                     inputMode = MeasureTempChanInfo.ElecMeasureDefaultInputMode;
                     isPress = true;
                     isHeatOrPress = true;
                 }
                 else if (tagStr == MeasureTempChanInfo.IEPETag)//IEPE测量
                 {
-                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.NIIEPE : SecondAmpMeasureType.RunIEPE);
+                    measureType = GetMeasureType(isNIChannel ? SecondAmpMeasureType.IEPE_Out : SecondAmpMeasureType.IEPE);
 
                     inputMode = MeasureTempChanInfo.IEPEDefaultInputMode;
                     isPress = true;

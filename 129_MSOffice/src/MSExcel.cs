@@ -315,6 +315,23 @@ namespace MSOffice
             return array;
         }
 
+        /// <summary>
+        /// 给单元格画细实线边框
+        /// </summary>
+        public static void SetBorder(int row, int column)
+        {
+            SetMergeBorder(row, column, row, column);
+        }
+
+        /// <summary>
+        /// 给(row1,column1)到(row2,column2)的区域画细实线边框(含内部线)
+        /// </summary>
+        public static void SetMergeBorder(int row1, int column1, int row2, int column2)
+        {
+            Excel.Range range = sheet.Range[sheet.Cells[row1, column1], sheet.Cells[row2, column2]];
+            range.Borders.LineStyle = XlLineStyle.xlContinuous;
+        }
+
         public static void SetHeader(int row, int column)
         {
             Excel.Range range = sheet.Range[sheet.Cells[row, 1], sheet.Cells[row, column]];
@@ -592,7 +609,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Write Sensor Info Data into File Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("Write Sensor Info Data into File Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
                 return false;
             }
             finally
@@ -636,7 +653,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Write Balance Factor Data into File Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("Write Balance Factor Data into File Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
                 return false;
             }
             finally
@@ -775,7 +792,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Save Data from DataGrid (507) Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("Save Data from DataGrid (507) Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
             }
             finally
             {
@@ -870,7 +887,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Save Data from DataGrid Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("Save Data from DataGrid Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
             }
             finally
             {
@@ -908,7 +925,7 @@ namespace MSOffice
             catch(Exception ex)
             {
                 result = new StrList();
-                Utility.WriteLog(string.Format("Get Model Data Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("Get Model Data Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
             }
             return result;
         }
@@ -941,7 +958,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Set Model Data Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("Set Model Data Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
             }
             finally
             {
@@ -1036,7 +1053,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 Dispose();
             }
             finally
@@ -1089,7 +1106,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -1151,7 +1168,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("LoadParamFromExcel Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("LoadParamFromExcel Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
                 Create(true);
                 return null;
             }
@@ -1222,7 +1239,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("SaveParamToExcel Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.ERROR);
+                Utility.WriteLog(string.Format("SaveParamToExcel Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
                 Create(true);
                 return false;
             }

@@ -204,7 +204,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Copy ActiveX Error\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.eLogLevelError);
+                Utility.WriteLog(string.Format("Copy ActiveX Error\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
             }
             finally
             {
@@ -313,8 +313,8 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Balancer Report Error\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.eLogLevelError);
-                FenbeVel.WpfUtil.WinMsgBox(4025, FenbeVel.DHMsgBoxIcon.eError);
+                Utility.WriteLog(string.Format("Balancer Report Error\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
+                FenbeVel.WpfUtil.WinMsgBox(4025, FenbeVel.DHMsgBoxIcon.Error);
             }
             finally
             {
@@ -525,7 +525,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("Save Burn Speed Error\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.eLogLevelError);
+                Utility.WriteLog(string.Format("Save Burn Speed Error\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
             }
             finally
             {
@@ -623,8 +623,8 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("SaveChannelAndAnalysisParam\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.eLogLevelError);
-                FenbeVel.WpfUtil.WinMsgBox(4025, FenbeVel.DHMsgBoxIcon.eError);
+                Utility.WriteLog(string.Format("SaveChannelAndAnalysisParam\t{0}\r\n{1}\r\n", ex.Message, ex.StackTrace), Utility.LogLevel.Error);
+                FenbeVel.WpfUtil.WinMsgBox(4025, FenbeVel.DHMsgBoxIcon.Error);
                 return false;
             }
             finally
@@ -710,7 +710,7 @@ namespace MSOffice
             }
             catch(Exception ex)
             {
-                Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.eLogLevelError);
+                Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 
@@ -733,7 +733,7 @@ namespace MSOffice
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.eLogLevelError);
+                Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.Error);
             }           
         }
 

@@ -157,23 +157,23 @@ namespace MilaRix
 
         private void MultiScreenMgrWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            MenuButton deleteAllButton = CreateMenuButton(MultiLanguage.GetText(27210), @"/DH.Theming;component/Source/Images/designDeleteAll.png");
+            MenuButton deleteAllButton = CreateMenuButton(MultiLanguage.GetText(27210), @"/LORDELIX.Theming;component/Source/Images/designDeleteAll.png");
             deleteAllButton.Tag = DelAllButtonTag;
             m_ChartBtnPanel.Children.Add(deleteAllButton);
 
-            MenuButton deleteOneButton = CreateMenuButton(MultiLanguage.GetText(27211), @"/DH.Theming;component/Source/Images/designDeleteOne.png");
+            MenuButton deleteOneButton = CreateMenuButton(MultiLanguage.GetText(27211), @"/LORDELIX.Theming;component/Source/Images/designDeleteOne.png");
             deleteOneButton.Tag = DelOneButtonTag;
             m_ChartBtnPanel.Children.Add(deleteOneButton);
 
-            MenuButton horizonButton = CreateMenuButton(MultiLanguage.GetText(27212), @"/DH.Theming;component/Source/Images/designHorizontal.png");
+            MenuButton horizonButton = CreateMenuButton(MultiLanguage.GetText(27212), @"/LORDELIX.Theming;component/Source/Images/designHorizontal.png");
             horizonButton.Tag = HorizonButtonTag;
             m_ChartBtnPanel.Children.Add(horizonButton);
 
-            MenuButton verticalButton = CreateMenuButton(MultiLanguage.GetText(27213), @"/DH.Theming;component/Source/Images/designVertical.png");
+            MenuButton verticalButton = CreateMenuButton(MultiLanguage.GetText(27213), @"/LORDELIX.Theming;component/Source/Images/designVertical.png");
             verticalButton.Tag = VerticalButtonTag;
             m_ChartBtnPanel.Children.Add(verticalButton);
 
-            MenuButton designButton = CreateMenuButton(MultiLanguage.GetText(27214), @"/DH.Theming;component/Source/Images/measure9.png");
+            MenuButton designButton = CreateMenuButton(MultiLanguage.GetText(27214), @"/LORDELIX.Theming;component/Source/Images/measure9.png");
             // The design button starts in the control's current designer state.
             designButton.IsChecked = m_BaseMultiChartControl.IsDesigner;
             designButton.Tag = DesignButtonTag;

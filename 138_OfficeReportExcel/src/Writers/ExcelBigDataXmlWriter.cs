@@ -55,12 +55,10 @@ namespace OfficeReport.Excel.Writers
         public virtual void SetPageIndex(int index,List<ExcelCellWidthParam> widthParam = null)
         {
             _pageIndex = index;
-            // Sheet parts are named by the hexadecimal index, with index 1 mapping to "sheet.xml"
-            // without a suffix. For example, 1 gives sheet.xml, 2 gives sheet2.xml, and 10 gives
-            // sheetA.xml. The package must already contain a part with that name, or GetPart
-            // throws.
-            string indexhex = _pageIndex.ToString("X");
-            indexhex = indexhex == "1" ? string.Empty : indexhex;
+            // Sheet parts are named by the decimal index, as the Open XML SDK names them. For
+            // example, 1 gives sheet1.xml and 10 gives sheet10.xml. The package must already
+            // contain a part with that name, or GetPart throws.
+            string indexhex = _pageIndex.ToString();
             Uri sheet1Uri = new Uri("/xl/worksheets/sheet" + indexhex + ".xml", UriKind.Relative);
             PackagePart sheetppart = _package.GetPart(sheet1Uri);
             Stream sheetpartStream = sheetppart.GetStream();

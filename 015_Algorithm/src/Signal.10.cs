@@ -1,0 +1,29 @@
+namespace Algorithm
+{
+    public partial class Signal : ISignalInfoQuery
+    {
+        /// <summary>
+        /// 建立信号属性和信号头(子类已建立的保留)，并用属性更新信号头
+        /// </summary>
+        protected virtual void InitSignalAttri()
+        {
+            if (m_SignalAttri == null)
+            {
+                m_SignalAttri = new SignalAttri();
+            }
+            if (m_Header == null)
+            {
+                m_Header = new SignalHeader();
+            }
+            m_Header.UpdateHeader(m_SignalAttri);
+        }
+
+        /// <summary>
+        /// 块缓冲中每块的最小点数，与时间序列缓冲的最小个数相同
+        /// </summary>
+        protected virtual int GetMinBlockSize()
+        {
+            return 1024;
+        }
+    }
+}
