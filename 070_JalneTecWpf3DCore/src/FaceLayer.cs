@@ -7,10 +7,8 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Core;
 using System.Windows;
 using JalneTec.Wpf3D.Tasks;
-using Shell;
 using JalneTec.Wpf3D.Framework;
 
 namespace JalneTec.Wpf3D.Core

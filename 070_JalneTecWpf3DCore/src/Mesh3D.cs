@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 using JalneTec.Wpf3D.Domain;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,6 +6,7 @@ using System.Windows.Media.Media3D;
 using ObdeVio;
 using JalneTec.Wpf3D.Domain;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 using JalneTec.Wpf3D.Core;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
@@ -1842,7 +1843,7 @@ namespace JalneTec.Wpf3D.Core
             position = new Point3D();
             colorOffset = new Vector3D();
 
-            if (ap.Offset.CoordinateSystem == CoordSystem.Column)
+            if (ap.Offset.CoordinateSystem == CoordSystem.Cylindrical)
             {
                 //圆柱坐标系，不考虑theta变化后，位移的变化
                 Point3D p1 = CoordTransform.ConvertCubeToColumn(p.X, p.Y, p.Z);
@@ -1868,7 +1869,7 @@ namespace JalneTec.Wpf3D.Core
 
                 colorOffset = p4 - p.point3D;
             }
-            else if (ap.Offset.CoordinateSystem == CoordSystem.Sphere)
+            else if (ap.Offset.CoordinateSystem == CoordSystem.Spherical)
             {
                 Point3D p1 = CoordTransform.ConvertCubeToSphere(p.X, p.Y, p.Z);
 
@@ -1889,7 +1890,7 @@ namespace JalneTec.Wpf3D.Core
                 Point3D p4 = CoordTransform.ConvertSphereToCube(p3.X, p3.Y, p3.Z);
                 colorOffset = p4 - p.point3D;
             }
-            else if (ap.Offset.CoordinateSystem == CoordSystem.Cube)
+            else if (ap.Offset.CoordinateSystem == CoordSystem.Rectangular)
             {
                 // Cartesian offsets add directly. Rest (10, 0, 0), offset (1, 0, 0) and amplitude
                 // 3 give position (13, 0, 0) and colorOffset (1, 0, 0).

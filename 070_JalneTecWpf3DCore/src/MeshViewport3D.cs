@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 namespace JalneTec.Wpf3D.Core
 {
     /// <summary>

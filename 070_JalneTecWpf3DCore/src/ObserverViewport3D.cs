@@ -1,4 +1,5 @@
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

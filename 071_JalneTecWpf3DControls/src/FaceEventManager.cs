@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 
 namespace JalneTec.Wpf3D.Controls
 {

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 using System.Windows.Media.Media3D;
 using System.Windows.Media;
 

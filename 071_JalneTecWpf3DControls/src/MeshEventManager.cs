@@ -1,6 +1,7 @@
 using JalneTec.Wpf3D.Core;
 using System.Windows.Media.Media3D;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 
 namespace JalneTec.Wpf3D.Controls
 {

@@ -1,5 +1,6 @@
 using JalneTec.Wpf3D.Core;
 using JalneTec.Wpf3D.Framework;
+using HelixToolkit.Wpf;
 using System.Windows.Input;
 using System.Windows;
 using System.Windows.Media;

@@ -20,7 +20,7 @@ namespace JalneTec.Wpf3D.Controls
     /// 基础事件管理器，用于处理由此类生成的对象将在另一个集中事件处理器中处理
     /// 主要是处理模型的顶点鼠标移动、左键按下抬起等事件
     /// </summary>
-    abstract class EventManager
+    abstract partial class EventManager
     {
         protected Viewport3DEventManager viewportManager;
 

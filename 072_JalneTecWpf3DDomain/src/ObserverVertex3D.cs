@@ -38,7 +38,7 @@ namespace JalneTec.Wpf3D.Domain
         /// </summary>
         private void ConvertToColumn(Point3D p)
         {
-            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Cube, CoordSystem.Column);
+            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Rectangular, CoordSystem.Cylindrical);
             if (fun != null)
             {
                 // Result packs (r, theta, z) into X, Y, Z; for example (1, 1, 5) gives about
@@ -58,7 +58,7 @@ namespace JalneTec.Wpf3D.Domain
         /// </summary>
         private void ConvertToShpare(Point3D p)
         {
-            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Cube, CoordSystem.Sphere);
+            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Rectangular, CoordSystem.Spherical);
             if (fun != null)
             {
                 // Result packs (r, theta, phi) into X, Y, Z; for example (0, 0, 2) gives (2, 0,
@@ -79,7 +79,7 @@ namespace JalneTec.Wpf3D.Domain
         /// </summary>
         private void ConvertToRectange()
         {
-            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Sphere, CoordSystem.Cube);
+            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Spherical, CoordSystem.Rectangular);
             if (fun != null)
             {
                 // Reads through the properties, which return the same backing fields.
@@ -140,7 +140,7 @@ namespace JalneTec.Wpf3D.Domain
         /// </summary>
         private void CalColumn()
         {
-            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Column, CoordSystem.Cube);
+            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Cylindrical, CoordSystem.Rectangular);
             if (fun != null)
             {
                 var place = fun(this.columnR, this.columnTheta, this.columnZ);
@@ -198,7 +198,7 @@ namespace JalneTec.Wpf3D.Domain
         /// </summary>
         private void CalShpare()
         {
-            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Sphere, CoordSystem.Cube);
+            Func<double, double, double, Point3D> fun = BuildConvert(CoordSystem.Spherical, CoordSystem.Rectangular);
             if (fun != null)
             {
                 this.Position.Point3D = fun(this.shpareR, this.shpareTheta, this.shparePhi);
@@ -212,14 +212,14 @@ namespace JalneTec.Wpf3D.Domain
         private Func<double, double, double, Point3D> BuildConvert(CoordSystem lastCoord, CoordSystem currentCoord)
         {
             Func<double, double, double, Point3D> fun = null;
-            if (lastCoord == CoordSystem.Column && currentCoord == CoordSystem.Cube)
+            if (lastCoord == CoordSystem.Cylindrical && currentCoord == CoordSystem.Rectangular)
             {
                 fun = (double x, double y, double z) =>
                 {
                     return CoordTransform.ConvertColumnToCube(x, y, z);
                 };
             }
-            else if (lastCoord == CoordSystem.Column && currentCoord == CoordSystem.Sphere)
+            else if (lastCoord == CoordSystem.Cylindrical && currentCoord == CoordSystem.Spherical)
             {
                 fun = (double x, double y, double z) =>
                 {
@@ -227,21 +227,21 @@ namespace JalneTec.Wpf3D.Domain
                     return CoordTransform.ConvertCubeToSphere(p.X, p.Y, p.Z);
                 };
             }
-            else if (lastCoord == CoordSystem.Cube && currentCoord == CoordSystem.Column)
+            else if (lastCoord == CoordSystem.Rectangular && currentCoord == CoordSystem.Cylindrical)
             {
                 fun = (double x, double y, double z) =>
                 {
                     return CoordTransform.ConvertCubeToColumn(x, y, z);
                 };
             }
-            else if (lastCoord == CoordSystem.Cube && currentCoord == CoordSystem.Sphere)
+            else if (lastCoord == CoordSystem.Rectangular && currentCoord == CoordSystem.Spherical)
             {
                 fun = (double x, double y, double z) =>
                 {
                     return CoordTransform.ConvertCubeToSphere(x, y, z);
                 };
             }
-            else if (lastCoord == CoordSystem.Sphere && currentCoord == CoordSystem.Column)
+            else if (lastCoord == CoordSystem.Spherical && currentCoord == CoordSystem.Cylindrical)
             {
                 fun = (double x, double y, double z) =>
                 {
@@ -249,7 +249,7 @@ namespace JalneTec.Wpf3D.Domain
                     return CoordTransform.ConvertCubeToColumn(p.X, p.Y, p.Z);
                 };
             }
-            else if (lastCoord == CoordSystem.Sphere && currentCoord == CoordSystem.Cube)
+            else if (lastCoord == CoordSystem.Spherical && currentCoord == CoordSystem.Rectangular)
             {
                 fun = (double x, double y, double z) =>
                 {
