@@ -21,6 +21,17 @@ namespace Display
         /// 是否立刻刷新显示控件
         /// </summary>
         public bool m_bFire;         
+
+        public AnchorPointEventArgs()
+        {
+        }
+
+        public AnchorPointEventArgs(int nIntantIndex, double pos, bool bFire)
+        {
+            m_nIntantIndex = nIntantIndex;
+            m_pos = pos;
+            m_bFire = bFire;
+        }
     }
 
     /// <summary>

@@ -7,8 +7,6 @@ namespace Display
 {
     public partial class AxisDataCondition
     {
-        public Signal ChatSignal { get; set; }
-
         /// <summary>
         /// Reads every setting from the node before resolving signals, because the signal lookup
         /// needs the run serial number and the signal type and serial number read above.

@@ -286,20 +286,20 @@ namespace Display
             // just leaves the condition without a buffer.
             m_DataBuffer = (DataBuffer)query.GetDataBuffer(m_nSourceSignalType, m_strSourceSignalSerialNumber);
 
-            m_strName = query.GetSignalName(m_nSourceSignalType, m_strSourceSignalSerialNumber);
+            m_strName = query.GetName(m_nSourceSignalType, m_strSourceSignalSerialNumber);
             m_strDetail = query.GetSignalDetail(m_nSourceSignalType, m_strSourceSignalSerialNumber);
-            m_nColor = query.GetSignalColor(m_nSourceSignalType, m_strSourceSignalSerialNumber);
+            m_nColor = query.GetColor(m_nSourceSignalType, m_strSourceSignalSerialNumber);
 
-            m_nAnalysisBlockSize = query.GetSerialBlockSize(m_nSourceSignalType, m_strSourceSignalSerialNumber);
+            m_nAnalysisBlockSize = query.GetAnalysisBlockSize(m_nSourceSignalType, m_strSourceSignalSerialNumber);
 
-            m_fltSampleFreq = query.GetSampleFreqByHZ(m_nSourceSignalType, m_strSourceSignalSerialNumber);
+            m_fltSampleFreq = query.GetSampleFreq(m_nSourceSignalType, m_strSourceSignalSerialNumber);
             m_strUnit = query.GetUnit(m_nSourceSignalType, m_strSourceSignalSerialNumber);
-            m_strXUnit = query.GetTimeXUnit();
+            m_strXUnit = query.GetXUnit();
 
             m_bContinueSample = query.IsContinueSampleMode(m_nSourceSignalType, m_strSourceSignalSerialNumber);
             m_dbMaxCoordValue = query.GetMaxCoordValue(m_nSourceSignalType, m_strSourceSignalSerialNumber);
             m_dbMinCoordValue = query.GetMinCoordValue(m_nSourceSignalType, m_strSourceSignalSerialNumber);
-            m_ClockMode = query.GetClockMode(m_nSourceSignalType, m_strSourceSignalSerialNumber);
+            m_ClockMode = query.GetSampleClockMode(m_nSourceSignalType, m_strSourceSignalSerialNumber);
             m_nMeasureType = query.GetMeasureType(m_nSourceSignalType, m_strSourceSignalSerialNumber);
 
             return;
@@ -330,25 +330,25 @@ namespace Display
             m_nSignalType = signal.GetSignalType();
 
             m_nMeasureType = signal.GetMeasureType();
-            m_ClockMode = signal.GetClockMode();
+            m_ClockMode = signal.GetSampleClockMode();
 
             m_DataBuffer = signal.GetDataBuffer();
 
-            m_strName = signal.GetSignalName();
-            m_strDetail = signal.GetDescription();
+            m_strName = signal.GetName();
+            m_strDetail = signal.GetSignalDetail();
             m_nColor = signal.GetColor();
 
-            m_nAnalysisBlockSize = signal.GetAnalysisBlockLength();
+            m_nAnalysisBlockSize = signal.GetAnalysisBlockSize();
 
             m_fltSampleFreq = signal.GetSampleFreq();
             m_strUnit = signal.GetUnit();
             m_strXUnit = signal.GetXUnit();
 
             m_bContinueSample = signal.IsContinueSampleMode();
-            m_dbMaxCoordValue = signal.GetMaxYCoordValue();
-            m_dbMinCoordValue = signal.GetMinYCoordValue();
+            m_dbMaxCoordValue = signal.GetMaxCoordValue();
+            m_dbMinCoordValue = signal.GetMinCoordValue();
 
-            m_nSampleTime = signal.GetSignalStartTime(0);
+            m_nSampleTime = signal.GetStartSampleTime(0);
 
             if (secSignal != null)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using AnalysisInterface;
 using Algorithm;
 
 namespace Display
@@ -72,14 +71,14 @@ namespace Display
                         // supplied, so later fills of that size fit.
                         m_DataBuffer.SetSerialBufferSize(Math.Max(y.Length, nScreenDataCount), 0, false);
                         //采样周期设置，根据nFreq
-                        m_DataBuffer.SetSampPeriod(1f / nFreq);
+                        m_DataBuffer.SetDelta(1f / nFreq);
                         m_DataBuffer.Reset();
-                        m_DataBuffer.SetSerialData(nDataBlockIndex, nDataStartPos, y.Length, y, 0);
+                        m_DataBuffer.AddSerialData(nDataBlockIndex, nDataStartPos, y.Length, y, 0);
                         m_bBufferRead = true;
                     }
                     if (arrayJumpData != null)
                     {
-                        m_DataBuffer.SetJumpData(arrayJumpData);
+                        m_DataBuffer.AddJumpData(arrayJumpData);
                         m_bBufferRead = true;
                     }
                     break;
@@ -100,7 +99,7 @@ namespace Display
                     if (y != null)
                     {
                         m_DataBuffer.SetStatBufferSize(Math.Max(y.Length, nScreenDataCount));
-                        m_DataBuffer.ResetStatData();
+                        m_DataBuffer.Reset();
                         // X and Y are paired by index, so x must be at least as long as y.
                         for (int nPosIndex = 0; nPosIndex < y.Length; nPosIndex++)
                         {
@@ -110,7 +109,7 @@ namespace Display
                     }
                     if (arrayJumpData != null)
                     {
-                        m_DataBuffer.SetJumpData(arrayJumpData);
+                        m_DataBuffer.AddJumpData(arrayJumpData);
                         m_bBufferRead = true;
                     }
                     break;
@@ -191,7 +190,7 @@ namespace Display
                         parrayJumpData[i] = (Algorithm.JUMPDATA)ObdeVio.ExtFun.BytesToStruct(arrybyte, 0, nDataLength, typeof(Algorithm.JUMPDATA));
                     }
                     arrybyte = null;
-                    m_DataBuffer.SetJumpData(parrayJumpData);
+                    m_DataBuffer.AddJumpData(parrayJumpData);
 
                     m_bBufferRead = true;
                     break;
@@ -215,7 +214,7 @@ namespace Display
                     Buffer.BlockCopy(arrybyte, 0, _y, 0, wordinfo.m_nDataCount * 4);
 
                     m_DataBuffer.SetStatBufferSize(wordinfo.m_nDataCount);
-                    m_DataBuffer.ResetStatData();
+                    m_DataBuffer.Reset();
                     for (i = 0; i < wordinfo.m_nDataCount; i++)
                     {
                         m_DataBuffer.AddStatData(wordinfo.m_nBlockIndex, 0, _y[i], _x[i], null);

@@ -45,7 +45,7 @@ namespace Display
                             // normally zero or rounding residue.
                             uSecond = (int)((dbBintalTime - (long)dbBintalTime) * 1000);
 
-                            System.DateTime tmp = Algorithm.DateTimeHelper.IntToDateTime(lTime);
+                            System.DateTime tmp = DateTime.FromBinary(lTime);
                             return tmp.AddSeconds(dbValue);
                         }
                         else
@@ -58,11 +58,11 @@ namespace Display
                     }
                     // Offset runs past every segment: the remainder past the last segment is added
                     // to the base time and uSecond stays 0.
-                    System.DateTime tmp2 = Algorithm.DateTimeHelper.IntToDateTime(lTime);
+                    System.DateTime tmp2 = DateTime.FromBinary(lTime);
                     return tmp2.AddSeconds(dbValue);
                 }
                 else
-                    return Algorithm.DateTimeHelper.IntToDateTime(m_ChatSignal.GetValueTime(m_lstSuperAddInfo,lTime,dbValue,nAbType,out uSecond,pos));
+                    return m_ChatSignal.GetValueTime(m_lstSuperAddInfo,lTime,dbValue,nAbType,out uSecond,pos);
             }
             // No signal: returns default(DateTime) with uSecond 0.
             System.DateTime x = new DateTime();
@@ -95,7 +95,7 @@ namespace Display
         {
             if (m_ChatSignal == null)
                 return true;
-            return m_ChatSignal.IsSignalRebackData();
+            return m_ChatSignal.IsRebackData();
         }
 
 	    public int GetMaxContinueDataCount()
@@ -310,7 +310,7 @@ namespace Display
             List<NoteMark> lstDel = new List<NoteMark>();
             foreach (NoteMark note in m_lstNote)
             {
-                if (note.m_NoteType == NOTE_TYPE.POS_NOTE)
+                if (note.m_NoteType == NOTE_TYPE.NOTE_POS)
                 {
                     lstDel.Add(note);
                 }
@@ -323,7 +323,7 @@ namespace Display
                 m_lstNote.Remove(note);
             }
 
-            m_ChatSignal.RemoveAllPosNoteMark();
+            m_ChatSignal.DelAllPosNote();
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace Display
                 note = m_lstNote[i];
                 if (note.m_bActive)
                 {
-                    if (note.m_NoteType == NOTE_TYPE.POS_NOTE)
+                    if (note.m_NoteType == NOTE_TYPE.NOTE_POS)
                     {
                         nIndex = i;
                     }
@@ -365,7 +365,7 @@ namespace Display
             List<NoteMark> lstDel = new List<NoteMark>();
             foreach (NoteMark note in m_lstNote)
             {
-                if (note.m_NoteType == NOTE_TYPE.LABEL_NOTE)
+                if (note.m_NoteType == NOTE_TYPE.NOTE_LABEL)
                 {
                     lstDel.Add(note);
                 }
@@ -376,7 +376,7 @@ namespace Display
                 m_lstNote.Remove(note);
             }
 
-            m_ChatSignal.RemoveAllLabelNoteMark();
+            m_ChatSignal.DelAllLabelNote();
         }
 
         /// <summary>
@@ -393,7 +393,7 @@ namespace Display
                 note = m_lstNote[i];
                 if (note.m_bActive)
                 {
-                    if (note.m_NoteType == NOTE_TYPE.LABEL_NOTE)
+                    if (note.m_NoteType == NOTE_TYPE.NOTE_LABEL)
                     {
                         nIndex = i;
                     }

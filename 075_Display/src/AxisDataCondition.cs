@@ -1,11 +1,9 @@
 using Algorithm;
-using DHAlgorithm;
 using ObdeVio;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
-using Msxdhg;
 using System.Runtime.CompilerServices;
 
 namespace Display
@@ -166,6 +164,17 @@ namespace Display
 
         protected bool m_bGetAbSampleInfo;//在获取数据的时候，获取采样信息。
 
+        /// <summary>
+        /// 创建采样事件、采样失败、采样参数改变和注释的记录列表
+        /// </summary>
+        public AxisDataCondition()
+        {
+            m_lstSampleEvent = new List<SampleEvent>();
+            m_lstSampleNoDataInfo = new List<DATAPOS>();
+            m_lstSuperAddInfo = new List<SUPERADD_SAMPLEPOS>();
+            m_lstNote = new List<NoteMark>();
+        }
+
         #region 保存和读取相关
         /// <summary>
         /// Writes this axis's settings as child elements of node. bWordSave selects a full save:
@@ -180,12 +189,12 @@ namespace Display
             //如果是在线运行且需要替换，那么保存替换后的运行流水号和关联信号。
             //这个关系到在线的计算。
             #region 确定信号情况
-            if (replaceInfo.NeedReplace && m_strRunSerialNumber == "OnLineRunSerialNumber")
+            if (replaceInfo.NeedSaveAssicateSignalInfo && m_strRunSerialNumber == "OnLineRunSerialNumber")
             {
-                node.AddChild(RUNSERIALNUMUBER, replaceInfo.RunSerialNumber);
+                node.AddChild(RUNSERIALNUMUBER, replaceInfo.ActiveRunSerialNumber);
                 node.AddChild(SIGNALTYPE, m_nSignalType);
                 // The lookup uses the original online run serial number, not
-                // replaceInfo.RunSerialNumber, since the signal is found in the online run and
+                // replaceInfo.ActiveRunSerialNumber, since the signal is found in the online run and
                 // only its associated recorded signal's serial number is written out.
                 oSignal = replaceInfo.SignalQuery.FindSignal(m_strRunSerialNumber, m_nSignalType, m_strSerialNumber);
                 if (oSignal != null && oSignal.AssicateSignal != null)
@@ -274,9 +283,9 @@ namespace Display
                 {
                     nodeItem = node.OwnerDocument.CreateElement("item");
                     m_lstSampleEvent[i].Save(nodeItem);
-                    nodeEvents.AddChild(nodeItem);
+                    nodeEvents.AppendChild(nodeItem);
                 }
-                node.AddChild(nodeEvents);
+                node.AppendChild(nodeEvents);
                 #endregion
 
                 #region 保存采样丢失事件
@@ -287,9 +296,9 @@ namespace Display
                     // Each gap is written as a start position and a count of missing data.
                     nodeItem.SetAttribute("StartPos", m_lstSampleNoDataInfo[i].nTotalDataPos.ToString());
                     nodeItem.SetAttribute("Count", m_lstSampleNoDataInfo[i].nPerDataCount.ToString());
-                    nodeSampleNoData.AddChild(nodeItem);
+                    nodeSampleNoData.AppendChild(nodeItem);
                 }
-                node.AddChild(nodeSampleNoData);
+                node.AppendChild(nodeSampleNoData);
                 #endregion
 
                 // The element name "SuperAddInfo" and the attribute names "SupperAddTime",
@@ -304,9 +313,9 @@ namespace Display
                     // The sample rate is written with float.ToString() under the current culture,
                     // so a decimal comma can appear depending on system settings.
                     nodeItem.SetAttribute("SupperFreq", m_lstSuperAddInfo[i].fltSampleFreq.ToString());
-                    nodeSupperAddInfo.AddChild(nodeItem);
+                    nodeSupperAddInfo.AppendChild(nodeItem);
                 }
-                node.AddChild(nodeSupperAddInfo);
+                node.AppendChild(nodeSupperAddInfo);
             }
             // BufferRead is written on every save, whether bWordSave is true or false, while the
             // history buffer itself is not saved here.
@@ -331,10 +340,10 @@ namespace Display
                 {
                     notMarkNode = node.OwnerDocument.CreateElement("NotMark");
                     m_lstNote[i].Save(notMarkNode);
-                    nodeNote.AddChild(notMarkNode);
+                    nodeNote.AppendChild(notMarkNode);
                 }
 
-                node.AddChild(nodeNote);
+                node.AppendChild(nodeNote);
             }
             #endregion
         }

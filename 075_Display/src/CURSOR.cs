@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
 using Algorithm;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Display

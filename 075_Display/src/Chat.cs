@@ -5,15 +5,6 @@ using System.Drawing;
 using System.Xml;
 namespace Display
 {
-    public class  CursorPosChangedArgs : System.EventArgs
-    {
-        public Chat chat;
-
-        public CursorPosChangedArgs(Chat chat_)
-        {
-            chat = chat_;
-        }
-    }
     public abstract class Chat : Algorithm.IChat
     {
         /// <summary>

@@ -23,6 +23,15 @@ namespace Display
             m_wParam = wParam;
             m_lParam = lParam;
         }
+        /// <summary>
+        /// 暂停刷新期间排队的命令在恢复时按此优先级重发：重建、重取数据、刷新
+        /// </summary>
+        public enum ID
+        {
+            PROCESS_START = OPERATE_ID.OPERATE_CREATE_MODULE,
+            PROCESS_STOP = OPERATE_ID.OPERATE_GET_ORIGIN_DATA,
+            PROCESS_UPDATE = OPERATE_ID.OPERATE_REFRESH_CHAT
+        }
         public int m_OperateID;
         public int m_nLineIndex;
         public object m_wParam;

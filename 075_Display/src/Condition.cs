@@ -106,6 +106,17 @@ namespace Display {
         public int m_CalibrationType;
 
         /// <summary>
+        /// 创建光标、坐标缩放、倍频程截频信息和统计项(每个统计项名称一项)
+        /// </summary>
+        public Condition()
+        {
+            m_Cursor = new CURSOR();
+            m_Scale = new Scale();
+            m_CycleMachine = new CycleMachine();
+            m_bStatItem = new bool[ViewDefine.StatItemName.Length];
+        }
+
+        /// <summary>
         /// Returns true only when the bode show type of the cycle machine is 0, the VB display
         /// mode.
         /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using AnalysisInterface;
 using Algorithm;
 
 namespace Display
@@ -717,7 +716,7 @@ namespace Display
                 // values.
                 if (m_aYLineCoordData == null || m_aYLineCoordData.Length < m_nDataCount)
                 {
-                    m_aYLineCoordData = new float[aYData.Length];
+                    m_aYLineCoordData = new float[m_nDataCount];
                 }
             }
 

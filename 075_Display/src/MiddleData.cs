@@ -1003,6 +1003,15 @@ namespace Display
         public Size m_szOriginSize;
         public int m_nOriginIndex;
 
+        /// <summary>
+        /// 初始为未最大化：没有保存原始大小和原始位置
+        /// </summary>
+        private static void SetOriginSizeEntryPoint(MiddleData data)
+        {
+            data.m_szOriginSize = Size.Empty;
+            data.m_nOriginIndex = -1;
+        }
+
         public bool m_bCursorFourShowPer;
 
         /// <summary>

@@ -1,10 +1,20 @@
 namespace Display
 {
     /// <summary>
-    /// Query counterpart of Command, with the same fields but no default constructor for ID only.
+    /// Query counterpart of Command, with the same fields and constructors.
     /// </summary>
     public class QueryCommand
     {
+        /// <summary>
+        /// A line index of -1 and null parameters mean the query targets no particular line.
+        /// </summary>
+        public QueryCommand(int nOperateID)
+        {
+            m_OperateID = nOperateID;
+            m_wParam = null;
+            m_nLineIndex = -1;
+            m_lParam = null;
+        }
         public QueryCommand(int nOperateID, int nLineIndex, object wParam, object lParam)
         {
             m_OperateID = nOperateID;

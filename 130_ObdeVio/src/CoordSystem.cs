@@ -9,5 +9,6 @@ namespace ObdeVio
         Cylindrical = 1,
         Spherical = 2,
         Polar = 3,
+        LogFreq = 4,
     }
 }

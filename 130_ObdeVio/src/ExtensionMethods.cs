@@ -843,6 +843,24 @@ namespace ObdeVio
             return Array.ConvertAll(data, item => (int)item);
         }
 
+        /// <summary>
+        /// 把字节数组中从offset开始的count个字节转换为指定类型的结构
+        /// </summary>
+        public static object BytesToStruct(byte[] bytes, int offset, int count, Type type)
+        {
+            int size = System.Runtime.InteropServices.Marshal.SizeOf(type);
+            IntPtr structPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(bytes, offset, structPtr, Math.Min(count, size));
+                return System.Runtime.InteropServices.Marshal.PtrToStructure(structPtr, type);
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(structPtr);
+            }
+        }
+
         #region IO
 
         /// <summary>
