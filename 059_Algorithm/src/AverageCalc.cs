@@ -11,6 +11,14 @@ namespace Algorithm
             ResetAverageValue();
         }
        
+       /// <summary>
+       /// 清零平均值
+       /// </summary>
+       public void ResetAverageValue()
+       {
+           m_avgtem = 0;
+       }
+
         public double GetAverageValue()
        {
            return m_avgtem;

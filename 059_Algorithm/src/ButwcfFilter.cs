@@ -387,5 +387,14 @@ namespace Algorithm
       }
       return result;
     }
+    // 二维数组元素的读写
+    private static double GetElement(double[,] array, int i, int j)
+    {
+      return array[i, j];
+    }
+    private static void SetElement(double[,] array, int i, int j, double value)
+    {
+      array[i, j] = value;
+    }
   }
 }

@@ -410,7 +410,7 @@ namespace Algorithm
 			IntPtr plan = IntPtr.Zero;
 			// The plan is created per call and destroyed at the end; an exception in between would
 			// leave it allocated.
-			plan = KKFFT.fftw_create_plan(count, FftwDirection.Forward, FftwFlags.Estimate);
+			plan = KKFFT.fftw_create_plan(count, (int)FftwDirection.Forward, (int)FftwFlags.Estimate);
 			KKFFT.fftw_one(plan, ref pc[0], ref pDst[0]);
 
 			double total1 = 0;

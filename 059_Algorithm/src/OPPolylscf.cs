@@ -23,7 +23,7 @@ namespace Algorithm
             int nLen = (nDataLen < nDataLen2) ? nDataLen : nDataLen2;
             if (nLen < nFFT) return null;
 
-            if (nWintype != WIN_TYPE.WIN_TYPE_RECT &&
+            if (nWintype != WIN_TYPE.WIN_TYPE_RECTANGLE &&
                 nWintype != WIN_TYPE.WIN_TYPE_HANNING &&
                 nWintype != WIN_TYPE.WIN_TYPE_HAMMING)
                 return null;

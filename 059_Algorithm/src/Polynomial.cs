@@ -146,7 +146,7 @@ namespace Algorithm
         /// <param name="x">待拟合数据的横坐标</param>
         /// <param name="y">待拟合数据的纵坐标</param>
         /// <param name="num">待拟合数据的个数</param>
-        public Polynomial(int ranks, float[] x, float[] y, int num)
+        public Polynomial(int ranks, float[] x = null, float[] y = null, int num = 0)
         {
             m_ranks = ranks;
             // Fixed capacity regardless of ranks, so ranks must be at most MAXRANK - 1.

@@ -235,7 +235,7 @@ namespace Algorithm
 
             // A single forward (-1) plan of size n2 is reused for every segment. It must be
             // destroyed only after the last fftw_one call.
-            fftw = KKFFT.fftw_create_plan(n2, -1, (int)fftwflags.FFTW_ESTIMATE);
+            fftw = KKFFT.fftw_create_plan(n2, -1, (int)FftwFlags.Estimate);
 
             //逐段执行FFT并保存谱数据
             for (int i = 0; i < nResponseNum; i++)
@@ -324,7 +324,7 @@ namespace Algorithm
             pcomfft1 = new dcomplex[n2];
             pcomTime = new dcomplex[n2];
 
-            fftw = KKFFT.fftw_create_plan(n2, -1, (int)fftwflags.FFTW_ESTIMATE);
+            fftw = KKFFT.fftw_create_plan(n2, -1, (int)FftwFlags.Estimate);
 
             //取每段响应谱的峰值谱线
             for (int i = 0; i < nResponseNum; i++)

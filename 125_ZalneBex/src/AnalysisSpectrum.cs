@@ -1,5 +1,4 @@
 using ObdeVio;
-using ObdeVio.Diagnostics;
 namespace ZalneBex
 {
     using System.Collections.Generic;

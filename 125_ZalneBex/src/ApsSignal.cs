@@ -19,12 +19,12 @@ namespace ZalneBex
 
         public TransferAttri GetTransferAttri()
         {
-            return m_SignalAttri;
+            return (TransferAttri)m_SignalAttri;
         }
 
         public TransferHeader GetTransferHeader()
         {
-            return m_Header;
+            return (TransferHeader)m_Header;
         }
 
         public override int GetDataIndex()

@@ -481,14 +481,14 @@ namespace ZalneBex
                 return lstSignal;
             List<int> LType = new List<int>(1);
             if (isSpectrum)
-                LType.Add((int)ObdeVio.SignalType.SSignalTypeModalMask);
+                LType.Add(Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER);
             else
-                LType.Add((int)ObdeVio.SignalType.SSignalTypeFFT);
+                LType.Add(Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT);
 
             iLook.FindSignal(LType, ref lstSignal, true, false);
             LType = null;
             //去掉无效的
-            lstSignal.RemoveAll(F => (F.GetSignalStatus() != (int)ObdeVio.DataStatus.eStatusValid));
+            lstSignal.RemoveAll(F => (F.GetSignalStatus() != Algorithm.SignalAttri.SIGNAL_STATUS_ON));
             return lstSignal;
         }
         /// <summary>
@@ -535,8 +535,8 @@ namespace ZalneBex
             List<Algorithm.Signal> lstRemove = new List<Algorithm.Signal>();
             foreach (var signal in lstSignal)
             {   //去除统计型信号
-                if (signal.GetSignalType() == (int)ObdeVio.DataType.DataTypeStatistics &&
-                    signal.GetDataType() == (int)ObdeVio.StatisticsType.TimeStatistics)
+                if (signal.GetSignalType() == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_STAT &&
+                    signal.GetDataType() == Algorithm.DataBuffer.TIME_SERIAL_DATA)
                 {
                     lstRemove.Add(signal);
                 }

@@ -6,7 +6,7 @@ namespace ZalneBex
         {
             m_Header = new Algorithm.TransferHeader();
             m_SignalAttri = new Algorithm.TransferAttri();
-            m_Header.m_SignalType = (int)ObdeVio.SignalType.SSignalTypeFRF;
+            m_Header.m_SignalType = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_CPSD;
             m_SignalAttri.m_SignalType = m_Header.m_SignalType;
             m_DataBuffer = new Algorithm.DataBuffer(1);
             m_SignalAttri.m_IsInside = false;
@@ -33,7 +33,7 @@ namespace ZalneBex
         {
             var attri = GetTransferAttri();
 
-            if (attri.m_FRFAlgParam.m_nStoreType == (int)ObdeVio.StoreType.STORE_F1)
+            if (attri.m_FRFAlgParam.m_nStoreType == 0)
             {
                 return attri.m_FRFAlgParam.m_FFTAlgParam.m_nOverlap;
             }
@@ -79,7 +79,7 @@ namespace ZalneBex
             }
             //计算点会改变nCount，故从文件操作类中得到实际count再计算X轴数据。
             //若为正在分析则按基本块缓存数据读取
-            nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, (int)ObdeVio.MainDataCoordSystem.CampsdReplace);
+            nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 2);
             CalXData(iStart, nCount, ref lstXData);//取出后计算X轴的取值
             return nCount;
         }

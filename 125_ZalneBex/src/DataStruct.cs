@@ -1,7 +1,6 @@
 using System;
 using Algorithm;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace ZalneBex
 {

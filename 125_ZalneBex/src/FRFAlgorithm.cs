@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Algorithm;
-using SpectrumConfig = DHAlgorithms.SpectrumConfig;
-using FileInfomationHeader;
-using FindInterface;
+using SpectrumConfig = ZalneBex.SpectrumConfig;
 using System.IO;
 using System.Xml;
 using ObdeVio;
@@ -82,14 +80,14 @@ namespace ZalneBex
             m_ApsDataOperator.SetFileHeadSize(4096);
             m_CpsdDataOperator.SetFileHeadSize(4096);
 
-            m_AlgorithmType = SignalProcessingType.FrequencyResponseFunction;
-            m_ExistSignalTypes.Add(SignalType.TRANSFER);
-            m_ExistSignalTypes.Add(SignalType.COHERENCE);
-            m_ExistSignalTypes.Add(SignalType.PULSE);
+            m_AlgorithmType = (int)ENUM_ALGORITHM_TYPE.N_FRF_ALGORITHM;
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_PULSE);
 
-            m_ExistSignalTypes.Add(SignalType.TransferAmp);
-            m_ExistSignalTypes.Add(SignalType.APS);
-            m_ExistSignalTypes.Add(SignalType.CPSD);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_APS);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_CPSD);
             
         }
 
@@ -102,7 +100,7 @@ namespace ZalneBex
         {
             foreach (Signal oSignal in this.DesSignals)
             {
-                if (oSignal.GetSignalType() == SignalType.TRANSFER)
+                if (oSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                 {
                     return oSignal as TransferSignal;
                 }
@@ -118,7 +116,7 @@ namespace ZalneBex
         {
             foreach (Signal oSignal in this.DesSignals)
             {
-                if (oSignal.GetSignalType() == SignalType.COHERENCE)
+                if (oSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     return oSignal as CoherenceSignal;
                 }
@@ -136,7 +134,7 @@ namespace ZalneBex
         {
             foreach (Signal oSignal in this.DesSignals)
             {
-                if (oSignal.GetSignalType() == SignalType.PULSE)
+                if (oSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                 {
                     return oSignal as PulseSignal;
                 }
@@ -148,7 +146,7 @@ namespace ZalneBex
         {
             foreach (Signal oSignal in this.DesSignals)
             {
-                if (oSignal.GetSignalType() == SignalType.TransferAmp)
+                if (oSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                 {
                     return oSignal as TransferAmpSignal;
                 }
@@ -160,7 +158,7 @@ namespace ZalneBex
         {
             foreach (Signal oSignal in this.DesSignals)
             {
-                if (oSignal.GetSignalType() == SignalType.APS)
+                if (oSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                 {
                     return oSignal as ApsSignal;
                 }
@@ -172,7 +170,7 @@ namespace ZalneBex
         {
             foreach (Signal oSignal in this.DesSignals)
             {
-                if (oSignal.GetSignalType() == SignalType.CPSD)
+                if (oSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                 {
                     return oSignal as CpsdSignal;
                 }
@@ -455,32 +453,32 @@ namespace ZalneBex
             Signal retSignal = null;
             switch (type)
             {
-                case SignalType.COHERENCE:
+                case SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE:
                     {
                         retSignal = CreateCoherenceSignal(null,null);
                     }
                     break;
-                case SignalType.TRANSFER:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER:
                     {
                         retSignal = CreateTransferSignal(null,null);
                     }
                     break;
-                case SignalType.PULSE:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE:
                     {
                         retSignal = CreatePulseSignal(null,null);
                     }
                     break;
-                case SignalType.TransferAmp:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP:
                     {
                         retSignal = CreateTransferAmpSignal(null, null);
                     }
                     break;
-                case SignalType.APS:
+                case SIGNAL_TYPE.SIGNAL_TYPE_APS:
                     {
                         retSignal = CreateApsSignal(null);
                     }
                     break;
-                case SignalType.CPSD:
+                case SIGNAL_TYPE.SIGNAL_TYPE_CPSD:
                     {
                         retSignal = CreateCpsdSignal(null, null);
                     }
@@ -575,13 +573,13 @@ namespace ZalneBex
 
             foreach (Signal oDesSignal in this.DesSignals)
             {
-                int nSerialNumber = oDesSignal.GetSerialNumber();
-                if (oDesSignal.GetSignalType() == SignalType.TRANSFER)
+                string nSerialNumber = oDesSignal.GetSerialNumber();
+                if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                 {
                     // Transfer blocks are complex: N bins × 2 floats × 4 bytes. With N = 1024 that
                     // is 8192 bytes per block, twice the 4096 bytes the real-valued signals below
                     // use.
-                    m_TransDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize * 2, GetInstantBlockSize(), GetSampleFreq(), ConstHeader.COMPLEX, 0);
+                    m_TransDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize * 2, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
                     oDesSignal.SetDataOperator(m_TransDataOperator);
                     if (IsStoreData())
                     {
@@ -589,11 +587,11 @@ namespace ZalneBex
                     }
                     continue;
                 }
-                if (oDesSignal.GetSignalType() == SignalType.COHERENCE)
+                if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     // Coherence, pulse, amplitude, APS and CPSD blocks hold one float per bin: 4 ×
                     // N bytes.
-                    m_CoheDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), ConstHeader.COMPLEX, 0);
+                    m_CoheDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 
                     oDesSignal.SetDataOperator(m_CoheDataOperator);
                     if (IsStoreData())
@@ -602,9 +600,9 @@ namespace ZalneBex
                     }
                     continue;
                 }
-                if (oDesSignal.GetSignalType() == SignalType.PULSE)
+                if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                 {
-                    m_PulseDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), ConstHeader.COMPLEX, 0);
+                    m_PulseDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
                     oDesSignal.SetDataOperator(m_PulseDataOperator);
                     if (IsStoreData())
                     {
@@ -612,9 +610,9 @@ namespace ZalneBex
                     }
                     continue;
                 }
-                if (oDesSignal.GetSignalType() == SignalType.TransferAmp)
+                if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                 {
-                    m_TransAmpDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), ConstHeader.COMPLEX, 0);
+                    m_TransAmpDataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
                     oDesSignal.SetDataOperator(m_TransAmpDataOperator);
                     if (IsStoreData())
                     {
@@ -622,12 +620,12 @@ namespace ZalneBex
                     }
                     continue;
                 }
-                if (oDesSignal.GetSignalType() == SignalType.APS)
+                if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                 {
                     CreateOrOpenApsFile(m_ApsDataOperator, oDesSignal, strDirectory, bCreate);
                     continue;
                 }
-                if (oDesSignal.GetSignalType() == SignalType.CPSD)
+                if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                 {
                     CreateOrOpenCpsdFile(m_CpsdDataOperator, oDesSignal, strDirectory, bCreate);
                     continue;
@@ -648,7 +646,7 @@ namespace ZalneBex
 
         private void CreateOrOpenApsFile(SourceDataOperator dataOperator, Signal signal, string strDirectory, bool bCreate)
         {
-            dataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), ConstHeader.COMPLEX, 0);
+            dataOperator.SetParam(m_SampleDataCollect, 4 * m_nAnalysisSize, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
             signal.SetDataOperator(dataOperator);
             if (IsStoreData())
             {
@@ -660,7 +658,7 @@ namespace ZalneBex
         {
             int nLength = 0;
             nLength = 4 * m_nAnalysisSize;
-            dataOperator.SetParam(m_SampleDataCollect, nLength, GetInstantBlockSize(), GetSampleFreq(), ConstHeader.COMPLEX, 0);
+            dataOperator.SetParam(m_SampleDataCollect, nLength, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
             signal.SetDataOperator(dataOperator);
             if (IsStoreData())
             {
@@ -679,27 +677,27 @@ namespace ZalneBex
                 Signal oDesSignal = this.DesSignals[i];
 
                 SourceDataOperator dataOperator = null;
-                if (this.DesSignals[i].GetSignalType() == SignalType.TRANSFER)
+                if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                 {
                     dataOperator = m_TransDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.COHERENCE)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     dataOperator = m_CoheDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.PULSE)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                 {
                     dataOperator = m_PulseDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.TransferAmp)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                 {
                     dataOperator = m_TransAmpDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.APS)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                 {
                     dataOperator = m_ApsDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.CPSD)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                 {
                     dataOperator = m_CpsdDataOperator;
                 }
@@ -730,27 +728,27 @@ namespace ZalneBex
             {
                 Signal oDesSignal = this.DesSignals[i];
                 SourceDataOperator dataOperator = null;
-                if (this.DesSignals[i].GetSignalType() == SignalType.TRANSFER)
+                if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                 {
                     dataOperator = m_TransDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.COHERENCE)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     dataOperator = m_CoheDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.PULSE)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                 {
                     dataOperator = m_PulseDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.TransferAmp)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                 {
                     dataOperator = m_TransAmpDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.APS)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                 {
                     dataOperator = m_ApsDataOperator;
                 }
-                else if (this.DesSignals[i].GetSignalType() == SignalType.CPSD)
+                else if (this.DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                 {
                     dataOperator = m_CpsdDataOperator;
                 }
@@ -1050,9 +1048,9 @@ namespace ZalneBex
                 {
                     return;
                 }
-                bIsCalTransfer = Arithmetic.GetArithmeticData(m_nAlgorithmClassId, Arithmetic.TRANSFER_TEMP, m_TransferBuffer, ref nTransLen, m_FRFAlgParam.m_FFTAlgParam.m_fltGeZhi);
-                bIsCalCohe = Arithmetic.GetArithmeticData(m_nAlgorithmClassId, Arithmetic.COHERENCE_TEMP, m_CoherBuffer, ref nCoheLen, m_FRFAlgParam.m_FFTAlgParam.m_fltGeZhi);
-                bIsCalPulse = Arithmetic.GetArithmeticData(m_nAlgorithmClassId, Arithmetic.PULSE_TEMP, m_PluseBuffer, ref nPulseLen, m_FRFAlgParam.m_FFTAlgParam.m_fltGeZhi);
+                bIsCalTransfer = Arithmetic.GetArithmeticData(m_nAlgorithmClassId, Arithmetic.ARITHMETIC_DT_TRANSFER, m_TransferBuffer, ref nTransLen, m_FRFAlgParam.m_FFTAlgParam.m_fltGeZhi);
+                bIsCalCohe = Arithmetic.GetArithmeticData(m_nAlgorithmClassId, Arithmetic.ARITHMETIC_DT_COHE, m_CoherBuffer, ref nCoheLen, m_FRFAlgParam.m_FFTAlgParam.m_fltGeZhi);
+                bIsCalPulse = Arithmetic.GetArithmeticData(m_nAlgorithmClassId, Arithmetic.ARITHMETIC_DT_IMPLUSE, m_PluseBuffer, ref nPulseLen, m_FRFAlgParam.m_FFTAlgParam.m_fltGeZhi);
 
                 transdata = m_TransferBuffer;
                 cohedata = m_CoherBuffer;
@@ -1087,10 +1085,10 @@ namespace ZalneBex
             {
                 // nTransLen counts floats, and each complex bin takes two, so the bin count is
                 // half of it.
-                SaveBufferData(SignalType.TRANSFER, blockIndex, nTransLen / 2, transdata);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER, blockIndex, nTransLen / 2, transdata);
                 if (IsStore())
                 {
-                    SaveData(SignalType.TRANSFER, blockIndex, transdata, nTransLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER, blockIndex, transdata, nTransLen);
                 }
 
 
@@ -1099,10 +1097,10 @@ namespace ZalneBex
                 if (m_bShowAmpSignal)
                 {
                     float[] AmpTransdata = ConvertComplexTofloat(transdata, nTransLen / 2);
-                    this.SaveBufferData(SignalType.TransferAmp, blockIndex, nTransLen / 2, AmpTransdata);
+                    this.SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP, blockIndex, nTransLen / 2, AmpTransdata);
                     if (IsStore())
                     {
-                        SaveData(SignalType.TransferAmp, blockIndex, AmpTransdata, nTransLen / 2);
+                        SaveData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP, blockIndex, AmpTransdata, nTransLen / 2);
                     }
                     AmpTransdata = null;
                 }
@@ -1110,20 +1108,20 @@ namespace ZalneBex
 
             if (bIsCalCohe)
             {
-                SaveBufferData(SignalType.COHERENCE, blockIndex, nCoheLen, cohedata);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE, blockIndex, nCoheLen, cohedata);
                 if (IsStore())
                 {
-                    SaveData(SignalType.COHERENCE, blockIndex, cohedata, nCoheLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE, blockIndex, cohedata, nCoheLen);
                 }
                 cohedata = null;
             }
 
             if (bIsCalPulse)
             {
-                SaveBufferData(SignalType.PULSE, blockIndex, nPulseLen, pulsedata);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_PULSE, blockIndex, nPulseLen, pulsedata);
                 if (IsStore())
                 {
-                    SaveData(SignalType.PULSE, blockIndex, pulsedata, nPulseLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_PULSE, blockIndex, pulsedata, nPulseLen);
                 }
                 pulsedata = null;
             }
@@ -1177,10 +1175,10 @@ namespace ZalneBex
             }
             int nApsLen = apsData.Length;
 
-            SaveBufferData(SignalType.APS, blockIndex, nApsLen, apsData);
+            SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_APS, blockIndex, nApsLen, apsData);
             if (IsStore())
             {
-                SaveData(SignalType.APS, blockIndex, apsData, nApsLen);
+                SaveData(SIGNAL_TYPE.SIGNAL_TYPE_APS, blockIndex, apsData, nApsLen);
             }
         }
 
@@ -1212,10 +1210,10 @@ namespace ZalneBex
                 m_CPSDBuffer[i] *= fltresulation;
             }
 
-            SaveBufferData(SignalType.CPSD, blockIndex, m_nAnalysisSize, m_CPSDBuffer);
+            SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_CPSD, blockIndex, m_nAnalysisSize, m_CPSDBuffer);
             if (IsStore())
             {
-                SaveData(SignalType.CPSD, blockIndex, m_CPSDBuffer, m_nAnalysisSize);
+                SaveData(SIGNAL_TYPE.SIGNAL_TYPE_CPSD, blockIndex, m_CPSDBuffer, m_nAnalysisSize);
             }
         }
 
@@ -1351,23 +1349,23 @@ namespace ZalneBex
             }
             else
             {
-                if (nSignalType == SignalType.TRANSFER)
+                if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                 {
                     return tempAlgorithm.m_TransDataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
                 }
-                else if (nSignalType == SignalType.COHERENCE)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     return tempAlgorithm.m_CoheDataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
                 }
-                else if (nSignalType == SignalType.PULSE)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                 {
                     return tempAlgorithm.m_PulseDataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
                 }
-                else if (nSignalType == SignalType.TransferAmp)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                 {
                     return tempAlgorithm.m_TransAmpDataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
                 }
-                else if (nSignalType == SignalType.APS)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                 {
                     // APS and CPSD files may be missing from configurations that lacked these
                     // signals, so they are created on first write.
@@ -1378,7 +1376,7 @@ namespace ZalneBex
                     }
                     return dataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
                 }
-                else if (nSignalType == SignalType.CPSD)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                 {
                     var dataOperator = tempAlgorithm.m_CpsdDataOperator;
                     if (!File.Exists(dataOperator.DataFilePath))
@@ -1404,27 +1402,27 @@ namespace ZalneBex
             }
             else
             {
-                if (nSignalType == SignalType.TRANSFER)
+                if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                 {
                     return tempAlgorithm.m_TransDataOperator.SetFileSizeBaseBlockCount(nBlockIndex, 0);
                 }
-                else if (nSignalType == SignalType.COHERENCE)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     return tempAlgorithm.m_CoheDataOperator.SetFileSizeBaseBlockCount(nBlockIndex, 0);
                 }
-                else if (nSignalType == SignalType.PULSE)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                 {
                     return tempAlgorithm.m_PulseDataOperator.SetFileSizeBaseBlockCount(nBlockIndex, 0);
                 }
-                else if (nSignalType == SignalType.TransferAmp)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                 {
                     return tempAlgorithm.m_TransAmpDataOperator.SetFileSizeBaseBlockCount(nBlockIndex, 0);
                 }
-                else if (nSignalType == SignalType.APS)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                 {
                     return tempAlgorithm.m_ApsDataOperator.SetFileSizeBaseBlockCount(nBlockIndex, 0);
                 }
-                else if (nSignalType == SignalType.CPSD)
+                else if (nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                 {
                     return tempAlgorithm.m_CpsdDataOperator.SetFileSizeBaseBlockCount(nBlockIndex, 0);
                 }
@@ -1468,7 +1466,7 @@ namespace ZalneBex
             header = null;
             switch (basesignal.GetSignalType())
             {
-                case SignalType.PULSE:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE:
                     {
                         PulseSignal signal = basesignal as PulseSignal;
                         if (signal != null)
@@ -1478,7 +1476,7 @@ namespace ZalneBex
                         }
                     }
                     break;
-                case SignalType.TRANSFER:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER:
                     {
                         TransferSignal signal = basesignal as TransferSignal;
                         if (signal != null)
@@ -1488,7 +1486,7 @@ namespace ZalneBex
                         }
                     }
                     break;
-                case SignalType.COHERENCE:
+                case SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE:
                     {
                         CoherenceSignal signal = basesignal as CoherenceSignal;
                         if (signal != null)
@@ -1498,7 +1496,7 @@ namespace ZalneBex
                         }
                     }
                     break;
-                case SignalType.TransferAmp:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP:
                     {
                         TransferAmpSignal signal = basesignal as TransferAmpSignal;
                         if (signal != null)
@@ -1508,7 +1506,7 @@ namespace ZalneBex
                         }
                     }
                     break;
-                case SignalType.APS:
+                case SIGNAL_TYPE.SIGNAL_TYPE_APS:
                     {
                         ApsSignal signal = basesignal as ApsSignal;
                         if (signal != null)
@@ -1518,7 +1516,7 @@ namespace ZalneBex
                         }
                     }
                     break;
-                case SignalType.CPSD:
+                case SIGNAL_TYPE.SIGNAL_TYPE_CPSD:
                     {
                         CpsdSignal signal = basesignal as CpsdSignal;
                         if (signal != null)
@@ -1677,7 +1675,7 @@ namespace ZalneBex
                     // The kernel receives 0 for transfer type 0 and 1 for every other type.
                     int nCalcType = (m_FRFAlgParam.m_nTransType == 0) ? 0 : 1;
                     m_nAlgorithmClassId = Arithmetic.InitArithmetic(m_nAlgorithmClassId,
-                        Arithmetic.DMODULE_FREQ_RESPONSE, m_nAnalysisSize,
+                        Arithmetic.ARITHMETIC_DHTRF, m_nAnalysisSize,
                         nOverAlg, nCalcType);
 
                     // The reference channel is initialised with the reference window and every
@@ -1750,22 +1748,22 @@ namespace ZalneBex
             int nAverType = 0;
             switch (emAverType)
             {
-                case AVERAGE_TYPE.LINEAR_AVE:
+                case AVERAGE_TYPE.AVERAGE_MODE_LINEAR:
                     {
                         nAverType = 0;
                     }
                     break;
-                case AVERAGE_TYPE.EXP_AVE:
+                case AVERAGE_TYPE.AVERAGE_MODE_EXPONENT:
                     {
                         nAverType = 1;
                     }
                     break;
-                case AVERAGE_TYPE.PEAK_HOLD:
+                case AVERAGE_TYPE.AVERAGE_MODE_PEAKHOLD:
                     {
                         nAverType = 2;
                     }
                     break;
-                case AVERAGE_TYPE.RMS_AVE:
+                case AVERAGE_TYPE.AVERAGE_MODE_NONE:
                     {
                         nAverType = 3;
                     }
@@ -1775,7 +1773,7 @@ namespace ZalneBex
         }
 
         /// <summary>
-        /// Maps the window type to the kernel's integer codes. USER_DEFINE is 6 and Triangle is 7,
+        /// Maps the window type to the kernel's integer codes. The force window is 6 and Triangle is 7,
         /// not in enum order. Unlisted types fall back to 0 (Hanning).
         /// </summary>
         private int GetWinType(WIN_TYPE eWinType)
@@ -1783,42 +1781,42 @@ namespace ZalneBex
             int nWinType = 0;
             switch (eWinType)
             {
-                case WIN_TYPE.Hanning:
+                case WIN_TYPE.WIN_TYPE_HANNING:
                     {
                         nWinType = 0;
                     }
                     break;
-                case WIN_TYPE.Hamming:
+                case WIN_TYPE.WIN_TYPE_HAMMING:
                     {
                         nWinType = 1;
                     }
                     break;
-                case WIN_TYPE.Blackman:
+                case WIN_TYPE.WIN_TYPE_BLACKMAN:
                     {
                         nWinType = 2;
                     }
                     break;
-                case WIN_TYPE.BlackmanHarris:
+                case WIN_TYPE.WIN_TYPE_KAISER:
                     {
                         nWinType = 3;
                     }
                     break;
-                case WIN_TYPE.FlatTop:
+                case WIN_TYPE.WIN_TYPE_FLATTOP:
                     {
                         nWinType = 4;
                     }
                     break;
-                case WIN_TYPE.Rectangle:
+                case WIN_TYPE.WIN_TYPE_RECTANGLE:
                     {
                         nWinType = 5;
                     }
                     break;
-                case WIN_TYPE.Triangle:
+                case WIN_TYPE.WIN_TYPE_TRIANGLE:
                     {
                         nWinType = 7;
                     }
                     break;
-                case WIN_TYPE.USER_DEFINE:
+                case WIN_TYPE.WIN_TYPE_FORCE:
                     {
                         nWinType = 6;
                     }
@@ -1838,27 +1836,27 @@ namespace ZalneBex
                 SourceDataOperator oFileOperator = null;
                 foreach (Signal oDesSignal in this.DesSignals)
                 {
-                    if (oDesSignal.GetSignalType() == SignalType.TRANSFER)
+                    if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                     {
                         oFileOperator = m_TransDataOperator;
                     }
-                    else if (oDesSignal.GetSignalType() == SignalType.COHERENCE)
+                    else if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                     {
                         oFileOperator = m_CoheDataOperator;
                     }
-                    else if (oDesSignal.GetSignalType() == SignalType.PULSE)
+                    else if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                     {
                         oFileOperator = m_PulseDataOperator;
                     }
-                    else if (oDesSignal.GetSignalType() == SignalType.TransferAmp)
+                    else if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                     {
                         oFileOperator = m_TransAmpDataOperator;
                     }
-                    else if (oDesSignal.GetSignalType() == SignalType.APS)
+                    else if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_APS)
                     {
                         oFileOperator = m_ApsDataOperator;
                     }
-                    else if (oDesSignal.GetSignalType() == SignalType.CPSD)
+                    else if (oDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                     {
                         oFileOperator = m_CpsdDataOperator;
                     }
@@ -1923,7 +1921,7 @@ namespace ZalneBex
             if (!m_IsOnLineStatus)
             {
                 this.CreateOrOpenFile(m_AlgDir, true);
-                SetAlgSignalStatus(DHAlgorithm.SignalStatus.SignalCollect);
+                SetAlgSignalStatus(SignalAttri.SIGNAL_STATUS_ON);
             }
 
 
@@ -1958,21 +1956,21 @@ namespace ZalneBex
                 {
                     // Coherence is unitless with a fixed 0..1 scale, and the APS follows only the
                     // reference, so neither is rescaled for a response channel.
-                    if (Signal.IsAutoGetScale() && Signal.GetSignalType() != SignalType.COHERENCE && Signal.GetSignalType() != SignalType.APS)
+                    if (Signal.IsAutoGetScale() && Signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE && Signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_APS)
                     {
-                        if (Signal.GetSignalType() == SignalType.TRANSFER)
+                        if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER)
                         {
                             Signal.UpdateMaxMinCoordValue(e.datachangesignal.GetMaxCoordValue(), 0);
                         }
-                        else if (Signal.GetSignalType() == SignalType.PULSE)
+                        else if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                         {
                             Signal.UpdateMaxMinCoordValue(e.datachangesignal.GetMaxCoordValue(), e.datachangesignal.GetMinCoordValue());
                         }
-                        else if (Signal.GetSignalType() == SignalType.TransferAmp)
+                        else if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                         {
                             Signal.UpdateMaxMinCoordValue(e.datachangesignal.GetMaxCoordValue(), 0);
                         }
-                        else if (Signal.GetSignalType() == SignalType.CPSD)
+                        else if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                         {
                             Signal.UpdateMaxMinCoordValue(e.datachangesignal.GetMaxCoordValue() * e.datachangesignal.GetMaxCoordValue(), 0);
                         }
@@ -1985,11 +1983,11 @@ namespace ZalneBex
         {
             foreach (Signal Signal in this.DesSignals)
             {
-                if (Signal.GetSignalType() != SignalType.COHERENCE)
+                if (Signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE)
                 {
                     //判断Signal信号是否信号是来源于e对应的信号
                     string SignalUnit = Signal.GetUnit();
-                    if (Signal.GetSignalType() == SignalType.TRANSFER || Signal.GetSignalType() == SignalType.TransferAmp)
+                    if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER || Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP)
                     {
                         // The unit is expected to have the form "x/y"; only the first two parts
                         // are read.
@@ -2013,7 +2011,7 @@ namespace ZalneBex
                             }
                         }
                     }
-                    else if (Signal.GetSignalType() == SignalType.PULSE)
+                    else if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                     {
                         //("m/s^2")(kg))
                         if (!((SignalEventArgs)e).datachangesignal.IsModalRef())
@@ -2025,7 +2023,7 @@ namespace ZalneBex
                             }
                         }
                     }
-                    else if (Signal.GetSignalType() == SignalType.CPSD)
+                    else if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CPSD)
                     {
                         // Undoes GetCpsdUnit's format: "/Hz" and the parentheses are stripped,
                         // then the text is split on '*'. A unit without '*' has no second part.
@@ -2131,12 +2129,12 @@ namespace ZalneBex
         public void SetAverageType(AVERAGE_TYPE type)
         {
             m_FRFAlgParam.m_FFTAlgParam.m_nAverageType = type;
-            if (type == AVERAGE_TYPE.LINEAR_AVE || type == AVERAGE_TYPE.RMS_AVE)
+            if (type == AVERAGE_TYPE.AVERAGE_MODE_LINEAR || type == AVERAGE_TYPE.AVERAGE_MODE_NONE)
             {
                 m_FRFAlgParam.m_FFTAlgParam.m_nAverageCount = 0;
                 m_FRFAlgParam.m_FFTAlgParam.m_nOverlap = 0;
             }
-            else if (type == AVERAGE_TYPE.PEAK_HOLD)
+            else if (type == AVERAGE_TYPE.AVERAGE_MODE_PEAKHOLD)
             {
                 m_FRFAlgParam.m_FFTAlgParam.m_nOverlap = 0;
             }
@@ -2863,10 +2861,10 @@ namespace ZalneBex
             }
             if (bIsCalAps)
             {
-                SaveBufferData(SignalType.APS, blockIndex, nApsLen, ApsData);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_APS, blockIndex, nApsLen, ApsData);
                 if (IsStore())
                 {
-                    SaveData(SignalType.APS, blockIndex, ApsData, nApsLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_APS, blockIndex, ApsData, nApsLen);
                 }
             }
 
@@ -2874,27 +2872,27 @@ namespace ZalneBex
             {
                 // The CPSD here is complex, so the buffered bin count is half the float count
                 // while the file stores every float.
-                SaveBufferData(SignalType.CPSD, blockIndex, nCpsLen / 2, CpsData);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_CPSD, blockIndex, nCpsLen / 2, CpsData);
                 if (IsStore())
                 {
-                    SaveData(SignalType.CPSD, blockIndex, CpsData, nCpsLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_CPSD, blockIndex, CpsData, nCpsLen);
                 }
             }
 
             if (bIsCalTransfer)
             {
-                SaveBufferData(SignalType.TRANSFER, blockIndex, nTransLen / 2, TransData);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER, blockIndex, nTransLen / 2, TransData);
                 if (IsStore())
                 {
-                    SaveData(SignalType.TRANSFER, blockIndex, TransData, nTransLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER, blockIndex, TransData, nTransLen);
                 }
                 if (m_bShowAmpSignal)
                 {
                     float[] AmpTransdata = ConvertComplexTofloat(TransData, nTransLen / 2);
-                    this.SaveBufferData(SignalType.TransferAmp, blockIndex, nTransLen / 2, AmpTransdata);
+                    this.SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP, blockIndex, nTransLen / 2, AmpTransdata);
                     if (IsStore())
                     {
-                        SaveData(SignalType.TransferAmp, blockIndex, AmpTransdata, nTransLen / 2);
+                        SaveData(SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER_AMP, blockIndex, AmpTransdata, nTransLen / 2);
                     }
                     AmpTransdata = null;
                 }
@@ -2902,20 +2900,20 @@ namespace ZalneBex
 
             if (bIsCalCohe)
             {
-                SaveBufferData(SignalType.COHERENCE, blockIndex, nCoheLen, CoherenceData);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE, blockIndex, nCoheLen, CoherenceData);
                 if (IsStore())
                 {
-                    SaveData(SignalType.COHERENCE, blockIndex, CoherenceData, nCoheLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE, blockIndex, CoherenceData, nCoheLen);
                 }
             }
 
 
             if (bIsCalPulse)
             {
-                SaveBufferData(SignalType.PULSE, blockIndex, nPulseLen, PulseData);
+                SaveBufferData(SIGNAL_TYPE.SIGNAL_TYPE_PULSE, blockIndex, nPulseLen, PulseData);
                 if (IsStore())
                 {
-                    SaveData(SignalType.PULSE, blockIndex, PulseData, nPulseLen);
+                    SaveData(SIGNAL_TYPE.SIGNAL_TYPE_PULSE, blockIndex, PulseData, nPulseLen);
                 }
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Algorithm;
-using DHClass;
 
 namespace ZalneBex
 {
@@ -31,11 +30,11 @@ namespace ZalneBex
         fcomplex[][][] m_CpsdData;
         float[][][] m_PulseData;
 
-        public List<DHClass.MultiInputSignalData> m_lstTransferData;
-        public List<DHClass.MultiInputSignalData> m_lstCoherenceData;
-        public List<DHClass.MultiInputSignalData> m_lstApsData;
-        public List<DHClass.MultiInputSignalData> m_lstCpsdData;
-        public List<DHClass.MultiInputSignalData> m_lstPulseData;
+        public List<MultiInputSignalData> m_lstTransferData;
+        public List<MultiInputSignalData> m_lstCoherenceData;
+        public List<MultiInputSignalData> m_lstApsData;
+        public List<MultiInputSignalData> m_lstCpsdData;
+        public List<MultiInputSignalData> m_lstPulseData;
 
         int m_nLastBlockIndex;
         bool m_IsNeedResetBuffer = true;
@@ -369,7 +368,7 @@ namespace ZalneBex
             // this call computes nothing.
             CheckBuffer();
 
-            if (m_nTransType != ObdeVio.AlgParam.HDTYPE)
+            if (m_nTransType != Arithmetic.TRF_TYPE_HV)
             {
                 return false;
             }

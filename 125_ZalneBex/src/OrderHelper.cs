@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Algorithm;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace ZalneBex
 {
@@ -19,7 +18,7 @@ namespace ZalneBex
         /// </summary>
         private static Func<Signal, bool> sts = (s) =>
         {
-            return s.GetSignalType() == (int)ALGTYPE.AT_TYPE_FULLCYCLESTAT;
+            return s.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME;
         };
 
 
@@ -57,7 +56,7 @@ namespace ZalneBex
             Signal fullCycleSignal = null;
             // A full-cycle signal is used directly; otherwise the first full-cycle signal among
             // its targets is used, and 0 is returned if there is none.
-            if (signal.GetSignalType() == (int)ALGTYPE.AT_TYPE_FULLCYCLESTAT)
+            if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
             {
                 fullCycleSignal = signal;
             }
@@ -90,7 +89,7 @@ namespace ZalneBex
         {
             float result = 0f;
             Signal fullCycleSignal = null;
-            if (signal.GetSignalType() == (int)ALGTYPE.AT_TYPE_FULLCYCLESTAT)
+            if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
             {
                 fullCycleSignal = signal;
             }

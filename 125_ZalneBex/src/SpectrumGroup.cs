@@ -229,11 +229,11 @@ namespace ZalneBex
             DHAlgorithm alg = null;
             switch (t)
             {
-                case (int)Algorithm.ALGORITHM_TYPE.N_TRIG_ALGORITHM:
+                case (int)ENUM_ALGORITHM_TYPE.N_TRIG_ALGORITHM:
                     
                     alg = CreateTrigTimeAlgorithm();
                     break;
-                case (int)Algorithm.ALGORITHM_TYPE.N_FRF_ALGORITHM:
+                case (int)ENUM_ALGORITHM_TYPE.N_FRF_ALGORITHM:
                     alg = CreateFRFAlgorithm();
                     break;
                 default:
@@ -456,12 +456,12 @@ namespace ZalneBex
             // Peak hold and instantaneous averaging use an average count of 0 and no overlap.
             // Exponential averaging keeps its count but also drops overlap. Only the time-domain
             // step is changed here; the shared parameter is not.
-            if (type == AVERAGE_TYPE.N_PEAK_AVERAGE || type == AVERAGE_TYPE.N_INSTANTANEOUS)//峰值保持或瞬态，平均次数是0
+            if (type == AVERAGE_TYPE.AVERAGE_MODE_PEAKHOLD || type == AVERAGE_TYPE.AVERAGE_MODE_NONE)//峰值保持或瞬态，平均次数是0
             {
                 talg.SetAverageCount(0);
                 talg.SetOverlap(0);
             }
-            if (type == AVERAGE_TYPE.N_EXPONENTIAL)
+            if (type == AVERAGE_TYPE.AVERAGE_MODE_EXPONENT)
             {
                 talg.SetOverlap(0);
             }
@@ -1227,7 +1227,7 @@ namespace ZalneBex
                 return -1;
             }
 
-            if (first.GetAlgorithmType() == ((int)ALGORITHM_TYPE.N_FRF_ALGORITHM) && second.GetAlgorithmType() == ((int)ALGORITHM_TYPE.N_FRF_ALGORITHM))
+            if (first.GetAlgorithmType() == ((int)ENUM_ALGORITHM_TYPE.N_FRF_ALGORITHM) && second.GetAlgorithmType() == ((int)ENUM_ALGORITHM_TYPE.N_FRF_ALGORITHM))
             {
                 if ((first as FRFAlgorithm).m_nDataIndex > (second as FRFAlgorithm).m_nDataIndex)
                 {

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using ObdeVio;
-using ObdeVio.Diagnostics;
 using Algorithm;
 using System.Linq;
 using System.Collections;
@@ -232,7 +231,7 @@ namespace ZalneBex
                 // The key must parse as a WIN_TYPE value. A null value throws here because winType
                 // is dereferenced.
                 WIN_TYPE nWinType = (WIN_TYPE)winType.Key.ToInt();
-                if (nWinType == WIN_TYPE.MODE_DING || nWinType == WIN_TYPE.MODE_YINGSHAN_RECT)
+                if (nWinType == WIN_TYPE.WIN_TYPE_FORCE || nWinType == WIN_TYPE.WIN_TYPE_EXPONENT)
                 {
                     IsWinWidthVisibility = true;
                 }

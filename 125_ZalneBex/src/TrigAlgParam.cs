@@ -1,7 +1,6 @@
 using Algorithm;
 using ObdeVio;
 using System.Xml;
-using DHClass;
 
 namespace ZalneBex
 {

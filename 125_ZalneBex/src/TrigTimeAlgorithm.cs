@@ -4,9 +4,7 @@ using System.Linq;
 using System.Xml;
 using ObdeVio;
 using Algorithm;
-using Msdatag;
 using System.Runtime.InteropServices;
-using DHEquipmentGlobal;
 
 namespace ZalneBex
 {
@@ -52,10 +50,10 @@ namespace ZalneBex
             m_bNewVesion = SpectrumConfig.IsNewVersionName;
             m_nAnalysisSize = 1024;
             m_strTrigFileSuffix = ".trig";
-            m_AlgorithmType = (int)ALGORITHM_TYPE.TRIGTIME;
+            m_AlgorithmType = (int)ENUM_ALGORITHM_TYPE.N_TRIG_ALGORITHM;
 
-            m_ExistSignalTypes.Add((int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME);
-            m_ExistSignalTypes.Add((int)DHAlgorithm.DERIVED_SIGNAL_TYPE.GENERAL_CALCULATE);
+            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME);
+            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT);
 
             m_MultiInputSignalHelper.ProjectPath = m_AlgDir;
             m_MultiInputSignalHelper.ProjectName = "MIMODATA";
@@ -118,7 +116,7 @@ namespace ZalneBex
         {
             foreach (Signal signal in DesSignals)
             {
-                if (signal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.GENERAL_CALCULATE)
+                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
                 {
                     return signal as AveCountSignal;
                 }
@@ -478,7 +476,7 @@ namespace ZalneBex
 
                         }
 
-                        item.Value.m_DataOperator.OpenFile(strDirectory, strPrefix, m_strTrigFileSuffix, bCreate);
+                        item.Value.m_DataOperator.OpenFile(strDirectory, strPrefix, m_strTrigFileSuffix, bCreate, false);
                     }
                 }
 
@@ -502,7 +500,7 @@ namespace ZalneBex
             TrigTimeSignal trigSignal = null;
             foreach (Signal signal in DesSignals)
             {
-                if (signal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME)
+                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                 {
                     trigSignal = signal as TrigTimeSignal;
                     if (trigSignal == null)
@@ -538,7 +536,7 @@ namespace ZalneBex
             TrigTimeSignal trigSignal = null;
             foreach (Signal signal in DesSignals)
             {
-                if (signal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME)
+                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                 {
                     trigSignal = signal as TrigTimeSignal;
                     if (trigSignal == null)
@@ -950,10 +948,10 @@ namespace ZalneBex
             Signal signal = null;
             switch (type)
             {
-                case (int)DERIVED_SIGNAL_TYPE.TRIGTIME:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME:
                     signal = CreateTrigTimeSignal(null);
                     break;
-                case (int)DERIVED_SIGNAL_TYPE.GENERAL_CALCULATE:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT:
                     signal = CreateAveCountSignal();
                     break;
             }
@@ -1026,7 +1024,7 @@ namespace ZalneBex
             if (!m_IsOnLineStatus)
             {
                 CreateOrOpenFile(m_AlgDir, true);
-                SetAlgSignalStatus((int)SIGNAL_STATUS.VALID);
+                SetAlgSignalStatus(SignalAttri.SIGNAL_STATUS_ON);
             }
 
             AllParamSignalFileReset();
@@ -1217,7 +1215,7 @@ namespace ZalneBex
             Int64 nBlockCount = 0;
             foreach (Signal signal in m_DesSignals)
             {
-                if (signal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME)
+                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                 {
                     nBlockCount = signal.GetBlockCount();
                 }
@@ -1226,7 +1224,7 @@ namespace ZalneBex
             {
                 foreach (Signal signal in m_DesSignals)
                 {
-                    if (signal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME)
+                    if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                     {
                         TrigTimeSignal trigsignal = signal as TrigTimeSignal;
                         int nReadPoints = trigsignal.GetAnalysisBlockSize();
@@ -1464,7 +1462,7 @@ namespace ZalneBex
         protected override void InitAttriAndHeader(Signal basesignal)
         {
             base.InitAttriAndHeader(basesignal);
-            if (basesignal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME)
+            if (basesignal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
             {
                 TrigTimeSignal signal = basesignal as TrigTimeSignal;
                 signal.GetTrigTimeAttri().m_nOverlap = m_TrigAlgParam.m_nOverlap;
@@ -1473,7 +1471,7 @@ namespace ZalneBex
                 signal.SetAnalysisBlockSize(m_nAnalysisSize);
                
             }
-            if (basesignal.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.GENERAL_CALCULATE)
+            if (basesignal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
             {
                 AveCountSignal signal = basesignal as AveCountSignal;
                 if (signal != null)
@@ -1676,7 +1674,7 @@ namespace ZalneBex
             List<TrigTimeSignal> lstSignals = new List<TrigTimeSignal>();
             foreach (Signal item in DesSignals)
             {
-                if (item.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME && !item.IsModalRef())
+                if (item.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME && !item.IsModalRef())
                 {
                     TrigTimeSignal forOutput = item as TrigTimeSignal;
                     if (forOutput != null)
@@ -1697,7 +1695,7 @@ namespace ZalneBex
             List<TrigTimeSignal> lstSignals = new List<TrigTimeSignal>();
             foreach (Signal item in DesSignals)
             {
-                if (item.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.TRIGTIME && item.IsModalRef())
+                if (item.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME && item.IsModalRef())
                 {
                     TrigTimeSignal forOutput = item as TrigTimeSignal;
                     if (forOutput != null)
@@ -1821,7 +1819,7 @@ namespace ZalneBex
                         break;
                     }
 
-                    if (item.GetSignalType() == (int)DHAlgorithm.DERIVED_SIGNAL_TYPE.GENERAL_CALCULATE)
+                    if (item.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
                     {
                         continue;
                     }
@@ -2033,7 +2031,7 @@ namespace ZalneBex
                 avesignal.SetHandDelData(true);
                 avesignal.SetStoreType(1);
             }
-            if (m_HvHelper.m_nTransType == (int)ObdeVio.TRANSFORM_TYPE.TRANS_TYPE_HV)
+            if (m_HvHelper.m_nTransType == Arithmetic.TRF_TYPE_HV)
             {
                 DealHv();
             }
@@ -2303,7 +2301,7 @@ namespace ZalneBex
                 avesignal.FireDataChangedEvent();
             }
 
-            if (m_HvHelper.m_nTransType == (int)ObdeVio.TRANSFORM_TYPE.TRANS_TYPE_HV)
+            if (m_HvHelper.m_nTransType == Arithmetic.TRF_TYPE_HV)
             {
                 DealHv();
             }

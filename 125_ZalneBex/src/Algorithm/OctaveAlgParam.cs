@@ -1,6 +1,5 @@
 using System.Xml;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -13,31 +12,30 @@ namespace Algorithm
         public OctaveAlgParam()
         {
             m_ExpValue = 2;
-            m_AverageType = AVERAGE_TYPE.AT_RMS;
+            m_AverageType = AVERAGE_TYPE.AVERAGE_MODE_NONE;
             m_Overlap = 0;
             m_IsAverage = false;
             m_WindowParam = new WindowParam();
-            m_OctaveType = OCTAVE_TYPE.OCT_BAND;
-            m_WeightType = WEIGHT_TYPE.WT_LINEAR;
+            m_OctaveType = OCTAVE_TYPE.TYPE_ONE_OCTAVE;
+            m_WeightType = WEIGHT_TYPE.WEIGHT_TYPE_NONE;
 
             //频率范围
             m_StartFreq = 0;
             m_EndFreq = 0;
             m_OctaveLowIndex = 0;
             // The high band index starts at the lowest predefined high limit.
-            m_OctaveHighIndex = (int)OCT_BAND_HIGH_INDEX.OBHI_MIN_1;
+            m_OctaveHighIndex = 0;
 
             m_AverageCount = 0; 
 
-            m_nSpectrumType = (int)AUTOSPECTRUMTYPE.AST_FFT;
+            m_nSpectrumType = 1;//FFT
             m_bMaxValue = false;
             m_bTenValue = false;
 
             m_bDbAmp = false;
             m_dDB = 0;
-            // The text for the dB reference comes from the language table, so it depends on the
-            // current language.
-            m_strDBRefMeterage = MultiLanguage.GetText(ObdeVio.MultiLanguageText.Dot___PA);
+            // Display text for the dB reference (as in the octave module's default).
+            m_strDBRefMeterage = "0.000002";
             m_bFreqValueNotAddWeight = false;
 
             // Default analysis block size is 1024 points.

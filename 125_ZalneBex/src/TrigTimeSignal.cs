@@ -1,0 +1,61 @@
+using System;
+using Algorithm;
+
+namespace ZalneBex
+{
+    /// <summary>
+    /// 触发时域信号：按触发截取的源信号时域块，带传递函数分析用的加窗参数
+    /// </summary>
+    public class TrigTimeSignal : Signal
+    {
+        /// <summary>
+        /// 窗类型或窗宽改变
+        /// </summary>
+        public event EventHandler<WindowChangedEventArgs> WindowChanged;
+
+        public TrigTimeSignal()
+            : base()
+        {
+            m_SignalAttri = new TrigTimeAttri();
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME;
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_DataBuffer = new DataBuffer(DataBuffer.BLOCK_DATA);
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
+
+        public TrigTimeAttri GetTrigTimeAttri()
+        {
+            return (TrigTimeAttri)m_SignalAttri;
+        }
+
+        public override int GetOverlap()
+        {
+            TrigTimeAttri attri = GetTrigTimeAttri();
+            // 仅时间窗存储(0)时有重叠
+            return (attri.m_nStoreType == 0) ? attri.m_nOverlap : 0;
+        }
+
+        public void SetWindowType(WIN_TYPE type)
+        {
+            GetTrigTimeAttri().m_WindowParam.m_nWinType = type;
+            FireWindowChanged();
+        }
+
+        public void SetWindowWidth(float fltStart, float fltEnd)
+        {
+            WindowParam param = GetTrigTimeAttri().m_WindowParam;
+            param.m_fltStartWinWidth = fltStart;
+            param.m_fltEndWinWidth = fltEnd;
+            FireWindowChanged();
+        }
+
+        private void FireWindowChanged()
+        {
+            if (WindowChanged != null)
+            {
+                WindowChanged(this, new WindowChangedEventArgs(this));
+            }
+        }
+    }
+}
