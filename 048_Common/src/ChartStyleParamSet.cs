@@ -74,6 +74,16 @@ namespace Common
         //用户使用的风格文件名
         private string UserChartStyleFileName= "Data/Config/Chart/ChartStyles.xml";
 
+        //用户风格类型的记录文件
+        private string UserChartStyleTypeFileName = "Data/Config/Chart/ChartStyles.set";
+
+        public ChartStyleParamSet()
+        {
+            m_ChartStyle = new StyleParamter();
+            styleType = UserChartStyleTypeFileName;
+            GetStyleType();
+        }
+
         //获取用户此时所用风格类型，默认为 White
         private void GetStyleType()
         {
@@ -103,7 +113,7 @@ namespace Common
             catch
             {
                 //如果此时的二进制记录文件不存在，则规定为 White
-                style = CHART_STYLE.CHART_WHITE;
+                style = CHART_STYLE.WHITE;
                 // Only the fallback path sets styleFileName here; a successful read leaves it
                 // unchanged.
                 styleFileName = GetFileName(false);
@@ -161,22 +171,22 @@ namespace Common
             // style XML.
             switch (style)
             {
-                case CHART_STYLE.CHART_DEFAULT:
+                case CHART_STYLE.DEFAULT:
                     {
                         styleName = "DefaultChartStyle";
                         break;
                     }
-                case CHART_STYLE.CHART_BLACK:
+                case CHART_STYLE.BLACK:
                     {
                         styleName = "BlackChartStyle";
                         break;
                     }
-                case CHART_STYLE.CHART_WHITE:
+                case CHART_STYLE.WHITE:
                     {
                         styleName = "WhiteChartStyle";
                         break;
                     }
-                case CHART_STYLE.CHART_CUSTOM:
+                case CHART_STYLE.CUSTOM:
                     {
                         styleName = "CustomChartStyle";
                         break;

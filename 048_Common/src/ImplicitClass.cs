@@ -340,7 +340,7 @@ namespace Common
             catch (Exception ex)
             {
                 bitmap = null;
-                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Exception);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
             return bitmap;
         }

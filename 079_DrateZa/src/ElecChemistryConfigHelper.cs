@@ -418,7 +418,7 @@ namespace DrateZa
 
         /// <summary>
         /// Fills the supported fake wave types from either the single value 1 (all types except
-        /// NoFake) or a comma list of flags where position i maps to enum value i + 1.
+        /// Non) or a comma list of flags where position i maps to enum value i + 1.
         /// </summary>
         private static void FillFakeType(string strFake)
         {
@@ -441,7 +441,7 @@ namespace DrateZa
                         // 全部显示
                         foreach (ElecWaveType item in values)
                         {
-                            if (item == ElecWaveType.NoFake)
+                            if (item == ElecWaveType.Non)
                             {
                                 // 不显示正常图形
                                 continue;

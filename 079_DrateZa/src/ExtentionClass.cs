@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DHAlgorithm.ExPressRecorder;
-using DHAlgorithm.XYRecorder;
-using DHControlCommon.GridControlUtils;
 using ObdeVio;
-using ObdeVioGPRTControl.Base;
-using ObdeVioGPRTControl.GlobalGPRTControl;
-using Msxdhg;
 
 namespace DrateZa
 {

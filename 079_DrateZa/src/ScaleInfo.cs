@@ -1,5 +1,4 @@
 using System.Xml;
-using DHAlgorithm.XYRecorder;
 using ObdeVio;
 
 namespace DrateZa

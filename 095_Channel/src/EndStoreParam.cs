@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Algorithm;
-using Common;
 
 namespace Channel
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ObdeVio;
 using Algorithm;
-using InterfaceWithEquipment;
 
 
 

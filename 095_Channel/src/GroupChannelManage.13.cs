@@ -2,14 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;
-using AnalysisInterface;
-using DHSystemLog;
-using AnalyseDataApp;
-using DataSave.CAN;
-using DHGPS;
-using DHMicBridge;
-using DigitalWelding;
-using RS422;
 namespace Channel
 {
 	public partial class GroupChannelManage

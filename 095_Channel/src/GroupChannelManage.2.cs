@@ -2,22 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
-using AnalysisInterface;
-using TelvaRia;
-using CytaRen;
 
 namespace Channel
 {
-    public class GroupChannelManage
+    public partial class GroupChannelManage
     {
-        public const string GROUPCHANNELMANAGE = "GroupChannelManage";
-
-        protected List<ChannelGroup> m_lstNotAssicateInstrChnGroup;
-        protected List<ChannelGroup> m_lstGroupChannel;
-        protected List<ChannelGroup> m_lstOutDataSourceChnGroup;
-
-        public SoftSampleParam m_SoftSampleParam;
-
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Boolean LoadAndCreateChannelGroupFromBinary(IntPtr point, int dataLength, bool bNeedCheck, bool bUseTteam)
         {
@@ -215,7 +204,7 @@ namespace Channel
                         m_SoftSampleParam.m_StopStoreParam.TriggerType = 2;
                         m_SoftSampleParam.m_StopStoreParam.StopMode = 1;
                     }
-                    else if (m_SoftSampleParam.StoreType != 0)
+                    else if (m_SoftSampleParam.GetStoreType() != 0)
                     {
                         m_SoftSampleParam.ChangeStoreType(0);
                     }
@@ -259,8 +248,8 @@ namespace Channel
                 // With groups loaded, store type 1 with external type 3 on team 0 is reset to
                 // store type 0.
                 if (m_lstGroupChannel.Count != 0
-                    && m_SoftSampleParam.StoreType == 1
-                    && m_SoftSampleParam.m_StartStoreParam.ExternalType(0) == 3)
+                    && m_SoftSampleParam.GetStoreType() == 1
+                    && m_SoftSampleParam.m_StartStoreParam.GetTeamTrigType(0) == 3)
                 {
                     m_SoftSampleParam.ChangeStoreType(0);
                 }
@@ -277,8 +266,8 @@ namespace Channel
                 // If any group has a channel trigger, every store type except 0 and 4 is reset to
                 // 0.
                 if (bChnTrigger
-                    && m_SoftSampleParam.StoreType != 0
-                    && m_SoftSampleParam.StoreType != 4)
+                    && m_SoftSampleParam.GetStoreType() != 0
+                    && m_SoftSampleParam.GetStoreType() != 4)
                 {
                     m_SoftSampleParam.ChangeStoreType(0);
                 }

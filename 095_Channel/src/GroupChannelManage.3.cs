@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Xsl;
 
-using DHCommonClass;
 
 namespace Channel
 {

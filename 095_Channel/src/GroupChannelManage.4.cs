@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using System.Linq;
-using Common;
 
 namespace Channel
 {

@@ -1,33 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataAnalys.Channel;
-using DataAnalys.DataModel;
-using DataAnalys;
-using DataAnalys.Channel.HardChannelGroup;
-using DataAnalys.Channel.Catalogue;
 
 
 namespace Channel
 {
     //多组管理类
-    public class GroupChannelManage
+    public partial class GroupChannelManage
     {
-        /// <summary>
-        /// Groups not tied to an instrument; only the video and digital styles read them.
-        /// </summary>
-        protected List<ChannelGroup> m_lstNotAssicateInstrChnGroup;
-        /// <summary>
-        /// Device-linked groups. Every public query reads this list, so it must be set before any
-        /// call.
-        /// </summary>
-        protected List<ChannelGroup> m_lstGroupChannel;
-        /// <summary>
-        /// External data-source groups; read by the output, statistics, Valrolor IO and CAN styles and
-        /// by the OutData methods.
-        /// </summary>
-        protected List<ChannelGroup> m_lstOutDataSourceChnGroup;
-
         //获取所有的DeviceKey
         public List<Channel_Key> GetAllGroupIPByInstrTypeAndInterfaceType(int nInstrumentType, int nInterfaceType)
         {

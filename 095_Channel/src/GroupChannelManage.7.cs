@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using DasAlgorithmN;
-using AAARealInterface;
 using System.Runtime.CompilerServices;
 namespace Channel
 {
@@ -150,13 +148,13 @@ namespace Channel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsUseDelayTime(int teamID)
         {
-            return this.m_SoftSampleParam.IsUseDelayTime(teamID);
+            return this.m_SoftSampleParam.IsUseNegativeDelay(teamID);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetUseDelayTime(int teamID, bool bUseDelayTime)
         {
-            this.m_SoftSampleParam.SetUseDelayTime(teamID, bUseDelayTime);
+            this.m_SoftSampleParam.ChangeUseNegativeDelay(teamID, bUseDelayTime);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -172,8 +170,8 @@ namespace Channel
             // The delay length in samples is read before the unit changes. After the new type is
             // set, the same count is written back, so the delay keeps its length and only its unit
             // changes.
-            lDelayCount = m_SoftSampleParam.GetDelayCount(teamID, fltSampleFreq);
-            m_SoftSampleParam.SetDelayDataType(teamID, nType);
+            lDelayCount = m_SoftSampleParam.GetDelayPointCount(teamID, fltSampleFreq);
+            m_SoftSampleParam.ChangeDelayDataType(teamID, nType);
             // This must run after SetDelayDataType so the saved count is stored in the new unit.
             // Swapping these two lines would keep the old unit's value under the new type.
             m_SoftSampleParam.SetDelayCount(teamID, fltSampleFreq, lDelayCount);
@@ -188,7 +186,7 @@ namespace Channel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDelayDataValue(int teamId, float nDelayValue)
         {
-            this.m_SoftSampleParam.SetDelayValue(teamId, nDelayValue);
+            this.m_SoftSampleParam.ChangeDelayValue(teamId, nDelayValue);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -214,26 +212,26 @@ namespace Channel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ChangeStartStoreType(int teamId, int nStartTrigType)
         {
-            this.m_SoftSampleParam.m_StartStoreParam.SetTeamTrigType(teamId, nStartTrigType);
+            this.m_SoftSampleParam.m_StartStoreParam.ChangeTeamTrigType(teamId, nStartTrigType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetStopStoreType()
         {
-            return this.m_SoftSampleParam.m_StopStoreParam.GetTriggerType();
+            return this.m_SoftSampleParam.m_StopStoreParam.TriggerType;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ChangeStopStoreType(int nStopTrigType)
         {
-            this.m_SoftSampleParam.m_StopStoreParam.SetTriggerType(nStopTrigType);
+            this.m_SoftSampleParam.m_StopStoreParam.TriggerType = nStopTrigType;
         }
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte GetExtraTrigType(int teamID)
         {
-            return this.m_SoftSampleParam.GetExtraTrigType(teamID);
+            return this.m_SoftSampleParam.GetExtraType(teamID);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -295,7 +293,7 @@ namespace Channel
                 // into a value in the new unit. The sample count stays the same while the number
                 // and unit change. With an empty m_lstCycSample the loop does nothing.
                 long nCount = TimeCondition.TransDataTypeToCount(fltSampleFreq, nDataType, this.m_SoftSampleParam.m_lstCycSample[i].m_fltCycValue);
-                this.m_SoftSampleParam.m_lstCycSample[i].m_fltCycValue = time.TransTimeValue(fltSampleFreq, nCount);
+                this.m_SoftSampleParam.m_lstCycSample[i].m_fltCycValue = time.TransDataTypeToValue(fltSampleFreq, nCount);
             }
             this.m_SoftSampleParam.SetCycleCount(fltSampleFreq, N);
         }
@@ -307,10 +305,10 @@ namespace Channel
 
             // The stop data count is read first, under the current value type, and is restored by
             // SetStopStoreDataCount once the new type is set.
-            N = m_SoftSampleParam.GetStopStoreDataCount(teamID, triggerType, fltSampleFreq);
+            N = m_SoftSampleParam.GetInstantCount(teamID, triggerType, fltSampleFreq);
             // The cast throws InvalidCastException if the condition for this team is not a
             // TimeCondition.
-            TimeCondition moogcondition = (TimeCondition)(this.m_SoftSampleParam.m_StopStoreParam.GetValrolorTrigCondition(teamID));
+            TimeCondition moogcondition = (TimeCondition)(this.m_SoftSampleParam.m_StopStoreParam.GetTeamCondition(teamID));
             // The previous value type is needed to read the existing m_fltTime values before they
             // are rewritten in nValueType.
             int nDataType = m_SoftSampleParam.m_StopStoreParam.GetValueType(moogcondition, triggerType);
@@ -323,7 +321,7 @@ namespace Channel
                 long nCount = TimeCondition.TransDataTypeToCount(fltSampleFreq, nDataType, this.m_SoftSampleParam.m_lstCycSample[i].m_fltTime);
                 this.m_SoftSampleParam.m_lstCycSample[i].m_fltTime = TimeCondition.TransDataTypeToValue(fltSampleFreq, nValueType, nCount);
             }
-            m_SoftSampleParam.SetStopStoreDataCount(teamID, triggerType, fltSampleFreq, N);
+            m_SoftSampleParam.SetInstantCount(teamID, triggerType, fltSampleFreq, N);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -345,17 +343,17 @@ namespace Channel
             // moved to 10 seconds after the start before being returned. For example, a start of
             // 12:00:00 with a stored stop of 11:59:00 returns 12:00:10. Callers that only read the
             // stop time can therefore change the settings.
-            if (this.m_SoftSampleParam.m_StartStoreParam.m_TimeCondition.m_TrigTime >= this.m_SoftSampleParam.m_StopStoreParam.GetTrigTime())
+            if (this.m_SoftSampleParam.m_StartStoreParam.m_TimeCondition.m_TrigTime >= this.m_SoftSampleParam.m_StopStoreParam.GetEndTrigTime())
             {
-                this.m_SoftSampleParam.m_StopStoreParam.SetTrigTime(this.m_SoftSampleParam.m_StartStoreParam.m_TimeCondition.m_TrigTime.AddSeconds(10.0));
+                this.m_SoftSampleParam.m_StopStoreParam.SetEndTrigTime(this.m_SoftSampleParam.m_StartStoreParam.m_TimeCondition.m_TrigTime.AddSeconds(10.0));
             }
-            return this.m_SoftSampleParam.m_StopStoreParam.GetTrigTime();
+            return this.m_SoftSampleParam.m_StopStoreParam.GetEndTrigTime();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetStopStoreTrigTime(DateTime time)
         {
-            this.m_SoftSampleParam.m_StopStoreParam.SetTrigTime(time);
+            this.m_SoftSampleParam.m_StopStoreParam.SetEndTrigTime(time);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

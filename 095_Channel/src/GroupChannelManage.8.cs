@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using AnalysisInterface;
 using Channel;
-using Msxdhg;
 
 namespace Channel
 {
@@ -162,7 +160,7 @@ namespace Channel
                 int nIntrType = m_lstGroupChannel[i].GetInterfaceType();
 
                 //判断是否存在补发功能
-                if (RebackFuncInfoCfgQuery.IsExistDataRebackFunc((enumInstrument)nType, (enumInterface)nIntrType))
+                if (IniCfgQuery.IsExistRebackData(nType, nIntrType))
                 {
                     return true;
                 }

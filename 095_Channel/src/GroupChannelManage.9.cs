@@ -1,11 +1,9 @@
-using AnalysisInterface;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace Channel
 {
@@ -137,7 +135,7 @@ namespace Channel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsAllChannelSampleRateOne()
         {
-            // Checks the coefficient update rate of every channel in every group; with no channels
+            // Checks the sample rate of every channel in every group; with no channels
             // at all this returns true.
             List<HardChannel> lstChn;
             int i, j;
@@ -146,7 +144,7 @@ namespace Channel
                 lstChn = m_lstGroupChannel[i].GetAllChannel();
                 for (j = 0; j < lstChn.Count; j++)
                 {
-                    if (lstChn[j].GetCoefIntUpdateRate() != 1)
+                    if (lstChn[j].GetSampleRate() != 1)
                     {
                         return false;
                     }

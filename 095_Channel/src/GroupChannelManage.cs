@@ -420,7 +420,7 @@ namespace Channel
 
             try
             {
-                doc = (XmlDocument)XmlTools.StringToXmlDoc(strXML);
+                doc = (XmlDocument)ObdeVio.ExtFun.ToXmlDoc(strXML);
                 root = doc.SelectSingleNode(GROUPCHANNELMANAGE);
             }
             catch
@@ -452,7 +452,7 @@ namespace Channel
 
             try
             {
-                doc = (XmlDocument)XmlTools.StringToXmlDoc(strXML);
+                doc = (XmlDocument)ObdeVio.ExtFun.ToXmlDoc(strXML);
                 root = doc.SelectSingleNode(GROUPCHANNELMANAGE);
             }
             catch

@@ -1,5 +1,4 @@
 using System.Xml;
-using DataStruct;
 
 namespace Channel
 {

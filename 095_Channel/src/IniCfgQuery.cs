@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Channel

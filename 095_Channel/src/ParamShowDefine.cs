@@ -10,7 +10,7 @@ namespace Channel
     /// value must not change, or lists built earlier will resolve to a different parameter. Two
     /// equal constants in the same switch would stop the build.
     /// </summary>
-    public class ParamShowDefine
+    public partial class ParamShowDefine
     {
         #region 常规参数
 

@@ -1,4 +1,3 @@
-using DHAlgorithm;
 using System.Runtime.CompilerServices;
 
 namespace Channel

@@ -9,7 +9,7 @@ using ObdeVio;
 namespace Channel
 {
     //软采样参数
-    public class SoftSampleParam
+    public partial class SoftSampleParam
     {
         //软采样参数
         public const string SOFTSAMPLEPARAM = "SoftSampleParam";

@@ -23,7 +23,10 @@ namespace Channel
         EXTRA_STAT_CHANNEL_STYLE,//ZXIRIG-IIstat通道
         RS422_CHANNEL_STYLE,//RS422
         PWM_CHANNEL_STYLE,//PWM
-        FLEXRAY_CHANNEL_STYLE//Flexray
+        FLEXRAY_CHANNEL_STYLE,//Flexray
+        CS_UNKNOW = -1,//不区分类型(全部通道)
+        en_HardChannel = ANALOG_CHANNEL_STYLE,//硬件(模拟)通道
+        CHANNEL_ANALOG = ANALOG_CHANNEL_STYLE,//模拟通道
 
     }
 

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using ObdeVio;
+
+namespace Channel
+{
+    /// <summary>
+    /// 信号源(演示)通道的波形参数
+    /// </summary>
+    public class WaveChanParam : SignalBaseParam
+    {
+        public int m_nAnalogSignalChnVersion;
+        public int m_nWaveFormType;     //波形类型
+        public int m_WaveForm;
+        public float m_fltLevel;        //幅值
+        public float m_fltFreq1;        //频率(扫频起始频率)
+        public float m_fltFreq2;        //扫频终止频率
+        public float m_fltPhase;
+        public float m_fltCycle;
+        public float m_fltScale;
+        public float m_fltRefValueRange;
+        public float m_fltUpTime;
+        public float m_fltDownTime;
+
+        public void SetWaveFormType(int nType)
+        {
+            m_nWaveFormType = nType;
+        }
+    }
+
+    /// <summary>
+    /// 演示仪器一个通道的波形设置
+    /// </summary>
+    public class DemoWaveParam
+    {
+        public int m_nChannelID;
+        public int m_nChannelType;
+        public MeasureInfo m_WaveChnParam = new WaveChanParam();
+    }
+
+    /// <summary>
+    /// 演示仪器各通道的波形参数与仪器xml串("Root"下每通道一个"DemoWaveParam"节点)的转换
+    /// </summary>
+    public class WaveParamManage
+    {
+        private const string XML_DEMOWAVEPARAM = "DemoWaveParam";
+
+        public List<DemoWaveParam> m_lstDemoWaveParam = new List<DemoWaveParam>();
+
+        public string GetWaveParamXML()
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("Root");
+            doc.AppendChild(root);
+            foreach (DemoWaveParam param in m_lstDemoWaveParam)
+            {
+                XmlElement node = doc.CreateElement(XML_DEMOWAVEPARAM);
+                WaveChanParam wave = param.m_WaveChnParam as WaveChanParam ?? new WaveChanParam();
+                CalibrateParam.AddChild(node, "ChannelID", param.m_nChannelID.ToString());
+                CalibrateParam.AddChild(node, "ChannelType", param.m_nChannelType.ToString());
+                CalibrateParam.AddChild(node, "WaveFormType", wave.m_nWaveFormType.ToString());
+                CalibrateParam.AddChild(node, "Level", wave.m_fltLevel.ToString());
+                CalibrateParam.AddChild(node, "Freq1", wave.m_fltFreq1.ToString());
+                CalibrateParam.AddChild(node, "Freq2", wave.m_fltFreq2.ToString());
+                CalibrateParam.AddChild(node, "Phase", wave.m_fltPhase.ToString());
+                root.AppendChild(node);
+            }
+            return root.OuterXml;
+        }
+
+        public void SetWaveParamXML(string strXML)
+        {
+            m_lstDemoWaveParam = new List<DemoWaveParam>();
+            XmlNode root = ExtFun.ToXmlDoc(strXML).SelectSingleNode("Root");
+            if (root == null)
+                return;
+            foreach (XmlNode node in root.SelectNodes(XML_DEMOWAVEPARAM))
+            {
+                DemoWaveParam param = new DemoWaveParam();
+                WaveChanParam wave = new WaveChanParam();
+                param.m_WaveChnParam = wave;
+                Int32.TryParse(GetText(node, "ChannelID"), out param.m_nChannelID);
+                Int32.TryParse(GetText(node, "ChannelType"), out param.m_nChannelType);
+                Int32.TryParse(GetText(node, "WaveFormType"), out wave.m_nWaveFormType);
+                Single.TryParse(GetText(node, "Level"), out wave.m_fltLevel);
+                Single.TryParse(GetText(node, "Freq1"), out wave.m_fltFreq1);
+                Single.TryParse(GetText(node, "Freq2"), out wave.m_fltFreq2);
+                Single.TryParse(GetText(node, "Phase"), out wave.m_fltPhase);
+                m_lstDemoWaveParam.Add(param);
+            }
+        }
+
+        private static string GetText(XmlNode node, string strName)
+        {
+            XmlNode child = node.SelectSingleNode(strName);
+            return child == null ? "" : child.InnerText;
+        }
+    }
+}

@@ -1,0 +1,233 @@
+using System.Collections.Generic;
+
+namespace Channel
+{
+    /// <summary>
+    /// 信号参数的基类：名称、说明、单位、颜色、使用标志和传感器类型
+    /// 一个通道可带多个子信号(m_ChnParams)，各测量类型的通道参数派生自它
+    /// </summary>
+    public class SignalBaseParam : MeasureInfo
+    {
+        public string m_Name = "";
+        public string m_Detail = "";
+        public string m_Unit = "";
+        public int m_Color;
+        public bool m_Used = true;
+        public int m_nSensorType;
+        public bool m_IsSwitchRenneliaToTorque;     //转速切换为扭矩
+        public bool m_IsSwitchPulseToRennelia;      //脉冲切换为转速
+        public SignalBaseParam[] m_ChnParams;       //子信号
+
+        //绑定的键相通道
+        public int m_nBindKeyID = -1;
+        public int m_nBindKeyCellID = -1;
+
+        //补偿通道
+        public string m_strRepairMachineIP = "";
+        public int m_nRepairChannelGroupID = -1;
+        public int m_nRepairChannelID = -1;
+        public int m_nRepairCellID = -1;
+
+        public int GetSensorType()
+        {
+            return m_nSensorType;
+        }
+
+        //能否设置补偿通道
+        public virtual bool IsCanSetRepairChn()
+        {
+            return false;
+        }
+
+        public override MeasureInfo Clone()
+        {
+            SignalBaseParam param = (SignalBaseParam)MemberwiseClone();
+            if (m_ChnParams != null)
+            {
+                param.m_ChnParams = new SignalBaseParam[m_ChnParams.Length];
+                for (int i = 0; i < m_ChnParams.Length; i++)
+                    param.m_ChnParams[i] = m_ChnParams[i] == null ? null : (SignalBaseParam)m_ChnParams[i].Clone();
+            }
+            return param;
+        }
+    }
+
+    /// <summary>
+    /// 脉冲计数通道参数
+    /// </summary>
+    public class PulseCounterChnParam : SignalBaseParam
+    {
+        public int m_nFreq;             //频率
+        public int m_nPulse;            //每转脉冲数
+        public bool m_bExtra;
+        public int m_nTimerLoad;
+        public float m_fltPosCoef;
+        public float m_fltZeroValue;
+
+        //计数通道可用补偿(温度)通道
+        public override bool IsCanSetRepairChn()
+        {
+            return true;
+        }
+
+        //子信号在m_ChnParams中的序号，没有时为-1
+        public int GetIndex(SignalBaseParam param)
+        {
+            return m_ChnParams == null ? -1 : System.Array.IndexOf(m_ChnParams, param);
+        }
+    }
+
+    /// <summary>
+    /// 转速通道参数
+    /// </summary>
+    public class RenneliaChnParam : SignalBaseParam
+    {
+        public int m_nFreq;
+        public int m_nPulse;            //每转脉冲数
+        public bool m_bUseTrig;
+        public float m_fltTrigValue;    //触发电平
+        public int m_nPtType;
+        public int m_nLinkType;
+        public float m_fltRLead;
+        public float m_fltDiameter;     //直径
+
+        public override bool IsCanSetRepairChn()
+        {
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// 热电偶温度通道参数
+    /// </summary>
+    public class ThermoTemperatureChnParam : SignalBaseParam
+    {
+        public int m_nThermoType;           //热电偶类型(THERMO_TYPE)
+        public float m_fltCoolTemperature;  //冷端温度
+
+        //冷端补偿通道
+        public override bool IsCanSetRepairChn()
+        {
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// 热电阻温度通道参数
+    /// </summary>
+    public class PtTemperatureChnParam : SignalBaseParam
+    {
+        public int m_nPtType;           //热电阻类型
+        public int m_nLinkType;         //接线方式
+        public float m_fltRLead;        //导线电阻
+
+        public int GetPtValue()
+        {
+            return m_nPtType;
+        }
+    }
+
+    /// <summary>
+    /// 热分析电阻通道参数
+    /// </summary>
+    public class ResistanceHeatChnParam : SignalBaseParam
+    {
+        public float m_fltInitalVlt;
+        public float m_fltInitalResistance;
+        public float m_fltRLead;
+        public bool m_bShowMV;
+    }
+
+    /// <summary>
+    /// 压力传感器通道参数：压力 = 电压 * 斜率 + 截距
+    /// </summary>
+    public class PressChnParam : SignalBaseParam
+    {
+        public float m_fltSlope = 1;
+        public float m_fltIntercept;
+        public bool m_bShowMV;
+    }
+
+    /// <summary>
+    /// 输出测量通道参数
+    /// </summary>
+    public class OutMeasureChnParam : SignalBaseParam
+    {
+        public float m_fltPrefixPlus;
+        public float m_fltPostPuls;
+        public float m_fltInitalVlt;
+        public float m_fltInitalResistance;
+        public float m_fltRLead;
+        public float m_fltSlope = 1;
+        public float m_fltIntercept;
+    }
+
+    /// <summary>
+    /// RS422通道参数
+    /// </summary>
+    public class RS422Param : SignalBaseParam
+    {
+        public int m_BaudRate;                  //波特率
+        public int m_VerfyStatus;               //校验
+        public SignalBaseParam m_RS422BaseParam = new SignalBaseParam();
+
+        //拆分的信号数
+        public int GetSplitCount()
+        {
+            return m_ChnParams == null ? 0 : m_ChnParams.Length;
+        }
+    }
+
+    /// <summary>
+    /// PWM通道参数
+    /// </summary>
+    public class PWMChnParam : SignalBaseParam
+    {
+        public bool m_bAlarmRespone;
+        public List<IOChnAlarmInfo> m_lstAlarmInfo = new List<IOChnAlarmInfo>();
+    }
+
+    /// <summary>
+    /// PCI1553通道参数：终端地址表和选中标志
+    /// </summary>
+    public class PCI1553ChnParam : SignalBaseParam
+    {
+        public const int MAX_TABLE_COUNT = 32;
+
+        public int m_nTableCount;
+        public int m_nSelCount;
+        public bool[] m_bSel = new bool[MAX_TABLE_COUNT];
+    }
+
+    /// <summary>
+    /// CAN通道参数：验收码、屏蔽码、波特率和报文
+    /// </summary>
+    public class CANChnParam : SignalBaseParam
+    {
+        public byte[] m_cAcr = new byte[4];     //验收码
+        public byte[] m_cAmr = new byte[4];     //屏蔽码
+        public byte[] m_cID = new byte[4];
+        public int m_nBaudrate;
+        public List<CANMessageParam> m_MessageParam = new List<CANMessageParam>();
+
+        //按报文ID取报文参数，找不到时param不变
+        public bool GetCANMessageParam(int nMsgID, ref CANMessageParam param)
+        {
+            CANMessageParam find = m_MessageParam.Find(m => m.m_nMsgID == (uint)nMsgID);
+            if (find == null)
+                return false;
+            param = find;
+            return true;
+        }
+
+        public override MeasureInfo Clone()
+        {
+            CANChnParam param = (CANChnParam)base.Clone();
+            param.m_cAcr = (byte[])m_cAcr.Clone();
+            param.m_cAmr = (byte[])m_cAmr.Clone();
+            param.m_cID = (byte[])m_cID.Clone();
+            param.m_MessageParam = m_MessageParam.ConvertAll(m => m.Clone());
+            return param;
+        }
+    }
+}
