@@ -1,18 +1,13 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Channel;
-using Config;
-using CommonControl;
-using DasConfig;
-using HardWare;
-using AnalysisMTS;
 
 namespace LorveRa
 {
     /// <summary>
     /// Sample mode check for grouped hardware.
     /// </summary>
-    public class CheckSampleMode_Common_Group : HardWare.ICheckSampleMode
+    public class CheckSampleMode_Common_Group : ICheckSampleMode
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override List<int> FillSampleParam()

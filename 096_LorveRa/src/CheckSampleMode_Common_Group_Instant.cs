@@ -52,7 +52,7 @@ namespace LorveRa
                         {
                             //任意触发
                             int nAny = 0; ;
-                            m_HardWareControl.IsTeamExistExtraTrig(nTeamID, ref nAny);
+                            m_HardWareControl.IsTeamExistExtraTrig(nTeamID, out nAny);
                             if (nAny == 0)
                             {
                                 //非任意触发，即说明无多次触发

@@ -4,8 +4,6 @@ using System.Linq;
 
 using System.Windows.Forms;
 using Common;
-using HardChannel;
-using CommonInterface;
 using System.Runtime.CompilerServices;
 
 namespace LorveRa
@@ -158,7 +156,7 @@ namespace LorveRa
 
             m_HardWareControl.IsExistHardTrig(out nExistHardTrig);
             m_HardWareControl.IsExistContinueSampleMode(out nExistContinueMode);
-            m_HardWareControl.GetHardTrigRAMEx(sampleFreq, ref nTrigInstantSize);
+            m_HardWareControl.GetHardTrigRAMEx(sampleFreq, out nTrigInstantSize);
             nMaxInstantSize = nTrigInstantSize;
 
             // Without continuous-mode support the RAM-derived size is discarded, so the limit is 0

@@ -54,7 +54,7 @@ namespace LorveRa
 
 		public GroupChannelManage m_InstrumentManage;
 
-		public AxLorveRaLib.AxRenbeTo m_HardWareControl;
+		public AxDHHardWareLib.AxRenbeTo m_HardWareControl;
 
 		public event System.EventHandler<System.EventArgs> SampleStatusChanged; //添加到实例事件列表里
 

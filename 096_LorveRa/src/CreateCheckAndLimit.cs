@@ -1,4 +1,3 @@
-using AnalysisInterface;
 using LorveRa;
 using Common; 
 

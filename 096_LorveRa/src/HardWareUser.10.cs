@@ -19,7 +19,7 @@ namespace LorveRa
             if (m_bQuit)
                 return;
             // Every event is logged with its ID and payload before it is dispatched.
-            ObdeVio.Utility.WriteLog("StatusChange " + e.iD + " " + e.strXMLInfo);
+            ObdeVio.Utility.WriteLog("StatusChange " + e.iD + " " + e.strXMLInfo, ObdeVio.Utility.LogLevel.Info);
             switch (e.iD)
             {
                 case 0:
@@ -79,15 +79,15 @@ namespace LorveRa
                     }
                     break;
                 case 4:
-                    // Playback has ended, so all playback state is cleared before RebackEnded is
+                    // Playback has ended, so all playback state is cleared before EventRebackEnd is
                     // raised. Handlers therefore see the state as null.
                     m_bRebackDataStatus = false;
                     m_RebackAnalysisTime = null;
                     m_RebackGroupChannelmanage = null;
                     m_RebackEventCollect = null;
                     m_RebackRun = null;
-                    if (RebackEnded != null)
-                        RebackEnded(this, new EventArgs());
+                    if (EventRebackEnd != null)
+                        EventRebackEnd(this, new EventArgs());
                     break;
                 case 5:
                     {
@@ -151,8 +151,8 @@ namespace LorveRa
                         }
                         FireParamChanged();
                         FireMacLinkChange();
-                        if (ChannelLinkChanged != null)
-                            ChannelLinkChanged(this, new EventArgs());
+                        if (NewMacLink != null)
+                            NewMacLink(this, new EventArgs());
                     }
                     break;
                 case 6:
@@ -161,11 +161,11 @@ namespace LorveRa
                         Channel_Key.ConvertXMLToC(e.strXMLInfo, out keys);
                         // When sampling is not started, or is paused, the signals are rebuilt
                         // instead of changing link states, and no param-change pair is fired.
-                        if (!m_CheckSampleStatus.IsStartSample() || m_CheckSampleStatus.IsPauseSample())
+                        if (!m_CheckSampleStatus.IsSampling() || m_CheckSampleStatus.IsPause())
                         {
                             UpdateAllSignal();
-                            if (ChannelLinkChanged != null)
-                                ChannelLinkChanged(this, new EventArgs());
+                            if (NewMacLink != null)
+                                NewMacLink(this, new EventArgs());
                             return;
                         }
                         FireParamPreChange();
@@ -247,15 +247,15 @@ namespace LorveRa
                     // COM is blocked here and allowed again in case 11. Both refresh the Valrolor
                     // trigger status.
                     m_CheckSampleStatus.m_bCOMAllow = false;
-                    m_CheckSampleStatus.UpdateValrolorTrigStatus();
+                    m_CheckSampleStatus.CheckStatus();
                     break;
                 case 11:
                     m_CheckSampleStatus.m_bCOMAllow = true;
-                    m_CheckSampleStatus.UpdateValrolorTrigStatus();
+                    m_CheckSampleStatus.CheckStatus();
                     break;
                 case 12:
-                    if (MacReconnect != null)
-                        MacReconnect(this, new ReconnectEventArgs(e.strXMLInfo));
+                    if (EventRecSampleSample != null)
+                        EventRecSampleSample(this, new ReconnectEventArgs(e.strXMLInfo));
                     break;
                 case 13:
                     {
@@ -267,7 +267,7 @@ namespace LorveRa
                         // match per ID.
                         if (keys.Count <= 0)
                         {
-                            m_OnlineGroupChannelManage.SetOutDataLinkStatus(false);
+                            m_OnlineGroupChannelManage.ChangeOutDataLinkStatus(false);
                             for (int i = 0; i < outGroups.Count; i++)
                             {
                                 m_OnLineAnalysisTime.ChannelGroupLinkChange(outGroups[i]);
@@ -304,8 +304,8 @@ namespace LorveRa
                     // This clears the lost-data playback flag and signals the end, the same as
                     // case 36, but it also resets the balance status.
                     m_bRebackLostDataStatus = false;
-                    if (RebackLostDataEnded != null)
-                        RebackLostDataEnded(this, new EventArgs());
+                    if (EventRebackLostDataEnd != null)
+                        EventRebackLostDataEnd(this, new EventArgs());
                     if (RebackOneChnEnded != null)
                         RebackOneChnEnded(null, null);
                     break;
@@ -318,7 +318,7 @@ namespace LorveRa
                             return;
                         // Positions are used only while sampling is started, there is a data
                         // collection, and the payload is not empty.
-                        if (m_StartSampleParam.m_datacollect == null || string.IsNullOrEmpty(e.strXMLInfo) || !m_CheckSampleStatus.IsStartSample())
+                        if (m_StartSampleParam.m_datacollect == null || string.IsNullOrEmpty(e.strXMLInfo) || !m_CheckSampleStatus.IsSampling())
                             return;
                         // The payload has the form "type|totalPos|perCount", and only the first
                         // three fields are read. A type of 1 marks a pre-trigger. If a field fails
@@ -346,20 +346,20 @@ namespace LorveRa
                             InvalidDataPos ndp = new InvalidDataPos();
                             ndp.nPerDataCount = nPerCount;
                             ndp.nTotalDataPos = nTotalPos;
-                            m_StartSampleParam.m_datacollect.PostInvalidDataPos(ndp);
+                            m_StartSampleParam.m_datacollect.AddInvalidRange(ndp);
                         }
                         // The trigger position is the sum of the two counts. For example, totalPos
                         // 1000 and perCount 200 give position 1200. This runs for pre-trigger
                         // entries too, and it does not check the Valrolor flag or the sign.
                         if (bValid && m_StartSampleParam.m_Trig != null)
-                            m_StartSampleParam.m_Trig.SetTriggerPosition(nPerCount + nTotalPos);
+                            m_StartSampleParam.m_Trig.DealSampleDataPos(nPerCount + nTotalPos);
                     }
                     break;
                 case 18:
                     if (m_CSControlType == 1)
                     {
-                        if (ClientReconnect != null)
-                            ClientReconnect(this, new ReconnectEventArgs(e.strXMLInfo));
+                        if (EventStartSample != null)
+                            EventStartSample(this, new ReconnectEventArgs(e.strXMLInfo));
                     }
                     break;
                 case 19:
@@ -369,8 +369,8 @@ namespace LorveRa
                 case 20:
                     if (m_CSControlType == 1)
                     {
-                        if (ClientStopped != null)
-                            ClientStopped(this, new EventArgs());
+                        if (EventAllBanace != null)
+                            EventAllBanace(this, new EventArgs());
                     }
                     break;
                 case 21:
@@ -378,15 +378,15 @@ namespace LorveRa
                     {
                         List<Channel_Key> balanceChns;
                         Channel_Key.ConvertXMLToC(e.strXMLInfo, out balanceChns);
-                        if (BalanceChanged != null && balanceChns.Count > 0)
-                            BalanceChanged(this, new BalanceEventArgs(balanceChns));
+                        if (EventSingleBalance != null && balanceChns.Count > 0)
+                            EventSingleBalance(this, new BalanceEventArgs(balanceChns));
                     }
                     break;
                 case 22:
                     if (m_CSControlType == 1)
                     {
-                        if (ClientDisconnected != null)
-                            ClientDisconnected(this, new EventArgs());
+                        if (EventClearZero != null)
+                            EventClearZero(this, new EventArgs());
                     }
                     break;
                 case 23:
@@ -432,8 +432,8 @@ namespace LorveRa
                         float fSampleFreq;
                         if (!float.TryParse(e.strXMLInfo, out fSampleFreq))
                             return;
-                        if (SampleFreqChanged != null)
-                            SampleFreqChanged(this, new SampleFreqEventArgs(fSampleFreq));
+                        if (EventSampleFreqChange != null)
+                            EventSampleFreqChange(this, new SampleFreqEventArgs(fSampleFreq));
                     }
                     break;
                 case 28:
@@ -451,7 +451,7 @@ namespace LorveRa
                         if (m_CSControlType != 0)
                             return;
                         // A running sample is ended before the channel configuration changes.
-                        if (m_CheckSampleStatus.IsStartSample())
+                        if (m_CheckSampleStatus.IsSampling())
                             NeedEndSample(e.iD);
                         List<Channel_Key_Value> chnInfo;
                         Channel_Key_Value.ConvertXMLToString(e.strXMLInfo, out chnInfo);
@@ -470,7 +470,7 @@ namespace LorveRa
                     {
                         if (m_CSControlType != 0)
                             return;
-                        if (m_CheckSampleStatus.IsStartSample())
+                        if (m_CheckSampleStatus.IsSampling())
                             NeedEndSample(e.iD);
                         List<Channel_Key> chnKeys;
                         Channel_Key.ConvertXMLToC(e.strXMLInfo, out chnKeys);
@@ -527,7 +527,7 @@ namespace LorveRa
                     {
                         if (m_CSControlType == 2)
                             return;
-                        if (m_CheckSampleStatus.IsStartSample())
+                        if (m_CheckSampleStatus.IsSampling())
                             NeedEndSample(e.iD);
                         // A running sample is ended before the soft-sample parameters are replaced
                         // from the payload.
@@ -537,8 +537,8 @@ namespace LorveRa
                     break;
                 case 36:
                     m_bRebackLostDataStatus = false;
-                    if (RebackLostDataEnded != null)
-                        RebackLostDataEnded(this, new EventArgs());
+                    if (EventRebackLostDataEnd != null)
+                        EventRebackLostDataEnd(this, new EventArgs());
                     if (RebackOneChnEnded != null)
                         RebackOneChnEnded(null, null);
                     break;
@@ -555,13 +555,13 @@ namespace LorveRa
                         DateTime startTime = new DateTime(nSeconds * 10000000L + 621355968000000000L);
                         // The result is converted to local time before ToBinary, so the project
                         // stores a local-kind value and not UTC.
-                        m_MainController.GetProject().SetStartTime(startTime.ToLocalTime().ToBinary());
+                        m_MainController.GetIProject().SetStartTime(startTime.ToLocalTime().ToBinary());
                     }
                     break;
                 case 39:
                     if (m_CSControlType != 0)
                         return;
-                    if (m_CheckSampleStatus.IsStartSample())
+                    if (m_CheckSampleStatus.IsSampling())
                         NeedEndSample(e.iD);
                     UpdateAllSignal();
                     break;
@@ -569,7 +569,7 @@ namespace LorveRa
                     if (m_CSControlType == 1)
                     {
                         m_CheckSampleStatus.m_ValrolorStatus.ConvertXMLToStatus(e.strXMLInfo);
-                        m_CheckSampleStatus.UpdateValrolorTrigStatus();
+                        m_CheckSampleStatus.CheckStatus();
                     }
                     break;
                 case 41:
@@ -615,12 +615,12 @@ namespace LorveRa
                         // parse becomes 0, which gives false.
                         if (ipAndID.Length != 4)
                             return;
-                        if (SetIPChanged == null)
+                        if (SetLocalIP == null)
                             return;
                         int result;
                         int.TryParse(ipAndID[3], out result);
                         SetIPEventArgs ipe = new SetIPEventArgs(ipAndID[0], ipAndID[1], ipAndID[2], result == 1);
-                        SetIPChanged(this, ipe);
+                        SetLocalIP(this, ipe);
                     }
                     break;
                 case 45:
@@ -718,23 +718,23 @@ namespace LorveRa
                 case 50:
                     // A manual trigger is sent only if the trigger has not yet fired.
                     if (m_StartSampleParam.m_Trig != null && !m_StartSampleParam.m_Trig.GetTriggerState())
-                        m_StartSampleParam.m_Trig.ManualTrigger();
+                        m_StartSampleParam.m_Trig.ChangeTriggerState();
                     break;
                 case 51:
                     {
-                        // TriggerEnded is raised only when the trigger reports it has ended and
+                        // EventTrigEnd is raised only when the trigger reports it has ended and
                         // the payload is exactly "1". It is raised with null args.
-                        if (m_StartSampleParam.m_Trig == null || !m_StartSampleParam.m_Trig.IsTriggerEnd())
+                        if (m_StartSampleParam.m_Trig == null || !m_StartSampleParam.m_Trig.GetLastIsStopState())
                             return;
                         int nEnd = 0;
                         if (!int.TryParse(e.strXMLInfo, out nEnd) || nEnd != 1)
                             return;
-                        if (TriggerEnded != null)
-                            TriggerEnded(this, null);
+                        if (EventTrigEnd != null)
+                            EventTrigEnd(this, null);
                     }
                     break;
                 case 52:
-                    m_MainController.ShutDownSystem();
+                    m_MainController.PowerOffSystem();
                     break;
                 case 53://PFI&NI触发信息
                     GetNIAndPFIParam();
@@ -754,7 +754,7 @@ namespace LorveRa
                 case 107:
                 case 108:
                     if (m_CSControlType == 1)
-                        m_MainController.DealStatusChange(e.iD, e.strXMLInfo);
+                        m_MainController.DealClientRequest(e.iD, e.strXMLInfo);
                     break;
                 case 102:
                     if (m_CSControlType == 1)
@@ -762,7 +762,7 @@ namespace LorveRa
                         // The link-change notification is fired before auto-start, so listeners
                         // have the link state first.
                         FireMacLinkChange();
-                        m_MainController.GetProject().AutoStartSample();
+                        m_MainController.GetIProject().AutoStartSample();
                     }
                     break;
                 case 109:
@@ -779,7 +779,7 @@ namespace LorveRa
                     break;
                 case 113:
                     {
-                        IRun activeRun = m_MainController.GetProject().GetActiveIRun();
+                        IRun activeRun = m_MainController.GetIProject().GetActiveIRun();
                         // The name is dropped if there is no active run.
                         if (activeRun == null)
                             return;
@@ -787,15 +787,15 @@ namespace LorveRa
                     }
                     break;
                 case 114:
-                    if (DeviceStatusChanged != null)
-                        DeviceStatusChanged(this, null);
+                    if (m_RS485AutoControl != null)
+                        m_RS485AutoControl(this, null);
                     break;
                 case 115:
                     m_PBZ40_CONTROL = e.strXMLInfo;
                     break;
                 case 116:
                     if (m_CSControlType == 0)
-                        m_MainController.DealStatusChange(e.iD, e.strXMLInfo);
+                        m_MainController.DealClientRequest(e.iD, e.strXMLInfo);
                     break;
             }
         }

@@ -1,14 +1,12 @@
 using System;
 using System.Diagnostics;
 using Common;
-using Interop.DHHardWareLib;
 using Channel;
 using Algorithm;
 using ExtraInterface;
 using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Redirect;
 using ObdeVio;
 
 namespace LorveRa
@@ -53,7 +51,7 @@ namespace LorveRa
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
                     traceEvt.m_nEventType = key.m_bStatus;
                     traceEvt.m_strEvent = MultiLanguage.GetText("Str0667");
-                    m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                    m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
                     break;
                 case 6:
                 case 8:
@@ -74,7 +72,7 @@ namespace LorveRa
                     traceEvt.m_nEventType = key.m_bStatus;
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
                     traceEvt.m_strEvent = MultiLanguage.GetText("Str0667");
-                    m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                    m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
                     break;
                 case 13:
                 case 24:
@@ -98,7 +96,7 @@ namespace LorveRa
                     param[4] = " pos ";
                     param[5] = nPos;
                     Trace.WriteLine(string.Concat(param));
-                    m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                    m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
                     break;
                 case 16:
                 case 18:
@@ -117,7 +115,7 @@ namespace LorveRa
                         traceEvt.m_bManual = true;
                     }
                     traceEvt.m_strEvent = MultiLanguage.GetText("Str0674");
-                    m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                    m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
                     break;
                 case 17:
                 case 19:
@@ -137,7 +135,7 @@ namespace LorveRa
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
                     traceEvt.m_nEventType = key.m_bStatus;
                     traceEvt.m_strEvent = MultiLanguage.GetText("Str0674");
-                    m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                    m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
                     break;
                 case 22:
                 case 23:
@@ -150,7 +148,7 @@ namespace LorveRa
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
                     traceEvt.m_nEventType = key.m_bStatus;
                     traceEvt.m_strEvent = MultiLanguage.GetText("Str0674");
-                    m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                    m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
                     break;
                 case 15:
                 case 26:
@@ -188,7 +186,7 @@ namespace LorveRa
                         // project entry.
                         if (traceEvt.m_bStart)
                         {
-                            runInfo = m_MainController.GetIProject().GetRunInfo();
+                            runInfo = m_MainController.GetIProject().GetActiveRunInfo();
                             // The recording time is the start time plus the position in seconds.
                             // For example, position 5000 at 1000 Hz gives start + 5 s. A zero rate
                             // gives an infinite offset, and AddSeconds then throws, which the
@@ -202,7 +200,7 @@ namespace LorveRa
                         }
                         // The event is added before the folder and project work, so it stays
                         // recorded even if those steps fail.
-                        m_StartSampleParam.m_EventCollect.Add(traceEvt);
+                        m_StartSampleParam.m_EventCollect.AddEvent(traceEvt);
 
                         if (traceEvt.m_bStart)
                         {
@@ -237,9 +235,9 @@ namespace LorveRa
                 args.m_AutoStop = true;
             }
             // With no subscriber the request is silently dropped.
-            if (this.x != null)
+            if (this.EventEndSample != null)
             {
-                this.x(this, args);
+                this.EventEndSample(this, args);
             }
         }
     }

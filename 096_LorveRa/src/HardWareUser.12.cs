@@ -4,11 +4,8 @@ using System.Runtime.CompilerServices;
 using Algorithm;
 using Common;
 using System.Windows.Forms;
-using AxLorveRaLib;
-using LorveRa.LowSpeed;
+using AxDHHardWareLib;
 using System.Windows.Media.Animation;
-using DHPlayBack.Algorithm;
-using CommonDefine;
 
 namespace LorveRa
 {
@@ -59,7 +56,7 @@ namespace LorveRa
             oEvent.m_bManual = false;
             // The event time comes from sample time slot 0 of the data collection, not from the
             // local clock.
-            oEvent.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetSampleTime(0));
+            oEvent.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
             if (bStartSave)
             {
                 oEvent.m_bStart = true;
@@ -278,8 +275,8 @@ namespace LorveRa
             // m_NeedStopSample, and the status check agrees.
             if (m_bOrder && e.nTotalDataCount >= m_NeedStopSample && m_CheckSampleStatus.IsNeedStopSample())
             {
-                if (null != NeedStopSampleEvent)
-                    NeedStopSampleEvent.Invoke(this, null);
+                if (null != NeedStopSample)
+                    NeedStopSample.Invoke(this, null);
             }
 
             m_LastReceiveDateTime = DateTime.Now;

@@ -80,11 +80,11 @@ namespace LorveRa
 
                     break;
 
-                // These IDs deliver an array and pass the address of element 0. The copy reads
+                // In the 64-bit event varSampleData is the buffer address for every ID. The copy reads
                 // from that address.
                 case 7:
                 case 12:
-                    pData = Marshal.UnsafeAddrOfPinnedArrayElement((Array)e.varSampleData, 0);
+                    pData = (IntPtr)e.varSampleData;
                     data.m_SampleData = new byte[data.m_nTotalBytesCount];
                     ProcessStoreData.ReadBytesFromPointer(pData, 0, data.m_SampleData,
                         0, data.m_nTotalBytesCount);
@@ -97,7 +97,7 @@ namespace LorveRa
                     }
                     else if (m_StartSampleParam.m_datacollect != null)
                     {
-                        WriteSampleCheckData(m_OnlineSensor, data, true);
+                        SensorSaveMachineData(m_OnlineSensor, data, true);
                     }
 
                     // A store event is written here only in output-data mode while sampling
@@ -114,7 +114,7 @@ namespace LorveRa
 
                 case 10:
                     data.m_SampleData = new byte[data.m_nTotalBytesCount];
-                    pData = Marshal.UnsafeAddrOfPinnedArrayElement((Array)e.varSampleData, 0);
+                    pData = (IntPtr)e.varSampleData;
                     ProcessStoreData.ReadBytesFromPointer(pData, 0, data.m_SampleData,
                         0, data.m_nTotalBytesCount);
 
@@ -126,7 +126,7 @@ namespace LorveRa
 
                     if (m_StartSampleParam.m_datacollect != null)
                     {
-                        WriteSampleCheckData(m_OnlineSensor, data, true);
+                        SensorSaveMachineData(m_OnlineSensor, data, true);
                     }
 
                     m_OnlineSensor.m_AnalysisDataQueue.AddData(data);
@@ -137,7 +137,7 @@ namespace LorveRa
                 case 17:
                 case 21:
                     data.m_SampleData = new byte[data.m_nTotalBytesCount];
-                    pData = Marshal.UnsafeAddrOfPinnedArrayElement((Array)e.varSampleData, 0);
+                    pData = (IntPtr)e.varSampleData;
                     ProcessStoreData.ReadBytesFromPointer(pData, 0, data.m_SampleData,
                         0, data.m_nTotalBytesCount);
 
@@ -175,7 +175,7 @@ namespace LorveRa
 
                 case 20:
                     data.m_SampleData = new byte[data.m_nTotalBytesCount];
-                    pData = Marshal.UnsafeAddrOfPinnedArrayElement((Array)e.varSampleData, 0);
+                    pData = (IntPtr)e.varSampleData;
                     ProcessStoreData.ReadBytesFromPointer(pData, 0, data.m_SampleData,
                         0, data.m_nTotalBytesCount);
 
@@ -196,7 +196,7 @@ namespace LorveRa
 
                     if (m_StartSampleParam.m_datacollect != null)
                     {
-                        WriteSampleCheckData(m_OnlineSensor, data, true);
+                        SensorSaveMachineData(m_OnlineSensor, data, true);
                     }
 
                     m_OnlineSensor.m_AnalysisDataQueue.AddData(data);
@@ -251,7 +251,7 @@ namespace LorveRa
                         x = x.ToLocalTime();
                         time = x.ToBinary();
 
-                        m_StartSampleParam.m_datacollect.WriteAnalysisData(q, time, l,
+                        m_StartSampleParam.m_datacollect.AddKeepSampleInfo(q, time, l,
                             DateTime.UtcNow.ToString(), true);
                     }
                 }
@@ -295,20 +295,20 @@ namespace LorveRa
             t = e.nMessageType;
             if (t == 0)
             {
-                bFind = m_StartSampleParam.m_datacollect.GetGroupExist();
+                bFind = m_StartSampleParam.m_datacollect.IsContinueSample();
                 if (bFind)
                 {
                     // The count includes this block. For example, nTotalDataCount 8000 plus
                     // nDataCountPerChannel 1000 gives 9000.
                     m_StartSampleParam.m_datacollect.SetAndCheckTotalDataCount(
-                        CheckBoard.GetCurCount(m_StartSampleParam.m_ActiveGroupChnManage), e.nTotalDataCount +
+                        GroupGetSampleFreq(m_StartSampleParam.m_ActiveGroupChnManage), e.nTotalDataCount +
                             e.nDataCountPerChannel);
 
                     return;
                 }
 
-                m_OnlineGroupChannelManage.GetInstantSampleLongTime(ref converTime,
-                    ref l);
+                m_OnlineGroupChannelManage.GetInstantSampleLongTime(out converTime,
+                    out l);
 
                 // The block index is zero-based, so block 4 with l of 1000 gives 5000 (five
                 // blocks).
@@ -319,9 +319,9 @@ namespace LorveRa
             else if (t == 5)
             {
                 // ID 5 reads the count for this block's own group, not for all active groups.
-                converTime = CheckBoard.GetCurCount(m_StartSampleParam.m_ActiveGroupChnManage, e.nGroupID);
+                converTime = GroupGetSampleFreqOf(m_StartSampleParam.m_ActiveGroupChnManage, e.nGroupID);
 
-                bFind = m_StartSampleParam.m_datacollect.GetGroupExist();
+                bFind = m_StartSampleParam.m_datacollect.IsContinueSample();
                 if (bFind)
                 {
                     m_StartSampleParam.m_datacollect.SetAndCheckTotalDataCount(converTime,
@@ -329,8 +329,8 @@ namespace LorveRa
                 }
                 else
                 {
-                    m_OnlineGroupChannelManage.GetInstantSampleLongTime(ref converTime,
-                        ref l);
+                    m_OnlineGroupChannelManage.GetInstantSampleLongTime(out converTime,
+                        out l);
                     startTime = l * (e.nBlockIndex + 1);
                     m_StartSampleParam.m_datacollect.SetAndCheckTotalDataCount(converTime,
                         startTime);
@@ -338,11 +338,11 @@ namespace LorveRa
             }
             else if (t == 7)
             {
-                bFind = m_StartSampleParam.m_datacollect.GetGroupExist();
+                bFind = m_StartSampleParam.m_datacollect.IsContinueSample();
                 if (bFind == false)
                 {
-                    m_OnlineGroupChannelManage.GetInstantSampleLongTime(ref converTime,
-                        ref l);
+                    m_OnlineGroupChannelManage.GetInstantSampleLongTime(out converTime,
+                        out l);
                     startTime = l * (e.nBlockIndex + 1);
                     m_StartSampleParam.m_datacollect.SetAndCheckTotalDataCount(converTime,
                         startTime);
@@ -363,7 +363,7 @@ namespace LorveRa
                     }
 
                     m_StartSampleParam.m_datacollect.SetAndCheckTotalDataCount(
-                        CheckBoard.GetCurCount(listSourceDataChn[0].GetChannel()),
+                        listSourceDataChn[0].GetSampleParam().GetSampleFreq(),
                         e.nTotalDataCount + e.nDataCountPerChannel);
                 }
             }

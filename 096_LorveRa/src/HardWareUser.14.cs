@@ -2,17 +2,12 @@ using System;
 using System.Windows.Forms;
 
 using Algorithm;
-using AlgorithmCtrl;
-using DataCenter;
-using SocketUDP;
-using HardChannel;
 using AxDHHardWareLib;
 using Common;
 using System.Diagnostics;
 using ExtraInterface;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using Measure;
 using Channel;
 namespace LorveRa
 {
@@ -78,13 +73,13 @@ namespace LorveRa
             {
                 m_OnLineAnalysisTime.SetStartSampleOK(sampleTime);
             }
-            // FillSample needs a data collector; without one only the analysis start time is
+            // SetStartSample needs a data collector; without one only the analysis start time is
             // updated.
             if (m_StartSampleParam.m_datacollect == null)
             {
                 return;
             }
-            m_StartSampleParam.m_datacollect.FillSample(e.nBlockIndex, sampleTime, true);
+            m_StartSampleParam.m_datacollect.SetStartSample(e.nBlockIndex, sampleTime, true);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_HardWareControl_RebackDataChange(object sender, AxDHHardWareLib._IRenbeToEvents_RebackDataChange64Event e)
@@ -180,7 +175,7 @@ namespace LorveRa
             event1.m_nEventPos = nEventPos;
             event1.m_nEventType = 1;
             event1.m_strEvent = "";
-            this.m_StartSampleParam.m_EventCollect.WriteAnalogEvent(event1);
+            this.m_StartSampleParam.m_EventCollect.AddEvent(event1);
             // The trigger is reset after each start event so the next recording begins from a
             // fresh trigger state.
             this.m_StartSampleParam.m_Trig.Initialize();
@@ -211,7 +206,7 @@ namespace LorveRa
             {
                 return;
             }
-            this.m_StartSampleParam.m_EventCollect.WriteAnalogEvent(new SampleEvent { m_fltSampleFreq = this.GetSampleParam().GetInstantSampleFreq(), m_bManual = false, m_nInstantIndex = nInstantIndex, m_DateTime = DateTime.FromBinary(this.m_StartSampleParam.m_datacollect.GetStartSample(nInstantIndex)), m_bStart = true, m_nEventPos = param.GetDelayPoints(), m_nEventType = 3, m_strEvent = ""});
+            this.m_StartSampleParam.m_EventCollect.AddEvent(new SampleEvent { m_fltSampleFreq = this.GetSampleParam().GetInstantSampleFreq(), m_bManual = false, m_nInstantIndex = nInstantIndex, m_DateTime = DateTime.FromBinary(this.m_StartSampleParam.m_datacollect.GetStartSample(nInstantIndex)), m_bStart = true, m_nEventPos = param.GetDelayPoints(), m_nEventType = 3, m_strEvent = ""});
             this.m_StartSampleParam.m_Trig.Initialize();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -227,13 +222,13 @@ namespace LorveRa
             }
             float single1 = 0f;
             int num = 0;
-            // Both values come out through ref parameters, so their starting values of zero are
+            // Both values come out through out parameters, so their starting values of zero are
             // replaced.
-            this.m_OnlineGroupChannelManage.GetInstantSampleLongTime(ref single1, ref num);
+            this.m_OnlineGroupChannelManage.GetInstantSampleLongTime(out single1, out num);
             DateTime time = DateTime.FromBinary(this.m_StartSampleParam.m_datacollect.GetStartSample(nInstantIndex));
             // The end event is placed on the last sample index, one less than the point count; a
             // count of zero gives position -1.
-            this.m_StartSampleParam.m_EventCollect.WriteAnalogEvent(new SampleEvent { m_nEventPos = num - 1, m_DateTime = time, m_nInstantIndex = nInstantIndex, m_fltSampleFreq = single1, m_bStart = false, m_nEventType = 1, m_bManual = false });
+            this.m_StartSampleParam.m_EventCollect.AddEvent(new SampleEvent { m_nEventPos = num - 1, m_DateTime = time, m_nInstantIndex = nInstantIndex, m_fltSampleFreq = single1, m_bStart = false, m_nEventType = 1, m_bManual = false });
         }
 
     }

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using Channel;
 using System.Diagnostics;
-using ObdeVio.Utility;
 using System.Threading;
 using Common;
-using Collect;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 
 using System.Windows;
 using Algorithm;
-using DHHardChannel;
 
 namespace LorveRa
 {
@@ -20,17 +17,17 @@ namespace LorveRa
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckStopSampleAndInstantSample(int nInstantIndex)
         {
-            int nInstantCount = GetInstantCount(m_OnlineGroupChannelManage);
+            int nInstantCount = GroupGetTotalTrigCount(m_OnlineGroupChannelManage);
             WriteStoreEvent(nInstantIndex, 0L);
             WriteStoreTrigEvent(nInstantIndex);
             WriteEndStoreEvent(nInstantIndex);
 
-            long nTotalCount = GetSampleDataCount(m_OnlineGroupChannelManage);
+            long nTotalCount = GroupGetTotalInstantSize(m_OnlineGroupChannelManage);
             // When the amplifier runs a second data stream, its samples arrive through the same
             // receive counter, so the expected total must include both.
             if (m_MainController.IsAmpSecond())
             {
-                nTotalCount += GetSecondSampleDataCount(m_OnlineGroupChannelManage);
+                nTotalCount += GroupGetOutInstantSize(m_OnlineGroupChannelManage);
             }
 
             List<ChannelGroup> lstGroup = m_OnlineGroupChannelManage.GetAllChannelGroup();
@@ -45,13 +42,13 @@ namespace LorveRa
             // with bReceiveAll still false.
             while (m_CheckSampleStatus.IsSampling())
             {
-                long nReceiveCount = GetReceiveDataCount(m_OnlineSensor);
+                long nReceiveCount = m_OnlineSensor.GetReceiveCount();
                 if (nReceiveCount >= nTotalCount)
                 {
                     bReceiveAll = true;
                     break;
                 }
-                WriteTraceLog("CheckStopSampleAndInstantSample Wait");
+                DebugWriteLine("CheckStopSampleAndInstantSample Wait");
                 System.Threading.Thread.Sleep(200);
             }
 
@@ -97,7 +94,7 @@ namespace LorveRa
                 List<ChannelGroup> lstOutGroup = m_OnlineGroupChannelManage.GetAllOutDataSourceChnGroup();
                 for (int i = 0; i < lstOutGroup.Count; i++)
                 {
-                    if (IsGroupEnable(lstOutGroup[i]))
+                    if (ChannelGroupIsLink(lstOutGroup[i]))
                     {
                         m_OnlineSensor.m_DicReceiveCount[lstOutGroup[i].GetChannelGroupID()] = 0L;
                     }
@@ -106,14 +103,14 @@ namespace LorveRa
 
             // Subscribers receive the restart decision and, when a restart was chosen, the
             // parameters to start it with; otherwise startparam stays at its default.
-            if (this.OnTrigSampleEnd != null)
+            if (this.EventTrigEnd != null)
             {
                 Common.TrigSampleEndEventArgs args = new Common.TrigSampleEndEventArgs(nInstantIndex);
                 args.bNeedStart = bNeedStart;
                 args.startparam = sampleParam;
-                this.OnTrigSampleEnd(this, args);
+                this.EventTrigEnd(this, args);
             }
-            WriteTraceLog("CheckStopSampleAndInstantSample Stop");
+            DebugWriteLine("CheckStopSampleAndInstantSample Stop");
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool StartSampleEx(START_SAMPLE_PARAM startparam)
@@ -133,12 +130,12 @@ namespace LorveRa
           
 
                 ResetParamChangeStatus();
-                SetScopeStatus(m_CheckSampleStatus, startparam.m_bScope);
+                StatusSetScopeSample(m_CheckSampleStatus, startparam.m_bScope);
                 if (startparam.m_EventCollect != null)
-                    SetEventCollectEnable(startparam.m_EventCollect, true);
+                    EventSetReceive(startparam.m_EventCollect, true);
                 m_SALT_FOG = "";
                 m_bCurrentValrolorSaveStatus = false;
-                WriteTraceLog("m_CheckSampleStatus StartSample");
+                DebugWriteLine("m_CheckSampleStatus StartSample");
 
                 // Blocks until at least one channel group exists; this has no timeout, so an empty
                 // group list keeps the caller waiting here.
@@ -150,7 +147,7 @@ namespace LorveRa
                 m_SaveSourceDataEvent.Reset();
                 if (m_DataOutToValrolor.IsStart())
                 {
-                    StopDataOut(m_DataOutToValrolor);
+                    ValrolorStopTrans(m_DataOutToValrolor);
                 }
 
                 if (m_OnlineDateBaseAlarm != null)
@@ -237,7 +234,7 @@ namespace LorveRa
                 // Queues are cleared after the hardware start and after the save thread is queued,
                 // so a worker may already see the emptied queues on its first pass.
                 m_OnlineSensor.m_AnalysisDataQueue.Clear();
-                SetSamplingStatus(m_CheckSampleStatus, true);
+                StatusSetSampleStatus(m_CheckSampleStatus, true);
                 System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(SaveAndSyncData), this);
                 m_ProcessTrigQueue.Clear();
                 m_SaveDataQueue.Clear();
@@ -245,7 +242,7 @@ namespace LorveRa
                 System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(JudgeTrig), this);
                 m_bJudgeTrig = true;
                 m_CheckSampleStatus.m_bCOMAllow = true;
-                StartSensorSample(m_OnlineSensor, !IsLocalAnalysis(m_MainController), m_MainController.IsAmpSecond());
+                SensorStart(m_OnlineSensor, !IsLocalAnalysis(m_MainController), m_MainController.IsAmpSecond());
                 
             }
             catch (Exception ex)
@@ -266,13 +263,13 @@ namespace LorveRa
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DownRunDir(String runDir)
         {
-            DownloadRunDir(m_HardWareControl, 0, runDir);
+            HwSetUpSoftParam(m_HardWareControl, 0, runDir);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetContinueSampleInfo(long nDataCount, long tmSample)
         {
             m_nLastDataCount = nDataCount;
-            SetHardwareContinueInfo(m_HardWareControl, nDataCount, tmSample);
+            HwSetContinueTestCount(m_HardWareControl, nDataCount, tmSample);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool StartSample(START_SAMPLE_PARAM startparam, int nInstantIndex)
@@ -297,7 +294,7 @@ namespace LorveRa
         private static void SaveAndSyncData(object o)
         {
             HardWareUser dd = (HardWareUser)o;
-            dd.SaveAndSyncData1();
+            dd.SaveAndCheckDataSync();
         }
     }
 }

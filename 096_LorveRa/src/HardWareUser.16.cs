@@ -1,19 +1,8 @@
 using System;
-using Out;
 using Common;
-using Waveforms.Runtime;
 using System.Collections.Generic;
-using Test;
-using Test.Comm;
 using Channel;
 using Algorithm;
-using SingleAxle;
-using DataProcess;
-using RLDS;
-using ATMTool;
-using ReportCode;
-using DataAnalysis;
-using WebReport;
 namespace LorveRa
 {
     public partial class HardWareUser : Common.IHardWareCtrl, Algorithm.IMTS, Algorithm.IWriteIO
@@ -28,8 +17,8 @@ namespace LorveRa
             bool bSampleStop = m_CheckSampleStatus.IsSampleStop;
             // Real-time outputs are released before the hardware stop so nothing keeps forwarding
             // data while sampling shuts down.
-            RealTimeToValrolor.ReleaseRealTimeToValrolor(m_DataOutToValrolor);
-            RealTimeDataOut.ClsRealTimeDataOut(m_RealTimeOut);
+            ValrolorStopTrans(m_DataOutToValrolor);
+            OutputStopTrans(m_RealTimeOut);
             int nRetValue;
             this.m_HardWareControl.StopSample(out nRetValue);
             // Cleared right after the stop call, so a second StopSample skips the waits because it
@@ -52,13 +41,13 @@ namespace LorveRa
                 {
                     // A failing wait is only logged; the sensor and tip window below are still
                     // stopped.
-                    ExceptionShow.WriteLine(ex.ToString());
+                    ObdeVio.Utility.WriteLog(ex.ToString(), ObdeVio.Utility.LogLevel.Error);
                 }
             }
             // The online sensor and tip window are stopped last, after the save and trigger waits
             // or their timeouts.
             this.m_OnlineSensor.Stop();
-            m_TipWindow.Stop();
+            m_TipWindow.CloseTip();
         }
 
         /// <summary>
@@ -324,7 +313,7 @@ namespace LorveRa
         /// </summary>
         public void SetNetSyncClkParam()
         {
-            this.m_HardWareControl.SetNetSyncTimePara();
+            this.m_HardWareControl.SetNetSyncClkParam();
         }
 
         /// <summary>
@@ -521,7 +510,7 @@ namespace LorveRa
             nBoundRate = 0;
             // The ports come back as one comma-separated string, for example "8,9,10" gives 8, 9
             // and 10.
-            m_HardWareControl.GetSignalPortAndBoundRateEx(nType, ref sPort, ref nBoundRate);
+            m_HardWareControl.GetSignalPortAndBoundRateEx(nType, out sPort, out nBoundRate);
             // In develop mode the device answer is not used; a fixed port list is returned
             // instead.
             if (!IsExecuteDevelopMode())

@@ -23,7 +23,7 @@ namespace LorveRa
                 nIsUseSync = 1;
             }
 
-            m_HardWareControl.SetUserGpsSyncThisDevice(nIsUseSync);
+            m_HardWareControl.SetUseGPSSynch(nIsUseSync);
             return bRet;
         }
 
@@ -261,7 +261,7 @@ namespace LorveRa
             {
                 item = new ShowParamInfo();
                 item.ShowParamID = 138;
-                IniCfgQuery.GetParamName(item.ShowParamID, ref name);
+                IniCfgQuery.GetParamName(item.ShowParamID, out name);
                 item.ShowParamName = name;
                 item.ShowType = (int)ParamShowDefine.Param_Type.ListParam;
                 lstInfo.Add(item);
@@ -271,7 +271,7 @@ namespace LorveRa
             {
                 item = new ShowParamInfo();
                 item.ShowParamID = 139;
-                IniCfgQuery.GetParamName(item.ShowParamID, ref name);
+                IniCfgQuery.GetParamName(item.ShowParamID, out name);
                 item.ShowParamName = name;
                 item.ShowType = (int)ParamShowDefine.Param_Type.ListParam;
                 lstInfo.Add(item);
@@ -329,7 +329,7 @@ namespace LorveRa
             string name = null;
             ShowParamInfo stInfo = new ShowParamInfo();
             stInfo.ShowParamID = 7;
-            IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+            IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
             stInfo.ShowParamName = name;
             // Assumes lstInfo already has at least one entry. On an empty list Insert(1, ...)
             // throws ArgumentOutOfRangeException.
@@ -337,7 +337,7 @@ namespace LorveRa
 
             stInfo = new ShowParamInfo();
             stInfo.ShowParamID = 80;
-            IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+            IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
             stInfo.ShowParamName = name;
             // Also inserted at index 1, so ID 80 ends up before ID 7. For example, [A, B] becomes
             // [A, 80, 7, B].
@@ -347,7 +347,7 @@ namespace LorveRa
             {
                 stInfo = new ShowParamInfo();
                 stInfo.ShowParamID = TEXT_TYPE_TEMP_JUFU_CONTROL_STATUS_INFO;
-                IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                 stInfo.ShowParamName = name;
                 lstInfo.Add(stInfo);
             }
@@ -381,7 +381,7 @@ namespace LorveRa
                 {
                     stInfo = new ShowParamInfo();
                     stInfo.ShowParamID = TEXT_TYPE_COMMON_CHN;
-                    IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                    IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                     stInfo.ShowParamName = name;
                     lstInfo.Add(stInfo);
                 }
@@ -389,7 +389,7 @@ namespace LorveRa
                 {
                     stInfo = new ShowParamInfo();
                     stInfo.ShowParamID = TEXT_TYPE_UPDATE_GROUPCHANNEL;
-                    IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                    IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                     stInfo.ShowParamName = name;
                     lstInfo.Add(stInfo);
                 }
@@ -397,7 +397,7 @@ namespace LorveRa
                 {
                     stInfo = new ShowParamInfo();
                     stInfo.ShowParamID = TEXT_TYPE_SAMPLEFREQ_LIST;
-                    IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                    IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                     stInfo.ShowParamName = name;
                     lstInfo.Add(stInfo);
                 }
@@ -405,7 +405,7 @@ namespace LorveRa
                 {
                     stInfo = new ShowParamInfo();
                     stInfo.ShowParamID = TEXT_TYPE_SERVER_LINKCUT;
-                    IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                    IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                     stInfo.ShowParamName = name;
                     lstInfo.Add(stInfo);
                 }
@@ -413,7 +413,7 @@ namespace LorveRa
                 {
                     stInfo = new ShowParamInfo();
                     stInfo.ShowParamID = TEXT_TYPE_UPDATE_CHANNEL;
-                    IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                    IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                     stInfo.ShowParamName = name;
                     lstInfo.Add(stInfo);
                 }
@@ -426,14 +426,14 @@ namespace LorveRa
             // grouping is supported; then IDs 219 and 220 follow them.
             stInfo = new ShowParamInfo();
             stInfo.ShowParamID = TEXT_TYPE_REBACKDATA;
-            IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+            IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
             stInfo.ShowParamName = name;
             lstInfo.Add(stInfo);
 
 
             stInfo = new ShowParamInfo();
             stInfo.ShowParamID = TEXT_TYPE_SENDDATA_END;
-            IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+            IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
             stInfo.ShowParamName = name;
             lstInfo.Add(stInfo);
 
@@ -442,14 +442,14 @@ namespace LorveRa
             {
                 stInfo = new ShowParamInfo();
                 stInfo.ShowParamID = 219;
-                IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                 stInfo.ShowParamName = name;
                 lstInfo.Add(stInfo);
 
 
                 stInfo = new ShowParamInfo();
                 stInfo.ShowParamID = 220;
-                IniCfgQuery.GetParamName(stInfo.ShowParamID, ref name);
+                IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
                 stInfo.ShowParamName = name;
                 lstInfo.Add(stInfo);
             }
@@ -510,11 +510,11 @@ namespace LorveRa
         {
             // With no subscriber the tip is dropped silently. The handler runs on the caller's
             // thread.
-            if (m == null)
+            if (ToolTipChange == null)
             {
                 return;
             }
-            m.Invoke(this, new HardWareMessageArgs(0, strTip));
+            ToolTipChange.Invoke(this, new HardWareMessageArgs { m_nID = 0, m_strText = strTip });
         }
 
     }

@@ -8,7 +8,6 @@ using Common;
 using Algorithm;
 using Channel;
 
-using Msxdhg;
 
 
 namespace LorveRa
@@ -53,7 +52,7 @@ namespace LorveRa
         public float[] GetTeamSampleFreqList(int nTeamID)
         {
             int nExistInstantSample = 0, nSampleMode = 1;
-            m_HardWareControl.IsTeamExistInstantSampleMode(nTeamID, ref nExistInstantSample);
+            m_HardWareControl.IsTeamExistInstantSampleMode(nTeamID, out nExistInstantSample);
             // Team lookup applies only the hardware check; the multi-hardware and run-mode rule of
             // the parameterless overload is not applied here.
             if (nExistInstantSample == 0)
@@ -185,8 +184,8 @@ namespace LorveRa
             m_CheckSampleStatus.CheckStatus();
 
             // No subscribers means only the status check runs.
-            if (n == null) return;
-            n(this, new EventArgs());
+            if (MacLinkChanged == null) return;
+            MacLinkChanged(this, new EventArgs());
         }
 
 
@@ -205,10 +204,10 @@ namespace LorveRa
             // the long-running hardware work that reports progress.
             try
             {
-                if (m != null)
+                if (ToolTipChange != null)
                 {
                     // Tip messages are always sent with code 0.
-                    m(this, new HardWareMessageArgs(0, strShowText));
+                    ToolTipChange(this, new HardWareMessageArgs { m_nID = 0, m_strText = strShowText });
                 }
             }
             catch
@@ -253,7 +252,7 @@ namespace LorveRa
         /// <returns>true-已经连接,false-没有连接上</returns>
         public bool IsConnectMachine()
         {
-            return IsConnectMachineDLL(m_OnlineGroupChannelManage);
+            return GroupIsExistLink(m_OnlineGroupChannelManage);
         }
 
         /// <summary>
@@ -385,13 +384,13 @@ namespace LorveRa
             {
                 // Only data-return devices are sent for deletion; other groups are left out of the
                 // request entirely.
-                if (IsDataRetrunDevice(GetGroupInterfaceType(lstGroup[nIndex]), lstGroup[nIndex].GetInterfaceType()) == false)
+                if (IsLinuxSystemMac(GetGroupInterfaceType(lstGroup[nIndex]), lstGroup[nIndex].GetInterfaceType()) == false)
                 {
                     continue;
                 }
                 chnKey = new Channel_Key();
-                chnKey.m_nChannelGroupID = GetChannelGroupID(lstGroup[nIndex]);
-                chnKey.m_strIP = (string)GetMacIP(lstGroup[nIndex]);
+                chnKey.m_nChannelGroupID = lstGroup[nIndex].GetChannelGroupID();
+                chnKey.m_strIP = (string)ChannelGroupGetMachineIP(lstGroup[nIndex]);
                 lstChn.Add(chnKey);
             }
             // With no data-return device present the hardware layer is not called and the result
@@ -468,7 +467,7 @@ namespace LorveRa
                         // The default minimum of 1024 MB applies to data-return devices; every
                         // other group is flagged only below 250 MB. A group reporting 500 MB free
                         // is flagged only if it is a data-return device.
-                        if (IsDataRetrunDevice(GetGroupInterfaceType(group), group.GetInterfaceType()) == false)
+                        if (IsLinuxSystemMac(GetGroupInterfaceType(group), group.GetInterfaceType()) == false)
                             nMinSpace = 250;
 
                         // The comparison is strict: exactly the minimum counts as enough space.

@@ -226,8 +226,8 @@ namespace LorveRa
         **/
         public void ChangeSampleStatus(bool bTrig, bool bPause)
         {
-            m_CheckSampleStatus.TrigCutRun(bTrig);
-            m_CheckSampleStatus.PauseCutRun(bPause);
+            m_CheckSampleStatus.SetTrig(bTrig);
+            m_CheckSampleStatus.SetPause(bPause);
         }
 
         /**
@@ -368,7 +368,7 @@ namespace LorveRa
             // be assigned first.
             string strKey = null;
             lstTrigInfo = new List<ExtraTrigInfo>();
-            m_HardWareControl.GetTeamExtraTrigSupportType(teamID, ref strKey);
+            m_HardWareControl.GetTeamExtraTrigSupportType(teamID, out strKey);
             List<Channel_Key_Value> lstKey;
             Channel_Key_Value.ConvertXMLToString(strKey, out lstKey);
             int i = 0;
@@ -443,8 +443,8 @@ namespace LorveRa
         {
             // The hardware is switched first, then the wireless flag is copied to every online
             // channel parameter.
-            m_HardWareControl.ChangeWirelessCtrl(bWireless == false ? 0 : 1);
-            m_OnlineGroupChannelManage.SetAllParamWireless(bWireless);
+            m_HardWareControl.WireLessChange(bWireless == false ? 0 : 1);
+            m_OnlineGroupChannelManage.ChangeWireless(bWireless);
         }
 
         /**

@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
-using DHDataSave;
-using DHStatistics;
-using CommonInterface;
 using Algorithm;
 using ObdeVio;
-using ObdeVio.Utility;
 using Common;
-using AxMsxdhgLib;
+using AxDHHardWareLib;
 using Channel;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using DHChart;
 using System.Windows.Forms;
-using GalnoDorView;
 
 namespace LorveRa
 {
@@ -25,11 +19,11 @@ namespace LorveRa
         {
             #region code
 
-            // ParamPreChange is raised only on the first of nested calls, when the counter is
+            // EventParamChange is raised only on the first of nested calls, when the counter is
             // still 0; each later call just deepens the nesting and must be matched by one
             // FireParamChanged.
-            if (m_ParamCounter == 0 && ParamPreChange != null)
-                ParamPreChange(this, new System.EventArgs());
+            if (m_ParamCounter == 0 && EventParamChange != null)
+                EventParamChange(this, new System.EventArgs());
             m_ParamCounter++;
 
             #endregion
@@ -42,14 +36,14 @@ namespace LorveRa
         {
             #region code
 
-            // Only the call that brings the counter from 1 back to 0 raises ParamChanged, so
+            // Only the call that brings the counter from 1 back to 0 raises EventParamChanged, so
             // nested pre-change/changed pairs send a single notification when the outermost pair
             // closes.
-            if (m_ParamCounter == 1 && ParamChanged != null)
-                ParamChanged(this, new System.EventArgs());
+            if (m_ParamCounter == 1 && EventParamChanged != null)
+                EventParamChanged(this, new System.EventArgs());
             m_ParamCounter--;
             // An unmatched FireParamChanged would drive the counter negative and stop the next
-            // ParamPreChange from firing, so it is held at 0.
+            // EventParamChange from firing, so it is held at 0.
             if (m_ParamCounter < 0)
                 m_ParamCounter = 0;
 
@@ -150,15 +144,15 @@ namespace LorveRa
             m_OnlineSensor.m_AnalysisTime = m_OnLineAnalysisTime;
             m_OnlineSensor.m_GroupChannelManage = manage;
 
-            m_CheckSampleStatus.m_bSupportHLSample = m_MainController.SupportHLSample;
+            m_CheckSampleStatus.m_bSupportHLSample = m_MainController.IsSupportHLSample();
 
-            MessageLog.WriteLineIf("Init -> m_HardWareControl.Init = 0", LogLevel.Info);
+            Utility.WriteLog("Init -> m_HardWareControl.Init = 0", Utility.LogLevel.Info);
 
             List<string> certList = AuthQuery.GetClientCode();
             // Assumes GetClientCode returns at least one entry; an empty list throws here, and
             // Init would then stop with preparation still blocked.
-            m_HardWareControl.SetClientCode(certList[0]);
-            m_HardWareControl.SetSampleStatus(bDemo ? 1 : 0);
+            m_HardWareControl.SetClientSN(certList[0]);
+            m_HardWareControl.SetDemoStatus(bDemo ? 1 : 0);
 
             // Only in multi-client mode with control type 2 are channel settings pushed to
             // clients, and this happens before the hardware Init call.
@@ -196,7 +190,7 @@ namespace LorveRa
             }
 
             timeWatch.Stop();
-            MessageLog.WriteLineIf("Init -> m_HardWareControl.Init = 1" + "\tWatch ElapsedMilliseconds = " + timeWatch.ElapsedMilliseconds, LogLevel.Info);
+            Utility.WriteLog("Init -> m_HardWareControl.Init = 1" + "\tWatch ElapsedMilliseconds = " + timeWatch.ElapsedMilliseconds, Utility.LogLevel.Info);
             Trace.WriteLine("HardWare Init " + timeWatch.ElapsedMilliseconds.ToString());
 
             // In demo mode no camera information is sent to the hardware.
@@ -208,7 +202,7 @@ namespace LorveRa
             CreateAllSignal();
 
             m_CheckSampleStatus.m_InstrumentManage = m_OnlineGroupChannelManage;
-            m_CheckSampleStatus.Start();
+            m_CheckSampleStatus.CheckStatus();
             // m_bInit is set only after the status checker has started, so a failure anywhere
             // before this leaves it unset.
             m_bInit = true;
@@ -227,7 +221,7 @@ namespace LorveRa
         public void UpdateSampleStatus()
         {
             #region code
-            m_CheckSampleStatus.SetSampleStatus();
+            m_CheckSampleStatus.CheckStatus();
             #endregion
         }
 
@@ -307,7 +301,7 @@ namespace LorveRa
             }
             catch (Exception ex)
             {
-                MessageLog.WriteLineIf(ex.Message + ex.StackTrace, LogLevel.Error);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
@@ -340,8 +334,8 @@ namespace LorveRa
 
             // Sampling is stopped after the channels are refreshed from the hardware and before
             // listeners are told the change is complete.
-            if (EventStopSample != null)
-                EventStopSample(this, new EventArgs());
+            if (ClientConnected != null)
+                ClientConnected(this, new EventArgs());
             FireParamChanged();
 
             #endregion
@@ -414,7 +408,7 @@ namespace LorveRa
             if (m_bUseBinary)
             {
                 int nRet = 0;
-                m_HardWareControl.GetChannelFromBinary(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, m_BinaryPoint.ToInt32(), ref nRet);
+                m_HardWareControl.GetChannelFromBinary(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, m_BinaryPoint.ToInt32(), out nRet);
                 // A returned length of 0 means there is no binary data, and the channel is left as
                 // it was.
                 if (nRet == 0)

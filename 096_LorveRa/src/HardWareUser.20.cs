@@ -473,9 +473,9 @@ namespace LorveRa
             {
                 // The wait message stays up for the whole reconnect and is hidden straight after
                 // it.
-                m_MainController.ShowWaitInformation("", false);
+                m_MainController.ShowTip("", false);
                 ReConnectAllMac();
-                m_MainController.HideWaitInformation();
+                m_MainController.HideTip();
             }
             // The status check and the re-entry run whether or not the driver reported success, so
             // the prepare-sample state is restored even on failure; the return value alone reports
@@ -506,7 +506,7 @@ namespace LorveRa
             if (null != temp)
             {
                 // The pre-change and changed events are raised only when groups are replaced, so
-                // listeners can drop references to the old groups before LoadFile and rebuild
+                // listeners can drop references to the old groups before LoadOutDataSourceNode and rebuild
                 // after it.
                 if (bDelGroup)
                 {
@@ -514,7 +514,7 @@ namespace LorveRa
                 }
 
                 
-                m_OnlineGroupChannelManage.LoadFile(temp);
+                m_OnlineGroupChannelManage.LoadOutDataSourceNode(temp);
                 GetNIAndPFIParam();
 
                 if (bDelGroup)

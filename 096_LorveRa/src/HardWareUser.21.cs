@@ -34,7 +34,7 @@ namespace LorveRa
         /// <param name="bTrans">需要设置的透传状态</param>
         public void ChangeDataOutTransStatus(bool bTrans)
         {
-            m_DataOutToValrolor.ChangeOutTransStatus(bTrans);
+            ValrolorSetOutTrans(m_DataOutToValrolor, bTrans);
         }
         /// <summary>
         /// 获取当前数据输出信息
@@ -241,7 +241,7 @@ namespace LorveRa
         /// <param name="freeSpace">测试采集可用磁盘空间</param>
         public void SendToCliengFreeSpace(long freeSpace)
         {
-            m_HardWareControl.SendToControlFreeSpace(freeSpace);
+            m_HardWareControl.SendFreeSpaceToClient(freeSpace);
         }
 
         /// <summary>      
@@ -463,7 +463,7 @@ namespace LorveRa
                 key.m_nCellID,
                 (bAssicate == true) ? 1 : 0,
                 1,
-                point.ToInt32(), ref nIsSucc);
+                point.ToInt32(), out nIsSucc);
             return bRet;
         }
 
@@ -626,7 +626,7 @@ namespace LorveRa
             // control is not queried at all.
             if (m_AnalysisMTS == null)
                 return;
-            m_HardWareControl.GetPlaneTrigCondition(ref strMTSFilePath, ref nSupport);
+            m_HardWareControl.GetPlaneTrigCondition(out strMTSFilePath, out nSupport);
             // The MTS file path is stored only when the control reports 1; otherwise the trigger
             // condition keeps its previous path.
             if (nSupport == 1)
@@ -661,7 +661,7 @@ namespace LorveRa
         public bool IsCanHandTrig()
         {
             int nIsCan = 0;
-            m_HardWareControl.IsCanHandTrig(ref nIsCan);
+            m_HardWareControl.IsCanHandTrig(out nIsCan);
             return (nIsCan == 0) ? false : true;
         }
     }

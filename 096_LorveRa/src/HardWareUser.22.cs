@@ -28,7 +28,7 @@ namespace LorveRa
             // checked, so a failed query yields an empty string rather than an error.
             string sampleStatus = "";
             int returnValue = 0;
-            m_HardWareControl.GetSampleStatusIndex(ref sampleStatus, ref returnValue);
+            m_HardWareControl.GetSampleStatusIndex(out sampleStatus, out returnValue);
 
             return sampleStatus;
         }
@@ -38,7 +38,7 @@ namespace LorveRa
             // The status string is passed to the control unchanged, and the result code is
             // discarded, so callers get no feedback on whether the change was accepted.
             int returnValue = 0;
-            m_HardWareControl.ChangeSampleStatus(strSampleStatus, ref returnValue);
+            m_HardWareControl.ChangeSampleStatus(strSampleStatus, out returnValue);
         }
         // 强制停止并保存 在线分析中使用
         public void HandleTrig()
@@ -46,7 +46,7 @@ namespace LorveRa
             // This forces acquisition to stop and save during online analysis. The control's
             // result code is ignored.
             int returnValue = 0;
-            m_HardWareControl.HandleTrig(ref returnValue);
+            m_HardWareControl.HandleTrig(out returnValue);
         }
         // MTS下载采集参数
         public void DownLoadMTSParam(string MTSInfo)
@@ -54,14 +54,14 @@ namespace LorveRa
             // The MTS parameter text goes to the control unchanged, and the outcome is not
             // reported back.
             int returnValue = 0;
-            m_HardWareControl.DownLoadMTSParam(MTSInfo, ref returnValue);
+            m_HardWareControl.DownLoadMTSParam(MTSInfo, out returnValue);
         }
         // 修改采集状态列表
         public void ModifySampleStatusList(string strSampleStatusList)
         {
             // The control's result code is discarded here, as in the other status setters.
             int returnValue = 0;
-            m_HardWareControl.ModifySampleStatusList(strSampleStatusList, ref returnValue);
+            m_HardWareControl.ModifySampleStatusList(strSampleStatusList, out returnValue);
         }
         // 获取传感器连接状态
         public bool GetSensorLinkStatus(out List<Channel_Key_Value> lstChnKey)
@@ -71,7 +71,7 @@ namespace LorveRa
             // The control fills both the XML and the result code. The list is parsed from the XML
             // whatever the result, so callers should check the returned flag before trusting the
             // list.
-            m_HardWareControl.GetSensorLinkStatus(ref szXML, ref returnValue);
+            m_HardWareControl.GetSensorLinkStatus(out szXML, out returnValue);
             Channel_Key_Value.ConvertXMLToString(szXML, out lstChnKey);
 
             // A result code of 1 means success, and any other value means failure. The same
@@ -83,7 +83,7 @@ namespace LorveRa
         {
             int returnValue = 0;
             // The fourth argument is always 0 here. Only group, IP and channel vary per call.
-            m_HardWareControl.WritePWMChnDutyValue(groupID, ip, channelID, 0, fltValue, ref returnValue);
+            m_HardWareControl.WritePWMChnDutyValue(groupID, ip, channelID, 0, fltValue, out returnValue);
             return returnValue == 1;
         }
         // 获取DC通道DA值
@@ -101,7 +101,7 @@ namespace LorveRa
             // The IO value is preset to 0, so callers see 0 if the control leaves it untouched.
             iovalue = 0;
             // The fourth argument is fixed at 0, as in the duty-value write.
-            m_HardWareControl.GetDIOCurrentStatus(groupID, ip, channelID, 0, ref iovalue, ref returnValue);
+            m_HardWareControl.GetDIOCurrentStatus(groupID, ip, channelID, 0, out iovalue, out returnValue);
             return returnValue == 1;
         }
         // 设置外触发保持时间(针对等效相机)
@@ -110,7 +110,7 @@ namespace LorveRa
             int returnValue = 0;
             // The keep time is passed through unchanged. This call applies to the external trigger
             // used with equivalent cameras.
-            m_HardWareControl.ChangeExtTrigKeepTime(keepTime, ref returnValue);
+            m_HardWareControl.ChangeExtTrigKeepTime(keepTime, out returnValue);
         }
         // 设置是否支持自定义振幅
         public bool IsSupportAmpA(int groupID, string ip, int channelID)
@@ -118,7 +118,7 @@ namespace LorveRa
             int returnValue = 0;
             // The control takes the channel ID in the fourth position, with 0 in the third and
             // fifth. Keep this argument order when editing the call.
-            m_HardWareControl.IsSupportCustomA(groupID, ip, 0, channelID, 0, ref returnValue);
+            m_HardWareControl.IsSupportCustomA(groupID, ip, 0, channelID, 0, out returnValue);
 
             return returnValue == 1;
         }
@@ -127,7 +127,7 @@ namespace LorveRa
         public bool IsSupportMultiRebackData()
         {
             int returnValue = 0;
-            m_HardWareControl.IsSupportMultiRebackData(ref returnValue);
+            m_HardWareControl.IsSupportMultiRebackData(out returnValue);
 
             return returnValue == 1;
         }
@@ -145,7 +145,7 @@ namespace LorveRa
         {
             int returnValue = 0;
 
-            m_HardWareControl.IsSupportCANSendData(groupID, ip, ref returnValue);
+            m_HardWareControl.IsSupportCANSendData(groupID, ip, out returnValue);
 
             return returnValue == 1;
         }
@@ -155,7 +155,7 @@ namespace LorveRa
         {
             int returnValue = 0;
 
-            m_HardWareControl.IsHighStoreExcuteRule(ref returnValue);
+            m_HardWareControl.IsHighStoreExcuteRule(out returnValue);
 
             return returnValue == 1;
         }
@@ -199,7 +199,7 @@ namespace LorveRa
         {
             // The result code starts at 0, so a control that never writes it reports failure.
             returnValue = 0;
-            m_HardWareControl.SetPFIOutDataSourceStatus(bUseOutDataSource, strServerIP, serverPort, ref returnValue);
+            m_HardWareControl.SetPFIOutDataSourceStatus(bUseOutDataSource, strServerIP, serverPort, out returnValue);
             // After the source status changes, the out-data source info is reloaded so local state
             // follows the device.
             LoadOutDataSourceInfo(false);
@@ -216,7 +216,7 @@ namespace LorveRa
             bUseOutDataSource = 0;
             strServerIP = "";
             serverPort = 0;
-            m_HardWareControl.GetPFIOutDataSourceStatus(ref bUseOutDataSource, ref strServerIP, ref serverPort);
+            m_HardWareControl.GetPFIOutDataSourceStatus(out bUseOutDataSource, out strServerIP, out serverPort);
         }
         /// <summary>
         /// 获取PFI外输出通道信息
@@ -225,7 +225,7 @@ namespace LorveRa
         public void GetPFIOutDataChannelsInfo(out string strChannelInfoXML)
         {
             strChannelInfoXML = "";
-            m_HardWareControl.GetPFIOutDataChannelsInfo(ref strChannelInfoXML);
+            m_HardWareControl.GetPFIOutDataChannelsInfo(out strChannelInfoXML);
         }
         /// <summary>
         /// 获取输出源选择列表
@@ -234,7 +234,7 @@ namespace LorveRa
         public void GetPFIOutDataSelectedList(out string strSelectedListXML)
         {
             strSelectedListXML = "";
-            m_HardWareControl.GetPFIOutDataSelectedList(ref strSelectedListXML);
+            m_HardWareControl.GetPFIOutDataSelectedList(out strSelectedListXML);
         }
         /// <summary>
         /// 设置通道参数
@@ -250,7 +250,7 @@ namespace LorveRa
             result = 0;
             strChannelInfoXML = "";
             // The control returns both a result code and the updated channel XML.
-            m_HardWareControl.SetPFIOutDataChannelParam(showParamID, strParamValue, nChnCount, strChnIDList, ref result, ref strChannelInfoXML);
+            m_HardWareControl.SetPFIOutDataChannelParam(showParamID, strParamValue, nChnCount, strChnIDList, out result, out strChannelInfoXML);
             // The online channel groups are refreshed from the device after every parameter
             // change, whatever the result code.
             PFILoadOutDataSourceInfo();
@@ -286,7 +286,7 @@ namespace LorveRa
                 // The pre-change and post-change notifications bracket the whole update, so
                 // listeners never see a half-applied group set.
                 FireParamPreChange();
-                m_OnlineGroupChannelManage.UpdateFromNodeXML(xmlNodeChannelGroup);
+                m_OnlineGroupChannelManage.LoadOutDataSourceNode(xmlNodeChannelGroup);
 
                 // 分解通道
                 List<ChannelGroup> lstChnGroup = m_OnlineGroupChannelManage.GetAllOutDataSourceChnGroup();
@@ -320,7 +320,7 @@ namespace LorveRa
         public void CheckNIBindPFIIsCorrect(out int returnValue)
         {
             returnValue = 0;
-            m_HardWareControl.CheckNIBindPFIIsCorrect(ref returnValue);
+            m_HardWareControl.CheckNIBindPFIIsCorrect(out returnValue);
         }
         /// <summary>
         /// 获取初始化电压和电阻
@@ -329,7 +329,7 @@ namespace LorveRa
         public void GetInitialVolAndRes(out string strXML)
         {
             strXML = "";
-            m_HardWareControl.GetInitialVolAndRes(ref strXML);
+            m_HardWareControl.GetInitialVolAndRes(out strXML);
         }
         #endregion
         #region NIControl
@@ -351,7 +351,7 @@ namespace LorveRa
         public void GetNIOutDataChannelParam(out string strChannelInfoXML)
         {
             strChannelInfoXML = "";
-            m_HardWareControl.GetNIOutDataChannelParam(ref strChannelInfoXML);
+            m_HardWareControl.GetNIOutDataChannelParam(out strChannelInfoXML);
         }
         #endregion
         #region PFIControl
@@ -401,7 +401,7 @@ namespace LorveRa
 
             // The control returns the status as text, which is parsed below.
             string szGPSStatus = null;
-            m_HardWareControl.GetGPSClockStatus(ref szGPSStatus);
+            m_HardWareControl.GetGPSClockStatus(out szGPSStatus);
  
             // The expected text is two segments separated by ';', each holding three
             // comma-separated fields. For example, "1,8,1;0,0,0" gives bGet true, count 8,

@@ -1,15 +1,12 @@
 using Common;
 using Algorithm;
 using Channel;
-using HardWare;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Diagnostics;
 using System.Windows.Forms;
-using DataFileFmt;
-using AnalysisTarget;
 using System.Windows;
 using System.Xml;
 using ExtraInterface;

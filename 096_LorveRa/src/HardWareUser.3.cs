@@ -7,29 +7,12 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using GNA.Log;
 
 using Common;
-using Filter;
-using Parameter;
 using Channel;
-using HardChannel;
-using PFI;
-using CommonInterface;
-using Analysis;
 using ExtraInterface;
-using AnalysisInterface;
-using AnalysisMTS;
-using AnalysisVORA;
-using Msxdhg;
-using XMLUtil;
-using TestUnit;
-using CRC;
-using GPS;
 
-using TimeChannel = HardChannel.TimeChannel;
 using Algorithm;
-using Section;
 #endregion
 
 namespace LorveRa
@@ -87,7 +70,7 @@ namespace LorveRa
                 // Restart resets the elapsed time, so the second trace reports only the load and
                 // create step, not the server call.
                 watch.Restart();
-                m_OnlineGroupChannelManage.LoadAndCreateChannelGroupFromXml(strBufferXml, blCallBack, IsUseGrouping());
+                m_OnlineGroupChannelManage.LoadAndCreateChannelGroup(strBufferXml, blCallBack, IsUseGrouping());
                 watch.Stop();
                 Trace.WriteLine("LoadAndCreateChannelGroup " + watch.ElapsedMilliseconds.ToString());
             }
@@ -100,26 +83,26 @@ namespace LorveRa
                 // Each block is read in two calls: first its size, then exactly that many bytes
                 // into unmanaged memory of the same size. nBufferXmlSize is reused and overwritten
                 // for every block.
-                m_HardWareControl.GetGroupChannelBinarySize(1, ref nBufferXmlSize);
+                m_HardWareControl.GetGroupChannelBinarySize(1, out nBufferXmlSize);
                 pBufferBinary = Marshal.AllocHGlobal(nBufferXmlSize);
                 // The buffer address is passed as a 32-bit integer, so this call expects the
                 // pointer to fit in an int.
-                m_HardWareControl.GetAllGroupChannelBinary(1, pBufferBinary.ToInt32(), nBufferXmlSize);
+                m_HardWareControl.GetGroupChannelFromBinary(1, pBufferBinary.ToInt32(), nBufferXmlSize);
                 m_OnlineGroupChannelManage.LoadChannelGroupInfoFromBinary(pBufferBinary, nBufferXmlSize);
                 // The buffer is freed right after the loader returns, so the loader must copy what
                 // it needs. If a call between AllocHGlobal and FreeHGlobal throws, the memory is
                 // not freed.
                 Marshal.FreeHGlobal(pBufferBinary);
 
-                m_HardWareControl.GetGroupChannelBinarySize(2, ref nBufferXmlSize);
+                m_HardWareControl.GetGroupChannelBinarySize(2, out nBufferXmlSize);
                 pBufferBinary = Marshal.AllocHGlobal(nBufferXmlSize);
-                m_HardWareControl.GetAllGroupChannelBinary(2, pBufferBinary.ToInt32(), nBufferXmlSize);
+                m_HardWareControl.GetGroupChannelFromBinary(2, pBufferBinary.ToInt32(), nBufferXmlSize);
                 m_OnlineGroupChannelManage.UpdateChannelGroupDataFromBinary(pBufferBinary, nBufferXmlSize);
                 Marshal.FreeHGlobal(pBufferBinary);
 
-                m_HardWareControl.GetGroupChannelBinarySize(0, ref nBufferXmlSize);
+                m_HardWareControl.GetGroupChannelBinarySize(0, out nBufferXmlSize);
                 pBufferBinary = Marshal.AllocHGlobal(nBufferXmlSize);
-                m_HardWareControl.GetAllGroupChannelBinary(0, pBufferBinary.ToInt32(), nBufferXmlSize);
+                m_HardWareControl.GetGroupChannelFromBinary(0, pBufferBinary.ToInt32(), nBufferXmlSize);
                 m_OnlineGroupChannelManage.LoadAndCreateChannelGroupFromBinary(pBufferBinary, nBufferXmlSize, blCallBack, IsUseGrouping());
                 Marshal.FreeHGlobal(pBufferBinary);
                 watch.Stop();
@@ -151,10 +134,10 @@ namespace LorveRa
             // one, both or neither may be refreshed.
             if (m_NICore != null)
             {
-                m_NICore.ReGetNIAndPFIParam();
+                m_NICore.GetNIOutDataChannelParam();
             } if (m_PFICore != null)
             {
-                m_PFICore.GetPFIParam();
+                m_PFICore.GetPFIOutDataChannelsInfo();
             }
         }
         /// <summary>
@@ -528,13 +511,13 @@ namespace LorveRa
         {
             // The server is switched first. For multi-instrument mode nothing more is done;
             // single-instrument mode also rewrites the table below.
-            m_HardWareControl.ChangeKiloUseMultiInstr(bMulti ? 1 : 0);
+            m_HardWareControl.ChangeKiolMulitInstrStatus(bMulti ? 1 : 0);
             if (bMulti)
                 return;
 
             List<int> anInstrType = new List<int>();
             List<int> anInterfaceType = new List<int>();
-            m_MainController.GetDefInstrumentTypeAndInterfaceType(ref anInstrType, ref anInterfaceType);
+            m_MainController.GetDefInstrumentTypeAndInterfaceType(out anInstrType, out anInterfaceType);
             bool bFind = false;
             int instrumentType = 0;
             // Only the first default instrument type paired with interface type 7 is used. If

@@ -457,7 +457,7 @@ namespace LorveRa
                     {
                         // strName is reused across iterations. If no name is found, whatever value
                         // it held before is recorded.
-                        IniCfgQuery.GetParamName(paramID, ref strName);
+                        IniCfgQuery.GetParamName(paramID, out strName);
                         if (lstError.ContainsKey(hardShow.m_strEID))
                         {
                             lstError[hardShow.m_strEID].Add(strName);

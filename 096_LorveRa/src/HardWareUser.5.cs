@@ -4,9 +4,8 @@ using ObdeVio;
 using Channel;
 using Common;
 using Algorithm;
-using Wakedata;
 using System.Windows.Forms;
-using AxLorveRaLib;
+using AxDHHardWareLib;
 using LorveRa;
 using System.Diagnostics;
 
@@ -15,10 +14,11 @@ namespace LorveRa
     public partial class HardWareUser : IHardWareCtrl, IMTS, IWriteIO
     {
         #region ---------------------------------------------数据定义-----------------------------------------
+        private EventHandler<EventArgs> m_RS485AutoControl;
         public event EventHandler<EventArgs> EventRS485AutoControl
         {
-            add { v += value; }
-            remove { v -= value; }
+            add { m_RS485AutoControl += value; }
+            remove { m_RS485AutoControl -= value; }
         }
         #endregion ------------------------------------------------------------------------------
 
@@ -64,7 +64,7 @@ namespace LorveRa
                 if (strLocalValue != strValue)
                 {
                     string strParamName = "";
-                    IniCfgQuery.GetParamName(nParamID, ref strParamName);
+                    IniCfgQuery.GetParamName(nParamID, out strParamName);
                     // Errors are grouped per EID; the first failure for an EID creates the list,
                     // later ones append to it.
                     if (lstError.ContainsKey(channel.m_strEID))
@@ -156,7 +156,7 @@ namespace LorveRa
                 return true;
             }
             returnValue = 0;
-            m_HardWareControl.ECModifyParam(paramId, paramValue, ref returnValue);
+            m_HardWareControl.ECModifyParam(paramId, paramValue, out returnValue);
             return returnValue == 1;
         }
         #endregion ------------------------------------------------------------
@@ -222,7 +222,7 @@ namespace LorveRa
                 lstResistanceResult = null;
                 return true;
             }
-            m_HardWareControl.ECSolutionResistanceTest(ref strResistanceData, ref returnValue);
+            m_HardWareControl.ECSolutionResistanceTest(out strResistanceData, out returnValue);
             // The parse result is ignored: success depends only on the hardware return code, and
             // the list may be empty or partial even when true is returned.
             bool bSuccess = Channel_Key_Value.ConvertXMLToString(strResistanceData, out lstResistanceResult);
@@ -303,7 +303,7 @@ namespace LorveRa
             }
             string strInfo = Channel_Key.ConvertToXML(lstChannelKey);
             int returnValue = 0;
-            m_HardWareControl.ComAutoControllInstrument(strInfo, ref returnValue);
+            m_HardWareControl.ComAutoControllInstrument(strInfo, out returnValue);
             return returnValue == 1;
         }
         /// <summary>
@@ -330,9 +330,9 @@ namespace LorveRa
             {
                 // With nothing to deal with, subscribers are still raised (with null args) so
                 // waiting code is released without a hardware round trip.
-                if (v != null)
+                if (m_RS485AutoControl != null)
                 {
-                    v(this, null);
+                    m_RS485AutoControl(this, null);
                 }
                 return true;
             }
@@ -356,7 +356,7 @@ namespace LorveRa
 
             // The handle is narrowed to int; on a 64-bit process a handle above the int range
             // throws OverflowException here.
-            m_HardWareControl.RS485AutoControl(cmdId, strValInfo, strValue, (int)ptr, ref returnValue);
+            m_HardWareControl.RS485AutoControl(cmdId, strValInfo, strValue, (int)ptr, out returnValue);
 
             Trace.WriteLine("DHDASCMD END!" + cmdId);
 
@@ -536,7 +536,7 @@ namespace LorveRa
             {
                 return true;
             }
-            m_HardWareControl.GetLinuxProjectInfo(strDapFilePath, ref strXMLGroupInfo, ref sampleTime, ref headerSize, ref returnValue);
+            m_HardWareControl.GetLinuxProjectInfo(strDapFilePath, out strXMLGroupInfo, out sampleTime, out headerSize, out returnValue);
             return returnValue == 1;
         }
 
@@ -547,7 +547,7 @@ namespace LorveRa
         public bool GetIsUseWithOtherMachine()
         {
             int pIsUseWithOther = 0;
-            m_HardWareControl.GetIsUseWithOtherMachine(ref pIsUseWithOther);
+            m_HardWareControl.GetIsUseWithOtherMachine(out pIsUseWithOther);
             return (pIsUseWithOther == 1);
         }
 

@@ -17,7 +17,7 @@ namespace LorveRa
         protected  void UpdateToClient()
         {
             string str = this.m_OnlineGroupChannelManage.m_SoftSampleParam.SaveSoftParamToXML();
-            this.m_HardWareControl.UpdataClient(str);
+            this.m_HardWareControl.UpdateClientChannelParam(str);
         }
 
         
@@ -270,9 +270,9 @@ namespace LorveRa
             List<int> list = mode.FillSampleParam();
             // Listeners are told after the settings are filled in and before they go to the
             // hardware.
-            if (this.l != null)
+            if (this.ChangeSampleParam != null)
             {
-                this.l(this, new EventArgs());
+                this.ChangeSampleParam(this, new EventArgs());
             }
             List<int> collection = this.DownSampleParam();
             list.AddRange(collection);
@@ -563,9 +563,9 @@ namespace LorveRa
             this.DownChannelInfo(item);
             this.GetChannelInfo(item);
             this.m_OnLineAnalysisTime.UpdateChannelInfo(group, item, true);
-            if (this.l != null)
+            if (this.ChangeSampleParam != null)
             {
-                this.l(this, new EventArgs());
+                this.ChangeSampleParam(this, new EventArgs());
             }
             this.FireParamChanged();
             return list;
@@ -597,9 +597,9 @@ namespace LorveRa
             this.DownChannelInfo(item);
             this.GetChannelInfo(item);
             this.m_OnLineAnalysisTime.UpdateChannelInfo(group, item, true);
-            if (this.l != null)
+            if (this.ChangeSampleParam != null)
             {
-                this.l(this, new EventArgs());
+                this.ChangeSampleParam(this, new EventArgs());
             }
             this.FireParamChanged();
             return list;

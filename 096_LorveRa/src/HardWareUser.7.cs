@@ -370,7 +370,7 @@ namespace LorveRa
             // Full-scale voltage, sensitivity and the run ID are converted by
             // BaseChannel.ConvertToChangedUnit before anything else sees them, so the hardware,
             // the client and the analysis engine all receive the converted text.
-            if (nParamShowID == (int)ChannelManageID.CH_FULL_SCALE_VOLTAGE || nParamShowID == (int)ChannelManageID.CH_SENSITIVITY
+            if (nParamShowID == ParamShowDefine.SHOW_CHANNEL_FULLVALUE || nParamShowID == ParamShowDefine.SHOW_CHANNEL_SENSECOEF
                 || nParamShowID == TEXT_TYPE_RUN_ID)
             {
                 strParamValue = BaseChannel.ConvertToChangedUnit(strParamValue);
@@ -385,7 +385,7 @@ namespace LorveRa
                 string strXML = Channel_Key.ConvertToXML(lstchannelinfo);
 
                 //修改采集卡参数
-                m_HardWareControl.ModifyChannelsParam(strXML, nParamShowID, strParamValue, ref strErr);
+                m_HardWareControl.ModifyChannelsParam(strXML, nParamShowID, strParamValue, out strErr);
 
                 // A non-empty strErr holds the XML of the linked channels that the hardware also
                 // changed. They are appended to the caller's list, so that list grows and the loop
@@ -471,9 +471,9 @@ namespace LorveRa
 
             CheckAndAddUpdateChn(lstChn, lstAssicateChn);
 
-            if (l != null)
+            if (ChangeSampleParam != null)
             {
-                l(this, new EventArgs());
+                ChangeSampleParam(this, new EventArgs());
             }
 
             FireParamChanged();
@@ -536,9 +536,9 @@ namespace LorveRa
                 SetupHardWare(lstchannelinfo);
             }
 
-            if (l != null)
+            if (ChangeSampleParam != null)
             {
-                l(this, new EventArgs());
+                ChangeSampleParam(this, new EventArgs());
             }
             FireParamChanged();
 
@@ -562,8 +562,8 @@ namespace LorveRa
 
             // CH_USE is moved to the front when it is present, so the used state is pasted before
             // the parameters that depend on it.
-            if (pasteParams.Remove((int)ChannelManageID.CH_USE))
-                pasteParams.Insert(0, (int)ChannelManageID.CH_USE);
+            if (pasteParams.Remove(ParamShowDefine.SHOW_CHANNEL_USE))
+                pasteParams.Insert(0, ParamShowDefine.SHOW_CHANNEL_USE);
 
             FireParamPreChange();
 
@@ -678,9 +678,9 @@ namespace LorveRa
             lstAll.AddRange(lstAssicateChn);
 
             watch.Restart();
-            if (l != null)
+            if (ChangeSampleParam != null)
             {
-                l(this, new EventArgs());
+                ChangeSampleParam(this, new EventArgs());
             }
 
             //启动采样线程
@@ -825,7 +825,7 @@ namespace LorveRa
                 // with the XML the hardware returns.
                 m_HardWareControl.SetOutChannel(strDesXML, strData, out nErrType);
 
-                m_HardWareControl.GetOutDataChannel(tempChannel.m_nChannelGroupID, tempChannel.m_strMachineIP, (int)tempChannel.m_nChannelStyle, (int)tempChannel.m_nChannelID, (int)tempChannel.m_nCellID, ref strData, ref nErrType);
+                m_HardWareControl.GetOutDataChannel(tempChannel.m_nChannelGroupID, tempChannel.m_strMachineIP, (int)tempChannel.m_nChannelStyle, (int)tempChannel.m_nChannelID, (int)tempChannel.m_nCellID, out strData, out nErrType);
 
                 tempChannel.ParseXML(strData);
 

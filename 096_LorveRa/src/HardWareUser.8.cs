@@ -1,19 +1,13 @@
 using System.Collections.Generic;
-using DHDictionary;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Diagnostics.Contracts;
-using Msxdhg;
-using AxLorveRaLib;
+using AxDHHardWareLib;
 using System.Windows;
 using System.Windows.Controls;
-using DHDataReadMng;
-using DHDataProc;
 using Channel;
-using CalibratorInterface;
 using Common;
-using HdwareInterface;
 using ObdeVio;
 using WelviRex;
 using DHMedia;
@@ -65,7 +59,7 @@ namespace LorveRa
             {
                 itemsize = Marshal.SizeOf(typeof(Channel.Channel_Key));
                 num = 0;
-                m_HardWareControl.GetAllChnRectifyCoiefEx(m_BinaryPoint.ToInt32(), ref num);
+                m_HardWareControl.GetAllChnRectifyCoiefEx(m_BinaryPoint.ToInt32(), out num);
                 watch.Stop();
                 int itemnum = num / itemsize;
                 for (int i = 0; i < itemnum; i++)
@@ -96,9 +90,9 @@ namespace LorveRa
             Trace.WriteLine("UpdateChnRectifyCoief " + watch.ElapsedMilliseconds.ToString());
 
             //回调
-            if (null != s)
+            if (null != ZeroValueChange)
             {
-                s(this, null);
+                ZeroValueChange(this, null);
             }
             FireParamChanged();
         }
@@ -281,7 +275,7 @@ namespace LorveRa
 
             //获取所有通道校正系数
             UpdateChnRectifyCoief(true);
-            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.CHANNEL_ANALOG);
+            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             UpdateEIDInfoFromChn(lstChannelKey);
             EnterPrePareSample();
 
@@ -482,7 +476,7 @@ namespace LorveRa
 
             //获取所有通道校正系数
             UpdateChnRectifyCoief(true);
-            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.CHANNEL_ANALOG);
+            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             UpdateEIDInfoFromChn(lstChannelKey);
 
             //消除电表读取波形和数字信号监测的数据闷头
@@ -523,7 +517,7 @@ namespace LorveRa
 
             //获取所有通道校正系数
             UpdateChnRectifyCoief(true);
-            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.CHANNEL_ANALOG);
+            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             UpdateEIDInfoFromChn(lstChannelKey);
 
             //消除电表读取波形和数字信号监测的数据闷头
@@ -570,7 +564,7 @@ namespace LorveRa
 
             CreateAllSignal();
 
-            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.CHANNEL_ANALOG);
+            lstChannelKey = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             UpdateChnInfoFromEID(lstChannelKey);
 
             if (value == 0)

@@ -340,7 +340,7 @@ namespace LorveRa
                 Int32 iLen = 0;
                 // The buffer address is passed as a 32-bit integer, so it must fit in Int32; iLen
                 // comes back as the number of bytes written.
-                m_HardWareControl.GetAllChannelZeroValueEx(m_BinaryPoint.ToInt32(), ref iLen);
+                m_HardWareControl.GetAllChannelZeroValueEx(m_BinaryPoint.ToInt32(), out iLen);
                 // The element count is the byte length from the hardware divided by the marshalled
                 // Channel_Key size, so any trailing partial record is dropped; e.g. 100 bytes with
                 // a 24-byte struct gives 4 records.

@@ -368,7 +368,7 @@ namespace LorveRa
 			m_TipWindow = new WaitWindowThread();
 			// The tip window runs on its own thread, so it must be started before any later code
 			// tries to show a message through it.
-			m_TipWindow.Start();
+			m_TipWindow.Init();
 			m_HardWareControl = Hard.axRenbeTo1;
 			// The Valrolor output and real-time output objects keep their own reference to the
 			// control; they use the same instance as this class, so a second control is never

@@ -45,7 +45,7 @@ namespace LorveRa
                             break;
                         }
                         // The trigger sees each block before it is queued for saving.
-                        m_StartSampleParam.m_Trig.ProcessTrigSample(poData);
+                        m_StartSampleParam.m_Trig.PutInSampleData(poData);
                         m_SaveDataQueue.AddData(poData);
                     }
                 }
@@ -54,7 +54,7 @@ namespace LorveRa
 
             // Signals that this worker has exited, for whoever waits on m_TrigEvent.
             m_TrigEvent.Set();
-            WriteApplicationLog("ProcessTrigDataQueue Thread Exist");
+            DebugWriteLine("ProcessTrigDataQueue Thread Exist");
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace LorveRa
                     }
                     else
                     {
-                        bAddEvent = !m_StartSampleParam.m_Trig.IsTrigStoring();
+                        bAddEvent = !m_StartSampleParam.m_Trig.GetTriggerState();
                     }
                 }
 
@@ -260,7 +260,7 @@ namespace LorveRa
 
             // Signals that the final count and event work is done.
             m_SaveSourceDataEvent.Set();
-            WriteApplicationLog("SaveAndCheckDataSync Thread Exist");
+            DebugWriteLine("SaveAndCheckDataSync Thread Exist");
         }
 
         /// <summary>

@@ -186,7 +186,7 @@ namespace LorveRa
             var nTrigRamSize = 0;
             // The RAM size is read even when no hardware trigger exists, but then it is ignored
             // and the static m_nMaxInstantSize is used instead.
-            dhcontrol.GetHardTrigRAMEx(sampleFreq, ref nTrigRamSize);
+            dhcontrol.GetHardTrigRAMEx(sampleFreq, out nTrigRamSize);
             var nMaxSize = 0;
             if (nExistHardTrig == 1)
             {
@@ -218,7 +218,7 @@ namespace LorveRa
             int hasHardTrig;
             dhcontrol.IsTeamExistHardTrig(teamID, out hasHardTrig);
             var temp = 0;
-            dhcontrol.GetTeamHardTrigRAM(teamID, sampleFreq, ref temp);
+            dhcontrol.GetTeamHardTrigRAM(teamID, sampleFreq, out temp);
             int maxInstantCount;
 
             if (hasHardTrig == 1)

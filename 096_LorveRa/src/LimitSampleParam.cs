@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Diagnostics;
-using WaveBase;
 
 using System.Windows;
 using Channel;
-using Config;
 namespace LorveRa
 {
     public class LimitSampleParam : ILimitSampleParam
@@ -59,9 +57,9 @@ namespace LorveRa
                     lstChangeParamID.AddRange(lstChange);
                     //取得最大连续采样的采样率、取得采样回读的采样率
                     float fltMaxContinueFreq = 1000;
-                    (m_HardWareControl as IHardWareControl).GetMaxContinueSampleFeq(out fltMaxContinueFreq);
+                    m_HardWareControl.GetMaxContinueSampleFeq(out fltMaxContinueFreq);
                     float fltMaxRebackFreq = 1000;
-                    (m_HardWareControl as IHardWareControl).GetMaxRebackDataSampleFeq(out fltMaxRebackFreq);
+                    m_HardWareControl.GetMaxRebackDataSampleFeq(out fltMaxRebackFreq);
 
                     // -1 means no particular team was edited. Otherwise, a team above the
                     // continuous limit has the other teams raised to their floor rates and is
@@ -119,7 +117,7 @@ namespace LorveRa
 
                     //取得最大连续采样的采样率
                     float fltMaxContinueFreq = 1000;
-                    (m_HardWareControl as IHardWareControl).GetMaxContinueSampleFeq(out fltMaxContinueFreq);
+                    m_HardWareControl.GetMaxContinueSampleFeq(out fltMaxContinueFreq);
                     if (CheckAllTeamSamlpleFreqOverMaxFreq(nTeamID, fltMaxContinueFreq))
                     {
                         lstChangeParamID.Add(ID_INSTRUMENT_PARAM.INSTRUMENT_SAMPLE_ANALOG);
@@ -149,7 +147,7 @@ namespace LorveRa
 
             // 是否存在外触发
             int nExist;
-            (m_HardWareControl as IHardWareControl).IsExistExtraTrig(out nExist);
+            m_HardWareControl.IsExistExtraTrig(out nExist);
             //如果不存在外触发，要让所有组网的组内同时触发
             if (nExist == 0)
             {
@@ -235,16 +233,16 @@ namespace LorveRa
             StartStoreParam sspTmp = m_SoftSampleParam.m_StartStoreParam;
             EndStoreParam espTmp = m_SoftSampleParam.m_StopStoreParam;
             int nContinueSample;
-            (m_HardWareControl as IHardWareControl).IsExistContinueSampleMode(out nContinueSample);
+            m_HardWareControl.IsExistContinueSampleMode(out nContinueSample);
             SampleParam spTmp = m_InstrumentManage.GetSampleParam();
             float fltSampFreq = spTmp.GetSampleFreq();
             int nMaxTrigMemory = GetMaxTrigInstantSize(fltSampFreq);
 
             int nExistExtraTrig;
-            (m_HardWareControl as IHardWareControl).IsExistExtraTrig(out nExistExtraTrig);
+            m_HardWareControl.IsExistExtraTrig(out nExistExtraTrig);
 
             float fltMaxContinueSampleFeq = 1000;
-            (m_HardWareControl as IHardWareControl).GetMaxContinueSampleFeq(out fltMaxContinueSampleFeq);
+            m_HardWareControl.GetMaxContinueSampleFeq(out fltMaxContinueSampleFeq);
 
             // Runs before the multi-hardware check, so store type corrections made here are kept
             // in the returned list.
@@ -271,7 +269,7 @@ namespace LorveRa
                 {
                     // 检查硬件是否支持硬触发
                     int nExistHardTrig;
-                    (m_HardWareControl as IHardWareControl).IsExistHardTrig(out nExistHardTrig);
+                    m_HardWareControl.IsExistHardTrig(out nExistHardTrig);
 
                     // With no continuous mode in hardware, or when wave data sampling is on, the
                     // store is forced to RAM before the trigger check.
@@ -381,7 +379,7 @@ namespace LorveRa
                 }
             }
             float fltCompare = 1000;
-            (m_HardWareControl as IHardWareControl).GetMaxRebackDataSampleFeq(out fltCompare);
+            m_HardWareControl.GetMaxRebackDataSampleFeq(out fltCompare);
             // Continuous storage only needs the rate capped at the continuous limit, then the IO
             // signal stop check applies. The trigger-type checks below are skipped, and the list
             // is returned without removing duplicates.
@@ -543,9 +541,9 @@ namespace LorveRa
             if (sspTmp.GetTeamTrigType(nSystemStore) == (int)ID_TRIGGER_TYPE.EXTERN_AND_LEVEL_TRIGGER)
             {
                 int nExistExTrigSignal = 0;
-                (m_HardWareControl as IHardWareControl).IsExistExtraTrigSignal(out nExistExTrigSignal);
+                m_HardWareControl.IsExistExtraTrigSignal(out nExistExTrigSignal);
                 int nNotSupportExTrigInstant = 0;
-                (m_HardWareControl as IHardWareControl).IsSupportSoftExtraTrigInstant(out nNotSupportExTrigInstant);
+                m_HardWareControl.IsSupportSoftExtraTrigInstant(out nNotSupportExTrigInstant);
                 // Soft external triggering with no hardware signal cannot keep a stop type once
                 // the rate passes the continuous or read-back limit, so the stop type is cleared.
                 // That also clears the single external trigger flag.
@@ -608,9 +606,9 @@ namespace LorveRa
             }
 
             int nExistHardTrig;
-            (m_HardWareControl as IHardWareControl).IsExistHardTrig(out nExistHardTrig);
+            m_HardWareControl.IsExistHardTrig(out nExistHardTrig);
             int nSurPortInstant;
-            (m_HardWareControl as IHardWareControl).IsSupportInstantSetPoint(out nSurPortInstant);
+            m_HardWareControl.IsSupportInstantSetPoint(out nSurPortInstant);
             List<int> lstChangeParam3 = m_SoftSampleParam.CheckDelayAndInstantCount(nSystemStore,
                 (int)ID_EXTRA_TRIG_BIND_DYC.EXTRA_TRIG_ENABLE, nMaxInstTrigMemory, GetMaxReversalLength(), nEditParamType,
                 fltCurrentSampleFreq);
@@ -631,7 +629,7 @@ namespace LorveRa
                 if (lstChGroup.Count != 0)
                 {
                     int nContinue;
-                    (m_HardWareControl as IHardWareControl).IsAllowContinueSample(lstChGroup[0].GetChannelGroupID()
+                    m_HardWareControl.IsAllowContinueSample(lstChGroup[0].GetChannelGroupID()
                                                                                     , lstChGroup[0].GetMachineIP()
                                                                                     , fltCurrentSampleFreq
                                                                                     , out nContinue);
@@ -990,7 +988,7 @@ namespace LorveRa
         private bool IsUsingGrouping()
         {
             int nGrupping = 0;
-            (m_HardWareControl as IHardWareControl).GetUseTeam(out nGrupping);
+            m_HardWareControl.GetUseTeam(out nGrupping);
             // Grouping is on only when the hardware reports exactly 1.
             return nGrupping == 1;
         }
@@ -1000,7 +998,7 @@ namespace LorveRa
             int nMultiManage = 0;
             bool bMu = false;
             string st;
-            (m_HardWareControl as IHardWareControl).IsMultiHardWareManage(out st, out nMultiManage);
+            m_HardWareControl.IsMultiHardWareManage(out st, out nMultiManage);
             // Multi-hardware management is on only when the hardware reports exactly 1.
             if (nMultiManage == 1)
             {
@@ -1081,11 +1079,11 @@ namespace LorveRa
             float fltSampFreq = m_InstrumentManage.GetSampleParam().GetSampleFreq();
             //取得最大采样率
             float fltMaxContinueSampleFeq = 1000;
-            (m_HardWareControl as IHardWareControl).GetMaxContinueSampleFeq(out fltMaxContinueSampleFeq);
+            m_HardWareControl.GetMaxContinueSampleFeq(out fltMaxContinueSampleFeq);
             //取得最大的回放采样率
 
             float fltMaxRebackFeq = 1000;
-            (m_HardWareControl as IHardWareControl).GetMaxRebackDataSampleFeq(out fltMaxRebackFeq);
+            m_HardWareControl.GetMaxRebackDataSampleFeq(out fltMaxRebackFeq);
 
             /**************************************************检验采样模式*******************************************************/
             CheckStoreType(lstChangeParamID);
@@ -1104,7 +1102,7 @@ namespace LorveRa
                 if (lstGroup.Count != 0)
                 {
                     int nContinueSample;
-                    (m_HardWareControl as IHardWareControl).IsAllowContinueSample(lstGroup[0].GetChannelGroupID(), lstGroup[0].GetMachineIP(), fltSampFreq, out nContinueSample);
+                    m_HardWareControl.IsAllowContinueSample(lstGroup[0].GetChannelGroupID(), lstGroup[0].GetMachineIP(), fltSampFreq, out nContinueSample);
                     // The hardware may refuse continuous sampling at this rate for the first group
                     // even when the rate is under the continuous limit.
                     if (nContinueSample == (int)EnumRealSampleMode.Instant)
@@ -1147,7 +1145,7 @@ namespace LorveRa
             int nMaxInstTrigMemory = GetMaxTrigInstantSize(fltSampleFreq);
             // 是否存在外触发
             int nExist;
-            (m_HardWareControl as IHardWareControl).IsExistExtraTrig(out nExist);
+            m_HardWareControl.IsExistExtraTrig(out nExist);
             //如果当前为连续采样，则修改存储方式为内存
             if (m_InstrumentManage.IsStoreUseContinueSample())
             {
@@ -1238,9 +1236,9 @@ namespace LorveRa
                     if (espTmp.TriggerType == (int)ID_STOP_KEEP_TYPE.NONE)
                     {
                         int nExistExTrigSignal = 0;
-                        (m_HardWareControl as IHardWareControl).IsExistExtraTrigSignal(out nExistExTrigSignal);
+                        m_HardWareControl.IsExistExtraTrigSignal(out nExistExTrigSignal);
                         int nNotSupportExTrigInstant = 0;
-                        (m_HardWareControl as IHardWareControl).IsSupportSoftExtraTrigInstant(out nNotSupportExTrigInstant);
+                        m_HardWareControl.IsSupportSoftExtraTrigInstant(out nNotSupportExTrigInstant);
                         if (nExistExTrigSignal == (int)IS_EXTRA_TRIG_EXIST.NOT_EXIST && nNotSupportExTrigInstant ==
                             (int)IS_SURPPORT_INSTANT_SOFT_EXTRA.SOFT_SUPPORT)
                         {
@@ -1263,9 +1261,9 @@ namespace LorveRa
             }
             //重置记录长度和延时诶文大小
             int nExistHardTrig;
-            (m_HardWareControl as IHardWareControl).IsExistHardTrig(out nExistHardTrig);
+            m_HardWareControl.IsExistHardTrig(out nExistHardTrig);
             int nSupportInstant;
-            (m_HardWareControl as IHardWareControl).IsSupportInstantSetPoint(out nSupportInstant);
+            m_HardWareControl.IsSupportInstantSetPoint(out nSupportInstant);
             // The start type read before the corrections above is passed here.
             List<int> lstChangeParam4 = m_SoftSampleParam.ReSetInsantCountAndDelayCount(
                 0, nTeamStarType, nExistHardTrig, nSupportInstant,
@@ -1300,9 +1298,9 @@ namespace LorveRa
 
             // 是否存在外触发
             int nExist;
-            (m_HardWareControl as IHardWareControl).IsExistHardTrig(out nExist);
+            m_HardWareControl.IsExistHardTrig(out nExist);
             int nSurported;
-            (m_HardWareControl as IHardWareControl).IsSupportInstantSetPoint(out nSurported);
+            m_HardWareControl.IsSupportInstantSetPoint(out nSurported);
             return m_SoftSampleParam.ReSetInsantCountAndDelayCount(0, nTemStartType, nExist, nSurported, nMaxSampleSize,
                 fltSurportedfreqMax);
         }
@@ -1311,7 +1309,7 @@ namespace LorveRa
         private float[] GetSampleFreqList(int nSampleMode)
         {
             String sFreqList;
-            (m_HardWareControl as IHardWareControl).GetSampleFreqList(nSampleMode, out sFreqList);
+            m_HardWareControl.GetSampleFreqList(nSampleMode, out sFreqList);
             Trace.WriteLine("nSampleMode:" + nSampleMode + "," + sFreqList);
             // Hardware rates come as a '|'-separated string. Split never returns null, so the
             // empty-array branch is not reached. An entry that does not parse becomes 0, so an
@@ -1334,7 +1332,7 @@ namespace LorveRa
         private float[] GetTeamSampleFreqList(int nTeamID, int nSampleMode)
         {
             String sFreqList;
-            (m_HardWareControl as IHardWareControl).GetTeamSampleFreqList(nTeamID, nSampleMode, out sFreqList);
+            m_HardWareControl.GetTeamSampleFreqList(nTeamID, nSampleMode, out sFreqList);
             Trace.WriteLine("nSampleMode:" + nSampleMode + "," + sFreqList);
             // Same parsing as GetSampleFreqList: entries that do not parse become 0, and an empty
             // string yields a single 0 rather than an empty array.
@@ -1383,7 +1381,7 @@ namespace LorveRa
         private bool IsSupportPositive()
         {
             int nSurported = 0;
-            (m_HardWareControl as IHardWareControl).IsSupportPositive(out nSurported);
+            m_HardWareControl.IsSupportPositive(out nSurported);
             // Only a reported value of 1 counts as supported.
             if (nSurported == 1)
             {
@@ -1396,7 +1394,7 @@ namespace LorveRa
         {
             int nMaxInstantMemory;
             int nReversalLength = 0;
-            (m_HardWareControl as IHardWareControl).GetReversalLength(out nReversalLength);
+            m_HardWareControl.GetReversalLength(out nReversalLength);
             // The result is Int32.MaxValue - 1 whatever the hardware reports, so the reversal
             // length queried above never limits the delay check.
             nMaxInstantMemory = Int32.MaxValue - 1;
@@ -1406,9 +1404,9 @@ namespace LorveRa
         {
             int nMaxInstantMemory;
             int nExistHardTrig;
-            (m_HardWareControl as IHardWareControl).IsExistHardTrig(out nExistHardTrig);
+            m_HardWareControl.IsExistHardTrig(out nExistHardTrig);
             int nHardTrigRAM = 0;
-            (m_HardWareControl as IHardWareControl).GetHardTrigRAMEx(sampleFreq, ref nHardTrigRAM);
+            m_HardWareControl.GetHardTrigRAMEx(sampleFreq, out nHardTrigRAM);
             // A hard trigger flag of 1 takes the frequency-dependent RAM size from the hardware.
             // Any other value falls back to m_nMaxInstantSize.
             if (nExistHardTrig == 1)
@@ -1421,7 +1419,7 @@ namespace LorveRa
             }
 
             int nDYC;
-            (m_HardWareControl as IHardWareControl).IsExistContinueSampleMode(out nDYC);
+            m_HardWareControl.IsExistContinueSampleMode(out nDYC);
             // When a continuous sample mode exists, the limit is returned as is and the instrument
             // type check below is skipped.
             if (nDYC != 0)

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Channel;
-using Config;
-using CommonControl;
-using DasConfig;
-using HardWare;
-using AnalysisMTS;
 
 namespace LorveRa
 {
