@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using ObdeVio;
-using DataAccess;
 using System.Xml;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -339,7 +338,7 @@ namespace Algorithm
             }
             catch (Exception e)
             {
-                Utility.WriteLog("CreateFile Error" + e.Message + e.Source, ObdeVio.Utility.LogLevel.eLogError);
+                Utility.WriteLog("CreateFile Error" + e.Message + e.Source, ObdeVio.Utility.LogLevel.Error);
                 if(file!=null)
                     file.Close();
                 file = null;
@@ -933,7 +932,7 @@ namespace Algorithm
             // If the channel has a repair signal, the source's attributes are swapped in
             // temporarily. They must be restored by ResetRepairSignalAttri on every path after
             // this point.
-            if (ReadChnDataCore.SetRepairSignalAsSourceSignalAttri(timeSignal, timeSignal.m_RepairSignal, ref repairSrcClbKey, ref repairSrcPolar, ref repairSrcEngineer_Unit))
+            if (ReadChnDataCore.SetRepairSignalAsSourceSignalAttri(timeSignal, timeSignal.m_RepairSignal, out repairSrcClbKey, out repairSrcPolar, out repairSrcEngineer_Unit))
             {
                 repairSignal = timeSignal.GetRepairSignal();
                 // A repair signal that is not stored in this file is ignored, and the channel is
@@ -1055,7 +1054,7 @@ namespace Algorithm
                 {
                     // The repair channel is processed first, and its single result in f is passed
                     // as the auxiliary input to the main channel's ProcessData.
-                    if (ReadChnDataCore.SetRepairSignalAsSourceSignalAttri(timeSignal, timeSignal.m_RepairSignal, ref repairSrcClbKey, ref repairSrcPolar, ref repairSrcEngineer_Unit))
+                    if (ReadChnDataCore.SetRepairSignalAsSourceSignalAttri(timeSignal, timeSignal.m_RepairSignal, out repairSrcClbKey, out repairSrcPolar, out repairSrcEngineer_Unit))
                     {
                         repairSignal = timeSignal.GetRepairSignal();
                         if (m_DicSignalKeys.TryGetValue(repairSignal, out repairChnInfo))
@@ -1241,7 +1240,7 @@ namespace Algorithm
             // The buffer must hold at least one 4-byte float per channel.
             if (RealChncount * 4 > nBufferSize)
             {
-                Utility.WriteLog("AddRealSampleData nBufferSize NotCorrect", Utility.LogLevel.eLogError);
+                Utility.WriteLog("AddRealSampleData nBufferSize NotCorrect", Utility.LogLevel.Error);
                 return false;
             }
             string[] mtsstatus;
@@ -1277,7 +1276,7 @@ namespace Algorithm
             // The buffer must hold nPerChnCount samples of one float per channel.
             if (RealChncount * 4 * nPerChnCount > nBufferSize)
             {
-                Utility.WriteLog("AddDHSampleData nBufferSize NotCorrect", Utility.LogLevel.eLogError);
+                Utility.WriteLog("AddDHSampleData nBufferSize NotCorrect", Utility.LogLevel.Error);
                 return false;
             }
             int Allchncount = this.m_Condition.m_SelMTSID.Count; //所有通道的个数 可能为空
@@ -1285,7 +1284,7 @@ namespace Algorithm
             string[] content = xml.Split('$');
             if (content == null || content.Length < 2)
             {
-                Utility.WriteLog("AddDHSampleData splitxmlerror " + xml, Utility.LogLevel.eLogError);
+                Utility.WriteLog("AddDHSampleData splitxmlerror " + xml, Utility.LogLevel.Error);
                 return false;
             }
             string[] xmlSampleinfo = content[0].Split('|');
@@ -1299,7 +1298,7 @@ namespace Algorithm
             }
             if (xmlsampleMTS.Length != xmlSampleinfo.Length || xmlSampleinfo.Length != nPerChnCount)
             {
-                Utility.WriteLog("AddDHSampleData splitsamplexml Error " + xml, Utility.LogLevel.eLogError);
+                Utility.WriteLog("AddDHSampleData splitsamplexml Error " + xml, Utility.LogLevel.Error);
                 return false;
             }
             //试样采样格式有问题就不加

@@ -1,7 +1,4 @@
-using MultiDimensionPlot.Drawing;
-using ComponentFactory.Krypton.Docking;
 using System.ComponentModel;
-using MultiDimensionPlot;
 using ObdeVio;
 
 namespace Algorithm

@@ -1,5 +1,3 @@
-using DFC.DataAccess;
-using AnalysisInterface.Wrapper;
 using System.Collections.Generic;
 
 

@@ -1,7 +1,4 @@
 using System;
-using MultiDimensionPlot.Drawing;
-using ComponentFactory.Krypton.Docking;
-using MultiDimensionPlot;
 using ObdeVio;
 
 namespace Algorithm

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ObdeVio;
-using DH.Data;
 
 namespace Algorithm
 {

@@ -1,6 +1,5 @@
 using System.Xml;
 
-using AnalysisInterface;
 using ObdeVio;
 
 namespace Algorithm

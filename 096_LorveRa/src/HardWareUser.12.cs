@@ -254,13 +254,13 @@ namespace LorveRa
                 case 15:
                     if (null != m_AnalysisMTS)
                     {//输入通道无数据
-                        m_AnalysisMTS.DealMTSElecLoseData((int)e.nTotalDataCount, e.nDataCountPerChannel,
+                        m_AnalysisMTS.AddDHSampleData((int)e.nTotalDataCount, e.nDataCountPerChannel,
                             e.nBufferCount, (IntPtr)e.varSampleData, e.strNoDataGroupID);
                     }
                     break;
                 case 16:
                     if (m_AnalysisMTS != null)
-                        m_AnalysisMTS.DealMacStatus(e.nBufferCount, (IntPtr)e.varSampleData, e.strNoDataGroupID);
+                        m_AnalysisMTS.AddRealSampleData(e.nBufferCount, (IntPtr)e.varSampleData, e.strNoDataGroupID);
                     break;
                 default:
                     bDeal = true;
