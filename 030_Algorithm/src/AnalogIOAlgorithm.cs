@@ -7,12 +7,8 @@ using ObdeVio;
 
 using Channel;
 
-using Process;
 
 using System.Windows.Forms;
-using Software;
-using Interface;
-using DHAlgorithmComm;
 
 namespace Algorithm
 {

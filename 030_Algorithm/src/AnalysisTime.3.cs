@@ -19,7 +19,7 @@ namespace Algorithm
         /// </summary>
         private void CreateRS422Signal(Channel.ChannelGroup groupchannel, HardChannel hardchannel)
         {
-            RS422Group rs422GroupAlg = FindGroup<RS422Group>(groupchannel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.RS422_ID);
+            RS422Group rs422GroupAlg = FindGroup<RS422Group>(groupchannel, (int)DataConvert.DHAlgorithmType.RS422);
             if (null == rs422GroupAlg)
             {
                 rs422GroupAlg = CreateGroup<RS422Group>(groupchannel);
@@ -52,7 +52,7 @@ namespace Algorithm
         /// </summary>
         private OutStatSignal CreateOutStatSignal(Channel.ChannelGroup groupchannel, HardChannel hardchannel)
         {
-            OutStatGroup outStatAlg = FindGroup<OutStatGroup>(groupchannel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.OUTSTAT_ID);
+            OutStatGroup outStatAlg = FindGroup<OutStatGroup>(groupchannel, (int)DataConvert.DHAlgorithmType.OutStat);
             if (null == outStatAlg)
             {
                 outStatAlg = CreateGroup<OutStatGroup>(groupchannel);
@@ -71,7 +71,7 @@ namespace Algorithm
         /// </summary>
         private WiFiSignal CreateWiFiChnSignal(Channel.ChannelGroup groupchannel, HardChannel hardchannel)
         {
-            WiFiGroup wifiGroupAlg = FindGroup<WiFiGroup>(groupchannel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.WIFI_ID);
+            WiFiGroup wifiGroupAlg = FindGroup<WiFiGroup>(groupchannel, (int)DataConvert.DHAlgorithmType.WiFi);
             if (null == wifiGroupAlg)
             {
                 wifiGroupAlg = CreateGroup<WiFiGroup>(groupchannel);
@@ -92,7 +92,7 @@ namespace Algorithm
         {
             //音频通道的数据格式始终保持和视频通道的数据格式是一样的。所以一个文件
             //中的视频通道可以和音频通道组合
-            AudioGroup audioGroupAlg = FindGroup<AudioGroup>(groupchannel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.AUDIO_ID);
+            AudioGroup audioGroupAlg = FindGroup<AudioGroup>(groupchannel, (int)DataConvert.DHAlgorithmType.Audio);
             if (null == audioGroupAlg)
             {
                 audioGroupAlg = CreateGroup<AudioGroup>(groupchannel);
@@ -225,7 +225,7 @@ namespace Algorithm
         {
             // Only makes sure the group exists. No algorithm or signal is created for the hardware
             // channel here.
-            MICGroup micGroupAlg = FindGroup<MICGroup>(groupchannel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.MIC1553_ID);
+            MICGroup micGroupAlg = FindGroup<MICGroup>(groupchannel, (int)DataConvert.DHAlgorithmType.MIC);
             if (null == micGroupAlg)
             {
                 micGroupAlg = CreateGroup<MICGroup>(groupchannel);
@@ -238,7 +238,7 @@ namespace Algorithm
         public void Create1553Signal(Channel.ChannelGroup groupchannel, HardChannel hardchannel)
         {
             // Only makes sure the 1553B group exists. No algorithm or signal is created here.
-            PCI1553Group pciGroupAlg = FindGroup<PCI1553Group>(groupchannel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.BUS1553B_ID);
+            PCI1553Group pciGroupAlg = FindGroup<PCI1553Group>(groupchannel, (int)DataConvert.DHAlgorithmType.PCI1553);
             if (null == pciGroupAlg)
             {
                 pciGroupAlg = CreateGroup<PCI1553Group>(groupchannel);
@@ -283,31 +283,31 @@ namespace Algorithm
             switch (signalType)
             {
                 // 输出时间信号类型
-                case (int)SignalType.SIGNAL_TYPE_GPS:
-                case (int)SignalType.SIGNAL_TYPE_WIFI:
-                case (int)SignalType.SIGNAL_TYPE_TIME:
+                case SIGNAL_TYPE.SIGNAL_TYPE_GPS:
+                case SIGNAL_TYPE.SIGNAL_TYPE_WIFI:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TIME:
                 case (int)SignalType.SIGNAL_TYPE_RENNELIA:
-                case (int)SignalType.SIGNAL_TYPE_TORQUE:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TORQUE:
                 case (int)SignalType.SIGNAL_TYPE_SIGNALSOURCE:
                 case (int)SignalType.SIGNAL_TYPE_COUNTER:
-                case (int)SignalType.SIGNAL_TYPE_AUDIO:
-                case (int)SignalType.SIGNAL_TYPE_VIDEO:
+                case SIGNAL_TYPE.SIGNAL_TYPE_AUDIO:
+                case SIGNAL_TYPE.SIGNAL_TYPE_VIDEO:
                 case (int)SignalType.SIGNAL_TYPE_RATE:
                 case (int)SignalType.SIGNAL_TYPE_VIDEORATE:
                 case (int)SignalType.SIGNAL_TYPE_PHASIC:
-                case (int)SignalType.SIGNAL_TYPE_DIGITAL:
-                case (int)SignalType.SIGNAL_TYPE_CAN:
+                case SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL:
+                case SIGNAL_TYPE.SIGNAL_TYPE_CAN:
                 case (int)SignalType.SIGNAL_TYPE_EXTRAIO:
                 case (int)SignalType.SIGNAL_TYPE_ANALOGIO:
                 case (int)SignalType.SIGNAL_TYPE_EXTRATORQUE:
-                case (int)SignalType.SIGNAL_TYPE_OUTDATA:
+                case SIGNAL_TYPE.SIGNAL_TYPE_OUTDATA:
                 case (int)SignalType.SIGNAL_TYPE_MOOGIO:
                 case (int)SignalType.SIGNAL_TYPE_OUTSTAT:
                 case (int)SignalType.SIGNAL_TYPE_NIOUTDATA:
-                case (int)SignalType.SIGNAL_TYPE_PWM:
-                case (int)SignalType.SIGNAL_TYPE_FORCE:
-                case (int)SignalType.SIGNAL_TYPE_RS422:
-                case (int)SignalType.SIGNAL_TYPE_FLEXRAY:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PWM:
+                case SIGNAL_TYPE.SIGNAL_TYPE_FORCE_SIGNAL:
+                case SIGNAL_TYPE.SIGNAL_TYPE_RS422:
+                case SIGNAL_TYPE.SIGNAL_TYPE_FLEXRAY:
                     {
                         bRes = true;
                     }
@@ -636,7 +636,7 @@ namespace Algorithm
         {
             timesignal = null;
             timeAlgo = null;
-            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TIME_ID);
+            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(channel, (int)DataConvert.DHAlgorithmType.Time);
             if (null != timeGroupAlg)
             {
                 timeAlgo = timeGroupAlg.FindTimeAlgorithm(channel.m_nChannelID);
@@ -661,7 +661,7 @@ namespace Algorithm
         {
             timesignal = null;
             timeAlgo = null;
-            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TIME_ID);
+            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.Time);
             if (null != timeGroupAlg)
             {
                 timeAlgo = timeGroupAlg.FindTimeAlgorithm(key.m_nChannelID);
@@ -687,7 +687,7 @@ namespace Algorithm
         private KeyPhaseSignal FindKeySignal(HardChannel channel)
         {
             KeyPhaseSignal keysignal = null;
-            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TIME_ID);
+            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(channel, (int)DataConvert.DHAlgorithmType.Time);
             if (null != timeGroupAlg)
             {
                 TimeAlgorithm timeAlgo = timeGroupAlg.FindTimeAlgorithm(channel.m_nChannelID);
@@ -703,7 +703,7 @@ namespace Algorithm
         private KeyPhaseSignal FindKeySignal(Channel_Key key, bool bAssicate)
         {
             KeyPhaseSignal keysignal = null;
-            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TIME_ID);
+            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.Time);
             if (null != timeGroupAlg)
             {
                 TimeAlgorithm timeAlgo = timeGroupAlg.FindTimeAlgorithm(key.m_nChannelID);
@@ -723,7 +723,7 @@ namespace Algorithm
         public KeyPhaseSignal FindKeySignal(int groupID, string ip, int channelID, int cellID)
         {
             KeyPhaseSignal keysignal = null;
-            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(groupID, ip, true, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TIME_ID);
+            TimeGroup timeGroupAlg = FindGroup<TimeGroup>(groupID, ip, true, (int)DataConvert.DHAlgorithmType.Time);
             if (null != timeGroupAlg)
             {
                 TimeAlgorithm timeAlgo = timeGroupAlg.FindTimeAlgorithm(channelID);
@@ -746,7 +746,7 @@ namespace Algorithm
         {
             alg = null;
             signal = null;
-            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TORQUE_ID);
+            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(channel, (int)DataConvert.DHAlgorithmType.Rennelia);
             if (null != renneliaGroupAlg)
             {
                 if (channel.IsExtraRotateChn())
@@ -780,7 +780,7 @@ namespace Algorithm
         {
             alg = null;
             signal = null;
-            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TORQUE_ID);
+            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.Rennelia);
             if (null != renneliaGroupAlg)
             {
                 if (bExtraChn)
@@ -815,7 +815,7 @@ namespace Algorithm
             
             // The group lookup is not null-checked. A missing TORQUE group makes the next line
             // throw.
-            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(groupID, ip, true ,(int)DHAlgorithm.DH_ALGORITHM_TYPE.TORQUE_ID);
+            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(groupID, ip, true ,(int)DataConvert.DHAlgorithmType.Rennelia);
             List<OriRotateSignal> signallist=renneliaGroupAlg.FindAllRenneliaSignal();
 
             return signallist;
@@ -831,7 +831,7 @@ namespace Algorithm
         public OriRotateSignal FindAnalogRenneliaSignal(int groupID, string ip, int nChannelID, int nCellID)
         {
 
-            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(groupID, ip, true, (int)DHAlgorithm.DH_ALGORITHM_TYPE.TORQUE_ID);
+            RenneliaGroup renneliaGroupAlg = FindGroup<RenneliaGroup>(groupID, ip, true, (int)DataConvert.DHAlgorithmType.Rennelia);
             if (null != renneliaGroupAlg)
             {
                 ChannelRenneliaAlg alg = renneliaGroupAlg.FindRenneliaAlgo(nChannelID);
@@ -852,7 +852,7 @@ namespace Algorithm
         {
             signals = new List<Signal>();
             algs = new List<TorqueAlgorithm>();
-            TorqueGroup torqueGroupAlg = FindGroup<TorqueGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.PULSE_ID);
+            TorqueGroup torqueGroupAlg = FindGroup<TorqueGroup>(channel, (int)DataConvert.DHAlgorithmType.Torque);
             if (null == torqueGroupAlg)
             {
                 return false;
@@ -876,7 +876,7 @@ namespace Algorithm
             algs = new List<TorqueAlgorithm>();
 
             TorqueGroup torqueGroupAlg = FindGroup<TorqueGroup>(key.m_nChannelGroupID, key.m_strIP,
-                bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.PULSE_ID);
+                bAssicate, (int)DataConvert.DHAlgorithmType.Torque);
             if (null == torqueGroupAlg)
             {
                 return false;
@@ -901,7 +901,7 @@ namespace Algorithm
         {
             alg = null;
             signal = new List<Signal>();
-            PulseCounterGroup counterGroupAlg = FindGroup<PulseCounterGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.COUNTER_ID);
+            PulseCounterGroup counterGroupAlg = FindGroup<PulseCounterGroup>(channel, (int)DataConvert.DHAlgorithmType.PulseCount);
             if (null != counterGroupAlg)
             {
                 if (channel.IsExtraPlusChn())
@@ -933,7 +933,7 @@ namespace Algorithm
             alg = null;
             signal = new List<Signal>();
             PulseCounterGroup counterGroupAlg = FindGroup<PulseCounterGroup>(key.m_nChannelGroupID, key.m_strIP,
-                bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.COUNTER_ID);
+                bAssicate, (int)DataConvert.DHAlgorithmType.PulseCount);
             if (null != counterGroupAlg)
             {
                 if (bExtra)
@@ -1010,7 +1010,7 @@ namespace Algorithm
         {
             Algo = null;
             signals = new List<Signal>();
-            GPSGroup gpsGroupAlg = FindGroup<GPSGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.GPS_ID);
+            GPSGroup gpsGroupAlg = FindGroup<GPSGroup>(channel, (int)DataConvert.DHAlgorithmType.GPS);
             if (null != gpsGroupAlg)
             {
                 Algo = gpsGroupAlg.FindGPSAlgorithm();
@@ -1032,7 +1032,7 @@ namespace Algorithm
             Algo = null;
             signals = new List<Signal>();
             GPSGroup gpsGroupAlg = FindGroup<GPSGroup>(key.m_nChannelGroupID, key.m_strIP,
-                bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.GPS_ID);
+                bAssicate, (int)DataConvert.DHAlgorithmType.GPS);
             if (null != gpsGroupAlg)
             {
                 Algo = gpsGroupAlg.FindGPSAlgorithm();
@@ -1057,7 +1057,7 @@ namespace Algorithm
         {
             signal = null;
             alg = null;
-            SignalSourceGroup ssGroupAlg = FindGroup<SignalSourceGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.SIGNALSOURCE_ID);
+            SignalSourceGroup ssGroupAlg = FindGroup<SignalSourceGroup>(channel, (int)DataConvert.DHAlgorithmType.SignalSource);
             if (null != ssGroupAlg)
             {
                 if (channel.IsExtraSignalSource())
@@ -1086,7 +1086,7 @@ namespace Algorithm
             signal = null;
             alg = null;
             SignalSourceGroup ssGroupAlg = FindGroup<SignalSourceGroup>(key.m_nChannelGroupID, key.m_strIP,
-                bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.SIGNALSOURCE_ID);
+                bAssicate, (int)DataConvert.DHAlgorithmType.SignalSource);
             if (null != ssGroupAlg)
             {
                 if (bExtra)
@@ -1117,7 +1117,7 @@ namespace Algorithm
         {
             signal = null;
             alg = null;
-            ForceSignalSourceGroup ssGroupAlg = FindGroup<ForceSignalSourceGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.FORCE_ID);
+            ForceSignalSourceGroup ssGroupAlg = FindGroup<ForceSignalSourceGroup>(channel, (int)DataConvert.DHAlgorithmType.ForceSignal);
             if (null != ssGroupAlg)
             {
                 alg = ssGroupAlg.FindSignalSourceAlgo(channel.m_nChannelID);
@@ -1139,7 +1139,7 @@ namespace Algorithm
             signal = null;
             alg = null;
             ForceSignalSourceGroup ssGroupAlg = FindGroup<ForceSignalSourceGroup>(key.m_nChannelGroupID, key.m_strIP,
-                bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.FORCE_ID);
+                bAssicate, (int)DataConvert.DHAlgorithmType.ForceSignal);
             if (null != ssGroupAlg)
             {
                 alg = ssGroupAlg.FindSignalSourceAlgo(key.m_nChannelID);
@@ -1164,7 +1164,7 @@ namespace Algorithm
         {
             Algo = null;
             signals = new List<Signal>();
-            IOGroup ioGroupAlg = FindGroup<IOGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.DIGITAL1_ID);
+            IOGroup ioGroupAlg = FindGroup<IOGroup>(channel, (int)DataConvert.DHAlgorithmType.IO);
             if (null != ioGroupAlg)
             {
                 Algo = ioGroupAlg.FindExtraIOAlgorithm(channel.m_nChannelID);
@@ -1185,7 +1185,7 @@ namespace Algorithm
             Algo = null;
             signals = new List<Signal>();
             IOGroup ioGroupAlg = FindGroup<IOGroup>(key.m_nChannelGroupID, key.m_strIP,
-                bAssicate, (int)DHAlgorithm.DH_ALGORITHM_TYPE.DIGITAL1_ID);
+                bAssicate, (int)DataConvert.DHAlgorithmType.IO);
             if (null != ioGroupAlg)
             {
                 Algo = ioGroupAlg.FindExtraIOAlgorithm(key.m_nChannelID);
@@ -1204,7 +1204,7 @@ namespace Algorithm
         {
             Algo = null;
             signals = new List<Signal>();
-            IOGroup ioGroupAlg = FindGroup<IOGroup>(channel, (int)DHAlgorithm.DH_ALGORITHM_TYPE.DIGITAL1_ID);
+            IOGroup ioGroupAlg = FindGroup<IOGroup>(channel, (int)DataConvert.DHAlgorithmType.IO);
             if (null != ioGroupAlg)
             {
                 Algo = ioGroupAlg.FindIOAlgorithm(channel.m_nChannelID);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Common;
 using Channel;
-using DataSave;
 
 namespace Algorithm
 {
@@ -16,7 +15,7 @@ namespace Algorithm
             Algo = null;
             signals = new List<Signal>();
 
-            IOGroup group = FindGroup<IOGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_DHIO);
+            IOGroup group = FindGroup<IOGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.IO);
             if (null != group)
             {
                 Algo = group.FindIOAlgorithm(key.m_nChannelID);
@@ -42,7 +41,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            VideoGroup group = FindGroup<VideoGroup>(channel, GroupType.FTGT_SCREEN);
+            VideoGroup group = FindGroup<VideoGroup>(channel, (int)DataConvert.DHAlgorithmType.Video);
             if (null != group)
             {
                 alg = group.FindVideoAlgorithm(channel.m_nChannelID);
@@ -72,7 +71,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            VideoGroup group = FindGroup<VideoGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_SCREEN);
+            VideoGroup group = FindGroup<VideoGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.Video);
             if (null != group)
             {
                 alg = group.FindVideoAlgorithm(key.m_nChannelID);
@@ -96,9 +95,9 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            // Audio groups are looked up under GroupType.FTGT_DHLIGHT, not under a type of their
+            // Audio groups are looked up under (int)DataConvert.DHAlgorithmType.Audio, not under a type of their
             // own.
-            AudioGroup group = FindGroup<AudioGroup>(channel, GroupType.FTGT_DHLIGHT);
+            AudioGroup group = FindGroup<AudioGroup>(channel, (int)DataConvert.DHAlgorithmType.Audio);
             if (null != group)
             {
                 alg = group.FindAudioAlgorithm(channel.m_nChannelID);
@@ -122,7 +121,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            AudioGroup group = FindGroup<AudioGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_DHLIGHT);
+            AudioGroup group = FindGroup<AudioGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.Audio);
             if (null != group)
             {
                 alg = group.FindAudioAlgorithm(key.m_nChannelID);
@@ -155,7 +154,7 @@ namespace Algorithm
                 return false;
             }
 
-            OutDataGroup group = FindGroup<OutDataGroup>(channel, GroupType.FTGT_OUTDATA);
+            OutDataGroup group = FindGroup<OutDataGroup>(channel, (int)DataConvert.DHAlgorithmType.OutData);
             if (null != group)
             {
                 alg = group.FindOutDataAlgorithm(channel.m_nChannelID);
@@ -179,7 +178,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            OutDataGroup group = FindGroup<OutDataGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_OUTDATA);
+            OutDataGroup group = FindGroup<OutDataGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.OutData);
             if (null != group)
             {
                 alg = group.FindOutDataAlgorithm(key.m_nChannelID);
@@ -207,7 +206,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            ValrolorOutDataGroup group = FindGroup<ValrolorOutDataGroup>(channel, GroupType.FTGT_VALROLOR_OUTDATA);
+            ValrolorOutDataGroup group = FindGroup<ValrolorOutDataGroup>(channel, (int)DataConvert.DHAlgorithmType.ValrolorOutData);
             if (null != group)
             {
                 alg = group.FindOutDataAlgorithm(channel.m_nChannelID);
@@ -231,7 +230,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            ValrolorOutDataGroup group = FindGroup<ValrolorOutDataGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_VALROLOR_OUTDATA);
+            ValrolorOutDataGroup group = FindGroup<ValrolorOutDataGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.ValrolorOutData);
             if (null != group)
             {
                 alg = group.FindOutDataAlgorithm(key.m_nChannelID);
@@ -258,7 +257,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            NIOutDataGroup group = FindGroup<NIOutDataGroup>(channel, GroupType.FTGT_NI_OUTDATA);
+            NIOutDataGroup group = FindGroup<NIOutDataGroup>(channel, (int)DataConvert.DHAlgorithmType.NIOutData);
             if (null != group)
             {
                 alg = group.FindOutDataAlgorithm(channel.m_nChannelID);
@@ -282,7 +281,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            NIOutDataGroup group = FindGroup<NIOutDataGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_NI_OUTDATA);
+            NIOutDataGroup group = FindGroup<NIOutDataGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.NIOutData);
             if (null != group)
             {
                 alg = group.FindOutDataAlgorithm(key.m_nChannelID);
@@ -306,7 +305,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            ValrolorIOGroup group = FindGroup<ValrolorIOGroup>(channel, GroupType.FTGT_VALROLOR_IO);
+            ValrolorIOGroup group = FindGroup<ValrolorIOGroup>(channel, (int)DataConvert.DHAlgorithmType.ValrolorIO);
             if (null != group)
             {
                 alg = group.FindValrolorIOAlgorithm(channel.m_nChannelID);
@@ -329,7 +328,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            ValrolorIOGroup group = FindGroup<ValrolorIOGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_VALROLOR_IO);
+            ValrolorIOGroup group = FindGroup<ValrolorIOGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.ValrolorIO);
             if (null != group)
             {
                 alg = group.FindValrolorIOAlgorithm(key.m_nChannelID);
@@ -352,7 +351,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            DigitalGroup group = FindGroup<DigitalGroup>(channel, GroupType.FTGT_DIGITAL);
+            DigitalGroup group = FindGroup<DigitalGroup>(channel, (int)DataConvert.DHAlgorithmType.Digital);
             if (null != group)
             {
                 alg = group.FindDigitalAlgorithm(channel.m_nChannelID);
@@ -376,7 +375,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            DigitalGroup group = FindGroup<DigitalGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_DIGITAL);
+            DigitalGroup group = FindGroup<DigitalGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.Digital);
             if (null != group)
             {
                 alg = group.FindDigitalAlgorithm(key.m_nChannelID);
@@ -400,7 +399,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            OutStatGroup group = FindGroup<OutStatGroup>(channel, GroupType.FTGT_OUTSTAT);
+            OutStatGroup group = FindGroup<OutStatGroup>(channel, (int)DataConvert.DHAlgorithmType.OutStat);
             if (null != group)
             {
                 alg = group.FindOutAlgorithm(channel.m_nChannelID);
@@ -424,7 +423,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            OutStatGroup group = FindGroup<OutStatGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_OUTSTAT);
+            OutStatGroup group = FindGroup<OutStatGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.OutStat);
             if (null != group)
             {
                 alg = group.FindOutAlgorithm(key.m_nChannelID);
@@ -452,7 +451,7 @@ namespace Algorithm
             alg = null;
             signals = new List<Signal>();
 
-            RS422Group group = FindGroup<RS422Group>(channel, GroupType.FTGT_RS422);
+            RS422Group group = FindGroup<RS422Group>(channel, (int)DataConvert.DHAlgorithmType.RS422);
             if (null != group)
             {
                 alg = group.FindRS422Algo(channel.m_nChannelID);
@@ -478,7 +477,7 @@ namespace Algorithm
             alg = null;
             signals = new List<Signal>();
 
-            RS422Group group = FindGroup<RS422Group>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_RS422);
+            RS422Group group = FindGroup<RS422Group>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.RS422);
             if (null != group)
             {
                 alg = group.FindRS422Algo(key.m_nChannelID);
@@ -506,7 +505,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            WiFiGroup group = FindGroup<WiFiGroup>(channel, GroupType.FTGT_WIFI);
+            WiFiGroup group = FindGroup<WiFiGroup>(channel, (int)DataConvert.DHAlgorithmType.WiFi);
             if (null != group)
             {
                 alg = group.FindWiFiAlgorithm();
@@ -530,7 +529,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            WiFiGroup group = FindGroup<WiFiGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_WIFI);
+            WiFiGroup group = FindGroup<WiFiGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.WiFi);
             if (null != group)
             {
                 alg = group.FindWiFiAlgorithm();
@@ -554,7 +553,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            PWMGroup group = FindGroup<PWMGroup>(channel, GroupType.FTGT_PWM);
+            PWMGroup group = FindGroup<PWMGroup>(channel, (int)DataConvert.DHAlgorithmType.PWM);
             if (null != group)
             {
                 alg = group.FindPWMAlgorithm(channel.m_nChannelID);
@@ -578,7 +577,7 @@ namespace Algorithm
             alg = null;
             signal = null;
 
-            PWMGroup group = FindGroup<PWMGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, GroupType.FTGT_PWM);
+            PWMGroup group = FindGroup<PWMGroup>(key.m_nChannelGroupID, key.m_strIP, bAssicate, (int)DataConvert.DHAlgorithmType.PWM);
             if (null != group)
             {
                 alg = group.FindPWMAlgorithm(key.m_nChannelID);
@@ -604,7 +603,7 @@ namespace Algorithm
         {
             for (int i = 0; i < this.Groups.Count; ++i)
             {
-                if (this.Groups[i].GroupType == GroupType.FTGT_GPS)
+                if (this.Groups[i].GroupType == (int)DataConvert.DHAlgorithmType.GPS)
                 {
                     return true;
                 }
@@ -616,7 +615,7 @@ namespace Algorithm
         {
             for (int i = 0; i < this.Groups.Count; ++i)
             {
-                if (this.Groups[i].GroupType == GroupType.FTGT_DHIO)
+                if (this.Groups[i].GroupType == (int)DataConvert.DHAlgorithmType.IO)
                 {
                     return true;
                 }
@@ -758,7 +757,7 @@ namespace Algorithm
                 return;
             }
 
-            OutDataGroup group = FindGroup<OutDataGroup>(groupchannel, GroupType.FTGT_OUTDATA);
+            OutDataGroup group = FindGroup<OutDataGroup>(groupchannel, (int)DataConvert.DHAlgorithmType.OutData);
             if (null != group)
             {
                 DelGroup(group);

@@ -2,13 +2,8 @@
 
 using System.Collections.Generic;
 using System.Windows.Forms;
-using WaveCluster1D;
 using Common;
 using Channel;
-using DataConvert;
-using ControlLibrary;
-using DataBackPlayService;
-using PubFun;
 
 #endregion
 
@@ -598,7 +593,7 @@ namespace Algorithm
                 {
                     // For 1553 no signal is touched. The channel counts as changed only if a 1553
                     // group is present.
-                    PCI1553Group pci1553 = FindGroup<PCI1553Group>(hardchannel, (int)DHAlgorithmType.PCI1553);
+                    PCI1553Group pci1553 = FindGroup<PCI1553Group>(hardchannel, (int)DataConvert.DHAlgorithmType.PCI1553);
                     if (pci1553 != null)
                     {
                         bChanged = true;
@@ -609,7 +604,7 @@ namespace Algorithm
                 {
                     // For MIC no signal is touched. The channel counts as changed only if a MIC
                     // group is present.
-                    MICGroup mic = FindGroup<MICGroup>(hardchannel, (int)DHAlgorithmType.MIC);
+                    MICGroup mic = FindGroup<MICGroup>(hardchannel, (int)DataConvert.DHAlgorithmType.MIC);
                     if (mic != null)
                     {
                         bChanged = true;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using ObdeVio;
 using Common;
 using Channel;
-using Analysis;
 using System.Threading.Tasks;
 
 namespace Algorithm
 {
-    [Serializable]
     public partial class AnalysisTime : Analysis, IAnalysisTime, ITimeAnalysisQuery
     { 
         /// <summary>

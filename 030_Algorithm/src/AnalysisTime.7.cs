@@ -39,7 +39,7 @@ namespace Algorithm
 		{
 			// Returns 0 when the analog group is absent. Otherwise the rate is taken for index 0
 			// of the group.
-			TimeGroup group = FindGroupBaseChannelGroupID <TimeGroup>(nChannelGroupID, (int)CHANNELSTYLE.ANALOG,true);
+			TimeGroup group = FindGroupBaseChannelGroupID <TimeGroup>(nChannelGroupID, (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE,true);
 			if (group == null) { return 0f; }
 
 			return group.GetHardSampleFreq(0);
@@ -69,7 +69,7 @@ namespace Algorithm
 			// matches the read layout.
 			if (m_BufferIndex.Count == 0) { GetGroupIDDicBufferIndex(); }			
 
-            List<TimeGroup> groups = GetAllGroup<TimeGroup>((int)CHANNELSTYLE.ANALOG);
+            List<TimeGroup> groups = GetAllGroup<TimeGroup>((int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 			Dictionary<int, int> dicInfo;
 			int nMaxBytes=GetMaxOneDataBytes(groups,out dicInfo);
 			for (int i = 0; i < groups.Count; i++)
@@ -143,7 +143,7 @@ namespace Algorithm
 		/// <param name="data"></param>
 		public long SaveValrolorIOSourceData(int nChannelGroupID,int nBlockIndex, long lPos, int nPerChnCount, byte[] data)
 		{
-			ValrolorIOGroup group = FindGroupBaseChannelGroupID <ValrolorIOGroup>(nChannelGroupID, (int)CHANNELSTYLE.MOOGIO,false);
+			ValrolorIOGroup group = FindGroupBaseChannelGroupID <ValrolorIOGroup>(nChannelGroupID, (int)CHANNEL_STYLE.VALROLOR_IO_STYLE,false);
 			if (group == null) { return 0; }
 			return group.SaveValrolorIOData(nBlockIndex, lPos, nPerChnCount, data);
 
@@ -171,7 +171,7 @@ namespace Algorithm
 		/// <returns></returns>
 		public int GetMaxOnDataBytes(out Dictionary<int, int> dicInfo)
 		{
-            List<TimeGroup> list = GetAllGroup<TimeGroup>((int)CHANNELSTYLE.ANALOG);
+            List<TimeGroup> list = GetAllGroup<TimeGroup>((int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 			return GetMaxOneDataBytes(list,out dicInfo);
 		}
 
@@ -202,14 +202,14 @@ namespace Algorithm
             List<SampleData> lstData = new List<SampleData>();
             for (int i = 0; i < lstGroup.Count; i++)
             {
-                TimeGroup time = FindGroup<TimeGroup>(lstGroup[i], (int)CHANNELSTYLE.ANALOG);
+                TimeGroup time = FindGroup<TimeGroup>(lstGroup[i], (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
                 if (time == null || time.IsValid()==false) { continue; }
 
                 SampleData sample = new SampleData();
                 sample.SetStartPos(nStart);
                 sample.SetPerChnCount(nCount);
                 sample.m_nMessageID = (int)MESSAGEIDType.MESSAGEID_TEAM_DATAREADY;
-                sample.m_nChannelStyle = (int)CHANNELSTYLE.ANALOG;
+                sample.m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE;
                 sample.m_strMachineIP = time.GetMachineIP();
                 sample.m_nChannelGroupID = time.GetChannelGroupID();
                 sample.m_nTrigBlockIndex = nInstantIndex;
@@ -246,13 +246,13 @@ namespace Algorithm
 
 			SampleData sample = new SampleData();
 			sample.m_nMessageID = (int)MESSAGEIDType.MESSAGEID_DATAREADY;
-			sample.m_nChannelStyle = (int)CHANNELSTYLE.ANALOG;
+			sample.m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE;
 
 			// The buffer is marked as not to be released, so it can be reused across successive
 			// reads.
 			sample.SetReleaseBufferStatus(false);
 			
-			lstTimeGroup = GetAllGroup<TimeGroup>((int)CHANNELSTYLE.ANALOG);
+			lstTimeGroup = GetAllGroup<TimeGroup>((int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 
 			List<TimeGroup> lstValid = new List<TimeGroup>();
 			for (int i = 0; i < lstTimeGroup.Count; i++)
@@ -391,21 +391,21 @@ namespace Algorithm
 			// An unlisted channel style falls through the switch and does nothing.
 			switch (nChannelStyle)
 			{
-				case (int)CHANNELSTYLE.RENNELIA:
+				case (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE:
 					{
-						RenneliaGroup group = FindGroupBaseChannelGroupID <RenneliaGroup>(nChannelGroupID, (int)CHANNELSTYLE.RENNELIA, bAssicateInstr);
+						RenneliaGroup group = FindGroupBaseChannelGroupID <RenneliaGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.PickupExtraRennelia(nMachineID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.GPS:
+				case (int)CHANNEL_STYLE.GPS_CHANNEL_STYLE:
 					{
 						GPSGroup group = FindGroupBaseChannelGroupID <GPSGroup>(nChannelGroupID, (int)GROUPSTYLE.GPS, bAssicateInstr);
 						if (group == null) { return; }
 						group.PickupGPSData(nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.CAN:
+				case (int)CHANNEL_STYLE.CAN_CHANNEL_STYLE:
 					{
 						// CAN groups are found by both channel group ID and channel ID, unlike
 						// most kinds, which use the group ID alone.
@@ -414,34 +414,34 @@ namespace Algorithm
 						group.PickupCANData(nBlockIndex, lPos, nPerChnCount, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.RS422:
+				case (int)CHANNEL_STYLE.RS422_CHANNEL_STYLE:
 					{
-						RS422Group group = FindGroupBaseChannelGroupID<RS422Group>(nChannelGroupID, (int)CHANNELSTYLE.RS422, bAssicateInstr);
+						RS422Group group = FindGroupBaseChannelGroupID<RS422Group>(nChannelGroupID, (int)CHANNEL_STYLE.RS422_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.PickRS422Data(nChannelID, nBlockIndex, lPos, nPerChnCount, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.COUNTER:
+				case (int)CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE:
 					{
-						PulseCounterGroup group = FindGroupBaseChannelGroupID <PulseCounterGroup>(nChannelGroupID, (int)CHANNELSTYLE.COUNTER, bAssicateInstr);
+						PulseCounterGroup group = FindGroupBaseChannelGroupID <PulseCounterGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.PickupExtraRennelia(nMachineID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.IO:
+				case (int)CHANNEL_STYLE.IO_CHANNEL_STYLE:
 					{
 						IOGroup group = FindGroupBaseChannelGroupID <IOGroup>(nChannelGroupID, (int)GROUPSTYLE.IO, bAssicateInstr);
 						if (group == null) { return; }
 						group.PickupExtraIOData(nChannelID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.VIDEO:
+				case (int)CHANNEL_STYLE.VIDEO_CHANNEL_STYLE:
 					{
-						VideoGroup group = FindGroupBaseChannelGroupID <VideoGroup>(nChannelGroupID, (int)CHANNELSTYLE.VIDEO, bAssicateInstr);
+						VideoGroup group = FindGroupBaseChannelGroupID <VideoGroup>(nChannelGroupID, (int)CHANNEL_STYLE.VIDEO_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 					}
 					break;
-				case (int)CHANNELSTYLE.WIFI:
+				case (int)CHANNEL_STYLE.WIFIINTENSION_CHANNEL_STYLE:
 					{
 						WiFiGroup group = FindGroupBaseChannelGroupID <WiFiGroup>(nChannelGroupID, (int)GROUPSTYLE.WIFI, bAssicateInstr);
 						if (group == null) { return; }
@@ -450,9 +450,9 @@ namespace Algorithm
 					break;
 				// A missing OutStat group is silently ignored, the same as an early return in the
 				// other cases.
-				case (int)CHANNELSTYLE.OUTSTAT:
+				case (int)CHANNEL_STYLE.EXTRA_STAT_CHANNEL_STYLE:
 					{
-						OutStatGroup group = FindGroupBaseChannelGroupID <OutStatGroup>(nChannelGroupID, (int)CHANNELSTYLE.OUTSTAT, bAssicateInstr);
+						OutStatGroup group = FindGroupBaseChannelGroupID <OutStatGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_STAT_CHANNEL_STYLE, bAssicateInstr);
 						if (group != null)
 						{
 							group.PickupOutData(nBlockIndex, lPos, data, nBytesCount);
@@ -468,9 +468,9 @@ namespace Algorithm
 			// Only rennelia data has a lost-data path. Every other style is ignored.
 			switch (nChannelStyle)
 			{
-				case (int)CHANNELSTYLE.RENNELIA:
+				case (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE:
 					{
-						RenneliaGroup group = FindGroupBaseChannelGroupID <RenneliaGroup>(nChannelGroupID, (int)CHANNELSTYLE.RENNELIA, bAssicateInstr);
+						RenneliaGroup group = FindGroupBaseChannelGroupID <RenneliaGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveLostExtraRenneliaData(nMachineID, nBlockIndex, lPos, data, nBytesCount);
 					}
@@ -524,86 +524,86 @@ namespace Algorithm
 			// MIC serial, 1553, video and audio.
 			switch (nChannelStyle)
 			{
-				case (int)CHANNELSTYLE.RENNELIA:
+				case (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE:
 					{
-						RenneliaGroup group = FindGroupBaseChannelGroupID <RenneliaGroup>(nChannelGroupID, (int)CHANNELSTYLE.RENNELIA, bAssicateInstr);
+						RenneliaGroup group = FindGroupBaseChannelGroupID <RenneliaGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveExtraRenneliaData(nMachineID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.GPS:
+				case (int)CHANNEL_STYLE.GPS_CHANNEL_STYLE:
 					{
 						GPSGroup group = FindGroupBaseChannelGroupID <GPSGroup>(nChannelGroupID, (int)GROUPSTYLE.GPS, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveGPSData(nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-                case (int)CHANNELSTYLE.FLEXRAY:
+                case (int)CHANNEL_STYLE.FLEXRAY_CHANNEL_STYLE:
                     {
                         FlexRayGroup group = FindFlexRayGroupBaseChannelGroupID(nChannelGroupID, nChannelID, bAssicateInstr);
                         if (group == null) { return; }
                         group.SaveFlexRayData(nBlockIndex, lPos, nPerChnCount, data, nBytesCount);
                     }
                     break;
-				case (int)CHANNELSTYLE.CAN:
+				case (int)CHANNEL_STYLE.CAN_CHANNEL_STYLE:
 					{
 						CANGroup group = FindCANGroupBaseChannelGroupID(nChannelGroupID, nChannelID, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveCANData(nBlockIndex, lPos, nPerChnCount, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.RS422:
+				case (int)CHANNEL_STYLE.RS422_CHANNEL_STYLE:
 					{
-                        RS422Group group = FindGroupBaseChannelGroupID<RS422Group>(nChannelGroupID, (int)CHANNELSTYLE.RS422, bAssicateInstr);
+                        RS422Group group = FindGroupBaseChannelGroupID<RS422Group>(nChannelGroupID, (int)CHANNEL_STYLE.RS422_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveRS422Data(nChannelID, nBlockIndex, lPos, nPerChnCount, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.MICSERIAL:
+				case (int)CHANNEL_STYLE.MIC_CHANNEL_STYLE:
 					{
-						MICGroup group = FindGroupBaseChannelGroupID <MICGroup>(nChannelGroupID, (int)CHANNELSTYLE.MICSERIAL, bAssicateInstr);
+						MICGroup group = FindGroupBaseChannelGroupID <MICGroup>(nChannelGroupID, (int)CHANNEL_STYLE.MIC_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveMICSerialData(lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.PCI1553:
+				case (int)CHANNEL_STYLE.PCI1553_CHANNEL_STYLE:
 					{
-						PCI1553Group group = FindGroupBaseChannelGroupID <PCI1553Group>(nChannelGroupID, (int)CHANNELSTYLE.PCI1553, bAssicateInstr);
+						PCI1553Group group = FindGroupBaseChannelGroupID <PCI1553Group>(nChannelGroupID, (int)CHANNEL_STYLE.PCI1553_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.Save1553SerialData(lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.IO:
+				case (int)CHANNEL_STYLE.IO_CHANNEL_STYLE:
 					{
 						IOGroup group = FindGroupBaseChannelGroupID <IOGroup>(nChannelGroupID, (int)GROUPSTYLE.IO, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveExtraIOData(nChannelID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.COUNTER:
+				case (int)CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE:
 					{
-						PulseCounterGroup group = FindGroupBaseChannelGroupID <PulseCounterGroup>(nChannelGroupID, (int)CHANNELSTYLE.COUNTER, bAssicateInstr);
+						PulseCounterGroup group = FindGroupBaseChannelGroupID <PulseCounterGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveExtraCounterData(nMachineID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.VIDEO:
+				case (int)CHANNEL_STYLE.VIDEO_CHANNEL_STYLE:
 					{
-						VideoGroup group = FindGroupBaseChannelGroupID <VideoGroup>(nChannelGroupID, (int)CHANNELSTYLE.VIDEO, bAssicateInstr);
+						VideoGroup group = FindGroupBaseChannelGroupID <VideoGroup>(nChannelGroupID, (int)CHANNEL_STYLE.VIDEO_CHANNEL_STYLE, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveVideoData(nChannelID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.AUDIO:
+				case (int)CHANNEL_STYLE.AUDIO_CHANNEL_STYLE:
 					{
 						AudioGroup group = FindGroupBaseChannelGroupID <AudioGroup>(nChannelGroupID, (int)GROUPSTYLE.AUDIO, bAssicateInstr);
 						if (group == null) { return; }
 						group.SaveAudioData(nChannelID, nBlockIndex, lPos, data, nBytesCount);
 					}
 					break;
-				case (int)CHANNELSTYLE.OUTSTAT:
+				case (int)CHANNEL_STYLE.EXTRA_STAT_CHANNEL_STYLE:
 					{
-						OutStatGroup group = FindGroupBaseChannelGroupID <OutStatGroup>(nChannelGroupID, (int)CHANNELSTYLE.OUTSTAT, bAssicateInstr);
+						OutStatGroup group = FindGroupBaseChannelGroupID <OutStatGroup>(nChannelGroupID, (int)CHANNEL_STYLE.EXTRA_STAT_CHANNEL_STYLE, bAssicateInstr);
 						if (group != null)
 						{
 							group.SaveOutData(nBlockIndex, lPos, data, nBytesCount);
@@ -620,7 +620,7 @@ namespace Algorithm
 			{
 				// Every group passed in is checked for all four kinds. Each kind that exists
 				// appends its own data to lstData.
-				RenneliaGroup rennelia = FindGroup<RenneliaGroup>(lstGroup[i], (int)CHANNELSTYLE.RENNELIA);
+				RenneliaGroup rennelia = FindGroup<RenneliaGroup>(lstGroup[i], (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);
 				if (rennelia != null)
 				{
 					rennelia.ReadExtraRenneliaDataFromFile(nBlockIndex, nStart, nCount, lstData);
@@ -632,7 +632,7 @@ namespace Algorithm
 					gps.ReadGPSDataFromFile(nBlockIndex, nStart, nCount, lstData);
 				}
 
-				PulseCounterGroup counter = FindGroup<PulseCounterGroup>(lstGroup[i], (int)CHANNELSTYLE.COUNTER);
+				PulseCounterGroup counter = FindGroup<PulseCounterGroup>(lstGroup[i], (int)CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
 				if (counter != null)
 				{
 					counter.ReadExtraCounterDataFromFile(nBlockIndex, nStart, nCount, lstData);
@@ -689,7 +689,7 @@ namespace Algorithm
 				sample.SetStartPos(nStart);
 				sample.SetPerChnCount(nCount);
 				sample.m_nMessageID = (int)MESSAGEIDType.MESSAGEID_OUTDATAREADY;
-				sample.m_nChannelStyle = (int)CHANNELSTYLE.OutData;
+				sample.m_nChannelStyle = (int)CHANNEL_STYLE.OUT_CHANNEL_STYLE;
 				sample.m_nTrigBlockIndex = nBlockIndex;
 				int ret = outgroup.ReadOutSampleDataFromFile(nBlockIndex, nStart, nCount, ref sample);
 				// The requested count is replaced by the count actually read. Empty reads are not
@@ -795,7 +795,7 @@ namespace Algorithm
 					sample.SetStartPos(nStart);
 					sample.SetPerChnCount(nCount);
 					sample.m_nMessageID = (int)MESSAGEIDType.MESSAGEID_MOOGIODATAREADY;
-					sample.m_nChannelStyle = (int)CHANNELSTYLE.MOOGIO;
+					sample.m_nChannelStyle = (int)CHANNEL_STYLE.VALROLOR_IO_STYLE;
 					sample.m_nTrigBlockIndex = nBlockIndex;
 
 					int nretValue = moogio.ReadValrolorIOSampleDataFromFile(nBlockIndex, nStart, nCount, ref sample);
@@ -821,7 +821,7 @@ namespace Algorithm
 					sample.SetStartPos(nStart);
 					sample.SetPerChnCount(nCount);
 					sample.m_nMessageID = (int)MESSAGEIDType.MESSAGEID_DIGITDATAREADY;
-					sample.m_nChannelStyle = (int)CHANNELSTYLE.DIGITAL;
+					sample.m_nChannelStyle = (int)CHANNEL_STYLE.DIGITAL_CHANNEL_STYLE;
 					sample.m_nTrigBlockIndex = nBlockIndex;
 
 					int nretValue = digit.ReadDigitalSampleDataFromFile(nBlockIndex, nStart, nCount, ref sample);
@@ -904,11 +904,11 @@ namespace Algorithm
 				ChannelGroup cgroup = manage.GetAllChannelGroup()[i];
 				if (cgroup.IsExistAnalog())
 				{
-					TimeGroup tgroup = FindGroup<TimeGroup>(cgroup, (int)CHANNELSTYLE.ANALOG);
+					TimeGroup tgroup = FindGroup<TimeGroup>(cgroup, (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 					if (tgroup != null)
 					{
 						Channel_Key_Value kv = new Channel_Key_Value(null);
-						kv.m_nChannelStyle = (int)CHANNELSTYLE.ANALOG;
+						kv.m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE;
 						kv.m_nChannelGroupID = cgroup.GetChannelGroupID();
 						kv.m_strIP = cgroup.GetMachineIP();
 						// m_bStatus carries the file header size here rather than a status flag.
@@ -920,7 +920,7 @@ namespace Algorithm
 				}
 				if (cgroup.IsExistExtraRennelia())
 				{
-					RenneliaGroup rennelia = FindGroup<RenneliaGroup>(cgroup, (int)CHANNELSTYLE.RENNELIA);
+					RenneliaGroup rennelia = FindGroup<RenneliaGroup>(cgroup, (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);
 					if (rennelia != null)
 					{
 						// One entry is produced per extra rennelia algorithm, so a group can
@@ -929,7 +929,7 @@ namespace Algorithm
 						for (int j = 0; j < algs.Count; j++)
 						{
 							Channel_Key_Value kv2 = new Channel_Key_Value(null);
-							kv2.m_nChannelStyle = (int)CHANNELSTYLE.RENNELIA;
+							kv2.m_nChannelStyle = (int)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE;
 							kv2.m_nChannelGroupID = cgroup.GetChannelGroupID();
 							kv2.m_strIP = cgroup.GetMachineIP();
 							kv2.m_bStatus = algs[j].GetFileHeadSize();
@@ -948,7 +948,7 @@ namespace Algorithm
 						if (alg != null)
 						{
 							Channel_Key_Value kv3 = new Channel_Key_Value(null);
-							kv3.m_nChannelStyle = (int)CHANNELSTYLE.GPS;
+							kv3.m_nChannelStyle = (int)CHANNEL_STYLE.GPS_CHANNEL_STYLE;
 							kv3.m_nChannelGroupID = cgroup.GetChannelGroupID();
 							kv3.m_strIP = cgroup.GetMachineIP();
 							kv3.m_bStatus = alg.GetFileHeadSize();
@@ -963,7 +963,7 @@ namespace Algorithm
 					if (can != null)
 					{
 						Channel_Key_Value kv4 = new Channel_Key_Value(null);
-						kv4.m_nChannelStyle = (int)CHANNELSTYLE.CAN;
+						kv4.m_nChannelStyle = (int)CHANNEL_STYLE.CAN_CHANNEL_STYLE;
 						kv4.m_nChannelGroupID = cgroup.GetChannelGroupID();
 						kv4.m_strIP = cgroup.GetMachineIP();
 						kv4.m_bStatus = can.GetFileHeadSize();

@@ -13,7 +13,7 @@ namespace Algorithm
     /// 时间文件分析对象
     /// </summary>
     [Serializable]
-    public class AnalysisTime:Analysis,Common.IAnalysisTime,ITimeAnalysisQuery
+    public partial class AnalysisTime:Analysis,Common.IAnalysisTime,ITimeAnalysisQuery
     {
         public float m_fltSampleFreq = 1000;
         /// <summary>

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using System.Runtime.InteropServices;
-using HardChannel;
 using ObdeVio;
-using DHAlgorithm;
 namespace Algorithm
 {
     public class CANAlgorithm : DHHardwareAlgorithm
@@ -37,19 +35,19 @@ namespace Algorithm
             m_nDataCount = 8;
             m_lststaticbuffer = new List<STATIC_CAN_DATA>();
             m_AlgorithmType = (int)Channel.Alg_Type.CAN_TYPE;
-            m_ExistSignalTypes.Add((int)Signal.SignalTypes.CAN_SIGNAL);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_CAN);
         }
         /// <summary>
         /// 创建信号
         /// </summary>
         /// <param name="_type"></param>
         /// <returns></returns>
-        public override Signal.Signal CreateSignal(int _type)
+        public override Signal CreateSignal(int _type)
         {
-            Signal.Signal st = null;
+            Signal st = null;
             switch (_type)
             {
-                case (int)Signal.SignalTypes.CAN_SIGNAL:
+                case SIGNAL_TYPE.SIGNAL_TYPE_CAN:
                     st = CreateCANSignal();
                     break;
             }
@@ -78,9 +76,9 @@ namespace Algorithm
         /// 创建CAN信号
         /// </summary>
         /// <returns></returns>
-        private Signal.CANSignal CreateCANSignal()
+        private CANSignal CreateCANSignal()
         {
-            Signal.CANSignal sts = new Signal.CANSignal();
+            CANSignal sts = new CANSignal();
             sts.m_strMessageName = m_strMessageName;
             InitSignal(sts);
             //其他参数设置
@@ -91,7 +89,7 @@ namespace Algorithm
         }
         private string GetSignalName(Channel.HardChannel channel)
         {
-            string strName = m_AlgorithmQuery.GetSignalTypeName((int)Signal.SignalTypes.CAN_SIGNAL);
+            string strName = m_AlgorithmQuery.GetSignalTypeName(SIGNAL_TYPE.SIGNAL_TYPE_CAN);
             string strchnname = (channel.m_nMachineID + 1).ToString() + "-" + (channel.m_nMacChnID + 1).ToString();
             if(strName != "")
             {
@@ -108,12 +106,12 @@ namespace Algorithm
         /// </summary>
         /// <param name="startpos"></param>
         /// <returns></returns>
-        private Signal.CANSignal FindCANSignal(int startpos)
+        private CANSignal FindCANSignal(int startpos)
         {
-            Signal.CANSignal sts = null;
+            CANSignal sts = null;
             for(int i=0;i<m_DesSignals.Count;++i)
             {
-                Signal.CANSignal st = m_DesSignals[i] as Signal.CANSignal;
+                CANSignal st = m_DesSignals[i] as CANSignal;
                 if(st != null && st.GetCANAttri().m_nStartPos == startpos)
                 {
                     sts = st;
@@ -126,12 +124,12 @@ namespace Algorithm
         /// 获取CAN信号
         /// </summary>
         /// <returns></returns>
-        public List<Signal.Signal> FindCANSignal()
+        public List<Signal> FindCANSignal()
         {
-            List<Signal.Signal> lstSignal = new List<Signal.Signal>();
+            List<Signal> lstSignal = new List<Signal>();
             for (int i = 0; i < m_DesSignals.Count; ++i)
             {
-                Signal.CANSignal st = m_DesSignals[i] as Signal.CANSignal;
+                CANSignal st = m_DesSignals[i] as CANSignal;
                 if(st != null)
                 {
                     lstSignal.Add(st);
@@ -153,7 +151,7 @@ namespace Algorithm
             {
                 for (int i = 0; i < m_DesSignals.Count; ++i)
                 {
-                    Signal.CANSignal st = m_DesSignals[i] as Signal.CANSignal;
+                    CANSignal st = m_DesSignals[i] as CANSignal;
                     if (st != null)
                     {
                         st.GetCANAttri().m_nDataIndex = nDataIndex;
@@ -168,7 +166,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="groupchannel"></param>
         /// <returns></returns>
-        public List<Signal.Signal> LinkSourceSignal(Channel.ChannelGroup groupchannel, Channel.HardChannel hardchannel,
+        public List<Signal> LinkSourceSignal(Channel.ChannelGroup groupchannel, Channel.HardChannel hardchannel,
             Channel.CANMessageParam messageParam, string strSerialNumber)
         {
             m_nInstrumentType = groupchannel.GetInstrumentType();
@@ -178,7 +176,7 @@ namespace Algorithm
             {
                 for (int i = 0; i < messageParam.m_SignalParam.Count; ++i)
                 {
-                    Signal.CANSignal st = CreateCANSignal();
+                    CANSignal st = CreateCANSignal();
                     st.GetCANAttri().m_IsRealTime = m_IsOnLineStatus;//标识该信号是否在线
                     // This index is provisional and is reassigned through SetDataIndex when the
                     // configuration is loaded.
@@ -228,7 +226,7 @@ namespace Algorithm
             }
             for(int i=0;i<canParam.m_SignalParam.Count;++i)
             {
-                Signal.CANSignal sign = m_DesSignals[i] as Signal.CANSignal;
+                CANSignal sign = m_DesSignals[i] as CANSignal;
                 if(sign == null)
                 {
                     return false;
@@ -265,7 +263,7 @@ namespace Algorithm
                 int spos = param.m_SignalParam[i].m_nStartPos;
                 // Signals are matched by start bit position; parameters with a start position that
                 // no existing signal has are ignored rather than creating new signals.
-                Signal.CANSignal st = FindCANSignal(spos);
+                CANSignal st = FindCANSignal(spos);
                 if (st != null)
                 {
                     UpdateCANSignal(st, groupchannel, hardchannel, param.m_SignalParam[i]);
@@ -276,7 +274,7 @@ namespace Algorithm
         /// 更新信号
         /// </summary>
         /// <param name="signal"></param>
-        private void UpdateCANSignal(Signal.CANSignal signal, Channel.ChannelGroup groupchannel, Channel.HardChannel channel, Channel.CANSignalParam param)
+        private void UpdateCANSignal(CANSignal signal, Channel.ChannelGroup groupchannel, Channel.HardChannel channel, Channel.CANSignalParam param)
         {
             signal.GetCANAttri().m_nCanID = m_nCanID;
             signal.GetCANAttri().m_nCanType = m_nCanType;
@@ -299,7 +297,7 @@ namespace Algorithm
             }
             for(int i=0;i<DesSignals.Count;++i)
             {
-                Signal.CANSignal st = DesSignals[i] as Signal.CANSignal;
+                CANSignal st = DesSignals[i] as CANSignal;
                 if(st != null)
                 {
                     float[] fXAxis = new float[m_lststaticbuffer.Count];
@@ -433,7 +431,7 @@ namespace Algorithm
             m_DataIndexProcess = lst;
             for(int i=0;i<DesSignals.Count;++i)
             {
-                Signal.CANSignal s = DesSignals[i] as Signal.CANSignal;
+                CANSignal s = DesSignals[i] as CANSignal;
                 if(s != null)
                 {
                     s.SetDataIndex(m_DataIndexProcess);
@@ -445,7 +443,7 @@ namespace Algorithm
             m_DataOperator = dataoperator;
             for(int i=0;i<DesSignals.Count;++i)
             {
-                Signal.CANSignal s = DesSignals[i] as Signal.CANSignal;
+                CANSignal s = DesSignals[i] as CANSignal;
                 if(s != null)
                 {
                     s.SetDataOperator(m_DataOperator);
@@ -472,7 +470,7 @@ namespace Algorithm
             }
             // All signals of one message share the same stored frame file, so reading through the
             // first CAN signal yields the frames for every signal.
-            Signal.CANSignal st = DesSignals[0] as Signal.CANSignal;
+            CANSignal st = DesSignals[0] as CANSignal;
             if(st == null)
             {
                 return;
@@ -540,7 +538,7 @@ namespace Algorithm
         /// 删除CANSignal
         /// </summary>
         /// <param name="signal"></param>
-        public void DelCANSignal(Signal.Signal signal)
+        public void DelCANSignal(Signal signal)
         {
             base.DelDesSignal(signal);
         }
@@ -586,12 +584,12 @@ namespace Algorithm
                 }
                 m_CANOut = new CANOutProcess();
                 m_CANOut.SetNewCANPackage(m_bNewCANPackage, bIDSuffix);
-                List<Signal.Signal> lst = new List<Signal.Signal>();
+                List<Signal> lst = new List<Signal>();
                 for(int i=0;i<m_CANParam.m_SignalParam.Count;++i)
                 {
                     // Source signals are looked up in parameter order, and a lookup that finds
                     // nothing is still added, so the list stays aligned with m_SignalParam.
-                    Signal.Signal st = m_OnlineSignalQuery.FindSignal(m_CANParam.m_SignalParam[i].m_nSignalType,
+                    Signal st = m_OnlineSignalQuery.FindSignal(m_CANParam.m_SignalParam[i].m_nSignalType,
                         m_CANParam.m_SignalParam[i].m_SignalSerial);
                     lst.Add(st);
                 }

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Xml;
 using Channel;
-using DHMediaCoder;
 using ObdeVio;
 using System.IO;
 using System.Text;
@@ -40,7 +39,7 @@ namespace Algorithm
             m_strFileName = Guid.NewGuid().ToString();
             m_strFileSuffix = ".can";
 
-            m_GroupType = AnalysisGroupType.CANSignal;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.CAN;
 
             m_DataOperator = new SourceDataOperator();
             // The first 4096 bytes of the data file are the header area: a FileHeadInfo, then the
@@ -142,7 +141,7 @@ namespace Algorithm
             
             // The record size passed here is the Can_Data size only; the readers below add 8 bytes
             // for the position prefix of each stored record.
-            m_DataOperator.SetParam(m_SampleDataCollect, Marshal.SizeOf(typeof(DHMedia.Can_Data)), 1024, 1000f, 1, 0);
+            m_DataOperator.SetParam(m_SampleDataCollect, Marshal.SizeOf(typeof(Can_Data)), 1024, 1000f, 1, 0);
             m_DataOperator.OpenFile(strDirectory, m_strFileName, m_strFileSuffix, bCreate, false, true);
 
             // A new file gets a header with flag 0; an existing file has its header read back and
@@ -282,7 +281,7 @@ namespace Algorithm
 
             // Each incoming record is an 8-byte position followed by one Can_Data. Record i starts
             // at i * nAlgDataCount, and its payload starts 8 bytes later.
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8;
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data)) + 8;
             for (int i = 0; i < nPerChnCount; i++)
             {
                 // Read as one little-endian Int64 from the first 8 bytes of the record.
@@ -348,7 +347,7 @@ namespace Algorithm
 
         public void PickupCANData(int nBlockIndex, long nDataPos, int nPerChnCount, byte[] data, int nBytesCount)
         {
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8;
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data)) + 8;
             // Every batch is decoded once and the same array is passed to all algorithms; each
             // algorithm picks out its own message ID.
             STATIC_CAN_DATA[] datas = new STATIC_CAN_DATA[nPerChnCount];
@@ -358,7 +357,7 @@ namespace Algorithm
                 datas[i].nBlockIndex = nBlockIndex;
                 long nPos = BitConverter.ToInt64(data, i * nAlgDataCount);
                 datas[i].nPos = nPos;
-                datas[i].data = (DHMedia.Can_Data)ObjectBytesMutualConvert.BytesToObject(data, i * nAlgDataCount + 8, nAlgDataCount - 8, typeof(DHMedia.Can_Data));
+                datas[i].data = (Can_Data)ObjectBytesMutualConvert.BytesToObject(data, i * nAlgDataCount + 8, nAlgDataCount - 8, typeof(Can_Data));
             }
 
             List<CANAlgorithm> vecalg = FindCANAlgorithm();
@@ -552,7 +551,7 @@ namespace Algorithm
         /// </summary>
         private void ProcessIntercept(SourceDataOperator desOperator, long nStart, int nReadCount, byte[] aData)
         {
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8;
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data)) + 8;
             if (m_SampleDataCollect.IsContinueSample())
             {
                 for (int j = 0; j < nReadCount; j++)
@@ -645,7 +644,7 @@ namespace Algorithm
                 // Reads in chunks of 110592 records, and then reads the remainder.
                 int nPerCountMaxSize = 1024 * 108;
                 long nReadPointTemp = nReadStartPoint;
-                int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data));
+                int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data));
                 // For example, 250000 records give 2 full chunks and a last chunk of 28816
                 // records.
                 long nCycleTimes = nReadCount / nPerCountMaxSize;
@@ -713,7 +712,7 @@ namespace Algorithm
             string strTempFile = Utility.GetTempFilePath(strOwnFile);
 
             SourceDataOperator desOperator = new SourceDataOperator();
-            desOperator.SetParam(m_SampleDataCollect, Marshal.SizeOf(typeof(DHMedia.Can_Data)), 1024, 1000f, 1, 0);
+            desOperator.SetParam(m_SampleDataCollect, Marshal.SizeOf(typeof(Can_Data)), 1024, 1000f, 1, 0);
             desOperator.OpenFile(Path.GetDirectoryName(strTempFile), Path.GetFileNameWithoutExtension(strTempFile), m_strFileSuffix, true, false, true);
             // The temporary file gets a header with flag 1 before any data is written after it.
             WriteFileHeader(desOperator, 1, m_Header);
@@ -742,7 +741,7 @@ namespace Algorithm
             if (!m_DataIndexProcess.ReadTotalDataIndex(m_DataOperator, out nStartPoint, out nCount))
                 return false;
 
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data));
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data));
             // Chunks of 102400 records; the remainder is read at the end.
             int nPerCountMaxSize = 1024 * 100;
             long nReadPoint = nStartPoint;
@@ -785,7 +784,7 @@ namespace Algorithm
             long nInterval = nEnd - nStart;
             int index = 0;
 
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8;
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data)) + 8;
             bool bWrite = false;
             if (m_SampleDataCollect.IsContinueSample())
             {
@@ -872,7 +871,7 @@ namespace Algorithm
             if (!m_DataIndexProcess.ReadTotalDataIndex(dataOperator, out nStartPoint, out nCount))
                 return false;
 
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data));
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data));
             int nPerCountMaxSize = 1024 * 100;
             long nReadPoint = nStartPoint;
 
@@ -901,7 +900,7 @@ namespace Algorithm
         private void ProcessDeleteData(SourceDataOperator desOperator, float fltSampleFreq, List<Start_End> lstStartEnd, int nReadCount, byte[] aData)
         {
             byte[] aTemp = new byte[aData.Length];
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8;
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data)) + 8;
             int index = 0;
             byte[] bytes = new byte[4];
             if (m_SampleDataCollect.IsContinueSample())
@@ -1079,7 +1078,7 @@ namespace Algorithm
             // 1000 becomes (300 * 0.5) = 150.
             double dbCoief = fltReSampleFreq / fltSourFreq;
 
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data));
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data));
             int nPerCountMaxSize = 1024 * 100;
             long nReadPoint = nStartPosition;
 
@@ -1109,7 +1108,7 @@ namespace Algorithm
         {
             byte[] aTemp= new byte[aData.Length];
             int index = 0;
-            int nAlgDataCount = Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8;
+            int nAlgDataCount = Marshal.SizeOf(typeof(Can_Data)) + 8;
 
 
             bool bCopy = false;
@@ -1188,7 +1187,7 @@ namespace Algorithm
                 SampleFreq = 1000;
             // Each record is Can_Data plus an 8-byte position. For example, 1000 records of a
             // 16-byte Can_Data give 24000 bytes.
-            int nOneSecondBytes = (int)(SampleFreq * (Marshal.SizeOf(typeof(DHMedia.Can_Data)) + 8));
+            int nOneSecondBytes = (int)(SampleFreq * (Marshal.SizeOf(typeof(Can_Data)) + 8));
             return nOneSecondBytes;
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CommonInterface;
 using ObdeVio;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -39,7 +38,7 @@ namespace Algorithm
         /// <summary>
         /// CAN发送信息参数
         /// </summary>
-        protected CommonInterface.Channel.CANMessageParam m_CanMsgParam;
+        protected Channel.CANMessageParam m_CanMsgParam;
 
         /// <summary>
         /// 转发参数的对应信号
@@ -49,7 +48,7 @@ namespace Algorithm
         /// <summary>
         /// 通道信息主键
         /// </summary>
-        protected CommonInterface.Channel.Channel_Key m_ChannelKey;
+        protected Channel.Channel_Key m_ChannelKey;
 
         /// <summary>
         /// Selects PackageCanDataNew (per-byte Intel/Motorola packing) instead of the whole-frame
@@ -90,11 +89,11 @@ namespace Algorithm
         /// </summary>
         public CANOutProcess()
         {
-            m_CanMsgParam = new CommonInterface.Channel.CANMessageParam();
+            m_CanMsgParam = new Channel.CANMessageParam();
             m_lstSignal = new List<Signal>();
         }
 
-        public void Start(List<Signal> lst, CommonInterface.Channel.CANMessageParam canMsgParam, CommonInterface.Channel.Channel_Key channelkey, bool bAssicate)
+        public void Start(List<Signal> lst, Channel.CANMessageParam canMsgParam, Channel.Channel_Key channelkey, bool bAssicate)
         {
             //分配CAN结构体空间
             m_CANPoint = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Can_Data)));
@@ -201,7 +200,7 @@ namespace Algorithm
             Console.WriteLine("SendDataTime " + watch.ElapsedMilliseconds.ToString() + " ID: " + m_ChannelKey.m_nChannelGroupID + " chnID: " + m_ChannelKey.m_nChannelID);
         }
 
-        private void SendCanDataByCycle(float[] fltCanData, CommonInterface.Channel.CANMessageParam canMsg, CommonInterface.Channel.Channel_Key channelkey)
+        private void SendCanDataByCycle(float[] fltCanData, Channel.CANMessageParam canMsg, Channel.Channel_Key channelkey)
         {
             Can_Data CanSendInfo = new Can_Data();
             // Every frame starts with this fixed signature byte.
@@ -210,7 +209,7 @@ namespace Algorithm
             CanSendInfo.nStruct = (byte)0;
             CanSendInfo.nDataCount = canMsg.m_nDLC;
 
-            if (CanSendInfo.nType == (byte)CommonInterface.Channel.EnumCANType.enumCANExtended)
+            if (CanSendInfo.nType == (byte)Channel.EnumCANType.enumCANExtended)
             {
                 if (m_bBigger)
                 {
@@ -249,7 +248,7 @@ namespace Algorithm
             {
                 PackageCanDataNew(fltCanData, canMsg, CanSendInfo);
                 Marshal.StructureToPtr(CanSendInfo, m_CANPoint, false);
-                CommonInterface.Common.HardWareMessageArgs.m_HardWare.SendCANDataEx(m_ChannelKey, m_bAssicate, Marshal.SizeOf(typeof(Can_Data)), m_CANPoint);
+                Common.HardWareMessageArgs.m_HardWare.SendCANDataEx(m_ChannelKey, m_bAssicate, Marshal.SizeOf(typeof(Can_Data)), m_CANPoint);
             }
             else
             {
@@ -259,7 +258,7 @@ namespace Algorithm
                 int nMaxBitLen = canMsg.m_nDLC * 8;
                 for (int i = 0; i < nSignalCount; i++)
                 {
-                    CommonInterface.Channel.CANSignalParam signalParam = canMsg.m_SignalParam[i];
+                    Channel.CANSignalParam signalParam = canMsg.m_SignalParam[i];
                     long nMaxVal = 0;
                     ulong nFinalVal = 0;
                     long nFinal = 0;
@@ -270,11 +269,11 @@ namespace Algorithm
                     {
                         nMaxVal += (long)System.Math.Pow(2, nMaxBitLen - j - 1);
                     }
-                    if (signalParam.m_nDataType == (int)CommonInterface.Channel.EnumCANSignalDataType.enumCANUnsigned)
+                    if (signalParam.m_nDataType == (int)Channel.EnumCANSignalDataType.enumCANUnsigned)
                     {
                         ulong nMinFinalVal = 0;
                         ulong nMaxFinalVal = (ulong)System.Math.Pow(2, signalParam.m_nLength) - 1;
-                        if (signalParam.m_nValueType == (int)CommonInterface.Channel.EnumSignalVsChange.enumPhisicalVal)
+                        if (signalParam.m_nValueType == (int)Channel.EnumSignalVsChange.enumPhisicalVal)
                         {
                             // Raw value = (physical - offset) / factor. For example, 25 with
                             // offset -40 and factor 0.5 gives 130. It is clamped to 0..2^length-1
@@ -321,7 +320,7 @@ namespace Algorithm
                         // clamped symmetrically to ±127 first.
                         long j = (Int64)System.Math.Pow(2, signalParam.m_nLength - 1) - 1;
                         long k = -1 * j - 1;
-                        if (signalParam.m_nValueType == (int)CommonInterface.Channel.EnumSignalVsChange.enumPhisicalVal)
+                        if (signalParam.m_nValueType == (int)Channel.EnumSignalVsChange.enumPhisicalVal)
                         {
                             float y = (fltCanData[i] - signalParam.m_fOffset) / signalParam.m_fFactor;
                             if (y > (System.Math.Pow(2, signalParam.m_nLength - 1) - 1))
@@ -366,11 +365,11 @@ namespace Algorithm
                     }
                 }
                 Marshal.StructureToPtr(CanSendInfo, m_CANPoint, false);
-                CommonInterface.Common.HardWareMessageArgs.m_HardWare.SendCANDataEx(m_ChannelKey, m_bAssicate, Marshal.SizeOf(typeof(Can_Data)), m_CANPoint);
+                Common.HardWareMessageArgs.m_HardWare.SendCANDataEx(m_ChannelKey, m_bAssicate, Marshal.SizeOf(typeof(Can_Data)), m_CANPoint);
             }
         }
 
-        private void PackageCanDataNew(float[] fltCanData, CommonInterface.Channel.CANMessageParam CanMsg, Can_Data CanSendInfo)
+        private void PackageCanDataNew(float[] fltCanData, Channel.CANMessageParam CanMsg, Can_Data CanSendInfo)
         {
             int nSignalCount = CanMsg.m_SignalParam.Count;
             int nLen = CanMsg.m_nDLC;
@@ -384,7 +383,7 @@ namespace Algorithm
 
             for (int j = 0; j < nSignalCount; j++)
             {
-                CommonInterface.Channel.CANSignalParam signalParam = CanMsg.m_SignalParam[j];
+                Channel.CANSignalParam signalParam = CanMsg.m_SignalParam[j];
                 ulong nCANValue = 0;
                 long nFinal = 0;
                 ulong finalVal = 0;
@@ -409,11 +408,11 @@ namespace Algorithm
                 int nStartBit = nStartPos % 8;
                 int nCurrentEffect = nEffect;
                 int nLocal = 0;
-                if (signalParam.m_nDataType == (int)CommonInterface.Channel.EnumCANSignalDataType.enumCANUnsigned)
+                if (signalParam.m_nDataType == (int)Channel.EnumCANSignalDataType.enumCANUnsigned)
                 {
                     ulong nMinVal = 0;
                     ulong nMaxVal = (ulong)System.Math.Pow(2, signalParam.m_nLength) - 1;
-                    if (signalParam.m_nValueType == (int)CommonInterface.Channel.EnumSignalVsChange.enumPhisicalVal)
+                    if (signalParam.m_nValueType == (int)Channel.EnumSignalVsChange.enumPhisicalVal)
                     {
                         float w = (fltCanData[j] - signalParam.m_fOffset) / signalParam.m_fFactor;
                         if (w > (System.Math.Pow(2, signalParam.m_nLength) - 1))
@@ -454,14 +453,14 @@ namespace Algorithm
                         for (int i = 0; i < nByteMore; i++)
                         {
                             int nByteNoLocal = 0;
-                            if (signalParam.m_nDataFormat == (int)CommonInterface.Channel.CANDataFormat.enumCAN_Intel)
+                            if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Intel)
                             {
                                 // Intel continues into higher byte numbers and Motorola into lower
                                 // ones. For example, start byte 1 continues into byte 2 (Intel) or
                                 // byte 0 (Motorola).
                                 nByteNoLocal = i + nByteNo + 1;
                             }
-                            else if (signalParam.m_nDataFormat == (int)CommonInterface.Channel.CANDataFormat.enumCAN_Moto)
+                            else if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Moto)
                             {
                                 nByteNoLocal = nByteNo - i - 1;
                             }
@@ -481,7 +480,7 @@ namespace Algorithm
                 {
                     long j1 = (Int64)System.Math.Pow(2, signalParam.m_nLength - 1) - 1;
                     long k = -1 * j1 - 1;
-                    if (signalParam.m_nValueType == (int)CommonInterface.Channel.EnumSignalVsChange.enumPhisicalVal)
+                    if (signalParam.m_nValueType == (int)Channel.EnumSignalVsChange.enumPhisicalVal)
                     {
                         float y = (fltCanData[j] - signalParam.m_fOffset) / signalParam.m_fFactor;
                         if (y > (System.Math.Pow(2, signalParam.m_nLength - 1) - 1))
@@ -519,11 +518,11 @@ namespace Algorithm
                         for (int i = 0; i < nByteMore; i++)
                         {
                             int nByteNoLocal = 0;
-                            if (signalParam.m_nDataFormat == (int)CommonInterface.Channel.CANDataFormat.enumCAN_Intel)
+                            if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Intel)
                             {
                                 nByteNoLocal = i + nByteNo + 1;
                             }
-                            else if (signalParam.m_nDataFormat == (int)CommonInterface.Channel.CANDataFormat.enumCAN_Moto)
+                            else if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Moto)
                             {
                                 nByteNoLocal = nByteNo - i - 1;
                             }

@@ -1,9 +1,6 @@
 using System;
-using DHChannelAnalysis;
 using System.Xml;
-using DHAlgorithm;
 using ObdeVio;
-using CommonInterface;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Linq;
@@ -44,7 +41,7 @@ namespace Algorithm
         }
 
         //克隆
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             ChannelCounterAlg counter = (ChannelCounterAlg)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
 
@@ -919,7 +916,7 @@ namespace Algorithm
                                 {
                                     pulsData = PulseCounter2[j];
                                 }
-                                CounterAttri attri = curstat.GetCounterAttri();
+                                CounterChnAttri attri = curstat.GetCounterAttri();
                                 posarry[j] = ((float)calpos[j]) / curstat.GetSampleFreq();
                                 valuearry[j] = curstat.GetCounterValue(pulsData);
                             }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
-using CommonInterface;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -87,7 +85,7 @@ namespace Algorithm
             CheckChangeSerialDataBuffer();
         }
 
-        public override DHAlgorithm.DHAlgorithm Clone(DHAlgorithm.Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             ChannelRenneliaAlg newAlgorithm = (ChannelRenneliaAlg)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             newAlgorithm.CheckChangeSerialDataBuffer();

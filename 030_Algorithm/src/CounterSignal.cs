@@ -4,9 +4,6 @@ using System.Runtime.InteropServices;
 using ObdeVio;
 using Channel;
 using System.Windows.Forms;
-using Process;
-using Interface;
-using DHAlgorithmComm;
 
 namespace Algorithm
 {
@@ -94,7 +91,7 @@ namespace Algorithm
    
             switch (GetSignalType())
             {
-                case SignalConst.CST_Signal_Velocity:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER:
                     {
                         for (int n = 0; n < datas.Length; n++)
                         {
@@ -102,7 +99,7 @@ namespace Algorithm
                         }
                     }
                     break;
-                case SignalConst.CST_Signal_Displace:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS:
                     {
                         // Displacement is (raw - zero) * 1000 / time / coefficient; with zero 100,
                         // time 500 and coefficient 2, a raw value of 300 gives 200 * 1000 / 500 /
@@ -114,7 +111,7 @@ namespace Algorithm
                         }
                     }
                     break;
-                case SignalConst.CST_Signal_CircleDirection:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION:
                 default:
                     break;
             }
@@ -134,17 +131,17 @@ namespace Algorithm
             float fValue = 0;
             switch (GetSignalType())
             {
-                case SignalConst.CST_Signal_CircleDirection:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION:
                     {
                         fValue = pulsdata.nCircleDirection;
                     }
                     break;
-                case SignalConst.CST_Signal_Velocity:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER:
                     {
                         fValue = pulsdata.nPulseCounter / fSpeedCoief;
                     }
                     break;
-                case SignalConst.CST_Signal_Displace:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS:
                     {
                         fValue = (pulsdata.nPosCounter - fZero) * 1000.0f / fTime / fPosCoief;
                     }
@@ -315,16 +312,16 @@ namespace Algorithm
                 buffer = new int[lstPos[i].nPerDataCount * 3];
                 ParseData(lstPos[i].nPerDataCount * 3, lstData[i], ref tmpBuffer, ref buffer, offSet);
                 int no = -1;
-                if (GetSignalType() == SignalConst.CST_Signal_CircleDirection)
+                if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION)
                 {
                     no = 0;
 
                 }
-                else if (GetSignalType() == SignalConst.CST_Signal_Displace)
+                else if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS)
                 {
                     no = 1;
                 }
-                else if (GetSignalType() == SignalConst.CST_Signal_Velocity)
+                else if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER)
                 {
                     no = 2;
                 }
@@ -428,16 +425,16 @@ namespace Algorithm
                 return 0;
             }
             int no = -1;
-            if (GetSignalType() == SignalConst.CST_Signal_CircleDirection)
+            if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION)
             {
                 no = 0;
 
             }
-            else if (GetSignalType() == SignalConst.CST_Signal_Displace)
+            else if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS)
             {
                 no = 1;
             }
-            else if (GetSignalType() == SignalConst.CST_Signal_Velocity)
+            else if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER)
             {
                 no = 2;
             }

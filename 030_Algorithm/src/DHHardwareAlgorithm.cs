@@ -346,19 +346,19 @@ namespace Algorithm
                             if (xmlnodetype != null && xmlnodeName != null)
                             {
                                 nSignalType = ExtFun.ToInt(xmlnodetype.InnerText);
-                                XmlNode xmlnodeChannelStyle = childnode.SelectSingleNode(DHSignal.XML_CHANNEL_STYLE);
-                                XmlNode xmlnodeChannelGroupID = childnode.SelectSingleNode(DHSignal.XML_GROUPCHANNELID);
+                                XmlNode xmlnodeChannelStyle = childnode.SelectSingleNode(HardChnAttri.XML_CHANNEL_STYLE);
+                                XmlNode xmlnodeChannelGroupID = childnode.SelectSingleNode(HardChnAttri.GROUPCHANNELID);
                                 XmlNode xmlnodeIP = childnode.SelectSingleNode(DHHardwareAlgorithm.XML_MACHINEIP);
                                 XmlNode xmlnodeChannelID = childnode.SelectSingleNode(DHHardwareAlgorithm.XML_CHANNELID);
-                                XmlNode xmlnodeMacCellID = childnode.SelectSingleNode(DHSignal.XML_MAC_CELLID);
-                                XmlNode xmlnodeTag = childnode.SelectSingleNode(DHSignal.XML_TAG);
-                                XmlNode xmlnodeColor = childnode.SelectSingleNode(DHSignal.XML_COLOR);
-                                XmlNode xmlnodeUnit = childnode.SelectSingleNode(DHSignal.XML_UNIT);
-                                XmlNode xmlnodeMaxScaleValue = childnode.SelectSingleNode(DHSignal.XML_MAXSCALEVALUE);
-                                XmlNode xmlnodeMinScaleValue = childnode.SelectSingleNode(DHSignal.XML_MINSCALEVALUE);
-                                XmlNode xmlnodeAutoGetScale = childnode.SelectSingleNode(DHSignal.XML_AUTOGETSCALE);
-                                XmlNode xmlnodeDataIndex = childnode.SelectSingleNode(DHSignal.XML_DATAINDEX);
-                                XmlNode xmlnodeModalParam = childnode.SelectSingleNode(DHSignal.XML_MODALPARAM);
+                                XmlNode xmlnodeMacCellID = childnode.SelectSingleNode(HardChnAttri.MACCELLID);
+                                XmlNode xmlnodeTag = childnode.SelectSingleNode(HardChnAttri.TAG);
+                                XmlNode xmlnodeColor = childnode.SelectSingleNode(HardChnAttri.COLOR);
+                                XmlNode xmlnodeUnit = childnode.SelectSingleNode(HardChnAttri.UNIT);
+                                XmlNode xmlnodeMaxScaleValue = childnode.SelectSingleNode(HardChnAttri.MAXSCALEVALUE);
+                                XmlNode xmlnodeMinScaleValue = childnode.SelectSingleNode(HardChnAttri.MINSCALEVALUE);
+                                XmlNode xmlnodeAutoGetScale = childnode.SelectSingleNode(HardChnAttri.AUTOGETSCALE);
+                                XmlNode xmlnodeDataIndex = childnode.SelectSingleNode(HardChnAttri.XML_DATAINDEX);
+                                XmlNode xmlnodeModalParam = childnode.SelectSingleNode(HardChnAttri.XML_MODALPARAM);
                                 ModalParam modalparam = new ModalParam();
                                 if (xmlnodeModalParam != null)
                                 {

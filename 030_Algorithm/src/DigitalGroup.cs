@@ -31,7 +31,7 @@ namespace Algorithm
             // The data operator is told to ignore sections that hold no data, so later section
             // queries return only the ranges that were actually written.
             m_DataOperator.SetIgnoreNoDataSectionInfo(true);
-            m_GroupType = (int)EM_GROUP_TYPE.GT_DIGITAL;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.Digital;
             // Starts empty so that PickOwnData always has a non-null buffer to compare against and
             // grows it on first use.
             m_fltBuffer=new float[0];

@@ -60,7 +60,7 @@ namespace Algorithm
         /// </summary>
         public int GetSaveIndex()
         {
-            Signal.HardChnAttri attri = GetDigitalAttri();
+            HardChnAttri attri = GetDigitalAttri();
             return attri.m_nChnID;
         }
 
@@ -76,7 +76,7 @@ namespace Algorithm
         /// <param name="nInstantIndex">瞬态索引号，默认为-1，表示非瞬态数据</param>
         /// <param name="bNeedX">是否需要求X值</param>
         /// <returns>返回实际得到的数据长度，点数;同步采样通道为点数，异步采样通道为采样的个数</returns>
-        public override long ReadSerialDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<Signal.DATAPOS> lstPos,
+        public override long ReadSerialDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPos,
                                                     ref double[] lstYData, ref double[] lstXData, bool bNeedX)
         {
             // Real-time channels read through the base class. Only stored data goes through the
@@ -93,12 +93,12 @@ namespace Algorithm
                 // With no data operator there is no stored data. The caller still gets a non-null
                 // position list and zero-length buffers, so display code can run without null
                 // checks.
-                lstPos = new List<Signal.DATAPOS>();
+                lstPos = new List<DATAPOS>();
                 Signal.DataBuffer.InitialBufferInfo(0, ref lstYData, 0, ref lstXData, 0, bNeedX);
                 return 0;
             }
 
-            Signal.HardChnAttri attri = GetDigitalAttri();
+            HardChnAttri attri = GetDigitalAttri();
             List<byte[]> lstData;
             // lstPos and lstData come back in parallel, with one byte block for each position
             // entry.
@@ -173,7 +173,7 @@ namespace Algorithm
                 }
                 return 0;
             }
-            Signal.HardChnAttri attri = GetDigitalAttri();
+            HardChnAttri attri = GetDigitalAttri();
             long count = m_DataOperator.ReadSerialData((long)attri.m_nChnID, 
                 nInstantIndex, iStart, iCount,ref lstYData);
             //Signal数据通道都没有，该信号从磁盘读取失败.
@@ -244,7 +244,7 @@ namespace Algorithm
             int nChnIndex = groupchannel.GetChannelPerCase() * attri.m_MachineID + attri.m_MacChnID;
 
             int nClrIndex = nChnIndex;
-            DHChannel.SignalAttri.GetDefaultColor(nClrIndex);
+            SignalAttri.GetDefaultColor(nClrIndex);
             // The attribute and header are initialised again from the hardware channel after the
             // base update. The coefficients copied to the header below come after this, so they
             // carry the new values.
@@ -265,7 +265,7 @@ namespace Algorithm
             if (!bUpdate)
             {
                 nClrIndex = groupchannel.GetChannelPerCase() * channel.m_nMachineID + channel.m_nMacChnID;
-                attri.m_Color = DHChannel.SignalAttri.GetDefaultColor(nClrIndex);
+                attri.m_Color = SignalAttri.GetDefaultColor(nClrIndex);
                 attri.m_IsStoreData = true;
                 ChangeSignalName(pParam.m_strName);
                 SetUnit(pParam.m_strUnit);

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using Channel;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Algorithm

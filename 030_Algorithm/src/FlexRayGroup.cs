@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Algorithm
@@ -31,7 +30,7 @@ namespace Algorithm
             m_strFileName = System.Guid.NewGuid().ToString();
             m_strFileSuffix = ".flex";
 
-            m_GroupType = (int)ALGORITHMGROUPTYPE.ALGORITHMGROUP_ANALYSIS_FLEXRAY;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.FlexRay;
             m_DataOperator = new SourceDataOperator();
             m_DataOperator.SetFileHeadSize(4096);
             m_Header = new HardwareChnHeader();
@@ -52,9 +51,9 @@ namespace Algorithm
         /// <summary>
         /// No algorithm is built for this group; always returns null.
         /// </summary>
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int t)
+        public override DHAlgorithm CreateDHAlgorithm(int t)
         {
-            DHAlgorithm.DHAlgorithm alg = null;
+            DHAlgorithm alg = null;
             return alg;
         }
         public override void InitHardGroup(Channel.ChannelGroup channelgroup)

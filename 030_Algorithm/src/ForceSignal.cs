@@ -1,5 +1,4 @@
 using Channel;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Algorithm

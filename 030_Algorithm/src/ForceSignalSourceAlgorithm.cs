@@ -1,8 +1,5 @@
 using System;
 using ObdeVio;
-using SignalObject;
-using DHAlgorithm.OnlineSignalsCore;
-using CommonInterface;
 
 namespace Algorithm
 {
@@ -12,7 +9,7 @@ namespace Algorithm
             : base()
         {
             m_AlgorithmType = DHAlgorithm.DHConstants.ALG_Template;
-            m_ExistSignalTypes.Add(DHConstants.TYPE_Template);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_FORCE_SIGNAL);
         }
 
         public ForceSignal LinkSourceSignal(Channel.ChannelGroup groupchannel, Channel.HardChannel channel, string strSerialNumber)
@@ -50,7 +47,7 @@ namespace Algorithm
             Signal _signal = null;
             switch (_type)
             {
-                case DHConstants.TYPE_Template:
+                case SIGNAL_TYPE.SIGNAL_TYPE_FORCE_SIGNAL:
                     _signal = CreateSignalSourceSignal();
                     break;
                 default:

@@ -5,7 +5,7 @@ namespace Algorithm
     {
         public ForceSignalSourceGroup()
         {
-            m_GroupType = (int)ALGORITHM_GROUP_TYPE.ALGORITHM_GROUP_FORCE;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.ForceSignal;
         }
 
         override public DHAlgorithm CreateDHAlgorithm(int type)

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ObdeVio;
-using ObdeVio.DataOperator;
 using System.Windows.Forms;
-using DHAlgorithm;
 using System.IO;
 using System.Xml;
-using DHAlgorithm.Utility;
 using System.Runtime.InteropServices;
 using Channel;
 namespace Algorithm
@@ -38,7 +35,7 @@ namespace Algorithm
             m_lststaticbuffer = new List<STATIC_DATA>();
             m_AlgorithmType = (int)AlgorithmType.ALG_TYPE_GPS;
 
-            m_ExistSignalTypes.Add((int)DHTypeDefine.SignalType.SIGNAL_TYPE_GPS);//GPS数据
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_GPS);//GPS数据
 
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".gps";
@@ -63,7 +60,7 @@ namespace Algorithm
             Signal pSignal = null;
             switch (_type)
             {
-                case (int)DHTypeDefine.SignalType.SIGNAL_TYPE_GPS: //GPS信号(经度 纬度 卫星数量 跟踪数量 速度 高度 温度)
+                case SIGNAL_TYPE.SIGNAL_TYPE_GPS: //GPS信号(经度 纬度 卫星数量 跟踪数量 速度 高度 温度)
                     pSignal = CreateGPSSignal((int)DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_LONG);
                     break;
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace Algorithm
 {

@@ -1,7 +1,5 @@
 using ObdeVio;
-using CommonInterface;
 using Channel;
-using SignalObject;
 
 namespace Algorithm
 {

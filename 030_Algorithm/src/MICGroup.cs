@@ -1,5 +1,4 @@
 using System;
-using CommonInterface;
 using ObdeVio;
 using System.Xml;
 
@@ -17,20 +16,20 @@ namespace Algorithm
             // InitHardGroup and LoadGroup replace it.
             m_strFileName = System.Guid.NewGuid().ToString();
             m_strFileSuffix = ".mic";
-            m_GroupType = (UInt32)CommonInterface.Channel.GroupType.enumMicGroup;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.MIC;
             m_DataOperator = new SourceDataOperator();
             // Reserves 4096 bytes at the start of the file for the header block. FileHeadInfo plus
             // HardwareChnHeader must fit inside it.
             m_DataOperator.SetFileHeadSize(4096);
             m_Header = new HardwareChnHeader();
-            m_Header.m_SignalType = (UInt32)CommonInterface.Channel.SignalType.enumBusDataMIC;
+            m_Header.m_SignalType = (UInt32)Channel.SignalType.enumBusDataMIC;
         }
 
         /// <summary>
         /// 初始化硬盘通道组
         /// </summary>
         /// <param name="channelgroup">父通道组</param>
-        public override void InitHardGroup(CommonInterface.Channel.ChannelGroup channelgroup)
+        public override void InitHardGroup(Channel.ChannelGroup channelgroup)
         {
             // The base class sets m_GroupDir, which the file is opened in below, so it must run
             // first.
@@ -47,7 +46,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="strDirectory">文件目录</param>
         /// <param name="bCreate">是否创建文件</param>
-        public void CreateOrOpenFile(CommonInterface.Channel.ChannelGroup groupchannel, string strDirectory, bool bCreate)
+        public void CreateOrOpenFile(Channel.ChannelGroup groupchannel, string strDirectory, bool bCreate)
         {
             // While online no file is touched.
             if (m_IsOnLine) return;

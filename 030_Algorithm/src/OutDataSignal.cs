@@ -1,8 +1,4 @@
-using Analysis;
-using Base;
 using Channel;
-using DataOperator;
-using Gateway;
 using System;
 using System.Collections.Generic;
 

@@ -7,17 +7,6 @@ using Channel;
 
 namespace Algorithm
 {
-    /// <summary>
-    /// One received static block, with the data copied so that it does not depend on the caller's
-    /// buffer.
-    /// </summary>
-    struct STATIC_DATA
-    {
-        public Int32 nBlockIndex;
-        public Int64 nPos;
-        public Byte[] data;
-    }
-
     [DHComponent("OutStatGroup", "Algorithm Outstat Handle")]
     class OutStatGroup : HardWareGroup
     {
@@ -55,7 +44,7 @@ namespace Algorithm
             m_ChannelNumber = 1;
             m_strFileName = Guid.NewGuid().ToString();
             m_strFileSuffix = ".outstat";
-            m_GroupType = (int)E_GroupType.emHardOutStat;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.OutStat;
             m_DataOperator = new SourceDataOperator();
             m_DataOperator.SetFileHeadSize(4 * 1024);
             m_Header = new HardwareChnHeader();

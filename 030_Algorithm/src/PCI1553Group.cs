@@ -1,5 +1,4 @@
 using System;
-using CommonInterface;
 using ObdeVio;
 using System.Xml;
 
@@ -19,20 +18,20 @@ namespace Algorithm
         {
             m_strFileName = System.Guid.NewGuid().ToString();
             m_strFileSuffix = ".1553";
-            m_GroupType = (UInt32)CommonInterface.Channel.GroupType.enumPci1553Group;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.PCI1553;
             m_DataOperator = new SourceDataOperator();
             // Reserves 4096 bytes at the start of the file for the header block. FileHeadInfo plus
             // HardwareChnHeader must fit inside it.
             m_DataOperator.SetFileHeadSize(4096);
             m_Header = new HardwareChnHeader();
-            m_Header.m_SignalType = (UInt32)CommonInterface.Channel.SignalType.enumBusData1553;
+            m_Header.m_SignalType = (UInt32)Channel.SignalType.enumBusData1553;
         }
 
         /// <summary>
         /// 初始化硬盘通道组
         /// </summary>
         /// <param name="channelgroup">父通道组</param>
-        public override void InitHardGroup(CommonInterface.Channel.ChannelGroup channelgroup)
+        public override void InitHardGroup(Channel.ChannelGroup channelgroup)
         {
             // The base class sets m_GroupDir, which the file is opened in below, so it must run
             // first.
@@ -49,7 +48,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="strDirectory">文件目录</param>
         /// <param name="bCreate">是否创建文件</param>
-        public void CreateOrOpenFile(CommonInterface.Channel.ChannelGroup groupchannel, string strDirectory, bool bCreate)
+        public void CreateOrOpenFile(Channel.ChannelGroup groupchannel, string strDirectory, bool bCreate)
         {
             // While online no file is touched; the hardware path owns the data.
             if (m_IsOnLine) return;

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using ObdeVio;
 using Channel;
-using DHAlgorithm.OnlineSignalsCore;
-using CommonInterface;
-using SignalObject;
 
 namespace Algorithm
 {
@@ -13,7 +10,7 @@ namespace Algorithm
         public PWMAlgorithm()
         {
             m_AlgorithmType = DHConstants.ALG_PWM_Out;
-            m_ExistSignalTypes.Add(DHConstants.TYPE_PWMOut);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_PWM);
         }
 
          /// <summary>
@@ -26,7 +23,7 @@ namespace Algorithm
             Signal _signal = null;
             switch (_type)
             {
-                case DHConstants.TYPE_PWMOut:
+                case SIGNAL_TYPE.SIGNAL_TYPE_PWM:
                     _signal = CreatePWMSignal();
                     break;
                 default:

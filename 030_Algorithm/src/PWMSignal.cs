@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DHChannel;
 using System.IO;
 using ObdeVio;
 
@@ -33,7 +32,7 @@ namespace Algorithm
             m_SignalAttri = new HardChnAttri();
             m_Header = new HardwareChnHeader();
             m_ProcessData = new ProcessData();
-            m_SignalAttri.m_SignalType = (int)SignalType.PWMSignalType;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_PWM;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
 
             m_DataBuffer = new Signal.DataBuffer(0);

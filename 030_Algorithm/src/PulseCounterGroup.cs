@@ -17,7 +17,7 @@ namespace Algorithm
         /// </summary>
         public PulseCounterGroup()
         {
-            m_GroupType = (int)AlgorithmType.PulseGroup;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.PulseCount;
         }
         #endregion
 

@@ -1,9 +1,5 @@
 using Channel;
 using ObdeVio;
-using Process;
-using Interface;
-using DHAlgorithmComm;
-using DHMeasureResolution;
 
 namespace Algorithm
 {
@@ -18,7 +14,7 @@ namespace Algorithm
             m_SignalAttri = new CounterChnAttri();
             m_Header = new CounterHeader();
 
-            m_SignalAttri.m_SignalType = SignalConst.CST_Signal_CircleDirection;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_DataBuffer = new DataBuffer(2);
 
@@ -44,7 +40,7 @@ namespace Algorithm
             bool bExtr = pParam.m_bExtra;
             // The name is built from the stored machine IDs before they are updated, so that an
             // automatically generated name can be recognised and renamed.
-            string strName = GetSignalName(SignalConst.CST_Signal_CircleDirection, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, bExtr, bSplitMulti);
+            string strName = GetSignalName(SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, bExtr, bSplitMulti);
                        
             attri.InitHardAttri(channel, groupchannel.GetDataType());
             header.InitHardHeader(channel, groupchannel.GetDataType(), groupchannel.GetClientSN());
@@ -61,7 +57,7 @@ namespace Algorithm
 
             if (!bUpdate)
             {
-                string strNewName = GetSignalName(SignalConst.CST_Signal_CircleDirection, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, bExtr, bSplitMulti);
+                string strNewName = GetSignalName(SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, bExtr, bSplitMulti);
                 ChangeSignalName(strNewName);
                 attri.m_IsStoreData = true;
                 attri.m_MaxScaleValue = 10;
@@ -81,7 +77,7 @@ namespace Algorithm
                 // one, so user-chosen names are kept.
                 if (strName == GetName())
                 {
-                    string strNewName = GetSignalName(SignalConst.CST_Signal_CircleDirection, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, bExtr, bSplitMulti);
+                    string strNewName = GetSignalName(SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, bExtr, bSplitMulti);
                     ChangeSignalName(strNewName);
                 }
             }            

@@ -1,7 +1,6 @@
 using ObdeVio;
 using System.Xml;
 using System.Windows.Forms;
-using DHAlgorithm;
 
 namespace Algorithm
 {

@@ -10,7 +10,7 @@ namespace Algorithm
     {
         public RS422Group()
         {
-            m_GroupType = (int)GROUP_TYPE.DevBase_422_TYPE;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.RS422;
         }
 
         public override DHAlgorithm CreateDHAlgorithm(int t)

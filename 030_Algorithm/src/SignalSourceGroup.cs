@@ -1,5 +1,4 @@
 using System.Xml;
-using WelviRex;
 
 namespace Algorithm
 {
@@ -11,7 +10,7 @@ namespace Algorithm
     {
         public SignalSourceGroup()
         {
-            m_GroupType = (int)GROUP_TYPE.DevBase_Signal_TYPE;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.SignalSource;
         }
         public override DHAlgorithm CreateDHAlgorithm(int type)
         {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ObdeVio;
-using SignalObject;
 using Channel;
-using DHAlgorithm.OnlineSignalsCore;
 using System.Xml;
-using CommonInterface;
 
 namespace Algorithm
 {
@@ -34,7 +31,7 @@ namespace Algorithm
         {
             m_bExtraKeyPhase = false;
             m_AlgorithmType = DHAlgorithm.DHConstants.ALG_Time;
-            m_ExistSignalTypes.Add(DHConstants.TYPE_Time);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             m_ExistSignalTypes.Add(DHConstants.TYPE_LowKeyPhase);
 
         }
@@ -241,7 +238,7 @@ namespace Algorithm
             Signal _signal = null;
             switch (_type)
             {
-                case DHConstants.TYPE_Time:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TIME:
                     _signal = CreateTimeSignal();
                     break;
                 case DHConstants.TYPE_LowKeyPhase:
@@ -293,7 +290,7 @@ namespace Algorithm
         {
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
-                if (m_DesSignals[i].GetSignalType() == DHConstants.TYPE_Time)  //TYPE_Time
+                if (m_DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TIME)  //TYPE_Time
                 {
                     TimeSignal signal = m_DesSignals[i] as TimeSignal;
                     if (signal != null && signal.GetTimeAttri().m_MacCellID == nCellID)
@@ -323,7 +320,7 @@ namespace Algorithm
         {
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
-                if (m_DesSignals[i].GetSignalType() == DHConstants.TYPE_Time)  //TYPE_Time
+                if (m_DesSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TIME)  //TYPE_Time
                 {
                     TimeSignal signal = m_DesSignals[i] as TimeSignal;
                     if (signal != null)

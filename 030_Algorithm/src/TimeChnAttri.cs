@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Channel;
-using CommonInterface;
 
 namespace Algorithm
 {
@@ -372,7 +371,7 @@ namespace Algorithm
                          //临时的应变显示类型
                          if (param != null && param.bSet)
                          {
-                             fltGain = AnalysisInterface.Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
+                             fltGain = Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
                          }
                          else
                          {
@@ -509,7 +508,7 @@ namespace Algorithm
                             }
                             else if (param != null && param.bSet)
                             {
-                                float gainvalue = (float)AnalysisInterface.Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
+                                float gainvalue = (float)Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
                                 for (long i = nOffset; i < nSum; i++)
                                 {
                                     lstDesData[i] *= gainvalue;
@@ -582,7 +581,7 @@ namespace Algorithm
                                     K = 4000000 * dblADTOMV / (m_fltBridgeVol * m_StrainParam.m_fltSenseCoief);
                                     if (param.nTmpStrainShowType == 1) // m_nStrainSensor 应用应变系数,跟直绕波形一致
                                     {
-                                        K *= AnalysisInterface.Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
+                                        K *= Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
                                     }
                                 }
                                 else
@@ -2123,7 +2122,7 @@ namespace Algorithm
                         element.InnerText = m_fltBridgeVol.ToString();
                         node.AppendChild(element);
                     }
-                    if (m_PulseSensorType != (int)CommonInterface.Define.E_PulseSensorType.COMMON)
+                    if (m_PulseSensorType != (int)Define.E_PulseSensorType.COMMON)
                     {
                         element = node.OwnerDocument.CreateElement(XML_PULSESPEED);
                         element.InnerText = m_PulseSensorType.ToString();

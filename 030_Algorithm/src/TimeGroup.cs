@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 
 using ObdeVio;
 using Channel;
-using DHSource;
-using DHAlgorithm;
 
 namespace Algorithm
 {

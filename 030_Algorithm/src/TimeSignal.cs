@@ -30,7 +30,7 @@ namespace Algorithm
             m_SignalAttri = new TimeChnAttri();
             m_Header = new TimeHeader();
 
-            m_SignalAttri.m_SignalType = (int)SAMPLE_FILETYPE.SAMPLEFILE_TIME;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
 
             m_DataBuffer = new DataBuffer(0);

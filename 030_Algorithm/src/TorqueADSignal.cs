@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DataFile;
 using Channel;
-using WelviRex;
 using ObdeVio;
 using System.Windows.Forms;
 
@@ -62,7 +60,7 @@ namespace Algorithm
             // Offset of this signal's type from the instantaneous deg/s type. It selects the
             // per-signal entry in the channel's m_ChnParams, so the SignalType values must stay
             // consecutive in the same order as that array.
-            int m_ikeyLeft = this.GetSignalType() - (int)SignalType.TORSION_TYPE_INSTANTANEOUS_DEG_S;
+            int m_ikeyLeft = this.GetSignalType() - SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S;
             SignalBaseParam signalparam = null;
             if (channel.IsPulseCounter())
             {
@@ -115,7 +113,7 @@ namespace Algorithm
             // Only the pure angle type is measured as an angle. Every speed type is reported as a
             // torsion degree rate.
             int measuretype = (int)SignalMeasureType.TYPE_TORSION_DEGREE;
-            if (this.GetSignalType() == (int)SignalType.TORSION_TYPE_DEG)
+            if (this.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG)
             {
                 measuretype = (int)SignalMeasureType.TYPE_TORSION_ANGLE;
             }
@@ -176,9 +174,9 @@ namespace Algorithm
     {
         public TorqueInsantDeg_SSignal()
         {
-            this.m_SignalAttri.m_SignalType = (int)SignalType.TORSION_TYPE_INSTANTANEOUS_DEG_S;
+            this.m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S;
             this.m_Header.m_SignalType = this.m_SignalAttri.m_SignalType;
-            this.m_DataBuffer = new DataBuffer((int)DataMemType.MEMORY_BIG_BLOCK);
+            this.m_DataBuffer = new DataBuffer(DataBuffer.STAT_DATA);
         }
 
         //读取瞬时扭转角度
@@ -247,9 +245,9 @@ namespace Algorithm
     {
         public TorqueDegSignal()
         {
-            this.m_SignalAttri.m_SignalType = (int)SignalType.TORSION_TYPE_DEG;
+            this.m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG;
             this.m_Header.m_SignalType = this.m_SignalAttri.m_SignalType;
-            this.m_DataBuffer = new DataBuffer((int)DataMemType.MEMORY_BIG_BLOCK);
+            this.m_DataBuffer = new DataBuffer(DataBuffer.STAT_DATA);
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using DataFile;
 using Channel;
-using WelviRex;
 using System.Xml;
 using DHB = ObdeVio.ExtFun;
 using ObdeVio;
@@ -123,8 +121,8 @@ namespace Algorithm
             int type = _Type;
             switch (type)
             {
-                case (int)SignalType.TORSION_TYPE_INSTANTANEOUS_DEG_S:
-                case (int)SignalType.TORSION_TYPE_AVERAGE_DEG_S:
+                case SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S:
+                case SIGNAL_TYPE.SIGNAL_TYPE_AVERAGE_DEG_S:
                     {
                         newSignal.SetUnit("deg/s");
                         // Sets the default axis ranges. Speed magnitude runs from 0 to 30000
@@ -133,13 +131,13 @@ namespace Algorithm
                         newSignal.UpdateMaxMinCoordValue(30000F, 0);
                         break;
                     }
-                case (int)SignalType.TORSION_TYPE_DEG_S:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S:
                     {
                         newSignal.SetUnit("deg/s");
                         newSignal.UpdateMaxMinCoordValue(10000F, -10000F);
                         break;
                     }
-                case (int)SignalType.TORSION_TYPE_DEG:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG:
                     {
                         newSignal.SetUnit("deg");
                         newSignal.UpdateMaxMinCoordValue(10F, -10F);
@@ -161,22 +159,22 @@ namespace Algorithm
             int type = _SignalType;
             switch (type)
             {
-                case (int)SignalType.TORSION_TYPE_INSTANTANEOUS_DEG_S:
+                case SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S:
                     {
                         newSignal = new TorqueInsantDeg_SSignal();
                         break;
                     }
-                case (int)SignalType.TORSION_TYPE_AVERAGE_DEG_S:
+                case SIGNAL_TYPE.SIGNAL_TYPE_AVERAGE_DEG_S:
                     {
                         newSignal = new TorqueAverageDeg_SSignal();
                         break;
                     }
-                 case (int)SignalType.TORSION_TYPE_DEG_S:
+                 case SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S:
                     {
                         newSignal = new TorqueDeg_SSignal();
                         break;
                     }
-                case (int)SignalType.TORSION_TYPE_DEG:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG:
                     {
                         newSignal = new TorqueDegSignal();
                         break;

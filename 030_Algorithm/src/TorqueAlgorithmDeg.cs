@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DHDataCore;
 
 namespace Algorithm
 {
@@ -14,7 +13,7 @@ namespace Algorithm
     {
         public TorqueDeg_SSignal()
         {
-            m_SignalAttri.m_SignalType = (int)CHN_Add_SIGNAL_TYPE.TORQUE_DegS_STATIC_Type;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_DataBuffer = new DataBuffer(2);
         }
@@ -36,7 +35,7 @@ namespace Algorithm
         public TorqueAlgorithmDeg()
         {
             m_AlgorithmType = (int)ALG_TYPE.ALG_TORQUEPROCESS;
-            m_ExistSignalTypes.Add((int)CHN_Add_SIGNAL_TYPE.TORQUE_Deg_STATIC_Type);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG);
             m_FileSuffix = ".torDeg";
         }
         /// <summary>
@@ -46,7 +45,7 @@ namespace Algorithm
         public TorqueSignal LinkSourceSignal(Signal sourcesignal, Channel.ChannelGroup groupchannel, Channel.HardChannel channel, string strSerialNumber)
         {
             AddSourceSignal(sourcesignal);
-            TorqueSignal torsignal = CreateTorqueSignal((int)CHN_Add_SIGNAL_TYPE.TORQUE_Deg_STATIC_Type);
+            TorqueSignal torsignal = CreateTorqueSignal(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG);
             if (m_IsOnLineStatus)
             {
                 // Online signals keep the serial number passed in. Offline ones get a new GUID

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using ObdeVio;
-using DHMedia;
 
 namespace Algorithm
 {
@@ -33,7 +32,7 @@ namespace Algorithm
         public TorqueAlgorithm_Deg_S()
         {
             m_AlgorithmType = (int)E_AlgorithmType.Deg_S;
-            m_ExistSignalTypes.Add((int)E_SignalType.TorqueDeg_S);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S);
             m_FileSuffix = ".torDegS"; ;
         }
 
@@ -43,7 +42,7 @@ namespace Algorithm
             AddSourceSignal(instantSignal);
             AddSourceSignal(averageSignal);
             
-            TorqueSignal desSignal = CreateTorqueSignal((int)E_SignalType.TorqueDeg_S) as TorqueSignal;
+            TorqueSignal desSignal = CreateTorqueSignal(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S) as TorqueSignal;
 
             if (m_IsOnLineStatus)
             {
@@ -153,14 +152,14 @@ namespace Algorithm
 
         public override void UpdateDataSource(Object sender, DataChangedEventArgs args)
         {
-            Signal degsignal = GetDegSignal((int)E_SignalType.Deg);
-            Signal periodsignal = GetDegSignal((int)E_SignalType.DegPeriod);
+            Signal degsignal = GetDegSignal(SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S);
+            Signal periodsignal = GetDegSignal(SIGNAL_TYPE.SIGNAL_TYPE_AVERAGE_DEG_S);
             if (degsignal == null || periodsignal == null)
             {
                 return ;
             }
             
-            if (args.datachangesignal.GetSignalType() == (int)E_SignalType.DegPeriod)
+            if (args.datachangesignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_AVERAGE_DEG_S)
             {
                 float[] dataSource = null;
                 int nInstantIndex = 0;

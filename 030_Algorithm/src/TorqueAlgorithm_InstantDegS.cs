@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DHB = ObdeVio.ExtFun;
 using ObdeVio;
 using Channel;
-using DataFile;
 
 namespace Algorithm
 {
@@ -27,7 +26,7 @@ namespace Algorithm
         public TorqueAlgorithm_InstantDegS()
         {
             m_AlgorithmType = (int)DHAlgorithmType.ALGORITHM_TORSIONAL_STATIC;
-            m_ExistSignalTypes.Add((int)SignalType.TORSION_TYPE_INSTANTANEOUS_DEG_S);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S);
             m_FileSuffix = ".torIDegS";
 
         }
@@ -38,7 +37,7 @@ namespace Algorithm
         public TorqueSignal  LinkSourceSignal(Signal sourcesignal, ChannelGroup groupchannel, HardChannel channel,string strSerialNumber)
         {
             this.AddSourceSignal(sourcesignal);
-            TorqueSignal stsignal = CreateTorqueSignal((int)SignalType.TORSION_TYPE_INSTANTANEOUS_DEG_S);
+            TorqueSignal stsignal = CreateTorqueSignal(SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S);
             if (m_IsOnLineStatus == true)
             {
                 stsignal.SetSerialNumber(strSerialNumber.ToString());

@@ -52,7 +52,7 @@ namespace Algorithm
         {
             m_DataOperator = new SourceDataOperator();
             m_fltBuffer = new float[0];
-            m_GroupType = (int)AlgorithmType.ValrolorIOGroup;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.ValrolorIO;
         }
         #endregion
         #region 属性

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ObdeVio;
-using SignalObject;
 using Channel;
-using DHAlgorithm.OnlineSignalsCore;
-using CommonInterface;
 
 namespace Algorithm
 {
@@ -23,7 +20,7 @@ namespace Algorithm
         : base()
         {
             m_AlgorithmType = DHAlgorithm.DHConstants.ALG_WiFi;
-            m_ExistSignalTypes.Add(DHConstants.TYPE_WiFi);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_WIFI);
         }
 
         /// <summary>
@@ -36,7 +33,7 @@ namespace Algorithm
             Signal _signal = null;
             switch (_type)
             {
-                case DHConstants.TYPE_WiFi:
+                case SIGNAL_TYPE.SIGNAL_TYPE_WIFI:
                     _signal = CreateWiFiSignal();
                     break;
                 default:

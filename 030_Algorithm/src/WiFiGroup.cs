@@ -6,7 +6,7 @@ namespace Algorithm
     {
         public WiFiGroup()
         {
-            m_GroupType = DHALGTYPE.DHDA_ANALYSIS_WIFI;
+            m_GroupType = (int)DataConvert.DHAlgorithmType.WiFi;
         }
 
         public override DHAlgorithm CreateDHAlgorithm(int t)

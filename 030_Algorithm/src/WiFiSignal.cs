@@ -19,7 +19,7 @@ namespace Algorithm
             m_Header = new HardwareChnHeader();
             m_DataBuffer = new DataBuffer(2);
             // The header copies the attribute's signal type, so both stay the same.
-            m_SignalAttri.m_SignalType = (int)ObdeVio.SIGNAL_TYPE.SIG_WIFI_CHANNEL;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_WIFI;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = true;
         }

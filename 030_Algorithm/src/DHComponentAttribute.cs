@@ -1,0 +1,20 @@
+using System;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// 标注分析组件的名称和说明
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DHComponentAttribute : Attribute
+    {
+        public string Name { get; private set; }
+        public string Description { get; private set; }
+
+        public DHComponentAttribute(string name, string description)
+        {
+            Name = name;
+            Description = description;
+        }
+    }
+}

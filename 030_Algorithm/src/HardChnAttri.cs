@@ -1,0 +1,57 @@
+using System;
+using System.Xml;
+using Channel;
+using ObdeVio;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// 硬件通道信号属性：在SignalAttri之上记录通道类型(ChannelStyle)、存盘数据类型和数据序号
+    /// </summary>
+    public class HardChnAttri : SignalAttri
+    {
+        public const string XML_CHANNEL_STYLE = "ChannelStyle";
+        public const string XML_DATATYPE = "DataType";
+        public const string XML_DATAINDEX = "DataIndex";
+        public const string XML_MODALPARAM = "ModalParam";
+
+        /// <summary>
+        /// 通道类型（HardChannel.m_nChannelStyle）
+        /// </summary>
+        public int m_nChannelStyle;
+        /// <summary>
+        /// 存盘数据类型（ChannelGroup.GetDataType）
+        /// </summary>
+        public int m_nDataType;
+
+        /// <summary>
+        /// 由硬件通道初始化通道标识
+        /// </summary>
+        public void InitHardAttri(HardChannel channel, int nDataType)
+        {
+            m_MachineIP = channel.m_strMachineIP;
+            m_nChannelGroupID = channel.m_nChannelGroupID;
+            m_MachineID = channel.m_nMachineID;
+            m_nChnID = (UInt16)channel.m_nChannelID;
+            m_MacChnID = (UInt16)channel.m_nMacChnID;
+            m_MacCellID = (byte)channel.m_nCellID;
+            m_IsAssicate = channel.m_bAssicateInstrument;
+            m_nChannelStyle = channel.m_nChannelStyle;
+            m_nDataType = nDataType;
+        }
+
+        public override void LoadSignalAttri(XmlNode node)
+        {
+            base.LoadSignalAttri(node);
+            ExtFun.GetValue(node, XML_CHANNEL_STYLE, ref m_nChannelStyle);
+            ExtFun.GetValue(node, XML_DATATYPE, ref m_nDataType);
+        }
+
+        public override void SaveSignalAttri(XmlElement node)
+        {
+            base.SaveSignalAttri(node);
+            ExtFun.AddChild(node, XML_CHANNEL_STYLE, m_nChannelStyle);
+            ExtFun.AddChild(node, XML_DATATYPE, m_nDataType);
+        }
+    }
+}
