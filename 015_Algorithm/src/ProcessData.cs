@@ -162,5 +162,39 @@ namespace Algorithm
             }
             return result;
         }
+
+        /// <summary>
+        /// 多路数据的有数据段求交：返回所有路都有数据的段(起点nTotalDataPos、点数nPerDataCount).
+        /// </summary>
+        public static List<DATAPOS> GetDataSyncRange(List<List<DATAPOS>> lstRanges)
+        {
+            List<DATAPOS> result = new List<DATAPOS>();
+            if (lstRanges == null || lstRanges.Count == 0 || lstRanges[0] == null) return result;
+            result.AddRange(lstRanges[0]);
+            for (int n = 1; n < lstRanges.Count; n++)
+            {
+                List<DATAPOS> next = new List<DATAPOS>();
+                if (lstRanges[n] != null)
+                {
+                    foreach (DATAPOS a in result)
+                    {
+                        foreach (DATAPOS b in lstRanges[n])
+                        {
+                            long start = Math.Max(a.nTotalDataPos, b.nTotalDataPos);
+                            long end = Math.Min(a.nTotalDataPos + a.nPerDataCount, b.nTotalDataPos + b.nPerDataCount);
+                            if (end > start)
+                            {
+                                DATAPOS pos = new DATAPOS();
+                                pos.nTotalDataPos = start;
+                                pos.nPerDataCount = end - start;
+                                next.Add(pos);
+                            }
+                        }
+                    }
+                }
+                result = next;
+            }
+            return result;
+        }
     }
 }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Display;
 using System.Threading;
-using DrawUpdate;
 
 namespace ProjectChat
 {
@@ -125,9 +124,9 @@ namespace ProjectChat
 
         public virtual void SetCursor(CURSOR_TYPE type)
         {
-            // The panel is shown only in link cursor mode and only when it holds a reading besides
+            // The panel is shown only in the paired (double) cursor mode and only when it holds a reading besides
             // the title row. Any other cursor type hides it.
-            bool flag = type == CURSOR_TYPE.CURSOR_LINK && contentInfo.Count > 1;
+            bool flag = type == CURSOR_TYPE.CURSOR_TYPE_DOUBLE && contentInfo.Count > 1;
             if (flag)
             {
                 this.Visible = true;

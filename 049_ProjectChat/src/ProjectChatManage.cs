@@ -3,8 +3,6 @@ namespace ProjectChat
     using System.IO;
     using System.Windows.Forms;
 
-    using global::ProjectModel;
-
     /// <summary>
     /// 项目管理
     /// </summary>

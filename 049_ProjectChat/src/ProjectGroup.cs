@@ -234,7 +234,7 @@ namespace ProjectChat
         }
         protected virtual void SetDefaultCursorType()
         {
-            SetChatCursorType(Display.CURSOR_TYPE.ctArrow);
+            SetChatCursorType(Display.CURSOR_TYPE.CURSOR_TYPE_NONE);
         }
         protected void SetChatCursorType(Display.CURSOR_TYPE cursorType)
         {

@@ -18,7 +18,22 @@ namespace Display
         /// <summary>
         /// Appended after the commented units, so existing ordinal values are unchanged.
         /// </summary>
-        SPECTRUM_TYPE_EU2
+        SPECTRUM_TYPE_EU2,
+        SPECTRUM_TYPE_NONE,             //无谱类型(时域)
+        SPECTRUM_TYPE_MAG,              //幅值谱
+        SPECTRUM_TYPE_MAG_DB,           //幅值谱(dB)
+        SPECTRUM_TYPE_PHASE_RAD,        //相位谱(弧度)
+        SPECTRUM_TYPE_PHASE_DEG,        //相位谱(度)
+        SPECTRUM_TYPE_REAL,             //实部
+        SPECTRUM_TYPE_IMAG,             //虚部
+        SPECTRUM_TYPE_APPROX_POWER,     //近似功率谱
+        SPECTRUM_TYPE_MAX,              //最大值谱
+        SPECTRUM_TYPE_REFLECTION,       //反射系数
+        SPECTRUM_TYPE_GROUP_DELAY,      //群延迟
+        SPECTRUM_TYPE_C_NOISE,          //载波噪声
+        SPECTRUM_TYPE_P_NOISE,          //相位噪声
+        SPECTRUM_TYPE_D_NOISE,          //噪声密度
+        SPECTRUM_TYPE_LEAKAGE_POWER     //泄漏功率
     }
 
     /// <summary>
@@ -42,7 +57,18 @@ namespace Display
         CURSOR_TYPE_PEAK_NEGATIVE = 6,      //峰值负
         CURSOR_TYPE_SIDEFREQ = 7,           //边频带
         CURSOR_TYPE_BANDWIDTH = 8,          //带宽
-        CURSOR_TYPE_THREE = 9               //3光标
+        CURSOR_TYPE_THREE = 9,              //3光标
+        CURSOR_TYPE_HARMONIC = 10,          //谐波光标
+        CURSOR_TYPE_CROSS = 11,             //十字光标
+        CURSOR_TYPE_BODE = 12,              //波德图光标
+        CURSOR_TYPE_DELTA_X = 13,           //X差值光标
+        CURSOR_TYPE_DELTA_Y = 14,           //Y差值光标
+        CURSOR_TYPE_LABEL = 15,             //标签光标
+        CURSOR_TYPE_EVENT_MARK = 16,        //事件标记光标
+        CURSOR_TYPE_TIME = 17,              //时间光标
+        CURSOR_TYPE_POWER = 18,             //功率光标
+        CURSOR_TYPE_THD = 19,               //谐波失真光标
+        CURSOR_TYPE_AREA = 20               //面积光标
     }
 
     public enum CHART_STYLE
@@ -56,7 +82,9 @@ namespace Display
     public enum AXIS_X_TYPE
     {
         AXIS_XTYPE_LIN = 0,         //线性
-        AXIS_XTYPE_LOG              //对数
+        AXIS_XTYPE_LOG,             //对数
+        AXIS_XTYPE_NYQUIST,         //奈奎斯特图
+        AXIS_XTYPE_CYCLE            //周期
     }
 
     public enum AXIS_Y_TYPE
@@ -66,14 +94,22 @@ namespace Display
         /// <summary>
         /// DB is a third Y scaling beside linear and logarithmic.
         /// </summary>
-        AXIS_YTYPE_DB               //波德图
+        AXIS_YTYPE_DB,              //波德图
+        AXIS_YTYPE_PERCENT,         //百分比
+        AXIS_YTYPE_MANT,            //科学计数
+        AXIS_YTYPE_LIN_NORM,        //归一化线性
+        AXIS_YTYPE_OCTAVE,          //倍频程声级
+        AXIS_YTYPE_PHASE,           //相位
+        AXIS_YTYPE_IQ               //IQ
     }
 
     public enum SCALE_TYPE
     {
         SCALE_TYPE_DEFAULT = 0,     //默认显示
         SCALE_TYPE_AUTO,            //自动刻度
-        SCALE_TYPE_FIXED            //固定刻度
+        SCALE_TYPE_FIXED,           //固定刻度
+        SCALE_TYPE_ANNULAR,         //环形刻度
+        CHART_SCALE_DEVIATION       //偏差刻度
     }
 
     public enum CAL_TYPE_X
@@ -83,7 +119,25 @@ namespace Display
         CAL_TYPE_X_TIME_ABSOLUTE,
         CAL_TYPE_X_TIME_GPS,
         CAL_TYPE_X_TIME_COMPUTER,
-        CAL_TYPE_X_DEG
+        CAL_TYPE_X_DEG,
+        CAL_TYPE_X_FREQUENCY,       //频率
+        CAL_TYPE_X_ORDER,           //阶次
+        CAL_TYPE_X_PELS,            //按像素
+        CAL_TYPE_X_TIB,             //TIB速度
+        CAL_TYPE_X_RPM,             //转速
+        CAL_TYPE_X_COUNTER,         //计数
+        CAL_TYPE_X_FUND_FREQ,       //基波频率
+        CAL_TYPE_X_FUND_AMPLITUDE,  //基波幅值
+        CAL_TYPE_X_HARM_AMPLITUDE,  //谐波幅值
+        CAL_TYPE_X_SNR,             //信噪比
+        CAL_TYPE_X_NOISE,           //噪声
+        CAL_TYPE_X_THD,             //总谐波失真
+        eCalX_Fmax,                 //按分析频率
+        eCalX_FmaxLine,             //按分析频率(谱线)
+        eCalX_Line,                 //按谱线
+        eCalX_ExpSeq,               //指数序列
+        eCalX_BandRatio,            //频带比
+        eCalX_BandRatio_Dif         //频带比(差)
     }
 
     /// <summary>
@@ -128,7 +182,9 @@ namespace Display
     public enum AXISX_FORMAT_TYPE
     {
         FULLTIME = 0,                       //全时间
-        SECOND                              //秒
+        SECOND,                             //秒
+        AXISX_FORMAT_TYPE_NORMAL,           //常规数值
+        AXISX_FORMAT_TYPE_SCIENCE           //科学计数
     }
 
     /// <summary>
@@ -163,6 +219,7 @@ namespace Display
         GENERAL = 0,                        //常规
         INCREASE,                           //递增
         DESCENDING,                         //递减
+        POINT,                              //点
     }
 
     public enum SIGNAL_CAL_TYPE
@@ -172,7 +229,13 @@ namespace Display
         CAL_TYPE_Y_IMAGINARY,               //虚部
         CAL_TYPE_Y_PHASE,                   //相位
         CAL_TYPE_Y_UNWRAPPHASE,             //非包角相位
-        CAL_TYPE_Y_COMPLEX                  //复数
+        CAL_TYPE_Y_COMPLEX,                 //复数
+        CAL_TYPE_Y_SPECTRUM,                //谱
+        CAL_TYPE_Y_INTEG_POS,               //正积分
+        CAL_TYPE_Y_INTEG_NEG,               //负积分
+        CAL_TYPE_Y_FIR_MAG,                 //FIR幅值
+        CAL_TYPE_Y_TORSION_TIME,            //扭振时间
+        CAL_TYPE_Y_VAR                      //方差
     }
 
     /// <summary>

@@ -22,6 +22,15 @@ namespace Display
             m_nLineIndex = nLineIndex;
             m_lParam = lParam;
         }
+        /// <summary>
+        /// 清除上一次查询的参数（查询号不变）
+        /// </summary>
+        public void ResetPara()
+        {
+            m_wParam = null;
+            m_nLineIndex = -1;
+            m_lParam = null;
+        }
         public int m_OperateID;
         public int m_nLineIndex;
         public object m_wParam;

@@ -328,6 +328,7 @@ namespace ObdeVio
                         addin.IsProjectChat = false;
                     }
                     addin.ProjectKey = xn.GetValue("projectKey");
+                    addin.ListProjectpath = new StrList();
                     foreach (XmlNode node in xn.SelectNodes("descendant::projectPath"))
                     {
                         addin.ListProjectpath.Add(node.InnerText);
@@ -344,7 +345,7 @@ namespace ObdeVio
         /// </summary>
         /// <param name="msg">信息</param>
         /// <param name="level">级别</param>
-        public static void WriteLog(string msg, Utility.LogLevel level)
+        public static void WriteLog(string msg, Utility.LogLevel level = Utility.LogLevel.Error)
         {
             lock (m_lock)
             {

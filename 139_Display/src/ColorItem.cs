@@ -1,7 +1,6 @@
 using System.Windows.Media;
 using System.Drawing;
 using System.Runtime.CompilerServices;
-using AnalysisInterface;
 
 namespace Display
 {

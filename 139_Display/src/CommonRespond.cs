@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DisplayInterface;
 using System.IO;
 using OperatorRespond.Source.CursorFiles;
 using Display;
@@ -321,28 +320,28 @@ namespace Display
             // The same rectangle is passed by ref to each zoom query, so each call may overwrite
             // it; checks run in order and a later match overrides an earlier cursor.
             Rectangle zoomRect = yRect;
-            if (m_DrawInformation.GetLocalXZoomIn(ref zoomRect))
+            if (m_DrawInformation.GetLocalXZoomIn(out zoomRect))
             {
                 if (zoomRect.Contains(point))
                 {
                     control.Cursor = new Cursor(new MemoryStream(Resource.XZoom));
                 }
             }
-            if (m_DrawInformation.GetLocalXZoomOut(ref zoomRect))
+            if (m_DrawInformation.GetLocalXZoomOut(out zoomRect))
             {
                 if (zoomRect.Contains(point))
                 {
                     control.Cursor = new Cursor(new MemoryStream(Resource.XZoom));
                 }
             }
-            if (m_DrawInformation.GetLocalYZoomIn(ref zoomRect))
+            if (m_DrawInformation.GetLocalYZoomIn(out zoomRect))
             {
                 if (zoomRect.Contains(point))
                 {
                     control.Cursor = new Cursor(new MemoryStream(Resource.YZoom));
                 }
             }
-            if (m_DrawInformation.GetLocalYZoomOut(ref zoomRect))
+            if (m_DrawInformation.GetLocalYZoomOut(out zoomRect))
             {
                 if (zoomRect.Contains(point))
                 {

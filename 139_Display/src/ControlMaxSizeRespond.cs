@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
-using DisplayInterface;
 
 namespace Display
 {
@@ -21,11 +20,11 @@ namespace Display
             rcLine.Height = m_LineArea.m_FltPoint.Y - m_LineArea.m_SingleRect.Y;
 
             // Clicks on the zoom buttons are left alone so the buttons still handle them.
-            if (m_DrawInformation.GetLocalYZoomIn(ref rcZoom) && rcZoom.Contains(point))
+            if (m_DrawInformation.GetLocalYZoomIn(out rcZoom) && rcZoom.Contains(point))
             {
                 return false;
             }
-            if (m_DrawInformation.GetLocalYZoomOut(ref rcZoom) && rcZoom.Contains(point))
+            if (m_DrawInformation.GetLocalYZoomOut(out rcZoom) && rcZoom.Contains(point))
             {
                 return false;
             }

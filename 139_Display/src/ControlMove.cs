@@ -88,7 +88,7 @@ namespace Display
                 return false;
 
             List<Rectangle> chInfoRt = null;
-            if (m_DrawInformation.GetChInfoLegend(ref chInfoRt) && m_DrawInformation != null)
+            if (m_DrawInformation.GetChInfoLegend(out chInfoRt) && m_DrawInformation != null)
             {
                 if (m_DrawInformation.m_rtChInfo.Contains(point))
                 {
@@ -107,7 +107,7 @@ namespace Display
 
             // The cursor box is only hit-tested while a cursor type is active, so an unused
             // readout area does not catch clicks.
-            if (m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_NONE && m_DrawInformation != null && m_DrawInformation.m_rtCursor.Contains(point))
+            if (m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_NONE && m_DrawInformation != null && m_DrawInformation.m_rtCursor.Contains(point))
             {
                 // Cleared once the user grabs the readout, before the drag begins.
                 m_PelsPosition.m_bNeedCalCursorInfoPos = false;

@@ -66,12 +66,12 @@ namespace Display
 
         public override bool LButtonDown( Point point, IntPtr pWnd )
         {
-            // Octave, TECODATA, TIME and GPS Y signals have no editable axis range, so the click
+            // Octave, CAN, trigger and GPS Y signals have no editable axis range, so the click
             // is left to other handlers.
             if (Algorithm.SIGNAL_TYPE.IsOctaveSignal(m_Condition.m_YSignalType) ||
-                m_Condition.m_YSignalType == (int)Algorithm.SIGNAL_TYPE.TECODATA ||
-                m_Condition.m_YSignalType == (int)Algorithm.SIGNAL_TYPE.TIME ||
-                m_Condition.m_YSignalType == (int)Algorithm.SIGNAL_TYPE.GPS)
+                m_Condition.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_CAN ||
+                m_Condition.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME ||
+                m_Condition.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_GPS)
             {
                 return false;
             }
@@ -123,7 +123,7 @@ namespace Display
             // the window handle first.
             point = control.PointToScreen(point);
 
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.GPS)
+            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS)
             {
                 Point ptEdit = point;
 
@@ -136,7 +136,7 @@ namespace Display
                     double dbValue = 0.0;
                     // The stored maximum is turned into a clock time; the editor returns an offset
                     // in seconds from it, which is turned back into an axis value.
-                    DateTime timeMax = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, m_dbMax, 1, ref nTimeIndex, 0L);
+                    DateTime timeMax = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, m_dbMax, 1, out nTimeIndex, 0L);
 
                     MinMaxTimeEditor TimeMax = new MinMaxTimeEditor(m_Condition.m_nXCalType, timeMax.ToBinary(), ptEdit, 0.0);
                     TimeMax.ShowDialog();
@@ -145,7 +145,7 @@ namespace Display
                     // succeeds, it differs from the current maximum and stays above the minimum;
                     // otherwise the edit is dropped.
                     if (TimeMax.Value != 0.0
-                        && m_OriginDataCondition.m_YAxisDataCondition.GetGPSRelativelyTime(timeMax.AddSeconds(TimeMax.Value).ToBinary(), ref dbValue)
+                        && m_OriginDataCondition.m_YAxisDataCondition.GetGPSRelativelyTime(timeMax.AddSeconds(TimeMax.Value).ToBinary(), out dbValue)
                         && dbValue != m_dbMax && dbValue > m_dbMin)
                     {
                         m_dbMax = dbValue;
@@ -163,14 +163,14 @@ namespace Display
                 {
                     int nTimeIndex = 0;
                     double dbValue = 0.0;
-                    DateTime timeMin = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, m_dbMin, 1, ref nTimeIndex, 0L);
+                    DateTime timeMin = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, m_dbMin, 1, out nTimeIndex, 0L);
 
                     MinMaxTimeEditor TimeMin = new MinMaxTimeEditor(m_Condition.m_nXCalType, timeMin.ToBinary(), ptEdit, 0.0);
                     TimeMin.ShowDialog();
 
                     // Same rule for the minimum: it must change and stay below the maximum.
                     if (TimeMin.Value != 0.0
-                        && m_OriginDataCondition.m_YAxisDataCondition.GetGPSRelativelyTime(timeMin.AddSeconds(TimeMin.Value).ToBinary(), ref dbValue)
+                        && m_OriginDataCondition.m_YAxisDataCondition.GetGPSRelativelyTime(timeMin.AddSeconds(TimeMin.Value).ToBinary(), out dbValue)
                         && dbValue != m_dbMin && dbValue < m_dbMax)
                     {
                         m_dbMin = dbValue;
@@ -192,9 +192,9 @@ namespace Display
 
             // Sample-based X, or an absolute-time X end unless m_bSampleXEdit is set, uses the
             // time editor on the raw axis value.
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.SAMPLE
+            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER
                 || ((m_nCoordEditType == COORDINATE_EDIT_X_MIN || m_nCoordEditType == COORDINATE_EDIT_X_MAX)
-                    && m_Condition.m_nXEditType == AXISX_FORMAT_TYPE.TYPE_ABSOLUTE && !m_bSampleXEdit))
+                    && m_Condition.m_nXEditType == AXISX_FORMAT_TYPE.FULLTIME && !m_bSampleXEdit))
             {
                 // Any clock mode other than 0 disables this editor and the click is not consumed.
                 if (m_OriginDataCondition.m_YAxisDataCondition.m_ClockMode != 0)

@@ -49,7 +49,7 @@ namespace Display
             {
                 // The same rectangle is reused by every getter, so each hit test must follow its
                 // own getter returning true.
-                if (m_DrawInformation.GetLocalXZoomIn(ref rc))
+                if (m_DrawInformation.GetLocalXZoomIn(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -60,7 +60,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalYZoomIn(ref rc))
+                if (m_DrawInformation.GetLocalYZoomIn(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -85,7 +85,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalXZoomOut(ref rc))
+                if (m_DrawInformation.GetLocalXZoomOut(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -95,7 +95,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalYZoomOut(ref rc))
+                if (m_DrawInformation.GetLocalYZoomOut(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -115,7 +115,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalXZoomReset(ref rc))
+                if (m_DrawInformation.GetLocalXZoomReset(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -131,7 +131,7 @@ namespace Display
                         }
                     }
                 }
-                if (m_DrawInformation.GetLocalYZoomReset(ref rc))
+                if (m_DrawInformation.GetLocalYZoomReset(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -156,7 +156,7 @@ namespace Display
                 }
 
                 //XY
-                if (m_DrawInformation.GetLocalXYZoomReset(ref rc))
+                if (m_DrawInformation.GetLocalXYZoomReset(out rc))
                 {
                     if (rc.Contains(point))
                     {

@@ -75,9 +75,9 @@ namespace Display
 
 			m_nPairCursorIndex = -1;
 
-			if (m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_T_CURSOR
-				|| m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_H_CURSOR
-				|| m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_ANNOTATION_CURSOR)
+			if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE
+				|| m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_FOUR
+				|| m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_THREE)
 			{
 				//检测该指定点是否已经落在同时激活的光标点击范围内
 				int nCursorIndex = m_DrawCursor.GetNearestCursor(point.X);
@@ -119,7 +119,7 @@ namespace Display
 				}
 			}
 
-			if (m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_SENIOR_LOCATION_CURSOR)
+			if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ)
 			{
 				Point Graphpt = Point.Empty;
 				Graphpt.X = point.X - m_LineArea.m_SingleRect.Left;
@@ -139,7 +139,7 @@ namespace Display
 
 			// Vertical cursors take no click placement here, though a side-cursor hit above has
 			// already been handled.
-			if (m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_VERTICLE_CURSOR)
+			if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_NONE)
 			{
 				return false;
 			}
@@ -289,7 +289,7 @@ namespace Display
 
 			// m_nSideCursorIndex stays nonzero from LButtonDown until LButtonUp, so this sends
 			// side-cursor moves for the whole press.
-			if (m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_SENIOR_LOCATION_CURSOR
+			if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ
 				&& m_nSideCursorIndex != 0)
 			{
 				Point Graphpt = Point.Empty;
@@ -306,9 +306,9 @@ namespace Display
 				return false;
 			}
 
-			if (m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_T_CURSOR
-				|| m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_H_CURSOR
-				|| m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_ANNOTATION_CURSOR)
+			if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE
+				|| m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_FOUR
+				|| m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_THREE)
 			{
 				// Unlike the drag box, this passes right and bottom as width and height, so the
 				// hover area reaches past the graph on the right and bottom.
@@ -337,7 +337,7 @@ namespace Display
 			}
 
 			// A horizon cursor is matched by X only, within 2 pixels of cursor 0.
-			if (m_Cursor.GetCursorType() == CURSOR_TYPE.ACTIVE_HORIZON_CURSOR
+			if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SINGLE
 				&& Math.Abs(point.X - m_Cursor.GetCursorPels(0).X) < 3)
 			{
 				Control Chatowner = m_Chat.m_Parent;

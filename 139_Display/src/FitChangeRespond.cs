@@ -45,7 +45,7 @@ namespace Display
                 }
                 // Buttons are tested in fixed order, so where rectangles overlap the earlier fit
                 // takes the click.
-                if (m_DrawInformation.GetLocalRPFit(ref rc))
+                if (m_DrawInformation.GetLocalRPFit(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -57,7 +57,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalLineFit(ref rc))
+                if (m_DrawInformation.GetLocalLineFit(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -67,7 +67,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalCycleFit(ref rc))
+                if (m_DrawInformation.GetLocalCycleFit(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -77,7 +77,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalTafelFit(ref rc))
+                if (m_DrawInformation.GetLocalTafelFit(out rc))
                 {
                     if (rc.Contains(point))
                     {
@@ -87,7 +87,7 @@ namespace Display
                         return true;
                     }
                 }
-                if (m_DrawInformation.GetLocalPeakAnalysis(ref rc))
+                if (m_DrawInformation.GetLocalPeakAnalysis(out rc))
                 {                   
                     if (rc.Contains(point))
                     {

@@ -76,7 +76,7 @@ namespace Display
             Rectangle rc = new Rectangle();
             // The local legend is tested before the per-line legends, so a point inside both is
             // taken as the area's own line.
-            if (m_DrawInformation.GetLocalLegend(ref rc) && rc.Contains(point))
+            if (m_DrawInformation.GetLocalLegend(out rc) && rc.Contains(point))
             {
                 ColorDialog dialog = new ColorDialog();
                 QueryCommand query = new QueryCommand(39);
@@ -127,7 +127,7 @@ namespace Display
             }
 
             List<Rectangle> list = null;
-            if (m_DrawInformation.GetChInfoLegend(ref list))
+            if (m_DrawInformation.GetChInfoLegend(out list))
             {
                 int i = 0;
                 while (i < list.Count)
@@ -200,7 +200,7 @@ namespace Display
             }
 
             Rectangle rc = new Rectangle();
-            if (m_DrawInformation.GetLocalLegend(ref rc))
+            if (m_DrawInformation.GetLocalLegend(out rc))
             {
                 if (rc.Contains(point))
                 {
@@ -213,7 +213,7 @@ namespace Display
             }
 
             List<Rectangle> list = null;
-            if (m_DrawInformation.GetChInfoLegend(ref list))
+            if (m_DrawInformation.GetChInfoLegend(out list))
             {
                 int i = 0;
                 while (i < list.Count)

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DispCommon.Trend;
 
 namespace Display
 {
@@ -24,15 +23,15 @@ namespace Display
 
             m_nXCalType = xType;
             DateTime systemTime = DateTime.Today;
-            // Only XT_YEAR and XT_TIGER measure from the given start time. Other axis types
+            // Only absolute and GPS time measure from the given start time. Other axis types
             // measure from today's midnight, so starttime is ignored.
-            m_nStartTime = (xType == CAL_TYPE_X.XT_YEAR || xType == CAL_TYPE_X.XT_TIGER) ? starttime : systemTime.ToBinary();
+            m_nStartTime = (xType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || xType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS) ? starttime : systemTime.ToBinary();
             timePicker = new DateTimePicker();
-            timePicker.CustomFormat = (xType == CAL_TYPE_X.XT_YEAR || xType == CAL_TYPE_X.XT_TIGER) ? "yyyy/MM/dd HH:mm:ss" : "HH:mm:ss";
+            timePicker.CustomFormat = (xType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || xType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS) ? "yyyy/MM/dd HH:mm:ss" : "HH:mm:ss";
             timePicker.Format = DateTimePickerFormat.Custom;
             this.ClientSize = new Size(140, 24);
             this.Location = new Point(startPoint.X + 30, startPoint.Y - 21);
-            if (xType == CAL_TYPE_X.XT_YEAR || xType == CAL_TYPE_X.XT_TIGER) {
+            if (xType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || xType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS) {
                 timePicker.Size = new Size(140, 22);
             }
             else {
@@ -45,7 +44,7 @@ namespace Display
 
             // Button
             Button button_ok = new Button();
-            if (xType == CAL_TYPE_X.XT_YEAR || xType == CAL_TYPE_X.XT_TIGER) {
+            if (xType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || xType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS) {
                 button_ok.Location = new Point(145, 1);
             }
             else {
@@ -66,7 +65,7 @@ namespace Display
 
         protected override void OnResize(EventArgs e)
         {
-            bool useDate = (m_nXCalType == CAL_TYPE_X.XT_YEAR || m_nXCalType == CAL_TYPE_X.XT_TIGER) ? true : false;
+            bool useDate = (m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS) ? true : false;
             // Fixing the size here keeps the button inside the form. The form is 190 wide with the
             // date shown (button at 145 + 44) and 150 wide without it (105 + 44).
             this.Width = useDate ? 190 : 150;

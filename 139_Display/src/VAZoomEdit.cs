@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using DisplayCommon;
 using Display;
-using ViewControlInterface;
-using MsxdHg;
 
 namespace Display
 {
@@ -30,13 +28,13 @@ namespace Display
 
             m_bLButtonDown = false;
             // Outside point-selection mode, a left click inside the graph area sends
-            // DATAPROGRESSCLOSE for this line instead of selecting.
+            // OPERATE_CLEAR_SELECT_AREA for this line instead of selecting.
             if (m_eZoomType != ZOOMTYPE.SELPOINT) {
                 if (   point.X > m_LineArea.GetFGraphLeft()
                     && point.X < m_LineArea.GetFGraphRight()
                     && point.Y > m_LineArea.GetFGraphTop()
                     && point.Y < m_LineArea.GetFGraphBottom()) {
-                    Command command = new Command(GlobalDefine.COMMAND_ID.DATAPROGRESSCLOSE, m_LineArea.GetLineIndex(), null, null);
+                    Command command = new Command(OPERATE_ID.OPERATE_CLEAR_SELECT_AREA, m_LineArea.GetLineIndex(), null, null);
                     m_Chat.ReceiveOperateID(command);
                 }
                 return false;
@@ -74,7 +72,7 @@ namespace Display
             // The selection command is sent only when the raw release point lies inside
             // m_SingleRect; otherwise the result stays false.
             if (m_LineArea.m_SingleRect.Contains(point)) {
-                Command command = new Command(GlobalDefine.COMMAND_ID.REMOVESELPOINT, m_LineArea.GetLineIndex(), zoompoint, zoompoint1);
+                Command command = new Command(OPERATE_ID.OPERATE_SELECT_AREA, m_LineArea.GetLineIndex(), zoompoint, zoompoint1);
                 result = m_Chat.ReceiveOperateID(command);
             }
 

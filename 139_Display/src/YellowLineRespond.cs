@@ -113,15 +113,15 @@ namespace Display
             {
                 bFind = true;
             }
-            else if (m_Condition.m_YDataType == (int)DATATYPE.DT_CALC)
+            else if (m_Condition.m_YDataType == Algorithm.DataBuffer.BLOCK_DATA)
             {
-                if (m_Condition.m_YSignalType != (int)SIGNALTYPE.ST_CALC_ANALOG)
+                if (m_Condition.m_YSignalType != Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_BODE)
                 {
                     bFind = true;
                 }
                 else
                 {
-                    if (m_Condition.m_CycleMachine.m_nBodeShowType == (int)BODE_TYPE_OF_SHOW.bode_show_data)
+                    if (!m_Condition.IsBodeShowRenneliaValue())
                         bFind = true;
                 }
             }
@@ -157,7 +157,7 @@ namespace Display
                 return false;
             if (!m_LineArea.m_SingleRect.Contains(point))
                 return false;
-            QueryCommand command = new QueryCommand((int)ENUM_COMMAND.CHAT_COMMAND_GETVALUE_BYMOUSEPOSITION);
+            QueryCommand command = new QueryCommand(QUERY_ID.OPERATE_QUERT_XVALUEBASEPELSE);
             command.m_nLineIndex = m_LineArea.GetLineIndex();
             command.m_wParam = (UInt32)point.X;//获得新的指示位置
             if (!m_Chat.Query(command))
@@ -184,11 +184,11 @@ namespace Display
             string str = string.Empty;
             int dataType = 0;
             // dataType 1 asks GetValueTime to read the value as seconds when the X calc type is
-            // CT_XS, and 0 otherwise.
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.CT_XS)
+            // relative time, and 0 otherwise.
+            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY)
                 dataType = 1;
             int nSampleCount = 0;
-            DateTime dt = m_Origin.m_YAxisDataCondition.GetValueTime(m_Origin.m_Position.SampleTime, dbValue, dataType, ref nSampleCount, 0);
+            DateTime dt = m_Origin.m_YAxisDataCondition.GetValueTime(m_Origin.m_Position.SampleTime, dbValue, dataType, out nSampleCount, 0);
             string txtY = dt.ToString("yyyy/MM/dd HH:mm:ss");
             string txtY2 = (dt.Millisecond / 1000.0).ToString();
             str += ObdeVio.MultiLanguage.GetText((int)iMenuToolTipID.YELLOW_LINE_POSITION);

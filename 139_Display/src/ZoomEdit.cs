@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using DisplayCommon;
 using Display;
-using ViewControlInterface;
-using MsxdHg;
 
 namespace Display
 {

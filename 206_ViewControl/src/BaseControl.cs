@@ -115,7 +115,7 @@ namespace ViewControl
             }
             catch
             {
-                WpfUtil.WinMsgBox(4025, DHMsgBoxIcon.warn);
+                WpfUtil.WinMsgBox(4025, DHMsgBoxIcon.Warning);
             }	
         }
         #endregion
@@ -501,7 +501,7 @@ namespace ViewControl
             {
                 // The chart is told its new drawing rectangle after LoadAttri has changed the
                 // size. Resizing before the layout is loaded would use stale bounds.
-                ExtFun.SendCmd(m_Chat, XMsgCmd.CMD_RESIZE_CHART, GetChartRect());
+                ExtFun.SendCmd(m_Chat, (int)XMsgCmd.CMD_RESIZE_CHART, GetChartRect());
             }
             return true;
         }
@@ -657,7 +657,7 @@ namespace ViewControl
             if (m_MainController != null)
             {
                 ChartStyleParamSet style = m_MainController.GetChartStyle();
-                if (style.GetStyleEnum() == CHART_STYLE.CHART_STYLE_WHITE)
+                if (style.GetStyleEnum() == CHART_STYLE.WHITE)
                 {
                     color = Color.Black;
                 }
@@ -694,7 +694,7 @@ namespace ViewControl
             // several selected, the cursor is left unchanged.
             if (m_SelSignalSerial == null || m_SelSignalSerial.Length == 1)
             {
-                ExtFun.SendCmd(m_Chat, XMsgCmd.CMD_SET_CURSOR, cursorType);
+                ExtFun.SendCmd(m_Chat, (int)XMsgCmd.CMD_SET_CURSOR, cursorType);
             }
         }
         #endregion 
@@ -726,7 +726,7 @@ namespace ViewControl
                 cmd1 = XMsgCmd.CMD_SELECT_DEL_ONE_AND_ALL;
             }
 
-            ExtFun.SendCmd(m_Chat, cmd1, signal, signainfo.RunSerialNumber);   
+            ExtFun.SendCmd(m_Chat, (int)cmd1, signal, signainfo.RunSerialNumber);   
         }
 
         protected void MultiSelectLine(List<SignalInfo> lstsignainfo, bool bAdd)
@@ -756,14 +756,14 @@ namespace ViewControl
                 }
             }
 
-            ExtFun.SendCmd(m_Chat, XMsgCmd.CMD_SELECT_MULTI, lstsignal, bAdd);
+            ExtFun.SendCmd(m_Chat, (int)XMsgCmd.CMD_SELECT_MULTI, lstsignal, bAdd);
         }
         #endregion
 
         #region MixSizeChanged
         protected void SetMinSize()
         {
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, XMsgCmd.CMD_GET_MINSIZE, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)XMsgCmd.CMD_GET_MINSIZE, null);
             Rectangle rect = (Rectangle)m_QueyCmd.m_wParam;
             Width = rect.Width;
             Height = rect.Height + GetTitleHeight();
@@ -791,7 +791,7 @@ namespace ViewControl
        
         protected void MixSizeChanged()
         {
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, XMsgCmd.CMD_GET_MINSIZE, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)XMsgCmd.CMD_GET_MINSIZE, null);
             if (m_QueyCmd.m_lParam is Point)
             {
                 Point maxw = (Point)m_QueyCmd.m_lParam;

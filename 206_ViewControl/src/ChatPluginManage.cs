@@ -27,9 +27,9 @@ namespace ViewControl
 
         public ChatPluginManage()
         {
-            // Plugin entries come from the view control part of the licence configuration. An
+            // Plugin entries come from the chart part (ChatManage) of the plug-in list. An
             // entry's Key is the chart's serial number.
-            m_AddinStructs = Utility.InitAddinStructs(AuthQuery.CfgOption.viewcontrol);
+            m_AddinStructs = Utility.InitAddinStructs(AuthQuery.CfgOption.ChatManage);
             string dir = Path.Combine(Utility.ImportsDir, "config");
             // The chart configuration is read from a folder named after the current language, so
             // each language needs its own ChatCfg.xml.

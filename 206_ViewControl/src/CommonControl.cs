@@ -596,6 +596,11 @@ namespace ViewControl
             m_ProjectSerialNumber = strProjectSerialNumber;
 
         }
+
+        public void SetProjectChat(bool bProjectChat)
+        {
+            SetProjectChat(bProjectChat, m_ProjectSerialNumber);
+        }
         /// <summary>
         /// 获取chat对象
         /// </summary>
@@ -1816,7 +1821,7 @@ namespace ViewControl
                         // otherwise the panel stays white.
                         ChartStyleParamSet setting = new ChartStyleParamSet();
 
-                        setting.SetStyle(CHART_STYLE.CHART_STYLE_WHITE, true);
+                        setting.SetStyle(CHART_STYLE.WHITE, true);
                         styleWihte = setting.GetStyle();
                         setting = null;
 

@@ -197,34 +197,34 @@ namespace ViewControl
             // untouched.
             switch ((CURSOR_TYPE)qCmd.m_wParam)
             {
-                case CURSOR_TYPE.CT_NONE:
+                case CURSOR_TYPE.CURSOR_TYPE_NONE:
                     noneCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_SINGLE:
+                case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
                     singleCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_DOUBLE:
+                case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                     doubleCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_三光标:
+                case CURSOR_TYPE.CURSOR_TYPE_THREE:
                     threeCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_DBL:
+                case CURSOR_TYPE.CURSOR_TYPE_DBL:
                     DBLCursor.IsChecked = true;
                     // The harmonic count is only read while the DBL cursor is active, so nrDBL can
                     // hold the count of an earlier channel until this type is selected.
                     QueryHarmonicCursorCount();
                     break;
-                case CURSOR_TYPE.CT_FOUR:
+                case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                     fourCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_PEAK:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK:
                     peakCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_NEGA:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE:
                     negativeCursor.IsChecked = true;
                     break;
-                case CURSOR_TYPE.CT_SIDEBAND:
+                case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
                     {
                         sideCursor.IsChecked = true;
                         // Unlike the harmonic count, this assignment does not detach
@@ -264,33 +264,33 @@ namespace ViewControl
             {
                 // With events attached, each assignment that changes a box raises StatInfo_Click,
                 // which sends SET_TOW_STAT_ITEM and a REFRESH for that item.
-                cbkMax.IsChecked = bAiItem[(int)STAT_ITEM.MAX];
-                cbkMin.IsChecked = bAiItem[(int)STAT_ITEM.MIN];
-                cbkAvg.IsChecked = bAiItem[(int)STAT_ITEM.AVG];
-                cbkValidate.IsChecked = bAiItem[(int)STAT_ITEM.VALIDATE];
-                cbkPian.IsChecked = bAiItem[(int)STAT_ITEM.PIAN];
-                cbkPeak.IsChecked = bAiItem[(int)STAT_ITEM.PEAK];
-                cbkvadsmooth.IsChecked = bAiItem[(int)STAT_ITEM.VADSMOOTH];
-                cbkArea.IsChecked = bAiItem[(int)STAT_ITEM.AREA];
-                cbkSpeed.IsChecked = bAiItem[(int)STAT_ITEM.SPEED];
-                cbkPress.IsChecked = bAiItem[(int)STAT_ITEM.PRESS];
-                cbkCoief.IsChecked = bAiItem[(int)STAT_ITEM.COEF];
-                cbkSameHy1.IsChecked = bAiItem[(int)STAT_ITEM.SAMEHY1];
-                cbkSameHy2.IsChecked = bAiItem[(int)STAT_ITEM.SAMEHY2];
-                cbkSameHy3.IsChecked = bAiItem[(int)STAT_ITEM.SAMEHY3];
-                cbkPSP.IsChecked = bAiItem[(int)STAT_ITEM.PSP];
-                cbkToStat.IsChecked = bAiItem[(int)STAT_ITEM.TOSTAT];
+                cbkMax.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_MAX];
+                cbkMin.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_MIN];
+                cbkAvg.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_AVE];
+                cbkValidate.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_VIR];
+                cbkPian.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SKEWNESS];
+                cbkPeak.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_VIR1];
+                cbkvadsmooth.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_CREST];
+                cbkArea.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_AREA];
+                cbkSpeed.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SPEED];
+                cbkPress.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_COMPOSE_STRESS];
+                cbkCoief.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_OFFSETCOIEF];
+                cbkSameHy1.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SAMEAVE1];
+                cbkSameHy2.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SAMEAVE2];
+                cbkSameHy3.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SAMEAVE3];
+                cbkPSP.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_PSP];
+                cbkToStat.IsChecked = bAiItem[(int)STAT_ITEM.STAT_TTEM_TWOSTAT];
             }
             else
             {
-                cbkMax.IsChecked = bAiItem[(int)STAT_ITEM.MAX];
-                cbkMin.IsChecked = bAiItem[(int)STAT_ITEM.MIN];
-                cbkAvg.IsChecked = bAiItem[(int)STAT_ITEM.AVG];
-                cbkValidate.IsChecked = bAiItem[(int)STAT_ITEM.VALIDATE];
-                cbkTotal.IsChecked = bAiItem[(int)STAT_ITEM.WHOLE];
-                cbkSinAD.IsChecked = bAiItem[(int)STAT_ITEM.SINAD];
-                cbkSpeed.IsChecked = bAiItem[(int)STAT_ITEM.SPEED];
-                cbkSound.IsChecked = bAiItem[(int)STAT_ITEM.SOUND];
+                cbkMax.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_MAX];
+                cbkMin.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_MIN];
+                cbkAvg.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_AVE];
+                cbkValidate.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_VIR];
+                cbkTotal.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_TOTAL_VALUE];
+                cbkSinAD.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SINAD];
+                cbkSpeed.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SPEED];
+                cbkSound.IsChecked = bAiItem[(int)STAT_ITEM.STAT_ITEM_SOUND];
             }
 
             // Convert.ToInt32 turns null into 0, so a failed query shows a peak count of 0.
@@ -331,31 +331,31 @@ namespace ViewControl
             {
                 switch (lstCursor[i])
                 {
-                    case CURSOR_TYPE.CT_NONE:
+                    case CURSOR_TYPE.CURSOR_TYPE_NONE:
                         noneCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_SINGLE:
+                    case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
                         singleCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_DOUBLE:
+                    case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                         doubleCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_三光标:
+                    case CURSOR_TYPE.CURSOR_TYPE_THREE:
                         threeCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_FOUR:
+                    case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                         fourCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_DBL:
+                    case CURSOR_TYPE.CURSOR_TYPE_DBL:
                         DBLCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_PEAK:
+                    case CURSOR_TYPE.CURSOR_TYPE_PEAK:
                         peakCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_NEGA:
+                    case CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE:
                         negativeCursor.Visibility = Visibility.Visible;
                         break;
-                    case CURSOR_TYPE.CT_SIDEBAND:
+                    case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
                         sideCursor.Visibility = Visibility.Visible;
                         break;
                 }
@@ -865,38 +865,38 @@ namespace ViewControl
                 return;
             }
 
-            CURSOR_TYPE ct = CURSOR_TYPE.CT_NONE;
+            CURSOR_TYPE ct = CURSOR_TYPE.CURSOR_TYPE_NONE;
             // The Tag values in the XAML are not in menu order: Tag 3 is the harmonic (DBL) cursor
             // and Tag 9 is the three-cursor, so this switch and the RadioButton tags must be
             // changed together. A Tag with no case here, such as 8, falls through to CT_NONE.
             switch (ObdeVio.ExtFun.ToInt((sender as System.Windows.Controls.RadioButton).Tag.ToString()))
             {
                 case 0:
-                    ct = CURSOR_TYPE.CT_NONE;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_NONE;
                     break;
                 case 1:
-                    ct = CURSOR_TYPE.CT_SINGLE;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_SINGLE;
                     break;
                 case 2:
-                    ct = CURSOR_TYPE.CT_DOUBLE;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_DOUBLE;
                     break;
                 case 3:
-                    ct = CURSOR_TYPE.CT_DBL;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_DBL;
                     break;
                 case 4:
-                    ct = CURSOR_TYPE.CT_FOUR;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_FOUR;
                     break;
                 case 5:
-                    ct = CURSOR_TYPE.CT_PEAK;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_PEAK;
                     break;
                 case 6:
-                    ct = CURSOR_TYPE.CT_NEGA;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE;
                     break;
                 case 7:
-                    ct = CURSOR_TYPE.CT_SIDEBAND;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ;
                     break;
                 case 9:
-                    ct = CURSOR_TYPE.CT_三光标;
+                    ct = CURSOR_TYPE.CURSOR_TYPE_THREE;
                     break;
             }
 
@@ -1100,69 +1100,69 @@ namespace ViewControl
             }
 
             CheckBox cbk = sender as CheckBox;
-            STAT_ITEM si = STAT_ITEM.MAX;
+            STAT_ITEM si = STAT_ITEM.STAT_ITEM_MAX;
             // The Uid strings set in the XAML are the only link from a CheckBox to its STAT_ITEM,
             // so a new statistic box needs both a Uid and a case here. An unknown or empty Uid
-            // falls back to STAT_ITEM.MAX and sends that item instead.
+            // falls back to STAT_ITEM.STAT_ITEM_MAX and sends that item instead.
             switch (cbk.Uid)
             {
                 case "13":
-                    si = STAT_ITEM.WHOLE;
+                    si = STAT_ITEM.STAT_ITEM_TOTAL_VALUE;
                     break;
                 case "0":
-                    si = STAT_ITEM.MAX;
+                    si = STAT_ITEM.STAT_ITEM_MAX;
                     break;
                 case "1":
-                    si = STAT_ITEM.MIN;
+                    si = STAT_ITEM.STAT_ITEM_MIN;
                     break;
                 case "2":
-                    si = STAT_ITEM.AVG;
+                    si = STAT_ITEM.STAT_ITEM_AVE;
                     break;
                 case "4":
-                    si = STAT_ITEM.VALIDATE;
+                    si = STAT_ITEM.STAT_ITEM_VIR;
                     break;
                 case "10":
-                    si = STAT_ITEM.PIAN;
+                    si = STAT_ITEM.STAT_ITEM_SKEWNESS;
                     break;
                 case "11":
-                    si = STAT_ITEM.PEAK;
+                    si = STAT_ITEM.STAT_ITEM_VIR1;
                     break;
                 case "3":
-                    si = STAT_ITEM.VADSMOOTH;
+                    si = STAT_ITEM.STAT_ITEM_CREST;
                     break;
                 case "5":
-                    si = STAT_ITEM.PSP;
+                    si = STAT_ITEM.STAT_ITEM_PSP;
                     break;
                 case "15":
-                    si = STAT_ITEM.AREA;
+                    si = STAT_ITEM.STAT_ITEM_AREA;
                     break;
                 case "16":
-                    si = STAT_ITEM.PRESS;
+                    si = STAT_ITEM.STAT_ITEM_COMPOSE_STRESS;
                     break;
                 case "17":
-                    si = STAT_ITEM.COEF;
+                    si = STAT_ITEM.STAT_ITEM_OFFSETCOIEF;
                     break;
                 case "18":
-                    si = STAT_ITEM.SAMEHY1;
+                    si = STAT_ITEM.STAT_ITEM_SAMEAVE1;
                     break;
                 case "19":
-                    si = STAT_ITEM.SAMEHY2;
+                    si = STAT_ITEM.STAT_ITEM_SAMEAVE2;
                     break;
                 case "20":
-                    si = STAT_ITEM.SAMEHY3;
+                    si = STAT_ITEM.STAT_ITEM_SAMEAVE3;
                     break;
                 case "21":
-                    si = STAT_ITEM.SINAD;
+                    si = STAT_ITEM.STAT_ITEM_SINAD;
                     break;
                 case "22":
-                    si = STAT_ITEM.SPEED;
+                    si = STAT_ITEM.STAT_ITEM_SPEED;
                     break;
                 case "23":
-                    si = STAT_ITEM.SOUND;
+                    si = STAT_ITEM.STAT_ITEM_SOUND;
                     break;
                 case "24":
                     {
-                        si = STAT_ITEM.TOSTAT;
+                        si = STAT_ITEM.STAT_TTEM_TWOSTAT;
                         if (cbk.IsChecked.Value)
                         {
                             List<CheckBox> lst = GetCheckBox();
@@ -1734,9 +1734,9 @@ namespace ViewControl
                 if (ccsChat.QueryCmd(qCmd, ChatCommand.QUERY_SIGNAL_TYPE, null, null))
                 {
                     // m_wParam is cast to int with no type check, so a successful query must
-                    // return an int. Only LINE_HAMMERINPUT shows the threshold panel; every other
+                    // return an int. Only the hammer input (SIGNAL_TYPE_INERTANCE, 135) shows the threshold panel; every other
                     // case, including no chart, collapses it.
-                    if ((int)qCmd.m_wParam == LINE_TYPE.LINE_HAMMERINPUT)
+                    if ((int)qCmd.m_wParam == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INERTANCE)
                     {
                         v = Visibility.Visible;
                     }

@@ -4,8 +4,6 @@ using Display;
 using ObdeVio;
 using System.Windows;
 using FenbeVel;
-using ReportConfig;
-using ReportInterface;
 using System.Windows.Interop;
 using Common;
 

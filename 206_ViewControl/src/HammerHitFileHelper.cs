@@ -5,7 +5,6 @@ using System.Xml;
 using System.Windows.Forms;
 
 using Display;
-using DHCommonFile;
 
 namespace ViewControl
 {

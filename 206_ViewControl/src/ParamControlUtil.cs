@@ -387,8 +387,8 @@ namespace ViewControl
                 }
             }
 
-            if (isCanGuid && AxisXType == Display.AXIS_X_TYPE.eAxisTime
-                && AxisYType == Display.AXIS_Y_TYPE.eAxisAmplitude)
+            if (isCanGuid && AxisXType == Display.AXIS_X_TYPE.AXIS_XTYPE_LIN
+                && AxisYType == Display.AXIS_Y_TYPE.AXIS_YTYPE_LIN)
             {
                 checkbox.Visibility = Visibility.Visible;
                 if (ParamChat == null) return;

@@ -138,7 +138,7 @@ namespace ViewControl
             // too.
             if (isSuccess)
             {
-                if (DHMsgBox.Show(IDS.IDS_TipOpenExcel, DHMsgBoxIcon.Info))
+                if (DHMsgBox.Show(IDS.IDS_TipOpenExcel, DHMsgBoxIcon.Information))
                 {
                     System.Diagnostics.Process.Start(fileName);
                 }

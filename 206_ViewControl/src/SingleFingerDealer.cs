@@ -1,10 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Drawing;
-using Windows7.Multitouch;
-using Windows7.Multitouch.Win32;
-using Windows7.Multitouch.WPF;
-using Windows7.Multitouch.WinForms;
 
 namespace ViewControl
 {

@@ -89,7 +89,7 @@ namespace ViewControl
             bool flag = MiddleData.m_bUseUserColor;
             MiddleData.m_bUseUserColor = true;
             Common.ChartStyleParamSet style = new Common.ChartStyleParamSet();
-            style.SetStyle(CHART_STYLE.CHART_STYLE_ONLINE_DONT_SCAN, true);
+            style.SetStyle(CHART_STYLE.DEFAULT, true);
             chat.SetStyleParam(style.GetStyle());
             chat.ReSetStyleParam();
             style = null;

@@ -8,10 +8,7 @@ using System.Drawing;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Input;
-using PelvoRa.BasicInterface;
-using ViewControl.CommandParam;
 using ObdeVio;
-using ViewControl.Filter;
 
 namespace ViewControl
 {

@@ -109,15 +109,4 @@ namespace ViewControl
             }
         }
     }
-
-    /// <summary>
-    /// 参考线数据
-    /// </summary>
-    public class WpfRefSpectrum
-    {
-        public string Freq { get; set; }
-        public string TargetValue { get; set; }
-        public string UpFreq { get; set; }
-        public string LowFreq { get; set; }
-    }
 }

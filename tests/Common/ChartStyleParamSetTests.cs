@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.CommonTests
 {
+    [Collection("FuntionLib.Funtion")]
     public class ChartStyleParamSetTests
     {
         [Fact]

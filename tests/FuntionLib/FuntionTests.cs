@@ -7,9 +7,10 @@ using Xunit;
 namespace Tests.FuntionLibTests
 {
     /// <summary>
-    /// Tests that change the Funtion singleton run one at a time.
+    /// Tests that change process-wide state (the Funtion singleton, Utility.ImportsDir, the current
+    /// directory) run one at a time, and apart from all others.
     /// </summary>
-    [CollectionDefinition("FuntionLib.Funtion")]
+    [CollectionDefinition("FuntionLib.Funtion", DisableParallelization = true)]
     public class FuntionCollection { }
 
     internal static class FunXml

@@ -7,4 +7,11 @@ namespace Display.Primitives
     /// Delegate type for the SelectedItemChanged event.
     /// </summary>
     public delegate void SelectedItemChangedEventHandler(object sender, SelectedItemChangedEventArgs e);
+
+    /// <summary>
+    /// SelectedItemChanged事件参数
+    /// </summary>
+    public class SelectedItemChangedEventArgs : RoutedEventArgs
+    {
+    }
 }

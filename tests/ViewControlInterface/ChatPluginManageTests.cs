@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using ObdeVio;
+using ViewControl;
+using Xunit;
+
+namespace Tests.ViewControlInterfaceTests
+{
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so these run with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
+    public class ChatPluginManageTests
+    {
+        private static T WithImports<T>(Func<ChatPluginManage, T> use)
+        {
+            string old = Utility.ImportsDir;
+            Utility.ImportsDir = PluginImports.Dir;
+            try { return use(new ChatPluginManage { m_isAnalysisStatus = true }); }
+            finally { Utility.ImportsDir = old; }
+        }
+
+        [Fact]
+        public void CreatesListedChatPlugin_AndPassesTheHostState()
+        {
+            Algorithm.PluginInfo info = WithImports(m =>
+            {
+                CommonControl b; IParamControl p;
+                m.GetBaseControl(PluginImports.WaveKey, 300, 200, new List<string> { "a.dll" }, true, out b, out p);
+                return m.GetPluginInfo(PluginImports.WaveKey);
+            });
+            Assert.True(info.Validated);
+            Assert.Equal(new Guid(PluginImports.WaveKey), info.Key);
+            Assert.Equal("/WaveChat;Component/Source/Images/WaveChat.png", info.Icon);
+            Assert.Equal("300x200:a.dll:True:True", AppDomain.CurrentDomain.GetData(PluginImports.WaveKey));
+        }
+
+        [Fact]
+        public void UnlicensedOrUnknownPlugin_IsNotValidatedAndNotCreated()
+        {
+            WithImports(m =>
+            {
+                CommonControl b; IParamControl p;
+                m.GetBaseControl(PluginImports.LockedKey, 10, 10, new List<string>(), false, out b, out p);
+                Assert.Null(b);
+                Assert.False(m.GetPluginInfo(PluginImports.LockedKey).Validated);
+                Assert.False(m.GetPluginInfo(Guid.NewGuid().ToString("B")).Validated);
+                return 0;
+            });
+            Assert.Null(AppDomain.CurrentDomain.GetData(PluginImports.LockedKey));
+        }
+
+        [Fact]
+        public void CreateCountAndProjectLists_FollowTheListRules()
+        {
+            WithImports(m =>
+            {
+                string k = PluginImports.WaveKey;
+                Assert.Equal(3, m.GetBaseControlCanCreateCount(k, false, null));
+                Assert.Equal(2, m.GetBaseControlCanCreateCount(k, true, new List<string> { "DumpModel.dll", "Extra.dll" }));
+                Assert.Equal(0, m.GetBaseControlCanCreateCount(k, true, new List<string> { "Extra.dll", "DumpModel.dll" }));
+                Assert.Equal("Dump", m.GetCommonChatProjectChatKey(k));
+                Assert.Equal(new[] { "DumpModel.dll", "Extra.dll" }, m.GetProjectChatControl(k, "DUMP"));
+                Assert.Empty(m.GetCommonChatWithProjectControl(k, "dump"));
+                Algorithm.PluginInfo prj = m.GetProjectPluginInfo("dump");
+                Assert.Equal("Dump", prj.Name);
+                Assert.True(prj.Validated);
+                return 0;
+            });
+        }
+    }
+}
