@@ -20,7 +20,7 @@ namespace Display
         //[in]n64Count小数据个数；
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual long GetData(int nInstantIndex, long iStart, long iCount,
-            ref float[] data, ref float[] assicatedata, bool bGetAssicate, bool bSampleProcessGetData = false )
+            ref float[] data, ref float[] assicatedata, bool bGetAssicate = true, bool bSampleProcessGetData = false )
         {
             // The base versions return zero items; derived classes override the ones their curve
             // type supports.

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using AnalysisInterface;
-using DisplayInterface;
 
 namespace Display
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using DisplayCommon;
-using DisplayInterface;
 
 namespace Display
 {

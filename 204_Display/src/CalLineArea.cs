@@ -270,7 +270,7 @@ namespace Display
 			str = "";
 			// A sample label per axis type sets the value column size; its measured height, not
 			// width, is stored, which fits text drawn rotated.
-			if(m_Condition.m_nYType == AXIS_Y_TYPE.AXIS_Y_LINEAR)	// 线性
+			if(m_Condition.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LIN)	// 线性
 				str = "1e+00";
 			else				// 对数
 				str = "-100";

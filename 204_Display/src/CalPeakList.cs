@@ -53,7 +53,7 @@ namespace Display
 
             //カーソルスペクトラムの場合はカーソル幅を考慮する
             double[] aPeak = null;
-            if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SPECTRALCURSOR)
+            if (m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
             {
                 // The cursors may be in either order; the span is inclusive, so equal cursors give
                 // one sample.

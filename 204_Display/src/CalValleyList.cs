@@ -58,9 +58,9 @@ namespace Display
 
             double[] aCursorPos = null;
 
-            // Only CURSOR_SEGHORVER limits the search to the range between the two cursors. Any
+            // Only CURSOR_TYPE_DOUBLE limits the search to the range between the two cursors. Any
             // other cursor type searches the whole curve.
-            if (m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_SEGHORVER)
+            if (m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
             {
                 // 计算列表
                 GetValleyListPos(nDataCount, m_LineCoordData.m_aYLineCoordData, ref m_Information.m_aValleyList, ref aCursorPos);

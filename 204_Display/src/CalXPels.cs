@@ -1,4 +1,3 @@
-using DisplayInterface;
 
 namespace Display
 {

@@ -1,4 +1,3 @@
-using AnalysisInterface;
 
 namespace Display
 {

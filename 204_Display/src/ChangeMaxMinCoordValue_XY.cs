@@ -10,7 +10,7 @@ namespace Display
 
             // Runs if either axis is SINGLE, yet both axes are then widened, even the one that is
             // not SINGLE.
-            if (m_Scale.m_nYScaleType == SCALE_TYPE.SINGLE || m_Scale.m_nXScaleType == SCALE_TYPE.SINGLE)
+            if (m_Scale.m_nYScaleType == SCALE_TYPE.SCALE_TYPE_AUTO || m_Scale.m_nXScaleType == SCALE_TYPE.SCALE_TYPE_AUTO)
             {
                 GetXMaxMin(aXData, out dbXMax, out dbXMin);
                 GetYMaxMin(aYData, out dbYMax, out dbYMin);

@@ -9,7 +9,7 @@ namespace Display
 
             if (m_Scale == null) return false;
             // Only the vertical axis widens here; aXData is ignored.
-            if (m_Scale.m_nYScaleType == SCALE_TYPE.SINGLE)
+            if (m_Scale.m_nYScaleType == SCALE_TYPE.SCALE_TYPE_AUTO)
             {
                 GetYMaxMin(aYData, out dbYMax, out dbYMin);
                 YIsChange = ChangeYMaxMin(dbYMax, dbYMin);
@@ -28,7 +28,7 @@ namespace Display
         {
             double dbMax, dbMin;
             if (m_Scale == null) return false;
-            if (m_Scale.m_nYScaleType != SCALE_TYPE.SINGLE) return false;
+            if (m_Scale.m_nYScaleType != SCALE_TYPE.SCALE_TYPE_AUTO) return false;
             if (aData == null) return false;
             if (aData.Length == 0)
                 return false;

@@ -168,7 +168,7 @@ namespace Display
              }
 
              // Cursor values are drawn only when a cursor type other than none is selected.
-             if (m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_NULL)
+             if (m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_NONE)
              {
                  m_DrawInformation.DrawCursorValue(graph);
              }

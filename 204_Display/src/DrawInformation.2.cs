@@ -233,7 +233,7 @@ namespace Display
 				graph.FillRectangle(brush, rtPaint);
 				// The selected channel gets a frame in the chart line colour, with a
 				// half-brightness copy of its own colour inset by 2 px.
-				if (nIndex == m_SingleLineArea.GetSelectIndex())
+				if (nIndex == m_SingleLineArea.GetLineIndex())
 				{
 					SolidBrush sb = new SolidBrush(m_Graph.GetLineColor());
 					graph.FillRectangle(sb, rtPaint);

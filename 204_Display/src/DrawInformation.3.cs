@@ -1,9 +1,7 @@
 using System;
-using Analysis;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Calculation;
 
 namespace Display
 {
@@ -125,7 +123,7 @@ namespace Display
             if (m_PelsPosition.m_vecPeakValue.Count == 0) return;
 
             graph.FillRectangle(new SolidBrush(m_Graph.m_clrInfoTitleBack), rtPeak.Left, rtPeak.Top, rtPeak.Width, graph.MeasureString(m_PelsPosition.m_vecPeakValue[0], m_Graph.m_lfInfoTitle).ToSize().Height);
-            SolidBrush brushFore1 = new SolidBrush(m_Graph.StatColor);
+            SolidBrush brushFore1 = new SolidBrush(m_Graph.GetLineColor());
             SolidBrush brushFore = new SolidBrush(m_Graph.m_clrInfoTitle);
             string info = "";
             int x = rtPeak.Left, y = rtPeak.Top;

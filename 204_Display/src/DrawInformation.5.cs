@@ -1,7 +1,6 @@
 using System.Drawing.Text;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using ViewControlInterface;
 namespace Display
 {
     public partial class DrawInformation : IDrawInformation
@@ -83,7 +82,7 @@ namespace Display
                 DrawBorder(left, top, width, height, radius, graph, zoomGridColor);
                 // The icon is drawn after the border so that it sits on top, anchored at the
                 // border's top-left corner.
-                graph.DrawIcon(ResourceImage.resetIcon, left, top);                
+                graph.DrawIcon(Properties.Resources.x_y_resetIcon, left, top);                
                 return;
             }
 
@@ -101,7 +100,7 @@ namespace Display
                 }
 
                 DrawBorder(left, top, width, height, radius, graph, zoomGridColor);
-                graph.DrawIcon(ResourceImage.resetIcon, left, top);
+                graph.DrawIcon(Properties.Resources.x_resetIcon, left, top);
                 // In a single-line area the X reset is the last button drawn. The Y reset is
                 // reached only when the X axis is not shown.
                 if (m_SingleLineArea != null)
@@ -115,7 +114,7 @@ namespace Display
                 width = m_PelsPosition.m_nZoomResetWidth;
                 height = m_PelsPosition.m_nZoomResetHeight;
                 DrawBorder(left, top, width, height, radius, graph, zoomGridColor);
-                graph.DrawIcon(ResourceImage.resetIcon, left, top);
+                graph.DrawIcon(Properties.Resources.y_resetIcon, left, top);
             }
         }
 

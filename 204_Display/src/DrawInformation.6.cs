@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using eParam;
 
 namespace Display
 {
@@ -224,7 +223,7 @@ namespace Display
 			Brush trigb = new System.Drawing.Drawing2D.LinearGradientBrush(ptTri[0], ptTri[1], Color.LightGray, Color.DarkGray);
 			g.FillPolygon(trigb, ptTri);
 
-			g.FillRectangle(new SolidBrush(m_Graph.PoleMarkColor), m_PelsPosition.m_rtMarkOnPole);
+			g.FillRectangle(new SolidBrush(m_Graph.m_clrAxis), m_PelsPosition.m_rtMarkOnPole);
 
 			RectangleF rcCoodX = new RectangleF();
 			// The coordinate-X colour covers the middle four fifths of the marker. For example, a

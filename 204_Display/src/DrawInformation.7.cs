@@ -1,17 +1,6 @@
 using System.Drawing;
-using DataReturnInterface;
-using AnalysisInterface;
-using DataReturn;
-using DataCtrlBlockInterface;
-using DataCtrlBlock;
-using DataReturnInterface.Cycles;
-using ResultEnums;
-using DataMainInterface;
-using CalculationInterface;
-using ViewControlInterface;
 using System.Windows.Forms;
 using ObdeVio;
-using DisplayInterface;
 
 
 namespace Display

@@ -8,17 +8,9 @@ using System.Windows.Forms;
 using System.Linq;
 
 using ObdeVio;
-using DHAlg;
-using DHAlg.RsltDB;
-using DHAlg.DimData1D;
 
 using System.Xml.Linq;
 
-using DHBaseDataClass.Analysis;
-using DHBaseDataClass.ViewControl;
-using DHBaseDataClass.Display;
-using DHBaseDataClass.Data;
-using DHBaseDataClass.DataAnalysis;
 
 using ViewControl;
 
@@ -254,7 +246,7 @@ namespace Display
                 {
                     // Only the origin entry whose index equals this area's ID builds the Y text;
                     // the loop stops after that entry.
-                    if (i != m_SingleLineArea.m_SingleID)
+                    if (i != m_SingleLineArea.GetLineIndex())
                         continue;
 
                     // Without a detail string, strTemp stays as m_strYInfo and only the run name
@@ -347,6 +339,22 @@ namespace Display
                     m_PelsPosition.m_ipCursorDisValue.Y = ipDisValue.Y - yMove;
                 }
             }
+        }
+
+        /// <summary>
+        /// 指针信息的行数.
+        /// </summary>
+        internal static int MaxCursorInfoCount(System.Collections.Generic.List<string> vecCursorValue)
+        {
+            return vecCursorValue == null ? 0 : vecCursorValue.Count;
+        }
+
+        /// <summary>
+        /// 在(x, y)处绘制一行信息文字.
+        /// </summary>
+        internal static void DrawInfoToRect(System.Drawing.Graphics graph, string strText, System.Drawing.Font font, System.Drawing.Brush brush, int x, int y)
+        {
+            graph.DrawString(strText, font, brush, x, y);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using AnalysisInterface;
 
 namespace Display
 {
@@ -66,7 +65,7 @@ namespace Display
 
             graph.FillRectangle(brushBorder, x, y + nBorder, wid, hgt);
 
-            String str1 = VariableGlobalResource.GetResource(10832);
+            String str1 = ObdeVio.MultiLanguage.GetText(10832);
 
             SizeF size1 = graph.MeasureString(str1, font);
             // Centers the caption vertically in the slot height; a 20 px slot and a 14 px caption
@@ -84,7 +83,7 @@ namespace Display
             /*画矩形*/
             graph.FillRectangle(pen, gapX, y + nBorder, wid, hgt);
 
-            String str = VariableGlobalResource.GetResource(10833);
+            String str = ObdeVio.MultiLanguage.GetText(10833);
             SizeF size = graph.MeasureString(str, font);
             float gap = (y + (m_PelsPosition.m_nZoomInOutHeight - size.Height) / 2.0f);
 
@@ -349,7 +348,7 @@ namespace Display
                 strDigits = "{0:f" + strDigits + "}";
 
                 // Prints stat entry 5 halved for each signal, in that signal's color and font.
-                string strStat = string.Format(VariableGlobalResource.GetResource(2013) + strDigits, m_lstInformation[i].m_fltStatValue[5] / 2d);
+                string strStat = string.Format(ObdeVio.MultiLanguage.GetText(2013) + strDigits, m_lstInformation[i].m_fltStatValue[5] / 2d);
                 graph.DrawString(strStat, m_lstGraphAttri[i].m_lfStat, new SolidBrush(m_lstGraphAttri[i].GetLineColor()), aa, bb);
 
                 // Advances by the title-font height although the line was drawn in the stat font.

@@ -159,7 +159,7 @@ namespace Display
 			{
 				g.DrawLines(pen, pPels);
 			}
-			if (!isDrawSharp || sharpType == SHARP_TYPR.NONE || pPels.Length < 1)
+			if (!isDrawSharp || sharpType == SHARP_TYPR.Non || pPels.Length < 1)
 			{
 				return;
 			}
@@ -173,21 +173,21 @@ namespace Display
 			// Markers are sizes measured from the top-left corner, so half the size is subtracted
 			// to centre them. For example, a size of 6 at (50, 20) starts at (47, 17).
 			float num = sharpSize / 2f;
-			if (sharpRenderType == SHARP_RENDERTYPE.MiddlePoint)
+			if (sharpRenderType == SHARP_RENDERTYPE.Fill)
 			{
 				for (int i = 0; i < pPels.Length; i++)
 				{
 					float num2 = pPels[i].X - num;
 					float num3 = pPels[i].Y - num;
-					if (sharpType == SHARP_TYPR.Rectangle)
+					if (sharpType == SHARP_TYPR.RECTANGLE)
 					{
 						g.FillRectangle(brush, num2, num3, sharpSize, sharpSize);
 					}
-					else if (sharpType == SHARP_TYPR.Circle)
+					else if (sharpType == SHARP_TYPR.ROTUNDITY)
 					{
 						g.FillEllipse(brush, num2, num3, sharpSize, sharpSize);
 					}
-					else if (sharpType == SHARP_TYPR.Triangle)
+					else if (sharpType == SHARP_TYPR.TRIANGLE)
 					{
 						GraphicsPath trianglePath = DrawLineBase.GetTrianglePath(sharpSize, pPels[i].X, pPels[i].Y);
 						g.FillPath(brush, trianglePath);
@@ -205,15 +205,15 @@ namespace Display
 				{
 					float x = pPels[i].X - num;
 					float y = pPels[i].Y - num;
-					if (sharpType == SHARP_TYPR.Rectangle)
+					if (sharpType == SHARP_TYPR.RECTANGLE)
 					{
 						g.DrawRectangle(pen, x, y, sharpSize, sharpSize);
 					}
-					else if (sharpType == SHARP_TYPR.Circle)
+					else if (sharpType == SHARP_TYPR.ROTUNDITY)
 					{
 						g.DrawEllipse(pen, x, y, sharpSize, sharpSize);
 					}
-					else if (sharpType == SHARP_TYPR.Triangle)
+					else if (sharpType == SHARP_TYPR.TRIANGLE)
 					{
 						GraphicsPath trianglePath2 = DrawLineBase.GetTrianglePath(sharpSize, pPels[i].X, pPels[i].Y);
 						g.DrawPath(pen, trianglePath2);
@@ -245,9 +245,9 @@ namespace Display
 			if (isSelectLineOrSignlePoint)
 			{
 				isDrawSharp = true;
-				if (lineArea.m_SharpType == SHARP_TYPR.NONE)
+				if (lineArea.m_SharpType == SHARP_TYPR.Non)
 				{
-					sharpType = SHARP_TYPR.Circle;
+					sharpType = SHARP_TYPR.ROTUNDITY;
 					return;
 				}
 				sharpType = lineArea.m_SharpType;

@@ -72,16 +72,16 @@ namespace Display
             // Requires SetCondition first, since m_Condition is read here.
             switch(m_Condition.m_Cursor.GetCursorType())
             {
-                case CURSOR_TYPE.CURSOR_B:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE:
                     veCursorValue.Add(ObdeVio.MultiLanguage.GetText(772));
                     break;
-                case CURSOR_TYPE.CURSOR_D:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK:
                     veCursorValue.Add(ObdeVio.MultiLanguage.GetText(771));
                     break;
-                case CURSOR_TYPE.CURSOR_TIMELINE_A:
+                case CURSOR_TYPE.CURSOR_TYPE_HARMONIC:
                     veCursorValue.Add(ObdeVio.MultiLanguage.GetText(2010));
                     break;
-                case CURSOR_TYPE.CURSOR_A:
+                case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
                     veCursorValue.Add(ObdeVio.MultiLanguage.GetText(769));
                     break;
                 default:

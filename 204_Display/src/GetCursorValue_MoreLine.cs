@@ -10,11 +10,11 @@ namespace Display
     /// </summary>
     public class GetCursorValue_MoreLine : GetCursorValue
     {
-        protected List<Condition> m_lstCondition;
-        protected List<Position> m_lstPosition;
-        protected List<Color> m_lstLineClr;
-        protected List<GraphAttribute> m_lstGraphAttribute;
-        protected List<GetStringValue> m_lstGetYValue;
+        protected List<Condition> m_lstCondition = new List<Condition>();
+        protected List<Position> m_lstPosition = new List<Position>();
+        protected List<Color> m_lstLineClr = new List<Color>();
+        protected List<GraphAttribute> m_lstGraphAttribute = new List<GraphAttribute>();
+        protected List<GetStringValue> m_lstGetYValue = new List<GetStringValue>();
 
         /// <summary>
         /// Adds to all four lists together so their indexes stay aligned.

@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using DisplayCommon;
-using DisplayInterface;
-using AnalysisInterface;
-using Msxdhg;
 
 namespace Display
 {

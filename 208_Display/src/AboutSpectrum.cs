@@ -1,8 +1,6 @@
 using System;
 using Display;
 using ObdeVio;
-using DisplayControlInterface;
-using DHAlgorithm;
 
 namespace Display
 {
@@ -78,8 +76,8 @@ namespace Display
 
             float aCurValue = 0f;
 
-            if ((this.m_Condition.m_SpectrumType == SPECTRUM_TYPE.SPECTRUM_TYPE_PHASE) ||
-            (this.m_Condition.m_SpectrumType == SPECTRUM_TYPE.SPECTRUM_TYPE_AMPLITUDE) ||
+            if ((this.m_Condition.m_SpectrumType == SPECTRUM_TYPE.SPECTRUM_TYPE_PHASE_DEG) ||
+            (this.m_Condition.m_SpectrumType == SPECTRUM_TYPE.SPECTRUM_TYPE_MAG) ||
             (this.m_Condition.m_SpectrumType == SPECTRUM_TYPE.SPECTRUM_TYPE_REFLECTION) ||
             (this.m_Condition.m_SpectrumType == SPECTRUM_TYPE.SPECTRUM_TYPE_GROUP_DELAY))
             {

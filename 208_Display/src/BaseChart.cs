@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using ViewControlInterface;
-using View;
-using DataInterface;
 using Algorithm;
-using DataConvert;
 
 namespace Display
 {
@@ -177,7 +173,7 @@ namespace Display
             if (iType != 0)
             {
                 aData = null;
-                return m_AxisDataCondition.GetJumpOriginDataFromFile(nBlockIndex, iStart, iCount, ref aData);
+                return m_AxisDataCondition.GetJumpOriginDataFromFile(nBlockIndex, iStart, iCount, out aData);
             }
             startTime = (float)(iStart / m_AxisDataCondition.m_fltSampleFreq);
             endtime = (float)((iStart + iCount) / m_AxisDataCondition.m_fltSampleFreq);

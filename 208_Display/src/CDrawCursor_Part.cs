@@ -2,7 +2,6 @@ using System.Linq;
 
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Msxdhg;
 using System.Runtime.CompilerServices;
 
 namespace Display
@@ -44,7 +43,7 @@ namespace Display
             nType = m_Cursor.GetCursorType();
             // For these types DrawCursorTitle puts a tag at the graph top, so the line starts one
             // "I" height lower and does not run through the tag.
-            if (nType == CURSOR_TYPE.CURSOR_ARROW || nType == CURSOR_TYPE.CURSOR_XY || nType == CURSOR_TYPE.CURSOR_POLAR || nType == CURSOR_TYPE.CURSOR_VERNIER)
+            if (nType == CURSOR_TYPE.CURSOR_TYPE_SINGLE || nType == CURSOR_TYPE.CURSOR_TYPE_DOUBLE || nType == CURSOR_TYPE.CURSOR_TYPE_FOUR || nType == CURSOR_TYPE.CURSOR_TYPE_THREE)
             {
                 y = m_SingleLineArea.GetFGraphTop() + sizef.Height;
             }
@@ -189,14 +188,14 @@ namespace Display
             switch (Cur_nType)
             {
                 // Only cursor 0 gets a tag here, sized to a single "I".
-                case CURSOR_TYPE.CURSOR_ARROW:
+                case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
                     rt.Size = sizef;
                     p1 = m_Cursor.GetCursorPels(0);
                     rt.Location = new PointF(p1.X - rt.Width / 2, y0);
                     g.FillRectangle(brush1, rt);
                     g.DrawString(szI, lfCursorNum, brush, new PointF(p1.X - sizef.Width / 2, y0));
                     break;
-                case CURSOR_TYPE.CURSOR_XY:
+                case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                     for (i = 0; i < nCount; i++)
                     {
                         // XY alternates by parity: even indices are I/L in the first colour, odd
@@ -227,7 +226,7 @@ namespace Display
                         g.Transform = oldmatrix;
                     }
                     break;
-                case CURSOR_TYPE.CURSOR_POLAR:
+                case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                     for (i = 0; i < nCount; i++)
                     {
                         // Polar groups by pairs: 0=I L, 1=I R, 2=II L, 3=II R. The name and colour
@@ -251,7 +250,7 @@ namespace Display
                         g.Transform = oldmatrix;
                     }
                     break;
-                case CURSOR_TYPE.CURSOR_VERNIER:
+                case CURSOR_TYPE.CURSOR_TYPE_THREE:
                     for (i = 0; i < nCount; i++)
                     {
                         // Vernier names run I, II, III. Index 3 and higher fall back to I.
@@ -265,7 +264,7 @@ namespace Display
                         g.DrawString(szName, lfCursorNum, brush, p1.X - sizeName.Width * 2 / 3f, y0);
                     }
                     break;
-                case CURSOR_TYPE.CURSOR_PEAK:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK:
                 default:
                     for (i = 0; i < nCount; i++)
                     {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Base.Data.Single_Line_Info;
 
 namespace Display
 {

@@ -1,8 +1,6 @@
 using System.Drawing;
 
-using View;
 using Algorithm;
-using ViewControlInterface;
 
 namespace Display
 {

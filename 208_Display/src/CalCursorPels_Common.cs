@@ -54,7 +54,7 @@ namespace Display
 				long CursorPosIndex = m_Cursor.GetCursorPos(i);
 				// When GetCursorPosValue returns true it has changed the index, and the new one is
 				// written back so the stored cursor matches what is drawn.
-				if(base.GetCursorPosValue(ref CursorPosIndex, ref CursorPos))
+				if(base.GetCursorPosValue(ref CursorPosIndex, out CursorPos))
 				{
 					m_Cursor.SetCursorPos(i, CursorPosIndex);
 				}
@@ -236,7 +236,7 @@ namespace Display
 				break;
 
 				case OPERATE_CURSOR_INTERVAL:
-				if(m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.INERVAL && m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.DOUBLE_INERVAL)
+				if(m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_DOUBLE && m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_DBL)
 				{
 					FireCursorPosChange();
 					break;

@@ -7,7 +7,6 @@ using System;
 
 
 
-using System.Msxdhg;
 
 
 
@@ -17,7 +16,6 @@ using Display;
 
 
 
-using ViewControlInterface;
 
 
 

@@ -1,6 +1,5 @@
 namespace Display
 {
-	using RalvaZo.Safety.DataProcess.Common.DataStructure;
 
 	public class CalDelta_Order : CalDelta
 	{

@@ -1,6 +1,5 @@
 namespace Display
 {
-	using RalvaZo.Safety.DataProcess.Common.DataStructure;
 
 	public class CalDelta_Torque : CalDelta
 	{
@@ -16,7 +15,7 @@ namespace Display
 			{
 				return 1.0;
 			}
-			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_X_PF_RPM)
+			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
 				double multilpe = (double) (360f / ((float) this.m_Condition.m_nPulse));
 				return multilpe;

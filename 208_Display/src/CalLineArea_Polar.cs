@@ -58,7 +58,7 @@ namespace Display
                 ndY2 = ndY1 + 1;
             // The plot points are only updated when a square fits; otherwise the previous points
             // stay.
-            if (GetMaxSquare(ndX1,ndY1,ndX2,ndY2,ref sGraph))
+            if (GetMaxSquare(ndX1,ndY1,ndX2,ndY2,out sGraph))
             {
                 SetPoint(sGraph.Left, sGraph.Top, sGraph.Right, sGraph.Bottom);
             }    

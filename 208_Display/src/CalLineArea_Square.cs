@@ -1,6 +1,5 @@
 namespace Display
 {
-    using DataInterface;
     using System.Drawing;
     
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Display
 {
-    using DisplayCommon;
     using Algorithm;
     using Display;
     using System.Drawing;

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 
-using AnalysisInterface;
-using View;
 
 
 namespace Display

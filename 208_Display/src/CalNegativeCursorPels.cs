@@ -46,7 +46,7 @@ namespace Display
 
 				int noffset = 0;
 				double dboffset = 0;
-				CalOffset(ref noffset, ref dboffset);
+				CalOffset(out noffset, out dboffset);
 
 				nPeakPos += noffset;
 

@@ -1,5 +1,4 @@
 using ObdeVio;
-using View;
 
 namespace Display
 {

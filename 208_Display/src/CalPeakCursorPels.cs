@@ -43,7 +43,7 @@ namespace Display
 				double dboffset = 0;
 				// The loop index is relative to the line data; the offset turns it into a position
 				// in the file.
-				CalOffset(ref noffset, ref dboffset);
+				CalOffset(out noffset, out dboffset);
 
 				nPeakPos += noffset;
 				ReCalCursorPos(nPeakPos);

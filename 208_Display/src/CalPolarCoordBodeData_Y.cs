@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Display.Graph;
 using ObdeVio;
 using Algorithm;
 

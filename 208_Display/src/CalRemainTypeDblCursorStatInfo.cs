@@ -91,7 +91,7 @@ namespace Display
                 //获取实际值
                 m_GetRealCoordData.GetOriginData(nStartPos, nEndPos, m_LineCoordData.m_aYLineCoordData, aRealCoord);
 
-                bool bNorm = (m_Condition.m_nYType==AXIS_Y_TYPE.AXIS_Y_LINEAR_NORM)?true:false;
+                bool bNorm = (m_Condition.m_nYType==AXIS_Y_TYPE.AXIS_YTYPE_LIN_NORM)?true:false;
                 if (m_CalTotalVal != null)
                 {
                     // The range is passed as 0..length-1 because aRealCoord has already been

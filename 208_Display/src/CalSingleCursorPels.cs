@@ -1,10 +1,8 @@
 using Display;
 
-using ModuleTraits;
 
 using Algorithm;
 
-using System.Msxdhg;
 
 using System.Drawing;
 
@@ -41,7 +39,7 @@ namespace Display
 			NewPeakPoint.x = 0;
 			NewPeakPoint.y = 0;
 
-			GetCursorPosValue(ref nPeakPos, ref NewPeakPoint);
+			GetCursorPosValue(ref nPeakPos, out NewPeakPoint);
 
 			NewPeakScreenPosition.X = m_CalXPels.GetXAxisScreenPosition(NewPeakPoint.x);//Axis X
 			NewPeakScreenPosition.Y = m_CalYPels.GetYAxisScreenPosition(NewPeakPoint.y);

@@ -1,6 +1,5 @@
 using System;
 using Algorithm;
-using Interface;
 
 namespace Display
 {
@@ -71,7 +70,7 @@ namespace Display
             float[] pYLineData = new float[nNumber + 1];
             m_GetRealCoordData.GetOriginData(0, nNumber, pYLineCoordData, pYLineData);
 
-            if (AXIS_Y_TYPE.WPDFT_AUDIO_OCTAVE == m_Condition.m_nYType)
+            if (AXIS_Y_TYPE.AXIS_YTYPE_OCTAVE == m_Condition.m_nYType)
             {
                 bPelsStat = true;
             }

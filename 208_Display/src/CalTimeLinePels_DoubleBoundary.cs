@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using Display.DataSheetForm.ViewBoundary;
 using Algorithm;
-using View.DataSheetForm.ViewBoundary;
-using View.AngleChartForm.ViewBoundary;
 using System.Runtime.CompilerServices;
 
 namespace Display

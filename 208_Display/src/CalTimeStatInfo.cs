@@ -49,15 +49,15 @@ namespace Display
 
 			// The ratio needs exactly two chosen items; the second is divided by the first, and a
 			// zero first value gives 0 rather than a division by zero.
-			if (this.m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_LB] && this.MiddleData.m_TowStat.Count == 2)
+			if (this.m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_TTEM_TWOSTAT] && MiddleData.m_TowStat.Count == 2)
 			{
 				if (m_Information.m_fltStatValue[MiddleData.m_TowStat[0]] == 0)
 				{
-					m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_LB] = 0;
+					m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_TTEM_TWOSTAT] = 0;
 				}
 				else
 				{
-					m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_LB] = m_Information.m_fltStatValue[MiddleData.m_TowStat[1]] / m_Information.m_fltStatValue[MiddleData.m_TowStat[0]];
+					m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_TTEM_TWOSTAT] = m_Information.m_fltStatValue[MiddleData.m_TowStat[1]] / m_Information.m_fltStatValue[MiddleData.m_TowStat[0]];
 				}
 			}
 		}
@@ -74,16 +74,16 @@ namespace Display
 
 			// The item flags must be copied into m_Cal before CalStat, because they decide which
 			// values it computes.
-			m_Cal.m_bValueForm = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_FORM];
-			m_Cal.m_bValuePulse = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_PULSE];
-			m_Cal.m_bValueClf = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_CLF];
-			m_Cal.m_bValueSkewness = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_SKEW];
-			m_Cal.m_bValueKurtosis = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_KURT];
-			m_Cal.m_bValueOffset = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_OFFSET];
-			m_Cal.m_bValueSlope = m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_SLOPE];
+			m_Cal.m_bValueForm = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_FORM];
+			m_Cal.m_bValuePulse = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_PULSE];
+			m_Cal.m_bValueClf = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_CLF];
+			m_Cal.m_bValueSkewness = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_SKEWNESS];
+			m_Cal.m_bValueKurtosis = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_KURTOSIS];
+			m_Cal.m_bValueOffset = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_OFFSETCOIEF];
+			m_Cal.m_bValueSlope = m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_SLOPE];
 
 			// Any of the three same-value items turns on the shared mean calculation.
-			if (m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_SAMEVALUE1] || m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_SAMEVALUE2] || m_Condition.m_bStatItem[(int)StatType.EM_CAL_STAT_SAMEVALUE3])
+			if (m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_SAMEAVE1] || m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_SAMEAVE2] || m_Condition.m_bStatItem[(int)STAT_ITEM.STAT_ITEM_SAMEAVE3])
 			{
 				m_Cal.m_bSameAve = true;
 			}
@@ -93,12 +93,12 @@ namespace Display
 			}
 
 			m_Cal.CalStat(nStart, nEnd, pYLineCoordData);
-			m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_PSP] = m_Cal.m_fltValuePSP;
-			m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_COEF] = m_Cal.m_fltOffsetCoief;
+			m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_PSP] = m_Cal.m_fltValuePSP;
+			m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_OFFSETCOIEF] = m_Cal.m_fltOffsetCoief;
 
-			m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_SAMEVALUE1] = m_Cal.m_fltSameValue1;
-			m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_SAMEVALUE2] = m_Cal.m_fltSameValue2;
-			m_Information.m_fltStatValue[(int)StatType.EM_CAL_STAT_SAMEVALUE3] = m_Cal.m_fltSameValue3;
+			m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_SAMEAVE1] = m_Cal.m_fltSameValue1;
+			m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_SAMEAVE2] = m_Cal.m_fltSameValue2;
+			m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_SAMEAVE3] = m_Cal.m_fltSameValue3;
 
 			m_Information.m_fltValueVir = m_Cal.m_fltValueVir;
 			m_Information.m_fltValueCrest = m_Cal.m_fltValueCrest;

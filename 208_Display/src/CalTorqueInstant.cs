@@ -40,11 +40,11 @@ namespace Display
                     return m_AxisDataCondition.WordReadDataFromFile(iStart, ioutCount, ref aYCoordData, ref AssociateData, out m_LineCoordData.m_nOffsetCount);
                 }
 
-                if (m_Condition.m_nXCalType == CAL_TYPE_X.ANGLE)
+                if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_DEG)
                 {
                     // In angle mode the start and count are narrowed to int for an index-based
                     // stat read.
-                    ioutCount = m_AxisDataCondition.GetStatDataFromBuffer(nInstantIndex, (int)iStart, (int)iCount, ref stata);
+                    ioutCount = m_AxisDataCondition.GetStatDataFromBuffer(nInstantIndex, (int)iStart, (int)iCount, out stata);
 
                     // Both output arrays are always replaced with new arrays sized exactly to the
                     // points read, so caller buffers are never reused on this path.
@@ -64,7 +64,7 @@ namespace Display
                     dLeft = iStart / m_AxisDataCondition.m_fltSampleFreq;
                     dRight = (iStart + iCount) / m_AxisDataCondition.m_fltSampleFreq;
                     ioutCount = m_AxisDataCondition.GetStatDataFromBuffer(nInstantIndex, (float)dLeft, (float)dRight
-                                                                          , ref stata);
+                                                                          , out stata);
                     //统计数据和瞬时转矩数据的处理
                     AssociateData = new float[ioutCount];
                     aYCoordData = new float[ioutCount];
@@ -86,7 +86,7 @@ namespace Display
                 m_LineCoordData.m_nOffsetCount = 0;
 
                 int nPickDataType = 0;
-                if (m_Condition.m_nXCalType == CAL_TYPE_X.ANGLE)
+                if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_DEG)
                     nPickDataType = 1;
                 // PickDataType selects angle (1) or time (0) for the file read. It is reset to 0
                 // right afterwards so that later reads default to time.

@@ -3,7 +3,6 @@ using System.Linq;
 
 using System.Drawing;
 
-using DataDeal;
 
 namespace Display
 {

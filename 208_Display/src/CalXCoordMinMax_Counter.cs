@@ -1,8 +1,4 @@
-using DataSave.BLL.CommonDataCondition;
 using System.Windows;
-using DataSave.BLL.Common;
-using DHDataDeal;
-using DataSave.BLL.CommonData;
 
 namespace Display
 {

@@ -1,5 +1,3 @@
-using DataSave.BLL.CommonDataCondition;
-using DHDataDeal;
 
 
 namespace Display

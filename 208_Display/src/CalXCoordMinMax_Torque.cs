@@ -1,6 +1,3 @@
-using DataSave.BLL.CommonDataCondition;
-using DataSave.BLL.CommonData;
-using DataSave.BLL.Common.CycleConfigMgr;
 
 
 namespace Display
@@ -21,7 +18,7 @@ namespace Display
                 return;
             }
 
-            if (CAL_TYPE_X.CAL_TYPE_X_TORQUE_COUNTER == m_Condition.m_nXCalType)
+            if (CAL_TYPE_X.CAL_TYPE_X_COUNTER == m_Condition.m_nXCalType)
             {
                 //x轴单位度
                 m_Scale.m_dbSingleMinX = m_LineCoordData.m_Position.ScreenStartPos * 360f / m_Condition.m_nPulse;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Base.Data.Single_Line_Info;
 
 
 namespace Display

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using Base.Data.Single_Line_Info;
 
 namespace Display
 {

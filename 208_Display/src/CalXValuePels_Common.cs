@@ -96,7 +96,7 @@ namespace Display
 
             vData.Add(str);
 
-            base.CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[0], ref rectValue);
+            base.CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[0], out rectValue);
 
             // Moves the first label right so it never starts left of the plot area.
             if (rectValue.Left < m_LineArea.m_SingleRect.Left)
@@ -121,7 +121,7 @@ namespace Display
 
                 vData.Add(str);
 
-                base.CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[index], ref rectValue);
+                base.CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[index], out rectValue);
 
                 vRect.Add(rectValue);
             }
@@ -133,7 +133,7 @@ namespace Display
             vData.Add(str); 
 
             //获取点位值区域显示矩形块坐标
-            base.CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[nCount - 1], ref rectValue);
+            base.CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[nCount - 1], out rectValue);
 
             //对横坐标点的显示区域进行调整，超出的部分进行修正
             if (rectValue.Right > m_LineArea.m_SingleRect.Right)
@@ -185,7 +185,7 @@ namespace Display
 
             vData.Add(str);
 
-            CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[0], ref rectValue);
+            CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[0], out rectValue);
 
             // Moves the first label right so it never starts left of the plot area.
             if (rectValue.Left < m_LineArea.m_SingleRect.Left)
@@ -210,7 +210,7 @@ namespace Display
 
                 vData.Add(str);
 
-                CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[index], ref rectValue);
+                CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[index], out rectValue);
 
                 vRect.Add(rectValue);
             }
@@ -222,7 +222,7 @@ namespace Display
 
             vData.Add(str);
 
-            CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[nCount - 1], ref rectValue);
+            CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[nCount - 1], out rectValue);
 
             //对横坐标点的显示区域进行调整，超出的部分进行修正
             if (rectValue.Right > m_LineArea.m_SingleRect.Right)

@@ -118,7 +118,7 @@ namespace Display
 
                 str = index.ToString();
                 vData.Add(str);
-                CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[0], ref rect);
+                CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[0], out rect);
 
                 // The label is shifted right so it does not start before the plot's left edge.
                 if (rect.Left < m_LineArea.m_SingleRect.Left)
@@ -154,7 +154,7 @@ namespace Display
                 vData.Add(str);
                 CalScaleValueRect(graph, str,
                     m_PelsPosition.m_aCoordScalePelsX[indexreverse],
-                    ref rect);
+                    out rect);
                 vRect.Add(rect);
             }
 
@@ -173,7 +173,7 @@ namespace Display
             strreverse = index.ToString();
             vData.Add(strreverse);
             CalScaleValueRect(graph, strreverse,
-                m_PelsPosition.m_aCoordScalePelsX[coordCount - 1], ref rect);
+                m_PelsPosition.m_aCoordScalePelsX[coordCount - 1], out rect);
 
             // The label is pulled left so it stays inside the plot's right edge.
             if (rect.Right > m_LineArea.m_SingleRect.Right)

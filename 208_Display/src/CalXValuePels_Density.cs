@@ -65,7 +65,7 @@ namespace Display
                 point.Y = nTop;
 
                 Rectangle rect = new Rectangle();
-                base.CalScaleValueRect(graph, strData, point, ref rect);
+                base.CalScaleValueRect(graph, strData, point, out rect);
                 vRect.Add(rect);
 
             }

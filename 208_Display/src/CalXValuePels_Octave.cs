@@ -1,4 +1,3 @@
-using DHAlgorithm;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -69,7 +68,7 @@ namespace Display
                 ptPos.X = (int)(m_LineArea.GetFGraphLeft() + fInterval * (0.5 + n));
                 ptPos.Y = nYPos;
 
-                base.CalScaleValueRect(graph, strData, ptPos, ref rect);
+                base.CalScaleValueRect(graph, strData, ptPos, out rect);
                 vRect.Add(rect);
             }
         }

@@ -92,7 +92,7 @@ namespace Display
                     str = m_GetStringValue.GetValue(coord, m_Condition.m_nDigitsX, 0);
                     vData.Add(str);
                     CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[index],
-                        ref rect);
+                        out rect);
                     vRect.Add(rect);
                 }
 
@@ -103,7 +103,7 @@ namespace Display
             {
                 // The end ticks are dropped unless this is an XY chart whose X axis is of cycle
                 // type.
-                if (!m_MiddleData.m_nXYChart || m_Condition.m_nXType != AXIS_X_TYPE.AXIS_CYCLE)
+                if (!m_MiddleData.m_nXYChart || m_Condition.m_nXType != AXIS_X_TYPE.AXIS_XTYPE_CYCLE)
                 {
                     if (index == 0 || index == coordCount - 1)
                     {
@@ -115,7 +115,7 @@ namespace Display
                 str = m_GetStringValue.GetValue(coord, m_Condition.m_nDigitsX, 0);
                 vData.Add(str);
                 CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsX[index],
-                    ref rect);
+                    out rect);
                 vRect.Add(rect);
             }
         }

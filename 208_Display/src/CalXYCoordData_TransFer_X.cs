@@ -1,7 +1,5 @@
 using Algorithm;
 using System.Runtime.CompilerServices;
-using ViewControlInterface;
-using DataInterface;
 
 namespace Display
 {

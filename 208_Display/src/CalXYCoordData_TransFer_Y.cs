@@ -1,6 +1,5 @@
 using Algorithm;
 using System.Runtime.CompilerServices;
-using ViewControlInterface;
 
 namespace Display
 {

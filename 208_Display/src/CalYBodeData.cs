@@ -62,7 +62,7 @@ namespace Display
 
             // Unwraps torsion phase across the ±180° boundary. A jump between 200 and 560 degrees
             // is shifted by 360. For example, 170 followed by -175 becomes 185.
-            if (m_Condition.m_nYCalType == SIGNAL_CAL_TYPE.STAT_TORSION_TIME)
+            if (m_Condition.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_TORSION_TIME)
             {
                 for (int i = 1; i < aCoordData.Length; i++)
                 {
@@ -127,7 +127,7 @@ namespace Display
             }
             // Same phase unwrapping as in GetBodeData. Each point is compared with the already
             // adjusted previous point, so corrections carry forward.
-            if (m_Condition.m_nYCalType == SIGNAL_CAL_TYPE.STAT_TORSION_TIME)
+            if (m_Condition.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_TORSION_TIME)
             {
                 for (int i = 1; i < aCoordData.Length; i++)
                 {
@@ -162,8 +162,8 @@ namespace Display
 
             switch (m_Condition.m_nYCalType)
             {
-                case SIGNAL_CAL_TYPE.STAT_PHASE:
-                case SIGNAL_CAL_TYPE.STAT_TORSION_TIME:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_TORSION_TIME:
                     // Phase has no all-orders form, so an out-of-range index falls back to the
                     // last order.
                     if (numRef >= count)

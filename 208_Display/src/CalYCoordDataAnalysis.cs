@@ -8,7 +8,7 @@ namespace Display
     {
         public CalYCoordDataAnalysis()
         {
-            m_nAverageType = (int)Condition.AVERAGE_TYPE_FFT_AVERAGE.EXP_AVERAGE;
+            m_nAverageType = (int)Algorithm.AVERAGE_TYPE.AVERAGE_MODE_EXPONENT;
             m_GetCoordSpectrum = new GetCoord_Spectrum();
         }
 
@@ -56,5 +56,6 @@ namespace Display
         }
 
         public GetCoord_Spectrum m_GetCoordSpectrum;
+        public int m_nAverageType;
     }
 }

@@ -1,8 +1,6 @@
 using Algorithm;
 using System.Runtime.CompilerServices;
-using ViewControlInterface;
 using System.Collections.Generic;
-using DataInterface;
 
 namespace Display
 {

@@ -2,7 +2,6 @@ using System;
 
 using Algorithm;
 
-using DHDataBuffer;
 
 namespace Display
 {

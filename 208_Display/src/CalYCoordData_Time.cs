@@ -32,7 +32,7 @@ namespace Display
                     double[] doubleAssi = null;
                     // The buffer read reports where reading stopped through iEnd. That end
                     // position, minus iStart, becomes the offset count used by the line layout.
-                    ioutCount = m_AxisDataCondition.GetSerialDataFromBuffer(nInstantIndex, iStart, iCount, ref iEnd, ref ydata, ref doubleAssi, bGetAssicate);
+                    ioutCount = m_AxisDataCondition.GetSerialDataFromBuffer(nInstantIndex, iStart, iCount, out iEnd, ref ydata, ref doubleAssi, bGetAssicate);
 
                     //数据类型转换,幅值中存储的double型点
                     if (assicatedata == null || assicatedata.Length < ioutCount)
@@ -170,7 +170,7 @@ namespace Display
                 m_LineCoordData.m_lstNoDataInfo = lstpos;
                 // aData is nulled before the call because the file reader fills it by ref.
                 aData = null;
-                ioutCount = m_AxisDataCondition.GetJumpOriginDataFromFile(nBlockIndex, iStart, iCount, ref aData);
+                ioutCount = m_AxisDataCondition.GetJumpOriginDataFromFile(nBlockIndex, iStart, iCount, out aData);
             }
 
 

@@ -13,7 +13,7 @@ namespace Display
             // Without line data or a scale, nothing is stored.
             if ((m_LineCoordData != null) && (m_Scale != null))
             {
-                dl = base.GetLineMaxMin(ref dbMaxTmp, ref dbMinTmp);
+                dl = base.GetLineMaxMin(out dbMaxTmp, out dbMinTmp);
                 dbMaxTmp += dl;
             }
             else

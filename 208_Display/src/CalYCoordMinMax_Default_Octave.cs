@@ -12,7 +12,7 @@ namespace Display
 
             dbCalMax = m_OriginDataCondition.m_YAxisDataCondition.m_dbMaxCoordValue;
             dbCalMin = m_OriginDataCondition.m_YAxisDataCondition.m_dbMinCoordValue;
-            if (m_Condition.m_nYType == AXIS_Y_TYPE.DB)
+            if (m_Condition.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
             {
                 dbNorm = m_MiddleData.m_dbNormValue;
                 // A norm below 1e-15 is replaced by 1 so that the division stays finite.

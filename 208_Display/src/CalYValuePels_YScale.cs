@@ -1,4 +1,3 @@
-using DHAlgorithm;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using System;
-using View.DataCenter;
 
 namespace Display
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Algorithm;
-using DHDisplay.CoordData;
 
 namespace Display
 {

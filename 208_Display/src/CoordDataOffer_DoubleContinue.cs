@@ -1,5 +1,4 @@
 using System;
-using View.DataCenter;
 
 namespace Display
 {
@@ -170,7 +169,7 @@ namespace Display
                 // On any failure the line data is reset so the chart gets no partial points.
                 m_LineCoordData.ResetData();
 
-                ObdeVio.Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.LevelError);
+                ObdeVio.Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
     }

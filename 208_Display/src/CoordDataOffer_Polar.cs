@@ -46,7 +46,7 @@ namespace Display
             catch (Exception exp)
             {
                 ObdeVio.Utility.WriteLog("CoordDataOffer_Polar_Continue GetCoordData " + exp.Message + "\r\n"
-                    + exp.StackTrace,ObdeVio.Utility.LogLevel.ERROR);
+                    + exp.StackTrace,ObdeVio.Utility.LogLevel.Error);
                 m_LineCoordData.ResetData();
             }
         }

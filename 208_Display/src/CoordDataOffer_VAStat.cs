@@ -41,7 +41,7 @@ namespace Display
 				{
 					// On any failure the line data is cleared rather than left partly filled.
 					m_LineCoordData.ResetData();
-					Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + e.Message + "\r\n" + e.StackTrace, Utility.LogLevel.ERROR);
+					Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + e.Message + "\r\n" + e.StackTrace, Utility.LogLevel.Error);
 				}
 			}
         }

@@ -4,9 +4,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 
-using ViewData;
-using ViewFunction;
-using ViewControlInterface;
 using DisplayCommon;
 
 #endregion using
@@ -203,7 +200,7 @@ namespace Display
 
             dbMin = m_OriginDataCondition.m_YAxisDataCondition.m_dbMinCoordValue;
             
-            if (m_Condition.m_nYType == AXIS_Y_TYPE.AXIS_Y_TYPE_TWO)
+            if (m_Condition.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
             {
                 dbNorm = m_MiddleData.m_dbNormValue;
                 // A reference value at or near zero would make the logarithm blow up, so 1 is used

@@ -19,6 +19,8 @@ namespace Display
             e.Dispose();
         }
 
+        protected DrawBackGround_Common m_pClassType;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DrawBackGround_Common()
         {

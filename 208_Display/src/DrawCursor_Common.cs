@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using LORDELIX;
 
 namespace Display{
     /// <summary>

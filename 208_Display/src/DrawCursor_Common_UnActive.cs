@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using LORDELIX;
 
 namespace Display{
     /// <summary>

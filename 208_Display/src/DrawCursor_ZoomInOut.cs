@@ -5,6 +5,10 @@ namespace Display
     /// </summary>
     public class DrawCursor_ZoomInOut : CDrawCursor_Part
     {
+        // 放大镜模式：缩小/放大
+        public bool m_GlassZommOut;
+        public bool m_GlassZommIn;
+
         //------------------------------------------------------------------------------------------------
         // 기    능 : 생성자
         // 인    수 : 없음

@@ -2,7 +2,6 @@ namespace Display
 {
     using System.Drawing;
     using System.Drawing.Drawing2D;
-    using ValderiaSigTool;
 
     /// <summary>
     /// Y軸描画クラス

@@ -77,7 +77,7 @@ namespace Display
             CURSOR_TYPE cursorType = m_Cursor.GetCursorType();
             // The inverse colouring applies only to the two-line cursor types, and only once the
             // user has made a selection.
-            if ((cursorType == CURSOR_TYPE.DOUBLE_CROSS || cursorType == CURSOR_TYPE.DOUBLE_VERTICAL) && m_Cursor.m_bUserSelect)
+            if ((cursorType == CURSOR_TYPE.CURSOR_TYPE_CROSS || cursorType == CURSOR_TYPE.CURSOR_TYPE_DOUBLE) && m_Cursor.m_bUserSelect)
             {
                 //游标区间内的线条使用反色画笔
                 int start = 0;

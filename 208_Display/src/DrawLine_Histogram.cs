@@ -1,5 +1,4 @@
 using System.Drawing;
-using AnalysisInterface;
 
 namespace Display
 {

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Drawing.Drawing2D;
 using Display;
 using Algorithm;
-using Raw;
 
 namespace Display
 {
@@ -24,7 +23,7 @@ namespace Display
             for (int i = 0; i < m_LineCoordData.m_DrawDataInfo.Count; i++)
             {
                 List<Point> aDrawLoopPels = new List<Point>();
-                int perDataCount = m_LineCoordData.m_DrawDataInfo[i].nPerDataCount;
+                int perDataCount = (int)m_LineCoordData.m_DrawDataInfo[i].nPerDataCount;
                 for (int j = 0; j < perDataCount; j++)
                 {
                     long nPos = m_LineCoordData.m_DrawDataInfo[i].nTotalDataPos + j;

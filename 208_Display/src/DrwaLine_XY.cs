@@ -60,13 +60,13 @@ namespace Display
 
             Brush fBrush = null;
             Pen dPen = null;
-            GetPenBrush(false, pen, ref fBrush, ref dPen);
+            GetPenBrush(false, pen, out fBrush, out dPen);
 
             bool bIsDrawSharp = false;
             SHARP_TYPR sharpType = default(SHARP_TYPR);
             // A point shape is requested specially when the series has exactly one point, since a
             // single point gives no line to show.
-            GetIsDrawSharpAndSharpType(Point_Data != null && Point_Data.Length == 1, ref bIsDrawSharp, ref sharpType);
+            GetIsDrawSharpAndSharpType(Point_Data != null && Point_Data.Length == 1, out bIsDrawSharp, out sharpType);
             // Line visibility, shape rendering and shape size come from m_SingleLineArea. Pen and
             // brush come from GetPenBrush and are released by DisposePenBrush straight after.
             DrawLineAndSharp(Point_Data, g, dPen, fBrush, m_SingleLineArea.m_IsDrawLine, bIsDrawSharp, sharpType, m_SingleLineArea.m_SharpRenderType, m_SingleLineArea.m_SharpSize);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Define;
 using ObdeVio;
 using Algorithm;
 using DisplayCommon;

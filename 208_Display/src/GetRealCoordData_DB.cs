@@ -1,7 +1,6 @@
 namespace Display
 {
     using System;
-    using DHAlgorithm;
 
     /// <summary>
     /// 得到dB单位下的实际数据
@@ -40,16 +39,16 @@ namespace Display
 
             // Noise and leakage-power spectra are scaled by 2, and every other type by 1.
             fltFactor = 1;
-            if (m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_C_NOISE || 
-                m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_P_NOISE ||
-                m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_D_NOISE 
+            if (m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_TYPE_C_NOISE || 
+                m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_TYPE_P_NOISE ||
+                m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_TYPE_D_NOISE 
                 )
             {
                 fltFactor = 2;
             }
             else
             {
-                if (m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_LEAKAGE_POWER)
+                if (m_Condition.m_SpectrumType==SPECTRUM_TYPE.SPECTRUM_TYPE_LEAKAGE_POWER)
                 {
                     fltFactor = 2;
                 }

@@ -77,17 +77,17 @@ namespace Display
 		public override string GetValue(double dbValue, int nDigits, long pos)
 		{
 			int nMode = 0;
-			if (m_Condition.m_nXCalType == CAL_TYPE_X.表示絶対時刻)	//X轴表示绝对时间 com.
+			if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE)	//X轴表示绝对时间 com.
 			{
 				nMode = 1;
 			}
 			//新增TIB曲线横轴
-			else if (m_Condition.m_nXCalType == CAL_TYPE_X.表示TIBVelocity)
+			else if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIB)
 				nMode = 2;		
 			int nTime = 0;				//ms
 			// nMode is 0 for relative time, 1 for absolute time and 2 for the TIB axis.
 			// GetValueTime also returns the axis milliseconds through nTime.
-			DateTime valueTime = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, dbValue, nMode, ref nTime, pos);	//从卡号开始的时间+传过来的时间偏移量值=当前轴的时间
+			DateTime valueTime = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, dbValue, nMode, out nTime, pos);	//从卡号开始的时间+传过来的时间偏移量值=当前轴的时间
 																																															//(出错返回DateTime. MinValue 的值)  com.
 																																															//将信号的TICK转化为时间   nMode == 0定義原點時刻相對時刻　それい外は軸時刻
 																																															//nTime,定義軸ミリ秒
@@ -193,14 +193,14 @@ namespace Display
 		public override string GetValue(double dbValue, int nDigits, long pos)
 		{			
 			int nMode = 0;
-			if (m_Condition.m_nXCalType == CAL_TYPE_X.表示絶対時刻)
+			if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE)
 			{
 				nMode = 1;
 			}
-			else if (m_Condition.m_nXCalType == CAL_TYPE_X.表示TIBVelocity)			//新增TIB横坐标步骤
+			else if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIB)			//新增TIB横坐标步骤
 				nMode = 2;
 			int nTime = 0;				//ms
-			DateTime valueTime = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, dbValue, nMode, ref nTime, pos);	//从卡号开始的时间+传过来的时间偏移量值=当前轴的时间
+			DateTime valueTime = m_OriginDataCondition.m_YAxisDataCondition.GetValueTime(m_OriginDataCondition.m_Position.SampleTime, dbValue, nMode, out nTime, pos);	//从卡号开始的时间+传过来的时间偏移量值=当前轴的时间
 			//(出错返回DateTime. MinValue 的值)  com.
 																																	//nTime 毫秒
 			string strDisplay;		//显示的字符串

@@ -18,7 +18,7 @@ namespace Display
             {
                 // Time-axis cursors use the same day-based time text as the relative axis
                 // formatter.
-                if (m_Condition.m_nXEditType == AXISX_FORMAT_TYPE.GRAPA_TIME)
+                if (m_Condition.m_nXEditType == AXISX_FORMAT_TYPE.FULLTIME)
                 {
                     int nValue = (int)dbValue;
                     nValue = Math.Abs(nValue);

@@ -14,10 +14,10 @@ namespace Display
             float fValueRange;
 
             //Y坐标最大值、最小值
-            ObdeVio.ExtFun.GetMax(m_LineCoordData.m_aXLineCoordData, ref fTopY);
+            ObdeVio.ExtFun.GetMax(m_LineCoordData.m_aXLineCoordData, out fTopY);
             // Both m_LineCoordData and m_Scale aside, m_LineCoordData and its coordinate array
             // must be set before this runs.
-            ObdeVio.ExtFun.GetMin(m_LineCoordData.m_aXLineCoordData, ref fBottomY);
+            ObdeVio.ExtFun.GetMin(m_LineCoordData.m_aXLineCoordData, out fBottomY);
 
             //获取Y坐标的值范围
             fValueRange = fTopY - fBottomY;

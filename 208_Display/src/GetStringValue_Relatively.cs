@@ -15,7 +15,7 @@ namespace Display
         {
             string strValue = dbValue.ToStringEx(nDigits, "f");
             // Only the time axis format is rewritten; other formats keep the plain number.
-            if (m_Condition.m_nXEditType != AXISX_FORMAT_TYPE.GRAPA_TIME)
+            if (m_Condition.m_nXEditType != AXISX_FORMAT_TYPE.FULLTIME)
                 return strValue;
 
             // Whole seconds are added to DateTime's day 1, so under one day prints HH:mm:ss.

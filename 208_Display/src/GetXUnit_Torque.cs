@@ -1,4 +1,3 @@
-using View;
 
 namespace Display
 {
@@ -19,7 +18,7 @@ namespace Display
 
             // When the X calculation type is XOTHER the axis shows angle, so the unit is fixed to
             // "deg"; any other type keeps the unit from the Y axis data condition.
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.XOTHER)
+            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_DEG)
             {
                 m_Information.m_strXUnit    = "deg";
             }

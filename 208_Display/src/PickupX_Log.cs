@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Algorithm;
-using Display.ViewControlInterface;
 
 namespace Display
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Display.ViewControlInterface;
-using Display.AnalysisInterface;
 using Algorithm;
 
 namespace Display

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Display.AnalysisInterface;
-using Display.ViewControlInterface;
 
 namespace Display
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Display.ViewControlInterface;
 
 namespace Display
 {

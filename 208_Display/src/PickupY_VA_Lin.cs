@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Display.AnalysisInterface;
-using Display.ViewControlInterface;
 using Algorithm;
 
 namespace Display

@@ -1,5 +1,4 @@
 using System;
-using CommonUtils;
 using System.Runtime.CompilerServices;
 
 namespace Display

@@ -13,7 +13,7 @@ namespace Display
         {
             // For CAL_SAMPLE the limits arrive in angle units and are divided by 360 / m_nPulse *
             // m_fltSampleFreq to get time, e.g. 360 / 360 * 1000 = 1000, so 500 becomes 0.5.
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_SAMPLE)
+            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_DEG)
             {
                 dbMax = dbMax / (360f / m_Condition.m_nPulse * m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq);
                 dbMin = dbMin / (360f / m_Condition.m_nPulse * m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq);

@@ -1,4 +1,3 @@
-using CommonUtils;
 using System.Runtime.CompilerServices;
 
 namespace Display

@@ -1,4 +1,3 @@
-using CommonUtils;
 using Algorithm;
 using System.Runtime.CompilerServices;
 

@@ -1,4 +1,3 @@
-using Ralvedex;
 using System.Runtime.CompilerServices;
 
 namespace Display

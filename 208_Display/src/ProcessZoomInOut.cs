@@ -1,7 +1,4 @@
-using Display.Control;
 using ObdeVio;
-using ViewControlInterface;
-using DHAlgorithm;
 
 namespace Display
 {

@@ -85,9 +85,9 @@ namespace Display
 
             PreviewInfo previewInfo = null;
             double dbStartTime = 0;
-            bool bStartRet = m_CalXPels.GetXValueFromPels(nBeginPos, ref dbStartTime);
+            bool bStartRet = m_CalXPels.GetXValueFromPels(nBeginPos, out dbStartTime);
             double dbEndTime = 0;
-            bool bEndRet = m_CalXPels.GetXValueFromPels(nEndPos, ref dbEndTime);
+            bool bEndRet = m_CalXPels.GetXValueFromPels(nEndPos, out dbEndTime);
 
             // Start and end at the same time give no range to preview.
             if (Math.Abs(dbEndTime - dbStartTime) < 1e-10)

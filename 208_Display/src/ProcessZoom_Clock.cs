@@ -1,9 +1,6 @@
 namespace Display
 {
 	using Algorithm;
-	using RalvaZo.Safety.DataProcess.Common;
-	using RalvaZo.Safety.DataProcess.Common.DataStructure;
-	using DisplayCommon;
 	using System;
 
 	/// <summary>

@@ -3,7 +3,6 @@ namespace Display
     using Algorithm;
     using System;
     using System.Runtime.CompilerServices;
-    using View;
     using ViewControl;
 
     /// <summary>
@@ -28,9 +27,9 @@ namespace Display
                 nEndPos = num;
             }
             double time = 0.0;
-            bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, ref time);
+            bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out time);
             double v = 0.0;
-            bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, ref v);
+            bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out v);
             // Empty or inverted ranges are rejected; the width limit of 1E-10 absorbs rounding
             // from the pixel conversion.
             if ((Math.Abs((double) (v - time)) < 1E-10) || (v < time))
@@ -63,9 +62,9 @@ namespace Display
         public override bool LocalZoom(int nBeginPos, int nEndPos)
         {
             double num = 0.0;
-            bool xValueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, ref num);
+            bool xValueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, out num);
             double num2 = 0.0;
-            bool flag = this.m_CalXPels.GetXValueFromPels(nEndPos, ref num2);
+            bool flag = this.m_CalXPels.GetXValueFromPels(nEndPos, out num2);
             // Positions are not reordered here, so a right-to-left drag returns false and the
             // position is left unchanged.
             if ((Math.Abs((double) (num2 - num)) < 1E-10) || (num2 < num) || (num2 < 0.0) || (num < 0.0))

@@ -1,9 +1,6 @@
 namespace Display
 {
 	using Algorithm;
-	using RalvaZo.Safety.DataProcess.Common;
-	using RalvaZo.Safety.DataProcess.Common.DataStructure;
-	using DHAlgorithm;
 	using System;
 
 	/// <summary>
@@ -22,7 +19,7 @@ namespace Display
 			bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
 			// In pulse-based mode the axis value is divided by degrees per pulse times sample
 			// rate, e.g. 4 pulses gives 90 degrees, and at 1000 Hz the divisor is 90000.
-			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_X_PF_RPM)
+			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
 				dXEndValue /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
 				xValueFromPels /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
@@ -72,7 +69,7 @@ namespace Display
 			bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
 			double dXEndValue = 0.0;
 			bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
-			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_X_PF_RPM)
+			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
 				dXEndValue /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
 				xValueFromPels /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;

@@ -3,7 +3,6 @@ namespace Display
     using Algorithm;
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
-    using View;
     using ViewControl;
 
     /// <summary>

@@ -22,9 +22,9 @@ namespace Display
                 nEndPos = nTemp;
             }
             double dbStartTime = 0;
-            bool bStartRet = m_CalXPels.GetXValueFromPels(nBeginPos, ref dbStartTime);
+            bool bStartRet = m_CalXPels.GetXValueFromPels(nBeginPos, out dbStartTime);
             double dbEndTime = 0;
-            bool bEndRet = m_CalXPels.GetXValueFromPels(nEndPos, ref dbEndTime);
+            bool bEndRet = m_CalXPels.GetXValueFromPels(nEndPos, out dbEndTime);
             PreviewInfo previewInfo = null;
 
             if (Math.Abs(dbEndTime - dbStartTime) < 1e-10)

@@ -3,7 +3,6 @@ namespace Display
     using Algorithm;
     using System;
     using System.Runtime.CompilerServices;
-    using View;
     using ViewControl;
 
     /// <summary>
@@ -31,9 +30,9 @@ namespace Display
                 nEndPos = num;
             }
             double time = 0.0;
-            bool valueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, ref time);
+            bool valueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, out time);
             double v = 0.0;
-            bool endValueFromPels = this.m_CalXPels.GetXValueFromPels(nEndPos, ref v);
+            bool endValueFromPels = this.m_CalXPels.GetXValueFromPels(nEndPos, out v);
             // A selection narrower than 1E-10 in time is treated as empty and rejected.
             if (Math.Abs((double) (v - time)) < 1E-10)
             {
@@ -69,9 +68,9 @@ namespace Display
             // Unlike GetXZoomMinMax, the positions are not swapped here, so a right-to-left drag
             // is rejected by the order check.
             double num = 0.0;
-            bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, ref num);
+            bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out num);
             double num5 = 0.0;
-            bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, ref num5);
+            bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out num5);
             if (this.m_MiddleData.m_bShowTrigZero)
             {
                 // With the trigger shown as zero, screen values are shifted by the delay in

@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using Algorithm;
 
 using ViewControl;
-using BaseDataControl;
 
 namespace Display
 {
@@ -96,12 +95,12 @@ namespace Display
 	        {
 	            // In LINE mode a segment whose X goes backwards is skipped. In DOT mode only such
 	            // backward segments are drawn, and segments moving forward in X are skipped.
-	            if (m_Condition.m_nDrawType == XY_DRAWTYPE.LINE)
+	            if (m_Condition.m_nDrawType == XY_DRAWTYPE.GENERAL)
 	            {
 		            if(m_SampleDataPels[i-1].X > m_SampleDataPels[i].X)
 		                continue;
 		        }
-		        else if (m_Condition.m_nDrawType == XY_DRAWTYPE.DOT)
+		        else if (m_Condition.m_nDrawType == XY_DRAWTYPE.POINT)
 	            {
 		            if(m_SampleDataPels[i-1].X < m_SampleDataPels[i].X)
 		                continue;

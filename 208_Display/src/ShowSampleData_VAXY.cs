@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 
-using View.CurveEditor;
 
 
 #endregion
@@ -93,13 +92,13 @@ namespace Display
             // 设置画刷和画笔
             DrawLineBase.GetPenBrush(bConLine, penLine,
                 m_GraphAttribute, m_LineArea,
-                ref brushPoint, ref penPoint);
+                out brushPoint, out penPoint);
 
             // 让符合条件的点绘制锯齿
             bool bIsDrawSharp = false;
             SHARP_TYPR eSharpType = default(SHARP_TYPR);
             DrawLineBase.GetIsDrawSharpAndSharpType(bConLine, m_LineArea,
-                ref bIsDrawSharp, ref eSharpType);
+                out bIsDrawSharp, out eSharpType);
 
             if (g != null)
             {

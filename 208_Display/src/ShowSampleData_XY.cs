@@ -1,4 +1,3 @@
-using Ralvedex;
 using System.Runtime.CompilerServices;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -39,6 +38,8 @@ namespace Display
             g.Dispose();
             e.Dispose();
         }
+
+        protected ShowSampleData_XY m_pClassType;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ShowSampleData_XY()

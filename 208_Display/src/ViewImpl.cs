@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
 using ViewControl;
-using View;
 using Algorithm;
 
 using Display;

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Algorithm;
 using ViewControl;
-using View;
 [assembly: AssemblyVersionAttribute("1.0.0.0")]
 namespace Display
 {
@@ -90,7 +89,7 @@ namespace Display
             switch (dataType)
             {
                 case 1:
-                    m_Condition.m_nXCalType = CAL_TYPE_X.CAL_FUND_FREQ;
+                    m_Condition.m_nXCalType = CAL_TYPE_X.CAL_TYPE_X_FUND_FREQ;
                     break;
                 case 0:
                 case 2:
@@ -103,18 +102,18 @@ namespace Display
                             // For signal types 180, 182 and 183 only fundamental or harmonic
                             // amplitude is kept; anything else falls back to fundamental
                             // amplitude.
-                            if (m_Condition.m_nXCalType != CAL_TYPE_X.CAL_FUND_AMPLITUDE &&
-                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_HARM_AMPLITUDE)
-                                m_Condition.m_nXCalType = CAL_TYPE_X.CAL_FUND_AMPLITUDE;
+                            if (m_Condition.m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_FUND_AMPLITUDE &&
+                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_HARM_AMPLITUDE)
+                                m_Condition.m_nXCalType = CAL_TYPE_X.CAL_TYPE_X_FUND_AMPLITUDE;
                             break;
                         default:
                             // Other signals of data type 0 or 2 keep SNR, fundamental amplitude,
                             // noise or THD, and fall back to fundamental amplitude otherwise.
-                            if (m_Condition.m_nXCalType != CAL_TYPE_X.CAL_SNR &&
-                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_FUND_AMPLITUDE &&
-                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_NOISE &&
-                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_THD)
-                                m_Condition.m_nXCalType = CAL_TYPE_X.CAL_FUND_AMPLITUDE;
+                            if (m_Condition.m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_SNR &&
+                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_FUND_AMPLITUDE &&
+                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_NOISE &&
+                                    m_Condition.m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_THD)
+                                m_Condition.m_nXCalType = CAL_TYPE_X.CAL_TYPE_X_FUND_AMPLITUDE;
                             break;
                     }
                     break;
@@ -131,11 +130,11 @@ namespace Display
                     // octave signals; other type 1 signals keep their current X axis.
                     if (m_Condition.m_YSignalType == 15 ||
                             Algorithm.SIGNAL_TYPE.IsOctaveSignal(m_Condition.m_YSignalType))
-                        m_Condition.m_nXType = AXIS_X_TYPE.X_TIME;
+                        m_Condition.m_nXType = AXIS_X_TYPE.AXIS_XTYPE_LIN;
                     break;
                 case 0:
                 case 2:
-                    m_Condition.m_nXType = AXIS_X_TYPE.X_TIME;
+                    m_Condition.m_nXType = AXIS_X_TYPE.AXIS_XTYPE_LIN;
                     break;
             }
         }
@@ -153,26 +152,26 @@ namespace Display
                     {
                         switch (m_Condition.m_nYCalType)
                         {
-                            case SIGNAL_CAL_TYPE.SIGNAL_CAL_NONE:
-                            case SIGNAL_CAL_TYPE.SIGNAL_CAL_INTEG_POS:
-                            case SIGNAL_CAL_TYPE.SIGNAL_CAL_INTEG_NEG:
+                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE:
+                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_INTEG_POS:
+                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_INTEG_NEG:
                                 return;
                         }
                     }
-                    m_Condition.m_nYCalType = SIGNAL_CAL_TYPE.SIGNAL_CAL_NONE;
+                    m_Condition.m_nYCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE;
                     break;
                 case 1:
                     switch (m_Condition.m_nYCalType)
                     {
-                        case SIGNAL_CAL_TYPE.SIGNAL_CAL_NONE:
-                        case SIGNAL_CAL_TYPE.SIGNAL_CAL_SPECTRUM:
-                        case SIGNAL_CAL_TYPE.SIGNAL_CAL_PHASE_SPECTRUM_DEG:
-                        case SIGNAL_CAL_TYPE.SIGNAL_CAL_INTEG_POS:
-                        case SIGNAL_CAL_TYPE.SIGNAL_CAL_INTEG_NEG:
-                        case SIGNAL_CAL_TYPE.SIGNAL_CAL_FIR_MAG:
+                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE:
+                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_SPECTRUM:
+                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
+                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_INTEG_POS:
+                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_INTEG_NEG:
+                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_FIR_MAG:
                             return;
                     }
-                    m_Condition.m_nYCalType = SIGNAL_CAL_TYPE.SIGNAL_CAL_NONE;
+                    m_Condition.m_nYCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE;
                     break;
             }
         }
@@ -184,7 +183,7 @@ namespace Display
             {
                 case 0:
                 case 2:
-                    m_Condition.m_nYType = AXIS_Y_TYPE.Y_AMP;
+                    m_Condition.m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_LIN;
                     return;
                 case 1:
                     break;
@@ -195,13 +194,13 @@ namespace Display
             // below, and any other axis becomes amplitude.
             switch (m_Condition.m_nYType)
             {
-                case AXIS_Y_TYPE.Y_AMP:
-                case AXIS_Y_TYPE.Y_PHASE:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LIN:
+                case AXIS_Y_TYPE.AXIS_YTYPE_PHASE:
                     return;
-                case AXIS_Y_TYPE.Y_IQ:
+                case AXIS_Y_TYPE.AXIS_YTYPE_IQ:
                     break;
                 default:
-                    m_Condition.m_nYType = AXIS_Y_TYPE.Y_AMP;
+                    m_Condition.m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_LIN;
                     return;
             }
             // IQ is kept for the listed signal types and for octave signals; all other signals
@@ -227,7 +226,7 @@ namespace Display
                     return;
             }
             if (!Algorithm.SIGNAL_TYPE.IsOctaveSignal(m_Condition.m_YSignalType))
-                m_Condition.m_nYType = AXIS_Y_TYPE.Y_AMP;
+                m_Condition.m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_LIN;
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void MatchSpectrum()
@@ -237,7 +236,7 @@ namespace Display
             {
                 case 0:
                 case 2:
-                    m_Condition.m_SpectrumType = SPECTRUM_TYPE.SPECTRUM_NONE;
+                    m_Condition.m_SpectrumType = SPECTRUM_TYPE.SPECTRUM_TYPE_NONE;
                     return;
                 case 1:
                     break;
@@ -248,7 +247,7 @@ namespace Display
             // signal gets SPECTRUM_NONE.
             if (m_Condition.m_YSignalType != 11 && m_Condition.m_YSignalType != 12)
             {
-                m_Condition.m_SpectrumType = SPECTRUM_TYPE.SPECTRUM_NONE;
+                m_Condition.m_SpectrumType = SPECTRUM_TYPE.SPECTRUM_TYPE_NONE;
                 return;
             }
             // If the signal is an octave signal, its spectrum type is left untouched even if it is
@@ -257,18 +256,18 @@ namespace Display
                 return;
             switch (m_Condition.m_SpectrumType)
             {
-                case SPECTRUM_TYPE.SPECTRUM_NONE:
-                case SPECTRUM_TYPE.SPECTRUM_MAG:
-                case SPECTRUM_TYPE.SPECTRUM_MAG_DB:
-                case SPECTRUM_TYPE.SPECTRUM_PHASE_RAD:
-                case SPECTRUM_TYPE.SPECTRUM_PHASE_DEG:
-                case SPECTRUM_TYPE.SPECTRUM_REAL:
-                case SPECTRUM_TYPE.SPECTRUM_IMAG:
-                case SPECTRUM_TYPE.SPECTRUM_APPOX_POWER_SPEC:
-                case SPECTRUM_TYPE.SPECTRUM_MAX:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_NONE:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_MAG:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_MAG_DB:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_PHASE_RAD:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_PHASE_DEG:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_REAL:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_IMAG:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_APPROX_POWER:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_MAX:
                     return;
             }
-            m_Condition.m_SpectrumType = SPECTRUM_TYPE.SPECTRUM_NONE;
+            m_Condition.m_SpectrumType = SPECTRUM_TYPE.SPECTRUM_TYPE_NONE;
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void MatchCursorType()
@@ -278,9 +277,9 @@ namespace Display
             if (!Algorithm.SIGNAL_TYPE.IsOctaveSignal(m_Condition.m_YSignalType))
                 return;
             CURSOR_TYPE cursorType = m_Condition.m_Cursor.GetCursorType();
-            if (cursorType == CURSOR_TYPE.DOUBLE_CURSOR || cursorType == CURSOR_TYPE.SINGLE_CURSOR)
+            if (cursorType == CURSOR_TYPE.CURSOR_TYPE_DOUBLE || cursorType == CURSOR_TYPE.CURSOR_TYPE_SINGLE)
                 return;
-            m_Condition.m_Cursor.ChangeCursorType(CURSOR_TYPE.SINGLE_CURSOR);
+            m_Condition.m_Cursor.ChangeCursorType(CURSOR_TYPE.CURSOR_TYPE_SINGLE);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public virtual void MatchStatInfo()

@@ -70,7 +70,7 @@ namespace Display
             catch (Exception ex)
             {
                 m_LineCoordData.ResetData();
-                ObdeVio.Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.ERROR);
+                ObdeVio.Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
 

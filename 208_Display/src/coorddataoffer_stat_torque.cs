@@ -38,10 +38,10 @@ namespace Display
                 int nType = 0;
                 // The stat data type query decides the direction flag; nType is filled by the call
                 // but not read afterwards.
-                m_PelsPosition.m_bDirection = m_OriginDataCondition.m_YAxisDataCondition.ProcessGetStatDataType(m_OriginDataCondition.m_Position.ScreenStartTime, m_OriginDataCondition.m_Position.ScreenEndTime, ref nType);
+                m_PelsPosition.m_bDirection = m_OriginDataCondition.m_YAxisDataCondition.ProcessGetStatDataType(m_OriginDataCondition.m_Position.ScreenStartTime, m_OriginDataCondition.m_Position.ScreenEndTime, out nType);
                 // Relative time is counted from the small offset, so it always takes the plain
                 // point path regardless of the stat type.
-                if (m_Condition.m_nXCalType == CAL_TYPE_X.TIME_DOMAIN_REL)//相对时间从小偏置开始算
+                if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY)//相对时间从小偏置开始算
                     m_PelsPosition.m_bDirection = false;
                 m_LineCoordData.m_dbDelta = m_CalDelta.GetDelta();
                 if (m_PelsPosition.m_bDirection == false)
@@ -66,7 +66,7 @@ namespace Display
             {
                 // Any failure leaves the line data reset rather than half filled.
                 m_LineCoordData.ResetData();
-                ObdeVio.Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.ERROR);
+                ObdeVio.Utility.WriteLog("CoordDataOffer_Continue GetCoordData " + ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
     }

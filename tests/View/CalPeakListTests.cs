@@ -1,0 +1,21 @@
+using Display;
+using Xunit;
+
+namespace Tests.ViewTests
+{
+    public class CalPeakListTests
+    {
+        [Fact]
+        public void HighestPeaksAreListedFirst()
+        {
+            CalPeakList cal = new CalPeakList();
+            cal.m_Information = new Information();
+            cal.m_Information.m_aPeakList = new long[2];
+            cal.m_LineCoordData = new LineCoordData();
+            cal.m_LineCoordData.m_aYLineCoordData = new float[] { 0, 5, 1, 3, 0, 7, 2 };
+            cal.m_Cursor = new CURSOR();
+            cal.CalList();
+            Assert.Equal(new long[] { 5, 1 }, cal.m_Information.m_aPeakList);
+        }
+    }
+}
