@@ -10,6 +10,12 @@ namespace Algorithm
     {
         public string Name { get; private set; }
         public string Description { get; private set; }
+        public Type ComponentType { get; set; }             //组件类型
+        public Type RelationComponentType { get; set; }     //关联的组件类型
+
+        public DHComponentAttribute()
+        {
+        }
 
         public DHComponentAttribute(string name, string description)
         {

@@ -194,9 +194,11 @@ namespace Channel
     {
         public const int MAX_TABLE_COUNT = 32;
 
+        public int m_nBusMode;                  //1-BC 2-RT 3-MT
         public int m_nTableCount;
         public int m_nSelCount;
         public bool[] m_bSel = new bool[MAX_TABLE_COUNT];
+        public BCTable[] m_Table = System.Array.ConvertAll(new int[MAX_TABLE_COUNT], i => new BCTable());     //BC消息表
     }
 
     /// <summary>

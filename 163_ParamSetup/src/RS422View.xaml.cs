@@ -80,7 +80,7 @@ namespace ParamSetup
             // Cleared so a stale channel is not reused when the channel list has changed or is
             // empty.
             m_HardChannel = null;
-            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ChannelStyle_RS422);
+            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
             if (listHardChannels == null || listHardChannels.Count == 0)
             {
                 // With no RS-422 channels the old radio buttons and rows stay on screen.
@@ -180,7 +180,7 @@ namespace ParamSetup
             // Tag format is "machine,channel"; anything else throws here.
             m_MachineId = int.Parse(strMachainChannel.Split(',')[0]);
             m_ChnId = int.Parse(strMachainChannel.Split(',')[1]);
-            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ChannelStyle_RS422);
+            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
             // If no channel matches, m_HardChannel keeps its previous value.
             foreach (var item in listHardChannels)
             {
@@ -202,7 +202,7 @@ namespace ParamSetup
                 {
                     // Invalid signals are left out of the table, though they stay in m_ChnParams
                     // and are still sent.
-                    if (item.m_Valid)
+                    if (item.m_Used)
                     {
                         WPFRS422Param tmpChn = new WPFRS422Param()
                         {
@@ -214,7 +214,7 @@ namespace ParamSetup
                             Name = item.m_Name,
                             Unit = item.m_Unit,
                             SignalDetail = item.m_Detail,
-                            SignalStatus = item.m_Valid ? 1 : 0,
+                            SignalStatus = item.m_Used ? 1 : 0,
                             m_RS422BaseParam = item,
                         };
                         ShowChannels.Add(tmpChn);

@@ -128,7 +128,7 @@ namespace ParamSetup
         private void InitChannel()
         {
             DisposeChannels();  //销毁通道
-            List<Channel.HardChannel> rs422channels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_RS422);   //获取通道RS422的基通道
+            List<Channel.HardChannel> rs422channels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);   //获取通道RS422的基通道
             if (rs422channels == null || rs422channels.Count == 0)
             {
                 return;

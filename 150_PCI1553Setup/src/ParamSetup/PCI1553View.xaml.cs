@@ -229,7 +229,7 @@ namespace ParamSetup
 
             // Only the first 1553 channel of the online group is edited. When there is none, the
             // page stays empty and its events stay detached.
-            List<HardChannel> HardChannelList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_1553);
+            List<HardChannel> HardChannelList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.PCI1553_CHANNEL_STYLE);
 
             if (HardChannelList == null || HardChannelList.Count == 0)
             {
