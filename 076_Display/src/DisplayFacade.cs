@@ -1,18 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using Chart;
-using EntityDisplay;
-using GlobalData;
-using Display.Create;
-using Display.Control;
-using Display.DragAndDrop;
-using Display.RightHandMenuController;
-using ZoomInOutController;
-using GrayTideController;
-using Display.Zoom;
-using Display.TSData;
-using Display.StockToolController;
 
 namespace Display
 {

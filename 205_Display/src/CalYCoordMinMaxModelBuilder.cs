@@ -1,5 +1,3 @@
-using DataBaseManager;
-using DataBaseAnalysisIO;
 
 namespace Display
 {

@@ -38,7 +38,7 @@ namespace Display
                     // condition.
                     if (singleline.GetCondition().m_YSignalType == 34)
                     {
-                        if (singleline.GetCondition().m_nXType == AXIS_X_TYPE.AXIS_X_TYPE_LOG)
+                        if (singleline.GetCondition().m_nXType == AXIS_X_TYPE.AXIS_XTYPE_LOG)
                         {
                             CalLogRatioX_SaoAmp log_sao_amp = new CalLogRatioX_SaoAmp();
                             log_sao_amp.m_Condition = singleline.GetCondition();
@@ -51,7 +51,7 @@ namespace Display
                             cal = common_sao_amp;
                         }
                     }
-                    else if (singleline.GetCondition().m_nXType == AXIS_X_TYPE.AXIS_X_TYPE_LOG)
+                    else if (singleline.GetCondition().m_nXType == AXIS_X_TYPE.AXIS_XTYPE_LOG)
                     {
                         cal = new CalLogRatioX();
                     }
@@ -81,7 +81,7 @@ namespace Display
         {
             CalRatioY cal;
 
-            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_Y_TYPE_LOG)
+            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 cal = new CalLogRatioY();
             }

@@ -1,11 +1,3 @@
-using ViewDisplayCommon;
-using AnalysisInterface;
-using ViewAccess;
-using DisplayBaseUtil;
-using DocOperation;
-using OperatorRespond;
-using DataAnalysis;
-using DBDefine;
 
 namespace Display
 {
@@ -17,7 +9,7 @@ namespace Display
             SCALE_TYPE SCALETYPE = singleline.GetCondition().m_Scale.m_nYScaleType;
             // A precision helper is built only for a decibel Y axis; any other Y type returns
             // null, and callers must accept a null helper.
-            if (singleline.GetCondition().m_nYType != AXIS_Y_TYPE.Decibel)
+            if (singleline.GetCondition().m_nYType != AXIS_Y_TYPE.AXIS_YTYPE_DB)
             {
                 return g;
             }
@@ -25,7 +17,7 @@ namespace Display
             {
                 // A logarithmic Y scale gets the fixed variant, while every other scale type falls
                 // back to the base CalPrecisionLogY.
-                case SCALE_TYPE.LOG:
+                case SCALE_TYPE.SCALE_TYPE_FIXED:
                     g = new CalPrecisionLogY_Fix();
                     break;
                 default:
@@ -84,7 +76,6 @@ namespace Display
                         CalTimeSerialBlockLinePels ss = new CalTimeSerialBlockLinePels();
                         ss.m_Scale = singleline.GetCondition().m_Scale;
                         ss.m_LineArea = singleline.GetLineArea();
-                        ss.m_position = singleline.GetOriginDataCondition().m_Position;
                         g = ss;
                     }
                     else
@@ -115,7 +106,7 @@ namespace Display
                                 sid = new CalTimeLinePels_Instant();
                             }
                         }
-                        // The scale, area and position must be set on the chosen variant before it
+                        // The scale and area must be set on the chosen variant before it
                         // is stored in g, because these members belong to the time-line calculator
                         // and are not part of the common set assigned after the switch.
                         sid.m_Scale = singleline.GetCondition().m_Scale;
@@ -123,7 +114,6 @@ namespace Display
                         // after the switch, so a line whose area is of another type throws
                         // InvalidCastException.
                         sid.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-                        sid.m_position = singleline.GetOriginDataCondition().m_Position;
                         g = sid;
                     }
                     break;

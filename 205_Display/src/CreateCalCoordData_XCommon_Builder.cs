@@ -1,5 +1,3 @@
-using DisplayInterface;
-using Type;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Display;
-using EntityModel;
 
 #region <GUID配置区>
 //=====================================================================================

@@ -1,4 +1,3 @@
-using ViewInterface;
 
 namespace Display
 {
@@ -17,13 +16,13 @@ namespace Display
             // analysis calculators.
             switch (g.m_YDataType)
             {
-                case (int)YType.YDB:
+                case 0:
                     {
                         o = new CalYCoordData_Time();
                     }
                     break;
 
-                case (int)YType.YPha:
+                case 1:
                     {
                         switch (g.m_YSignalType)
                         {
@@ -69,7 +68,7 @@ namespace Display
                             // Only these signal types get a spectrum getter chosen by calculation
                             // type; the default case below builds the same calculator without one.
                             case 26:
-                            case (int)Analysis_DataType.PHA_PVA_ORDER:
+                            case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_ORDER_FFT:
                             case 156:
                                 {
                                     CalYCoordDataAnalysis merge = new CalYCoordDataAnalysis();
@@ -88,14 +87,14 @@ namespace Display
                     }
                     break;
 
-                case (int)YType.YTime:
+                case 2:
                     {
                         int s = g.m_YSignalType;
                         switch (s)
                         {
                             // Rennelia values use the Bode calculator when the condition shows them
                             // in the Bode view, and the statistic form otherwise.
-                            case (int)Analysis_DataType.RENNELIA_VALUE:
+                            case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_BODE:
                                 {
                                     if (g.IsBodeShowRenneliaValue())
                                     {
@@ -161,11 +160,11 @@ namespace Display
                     m_MiddleData = this.m_MiddleData
                 };
             }
-            else if (g.m_nYType == AXIS_Y_TYPE.INTERTIAL)
+            else if (g.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
             {
                 // On an inertial axis, INERTIALXDB uses the inertial dB converter and all other
                 // signals use the ordinary dB converter.
-                if (g.m_YSignalType == (int)Analysis_DataType.INERTIALXDB)
+                if (g.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INERTANCE)
                 {
                     o.m_TransDb = new ManageCoordData_Db_Inert()
                     {
@@ -209,23 +208,23 @@ namespace Display
 
             switch (g.m_nYCalType)
             {
-                case SIGNAL_CAL_TYPE.SIGNAL_CAL_MAG:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE:
                     o = new GetCoord_Spectrum_Mag();
                     break;
 
-                case SIGNAL_CAL_TYPE.SIGNAL_CAL_REAL:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_REAL:
                     o = new GetCoord_Spectrum_Real();
                     break;
 
-                case SIGNAL_CAL_TYPE.SIGNAL_CAL_IMAGE:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_IMAGINARY:
                     o = new GetCoord_Spectrum_Img();
                     break;
 
-                case SIGNAL_CAL_TYPE.SIGNAL_CAL_PHASE:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
                     {
                         switch (g.m_YSignalType)
                         {
-                            case (int)Analysis_DataType.PHA_PVA_ORDER:
+                            case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_ORDER_FFT:
                                 o = new GetCoord_Spectrum_Order_Phase();
                                 break;
                             default:

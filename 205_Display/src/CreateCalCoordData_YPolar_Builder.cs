@@ -1,4 +1,3 @@
-using Model;
 
 namespace Display
 {
@@ -16,22 +15,22 @@ namespace Display
             CalYCoordData calCoord = null;
             switch (pCondition.m_YDataType)
             {
-                case (int)Y_DATA_TYPE.YDATA_TIME:
+                case 0:
                     calCoord = new CalYCoordData_Time();
                     break;
 
-                case (int)Y_DATA_TYPE.YDATA_ANALYSIS:
+                case 1:
                     switch (pCondition.m_YSignalType)
                     {
                         // Density, SAO amplitude and the default analysis branch get a bare
                         // converter with no spectrum actor or condition attached.
-                        case (int)Y_PLOT.YDC_DENSITY_PLOT:
+                        case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_DENSITY:
                             calCoord = new CalYCoordDataDensity();
                             break;
 
                         // Only the real plot gets a spectrum reader, chosen by the calculation
                         // type (real, imaginary, phase or magnitude).
-                        case (int)Y_PLOT.YDC_REAL_PLOT:
+                        case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER:
                             {
                                 CalYCoordDataAnalysis calReal;
                                 calReal = new CalYCoordDataAnalysis();
@@ -41,13 +40,13 @@ namespace Display
                                 break;
                             }
 
-                        case (int)Y_PLOT.YDC_SAO_AMP_PLOT:
+                        case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP:
                             calCoord = new CalYCoordDataAnalysis_SaoAMP();
                             break;
 
                         // The resampling converter keeps the condition so it can read the order
                         // settings itself.
-                        case (int)Y_PLOT.YDC_REAL_ARR_PLOT:
+                        case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME:
                             {
                                 CalOrderResamplingData_Y calSpectrumA;
                                 calSpectrumA = new CalOrderResamplingData_Y();
@@ -64,8 +63,8 @@ namespace Display
 
                 // Both branches build the same polar type; only the polar plot receives the
                 // condition.
-                case (int)Y_DATA_TYPE.YDATA_POLAR:
-                    if (pCondition.m_YSignalType == (int)Y_PLOT.YDC_POLAR_PLOT)
+                case 2:
+                    if (pCondition.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_BODE)
                     {
                         CalPolarCoordBodeData_Y calPolar = new CalPolarCoordBodeData_Y();
                         calPolar.m_Condition = singleline.GetCondition();
@@ -83,7 +82,7 @@ namespace Display
 
             ManageCoordData m_TransDb;
             // dB axes take the dB-aware transform; every other axis type uses the linear one.
-            if (pCondition.m_nYType == AXIS_Y_TYPE.AXIS_Y_DB)
+            if (pCondition.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
             {
                 m_TransDb = new ManageCoordData_Db();
             }
@@ -113,16 +112,16 @@ namespace Display
 
             switch (pCondition.m_nYCalType)
             {
-                case SIGNAL_CAL_TYPE.DIS_REAL:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_REAL:
                     actor = new GetCoord_Spectrum_Real();
                     break;
-                case SIGNAL_CAL_TYPE.DIS_IMG:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_IMAGINARY:
                     actor = new GetCoord_Spectrum_Img();
                     break;
-                case SIGNAL_CAL_TYPE.DIS_PHASE:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
                     actor = new GetCoord_Spectrum_Phase();
                     break;
-                case SIGNAL_CAL_TYPE.DIS_MAG:
+                case SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE:
                 default:
                     actor = new GetCoord_Spectrum_Mag();
                     break;

@@ -1,5 +1,4 @@
 using Algorithm;
-using DisplayCommon.Model;
 
 namespace Display
 {
@@ -25,10 +24,10 @@ namespace Display
 
             switch (condition.m_Cursor.GetCursorType())
             {
-                case CURSOR_TYPE.NONE:
-                case CURSOR_TYPE.POWER:
-                case CURSOR_TYPE.THD:
-                case CURSOR_TYPE.AREA:
+                case CURSOR_TYPE.CURSOR_TYPE_NONE:
+                case CURSOR_TYPE.CURSOR_TYPE_POWER:
+                case CURSOR_TYPE.CURSOR_TYPE_THD:
+                case CURSOR_TYPE.CURSOR_TYPE_AREA:
                 {
                     cursorPels = new CalCursorPels_Common();
                     break;
@@ -36,7 +35,7 @@ namespace Display
                 // Listed signal types take the common model, types 15, 60 and 61 take the
                 // histogram model, and octave signals take the octave model; any other signal type
                 // falls back to common.
-                case CURSOR_TYPE.NORMAL:
+                case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
                 {
                     int signalType = condition.m_YSignalType;
                     switch (signalType)
@@ -79,7 +78,7 @@ namespace Display
                 }
                 // Double cursors need the harmonic count from the condition and the shared middle
                 // data.
-                case CURSOR_TYPE.DBL:
+                case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                 {
                     CalDBLCursorPels dblPels = new CalDBLCursorPels();
                     cursorPels = dblPels;
@@ -87,14 +86,14 @@ namespace Display
                     dblPels.m_MiddleData = this.m_MiddleData;
                     break;
                 }
-                case CURSOR_TYPE.NEGATIVES:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE:
                 {
                     CalNegativeCursorPels negativePels = new CalNegativeCursorPels();
                     cursorPels = negativePels;
                     ((CalSingleCursorPels)negativePels).m_MiddleData = this.m_MiddleData;
                     break;
                 }
-                case CURSOR_TYPE.PEAK:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK:
                 {
                     CalPeakCursorPels peakPels = new CalPeakCursorPels();
                     cursorPels = peakPels;
@@ -102,11 +101,11 @@ namespace Display
                     ((CalCursorPels)peakPels).m_LineArea = (SingleLineArea)singleline.GetLineArea();
                     break;
                 }
-                case CURSOR_TYPE.SIDEFREQ:
+                case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
                 {
-                    // The side frequency count goes to the constructor, so it is fixed when the
-                    // model is created.
-                    CalSideFreqCursorPels sideFreqPels = new CalSideFreqCursorPels(((Condition)singleline.GetCondition()).m_nSideFreqCount);
+                    // The side frequency count is set when the model is created.
+                    int nSideFreqCount = ((Condition)singleline.GetCondition()).m_nSideFreqCount;
+                    CalSideFreqCursorPels sideFreqPels = new CalSideFreqCursorPels() { m_nMaxSideCount = nSideFreqCount, m_nSideCount = nSideFreqCount };
                     sideFreqPels.m_MiddleData = this.m_MiddleData;
                     cursorPels = sideFreqPels;
                     break;

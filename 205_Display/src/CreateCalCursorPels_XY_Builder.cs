@@ -1,6 +1,3 @@
-using DisplayInterface;
-using OperatorRespond;
-using Type;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 
@@ -20,7 +17,7 @@ namespace Display
             Condition condition = singleline.GetCondition();
             CalCursorPels calcursorpels;
 
-            if (CURSOR_TYPE.CURSOR_BODE == condition.m_Cursor.GetCursorType())
+            if (CURSOR_TYPE.CURSOR_TYPE_BODE == condition.m_Cursor.GetCursorType())
             {
                 calcursorpels = new CalCursorPels_XYRecorder();
             }

@@ -1,4 +1,3 @@
-using ViewControlInterface;
 
 namespace Display
 {

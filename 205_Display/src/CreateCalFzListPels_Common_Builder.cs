@@ -1,4 +1,3 @@
-using DataBaseManager;
 
 namespace Display
 {

@@ -1,10 +1,5 @@
 using System.Runtime.CompilerServices;
 using Display;
-using EntityModel;
-using DataType;
-using EntityModel.Operation;
-using OperatorRespond;
-using ModelInterface;
 
 #region <GUID配置区>
 //=====================================================================================

@@ -1,8 +1,4 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
 using Display;
-using ZYDeviceInformation;
 using System.Runtime.CompilerServices;
 
 namespace Display

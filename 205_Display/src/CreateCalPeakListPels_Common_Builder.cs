@@ -29,9 +29,9 @@ namespace Display
             // when one was created.
             switch (wtyp)
             {
-                case (int)SignalType.Density:
-                case (int)SignalType.DensityAbsolute:
-                case (int)SignalType.DensityRelative:
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_DENSITY:
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_DENSITY_STAT:
+                case Algorithm.SIGNAL_TYPE.SIGNAL_RAINFLOWRANGE:
                     // Density signal types get a getter that reads the line's coordinate data and
                     // scale; all other types use the Y default.
                     x_value = new GetStringValue_Density();

@@ -11,7 +11,7 @@ namespace Display
         {
             Condition condition = singleline.GetCondition();
             CalPrecisionLogX precisionLogX = null;
-            if (condition.m_nXType != AXIS_X_TYPE.AXIS_LOG)
+            if (condition.m_nXType != AXIS_X_TYPE.AXIS_XTYPE_LOG)
             {
                 return precisionLogX;
             }

@@ -7,7 +7,7 @@ namespace Display
             Condition condition = (Condition)singleline.GetCondition();
             CalPrecisionLogX calPrecision = null;
             // Only a log X axis gets a precision calculator; any other X type yields null.
-            if (condition.m_nXType == AXIS_X_TYPE.AXIS_X_TYPE_LOG)
+            if (condition.m_nXType == AXIS_X_TYPE.AXIS_XTYPE_LOG)
             {
                 calPrecision = new CalPrecisionLogX();
                 calPrecision.m_Information = singleline.GetInformation();

@@ -1,4 +1,3 @@
-using i9Multichannel.AnalysisInterface;
 
 namespace Display
 {
@@ -18,12 +17,12 @@ namespace Display
             // Only a division-type Y axis gets a calculator; every other Y axis type returns null.
             switch (singleline.GetCondition().m_nYType)
             {
-                case AXIS_Y_TYPE.AXIS_Y_TYPE_DIVISION:
+                case AXIS_Y_TYPE.AXIS_YTYPE_DB:
                     switch (nYScaleType)
                     {
                         // A log-scale Y axis uses the fixed variant; any other scale uses the base
                         // calculator.
-                        case SCALE_TYPE.SCALE_LOG_SCALE:
+                        case SCALE_TYPE.SCALE_TYPE_FIXED:
                             calPrecisionLogY = new CalPrecisionLogY_Fix();
                             break;
 

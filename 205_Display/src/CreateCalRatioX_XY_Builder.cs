@@ -1,6 +1,3 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
 using Display;
 using System.Runtime.CompilerServices;
 
@@ -17,7 +14,7 @@ namespace Display
         {
             CalRatioX calRatioX = null;
             AXIS_X_TYPE xType = singleline.GetCondition().m_nXType;
-            if (xType != AXIS_X_TYPE.TYPE_LOG)
+            if (xType != AXIS_X_TYPE.AXIS_XTYPE_LOG)
             {
                 calRatioX = new CalCommonRatioX();
             }

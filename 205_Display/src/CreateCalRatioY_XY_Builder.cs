@@ -1,4 +1,3 @@
-using ViewControlInterface;
 
 namespace Display
 {
@@ -12,7 +11,7 @@ namespace Display
 		{
 			CalRatioY dataRatioy = null;
 			AXIS_Y_TYPE yType = singleline.GetCondition().m_nYType;
-			if (AXIS_Y_TYPE.A_Y_LOG == yType)
+			if (AXIS_Y_TYPE.AXIS_YTYPE_LOG == yType)
 			{
 				dataRatioy = new CalLogRatioY();
 			}

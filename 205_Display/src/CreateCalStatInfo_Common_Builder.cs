@@ -51,7 +51,6 @@ namespace Display
             {
                 calStat.m_Information = (Information)singleline.GetInformation();
                 calStat.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
-                calStat.m_position = singleline.GetOriginDataCondition().m_Position;
                 calStat.m_Condition = singleline.GetCondition();
                 calStat.m_MiddleData = m_MiddleData;
                 calStat.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();

@@ -1,4 +1,3 @@
-using DisplayInterface;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 

@@ -3,8 +3,6 @@ namespace Display
     using System.Runtime.CompilerServices ;
 
 
-    using ManagedDraw;
-    using OperatorResponse;
 
     /// <summary>
     /// Builds the statistics overlay model for one line, or returns null when the chart is not in

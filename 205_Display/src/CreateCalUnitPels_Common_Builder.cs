@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 namespace Display
 {
-    using DocomentModel;
 
     /// <summary>
     /// 标准的获取像素

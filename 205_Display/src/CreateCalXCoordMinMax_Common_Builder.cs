@@ -1,7 +1,4 @@
 using Algorithm;
-using AnalysisInterface;
-using DisplayInterface;
-using Type;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 

@@ -17,12 +17,12 @@ namespace Display
             // never null below.
             switch (coordType)
             {
-                case SCALE_TYPE.COORD_FIXED:
+                case SCALE_TYPE.SCALE_TYPE_FIXED:
                     {
                         g = new CalXCoordMinMax_Polar_Auto();
                         break;
                     }
-                case SCALE_TYPE.COORD_AUTO:
+                case SCALE_TYPE.SCALE_TYPE_AUTO:
                     {
                         g = new CalXCoordMinMax_Polar_Auto();
                         break;

@@ -1,5 +1,3 @@
-using DataBaseManager;
-using DataBaseAnalysisIO;
 
 namespace Display
 {
@@ -17,7 +15,7 @@ namespace Display
             SCALE_TYPE XAxisValueScaleType = ((Condition)singleline.GetCondition()).m_Scale.m_nXScaleType;
             switch (XAxisValueScaleType)
             {
-                case (DataBaseAnalysisIO.SCALE_TYPE.SCALE_TYPE_DEFAULT):
+                case (SCALE_TYPE.SCALE_TYPE_DEFAULT):
                     // Under the default scale, VA mode shares the auto VA calculator.
                     if (MiddleData.m_bVATest == true)
                     {
@@ -37,7 +35,7 @@ namespace Display
                         }
                     }
                     break;
-                case (DataBaseAnalysisIO.SCALE_TYPE.SCALE_TYPE_AUTO):
+                case (SCALE_TYPE.SCALE_TYPE_AUTO):
 
                     if (MiddleData.m_bVATest == true)
                     {
@@ -49,7 +47,7 @@ namespace Display
                     }
                     break;
 
-                case (DataBaseAnalysisIO.SCALE_TYPE.SCALE_TYPE_FIXED):
+                case (SCALE_TYPE.SCALE_TYPE_FIXED):
                     if (MiddleData.m_bVATest == true)
                     {
                         getcoordminmax = new CalXCoordMinMax_Fixed_VA();

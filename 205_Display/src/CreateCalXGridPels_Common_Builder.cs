@@ -79,7 +79,7 @@ namespace Display
 		{
 			switch(condition.m_nXType)
 			{
-				case AXIS_X_TYPE.XTYPE_LOG:
+				case AXIS_X_TYPE.AXIS_XTYPE_LOG:
 					return new CalXGridPels_Log();
 				default:
 					return new CalXGridPels_Lin_SameAssign();

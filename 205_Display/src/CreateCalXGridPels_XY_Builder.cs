@@ -32,7 +32,7 @@ namespace Display
 				case 142:
 					switch (axisXType)
 					{
-						case Display.AXIS_X_TYPE.eXCoordLogType:
+						case Display.AXIS_X_TYPE.AXIS_XTYPE_LOG:
 						{
 							model = new Display.CalXGridPels_Log();
 							break;
@@ -55,7 +55,7 @@ namespace Display
 					{
 						switch (axisXType)
 						{
-							case Display.AXIS_X_TYPE.eXCoordLogType:
+							case Display.AXIS_X_TYPE.AXIS_XTYPE_LOG:
 							{
 								model = new Display.CalXGridPels_Log();
 								break;

@@ -1,6 +1,3 @@
-using Model;
-using OperatorRespond;
-using View;
 
 namespace Display
 {
@@ -23,7 +20,7 @@ namespace Display
                 case 0:
                     switch (condi.m_nXType)
                     {
-                        case AXIS_X_TYPE.AXIS_LOG:
+                        case AXIS_X_TYPE.AXIS_XTYPE_LOG:
                             xxp = new CalLogXPels();
                             break;
                         default:
@@ -58,7 +55,7 @@ namespace Display
                         case 169:
                             switch (condi.m_nXType)
                             {
-                                case AXIS_X_TYPE.AXIS_LOG:
+                                case AXIS_X_TYPE.AXIS_XTYPE_LOG:
                                     xxp = new CalLogXPels();
                                     break;
                                 default:
@@ -94,7 +91,7 @@ namespace Display
                         case 155:
                             switch (condi.m_nXType)
                             {
-                                case AXIS_X_TYPE.AXIS_LOG:
+                                case AXIS_X_TYPE.AXIS_XTYPE_LOG:
                                     xxp = new CalLogXPels();
                                     break;
                                 default:
@@ -113,7 +110,7 @@ namespace Display
                             {
                                 switch (condi.m_nXType)
                                 {
-                                    case AXIS_X_TYPE.AXIS_LOG:
+                                    case AXIS_X_TYPE.AXIS_XTYPE_LOG:
                                         xxp = new CalLogXPels();
                                         break;
                                     default:

@@ -10,7 +10,7 @@ namespace Display
             CalXPels pCalXPels = null;
             // Every X type except NYQUIST gets CalXPels_XY_NYQUIST_LOG; only NYQUIST gets the
             // plain Nyquist calculator.
-            if (pCon.m_nXType != AXIS_X_TYPE.NYQUIST)
+            if (pCon.m_nXType != AXIS_X_TYPE.AXIS_XTYPE_NYQUIST)
             {
                 // 判断 线性还是 log
                 CalXPels_XY_NYQUIST_LOG pLogPels = new CalXPels_XY_NYQUIST_LOG();

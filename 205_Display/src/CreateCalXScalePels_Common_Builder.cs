@@ -64,7 +64,7 @@ namespace Display
 				//计算方法
 				CalScaleMethod calscalemethod = null;
 			    // Any X type other than XTYPE_LOG gets the linear method.
-			    if(condition.m_nXType == AXIS_X_TYPE.XTYPE_LOG)
+			    if(condition.m_nXType == AXIS_X_TYPE.AXIS_XTYPE_LOG)
 			    {
 			    	calscalemethod = new CalScaleMethodX_Log();
 			    }

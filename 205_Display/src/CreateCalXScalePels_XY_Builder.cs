@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Model;
 using Algorithm;
 
 namespace Display
@@ -50,7 +49,7 @@ namespace Display
             // linear.
             CalScaleMethod cccalscalemode = null; 
             AXIS_X_TYPE x_axis_type = condi.m_nXType;
-            if( x_axis_type == AXIS_X_TYPE.AXIS_LOG ){
+            if( x_axis_type == AXIS_X_TYPE.AXIS_XTYPE_LOG ){
     			cccalscalemode = new CalScaleMethodX_Log();
             }
             else{

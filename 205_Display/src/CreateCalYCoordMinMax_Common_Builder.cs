@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 
 namespace Display
 {
-    using DocomentModel;
     using Algorithm;
 
     /// <summary>
@@ -27,7 +26,7 @@ namespace Display
             CalYCoordMinMax cal_y_coordmaxmin = null;
             switch (con.m_Scale.m_nYScaleType)
             {
-                case SCALE_TYPE.DEFAULT_SCALE:
+                case SCALE_TYPE.SCALE_TYPE_DEFAULT:
                     // The VA test flag overrides every data and signal type for default and auto
                     // scaling, but not for fixed scaling.
                     if (MiddleData.m_bVATest)
@@ -52,16 +51,16 @@ namespace Display
                                         // calculator, and phase depends on the signal type.
                                         switch (con.m_nYCalType)
                                         {
-                                            case SIGNAL_CAL_TYPE.AMPLITUDE:
+                                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE:
                                                 cal_y_coordmaxmin = new CalYCoordMinMax_Default_MinZero();
                                                 break;
 
-                                            case SIGNAL_CAL_TYPE.REAL:
-                                            case SIGNAL_CAL_TYPE.IMAGINARY:
+                                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_REAL:
+                                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_IMAGINARY:
                                                 cal_y_coordmaxmin = new CalYCoordMinMax_Transfer_RealIm();
                                                 break;
 
-                                            case SIGNAL_CAL_TYPE.PHASE:
+                                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
                                                 // Signal type 39 gets the Bode phase range; the
                                                 // other types in this group get the plain phase
                                                 // range.
@@ -76,7 +75,7 @@ namespace Display
 
                                                 break;
 
-                                            case SIGNAL_CAL_TYPE.UNWRAP_PHASE:
+                                            case SIGNAL_CAL_TYPE.CAL_TYPE_Y_UNWRAPPHASE:
                                                 cal_y_coordmaxmin = new CalYCoordMinMax_Default_BodeUnwrapPhase();
                                                 break;
 
@@ -119,11 +118,11 @@ namespace Display
                                 {
                                     switch (con.m_nYCalType)
                                     {
-                                        case SIGNAL_CAL_TYPE.PHASE:
+                                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
                                             cal_y_coordmaxmin = new CalYCoordMinMax_Default_BodePhase();
                                             break;
 
-                                        case SIGNAL_CAL_TYPE.UNWRAP_PHASE:
+                                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_UNWRAPPHASE:
                                             cal_y_coordmaxmin = new CalYCoordMinMax_Default_BodeUnwrapPhase();
                                             break;
 
@@ -157,7 +156,7 @@ namespace Display
 
                     break;
 
-                case SCALE_TYPE.AUTO_SCALE:
+                case SCALE_TYPE.SCALE_TYPE_AUTO:
                     if (MiddleData.m_bVATest)
                     {
                         cal_y_coordmaxmin = new CalYCoordMinMax_VA();
@@ -190,7 +189,7 @@ namespace Display
                                         // Amplitude uses a zero-floored FFT range, except when the
                                         // Y axis shows statistical percent, where the serial range
                                         // is used like the other calculation types.
-                                        if (con.m_nYCalType != SIGNAL_CAL_TYPE.AMPLITUDE || con.m_nYType == AXIS_Y_TYPE.STAT_PERCENT_TYPE)
+                                        if (con.m_nYCalType != SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE || con.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_PERCENT)
                                         {
                                             cal_y_coordmaxmin = new CalYCoordMinMax_Auto_Serial();
                                         }
@@ -210,7 +209,7 @@ namespace Display
                                     case 156:
                                         // Same rule as the group above, but amplitude takes the
                                         // general auto zero-floored range instead of the FFT one.
-                                        if (con.m_nYCalType != SIGNAL_CAL_TYPE.AMPLITUDE || con.m_nYType == AXIS_Y_TYPE.STAT_PERCENT_TYPE)
+                                        if (con.m_nYCalType != SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE || con.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_PERCENT)
                                         {
                                             cal_y_coordmaxmin = new CalYCoordMinMax_Auto_Serial();
                                         }
@@ -240,7 +239,7 @@ namespace Display
                                     case 39:
                                         // Signal type 39 has no percent-axis exception: only the
                                         // calculation type decides.
-                                        if (con.m_nYCalType != SIGNAL_CAL_TYPE.AMPLITUDE)
+                                        if (con.m_nYCalType != SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE)
                                         {
                                             cal_y_coordmaxmin = new CalYCoordMinMax_Auto_Serial();
                                         }
@@ -275,11 +274,11 @@ namespace Display
                                 {
                                     switch (con.m_nYCalType)
                                     {
-                                        case SIGNAL_CAL_TYPE.PHASE:
+                                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE:
                                             cal_y_coordmaxmin = new CalYCoordMinMax_Auto_BodePhase();
                                             break;
 
-                                        case SIGNAL_CAL_TYPE.UNWRAP_PHASE:
+                                        case SIGNAL_CAL_TYPE.CAL_TYPE_Y_UNWRAPPHASE:
                                             // Unwrapped phase under auto scaling uses the default
                                             // Bode phase calculator, while plain phase gets the
                                             // auto Bode phase one.
@@ -305,7 +304,7 @@ namespace Display
 
                 // Fixed scaling ignores the VA test flag; data types 0 and 2 check the
                 // measure-type family, and data type 1 always uses the plain fixed range.
-                case SCALE_TYPE.FIXED_SCALE: // 固定量程
+                case SCALE_TYPE.SCALE_TYPE_FIXED: // 固定量程
                     switch (con.m_YDataType)
                     {
                         case 0:

@@ -1,6 +1,3 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
 using Display;
 using System.Runtime.CompilerServices;
 
@@ -22,7 +19,7 @@ namespace Display
             // and the first assignment after the switch throws NullReferenceException.
             switch (scaleType)
             {
-                case SCALE_TYPE.TYPE_LINEAR:
+                case SCALE_TYPE.SCALE_TYPE_DEFAULT:
                     // MiddleData.m_bVATest is read statically and is checked before the signal
                     // type, so a VA test overrides the real/imaginary choice.
                     if (MiddleData.m_bVATest)
@@ -38,7 +35,7 @@ namespace Display
                         calYCoordMinMax = new CalYCoordMinMax_Transfer_RealIm();
                     }
                     break;
-                case SCALE_TYPE.TYPE_10LOG:
+                case SCALE_TYPE.SCALE_TYPE_AUTO:
                     if (MiddleData.m_bVATest)
                     {
                         calYCoordMinMax = new CalYCoordMinMax_VA_XY();
@@ -49,7 +46,7 @@ namespace Display
                     }
                     break;
                 // 2LOG always uses the fixed range, whatever the test mode.
-                case SCALE_TYPE.TYPE_2LOG:
+                case SCALE_TYPE.SCALE_TYPE_FIXED:
                     calYCoordMinMax = new CalYCoordMinMax_Fixed();
                     break;
             }

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using Display;
-using DataType;
-using EntityModel;
 
 #region <GUID配置区>
 //=====================================================================================
@@ -29,7 +27,7 @@ namespace Display
             CalYGridPels m_YGridPels;
             // The grid class follows the Y axis type: log for the logarithmic type, linear for
             // every other value. Log grid spacing would be wrong on a linear axis.
-            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.Y_AXIS_TYPE_LOG)
+            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 m_YGridPels = new CalYGridPels_Log();
             }

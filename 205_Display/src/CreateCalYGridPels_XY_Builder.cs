@@ -10,7 +10,7 @@ namespace Display
         public override CalYGridPels CreateModel(BaseLineController singleline)
         {
             CalYGridPels pCalGridPels = null;
-            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.LINEAR)
+            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LIN)
             {
                 pCalGridPels = new CalYGridPels_Lin();
             }

@@ -26,13 +26,13 @@ namespace Display
             {
                 //笛卡儿坐标。
                 //默认采集工具为：笛卡尔+线性
-                case AXIS_Y_TYPE.AXIS_Y_CARDI:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LIN:
                 default:
                     // The measure type comes from the source data's Y condition, not from the
                     // display condition, so the two VA measures pick the time-based linear
                     // calculator even on a Cartesian axis.
-                    if (m_nMeasurement == (int)EM_BASICSMEASURE.VRMS_VA
-                        || m_nMeasurement == (int)EM_BASICSMEASURE.VPP_VA)
+                    if (m_nMeasurement == 56
+                        || m_nMeasurement == 57)
                     {
 
                         cypReturn = new CalLinearYPels_ValrolorTime();
@@ -46,7 +46,7 @@ namespace Display
 
                 // Log axes ignore the measure type, so a VA measure on a log axis uses the plain
                 // log calculator.
-                case AXIS_Y_TYPE.AXIS_Y_LOG:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LOG:
                     cypReturn = new CalLogYPels();
                     break;
             }

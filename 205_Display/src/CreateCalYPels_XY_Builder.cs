@@ -9,12 +9,12 @@ namespace Display
         public override CalYPels CreateModel(BaseLineController singleline)
         {
             CalYPels pCalXPels = null;
-            AXIS_Y_TYPE nAxisYType = AXIS_Y_TYPE.LINEAR;
+            AXIS_Y_TYPE nAxisYType = AXIS_Y_TYPE.AXIS_YTYPE_LIN;
 
             Condition pCon = singleline.GetCondition();
             nAxisYType = pCon.m_nYType;
 
-            if (nAxisYType == AXIS_Y_TYPE.LINEAR)
+            if (nAxisYType == AXIS_Y_TYPE.AXIS_YTYPE_LIN)
             {
                 pCalXPels = new CalLinearYPels();
             }

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using Display;
-using DataType;
-using EntityModel;
 
 #region <GUID配置区>
 //=====================================================================================
@@ -30,7 +28,7 @@ namespace Display
 
             // Only the logarithmic Y axis type picks the log scale method. Every other axis type,
             // including any value not yet known, falls back to linear.
-            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.Y_AXIS_TYPE_LOG)
+            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 CalScaleMethod m_ScaleMethod = new CalScaleMethodY_Log();
 

@@ -8,7 +8,7 @@ namespace Display
             CalScaleMethod calMethod = null;
             // Only log Y axes get the log scale method; linear and any other Y type, dB included,
             // fall back to linear.
-            if (((Condition)singleline.GetCondition()).m_nYType == AXIS_Y_TYPE.AXIS_Y_TYPE_LOG)
+            if (((Condition)singleline.GetCondition()).m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 calMethod = new CalScaleMethodY_Log();
             }

@@ -1,6 +1,3 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
 using Display;
 using System.Runtime.CompilerServices;
 

@@ -1,8 +1,5 @@
 using System.Windows.Forms;
 
-using DisplayInterface;
-using ViewControl;
-using AnalysisInterface;
 
 namespace Display
 {

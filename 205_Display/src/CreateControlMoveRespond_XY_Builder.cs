@@ -1,4 +1,3 @@
-using Algorithm_XY_Newly;
 using System.Windows.Forms;
 namespace Display
 {

@@ -1,6 +1,4 @@
 using System.Runtime.CompilerServices;
-using DataType;
-using EntityModel;
 
 #region <GUID配置区>
 //=====================================================================================

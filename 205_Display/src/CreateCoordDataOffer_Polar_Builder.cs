@@ -14,14 +14,14 @@ namespace Display
             switch (con.m_YDataType)
             {
 
-                case (int)Condition.YDATATYPE_PREDEFINE.NORMAL:
+                case 0:
                     cdo = new CoordDataOffer_Polar();
                     break;
                 // MAXMIN uses the XY analysis provider, even though this is the polar builder.
-                case (int)Condition.YDATATYPE_PREDEFINE.MAXMIN:
+                case 1:
                     cdo = new CoordDataOffer_XY_Analysis();
                     break;
-                case (int)Condition.YDATATYPE_PREDEFINE.XYMAXMIN:
+                case 2:
                     cdo = new CoordDataOffer_Polar();
                     break;
             }

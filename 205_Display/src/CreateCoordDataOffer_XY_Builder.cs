@@ -17,8 +17,8 @@ namespace Display
             int value = condition.m_YDataType;
             switch (value)
             {
-                case (int)YAxisType.YAxis_Density:
-                case (int)YAxisType.YAxis_Pens:
+                case 0:
+                case 2:
                     // Density and pens axes share one path; only the VA flag decides between the
                     // two XY sources.
                     if (MiddleData.m_bVATest)
@@ -35,7 +35,7 @@ namespace Display
                     }
                     break;
                 // The value axis uses the analysis source regardless of the VA flag.
-                case (int)YAxisType.YAxis_Value:
+                case 1:
                     coord = new CoordDataOffer_XY_Analysis();
                     break;
             }

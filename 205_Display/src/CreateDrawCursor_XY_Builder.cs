@@ -1,6 +1,4 @@
-using i9Multichannel.AnalysisInterface;
 using System.Windows.Forms;
-using DHAlgorithm;
 
 namespace Display
 {
@@ -16,7 +14,7 @@ namespace Display
 
             switch (condition.m_Cursor.GetCursorType())
             {
-                case CURSOR_TYPE.CURSOR_CROSS:
+                case CURSOR_TYPE.CURSOR_TYPE_CROSS:
                     drawCursorBase = new DrawCursor_XY();
                     break;
 

@@ -1,5 +1,4 @@
 using Display;
-using ViewControlInterface;
 
 namespace Display
 {

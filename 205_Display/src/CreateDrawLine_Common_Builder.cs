@@ -1,5 +1,3 @@
-using AnalysisInterface;
-using ViewController;
 
 namespace Display
 {

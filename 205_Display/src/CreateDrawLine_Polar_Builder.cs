@@ -11,7 +11,7 @@ namespace Display
 
             DrawLineBase g = null;
             // Any other draw type returns null, so callers must handle a missing drawer.
-            if (o.m_nDrawType != XY_DRAWTYPE.XY_DRAW_LINES)
+            if (o.m_nDrawType != XY_DRAWTYPE.GENERAL)
                 return null;
             g = new DrawLine_Polar();
 

@@ -2,7 +2,6 @@ namespace Display
 {
     using System.CodeDom.Compiler;
     using System.Runtime.CompilerServices;
-    using ViewInterface;
 
     /// <summary>
     /// 概      要：坐标轴建造者

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using Display;
-using EntityModel;
-using DataType;
 
 #region <GUID配置区>
 //=====================================================================================

@@ -1,4 +1,3 @@
-using i9Multichannel.AnalysisInterface;
 
 namespace Display
 {

@@ -1,5 +1,3 @@
-using OperatorRespond;
-using ViewControlInterface;
 
 namespace Display
 {

@@ -18,7 +18,7 @@ namespace Display
             if (MiddleData.m_bVATest)
             {
                 CURSOR_TYPE nVAType = singleline.GetCursor().GetCursorType();
-                if (nVAType != CURSOR_TYPE.CURSOR_NONE)
+                if (nVAType != CURSOR_TYPE.CURSOR_TYPE_NONE)
                 {
                     GetCursorValueVA_Single cVAValue = new GetCursorValueVA_Single();
                     cXGetStringValue = CreateGetXStringValue(singleline);
@@ -43,8 +43,8 @@ namespace Display
                 CURSOR_TYPE nEnumIndex = singleline.GetCursor().GetCursorType();
                 switch (nEnumIndex)
                 {
-                    case CURSOR_TYPE.CURSOR_DELTA_X:
-                    case CURSOR_TYPE.CURSOR_DELTA_Y:
+                    case CURSOR_TYPE.CURSOR_TYPE_DELTA_X:
+                    case CURSOR_TYPE.CURSOR_TYPE_DELTA_Y:
                         // With split lines each area shows only its own cursor value. With
                         // overlaid lines the active line reports all lines.
                         if (m_MiddleData.m_bLineDetach)
@@ -73,7 +73,7 @@ namespace Display
                             cYGetStringValue = CreateGetYStringValue(singleline);
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_SIDEFREQ:
+                    case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
                         {
                             GetCursorValue_SideFreq cValue = new GetCursorValue_SideFreq();
                             // Side-frequency cursors use the common X formatter, not the
@@ -90,7 +90,7 @@ namespace Display
                             cTempValue = cValue;
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_THREE:
+                    case CURSOR_TYPE.CURSOR_TYPE_THREE:
                         // Three-cursor readouts are built for every split line, but when lines are
                         // overlaid only the active line gets one.
                         if (m_MiddleData.m_bLineDetach || singleline.GetCondition().m_bActiveLine)
@@ -110,7 +110,7 @@ namespace Display
                             cTempValue = cMoreValue;
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_HARMONIC:
+                    case CURSOR_TYPE.CURSOR_TYPE_HARMONIC:
                         if (m_MiddleData.m_bLineDetach)
                         {
                             GetCursorValue_Harmonic_Self cHarmonicSelf = new GetCursorValue_Harmonic_Self();
@@ -136,7 +136,7 @@ namespace Display
                             cTempValue = cHarmonicValue;
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_SINGLE:
+                    case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
                         // Signal type 40, when it also shows the rennelia value, takes priority over
                         // the x-axis and mark checks below.
                         if (singleline.GetCondition().m_YSignalType == 40 && singleline.GetCondition().IsBodeShowRenneliaValue())
@@ -154,8 +154,8 @@ namespace Display
                                 , m_vecLine[nIndex].GetOriginDataCondition().m_Position, CreateGetYStringValue(singleline));
                             cTempValue = cBodeValue;
                         }
-                        else if (singleline.GetCondition().m_nXCalType == CAL_TYPE_X.fFrequency
-                            || singleline.GetCondition().m_nXCalType == CAL_TYPE_X.fOrder)
+                        else if (singleline.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_FREQUENCY
+                            || singleline.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_ORDER)
                         {
                             if (m_MiddleData.m_bMarkCursor)
                             {
@@ -278,7 +278,7 @@ namespace Display
                             }
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_FOUR:
+                    case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                         // The percentage variant takes priority. It is built for every line,
                         // whether split or active or not.
                         if (m_MiddleData.m_bCursorFourShowPer)
@@ -308,7 +308,7 @@ namespace Display
                             cTempValue = cFourValue;
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_DOUBLE:
+                    case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                         // With split lines the double-cursor readout has no extra line conditions
                         // added.
                         if (m_MiddleData.m_bLineDetach)
@@ -340,7 +340,7 @@ namespace Display
                             }
                         }
                         break;
-                    case CURSOR_TYPE.CURSOR_NONE:
+                    case CURSOR_TYPE.CURSOR_TYPE_NONE:
                         break;
                     default:
                         break;

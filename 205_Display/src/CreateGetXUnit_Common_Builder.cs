@@ -1,5 +1,3 @@
-using DataBaseManager;
-using DataBaseAnalysisIO;
 
 namespace Display
 {
@@ -17,22 +15,22 @@ namespace Display
             switch (con.m_YSignalType)
             {
 
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.Cyc_Peflow):
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME:
                     GetXUnit_Cyc getxunitcyc = new GetXUnit_Cyc();
                     getxunitcyc.m_MiddleData = m_MiddleData;
                     getxunit = getxunitcyc;
                     break;
 
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.Torque):
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.Rennelia_U):
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.Rennelia_P):
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S:
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S:
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG:
                     GetXUnit_Torque getxunittorque = new GetXUnit_Torque();
                     getxunittorque.m_Condition = con;
                     getxunit = getxunittorque;
                     break;
 
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.Cyc_Peflow_I):
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.Rennelia_V):
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_AVERAGE_DEG_S:
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE:
                     getxunit = new GetXUnit_Common();
                     break;
                 // In a C# switch the position of default does not matter. PelsFlow below still
@@ -40,7 +38,7 @@ namespace Display
                 default:
                     getxunit = new GetXUnit_Common();
                     break;
-                case (int)(UserCommonDefine.Y_SIGNALTYPE.PelsFlow):
+                case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_BODE:
                     // For PelsFlow, the common unit is used when the Bode view shows rennelia values.
                     // Otherwise GetXUnit_S is used.
                     if (con.IsBodeShowRenneliaValue() == true)

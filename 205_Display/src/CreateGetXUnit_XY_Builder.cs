@@ -1,4 +1,3 @@
-using ViewController;
 
 namespace Display
 {

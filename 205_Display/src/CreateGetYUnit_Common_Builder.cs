@@ -15,11 +15,11 @@ namespace Display
             else if (nDataType == 26 || nDataType == 39 || nDataType == 156)
             {
                 // For these signal types the calculation type wins over a dB axis.
-                if (g.m_nYCalType == SIGNAL_CAL_TYPE.SIGNAL_CAL_AL_CP || g.m_nYCalType == SIGNAL_CAL_TYPE.SIGNAL_CAL_REAL_IMAG)
+                if (g.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE || g.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_UNWRAPPHASE)
                 {
                     o = new GetYUnit_C();
                 }
-                else if (g.m_nYType == AXIS_Y_TYPE.AXIS_Y_TYPE_DB)
+                else if (g.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
                 {
                     o = new GetYUnit_Db();
                 }
@@ -31,7 +31,7 @@ namespace Display
             else if (nDataType == 40)
             {
                 // Type 40 ignores a dB axis entirely; only the calculation type matters.
-                if (g.m_nYCalType == SIGNAL_CAL_TYPE.SIGNAL_CAL_AL_CP || g.m_nYCalType == SIGNAL_CAL_TYPE.SIGNAL_CAL_REAL_IMAG)
+                if (g.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE || g.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_UNWRAPPHASE)
                 {
                     o = new GetYUnit_Bode_Phase();
                 }
@@ -40,7 +40,7 @@ namespace Display
                     o = new GetYUnit_Common();
                 }
             }
-            else if (g.m_nYType == AXIS_Y_TYPE.AXIS_Y_TYPE_DB)
+            else if (g.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
             {
                 o = new GetYUnit_Db();
             }

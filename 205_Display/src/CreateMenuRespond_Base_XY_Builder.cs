@@ -1,9 +1,4 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
-using View;
 using System.Windows;
-using DHAlgorithm;
 using System.Runtime.InteropServices.ComTypes;
 using Display;
 using System.Runtime.CompilerServices;

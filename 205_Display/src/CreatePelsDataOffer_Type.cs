@@ -1,9 +1,5 @@
 using System.Windows.Forms;
 
-using DisplayInterface;
-using ViewControl;
-using AnalysisInterface;
-using ConstData;
 
 namespace Display
 {

@@ -37,13 +37,13 @@ namespace Display
             {
                 //笛卡儿坐标。
                 //默认采集工具为：笛卡尔+线性
-                case AXIS_X_TYPE.AXIS_X_CARDI:
+                case AXIS_X_TYPE.AXIS_XTYPE_LIN:
                 // Any X axis type other than log falls through here, so an unknown value still
                 // yields a linear-family pickup and x is always assigned before use.
                 default:
                     // RF signal takes precedence over the VA test flag; a VA test with an RF
                     // signal still gets the cyclic pickup.
-                    if (con.m_YSignalType == Enum.EchoSignaType.ECHO_RF)//射频信号
+                    if (con.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)//射频信号
                     {
                         PickupX_Cyc cx = new PickupX_Cyc();
                         //循环坐标
@@ -76,7 +76,7 @@ namespace Display
                     break;
 
                 //对数坐标                    
-                case AXIS_X_TYPE.AXIS_X_LOG:
+                case AXIS_X_TYPE.AXIS_XTYPE_LOG:
                     //X轴
                     x = new PickupX_Log();
                     break;
@@ -87,7 +87,7 @@ namespace Display
             {
                 //笛卡儿坐标。
                 //默认采集工具为：笛卡尔+线性
-                case AXIS_Y_TYPE.AXIS_Y_CARDI:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LIN:
                 // Unknown Y axis types fall back to the linear branch, which keeps yh definitely
                 // assigned for the compiler.
                 default:
@@ -120,7 +120,7 @@ namespace Display
                     break;
 
                 //对数
-                case AXIS_Y_TYPE.AXIS_Y_LOG:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LOG:
                     //Y轴拾取
                     yh = new PickupY_Log();
                     break;

@@ -16,10 +16,10 @@ namespace Display
             // through to the linear branch.
             switch (xtype)
             {
-                case AXIS_X_TYPE.AXIS_X_LOG:
+                case AXIS_X_TYPE.AXIS_XTYPE_LOG:
                     t_X = new PickupX_Log();
                     break;
-                case AXIS_X_TYPE.AXIS_X_LINEAR:
+                case AXIS_X_TYPE.AXIS_XTYPE_LIN:
                 default:
                     // The static VA test flag swaps in a linear pick-up that also needs the middle
                     // data, origin data condition, line area and X pixel calculator.
@@ -50,10 +50,10 @@ namespace Display
             // linear branch.
             switch (ytype)
             {
-                case AXIS_Y_TYPE.AXIS_Y_LOG:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LOG:
                     t_Y = new PickupY_Log();                    
                     break;
-                case AXIS_Y_TYPE.AXIS_Y_LINEAR:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LIN:
                 default:
                     // In VA test mode the Y pick-up needs only the origin data condition beyond
                     // the shared wiring.

@@ -1,8 +1,3 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
-using ZYProcessCoordEdit;
-using DataBaseController;
 using Display;
 using System.Runtime.CompilerServices;
 

@@ -1,4 +1,3 @@
-using Algorithm_XY_Newly;
 namespace Display
 {
     public class CreateProcessZoomInOut_XY_Builder : ICreateProcessZoomInOut_Builder

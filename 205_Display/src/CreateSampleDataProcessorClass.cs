@@ -72,9 +72,9 @@ public class CreateSampleDataProcessor_Common_Builder : ICreateSampleDataProcess
 				switch(singleline.GetCondition().m_YSignalType)
 				{
 					//--------VT--------
-					case (int)(SignalDefine_STAF.YSignal_VT_CW) :
-					case (int)(SignalDefine_STAF.YSignal_VT_CCW):
-					case (int)(SignalDefine_STAF.YSignal_VT_CW_CCW):
+					case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S :
+					case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S:
+					case Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG:
 						model=new SamleDataProcess_Torque();
 						break;
 					default:

@@ -1,4 +1,3 @@
-using DHAlgorithm;
 
 namespace Display
 {

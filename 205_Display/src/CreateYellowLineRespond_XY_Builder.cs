@@ -1,13 +1,6 @@
-using DataCore;
-using DataSource;
-using ZYDrawControlInterface;
-using View;
 using System.Windows;
-using DHAlgorithm;
 using System.Runtime.InteropServices.ComTypes;
 using Display;
-using OperatorRespond;
-using ViewControlInterface;
 using System.Runtime.CompilerServices;
 
 namespace Display

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 namespace Display
 {
-    using DocomentModel;
     using Algorithm;
 
     /// <summary>

@@ -1,18 +1,5 @@
 namespace Display
 {
-    /// <summary>
-    /// Base builder for curve painters; the default returns null.
-    /// </summary>
-    public class ICreateDrawLine_Builder
-    {
-        public MiddleData m_MiddleData;
-        
-        public virtual IDrawLine CreateModel(BaseLineController singleline)
-        {
-            return null;
-        }
-    }
-
     public class CreateDrawLine_XY_Builder : ICreateDrawLine_Builder
     {
         public override IDrawLine CreateModel(BaseLineController singleline)

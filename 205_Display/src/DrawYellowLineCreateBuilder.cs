@@ -1,4 +1,3 @@
-using ViewInterface;
 
 namespace Display
 {
@@ -31,12 +30,12 @@ namespace Display
 
             switch (g.m_YDataType)
             {
-                case (int)YType.YDB:
-                case (int)YType.YTime:
+                case 0:
+                case 2:
                     {
                         // Rennelia values shown in the Bode view get no cursor line; this break
                         // leaves o null.
-                        if (g.m_YSignalType == (int)Analysis_DataType.RENNELIA_VALUE && g.IsBodeShowRenneliaValue())
+                        if (g.m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_BODE && g.IsBodeShowRenneliaValue())
                         {
                             break;
                         }

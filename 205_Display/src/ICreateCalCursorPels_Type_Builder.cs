@@ -1,10 +1,12 @@
 using Algorithm;
-using DisplayCommon.Model;
 
 namespace Display
 {
     public partial class ICreateCalCursorPels_Type_Builder
     {
+        //构造时的附加初始化：由另一部分类实现，未实现时调用被省略
+        partial void InitializeBuilder(ICreateCalCursorPels_Type_Builder builder);
+
         /// <summary>
         /// Shared chart and middle data that subclasses hand to the cursor models they build.
         /// </summary>

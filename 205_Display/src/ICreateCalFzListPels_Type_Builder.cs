@@ -1,8 +1,3 @@
-using DHAlgorithm;
-using Protocol.Contract;
-using ProtocolImpl;
-using ViewControlInterface;
-using ViewController;
 
 //Common => Fz数据
 namespace Display

@@ -1,16 +1,6 @@
 using System.Runtime.CompilerServices;
 using Display;
-using Display.BaseClass;
-using Display.BaseClassInterface;
-using Display.LineExtend;
-using Display.OwnerDefineStyle;
 using DisplayCommon;
-using DisplayCommon.BaseInterface;
-using DisplayCommon.CommonDefine;
-using DisplayCommon.CommonStructure;
-using DisplayInterface;
-using ViewCommon;
-using WindowsFormsControlLibrary1;
 
 namespace Display
 {

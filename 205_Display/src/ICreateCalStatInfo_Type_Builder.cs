@@ -1,8 +1,3 @@
-using DHAlgorithm;
-using Protocol.Contract;
-using ProtocolImpl;
-using ViewControlInterface;
-using ViewController;
 
 namespace Display
 {
@@ -30,7 +25,7 @@ namespace Display
                 case 2:
 					// A double cursor needs the two-cursor statistics variant; any other cursor
 					// type uses the single one.
-					if(condition.m_Cursor.GetCursorType() == Protocol.Contract.CURSOR_TYPE.CT_DOUBLE)
+					if(condition.m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
 					{
                         var dblTemp = new CalTimeDblCursorStatInfo();
                         calStat = dblTemp;
@@ -59,7 +54,7 @@ namespace Display
                                 // Only these signal types initialise q with the spectrum type and
                                 // window type from the condition.
                                 q.Init(true, (int)condition.m_SpectrumType, condition.m_nWinType);
-                                if (condition.m_Cursor.GetCursorType() == CURSOR_TYPE.CT_DOUBLE)
+                                if (condition.m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
                                 {
                                     remainStat = new CalRemainTypeDblCursorStatInfo();
                                 }
@@ -87,7 +82,7 @@ namespace Display
                         GetRealCoordData coordData = null;
                         // With an A_Y_INDEX_2 Y axis the statistics read coordinates through the
                         // dB variant.
-                        if (condition.m_nYType == AXIS_Y_TYPE.A_Y_INDEX_2)
+                        if (condition.m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB)
                         {
                             coordData = new GetRealCoordData_DB();
                         }

@@ -1,6 +1,5 @@
 namespace Display
 {
-    using ManagedDraw;
     using System.Runtime.CompilerServices ;
 
     public class ICreateCalValleyListPels_Type_Builder

@@ -2,7 +2,6 @@ namespace Display
 {
     using System;
 
-    using ManagedDraw;
 
     using Algorithm;
 

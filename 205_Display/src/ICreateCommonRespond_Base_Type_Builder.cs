@@ -1,17 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using Display;
-using Display.BaseClass;
-using Display.BaseClassInterface;
-using Display.LineExtend;
-using Display.OwnerDefineStyle;
 using DisplayCommon;
-using DisplayCommon.BaseInterface;
-using DisplayCommon.CommonDefine;
-using DisplayCommon.CommonStructure;
-using DisplayInterface;
-using ViewCommon;
-using WindowsFormsControlLibrary1;
 
 namespace Display
 {

@@ -1,17 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using Display;
-using Display.BaseClass;
-using Display.BaseClassInterface;
-using Display.LineExtend;
-using Display.OwnerDefineStyle;
 using DisplayCommon;
-using DisplayCommon.BaseInterface;
-using DisplayCommon.CommonDefine;
-using DisplayCommon.CommonStructure;
-using DisplayInterface;
-using ViewCommon;
-using WindowsFormsControlLibrary1;
 
 namespace Display
 {
@@ -47,10 +37,7 @@ namespace Display
 			Boolean bLineDetach = m_MiddleData.m_bLineDetach;
 			// The cast throws if m_Cursor is not a CURSOR.
 			switch(((CURSOR)condition.m_Cursor).GetCursorType()){
-				case CURSOR_TYPE.ST_CURSOR:
-				case CURSOR_TYPE.ST_FREQ_CURSOR:
-				case CURSOR_TYPE.RST_CURSOR:
-				case CURSOR_TYPE.RST_FREQ_CURSOR:
+				case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
 					// Detached lines always use the full renderer; attached lines use the full one
 					// only when active.
 					if(bLineDetach){
@@ -63,7 +50,7 @@ namespace Display
 						}
 					}
 					break;
-				case CURSOR_TYPE.HARMONIC_CURSOR:
+				case CURSOR_TYPE.CURSOR_TYPE_HARMONIC:
 					DrawCursor_Harmonic drawcursor_Harmonic = null;
                     if (bLineDetach){
                         drawcursor_Harmonic = new DrawCursor_Harmonic();
@@ -84,7 +71,7 @@ namespace Display
 					}
 					drawcursorbase = drawcursor_Harmonic;  
 					break;
-				case CURSOR_TYPE.DBL_CURSOR://这个是成对状态的	
+				case CURSOR_TYPE.CURSOR_TYPE_DOUBLE://这个是成对状态的	
 					// Paired cursors use the mark renderer when mark mode is on, but never for an
 					// inactive attached line.
 					if(bLineDetach){
@@ -105,8 +92,8 @@ namespace Display
 						}
 					}
                     break;
-                case CURSOR_TYPE.PEAK_CURSOR:
-                case CURSOR_TYPE.PEAK_FREQ_CURSOR:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE:
 				    if(bLineDetach){
                         drawcursorbase = new DrawCursor_Peak();
 					}else{//不解除
@@ -117,7 +104,7 @@ namespace Display
 						}
 					}
                     break;
-                case CURSOR_TYPE.SIDEFREQ_CURSOR:
+                case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
                     // Side-frequency cursors ignore detached and active state and always use the
                     // same renderer.
                     DrawCursor_SideFreq drawcursor_SideFreq = new DrawCursor_SideFreq();

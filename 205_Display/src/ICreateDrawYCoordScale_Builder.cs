@@ -1,7 +1,3 @@
-using Protocol.Contract;
-using ProtocolImpl;
-using ViewControlInterface;
-using ViewController;
 
 namespace Display
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Algorithm_XY_Newly;
-using SingleLineProcess;
 namespace Display
 {
     /// <summary>
@@ -152,9 +150,9 @@ namespace Display
                     }
 
                     // Cycle, absolute time and GPS time all use the absolute cursor formatter.
-                    if (((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_CYCLE
-                        || ((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_ABSOLUTE_TIME
-                        || ((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_GPS_TIME)
+                    if (((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER
+                        || ((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE
+                        || ((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS)
                     {
                         // Without continuous sampling, the trigger-based absolute formatter is
                         // used, and it needs m_MiddleData instead of the display condition.
@@ -173,7 +171,7 @@ namespace Display
                             absolute_Cursor.SetCondition((Condition)LineController.GetCondition());
                         }
                     }
-                    else if (((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RELATIVE_TIME)
+                    else if (((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY)
                     {
                         GetStringValue_Cursor_Relatively getStringValue_Cursor_Relatively = new GetStringValue_Cursor_Relatively();
                         getStringValue_Cursor_Relatively.SetCondition((Condition)LineController.GetCondition());

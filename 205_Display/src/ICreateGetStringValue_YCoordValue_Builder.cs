@@ -2,9 +2,7 @@ namespace Display
 {
     using System.Runtime.CompilerServices ;
 
-    using ManagedDraw;
 
-    using OperatorResponse;
     
     public class ICreateGetStringValue_YCoordValue_Builder
     {
@@ -30,7 +28,7 @@ namespace Display
             AXIS_Y_TYPE nDispType = condition.m_nYType ;
             // A MANT axis always gets the exponent formatter and skips the origin data lookup
             // entirely.
-            if( nDispType == AXIS_Y_TYPE.MANT )
+            if( nDispType == AXIS_Y_TYPE.AXIS_YTYPE_MANT )
             {
                 getstringvalue = new Display.GetStringValue_Exponent();
                 return getstringvalue ;

@@ -1,4 +1,3 @@
-using OperatorRespond;
 
 namespace Display
 {

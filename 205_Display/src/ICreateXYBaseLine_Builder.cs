@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Display;
-using EntityModel;
 
 #region <GUID配置区>
 //=====================================================================================
@@ -18,6 +17,9 @@ namespace Display
 	
 	public partial class ICreateXYBaseLine_Builder
     {
+	    //构造时的附加初始化：由另一部分类实现，未实现时调用被省略
+	    partial void InitializeBuilder(ICreateXYBaseLine_Builder builder);
+
         /// <summary>   另存为的数据. </summary>
 		
 		public MiddleData m_MiddleData;

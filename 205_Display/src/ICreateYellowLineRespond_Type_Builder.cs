@@ -1,4 +1,3 @@
-using ViewInterface;
 
 namespace Display
 {

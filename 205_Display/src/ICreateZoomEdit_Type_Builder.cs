@@ -1,5 +1,3 @@
-using ViewController;
-using AnalysisInterface;
 
 namespace Display
 {

@@ -1,14 +1,5 @@
 namespace Display
 {
-    public class ICreateProcessZoom_Builder
-    {
-        public MiddleData m_MiddleData;
-        public virtual ProcessZoom CreateModel(BaseLineController singleline)
-        {
-            return null;
-        }
-    }
-
     /// <summary>
     /// The XY zoom builder always returns null, so this mode has no zoom handler.
     /// </summary>

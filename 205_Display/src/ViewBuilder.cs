@@ -14,7 +14,7 @@ namespace Display
                 CURSOR_TYPE cursorType = ((CURSOR)singleline.GetCursor()).GetCursorType();
                 // In VA mode any cursor type except no-cursor gets a reader; outside VA mode only
                 // the label cursor does.
-                if (cursorType != CURSOR_TYPE.ENUM_NO_CURSOR)
+                if (cursorType != CURSOR_TYPE.CURSOR_TYPE_NONE)
                 {
                     GetCursorValue_VA_XYRecorder temp = new GetCursorValue_VA_XYRecorder();
                     GetStringValue_VA axisx = new GetStringValue_VA();
@@ -41,12 +41,12 @@ namespace Display
             else
             {
                 CURSOR_TYPE cursorType = ((CURSOR)singleline.GetCursor()).GetCursorType();
-                if (cursorType == CURSOR_TYPE.ENUM_LABLE_CURSOR)
+                if (cursorType == CURSOR_TYPE.CURSOR_TYPE_LABEL)
                 {
                     CAL_TYPE_X calType = singleline.GetCondition().m_nXCalType;
                     // Coordinate types 3 and 4 use the full-cycle absolute reader; every other X
                     // calculation type uses the XY recorder reader.
-                    if (calType == CAL_TYPE_X.ENUM_CAL_COORD3 || calType == CAL_TYPE_X.ENUM_CAL_COORD4)
+                    if (calType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS || calType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER)
                     {
                         if (m_MiddleData.m_bLineDetach == true)
                         {

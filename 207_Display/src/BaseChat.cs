@@ -76,6 +76,41 @@ namespace Display
         }
 
         /// <summary>
+        /// 建立图形的中间数据、线集合，并把查询、命令处理、流程、线管理、布局关联到它们上
+        /// </summary>
+        protected void InitChat(QueryController query, DealCommand deal, BaseManageMoreLineController manage, LayOut layout)
+        {
+            m_MiddleData = new MiddleData();
+            m_lstSingleLineController = new List<BaseLineController>();
+
+            m_QueryController = query;
+            m_QueryController.SetAllLineController(m_lstSingleLineController);
+            m_QueryController.SetMiddleData(m_MiddleData);
+
+            m_DealCommand = deal;
+            m_DealCommand.m_Chat = this;
+            m_DealCommand.SetAllLineController(m_lstSingleLineController);
+            m_DealCommand.SetMiddleData(m_MiddleData);
+
+            m_WorkFlowControl = new WorkFlowController();
+            m_WorkFlowControl.SetAllLineController(m_lstSingleLineController);
+            m_WorkFlowControl.SetMiddleData(m_MiddleData);
+            m_WorkFlowControl.SetDrawDefaultBackGround(m_DrawDefaultBackGround);
+
+            m_ManageLineControl = manage;
+            m_ManageLineControl.SetAllLineController(m_lstSingleLineController);
+            m_ManageLineControl.SetMiddleData(m_MiddleData);
+            m_ManageLineControl.m_Chat = this;
+
+            m_LayOut = layout;
+            m_LayOut.SetStyleParam(m_CurrentStyle);
+            m_LayOut.SetLineController(m_lstSingleLineController);
+            m_LayOut.SetMiddleData(m_MiddleData);
+            m_LayOut.SetChart(this);
+            m_LayOut.SetManageMoreLineController(m_ManageLineControl);
+        }
+
+        /// <summary>
         /// 设置窗口?
         /// </summary>
         /// <param name="hWnd"></param>
@@ -356,7 +391,7 @@ namespace Display
                     if (origin.m_YAxisDataCondition.m_bContinueSample)
                     {
                         Condition condition = (Condition)m_lstSingleLineController[i].GetCondition();
-                        if (condition.m_YDataType == DATA_TYPE.YDATA_NORMAL && !bAllReceive)
+                        if (condition.m_YDataType == 0 && !bAllReceive)
                         {
                             // Normal Y data that is still arriving follows the computed live
                             // window exactly.
@@ -384,7 +419,7 @@ namespace Display
                                 }
                             }
 
-                            if (condition.m_nXCalType == CAL_TYPE_X.CAL_PELS_XAXIS)
+                            if (condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_PELS)
                             {
                                 // For pixel-based X axes, any previous choice is overridden by the
                                 // time of 1000 samples. At 500 Hz this gives 2 s.
@@ -1329,7 +1364,7 @@ namespace Display
                             // Statistics, peak and valley lists are recomputed only when the
                             // active line uses a double cursor. With a single cursor, or no active
                             // line, only the cursor pixel data is updated.
-                            if (pController != null && pController.GetCursor().GetCursorType() == CURSOR_TYPE.CURSOR_DOUBLE)
+                            if (pController != null && pController.GetCursor().GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
                             {
                                 m_WorkFlowControl.GetStatInfo_Second();
                                 m_WorkFlowControl.GetPeakList_Second();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Algorithm;
-using Analysis;
 
 namespace Display
 {
@@ -271,7 +270,7 @@ namespace Display
                     // requested.
                     if (m_Condition.m_YSignalType == 100)
                     {
-                        m_Condition.m_nYType = AXIS_Y_TYPE.PERCENT;
+                        m_Condition.m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_PERCENT;
                     }
                     else
                     {
@@ -433,7 +432,7 @@ namespace Display
                         }
                         bRedraw = true;
                         NoteMark stNote = new NoteMark();
-                        stNote.m_NoteType = NOTE_TYPE.EVENT;
+                        stNote.m_NoteType = NOTE_TYPE.NOTE_POS;
 
                         // The note position is absolute: screen start plus the offset of the
                         // active cursor. If there is no cursor, no note is added, but a redraw is
@@ -460,7 +459,7 @@ namespace Display
                         }
                         bRedraw = true;
                         NoteMark stnote = new NoteMark();
-                        stnote.m_NoteType = NOTE_TYPE.USER;
+                        stnote.m_NoteType = NOTE_TYPE.NOTE_LABEL;
 
                         long pos = m_OriginDataCondition.m_Position.ScreenStartPos;
                         if (GetCursor().GetCursorCount() == 0)
@@ -659,7 +658,7 @@ namespace Display
                 case 185: //标记光标
                     {
                         // Marking works only while the cursor type is EVENT_MARK.
-                        if (m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.EVENT_MARK)
+                        if (m_Condition.m_Cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_EVENT_MARK)
                         {
                             return bRedraw;
                         }
@@ -1586,7 +1585,7 @@ namespace Display
                  {
                      bool bCalAbs = m_Condition.m_YSignalType != 26;
                      m_CoordDataOffer.m_CalCoordDataY.GetBlockData(nBlockStart, 0, nSize, 
-					    ref flts, ref fltAbs, bCalAbs);
+					    out flts, out fltAbs, bCalAbs);
 
                      outSignal.ResetBuffer();
                      outSignal.SaveBlockDataToBuffer(nBlockStart, nSize, flts, fltAbs, true, false);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DisplayControl;
-using DHImageProcessLib;
 using ObdeVio;
 
 namespace Display
@@ -14,6 +12,11 @@ namespace Display
     {
         private DateTime m_ProcessTime;                 //处理时间
         private DateTime m_NeedProcessTime;             //需要处理时间
+
+        public CommonChat()
+        {
+            InitChat(new QueryController(), new DealCommand(), new SerialManageMoreLineController(), new CommonLayOut());
+        }
 
         /// <summary>
         /// 设置缩放调节因子

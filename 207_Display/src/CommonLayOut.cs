@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Algorithm;
-using View;
 
 
 namespace Display

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Display;
-using AnalysisInterface;
 
 //为了处理命令信息,需要一手数据的结构;二手数据结构;概念连线,曲线的结构。
 namespace Display

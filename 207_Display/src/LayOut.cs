@@ -1,9 +1,5 @@
-using Analysis.EquipData;
-using DisplayInterface;
-using Location.Common;
 using System.Collections.Generic;
 using System.Xml;
-using Analysis.ProcessDataInter;
 using DisplayCommon;
 
 namespace Display
@@ -15,9 +11,9 @@ namespace Display
 		protected List<BaseLineController> m_lstSingleLineController;
 		protected BaseManageMoreLineController m_ManageLineControl;
 		protected StyleParamter m_StyleParam;
-        protected Analysis.ProcessDataInter.Chat m_chat;
+        protected Chat m_chat;
 
-        public void SetChart(Analysis.ProcessDataInter.Chat chat)
+        public void SetChart(Chat chat)
         {
             m_chat = chat;
         }

@@ -229,7 +229,7 @@ namespace Display
 
                     // Jump markers go straight after the samples, and their count is stored in the
                     // entry so a reader can find them from the entry's offset and count.
-                    cordata.GetJumpData(info.m_nBlockIndex, info.m_nDataStartPos, info.m_nDataCount, ref jumpdata);
+                    cordata.GetJumpData(info.m_nBlockIndex, info.m_nDataStartPos, info.m_nDataCount, out jumpdata);
                     info.m_nJumpDataCount = jumpdata.Length;
                     file.Seek(nFileOffset, System.IO.SeekOrigin.Begin);
                     for (int i = 0; i < jumpdata.Length; i++)
@@ -254,7 +254,7 @@ namespace Display
                     // GetBlockData fills the min array first and the max array second. Both are
                     // written below, max first and then min.
                     cordata.GetBlockData(info.m_nBlockIndex, 0, (int)nPos,
-                       ref fltMinData, ref fltMaxData, true);
+                       out fltMinData, out fltMaxData, true);
                     // The max and min blocks can differ in length. Each one gets a slot sized to
                     // the longer array, so the min block always starts nDataCount * 4 bytes after
                     // the offset.
@@ -424,7 +424,7 @@ namespace Display
                     nPos += 2;
                 }
                 m_CoordDataOffer.m_CalCoordDataY.GetBlockData
-                    ((int)m_DataBlockIndex, 0, (int)nPos, ref fltYData, ref fltXData, true);
+                    ((int)m_DataBlockIndex, 0, (int)nPos, out fltYData, out fltXData, true);
             }
             SaveData(node, "LineSourceDataX", fltXData);
             SaveData(node, "LineSourceDataY", fltYData);

@@ -1,9 +1,5 @@
 using Algorithm;
-using DataBase;
-using DataBase.Config;
 using Display;
-using Display.LineDataPropertyControl;
-using View;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -20,6 +16,16 @@ namespace Display
         public const string SignalRunSerialNumber = "SignalRunSerialNumber";
         public const string SignalSerialNumber = "SignalSerialNumber";
         List<SignalInfo> m_lstSignalInfo;
+
+        public PolarChat()
+        {
+            m_lstSignalInfo = new List<SignalInfo>();
+            PolarQueryController query = new PolarQueryController();
+            query.m_lstSignalInfo = m_lstSignalInfo;
+            XY_ManageMoreLineController manage = new XY_ManageMoreLineController();
+            manage.m_lstSignalInfo = m_lstSignalInfo;
+            InitChat(query, new PolarDealCommand(), manage, new PolarLayOut());
+        }
         public override void RefreshChat()
         {
 			// Process runs only when m_bRefresChat is set, and the flag is cleared afterwards, so

@@ -1,13 +1,5 @@
 using System.Windows.Forms;
 using ObdeVio;
-using Origin;
-using SelvaDor;
-using SelvaDor.SignalAnalysis;
-using SelvaDor.AnalyDisplayCommon;
-using GraphDisplayCommon;
-using GraphDisplayCommon.StructSetting;
-using ObdeVio.GlobalEnum;
-using ObdeVio.OPCClient;
 
 namespace Display
 {

@@ -1,6 +1,4 @@
-using Display.View.InterfacesCollection;
 using Algorithm;
-using Display.Charts.ScaleHeader;
 
 namespace Display
 {
@@ -13,7 +11,7 @@ namespace Display
 			bool bResult = false;
 			switch (querycmd.m_OperateID)
 			{
-				case (int)QueryOperateCommand.COMMAND_QUERY_INCIRCLE_HAVEZ:
+				case QUERY_ID.OPERATE_QUERY_VISIBLECANSPEED:
 					{
 						// The availability value is both the returned result and the reply, so a
 						// missing Z reads as an unanswered query.
@@ -21,7 +19,7 @@ namespace Display
 						querycmd.m_wParam = bResult;
 					}
 					break;
-				case (int)QueryOperateCommand.COMMAND_QUERY_ORIGIN_ORDER_UPLIMIT:
+				case QUERY_ID.OPERATE_QUERY_ORDERUPLIMIT:
 					// Only the first line's settings are consulted; the list is assumed non-null
 					// here, unlike in the Z check.
 					if (m_lstSingleLineController.Count > 0)
@@ -29,20 +27,20 @@ namespace Display
 						bResult = ((OriginDataCondition)m_lstSingleLineController[0].GetOriginDataCondition()).m_YAxisDataCondition.GetParamValue("ORDER_UPLIMIT", out querycmd.m_wParam);
 					}
 					break;
-				case (int)QueryOperateCommand.COMMAND_QUERY_ORIGIN_ORDER_RESOLUTION:
+				case QUERY_ID.OPERATE_QUERY_ORDERCYCLECOUNT:
 					if (m_lstSingleLineController.Count > 0)
 					{
 						bResult = ((OriginDataCondition)m_lstSingleLineController[0].GetOriginDataCondition()).m_YAxisDataCondition.GetParamValue("ORDER_RESOLUTION", out querycmd.m_wParam);
 					}
 					break;
-				case (int)QueryOperateCommand.COMMAND_QUERY_REFRESH_UNIT:
+				case QUERY_ID.OPERATE_QUERY_REFRESHUNIT:
 					if (m_lstSingleLineController.Count > 0)
 					{
 						bResult = true;
 						querycmd.m_wParam = m_lstSingleLineController[0].GetCondition().m_sRefreshUnit;
 					}
 					break;
-				case (int)QueryOperateCommand.COMMAND_QUERY_LINE_SPACE:
+				case QUERY_ID.OPERATE_QUERY_REFRESHSPAN:
 					if (m_lstSingleLineController.Count > 0)
 					{
 						bResult = true;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Display.View.InterfacesCollection;
 using Algorithm;
 
 namespace Display
@@ -28,7 +27,7 @@ namespace Display
             {
                 // The first active line decides the answer; with no active line the enum default
                 // is returned and the result stays false.
-                case (int)QueryOperateCommand.COMMAND_QUERY_DRAWTYPE:
+                case QUERY_ID.OPERATE_QUERY_XY_DRAWTYPE:
                     {
                         XY_DRAWTYPE drawType = default(XY_DRAWTYPE);
                         foreach (BaseLineController lc in m_lstSingleLineController)
@@ -45,14 +44,14 @@ namespace Display
                     break;
                 // Reports the pair type of the middle data, which is what the explanation
                 // indicator query reads.
-                case (int)QueryOperateCommand.COMMAND_QUERY_PARAMS_MORE_INFOR1://查询解释指标
+                case QUERY_ID.OPERATE_QUERY_XY_PAIR_TYPE://查询解释指标
                     {
                         querycmd.m_wParam = m_MiddleData.m_XYPairType;
                         bResult = true;
                     }
                     break;
                     
-                case (int)QueryOperateCommand.COMMAND_QUERY_PARAMS_MORE_CutWaveFormTrend://查询切除动态趋势
+                case QUERY_ID.OPERATE_QUERY_XY_SIGNALINFO://查询切除动态趋势
                     {
                         querycmd.m_wParam = m_lstSignalInfo;
                         querycmd.m_lParam = m_lstSignalInfoBlock;
@@ -61,7 +60,7 @@ namespace Display
                     break;
                 // Falls back to 64 lines when no line is active, but the result is still false in
                 // that case.
-                case (int)QueryOperateCommand.COMMAND_QUERY_LINECOUNT:
+                case QUERY_ID.OPERATE_QUERY_XYSCREENCOUNTTYPE:
                     {
                         int nLineCount = 64;
                         foreach (BaseLineController lc in m_lstSingleLineController)
@@ -78,7 +77,7 @@ namespace Display
                     break;
                 // Both parameters are times in seconds; multiplying by the sample frequency of the
                 // first line gives sample positions.
-                case (int)QueryOperateCommand.COMMAND_QUERY_SAVE_FOURIER:
+                case QUERY_ID.OPERATE_QUERY_XY_DATA:
                     {
                         if (m_lstSingleLineController == null || m_lstSingleLineController.Count == 0)
                         {
@@ -120,7 +119,7 @@ namespace Display
                     }
                     break;
                 // Returns -1 when no line is active.
-                case (int)QueryOperateCommand.COMMAND_QUERY_STATTYPE:
+                case QUERY_ID.OPERATE_QUERY_XYSTATTYPE:
                     {
                         int bStatType = -1;
                         foreach (BaseLineController lc in m_lstSingleLineController)
@@ -136,7 +135,7 @@ namespace Display
                     }
                     break;
                 // Defaults to a span of 1 when no line is active.
-                case (int)QueryOperateCommand.COMMAND_QUERY_FOURIER_STATS_SPAN:
+                case QUERY_ID.OPERATE_QUERY_XYSTATSPACE:
                     {
                         double spanRefresh = 1;
                         foreach (BaseLineController lc in m_lstSingleLineController)
@@ -153,7 +152,7 @@ namespace Display
                     break;
                 // Same seconds to samples conversion as the Fourier export; the second parameter
                 // is an end time, not a length.
-                case (int)QueryOperateCommand.COMMAND_QUERY_COOR_SPAN:
+                case QUERY_ID.OPERATE_QUERY_XY_STATDATA:
                     {
                         if (m_lstSingleLineController == null || m_lstSingleLineController.Count == 0)
                         {
@@ -192,7 +191,7 @@ namespace Display
                     break;
                 // Scans every line, not only active ones; a later line without the parameter keeps
                 // an earlier answer.
-                case (int)QueryOperateCommand.COMMAND_QUERY_IS_STABLE_INDEX:
+                case QUERY_ID.OPERATE_QUERY_SYPOSITION:
                     {
                         foreach (BaseLineController lc in m_lstSingleLineController)
                         {

@@ -7,8 +7,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
-using Common;
-using DisplayInterface;
 using Display;
 using Algorithm;
 
@@ -561,7 +559,7 @@ namespace Display
                             }
                             else if (nDataType == 1)
                             {
-                                long nCount = onelinecontroller.GetCoordDataOffer().m_CalCoordDataY.GetBlockData(nBlockIndex, 0, nBlockSize, ref aYData, ref aXData, false);
+                                long nCount = onelinecontroller.GetCoordDataOffer().m_CalCoordDataY.GetBlockData(nBlockIndex, 0, nBlockSize, out aYData, out aXData, false);
                                 signal.SaveBlockDataToBuffer(nBlockIndex, (int)nCount, aYData, aXData, true, false);
                             }
                             lstSignal.Add(signal);
@@ -585,8 +583,8 @@ namespace Display
                         querycmd.m_wParam = (object)(int)(nEndPos - nStartPos);
                         double dbStartY = 0d;
                         double dbEndY = 0d;
-                        line.GetPelsDataOffer().m_CalYPels.GetValueFromPels(ptStart.Y, ref dbStartY);
-                        line.GetPelsDataOffer().m_CalYPels.GetValueFromPels(ptEnd.Y, ref dbEndY);
+                        line.GetPelsDataOffer().m_CalYPels.GetValueFromPels(ptStart.Y, out dbStartY);
+                        line.GetPelsDataOffer().m_CalYPels.GetValueFromPels(ptEnd.Y, out dbEndY);
                         querycmd.m_lParam = (object)(float)(dbEndY - dbStartY);
                     }
                     break;
@@ -725,7 +723,7 @@ namespace Display
                                 continue;
                             // If the pixel cannot be converted, m_wParam keeps the pixel input and
                             // bRet stays false.
-                            if (((CalXPels)linecontroller.GetCalXPels()).GetXValueFromPels(xPos, ref dbX))
+                            if (((CalXPels)linecontroller.GetCalXPels()).GetXValueFromPels(xPos, out dbX))
                             {
                                 bRet = true;
                                 querycmd.m_wParam = (object)dbX;
@@ -742,7 +740,7 @@ namespace Display
                         {
                             if (linecontroller.GetLineArea().GetLineIndex() != lineIndex)
                                 continue;
-                            if (((CalYPels)linecontroller.GetCalYPels()).GetValueFromPels(yPos, ref dbY))
+                            if (((CalYPels)linecontroller.GetCalYPels()).GetValueFromPels(yPos, out dbY))
                             {
                                 bRet = true;
                                 querycmd.m_wParam = (object)dbY;

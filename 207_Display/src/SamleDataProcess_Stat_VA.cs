@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Algorithm;
-using AnalysisInterface;
 using System.Drawing;
 
 namespace Display
@@ -157,7 +156,7 @@ namespace Display
                     float[] statData1 = null;                                   //第一行数据
                     float[] statData2 = null;                                   //第二行数据，双峰时使用
                     List<float[]> aFid = null;                                  //描述信息
-                    axis.ReadStatDataFromBuffer(blockIndex, maxTime, (float)endTime, ref statData1, ref statData2, ref aFid);//读取数据
+                    axis.ReadStatDataFromBuffer(blockIndex, maxTime, (float)endTime, out statData1, out statData2, out aFid);//读取数据
                     if (statData2.Length == 0) //没有读取到数据
                     {
                         rsProcess = RSD_PROCESS.NONE_PROCESS;
@@ -196,7 +195,7 @@ namespace Display
                         // points.
                         int tmpLength = xLineCoordData.Length;
                         Point[] aPoint = null;
-                        pelsOffer.CalSamplePelsData(tmpLength, statData2, statData1, ref aPoint);
+                        pelsOffer.CalSamplePelsData(tmpLength, statData2, statData1, out aPoint);
                         m_SingleLineController.GetStatInfo_Second();  //调用缺陷信息
                         //////////////确定Pels定位点
                         pelsPosition.AddLinePelsData(aPoint);

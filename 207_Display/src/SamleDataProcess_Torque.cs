@@ -2,8 +2,6 @@ namespace Display
 {
     using System.Drawing;
     using Algorithm;
-    using AnalysisInterface;
-    using ViewControlInterface;
 
     /// <summary>
     /// Feeds new torque samples into a single line: either moves the screen forward when data
@@ -22,7 +20,7 @@ namespace Display
 
             // Direction mode on a non-frequency X axis is handled entirely by ProcessDirection;
             // nothing below runs.
-            if ((((Condition) lineController.GetCondition()).m_nXCalType != CAL_TYPE_X.FrequencyAxis) && ((PelsPosition) lineController.GetPelsPosition()).m_bDirection)
+            if ((((Condition) lineController.GetCondition()).m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_FREQUENCY) && ((PelsPosition) lineController.GetPelsPosition()).m_bDirection)
             {
                 return this.ProcessDirection();
             }
@@ -38,7 +36,7 @@ namespace Display
             long readCount = 0L;
             bool readData = false;
 
-            if (((Condition) lineController.GetCondition()).m_nXCalType == CAL_TYPE_X.FrequencyAxis)
+            if (((Condition) lineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_FREQUENCY)
             {
                 if (statData.nSaveIndex > screenEndPos)
                 {
@@ -123,7 +121,7 @@ namespace Display
             Point[] coprocessorPoints = null;
             // oldLength is taken before AddLineData, so only the newly added points get pixel
             // coordinates.
-            pelsDataOffer.CalSamplePelsData(oldLength, pfSecondAxisData, fArray, ref coprocessorPoints);
+            pelsDataOffer.CalSamplePelsData(oldLength, pfSecondAxisData, fArray, out coprocessorPoints);
 
             PelsPosition pelsPosition = (PelsPosition) lineController.GetPelsPosition();
             lineController.GetStatInfo_Second();

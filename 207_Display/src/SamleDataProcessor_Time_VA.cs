@@ -1,10 +1,6 @@
 namespace Display
 {
     using System.Windows.Forms;
-    using AnalysisInterface;
-    using DisplayCommon;
-    using DisplayInterface;
-    using ViewControlInterface;
 
     public class SamleDataProcessor_Time_VA : SampleDataProcessor
     {

@@ -76,7 +76,7 @@ namespace Display
                 float[] aMaxData = null;
                 float[] aMinData = null;
 
-                coordOffer.m_CalCoordDataY.GetData(0, nStartIndex, 1, ref aXData, ref aYData, ref aMaxData, ref aMinData);
+                coordOffer.m_CalCoordDataY.GetData(0, nStartIndex, 1, out aXData, out aYData, out aMaxData, out aMinData);
 
                 if (aXData != null && aYData != null && aXData.Length > 0 && aYData.Length > 0)
                 {
@@ -99,7 +99,7 @@ namespace Display
                     // not added to lineCoord.
                     if (bNeedCrossScreen)
                     {
-                        pelsOffer.CalSamplePelsData(lineCoord.Length, aXData, aYData, ref points);
+                        pelsOffer.CalSamplePelsData(lineCoord.Length, aXData, aYData, out points);
 
                         m_SingleLineController.GetStatInfo_Second();
 
@@ -132,7 +132,7 @@ namespace Display
                             // Pixels are computed from the old length so only the appended segment
                             // is new. The last aXData.Length points are copied as the new pixels,
                             // which needs points to hold at least that many.
-                            pelsOffer.CalSamplePelsData(nOldLength, aXData, aYData, aMaxData, aMinData, ref points);
+                            pelsOffer.CalSamplePelsData(nOldLength, aXData, aYData, aMaxData, aMinData, out points);
 
                             Point[] aNewPoints = new Point[aXData.Length];
 
@@ -178,7 +178,7 @@ namespace Display
         {
             long nEndPos = 0;
 
-            if (buffer.GetDataType() == DB_TYPE.SERIAL_TYPE)		//连续曲线方式
+            if (buffer.GetDataType() == DataBuffer.TIME_SERIAL_DATA)		//连续曲线方式
             {
                 nEndPos = buffer.GetSerialEndPos();
             }

@@ -1,4 +1,3 @@
-using DisplayInterface;
 using System.Drawing;
 
 namespace Display
@@ -144,7 +143,7 @@ namespace Display
                     {
                         // On a screen crossing the pixels are built and shown, but the line data
                         // is not extended, because the restart below discards it.
-                        pelsDataOffer.CalSamplePelsData(lLineCoordData.Length, times, values, ref sampDataArry);
+                        pelsDataOffer.CalSamplePelsData(lLineCoordData.Length, times, values, out sampDataArry);
                         m_SingleLineController.GetStatInfo_Second();
                         drawGraph.ShowSampleData(sampDataArry);
                         drawGraph.ShowStatInfo();
@@ -172,7 +171,7 @@ namespace Display
                         // scaling or statistics suppresses this local draw.
                         if ((int)ret < 3)
                         {
-                            pelsDataOffer.CalSamplePelsData(lineCoordDataCnt, times, values, ref sampDataArry);
+                            pelsDataOffer.CalSamplePelsData(lineCoordDataCnt, times, values, out sampDataArry);
                             pelsPosition = m_SingleLineController.GetPelsPosition();
                             m_SingleLineController.GetStatInfo_Second();
                             pelsPosition.AddLinePelsData(sampDataArry);

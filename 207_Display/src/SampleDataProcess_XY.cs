@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DisplayCommon.Dialog;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -209,7 +208,7 @@ namespace Display
                         {
                             Point[] PelsDataPoints = null;
                             //从当前数据中算出象素数据Point
-                            if (!cPelsDataOffer.CalSamplePelsData(pLineData.Length, pFltXData, pFloatYData, ref PelsDataPoints))
+                            if (!cPelsDataOffer.CalSamplePelsData(pLineData.Length, pFltXData, pFloatYData, out PelsDataPoints))
                             {
                                 cDrawGraph.ShowSampleData(PelsDataPoints);
                                 Pposition.AddLinePelsData_XY(nScreenCount, PelsDataPoints, 0);
@@ -325,7 +324,7 @@ namespace Display
                     else
                     {
                         Point[] PelsDataPoints = null;
-                        if (cPelsDataOffer.CalSamplePelsData(pLineData.Length, pFltXData, pFloatYData, ref PelsDataPoints))
+                        if (cPelsDataOffer.CalSamplePelsData(pLineData.Length, pFltXData, pFloatYData, out PelsDataPoints))
                         {
                             cDrawGraph.ShowSampleData(PelsDataPoints);
                             Pposition.AddLinePelsData_XY(nScreenLen, PelsDataPoints, 1);
@@ -348,7 +347,7 @@ namespace Display
             // A normal cursor is moved to the newest stored point in each cycle. Other cursor
             // types keep their position.
             CURSOR cursor = ((Condition)m_SingleLineController.GetCondition()).m_Cursor;
-            if (cursor.GetCursorType() == CURSOR_TYPE.NORMAL_CURSOR)
+            if (cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SINGLE)
             {
                 cursor.SetActiveCursorPos(((LineCoordData)m_SingleLineController.GetLineCoordData()).Length - 1);
                 // The result is raised to at least CURSOR_PPROCESS so the cursor repaints, but a

@@ -149,10 +149,10 @@ namespace Display
                 float[] xData = null, yData = null, timeData = null;
                 List<float[]> flaglist = null;
 
-                axis_Y.ReadStatDataFromBuffer(blockIndex, (float)m_LastDataTime, (float)dEndTime, ref xData, ref timeData, ref flaglist);
+                axis_Y.ReadStatDataFromBuffer(blockIndex, (float)m_LastDataTime, (float)dEndTime, out xData, out timeData, out flaglist);
                 // Both reads share timeData and flaglist, so the second read's timestamps are the
                 // ones kept.
-                axis_X.ReadStatDataFromBuffer(blockIndex, (float)m_LastDataTime, (float)dEndTime, ref yData, ref timeData, ref flaglist);
+                axis_X.ReadStatDataFromBuffer(blockIndex, (float)m_LastDataTime, (float)dEndTime, out yData, out timeData, out flaglist);
                 if (timeData == null || timeData.Length == 0)
                 {
                     return res;
@@ -180,7 +180,7 @@ namespace Display
                 {
                     Point[] pointData = null;
                     bool hasPelsData;
-                    hasPelsData = pels.CalSamplePelsData(new_line.Length, xData, yData, ref pointData);
+                    hasPelsData = pels.CalSamplePelsData(new_line.Length, xData, yData, out pointData);
                     drawGraph.ShowSampleData(pointData);
                     if (hasPelsData)
                     {

@@ -4,6 +4,9 @@ namespace Display
 {
     public partial class SampleDataProcessor
     {
+        //构造时的附加初始化：由另一部分类实现，未实现时调用被省略
+        partial void InitializeProcessor(SampleDataProcessor processor);
+
         public BaseLineController m_SingleLineController;
         public Chat m_Chat;
         public ChangeMaxMinCoordValue m_ChangeMaxMin;

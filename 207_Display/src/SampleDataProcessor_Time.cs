@@ -112,9 +112,9 @@ namespace Display
                     // statistics recalculation decides the result.
                     if (bNeedNext)
                     {
-                        pelsOffer.CalSamplePelsData(lineinfo.Length, null, adValues, ref ptsData);
+                        pelsOffer.CalSamplePelsData(lineinfo.Length, null, adValues, out ptsData);
 
-                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.TIME)
+                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_TIME)
                         {
                             // Second-level statistics are refreshed only when the cursor is not a
                             // time cursor.
@@ -129,11 +129,11 @@ namespace Display
                     {
                         lineinfo.AddLineData(aFreeze, adValues, true, null, null);
 
-                        pelsOffer.CalSamplePelsData(nPelsPos, null, adValues, ref ptsData);
+                        pelsOffer.CalSamplePelsData(nPelsPos, null, adValues, out ptsData);
 
                         PelsPosition pelsposition = m_SingleLineController.GetPelsPosition();
 
-                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.TIME)
+                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_TIME)
                         {
                             m_SingleLineController.GetStatInfo_Second();
                         }
@@ -230,9 +230,9 @@ namespace Display
                     // PelsPosition, because the line is restarted from timeStartPos.
                     if (bNeedNext)
                     {
-                        pelsOffer.CalSamplePelsData(lineinfo.Length, null, fValues, ref ptsData);
+                        pelsOffer.CalSamplePelsData(lineinfo.Length, null, fValues, out ptsData);
 
-                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.TIME)
+                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_TIME)
                         {
                             m_SingleLineController.GetStatInfo_Second();
                         }
@@ -266,11 +266,11 @@ namespace Display
                         // were still appended to lineinfo above.
                         if (process < RSD_PROCESS.CROSS_SCREEN_PRC)
                         {
-                            pelsOffer.CalSamplePelsData(nPelsPos, null, fValues, ref ptsData);
+                            pelsOffer.CalSamplePelsData(nPelsPos, null, fValues, out ptsData);
 
                             PelsPosition pelsposition = m_SingleLineController.GetPelsPosition();
 
-                            if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.TIME)
+                            if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_TIME)
                             {
                                 m_SingleLineController.GetStatInfo_Second();
                             }
@@ -352,15 +352,15 @@ namespace Display
 
                 DrawGraph graphHelp = m_SingleLineController.GetDrawGraph();
 
-                if (coordOffer.GetJumpCoordData(origin.m_Position.BlockIndex, jumpStart, jumpLen, ref aJumpData))
+                if (coordOffer.GetJumpCoordData(origin.m_Position.BlockIndex, jumpStart, jumpLen, out aJumpData))
                 {
                     PointF[] ptsJumpData = null;
 
                     if (bCrossScreen)
                     {
-                        pelsOffer.CalSamplePelsData(lineinfo.Length, aJumpData, ref ptsJumpData);
+                        pelsOffer.CalSamplePelsData(lineinfo.Length, aJumpData, out ptsJumpData);
 
-                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.TIME)
+                        if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_TIME)
                         {
                             m_SingleLineController.GetStatInfo_Second();
                         }
@@ -389,11 +389,11 @@ namespace Display
                         {
                             // Jump pixels are computed from position 0, unlike the sample path,
                             // which starts at the current line length.
-                            pelsOffer.CalSamplePelsData(0, aJumpData, ref ptsJumpData);
+                            pelsOffer.CalSamplePelsData(0, aJumpData, out ptsJumpData);
 
                             PelsPosition pelsposition = m_SingleLineController.GetPelsPosition();
 
-                            if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.TIME)
+                            if (m_SingleLineController.GetCursor().GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_TIME)
                             {
                                 m_SingleLineController.GetStatInfo_Second();
                             }

@@ -3,8 +3,6 @@ namespace Display
     using System.Collections.Generic;
     using Algorithm;
     using System.Drawing;
-    using DisplayService;
-    using DisplayCommon;
 
     /// <summary>
     /// 剖面图管理类

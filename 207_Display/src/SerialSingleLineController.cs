@@ -1,11 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DisplayInterface;
-using ViewControlInterface;
 using Algorithm;
-using ZoomMaxMinCoordData = DisplayCommon.ZoomMaxMinCoordData;
-using DisplayCondition = DisplayInterface.DisplayCondition;
 
 namespace Display
 {
@@ -333,13 +329,13 @@ namespace Display
 
                         // The linked chart is switched to annular scale before its time range is
                         // synced, and only when it is not annular already.
-                        if (scalType != SCALE_TYPE.ANNULAR)
+                        if (scalType != SCALE_TYPE.SCALE_TYPE_ANNULAR)
                         {
                             // cmd is reassigned here, so if bResult stays false, the fallback
                             // handlers below receive this scale-changed command instead of the
                             // original sync command.
                             cmd = new Command(CmdScaleChanged);
-                            cmd.m_wParam = SCALE_TYPE.ANNULAR;
+                            cmd.m_wParam = SCALE_TYPE.SCALE_TYPE_ANNULAR;
                             chat.ReceiveOperateID(cmd);
                         }
                     }

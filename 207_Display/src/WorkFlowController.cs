@@ -547,7 +547,7 @@ namespace Display
 
                     CalXPels xpels = single.GetCalXPels();
                     CalYPels ypels = single.GetCalYPels();
-                    bool bDB = single.GetCondition().m_nYType == AXIS_Y_TYPE.dB;
+                    bool bDB = single.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_DB;
 
                     //门阀线的起点
                     float dbLevel = m_MiddleData.m_ThresHoldValue[0].fltUpLevel;

@@ -19,6 +19,18 @@ namespace Display
         private List<SignalInfo> m_lstSignalInfo;
         private List<SignalInfo> m_lstSignalInfoBlock;
 
+        public XYChat()
+        {
+            m_lstSignalInfo = new List<SignalInfo>();
+            m_lstSignalInfoBlock = new List<SignalInfo>();
+            XYQueryController query = new XYQueryController();
+            query.m_lstSignalInfo = m_lstSignalInfo;
+            query.m_lstSignalInfoBlock = m_lstSignalInfoBlock;
+            XY_ManageMoreLineController manage = new XY_ManageMoreLineController();
+            manage.m_lstSignalInfo = m_lstSignalInfo;
+            InitChat(query, new XYDealCommand(), manage, new XYLayOut());
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<SignalInfo> GetListSignalInfo()
         {
@@ -274,7 +286,7 @@ namespace Display
                 if (m_bProcessUpdate)
                 {
                     // 采样前的初始化
-                    Command operat = new Command(Operat.PROCESSCONDITIONCHANGE);
+                    Command operat = new Command(OPERATE_ID.OPERATE_CHAT_RESET);
                     this.ReceiveOperateID(operat);
                 }
             }

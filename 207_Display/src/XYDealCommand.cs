@@ -188,7 +188,7 @@ namespace Display
         {
             LineCoordData tmpLineCoordData;
             float[] pfltXValues;
-            if (((Condition)linecontrol.GetCondition()).m_YDataType == YDataType.DOUBLE)
+            if (((Condition)linecontrol.GetCondition()).m_YDataType == 1)
                 return;
             if (m_Chat.m_bSampling)
                 return;

@@ -1,7 +1,6 @@
 using System.Xml;
 using DisplayCommon;
 
-using UtilityLib;
 using Algorithm;
 
 namespace Display

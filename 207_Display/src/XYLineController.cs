@@ -1,9 +1,5 @@
-using AnalysisInterface;
-using DisplayInterface;
 using ViewControl;
 using System;
-using View;
-using Brarivik;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -39,7 +35,7 @@ namespace Display
 
             switch (cmd.m_OperateID)
             {
-                case (int)Cmd.CmdMsg.ANCHORPOINTCHANGE:
+                case OPERATE_ID.OPERATE_SET_YELLOWPOS:
                     {
                         AnchorPointEventArgs args = (AnchorPointEventArgs)cmd.m_wParam;
                         bRet = m_SingleLineDP.EditYellowLinePos(args.m_nIntantIndex, args.m_pos, args.m_bFire);
@@ -53,7 +49,7 @@ namespace Display
                         }
                     }
                     break;
-                case (int)Cmd.CmdMsg.XCOORDMAXMINCHANGE:
+                case OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN:
                     {
                         double xMin = (double)cmd.m_wParam;
                         double xMax = (double)cmd.m_lParam;
@@ -67,7 +63,7 @@ namespace Display
                         }
                     }
                     break;
-                case (int)Cmd.CmdMsg.YMAXCHANGE:
+                case OPERATE_ID.OPERATE_COORDINATE_EDIT_Y_MAXMIN:
                     {
                         double yMin = (double)cmd.m_wParam;
                         double yMax = (double)cmd.m_lParam;
@@ -78,11 +74,11 @@ namespace Display
                         }
                     }
                     break;
-                case (int)Cmd.CmdMsg.CALIBRATIONCHANGE:
+                case OPERATE_ID.OPERATE_CALIBRATION_CalibrationType:
                     bRet = true;
                     m_Condition.m_CalibrationType = (int)cmd.m_wParam;
                     break;
-                case (int)Cmd.CmdMsg.LINEMOVE:
+                case OPERATE_ID.OPERATE_STOCKWAVE_LINEMOVE:
                     {
                         // Both points are relative to the chart rectangle; the rectangle's left
                         // and top are added before converting pixels to axis values.
@@ -97,8 +93,8 @@ namespace Display
                         int Y = top + mousePt.Y;
 
                         double xStart = 0, xEnd = 0, yStart = 0;
-                        m_PelsDataOffer.m_CalXPels.GetXValueFromPels(startX, ref xStart);
-                        m_PelsDataOffer.m_CalXPels.GetXValueFromPels(X, ref xEnd);
+                        m_PelsDataOffer.m_CalXPels.GetXValueFromPels(startX, out xStart);
+                        m_PelsDataOffer.m_CalXPels.GetXValueFromPels(X, out xEnd);
 
                         // The X range is applied on its own, before Y is checked, so a drag that
                         // is too small vertically can still zoom X.
@@ -116,8 +112,8 @@ namespace Display
                         }
                         
                         double yEnd = 0;
-                        m_PelsDataOffer.m_CalYPels.GetValueFromPels(startY, ref yStart);
-                        m_PelsDataOffer.m_CalYPels.GetValueFromPels(Y, ref yEnd);
+                        m_PelsDataOffer.m_CalYPels.GetValueFromPels(startY, out yStart);
+                        m_PelsDataOffer.m_CalYPels.GetValueFromPels(Y, out yEnd);
 
                         // If the Y range is rejected, the sample data is still reset and bRet
                         // stays false, even if X was changed.
@@ -139,7 +135,7 @@ namespace Display
                         m_SampleDataProcessor.Reset(0);
                     }
                     break;
-                case (int)Cmd.CmdMsg.SCALETYPECHANGE:
+                case OPERATE_ID.OPERATE_LINE_X_RESET:
                     {
                         Chat chat = (Chat)cmd.m_wParam;
                         ResetXScale(chat);
@@ -147,7 +143,7 @@ namespace Display
                     }
                     bRet = true;
                     break;
-                case (int)Cmd.CmdMsg.XYSCALETYPECHANGE:
+                case OPERATE_ID.OPERATE_LINE_XY_RESET:
                     {
                         Chat chat = (Chat)cmd.m_wParam;
                         ResetXScale(chat);
@@ -156,11 +152,11 @@ namespace Display
                     }
                     bRet = true;
                     break;
-                case (int)Cmd.CmdMsg.SAMPLERESET:
+                case OPERATE_ID.OPERATE_CHAT_RESET:
                     m_SampleDataProcessor.Reset(0);
                     bRet = true;
                     break;
-                case (int)Cmd.CmdMsg.STATISTICALTYPECHANGE:
+                case OPERATE_ID.OPERATE_SET_XYSTATTYPE:
                     if (cmd.m_wParam is int)
                     {
                         m_Condition.m_nStatType = (int)cmd.m_wParam;
@@ -175,7 +171,7 @@ namespace Display
                         bRet = true;
                     }
                     break;
-                case (int)Cmd.CmdMsg.STATISTICALSPACECHANGE:
+                case OPERATE_ID.OPERATE_SET_XYSTATSPACE:
                     if (cmd.m_wParam is double)
                     {
                         m_Condition.m_dbStatSpace = (double)cmd.m_wParam;
@@ -184,7 +180,7 @@ namespace Display
                     bRet = true;
                   
                     break;
-                case (int)Cmd.CmdMsg.XYDATACOUNTCHANGE:
+                case OPERATE_ID.OPERATE_XYRECORDER_SCREENDATACOUNT:
                     // This dereferences m_MiddleData without the null check used for anchor
                     // changes. The count is ignored when Y is type 1 or all data is loaded.
                     if (cmd.m_wParam is int && m_Condition.m_YDataType != 1 && !m_MiddleData.m_bXYLoadAllData)
@@ -203,7 +199,7 @@ namespace Display
                         bRet = true;
                     }
                     break;
-                case (int)Cmd.CmdMsg.DRAWTYPECHANGE:
+                case OPERATE_ID.OPERATE_CHANGE_XYDRAWTYPE:
                     {
                         XY_DRAWTYPE dType = (XY_DRAWTYPE)cmd.m_wParam;
                         m_Condition.m_nDrawType = dType;
@@ -211,11 +207,11 @@ namespace Display
                         bRet = true;
                     }
                     break;
-                case (int)Cmd.CmdMsg.EDITSTATVALUE:
+                case OPERATE_ID.OPERATE_VATESET_FillALLRESULT:
                     bRet = true;
                     SampleReset();
                     break;
-                case (int)Cmd.CmdMsg.EDITCOORDVALUE:
+                case OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN_DIS:
                     {
                         ChatMaxMinEventArgs args = (ChatMaxMinEventArgs)cmd.m_wParam;
                         if (m_SingleLineDP != null)
@@ -235,7 +231,7 @@ namespace Display
         private void ResetXScale(Chat chat)
         {
             object value = null;
-            bool status = m_OriginDataCondition.m_XAxisDataCondition.GetParamValue("ScaleInfo", chat.m_bSampling, ref value);
+            bool status = m_OriginDataCondition.m_XAxisDataCondition.GetParamValue("ScaleInfo", chat.m_bSampling, out value);
             if (!status || value == null)
             {
                 SetXAutoScale(chat);
@@ -260,14 +256,14 @@ namespace Display
         /// </summary>
         private static void SetXAutoScale(Chat chat)
         {
-            QueryCommand qc = new QueryCommand((int)Cmd.CmdMsg.GETSCALETYPE);
+            QueryCommand qc = new QueryCommand(QUERY_ID.OPERATE_QUERY_XSCALETYPE);
 
             if (!chat.Query(qc))
                 return;
 
             SCALE_TYPE scaleType = (SCALE_TYPE)qc.m_wParam;
-            if (scaleType == SCALE_TYPE.AUTO) return;
-            chat.SendCmd((int)Cmd.CmdMsg.XAXISOPTIONCHANGE, SCALE_TYPE.AUTO, null);
+            if (scaleType == SCALE_TYPE.SCALE_TYPE_AUTO) return;
+            chat.SendCmd(OPERATE_ID.OPERATE_XSCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
         }
 
         /// <summary>
@@ -276,15 +272,15 @@ namespace Display
         /// </summary>
         private static void SetXFixedScale(Chat chat, double min, double max)
         {
-            chat.SendCmd((int)Cmd.CmdMsg.XAXISOPTIONCHANGE, SCALE_TYPE.FIXED, null);
-            chat.SendCmd((int)Cmd.CmdMsg.XCOORDMAXMINCHANGE, min, max);
+            chat.SendCmd(OPERATE_ID.OPERATE_XSCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_FIXED, null);
+            chat.SendCmd(OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, min, max);
         }
 
         private void ResetYScale(Chat chat)
         {
 
             object value = null;
-            bool status = m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("ScaleInfo", chat.m_bSampling, ref value);
+            bool status = m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("ScaleInfo", chat.m_bSampling, out value);
             if (!status || value == null)
             {
                 SetYAutoScale(chat);
@@ -300,20 +296,20 @@ namespace Display
 
         private static void SetYAutoScale(Chat chat)
         {
-            QueryCommand qc = new QueryCommand((int)Cmd.CmdMsg.GETYAXISOPTION);
+            QueryCommand qc = new QueryCommand(QUERY_ID.OPERATE_QUERY_YSCALETYPE);
 
             if (!chat.Query(qc))
                 return;
 
             SCALE_TYPE scaleType = (SCALE_TYPE)qc.m_wParam;
-            if (scaleType != SCALE_TYPE.AUTO)
-                chat.SendCmd((int)Cmd.CmdMsg.YAXISOPTIONCHANGE, SCALE_TYPE.AUTO, null);       
+            if (scaleType != SCALE_TYPE.SCALE_TYPE_AUTO)
+                chat.SendCmd(OPERATE_ID.OPERATE_SCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_AUTO, null);       
         }
 
         private static void SetYFixedScale(Chat chat, double min, double max)
         {
-            chat.SendCmd((int)Cmd.CmdMsg.YAXISOPTIONCHANGE, SCALE_TYPE.FIXED, null);
-            chat.SendCmd((int)Cmd.CmdMsg.YMAXCHANGE, min, max);
+            chat.SendCmd(OPERATE_ID.OPERATE_SCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_FIXED, null);
+            chat.SendCmd(OPERATE_ID.OPERATE_COORDINATE_EDIT_Y_MAXMIN, min, max);
         }
 
         private void ChangeCursorPos(AnchorPointEventArgs dpCoord)
@@ -322,7 +318,7 @@ namespace Display
             if ( m_LineCoordData.m_aZLineCoordData == null)
                 return;
 
-            if (m_Condition.m_Cursor.GetCursorType() == CURSOR_TYPE.SINGLE)
+            if (m_Condition.m_Cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SINGLE)
             {
                 int i = 0;
                 // Looks for the interval [a[i], a[i+1]) that contains the anchor, which assumes

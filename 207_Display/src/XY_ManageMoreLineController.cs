@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using Algorithm;
-using ViewControlInterface;
 
 
 namespace Display
@@ -13,7 +12,7 @@ namespace Display
 		{
 		}
 		public System.Collections.Generic.List<SignalInfo> m_lstSignalInfo;
-		public override bool DealOperate(ViewControlInterface.Command cmd)
+		public override bool DealOperate(Command cmd)
 		{
 			// The base controller gets the command first. Only commands it does not handle fall
 			// through to the XY-specific cases below.
@@ -65,10 +64,10 @@ namespace Display
 					return bRet;
 				// The order index is applied only to time and frequency lines; see
 				// UpdateOrderParam.
-				case ( int )Display.InterCommandID.en_806_SetDairyOrder:
+				case ( int )EInterCommandID.en_806_SetDairyOrder:
                     this.UpdateOrderParam((int)cmd.m_wParam);
 					return true;
-				case ( int )Display.InterCommandID.en_801_NewOperate:
+				case ( int )EInterCommandID.en_801_NewOperate:
                     // Position is recomputed for every line, which also reapplies the X-axis
                     // colour in pair mode.
                     for (int i = 0; i < m_lstSingleLineController.Count; ++i)
@@ -121,12 +120,12 @@ namespace Display
             int indexY = 0;
             for (; indexY < m_lstSingleLineController.Count; ++indexY)
             {
-                if (m_lstSingleLineController[indexY].GetCondition().m_YSignalType == (int)MathSignalType.Time)
+                if (m_lstSingleLineController[indexY].GetCondition().m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     m_lstSingleLineController[indexY].GetCondition().m_CycleMachine.m_nShowOrderIndex = orderIndex;
                     continue;
                 }
-                if (m_lstSingleLineController[indexY].GetCondition().m_YSignalType == (int)MathSignalType.Frequency)
+                if (m_lstSingleLineController[indexY].GetCondition().m_YSignalType == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT)
                 {
                     m_lstSingleLineController[indexY].GetCondition().m_CycleMachine.m_nShowOrderIndex = orderIndex;
                 }

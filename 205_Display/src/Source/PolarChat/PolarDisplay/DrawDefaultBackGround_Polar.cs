@@ -2,10 +2,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using GalvaRex;
 using ViewControl;
-using DisplayInterface;
-using AnalysisInterface;
 
 namespace Display.Source.PolarChat.PolarDisplay
 {

@@ -1,0 +1,27 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Display;
+using Xunit;
+using Lines = Tests.DisplayFacadeTests.DisplayFacadeTests;
+
+namespace Tests.ViewControllerTests
+{
+    public class XYChatTests
+    {
+        [Fact]
+        public void AnXYLineGetsTheXYControllerAndBuilders()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                BaseChat chat = (BaseChat)new DisplayFacade().CreateXYChat(panel.Handle, new Rectangle(0, 0, 300, 200));
+                chat.m_Parent = panel;
+                Assert.True(Lines.AddLine(chat, Lines.TimeSignal(), Lines.TimeSignal()));
+                BaseLineController line = Assert.Single(chat.GetAllLineController());
+                Assert.IsType<XYLineController>(line);
+                Assert.IsType<CoordDataOffer_XY>(line.m_CoordDataOffer);
+                Assert.IsType<MatchCondition_XY>(line.m_MatchCondition);
+                Assert.True(line.GetCondition().m_bActiveLine);
+            }
+        }
+    }
+}
