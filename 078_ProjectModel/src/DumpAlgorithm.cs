@@ -3,7 +3,6 @@ using Algorithm;
 using System.Xml;
 using Display;
 using DisplayCommon;
-using Analysis;
 
 namespace ProjectModel
 {

@@ -7,7 +7,6 @@ namespace ProjectModel
     {
 		public DumpGroup()
 		{
-            ExtendsElementLibrary();
             this.projectControl = new DumpControl();
             // Group type 1 matches the case handled in CreateDHAlgorithm.
             m_GroupType = 1;
@@ -20,6 +19,7 @@ namespace ProjectModel
         public DumpAlgorithm CreateDumpAlgorithm()
         {
             DumpAlgorithm alg = new DumpAlgorithm();
+            alg.chat = chat;
 
             // The algorithm is initialised before it is added, so the group never holds an
             // uninitialised one.

@@ -87,13 +87,13 @@ namespace ProjectModel
             {
                 FreqDumpSignal dumpSignal = this.GetDump(FreqDumpDefine.Signal_Type_Dump);
 
-                queryCommand.m_OperateID = (int)CHATQUERY.QUERY_CURVECOUNT;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_CURSORTYPE;
                 this.chat.Query(queryCommand);
                 int curveCount = (int)queryCommand.m_wParam;
                 float fltResult;
                 float fltFreq;
-                // A result is computed only when exactly two curves are shown; otherwise both
-                // values become -1, which the display shows as "--".
+                // A result is computed only when the chart has the double cursor (type 2); otherwise
+                // both values become -1, which the display shows as "--".
                 if (curveCount == 2)
                 {
                     CalData(args.datachangesignal, out fltResult, out fltFreq);
@@ -107,9 +107,9 @@ namespace ProjectModel
                 dump.CalResult = fltResult;
                 dump.Freq = fltFreq;
 
-                queryCommand.m_OperateID = (int)CHATQUERY.QUERY_GRAPHSETTING;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_Y_DIGITS;
                 this.chat.Query(queryCommand);
-                // The graph setting query supplies the decimal count used for formatting.
+                // The Y digits query supplies the decimal count used for formatting.
                 dump.Digits = (int)queryCommand.m_wParam;
 
                 // Raising the change event makes the control redraw the values.
@@ -123,13 +123,13 @@ namespace ProjectModel
 
         private void CalData(Signal signal, out float fltResult, out float fltFreq)
         {
-            queryCommand.m_OperateID = (int)CHATQUERY.QUERY_GETCURSORS;
+            queryCommand.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
             this.chat.Query(queryCommand);
             CURSOR cursor = (CURSOR)queryCommand.m_wParam;
-            // Fewer than two cursors gives 0 for both values, not the -1 of the curve check.
+            // Fewer than two cursors gives 0 for both values, not the -1 of the cursor type check.
             if (cursor.GetCursorCount() >= 2)
             {
-                queryCommand.m_OperateID = (int)CHATQUERY.QUERY_GETCURSORPARAM;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_POSITION;
                 this.chat.Query(queryCommand);
                 Position position = (Position)queryCommand.m_wParam;
                 long screenStart = position.ScreenStartPos;
@@ -143,7 +143,7 @@ namespace ProjectModel
                 float[] pXdata = null;
                 signal.ReadBlockDataFromBuffer(position.BlockIndex, (int)startPos, (int)(endPos - startPos + 1), ref pXdata, ref pYdata);
 
-                queryCommand.m_OperateID = (int)CHATQUERY.QUERY_Y_TYPE;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_YTYPE;
                 fltResult = 0;
                 fltFreq = 0;
 
@@ -152,7 +152,7 @@ namespace ProjectModel
                     this.chat.Query(queryCommand);
                     if (pXdata != null)
                     {
-                        if ((AXIS_Y_TYPE)queryCommand.m_wParam == AXIS_Y_TYPE.DB)
+                        if ((AXIS_Y_TYPE)queryCommand.m_wParam == AXIS_Y_TYPE.AXIS_YTYPE_DB)
                         {
                             for (int i = 0; i < pXdata.Length; i++)
                             {
@@ -166,7 +166,7 @@ namespace ProjectModel
                             }
                         }
                     }
-                    FreqDumpCal.CalcDump((AXIS_Y_TYPE)queryCommand.m_wParam == AXIS_Y_TYPE.DB, pYdata, pXdata, pYdata.Length, out fltResult, out fltFreq);
+                    FreqDumpCal.CalcDump((AXIS_Y_TYPE)queryCommand.m_wParam == AXIS_Y_TYPE.AXIS_YTYPE_DB, pYdata, pXdata, pYdata.Length, out fltResult, out fltFreq);
 
                     // The library returns a ratio; multiplying by 100 gives percent, so 0.05
                     // becomes 5.
@@ -196,12 +196,12 @@ namespace ProjectModel
                 signal = CreateDumpSignal(sourcesignal);
             }
             signal.GetAttri().m_IsRealTime = true;
-            signal.SetSignalStatus(SignalStatus.SignalStatus_Stop);
+            signal.SetSignalStatus(SignalAttri.SIGNAL_STATUS_ON);
 
             // An invalid source marks the new output invalid instead of blocking the link.
             if (!sourcesignal.IsSignalValid())
             {
-                DesSignals[0].SetValid(SignalValidType.SignalInvalid_SourceSignal);
+                DesSignals[0].SetValid(SignalAttri.SIGNAL_VALID_ERROR);
             }
             
             return signal;

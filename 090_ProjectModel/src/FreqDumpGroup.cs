@@ -23,6 +23,7 @@ namespace ProjectModel
         public FreqDumpAlgorithm CreateDumpAlgorithm()
         {
             FreqDumpAlgorithm dump = new FreqDumpAlgorithm();
+            dump.chat = chat;
             InitialAlgorithm(dump);
             AddAlgorithm(dump);
 

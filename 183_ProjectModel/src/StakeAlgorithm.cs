@@ -31,8 +31,7 @@ namespace ProjectModel
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public StakeAlgorithm()
         {
-            queryCommand = new QueryCommand((int)Display.QUERYCMD_ID.OPERATEID_UPDATESIGNALSRC);
-            Chat.eventmgr.AddEventHandle(this);
+            queryCommand = new QueryCommand(QUERY_ID.OPERATE_QUERY_CURSORTYPE);
         }
 
 
@@ -146,7 +145,7 @@ namespace ProjectModel
             // assume one was created by LinkSourceSignal or CreateSignal.
             des = GetStake(800);      // 得到同类型且同源信号的输出信号
 
-            queryCommand.m_OperateID = (int)Display.QUERYCMD_ID.OPERATEID_UPDATESIGNALSRC;
+            queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_CURSORTYPE;
             chat.Query(queryCommand);
 
 
@@ -154,7 +153,7 @@ namespace ProjectModel
             // -1.
             if ((int)queryCommand.m_wParam == 2)
             {
-                queryCommand.m_OperateID = (int)Display.QUERYCMD_ID.OPERATEID_GETCURSORPOS;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
                 chat.Query(queryCommand);
 
                 CURSOR curso1 = (CURSOR)(object)queryCommand.m_wParam;

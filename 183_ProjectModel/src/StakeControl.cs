@@ -2,7 +2,6 @@ using System;
 using ProjectChat;
 using System.Xml;
 using ObdeVio;
-using AnalysisInterface;
 using Algorithm;
 
 namespace ProjectModel

@@ -2,10 +2,8 @@ using System.Xml;
 using ObdeVio;
 using Algorithm;
 using System.Collections.Generic;
-using ManageAlgorithm;
 using ProjectChat;
 using System.Runtime.InteropServices;
-using SlaveMsg;
 using Display;
 
 namespace ProjectModel
@@ -86,6 +84,20 @@ namespace ProjectModel
 
     public class StakeSignal : Signal
     {
+        /// <summary>
+        /// 构造函数：属性必须是StakeAttri(GetStakeAttri按此转换)，数据只在属性中
+        /// </summary>
+        public StakeSignal()
+        {
+            m_SignalAttri = new StakeAttri();
+            m_SignalAttri.m_SignalType = StakeDefine.Signal_Type_Stake;
+            m_Header = new SignalHeader();
+            m_Header.m_SignalType = StakeDefine.Signal_Type_Stake;
+            m_DataBuffer = new DataBuffer(2);
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = false;
+        }
+
         /// <summary>
         /// 得到一道信号的属性实体
         /// </summary>

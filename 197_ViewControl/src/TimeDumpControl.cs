@@ -6,11 +6,8 @@ using Display;
 using Algorithm;
 using ProjectChat;
 using System.Drawing;
-using DrawTool;
-using Analysis;
 using ExportData;
 using ExportDataPlugin;
-using DHAlgorithm;
 
 namespace ViewControl
 {
@@ -275,11 +272,11 @@ namespace ViewControl
                 // default false and use SetProjectData_Once instead.
                 if (bFirst)
                 {
-                    timeDampCal.SetProjectData(zOrigin, zOrigin.Length, signal.GetSampleFreq(), ref upArray, ref downArray, ref ratio, ref tmp);
+                    timeDampCal.SetProjectData(zOrigin, zOrigin.Length, signal.GetSampleFreq(), out upArray, out downArray, ref ratio, ref tmp);
                 }
                 else
                 {
-                    timeDampCal.SetProjectData_Once(zOrigin, zOrigin.Length, signal.GetSampleFreq(), ref upArray, ref downArray, ref ratio, ref tmp);
+                    timeDampCal.SetProjectData_Once(zOrigin, zOrigin.Length, signal.GetSampleFreq(), out upArray, out downArray, ref ratio, ref tmp);
                 }
 
                 // The calculator's ratio is scaled by 100 here, because SetDisplayInfo shows it as

@@ -81,8 +81,8 @@ namespace ViewControl {
             AXISX_FORMAT_TYPE eFormatType = pcUtil.GetXAxisEditType();
             // Both radio buttons are set explicitly, so a format type other than these two leaves
             // neither checked.
-            rb_XAxisEdit1.IsChecked = (eFormatType == AXISX_FORMAT_TYPE.FORMAT_TIME);
-            rb_XAxisEdit2.IsChecked = (eFormatType == AXISX_FORMAT_TYPE.FORMAT_DATETIME);
+            rb_XAxisEdit1.IsChecked = (eFormatType == AXISX_FORMAT_TYPE.SECOND);
+            rb_XAxisEdit2.IsChecked = (eFormatType == AXISX_FORMAT_TYPE.FULLTIME);
 
             AddEvents();
         }

@@ -36,6 +36,19 @@ namespace ViewControl
             /// Y轴相同
             /// </summary>
             SameYCoord = 4,
+
+            /// <summary>
+            /// 上次尺寸、窗口移动、帮助文件（本面板无此项，HideCtrl不做处理）
+            /// </summary>
+            LastSize = 5,
+            WinMove = 6,
+            HelpFile = 7,
+
+            /// <summary>
+            /// 显示实时、绘图锚点（本面板无此项，HideCtrl不做处理）
+            /// </summary>
+            CT_DISPLAY_INFO = 8,
+            CT_FX_INFO = 9,
          }
         /// <summary>
         /// One query object is reused for every read in ReloadParam. Each query overwrites its
