@@ -37,6 +37,10 @@ namespace TallaVio
             {
                 return new ZCloud2D();
             }
+            else if (shapetype == ShapeType.Point)
+            {
+                return new PointShape();
+            }
             else
             {
                 // Any ShapeType value without a branch here, including ones added to the enum

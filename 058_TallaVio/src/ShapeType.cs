@@ -32,6 +32,10 @@ namespace TallaVio
         /// <summary>
         /// 折线
         /// </summary>
-        Polyline
+        Polyline,
+        /// <summary>
+        /// 散点（只画数据点）
+        /// </summary>
+        Point
     }
 }

@@ -37,7 +37,7 @@ namespace TalveDor
         /// <summary>
         /// Ini对象
         /// </summary>
-        private IniFile m_IniFile;
+        private ObdeVio.CommonIniFile m_IniFile;
         /// <summary>
         /// 私有构造函数
         /// </summary>
@@ -49,7 +49,7 @@ namespace TalveDor
 
             string sDbCfgPath = sCurrentPath + "\\" + INI_FILENAME_DBCONFIG;
 
-            m_IniFile = IniFile.CreateInstance(sDbCfgPath);
+            m_IniFile = new ObdeVio.CommonIniFile(sDbCfgPath);
         }
         #endregion
 
@@ -89,7 +89,7 @@ namespace TalveDor
         {
             // Returns an empty string when the key is missing; the text is in SqlDbCfg's key=value
             // form.
-            String sDbConfig = m_IniFile.GetIniKeyValue("DbConfig", "Current", String.Empty);
+            String sDbConfig = m_IniFile.ReadString("DbConfig", "Current", String.Empty);
             return sDbConfig;
         }
 
@@ -99,7 +99,7 @@ namespace TalveDor
         /// <param name="sDbConfig"></param>
         public void WriteDbConfig(String sDbConfig)
         {
-            m_IniFile.WriteIniKey("DbConfig", "Current", sDbConfig);
+            m_IniFile.WriteString("DbConfig", "Current", sDbConfig);
         }
 
         #endregion
@@ -108,46 +108,46 @@ namespace TalveDor
 
         public string ReadMailConfig_SvrName()
         {
-            string strMailSvrName = m_IniFile.GetIniKeyValue("MailConfig", "SvrName", string.Empty);
+            string strMailSvrName = m_IniFile.ReadString("MailConfig", "SvrName", string.Empty);
             return strMailSvrName;
         }
 
         public string ReadMailConfig_SvrPort()
         {
-            string strMailSvrPort = m_IniFile.GetIniKeyValue("MailConfig", "SvrPort", string.Empty);
+            string strMailSvrPort = m_IniFile.ReadString("MailConfig", "SvrPort", string.Empty);
             return strMailSvrPort;
         }
 
         public string ReadMailConfig_SendFrom()
         {
-            string strMailSendFrom = m_IniFile.GetIniKeyValue("MailConfig", "SendFrom", string.Empty);
+            string strMailSendFrom = m_IniFile.ReadString("MailConfig", "SendFrom", string.Empty);
             return strMailSendFrom;
         }
 
         public string ReadMailConfig_SendTo()
         {
-            string strMailSendTo = m_IniFile.GetIniKeyValue("MailConfig", "SendTo", string.Empty);
+            string strMailSendTo = m_IniFile.ReadString("MailConfig", "SendTo", string.Empty);
             return strMailSendTo;
         }
 
         public void WriteMailConfig_SvrName(string sMailSvrName)
         {
-            m_IniFile.WriteIniKey("MailConfig", "SvrName", sMailSvrName);
+            m_IniFile.WriteString("MailConfig", "SvrName", sMailSvrName);
         }
 
         public void WriteMailConfig_SvrPort(string sMailSvrPort)
         {
-            m_IniFile.WriteIniKey("MailConfig", "SvrPort", sMailSvrPort);
+            m_IniFile.WriteString("MailConfig", "SvrPort", sMailSvrPort);
         }
 
         public void WriteMailConfig_SendFrom(string sMailSendFrom)
         {
-            m_IniFile.WriteIniKey("MailConfig", "SendFrom", sMailSendFrom);
+            m_IniFile.WriteString("MailConfig", "SendFrom", sMailSendFrom);
         }
 
         public void WriteMailConfig_SendTo(string sMailSendTo)
         {
-            m_IniFile.WriteIniKey("MailConfig", "SendTo", sMailSendTo);
+            m_IniFile.WriteString("MailConfig", "SendTo", sMailSendTo);
         }
 
         #endregion
@@ -157,35 +157,35 @@ namespace TalveDor
         public string ReadMsgConfig_ComPort()
         {
             // Serial port name for the SMS device; empty when not set.
-            string strMsgComPort = m_IniFile.GetIniKeyValue("MsgConfig", "ComPort", string.Empty);
+            string strMsgComPort = m_IniFile.ReadString("MsgConfig", "ComPort", string.Empty);
             return strMsgComPort;
         }
 
         public string ReadMsgConfig_Rate()
         {
-            string strMsgRate = m_IniFile.GetIniKeyValue("MsgConfig", "Rate", string.Empty);
+            string strMsgRate = m_IniFile.ReadString("MsgConfig", "Rate", string.Empty);
             return strMsgRate;
         }
 
         public string ReadMsgConfig_Num()
         {
-            string strMsgNum = m_IniFile.GetIniKeyValue("MsgConfig", "Num", string.Empty);
+            string strMsgNum = m_IniFile.ReadString("MsgConfig", "Num", string.Empty);
             return strMsgNum;
         }
 
         public void WriteMsgConfig_ComPort(string sMsgComPort)
         {
-            m_IniFile.WriteIniKey("MsgConfig", "ComPort", sMsgComPort);
+            m_IniFile.WriteString("MsgConfig", "ComPort", sMsgComPort);
         }
 
         public void WriteMsgConfig_Rate(string sMsgRate)
         {
-            m_IniFile.WriteIniKey("MsgConfig", "Rate", sMsgRate);
+            m_IniFile.WriteString("MsgConfig", "Rate", sMsgRate);
         }
 
         public void WriteMsgConfig_Num(string sMsgNum)
         {
-            m_IniFile.WriteIniKey("MsgConfig", "Num", sMsgNum);
+            m_IniFile.WriteString("MsgConfig", "Num", sMsgNum);
         }
         #endregion
         #endregion

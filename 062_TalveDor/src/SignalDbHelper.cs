@@ -44,7 +44,7 @@ namespace TalveDor
             {
                 // Database errors are logged and also reported as 0, so a failed lookup looks like
                 // a missing channel.
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return nID;
@@ -82,7 +82,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return nID;
@@ -122,7 +122,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             
             return;
@@ -160,7 +160,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return;
@@ -205,7 +205,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
            
             
@@ -267,7 +267,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 
@@ -324,7 +324,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return lstData;
@@ -361,7 +361,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
 
@@ -412,7 +412,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return lstData;
@@ -469,7 +469,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return lstData;
@@ -515,7 +515,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 
@@ -561,7 +561,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message +ex.StackTrace+ sql, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message +ex.StackTrace+ sql, Utility.LogLevel.Error);
             }
         }
 
@@ -597,7 +597,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace+strSql, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace+strSql, Utility.LogLevel.Error);
             }
         }
 
@@ -618,7 +618,7 @@ namespace TalveDor
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace + strSql, Utility.LogLevel.High);
+                Utility.WriteLog(ex.Message + ex.StackTrace + strSql, Utility.LogLevel.Error);
             }
         }
     }

@@ -40,7 +40,7 @@ namespace ViewControl
             {
                 // A cursor move in analysis mode carries the instant index and position; anything
                 // else is ignored.
-                case (int)GD_OPERATEID.CHANGE_REALPOS:
+                case (int)Command_ID.ID_VIEW_WND_ANCORLINE_CHANGED:
                     {
                         Display.AnchorPointEventArgs info = cmd.m_wParam as Display.AnchorPointEventArgs;
                         if (info != null)
@@ -237,7 +237,7 @@ namespace ViewControl
                         string strSignal = xmlX.Attributes[SIGNAL].Value;
                         // A signal that cannot be found leaves that axis unattached rather than
                         // failing the load.
-                        Signal signal = findsignal.FindSignal(strRun, (int)SIGNAL_TYPE.COMBSIGNAL, strSignal);
+                        Signal signal = findsignal.FindSignal(strRun, SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME, strSignal);
                         if (signal != null)
                         {
                             // Only X keeps the saved run serial number; Y is built from the signal
@@ -252,7 +252,7 @@ namespace ViewControl
                         {
                             string strRun = xmlY.Attributes[RUN].Value;
                             string strSignal = xmlY.Attributes[SIGNAL].Value;
-                            Signal signal = findsignal.FindSignal(strRun, (int)SIGNAL_TYPE.COMBSIGNAL, strSignal);
+                            Signal signal = findsignal.FindSignal(strRun, SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME, strSignal);
                             if (signal != null)
                             {
                                 SignalViewModel y = new SignalViewModel(signal);

@@ -1,6 +1,4 @@
 using Algorithm;
-using Axes;
-using KineticsAnalysisInterface;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -76,7 +76,7 @@ namespace ViewControl
                         var series = new PointedLineDataSeries();
                         series.LineColor = item.LineColor;
                         series.PointColor = item.PointColor;
-                        series.ShapeType = ShapeType.PointLine;
+                        series.ShapeType = ShapeType.PointedLine;
 
                         var points = new List<ID3DataPoint>();
                         if (item.Data != null)

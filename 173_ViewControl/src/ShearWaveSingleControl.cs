@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using Algorithm;
-using CommonInterface;
 using PreviewControl;
 using Display;
 using Common;

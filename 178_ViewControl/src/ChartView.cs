@@ -14,7 +14,6 @@ using Display;
 using ObdeVio;
 using PreviewControl;
 using Algorithm;
-using AnalysisInterface;
 
 namespace ViewControl
 {

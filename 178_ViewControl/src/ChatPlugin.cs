@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using AnalysisInterface;
 using Algorithm;
 using System.Drawing;
 using ObdeVio;

@@ -52,7 +52,7 @@ namespace ViewControl
         #region 方法
 
         #region 外部方法
-        public override void SetStyleParamter(StyleParamter param)
+        public override void SetStyleParamter(Display.StyleParamter param)
         {
             m_ChartView.SetStyleParamter(param);
         }

@@ -82,7 +82,7 @@ namespace ViewControl
 
         #region 算法
 
-        private const Algorithm.WIN_TYPE m_WIN_TYPE = Algorithm.WIN_TYPE.Hanning;
+        private const Algorithm.WIN_TYPE m_WIN_TYPE = Algorithm.WIN_TYPE.WIN_TYPE_HANNING;
 
         private System.Collections.Generic.List<StatSignal> m_lstStatSignal;
 

@@ -6,9 +6,7 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
-using ControlCommon;
 using Display;
-using Ecommon;
 
 namespace ViewControl
 {
@@ -100,7 +98,7 @@ namespace ViewControl
 
             addLineInfo.origin.m_YAxisDataCondition.m_strRunSerialNumber = "OnLineRunSerialNumber";
             // Chart commands go out in this order; the line itself is added by the third command.
-            ExtFun.SendCmd(m_Chat, 105, CAL_TYPE_X.SAMPLE_DATE, null);
+            ExtFun.SendCmd(m_Chat, 105, CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE, null);
             ExtFun.SendCmd(m_Chat, 178, false, null);
             ExtFun.SendCmd(m_Chat, 3, addLineInfo, null);
             ExtFun.SendCmd(m_Chat, 183, true, null);
@@ -151,9 +149,9 @@ namespace ViewControl
             // Unlike AddSelectLine, the scale is also set to linear after the lines are added.
             ExtFun.SendCmd(m_Chat, 178, false, null);
             ExtFun.SendCmd(m_Chat, 180, lstLineInfo, null);
-            ExtFun.SendCmd(m_Chat, 105, CAL_TYPE_X.SAMPLE_DATE, null);
+            ExtFun.SendCmd(m_Chat, 105, CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE, null);
             ExtFun.SendCmd(m_Chat, 183, true, null);
-            ExtFun.SendCmd(m_Chat, 111, SCALE_TYPE.LINEAR, null);
+            ExtFun.SendCmd(m_Chat, 111, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);
         }
 
         public void RemoveSelectLine(int index)

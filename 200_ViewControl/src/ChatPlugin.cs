@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Display;
 using System.Windows.Forms;
-using ViewControlInterface;
 using System.Xml;
 using System.Runtime.InteropServices;
 using System.Drawing;

@@ -47,7 +47,7 @@ namespace ViewControl
                 return;
             }
 
-            int nCmd = (int)e_DisplayCommand.NEWLINE;
+            int nCmd = OPERATE_ID.OPERATE_ADD_LINE;
             object pParam = null;
 
             bool bIsTrackingSignal = false;
@@ -57,7 +57,7 @@ namespace ViewControl
             if (bIsTrackingSignal)
             {
                 ///已经显示的曲线，删除
-                nCmd = (int)e_DisplayCommand.DELETE_LINE;
+                nCmd = OPERATE_ID.OPERATE_DELETE_LINE;
                 pParam = signainfo;
             }
             else
@@ -126,10 +126,10 @@ namespace ViewControl
             ///光标菜单
             base.InitPopMenu();
 
-            SetMenuForCursorType((int)e_PopMenuItemID.Cursor_Type_Item, "10300,10301,10302,10303,10304,10305,10306,10307");
+            SetMenuForCursorType(10003, "10300,10301,10302,10303,10304,10305,10306,10307");
 
             ///数据统计的菜单
-            SetMenuForStatInfo((int)e_PopMenuItemID.DataStat_Item, "10400,10401,10402,10413,10499,10404");
+            SetMenuForStatInfo(10004, "10400,10401,10402,10413,10499,10404");
 
             //////////////////////////////////////////////////////////////////////////
             ///导出EXCEL菜单的标签
@@ -139,11 +139,11 @@ namespace ViewControl
                 // offered only in analysis mode.
                 if (m_IsRunInWord)
                 {
-                    SetMenuForExport((int)e_PopMenuItemID.Out_Type_Item, "10505", ToBmpInWord);
+                    SetMenuForExport(10005, "10505", ToBmpInWord);
                 }
                 else if (m_IsAnalysis)
                 {
-                    SetMenuForExport((int)e_PopMenuItemID.Out_Type_Item, "10505,10502,10500", MenuItemClick_Save);
+                    SetMenuForExport(10005, "10505,10502,10500", MenuItemClick_Save);
 
                     AddMenuOfCopyImage();
                 }
@@ -172,7 +172,7 @@ namespace ViewControl
             int nInstantIndex = 0;
             // The instant index is used only by the plugin export, and only when the chart reports
             // a position.
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.QUERY_POSITION, null, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_POSITION, null, null);
             Position pos = (Position)m_QueyCmd.m_wParam;
             if (pos != null)
             {
@@ -186,8 +186,8 @@ namespace ViewControl
             bool bUseCursor = false;
 
             //双光标时只导出两光标之间的数据
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.QUERY_CURSOR_TYPE, null, null);
-            if ((CURSOR_TYPE)m_QueyCmd.m_wParam == CURSOR_TYPE.DOUBLE_CURSOR)
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_CURSORTYPE, null, null);
+            if ((CURSOR_TYPE)m_QueyCmd.m_wParam == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
             {
                 ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.QUERY_CURSOR, null, null);
                 CURSOR pCur = (CURSOR)m_QueyCmd.m_wParam;
@@ -344,7 +344,7 @@ namespace ViewControl
 
             // The plugin receives only signals that can still be found through m_SignalQuery;
             // chart lines without a matching signal are left out.
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.GETLINE, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_SIGNAL, null, null))
             {
                 List<SignalInfo> tmp = m_QueyCmd.m_wParam as List<SignalInfo>;
                 foreach (SignalInfo itemInfo in tmp)
@@ -710,20 +710,20 @@ namespace ViewControl
         /// </summary>
         void InitSignalLine()
         {
-            QueryCommand queryCmd = new QueryCommand((int)e_DisplayCommand.QUERY_X_COORD_TYPE);
+            QueryCommand queryCmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_XCALTYPE);
 
             // The same QueryCommand object is reused for both queries, so each result is read
             // before the next query runs.
-            ExtFun.QueryCmd(m_Chat, queryCmd, (int)e_DisplayCommand.QUERY_X_COORD_TYPE, null, null);
+            ExtFun.QueryCmd(m_Chat, queryCmd, QUERY_ID.OPERATE_QUERY_XCALTYPE, null, null);
             if (queryCmd.m_wParam != null && queryCmd.m_wParam is int)
             {
-                ExtFun.SendCmd(m_Chat, (int)e_DisplayCommand.SET_X_COORD_TYPE, (int)queryCmd.m_wParam, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_XCALTYPE_CHANGE, (int)queryCmd.m_wParam, null);
             }
 
-            ExtFun.QueryCmd(m_Chat, queryCmd, (int)e_DisplayCommand.QUERY_Y_COORD_TYPE, null, null);
+            ExtFun.QueryCmd(m_Chat, queryCmd, QUERY_ID.OPERATE_QUERY_YCALTYPE, null, null);
             if (queryCmd.m_wParam != null && queryCmd.m_wParam is int)
             {
-                ExtFun.SendCmd(m_Chat, (int)e_DisplayCommand.SET_Y_COORD_TYPE, (int)queryCmd.m_wParam, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_YCALTYPE_CHANGE, (int)queryCmd.m_wParam, null);
             }
         }
 
@@ -743,7 +743,7 @@ namespace ViewControl
             }
 
             //移除相关的阶次谱线
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.GETLINE, null, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_SIGNAL, null, null);
             lstAllSignal = m_QueyCmd.m_wParam as List<SignalInfo>;
             // lstAllSignal is used without a null check, so this step relies on GETLINE returning
             // a list.
@@ -764,7 +764,7 @@ namespace ViewControl
             {
                 foreach (SignalInfo item in lstFind)
                 {
-                    ExtFun.SendCmd(m_Chat, (int)e_DisplayCommand.DELETE_LINE, item, null);
+                    ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DELETE_LINE, item, null);
                 }
             }
         }

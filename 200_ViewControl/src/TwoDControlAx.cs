@@ -33,7 +33,7 @@ namespace ViewControl
             {
                 // Repositions the chart to the new client area on every resize. Before Load
                 // creates the chart, resizing is skipped.
-                ExtFun.SendCmd(chat, (int)ViewControlInterface.InteractiveFlagInterface.KAssignOtherControlPosition, ClientRectangle, null);
+                ExtFun.SendCmd(chat, OPERATE_ID.OPERATE_VIEW_RESIZE, ClientRectangle, null);
             }
         }
 

@@ -558,7 +558,7 @@ namespace ViewControl
         private void TransferTypeChange(object sender, SelectionChangedEventArgs e)
         {
             // Index 0 and any unmatched index send amplitude.
-            Display.SIGNAL_CAL_TYPE transType = SIGNAL_CAL_TYPE.SIGNAL_AMPLITUDE;
+            Display.SIGNAL_CAL_TYPE transType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE;
             switch (cmbxTransferType.SelectedIndex)
             {
                 case 0:
@@ -567,13 +567,13 @@ namespace ViewControl
                     SetValue(false);
                     break;
                 case 1:
-                    transType = SIGNAL_CAL_TYPE.SIGNAL_RE;
+                    transType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_REAL;
                     break;
                 case 2:
-                    transType = SIGNAL_CAL_TYPE.SIGNAL_IM;
+                    transType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_IMAGINARY;
                     break;
                 case 3:
-                    transType = SIGNAL_CAL_TYPE.SIGNAL_PHASE;
+                    transType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE;
                     SetValue(true);
                     break;
                 case 4:

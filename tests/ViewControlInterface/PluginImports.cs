@@ -32,7 +32,7 @@ namespace ProjectModel {
   <Chat ShowType='1' Count='3'><key>{W}</key><path>TestChat.dll</path><projectKey>Dump</projectKey></Chat>
   <Chat ShowType='1'><key>{L}</key><path>Locked.dll</path></Chat>
   <Chat ShowType='1' Count='2' IsProjectChat='true'><key>{W}</key><path>TestChat.dll</path><projectKey>Dump</projectKey>
-    <projectPath>DumpModel.dll</projectPath><projectPath>Extra.dll</projectPath></Chat>
+    <projectPath>FakeProjectModel.dll</projectPath><projectPath>Extra.dll</projectPath></Chat>
 </ChatManage></Plugins>";
 
         /// <summary>The folder (with a trailing separator, as Utility.ImportsDir is used).</summary>
@@ -46,7 +46,7 @@ namespace ProjectModel {
                 File.WriteAllText(d + "plugin.xml", PluginXml.Replace("{W}", WaveKey).Replace("{L}", LockedKey));
                 Compile(d + "TestChat.dll", Chat.Replace("{ATTR}", "").Replace("{KEY}", WaveKey));
                 Compile(d + "Locked.dll", Chat.Replace("{ATTR}", "[docosahexaenoicacid]").Replace("{KEY}", LockedKey));
-                Compile(d + "DumpModel.dll", Project);
+                Compile(d + "FakeProjectModel.dll", Project);
                 return dir = d;
             }
         }

@@ -1,0 +1,12 @@
+namespace ViewControl
+{
+    partial class TwoDControlAx
+    {
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.Name = "TwoDControlAx";
+            this.ResumeLayout(false);
+        }
+    }
+}
