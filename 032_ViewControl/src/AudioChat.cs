@@ -130,7 +130,7 @@ namespace ViewControl
             axisType.Value = "Y";
             axisDataNode.Attributes.Append(axisType);
 
-            ExtFun.AddChild(axisDataNode, "SignalType", lineInfo.SignalType);
+            ObdeVio.ExtFun.AddChild(axisDataNode, "SignalType", lineInfo.SignalType);
 
             // An online signal is saved under its associated signal's serial number and the active
             // run, when that associated signal can be found. Otherwise the signal's own
@@ -144,29 +144,29 @@ namespace ViewControl
                         lineInfo.SerialNumber);
                     if (signal != null && signal.AssicateSignal != null)
                     {
-                        ExtFun.AddChild(axisDataNode, "SerialNumber", signal.AssicateSignal.GetSerialNumber());
-                        ExtFun.AddChild(axisDataNode, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(axisDataNode, "SerialNumber", signal.AssicateSignal.GetSerialNumber());
+                        ObdeVio.ExtFun.AddChild(axisDataNode, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                     }
                     else
                     {
-                        ExtFun.AddChild(axisDataNode, "SerialNumber", lineInfo.SerialNumber);
-                        ExtFun.AddChild(axisDataNode, "RunSerialNumber", lineInfo.RunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(axisDataNode, "SerialNumber", lineInfo.SerialNumber);
+                        ObdeVio.ExtFun.AddChild(axisDataNode, "RunSerialNumber", lineInfo.RunSerialNumber);
                     }
                 }
                 else
                 {
-                    ExtFun.AddChild(axisDataNode, "SerialNumber", lineInfo.SerialNumber);
-                    ExtFun.AddChild(axisDataNode, "RunSerialNumber", lineInfo.RunSerialNumber);
+                    ObdeVio.ExtFun.AddChild(axisDataNode, "SerialNumber", lineInfo.SerialNumber);
+                    ObdeVio.ExtFun.AddChild(axisDataNode, "RunSerialNumber", lineInfo.RunSerialNumber);
                 }
             }
             else
             {
-                ExtFun.AddChild(axisDataNode, "SerialNumber", lineInfo.SerialNumber);
-                ExtFun.AddChild(axisDataNode, "RunSerialNumber", lineInfo.RunSerialNumber);
+                ObdeVio.ExtFun.AddChild(axisDataNode, "SerialNumber", lineInfo.SerialNumber);
+                ObdeVio.ExtFun.AddChild(axisDataNode, "RunSerialNumber", lineInfo.RunSerialNumber);
             }
 
-            ExtFun.AddChild(axisDataNode, "SignalName", lineInfo.Name);
-            ExtFun.AddChild(axisDataNode, "SignalUnit", lineInfo.Unit);
+            ObdeVio.ExtFun.AddChild(axisDataNode, "SignalName", lineInfo.Name);
+            ObdeVio.ExtFun.AddChild(axisDataNode, "SignalUnit", lineInfo.Unit);
 
 
             controllerNode.AppendChild(axisDataNode);
@@ -182,14 +182,14 @@ namespace ViewControl
             }
             XmlNode axisDataNode = controllNode.SelectSingleNode("AxisDataCondition");
             // These names must match the element names SaveLayOut writes.
-            string runserialnumber = ExtFun.GetValue(axisDataNode, "RunSerialNumber");
-            string serialnumber = ExtFun.GetValue(axisDataNode, "SerialNumber");
-            string signaltype = ExtFun.GetValue(axisDataNode, "SignalType");
-            string signalname = ExtFun.GetValue(axisDataNode, "SignalName");
-            string signalunit = ExtFun.GetValue(axisDataNode, "SignalUnit");
+            string runserialnumber = ObdeVio.ExtFun.GetValue(axisDataNode, "RunSerialNumber");
+            string serialnumber = ObdeVio.ExtFun.GetValue(axisDataNode, "SerialNumber");
+            string signaltype = ObdeVio.ExtFun.GetValue(axisDataNode, "SignalType");
+            string signalname = ObdeVio.ExtFun.GetValue(axisDataNode, "SignalName");
+            string signalunit = ObdeVio.ExtFun.GetValue(axisDataNode, "SignalUnit");
             // The signal type was stored as text, so it is converted back to an int for the
             // lookup.
-            Signal signal = findsignal.FindSignal(runserialnumber, ExtFun.ToInt(signaltype), serialnumber);
+            Signal signal = findsignal.FindSignal(runserialnumber, ObdeVio.ExtFun.ToInt(signaltype), serialnumber);
             if (signal == null)
             {
                 return;

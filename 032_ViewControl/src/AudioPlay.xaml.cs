@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using Algorithm;
-using Microsoft.Windows.Controls;
-using AnalysisInterface;
 
 namespace ViewControl
 {

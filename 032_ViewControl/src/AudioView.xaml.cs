@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using ObdeVio;
 using Algorithm;
 using System.Windows.Threading;
-using BaseDll;
 using Display;
-using ChartTool;
 
 namespace ViewControl
 {

@@ -3,7 +3,6 @@ using Display;
 using System.Windows.Controls;
 using System.Windows;
 using Algorithm;
-using BaseDll;
 
 namespace ViewControl
 {

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Mswdhp;
 using Display;
 
 namespace ViewControl

@@ -1,5 +1,4 @@
 using Algorithm;
-using Mswdhp;
 
 
 namespace ViewControl

@@ -1,4 +1,3 @@
-using Mswdhp;
 
 namespace ViewControl
 {

@@ -91,6 +91,17 @@ namespace ViewControl
                 }
 
             }
+            /// <summary>
+            /// 点击菜单空白处(不在菜单项上)时关闭菜单
+            /// </summary>
+            private void ContextMenus_MouseUp(object sender, MouseEventArgs e)
+            {
+                ContextMenuStrip menu = sender as ContextMenuStrip;
+                if (menu != null && menu.GetItemAt(e.Location) == null)
+                {
+                    menu.Close();
+                }
+            }
 
     }
     /// <summary>

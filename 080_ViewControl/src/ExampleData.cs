@@ -104,7 +104,7 @@ namespace ViewControl
             long fileBeginIndex = (long)(m_StartTime * m_SampleFreq);
             long fileEndIndex = (long)(m_EndTime * m_SampleFreq);
             m_Signal.ReadStatDataFromFile(m_IndexIndex, fileBeginIndex, fileEndIndex - fileBeginIndex,
-                ref m_YData, ref m_XData, ref lstYdatas);
+                out m_YData, out m_XData, out lstYdatas);
         }
     }
 }

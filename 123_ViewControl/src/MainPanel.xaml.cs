@@ -11,9 +11,6 @@ using ZalneBex;
 using ObdeVio;
 using DHMedia;
 using JalneTec.Wpf3D.Core;
-using JalneTec.Wpf3D.Display;
-using JalneTec.Wpf3D.Meshes;
-using JalneTec.Wpf3D.Models;
 using JalneTec.Wpf3D.Presentation;
 using FenbeVel;
 

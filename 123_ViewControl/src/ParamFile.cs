@@ -290,7 +290,7 @@ namespace ViewControl
             return this as UserControl;
         }
 
-        public void SetChat(ObdeVio.Display.Chat chat, CommonControl control)
+        public void SetChat(Display.Chat chat, CommonControl control)
         {
 
         }

@@ -1,6 +1,5 @@
 using ZalneBex;
 using JalneTec.Wpf3D.Core;
-using JalneTec.Wpf3D.Models;
 using JalneTec.Wpf3D.Presentation;
 using System.Collections.Generic;
 

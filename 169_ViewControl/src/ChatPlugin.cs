@@ -5,11 +5,8 @@ using System.Runtime.InteropServices;
 
 
 using Display;
-using DataProc;
 using ProjectChat;
-using Mswdhp_UWCTRL;
 using Algorithm;
-using Msxdhg_UWCTRL;
 
 namespace ViewControl
 {

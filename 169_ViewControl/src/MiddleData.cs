@@ -29,6 +29,15 @@ namespace ViewControl
 
         private string m_TitleInfo;
 
+        public SeaRouteXYRecorderControl()
+        {
+            m_lstSignalInfo = new List<SignalInfo>();
+            m_CalSignal = new List<Algorithm.Signal>();
+            resultControl = new ProjectChat.DisplayResultControl();
+            resultControl.Visible = false;
+            Controls.Add(resultControl);
+        }
+
         /// <summary>
         /// The list is kept by reference, so later adds and removes here change the chat's own
         /// signal list.
@@ -45,7 +54,7 @@ namespace ViewControl
         /// </summary>
         public override String[] GetSelectSignal()
         {
-            QueryCommand cmd = new QueryCommand(QueryCmdEnum.GetListSignalInfo);
+            QueryCommand cmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_XY_SIGNALINFO);
             m_Chat.Query(cmd);
             List<SignalInfo> lstinfo = cmd.m_wParam as List<SignalInfo>;
             // Throws if the query gives back no List<SignalInfo>, because lstinfo is not checked
@@ -150,8 +159,8 @@ namespace ViewControl
                         AddLineInfo lineinfo;
                         if (!GetLineConditions(lstSignal[lstSignal.Count - 3], lstSignal[lstSignal.Count - 2], lstSignal[lstSignal.Count - 1], out lineinfo))
                             return;
-                        ExtFun.SendCmd(m_Chat, ProjectChat.ChatedPluginCommand.CLEAR_ALL_SIGANL, true);
-                        ExtFun.SendCmd(m_Chat, ChatXY.AddLine, lineinfo);
+                        ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_ALLLINE, true);
+                        ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADD_LINE, lineinfo);
                     }
                 }
             }
@@ -160,7 +169,7 @@ namespace ViewControl
                 // Removes by the index found in m_SelSignalSerial, which assumes that array lines
                 // up with m_lstSignalInfo.
                 m_lstSignalInfo.RemoveAt(nisunSelSignalSerial);
-                ExtFun.SendCmd(m_Chat, ProjectChat.ChatedPluginCommand.MODIFY_CONDITION_SIGNALINFO, m_lstSignalInfo);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_CLEAR_LINE, m_lstSignalInfo);
             }
         }
 
@@ -240,7 +249,7 @@ namespace ViewControl
             // window at 100 Hz and a cap of 500, the window is cut to 5 s and 500 points.
             if (m_Chat.m_isAnalysisChat && m_DataPreView != null)
             {
-                QueryCommand cmd1 = new QueryCommand(QueryCmdEnum.IsSearchWholeS);
+                QueryCommand cmd1 = new QueryCommand(QUERY_ID.OPERATE_QUERY_SHOW_ALLXYBUFFER);
                 bool serchWholeSea = false;
                 if (m_Chat.Query(cmd1))
                 {
@@ -388,7 +397,7 @@ namespace ViewControl
         /// </summary>
         private void DrawReference(System.Drawing.Graphics g)
         {
-            QueryCommand cmd = new QueryCommand(QueryCmdEnum.GetPoint);
+            QueryCommand cmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_PELS);
             System.Drawing.Pen pen = new System.Drawing.Pen(m_SeaRouteXYRecorderParam.m_ReferenceLine.LineColor, 1);
             System.Drawing.Point[] points = new System.Drawing.Point[m_SeaRouteXYRecorderParam.m_ReferenceLine.Points.Count];
             if (points.Length < 2)
@@ -432,13 +441,13 @@ namespace ViewControl
         {
             if (m_CalSignal.Count < 3)
                 return;
-            m_QueyCmd.m_OperateID = QueryCmdEnum.GetCursor;
+            m_QueyCmd.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
             m_Chat.Query(m_QueyCmd);
             CURSOR cursor = (CURSOR)m_QueyCmd.m_wParam;
             
             if (cursor != null && cursor.GetCursorCount() > 0)
             {
-                m_QueyCmd.m_OperateID = QueryCmdEnum.GetAllSignalDrawArea;
+                m_QueyCmd.m_OperateID = QUERY_ID.OPERATE_QUERY_POSITION;
                 m_Chat.Query(m_QueyCmd);
                 Position position = (Position)m_QueyCmd.m_wParam;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Windows;
-using CommonInterface;
-using AnalysisInterface;
 using System.Drawing;
 using Display;
 

@@ -2,10 +2,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Algorithm;
-using AnalysisInterface;
-using CommonInterface;
 using Display;
-using Utility;
 using System;
 using System.Drawing;
 

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Algorithm;
 using Display;
-using DHConverterValidator;
 using Common;
 
 namespace ViewControl
