@@ -114,7 +114,7 @@ namespace ViewControl
             bool b = false;
             switch (cmd.m_OperateID)
             {
-                case Command.OnMouseDbClickAddLine:
+                case OPERATE_ID.OPERATE_ADD_LINE:
                     if (cmd.m_wParam is Signal && cmd.m_lParam is string)
                     {
                         // The type check above tests Signal, not IOBaseSignal, so this cast may
@@ -138,7 +138,7 @@ namespace ViewControl
                     }
                         
                     break;
-                case Command.DelLineWithSignal:
+                case OPERATE_ID.OPERATE_DELETE_LINE:
                     if (cmd.m_wParam is Signal)
                     {
                         b = true;

@@ -36,7 +36,7 @@ namespace ViewControl
         public override string[] GetSelectSignal()
         {
             //获取信号信息
-            QueryCommand cmdQuery = new QueryCommand(QueryType.enumQueryXYListInfos);
+            QueryCommand cmdQuery = new QueryCommand(QUERY_ID.OPERATE_QUERY_XY_SIGNALINFO);
             m_Chat.Query(cmdQuery);
 
             List<Algorithm.SignalInfo> serialinfos = cmdQuery.m_wParam as List<Algorithm.SignalInfo>;
@@ -130,8 +130,8 @@ namespace ViewControl
                         if (!GetLineConditions(list[list.Count - 3], list[list.Count - 2], list[list.Count - 1], out lineinfo))
                             return;
                         
-                        ExtFun.SendCmd(m_Chat, OrderType.commandSetRefreshFalg, true, null);
-                        ExtFun.SendCmd(m_Chat, OrderType.commandSetLine, lineinfo, null);
+                        ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_XY_CONTINUEDRAW, true, null);
+                        ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADD_LINE, lineinfo, null);
                     }
                 }
             }
@@ -140,7 +140,7 @@ namespace ViewControl
                 // nIndex comes from the cached selection, so it is only correct while that cache
                 // has the same order as m_lstSignalInfo.
                 m_lstSignalInfo.RemoveAt(nIndex);
-                ExtFun.SendCmd(m_Chat, OrderType.commandDelSignalInfo, m_lstSignalInfo, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_CLEAR_LINE, m_lstSignalInfo, null);
                     
             }
         }
@@ -211,7 +211,7 @@ namespace ViewControl
             ////分析视图绑定预视窗
             if (m_Chat.m_isAnalysisChat && m_DataPreView != null)
             {
-                QueryCommand query = new QueryCommand(QueryType.enumQueryTimeAreaHasOnDataViewSelect);
+                QueryCommand query = new QueryCommand(QUERY_ID.OPERATE_QUERY_XYSELRANGE);
                 bool bQuerySelect = false;
                 if (m_Chat.Query(query))
                 {
@@ -274,7 +274,7 @@ namespace ViewControl
         private void signal_EventDataChanged(object sender, DataChangedEventArgs e)
         {
             // Moves the XY cursor to the newest sample so the chart follows live data.
-            QueryCommand cmd = new QueryCommand(QueryType.enumQueryXYCursor);
+            QueryCommand cmd = new QueryCommand(QUERY_ID.OPERATE_GET_CURSORVALUE);
             Chat chat = GetChat();
             if (!chat.Query(cmd))
             {
@@ -292,7 +292,7 @@ namespace ViewControl
             cursor.SetCursorPos(0, e.datachangesignal.GetSerialBufferEndPos());
 
             //通知OScursor更新信号游标
-            ExtFun.SendCmd(chat, OrderType.commanRefreshXYSignalCursor, cursor, null);
+            ExtFun.SendCmd(chat, OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, cursor, null);
         }
 
         private void UnRegisSourceSignal(Signal signal)

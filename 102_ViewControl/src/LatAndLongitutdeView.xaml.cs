@@ -13,7 +13,7 @@ namespace ViewControl
         XYChat chat;
         ParamControlUtil pcUtil;
 
-        QueryCommand qCmd = new QueryCommand(QueryType.enumQueryColorAndLine);
+        QueryCommand qCmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_LINESTYLE);
 
         public LatAndLongitutdeView()
         {

@@ -31,7 +31,7 @@ namespace ViewControl
 
         public override void GetBaseControl(int nWidth, int nHeight,
             List<string> projectParam, XmlNode node, bool isProjectChat, 
-            out Display.CommonControl baseControl, out Display.IParamControl paramControl)
+            out CommonControl baseControl, out IParamControl paramControl)
         {
 
 

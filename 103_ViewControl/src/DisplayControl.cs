@@ -94,7 +94,7 @@ namespace ViewControl
                 if (sn.IsStatSerial())
                 {
                     List<float[]> FrameTimeData = new List<float[]>();  //此数组只填充，不使用
-                    lReadCountedSize = Signal.ReadStatDataFromFile(m_PreviewInfo.InstantIndex, pos, dataCount, ref Sdata, ref dummy, ref FrameTimeData);
+                    lReadCountedSize = Signal.ReadStatDataFromFile(m_PreviewInfo.InstantIndex, pos, dataCount, out Sdata, out dummy, out FrameTimeData);
 
                     if (lReadCountedSize >= 1)
                     {

@@ -75,12 +75,12 @@ namespace ViewControl
             switch (cmd.m_OperateID)
             {
                 //信号变化,历史曲线有预览条, (重新设置预览条的预览数据)
-                case (int)CommandType.enNotifyPreviewDataChanged:
+                case (int)Command_ID.ID_VIEW_WND_MAX_MIN_CHANGED:
                     bRet = true;
                     SetPreviewInfo();
                     break;
                 //像上次曲线图添加信号
-                case (int)CommandType.enNotifyAddSignalTrack:
+                case (int)XMsgCmd.CMD_SELECT_DEL_ONE:
                     // Adds only when both the signal and its run serial string are supplied.
                     if (cmd.m_wParam != null && (cmd.m_wParam is Signal) && 
                         cmd.m_lParam != null && cmd.m_lParam is string)
@@ -94,7 +94,7 @@ namespace ViewControl
                     }
                     break;
                 //像上次曲线图删除信号
-                case (int)CommandType.enNotifyRemoveSignalTrack:
+                case (int)XMsgCmd.CMD_SELECT_DEL_ONE_AND_ALL:
                     if (cmd.m_wParam != null && (cmd.m_wParam is Signal))
                     {
                         bRet = true;
@@ -103,7 +103,7 @@ namespace ViewControl
                     }
                     break;
                 //A2、改变窗体大小，页面重新设定
-                case (int)CommandType.enNotifyWinResized:
+                case (int)XMsgCmd.CMD_RESIZE_CHART:
                     // xSize > 0 means a layout has already run. This prevents dividing by zero
                     // before then. Each cell gets an equal share of the new window size. For
                     // example, 400/4 = 100.
@@ -121,7 +121,7 @@ namespace ViewControl
                         Refresh();
                     }
                     break;
-                case (int)CommandType.enNotifySignalListChanged://通知信号列表改变
+                case (int)XMsgCmd.CMD_SELECT_MULTI://通知信号列表改变
                     bRet = true;
                     bool isAdd = (bool)cmd.m_lParam;
                     // The dictionary maps each signal to its run serial.

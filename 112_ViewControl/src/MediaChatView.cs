@@ -8,8 +8,6 @@ using ObdeVio;
 using FenbeVel;
 using Algorithm;
 using Display;
-using ViewUtil=ObdeVio.ViewUtil;
-using DHDataProcess.DataProcess;
 using WelviRex;
 namespace ViewControl
 {
@@ -87,7 +85,7 @@ namespace ViewControl
         {
             // A cursor move pushes the new time to every stream and then requests a repaint so the
             // panel follows the cursor.
-            if (cmd.m_OperateID == (int)OperateID.ON_OFF_LINE)
+            if (cmd.m_OperateID == OPERATE_ID.OPERATE_SET_YELLOWPOS)
             {
                 AnchorPointEventArgs args = cmd.m_wParam as AnchorPointEventArgs;
                 if (args != null)
@@ -98,19 +96,19 @@ namespace ViewControl
                 }
 
             }
-            else if (cmd.m_OperateID == (int)OperateID.ADDSIGNAL)
+            else if (cmd.m_OperateID == (int)XMsgCmd.CMD_SELECT_DEL_ONE)
             {
                 Signal signal = cmd.m_wParam as Signal;
                 if (signal != null)
                     AddController(signal, cmd.m_lParam as string);
             }
-            else if (cmd.m_OperateID == (int)OperateID.DELSIGNAL)
+            else if (cmd.m_OperateID == (int)XMsgCmd.CMD_SELECT_DEL_ONE_AND_ALL)
             {
                 Signal signal = cmd.m_wParam as Signal;
                 if (signal != null)
                     DeleteController(signal);
             }
-            else if (cmd.m_OperateID == (int)OperateID.PICSAVE)
+            else if (cmd.m_OperateID == OPERATE_ID.OPERATE_SAVE)
                 SaveImages();
             // Always returns false, whatever command was handled.
             return false;
@@ -127,7 +125,7 @@ namespace ViewControl
         {
             switch (cmd.m_OperateID)
             {
-                case (int)OperateID.SIGNAL_INFO:
+                case QUERY_ID.OPERATE_QUERY_SIGNAL:
                     {
                         List<SignalInfo> sis = new List<SignalInfo>();
                         videoes.ForEach(delegate(MediaChat F)
@@ -181,7 +179,7 @@ namespace ViewControl
             // The stream count is written first, then one LineController per stream, in the same
             // order as the list.
             XmlElement eData = (XmlElement)node.OwnerDocument.CreateElement("MiddleData");
-            ExtFun.AddChild(eData, "TotalLine", videoes.Count);
+            ObdeVio.ExtFun.AddChild(eData, "TotalLine", videoes.Count);
             node.AppendChild(eData);
 
             for (int i = 0; i < videoes.Count; i++)
@@ -195,7 +193,7 @@ namespace ViewControl
                 signalElement.Attributes.Append(axisType);
 
                 //保存曲线使用的数据
-                ExtFun.AddChild(signalElement, "SignalType",
+                ObdeVio.ExtFun.AddChild(signalElement, "SignalType",
                                 ((Signal) (videoes[i]).ChatSignal).GetSignalType());
 
                 //保存该曲线名称
@@ -203,20 +201,20 @@ namespace ViewControl
                     videoes[i].RunSerialNumber == "OnLineRunSerialNumber" &&
                     ((Signal) (videoes[i]).ChatSignal).AssicateSignal != null)
                 {
-                    ExtFun.AddChild(signalElement, "SerialNumber",
+                    ObdeVio.ExtFun.AddChild(signalElement, "SerialNumber",
                                     ((Signal)
                                      ((Signal)
                                       (videoes[i]).ChatSignal)
                                         .AssicateSignal).GetSerialNumber());
-                    ExtFun.AddChild(signalElement, "RunSerialNumber",
+                    ObdeVio.ExtFun.AddChild(signalElement, "RunSerialNumber",
                                     replaceInfo.ActiveRunSerialNumber);
                 }
                 else
                 {
-                    ExtFun.AddChild(signalElement, "SerialNumber",
+                    ObdeVio.ExtFun.AddChild(signalElement, "SerialNumber",
                                     ((Signal) (videoes[i]).ChatSignal)
                                         .GetSerialNumber());
-                    ExtFun.AddChild(signalElement, "RunSerialNumber",
+                    ObdeVio.ExtFun.AddChild(signalElement, "RunSerialNumber",
                                     videoes[i].RunSerialNumber);
                 }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AnalysisInterface;
 using Algorithm;
 using DHMedia;
 using Display;

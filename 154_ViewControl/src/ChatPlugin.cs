@@ -1,4 +1,3 @@
-using AnalysisInterface;
 using Display;
 using System.Collections.Generic;
 using System.Xml;

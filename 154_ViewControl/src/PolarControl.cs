@@ -1,4 +1,3 @@
-using AnalysisInterface;
 using Algorithm;
 using Display;
 using System;
@@ -110,7 +109,7 @@ namespace ViewControl
                 if (load != null)
                     load.Invoke();
 
-                SetProjectCursor(CURSOR_TYPE.CROSS);
+                SetProjectCursor(CURSOR_TYPE.CURSOR_TYPE_CROSS);
             }
         }
     }

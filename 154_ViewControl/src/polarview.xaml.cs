@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Display;
 using ObdeVio;
 using FenbeVel;
-using ViewControlInterface;
 namespace ViewControl
 {
     /// <summary>
@@ -73,12 +72,12 @@ namespace ViewControl
             this.commonSetup.HideCtrl(CommonSetup.CtrlType.HelpFile);
 
             //绑定参数
-            FenbeVel.WpfExtensions.AddItems(this.cbbRefreshUnit, this.m_RefreshUnit);
+            FenbeVel.WpfExtFun.AddItems(this.cbbRefreshUnit, this.m_RefreshUnit);
 
             //设置默认值
             this.cbbRefreshUnit.SelectedIndex = 0;
             // The power-of-two list is bound by default because unit index 0 is selected above.
-            FenbeVel.ControlExtensions.BindData(this.cbbRefreshSpan, this.m_RefreshSpanDot, "Key", "Value", null);
+            FenbeVel.CtrlExtFun.BindData(this.cbbRefreshSpan, this.m_RefreshSpanDot, "Key", "Value", null);
         }
         #region override methods
         public System.Windows.Controls.UserControl GetParamControl()
@@ -166,7 +165,7 @@ namespace ViewControl
                 if (m_p_order_uplimit != this.m_orderUplimit || m_p_order_cyclu != this.m_orderCyclu)
                 {
                     this.cbbOrder.ItemsSource = null;
-                    FenbeVel.ControlExtensions.BindData(this.cbbOrder, FenbeVel.ControlExtensions.BuildOrder(m_p_order_uplimit, m_p_order_cyclu, true), "Value", "Key", null);
+                    FenbeVel.CtrlExtFun.BindData(this.cbbOrder, FenbeVel.CtrlExtFun.BuildOrder(m_p_order_uplimit, m_p_order_cyclu, true), "Value", "Key", null);
                     this.m_orderUplimit = m_p_order_uplimit;
                     this.m_orderCyclu = m_p_order_cyclu;
                 }
@@ -291,14 +290,14 @@ namespace ViewControl
                 {
                     // Sent only while the custom entry with value 0 is selected. The typed text is
                     // converted to the span.
-                    ExtFun.SendCmd(this._Chat, QueryConst.CM_POLARVIEW_REFRESHTARGET, this.cbbRefreshUnit.SelectedItem as string, this.cbbRefreshSpan.Text.ToInt());
+                    ExtFun.SendCmd(this._Chat, OPERATE_ID.OPERATE_POLAR_SCREENTIME, this.cbbRefreshUnit.SelectedItem as string, this.cbbRefreshSpan.Text.ToInt());
                 }
             }
             this.cbbRefreshSpan.SelectionChanged += new SelectionChangedEventHandler(cbbRefreshSpan_SelectionChanged);
         }
         void CheckedChanged(object sender, System.Windows.RoutedEventArgs e)
         {
-            ExtFun.SendCmd(this._Chat, QueryConst.CM_POLARVIEW_REFRESHTARGET_SPEEDCAN, this.chkCanSpeed.IsChecked.Value, null);
+            ExtFun.SendCmd(this._Chat, OPERATE_ID.OPERATE_POLAR_VISIBLECANSPEED, this.chkCanSpeed.IsChecked.Value, null);
         }
         private void cbbOrder_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -307,7 +306,7 @@ namespace ViewControl
             // The item is read by index from Items and cast as int key / string text, which
             // matches the Value/Key binding used when the list is built.
             KeyValuePair<int, string> item = (KeyValuePair<int, string>)this.cbbOrder.Items[this.cbbOrder.SelectedIndex];
-            ExtFun.SendCmd(this._Chat, QueryConst.CM_POLARVIEW_ORDER, item.Key, null);
+            ExtFun.SendCmd(this._Chat, OPERATE_ID.OPERATE_TABLE_ORDER, item.Key, null);
         }
         private void cbbRefreshSpan_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -339,7 +338,7 @@ namespace ViewControl
                     // After the span list is swapped, this returns without sending, because the
                     // new list has no valid selection yet. The command follows when a span is
                     // picked.
-                    FenbeVel.ControlExtensions.BindData(this.cbbRefreshSpan, this.m_RefreshSpanDot, "Key", "Value", null);
+                    FenbeVel.CtrlExtFun.BindData(this.cbbRefreshSpan, this.m_RefreshSpanDot, "Key", "Value", null);
                     return;
                 }
             }
@@ -348,7 +347,7 @@ namespace ViewControl
 
                 if (this.cbbRefreshSpan.ItemsSource != this.m_RefreshSpanTime)
                 {
-                    FenbeVel.ControlExtensions.BindData(this.cbbRefreshSpan, this.m_RefreshSpanTime, "Key", "Value", null);
+                    FenbeVel.CtrlExtFun.BindData(this.cbbRefreshSpan, this.m_RefreshSpanTime, "Key", "Value", null);
                     return;
                 }
             }
@@ -363,7 +362,7 @@ namespace ViewControl
             // The caller must ensure a span is selected, because a null SelectedItem fails on the
             // unboxing cast.
             KeyValuePair<string, int> span = (KeyValuePair<string, int>)this.cbbRefreshSpan.SelectedItem;
-            ExtFun.SendCmd(this._Chat, QueryConst.CM_POLARVIEW_REFRESHTARGET, this.cbbRefreshUnit.SelectedItem as string, span.Value);
+            ExtFun.SendCmd(this._Chat, OPERATE_ID.OPERATE_POLAR_SCREENTIME, this.cbbRefreshUnit.SelectedItem as string, span.Value);
         }
         #endregion
     }
