@@ -755,7 +755,7 @@ namespace Algorithm
                 }
 
                 XmlElement node = null;
-                XmlDocument xmlDoc = ObdeVio.Utility.NewXmlDoc("Analysis", ref node);
+                XmlDocument xmlDoc = ObdeVio.Utility.NewXmlDoc("Analysis", out node);
 
                 analysis.SaveAnaLysis(node);
                 xmlDoc.Save(strPath);

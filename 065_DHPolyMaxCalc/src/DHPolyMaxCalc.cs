@@ -49,7 +49,7 @@ namespace DHPolyMaxCalc
             }
             catch (Exception e)
             {
-                Utility.WriteLog(string.Format("DHPolyMaxCalc.PMCalc Failed\t{0}\r\n{1}", e.Message, e.StackTrace), Utility.LogLevel.fatal);
+                Utility.WriteLog(string.Format("DHPolyMaxCalc.PMCalc Failed\t{0}\r\n{1}", e.Message, e.StackTrace), Utility.LogLevel.Fatal);
             }
 
             H = null;
@@ -135,14 +135,14 @@ namespace DHPolyMaxCalc
                 {
                     Utility.WriteLog(
                         string.Format("DHPolyMaxCalc.Calculate Error: frf.Length({0}) != Nii * Noo * Nff({1})",
-                            frf.Length, Nii * Noo * Nff), Utility.LogLevel.fatal);
+                            frf.Length, Nii * Noo * Nff), Utility.LogLevel.Fatal);
                     return;
                 }
                 if (xData.Length != Nff)
                 {
                     Utility.WriteLog(
                         string.Format("DHPolyMaxCalc.Calculate Error: xData.Length({0}) != Nff({1})", xData.Length, Nff),
-                        Utility.LogLevel.fatal);
+                        Utility.LogLevel.Fatal);
                     return;
                 }
 
@@ -173,7 +173,7 @@ namespace DHPolyMaxCalc
             }
             catch (Exception exp)
             {
-                Utility.WriteLog(exp.Message + "\n" + exp.StackTrace, Utility.LogLevel.fatal);
+                Utility.WriteLog(exp.Message + "\n" + exp.StackTrace, Utility.LogLevel.Fatal);
             }
         }
 
