@@ -1,11 +1,8 @@
 namespace Algorithm
 {
     using System;
-    using Signals;
     using System.Linq;
     using System.Xml;
-    using AlgorithmInterface.XmlParam;
-    using AlgorithmInterface.BaseAlgorithm;
 
     public class MovingAlgorithm : DHAlgorithm
     {
@@ -18,21 +15,33 @@ namespace Algorithm
         /// </summary>
         private float yOffset;                                      //累计平移振幅
         private StockSourceSignal sourceSignal;                     //源数据信号
+        private int algType;                                        //算法分类
+        private float eclipseTime;                                  //计算耗时
+        private string algFuncID;                                   //算法功能编号
+        private bool isReverseAlg;                                  //是否反向算法
         
         /// <summary>
         /// 构造函数
         /// </summary>
         public MovingAlgorithm()
         {
-            base.algID = StockWaveDefine.StockMoving_Algorithm;
-            base.algType = 8;
-            base.eclipseTime = 1f;
+            base.m_AlgorithmType = StockWaveDefine.StockMoving_Algorithm;
+            this.algType = 8;
+            this.eclipseTime = 1f;
 
-            base.algFuncID = "SWave_S_V_2017";
-            base.algVersion = "1.00";
+            this.algFuncID = "SWave_S_V_2017";
+            base.m_AlgVersion = 1;                                   //版本 1.00
 
             // Marks this algorithm as not a reverse algorithm.
             SetReverseAlg(false);
+        }
+
+        /// <summary>
+        /// 设置是否反向算法
+        /// </summary>
+        private void SetReverseAlg(bool isReverse)
+        {
+            isReverseAlg = isReverse;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using AnalysisInterface;
 namespace Algorithm
 {
     public class StockAlgorithmCal

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AnalysisInterface;
 
 namespace Algorithm
 {
@@ -151,7 +150,7 @@ namespace Algorithm
             // The buffer is queried by X value over the time range rather than by sample index,
             // and its returned count is passed straight back to the caller.
             int nNum = m_DataBuffer.GetStatData(nInstantIndex, 
-                fltStartX,  fltEndX, ref lstYData, ref lstXData,ref lstzdata);
+                fltStartX,  fltEndX, out lstYData, out lstXData,out lstzdata);
             return nNum;
         }
     }

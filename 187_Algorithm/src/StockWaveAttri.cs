@@ -1,4 +1,3 @@
-using AnalysisInterface;
 using System.Xml;
 
 namespace Algorithm

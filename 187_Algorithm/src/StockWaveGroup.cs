@@ -1,5 +1,4 @@
 using System;
-using AnalysisInterface;
 
 using System.Xml;
 namespace Algorithm
