@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Algorithm;
 using System.Windows;
 using ObdeVio;
-using ViewControlInterface;
 
 namespace ExportDataPlugin
 {
@@ -20,9 +19,9 @@ namespace ExportDataPlugin
         /// </summary>
         public ExportDataPluginManage()
         {
-            // Only add-ins listed under ExportDataPlugin in the licence configuration are known
+            // Only add-ins listed under DataExportManage in Imports/plugin.xml are known
             // here; they are read once, when the manager is built.
-            AddinStructs = Utility.InitAddinStructs(AuthQuery.CfgOption.ExportDataPlugin);
+            AddinStructs = Utility.InitAddinStructs(AuthQuery.CfgOption.DataExportManage);
         }
 
         /// <summary>
@@ -44,7 +43,7 @@ namespace ExportDataPlugin
             phaPluginInfo = phaInterface.GetPluginInfo(ref mainForm, noForm);
             // Validate is passed the key converted to a Guid, so a licensed add-in's key must be a
             // Guid string. Validated is only set once the add-in has loaded.
-            phaPluginInfo.Validated = phaInterface.Validate(key.ToGuid());
+            phaPluginInfo.Validated = AuthQuery.Validate<ExportDataPluginInterface>(phaInterface, key.ToGuid());
             phaInterface = null;
             return phaPluginInfo;
         }

@@ -135,7 +135,7 @@ namespace ExportDataPlugin
                 // Statistical data is selected by time range, so nStartPos and datacount are not
                 // used on this path.
                 lReadNum = signal.ReadStatDataFromBuffer(nInstanceIndex, (float)dbStartTime, (float)dbEndTime,
-                                  ref readdata, ref readxdata, ref lstYdata);
+                                  out readdata, out readxdata, out lstYdata);
             }
             else if (signal.IsTimeSerial())
             {
@@ -245,7 +245,7 @@ namespace ExportDataPlugin
 
                 readnum = (int)signal.ReadStatDataFromFileEx(nInstanceIndex,
                         nStartPos, datacount,
-                        ref lstPos, ref lstydata, ref lstxdata, ref lstfftydata);
+                        out lstPos, out lstydata, out lstxdata, out lstfftydata);
                 ArrayListToArray(lstPos, lstydata, lstxdata, readnum, out pdata, out pXdata);
             }
             else if (signal.IsTimeSerial())
