@@ -480,7 +480,7 @@ namespace ExportDataPlugin
                 cursorStart = (int)(newStart * sampleFreq - nScreenStartPos);
                 cursorEnd = (int)(newEnd * sampleFreq - nScreenStartPos);
                 CursorInfo cursorInfo = new CursorInfo();
-                cursorInfo.cursortype = (int)CURSOR_TYPE.LEFT_RIGHT;
+                cursorInfo.cursortype = (int)CURSOR_TYPE.CURSOR_TYPE_DOUBLE;
                 cursorInfo.nLeft1 = cursorStart;
                 cursorInfo.nRight1 = cursorEnd;
                 DataPreview.ChangeCursorSelectPos(cursorInfo);
@@ -515,7 +515,7 @@ namespace ExportDataPlugin
 
             switch (m_ExportParam.m_RunAction)
             {
-                case RunOperator.RESAMPLE:
+                case RunOperator.ReSample:
                     #region distinguish between continue sample type
                     blockBox.Visibility = isContinueSample ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
                     #endregion
@@ -527,19 +527,19 @@ namespace ExportDataPlugin
                     m_LeftPanel.Children.Add(m_SignalListBox);
                     m_LeftPanelHeader.Text = MultiLanguage.GetText(4091);
                     break;
-                case RunOperator.INTERCEPT:
+                case RunOperator.Intercept:
                     timeArea.Visibility = System.Windows.Visibility.Visible;
                     m_InterceptGroupBox.Visibility = System.Windows.Visibility.Visible;
                     m_LeftPanel.Children.Add(m_SignalListBox);
                     m_LeftPanelHeader.Text = MultiLanguage.GetText(4091);
                     break;
-                case RunOperator.DEL_DATA:
+                case RunOperator.Del:
                     timeArea.Visibility = System.Windows.Visibility.Visible;
                     deleteRangeGroupBox.Visibility = System.Windows.Visibility.Visible;
                     m_LeftPanel.Children.Add(m_SignalListBox);
                     m_LeftPanelHeader.Text = MultiLanguage.GetText(4091);
                     break;
-                case RunOperator.COMBINE:
+                case RunOperator.Combine:
                     m_LeftPanel.Children.Add(m_RunListBox);
                     m_LeftPanelHeader.Text = MultiLanguage.GetText(20525);
                     break;
@@ -599,7 +599,7 @@ namespace ExportDataPlugin
             SetTimeArea(selectedSignal);
             if (!value)
             {
-                DataPreview.SetCommond(109, CURSOR_TYPE.LEFT_RIGHT);
+                DataPreview.SetCommond(109, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
             }
             CyteTroView_EventCursorPosChanged(null, null);
         }
@@ -693,12 +693,12 @@ namespace ExportDataPlugin
             // list.
             if (starTime == endTime)
             {
-                WpfUtil.WinMsgBox(20523, DHMsgBoxIcon.Wrong);
+                WpfUtil.WinMsgBox(20523, DHMsgBoxIcon.Error);
                 return;
             }
             if (!IsRightRange(starTime, endTime))
             {
-                WpfUtil.WinMsgBox(20522, DHMsgBoxIcon.Wrong);
+                WpfUtil.WinMsgBox(20522, DHMsgBoxIcon.Error);
                 return;
             }
             wpfRange = new WpfRange(starTime, endTime);
@@ -742,12 +742,12 @@ namespace ExportDataPlugin
                 return;
             }
 
-            CAL_TYPE_X calType = CAL_TYPE_X.LEFT_RIGHT;
+            CAL_TYPE_X calType = CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY;
             if ((bool)rbAbsolate.IsChecked)
             {
                 // Absolute display switches the preview axis mode. The chosen time base is also
                 // stored in the export parameters.
-                calType = CAL_TYPE_X.RELATIVE_RIGHT;
+                calType = CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE;
             }
             DataPreview.SetCommond(105, calType);
             m_ExportParam.IsRelativeTime = (bool)rbRelative.IsChecked;

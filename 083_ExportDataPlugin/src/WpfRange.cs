@@ -10,5 +10,11 @@ namespace ExportDataPlugin
     {
         public double StartTime { get; set; }
         public double EndTime { get; set; }
+
+        public WpfRange(double startTime, double endTime)
+        {
+            StartTime = startTime;
+            EndTime = endTime;
+        }
     }
 }

@@ -46,6 +46,18 @@ namespace ObdeVio
         }
 
         /// <summary>
+        /// 用编号 id 的文本设置窗体标题（WPF 窗口的 Title 或 WinForms 窗体的 Text）
+        /// </summary>
+        public static void SetLanguageFormName(int id, object form)
+        {
+            System.Reflection.PropertyInfo title = form.GetType().GetProperty("Title") ?? form.GetType().GetProperty("Text");
+            if (title != null)
+            {
+                title.SetValue(form, GetText(id), null);
+            }
+        }
+
+        /// <summary>
         /// Any failure reading LanguageConfig.xml, including a missing node or attribute, falls
         /// back to "chinese".
         /// </summary>

@@ -7,6 +7,8 @@ namespace PreviewControl
 {
     public partial class AmpPhaseControl : UserControl
     {
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        internal static void tcBCHiLvyEE8WYpviYI(object d) { }
         private Color m_AmpColor;           //幅值显示颜色
         private Color m_PhaseColor;         //相位显示颜色
         private int m_count;        //滤波数据个数		

@@ -119,9 +119,9 @@ namespace PreviewControl
             }
 
             // Nulls are skipped here too, so a list of only nulls yields an empty info list, and
-            // ADD_LINES is still sent with it.
+            // OPERATE_ADDL_MORE_LINE is still sent with it.
             List<AddLineInfo> infos = GetAddLineInfos(lstSignal, bReadBuffer);
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.ADD_LINES, infos);
+            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_ADDL_MORE_LINE, infos);
 
             // The cached bitmap is dropped so the next paint rebuilds it from the new lines rather
             // than showing the old curves.
@@ -166,7 +166,7 @@ namespace PreviewControl
         void m_oldSignal_CoordinateChanged(object sender, SignalEventArgs e)
         {
             Command cmd = new Command(
-                (int)OPERATE_ID.SET_COORDINATE_RANGE);
+                (int)OPERATE_ID.OPERATE_COORDINATE_EDIT_Y_MAXMIN);
             // The chart is sent the signal's current min and max coordinates as its new range, in
             // wParam and lParam.
             cmd.m_wParam = (double)e.datachangesignal.GetMinCoordValue();
@@ -222,8 +222,8 @@ namespace PreviewControl
                             // stored run.
                             agent.m_strYRunSerialNumber = "OnLineRunSerialNumber";
                         }
-                        agent.SetYScaleType(SCALE_TYPE.COMMON_SCALE);
-                        agent.SetXScaleType(SCALE_TYPE.COMMON_SCALE);
+                        agent.SetYScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
+                        agent.SetXScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
 
 
                         // Curves whose agent yields no line condition are left out silently, so
@@ -309,7 +309,7 @@ namespace PreviewControl
 
             //如果允许显示右键菜单，则设置特征值右键菜单
             if (ExtFun.QueryCmd(m_Chat, m_QueyCmd,
-                (int)QUERY_ID.CAN_EANBLE_POP_MENU,
+                (int)QUERY_ID.OPERATE_QUERY_ISINLINEAREA,
                 e.Location))
             {
                 // A successful query alone is not enough; wParam must also be the boolean true.
@@ -362,7 +362,7 @@ namespace PreviewControl
             info = new CursorInfo();
             info.cursortype = 0;
 
-            QueryCommand query = new QueryCommand((int)QUERY_ID.SERIAL_NUMBER_AT_X_COORDINATE);
+            QueryCommand query = new QueryCommand((int)QUERY_ID.OPERATE_QUERY_ACTIVELINE_SIGNAL);
             // Both queries reuse one command object; a failure in either returns false, with
             // cursortype left at 0.
             if (!chat.Query(query))
@@ -370,7 +370,7 @@ namespace PreviewControl
                 return false;
             }
 
-            query.m_OperateID = (int)QUERY_ID.GET_CURSOR_POSITION;
+            query.m_OperateID = (int)QUERY_ID.OPERATE_GET_CURSORVALUE;
             if (!chat.Query(query))
             {
                 return false;
@@ -383,7 +383,7 @@ namespace PreviewControl
             // defaults. Point-style cursors store their single position in nSelectLeft1.
             switch (cursor.GetCursorType())
             {
-                case CURSOR_TYPE.RMS:
+                case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                     info.nLeft1 = cursor.GetCursorPos((int)CURSOR_POS.LEFT1);
                     info.nRight1 = cursor.GetCursorPos((int)CURSOR_POS.RIGHT1);
                     info.nLeft2 = cursor.GetCursorPos((int)CURSOR_POS.LEFT2);
@@ -394,23 +394,23 @@ namespace PreviewControl
                     info.nSelectRight2 = cursor.GetSelectPos((int)CURSOR_POS.RIGHT2);
                     break;
 
-                case CURSOR_TYPE.Local:
-                case CURSOR_TYPE.Range:
-                case CURSOR_TYPE.SectionMax:
-                case CURSOR_TYPE.SectionMin:
-                case CURSOR_TYPE.Time:
-                case CURSOR_TYPE.Order:
+                case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
+                case CURSOR_TYPE.CURSOR_TYPE_DBL:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK:
+                case CURSOR_TYPE.CURSOR_TYPE_PEAK_NEGATIVE:
+                case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
+                case CURSOR_TYPE.CURSOR_TYPE_BANDWIDTH:
                     info.nSelectLeft1 = cursor.GetCursorPos((int)CURSOR_POS.LEFT1);
                     break;
 
-                case CURSOR_TYPE.Average:
+                case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                     info.nLeft1 = cursor.GetCursorPos((int)CURSOR_POS.LEFT1);
                     info.nRight1 = cursor.GetCursorPos((int)CURSOR_POS.RIGHT1);
                     info.nSelectLeft1 = cursor.GetSelectPos((int)CURSOR_POS.LEFT1);
                     info.nSelectRight1 = cursor.GetSelectPos((int)CURSOR_POS.RIGHT1);
                     break;
 
-                case CURSOR_TYPE.OctBand:
+                case CURSOR_TYPE.CURSOR_TYPE_THREE:
                     info.nLeft1 = cursor.GetCursorPos((int)CURSOR_POS.LEFT1);
                     info.nRight1 = cursor.GetCursorPos((int)CURSOR_POS.RIGHT1);
                     info.nLeft2 = cursor.GetCursorPos((int)CURSOR_POS.LEFT2);
@@ -438,7 +438,7 @@ namespace PreviewControl
             // the int cast.
             cursor.SetDefaultCursorPos((int)cursorinfo.nLeft1, (int)cursorinfo.nRight1, (int)cursorinfo.nLeft2, (int)cursorinfo.nRight2);
             cursor.SetSelectCursorPos((int)cursorinfo.nSelectLeft1, (int)cursorinfo.nSelectRight1, (int)cursorinfo.nSelectLeft2, (int)cursorinfo.nSelectRight2);
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.SET_CURSOR_POSITION, cursor);
+            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, cursor);
         }
     }
 }

@@ -295,7 +295,7 @@ namespace PreviewControl
             bool rt = GetCursorData(out nInstantIndex, out tmScreenStart, out tmNowDataTime,out nScreenStartPos, out lpos1, out rpos1, out lpos2, out rpos2, out cursorType);
             // When the cursor is not the four-cursor type, every output is reset to 0 and false is
             // returned, even if the query succeeded.
-            if (cursorType != CURSOR_TYPE.FOUR_CURSOR)
+            if (cursorType != CURSOR_TYPE.CURSOR_TYPE_FOUR)
             {
                 tmScreenStart = 0;
                 tmNowDataTime = 0;
@@ -342,7 +342,7 @@ namespace PreviewControl
                     }
                     break;
                 // The four-cursor layout is read in index order as left1, left2, right1, right2.
-                case CURSOR_TYPE.FOUR_CURSOR:
+                case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                     {
                         info.nLeft1 = cursor.GetCursorPos(0);
                         info.nLeft2 = cursor.GetCursorPos(1);

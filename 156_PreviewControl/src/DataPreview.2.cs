@@ -43,9 +43,9 @@ namespace PreviewControl
                 m_userYellowLine = __usebegintime;
             }
 
-            if (playBackBeginHandler != null)
+            if (PlayBackBegin != null)
             {
-                playBackBeginHandler(this, new EventArgs());
+                PlayBackBegin(this, new EventArgs());
             }
             // The timer is started last, after the step and the cursor are set and listeners have
             // been told playback began.
@@ -62,9 +62,9 @@ namespace PreviewControl
 
         private void PlayOver()
         {
-            if (playBackFinishedHandler != null)
+            if (PlayBackFinished != null)
             {
-                playBackFinishedHandler(this, new EventArgs());
+                PlayBackFinished(this, new EventArgs());
             }
         }
 
@@ -115,9 +115,9 @@ namespace PreviewControl
             info.YellowLinePos = m_userYellowLine;
             // A delay count is reported only for a signal with negative delay that is not in
             // continuous sampling mode; otherwise it stays 0.
-            if (m_signal != null && !m_signal.IsPositiveDelay() && !m_signal.IsContinueSampleMode())
+            if (m_signal != null && !m_signal.IsPostiveDelay() && !m_signal.IsContinueSampleMode())
             {
-                info.DelayCount = m_signal.GetDelaySampling();
+                info.DelayCount = m_signal.GetTrigDelayCount();
             } 
         
             return info;
@@ -305,7 +305,7 @@ namespace PreviewControl
             int.TryParse(SignalTypeNode.InnerText, out nSignalType);
             strSerialNumber = SerialNumberNode.InnerText;
 
-            signal = (Signal)m_FindSignal.FindSignalWithSerialNumber(m_strRunSerialNumber, nSignalType, strSerialNumber);
+            signal = (Signal)m_FindSignal.FindSignal(m_strRunSerialNumber, nSignalType, strSerialNumber);
             if (signal == null)
             {
                 return false;
@@ -356,7 +356,7 @@ namespace PreviewControl
         {
             Signal pSignal = null;
             m_strRunSerialNumber = signainfo.RunSerialNumber;
-            pSignal = (Signal)m_FindSignal.FindSignalWithSerialNumber(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SignalSerialNumber);
+            pSignal = (Signal)m_FindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             SetSignal(pSignal, false);
 
         }
@@ -371,7 +371,7 @@ namespace PreviewControl
         {
             Signal pSignal = null;
             m_strRunSerialNumber = signainfo.RunSerialNumber;
-            pSignal = (Signal)m_FindSignal.FindSignalWithSerialNumber(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SignalSerialNumber);
+            pSignal = (Signal)m_FindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             SetSignal(pSignal,true);
         }
     }

@@ -20,9 +20,9 @@ namespace PreviewControl
             {
                 return;
             }
-            if (refreshCallback != null)
+            if (SignalSelectChanged != null)
             {
-                refreshCallback(m_strRunSerialNumber, bGetAllData);
+                SignalSelectChanged(m_strRunSerialNumber, bGetAllData);
             }
             m_isNull = false;
             base.DisposeBitmap();
@@ -273,11 +273,11 @@ namespace PreviewControl
             }
             else if (IsSignalRealTime(m_signal))
             {
-                num = m_signal.ReadStatDataFromBuffer(nInstantIndex, (float)startpos, (float)_TotalCount, ref dt, ref vt, ref list);
+                num = m_signal.ReadStatDataFromBuffer(nInstantIndex, (float)startpos, (float)_TotalCount, out dt, out vt, out list);
             }
             else
             {
-                num = m_signal.ReadStatDataFromFile(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, ref list);
+                num = m_signal.ReadStatDataFromFile(nInstantIndex, startpos, (long)_TotalCount, out dt, out vt, out list);
             }
             m_TotalCount = num;
 

@@ -6,16 +6,10 @@ using System.Windows.Forms;
 using Algorithm;
 using ViewControl;
 using System.Windows.Forms.Design;
-using Algorithm.Event;
-using Algorithm.Data;
-using Algorithm.Service.DataPreview;
 using System.Windows.Forms.Integration;
-using DataPreviewControl;
-using DataPreviewControl.Definitions;
 using System.Xml.XPath;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
-using Algorithm.Service.DataPreview.Definitions;
 
 namespace PreviewControl
 {
@@ -235,7 +229,7 @@ namespace PreviewControl
                 }
                 // The dialog is modal, and it is disposed once it closes.
                 var f = new PreviewControl.Source.CustomControls.DHParameter();
-                f.InitData(this);
+                f.Init(this);
                 f.ShowDialog();
                 f.Dispose();
             }

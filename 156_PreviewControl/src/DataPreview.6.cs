@@ -34,19 +34,19 @@ namespace PreviewControl
                     ControlBitmap.Dispose();
                 }
                 ControlBitmap = new Bitmap(DataPanel.ClientRectangle.Width, DataPanel.ClientRectangle.Height);
-                Graphics = Graphics.FromImage(ControlBitmap);
-                Graphics.IntersectClip(e.Graphics.Clip);
+                g = Graphics.FromImage(ControlBitmap);
+                g.IntersectClip(e.Graphics.Clip);
 
                 if (m_bSignalDataMax)
                 {
                     CalNoDataRectangle();
                     if (m_signal != null)
                     {
-                        Graphics.Clear(Color.FromArgb(ReadSignalColor(m_signal)));
+                        g.Clear(Color.FromArgb(ReadSignalColor(m_signal)));
                     }
                     else
                     {
-                        Graphics.Clear(Color.Black);
+                        g.Clear(Color.Black);
                     }
 
                     #region 画无信号的区域
@@ -54,42 +54,42 @@ namespace PreviewControl
                     // bitmap out of them, so those areas keep the colour they were cleared to.
                     for (int i = 0; i < m_lstNoDataPels.Count; i++)
                     {
-                        Graphics.ExcludeClip(m_lstNoDataPels[i]);
+                        g.ExcludeClip(m_lstNoDataPels[i]);
                     }
                     #endregion
                 }
                 else if (m_LinePels != null)
                 {
                     // 绘制波形图
-                    Graphics.Clear(Color.Black);
+                    g.Clear(Color.Black);
                     // Flip the Y axis so waveform points with larger Y values draw higher up: y
                     // maps to (panel height - y). For a 100-pixel panel, a point at Y=0 lands on
                     // the bottom row.
                     Matrix o = new Matrix(1f, 0f, 0f, -1f, 0f, (float)DataPanel.ClientRectangle.Height);
-                    Graphics.Transform = o;
+                    g.Transform = o;
 
                     #region 画无信号的区域
                     // Exclude the no-data rectangles before the lines are drawn, so the waveform
                     // never paints over gaps with no data.
                     for (int i = 0; i < m_lstNoDataPels.Count; i++)
                     {
-                        Graphics.ExcludeClip(m_lstNoDataPels[i]);
+                        g.ExcludeClip(m_lstNoDataPels[i]);
                     }
                     #endregion
 
                     // Each point is joined to the next, so fewer than two points draw no line.
                     for (int i = 0; i < m_LinePels.Length - 1; i++)
                     {
-                        Graphics.DrawLine(m_linepen, m_LinePels[i].X, m_LinePels[i].Y, m_LinePels[i + 1].X, m_LinePels[i + 1].Y);
+                        g.DrawLine(m_linepen, m_LinePels[i].X, m_LinePels[i].Y, m_LinePels[i + 1].X, m_LinePels[i + 1].Y);
                     }
                     // Reset the clip and transform after drawing so that nothing drawn later on
                     // this bitmap is flipped or clipped.
-                    Graphics.ResetClip();
-                    Graphics.ResetTransform();
+                    g.ResetClip();
+                    g.ResetTransform();
                 }
                 else
                 {
-                    Graphics.Clear(m_lineclr);
+                    g.Clear(m_lineclr);
                 }
             }
 

@@ -9,6 +9,8 @@ namespace PreviewControl
 {
     public partial class DataPreview : ViewControl.CommonControl, Algorithm.IDataPreview
     {
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        internal static void InitializeControl(object d) { }
         private partial class DHUserControl : UserControl
         {
             /// <summary>

@@ -4,13 +4,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using HandpieceCommon;
 using Algorithm;
 using System.Threading;
 using System.Timers;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using DataPreview;
 
 namespace PreviewControl
 {
@@ -150,6 +148,7 @@ namespace PreviewControl
         protected bool m_bSignalDataMax = false;
         protected double m_maxValue = 0;
         protected double m_minValue = 0;
+        private int MouseDownX;
         private double m_MouseDownLeftMoveStartTime;
         private double m_MouseDownUseSelectTime;
         protected int _x;

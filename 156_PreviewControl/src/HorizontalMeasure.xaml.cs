@@ -12,6 +12,8 @@ namespace PreviewControl
     /// </summary>
     public partial class HorizontalMeasure : UserControl
     {
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        internal static void PrepareControl(object d) { }
         SolidColorBrush lightGreen, red, black;
         static int strDigits = 3;
         string midStr;

@@ -2,11 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using PreviewControl.Adapter;
-using MessageExchange.Request;
 using System.Windows.Controls.Primitives;
-using PreviewControl.Model;
-using AnalysisInterface;
 
 namespace PreviewControl
 {

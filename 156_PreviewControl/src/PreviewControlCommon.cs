@@ -12,7 +12,29 @@ namespace PreviewControl
         /// integers.
         /// </summary>
         Measure = 0,
-        Analysis = 1
+        Analysis = 1,
+        None,
+        NotInit,
+        Static,
+        STOP,
+        Wait,
+        ALE,
+        Normal,
+        Online,
+        SelectArea,
+        TimeDomain,
+        WaveForm
+    }
+
+    /// <summary>
+    /// 光标位置在 CURSOR 光标列表中的序号
+    /// </summary>
+    public enum CURSOR_POS
+    {
+        LEFT1 = 0,
+        RIGHT1,
+        LEFT2,
+        RIGHT2
     }
 
     /// <summary>

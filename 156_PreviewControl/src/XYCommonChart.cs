@@ -13,6 +13,8 @@ namespace PreviewControl
     /// </summary>    
     public partial class XYCommonChart : CommonControl
     {
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        internal static void InitializeControl(object d) { }
         #region property
         private const int m_nDataCount = 64;
         protected List<SignalInfo> m_lstSignalInfo;
@@ -98,7 +100,7 @@ namespace PreviewControl
             }
             // All lines are sent in a single command, and the scale is set only after they exist.
             ExtFun.SendCmd(chat, 150, lstAddLine, null);
-            ExtFun.SendCmd(chat, 111, SCALE_TYPE.SCALE_ARBITRARILY, null);
+            ExtFun.SendCmd(chat, 111, SCALE_TYPE.SCALE_TYPE_AUTO, null);
         }
         /// <summary>
         /// 获取绘图适配器
@@ -458,7 +460,7 @@ namespace PreviewControl
             // selecting rectangle shape.
             ExtFun.SendCmd(m_Chat, 202, strSerialNumber, false);
             ExtFun.SendCmd(m_Chat, 198, strSerialNumber, true);
-            ExtFun.SendCmd(m_Chat, 173, strSerialNumber, SHARP_TYPR.SHARP_RECTANGLE);
+            ExtFun.SendCmd(m_Chat, 173, strSerialNumber, SHARP_TYPR.RECTANGLE);
         }
         #endregion
         #region overide

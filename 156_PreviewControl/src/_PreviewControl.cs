@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ViewControlInterface;
 using DisplayCommon;
-using DisplayFacade;
 using Algorithm;
 using System.Windows;
 
