@@ -32,7 +32,7 @@ namespace ViewControl
             m_ShearWaveSingleModel = model;
             base.InitChat(null);
             Common.ChartStyleParamSet style = new Common.ChartStyleParamSet();
-            style.SetStyle(CHART_STYLE.CHART_STYLE_WAVE_OVERLAY, true);
+            style.SetStyle(CHART_STYLE.DEFAULT, true);
             GetChat().SetStyleParam(style.GetStyle());
         }
 
@@ -40,12 +40,12 @@ namespace ViewControl
         {
             this.ChangeSelectLine(signal, true);
             this.SetContextMenu(null);
-            ExtFun.SendCmd(this.GetChat(), DISPLAYCOMMAND.COMMAND_CHAT_SETSCALETYPE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
-            ExtFun.SendCmd(this.GetChat(), DISPLAYCOMMAND.COMMAND_CHAT_SETBURETYPE, CURSOR_TYPE.CURSOR_TYPE_RECT, null);
-            ExtFun.SendCmd(this.GetChat(), DISPLAYCOMMAND.COMMAND_CHAT_SETSHOW_CURSORINFO, false, null);
-            ExtFun.SendCmd(this.GetChat(), DISPLAYCOMMAND.COMMAND_CHAT_SET_CURSORFIXMOVE, true, null);
+            ExtFun.SendCmd(this.GetChat(), OPERATE_ID.OPERATE_SCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
+            ExtFun.SendCmd(this.GetChat(), OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, CURSOR_TYPE.CURSOR_TYPE_DOUBLE, null);
+            ExtFun.SendCmd(this.GetChat(), OPERATE_ID.OPERATE_SHOW_CURSORVALUE, false, null);
+            ExtFun.SendCmd(this.GetChat(), OPERATE_ID.OPERATE_CURSOR_PAIRMOVE, true, null);
 
-            ExtFun.SendCmd(this.GetChat(), DISPLAYCOMMAND.COMMAND_CHAT_SHOWLINECUSOR, (int)ShowLineBit.INTEGRAL, null);
+            ExtFun.SendCmd(this.GetChat(), OPERATE_ID.OPERATE_SHOW_YELLOWLINE, (int)ShowLineBit.INTEGRAL, null);
             AddCursorChangedEvent(GetChat());
         }
 
@@ -85,8 +85,8 @@ namespace ViewControl
         public void RecalSpeed()
         {
             CursorInfo m_CursorInfo = default(CursorInfo);
-            GetCursorData(ref m_CursorInfo);
-            QueryCommand queryChatInfo = new QueryCommand(DISPLAYQUERY.QUERY_CHAT_CAN_SAVERESULT_ANALYSIS);
+            GetCursorData(out m_CursorInfo);
+            QueryCommand queryChatInfo = new QueryCommand(QUERY_ID.OPERATE_QUERY_ALLINE_EXISTDATA);
             bool ret = (bool)(GetChat().Query(queryChatInfo));
             // Cursor moves are ignored until the chart reports that a result can be saved.
             if (ret == false)
@@ -160,7 +160,7 @@ namespace ViewControl
         public void ChangeCursor(int startPos, int ds)
         {
             CursorInfo m_CursorInfo = default(CursorInfo);
-            GetCursorData(ref m_CursorInfo);
+            GetCursorData(out m_CursorInfo);
             m_CursorInfo.nLeft1 = startPos;
             // The right edge is placed at startPos plus ds, so the drawn span matches the span
             // used for the speed.

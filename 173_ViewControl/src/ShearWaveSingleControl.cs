@@ -200,7 +200,7 @@ namespace ViewControl
 
         protected void BaseParamChanged(object sender, SignalEventArgs e)
         {
-            m_Chat.DelayDealCmd(DISPLAYCOMMAND.COMMAND_CHAT_RESETALL);
+            m_Chat.DelayDealCmd(OPERATE_ID.OPERATE_CHAT_RESET);
         }
 
         public void RegisterSignal(Signal ySignal)

@@ -140,18 +140,18 @@ namespace ViewControl
         /// </summary>
         public void LoadLayOut(XmlNode node)
         {
-            NotifyPropertyChanged.GetValue(node, "TrigValue", ref this.m_nTrigValue);
-            NotifyPropertyChanged.GetValue(node, "DelayTime", ref this.m_fltDelayTime);
-            NotifyPropertyChanged.GetValue(node, "SampleTime", ref this.m_fltSampleTime);
-            NotifyPropertyChanged.GetValue(node, "Depth", ref this.m_nDepth);
-            NotifyPropertyChanged.GetValue(node, "Distance", ref this.m_fltDistance);
-            NotifyPropertyChanged.GetValue(node, "CalValue", ref this.m_fltCalValue);
-            NotifyPropertyChanged.GetValue(node, "TrigPos", ref this.m_TrigPos);
-            NotifyPropertyChanged.GetValue(node, "StartPos1", ref this.m_nStartPos1);
-            NotifyPropertyChanged.GetValue(node, "StartPos2", ref this.m_nStartPos2);
-            NotifyPropertyChanged.GetValue(node, "Ds1", ref this.m_nDs1);
-            NotifyPropertyChanged.GetValue(node, "Ds2", ref this.m_nDs2);
-            NotifyPropertyChanged.GetValue(node, "SampleFreq", ref this.m_fltSampleFreq);
+            ObdeVio.ExtFun.GetValue(node, "TrigValue", ref this.m_nTrigValue);
+            ObdeVio.ExtFun.GetValue(node, "DelayTime", ref this.m_fltDelayTime);
+            ObdeVio.ExtFun.GetValue(node, "SampleTime", ref this.m_fltSampleTime);
+            ObdeVio.ExtFun.GetValue(node, "Depth", ref this.m_nDepth);
+            ObdeVio.ExtFun.GetValue(node, "Distance", ref this.m_fltDistance);
+            ObdeVio.ExtFun.GetValue(node, "CalValue", ref this.m_fltCalValue);
+            ObdeVio.ExtFun.GetValue(node, "TrigPos", ref this.m_TrigPos);
+            ObdeVio.ExtFun.GetValue(node, "StartPos1", ref this.m_nStartPos1);
+            ObdeVio.ExtFun.GetValue(node, "StartPos2", ref this.m_nStartPos2);
+            ObdeVio.ExtFun.GetValue(node, "Ds1", ref this.m_nDs1);
+            ObdeVio.ExtFun.GetValue(node, "Ds2", ref this.m_nDs2);
+            ObdeVio.ExtFun.GetValue(node, "SampleFreq", ref this.m_fltSampleFreq);
         }
 
         private void m_Project_ActiveRunChanged(object sender, EventArgs e)
@@ -197,18 +197,18 @@ namespace ViewControl
 
         public void SaveLayOut(XmlElement node)
         {
-            ExtFun.AddChild(node, "TrigValue", this.m_nTrigValue);
-            ExtFun.AddChild(node, "DelayTime", this.m_fltDelayTime);
-            ExtFun.AddChild(node, "SampleTime", this.m_fltSampleTime);
-            ExtFun.AddChild(node, "Depth", this.m_nDepth);
-            ExtFun.AddChild(node, "Distance", this.m_fltDistance);
-            ExtFun.AddChild(node, "CalValue", this.m_fltCalValue);
-            ExtFun.AddChild(node, "TrigPos", this.m_TrigPos);
-            ExtFun.AddChild(node, "StartPos1", this.m_nStartPos1);
-            ExtFun.AddChild(node, "StartPos2", this.m_nStartPos2);
-            ExtFun.AddChild(node, "Ds1", this.m_nDs1);
-            ExtFun.AddChild(node, "Ds2", this.m_nDs2);
-            ExtFun.AddChild(node, "SampleFreq", this.m_fltSampleFreq);
+            ObdeVio.ExtFun.AddChild(node, "TrigValue", this.m_nTrigValue);
+            ObdeVio.ExtFun.AddChild(node, "DelayTime", this.m_fltDelayTime);
+            ObdeVio.ExtFun.AddChild(node, "SampleTime", this.m_fltSampleTime);
+            ObdeVio.ExtFun.AddChild(node, "Depth", this.m_nDepth);
+            ObdeVio.ExtFun.AddChild(node, "Distance", this.m_fltDistance);
+            ObdeVio.ExtFun.AddChild(node, "CalValue", this.m_fltCalValue);
+            ObdeVio.ExtFun.AddChild(node, "TrigPos", this.m_TrigPos);
+            ObdeVio.ExtFun.AddChild(node, "StartPos1", this.m_nStartPos1);
+            ObdeVio.ExtFun.AddChild(node, "StartPos2", this.m_nStartPos2);
+            ObdeVio.ExtFun.AddChild(node, "Ds1", this.m_nDs1);
+            ObdeVio.ExtFun.AddChild(node, "Ds2", this.m_nDs2);
+            ObdeVio.ExtFun.AddChild(node, "SampleFreq", this.m_fltSampleFreq);
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace ViewControl
         {
             // Used by ShowSignals after each change of lines, so a new line selection keeps the
             // current analysis range.
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)Command.PARAMID.CHANGE_TIMEAREA, m_OctaveParm.m_StartTime, m_OctaveParm.m_EndTime);
+            ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_STARTEND_TIME, m_OctaveParm.m_StartTime, m_OctaveParm.m_EndTime);
         }
 
         public override void SetStyleParamter(StyleParamter param)
@@ -123,7 +123,7 @@ namespace ViewControl
         {
             var lisSignals = m_OctaveParm.GetSelectSignals();
             m_Chart.ChangeSelectLine(lisSignals, false);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)Command.PARAMID.CHANGE_XMODE, false, null);
+            ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_SHOW_ALL_ABTIME, false, null);
             ChangeTimeArea();
         }
     }

@@ -22,7 +22,7 @@ namespace ViewControl
             List<float[]> lstBack = null;
             foreach (var item in lstSignal)
             {
-                var count = item.ReadStatDataFromBuffer(instantIndex, startTime, endTime, ref lstTime, ref lstValue, ref lstBack);
+                var count = item.ReadStatDataFromBuffer(instantIndex, startTime, endTime, out lstTime, out lstValue, out lstBack);
                 if (count == 0)
                 {
                     continue;

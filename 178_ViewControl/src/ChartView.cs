@@ -44,7 +44,7 @@ namespace ViewControl
         {
             foreach (CommonPreview control in m_lstCommonPreview)
             {
-                control.GetChat().SendCmd(Command.CMD_AXIS_YDOTLEN, nr_YDotLen.Value, null);
+                control.GetChat().SendCmd(OPERATE_ID.OPERATE_CHANGE_DOT, nr_YDotLen.Value, null);
             }
         }
 
@@ -140,13 +140,13 @@ namespace ViewControl
                 control.InitChat(null);
                 control.SetContextMenu(null);
                 control.ChangeSelectLine(dicFreqSignals[freq], true);
-                control.GetChat().SendCmd(Command.CMD_AXIS_CURSOR_VISIBLE, false, null);
-                control.GetChat().SendCmd(Command.CMD_AXIS_SHAPE, CURSOR_TYPE.CURSOR_TYPE_LINE, null);
-                control.GetChat().SendCmd(Command.CMD_AXIS_DOT_TYPE, SCALE_TYPE.SCALE_TYPE_OSCILLOGRAM, null);
-                control.GetChat().SendCmd(Command.CMD_AXIS_MAX_MIN_XAXIS, start, end);
+                control.GetChat().SendCmd(OPERATE_ID.OPERATE_SHOW_CURSORVALUE, false, null);
+                control.GetChat().SendCmd(OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, CURSOR_TYPE.CURSOR_TYPE_SINGLE, null);
+                control.GetChat().SendCmd(OPERATE_ID.OPERATE_SCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);
+                control.GetChat().SendCmd(OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, start, end);
                 // New charts take the current vertical scale so they match the value set on the
                 // number roll.
-                control.GetChat().SendCmd(Command.CMD_AXIS_YDOTLEN, nr_YDotLen.Value, null);
+                control.GetChat().SendCmd(OPERATE_ID.OPERATE_CHANGE_DOT, nr_YDotLen.Value, null);
                 AddCursorChangedEvent(control.GetChat());
 
                 m_lstCommonPreview.Add(control);
@@ -194,7 +194,7 @@ namespace ViewControl
             CursorInfo cusInfo = new CursorInfo();
             if (activeControl != null)
             {
-                activeControl.GetCursorData(ref cusInfo);
+                activeControl.GetCursorData(out cusInfo);
                 foreach (CommonPreview control in m_lstCommonPreview)
                 {
                     if (control != activeControl)
@@ -257,8 +257,8 @@ namespace ViewControl
             {
                 QueryCommand cmdQuery = new QueryCommand(0);
                 CommonPreview control = m_lstCommonPreview[i];
-                control.GetChat().QueryCmd(cmdQuery, Command.CMD_AXIS_CURSOR_TYPE, null, null);
-                if ((CURSOR_TYPE)cmdQuery.m_wParam != CURSOR_TYPE.CURSOR_TYPE_LINE)
+                control.GetChat().QueryCmd(cmdQuery, QUERY_ID.OPERATE_QUERY_CURSORTYPE, null, null);
+                if ((CURSOR_TYPE)cmdQuery.m_wParam != CURSOR_TYPE.CURSOR_TYPE_SINGLE)
                 {
                     strDeletedFreq += lstFreq[i] + "Hz,";
                     continue;

@@ -199,9 +199,9 @@ namespace ViewControl
                 element.AppendChild(signalElement);
             }
 
-            ExtFun.AddChild(element, XML_ANALYSISBLOCKSIZE, m_AnalysisBlockSize);
+            ObdeVio.ExtFun.AddChild(element, XML_ANALYSISBLOCKSIZE, m_AnalysisBlockSize);
 
-            ExtFun.AddChild(element, XML_OVERLAP, m_Overlap);
+            ObdeVio.ExtFun.AddChild(element, XML_OVERLAP, m_Overlap);
 
 
             var selectFreqs = GetSelectWpfCenterFreqs();
@@ -244,9 +244,9 @@ namespace ViewControl
             }
 
             // Block size and overlap are read without checking them against the offered lists.
-            ExtFun.GetValue(node, XML_ANALYSISBLOCKSIZE, ref m_AnalysisBlockSize);
+            ObdeVio.ExtFun.GetValue(node, XML_ANALYSISBLOCKSIZE, ref m_AnalysisBlockSize);
 
-            ExtFun.GetValue(node, XML_OVERLAP, ref m_Overlap);
+            ObdeVio.ExtFun.GetValue(node, XML_OVERLAP, ref m_Overlap);
 
 
             XmlNode freqsNode = node.SelectSingleNode(XML_SELECTEDCENTERFREQS);

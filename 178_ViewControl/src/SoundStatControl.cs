@@ -18,6 +18,24 @@ namespace ViewControl
             Content = m_MainPanel;
         }
 
+        /// <summary>
+        /// Starts the panel at its first step over the preview's time area. The busy tip of a
+        /// calculation is shown as the wait cursor.
+        /// </summary>
+        public void Init()
+        {
+            double startTime = 0, endTime = 0;
+            if (m_DataPreView != null)
+            {
+                var area = m_DataPreView.GetTimeArea();
+                startTime = area.StartTime;
+                endTime = area.EndTime;
+            }
+            m_MainPanel.Init(new System.Collections.Generic.List<Signal>(),
+                (tip, isSuccess) => Cursor = System.Windows.Forms.Cursors.WaitCursor,
+                () => Cursor = System.Windows.Forms.Cursors.Default, startTime, endTime);
+        }
+
         public override void SetTimeArea(PreviewInfo info)
         {
             base.SetTimeArea(info);

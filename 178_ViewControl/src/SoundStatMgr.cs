@@ -253,7 +253,7 @@ namespace ViewControl
         public void SaveLayOut(System.Xml.XmlElement element)
         {
             // The step is saved as its int value and read back the same way on load.
-            ExtFun.AddChild(element, XML_STEPTYPE, (int)m_CurrentStepType);
+            ObdeVio.ExtFun.AddChild(element, XML_STEPTYPE, (int)m_CurrentStepType);
             XmlElement octaveElement = element.OwnerDocument.CreateElement(OctaveParam.XML_OCTAVEPARAM);
             m_OctaveParm.SaveLayOut(octaveElement);
             element.AppendChild(octaveElement);
@@ -299,7 +299,7 @@ namespace ViewControl
 
             // A missing StepType keeps 0, which is cast to StepType directly.
             int valueId = 0;
-            ExtFun.GetValue(node, XML_STEPTYPE, ref valueId);
+            ObdeVio.ExtFun.GetValue(node, XML_STEPTYPE, ref valueId);
             // The step is changed last so that the view is built from the loaded parameters and
             // results.
             ChangeStepType((StepType)valueId);

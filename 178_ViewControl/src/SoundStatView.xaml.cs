@@ -149,7 +149,7 @@ namespace ViewControl
                 if (isSuccess)
                 {
                     // The saved file is opened only when the user confirms the success box.
-                    if (DHMsgBox.Show(3711, DHMsgBoxIcon.Info, null, false, 9) == true)
+                    if (DHMsgBox.Show(3711, DHMsgBoxIcon.Information, null, false, 9) == true)
                     {
                         System.Diagnostics.Process.Start(fileName);
                     }

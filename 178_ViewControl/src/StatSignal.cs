@@ -25,7 +25,7 @@ namespace ViewControl
             var p = Activator.CreateInstance<T>();
             var item = p as StatSignal;
             item.m_CenterFreq = centerFreq;
-            item.GetAttri().m_StateValid = STATE_VALID.SV_INVALID;
+            item.GetAttri().m_StateValid = SignalAttri.SIGNAL_VALID_ERROR;
             item.ChangeSignalName(centerFreq.ToString() + SignalNameSuffix);
             item.SetXUnit("s");
             item.SetUnit("DB");
@@ -40,7 +40,7 @@ namespace ViewControl
 
             // Fixed display range of ±10000 for the dB values.
             item.SetMaxMinCoordValue(10000, -10000);
-            item.SetSignalType(Definer.SIGNAL_TYPE.TYPE_OCTAVE);
+            item.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE);
             item.SetDataBuffer(new DataBuffer(2));
             item.SetSerialNumber(Guid.NewGuid().ToString());
             item.SetOnLineStatus(false);

@@ -144,8 +144,8 @@ namespace ViewControl
             }
 
             m_AddWindow.SetAttribute(m_WindowParam, analysisBlockSize, m_Signal.GetSampleFreq());
-            m_Octave.SetOctaveParam(Algorithm.OCTAVE_TYPE.Start10, Algorithm.WEIGHT_TYPE.None, OctaveParam.HighFreqIndex, OctaveParam.LowFreqIndex);
-            m_Octave.SetWinType(Algorithm.WIN_TYPE.Hanning);
+            m_Octave.SetOctaveParam(Algorithm.OCTAVE_TYPE.TYPE_THIRD_OCTAVE, Algorithm.WEIGHT_TYPE.WEIGHT_TYPE_NONE, OctaveParam.HighFreqIndex, OctaveParam.LowFreqIndex);
+            m_Octave.SetWinType(Algorithm.WIN_TYPE.WIN_TYPE_HANNING);
             // ReSet after SetWrapInfo so block overlap and block numbering start again for this
             // run.
             m_averagefftwrap.SetWrapInfo(analysisBlockSize, overlap, 0);
