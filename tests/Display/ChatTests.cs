@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
 using Display;
 using Xunit;
 
@@ -10,26 +7,10 @@ namespace Tests.DisplayTests
 {
     public class ChatTests
     {
-        private class RecordingChat : Chat
+        private class RecordingChat : Tests.CommonProjectChatTests.PanelChat
         {
             public List<int> Received = new List<int>();
             public override bool ReceiveOperateID(Command cmd) { Received.Add(cmd.m_OperateID); return true; }
-            public override void DrawAllLine(Graphics graph) { }
-            public override void SaveLayOut(XmlElement node, ReplaceOnlineSignalInfo replaceInfo, bool bSaveData = false, bool bWordSave = false) { }
-            public override void LoadLayOut(XmlNode node, Algorithm.IFindSignal findsignal = null, Algorithm.ISignalInfoQuery query = null) { }
-            public override bool SaveWordData(string strPath) { return false; }
-            public override bool LoadWordData(string strPath) { return false; }
-            public override void SyncReceiveOperateID(Command cmd) { }
-            public override bool Query(QueryCommand querycmd) { return false; }
-            public override bool LButtonDown(Point point, IntPtr pWnd) { return false; }
-            public override bool RButtonDown(Point point, IntPtr pWnd) { return false; }
-            public override bool RButtonUp(Point point, IntPtr pWnd) { return false; }
-            public override bool LButtonDblClk(Point point, IntPtr pWnd) { return false; }
-            public override bool MouseMove(Point point, IntPtr pWnd) { return false; }
-            public override bool MouseWheel(long detal, IntPtr pWnd) { return false; }
-            public override bool LButtonUp(Point point, IntPtr pWnd) { return false; }
-            public override bool KeyDown(Keys key, IntPtr pWnd) { return false; }
-            public override bool KeyUp(Keys key, IntPtr pWnd) { return false; }
         }
 
         [Fact]
