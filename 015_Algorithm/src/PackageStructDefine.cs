@@ -19,7 +19,13 @@ namespace Algorithm
         /// <summary>
         /// 作为工具按钮显示，
         /// </summary>
-        TOOLBUTTON_MODE
+        TOOLBUTTON_MODE,
+        // 模块的显示模式：模块(IModule.InitModule)按这些名字取用
+        Default,
+        Child,
+        OnlyButton,
+        OtherModuleToolButton,
+        CalModule
     }
 
     /// <summary>

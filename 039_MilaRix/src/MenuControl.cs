@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-using LORDELIX.CustomControls;
+using DH.CustomControls;
 
 namespace MilaRix
 {
