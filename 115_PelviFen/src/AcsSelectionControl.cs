@@ -182,7 +182,7 @@ namespace PelviFen
                     return;
                 }
                 CursorInfo cursorInfo = default(CursorInfo);
-                GetCursorData(ref cursorInfo);
+                GetCursorData(out cursorInfo);
                 // nSelectLeft1 is used as an index into m_XData. An index at or past its end is
                 // ignored.
                 int nIndex = (int)cursorInfo.nSelectLeft1;

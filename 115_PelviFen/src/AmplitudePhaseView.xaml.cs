@@ -17,14 +17,14 @@ namespace PelviFen
         private AmplitudePhaseView()
         {
             InitializeComponent();
-            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.AppName);
+            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.productName);
             this.MouseLeftButtonDown += Window_MouseLeftButtonDown;
         }
 
         public AmplitudePhaseView(List<ModalMeaShape> data)
         {
             InitializeComponent();
-            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.AppName);
+            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.productName);
             this.MouseLeftButtonDown += Window_MouseLeftButtonDown;
 
             jalneTecNumber.Visibility = Visibility.Visible;
@@ -67,7 +67,7 @@ namespace PelviFen
             {
                 // Direction is left-aligned and padded to 10 characters, both here and in the data
                 // rows, so the columns line up.
-                w.WriteLine($"{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalTestNumber)}\t{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalDirection),-10}\t{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalAmplitude)}\t{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalPhase)}");
+                w.WriteLine($"{ObdeVio.MultiLanguage.GetText((int)TextID.ModalTestNumber)}\t{ObdeVio.MultiLanguage.GetText((int)TextID.ModalDirection),-10}\t{ObdeVio.MultiLanguage.GetText((int)TextID.ModalAmplitude)}\t{ObdeVio.MultiLanguage.GetText((int)TextID.ModalPhase)}");
 
                 foreach (var shape in this.Shape)
                 {
@@ -86,10 +86,10 @@ namespace PelviFen
             // An empty array means no columns are merged.
             int[] iMergeCol = new int[] { }; //没有空行
             object[,] obj = new object[iRowCnt, iColCnt];
-            obj[0, 0] = $"{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalTestNumber)}";
-            obj[0, 1] = $"{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalDirection)}";
-            obj[0, 2] = $"{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalAmplitude)}";
-            obj[0, 3] = $"{ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalPhase)}";
+            obj[0, 0] = $"{ObdeVio.MultiLanguage.GetText((int)TextID.ModalTestNumber)}";
+            obj[0, 1] = $"{ObdeVio.MultiLanguage.GetText((int)TextID.ModalDirection)}";
+            obj[0, 2] = $"{ObdeVio.MultiLanguage.GetText((int)TextID.ModalAmplitude)}";
+            obj[0, 3] = $"{ObdeVio.MultiLanguage.GetText((int)TextID.ModalPhase)}";
             foreach (var shape in this.Shape)
             {
                 obj[iIndex, 0] = shape.MeaNodeID.ToString();

@@ -36,7 +36,7 @@ namespace PelviFen
         {
             hostPhase.Visibility = System.Windows.Visibility.Collapsed;
             // The phase chart is collapsed for every item except the amplitude-phase one.
-            if (CurrentItem.Equals(ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalAmplitudePhase)))
+            if (CurrentItem.Equals(ObdeVio.MultiLanguage.GetText((int)TextID.ModalAmplitudePhase)))
             {
                 hostPhase.Visibility = System.Windows.Visibility.Visible;
             }
@@ -48,7 +48,7 @@ namespace PelviFen
         {
             // CurrentItem is compared with localized text, so it must come from the same
             // MultiLanguage lookup. Only the magnitude chart receives this Y setting.
-            SIGNAL_CAL_TYPE ycal = ((CurrentItem.Equals(ObdeVio.MultiLanguage.GetText((int)ObdeVio.MultiLanguage.TextID.ModalAmplitudePhase))) ? SIGNAL_CAL_TYPE.SIGNAL_CAL_AMP : SIGNAL_CAL_TYPE.SIGNAL_CAL_FBL);
+            SIGNAL_CAL_TYPE ycal = ((CurrentItem.Equals(ObdeVio.MultiLanguage.GetText((int)TextID.ModalAmplitudePhase))) ? SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE : SIGNAL_CAL_TYPE.CAL_TYPE_Y_SPECTRUM);
             ExtFun.SendCmd(this.freqMag.GetChat(), 106, (int)ycal);
         }
 
@@ -77,7 +77,7 @@ namespace PelviFen
             // change cannot call back into this pair and bounce between the charts.
             this.RemoveAllCursorPosChangedEvent();
             CursorInfo ci = default(CursorInfo);
-            this.freqMag.GetCursorData(ref ci);
+            this.freqMag.GetCursorData(out ci);
             // nSelectLeft1 is moved into nLeft1 and then zeroed, so the other chart receives the
             // position in nLeft1 only.
             ci.nLeft1 = ci.nSelectLeft1;
@@ -90,7 +90,7 @@ namespace PelviFen
         {
             this.RemoveAllCursorPosChangedEvent();
             CursorInfo ci = default(CursorInfo);
-            this.freqPhase.GetCursorData(ref ci);
+            this.freqPhase.GetCursorData(out ci);
             ci.nLeft1 = ci.nSelectLeft1;
             ci.nSelectLeft1 = 0;
             this.freqMag.ChangeCursorSelectPos(ci);
@@ -126,8 +126,8 @@ namespace PelviFen
             ExtFun.SendCmd(m_Chat, 561, true);
             ExtFun.SendCmd(m_Chat, 109, 1);
             ExtFun.SendCmd(m_Chat, 106, 1);
-            ExtFun.SendCmd(m_Chat, 111, SCALE_TYPE.SCALE_LOG);
-            ExtFun.SendCmd(m_Chat, 112, SCALE_TYPE.SCALE_LOG);
+            ExtFun.SendCmd(m_Chat, 111, SCALE_TYPE.SCALE_TYPE_AUTO);
+            ExtFun.SendCmd(m_Chat, 112, SCALE_TYPE.SCALE_TYPE_AUTO);
             ExtFun.SendCmd(m_Chat, 143, 9);
         }
 

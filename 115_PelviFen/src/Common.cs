@@ -1,5 +1,4 @@
 using ObdeVio;
-using UIInterface;
 using Algorithm;
 using System.Windows.Controls;
 using Display;

@@ -9,8 +9,6 @@ using ObdeVio;
 using Algorithm;
 using System.Drawing;
 using ViewControl;
-using Num;
-using Lib.CreateModule;
 using PelviFen;
 using Point = System.Drawing.Point;
 

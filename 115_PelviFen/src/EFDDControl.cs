@@ -115,8 +115,8 @@ namespace PelviFen
                     ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_DRAW_CAPTION, true, null);      // 显示谱线说明
                     ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_SET_CURSORNUM, 0, null);         // 默认不添加鼠标光标线
                     ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_SET_SENDWM_MOUSEMOVE, 1, null);  // 传递鼠标移动消息
-                    ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_SET_SCALE_TYPE_X, SCALE_TYPE.SCALE_LINEAR, null);
-                    ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_SET_SCALE_TYPE_Y, SCALE_TYPE.SCALE_LINEAR, null);
+                    ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_SET_SCALE_TYPE_X, SCALE_TYPE.SCALE_TYPE_AUTO, null);
+                    ExtFun.SendCmd(m_Chat, (int)CHAT_CMD.CHAT_CMD_SET_SCALE_TYPE_Y, SCALE_TYPE.SCALE_TYPE_AUTO, null);
                 }
             }
             // Runs after the lines are sent, so the plot area is taken from the chart with the new
@@ -208,8 +208,8 @@ namespace PelviFen
             }
             //扩展功能附加
             lineinfo.condition.m_bGrid = false;
-            lineinfo.condition.m_Scale.ChangeXScaleType(SCALE_TYPE.SCALE_LINEAR);
-            lineinfo.condition.m_Scale.ChangeYScaleType(SCALE_TYPE.SCALE_LINEAR);
+            lineinfo.condition.m_Scale.ChangeXScaleType(SCALE_TYPE.SCALE_TYPE_AUTO);
+            lineinfo.condition.m_Scale.ChangeYScaleType(SCALE_TYPE.SCALE_TYPE_AUTO);
             return true;
         }
         #endregion

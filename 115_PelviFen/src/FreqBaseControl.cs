@@ -26,7 +26,7 @@ namespace PelviFen
         /// InitLine uses it as an index into that submenu.
         /// </summary>
         private int yCoordType = 0;
-        private SIGNAL_CAL_TYPE yCalType = SIGNAL_CAL_TYPE.EU;
+        private SIGNAL_CAL_TYPE yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE;
         private ModeChat modeChat;
         private FreqBaseControl relationControl;
         private object locker = new object();
@@ -271,7 +271,7 @@ namespace PelviFen
             CURSOR cursor = this.GetCursor();
             if (cursor != null)
             {
-                if (cursor != null && cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DATA)
+                if (cursor != null && cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
                 {
                     // Sorting the two cursor positions keeps StartIndex <= EndIndex whichever
                     // cursor the user dragged past the other.
@@ -464,7 +464,7 @@ namespace PelviFen
             {
                 // The phase chart (IsShowDoubleCursor set by ResponseControl) gets a two-position
                 // data cursor; other charts get a time cursor.
-                ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_OPTION.CHAT_OPTION_CURSOR_TYPE, (IsShowDoubleCursor ? CURSOR_TYPE.CURSOR_TYPE_DATA : CURSOR_TYPE.CURSOR_TYPE_TIME), null);
+                ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_OPTION.CHAT_OPTION_CURSOR_TYPE, (IsShowDoubleCursor ? CURSOR_TYPE.CURSOR_TYPE_DOUBLE : CURSOR_TYPE.CURSOR_TYPE_TIME), null);
                 if (this.currentCursor != null)
                 {
                     ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_CMD.CHAT_SET_CURSOR_POS, this.currentCursor, null);
@@ -474,7 +474,7 @@ namespace PelviFen
             // The phase chart always draws phase, whatever yCalType holds.
             if (this.ControlPur == ControlPurpose.ShowPhase)
             {
-                ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_CMD.CHAT_SIGNAL_CAL_TYPE, (int)SIGNAL_CAL_TYPE.PHASE, null);
+                ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_CMD.CHAT_SIGNAL_CAL_TYPE, (int)SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE, null);
             }
             else
             {
@@ -484,8 +484,8 @@ namespace PelviFen
             ViewControl.ExtFun.SendCmd(this.m_Chat, (int)OTHER_DEFINE.CHAT_OTHER_OPTION_NEED_FLUSH_VIEW_BACKGROUND, false, null);
             ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_CMD.CHAT_INIT_LINE, 16, null);
             // Both axes are left to the chart's own scale definition after line init.
-            ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_OPTION.CHAT_OPTION_Y_COORD_TYPE, SCALE_TYPE.SCALE_TYPE_DEFINE, null);
-            ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_OPTION.CHAT_OPTION_X_COORD_TYPE, SCALE_TYPE.SCALE_TYPE_DEFINE, null);
+            ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_OPTION.CHAT_OPTION_Y_COORD_TYPE, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);
+            ViewControl.ExtFun.SendCmd(this.m_Chat, (int)CHAT_OPTION.CHAT_OPTION_X_COORD_TYPE, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);
         }
         /// <summary>
         /// 得到频率索引
@@ -536,7 +536,7 @@ namespace PelviFen
             ControlHelper.SetSelectPoint(sender as ToolStripMenuItem);
             ToolStripMenuItem cursorfreqItem = (ToolStripMenuItem)sender;
             // A checked item means a two-position data cursor; unchecked removes the cursor.
-            CURSOR_TYPE cursorType = cursorfreqItem.CheckState != CheckState.Checked ? CURSOR_TYPE.CURSOR_TYPE_NONE : CURSOR_TYPE.CURSOR_TYPE_DATA;
+            CURSOR_TYPE cursorType = cursorfreqItem.CheckState != CheckState.Checked ? CURSOR_TYPE.CURSOR_TYPE_NONE : CURSOR_TYPE.CURSOR_TYPE_DOUBLE;
             if (this.m_ViewPopMenu != null)
             {
                 this.SetCursorType(this, cursorType);
@@ -567,7 +567,7 @@ namespace PelviFen
             (this.m_ViewPopMenu.Items[++itemIndex] as ToolStripMenuItem).Checked = false;
             if (item.Checked)
             {
-                this.yCalType = SIGNAL_CAL_TYPE.EU;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE;
                 ControlHelper.SetChatParam(this.m_Chat, (int)CHAT_CMD.CHAT_SIGNAL_CAL_TYPE, (int)this.yCalType);
                 this.RefreshPeak();
             }
@@ -587,7 +587,7 @@ namespace PelviFen
             (this.m_ViewPopMenu.Items[itemIndex + 2] as ToolStripMenuItem).Checked = false;
             if (item.Checked)
             {
-                this.yCalType = SIGNAL_CAL_TYPE.REAL;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_REAL;
                 ControlHelper.SetChatParam(this.m_Chat, (int)CHAT_CMD.CHAT_SIGNAL_CAL_TYPE, (int)this.yCalType);
                 this.RefreshPeak();
             }
@@ -607,7 +607,7 @@ namespace PelviFen
             (this.m_ViewPopMenu.Items[--itemIndex] as ToolStripMenuItem).Checked = false;
             if (item.Checked)
             {
-                this.yCalType = SIGNAL_CAL_TYPE.VIR;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_IMAGINARY;
                 ControlHelper.SetChatParam(this.m_Chat, (int)CHAT_CMD.CHAT_SIGNAL_CAL_TYPE, (int)this.yCalType);
                 this.RefreshPeak();
             }
@@ -704,7 +704,7 @@ namespace PelviFen
             }
             if (this.m_Chat != null)
             {
-                (this.m_Chat as Display.ModeChat).GetPeakInfo(null, null);
+                (this.m_Chat as ModeChat).GetPeakInfo(null, null);
                 this.Invalidate();
             }
         }
@@ -728,7 +728,7 @@ namespace PelviFen
         /// </summary>
         private void RefreshPeak()
         {
-            (this.m_Chat as Display.ModeChat).GetPeakInfo(null, null);
+            (this.m_Chat as ModeChat).GetPeakInfo(null, null);
             this.Invalidate();
         }
 
@@ -740,19 +740,19 @@ namespace PelviFen
         {
             if (name.Equals(ObdeVio.MultiLanguage.GetText(19944)))
             {
-                this.yCalType = SIGNAL_CAL_TYPE.REAL;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_REAL;
             }
             else if (name.Equals(ObdeVio.MultiLanguage.GetText(19945)))
             {
-                this.yCalType = SIGNAL_CAL_TYPE.VIR;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_IMAGINARY;
             }
             else if (name.Equals(ObdeVio.MultiLanguage.GetText(19946)))
             {
-                this.yCalType = SIGNAL_CAL_TYPE.EU;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE;
             }
             else if (name.Equals(ObdeVio.MultiLanguage.GetText(19947)))
             {
-                this.yCalType = SIGNAL_CAL_TYPE.PHASE;
+                this.yCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE;
             }
         }
 

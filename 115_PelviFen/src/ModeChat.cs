@@ -153,7 +153,7 @@ namespace PelviFen
             create.SetListController(chat.GetAllLineController());//设置创建模块的图线控制集合
             create.SetChat(chat);//设置创建模块的图线对象
             chat.SetCreateModule(create);//为图线对象设置创建模块
-            Command cmd = new Command((int)CommandID.ID_CREATE_CHAT);
+            Command cmd = new Command(OPERATE_ID.OPERATE_VIEW_RESIZE);
             cmd.m_wParam = rect;
             chat.ReceiveOperateID(cmd);
             return chat;

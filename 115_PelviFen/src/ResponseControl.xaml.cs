@@ -1,7 +1,6 @@
 using Algorithm;
 using ZalneBex;
 using Display;
-using ModalControl;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -8,8 +8,8 @@ using ObdeVio;
 using Algorithm;
 using FenbeVel;
 using Common;
-using UIInterface;
 using ViewControl;
+using ExtFun = ViewControl.ExtFun;
 
 namespace PelviFen
 {
@@ -558,8 +558,8 @@ namespace PelviFen
             lineinfo.condition.m_bGrid = false;
 
             { // 切换成线性坐标
-                lineinfo.condition.m_Scale.ChangeXScaleType(SCALE_TYPE.LINEAR);
-                lineinfo.condition.m_Scale.ChangeYScaleType(SCALE_TYPE.LINEAR);
+                lineinfo.condition.m_Scale.ChangeXScaleType(SCALE_TYPE.SCALE_TYPE_AUTO);
+                lineinfo.condition.m_Scale.ChangeYScaleType(SCALE_TYPE.SCALE_TYPE_AUTO);
             }
             return true;
         }
@@ -569,8 +569,8 @@ namespace PelviFen
         /// </summary>
         private void InitLine()
         {
-            ExtFun.SendCmd(m_Chat, (int)UI_COMMAND.CHAT_XSCALE_CHANGE, SCALE_TYPE.LINEAR, null);
-            ExtFun.SendCmd(m_Chat, (int)UI_COMMAND.CHAT_YSCALE_CHANGE, SCALE_TYPE.LINEAR, null);
+            ExtFun.SendCmd(m_Chat, (int)UI_COMMAND.CHAT_XSCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
+            ExtFun.SendCmd(m_Chat, (int)UI_COMMAND.CHAT_YSCALE_CHANGE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
             // Menu item indexes 0, 1 and 2 must match yCoordType values for linear, log and dB.
             if (m_ViewPopMenu == null || m_ViewPopMenu.Items.Count == 0)
                 return;

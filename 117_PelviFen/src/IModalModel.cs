@@ -4,7 +4,6 @@ using ObdeVio;
 
 
 
-using MSXDHG;
 
 namespace PelviFen
 {

@@ -3,8 +3,6 @@ using Algorithm;
 using ObdeVio;
 
 
-using MSADHLIB;
-using MSXDHG;
 
 
 namespace PelviFen

@@ -1,7 +1,6 @@
 using System.Windows;
 using ObdeVio;
 using PelviFen;
-using MilaRix.Analysis;
 
 namespace MilaRix
 {

@@ -146,19 +146,19 @@ namespace MilaRix
             UncheckViewTypes();
             switch (type)
             {
-                case ViewType.FourViews:
+                case ViewType.Four:
                     InFourView = true;
                     break;
-                case ViewType.FrontView:
+                case ViewType.Front:
                     InFrontView = true;
                     break;
-                case ViewType.PerspectiveView:
+                case ViewType.Perspective:
                     InPerspectiveView = true;
                     break;
-                case ViewType.RightView:
+                case ViewType.Right:
                     InRightView = true;
                     break;
-                case ViewType.TopView:
+                case ViewType.Top:
                     InTopView = true;
                     break;
             }

@@ -12,11 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ObdeVio;
 using JalneTec.Wpf3D.Core;
-using DHModel3D.ObjectModels;
 using JalneTec.Wpf3D.Controls;
-using DHModel3D.Factory;
-using JalneTec.Wpf3D.Component;
-using PelviFen.Exceptions;
 using System.Windows;
 
 namespace MilaRix

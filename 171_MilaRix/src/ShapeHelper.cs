@@ -70,14 +70,14 @@ namespace MilaRix
                 ForceType FORCE_TYPE;
                 if (!string.IsNullOrEmpty(shape.ForceType))
                 {
-                    FORCE_TYPE = shape.ForceType == "NOMEASURE_FORCE" ? ForceType.NoMeasureForce : ForceType.MeasureForce;
+                    FORCE_TYPE = shape.ForceType == "NOMEASURE_FORCE" ? ForceType.NOMEASURE_FORCE : ForceType.MEASUER_FORCE;
                 }
                 else
                 {
                     FORCE_TYPE = ModelService.ST.ModelParam.MeasureForceType;
                 }
 
-                if (FORCE_TYPE == ForceType.NoMeasureForce)
+                if (FORCE_TYPE == ForceType.NOMEASURE_FORCE)
                 {
                     // Brings the phase into 0..360 first. For example, -30 becomes 330, which
                     // falls in the 270..360 range and so snaps to 90.

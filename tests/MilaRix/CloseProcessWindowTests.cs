@@ -13,9 +13,12 @@ namespace Tests.MilaRixTests
         {
             string path = Path.Combine(ObdeVio.Utility.ImagesDir, "logo.PNG");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
+            // 窗口一直开着logo文件，已有的文件不再重写
+            if (!File.Exists(path))
             using (var logo = new Bitmap(120, 90))
+            using (FileStream file = File.Create(path))
             {
-                logo.Save(path);
+                logo.Save(file, System.Drawing.Imaging.ImageFormat.Png);
             }
             return new CloseProcessWindow();
         }
