@@ -174,7 +174,7 @@ namespace CommonReport
 
             Common.ChartStyleParamSet style = new Common.ChartStyleParamSet();
             // Bar style is the default for every template.
-            style.SetStyle(Display.CHART_STYLE.STYLE_BAR, true);
+            style.SetStyle(Display.CHART_STYLE.WHITE, true);
             chart.SetStyleParam(style.GetStyle());
 
             commonchart.SetChat(chart);

@@ -421,7 +421,7 @@ namespace CommonReport
                     if (results != null)
                     {
                         List<Signal> lstRelativeSignal = new List<Signal>();
-                        List<int> powerInfo = new List<int>() { (int)ESignalType.Power };
+                        List<int> powerInfo = new List<int>() { (int)SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER };
                         run.FindSignal(powerInfo, ref lstRelativeSignal, true);
                         // A run with no power-type signals gets no columns, but its column block
                         // stays reserved because j still advances.
@@ -539,7 +539,7 @@ namespace CommonReport
                             string strDM = ""; //列名，行数
                             // GetExcleNum turns a 1-based column number into its letter name; the
                             // row number is appended to build a cell reference such as "C4".
-                            MSExcel.GetExcleNum(j * 9 + 3, ref strDM);
+                            MSExcel.GetExcleNum(j * 9 + 3, out strDM);
                             strDM += (4 + i).ToString();
 
                             // Nested IF that maps the material name to a yield limit, with 890 for
@@ -562,10 +562,10 @@ namespace CommonReport
                             MSExcel.SetCellValidation(4 + i, j * 9 + 7, "1.05,1.2");
 
                             string strAC = "";
-                            MSExcel.GetExcleNum(j * 9 + 4, ref strAC);
+                            MSExcel.GetExcleNum(j * 9 + 4, out strAC);
                             strAC += (4 + i).ToString();
                             string strL = "";
-                            MSExcel.GetExcleNum(j * 9 + 5, ref strL);
+                            MSExcel.GetExcleNum(j * 9 + 5, out strL);
                             strL += (4 + i).ToString();
                             // Actual safety factor = |yield limit / vibration stress| rounded to 2
                             // places; for example 245 / 24.72 gives 9.91.
@@ -573,9 +573,9 @@ namespace CommonReport
                             MSExcel.SetFunction(4 + i, j * 9 + 8, strFunApply2);     //实际安全系数
 
                             string name1 = "", name2 = "", strAND;
-                            MSExcel.GetExcleNum(j * 9 + 7, ref name1);
+                            MSExcel.GetExcleNum(j * 9 + 7, out name1);
                             name1 += (4 + i).ToString();
-                            MSExcel.GetExcleNum(j * 9 + 8, ref name2);
+                            MSExcel.GetExcleNum(j * 9 + 8, out name2);
                             name2 += (4 + i).ToString();
                             // Conditional format flags the row when the design safety factor
                             // exceeds the actual one.
@@ -802,7 +802,7 @@ namespace CommonReport
 
                     double[] xData = null;
                     double[] yData = null;
-                    long dataLength = ExportDataProvider.GetDataEx(signal, m_UseSelParam.m_nInstantIndex, m_UseSelParam.m_dbYellowLine, curBeginTime, curEndTime, curRead, curPerRead, ref xData, ref yData);
+                    long dataLength = ExportDataProvider.GetDataEx(signal, m_UseSelParam.m_nInstantIndex, m_UseSelParam.m_dbYellowLine, curBeginTime, curEndTime, curRead, curPerRead, out xData, out yData);
                     if (dataLength > 0 && xData.Length > 0)
                     {
                         for (int k = 0; k < xData.Length; k++)
@@ -982,7 +982,7 @@ namespace CommonReport
 
                         double[] dvalx = null;
                         double[] dvaly = null;
-                        long dataLen = ExportDataProvider.GetDataEx(signal, m_UseSelParam.m_nInstantIndex, m_UseSelParam.m_dbYellowLine, curBeginTime, curEndTime, curRead, curPerRead, ref dvalx, ref dvaly);
+                        long dataLen = ExportDataProvider.GetDataEx(signal, m_UseSelParam.m_nInstantIndex, m_UseSelParam.m_dbYellowLine, curBeginTime, curEndTime, curRead, curPerRead, out dvalx, out dvaly);
                         if (dataLen > 0 && dvalx.Length > 0)
                         {
                             alldataCount += dataLen;
@@ -1258,7 +1258,7 @@ namespace CommonReport
 
             double[] retXdata = null;
             double[] retYdata = null;
-            ExportDataProvider.GetData(signal, m_nInstantIndex, m_dbYellowLine, m_dbStartTime, m_dbEndTime, ref retXdata, ref retYdata);
+            ExportDataProvider.GetData(signal, m_nInstantIndex, m_dbYellowLine, m_dbStartTime, m_dbEndTime, out retXdata, out retYdata);
 
             if (retXdata == null || retYdata == null || retXdata.Length == 0 || retYdata.Length == 0)
                 return;
@@ -1303,7 +1303,7 @@ namespace CommonReport
 
             double[] retXdata = null;
             double[] retYdata = null;
-            ExportDataProvider.GetData(differSignal, m_nInstantIndex, m_dbYellowLine, m_dbStartTime, m_dbEndTime, ref retXdata, ref retYdata);
+            ExportDataProvider.GetData(differSignal, m_nInstantIndex, m_dbYellowLine, m_dbStartTime, m_dbEndTime, out retXdata, out retYdata);
 
             if (retXdata == null || retYdata == null || retXdata.Length == 0 || retYdata.Length == 0)
                 return;
@@ -1428,7 +1428,7 @@ namespace CommonReport
                     MSExcel.SetMergeCellValue(186, 5, 6, info.m_StrainValue);
                     MSExcel.SetMergeBorder(186, 5, 186, 6);
 
-                    List<string> allMaxStrainMaxList, allMaxStrainMinList, allMinStrainMaxList, allMinStrainMinList;
+                    List<double> allMaxStrainMaxList, allMaxStrainMinList, allMinStrainMaxList, allMinStrainMinList;
 
                     info.GetAllMaxStrainMaxAndMinStrainMax(out allMaxStrainMaxList, out allMaxStrainMinList, out allMinStrainMaxList, out allMinStrainMinList);
 
@@ -2348,7 +2348,7 @@ namespace CommonReport
                     if (retCnt > 1)
                     {
                         var columnName = new List<string>();
-                        var columnHead = signal.GetSignalType() == (int)ESignalType.Stress ? MultiLanguage.GetText(20028) : MultiLanguage.GetText(20027);
+                        var columnHead = signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_REMAINSTRESS ? MultiLanguage.GetText(20028) : MultiLanguage.GetText(20027);
                         columnName.Add(columnHead); //应力值
                         columnName.Add(MultiLanguage.GetText(20029)); //频次
                         columnName.Add(MultiLanguage.GetText(20030)); //频率
@@ -2456,7 +2456,7 @@ namespace CommonReport
 
                     List<Signal> lstSignal = new List<Signal>();
                     List<int> typeInfo = new List<int>();
-                    typeInfo.Add((int)ESignalType.Power);
+                    typeInfo.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER);
                     iRun.FindSignal(typeInfo, ref lstSignal, true);
                     if (lstSignal.Count == 0)
                     {
@@ -2720,7 +2720,7 @@ namespace CommonReport
         /// </summary>
         private void ExportToWord(CommonChart commonChart, Signal signal, string runName, string folderPath)
         {
-            var type = m_UseSelParam.m_IsRelativeTime ? CAL_TYPE_X.Relative : CAL_TYPE_X.Absolute;
+            var type = m_UseSelParam.m_IsRelativeTime ? CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY : CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE;
             var startTime = 0.0;
             var endTime = signal.GetTotalDataCount() / signal.GetSampleFreq();
 
@@ -2733,7 +2733,7 @@ namespace CommonReport
             commonChart.AddOrDelLine(signal, new CursorInfo() { cursortype = 0 }, false);
             ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.DATACONSTRAIN, startTime, endTime);
             ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.XAXISTYPE, type, null);
-            ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.MAGNIFYLINE, SCALE_TYPE.FIT_GRAPH_SCALE, null);
+            ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.MAGNIFYLINE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
 
             commonChart.ExportImage.Save(imgFileName);
 
@@ -3104,7 +3104,7 @@ namespace CommonReport
                         break;
 
                     var signal = lstSignal[i];
-                    var type = m_UseSelParam.m_IsRelativeTime ? CAL_TYPE_X.Relative : CAL_TYPE_X.Absolute;
+                    var type = m_UseSelParam.m_IsRelativeTime ? CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY : CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE;
                     var startTime = 0.0;
                     var endTime = signal.GetTotalDataCount() / signal.GetSampleFreq();
 
@@ -3117,7 +3117,7 @@ namespace CommonReport
                     commonChart.AddOrDelLine(signal, new CursorInfo() { cursortype = 0 }, false);
                     ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.DATACONSTRAIN, startTime, endTime);
                     ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.XAXISTYPE, type, null);
-                    ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.MAGNIFYLINE, SCALE_TYPE.FIT_GRAPH_SCALE, null);
+                    ViewControl.ExtFun.SendCmd(commonChart.GetChat(), (int)CMD.MAGNIFYLINE, SCALE_TYPE.SCALE_TYPE_AUTO, null);
 
                     commonChart.ExportImage.Save(imgFileName);
 

@@ -1,5 +1,4 @@
 using System;
-using CommonInterface;
 using Algorithm;
 
 namespace CommonReport

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using ObdeVio;
 using ExportDataPlugin;
 using FenbeVel;
-using DHAlgorithm;
 
 namespace CommonReport.DifferentSamplefreq
 {

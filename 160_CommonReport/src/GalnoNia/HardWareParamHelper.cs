@@ -1,4 +1,3 @@
-using HardChannel;
 
 namespace CommonReport.GalnoNia
 {
@@ -45,7 +44,7 @@ namespace CommonReport.GalnoNia
             else if (m_nUseCoiefType == 1)
             {
                 // Type 1 stores the B coefficient first and the K coefficient second.
-                m_fltCalCoef = new float[] { calcoef.m_dbBCoief, calcoef.m_dbKCoief };
+                m_fltCalCoef = new float[] { (float)calcoef.m_dbBCoief, (float)calcoef.m_dbKCoief };
             }
             isElectricity = timeSignal.GetMeasureType() == 0;
             return true;

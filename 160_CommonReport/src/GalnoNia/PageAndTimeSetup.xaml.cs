@@ -47,21 +47,21 @@ namespace CommonReport.GalnoNia
 			float start = 0;
 			if (GetTime(txtStart, out start) == false)
 			{
-				WpfUtil.WinMsgBox(30868, DHMsgBoxIcon.Exclamation);//启始时间格式错误
+				WpfUtil.WinMsgBox(30868, DHMsgBoxIcon.Warning);//启始时间格式错误
 				return false;
 			}
 
 			float end = 0;
 			if (GetTime(txtEnd, out end) == false)
 			{
-				WpfUtil.WinMsgBox(30869, DHMsgBoxIcon.Exclamation);//结束时间格式错误
+				WpfUtil.WinMsgBox(30869, DHMsgBoxIcon.Warning);//结束时间格式错误
 				return false;
 			}
 
 			// Equal times are rejected; end must be strictly later.
 			if (start >= end)
 			{
-				WpfUtil.WinMsgBox(30870, DHMsgBoxIcon.Exclamation);//结束时间应大于启始时间
+				WpfUtil.WinMsgBox(30870, DHMsgBoxIcon.Warning);//结束时间应大于启始时间
 				return false;
 			}
 
@@ -70,14 +70,14 @@ namespace CommonReport.GalnoNia
 			double signalStartTime = m_DataPreview.GetSignalStartTime();
 			if (start < signalStartTime)
 			{
-				WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(30871), signalStartTime), DHMsgBoxIcon.Exclamation);
+				WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(30871), signalStartTime), DHMsgBoxIcon.Warning);
 				return false;
 			}
 
 			double signalEndTime = m_DataPreview.GetSignalEndTime();
 			if (end > signalEndTime)
 			{
-				WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(30872), signalEndTime), DHMsgBoxIcon.Exclamation);
+				WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(30872), signalEndTime), DHMsgBoxIcon.Warning);
 				return false;
 			}
 

@@ -224,7 +224,7 @@ namespace CommonReport.GalnoNia
                 // ForcePaintBitmap draws the new state.
                 this.m_CommonChart.DisposeBitmap();
 
-                ViewControl.ExtFun.SendCmd(mainChat, 111, Display.SCALE_TYPE.RELATIVE_COOR, null);
+                ViewControl.ExtFun.SendCmd(mainChat, 111, Display.SCALE_TYPE.SCALE_TYPE_AUTO, null);
 
                 // 设置曲线的颜色
                 if (mainChat is Display.CommonChat)

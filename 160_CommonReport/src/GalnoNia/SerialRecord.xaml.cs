@@ -157,7 +157,7 @@ namespace CommonReport.GalnoNia
             {
                 // yData and xData are reused between signals; GetData has to replace them for each
                 // one.
-                ExportDataProvider.GetData(signal, instantIndex, yellowPos, startTime, endTime, ref yData, ref xData);
+                ExportDataProvider.GetData(signal, instantIndex, yellowPos, startTime, endTime, out yData, out xData);
                 FillFeatureResult(ref paramList, yData, signal.GetName(), signal.GetUnit());
             }
 

@@ -11,7 +11,6 @@ using ExportDataPlugin;
 using ObdeVio;
 using FenbeVel;
 using ZalneBex;
-using MotorDataManage;
 
 namespace CommonReport.GalnoNia
 {

@@ -36,7 +36,7 @@ namespace CommonReport.Lorravio
         {
             m_Chat = CreateLorravioChat(this.Handle, this.ClientRectangle);
             ChartStyleParamSet styleParam = new ChartStyleParamSet();
-            styleParam.SetStyle(CHART_STYLE.BASE_CHART_STYLE, true);
+            styleParam.SetStyle(CHART_STYLE.DEFAULT, true);
             m_Chat.SetStyleParam(styleParam.GetStyle());
             m_Chat.m_Parent = this;
         }
@@ -46,7 +46,7 @@ namespace CommonReport.Lorravio
             CommonChat chat = new CommonChat();
             chat.SetHWnd(hWnd);
 
-            BaseCreateModule module = CreateBaseModule();
+            ICreateModule module = CreateBaseModule();
             module.SetHWnd(hWnd);
             module.SetMiddleData(chat.GetMiddleData());
             module.SetListController(chat.GetAllLineController());
@@ -60,7 +60,7 @@ namespace CommonReport.Lorravio
             return chat;
         }
 
-        protected abstract Display.BaseCreateModule CreateBaseModule();
+        protected abstract Display.ICreateModule CreateBaseModule();
 
         /// <summary>
         /// The stored list drops null signals, but the line infos are built from the caller's list,
@@ -102,8 +102,8 @@ namespace CommonReport.Lorravio
                         {
                             agent.m_strYRunSerialNumber = "OnLineRunSerialNumber";
                         }
-                        agent.SetYScaleType(SCALE_TYPE.SCALE_TYPE_REAL);
-                        agent.SetXScaleType(SCALE_TYPE.SCALE_TYPE_REAL);
+                        agent.SetYScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
+                        agent.SetXScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
                         AddLineInfo lineInfo;
                         // Signals whose line condition cannot be built are skipped without notice.
                         if (agent.GetLineCondition(out lineInfo))
@@ -156,7 +156,7 @@ namespace CommonReport.Lorravio
         {
         }
 
-        protected override Display.BaseCreateModule CreateBaseModule()
+        protected override Display.ICreateModule CreateBaseModule()
         {
             return new GraphCreateModule();
         }

@@ -2,7 +2,6 @@ using Display;
 using Algorithm;
 using System.Drawing;
 using Common;
-using Report;
 namespace CommonReport.Lorravio
 {
     /// <summary>

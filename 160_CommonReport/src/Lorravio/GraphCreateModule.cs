@@ -1,4 +1,3 @@
-using DisplayInterface;
 using Display;
 using ObdeVio;
 

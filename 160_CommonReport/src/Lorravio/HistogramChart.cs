@@ -20,7 +20,7 @@ namespace CommonReport.Lorravio
 
 
         #region 设置initailizationParameter
-        protected override BaseCreateModule CreateBaseModule()
+        protected override ICreateModule CreateBaseModule()
         {
             return new HistogramCreateModule();
         }

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using ViewControl;
 using ObdeVio;
 using System.Windows.Controls.Primitives;
-using Algorithm.Filter;
 using Display;
 
 namespace CommonReport.Lorravio
@@ -467,18 +466,18 @@ namespace CommonReport.Lorravio
             // series.
             SetFenKaiDisplay(lorravioChart, true);
             SetCommonChatXCoorMinMax(0, maxSecond.ToDouble(), lorravioChart);
-            SetXCalType(lorravioChart, CAL_TYPE_X.CAL_TYPE_X_ACTUAL_VALUE);
+            SetXCalType(lorravioChart, CAL_TYPE_X.CAL_TYPE_X_NONE);
             ShowAllAbtime(lorravioChart, true);
-            ChangeScaleType(lorravioChart, SCALE_TYPE.linkage);
+            ChangeScaleType(lorravioChart, SCALE_TYPE.SCALE_TYPE_AUTO);
 
             DisplayLengend(lorravioChart,true);
 
             // The cursor is hidden only while the bitmap is saved, so it does not appear in the
             // report image. It is then set back to the standard trace cursor for on-screen use.
-            ChangeCursorType(lorravioChart, CURSOR_TYPE.CURSOR_INVALIDATE);
+            ChangeCursorType(lorravioChart, CURSOR_TYPE.CURSOR_TYPE_NONE);
 
             SaveBitMap(lorravioChart, filePath);
-            ChangeCursorType(lorravioChart, CURSOR_TYPE.CURSOR_STANDARD_TRACE);
+            ChangeCursorType(lorravioChart, CURSOR_TYPE.CURSOR_TYPE_SINGLE);
         }
 
         /// <summary>

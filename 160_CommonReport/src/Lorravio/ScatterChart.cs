@@ -24,7 +24,7 @@ namespace CommonReport.Lorravio
             Invalidate();
         }
 
-        protected override BaseCreateModule CreateBaseModule()
+        protected override ICreateModule CreateBaseModule()
         {
             return new ScatterCreateModule();
         }

@@ -173,7 +173,7 @@ namespace CommonReport.Octave
                     bool result = oneVoiceSignal.GetParamValue("WeightType", (object)null, out wightTypeObject);
                     if (result)
                     {
-                        if ((Algorithm.WEIGHT_TYPE)wightTypeObject == Algorithm.WEIGHT_TYPE.LINEAR)
+                        if ((Algorithm.WEIGHT_TYPE)wightTypeObject == Algorithm.WEIGHT_TYPE.WEIGHT_TYPE_NONE)
                         {
                             notJiaquanSoundSignal = oneVoiceSignal;
                         }
@@ -374,8 +374,8 @@ namespace CommonReport.Octave
 
                     // A spectrum without sound signals is drawn on the left axis with fixed
                     // ranges, Y 0 to 80 and X 0 to 1100, instead of automatic scaling.
-                    CreateChartBitmap(this.m_CommonChart, item.m_FFTSignal, Display.AXIS_Y_TYPE.AXIS_AMP_LEFT, tmpFFTImagePath,
-                        Display.SCALE_TYPE.SPECIFIED, 0.0, 80.0, Display.SCALE_TYPE.SPECIFIED, 0.0, 1100.0);
+                    CreateChartBitmap(this.m_CommonChart, item.m_FFTSignal, Display.AXIS_Y_TYPE.AXIS_YTYPE_LIN, tmpFFTImagePath,
+                        Display.SCALE_TYPE.SCALE_TYPE_FIXED, 0.0, 80.0, Display.SCALE_TYPE.SCALE_TYPE_FIXED, 0.0, 1100.0);
                     param.m_lstFFTImagePath.Add(tmpFFTImagePath);
                 }
                 else
@@ -386,8 +386,8 @@ namespace CommonReport.Octave
                     {
                         File.Delete(tmpSignalName);
                     }
-                    CreateChartBitmap(this.m_CommonChart, tmpJiaQuanSnd, Display.AXIS_Y_TYPE.AXIS_AMP_LEFT, tmpSignalName,
-                            Display.SCALE_TYPE.RELATIVE_COOR, 0.0, 0.0, Display.SCALE_TYPE.ABSOLUTE_COOR, 0.0, 0.0);
+                    CreateChartBitmap(this.m_CommonChart, tmpJiaQuanSnd, Display.AXIS_Y_TYPE.AXIS_YTYPE_LIN, tmpSignalName,
+                            Display.SCALE_TYPE.SCALE_TYPE_AUTO, 0.0, 0.0, Display.SCALE_TYPE.SCALE_TYPE_DEFAULT, 0.0, 0.0);
                     param.m_lstJiaQuanPath.Add(tmpSignalName);
 
                     Algorithm.Signal tmpNotJiaQuanSnd = item.m_SoundNotJiaQuanSignal;
@@ -396,14 +396,14 @@ namespace CommonReport.Octave
                     {
                         File.Delete(tmpNotJiaQuanSignalName);
                     }
-                    CreateChartBitmap(this.m_CommonChart, tmpNotJiaQuanSnd, Display.AXIS_Y_TYPE.AXIS_AMP_LEFT, tmpNotJiaQuanSignalName,
-                        Display.SCALE_TYPE.RELATIVE_COOR, 0.0, 0.0, Display.SCALE_TYPE.ABSOLUTE_COOR, 0.0, 0.0);
+                    CreateChartBitmap(this.m_CommonChart, tmpNotJiaQuanSnd, Display.AXIS_Y_TYPE.AXIS_YTYPE_LIN, tmpNotJiaQuanSignalName,
+                        Display.SCALE_TYPE.SCALE_TYPE_AUTO, 0.0, 0.0, Display.SCALE_TYPE.SCALE_TYPE_DEFAULT, 0.0, 0.0);
                     param.m_lstNotJiaQuanPath.Add(tmpNotJiaQuanSignalName);
 
                     // A spectrum with sound signals is drawn on the right axis with automatic
                     // scaling.
-                    CreateChartBitmap(this.m_CommonChart, item.m_FFTSignal, Display.AXIS_Y_TYPE.AXIS_AMP_RIGHT, tmpFFTImagePath,
-                        Display.SCALE_TYPE.RELATIVE_COOR, 0.0, 0.0, Display.SCALE_TYPE.ABSOLUTE_COOR, 0.0, 0.0);
+                    CreateChartBitmap(this.m_CommonChart, item.m_FFTSignal, Display.AXIS_Y_TYPE.AXIS_YTYPE_OCTAVE, tmpFFTImagePath,
+                        Display.SCALE_TYPE.SCALE_TYPE_AUTO, 0.0, 0.0, Display.SCALE_TYPE.SCALE_TYPE_DEFAULT, 0.0, 0.0);
                     param.m_lstFFTImagePath.Add(tmpFFTImagePath);
                 }
             }
@@ -418,26 +418,26 @@ namespace CommonReport.Octave
         /// <param name="signal"></param>
         /// <param name="filePath"></param>
         private void CreateChartBitmap(PreviewControl.CommonChart commonChart, Algorithm.Signal signal, Display.AXIS_Y_TYPE yAxisType, string filePath,
-            Display.SCALE_TYPE yScaleType = Display.SCALE_TYPE.RELATIVE_COOR, double yMin = 0.0, double yMax = 0.0,
-            Display.SCALE_TYPE xScaleType = Display.SCALE_TYPE.ABSOLUTE_COOR, double xMin = 0.0, double xMax = 0.0)
+            Display.SCALE_TYPE yScaleType = Display.SCALE_TYPE.SCALE_TYPE_AUTO, double yMin = 0.0, double yMax = 0.0,
+            Display.SCALE_TYPE xScaleType = Display.SCALE_TYPE.SCALE_TYPE_DEFAULT, double xMin = 0.0, double xMax = 0.0)
         {
             // All earlier lines are removed so each picture shows only this one signal.
             commonChart.DelAllLine();
             commonChart.AddOrDelLine(signal, new PreviewControl.CursorInfo()
             {
-                cursortype = PreviewControl.CursorType.Linear
+                cursortype = (int)Display.CURSOR_TYPE.CURSOR_TYPE_NONE
             }, false, ""); // 当前添加的线条应该是唯一的
 
             // 根据设置的坐标轴类型画图
             ViewControl.ExtFun.SendCmd(commonChart.GetChat(), 111, yScaleType, null);
-            if (yScaleType == Display.SCALE_TYPE.SPECIFIED)
+            if (yScaleType == Display.SCALE_TYPE.SCALE_TYPE_FIXED)
             {
                 // The range commands go to m_CommonChart, not the commonChart argument; both are
                 // the same chart only while callers pass m_CommonChart.
                 ViewControl.ExtFun.SendCmd(m_CommonChart.GetChat(), 137, yMin, yMax);
             }
             ViewControl.ExtFun.SendCmd(commonChart.GetChat(), 112, xScaleType, null);
-            if (xScaleType == Display.SCALE_TYPE.SPECIFIED)
+            if (xScaleType == Display.SCALE_TYPE.SCALE_TYPE_FIXED)
             {
                 ViewControl.ExtFun.SendCmd(m_CommonChart.GetChat(), 118, xMin, xMax);
             }

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using Display;
 using System.Windows.Forms;
-using DHDataQueryModule;
-using CommonInterface;
 using ObdeVio;
 
 namespace CommonReport.Pcb

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Display;
-using CreateModule;
-using Report;
 using System.Drawing;
 using ObdeVio;
 

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Algorithm;
 using Channel;
 using Common;
-using CreateModule;
 using FenbeVel;
 using Display;
 using ExportDataPlugin;
@@ -132,7 +131,7 @@ namespace CommonReport.Pcb
         private void ChangeStyle(Chat chat)
         {
             ChartStyleParamSet chartParam = new ChartStyleParamSet();
-            chartParam.SetStyle(CHART_STYLE.CHART_TIME_PANEHOR, true);
+            chartParam.SetStyle(CHART_STYLE.WHITE, true);
             chat.SetStyleParam(chartParam.GetStyle());
         }
         private void ValidBinding()
@@ -779,7 +778,7 @@ namespace CommonReport.Pcb
 
             ((ViewControl.CommonControl)m_CommonChart).SetTimeArea(info);
 
-            ExtFun.SendCmd(chat, 111, SCALE_TYPE.SCALE_FULL, null);
+            ExtFun.SendCmd(chat, 111, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);
 
             // An existing file is deleted before saving, so each export replaces the image from
             // the previous run.

@@ -9,7 +9,6 @@ using ObdeVio;
 using System.Collections.ObjectModel;
 using PreviewControl;
 using System.Windows.Documents;
-using MathOperator;
 using System.ComponentModel;
 
 namespace CommonReport.Stat

@@ -244,9 +244,9 @@ namespace CommonReport.StressCompsition
                             double totalTime = total / signalPress.GetSampleFreq();
                             double[] press = null, force = null, com = null;
                             double[] maxMin = null;
-                            long c1 = ExportDataProvider.GetDataEx(signalPress, 0, 0, 0, totalTime, 0, total, ref press, ref maxMin);
-                            long c2 = ExportDataProvider.GetDataEx(signalForce, 0, 0, 0, totalTime, 0, total, ref force, ref maxMin);
-                            long c3 = ExportDataProvider.GetDataEx(signalCom, 0, 0, 0, totalTime, 0, total, ref com, ref maxMin);
+                            long c1 = ExportDataProvider.GetDataEx(signalPress, 0, 0, 0, totalTime, 0, total, out press, out maxMin);
+                            long c2 = ExportDataProvider.GetDataEx(signalForce, 0, 0, 0, totalTime, 0, total, out force, out maxMin);
+                            long c3 = ExportDataProvider.GetDataEx(signalCom, 0, 0, 0, totalTime, 0, total, out com, out maxMin);
                             // The three series are only paired index by index when all returned
                             // the same nonzero count.
                             if (c1 == c2 && c1 == c3 && c1 != 0)

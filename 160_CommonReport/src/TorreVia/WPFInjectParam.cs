@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Req.MyData;
 
 namespace CommonReport.TorreVia
 {
