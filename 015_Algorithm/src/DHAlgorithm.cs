@@ -800,7 +800,7 @@ namespace Algorithm
             this.CreateOrOpenFile(directory, isNew);
         }
 
-        protected virtual void PrepareAlgModule(bool isDelFileData, bool isResetSignal)
+        protected virtual void PrepareAlgModule(bool isDelFileData = false, bool isResetSignal = true)
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {

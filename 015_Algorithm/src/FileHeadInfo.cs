@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace Algorithm
 {
     /// <summary>
-    /// 数据文件头：记录其后信号头(或记录)的个数、每个的字节数，以及保存是否正常完成的标志。
+    /// 数据文件头：记录其后信号头(或记录)的个数、每个的字节数，保存是否正常完成的标志和是否多频率存储。
     /// 以字节形式(ObjectBytesMutualConvert)写在文件开头
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
@@ -12,12 +12,18 @@ namespace Algorithm
         private int m_nCount;               //信号头个数
         private int m_nSignalHeaderSize;    //每个信号头的字节数
         private int m_nFlag;                //1:保存正常完成
+        private int m_nMultiFreqSave;       //1:多频率通道存储(信号头个数为有效通道数)
 
         public void SetSignalHeaderSize(int nCount, int nSignalHeaderSize, int nFlag)
         {
             m_nCount = nCount;
             m_nSignalHeaderSize = nSignalHeaderSize;
             m_nFlag = nFlag;
+        }
+
+        public void SetMultiFreqSaveStatus(bool bMultiFreqSave)
+        {
+            m_nMultiFreqSave = bMultiFreqSave ? 1 : 0;
         }
 
         public int GetCount()

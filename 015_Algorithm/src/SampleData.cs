@@ -22,6 +22,15 @@ namespace Algorithm
 
         public int m_nMessageID;
 
+        /// <summary>
+        /// 数据块的消息号(m_nMessageID)：从文件读出的单个通道组(小组)的模拟数据块，
+        /// 与AnalysisTime.ReadTeamAnalogDataFromFile的块同号
+        /// </summary>
+        public enum MessageID
+        {
+            LVM_SAMPLEDATA = MESSAGEIDType.MESSAGEID_TEAM_DATAREADY,
+        }
+
         public int m_nChannelStyle;
 
         public int m_nMachineID;

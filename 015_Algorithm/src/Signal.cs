@@ -120,6 +120,14 @@ namespace Algorithm
         public const string XML_SIGNAL_SERIALNUMBER = "SerialNumber";
         #endregion
 
+        /// <summary>
+        /// 算法设给信号的状态(DHAlgorithm.SetAlgSignalStatus)：离线采集完成的信号为离线状态
+        /// </summary>
+        public enum AlgSignalStatus
+        {
+            SAMPLE_FINISH = SignalAttri.SIGNAL_STATUS_OFFLINE,
+        }
+
         #region 获取信号的数据类型
         public int GetDataType()
         {

@@ -105,7 +105,7 @@ namespace Algorithm
             int Count = 16;
             if (pParam != null)
             {
-                Count = ((IOChnParamInfo)pParam).m_nIOCount;
+                Count = pParam.m_nIOCount;
             }
 
             AddSourceSignal(signal);

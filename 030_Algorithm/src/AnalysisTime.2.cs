@@ -370,14 +370,14 @@ namespace Algorithm {
             TimeAlgorithm alg = group.CreateTimeAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID, hardchannel.m_TeamID);
             // Passes 0 as the channel style where the other helpers pass m_nChannelStyle, so
             // analog serials do not vary by style.
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), 0, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), 0, hardchannel, false);
             TimeSignal source = alg.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
             // Any extra rennelia channels tied to this analog channel by machine and machine channel
             // get their key-phase signals linked to the same algorithm, with the last argument set
             // to true.
             List<HardChannel> assicateExtraRennelia = groupchannel.GetAssicateExtraRennelia(hardchannel.m_nMachineID, (int)hardchannel.m_nMacChnID);
             for (int i = 0; i < assicateExtraRennelia.Count; i++) {
-                string keyPhaseSignalSerial = this.GetKeyPhaseSignalSerial(groupchannel, assicateExtraRennelia[i]);
+                string keyPhaseSignalSerial = GetKeyPhaseSignalSerial(groupchannel, assicateExtraRennelia[i]);
                 alg.LinkPhaseSignal(groupchannel, assicateExtraRennelia[i], keyPhaseSignalSerial, true);
             }
             return source;
@@ -392,7 +392,7 @@ namespace Algorithm {
             if (group == null) {
                 group = this.CreateGroup<ForceSignalSourceGroup>(groupchannel);
             }
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             ForceSignalSourceAlgorithm algo = group.FindSignalSourceAlgo(hardchannel.m_nChannelID);
             if (algo == null) {
                 algo = group.CreatChanneleSignalSourceAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
@@ -408,7 +408,7 @@ namespace Algorithm {
             // The extra flag selects both the serial numbering and which algorithm receives the
             // signal.
             bool flag = hardchannel.IsExtraSignalSource();
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, flag);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, flag);
             if (!flag) {
                 ChannelSignalSourceAlg algo = group.FindSignalSourceAlgo(hardchannel.m_nChannelID);
                 if (algo == null) {
@@ -446,7 +446,7 @@ namespace Algorithm {
             // Three serials share one base and add the suffixes 0, 1 and 2. For example, base S
             // gives S0, S1 and S2.
             for (int i = 0; i < 3; i++) {
-                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, flag) + i.ToString();
+                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, flag) + i.ToString();
                 serialNumbersList.Add(item);
             }
             // A normal pulse channel gets an internal time signal without phase as its source. An
@@ -480,7 +480,7 @@ namespace Algorithm {
             List<string> serialNumbersList = new List<string>();
             // Four serials, S0 to S3 for a base S, are passed to the torque group as one list.
             for (int i = 0; i < 4; i++) {
-                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false) + i.ToString();
+                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false) + i.ToString();
                 serialNumbersList.Add(item);
             }
             group.LinkSourceSignal(source, groupchannel, hardchannel, serialNumbersList);
@@ -517,7 +517,7 @@ namespace Algorithm {
                     // repeated calls do not add duplicates.
                     Signal signal2 = alg.GetKeySignal(hardchannel.m_nCellID);
                     if (signal2 == null) {
-                        string keyPhaseSignalSerial = this.GetKeyPhaseSignalSerial(groupchannel, hardchannel);
+                        string keyPhaseSignalSerial = GetKeyPhaseSignalSerial(groupchannel, hardchannel);
                         alg.LinkPhaseSignal(groupchannel, hardchannel, keyPhaseSignalSerial, false);
                     }
                 }
@@ -535,7 +535,7 @@ namespace Algorithm {
                 group = this.CreateGroup<RenneliaGroup>(groupchannel);
             }
             bool flag = hardchannel.IsExtraRotateChn();
-            string baseSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, flag);
+            string baseSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, flag);
             // The "_Rennelia" suffix gives the rennelia output a different serial from the time signal,
             // which uses the same base without it.
             string serialNumber = baseSerialNumber + "_Rennelia";
@@ -581,7 +581,7 @@ namespace Algorithm {
             // Suffixes start at 1. For example, base S with 16 points gives S1 to S16, unlike the
             // 0-based pulse and torque suffixes.
             for (int i = 0; i < count; i++) {
-                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, true) + (i + 1).ToString();
+                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, true) + (i + 1).ToString();
                 serialNumbersList.Add(item);
             }
             algorithm.LinkSourceSignal(groupchannel, hardchannel, serialNumbersList);
@@ -609,7 +609,7 @@ namespace Algorithm {
             List<string> serialNumbersList = new List<string>();
             for (int i = 0; i < count; i++) {
                 // Uses the non-extra serial base with 1-based suffixes, as in the extra I/O path.
-                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false) + (i + 1).ToString();
+                string item = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false) + (i + 1).ToString();
                 serialNumbersList.Add(item);
             }
             algorithm.LinkSourceSignal(source, groupchannel, hardchannel, serialNumbersList);
@@ -625,7 +625,7 @@ namespace Algorithm {
                 group = this.CreateGroup<VideoGroup>(groupchannel);
             }
             VideoAlgorithm algorithm = group.CreateVideoAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
 
@@ -639,7 +639,7 @@ namespace Algorithm {
                 group = this.CreateGroup<OutDataGroup>(groupchannel);
             }
             OutDataAlgorithm algorithm = group.CreateOutDataAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
 
@@ -652,7 +652,7 @@ namespace Algorithm {
                 group = this.CreateGroup<ValrolorOutDataGroup>(groupchannel);
             }
             OutDataAlgorithm algorithm = group.CreateOutDataAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
 
@@ -665,7 +665,7 @@ namespace Algorithm {
                 group = this.CreateGroup<NIOutDataGroup>(groupchannel);
             }
             OutDataAlgorithm algorithm = group.CreateOutDataAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
 
@@ -679,7 +679,7 @@ namespace Algorithm {
                 group = this.CreateGroup<DigitalGroup>(groupchannel);
             }
             DigitalAlgorithm algorithm = group.CreateDigitalAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
 
@@ -692,7 +692,7 @@ namespace Algorithm {
                 group = this.CreateGroup<PWMGroup>(groupchannel);
             }
             PWMAlgorithm algorithm = group.CreatePWMAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
 
@@ -706,7 +706,7 @@ namespace Algorithm {
                 group = this.CreateGroup<ValrolorIOGroup>(groupchannel);
             }
             ValrolorIOAlgorithm algorithm = group.CreateValrolorIOAlgorithm(hardchannel.m_nMachineID, hardchannel.m_nChannelID);
-            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, (object)hardchannel, false);
+            string hardWareSerialNumber = m_SerialNumberManage.GetHardWareSerialNumber(groupchannel.GetChannelPerCase(), hardchannel.m_nChannelStyle, hardchannel, false);
             return algorithm.LinkSourceSignal(groupchannel, hardchannel, hardWareSerialNumber);
         }
     }

@@ -469,12 +469,12 @@ namespace Algorithm
                 // The sensor type picks counter, torque, or the resolver counter output. Any type
                 // other than sensor or torque goes to the rennelia lookup.
                 int nCounterChnType = (hardchannel.m_MeasureInfo as PulseCounterChnParam).GetSensorType();
-                if (nCounterChnType == (int)PulseCounterChnParamInfo.CHANNEL_TYPE.CHANNEL_TYPE_SENSOR)
+                if (nCounterChnType == (int)PulseCounterChnParam.CHANNEL_TYPE.CHANNEL_TYPE_SENSOR)
                 {
                     CounterAlgorithm countalgo;
                     FindCounterSignal(hardchannel, out lstSignals, out countalgo);
                 }
-                else if (nCounterChnType == (int)PulseCounterChnParamInfo.CHANNEL_TYPE.CHANNEL_TYPE_TORQUE)
+                else if (nCounterChnType == (int)PulseCounterChnParam.CHANNEL_TYPE.CHANNEL_TYPE_TORQUE)
                 {
                     List<TorqueAlgorithm> algo;
                     FindTorqueSignal(hardchannel, out lstSignals, out algo);

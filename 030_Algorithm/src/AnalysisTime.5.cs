@@ -29,7 +29,7 @@ namespace Algorithm
             {
                 // For analog channels only the time signal's result sets the return value. The
                 // key-phase refreshes below do not affect it.
-                bChanged = UpdateTimeSignal(groupchannel, hardchannel); //更新时间信号
+                bChanged = UpdateTimeSignal(groupchannel, hardchannel, false); //更新时间信号
 
                 // An analog channel can feed extra rennelia channels. Their key-phase groups are
                 // refreshed so they follow the analog channel's new settings.

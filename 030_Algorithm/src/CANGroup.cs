@@ -67,10 +67,10 @@ namespace Algorithm
             return m_nChannelID;
         }
 
-        public override DHAlgorithm CreateDHAlgorithm(AnalysisType t)
+        public override DHAlgorithm CreateDHAlgorithm(int t)
         {
             DHAlgorithm alg = null;
-            switch (t)
+            switch ((AnalysisType)t)
             {
                 case AnalysisType.CANAlgorithm:
                     alg = CreateCANAlgorithm(0, 0);
@@ -335,7 +335,7 @@ namespace Algorithm
             // algorithm returns the next free index, so skipping an unknown ID leaves no gap.
             for (int i = 0; i < param.m_MessageParam.Count; i++)
             {
-                uint canid = (param.m_MessageParam[i] as CANMessageParamInfo).m_nMsgID;
+                uint canid = (param.m_MessageParam[i] as CANMessageParam).m_nMsgID;
 
                 CANAlgorithm alg = FindCANAlgorithm(canid);
                 if (alg == null)
@@ -491,7 +491,7 @@ namespace Algorithm
                 bool bFind = false;
                 for (int j = 0; j < canParam.m_MessageParam.Count; j++)
                 {
-                    uint canid = (canParam.m_MessageParam[j] as CANMessageParamInfo).m_nMsgID;
+                    uint canid = (canParam.m_MessageParam[j] as CANMessageParam).m_nMsgID;
                     if (canid == alg.GetCANID())
                     {
                         bFind = true;

@@ -369,7 +369,7 @@ namespace Algorithm
             }
             catch (Exception e)
             {
-                Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.LL_ERROR);
+                Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 return false;
             }
             finally

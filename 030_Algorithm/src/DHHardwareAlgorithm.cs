@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Xml;
 using Channel;
 using ObdeVio;
@@ -332,16 +333,16 @@ namespace Algorithm
         {
             XmlNode childnode = null;
             //如果能找到信号对象
-            int nSignalType = (int)SIGNAL_TYPE.SIGNALTYPE_TIME;
+            int nSignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME;
             for (int i = 0; i < node.ChildNodes.Count; ++i)
             {
                 childnode = node.ChildNodes[i];
                 switch (childnode.Name)
                 {
-                    case DHAlgorithm.XML_DESSIGNAL:
+                    case DHAlgorithm.XML_ALG_DESSIGNAL:
                         {
-                            XmlNode xmlnodetype = childnode.Attributes.GetNamedItem(DHAlgorithm.XML_SIGNAL_TYPE);
-                            XmlNode xmlnodeName = childnode.Attributes.GetNamedItem(DHAlgorithm.XML_SIGNALNAME);
+                            XmlNode xmlnodetype = childnode.Attributes.GetNamedItem(SignalAttri.SIGNALTYPE);
+                            XmlNode xmlnodeName = childnode.Attributes.GetNamedItem(SignalAttri.SIGNALNAME);
 
                             if (xmlnodetype != null && xmlnodeName != null)
                             {
@@ -408,7 +409,7 @@ namespace Algorithm
                             }
                         }
                         break;
-                    case DHAlgorithm.XML_SOURSESIGNAL:
+                    case DHAlgorithm.XML_ALG_SOURCESIGNAL:
                     default:
                         break;
                 }
@@ -655,5 +656,129 @@ namespace Algorithm
                 m_DesSignals[i].FireSampleParamChange();
             }
         }
-    }
+    
+        #region 静态数据（8字节位置+数据）的删除、截取和重采样
+        /// <summary>
+        /// 静态数据每条记录的字节数：8字节位置加上一次数据的字节数
+        /// </summary>
+        protected int GetStaticRecordSize()
+        {
+            return m_DataOperator.GetDataByteSize() + 8;
+        }
+
+        /// <summary>
+        /// 读记录位置：连续采样时0..3为高32位、4..7为低32位，否则只用4..7的Int32
+        /// </summary>
+        protected long GetStaticRecordPos(byte[] aData, int nOffset)
+        {
+            if (m_SampleDataCollect.IsContinueSample())
+            {
+                return ((long)BitConverter.ToUInt32(aData, nOffset) << 32) | BitConverter.ToUInt32(aData, nOffset + 4);
+            }
+            return BitConverter.ToInt32(aData, nOffset + 4);
+        }
+
+        protected void SetStaticRecordPos(byte[] aData, int nOffset, long nPos)
+        {
+            if (m_SampleDataCollect.IsContinueSample())
+            {
+                Array.Copy(BitConverter.GetBytes((UInt32)(nPos >> 32)), 0, aData, nOffset, 4);
+                Array.Copy(BitConverter.GetBytes((UInt32)(nPos & 0xFFFFFFFF)), 0, aData, nOffset + 4, 4);
+            }
+            else
+            {
+                Array.Copy(BitConverter.GetBytes((int)nPos), 0, aData, nOffset + 4, 4);
+            }
+        }
+
+        /// <summary>
+        /// 逐条处理记录：pick返回新位置，返回负数表示丢掉该记录；保留的记录写到desOperator
+        /// </summary>
+        private void ProcessStaticRecord(SourceDataOperator desOperator, int nReadCount, byte[] aData, Func<long, long> pick)
+        {
+            int nRecordSize = GetStaticRecordSize();
+            byte[] aTemp = new byte[nReadCount * nRecordSize];
+            int index = 0;
+            for (int i = 0; i < nReadCount; i++)
+            {
+                long nPos = pick(GetStaticRecordPos(aData, i * nRecordSize));
+                if (nPos < 0)
+                {
+                    continue;
+                }
+                Array.Copy(aData, i * nRecordSize, aTemp, index, nRecordSize);
+                SetStaticRecordPos(aTemp, index, nPos);
+                index += nRecordSize;
+            }
+            if (index > 0 && desOperator != null)
+            {
+                desOperator.SaveStaticData(aTemp, index);
+            }
+        }
+
+        /// <summary>
+        /// 删除(nStart, nEnd]内的记录，之后的记录前移nEnd - nStart
+        /// </summary>
+        protected void ProcessWriteData(SourceDataOperator desOperator, long nStart, long nEnd, int nReadCount, byte[] aData)
+        {
+            ProcessStaticRecord(desOperator, nReadCount, aData, delegate(long nPos)
+            {
+                if (nPos <= nStart)
+                {
+                    return nPos;
+                }
+                return nPos > nEnd ? nPos - (nEnd - nStart) : -1;
+            });
+        }
+
+        /// <summary>
+        /// 删除多段(start, end]内的记录，其余记录前移它之前被删除的点数，结果写到关联算法的文件
+        /// </summary>
+        protected void ProcessDeleteData(float fltSampleFreq, List<Start_End> lstStartEnd, int nReadCount, byte[] aData)
+        {
+            DHHardwareAlgorithm assoAlg = m_AssicateAlgorithm as DHHardwareAlgorithm;
+            ProcessStaticRecord(assoAlg == null ? null : assoAlg.m_DataOperator, nReadCount, aData, delegate(long nPos)
+            {
+                long nShift = 0;
+                foreach (Start_End range in lstStartEnd)
+                {
+                    long nStart = range.GetStartPos(fltSampleFreq);
+                    long nEnd = range.GetEndPos(fltSampleFreq);
+                    if (nPos > nStart && nPos <= nEnd)
+                    {
+                        return -1;
+                    }
+                    if (nPos > nEnd)
+                    {
+                        nShift += nEnd - nStart;
+                    }
+                }
+                return nPos - nShift;
+            });
+        }
+
+        /// <summary>
+        /// 截取[nStart, nEnd]内的记录，位置改为从0开始
+        /// </summary>
+        protected void ProcessInterceptData(SourceDataOperator desOperator, long nStart, long nEnd, int nReadCount, byte[] aData)
+        {
+            ProcessStaticRecord(desOperator, nReadCount, aData, delegate(long nPos)
+            {
+                return (nPos >= nStart && nPos <= nEnd) ? nPos - nStart : -1;
+            });
+        }
+
+        /// <summary>
+        /// 重采样[nStart, nEnd]内的记录：位置从0开始再乘以新旧频率之比，结果写到关联算法的文件
+        /// </summary>
+        protected void ProcessResampleData(long nStart, long nEnd, double dbCoief, int nReadCount, byte[] aData)
+        {
+            DHHardwareAlgorithm assoAlg = m_AssicateAlgorithm as DHHardwareAlgorithm;
+            ProcessStaticRecord(assoAlg == null ? null : assoAlg.m_DataOperator, nReadCount, aData, delegate(long nPos)
+            {
+                return (nPos >= nStart && nPos <= nEnd) ? (long)((nPos - nStart) * dbCoief) : -1;
+            });
+        }
+        #endregion
+}
 }

@@ -419,7 +419,7 @@ namespace Algorithm
             int nAlgTmp = t;
             switch (nAlgTmp)
             {
-                case (int)ALGORITHM_TYPE.ALGTYPE_DIGITAL:
+                case TimeDefine.DIGITAL_ALGORITHM:
                     // Channel and machine IDs start at 0 and are expected to be set later by the
                     // caller.
                     alg = CreateDigitalAlgorithm(0, 0);

@@ -27,7 +27,7 @@ namespace Algorithm
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
 
             //初始化时0缓存
-            m_DataBuffer = new Signal.DataBuffer(0);
+            m_DataBuffer = new DataBuffer(0);
            
         }
 
@@ -94,7 +94,7 @@ namespace Algorithm
                 // position list and zero-length buffers, so display code can run without null
                 // checks.
                 lstPos = new List<DATAPOS>();
-                Signal.DataBuffer.InitialBufferInfo(0, ref lstYData, 0, ref lstXData, 0, bNeedX);
+                DataBuffer.InitialBufferInfo(0, ref lstYData, 0, ref lstXData, 0, bNeedX);
                 return 0;
             }
 
@@ -106,13 +106,13 @@ namespace Algorithm
                                                     out lstPos, out lstData);
             if (count == 0)
             {
-                Signal.DataBuffer.InitialBufferInfo(0, ref lstYData, 0, ref lstXData, 0, bNeedX);
+                DataBuffer.InitialBufferInfo(0, ref lstYData, 0, ref lstXData, 0, bNeedX);
                 return 0;
             }
             // The buffers are sized to the full count before the loop, and each block is written
             // at offset itotalCount. For example, blocks of 512 and 300 points fill indexes 0..511
             // and then 512..811.
-            Signal.DataBuffer.InitialBufferInfo(count, ref lstYData, 0, ref lstXData, 0, bNeedX);
+            DataBuffer.InitialBufferInfo(count, ref lstYData, 0, ref lstXData, 0, bNeedX);
             float[] ydata= null;
             int itotalCount = 0;
             for (int i = 0; i < lstPos.Count; i++)

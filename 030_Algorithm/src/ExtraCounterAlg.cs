@@ -330,7 +330,7 @@ namespace Algorithm
             {
                 Byte[] buffer;
                 int nReadCount = m_DataOperator.ReadStaticData(0, nStartDataPos, DATAUNITLENGTH, out buffer);
-                ProcessResampleData(dbRate, nStart, nEnd, nReadCount, buffer);
+                ProcessResampleData(nStart, nEnd, dbRate, nReadCount, buffer);
 
                 nStartDataPos = nStartDataPos + nReadCount;
             }
@@ -341,7 +341,7 @@ namespace Algorithm
             {
                 Byte[] buffer;
                 int nReadCount = m_DataOperator.ReadStaticData(0, nStartDataPos, nDataUnitLeft, out buffer);
-                ProcessResampleData(dbRate, nStart, nEnd, nReadCount, buffer);
+                ProcessResampleData(nStart, nEnd, dbRate, nReadCount, buffer);
             }
 
             return true;
@@ -374,7 +374,7 @@ namespace Algorithm
                 Byte[] buffer;
                 int nReadCount = m_DataOperator.ReadStaticData(0, nStartDataPos, DATAUNITLENGTH, out buffer);
 
-                ProcessIntercept(dataOperator, nStart, nEnd, nReadCount, buffer);
+                ProcessInterceptData(dataOperator, nStart, nEnd, nReadCount, buffer);
 
                 nStartDataPos = nStartDataPos + nReadCount;
             }
@@ -385,7 +385,7 @@ namespace Algorithm
             {
                 Byte[] buffer;
                 int nReadCount = m_DataOperator.ReadStaticData(0, nStartDataPos, nDataUnitLeft, out buffer);
-                ProcessIntercept(dataOperator, nStart, nEnd, nReadCount, buffer);
+                ProcessInterceptData(dataOperator, nStart, nEnd, nReadCount, buffer);
             }
 
             return true;

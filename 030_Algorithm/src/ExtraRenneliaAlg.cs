@@ -61,7 +61,7 @@ namespace Algorithm
                 data.m_strMachineIP = m_strIP;
                 data.m_nChannelGroupID = m_nChannelGroupID;
                 data.m_nTrigBlockIndex = nBlockIndex;
-                data.m_nChannelStyle = (int)ChannelType.Normal;
+                data.m_nChannelStyle = (int)Channel.CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE;
                 data.m_nTotalBytesCount = nChannelCount * sizeof(float);
                 data.m_SampleData = new byte[data.m_nTotalBytesCount];
 
@@ -120,7 +120,7 @@ namespace Algorithm
             {
                 byte[] buffer;
                 int nActualLen = m_DataOperator.ReadStaticData(0, nPos, nCount, out buffer);
-                ProcessDeleteData(dataOperator, nStart, nEnd, nActualLen, buffer);
+                ProcessWriteData(dataOperator, nStart, nEnd, nActualLen, buffer);
                 nPos += nActualLen;
             }
 
@@ -129,7 +129,7 @@ namespace Algorithm
             {
                 byte[] buffer;
                 int nActualLen = m_DataOperator.ReadStaticData(0, nPos, nLen, out buffer);
-                ProcessDeleteData(dataOperator, nStart, nEnd, nActualLen, buffer);
+                ProcessWriteData(dataOperator, nStart, nEnd, nActualLen, buffer);
             }
 
             return true;
@@ -241,7 +241,7 @@ namespace Algorithm
             {
                 byte[] buffer;
                 int nActualLen = m_DataOperator.ReadStaticData(0, nPos, nCount, out buffer);
-                ProcessIntercept(sameOperator, nStart, nEnd, nActualLen, buffer);
+                ProcessInterceptData(sameOperator, nStart, nEnd, nActualLen, buffer);
                 nPos += nActualLen;
             }
             int nLen = (int)(nTotal % nCount);
@@ -249,7 +249,7 @@ namespace Algorithm
             {
                 byte[] buffer;
                 int nActualLen = m_DataOperator.ReadStaticData(0, nPos, nLen, out buffer);
-                ProcessIntercept(sameOperator, nStart, nEnd, nActualLen, buffer);
+                ProcessInterceptData(sameOperator, nStart, nEnd, nActualLen, buffer);
             }
 
             return true;
@@ -282,7 +282,7 @@ namespace Algorithm
             {
                 byte[] buffer;
                 int nActualLen = m_DataOperator.ReadStaticData(0, nPos, nCount, out buffer);
-                ProcessResampleData(dbRatio, nStart, nEnd, nActualLen, buffer);
+                ProcessResampleData(nStart, nEnd, dbRatio, nActualLen, buffer);
                 nPos += nActualLen;
             }
             int nLen = (int)(nTotal % nCount);
@@ -290,7 +290,7 @@ namespace Algorithm
             {
                 byte[] buffer;
                 int nActualLen = m_DataOperator.ReadStaticData(0, nPos, nLen, out buffer);
-                ProcessResampleData(dbRatio, nStart, nEnd, nActualLen, buffer);
+                ProcessResampleData(nStart, nEnd, dbRatio, nActualLen, buffer);
             }
 
             return true;

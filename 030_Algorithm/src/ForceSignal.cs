@@ -38,7 +38,7 @@ namespace Algorithm
             m_DataBuffer.SetSerialBufferSize(0, 0, false);
         } 
         
-        public override void UpdateSignalAttri(HardChannel channel, ChannelGroup groupchannel, bool bUpdate)
+        public override void UpdateSignalAttri(HardChannel channel, ChannelGroup groupchannel, bool bUpdate = true)
         {
             base.UpdateSignalAttri(channel, groupchannel, bUpdate);
 

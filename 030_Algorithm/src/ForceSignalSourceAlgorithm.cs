@@ -8,7 +8,7 @@ namespace Algorithm
         public ForceSignalSourceAlgorithm()
             : base()
         {
-            m_AlgorithmType = DHAlgorithm.DHConstants.ALG_Template;
+            m_AlgorithmType = DHConstants.ALG_Template;
             m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_FORCE_SIGNAL);
         }
 

@@ -114,11 +114,11 @@ namespace Algorithm
             for (int i = 0; i < node.ChildNodes.Count; ++i)
             {
                 childnode = node.ChildNodes[i];
-                if (childnode.Name != XML_DHAlgorithm)
+                if (childnode.Name != XML_ALGORITHM)
                 {
                     continue;
                 }
-                XmlNode xmlNode_AlgType = childnode.Attributes.GetNamedItem(XML_ALGTYPE);
+                XmlNode xmlNode_AlgType = childnode.Attributes.GetNamedItem(DHAlgorithm.XML_ALG_TYPE);
                 XmlNode xmlNode_ChannelID = childnode.SelectSingleNode(DHHardwareAlgorithm.XML_CHANNELID);
                 XmlNode xmlNode_GroupID = childnode.SelectSingleNode(DHHardwareAlgorithm.XML_CHANGROUPID);
                 XmlNode xmlNode_IP = childnode.SelectSingleNode(DHHardwareAlgorithm.XML_MACHINEIP);

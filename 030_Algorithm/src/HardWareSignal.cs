@@ -1,3 +1,4 @@
+using System;
 namespace Algorithm
 {
     /// <summary>
@@ -115,6 +116,92 @@ namespace Algorithm
             {
                 m_DataBuffer.Clear();
             }
+        }
+
+        /// <summary>
+        /// 硬件信号共用的属性更新：按通道刷新属性和文件头；新建时给默认名称，
+        /// 更新时只有名称仍是原默认名称才改名；再设置使用状态、单位和组的采样参数
+        /// </summary>
+        protected void UpdateHardSignalAttri(HardChnAttri attri, HardwareChnHeader head, Channel.HardChannel channel,
+            Channel.ChannelGroup group, bool bUpdate, int nSignalType, bool bExtra)
+        {
+            string oldName = GetSignalName(nSignalType, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, bExtra, false);
+            attri.InitHardAttri(channel, group.GetDataType());
+            head.InitHardHeader(channel, group.GetDataType(), group.GetClientSN());
+            string newName = GetSignalName(nSignalType, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, bExtra, false);
+            if (!bUpdate)
+            {
+                ChangeSignalName(newName);
+                attri.m_Color = SignalAttri.GetRandomColor();
+            }
+            else if (oldName == GetName())
+            {
+                ChangeSignalName(newName);
+            }
+            SetUnit(channel.GetUnit());
+            SetSignalUse(channel.IsChannelUsed() && channel.m_bOnLineFlag);
+            SetValid(0);
+            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            Channel.SampleParam sampleInfo = group.GetSampleParam();
+            SetAnalysisBlockSize(1024);
+            SetSampleBlockSize(sampleInfo.m_nSampleBlockSize);
+            SetSampleFreq(sampleInfo.GetSampleFreq());
+            SetSampleMode((int)sampleInfo.m_nSampleMode);
+            SetTrigMode((int)sampleInfo.m_nSampleTrigMode);
+            SetDelayPoints(sampleInfo.GetDelayPoints(), sampleInfo.m_bPositive);
+        }
+
+        /// <summary>
+        /// 按索引从静态数据文件读记录（8字节位置+数据），找不到索引时返回0和空数组
+        /// </summary>
+        protected int ReadStaticBytes(StaticPosProcess dataIndex, int nBlockIndex, long iStart, long iCount, out byte[] aData)
+        {
+            long lStart, lCount;
+            if (dataIndex == null || m_DataOperator == null
+                || !dataIndex.GetDataIndex(m_DataOperator, nBlockIndex, iStart, iCount, out lStart, out lCount))
+            {
+                aData = new byte[0];
+                return 0;
+            }
+            lCount = CheckStatMaxReadCount(lCount);
+            return m_DataOperator.ReadStaticData(nBlockIndex, lStart, (int)lCount, out aData);
+        }
+
+        /// <summary>
+        /// 静态记录的位置（点数）：连续采样时前8字节为高、低32位，否则为第4字节起的Int32
+        /// </summary>
+        protected long GetStaticRecordPos(byte[] aData, int nOffset)
+        {
+            if (m_SampleDataCollect != null && m_SampleDataCollect.IsContinueSample())
+            {
+                return ((long)BitConverter.ToUInt32(aData, nOffset) << 32) | BitConverter.ToUInt32(aData, nOffset + 4);
+            }
+            return BitConverter.ToInt32(aData, nOffset + 4);
+        }
+
+        /// <summary>
+        /// 从静态记录（8字节位置+nNumber个float）中取第nIndex个值，X为位置换算的秒数
+        /// </summary>
+        protected long ReadStaticFloatFromFile(StaticPosProcess dataIndex, int nBlockIndex, long iStart, long iCount,
+            int nNumber, int nIndex, Func<float, float> cal, out float[] lstYData, out float[] lstXData)
+        {
+            byte[] aData;
+            int nCount = ReadStaticBytes(dataIndex, nBlockIndex, iStart, iCount, out aData);
+            int nRecordLen = nNumber * 4 + 8;
+            if (nCount == 0 || aData.Length < nCount * nRecordLen || nIndex >= nNumber)
+            {
+                lstYData = new float[0];
+                lstXData = new float[0];
+                return 0;
+            }
+            lstYData = new float[nCount];
+            lstXData = new float[nCount];
+            for (int i = 0; i < nCount; i++)
+            {
+                lstXData[i] = GetStaticRecordPos(aData, i * nRecordLen) / GetSampleFreq();
+                lstYData[i] = cal(BitConverter.ToSingle(aData, i * nRecordLen + 8 + nIndex * 4));
+            }
+            return nCount;
         }
 
         public override bool GetParamValue(string paramName, object param, out object value)

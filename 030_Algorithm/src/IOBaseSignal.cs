@@ -187,7 +187,7 @@ namespace Algorithm
             float[] XData = null;
             List<float[]> ZData = null;//区分统计趋势数据
             //读取统计数据
-            int nCount = signal.ReadStatDataFromBuffer(0, m_fltLastTime, fltTime, ref YData, ref XData, ref ZData);//ZData为null
+            int nCount = signal.ReadStatDataFromBuffer(0, m_fltLastTime, fltTime, out YData, out XData, out ZData);//ZData为null
             // Nothing new is in the buffer, so m_fltLastTime stays unchanged and the same window
             // is tried again next time.
             if (nCount == 0)
@@ -443,7 +443,7 @@ namespace Algorithm
             {
                 // Errors are only logged. The trigger state keeps whatever value it had before the
                 // failure.
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LL_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 
@@ -530,7 +530,7 @@ namespace Algorithm
             }
             catch (System.Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LL_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 

@@ -22,7 +22,7 @@ namespace Algorithm
             // HardwareChnHeader must fit inside it.
             m_DataOperator.SetFileHeadSize(4096);
             m_Header = new HardwareChnHeader();
-            m_Header.m_SignalType = (UInt32)Channel.SignalType.enumBusDataMIC;
+            m_Header.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_MIC;
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace Algorithm
             String strDetail = measureInfo.m_Detail;
             // For conversion outputs the name and detail come from the hardware channel itself
             // rather than from the measurement parameters.
-            switch (channel.MeasureType)
+            switch ((MEASURE_TYPE)channel.MeasureType)
             {
                 case MEASURE_TYPE.MEASURE_CONV_OUT:
                 case MEASURE_TYPE.MEASURE_CONV_OUT_I:
@@ -76,7 +76,7 @@ namespace Algorithm
             }
             outAttri.m_Tag = strDetail;
 
-            outAttri.m_SensorType = measureInfo.m_SensorType;
+            outAttri.m_SensorType = measureInfo.m_nSensorType;
            
             // A first-time setup takes the name, a fresh colour and storage on; a later update
             // keeps the name and replaces the colour only when it was still the old default.
@@ -256,7 +256,7 @@ namespace Algorithm
                 // infinite or NaN.
                 yDatas[i] = yDatas[i] / attr.m_AmpValue;
             }
-            switch (attr.m_MeasureType)
+            switch ((MEASURE_TYPE)attr.m_MeasureType)
             {
                 case MEASURE_TYPE.MEASURE_CONV_OUT:
                 case MEASURE_TYPE.MEASURE_CONV_OUT_I:
@@ -345,7 +345,7 @@ namespace Algorithm
 
             if (m_DataOperator == null)
             {
-                 Base.DataBuffer.InitialBufferInfo(0, ref fltData, 0, ref pXData, 0, bNeedX);
+                 DataBuffer.InitialBufferInfo(0, ref fltData, 0, ref pXData, 0, bNeedX);
                 return 0;
             }
 

@@ -35,7 +35,7 @@ namespace Algorithm
             m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_PWM;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
 
-            m_DataBuffer = new Signal.DataBuffer(0);
+            m_DataBuffer = new DataBuffer(0);
             // The alarm starts unlatched and the duty response starts disabled until the channel
             // parameters are read.
             m_bAlarmStatus = false;
@@ -320,7 +320,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LEVEL_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
           
         }

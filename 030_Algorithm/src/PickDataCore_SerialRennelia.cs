@@ -28,9 +28,9 @@ namespace Algorithm
             // The hardware rennelia test frequency is passed to whichever picker runs below.
             long nHardwareFreq = DHHardwareAlgorithm.GetRenneliaTestFreq(m_TimeSignal.GetInstrumentType(), m_TimeSignal.GetInterfaceType());
             //周期转转速专用，以便正确采集数据
-            if (m_TimeSignal.GetInstrumentType() == (int)INSTRUMENT_TYPE.DORVAREN_5928W)
+            if (m_TimeSignal.GetInstrumentType() == (int)Channel.INSTRUMENT_TYPE.INSTRUMENT_TYPE_5928W)
             {
-                // The DORVAREN_5928W takes its own picker; every other instrument shares
+                // The 5928W takes its own picker; every other instrument shares
                 // PickRenneliaValue.
                 ProcessStoreData.PickRenneliaValue5928W(info.nSaveType, nHardwareFreq, info.nChannelCount, nchannel, nBufferCount,
                 info.buffer, nBuffOffset, lstvalidbuffer, nvalidoffset);

@@ -33,7 +33,7 @@ namespace Algorithm
                 return;
             }
 
-            bool bExtra = ((PulseCounterChn)counterMonitor).m_bExtra;
+            bool bExtra = counterMonitor.m_bExtra;
             // Name built from the current attributes before InitHardAttri, so it can be compared
             // with the signal's present name to see whether the user renamed it.
             var szName = GetSignalName(54,
@@ -47,8 +47,8 @@ namespace Algorithm
                 counterAttri.m_fltPosCoief = ExtFun.ToFloat(channel.m_fltTransFactor.ToString());
                 counterAttri.m_fltSpeedCoief = ExtFun.ToFloat(channel.m_fltTransFactor.ToString());
 
-                counterAttri.m_fltZero = ((PulseCounterChn)counterMonitor).m_fltZeroValue;//zero set
-                counterAttri.m_Time = ((PulseCounterChn)counterMonitor).m_nTimerLoad;//time load set
+                counterAttri.m_fltZero = counterMonitor.m_fltZeroValue;//zero set
+                counterAttri.m_Time = counterMonitor.m_nTimerLoad;//time load set
             }
 
             if (!bUpdate)

@@ -232,10 +232,10 @@ namespace Algorithm
             int nSigType = _type;
             switch (nSigType)
             {
-                case (int)ObdeVio.SIGNAL_TYPE.SIG_RS422_CHANNEL:
+                case SIGNAL_TYPE.SIGNAL_TYPE_RS422:
                     dessig = CreateRS422Signal();
                     break;
-                // Types other than SIG_RS422_CHANNEL return null.
+                // Types other than SIGNAL_TYPE_RS422 return null.
                 default:
                     break;
             }

@@ -18,7 +18,7 @@ namespace Algorithm
             DHAlgorithm Alg = null;
             switch (t)
             {
-                case (int)GROUP_TYPE.RS422DataAlgorithm_TYPE:
+                case TimeDefine.RS422_ALGORITHM:
                     // A generic creation uses machine 0 and channel 0. The caller sets the real
                     // IDs later.
                     Alg = CreateRS422Algorithm(0, 0);

@@ -18,7 +18,7 @@ namespace Algorithm
             {
                 if (m_TimeSignal.AssicateSignal != null)
                 {
-                    m_TimeSignal.AssicateSignal.m_bUseCorrection = m_TimeSignal.m_bUseCorrection;
+                    ((TimeSignal)m_TimeSignal.AssicateSignal).m_bUseCorrection = m_TimeSignal.m_bUseCorrection;
                     return m_TimeSignal.AssicateSignal.ReadSerialDataFromFile(nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
                 }
                 else
@@ -152,7 +152,7 @@ namespace Algorithm
             {
                 if (m_TimeSignal.AssicateSignal != null)
                 {
-                    m_TimeSignal.AssicateSignal.m_bUseCorrection = m_TimeSignal.m_bUseCorrection;
+                    ((TimeSignal)m_TimeSignal.AssicateSignal).m_bUseCorrection = m_TimeSignal.m_bUseCorrection;
                     return m_TimeSignal.AssicateSignal.ReadSerialDataFromFileEx(nInstantIndex,iStart, iCount,out lstPOS, ref lstYData, ref lstXData, bNeedX);
                 }
                 else
@@ -198,14 +198,14 @@ namespace Algorithm
                     case (UInt16)PHYSICALCHN_TYPE.GROUP_TYPE:
                         if (TimeAttri.m_nRepairGroupChannelID != -1 && m_RepairSignal != null)
                         {
-                            List<double[]> lstRepair;							
+                            List<DATAPOS> lstRepair;							
                             double[] xRepadta = null;
                             double[] yRepadta = null;
                             m_RepairSignal.m_bUseCorrection = false;
 
                             // The correction channel is read over the same absolute span as this
                             // section.
-                            long nRepairRtnSize = m_RepairSignal.ReadSerialDataFromFileEx(nInstantIndex,lstPOS[nSection].nTotalDataPos, nAgLen,out lstRepair, ref xRepadta, ref yRepadta, false);
+                            long nRepairRtnSize = m_RepairSignal.ReadSerialDataFromFileEx(nInstantIndex,lstPOS[nSection].nTotalDataPos, nAgLen,out lstRepair, ref yRepadta, ref xRepadta, false);
                             // Correction is used only when it comes back as one section of exactly
                             // the same length. Any other shape leaves the section uncorrected, and
                             // no error is raised.
@@ -234,11 +234,11 @@ namespace Algorithm
                             float ymax;
                             bool bRepair = SetRepairSignalAsSourceSignalAttri(m_TimeSignal, m_TimeSignal.m_RepairSignal, out fSampleFreq, out ymax, out unitName);
 
-                            List<double[]> lstRepair;
+                            List<DATAPOS> lstRepair;
                             double[] xRepadta = null;
                             double[] yRepadta = null;
                             m_RepairSignal.m_bUseCorrection = false;
-                            long nRepairRtnSize = m_RepairSignal.ReadSerialDataFromFileEx(nInstantIndex,lstPOS[nSection].nTotalDataPos, lstPOS[nSection].nPerDataCount,out lstRepair, ref xRepadta, ref yRepadta, false);
+                            long nRepairRtnSize = m_RepairSignal.ReadSerialDataFromFileEx(nInstantIndex,lstPOS[nSection].nTotalDataPos, lstPOS[nSection].nPerDataCount,out lstRepair, ref yRepadta, ref xRepadta, false);
 
                             //修正通道完毕之后，将修正通道的值设置回去,也就是说恢复原来的值
                             if (bRepair)
@@ -274,7 +274,7 @@ namespace Algorithm
                 {
                     // The x values are computed from this section's own absolute position and
                     // written at nIndex, so gaps between sections stay visible on the time axis.
-                    m_TimeSignal.CalXData((double)lstPOS[nSection].nTotalDataPos, nAgLen, ref lstXData, nIndex);
+                    m_TimeSignal.CalXData(lstPOS[nSection].nTotalDataPos, nAgLen, ref lstXData, nIndex);
                 }
                 // nIndex is the write offset into the joined buffer. For example, sections of 100
                 // and 50 samples land at offsets 0 and 100.

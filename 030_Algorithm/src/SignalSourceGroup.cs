@@ -17,11 +17,11 @@ namespace Algorithm
             DHAlgorithm pAlgorithm = null;
             switch (type)
             {
-                case (int)GROUP_TYPE.VoltageFilterAlgorithm_TYPE:
+                case TimeDefine.SIGNAL_SOURCE_ALGORITHM:
                     // A generic creation uses instrument type, machine and channel all set to 0.
                     pAlgorithm = CreatChanneleSignalSourceAlgorithm(0, 0, 0);
                     break;
-                case (int)GROUP_TYPE.EXTRA_CHANNEL_TYPE:
+                case TimeDefine.EXTRA_SIGNAL_SOURCE_ALGORITHM:
                     pAlgorithm = CreateExtraSignalSourceAlg(0);
                     break;
             }

@@ -26,11 +26,19 @@ namespace Algorithm
         protected const string XML_EXTRA_KEYPHASE = "IsExtraKeyPhase";
         //转速基于2014进行解析
         protected const string XML_NEW_RENNELIA = "NewRennelia";
+        /// <summary>
+        /// 时域组按保存的算法类型重建算法时用的类型
+        /// </summary>
+        public enum TimeAlgorithmType
+        {
+            Analysis_Time_Algorithm = DHConstants.ALG_Time,
+        }
+
         public TimeAlgorithm()
             : base()
         {
             m_bExtraKeyPhase = false;
-            m_AlgorithmType = DHAlgorithm.DHConstants.ALG_Time;
+            m_AlgorithmType = DHConstants.ALG_Time;
             m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             m_ExistSignalTypes.Add(DHConstants.TYPE_LowKeyPhase);
 

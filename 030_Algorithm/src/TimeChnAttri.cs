@@ -45,6 +45,7 @@ namespace Algorithm
         protected const string XML_NEWSTRAINADTOMV = "NewStrainADTOMV";
         protected const string XML_PULSESPEED = "PulseSpeed";
         protected const string XML_RESAMPLE = "Resample";
+        protected const string XML_TEAMID = "TeamID";
         protected const string XML_ORDERUP = "OrderUp";
         protected const string XML_CYCOUNT = "CycCount";
 
@@ -194,6 +195,11 @@ namespace Algorithm
         public bool m_bResample = false;
 
         /// <summary>
+        /// 通道所在的采样队列（同组内按采样频率分队，HardChannel.m_TeamID）
+        /// </summary>
+        public int m_TeamID;
+
+        /// <summary>
         /// 最大谐次
         /// </summary>
         public byte m_OrderUpLimit = 32;
@@ -253,7 +259,7 @@ namespace Algorithm
 
         public int GetSaveBytes()
         {
-            return AnalysisData.ProcessStoreData.GetSaveTypeBytes((int)m_nDataType);
+            return ProcessStoreData.GetSaveTypeBytes((int)m_nDataType);
         }
 
         public int GetSerialDataType()
@@ -1525,7 +1531,7 @@ namespace Algorithm
             
             m_ZeroValue = channel.m_fltZeroValue;
             m_fltRectifyCoief = channel.m_fltRectifyCoief ;
-            m_nUseCoiefType = channel.m_nUseCoiefType;
+            m_nUseCoiefType = (byte)channel.m_nUseCoiefType;
             // The calibration objects are cloned so that later edits to the hardware channel do
             // not alter this attribute.
             m_CalibrateParam = channel.m_CalibrateParam.Clone();
@@ -1535,11 +1541,12 @@ namespace Algorithm
             // was loaded from XML.
             m_bNewStrainADToMV = true;
             m_bResample = channel.m_bResample;
+            m_TeamID = channel.m_TeamID;
             m_OrderUpLimit = channel.m_OrderUpLimit;
             m_CycCount = channel.m_CycCount;
             m_AlarmParam.m_Level1 = channel.m_fltAlarmValue;
 
-            m_nIntegralType = channel.m_AmplifierInfo.m_nIntegralType;
+            m_nIntegralType = (byte)channel.m_AmplifierInfo.m_nIntegralType;
 
             UpdateMeasureInfo(channel);
         }
@@ -1594,9 +1601,9 @@ namespace Algorithm
                         m_fltCoolTemperature = channel.m_fltAForceArm;
                         if (forceChnParam!=null)
                         {
-                            m_nRepairGroupChannelID =channel.m_nRepairChannelGroupID;
+                            m_nRepairGroupChannelID =(short)channel.m_nRepairChannelGroupID;
                             m_strRepairMachineIP = channel.m_strRepairMachineIP;
-                            m_nRepairChnID = channel.m_nRepairChannelID;
+                            m_nRepairChnID = (short)channel.m_nRepairChannelID;
                             // Strain and force correction channels always reset the cell ID to 0,
                             // which replaces the -1 not-set value.
                             m_nRepairCellID = 0;
@@ -1611,9 +1618,9 @@ namespace Algorithm
                         m_StrainParam = strainChnParam.Clone() as Channel.StrainParam;
                         if (strainChnParam != null)
                         {
-                            m_nRepairGroupChannelID = channel.m_nRepairChannelGroupID;
+                            m_nRepairGroupChannelID = (short)channel.m_nRepairChannelGroupID;
                             m_strRepairMachineIP = channel.m_strRepairMachineIP;
-                            m_nRepairChnID = channel.m_nRepairChannelID;
+                            m_nRepairChnID = (short)channel.m_nRepairChannelID;
                             m_nRepairCellID = 0;
                         }  
                     }
@@ -1624,9 +1631,9 @@ namespace Algorithm
                         if (strainChnParam != null)
                         {
                             m_StrainParam = strainChnParam.Clone() as Channel.StrainParam;
-                            m_nRepairGroupChannelID = channel.m_nRepairChannelGroupID;
+                            m_nRepairGroupChannelID = (short)channel.m_nRepairChannelGroupID;
                             m_strRepairMachineIP = channel.m_strRepairMachineIP;
-                            m_nRepairChnID = channel.m_nRepairChannelID;
+                            m_nRepairChnID = (short)channel.m_nRepairChannelID;
                             m_nRepairCellID = 0;
                         }  
                         // JINMEN uses the amplifier's custom current as the current base. This is
@@ -1782,6 +1789,9 @@ namespace Algorithm
                 case "LinkType":
                     byte.TryParse(strValue, out m_nLinkType);
                     break;
+                case XML_TEAMID:
+                    int.TryParse(strValue, out m_TeamID);
+                    break;
                 case XML_RESAMPLE:
                 {
                     int tmp;
@@ -1917,6 +1927,7 @@ namespace Algorithm
         public override void SaveSignalAttri(XmlElement node)
         {
             base.SaveSignalAttri(node);
+            ObdeVio.ExtFun.AddChild(node, XML_TEAMID, m_TeamID);
 
            
             XmlElement element = null;

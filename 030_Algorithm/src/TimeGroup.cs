@@ -639,9 +639,9 @@ namespace Algorithm
                 if (null == headersin)
                 {
                     headersin = new TimeHeader();
-                    headersin.m_nChannelID = 0;
-                    headersin.m_nChannelGroupID = m_nChannelGroupID;
-                    headersin.m_strMachineIP = m_strMachineIP;
+                    ((TimeHeader)headersin).m_nChannelID = 0;
+                    ((TimeHeader)headersin).m_nChannelGroupID = m_nChannelGroupID;
+                    ((TimeHeader)headersin).m_strMachineIP = m_strMachineIP;
                 }
                 ObjectBytesMutualConvert.ObjectToBytes(headersin, j * headerInfo.GetSignalHeaderSize(), headerBuf);	// 转换Header
             }
@@ -1964,7 +1964,7 @@ namespace Algorithm
             int nCount = 0;
             byte[] data = null; 
             bool bRetGetChannelData = m_ParseMultiFreqData.GetChannelData
-                                      ( nChannelID, ref dpos, ref nCount, ref data);            
+                                      ( nChannelID, out dpos, out nCount, out data);            
 
             info.nSaveType = m_nSaveType;
             info.nChannelCount = 1;
@@ -2011,7 +2011,7 @@ namespace Algorithm
             int nCount = 0;
             byte[] data = null;
             bool bRetGetChannelData =m_ParseMultiFreqData.GetChannelData
-                                      ( nChannelID, ref dpos, ref nCount, ref data);
+                                      ( nChannelID, out dpos, out nCount, out data);
 
             //tm通道 与 修正一样的通道 copy值的时候以32位计算 随机修正数据溢出
             if (true == bRetGetChannelData)
@@ -2022,7 +2022,7 @@ namespace Algorithm
                 int repairCount = 0;
                 byte[] repairdata2 = null;
 
-                m_ParseMultiFreqData.GetChannelData(nRepairChnID, ref repairdPos, ref repairCount, ref repairdata2);
+                m_ParseMultiFreqData.GetChannelData(nRepairChnID, out repairdPos, out repairCount, out repairdata2);
                 if (dpos > repairdPos)
                 {
                     dpos = repairdPos;
@@ -2552,7 +2552,7 @@ namespace Algorithm
                 }
                 else
                 {
-                    ret = resample.Cal(retDouble, retDouble.Length);
+                    ret = resample.Cal(retDouble, retDouble.Length, 0);
 
                     m_bGetCount = true;
                 }

@@ -532,7 +532,7 @@ namespace Algorithm
                 case "CalibrateCoief":
                     {
                         bRe = true;
-                        Value = (float[])(GetTimeAttri().m_CalibrateCoief);
+                        Value = (Channel.CalibrateCoief)(GetTimeAttri().m_CalibrateCoief);
                     }
                     break;
 

@@ -141,7 +141,7 @@ namespace Algorithm
             // results as floats.
             this.SetAnalysisBlockSize(1024);
             this.SetSampleBlockSize(sampleparam.m_nSampleBlockSize, true);
-            this.SetSampleFreq(sampleparam.GetSampleFreq(), (int)DataType.TYPE_FLOAT);
+            this.SetSampleFreq(sampleparam.GetSampleFreq(), DataBuffer.DATA_TYPE_FLOAT);
             this.SetSampleMode((int)sampleparam.m_nSampleMode, true);
             this.SetTrigMode((int)sampleparam.m_nSampleTrigMode, true);
             this.SetDelayPoints(sampleparam.GetDelayPoints(), sampleparam.m_bPositive, true);

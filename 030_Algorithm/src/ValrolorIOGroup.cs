@@ -116,7 +116,7 @@ namespace Algorithm
                 {
                     alg.SetDataOperator(m_DataOperator);
 
-                    DHSignal pDHSignal = null;
+                    Signal pDHSignal = null;
                     for (int j = 0; j < alg.DesSignals.Count; j++)
                     {
                         pDHSignal = alg.DesSignals[j];

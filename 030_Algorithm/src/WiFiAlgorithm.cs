@@ -19,7 +19,7 @@ namespace Algorithm
         public WiFiAlgorithm()            
         : base()
         {
-            m_AlgorithmType = DHAlgorithm.DHConstants.ALG_WiFi;
+            m_AlgorithmType = DHConstants.ALG_WiFi;
             m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_WIFI);
         }
 

@@ -63,14 +63,14 @@ namespace Algorithm
         /// <param name="channel"></param>
         /// <param name="group"></param>
         /// <param name="bUpdate"></param>
-        public override void UpdateSignalAttri(HardChannel channel, ChannelGroup group, bool bUpdate)
+        public override void UpdateSignalAttri(HardChannel channel, ChannelGroup group, bool bUpdate = true)
         {
             base.UpdateSignalAttri(channel, group, bUpdate);
             HardChnAttri attri = GetWiFiAttri();
             HardwareChnHeader head = GetWiFiHeader();
             // The default name is worked out from the old attributes before they are overwritten,
             // so a name the user changed can be told apart.
-            string oldName = GetSignalName((int)SIGNAL_TYPE.SIG_WIFI_CHANNEL, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, false, false);
+            string oldName = GetSignalName((int)SIGNAL_TYPE.SIGNAL_TYPE_WIFI, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, false, false);
             attri.InitHardAttri(channel, group.GetDataType());
             head.InitHardHeader(channel, group.GetDataType(), group.GetClientSN());
             string defaultName;
@@ -80,7 +80,7 @@ namespace Algorithm
             {
                 // A newly built signal gets the default name, a random color, no storage and a
                 // scale of ±1000.
-                defaultName = GetSignalName((int)SIGNAL_TYPE.SIG_WIFI_CHANNEL, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
+                defaultName = GetSignalName((int)SIGNAL_TYPE.SIGNAL_TYPE_WIFI, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
                 base.ChangeSignalName(defaultName);
                 attri.m_Color = SignalAttri.GetRandomColor();
                 attri.m_IsStoreData = false;
@@ -91,7 +91,7 @@ namespace Algorithm
             {
                 // On update the name is regenerated only if it still equals the old default, so a
                 // user-given name is kept.
-                newName = GetSignalName((int)SIGNAL_TYPE.SIG_WIFI_CHANNEL, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
+                newName = GetSignalName((int)SIGNAL_TYPE.SIGNAL_TYPE_WIFI, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
                 base.ChangeSignalName(newName);
             }
 

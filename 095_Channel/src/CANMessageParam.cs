@@ -25,7 +25,7 @@ namespace Channel
         public int m_Color;
         public bool m_bUsed;
         public int m_nSignalType;       //对应信号的类型和序号
-        public int m_SignalSerial;
+        public string m_SignalSerial = "";
 
         public void SetStartPos(int nStartPos) { m_nStartPos = nStartPos; }
         public void SetLength(int nLength) { m_nLength = nLength; }

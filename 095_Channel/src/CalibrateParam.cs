@@ -76,6 +76,14 @@ namespace Channel
             return result;
         }
 
+        //满度±fltFull经标定多项式换算后的量程
+        public void GetMeasureRange(float fltFull, out double dbMin, out double dbMax)
+        {
+            double a = GetValue(-fltFull), b = GetValue(fltFull);
+            dbMin = Math.Min(a, b);
+            dbMax = Math.Max(a, b);
+        }
+
         //多项式公式，如"y=0.5+2x+0.1x^2"；bWithZero为false时省略为0的项
         public string GetMultinomiaFormula(bool bWithZero)
         {
@@ -204,6 +212,14 @@ namespace Channel
             m_dbFirstEU = m_dbBCoief;
             m_dbSecondMV = dbMaxValue;
             m_dbSecondEU = m_dbKCoief * dbMaxValue + m_dbBCoief;
+        }
+
+        //满度±fltFull经线性系数换算后的量程
+        public void GetMeasureRange(float fltFull, out double dbMin, out double dbMax)
+        {
+            double a = -m_dbKCoief * fltFull + m_dbBCoief, b = m_dbKCoief * fltFull + m_dbBCoief;
+            dbMin = Math.Min(a, b);
+            dbMax = Math.Max(a, b);
         }
 
         //线性公式的文字，如"y=2x+0.5"

@@ -116,7 +116,7 @@ namespace Channel
         MEASUER_TYPE_DIGITAL = 37,                                  //数字信号输入通道
         /// <summary>
         /// The values 38 and 39 are not defined, so the numbering runs from 37 straight to 40.
-        /// Further gaps appear at 116 to 121, 136 to 149, 158 to 179 and 187 to 189.
+        /// Further gaps appear at 136 to 149, 158 to 179 and 187 to 189.
         /// </summary>
         MEASURE_TYPE_STATUSINFO = 40,                               //监测工况数据
         MEASURE_TYPE_WIND_SPEED = 41,                               //风速
@@ -199,6 +199,12 @@ namespace Channel
         MEASURE_TYPE_AUDIO_OUT = 113,
         MEASURE_TYPE_RS422 = 114,
         MEASURE_TYPE_VIB_STRAINMETER = 115,
+        MEASURE_CONV_OUT = 116,                                     //变送输出通道(取值为选定的空位116~121)
+        MEASURE_CONV_OUT_I = 117,                                   //变送输出：电流
+        MEASURE_CONV_OUT_U = 118,                                   //变送输出：电压
+        MEASURE_CONV_OUT_F = 119,                                   //变送输出：频率
+        MEASURE_CONV_OUT_FAI = 120,                                 //变送输出：频率-相位同步
+        MEASURE_CONV_OUT_IN15K = 121,                               //变送输出：15K输入
         MEASURE_TYPE_ELECCHEM_SUPPORT = 122,
         MEASURE_TYPE_3820K = 123,
         MEAUSRE_TYPE_5978_TEMPE = 124,

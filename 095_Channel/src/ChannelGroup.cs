@@ -166,6 +166,7 @@ namespace Channel
 
         public void AddChannel(HardChannel channel)
         {
+            channel.m_OwnerGroup = this;
             m_lstChannel.Add(channel);
         }
 
@@ -403,6 +404,7 @@ namespace Channel
             ChannelGroup group = (ChannelGroup)MemberwiseClone();
             group.m_SampleParam = m_SampleParam.Clone();
             group.m_lstChannel = m_lstChannel.ConvertAll(c => c.Clone());
+            group.m_lstChannel.ForEach(c => c.m_OwnerGroup = group);
             group.m_NeedRebackChn = new HashSet<int>(m_NeedRebackChn);
             group.m_dicMachineChnNumber = new Dictionary<int, int>(m_dicMachineChnNumber);
             return group;
@@ -426,7 +428,7 @@ namespace Channel
             channel.m_cMeaName = signal.GetName();
             channel.m_bChanUsedFlag = true;
             channel.m_bOnLineFlag = true;
-            group.m_lstChannel.Add(channel);
+            group.AddChannel(channel);
             return group;
         }
         #endregion
@@ -486,6 +488,7 @@ namespace Channel
                             channel.m_nInstrumentType = m_nInstrumentType;
                             channel.m_nInterfaceType = m_nInterfaceType;
                             channel.m_bAssicateInstrument = m_bAssicateInstrument;
+                            channel.m_OwnerGroup = this;
                             m_lstChannel.Add(channel);
                         }
                         break;
@@ -504,6 +507,7 @@ namespace Channel
                     && c.m_nChannelID == channel.m_nChannelID && c.m_nCellID == channel.m_nCellID);
                 channel.m_nChannelGroupID = m_nChannelGroupID;
                 channel.m_strMachineIP = m_strMachineIP;
+                channel.m_OwnerGroup = this;
                 if (nIndex >= 0)
                     m_lstChannel[nIndex] = channel;
                 else

@@ -118,6 +118,9 @@ namespace Channel
         public float m_fltPosion;               //泊松比
         public byte m_nStrainShowType;          //应变显示方式
         public int m_cBridge;
+        public float m_fltDiameter = 1;         //孔径(显示为力时的截面直径)
+        public int m_nMaterialType;             //材料类型
+        public bool m_bNewCalBridgeType;        //新的桥路换算：系数只由灵敏度系数得出，不随桥压改变
 
         public int m_nBridgeType;       //桥路方式(仪器的桥路编号)
         public bool m_bUseBridgeInitValue;  //使用初始值修正(整桥)
@@ -166,6 +169,9 @@ namespace Channel
             CalibrateParam.AddChild(node, "Elasticity", m_fltElasticity.ToString("R"));
             CalibrateParam.AddChild(node, "Posion", m_fltPosion.ToString("R"));
             CalibrateParam.AddChild(node, "StrainShowType", m_nStrainShowType.ToString());
+            CalibrateParam.AddChild(node, "Diameter", m_fltDiameter.ToString("R"));
+            CalibrateParam.AddChild(node, "MaterialType", m_nMaterialType.ToString());
+            CalibrateParam.AddChild(node, "NewCalBridgeType", m_bNewCalBridgeType.ToString());
         }
 
         public void Load(XmlNode node)
@@ -183,6 +189,9 @@ namespace Channel
                     case "Elasticity": Single.TryParse(strValue, out m_fltElasticity); break;
                     case "Posion": Single.TryParse(strValue, out m_fltPosion); break;
                     case "StrainShowType": Byte.TryParse(strValue, out m_nStrainShowType); break;
+                    case "Diameter": Single.TryParse(strValue, out m_fltDiameter); break;
+                    case "MaterialType": Int32.TryParse(strValue, out m_nMaterialType); break;
+                    case "NewCalBridgeType": Boolean.TryParse(strValue, out m_bNewCalBridgeType); break;
                 }
             }
         }
@@ -198,6 +207,40 @@ namespace Channel
         {
             return m_nRepairBridgeType == 0 || m_nRepairBridgeType == m_nBridgeType;
         }
+
+        public bool IsNewCalBridgeType()
+        {
+            return m_bNewCalBridgeType;
+        }
+
+        //应变换算为显示量(应力、力)的系数，用本通道的弹性模量和孔径
+        public double GetElasticityCoief(int nStrainShowType, string unit)
+        {
+            return Algorithm.Signal.GetStrainStressCoief(nStrainShowType, unit, m_fltElasticity, m_fltDiameter);
+        }
+
+        //应变计系数：每个显示单位对应的输出mV(以2V桥压计)，1/4桥时1με为 灵敏度系数/2000 mV；
+        //bStrainOnly为真时不计显示方式的换算
+        public double GetStrainmeterCoef(int nStrainShowType, bool bStrainOnly, string unit)
+        {
+            return GetStrainmeterCoef(nStrainShowType, bStrainOnly, unit, m_fltElasticity, m_fltDiameter);
+        }
+
+        public double GetStrainmeterCoef(int nStrainShowType, bool bStrainOnly, string unit, double elasticity, float diameter)
+        {
+            double dbCoef = m_fltSenseCoief / 2000.0;
+            if (!bStrainOnly)
+                dbCoef /= Algorithm.Signal.GetStrainStressCoief(nStrainShowType, unit, elasticity, diameter);
+            return dbCoef;
+        }
+
+        //1/4桥导线电阻修正：桥臂总电阻rSum=导线+应变片+补全电阻，down2=rSum²，tmp1=桥压(V)*补全侧电阻；
+        //输出电压dbSspin(mV)换成V后解出应变片电阻变化ΔR=U*rSum²/(tmp1-U*rSum)，再乘strainK1(1e6/(R*K))得με
+        public static double GetBridgeCorrect(double dbSspin, double rSum, double down2, double tmp1, double strainK1)
+        {
+            double dbVolt = dbSspin / 1000.0;
+            return dbVolt * down2 / (tmp1 - dbVolt * rSum) * strainK1;
+        }
     }
 
     /// <summary>
@@ -207,7 +250,7 @@ namespace Channel
     {
         public int m_nChannelID;
         public int m_nSignalType;           //参考信号的类型和序号
-        public int m_SignalSerial;
+        public string m_SignalSerial = "";
         public float m_fltTriggerLevel;
         public float m_fltRefUpValue;       //参考上限
         public float m_fltRefLowValue;      //参考下限
@@ -233,7 +276,7 @@ namespace Channel
         public bool m_bTrigOutOne = true;   //触发时输出1
         public bool m_DWCtrlStatus;
         public bool m_bAlarmRespone;        //报警响应
-        public List<IOChnAlarmInfo> m_lstAlarmInfo = new List<IOChnAlarmInfo>();
+        public IOChnAlarmInfo[] m_lstAlarmInfo = new IOChnAlarmInfo[ALARM_COUNT];
 
         public OutTrigParam()
         {
@@ -243,9 +286,8 @@ namespace Channel
         //报警条件复位为ALARM_COUNT个空条件
         public void ResetAlarmInfo()
         {
-            m_lstAlarmInfo.Clear();
             for (int i = 0; i < ALARM_COUNT; i++)
-                m_lstAlarmInfo.Add(new IOChnAlarmInfo());
+                m_lstAlarmInfo[i] = new IOChnAlarmInfo();
         }
 
         public void SetDataType(int nDataType) { m_nDataType = nDataType; }

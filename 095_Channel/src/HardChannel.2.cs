@@ -10,8 +10,17 @@ namespace Channel
         public int m_nADBase;
         public float m_fltVoltageBase;
         public int m_nAvgDataCount;             //平均点数
-        public int m_cSetup;                    //测量位置
-        public int m_cSort;                     //测量分量
+        public string m_cSetup = "";            //测量位置
+        public string m_cSort = "";             //测量分量
+        public float m_fltIntegralUnitCoief = 1;    //积分时转到单位值的系数
+        public float m_fltCurrentBaseValue = 240;   //电流基准值
+        public float m_fltAForceArm = 1;        //应变通道的力臂(作为温度换算的冷端系数)
+        public bool m_bResample;                //是否重采样
+        public byte m_OrderUpLimit = 32;        //最大谐次
+        public byte m_CycCount = 16;            //周期数
+        public int m_Color;                     //通道颜色，0为使用自动生成的颜色
+        public int m_TeamID;                    //通道所在的采样队列(同组内按采样频率分队)
+        public float m_fltHardSampleFreq;       //通道单独的硬件采样频率，0为使用所在组的采样频率
         protected string m_strEngiUnit = "";    //工程单位
         protected string m_strElecUnit = "mV";  //电压单位
     }

@@ -85,7 +85,13 @@ namespace Channel
         //通道编号，如仪器0通道3为"1-4"
         public string GetChannelName()
         {
-            return string.Format("{0}-{1}", m_nMachineID + 1, m_nMacChnID + 1);
+            return GetChannelName(m_nInstrumentType, m_nMachineID, m_nMacChnID);
+        }
+
+        //各类仪器的通道编号写法相同
+        public static string GetChannelName(int nInstrumentType, int nMachineID, int nMacChnID)
+        {
+            return string.Format("{0}-{1}", nMachineID + 1, nMacChnID + 1);
         }
 
         //桥路方式：应变测量时为仪器桥路编号，否则为-1
@@ -178,6 +184,9 @@ namespace Channel
             CalibrateParam.AddChild(node, "RectifyCoief", m_fltRectifyCoief.ToString());
             CalibrateParam.AddChild(node, "UseCoiefType", m_nUseCoiefType.ToString());
             CalibrateParam.AddChild(node, "SampleRate", m_nSampleRate.ToString());
+            CalibrateParam.AddChild(node, "SampleFreq", m_fltHardSampleFreq.ToString("R"));
+            CalibrateParam.AddChild(node, "TeamID", m_TeamID.ToString());
+            CalibrateParam.AddChild(node, "Color", m_Color.ToString());
             CalibrateParam.AddChild(node, "Used", m_bChanUsedFlag.ToString());
             CalibrateParam.AddChild(node, "OnLine", m_bOnLineFlag.ToString());
             CalibrateParam.AddChild(node, "Hide", m_bHideChn.ToString());
@@ -222,6 +231,9 @@ namespace Channel
                     case "RectifyCoief": Single.TryParse(strValue, out m_fltRectifyCoief); break;
                     case "UseCoiefType": Int32.TryParse(strValue, out m_nUseCoiefType); break;
                     case "SampleRate": Int32.TryParse(strValue, out m_nSampleRate); break;
+                    case "SampleFreq": Single.TryParse(strValue, out m_fltHardSampleFreq); break;
+                    case "TeamID": Int32.TryParse(strValue, out m_TeamID); break;
+                    case "Color": Int32.TryParse(strValue, out m_Color); break;
                     case "Used": Boolean.TryParse(strValue, out m_bChanUsedFlag); break;
                     case "OnLine": Boolean.TryParse(strValue, out m_bOnLineFlag); break;
                     case "Hide": Boolean.TryParse(strValue, out m_bHideChn); break;

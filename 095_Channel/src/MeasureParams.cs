@@ -57,6 +57,13 @@ namespace Channel
     /// </summary>
     public class PulseCounterChnParam : SignalBaseParam
     {
+        //计数通道的传感器类型(GetSensorType)：计数传感器、扭矩，其他为旋变输出计数
+        public enum CHANNEL_TYPE
+        {
+            CHANNEL_TYPE_SENSOR = 0,
+            CHANNEL_TYPE_TORQUE = 1
+        }
+
         public int m_nFreq;             //频率
         public int m_nPulse;            //每转脉冲数
         public bool m_bExtra;
@@ -124,6 +131,12 @@ namespace Channel
         public int GetPtValue()
         {
             return m_nPtType;
+        }
+
+        //热电阻类型的0℃电阻值R0：1-Pt1000，其他-Pt100(类型编号是选定的)
+        public static float GetPtValue(int nPtType)
+        {
+            return nPtType == 1 ? 1000f : 100f;
         }
     }
 

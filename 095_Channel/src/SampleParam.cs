@@ -31,6 +31,7 @@ namespace Channel
         private const string XML_SINGLETRIG = "SingleTrig";
         private const string XML_VALROLORJUMP = "ValrolorJump";
         private const string XML_JUMPCOUNT = "JumpCount";
+        private const string XML_SAMPLEINTERVAL = "SampleInterval";
 
         protected float m_fltSampleFreq;      //采样频率
         protected int m_nDelayPoints;         //延迟点数
@@ -53,6 +54,7 @@ namespace Channel
         public bool m_bSingleTrig;            //单次外触发
         public bool m_bValrolorJump;          //舵机跳变触发
         public int m_nJumpCount;              //跳变次数
+        public int m_nSampleInterval;         //非波形采样时的采样间隔(秒)
         public float m_HighSampleFreq;        //高速采样频率
         public float m_HighTime;              //高速采样时长(秒)
         public float m_HighDelayTime;         //高速采样的延迟时间(秒)
@@ -137,6 +139,7 @@ namespace Channel
             AddChild(node, XML_SINGLETRIG, m_bSingleTrig.ToString());
             AddChild(node, XML_VALROLORJUMP, m_bValrolorJump.ToString());
             AddChild(node, XML_JUMPCOUNT, m_nJumpCount.ToString());
+            AddChild(node, XML_SAMPLEINTERVAL, m_nSampleInterval.ToString());
         }
 
         public void Load(XmlNode node)
@@ -171,6 +174,7 @@ namespace Channel
                 case XML_SINGLETRIG: Boolean.TryParse(strValue, out m_bSingleTrig); break;
                 case XML_VALROLORJUMP: Boolean.TryParse(strValue, out m_bValrolorJump); break;
                 case XML_JUMPCOUNT: Int32.TryParse(strValue, out m_nJumpCount); break;
+                case XML_SAMPLEINTERVAL: Int32.TryParse(strValue, out m_nSampleInterval); break;
             }
         }
 

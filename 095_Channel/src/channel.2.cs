@@ -185,6 +185,8 @@ namespace Channel
         INSTRUMENT_TYPE_5977ND,
         INSTRUMENT_TYPE_3840A,            //3840-型机
         INSTRUMENT_TYPE_5972,
+        INSTRUMENT_WIAT,//无线采集仪：仪器直接上传工程量，取值接在末尾
+        INSTRUMENT_WIAT_DC,//无线直流采集仪
 
 }
 

@@ -1,0 +1,16 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 算法类型(m_AlgorithmType / CreateDHAlgorithm的类型)，值为TimeDefine中的算法ID；
+    /// ValrolorIOGroup为ValrolorIO组的通道样式(Channel.CHANNEL_STYLE.VALROLOR_IO_STYLE，与组ID同为16)。
+    /// 整型常量，可直接赋给m_AlgorithmType
+    /// </summary>
+    public static class AlgorithmType
+    {
+        public const int ALG_TYPE_GPS = TimeDefine.GPS_ALGORITHM;
+        public const int PulseAlogrithm = TimeDefine.PULSE_ALGORITHM;
+        public const int AlgExtraCounter = TimeDefine.EXTRA_PULSE_ALGORITHM;
+        public const int ValrolorIOAlgo = TimeDefine.VALROLOR_IO_ALGORITHM;
+        public const int ValrolorIOGroup = TimeDefine.VALROLOR_IO_GROUP;
+    }
+}

@@ -1,0 +1,12 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 硬件算法类型(m_AlgorithmType)，值为TimeDefine中的算法ID(硬件组类型见DataConvert.DHAlgorithmType)
+    /// </summary>
+    public enum DHAlgorithmType
+    {
+        AlgType_ExtraRennelia = TimeDefine.EXTRATACHO_ALGORITHM,
+        AlgType_ChannelSignalSource = TimeDefine.SIGNAL_SOURCE_ALGORITHM,
+        ALGORITHM_TORSIONAL_STATIC = TimeDefine.TORQUE_INSTANT_ALGORITHM,   //瞬态扭矩
+    }
+}
