@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Xml;
 using ObdeVio;
 
@@ -7,15 +8,20 @@ namespace Algorithm
 {
     /// <summary>
     /// MTS状态通道：信号ID、名称和单位。保存为子元素SIGID、Name、Unit。
+    /// 以定长记录写入MTS文件头(AnalysisMTS按Marshal.SizeOf读写)，布局与MTSData相同；长度32为选定值，文件未记录原值
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
     public class MTSChn
     {
         protected const string XML_SIGID = "SIGID";
         protected const string XML_NAME = "Name";
         protected const string XML_UNIT = "Unit";
 
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string m_SIGID = "";
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string m_Name = "";
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string m_Unit = "";
 
         public MTSChn Clone()

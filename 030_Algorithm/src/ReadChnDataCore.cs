@@ -69,7 +69,7 @@ namespace Algorithm
         /// <summary>
         /// 读修正通道前让它暂用源信号的采样频率、量程和单位，原值从out参数返回；没有修正信号时返回false
         /// </summary>
-        protected bool SetRepairSignalAsSourceSignalAttri(TimeSignal source, TimeSignal repair, out double fSampleFreq, out float ymax, out string unitName)
+        public static bool SetRepairSignalAsSourceSignalAttri(TimeSignal source, TimeSignal repair, out double fSampleFreq, out float ymax, out string unitName)
         {
             fSampleFreq = 0;
             ymax = 0;
@@ -90,7 +90,7 @@ namespace Algorithm
         /// <summary>
         /// 读完修正通道后恢复它原来的采样频率、量程和单位
         /// </summary>
-        protected void ResetRepairSignalAttri(TimeSignal source, TimeSignal repair, double fSampleFreq, float ymax, string unitName)
+        public static void ResetRepairSignalAttri(TimeSignal source, TimeSignal repair, double fSampleFreq, float ymax, string unitName)
         {
             if (repair == null)
             {
