@@ -216,5 +216,13 @@ namespace Algorithm
                 return DateTime.Now;
             }
         }
+
+        /// <summary>
+        /// 是否已有采集数据
+        /// </summary>
+        public bool IsExistData()
+        {
+            return m_nTotalDataCount > 0 || (null != m_TotalCounts && m_TotalCounts.Exists(c => c > 0));
+        }
     }
 }

@@ -427,6 +427,11 @@ namespace Algorithm
         public string SecondAmpParamFileFolder { get; set; }
 
         /// <summary>
+        /// 导出绝对时间时是否按叠加采样(SUPERADD)信息换算；树中没有记载缺省值，这里自定为是
+        /// </summary>
+        public bool IsSaveSuperTime { get; set; } = true;
+
+        /// <summary>
         /// Field defaults are set before CheckAndSetDefaultExportDir, which needs
         /// m_DefaultExportDir to be "" so that it picks the Exports folder. The last three flags
         /// come only from the hardware INI file and are not saved or loaded with the XML.

@@ -542,5 +542,17 @@ namespace Algorithm
         /// the run name is included.
         /// </summary>
         List<string> GetAllRunFullPath(string strPrjPath,bool bNeedRunName);
+        /// <summary>
+        /// 设置工程的采样开始时间（DateTime.ToBinary）
+        /// </summary>
+        void SetStartTime(long lStartTime);
+        /// <summary>
+        /// 服务器通知自动开始采样
+        /// </summary>
+        void AutoStartSample();
+        /// <summary>
+        /// 加入快速存储的数据文件（文件时间为 DateTime.ToBinary）
+        /// </summary>
+        void AddFastStoreData(string strFileName, long lFileTime);
     }
 }

@@ -249,5 +249,9 @@ namespace Algorithm
         /// 检查所有索引块的数据点数中是否有不为1s的情况，尝试修正
         /// </summary>
         void CheckTotalDataCount();
+        /// <summary>
+        /// 设置Run的采样开始时间（DateTime.ToBinary）
+        /// </summary>
+        void SetSampleTime(long nRunID, long lSampleTime);
     }
 }

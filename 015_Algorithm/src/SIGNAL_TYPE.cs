@@ -14,6 +14,11 @@ namespace Algorithm
         /// rather than as time data.
         /// </summary>
         public const int SIGNAL_TYPE_INVALID = 0;                                                                       //无效的类型
+        // Valrolor（Moog）触发所用的 IO 信号类别（144 ParamCommonControl）：单位/数字组/输出与已有类型同值，输出组为选定值（树中无记载）
+        public const int E_SIGNAL_ONLY_ONE_BIT = SIGNAL_TYPE_IO;
+        public const int E_SIGNAL_DIGITALGROUP = SIGNAL_TYPE_DIGITAL;
+        public const int E_SIGNAL_OUTPUT = SIGNAL_TYPE_OUTDATA;
+        public const int E_SIGNAL_OUTPUTGROUP = 807;
         public const int SIGNAL_TYPE_TIME = 1;															            //时域信号源
         public const int SIGNAL_TYPE_VIR_TIME = 2;															                //虚拟通道时域信号源
         public const int SIGNAL_TYPE_STRAIN_FLOWER = 3;                                                                 //应变花计算几点
@@ -113,6 +118,7 @@ namespace Algorithm
         public const int SIGNAL_TYPE_ENVIRON_COIEF_K2 = 114;					//环境修正系数K2
         public const int SIGNAL_TYPE_SOUNDPOWER_F = 115;						//A计权声功率及能量平均声功率级指标 
         public const int SIGNAL_TYPE_LANGUAGEDEFINITION = 116;					//语言清晰度
+        public const int SIGNAL_SOUNDSTRENGTHMAP = 117;                        //第三类声强图(ThirdStrengthMapSignal)；树中无记载，选定值
         public const int SIGNAL_TYPE_FOURIER = 131;							    //傅里叶分析
         /// <summary>
         /// Spelled SIGNA_TYPE_ rather than SIGNAL_TYPE_; code that refers to it must use this exact

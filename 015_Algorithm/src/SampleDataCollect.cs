@@ -2679,5 +2679,13 @@ namespace Algorithm
             }
             return lstDataPos;
         }
+
+        /// <summary>
+        /// 暂停存储：保持采样（SetKeepSampleInfo）期间不存储
+        /// </summary>
+        public bool IsPauseSave()
+        {
+            return m_bKeepSample;
+        }
     }
 }

@@ -244,6 +244,12 @@ namespace Algorithm
         {
             m_ParentAlgo = alg; 
         }
+
+        //分析类型：产生本信号的算法的类型，无父算法时为-1
+        public AnalysisType GetAnalysisType()
+        {
+            return (AnalysisType)(m_ParentAlgo != null ? m_ParentAlgo.GetAlgorithmType() : -1);
+        }
         #endregion 
 
         #region 设置信号采集和事件采集节点

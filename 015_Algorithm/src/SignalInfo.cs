@@ -533,5 +533,15 @@ namespace Algorithm
             }
             return 0;
         }
+
+        /// <summary>
+        /// 阶次分析相关的信号类别，取SIGNAL_TYPE中同义的值(树中没有记载对应关系：SORO按转速信号、CTC按键相信号推定)
+        /// </summary>
+        public enum E_SIGNAL_CLASS_TYPE
+        {
+            ORDER = SIGNAL_TYPE.SIGNAL_TYPE_ORDER_FFT,                  //阶次谱
+            SORO = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE,   //转速
+            CTC = SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE,            //键相
+        }
     }
 }

@@ -25,6 +25,22 @@ namespace Algorithm
         public int m_nDataType;
 
         /// <summary>
+        /// 本属性所记录的硬件通道标识（与 HardWareSignal.GetChannelKey 取法相同）
+        /// </summary>
+        public Channel_Key GetChannelKey()
+        {
+            Channel_Key key = new Channel_Key();
+            key.m_nChannelStyle = m_nChannelStyle;
+            key.m_strIP = m_MachineIP;
+            key.m_nChannelGroupID = m_nChannelGroupID;
+            key.m_nChannelID = m_nChnID;
+            key.m_nCellID = m_MacCellID;
+            key.m_nMachineID = m_MacChnID;
+            key.m_nMacChnID = m_MacChnID;
+            return key;
+        }
+
+        /// <summary>
         /// 由硬件通道初始化通道标识
         /// </summary>
         public void InitHardAttri(HardChannel channel, int nDataType)

@@ -4,7 +4,6 @@ using Display;
 using ObdeVio;
 using System.Xml;
 using System.Drawing;
-using Announce;
 using System.Runtime.InteropServices;
 
 namespace ViewControl

@@ -11,8 +11,8 @@ using ObdeVio;
 using Algorithm;
 using DisplayCommon;
 using OfficeReport.Excel;
-using OfficeReport.Word;
 using TallaVio;
+using DH3DGlobal;
 
 namespace ViewControl
 {
@@ -194,7 +194,7 @@ namespace ViewControl
                 case (int)Display.CommandID.ID_CHART_SET_POSITION_TYPE:
                     // The parameter arrives as text and is converted to an int before being cast
                     // to the axis style.
-                    SetAxisType((AxisStyle)ExtFun.ToInt(cmd.m_wParam as string));
+                    SetAxisType((AxisStyle)ObdeVio.ExtFun.ToInt(cmd.m_wParam as string));
                     bRet = true;
                     break;
 
@@ -297,7 +297,7 @@ namespace ViewControl
             float[] xData=null;
             float[] yData = null;
 
-            if (s.GetSignalType() == Signal.RainFlowMatrix)
+            if (s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMATRIX)
             {
                 s.GetParamValue("RainFlowCoordData",null,out v);
                 float[][] rfc = v as float[][];
@@ -322,7 +322,7 @@ namespace ViewControl
                  width = (float)v;
 
             }
-            else if (s.GetSignalType() == Signal.SoundMap)
+            else if (s.GetSignalType() == SIGNAL_TYPE.SIGNAL_SOUNDSTRENGTHMAP)
             {
                 if (s.GetParamValue("SoundMapRowCount", null, out v))
                 {
@@ -385,7 +385,7 @@ namespace ViewControl
                 Range3D range3d = new Range3D(width / 2, -width / 2, length / 2, -length / 2, data.ZMax, data.ZMin);
 
                 // Only the sound map is drawn unreversed; the rain-flow matrix is drawn reversed.
-                if (s.GetSignalType() == Signal.SoundMap)
+                if (s.GetSignalType() == SIGNAL_TYPE.SIGNAL_SOUNDSTRENGTHMAP)
                 {
                     chart.IsReverse = false;
                 }
@@ -600,7 +600,7 @@ namespace ViewControl
         private void GetExportData(Signal s,ref float[] yData, ref float[] xData, ref int rowcount, ref int columncount)
         {
             object v;
-            if (s.GetSignalType() == Signal.RainFlowMatrix)
+            if (s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMATRIX)
             {
                 s.GetParamValue("RainFlowCoordData", null, out v);
                 float[][] rfc = v as float[][];
@@ -610,7 +610,7 @@ namespace ViewControl
                 int r = s.ReadBlockDataFromFile(0, 0, len, ref yData, ref xData);
 
             }
-            else if (s.GetSignalType() == Signal.SoundMap)
+            else if (s.GetSignalType() == SIGNAL_TYPE.SIGNAL_SOUNDSTRENGTHMAP)
             {
                 if (s.GetParamValue("SoundMapRowCount", null, out v))
                 {

@@ -4,7 +4,6 @@ using Display;
 using ObdeVio;
 using Algorithm;
 using DH3DGlobal;
-using ObdeVio.ChatUtil;
 using System.Xml;
 
 namespace ViewControl

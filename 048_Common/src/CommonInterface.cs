@@ -36,6 +36,7 @@ namespace Common
         /// </summary>
         public GroupChannelManage m_ActiveGroupChnManage;//活动通道组
         public Analysis m_ActiveAnalysisTime;//活动分析时间段
+        public DateTime m_StartSampleTime; //指定的开始采样时间，未指定为 DateTime.MinValue
     }
 
 
@@ -288,6 +289,30 @@ namespace Common
         bool IsWaitAutoCreatFile();
         void SetIsWaitAutoCreatFile(bool isWait);
 
+        /// <summary>
+        /// 是否支持NI卡（NI/PFI输出数据源）
+        /// </summary>
+        bool SupportNICard { get; }
+        /// <summary>
+        /// 当前运行方式（LorveRa.RUNMODE）
+        /// </summary>
+        int GetCurrRunMode();
+        /// <summary>
+        /// 服务器通知新建工程
+        /// </summary>
+        void NewProject();
+        /// <summary>
+        /// 服务器通知打开工程
+        /// </summary>
+        void OpenProject(string strPrjPath, bool bShowTip);
+        /// <summary>
+        /// 是否在本地分析（采样数据不需等待服务器）
+        /// </summary>
+        bool IsLocalAnalysis();
+        /// <summary>
+        /// 是否支持外部输出数据源
+        /// </summary>
+        bool IsSupportOutData();
     }
 
     public interface IModule
@@ -395,6 +420,10 @@ namespace Common
         bool GetTriggerState();
         bool GetPauseState();
         bool GetLastIsStopState();
+        /// <summary>
+        /// 采样开始（瞬态开始）时重置触发状态
+        /// </summary>
+        void Initialize();
     }
 
     public interface IVAControl

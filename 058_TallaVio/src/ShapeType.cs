@@ -36,6 +36,10 @@ namespace TallaVio
         /// <summary>
         /// 散点（只画数据点）
         /// </summary>
-        Point
+        Point,
+        /// <summary>
+        /// 无形状（由绘制它的图表决定）
+        /// </summary>
+        None
     }
 }

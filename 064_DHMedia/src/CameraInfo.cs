@@ -143,5 +143,10 @@ namespace DHMedia
 
         }
         #endregion
+
+        /// <summary>
+        /// 视频设置插件的编号（同 ParamSetup 的 VideoDefines.SerialNumber）
+        /// </summary>
+        public const string ADD_IN_ID = "E9279C3D-6BA5-4268-ABDD-17B59A15A9A4";
     }
 }

@@ -16,6 +16,10 @@ namespace Display
             m_nLineIndex = -1;
             m_lParam = null;
         }
+        public Command(int nOperateID, int nLineIndex, object wParam)
+            : this(nOperateID, nLineIndex, wParam, null)
+        {
+        }
         public Command(int nOperateID, int nLineIndex, object wParam, object lParam)
         {
             m_OperateID = nOperateID;

@@ -109,7 +109,8 @@ namespace Display
         SCALE_TYPE_AUTO,            //自动刻度
         SCALE_TYPE_FIXED,           //固定刻度
         SCALE_TYPE_ANNULAR,         //环形刻度
-        CHART_SCALE_DEVIATION       //偏差刻度
+        CHART_SCALE_DEVIATION,      //偏差刻度
+        BOTH_LOGARITHM              //XY同时对数显示（144 材料 S-N 曲线用，取值接在末尾）
     }
 
     public enum CAL_TYPE_X

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Algorithm;
-using ExportDataInterface;
 using Microsoft.Office.Interop.Access;
 using ObdeVio;
 using MSOffice;
@@ -183,7 +182,7 @@ namespace ExportData
             catch (Exception e)
             {
                 Utility.WriteLog("Export Access Error" + "\t" + e.Message + "\r\n" + e.StackTrace,
-                    Utility.LogLevel.LogLevelError);
+                    Utility.LogLevel.Error);
 
                 // Any exception, including one from COM interop, is logged and reported as code 1.
                 // The finally block still closes Access.
@@ -432,7 +431,7 @@ namespace ExportData
                 int msec = 0;
                 for (long F = 0; F < len; F++)
                 {
-                    var markTime = signal.GetValueTime(pathPoint, timeInteval, xData[F], timeType, ref msec, 0L);
+                    var markTime = signal.GetValueTime(pathPoint, timeInteval, xData[F], timeType, out msec, 0L);
                     string mdfTimeS = markTime.ToString(timeFormat);
                     double yValue = ObdeVio.ExtFun.Round(data[F], digitalCount);
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using ExportDataInterface;
 using ObdeVio;
 using MSOffice;
-using ViewControlInterface;
 
 namespace ExportData
 {

@@ -18,7 +18,7 @@ namespace ExportData
         protected override bool InitParam()
         {
             bool ret = true;
-            if (m_ExportParam.m_RunAction == RunOperator.COMBINE)
+            if (m_ExportParam.m_RunAction == RunOperator.Combine)
             {
                 if (m_UseSelParam.m_lstCombineRun != null)
                 {
@@ -50,13 +50,13 @@ namespace ExportData
             if (m_Project == null)
                 return 4;
 
-            if (m_ExportParam.m_RunAction == RunOperator.DELETE)
+            if (m_ExportParam.m_RunAction == RunOperator.Del)
             {
                 m_Project.DeleteRunData(m_UseSelParam.m_lstStartEnd);
 
                 return 0;
             }
-            else if (m_ExportParam.m_RunAction == RunOperator.COMBINE)
+            else if (m_ExportParam.m_RunAction == RunOperator.Combine)
             {
                 m_Project.CombineRunData(m_UseSelParam.m_lstCombineRun);
 
@@ -68,7 +68,7 @@ namespace ExportData
             double StartTime = m_UseSelParam.m_lstStartEnd[0].m_StartTime;
             double EndTime = m_UseSelParam.m_lstStartEnd[0].m_EndTime;
 
-            if (m_ExportParam.m_RunAction == RunOperator.RESAMPLE)
+            if (m_ExportParam.m_RunAction == RunOperator.ReSample)
             {
                 int delIndex = 0;
                 // Processing all blocks starts from index 0; otherwise only the current instant's
@@ -83,7 +83,7 @@ namespace ExportData
                 return 0;
             }
 
-            if (m_ExportParam.m_RunAction == RunOperator.ADD)
+            if (m_ExportParam.m_RunAction == RunOperator.Intercept)
             {
                 m_Project.IntercepteRun("", m_InstantIndex, StartTime, EndTime, true);
 

@@ -412,7 +412,7 @@ namespace ExportData
                 }
                 else if (exportparam.OutputType != 6)
                 {
-                    if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(4064), m_FileName), DHMsgBoxIcon.Info))
+                    if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(4064), m_FileName), DHMsgBoxIcon.Information))
                     {
                         Process.Start(m_FileName);
                     }
@@ -765,7 +765,7 @@ namespace ExportData
 
             // Only sync or GPS time channels are written as timestamps. Everything else is rounded
             // to digitalCount decimals.
-            if (signalType == (int)SignalType.ST_TIME &&
+            if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_TIME &&
                 (measureType == (int)MeasureType.SyncTime || measureType == (int)MeasureType.GPSTime))
             {
                 DateTime time_GPS = Signal.ConvertToValrolorTime(data);

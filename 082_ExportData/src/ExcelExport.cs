@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using OfficeReport.Excel;
 using Display;
-using TransData;
 using System.IO;
 using OfficeReport.Excel.Writers;
-using DataQuery;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using ExportDataPlugin;
@@ -1626,7 +1624,7 @@ namespace ExportData
                                 }
                                 else
                                 {
-                                    string strValue = signals[0].GetValueTime(lstSuperInfo, lStartTime, xData[i], nTimeType, ref nValueDigitalCount, absoluteTimeStartPos + i);
+                                    string strValue = signals[0].GetValueTime(lstSuperInfo, lStartTime, xData[i], nTimeType, out nValueDigitalCount, absoluteTimeStartPos + i).ToString(strTimeFormat);
                                     cell.Value = strValue;
                                 }
                                 timeRow.Cells.Add(cell);
@@ -1949,7 +1947,7 @@ namespace ExportData
                                     cell.Y = nTempCol;
                                     nTempCol++;
 
-                                    string strValue = signals[0].GetValueTime(lstSuperInfo, lStartTime, xData[i], nTimeType, ref nValueDigitalCount, absoluteTimeStartPos + i);
+                                    string strValue = signals[0].GetValueTime(lstSuperInfo, lStartTime, xData[i], nTimeType, out nValueDigitalCount, absoluteTimeStartPos + i).ToString(strTimeFormat);
                                     cell.Value = strValue;
                                     
                                 }
@@ -1965,7 +1963,7 @@ namespace ExportData
                                     }
                                     else
                                     {
-                                        string strValue = signals[0].GetValueTime(lstSuperInfo, lStartTime, xData[i], nTimeType, ref nValueDigitalCount, absoluteTimeStartPos + i);
+                                        string strValue = signals[0].GetValueTime(lstSuperInfo, lStartTime, xData[i], nTimeType, out nValueDigitalCount, absoluteTimeStartPos + i).ToString(strTimeFormat);
                                         cell.Value = strValue;
                                     }
                                 }   

@@ -1,6 +1,5 @@
 using ExportDataPlugin;
 using Algorithm;
-using CommonInterface;
 using ViewControl;
 
 

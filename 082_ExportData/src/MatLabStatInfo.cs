@@ -1,8 +1,6 @@
 using System;
-using CommonInterface;
 using System.Windows;
 using ViewControl;
-using ExportDataInterface;
 using CommonReport;
 using System.Runtime.CompilerServices;
 

@@ -137,7 +137,7 @@ namespace ExportData
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.System);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 nStatus = 0;
 
             }
@@ -272,7 +272,7 @@ namespace ExportData
                     }
 
                     // 创建mat文件
-                    matWriter = new MatWriter(m_FileName, (int)bytesTolerance, m_Signals.Count, MatArrayType.Miso64);
+                    matWriter = new MatWriter(m_FileName, (int)bytesTolerance, m_Signals.Count, MatArrayType.mxDOUBLE_CLASS);
 
                     /// 写入头文件
                     if (m_ExportParam.IsOnlyData == false)
@@ -366,7 +366,7 @@ namespace ExportData
                 }
                 catch (Exception e)
                 {
-                    Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.System);
+                    Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
                     if (matWriter != null)
                     {
                         matWriter.Complete();
@@ -464,7 +464,7 @@ namespace ExportData
             }
             /// 创建mat文件
             string strFileName = GetFileNameBySignal(F, "");
-            MatWriter matWriter = new MatWriter(strFileName, (int)sumBytes, 1, MatArrayType.Miso64);
+            MatWriter matWriter = new MatWriter(strFileName, (int)sumBytes, 1, MatArrayType.mxDOUBLE_CLASS);
 
             try
             {
@@ -527,14 +527,14 @@ namespace ExportData
                     {
                         int count2 = 0;
                         double maxv = 0;
-                        int index = ExtFun.GetMax(data, ref maxv);
+                        int index = ExtFun.GetMax(data, out maxv);
 
                         // MaxData only rises, so it ends as the largest rounded peak across all
                         // chunks. The time is taken from the x value at the peak's index.
                         if (maxv > info.MaxData)
                         {
                             info.MaxData = Math.Round(maxv, GetDigitalCount());
-                            double v = F.GetValueTime(F.GetStartSampleTime(m_InstantIndex), xData[index], 0, out count2, 0L);
+                            DateTime v = F.GetValueTime(F.GetStartSampleTime(m_InstantIndex), xData[index], 0, out count2, 0L);
                             info.DateTime = v.ToString(GetTimeFormatString(GetDigitalCount()));
                         }
                     }
@@ -577,7 +577,7 @@ namespace ExportData
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.System);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 matWriter.Complete();
             }
 

@@ -1,11 +1,8 @@
 using System.Windows;
 using ViewControl;
-using DHEvent;
 using System.Windows.Controls;
 using ObdeVio;
-using ViewControlInterface;
 using FenbeVel;
-using ExportDataInterface;
 
 namespace ExportData
 {
@@ -31,17 +28,17 @@ namespace ExportData
         {
             if (m_BaseControl == null)
             {
-                WpfUtil.WinMsgBox(4026, DHMsgBoxIcon.ICON_WARNING);
+                WpfUtil.WinMsgBox(4026, DHMsgBoxIcon.Warning);
                 return false;
             }
             if (!m_BaseControl.m_CanExportToWord)
             {
-                WpfUtil.WinMsgBox(4042, DHMsgBoxIcon.ICON_INFORMATION);
+                WpfUtil.WinMsgBox(4042, DHMsgBoxIcon.Information);
                 return false;
             }
             if (m_BaseControl.ExportImage == null)
             {
-                WpfUtil.WinMsgBox(4032, DHMsgBoxIcon.ICON_WARNING);
+                WpfUtil.WinMsgBox(4032, DHMsgBoxIcon.Warning);
                 return false;
             }
 

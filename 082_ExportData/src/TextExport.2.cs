@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ObdeVio.Office;
-using Report;
-using DHZDSJInterface;
 using System.IO;
 using System.Windows.Forms;
 using Algorithm;
-using StatValueAlgorithm;
 using ObdeVio;
-using ChannelParameter;
 using ExportDataPlugin;
 
 namespace ExportData
@@ -80,7 +75,7 @@ namespace ExportData
 			}
 
 			// 标准值
-			if (m_ExportParam.IsSaveBiaoZhunValue)
+			if (m_ExportParam.IsSaveBiaoZhun)
 			{
 				if (m_ExportParam.m_IsSaveMark && !m_ExportParam.m_IsHorizionExport)
 					sw.Write(m_Fmt, "");
@@ -178,7 +173,7 @@ namespace ExportData
 				// is left blank.
 				sRst = string.Format(ObdeVio.MultiLanguage.GetText(4039), "");
 			}
-			else if (m_ExportParam.IsExportGPSTime)
+			else if (m_ExportParam.IsGPSTime)
 			{
 				sRst = ObdeVio.MultiLanguage.GetText(4105);
 			}
@@ -186,7 +181,7 @@ namespace ExportData
 			{
 				// Absolute time is taken from the chosen instant, converted from hardware to
 				// software time.
-				DateTime curTime = Root.HardTimeToSoftTime(signal.GetInstant(nInstantIndex).Time);
+				DateTime curTime = DateTime.FromBinary(signal.GetStartSampleTime(nInstantIndex));
 				sRst = string.Format(ObdeVio.MultiLanguage.GetText(4039), curTime.ToString("yyyy-MM-dd HH:mm:ss"));
 			}
 			return sRst;
@@ -197,7 +192,7 @@ namespace ExportData
 		/// </summary>
 		protected string GetSignalHeader(Signal signal)
 		{
-			return string.Format("{0} [{1}]", signal.GetName(), signal.GetPublicUnit());
+			return string.Format("{0} [{1}]", signal.GetName(), signal.GetUnit());
 		}
 
 		/// <summary>
@@ -211,14 +206,14 @@ namespace ExportData
 				File.Delete(fn);
 
 			ObdeVio.CommonIniFile commonIni = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-			bool bIsExtraTrig = ObdeVio.CommonIni.GetInt(commonIni, "SystemParameter", "IsSingleExtraTrig", 0) == 1;
+			bool bIsExtraTrig = commonIni.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
 
 			StreamWriter sw = null;
 			bool isHeader = false;
 
 			// UTF-8 when channel headers are written, since names and units may hold non-ASCII
 			// text; otherwise the system default code page.
-			if (m_ExportParam.IsSaveChannelHeader)
+			if (m_ExportParam.IsSaveChannelNumber)
 				sw = new StreamWriter(fn, false, Encoding.UTF8);
 			else
 				sw = new StreamWriter(fn, false, Encoding.Default);
@@ -231,17 +226,17 @@ namespace ExportData
 				sw.WriteLine("");
 			}
 
-			DateTime trigTime = Root.HardTimeToSoftTime(signal.GetInstant(nInstantIndex).Time);
+			DateTime trigTime = DateTime.FromBinary(signal.GetStartSampleTime(nInstantIndex));
 			bool isSaveTime = m_ExportParam.IsSaveTime;
 
 			if (m_ExportParam.m_IsSaveMark && !m_ExportParam.m_IsHorizionExport)
 				sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(1916));
-			if (m_ExportParam.IsSaveTriggerTime)
+			if (m_ExportParam.IsSaveSampleDate)
 				sw.WriteLine("{0}：{1}", ObdeVio.MultiLanguage.GetText(4033), trigTime.ToString("yyyy-MM-dd HH:mm:ss"));
-			if (m_ExportParam.IsSaveSampleFrequency)
-				sw.WriteLine("{0}：{1}Hz", ObdeVio.MultiLanguage.GetText(4034), signal.GetSampleFrequency());
+			if (m_ExportParam.IsSaveSampleFreq)
+				sw.WriteLine("{0}：{1}Hz", ObdeVio.MultiLanguage.GetText(4034), signal.GetSampleFreq());
 
-			if (m_ExportParam.IsSaveChannelHeader)
+			if (m_ExportParam.IsSaveChannelNumber)
 			{
 				// isHeader records whether anything went on the header line, so no empty line is
 				// written when nothing did.
@@ -281,7 +276,7 @@ namespace ExportData
 					sw.WriteLine("");
 			}
 
-			if (m_ExportParam.IsSaveDescription)
+			if (m_ExportParam.IsSaveDetail)
 			{
 				sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(4036));
 				if (m_ExportParam.IsSaveInOneFile)
@@ -293,7 +288,7 @@ namespace ExportData
 
 			// Peak-valley export always uses the single-entry stat layout, even when the stat list
 			// is enabled; callers then get an array of length one.
-			if (m_ExportParam.IsSaveStatList && !isPeakVally)
+			if (m_ExportParam.IsSaveInOneFile && !isPeakVally)
 			{
 				lstStatPosition = WriteListStatText(sw);
 			}
@@ -311,7 +306,7 @@ namespace ExportData
 		/// </summary>
 		private void OutputGPSTime(StreamWriter sw, Signal signal)
 		{
-			if (!m_ExportParam.IsExportGPSTime)
+			if (!m_ExportParam.IsGPSTime)
 				return;
 			List<int> lMachines = GetAllOutputMachine(signal);
 			for (int i = 0; i < lMachines.Count; i++)

@@ -2,16 +2,9 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using DHIDasy;
 using ObdeVio;
-using DHQuery;
-using DataCommon;
-using USBCommDevice;
-using Translation;
 using Algorithm;
 using DisplayCommon;
-using CommonInterface;
-using DataHelper;
 using ExportDataPlugin;
 namespace ExportData
 {
@@ -38,9 +31,9 @@ namespace ExportData
             // The date is formatted with dashes and then switched to slashes, giving e.g.
             // "2020/3/05,  14:07:09" with an unpadded month.
             sw.WriteLine("Recording date     : {0}", timeStart.ToString("yyyy-M-dd,  HH:mm:ss").Replace("-", "/"));
-            sw.WriteLine("Block length       : {0}", GetBlockLength(signal));
+            sw.WriteLine("Block length       : {0}", signal.GetSampleBlockSize());
             // Delta is the sample interval in seconds; a rate of 1000 gives 0.001 sec.
-            sw.WriteLine("Delta              : {0} sec.", (float)1 / GetYRate(signal));
+            sw.WriteLine("Delta              : {0} sec.", (float)1 / signal.GetSampleFreq());
 
             // In one-file mode the header lists every exported signal in m_Signals; otherwise it
             // describes only the given signal as channel 0.
@@ -72,9 +65,9 @@ namespace ExportData
         protected string GetDesc(Signal signal)
         {
             // An empty or missing description falls back to a translated default text.
-            string desc = (string)GetDescription(signal);
+            string desc = signal.GetSignalDetail();
             if (string.IsNullOrEmpty(desc) == true)
-                desc = Translator.Get(4070);
+                desc = MultiLanguage.GetText(4070);
 
             return desc;
         }
@@ -92,11 +85,11 @@ namespace ExportData
             string fmt = GetTimeFormatString(digitalCount);
             // Block-serial X data is formatted by its X unit; otherwise the time is shown only
             // when minimum-time export is on, as relative seconds or as an absolute date and time.
-            if (signal.GetXDataBuffer().IsBlockSerial())
+            if (signal.GetDataBuffer().IsBlockSerial())
             {
                 xStr = time.GetXValueStr(signal.GetXUnit());
             }
-            else if (m_ExportParam.IsExportMinTime)
+            else if (m_ExportParam.IsSaveTime)
             {
                 if (m_ExportParam.IsRelativeTime)
                 {
@@ -129,9 +122,9 @@ namespace ExportData
             int timeType = 0;
             if (m_ExportParam.IsRelativeTime)
                 timeType = 0;
-            else if (m_ExportParam.IsLongTime)
+            else if (m_ExportParam.IsGPSTime)
                 timeType = 1;
-            else if (m_ExportParam.IsMillisecond)
+            else if (m_ExportParam.IsComputerTime)
                 timeType = 2;
             return timeType;
         }
@@ -155,7 +148,7 @@ namespace ExportData
             if (signal.GetSignalType() == 30)
                 return;
 
-            if (m_ExportParam.IsSaveMax)
+            if (m_ExportParam.IsSaveMaxValue)
             {
                 sw.Flush();
                 // Stored statistics are written back into placeholder space reserved earlier;
@@ -166,7 +159,7 @@ namespace ExportData
                 sw.Write(GetMaxMinOutPutString(signal, maxX, maxY));
             }
 
-            if (m_ExportParam.IsSaveMin)
+            if (m_ExportParam.IsSaveMinValue)
             {
                 sw.Flush();
                 sw.BaseStream.Seek(statPosition.PositionOfMinValue, SeekOrigin.Begin);
@@ -176,14 +169,14 @@ namespace ExportData
 
             // Mean, standard deviation, RMS, peak-to-peak, skewness and kurtosis are skipped for
             // peak/valley export; only max and min are written back then.
-            if (m_ExportParam.IsSavePingJunZhi && isPeakVally == false)
+            if (m_ExportParam.IsSavePingJun && isPeakVally == false)
             {
                 sw.Flush();
                 sw.BaseStream.Seek(statPosition.PositionOfPingJunValue, SeekOrigin.Begin);
                 sw.Write("{0}", ObdeVio.ExtFun.Round(statPosition.PingJunValue, digitalCount));
             }
 
-            if (m_ExportParam.IsSaveBiaoZhunFang && isPeakVally == false)
+            if (m_ExportParam.IsSaveBiaoZhun && isPeakVally == false)
             {
                 sw.Flush();
                 sw.BaseStream.Seek(statPosition.PositionOfBiaoZhunValue, SeekOrigin.Begin);
@@ -240,9 +233,9 @@ namespace ExportData
 
             // Peak-to-peak needs both extremes, so max and min are tracked whenever it is
             // requested, even if max or min alone are not saved.
-            if (m_ExportParam.IsSaveMax || m_ExportParam.IsSaveFengFeng)
+            if (m_ExportParam.IsSaveMaxValue || m_ExportParam.IsSaveFengFeng)
             {
-                maxIndex = ObdeVio.ExtFun.GetMax(data, ref max);
+                maxIndex = ObdeVio.ExtFun.GetMax(data, out max);
                 if (maxIndex > -1)
                 {
                     // Strict comparison keeps the earliest position when a later block only ties
@@ -261,9 +254,9 @@ namespace ExportData
                 }
             }
 
-            if (m_ExportParam.IsSaveMin || m_ExportParam.IsSaveFengFeng)
+            if (m_ExportParam.IsSaveMinValue || m_ExportParam.IsSaveFengFeng)
             {
-                minIndex = ObdeVio.ExtFun.GetMin(data, ref min);
+                minIndex = ObdeVio.ExtFun.GetMin(data, out min);
 
                 if (minIndex > -1)
                 {
@@ -293,7 +286,59 @@ namespace ExportData
                 if (m_ExportParam.m_IsHorizionExport)
                     SaveHorizionData(sw, data, xData, dataAve, dataCount, signalCount, signal, sns);
                 else
-                    SaveVerticalData(sw, data, xData, dataAve, dataCount, signalCount, signal, sns);
+                    SaveAscData(sw, xData, data, dataAve, dataCount, signal, signalCount);
+            }
+        }
+
+        /// <summary>
+        /// 横向输出：首行为横坐标(时间)，每个通道一行，平均值在最后一行
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void SaveHorizionData(StreamWriter sw, double[] data, double[] xData, double[] dataAve, long dataCount, int signalCount, Signal signal, string[] sns = null)
+        {
+            int nDecLen = GetDigitalCount();
+            int nXDecLen = Signal.GetXDigitalCount(signal);
+            if (signal.GetSignalType() == 30)
+            {
+                // 类型30每个名称对应三个值，一个名称一行
+                for (int i = 0; i < dataCount; i++)
+                {
+                    sw.Write(m_Fmt, (sns != null && i < sns.Length) ? sns[i] : "");
+                    for (int k = 0; k < 3; k++)
+                        sw.Write(m_Fmt, ObdeVio.ExtFun.Round(data[3 * i + k], nDecLen));
+                    sw.WriteLine("");
+                }
+                return;
+            }
+            if (m_ExportParam.IsSaveTime)
+            {
+                sw.Write(m_Fmt, GetTimeHeader(signal, m_InstantIndex));
+                string fmt = GetTimeFormatString(nXDecLen);
+                long startTime = signal.GetStartSampleTime(0);
+                int type;
+                for (int i = 0; i < dataCount; i++)
+                {
+                    if (signal.IsBlcokSerial() || m_ExportParam.IsRelativeTime)
+                        sw.Write(m_Fmt, ObdeVio.ExtFun.Round(xData[i], nXDecLen));
+                    else
+                        sw.Write(m_Fmt, signal.GetValueTime(startTime, xData[i], GetTimeType(), out type).ToString(fmt));
+                }
+                sw.WriteLine("");
+            }
+            for (int sc = 0; sc < signalCount; sc++)
+            {
+                if (m_ExportParam.IsSaveChannelNumber)
+                    sw.Write(m_Fmt, GetSignalHeader(m_Signals[sc]));
+                for (int i = 0; i < dataCount; i++)
+                    sw.Write(m_Fmt, TransforData(m_Signals[sc].GetSignalType(), m_Signals[sc].GetMeasureType(), data[i + dataCount * sc], nDecLen));
+                sw.WriteLine("");
+            }
+            if (dataAve != null && dataAve.Length > 0)
+            {
+                sw.Write(m_Fmt, "Ave");
+                for (int i = 0; i < dataAve.Length; i++)
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(dataAve[i], nDecLen));
+                sw.WriteLine("");
             }
         }
     }

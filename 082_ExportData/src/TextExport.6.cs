@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using ObdeVio;
-using ObdeVio.Utility;
 using Algorithm;
 using ExportDataPlugin;
 
@@ -16,8 +15,8 @@ namespace ExportData
                      long dataCount, Signal signal, int signalCount)
         {
             int nDecLen = GetDigitalCount();
-            int nXDecLen = GetXDigitalCount(signal);
-            bool UseOfflineTime = m_ExportParam.IsUseOfflineTime;
+            int nXDecLen = Signal.GetXDigitalCount(signal);
+            bool UseOfflineTime = m_ExportParam.IsSaveTime;
             string strFmt = "HH:mm:ss.fffffff";
 
             DateTime dt = new DateTime(0L);
@@ -38,11 +37,11 @@ namespace ExportData
                     {
                         // The offline x value is taken as seconds added to DateTime zero, so only
                         // the time of day is printed; values of a day or more wrap around.
-                        SaveToFile(sw, m_Fmt, dt.AddSeconds(xData[i]).ToString(strFmt));
+                        sw.Write(m_Fmt, dt.AddSeconds(xData[i]).ToString(strFmt));
                     }
                     else
                     {
-                        if (m_ExportParam.IsBreakOnGap)
+                        if (m_ExportParam.IsTrigExistBlankLine)
                         {
                             // A step of at least two sample periods counts as a gap and starts a
                             // new line, e.g. at 1000 Hz any jump of 0.002 s or more.
@@ -52,7 +51,7 @@ namespace ExportData
                             }
                             m_LastTime = xData[i];
                         }
-                        SaveToFile(sw, m_Fmt, SuanFaYunSuan(xData[i], nXDecLen));
+                        sw.Write(m_Fmt, ObdeVio.ExtFun.Round(xData[i], nXDecLen));
                     }
                 }
 
@@ -60,7 +59,7 @@ namespace ExportData
                 {
                     // Channel data is laid out channel after channel, each with dataCount samples,
                     // so sample i of channel sc sits at i + dataCount * sc.
-                    string strValue = TransforData(m_Signals[sc].m_MeasureUnitIndex, m_Signals[sc].GetMeasureType(), data[i + dataCount * sc], nDecLen);
+                    string strValue = TransforData(m_Signals[sc].GetSignalType(), m_Signals[sc].GetMeasureType(), data[i + dataCount * sc], nDecLen);
                     sw.Write(m_Fmt, strValue);
                 }
                 if (dataAve != null)
@@ -69,7 +68,7 @@ namespace ExportData
                     // shorter average arrays leave later rows without it.
                     if (dataAve.Length > i)
                     {
-                        SaveToFile(sw, m_Fmt2, SuanFaYunSuan(dataAve[i], nDecLen));
+                        sw.Write(m_Fmt2, ObdeVio.ExtFun.Round(dataAve[i], nDecLen));
                     }
                 }
                 sw.WriteLine("");
@@ -158,7 +157,7 @@ namespace ExportData
                             return 4;
                         }
 
-                        if (signal.IsSegmented() || Signal.IsEx(m_Signals[0]))
+                        if (signal.IsTimeSerial() || IsStatSerialSignal(m_Signals[0]))
                         {
                             // The last block takes only the remainder dataCount % dataOffset; when
                             // dataCount is an exact multiple of dataOffset this yields 0 and the
@@ -233,7 +232,7 @@ namespace ExportData
             catch (Exception ex)
             {
                 CloseStream(sw);
-                DHSys.Instance.LogWriteLine(ex.StackTrace + ex.Message, LogLevel.Error);
+                Utility.WriteLog(ex.StackTrace + ex.Message, Utility.LogLevel.Error);
                 nRet = 3;
             }
             return nRet;
@@ -242,10 +241,10 @@ namespace ExportData
         private void BuildStatText(StreamWriter sw, string fn, Signal signal, int nInstantIndex, StatPosition[] lstStatPosition)
         {
             int digCount = 0;
-            DateTime baseTime = signal.GetTime(nInstantIndex);
-            bool showXColumn = m_ExportParam.IsUseOfflineTime;
+            DateTime baseTime = DateTime.FromBinary(signal.GetStartSampleTime(nInstantIndex));
+            bool showXColumn = m_ExportParam.IsSaveTime;
 
-            if (m_ExportParam.IsSaveBeginTime)
+            if (m_ExportParam.IsSaveSampleDate)
             {
                 sw.WriteLine("{0}：{1}", ObdeVio.MultiLanguage.GetText(4033), baseTime.ToString("yyyy-MM-dd HH:mm:ss"));
             }
@@ -254,19 +253,19 @@ namespace ExportData
                 sw.WriteLine("{0}：{1}Hz", ObdeVio.MultiLanguage.GetText(4034), signal.GetSampleFreq());
             }
 
-            if (m_ExportParam.IsSaveTitle)
+            if (m_ExportParam.IsSaveChannelNumber)
             {
                 // With measure unit index 30 the first caption replaces the x-column caption.
-                if (signal.m_MeasureUnitIndex == 30)
+                if (signal.GetSignalType() == 30)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(4038));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(4038));
                 }
                 else if (showXColumn)
                 {
                     // The x caption shows the x unit for frequency signals, a relative-time
                     // caption, or the absolute start time, in that order of priority.
                     string strUnit = "";
-                    if (signal.IsFrequencySignal())
+                    if (signal.IsBlcokSerial())
                     {
                         strUnit = "[" + signal.GetXUnit() + "]";
                     }
@@ -278,34 +277,34 @@ namespace ExportData
                     {
                         strUnit = string.Format(ObdeVio.MultiLanguage.GetText(4039), baseTime.ToString("yyyy-MM-dd HH:mm:ss"));
                     }
-                    SaveToFile(sw, m_Fmt, strUnit);
+                    sw.Write(m_Fmt, strUnit);
                 }
 
                 // Caption columns follow the same flags and order as the values written per
                 // channel below, so the headers stay aligned with the values.
                 if (m_ExportParam.IsSaveMaxValue)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(626));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(626));
                 }
                 if (m_ExportParam.IsSaveMinValue)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(625));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(625));
                 }
-                if (m_ExportParam.IsSavePingJunZhi)
+                if (m_ExportParam.IsSavePingJun)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(4081));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(4081));
                 }
-                if (m_ExportParam.IsSaveBiaoZhunZhi)
+                if (m_ExportParam.IsSaveBiaoZhun)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(4082));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(4082));
                 }
                 if (m_ExportParam.IsSaveJunFang)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(10404));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(10404));
                 }
-                if (m_ExportParam.IsSaveFengFengValue)
+                if (m_ExportParam.IsSaveFengFeng)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(4083));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(4083));
                 }
                 if (m_ExportParam.IsSavePianDu)
                 {
@@ -313,7 +312,7 @@ namespace ExportData
                 }
                 if (m_ExportParam.IsSaveFengDu)
                 {
-                    SaveToFile(sw, m_Fmt, ObdeVio.MultiLanguage.GetText(4085));
+                    sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(4085));
                 }
                 sw.WriteLine("");
             }
@@ -325,45 +324,45 @@ namespace ExportData
                 int nDigit = GetDigitalCount();
                 // Each statistics row starts with the channel name, which lines up under the first
                 // caption column.
-                SaveToFile(sw, m_Fmt, tmpSignal.GetName());
+                sw.Write(m_Fmt, tmpSignal.GetName());
 
                 if (m_ExportParam.IsSaveMaxValue)
                 {
-                    sw.Write(m_Fmt, SuanFaYunSuan(stat.MaxValue.Y, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.MaxValue.Y, nDigit));
                 }
 
                 if (m_ExportParam.IsSaveMinValue)
                 {
-                    sw.Write(m_Fmt, SuanFaYunSuan(stat.MinValue.Y, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.MinValue.Y, nDigit));
                 }
 
-                if (m_ExportParam.IsSavePingJunZhi)
+                if (m_ExportParam.IsSavePingJun)
                 {
-                    SaveToFile(sw, m_Fmt, SuanFaYunSuan(stat.PingJunValue, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.PingJunValue, nDigit));
                 }
-                if (m_ExportParam.IsSaveBiaoZhunZhi)
+                if (m_ExportParam.IsSaveBiaoZhun)
                 {
-                    SaveToFile(sw, m_Fmt, SuanFaYunSuan(stat.BiaoZhunValue, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.BiaoZhunValue, nDigit));
                 }
 
                 if (m_ExportParam.IsSaveJunFang)
                 {
-                    SaveToFile(sw, m_Fmt, SuanFaYunSuan(stat.JunFangValue, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.JunFangValue, nDigit));
                 }
 
-                if (m_ExportParam.IsSaveFengFengValue)
+                if (m_ExportParam.IsSaveFengFeng)
                 {
-                    SaveToFile(sw, m_Fmt, SuanFaYunSuan(stat.FengFengValue, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.FengFengValue, nDigit));
                 }
 
                 if (m_ExportParam.IsSavePianDu)
                 {
-                    SaveToFile(sw, m_Fmt, SuanFaYunSuan(stat.PianDuValue, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.PianDuValue, nDigit));
                 }
 
                 if (m_ExportParam.IsSaveFengDu)
                 {
-                    SaveToFile(sw, m_Fmt, SuanFaYunSuan(stat.FengDuValue, nDigit));
+                    sw.Write(m_Fmt, ObdeVio.ExtFun.Round(stat.FengDuValue, nDigit));
                 }
 
                 sw.WriteLine("");

@@ -1,8 +1,5 @@
 using Algorithm;
-using DataCenter;
 using ObdeVio;
-using ObdeVio.Utility;
-using ExportDataInterface;
 using ExportDataPlugin;
 using System;
 using System.Collections.Generic;
@@ -43,7 +40,7 @@ namespace ExportData
                 // This is the first sample index, derived from the start time at the base signal's
                 // sample frequency.
                 long dataStartPos = (long)(signalBase.GetSampleFreq() * m_StartTime);//导出波形起始点
-                m_Signals.ForEach(s => lastPoses[s.Name] = dataStartPos);
+                m_Signals.ForEach(s => lastPoses[s.GetName()] = dataStartPos);
 
                 if (!m_IsTxt)
                 {
@@ -97,7 +94,7 @@ namespace ExportData
                         {
                             readLen = dataCount;
                         }
-                        long startPos = lastPoses[signal.Name];
+                        long startPos = lastPoses[signal.GetName()];
                         double endTime = (startPos + readLen) / signal.GetSampleFreq();
                         double startTime = startPos / signal.GetSampleFreq();
                         long realReadCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos, startTime, endTime,
@@ -113,7 +110,7 @@ namespace ExportData
                             lstMaxXData = lstXData;
                         }
                         startPos += subDataCount;
-                        lastPoses[signal.Name] = startPos;
+                        lastPoses[signal.GetName()] = startPos;
                         // Empty reads are counted toward the "no data" result and get no
                         // statistics entry.
                         if (lstData.Length == 0)
@@ -152,7 +149,7 @@ namespace ExportData
                     // The percentage uses subIndex - 1, so it shows the batches finished before
                     // this one and stays below 100 during the loop.
                     DisplayProcessBar((int)((subIndex - 1) / (double)maxDataCount * 100),
-                        GetResourceStr(RES.STR_MAX_MIN));
+                        MultiLanguage.GetText(626) + "/" + MultiLanguage.GetText(625));
                 }
 
                 //峰峰值写入文件列头
@@ -185,7 +182,7 @@ namespace ExportData
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(ex.Message + ex.StackTrace, LogLevel.Error);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 CloseStream(swData);
                 return 3;
             }
@@ -262,15 +259,15 @@ namespace ExportData
                     statValueList[i] = new KeyValueList();
                 }
                 Dictionary<string, long> lastPoses = new Dictionary<string, long>();
-                m_Signals.ForEach(s => lastPoses[s.Name] = dataStartPos);
+                m_Signals.ForEach(s => lastPoses[s.GetName()] = dataStartPos);
 
                 for (int subIndex = 1; subIndex <= maxDataCount; subIndex++)
                 {
                     // The per-batch lists are emptied so that each write holds only this batch's
                     // segments.
-                    ClearAllListItem(lstMaxData_zwj);
+                    lstMaxData_zwj.Clear();
                     lstTimeData_zwj.Clear();
-                    ClearAllListItem(lstTimeData_zxz);
+                    lstTimeData_zxz.Clear();
                     if (m_IsExportCanceled)
                     {
                         return 4;
@@ -295,7 +292,7 @@ namespace ExportData
                         // A new decimator is created per signal and batch, so no state carries
                         // over between signals or batches.
                         Choudian cd = new Choudian();
-                        cd.SetParam(m_ExportParam.repFre, m_ExportParam.repType);
+                        cd.SetChoudianCount(m_ExportParam.ChouDianCount, m_ExportParam.IsOutPutChouDianAve);
                         double endTime = (dataStartPos + readLen) / signal.GetSampleFreq();
                         double startTime = dataStartPos / signal.GetSampleFreq();
                         double[] lstData = null, lstDataX = null;
@@ -326,9 +323,9 @@ namespace ExportData
                     // length only after all signals are done.
                     dataStartPos += readLen;
 
-                    // The segment count is readLen divided by repFre in integer division. For
-                    // example, 1000 samples with repFre 300 gives 3 segments.
-                    WriteChouDianFile(swData, lstMaxData_zwj, lstTimeData_zwj, lstTimeData_zxz, readLen / m_ExportParam.repFre);
+                    // The segment count is readLen divided by ChouDianCount in integer division. For
+                    // example, 1000 samples with ChouDianCount 300 gives 3 segments.
+                    WriteChouDianFile(swData, lstMaxData_zwj, lstTimeData_zwj, lstTimeData_zxz, readLen / m_ExportParam.ChouDianCount);
                 }
 
                 // Statistics are written back after all batches, once every batch's values are

@@ -7,11 +7,6 @@ using System.Runtime.CompilerServices;
 
 using ObdeVio;
 using Algorithm;
-using CommonGUIInterface;
-using ReportGeneratorNameSpace;
-using Report;
-using CommonInterface;
-using ExportDataInterface;
 using ExportDataPlugin;
 
 namespace ExportData
@@ -75,7 +70,7 @@ namespace ExportData
                                 return 4;
                             }
 
-                            if (m_Signals[0].IsTimeSerial() || m_Signals[0].IsString()) //如果是文本型
+                            if (m_Signals[0].IsTimeSerial() || m_Signals[0].IsStatSerial()) //如果是文本型
                             {
                                 if (i == fileCount)
                                 {
@@ -96,10 +91,9 @@ namespace ExportData
                             }
 
                             choudian = new Choudian();
-                            choudian.InitData(m_ExportParam.ChouDianCount, m_ExportParam.GetPHType());
-                            // Output buffers must match the number of X points that InitData
-                            // produced, because WriteChouDianCZFile indexes all three arrays in
-                            // step.
+                            choudian.SetChoudianCount(m_ExportParam.ChouDianCount, m_ExportParam.IsOutPutChouDianAve);
+                            // Output buffers must match the length of the X buffer, because
+                            // WriteChouDianCZFile indexes all three arrays in step.
                             choudian.m_YDesData = new double[choudian.m_XDesData.Count()];
                             choudian.m_AverageDesData = new double[choudian.m_XDesData.Count()];
 
@@ -114,7 +108,7 @@ namespace ExportData
                             dataTemp = null;
                             aveTemp = null;
                             count = (int)GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos, dStartPos, dEndPos, lDataStartPos, dataCountPerFile, out dataTemp, out aveTemp);
-                            choudian.CalculationChouDian(count, dataTemp, aveTemp);
+                            choudian.Deal(count, dataTemp, aveTemp);
                             //小于该通道最小时间，记录是该通道结果的结尾
                             if (dataTemp.Length == 0)
                             {
@@ -201,7 +195,7 @@ namespace ExportData
                 #region 时间转换，存储
                 if (m_ExportParam.IsSaveTime)
                 {
-                    DateTime time = signal.GetValueTime(lstSuperTime, startPos, xDatas[j], timeType, ref iMicSecond);
+                    DateTime time = signal.GetValueTime(lstSuperTime, startPos, xDatas[j], timeType, out iMicSecond);
                     string temp = time.ToString(formatStr);
                     if (m_ExportParam.IsGPSTime)
                     {
@@ -296,7 +290,7 @@ namespace ExportData
                 #region 时间转换，存储
                 if (isTime)
                 {
-                    string temp = signal.GetValueTime(lstSuperTime, startPos, xDatas[0][i], timeType, ref iMicSecond).ToString(formatStr);
+                    string temp = signal.GetValueTime(lstSuperTime, startPos, xDatas[0][i], timeType, out iMicSecond).ToString(formatStr);
                     if (m_ExportParam.IsGPSTime)
                     {
                         string str = string.Format("{0:F3}", iMicSecond / 1000.0);
@@ -401,7 +395,7 @@ namespace ExportData
                 sw.Write(m_Fmt, MultiLanguage.GetText(4036));
                 // Descriptions are written in channel order, one field each, to line up with the
                 // data columns.
-                m_Signals.ForEach((s) => { sw.Write(m_Fmt, s.GetDescription()); });
+                m_Signals.ForEach((s) => { sw.Write(m_Fmt, s.GetSignalDetail()); });
                 sw.WriteLine();
             }
 

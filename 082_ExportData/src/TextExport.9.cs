@@ -1,5 +1,4 @@
 using Algorithm;
-using CommonInterface;
 using ObdeVio;
 using System;
 using System.Collections.Generic;
@@ -60,7 +59,7 @@ namespace ExportData
                 }
                 // The peak and valley writers stay null when their option is off, and every later
                 // use checks for null or the same option.
-                if (XYTwkh62tpysXBecR3x(m_ExportParam))
+                if (m_ExportParam.IsSavePeakList)
                 {
                     fileNameBySignal = GetFileNameBySignal(signal, "_peak");
                     if (m_IsTxt)
@@ -77,7 +76,7 @@ namespace ExportData
                         fns.Add(fileNameBySignal);
                     }
                 }
-                if (ctrQIA6AIL0CmXiG1rr(m_ExportParam))
+                if (m_ExportParam.IsSaveValleyList)
                 {
                     fileNameBySignal = GetFileNameBySignal(signal, "_vally");
                     if (m_IsTxt)
@@ -159,7 +158,7 @@ namespace ExportData
                         // Type 30 signals carry three interleaved values per sample with their own
                         // name list, so the valid count is a third of the data length and no
                         // max/min is tracked.
-                        if (maPRBo6rgx8s9vpuDpb(signal) != 30)
+                        if (signal.GetSignalType() != 30)
                         {
                             SetMaxMin(data, times, ref statPosition, null);
                         }
@@ -181,7 +180,7 @@ namespace ExportData
                             double[] chouTimes;
                             double[] chouExtra;
                             validDataCount = GetChouDianData(data, times, out chouData, out chouTimes, out chouExtra, true);
-                            if (!Wd46jT6ueQHJOOPcE6k(m_ExportParam))
+                            if (!m_ExportParam.IsOutPutChouDianAve)
                             {
                                 chouExtra = null;
                             }
@@ -208,7 +207,7 @@ namespace ExportData
                             }
                             WriteData2File(streamWriter, data, times, null, validDataCount, 1, signal, array);
                         }
-                        if (XYTwkh62tpysXBecR3x(m_ExportParam))
+                        if (m_ExportParam.IsSavePeakList)
                         {
                             if (CheckFileSizeLimit(ref streamWriter2))
                             {
@@ -246,7 +245,7 @@ namespace ExportData
                     {
                         GetStatValue(ref statPosition, signal, statValues, blockCount, dataCount, blockSize);
                         WriteBackStatValue(streamWriter, signal, statPosition, false);
-                        if (XYTwkh62tpysXBecR3x(m_ExportParam))
+                        if (m_ExportParam.IsSavePeakList)
                         {
                             WriteBackStatValue(streamWriter2, signal, statPosition2, true);
                         }
@@ -261,7 +260,7 @@ namespace ExportData
                 }
                 catch (Exception ex)
                 {
-                    Utility.WriteLog(string.Concat((string)WKDuSJ6U8STap3xXnOC(ex), ex.StackTrace), Utility.LogLevel.Error);
+                    Utility.WriteLog(string.Concat(ex.Message, ex.StackTrace), Utility.LogLevel.Error);
                     CloseStream(streamWriter);
                     CloseStream(streamWriter2);
                     CloseStream(streamWriter3);
@@ -300,24 +299,24 @@ namespace ExportData
             // 0 is the default time column, 1 GPS time and 2 the other absolute mode; both are
             // skipped when the relative-time option is set.
             int timeMode = 0;
-            if (!aFv5vp6GVNOmgPejPj5(m_ExportParam))
+            if (!m_ExportParam.IsRelativeTime)
             {
                 if (m_ExportParam.IsGPSTime)
                 {
                     timeMode = 1;
                 }
-                else if (WN8NXh6NQIoI5F9ZsyP(m_ExportParam))
+                else if (m_ExportParam.IsComputerTime)
                 {
                     timeMode = 2;
                 }
             }
             int count = 0;
             int valueDigits = GetDigitalCount();
-            int timeDigits = BeUgBL6CIsrIe3ZXswf(signal);
+            int timeDigits = Signal.GetXDigitalCount(signal);
             bool flag = false;
             int[] positions = null;
             double[] values = null;
-            bool writeTime = PubTlvrJHKplbTCLR51(m_ExportParam);
+            bool writeTime = m_ExportParam.IsSaveTime;
             long startSampleTime = signal.GetStartSampleTime(0);
             if (isPeak)
             {
@@ -351,16 +350,16 @@ namespace ExportData
                         {
                             sw.Write(m_Fmt, baseTime.AddSeconds(xData[positions[i]]).ToString(relativeTimeFormat));
                         }
-                        else if (aFv5vp6GVNOmgPejPj5(m_ExportParam))
+                        else if (m_ExportParam.IsRelativeTime)
                         {
-                            sw.Write(m_Fmt, (object)sgmTvn67bfaMfYOeMM5(xData[positions[i]], timeDigits));
+                            sw.Write(m_Fmt, (object)ObdeVio.ExtFun.Round(xData[positions[i]], timeDigits));
                         }
                         else
                         {
-                            sw.Write(m_Fmt, signal.GetValueTime(superAddInfo, startSampleTime, xData[positions[i]], timeMode, ref superAddIndex, 0L).ToString(timeFormat));
+                            sw.Write(m_Fmt, signal.GetValueTime(superAddInfo, startSampleTime, xData[positions[i]], timeMode, out superAddIndex, 0L).ToString(timeFormat));
                         }
                     }
-                    sw.WriteLine(m_Fmt2, (object)sgmTvn67bfaMfYOeMM5(values[i], valueDigits));
+                    sw.WriteLine(m_Fmt2, (object)ObdeVio.ExtFun.Round(values[i], valueDigits));
                 }
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.IO;
 using System.Windows.Forms;
-using ExportDataInterface;
 using ExportDataPlugin;
 using Algorithm;
 using ViewControl;
@@ -77,7 +76,7 @@ namespace ExportData
             }
             // Reset before each export so the first written value is recognised again.
             m_IsFirst = true;
-            if (m_ExportParam.IsCombine)
+            if (m_ExportParam.IsSaveInOneFile)
             {
                 return CombineSave(readDataCount, fns);
             }
@@ -95,10 +94,10 @@ namespace ExportData
         {
             //默认只读一次
             readTimes = 1;
-            // Signals that IsWeiYi and IsSuDu do not accept keep a single pass with a 1024-sample
+            // Signals that are neither time- nor stat-serial keep a single pass with a 1024-sample
             // chunk.
             perEachTime = 1024;
-            if (IsWeiYi(s0) || IsSuDu(s0))
+            if (IsTimeSerialSignal(s0) || IsStatSerialSignal(s0))
             {
                 // The per-channel chunk shrinks as more channels are exported, but it never drops
                 // below 1024 samples.
@@ -111,7 +110,7 @@ namespace ExportData
                 // 2048 gives 2 + 1 = 3 passes.
                 readTimes = (int)((dataCount / perEachTime) + 1);
             }
-            else if (IsJiaSuDu(s0))
+            else if (IsBlockSerialSignal(s0))
             {
                 readTimes = 1;
             }
@@ -124,8 +123,8 @@ namespace ExportData
         /// <returns>是否为抽点法</returns>
         protected bool IsChouDian(Signal signal)
         {
-            // Only IsWeiYi signals with precision export enabled use this mode.
-            if (m_ExportParam.IsPrecision && IsWeiYi(signal))
+            // Only time-serial signals with ChouDian export enabled use this mode.
+            if (m_ExportParam.IsChouDian && IsTimeSerialSignal(signal))
                 return true;
             return false;
         }
@@ -141,13 +140,13 @@ namespace ExportData
         protected void GetStatValue(ref StatPosition statPosition, Signal signal, KeyValueList kvs,
             int readTimes, long dataCount, int perEachTime)
         {
-            // Statistics are computed only for signals that IsWeiYi accepts; for all others
+            // Statistics are computed only for time-serial signals; for all others
             // statPosition is left unchanged.
-            if (!IsWeiYi(signal))
+            if (!IsTimeSerialSignal(signal))
                 return;
             if (statPosition == null)
                 return;
-            ExportDataParam exData = m_ExportParam;
+            ExportParam exData = m_ExportParam;
             double ping = 0, std = 0, junFang = 0, pianDu = 0, fengDu = 0;
             //峰峰值等于最大值与最小值之差
             double fengFeng = statPosition.MaxValue.Y - statPosition.MinValue.Y;

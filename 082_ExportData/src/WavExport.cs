@@ -143,7 +143,7 @@ namespace ExportData
             }
             catch (Exception e)
             {
-                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.error);
+                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
             }
 
             return nResult;

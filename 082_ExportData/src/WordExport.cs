@@ -69,7 +69,7 @@ namespace ExportData
         {
             if (m_BaseControl == null)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4026, FenbeVel.DHMsgBoxIcon.Hand);
+                FenbeVel.WpfUtil.WinMsgBox(4026, FenbeVel.DHMsgBoxIcon.Error);
             }
             else
             {
@@ -80,7 +80,7 @@ namespace ExportData
                 }
                 if (m_BaseControl.GetChat() == null)
                 {
-                    FenbeVel.WpfUtil.WinMsgBox(4032, FenbeVel.DHMsgBoxIcon.Hand);
+                    FenbeVel.WpfUtil.WinMsgBox(4032, FenbeVel.DHMsgBoxIcon.Error);
                     return false;
                 }
                 if (!MSOffice.Util.OfficeInstalled("winWord", false))
@@ -103,7 +103,7 @@ namespace ExportData
         {
 			if (comControl == null) return 1;
 			ChartStyleParamSet sp = new ChartStyleParamSet();
-			sp.SetStyle(CHART_STYLE.CHART_STYLE_EXP_WORD, true);
+			sp.SetStyle(CHART_STYLE.WHITE, true);
 			spWhite = sp.GetStyle();
             baseControl = comControl as ViewControl.BaseControl;
             chat = (Chat)baseControl.GetChat();
@@ -156,7 +156,7 @@ namespace ExportData
 			}
 			if (!canExport)
 			{
-				FenbeVel.WpfUtil.WinMsgBox(4073, FenbeVel.DHMsgBoxIcon.Hand);
+				FenbeVel.WpfUtil.WinMsgBox(4073, FenbeVel.DHMsgBoxIcon.Error);
 				return -1;
 			}
 			// ThreeD never reaches this point, because the whitelist above rejects it. It appears
@@ -203,7 +203,7 @@ namespace ExportData
 					// Both paths cap a combined export at 16 signals.
 					if (m_SignalCount > 16)
 					{
-						FenbeVel.WpfUtil.WinMsgBox(4029, FenbeVel.DHMsgBoxIcon.Hand);
+						FenbeVel.WpfUtil.WinMsgBox(4029, FenbeVel.DHMsgBoxIcon.Error);
 						ret = -1;
 					}
 					else
@@ -265,7 +265,7 @@ namespace ExportData
 			int ret;
 			if(m_SignalCount>16)
 			{
-				FenbeVel.WpfUtil.WinMsgBox(4029, FenbeVel.DHMsgBoxIcon.Hand);
+				FenbeVel.WpfUtil.WinMsgBox(4029, FenbeVel.DHMsgBoxIcon.Error);
 				return -1;
 			}
 			useUserColor = MiddleData.m_bUseUserColor;
@@ -277,7 +277,7 @@ namespace ExportData
 			try
 			{
 				chat.SendCmd(178, false, null);
-				chat.SendCmd(111, Display.SCALE_TYPE.SCALE_Y_VALUE, null);
+				chat.SendCmd(111, Display.SCALE_TYPE.SCALE_TYPE_AUTO, null);
 				string picFileName = Path.Combine(temp, guid + ".bmp");
 				ObdeVio.Utility.CreateFileFromConfig(TEMPLATEFILEPATH, m_FileName);
 				MSOffice.MSWord.Create();
@@ -351,7 +351,7 @@ namespace ExportData
             else
             {
                 chat.SendCmd(561, false, null);
-                doc = ObdeVio.Utility.NewXmlDoc("Chat", ref root);
+                doc = ObdeVio.Utility.NewXmlDoc("Chat", out root);
                 Display.ReplaceOnlineSignalInfo replaceSignalInfo = new Display.ReplaceOnlineSignalInfo();
                 chat.SaveLayOut(root, replaceSignalInfo, true, true);
                 SaveActiveX(caption, fn, "");
@@ -371,7 +371,7 @@ namespace ExportData
         {
             if (isTXYSW3D && m_SignalCount > 1)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4072, FenbeVel.DHMsgBoxIcon.Hand);
+                FenbeVel.WpfUtil.WinMsgBox(4072, FenbeVel.DHMsgBoxIcon.Error);
                 return -1;
             }
             // ThreeD and XYRecorder accept only one export signal, and that signal must match one
@@ -379,12 +379,12 @@ namespace ExportData
             // least two entries or this check throws.
             if (m_ChatShortName == "ThreeD" && m_Signals[0].GetSerialNumber() != sns[0].SerialNumber)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4073, FenbeVel.DHMsgBoxIcon.Hand);
+                FenbeVel.WpfUtil.WinMsgBox(4073, FenbeVel.DHMsgBoxIcon.Error);
                 return -1;
             }
             if (m_ChatShortName == "XYRecorder" && m_Signals[0].GetSerialNumber() != sns[0].SerialNumber && m_Signals[0].GetSerialNumber() != sns[1].SerialNumber)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4073, FenbeVel.DHMsgBoxIcon.Hand);
+                FenbeVel.WpfUtil.WinMsgBox(4073, FenbeVel.DHMsgBoxIcon.Error);
                 return -1;
             }
             string dataFileName = "";
@@ -401,7 +401,7 @@ namespace ExportData
 				{
 					ChangeSelectLine(s.GetSerialNumber(), runSN);
 				}
-				doc = ObdeVio.Utility.NewXmlDoc("Chat", ref root);
+				doc = ObdeVio.Utility.NewXmlDoc("Chat", out root);
 				if (!isWd03)
 				{
 					Display.ReplaceOnlineSignalInfo replaceSignalInfo = new Display.ReplaceOnlineSignalInfo();
@@ -486,7 +486,7 @@ namespace ExportData
         private void SaveBmp(string caption, string picFileName, string fileName)
         {
             chat.SendCmd(178, false, null);
-            chat.SendCmd(111, Display.SCALE_TYPE.SCALE_Y_VALUE, null);
+            chat.SendCmd(111, Display.SCALE_TYPE.SCALE_TYPE_AUTO, null);
             // Gridlines or similar are turned off only around the snapshot, and the live view is
             // restored right after.
             baseControl.ExportImage.Save(picFileName);

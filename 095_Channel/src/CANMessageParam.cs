@@ -21,7 +21,7 @@ namespace Channel
         public float m_fOffset;
         public float m_fMaximum;
         public float m_fMinimum;
-        public int m_nOutputValue;
+        public long m_nOutputValue;
         public int m_Color;
         public bool m_bUsed;
         public int m_nSignalType;       //对应信号的类型和序号
@@ -97,6 +97,16 @@ namespace Channel
         public void SetDLC(int nDLC)
         {
             m_nDLC = nDLC < 0 ? 0 : (nDLC > 8 ? 8 : nDLC);
+        }
+
+        //按信号名取信号参数，找不到时param不变
+        public bool GetCANSignalParam(string strName, ref CANSignalParam param)
+        {
+            CANSignalParam find = m_SignalParam.Find(s => s.m_cName == strName);
+            if (find == null)
+                return false;
+            param = find;
+            return true;
         }
 
         public CANMessageParam Clone()

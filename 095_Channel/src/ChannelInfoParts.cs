@@ -101,6 +101,15 @@ namespace Channel
         {
             return (MeasureInfo)MemberwiseClone();
         }
+
+        //导出/导入通道参数时把测量参数写入、读出xml节点，派生类写各自的参数
+        public virtual void Save(System.Xml.XmlElement node)
+        {
+        }
+
+        public virtual void Load(System.Xml.XmlNode node)
+        {
+        }
     }
 
     /// <summary>
@@ -240,6 +249,19 @@ namespace Channel
         {
             double dbVolt = dbSspin / 1000.0;
             return dbVolt * down2 / (tmp1 - dbVolt * rSum) * strainK1;
+        }
+
+        //应变通道要显示的参数：测量类型配置的参数编号(按配置顺序)；桥路与自定义桥压不改变这张表
+        public static List<int> GetDisplayParam(int nMeasureType, int nBridgeType, bool bCustomBridgeVol)
+        {
+            List<int> lstParamID = new List<int>();
+            BaseMeasureInfo info;
+            if (IniCfgQuery.GetMeasureInfo().TryGetValue(nMeasureType, out info) && info.lstParam != null)
+            {
+                foreach (MeasuerParam param in info.lstParam)
+                    lstParamID.Add(param.ParamID);
+            }
+            return lstParamID;
         }
     }
 

@@ -12,7 +12,7 @@ namespace Channel
     {
         public int m_nAnalogSignalChnVersion;
         public int m_nWaveFormType;     //波形类型
-        public int m_WaveForm;
+        public WaveForm m_WaveForm;     //波形附加参数(扫频、自定义、自由衰减、阶次正弦)，其余类型为null
         public float m_fltLevel;        //幅值
         public float m_fltFreq1;        //频率(扫频起始频率)
         public float m_fltFreq2;        //扫频终止频率
@@ -26,6 +26,14 @@ namespace Channel
         public void SetWaveFormType(int nType)
         {
             m_nWaveFormType = nType;
+            switch (nType)
+            {
+                case 3: m_WaveForm = new SaoWaveForm(); break;
+                case 24: m_WaveForm = new CustomWaveForm(); break;
+                case 50: m_WaveForm = new FreeDecreaseForm(); break;
+                case 51: m_WaveForm = new OrderSineForm(); break;
+                default: m_WaveForm = null; break;
+            }
         }
     }
 

@@ -76,5 +76,13 @@ namespace Channel
         {
             return (string)DownChannel();
         }
+
+        //带控制模块的仪器：机器号按每个控制IP下的机箱数(GetControlMaxCasePerIP)依次编排，得到模块号和模块内的采集组号(均从0开始)
+        public static void GetCollectInfo(int nInstrumentType, int nMachineID, ref int nModuleID, ref int nCollectID)
+        {
+            int nMaxCase = Math.Max(1, IniCfgQuery.GetControlMaxCasePerIP(nInstrumentType));
+            nModuleID = nMachineID / nMaxCase;
+            nCollectID = nMachineID % nMaxCase;
+        }
     }
 }

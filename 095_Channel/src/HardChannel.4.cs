@@ -127,6 +127,9 @@ namespace Channel
 
         public int GetDataType() { return m_nDataType; }
 
+        //AD位数：树中没有记载，由采样数据类型推定，short存储为16位，否则为仪器的24位AD
+        public int GetADBits() { return m_nDataType == Algorithm.ProcessStoreData.SAVE_TYPE_SHORT ? 16 : 24; }
+
         //每台仪器的通道数：采集站报告的数量，否则为组内最大的仪器通道号+1
         public int GetChannelPerCase()
         {

@@ -244,5 +244,30 @@ namespace Channel
             param.m_MessageParam = m_MessageParam.ConvertAll(m => m.Clone());
             return param;
         }
+
+        //波特率和全部报文(报文xml同CANMessageManage)
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "Baudrate", m_nBaudrate.ToString());
+            CANMessageManage manage = new CANMessageManage();
+            manage.m_lstCANMessageParam = m_MessageParam;
+            System.Xml.XmlElement messages = node.OwnerDocument.CreateElement("Messages");
+            messages.InnerXml = manage.GetCANMessageXML();
+            node.AppendChild(messages);
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            System.Xml.XmlNode baudrate = node.SelectSingleNode("Baudrate");
+            if (baudrate != null)
+                int.TryParse(baudrate.InnerText, out m_nBaudrate);
+            System.Xml.XmlNode root = node.SelectSingleNode("Messages/Root");
+            if (root != null)
+            {
+                CANMessageManage manage = new CANMessageManage();
+                manage.SetCANMessageXML(root.OuterXml);
+                m_MessageParam = manage.m_lstCANMessageParam;
+            }
+        }
     }
 }

@@ -187,6 +187,13 @@ namespace Channel
         INSTRUMENT_TYPE_5972,
         INSTRUMENT_WIAT,//无线采集仪：仪器直接上传工程量，取值接在末尾
         INSTRUMENT_WIAT_DC,//无线直流采集仪
+        //以下为 144（ParamCommonControl）所用的型号，取值接在末尾（树中无记载，选定）
+        INSTRUMENT_TYPE_5920D,//5920D
+        INSTRUMENT_TYPE_KN5020,//KN5020
+        INSTRUMENT_TYPE_KN5016,//KN5016
+        INSTR_OpenVire,//OpenVire
+        INSTE_DG2000,//DG2000
+        INSTR_UNKNOWN = -1,//未知仪器
 
 }
 

@@ -98,6 +98,31 @@ namespace LorveRa
 			return m_bSampling;
 		}
 
+		/// <summary>
+		/// 采样开始后待停止，StopSample 读后清除
+		/// </summary>
+		public bool IsSampleStop { get; set; }
+
+		/// <summary>
+		/// 异常停止：软件处于采样中而硬件已不在采样
+		/// </summary>
+		public bool IsExceptStop()
+		{
+			if (!m_bSampling || null == m_HardWareControl)
+				return false;
+			int nSampling;
+			m_HardWareControl.IsSampling(out nSampling);
+			return nSampling == 0;
+		}
+
+		/// <summary>
+		/// 采样中且停止按钮可用时才需要停止
+		/// </summary>
+		public bool IsNeedStopSample()
+		{
+			return m_bSampling && m_StopStatus.m_IsEnable;
+		}
+
 		public void Reset()
 		{
 			m_bUser = false;
@@ -122,6 +147,8 @@ namespace LorveRa
 		public void SetSampleStatus(bool bSampling)
 		{
 			m_bSampling = bSampling;
+			if (bSampling)
+				IsSampleStop = true;
 			CheckStatus();
 		}
 

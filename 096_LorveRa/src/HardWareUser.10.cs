@@ -187,7 +187,7 @@ namespace LorveRa
                         {
                             ChannelGroup group;
                             if (m_OnlineGroupChannelManage.GetGroupChannel(keys[i].m_nChannelGroupID, keys[i].m_strIP, out group))
-                                m_OnLineAnalysisTime.UpdateChannelGroup(group);
+                                m_OnLineAnalysisTime.ChannelGroupLinkChange(group);
                         }
                         FireParamChanged();
                         FireMacLinkChange();
@@ -282,7 +282,7 @@ namespace LorveRa
                                     if (outGroups[j].GetChannelGroupID() == keys[i].m_nChannelGroupID)
                                     {
                                         outGroups[j].ChangeLink(false);
-                                        m_OnLineAnalysisTime.UpdateChannelGroup(outGroups[j]);
+                                        m_OnLineAnalysisTime.ChannelGroupLinkChange(outGroups[j]);
                                         break;
                                     }
                                 }
@@ -498,7 +498,7 @@ namespace LorveRa
                         List<ChannelGroup> serverGroups = m_OnlineGroupChannelManage.ChangeServerLinkStatus(strServerIP, false);
                         for (int i = 0; i < serverGroups.Count; i++)
                         {
-                            m_OnLineAnalysisTime.UpdateChannelGroup(serverGroups[i]);
+                            m_OnLineAnalysisTime.ChannelGroupLinkChange(serverGroups[i]);
                         }
                         FireMacLinkChange();
                         FireParamChanged();
@@ -531,7 +531,7 @@ namespace LorveRa
                             NeedEndSample(e.iD);
                         // A running sample is ended before the soft-sample parameters are replaced
                         // from the payload.
-                        m_OnlineGroupChannelManage.m_SoftSampleParam.ConvertXMLBlcokToClass(e.strXMLInfo);
+                        m_OnlineGroupChannelManage.m_SoftSampleParam.LoadSoftParamFromXML(e.strXMLInfo);
                         FireMacLinkChange();
                     }
                     break;
@@ -568,7 +568,7 @@ namespace LorveRa
                 case 40://更新moog Offset 状态
                     if (m_CSControlType == 1)
                     {
-                        m_CheckSampleStatus.m_ValrolorStatus.ConvertXMLToStatus(e.strXMLInfo);
+                        m_CheckSampleStatus.m_ValrolorStatus.Load(e.strXMLInfo);
                         m_CheckSampleStatus.CheckStatus();
                     }
                     break;

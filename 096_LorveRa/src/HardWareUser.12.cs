@@ -174,7 +174,7 @@ namespace LorveRa
                     vByte = new byte[e.nBufferCount];
                     Algorithm.ProcessStoreData.ReadBytesFromPointer(oPointer, 0, vByte, 0, e.nBufferCount);
                     oSampleData.m_SampleData = vByte;
-                    m_OnlineSensor.m_GPSDataQueue.Enqueue(oSampleData);
+                    m_OnlineSensor.m_GPSDataQueue.AddData(oSampleData);
                     break;
                 case 6:
                     // Records when the last style-6 data arrived after stopping.
@@ -184,7 +184,7 @@ namespace LorveRa
                     vByte = new byte[e.nBufferCount];
                     Algorithm.ProcessStoreData.ReadBytesFromPointer(oPointer, 0, vByte, 0, e.nBufferCount);
                     oSampleData.m_SampleData = vByte;
-                    m_OnlineSensor.DealGpsSyncStatus(oSampleData, true);
+                    m_OnlineSensor.SaveMachineData(oSampleData, true);
                     break;
             }
         }
@@ -249,7 +249,7 @@ namespace LorveRa
                     vByte = new byte[e.nBufferCount];
                     Algorithm.ProcessStoreData.ReadBytesFromPointer(pPointer, 0, vByte, 0, e.nBufferCount);
                     vSampleData.m_SampleData = vByte;
-                    m_OnlineSensor.DealGpsSyncStatus(vSampleData, true);
+                    m_OnlineSensor.SaveMachineData(vSampleData, true);
                     break;
                 case 15:
                     if (null != m_AnalysisMTS)
@@ -294,7 +294,7 @@ namespace LorveRa
             pPointer = (IntPtr)e.varSampleData;
             vSampleData.m_SampleData = new byte[vSampleData.m_nTotalBytesCount];
             Algorithm.ProcessStoreData.ReadBytesFromPointer(pPointer, 0, vSampleData.m_SampleData, 0, vSampleData.m_nTotalBytesCount);
-            strError = (string)m_OnlineSensor.DealGpsSyncStatus(vSampleData, true);
+            strError = (string)m_OnlineSensor.SaveMachineData(vSampleData, true);
             DealSaveException(strError);
             // Clears the record after the save call.
             vSampleData.Clear();

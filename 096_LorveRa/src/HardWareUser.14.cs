@@ -120,19 +120,19 @@ namespace LorveRa
                             m_RebackGroupChannelmanage.ChangeExistBackCount(e.nChannelGroupID, data.GetStartPos(0) + data.GetPerChnCount(0));
                             break;
                         case 4:
-                            m_RebackAnalysisTime.FillChnToTime(data.m_nChannelGroupID, data.m_nChannelStyle, data.m_nMachineID, data.m_nMacChnID, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData, data.m_nTotalBytesCount, true);
+                            m_RebackAnalysisTime.SaveStaticData(data.m_nChannelGroupID, data.m_nChannelStyle, data.m_nMachineID, data.m_nMacChnID, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData, data.m_nTotalBytesCount, true);
                             break;
                         case 11:
-                            m_RebackAnalysisTime.SaveEventRebackData(e.nChannelGroupID, e.nMachineID, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData);
+                            m_RebackAnalysisTime.SaveAnalogRebackData(e.nChannelGroupID, e.nMachineID, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData);
                             break;
                         case 18:
-                            m_RebackAnalysisTime.FillChnToTime(e.nChannelGroupID, e.nChannelID, 0, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData);
+                            m_RebackAnalysisTime.SaveAnalogRebackData(e.nChannelGroupID, e.nChannelID, 0, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData);
                             // The next start position is the end of this block, computed the same
                             // way as the back count above.
                             m_RebackGroupChannelmanage.SetStartPos(e.nChannelGroupID, data.GetStartPos(0) + data.GetPerChnCount(0));
                             break;
                         case 22:
-                            m_RebackAnalysisTime.FillChnToTime(data.m_nChannelGroupID, data.m_nChannelStyle, data.m_nMachineID, data.m_nMacChnID, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData, data.m_nTotalBytesCount, false);
+                            m_RebackAnalysisTime.SaveStaticData(data.m_nChannelGroupID, data.m_nChannelStyle, data.m_nMachineID, data.m_nMacChnID, data.m_nTrigBlockIndex, data.GetStartPos(0), data.GetPerChnCount(0), data.m_SampleData, data.m_nTotalBytesCount, false);
                             break;
                         default:
                             break;

@@ -203,13 +203,13 @@ namespace LorveRa
                 // was given.
                 if ((startparam.m_Trig as TrigValrolor) != null && startparam.m_StartSampleTime == DateTime.MinValue)
                 {
-                    m_HardWareControl.SetUseThirdSync(1);
+                    m_HardWareControl.SetIsUseWithOtherMachine(1);
                     SendTrigInfo(startparam.m_Trig as TrigValrolor);
 
                 }
                 else
                 {
-                    m_HardWareControl.SetUseThirdSync(0);
+                    m_HardWareControl.SetIsUseWithOtherMachine(0);
                 }
                 // A block size of 1 turns on the Valrolor status and forces synchronized transfer,
                 // overriding the setting chosen above.

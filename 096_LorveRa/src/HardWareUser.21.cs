@@ -647,7 +647,7 @@ namespace LorveRa
             int nSupport = 0;
             // Uses the path stored by GetPlaneTrigCondition, so that method should run first or
             // the query uses whatever path the trigger condition already holds.
-            m_HardWareControl.GetAllMTSStatus(m_AnalysisMTS.GetTrigCondition().m_MTSFilePath,ref strMTSStatus, ref nSupport);
+            m_HardWareControl.GetAllMTSStatus(m_AnalysisMTS.GetTrigCondition().m_MTSFilePath,out strMTSStatus, out nSupport);
             List<Algorithm.MTSChn> lstOut = null;
             if (nSupport == 1)
             {

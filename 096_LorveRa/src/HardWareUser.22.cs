@@ -298,7 +298,7 @@ namespace LorveRa
                 {
                     // Groups are added in list order. Whether repeated reloads duplicate groups
                     // depends on AddChannelGroup.
-                    m_OnLineAnalysisTime.AddChannelGroup(lstChnGroup[nOut]);
+                    m_OnLineAnalysisTime.CreateChnAssicateSignal(lstChnGroup[nOut]);
                     nOut ++;
                     bAdd = (nOut < lstChnGroup.Count);
                 }

@@ -215,7 +215,7 @@ namespace LorveRa
             {
                 string str;
                 int num2;
-                this.m_HardWareControl.GetOutDataSampleParam(coutdatachannels[i].GetGroupID(), out str, out num2);
+                this.m_HardWareControl.GetOutDataSampleParam(coutdatachannels[i].GetChannelGroupID(), out str, out num2);
                 if (num2 != 0)
                 {
                     SampleParam param = new SampleParam();

@@ -155,7 +155,7 @@ namespace LorveRa
                                 }
                             }
 
-                            strExceptionInfo = (string)m_OnlineSensor.GetSampleData(sampleData, bCheckRate);
+                            strExceptionInfo = (string)m_OnlineSensor.SaveMachineData(sampleData, bCheckRate);
                             // The end flag is tested after the block is written, so the end block
                             // itself is still stored.
                             if (sampleData.IsEndData())

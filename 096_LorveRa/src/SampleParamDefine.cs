@@ -20,6 +20,7 @@ namespace LorveRa
         public const int INSTRUMENT_USENEGATIVE_DELAY = 18;     //负延迟
         public const int INSTRUMENT_TRIG_LENGTH = 21;           //触发长度
         public const int INSTRUMENT_ABSOLUTE_TIME = 23;         //绝对时间
+        public const int INSTRUMENT_INSTANT_EXTRA_TRIG = 17;    //瞬态外触发（数值为选定值，无文件记载）
     }
 
     /// <summary>

@@ -87,5 +87,36 @@ namespace ObdeVio
             document.Save(filename);
             document = null;
         }
+
+        private static Dictionary<string, string> keyItems;
+
+        /// <summary>
+        /// 按文字编号（如 "Str0667"、"COMMON_029"）取 language.xml 中的文本；数字编号同 GetText(int)，找不到时为空
+        /// </summary>
+        public static string GetText(string key)
+        {
+            int id;
+            if (int.TryParse(key, out id))
+                return GetText(id);
+            if (keyItems == null)
+            {
+                Dictionary<string, string> dic = new Dictionary<string, string>();
+                XmlDocument document = Utility.NewXmlDoc(Path.Combine(Utility.CfgDir, LanguageType + @"\language.xml"));
+                foreach (XmlNode node in document.SelectNodes("//item"))
+                    dic[node.Attributes["id"].Value] = node.Attributes["text"].Value;
+                keyItems = dic;
+            }
+            string text;
+            return keyItems.TryGetValue(key ?? "", out text) ? text : "";
+        }
+
+        /// <summary>
+        /// 按来源和原文取译文：language.xml 中编号为 "来源\原文" 的项；没有时为原文
+        /// </summary>
+        public static string GetText(string source, string text)
+        {
+            string result = GetText(source + "\\" + text);
+            return result != "" ? result : text;
+        }
     }
 }

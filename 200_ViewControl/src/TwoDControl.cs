@@ -18,7 +18,7 @@ namespace ViewControl
     /// <summary>
     /// 二维分析界面所对应的ViewControl
     /// </summary>
-    class TwoDControl : BaseControl
+    partial class TwoDControl : BaseControl
     {
         protected const string TITLE = "Title";
 
@@ -100,7 +100,7 @@ namespace ViewControl
             // order curve is added or removed.
             if (signainfo.SignalType == (int)SignalInfo.E_SIGNAL_CLASS_TYPE.ORDER)
             {
-                ExtFun.SendCmd(m_Chat, (int)e_DisplayCommand.SET_LOG_X_AXIS, false, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_XTYPE_CHANGE, (int)AXIS_X_TYPE.AXIS_XTYPE_LIN, null);
             }
         }
 
@@ -164,7 +164,7 @@ namespace ViewControl
 
             //小数位数
             int nDigitalCount = 3;
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.QUERY_DIGITAL_COUNT, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_Y_DIGITS, null, null))
             {
                 nDigitalCount = (int)m_QueyCmd.m_wParam;
             }
@@ -189,7 +189,7 @@ namespace ViewControl
             ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_CURSORTYPE, null, null);
             if ((CURSOR_TYPE)m_QueyCmd.m_wParam == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
             {
-                ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)e_DisplayCommand.QUERY_CURSOR, null, null);
+                ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_GET_CURSORVALUE, null, null);
                 CURSOR pCur = (CURSOR)m_QueyCmd.m_wParam;
 
                 nOldCusor = (int)pCur.GetCoordValue(0).x;

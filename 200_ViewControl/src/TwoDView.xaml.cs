@@ -577,7 +577,7 @@ namespace ViewControl
                     SetValue(true);
                     break;
                 case 4:
-                    transType = SIGNAL_CAL_TYPE.SIGNAL_POWER;
+                    transType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_SPECTRUM;
                     SetValue(true);
                     break;
             }

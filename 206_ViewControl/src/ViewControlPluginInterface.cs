@@ -27,6 +27,11 @@ namespace ViewControl
         public string ChatShortName { get; set; }
 
         /// <summary>
+        /// 视图是否绘制坐标轴
+        /// </summary>
+        public bool IsPaintAxis { get; set; }
+
+        /// <summary>
         /// 获得插件的信息
         /// </summary>
         /// <returns></returns>

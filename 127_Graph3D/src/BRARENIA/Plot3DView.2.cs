@@ -5,11 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using ObdeVio;
 using System.Windows.Media.Media3D;
-using ObdeVio.ViewData;
 
 namespace BRARENIA
 {
-    public partial class Plot3DView : UserControl, I3DView
+    public partial class XYZView : UserControl, I3DView
     {
         #region 更新视场
 
@@ -135,7 +134,7 @@ namespace BRARENIA
                     }
                     lable.Style = this.txtStyle;
                     SetNewPos(lable, tempPt, false);
-                    lable.Content = NumberFormatter.ToStringEx(MaxY - ySplitLen * i, YDigits, "f");
+                    lable.Content = ExtFun.ToStringEx(MaxY - ySplitLen * i, YDigits, "f");
                     lable.Tag = tempPt;
                     this.canvasYText.Children.Add(lable);
                 }
@@ -169,7 +168,7 @@ namespace BRARENIA
                     }
                     lable.Style = this.txtStyle;
                     SetNewPos(lable, tempPt, false);
-                    lable.Content = NumberFormatter.ToStringEx(MaxY - ySplitLen * i, YDigits, "f");
+                    lable.Content = ExtFun.ToStringEx(MaxY - ySplitLen * i, YDigits, "f");
                     lable.Tag = tempPt;
                     this.canvasYText.Children.Add(lable);
                 }

@@ -8,7 +8,7 @@ using ObdeVio;
 
 namespace BRARENIA
 {
-    public partial class Plot3DView : UserControl, I3DView
+    public partial class XYZView : UserControl, I3DView
     {
         void ReCalScale()
         {
@@ -19,7 +19,7 @@ namespace BRARENIA
             unitLength = trackball.Scale.ScaleX / depth;
 
             var oTrans2D = this.modelData.TransformToAncestor(model) as GeneralTransform3DTo2D;
-            Point3D transView = trackball.Transform.Transform(camera.Position);
+            Point3D transView = trackball.Transform3D.Transform(camera.Position);
             int newXSide = 1;
             int newYSide = 1;
 
@@ -244,8 +244,8 @@ namespace BRARENIA
                 // Z is converted to view scale before projection so that the marker lies on the
                 // drawn surface.
                 this.TransZtoView(ref zIndex);
-                item.Pt3D = new Point3D(item.Pt3D.X, item.Pt3D.Y, zIndex);
-                var ptView=trans2D.Transform(item.Pt3D);
+                item.Source = new Point3D(item.Source.X, item.Source.Y, zIndex);
+                var ptView=trans2D.Transform(item.Source);
                 item.TopOffset = ptView.Y;
                 item.LeftOffset = ptView.X;
             }

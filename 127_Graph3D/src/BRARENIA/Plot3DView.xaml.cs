@@ -1,6 +1,4 @@
-using LORDELIX;
 using ObdeVio;
-using Msvc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +15,7 @@ namespace BRARENIA
     /// <summary>
     /// 非线性网格数据，支持XZ模式
     /// </summary>
-    public partial class Plot3DView : UserControl, I3DView
+    public partial class XYZView : UserControl, I3DView
     {
         private void VergeEdit(object sender, MouseButtonEventArgs e)
         {
@@ -61,14 +59,14 @@ namespace BRARENIA
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetZScaleValue()
         {
-            this.ZLabel0.Content = ObdeVio.NumberFormatter.ToString(this.MinZ, this.ZDigits, "f");
+            this.ZLabel0.Content = ObdeVio.ExtFun.ToString(this.MinZ, this.ZDigits, "f");
             // Splits the Z range into four equal steps for five evenly spaced labels. For example,
             // MinZ 0 and MaxZ 100 give the labels 0, 25, 50, 75 and 100.
             double num = (this.MaxZ - this.MinZ) / 4.0;
-            this.ZLabel1.Content = ObdeVio.NumberFormatter.ToString((this.MinZ + num * 1.0), this.ZDigits, "f");
-            this.ZLabel2.Content = ObdeVio.NumberFormatter.ToString((this.MinZ + num * 2.0), this.ZDigits, "f");
-            this.ZLabel3.Content = ObdeVio.NumberFormatter.ToString((this.MinZ + num * 3.0), this.ZDigits, "f");
-            this.ZLabel4.Content = ObdeVio.NumberFormatter.ToString(this.MaxZ, this.ZDigits, "f");
+            this.ZLabel1.Content = ObdeVio.ExtFun.ToString((this.MinZ + num * 1.0), this.ZDigits, "f");
+            this.ZLabel2.Content = ObdeVio.ExtFun.ToString((this.MinZ + num * 2.0), this.ZDigits, "f");
+            this.ZLabel3.Content = ObdeVio.ExtFun.ToString((this.MinZ + num * 3.0), this.ZDigits, "f");
+            this.ZLabel4.Content = ObdeVio.ExtFun.ToString(this.MaxZ, this.ZDigits, "f");
         }
 
         private bool IsXYZ

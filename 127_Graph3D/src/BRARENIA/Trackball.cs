@@ -19,6 +19,17 @@ namespace BRARENIA
         private ScaleTransform3D _scale;
         private RotateTransform3D _rotation;
 
+        public Trackball()
+        {
+            // 先缩放后旋转；缩放与旋转(含预置观察方向)的任何变化都通过_transform_Changed通知视图
+            _scale = new ScaleTransform3D(1, 1, 1);
+            _rotation = new RotateTransform3D(_axisAngleTran);
+            _transform = new Transform3DGroup();
+            _transform.Children.Add(_scale);
+            _transform.Children.Add(_rotation);
+            _transform.Changed += new EventHandler(_transform_Changed);
+        }
+
         private void _transform_Changed(object sender, EventArgs e)
         {
             OnViewChanged(sender, e);

@@ -6,11 +6,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using DisplayCommon;
-using ViewControlInterface;
+using Graph3D;
 
-namespace Graph3D
+namespace BRARENIA
 {
-    public partial class Plot3DView : UserControl, I3DView
+    public partial class XYZView : UserControl, I3DView
     {
         #region 实现接口
         /// <summary>
@@ -27,9 +27,9 @@ namespace Graph3D
                 index = (int)mvPoint.XIndex + viewXCount - XDataCount;
                 if (index >= 0)
                 {
-                    Point3D mvPoint3D = dataPoint3Ds[(int)mvPoint.ViewIndex][index];
+                    Point3D mvPoint3D = dataPoint3Ds[(int)mvPoint.YIndex][index];
                     //更新浮动数据
-                    txtInfo.Text = string.Format(InfoFormat, NumberFormatter.ToStringEx(mvPoint3D.Y, YDigits, "f"), NumberFormatter.ToStringEx(mvPoint3D.X, XDigits, "f"), NumberFormatter.ToStringEx(mvPoint3D.Z, ZDigits, "f"));
+                    txtInfo.Text = string.Format(InfoFormat, ObdeVio.ExtFun.ToStringEx(mvPoint3D.Y, YDigits, "f"), ObdeVio.ExtFun.ToStringEx(mvPoint3D.X, XDigits, "f"), ObdeVio.ExtFun.ToStringEx(mvPoint3D.Z, ZDigits, "f"));
                     // The Z value is normalised into 0..1 between MinZ and MaxZ to pick the colour
                     // from the fill gradient; if MaxZ equals MinZ the division has no finite
                     // result.
@@ -45,14 +45,14 @@ namespace Graph3D
                 {
                     continue;
                 }
-                Point3D ps3 = dataPoint3Ds[(int)ops.ViewIndex][index];
+                Point3D ps3 = dataPoint3Ds[(int)ops.YIndex][index];
                 ops.XValue = ps3.X;
                 ops.YValue = ps3.Y;
                 ops.ZValue = ps3.Z;
                 // This also overwrites the hover readout, so after the loop txtInfo shows the last
                 // marker's values.
-                ops.OffsetMsg = txtInfo.Text = string.Format(InfoFormat, NumberFormatter.ToStringEx(ps3.Y, YDigits, "f"), NumberFormatter.ToStringEx(ps3.X, XDigits, "f"), NumberFormatter.ToStringEx(ps3.Z, ZDigits, "f"));
-                ops.Foreground = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((ops.ZValue - MinZ) / (MaxZ - MinZ))));
+                ops.Info = txtInfo.Text = string.Format(InfoFormat, ObdeVio.ExtFun.ToStringEx(ps3.Y, YDigits, "f"), ObdeVio.ExtFun.ToStringEx(ps3.X, XDigits, "f"), ObdeVio.ExtFun.ToStringEx(ps3.Z, ZDigits, "f"));
+                ops.ForeBrush = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((ops.ZValue - MinZ) / (MaxZ - MinZ))));
             }
         }
 
@@ -82,7 +82,7 @@ namespace Graph3D
                     {
                         continue;
                     }
-                    label.Content = NumberFormatter.ToStringEx(dataPoint3Ds[0][index].X, XDigits, "f");
+                    label.Content = ObdeVio.ExtFun.ToStringEx(dataPoint3Ds[0][index].X, XDigits, "f");
                 }
             }
         }
@@ -280,14 +280,14 @@ namespace Graph3D
 
                 observePoints.Add(new ObservePoint
                 {
-                    Foreground = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((realPz - MinZ) / (MaxZ - MinZ)))),
+                    ForeBrush = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((realPz - MinZ) / (MaxZ - MinZ)))),
                     LeftOffset = view2DPoint.X,
                     TopOffset = view2DPoint.Y,
                     XValue = xy.X,
                     YValue = xy.Y,
                     ZValue = xy.Z,
-                    ModelPosition = hitPoint,
-                    ViewIndex = viewYIndex,
+                    Source = hitPoint,
+                    YIndex = viewYIndex,
                     XIndex = viewXIndex
                 });
 
@@ -302,8 +302,8 @@ namespace Graph3D
                 mvPoint = ops;
 
                 mvPoint.XIndex = viewXIndex;
-                mvPoint.ViewIndex = viewYIndex;
-                txtInfo.Text = string.Format(InfoFormat, NumberFormatter.ToStringEx(xy.Y, YDigits, "f"), NumberFormatter.ToStringEx(xy.X, XDigits, "f"), NumberFormatter.ToStringEx(xy.Z, ZDigits, "f"));
+                mvPoint.YIndex = viewYIndex;
+                txtInfo.Text = string.Format(InfoFormat, ObdeVio.ExtFun.ToStringEx(xy.Y, YDigits, "f"), ObdeVio.ExtFun.ToStringEx(xy.X, XDigits, "f"), ObdeVio.ExtFun.ToStringEx(xy.Z, ZDigits, "f"));
                 pathPost.DataContext = mvPoint;
                 pathPost.Visibility = System.Windows.Visibility.Visible;
             }

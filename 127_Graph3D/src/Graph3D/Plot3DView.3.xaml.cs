@@ -4,22 +4,18 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Display;
-using Drawing;
-using Core34.DataCalculate;
-using Primitive;
 using ThreeDGraph;
 using System.Windows.Forms;
 using System.Linq.Expressions;
-using WDatas;
 using System.Windows.Documents;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
 using UserControl = System.Windows.Controls.UserControl;
 
-namespace Graph3D
+namespace BRARENIA
 {
-    public partial class Plot3DView : UserControl, I3DView, IComponentConnector, IStyleConnector
+    public partial class XYZView : UserControl, I3DView, IComponentConnector, IStyleConnector
     {
         /// <summary>
         /// Switches between the 3D and flat views. Rotation and the Z grid lines are only ever on

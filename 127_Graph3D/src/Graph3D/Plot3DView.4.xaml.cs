@@ -2,12 +2,12 @@ using System.Windows.Controls;
 using System.Windows.Media.Media3D;
 using Algorithm;
 
-namespace Graph3D
+namespace BRARENIA
 {
     /// <summary>
     /// Plot3DView.xaml 的交互逻辑
     /// </summary>
-    public partial class Plot3DView : UserControl,I3DView 
+    public partial class XYZView : UserControl,I3DView 
     {
         /// <summary>
         /// Sets the source signal; for order-based data the X axis limits become the start and end
@@ -30,7 +30,7 @@ namespace Graph3D
             }
         }
         /// <summary>
-        /// True when the analysis type is NRO or the signal type is ORDER; false for a null signal.
+        /// True when the analysis type is NRO or the signal type is the order spectrum (SIGNAL_TYPE_ORDER_FFT); false for a null signal.
         /// </summary>
         private bool IsOrder()
         {
@@ -38,7 +38,7 @@ namespace Graph3D
             if (mSourceSignal != null)
             {
                 if ((AnalysisType.NRO == mSourceSignal.GetAnalysisType()) ||
-                    (mSourceSignal.GetSignalType() == SignalType.ORDER))
+                    (mSourceSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_ORDER_FFT))
                 {
                     bIsOrder = true;
                 }

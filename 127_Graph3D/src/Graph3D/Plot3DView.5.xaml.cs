@@ -7,11 +7,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using ViewControlInterface;
+using Graph3D;
 
-namespace Graph3D
+namespace BRARENIA
 {
-    public partial class Plot3DView : UserControl, I3DView
+    public partial class XYZView : UserControl, I3DView
     {
         /// <summary>
         /// Static helpers take object parameters and cast inside, so a wrong runtime type surfaces
@@ -98,7 +98,7 @@ namespace Graph3D
 
         internal static object FormatNumberEx(double value, int digits, object format)
         {
-            return NumberFormatter.ToStringEx(value, digits, (string)format);
+            return ObdeVio.ExtFun.ToStringEx(value, digits, (string)format);
         }
 
         internal static int GetYIndex(object point)
@@ -236,7 +236,7 @@ namespace Graph3D
 
         internal static object FormatNumber(double value, int digits, object format)
         {
-            return NumberFormatter.ToString(value, digits, (string)format);
+            return ObdeVio.ExtFun.ToString(value, digits, (string)format);
         }
 
         internal static void SetTerminal(object arrow, Point3D value)
@@ -435,7 +435,7 @@ namespace Graph3D
         /// </summary>
         private sealed class TitleUpdater
         {
-            public Plot3DView Owner;
+            public XYZView Owner;
             /// <summary>
             /// Must be non-null before ApplyTitle runs, because TrimText casts and trims it without
             /// a check.
@@ -466,7 +466,7 @@ namespace Graph3D
         /// </summary>
         private sealed class ContentUpdater
         {
-            public Plot3DView Owner;
+            public XYZView Owner;
             public string value;
 
             public void ApplyContent()

@@ -12,9 +12,9 @@ using ObdeVio;
 using Display;
 
 
-namespace Graph3D
+namespace BRARENIA
 {
-    public partial class Plot3DView : UserControl, I3DView
+    public partial class XYZView : UserControl, I3DView
     {
         #region Constants
         /// <summary>

@@ -9,7 +9,6 @@ using System.Windows.Shapes;
 using System.Windows.Media.Media3D;
 using Display;
 using System.Windows.Forms.Integration;
-using ViewControlInterface;
 using ThreeDGraph;
 using Algorithm;
 using Common;
@@ -18,7 +17,7 @@ using System.Windows.Forms;
 using PreviewControl;
 using PortraitSlice;
 
-namespace Graph3D
+namespace BRARENIA
 {
     /// <summary>
     /// WaterFallView.xaml 的交互逻辑
@@ -65,24 +64,24 @@ namespace Graph3D
             get { return _Linear; }
             set 
             {
-                if (value == AXIS_Y_TYPE.LINEAR)
+                if (value == AXIS_Y_TYPE.AXIS_YTYPE_LIN)
                 {
                     m_VerticalSliceControl.GetGraphPane().XAxis.Type = ThreeDGraph.AxisType.Linear;
-                    m_WaterFallControl.GetChartStyle().AxisZType = AXIS_Z_TYPE.AXIS_Z_LINEAR;
+                    m_WaterFallControl.GetChartStyle().AxisZType = AXIS_Z_TYPE.AXIS_ZTYPE_LIN;
                     m_WaterFallControl.Invalidate();
                     ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 104, 0, null);
                 }
-                else if (value == AXIS_Y_TYPE.LOGY)
+                else if (value == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
                 {
                     m_VerticalSliceControl.GetGraphPane().XAxis.Type = ThreeDGraph.AxisType.Log;
-                    m_WaterFallControl.GetChartStyle().AxisZType = AXIS_Z_TYPE.AXIS_Z_LOG;
+                    m_WaterFallControl.GetChartStyle().AxisZType = AXIS_Z_TYPE.AXIS_ZTYPE_LOG;
                     m_WaterFallControl.Invalidate();
                     ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 104, 1, null);
                 }
                 else
                 {
                     m_VerticalSliceControl.GetGraphPane().XAxis.Type = ThreeDGraph.AxisType.Linear;
-                    m_WaterFallControl.GetChartStyle().AxisZType = AXIS_Z_TYPE.AXIS_Z_DB;
+                    m_WaterFallControl.GetChartStyle().AxisZType = AXIS_Z_TYPE.AXIS_ZTYPE_DB;
                     m_WaterFallControl.Invalidate();
                     ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 104, 2, null);
                 }
@@ -456,7 +455,7 @@ namespace Graph3D
             {
                 // Only true entries are sent. Statistic items that are already on are never turned
                 // off by this call.
-                if (NumberFormatter.ToBool(statList[i]))
+                if (ExtFun.ToBool(statList[i]))
                 {
                     ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 129, i, true);
                 }
@@ -529,7 +528,7 @@ namespace Graph3D
         {
             //波形图控件
             m_WaterFallControl = WaterFallControl.CreateCommonChart();
-            m_WaterFallControl.GetChartStyle().AxisZType = ThreeDGraph.AXIS_Z_TYPE.AXIS_Z_LINEAR;
+            m_WaterFallControl.GetChartStyle().AxisZType = ThreeDGraph.AXIS_Z_TYPE.AXIS_ZTYPE_LIN;
             m_WaterFallControl.SelectXAxisChanged += new Action<Point3[]>(m_WaterFallControl_SelectXAxisChanged);
             m_WaterFallControl.DrawLineDataChange += new Action<FFTData>(m_WaterFallControl_DrawLineDataChange);
             m_WaterFallControl.Dock = DockStyle.Fill;
@@ -552,7 +551,7 @@ namespace Graph3D
             m_CommonPreview = new CommonPreview();
             m_CommonPreview.InitChat(null);
             Common.ChartStyleParamSet cpsSet = new Common.ChartStyleParamSet();
-            cpsSet.SetStyle(Display.CHART_STYLE.BAROHI, true);
+            cpsSet.SetStyle(Display.CHART_STYLE.DEFAULT, true);
             m_CommonPreview.GetChat().SetStyleParam(cpsSet.GetStyle());
             m_HorizonPanel.Controls.Add(m_CommonPreview);
             m_CommonPreview.Dock = DockStyle.Fill;
@@ -634,7 +633,7 @@ namespace Graph3D
         // it replaces the signal.
         m_CommonPreview.ChangeSelectLine(m_FFTSignal, true);
         ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 178, false, null);
-        ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 111, Display.SCALE_TYPE.SCALEYT, null);
+        ViewControl.ExtFun.SendCmd(m_CommonPreview.GetChat(), 111, Display.SCALE_TYPE.SCALE_TYPE_AUTO, null);
     }
     private void m_VerticalSliceControl_MouseUp(object sender, MouseEventArgs e)
     {
@@ -928,7 +927,7 @@ namespace Graph3D
             // In the slice, the horizontal axis carries the chart's Z value and the vertical axis
             // carries its Y value.
             double x = selectxpoints[i].Z;
-            if (Linear == AXIS_Y_TYPE.LOGY)
+            if (Linear == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 // On a log axis, values below 1e-8 are raised to 1e-6 so that zero or negative
                 // amplitudes stay plottable.
@@ -1012,7 +1011,7 @@ namespace Graph3D
             m_SourceSignal.GetParamValue("Type", null, out objChannel);
             // For FFT signals (type 11), a Type parameter of 5 marks complex data. yData is then
             // laid out as interleaved pairs.
-            if (objChannel != null && NumberFormatter.ToInt(objChannel.ToString()) == 5)
+            if (objChannel != null && ExtFun.ToInt(objChannel.ToString()) == 5)
                 isFFTComplex = true;
         }
 
@@ -1122,8 +1121,8 @@ namespace Graph3D
             m_FFTSignal.GetParamValue("SpectrumType",null, out obj);
             m_SourceSignal.GetParamValue("SpectrumType",null, out val);
             // This needs both SpectrumType parameters to be non-null, or ToString throws.
-            int fftSpectrumType = NumberFormatter.ToInt(obj.ToString());
-            int sourceSpectrumType = NumberFormatter.ToInt(val.ToString());
+            int fftSpectrumType = ExtFun.ToInt(obj.ToString());
+            int sourceSpectrumType = ExtFun.ToInt(val.ToString());
             if (fftSpectrumType != sourceSpectrumType)
                 isChanged = true;
         }
@@ -1175,10 +1174,10 @@ namespace Graph3D
         object val = null;
         signal.GetParamValue("ORDER_UPLIMIT",null, out val);
         // Both parameters must be non-null; a null value throws on ToString.
-        OrderUpLimit = NumberFormatter.ToInt(val.ToString());
+        OrderUpLimit = ExtFun.ToInt(val.ToString());
         object valValue = null;
         signal.GetParamValue("ORDER_RESOLUTION",null, out valValue);
-        OrderCycleCount = NumberFormatter.ToInt(valValue.ToString());
+        OrderCycleCount = ExtFun.ToInt(valValue.ToString());
     }
     public float XYScale
     {

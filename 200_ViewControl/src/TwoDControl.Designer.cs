@@ -1,0 +1,12 @@
+namespace ViewControl
+{
+    partial class TwoDControl
+    {
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.Name = "TwoDControl";
+            this.ResumeLayout(false);
+        }
+    }
+}

@@ -1,0 +1,138 @@
+// Stand-in for the acquisition device: the COM server DHHardWare.dll (coclass RenbeTo, CLSID
+// be2ddc3d-230e-4a6a-9502-30d3af268705) that the ActiveX control AxDHHardWareLib.AxRenbeTo hosts.
+// It overrides the control's forwarding calls the program makes (each one is virtual for this) and
+// keeps the device's state: the sampling flag (StartSample/StopSample), the output data sources
+// (SetOutDataSourceStatusEx), the Valrolor I/O protocol, grouping (SetUseTeam), the machines it
+// manages, and the output port that receives the announced output channels and the data blocks
+// sent to them.
+using System.Collections.Generic;
+using AxDHHardWareLib;
+
+namespace DHHardWare
+{
+    public class RenbeToDevice : AxRenbeTo
+    {
+        private bool m_bSampling;
+        private string m_strDAStoLCS = "";
+        private readonly Dictionary<int, KeyValuePair<int, string>> m_DicOutSource = new Dictionary<int, KeyValuePair<int, string>>();
+
+        /// <summary>
+        /// 输出端口收到的通道信息（输出类型 → 通道 xml）；SendDataOutputChnInfo 为 Valrolor 输出（类型 1）
+        /// </summary>
+        public readonly Dictionary<int, string> m_DicOutChnXML = new Dictionary<int, string>();
+
+        /// <summary>
+        /// 输出端口收到的数据块（输出类型、总位置、通道数、每通道点数、数据）
+        /// </summary>
+        public readonly List<OutBlock> m_lstOutBlock = new List<OutBlock>();
+
+        /// <summary>
+        /// 设备管理的采集机（序列号）；多于一台即多机管理
+        /// </summary>
+        public readonly List<string> m_lstManagedMachine = new List<string>();
+
+        private int m_bUseTeam;
+
+        public override void SetUseTeam(int bUseTeam)
+        {
+            m_bUseTeam = bUseTeam;
+        }
+
+        public override void GetUseTeam(out int bUseTeam)
+        {
+            bUseTeam = m_bUseTeam;
+        }
+
+        public override void IsMultiHardWareManage(out string xml, out int bMultiHardWareManage)
+        {
+            xml = string.Join(",", m_lstManagedMachine);
+            bMultiHardWareManage = m_lstManagedMachine.Count > 1 ? 1 : 0;
+        }
+
+        public class OutBlock
+        {
+            public int nType;
+            public long nTotalDataCount;
+            public int nChnCount;
+            public int nDataCount;
+            public float[] data;
+        }
+
+        public override void StartSample(string strRunName, int nInstantIndex, int nBlockSize, out int returnValue)
+        {
+            m_bSampling = true;
+            returnValue = 1;
+        }
+
+        public override void StopSample(out int returnValue)
+        {
+            returnValue = m_bSampling ? 1 : 0;
+            m_bSampling = false;
+        }
+
+        public override void IsSampling(out int returnValue)
+        {
+            returnValue = m_bSampling ? 1 : 0;
+        }
+
+        public override void SetValrolorIOProtocol(string dAStoLCS, string lCStoDAS, out int returnValue)
+        {
+            m_strDAStoLCS = dAStoLCS ?? "";
+            returnValue = 1;
+        }
+
+        /// <summary>
+        /// 设置了 DAS→LCS 协议才有 Valrolor 数据输出
+        /// </summary>
+        public override void IsSupportValrolorOutData(out int returnValue)
+        {
+            returnValue = m_strDAStoLCS.Length > 0 ? 1 : 0;
+        }
+
+        public override void SetOutDataSourceStatusEx(int nOutDataType, int bUseOutDataSource, string strServerIP, int serverPort, out int returnValue)
+        {
+            m_DicOutSource[nOutDataType] = new KeyValuePair<int, string>(bUseOutDataSource, strServerIP + ":" + serverPort);
+            returnValue = 1;
+        }
+
+        public override void GetOutDataSourceStatusEx(int nOutDataType, out int bUseOutDataSource, out string strServerIP, out int serverPort)
+        {
+            KeyValuePair<int, string> source;
+            bUseOutDataSource = 0;
+            strServerIP = "";
+            serverPort = 0;
+            if (!m_DicOutSource.TryGetValue(nOutDataType, out source))
+                return;
+            bUseOutDataSource = source.Key;
+            string[] ipPort = source.Value.Split(':');
+            strServerIP = ipPort[0];
+            int.TryParse(ipPort[1], out serverPort);
+        }
+
+        public override void SendDataOutputChnInfo(string strChnXML, out int returnValue)
+        {
+            SendDataOutChnInfo(1, strChnXML, out returnValue);
+        }
+
+        public override void SendDataOutChnInfo(int nType, string strChnXML, out int returnValue)
+        {
+            m_DicOutChnXML[nType] = strChnXML;
+            returnValue = 1;
+        }
+
+        /// <summary>
+        /// 只接收已发过通道信息的输出类型的数据，数据须为 float[]，长度为通道数×每通道点数
+        /// </summary>
+        public override void SendDataOut(int nType, long nTotalDataCount, int nChnCount, int nDataCount, object varChnData, out int returnValue)
+        {
+            float[] data = varChnData as float[];
+            if (!m_DicOutChnXML.ContainsKey(nType) || data == null || data.Length != nChnCount * nDataCount)
+            {
+                returnValue = 0;
+                return;
+            }
+            m_lstOutBlock.Add(new OutBlock { nType = nType, nTotalDataCount = nTotalDataCount, nChnCount = nChnCount, nDataCount = nDataCount, data = data });
+            returnValue = 1;
+        }
+    }
+}
