@@ -9,7 +9,6 @@ namespace Algorithm
     using System.Windows.Input;
     using System.Windows.Controls;
 
-    using DHAlgorithm;
     using PhrasesAnalysis;
     using PreviewControl;
     using System.Runtime.CompilerServices;

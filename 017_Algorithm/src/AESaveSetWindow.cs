@@ -1,8 +1,6 @@
-using DHAlgorithm;
 using DHCompute;
 using FenbeVel;
 using FlowDesigner;
-using FlowDesigner.DialogWindow;
 using PreviewControl;
 using System;
 using System.Linq;
@@ -47,7 +45,7 @@ namespace Algorithm
         private int[] _intPoints;
         private int[] _intDelay;
 
-        public void Init(DHAlgorithm.Group group, 
+        public void Init(Group group, 
             ILookupSignal ilookupSignal, 
             IProject iProject, 
             bool isConsiderLink)

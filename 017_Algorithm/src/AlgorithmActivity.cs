@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DataFlowAlgorithm;
 using ObdeVio;
 using System.Text;
 using System.Xml;

@@ -2,18 +2,8 @@ using System;
 using System.Windows;
 
 using FlowDesigner;
-using TalveDor.Data;
-using TalveDor.Algorithm;
 using System.Windows.Media;
 using TalveDor;
-using TalveDor.Container;
-using TalveDor.Resource;
-using TalveDor.Logic;
-using TalveDor.Script;
-using TalveDor.Template;
-using Msxdhg.SqlAccess;
-using Msxdhg.Data;
-using Msxdhg.IO;
 
 
 

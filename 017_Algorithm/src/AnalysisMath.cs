@@ -1,22 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Base;
-using BeyondBridge;
-using DHAlgorithm;
 using ObdeVio;
 using System.Xml;
-using PreviewControlElement;
 using System.Windows.Controls;
-using CommonInterface;
 using System.IO;
-using FastChart;
-using DHService;
 using System.Windows.Forms;
 
 using WPFUsercontrol=System.Windows.Controls.UserControl;
 using WFUsercontrol=System.Windows.Forms.UserControl;
-using StaticValues;
-using AnaMath;
 
 namespace Algorithm
 {
@@ -64,7 +55,7 @@ namespace Algorithm
                 detail = "";
                 return detail;
             }
-            DHAlgorithm.DHAlgorithm algorithm = group.Algorithms[0];
+            DHAlgorithm algorithm = group.Algorithms[0];
             if (algorithm == null)
             {
                 detail = "";
@@ -706,7 +697,7 @@ namespace Algorithm
             {
                 if (item != null)
                 {
-                    foreach (DHAlgorithm.DHAlgorithm algorithm in item.Algorithms)
+                    foreach (DHAlgorithm algorithm in item.Algorithms)
                     {
                         if (algorithm != null)
                         {
@@ -775,7 +766,7 @@ namespace Algorithm
                 File.Delete(fileName);
             }
             XmlElement _Node = null;
-            XmlDocument _Doc = ObdeVio.Utility.NewXmlDoc(XML_GROUPS, ref _Node);
+            XmlDocument _Doc = ObdeVio.Utility.NewXmlDoc(XML_GROUPS, out _Node);
             if (OctaveGroup.m_StaticParam != null)
             {
                 XmlElement Group = _Doc.CreateElement("Group");

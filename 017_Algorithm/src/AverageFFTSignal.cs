@@ -136,7 +136,7 @@ namespace Algorithm
                     fcomplex[] lstComplexData = null;
                     // When no complex data is read, empty arrays replace null outputs so callers
                     // can still use them, and zero points are reported.
-                    if (m_DataOperator.ReadBlockData(nBlockIndex, ref lstComplexData, 0) == 0)
+                    if (m_DataOperator.ReadBlockData(nBlockIndex, out lstComplexData, 0) == 0)
                     {
                         if (lstYData == null)
                             lstYData = new float[0];

@@ -1,4 +1,3 @@
-using CommonInterface;
 using System.Xml;
 
 namespace Algorithm

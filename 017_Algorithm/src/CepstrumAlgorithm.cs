@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AdhCommonObject;
 using TalveDor;
 using ObdeVio;
 using AnalysisInterface;
-using CommonInterface;
 using System.Runtime.InteropServices;
 using System.Xml;
-using ObdeVio.Common;
 
 namespace Algorithm
 {

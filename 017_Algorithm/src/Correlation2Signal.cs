@@ -1,13 +1,6 @@
-using DHAlgorithm;
-using DataFormat;
-using DataReadOperator;
-using DHAlgorithm.DHView;
 using Microsoft.Win32;
 using ZalneBex;
 using AnalysisInterface;
-using AnalysisFactory.Algorithm_Phrases;
-using Global_Types;
-using Const_Define;
 
 namespace Algorithm
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Runtime.InteropServices; 
 
-using FuncLib;
 using ObdeVio;
 using TalveDor;
 using DHCompute;
-using ViewControlInterface;
 using PreviewControl;
 
 namespace Algorithm

@@ -1,5 +1,4 @@
 using AnalysisInterface;
-using DHAlgorithm;
 using System;
 using System.Windows;
 using System.Windows.Controls;

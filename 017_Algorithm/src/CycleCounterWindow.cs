@@ -1,10 +1,8 @@
-using DHAlgorithm;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CommonInterface;
 using FenbeVel;
 using System.Runtime.CompilerServices;
 
@@ -94,7 +92,7 @@ namespace Algorithm
             // unsubscribed.
             CurDesSignal = null;
             Signal CurSignal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
-            DHAlgorithm.DHAlgorithm NewDHAlgorithm = m_CycleCounterGroup.FindAlgBaseSourceSignal(CurSignal);
+            DHAlgorithm NewDHAlgorithm = m_CycleCounterGroup.FindAlgBaseSourceSignal(CurSignal);
             // The output is taken from the first destination signal of the step linked to the
             // selected input. A null step, a null list or an empty list all leave the output as
             // null.

@@ -1,7 +1,6 @@
 using System.Xml;
 using System.Windows.Controls;
 using System.Windows;
-using FlowDesigner.OptimizeCalc;
 
 namespace Algorithm
 {

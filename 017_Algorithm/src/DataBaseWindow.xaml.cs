@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using Algorithm;
 using ObdeVio;
-using PDDSInterface;
 using FenbeVel;
 using TalveDor;
 

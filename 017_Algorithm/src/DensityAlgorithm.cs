@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using PreviewControl;
 using AnalysisInterface;
-using ViewControlInterface;
-using CommonInterface;
 using ObdeVio;
 using System.Runtime.InteropServices;
 

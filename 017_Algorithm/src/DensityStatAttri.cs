@@ -1,9 +1,6 @@
-using Algorithms.DataBaseBinding;
 
 using FlowDesigner;
-using Algorithms;
 using System.Xml;
-using Algorithms.SignalBinding;
 
 namespace Algorithm
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DataSave;
 using ZalneBex;
 
 
@@ -59,7 +58,7 @@ namespace Algorithm
 			iCountSection = ZalneBex.AlgoUtil.ReadStatDataFromFile(m_DataOperator, nStatType, iStartSection, iCountSection, out lstYData, out lstzdata);
 			lstXData = null;
 
-			CalXData(iStartSection, iCountSection, out lstXData);
+			CalXData(iStartSection, iCountSection, ref lstXData);
 			return iCountSection;
 		}
 
@@ -106,12 +105,12 @@ namespace Algorithm
 			return iCountSection;
 		}
 
-		public override Int64 CalXData(Int64 iStart, Int64 nCount, out float[] lstXData)
+		public override Int64 CalXData(Int64 iStart, Int64 nCount, ref float[] lstXData)
 		{
 			float delta = ((float)(m_SignalAttri.m_AnalysisBlockSize)) / ((float)(GetSampleFreq()));
 			// Each point sits at the end of its block: block size 1000 at 10000 Hz, start block 2,
 			// point 0 gives 0.3 s.
-			return AlgoUtil.CalXData(m_SignalAttri, iStart, nCount, out lstXData, (F) => (float)((iStart + F + 1) * delta));
+			return AlgoUtil.CalXData(m_SignalAttri, iStart, nCount, ref lstXData, (F) => (float)((iStart + F + 1) * delta));
 		}
 	}
 }

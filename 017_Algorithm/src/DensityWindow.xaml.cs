@@ -5,7 +5,6 @@ using System.Windows.Input;
 using ObdeVio;
 using System;
 using System.Collections.Generic;
-using DHAlgorithm;
 using AnalysisInterface;
 using FenbeVel;
 
@@ -60,7 +59,7 @@ namespace Algorithm
             // below must reach AddEvent again.
             DelEvent();
 
-            DHAlgorithm.DHAlgorithm alg = null;
+            DHAlgorithm alg = null;
             Signal curSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             if (curSignal != null)
                 alg = m_DensityGroup.FindAlgBaseSourceSignal(curSignal);
@@ -208,7 +207,7 @@ namespace Algorithm
         /// </summary>
         private Signal GetDesSignal()
         {
-            DHAlgorithm.DHAlgorithm alg = null;
+            DHAlgorithm alg = null;
             CurDesSignal = null;
 
             Signal curSignal = mathLeftView.GetListBoxCurrentSelectSignal();
@@ -349,7 +348,7 @@ namespace Algorithm
         {
             // The list's check box carries its source Signal in Tag.
             Signal signal = (Signal)((CheckBox)e.OriginalSource).Tag;
-            DHAlgorithm.DHAlgorithm alg = m_DensityGroup.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm alg = m_DensityGroup.FindAlgBaseSourceSignal(signal);
 
             m_DensityGroup.DeleteAlgorithm(alg);
 

@@ -1,8 +1,6 @@
-using Analysis;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonInterface;
 using DHCompute;
 using AnalysisInterface;
 using DHDouble = System.Double;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TalveDor;
-using AnalysisMath;
 using AnalysisInterface;
 
 namespace Algorithm

@@ -4,16 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Algorithm;
-using DHPreviewControl;
 using TalveDor;
-using DHMath;
-using DHAlgorithm;
 using DHCompute;
 using FlowDesigner;
-using DHAnalysisInterface;
 using FenbeVel;
 using AnalysisInterface;
-using DHCommonInterface;
 
 namespace Algorithm
 {

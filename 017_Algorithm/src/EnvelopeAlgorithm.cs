@@ -4,19 +4,16 @@ using System.Linq;
 using System.Xml;
 using System.Resources;
 using System.Runtime.InteropServices;
-using ViewControlInterface;
 using ObdeVio;
 using DHCompute;
-using DHAlgorithm;
 using TalveDor;
-using Phrases;
 
 namespace Algorithm
 {    
     /// <summary>
     /// 包络算法
     /// </summary>
-    public class EnvelopeAlgorithm : DHAlgorithm.DHAlgorithm
+    public class EnvelopeAlgorithm : DHAlgorithm
     {
         /// <summary>
         /// 波形文件名节点
@@ -176,7 +173,7 @@ namespace Algorithm
         /// <param name="passparam">要克隆用例之间传递的参数</param>
         /// <param name="strDirectory">进行克隆的算法实例文件</param>
         /// <returns>拷贝后的算法实例</returns>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam,
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam,
             string strDirectory, bool bNew)
         {          
             // base.Clone must return an EnvelopeAlgorithm, because the result is dereferenced
@@ -846,7 +843,7 @@ namespace Algorithm
                     for (int nBlock = 0; nBlock < nBlockCount; nBlock++, nCurBlockIndex++)
                     {
                         int num;
-                        num = m_Math.CalcEnvelopeWave(lstBlockData[nBlock], ref buff);
+                        num = m_Math.CalcEnvelopeWave(lstBlockData[nBlock], out buff);
                         // A zero result from the envelope calculation ends the whole update.
                         // Blocks already written stay written, but no change event is fired.
                         if (0 == num)

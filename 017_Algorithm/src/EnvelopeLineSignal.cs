@@ -1,5 +1,4 @@
 using System;
-using AnalysisControl;
 using TalveDor;
 using ObdeVio;
 using ZalneBex;

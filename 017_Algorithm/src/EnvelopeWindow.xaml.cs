@@ -1,6 +1,5 @@
 using ObdeVio;
 using FenbeVel;
-using FlowDesigner.Source.Global;
 using PreviewControl;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Forms.Integration;
-using CommonInterface;
 
 namespace Algorithm
 {

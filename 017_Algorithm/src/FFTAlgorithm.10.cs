@@ -1,10 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Analysis;
-using DataManager;
-using CommonFunc;
-using SPK.C;
 namespace Algorithm
 {
 	public partial class FFTAlgorithm : DHAlgorithm

@@ -1,5 +1,4 @@
 using AnalysisInterface;
-using CommonInterface;
 
 namespace Algorithm
 {

@@ -19,7 +19,7 @@ namespace Algorithm
             newChild.InnerText = m_FileSuffix;
             node.AppendChild(newChild);
             newChild = node.OwnerDocument.CreateElement("FFTSel");
-            m_FFTSel.SaveAlgorithm(newChild);
+            m_FFTSel.Save(newChild);
             node.AppendChild(newChild);
             newChild = node.OwnerDocument.CreateElement("FFTAlgParam");
             m_FFTAlgParam.SaveAlgorithm(newChild);
@@ -49,7 +49,7 @@ namespace Algorithm
             oNode = node.SelectSingleNode("FFTSel");
             if (oNode != null)
             {
-                m_FFTSel.LoadAlgorithm(oNode);
+                m_FFTSel.Load(oNode);
             }
             oNode = node.SelectSingleNode("FFTAlgParam");
             if (oNode != null)

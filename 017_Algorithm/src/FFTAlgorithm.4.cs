@@ -1,6 +1,5 @@
 using System.Linq;
 using AnalysisInterface;
-using CommonInterface;
 using FuntionLib;
 
 using System.Runtime.CompilerServices;

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO.MemoryMappedFiles;
-using FullDuplex;
 using Algorithm;
 using System.Runtime.CompilerServices;
 using FuntionLib;
-using DataBase;
 using System.Windows;
-using CommonInterface;
-using PlatForm;
 namespace Algorithm
 {
     /// <summary>

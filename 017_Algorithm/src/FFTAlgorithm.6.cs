@@ -1,6 +1,4 @@
 using TalveDor;
-using ObdeVio.Utility;
-using DHInterface;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

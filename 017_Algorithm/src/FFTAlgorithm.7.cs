@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using DataCenter;
-using UtilityLib;
-using CommonUtils.TextFileUtility;
-using CommonUtils.RPCUtility ;
 
 namespace Algorithm
 {
@@ -65,7 +61,7 @@ namespace Algorithm
             // End of the span holding GetNum whole blocks. It becomes the next degStartTime only
             // after the block data has been checked.
             DEGAngle = degStartTime + CATopDeadCenter * GetNum ;
-            inputSignal.ReadStatDataFromBuffer(0, (float)degStartTime, (float)DEGAngle, ref fDegerreCenter, ref fValue, ref vecExtractValue);
+            inputSignal.ReadStatDataFromBuffer(0, (float)degStartTime, (float)DEGAngle, out fDegerreCenter, out fValue, out vecExtractValue);
             degVec = new List<float>();
             caflagVec = new List<double>();
             blockDataValid = true;

@@ -1,8 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using CommonInterface;
 using System.Runtime.CompilerServices;
-using AlsarenAlgorithm.DataOperate;
 namespace Algorithm
 {
 	public partial class FFTAlgorithm : DHAlgorithm

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
-using ArrayAlgorithmInterface;
-using CommonInterface;
 using System.Windows;
-using DHAlgorithm;
 
 namespace Algorithm
 {
-    public partial class FFTAlgorithm : DHAlgorithm.DHAlgorithm
+    public partial class FFTAlgorithm : DHAlgorithm
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddZoomFFTSignal(Signal soucesignal, bool isaverage)

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Linq;
 using System.Windows.Controls;
-using FFT;
-using DHAlgorithm;
 using ObdeVio;
-using DHQueryDatabase;
 using FenbeVel;
 using AnalysisInterface;
-using CommonFun;
-using FFT.UI;
 
 namespace Algorithm
 {
@@ -647,7 +642,7 @@ namespace Algorithm
         /// <returns></returns>
         private Signal GetDesSignal()
         {
-            DHAlgorithm.DHAlgorithm alg = null;
+            DHAlgorithm alg = null;
             Signal sig = null;
             int count = 0;
             // This clears the current signal first, so if nothing matches, CurDesSignal ends up
@@ -679,7 +674,7 @@ namespace Algorithm
         private int ShowOutPut()
         {
             Signal sig = null;
-            DHAlgorithm.DHAlgorithm alg = null;
+            DHAlgorithm alg = null;
             int count = 0;
             FFTAlgorithm desAlg = null;
             string str = null;
@@ -769,7 +764,7 @@ namespace Algorithm
         {
             Signal sig = null;
             sig = ((CheckBox)e.OriginalSource).Tag as Signal;
-            DHAlgorithm.DHAlgorithm alg = this.m_fftGroup.FindAlgBaseSourceSignal(sig);
+            DHAlgorithm alg = this.m_fftGroup.FindAlgBaseSourceSignal(sig);
             // Unchecking an input removes its FFT algorithm. Checking one creates a new algorithm
             // linked to that input and restarts from its first output.
             this.m_fftGroup.DeleteAlgorithm(alg);

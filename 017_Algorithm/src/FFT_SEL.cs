@@ -34,6 +34,12 @@ namespace Algorithm
         public const string VALUE = "Value";
 
         public const string ISZOOMFFT = "IsZoomFFT";
+        /// <summary>各结果(幅值、实部、虚部、相位、复数)在FFT信号类型中的编号，同 FFTAttri.m_nType</summary>
+        public const int AMP_POS = RegPreDfine.AMPTYPE;
+        public const int REAL_POS = RegPreDfine.REALTYPE;
+        public const int IMG_POS = RegPreDfine.IMGTYPE;
+        public const int PHASE_POS = RegPreDfine.PHASETYPE;
+        public const int COMPLEX_POS = RegPreDfine.COMPLETETYPE;
 
         #endregion
 

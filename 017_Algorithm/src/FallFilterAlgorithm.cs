@@ -9,8 +9,6 @@ using System.Windows;
 
 
 using Algorithm;
-using DHComClass;
-using ProcOperation;
 
 namespace Algorithm
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FuntionLib;
-using DHAlgorithm;
 
 namespace Algorithm
 {

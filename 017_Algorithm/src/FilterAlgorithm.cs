@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using ObdeVio;
-using Algorithm.Common;
-using Source;
 using System.Xml;
 
 namespace Algorithm
 {
-	public class FilterAlgorithm : GalvaRex
+	public class FilterAlgorithm : DHAlgorithm
 	{
 		public FilterUser m_FilterUser;
 		private float[] m_TempData;
@@ -281,7 +279,7 @@ namespace Algorithm
 			AllParamSignalFileReset();
 		}
 
-		public override GalvaRex Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+		public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
 		{
 			FilterAlgorithm algCopy = null;
 			// The copy keeps this file name and suffix, so it is backed by the same data file.
@@ -753,7 +751,7 @@ namespace Algorithm
 			}
 		}
 
-		public override void LoadGalvaRex(XmlNode node, string strDirectory, bool bNew, bool bOnLine)
+		public override void LoadDHAlgorithm(XmlNode node, string strDirectory, bool bNew, bool bOnLine)
 		{
 			ExtFun.GetValue(node, "FileSuffix", ref m_FileSuffix);
 			ExtFun.GetValue(node, "FileName", ref m_FileName);
@@ -762,7 +760,7 @@ namespace Algorithm
 			{
 				m_AlgParam.ReadGroupEx(xmlNode);
 			}
-			base.LoadGalvaRex(node, strDirectory, bNew, bOnLine);
+			base.LoadDHAlgorithm(node, strDirectory, bNew, bOnLine);
 		}
 
 		public override void SaveAlgorithm(XmlElement node)

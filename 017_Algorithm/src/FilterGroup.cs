@@ -4,9 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using FlowDesigner;
-using DataStructure;
 using System.Xml;
-using MathConstants;
 
 namespace Algorithm
 {
@@ -312,15 +310,15 @@ namespace Algorithm
         /// </summary>
         /// <param name="t">算法类型</param>
         /// <returns>算法对象</returns>
-        public override DHAlgorithm CreateDHAlgorithm(FlowDesigner.AlgType t)
+        public override DHAlgorithm CreateDHAlgorithm(int t)
         {
             DHAlgorithm algCreate = null;
 
-            // Only AlgType.Math creates a filter algorithm, and it is added to this group. Every
+            // Only ALGORITHM_TYPE.FILTER_ALGORITHM creates a filter algorithm, and it is added to this group. Every
             // other type returns null.
             switch (t)
             {
-                case AlgType.Math:
+                case ALGORITHM_TYPE.FILTER_ALGORITHM:
                     {
                         algCreate = CreateFilterAlgorithm();
                     }

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using PassParamInterface;
 using FlowDesigner;
-using ViewControlInterface;
-using CommonInterface;
 using AnalysisInterface;
 using System.Runtime.InteropServices;
 using ObdeVio;

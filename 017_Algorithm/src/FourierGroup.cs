@@ -1,11 +1,9 @@
-using DHAlgorithm;
 using DHCompute;
 using System.Collections.Generic;
 using System.Xml;
 using FuntionLib;
 using System.Windows;
 using System.Windows.Controls;
-using DHAlgorithm.Analysis;
 
 namespace Algorithm
 {
@@ -37,7 +35,7 @@ namespace Algorithm
             return null;
         }
 
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int t)
+        public override DHAlgorithm CreateDHAlgorithm(int t)
         {
             int nType = t;
             // Only type 23, the same value as m_GroupType, yields an algorithm; any other type

@@ -4,10 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FenbeVel;
-using DHSqlite;
-using CommonInterface;
-using PreviewInterface;
-using FormulaInterface;
 
 namespace Algorithm
 {

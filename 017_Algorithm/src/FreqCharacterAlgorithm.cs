@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ViewControlInterface;
 using FuntionLib;
-using CommonInterface;
 using ValueType = System.Single;
 using TargetType = System.Single;
 
@@ -292,7 +290,7 @@ namespace Algorithm
                         if (processSignal.IsStatSerial())
                         {
                             //判断点数
-                            processSignal.ReadStatDataFromBuffer(nCount, fltBeginTime, fltEndTime, ref avg, ref lstimes, ref pMul);
+                            processSignal.ReadStatDataFromBuffer(nCount, fltBeginTime, fltEndTime, out avg, out lstimes, out pMul);
 
                             // When fewer than two statistics points fall in the block window, the
                             // whole block is skipped, and no row is written for it.

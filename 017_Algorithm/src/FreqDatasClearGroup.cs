@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using System.Windows;
-using ViewControlInterface;
 using AnalysisInterface;
-using CommonInterface;
 
 namespace Algorithm
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using TalveDor;
-using CommonInterface;
 using AnalysisInterface;
 using FenbeVel;
 using ObdeVio;

@@ -204,7 +204,7 @@ namespace Algorithm
         public override Signal CreateSignal(int signalType)
         {
             Signal signal;
-            switch ((SignalType)signalType)
+            switch (signalType)
             {
                 case SignalType.NO_WAVE_TYPE:
                     // A null source skips naming and InitSignal(inputSignal). The signal keeps its

@@ -1,4 +1,3 @@
-using DataStruct;
 using System;
 using System.Xml;
 

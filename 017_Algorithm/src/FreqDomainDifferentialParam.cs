@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Xml;
 
 using ObdeVio;
-using EVGlobal;
 using TalveDor;
 
 namespace Algorithm

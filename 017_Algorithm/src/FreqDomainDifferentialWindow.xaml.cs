@@ -6,7 +6,6 @@ using System.Windows.Input;
 using FlowDesigner;
 using ObdeVio;
 using FenbeVel;
-using DHAlgorithm;
 using DHCompute;
 
 
@@ -155,7 +154,7 @@ namespace Algorithm
             // missing Type counts as invalid.
             if (signal.GetParamValue("Type", null, out tempObject))
             {
-                if ((ObdeVio.DHSignalType)tempObject == ObdeVio.DHSignalType.RealSpectrum)
+                if ((DHSignalType)tempObject == ObdeVio.DHSignalType.RealSpectrum)
                 {
                     isvalid = true;
                 }

@@ -4,9 +4,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Collections.Generic;
-using AnalysisUiInterface;
 using TalveDor;
-using CommonInterface;
 using DHCompute;
 #endregion
 

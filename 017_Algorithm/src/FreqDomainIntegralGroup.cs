@@ -1,8 +1,6 @@
 using System;
 using System.Xml;
-using AnalysisMath;
 using AnalysisInterface;
-using CommonInterface;
 
 namespace Algorithm
 {

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using ObdeVio;
 using FenbeVel;
 using DHCompute;
-using DHAlgorithm; 
 
 namespace  Algorithm
 {
@@ -305,7 +304,7 @@ namespace  Algorithm
             Signal signal = null;
             signal = (e.Source as CheckBox).Tag as Signal;
             m_curDhAlg = m_FreqDomainIntegralGroup.FindAlgBaseSourceSignal(signal) as FreqDomainIntegralAlgorithm;
-            m_FreqDomainIntegralGroup.DeleteAlgorithm((DHAlgorithm.DHAlgorithm)m_curDhAlg);
+            m_FreqDomainIntegralGroup.DeleteAlgorithm((DHAlgorithm)m_curDhAlg);
             UpdataParent();
             DesGroupAutoCreateAlg();
         }

@@ -5,12 +5,8 @@ using System.Xml;
 using System.Windows.Forms;
 
 using TalveDor;
-using Mswdhg;
-using Msadhlg;
-using Mswdhp;
 using FuntionLib;
 using ObdeVio;
-using FlowDesigner.XPath;
 
 
 namespace Algorithm

@@ -6,11 +6,8 @@ using System.Windows.Forms;
 using System.Xml;
 using ObdeVio;
 using AnalysisInterface;
-using AnalysisCompute;
 using TalveDor;
-using DHWaveData;
 using System.Windows;
-using ExtFunction;
 
 namespace Algorithm
 {

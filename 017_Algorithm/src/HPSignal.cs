@@ -1,7 +1,6 @@
 using System;
 using AnalysisInterface;
 using TalveDor;
-using ViewControlInterface;
 using PhrasesAnalysis;
 
 namespace Algorithm

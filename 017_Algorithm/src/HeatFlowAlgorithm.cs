@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using System.Runtime.InteropServices;
 
-using CommonInterface;
 using AnalysisInterface;
 using PreviewControl;
 

@@ -9,7 +9,6 @@ using DHCompute;
 using System.ComponentModel;
 using FenbeVel;
 using AnalysisInterface;
-using CommonInterface;
 using System.Collections.ObjectModel;
 
 namespace Algorithm

@@ -1,6 +1,4 @@
-using DHAlg;
 using System.Windows;
-using CommonInterface;
 using Common;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using FlowDesigner.Data;
-using FlowDesigner.UI;
 using AnalysisInterface;
 using FuntionLib;
 using System.Xml;

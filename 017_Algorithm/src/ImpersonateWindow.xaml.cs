@@ -3,7 +3,6 @@ using System.Linq;
 using TalveDor;
 using DHCompute;
 using System.Windows;
-using FlowData;
 
 namespace Algorithm
 {

@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using Common.Global.Types;
-using Common.Global.Types.Common.Global.Types;
-using ObdeVio.FileTable;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using DHAlgorithm;
-using CommonInterface;
 
 namespace Algorithm
 {
@@ -169,7 +164,7 @@ namespace Algorithm
             base.SaveAlgorithm(node);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             IntegralAlgorithm obj = (IntegralAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             obj.m_IntegralName = m_IntegralName;

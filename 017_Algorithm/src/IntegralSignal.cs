@@ -1,5 +1,3 @@
-using CommonInterface;
-using DataAnalysis;
 using System.Collections.Generic;
 
 namespace Algorithm

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using FenbeVel;
 using System.Windows.Input;
-using FlowDesignerCLR;
 
 
 

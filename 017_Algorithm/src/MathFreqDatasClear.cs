@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DHInterface;
-using DHDataOperation;
-using DHPhrasesAnalysis;
 
 
 namespace Algorithm

@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using CommonInterface;
 using AnalysisInterface;
 using FenbeVel;
 using FuntionLib;
@@ -211,6 +210,11 @@ namespace Algorithm
             // Delta is positive when the wheel turns away from the user, so subtracting it scrolls
             // up. One notch of 120 moves the offset by 120 units.
             scrollViewer.ScrollToVerticalOffset((scrollViewer.VerticalOffset - e.Delta)); // 用偏移量控制滚动
+            //数据表格控件滚动
+            // A wheel scroll moves rows under the hint, so the hint is cleared unless the
+            // _blToolTip flag is set.
+            if (!_blToolTip)
+                SetToolTip(null);
 
         }
         /// <summary>
@@ -222,6 +226,11 @@ namespace Algorithm
             {
                 btnDelete_MouseLeftButtonDown(btnDelete, null);
                 e.Handled = true;
+            }
+            if (sender is TextBox)
+            {
+                // Cell selection is cleared whenever the command's source is a TextBox.
+                datagrid.UnselectAllCells();
             }
         }
 

@@ -6,13 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Controls.Primitives;
-using DH.Framework.Interface;
-using DHCompute.UICompute.Math;
 using PreviewControl;
 
 // 添加引用
 using AnalysisInterface;
-using PreviewInterface;
 using FenbeVel;
 
 namespace Algorithm

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DHSignalProcess.DataSet.Definition;
 using System.Runtime.CompilerServices;
 
 namespace Algorithm

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using FuntionLib;
-using DHAlgorithm;
 using AnalysisInterface;
 
 namespace Algorithm
@@ -14,7 +13,7 @@ namespace Algorithm
     /// data type 1 holds the L10 value. Band levels go to the main data file. Statistics go to a
     /// second file that shares the file name but uses m_OcctaveStatSuffix.
     /// </summary>
-    public class OctaveAlgorithm : DHAlgorithm.DHAlgorithm
+    public class OctaveAlgorithm : DHAlgorithm
     {
         /// <summary>
         /// The misspelled element name is part of the saved XML. Renaming it would stop older
@@ -189,10 +188,10 @@ namespace Algorithm
                 ref m_AlgParam.m_WeightType, 
                 ref m_AlgParam.m_OctaveHighIndex, 
                 ref m_AlgParam.m_OctaveLowIndex, 
-                ref m_AlgParam.m_StartPos, 
-                ref m_AlgParam.m_CenterFreqNum, 
-                ref m_AlgParam.m_StartFreq, 
-                ref m_AlgParam.m_EndFreq, bChangeLow);
+                out m_AlgParam.m_StartPos, 
+                out m_AlgParam.m_CenterFreqNum, 
+                out m_AlgParam.m_StartFreq, 
+                out m_AlgParam.m_EndFreq, bChangeLow);
         }
 
         /// <summary>
@@ -474,7 +473,7 @@ namespace Algorithm
 
         #region 克隆相关-----------------------------------
 
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             OctaveAlgorithm _octaveAlgorithm = (OctaveAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             // The parameters are deep-cloned so the copy can change settings without affecting

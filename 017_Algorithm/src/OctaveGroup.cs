@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using ObdeVio;
-using ObdeVio.Names;
-using Phrases;
 using TalveDor;
-using Funcik;
 
 namespace Algorithm
 {
@@ -622,7 +619,7 @@ namespace Algorithm
 			// The weight type and both indices are passed by reference, so this call may adjust
 			// them; read them back from m_AlgParam afterwards rather than trusting the value that
 			// was just assigned.
-			Octave.GetOctaveFreqNumAndStartPos((int)m_AlgParam.m_OctaveType, ref m_AlgParam.m_WeightType,  ref m_AlgParam.m_OctaveHighIndex,  ref m_AlgParam.m_OctaveLowIndex, ref m_AlgParam.m_StartPos, ref m_AlgParam.m_CenterFreqNum, ref m_AlgParam.m_StartFreq, ref m_AlgParam.m_EndFreq, bChangeLow);
+			Octave.GetOctaveFreqNumAndStartPos((int)m_AlgParam.m_OctaveType, ref m_AlgParam.m_WeightType,  ref m_AlgParam.m_OctaveHighIndex,  ref m_AlgParam.m_OctaveLowIndex, out m_AlgParam.m_StartPos, out m_AlgParam.m_CenterFreqNum, out m_AlgParam.m_StartFreq, out m_AlgParam.m_EndFreq, bChangeLow);
 		}
 
 		// 是否参数完全相同，完全相同不用重新分析

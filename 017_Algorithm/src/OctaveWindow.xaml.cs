@@ -9,8 +9,6 @@ using ObdeVio;
 using FenbeVel;
 using PreviewControl;
 using AnalysisInterface;
-using ConstDefine;
-using QuickView;
 using Algorithm;
 
 namespace Algorithm

@@ -5,7 +5,6 @@ namespace Algorithm
     using System.Linq;
     using System.Runtime.InteropServices;
     using System.Xml;
-    using DHAlgorithm;
     using TalveDor;
     using ObdeVio;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using DHCompute;
-using ManagedUti;
 
 namespace Algorithm
 {

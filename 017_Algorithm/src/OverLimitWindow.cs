@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
-using DH_General_lib;
 using FenbeVel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ObdeVio;
 using System.Windows.Media;
-using DHWaveDraw.Entity;
 
 namespace Algorithm
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
-using DHAlgorithm;
 using ObdeVio;
 using AnalysisInterface;
 using FuntionLib;
@@ -15,7 +14,7 @@ namespace Algorithm
     /// <summary>
     /// 峰值算法
     /// </summary>
-    public class PeakValueAlgorithm : DHAlgorithm.DHAlgorithm
+    public class PeakValueAlgorithm : DHAlgorithm
     {
         //Stat
         public const string XML_STATNAME = "PeakValueStatName";
@@ -196,7 +195,7 @@ namespace Algorithm
 		/// <param name="passparam"></param>
 		/// <param name="strDirectory"></param>
 		/// <returns></returns>
-		public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+		public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             PeakValueAlgorithm _peakvalueCopy = (PeakValueAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             // The parameters are cloned, so the copy can change them without affecting this

@@ -140,7 +140,7 @@ namespace Algorithm
             int nBlockSize = GetFFTSignalBlockSize();
             fcomplex[] lstComplex = null;
             // 读取所需要的数据块。
-            int nPoints = m_DataOperator.ReadBlockData(nBlockIndex, ref lstComplex, (int)0);
+            int nPoints = m_DataOperator.ReadBlockData(nBlockIndex, out lstComplex, (int)0);
             // 未读取到数据，返回空数组。
             if (nPoints == 0)
             {

@@ -2,9 +2,6 @@ namespace Algorithm
 {
 	using System.Collections.Generic;
 	using System.Runtime.CompilerServices;
-	using DataBank;
-	using Hydrogen;
-	using Silverlight;
 
 	/// <summary>
 	/// Channel holding peak-value statistics; data is stored in blocks whose size comes from the

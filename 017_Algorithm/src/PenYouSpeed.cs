@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using ZalneBex;
-using DHAlgorithm;
-using ZalneBex.Algorithm;
 
 namespace Algorithm
 {

@@ -1,5 +1,4 @@
 using System;
-using DataHandleAlgorithm;
 
 namespace Algorithm
 {
@@ -26,7 +25,7 @@ namespace Algorithm
             }
 
             /*初始化数据缓冲实例*/
-            m_DataBuffer = new Signal.DataBuffer(1);
+            m_DataBuffer = new DataBuffer(1);
 			m_SignalAttri.m_IsInside = false;
             // Called last, after the buffer and attributes it may depend on are in place.
             this.InitDataOperator();

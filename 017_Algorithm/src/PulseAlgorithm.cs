@@ -20,7 +20,7 @@ namespace Algorithm
             m_FileSuffix = ".pulse";
             m_AlgorithmType = (int)AlgType.PulseLimitTransform;
         }
-        public override DHAlgorithm Clone(DHFlow.Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             PulseAlgorithm pulsealg = (PulseAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             pulsealg.m_PulseParam = (PulseParam)m_PulseParam.Clone();

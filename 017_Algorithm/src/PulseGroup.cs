@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using ObdeVio;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -14,7 +13,7 @@ namespace Algorithm
         /// <summary>
         /// Only the pulse algorithm type is supported; any other type returns null.
         /// </summary>
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int type)
+        public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             if (type == (int)DHAlgorithmType.Pulse)
                 return CreatePulseAlgorithm();

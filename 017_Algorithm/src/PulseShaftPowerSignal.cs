@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZalneBex;
-using CommonLib.BLL;
-using DH.CommonLib.BLL;
 
 namespace Algorithm
 {
@@ -89,7 +87,7 @@ namespace Algorithm
                 // Statistics are read from the stored index of the first selected pulse, one
                 // record per pulse, so the stored records are assumed to run parallel to the pulse
                 // list.
-                AlgoUtil.ReadStatDataFromFile(m_DataOperator, 0, bofpos.m_RealIndex, lstPosition.Count, ref lstYData, ref lstzdata);
+                AlgoUtil.ReadStatDataFromFile(m_DataOperator, 0, bofpos.m_RealIndex, lstPosition.Count, out lstYData, out lstzdata);
             }
 
             if (lstYData == null)

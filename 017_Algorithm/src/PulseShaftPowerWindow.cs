@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Mathematics;
-using MathGroup;
 using System.Windows.Controls;
 using System.Windows.Media;
 using PreviewControl;
@@ -482,7 +480,7 @@ namespace Algorithm
         /// 设置输入信号
         /// </summary>
         /// <param name="sourceSignal">输入信号</param>
-        public void SetInputSignal(Mathematics.Signal sourceSignal)
+        public void SetInputSignal(Signal sourceSignal)
         {
             //不需要实现
         }

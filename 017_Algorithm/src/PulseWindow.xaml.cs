@@ -4,11 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CommonInterface;
 using FuntionLib;
 using PreviewControl;
 using ViewControl;
-using DHAlgorithm;
 using DHCompute;
 
 namespace Algorithm
@@ -94,7 +92,7 @@ namespace Algorithm
             Signal currentSelectSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             // The cast throws if the found calculation is not a DHAlgorithm; null passes through
             // and leaves the output signal null.
-            DHAlgorithm.DHAlgorithm alg = (DHAlgorithm.DHAlgorithm)m_Group.FindAlgBaseSourceSignal(currentSelectSignal);
+            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(currentSelectSignal);
             if (null != alg && null != alg.DesSignals && alg.DesSignals.Count > 0)
             {
                 // Only the first output signal is used; one input maps to one output here.
@@ -204,7 +202,7 @@ namespace Algorithm
             Signal currentSignal = ((CheckBox)e.OriginalSource).Tag as Signal;
             // Only the calculation whose source is this signal is deleted; calculations of other
             // ticked signals stay.
-            DHAlgorithm.DHAlgorithm alg = (DHAlgorithm.DHAlgorithm)m_Group.FindAlgBaseSourceSignal(currentSignal);
+            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(currentSignal);
             m_Group.DeleteAlgorithm(alg);
             ShowOutPut();
             m_Group.UpdateGroup();

@@ -13,7 +13,6 @@ using System.Windows.Threading;
 
 using ObdeVio;
 using TalveDor;
-using DHCRDataTrans;
 
 namespace Algorithm
 {

@@ -394,7 +394,7 @@ namespace Algorithm
 
 
                 //读取数据到临时存储的数组
-                int lenRet = this.m_DataOperator.ReadBlockData(nBlockIndex, ref byteData, 0);
+                int lenRet = this.m_DataOperator.ReadBlockData(nBlockIndex, out byteData, 0);
                 // A read that returns no bytes gives empty arrays, so callers never receive null.
                 if (lenRet == 0)
                 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Algorithm.DataAccess;
 
 namespace Algorithm
 {
@@ -357,7 +356,7 @@ namespace Algorithm
 
             // 读取整个数据块
             byte[] bufferData = null;
-            int nRead = m_DataOperator.ReadBlockData(nBlockIndex, ref bufferData, 0);
+            int nRead = m_DataOperator.ReadBlockData(nBlockIndex, out bufferData, 0);
             // If nothing was read, or the block length does not match the current bin count, both
             // outputs are replaced with empty arrays and 0 is returned. This happens when the bins
             // were changed after the data was stored.

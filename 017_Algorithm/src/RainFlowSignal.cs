@@ -1,6 +1,4 @@
 using System;
-using Engine;
-using DataOperator;
 
 namespace Algorithm
 {
@@ -315,7 +313,7 @@ namespace Algorithm
                     nCount = nCoucount - iStart;
 
                 //读一块数据
-                int iRows = m_DataOperator.ReadBlockData(nBlockIndex, ref Data, 0);
+                int iRows = m_DataOperator.ReadBlockData(nBlockIndex, out Data, 0);
 
                 // The stored block must hold exactly one float per matrix cell. A block of any
                 // other size, written under different bin settings, yields empty X and Y arrays
@@ -372,7 +370,7 @@ namespace Algorithm
                 nCount = nCoucount - iStart;
 
             //读一块数据
-            int rows = m_DataOperator.ReadBlockData(nBlockIndex, ref Data, 0);
+            int rows = m_DataOperator.ReadBlockData(nBlockIndex, out Data, 0);
 
             // An empty or wrongly sized block returns empty arrays for all three axes with a count
             // of 0.

@@ -4,14 +4,8 @@ using System.Windows;
 using System.Windows.Input;
 using FenbeVel;
 using System.Windows.Controls;
-using EMACommon;
 using AnalysisInterface;
-using CommonInterface;
-using FunLib;
-using DataBaseConfig;
-using UI.SignalGroup;
 using PreviewControl;
-using ViewControlInterface;
 
 
 namespace Algorithm

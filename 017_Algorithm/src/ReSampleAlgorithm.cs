@@ -10,12 +10,9 @@ using System.Runtime.InteropServices;
 
 
 using ObdeVio;
-using DH_DataBase_LIB;
-using FunctionLib.Data_Change;
 
 using FlowDesigner;
 using PhrasesAnalysis;
-using DHDataSource;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Input;
-using ApplicationProject;
 using ObdeVio;
 using FenbeVel;
 
@@ -72,7 +71,7 @@ namespace Algorithm
         /// 初始化参数数据集
         /// </summary>
         /// <param name="reSampleGroup"></param>
-        public void Init(DHAlgorithm.Group reSampleGroup, ILookupSignal ilookupSignal, IProject iProject, bool isConsiderLink)
+        public void Init(Group reSampleGroup, ILookupSignal ilookupSignal, IProject iProject, bool isConsiderLink)
         {
             m_IsConsiderLink = isConsiderLink;
 
@@ -134,7 +133,7 @@ namespace Algorithm
             // nothing is selected or no output exists.
             CurDesSignal = null;
             Signal source = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
-            DHAlgorithm.DHAlgorithm g = (DHAlgorithm.DHAlgorithm)this.reSampleGroup.FindAlgBaseSourceSignal(source);
+            DHAlgorithm g = (DHAlgorithm)this.reSampleGroup.FindAlgBaseSourceSignal(source);
             if (null != g)
             {
                 if (g.DesSignals != null && g.DesSignals.Count > 0)

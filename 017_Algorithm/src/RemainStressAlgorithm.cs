@@ -5,9 +5,7 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using ObdeVio;
-using DataBase;
 using System.Windows.Forms;
-using ImageSelectGUID;
 
 
 namespace Algorithm

@@ -1,5 +1,3 @@
-using BasicTypes;
-using DataBase;
 
 
 namespace Algorithm

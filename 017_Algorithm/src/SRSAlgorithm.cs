@@ -4,12 +4,7 @@ using System.Xml;
 using System.Runtime.InteropServices;
 
 using ObdeVio;
-using CommonInterface;
-using FlowDesigner.AnalysisInterface;
-using FlowDesigner.AnalysisInterface.Json.AlgModelParam;
 
-using DHAlgorithm;
-using SRS;
 
 namespace Algorithm
 {
@@ -1067,7 +1062,7 @@ namespace Algorithm
 
         public override bool RepalceSourceSignalAfterCloneOtherRun(
            ILookupSignal iFind,
-           Interface.ITimeAnalysisQuery sourceTimeAnalysis, Interface.ITimeAnalysisQuery desTimeAnalysis)
+           ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {
             base.RepalceSourceSignalAfterCloneOtherRun(iFind, sourceTimeAnalysis, desTimeAnalysis);
 
@@ -1101,7 +1096,7 @@ namespace Algorithm
            List<string> sourceserials,
            List<Signal> signals,
            ILookupSignal look,
-           Interface.ITimeAnalysisQuery sourceTimeAnalysis, Interface.ITimeAnalysisQuery desTimeAnalysis)
+           ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {
             base.ReplaceSourceSignalAfterCloneOtherRun(sourceserials, signals, look, sourceTimeAnalysis, desTimeAnalysis);
             if (this.m_AlgParam.m_TrigSignal != null)

@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using FlowDesigner;
-using ViewControlInterface;
 using Algorithm.Srs;
 using System.Collections.ObjectModel;
 using ObdeVio;

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using ObdeVio;
-using DHAlgorithm;
 using ZalneBex;
 using System.Runtime.InteropServices;
 
 namespace Algorithm
 {
-    public class ShaftPowerAlgorithm : DHAlgorithm.DHAlgorithm
+    public class ShaftPowerAlgorithm : DHAlgorithm
     {
         public static int[] SupportSignalType = { (int)SignalType.ST_SHAFTPOWERSIGNAL };
         public ShaftPowerParam m_ShaftPowerParam = new ShaftPowerParam(); 
@@ -25,7 +24,7 @@ namespace Algorithm
         /// The clone gets its own copy of the parameters and shares the file name and suffix. It
         /// then prepares itself and creates or opens its file in strDirectory.
         /// </summary>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             ShaftPowerAlgorithm newShaftPowerAlgorithm = (ShaftPowerAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             newShaftPowerAlgorithm.m_ShaftPowerParam = (ShaftPowerParam)m_ShaftPowerParam.Clone();

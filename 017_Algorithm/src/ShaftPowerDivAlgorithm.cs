@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using System.Windows;
 using ObdeVio;
-using ObdeVio.Config;
 namespace Algorithm
 {
     public class ShaftPowerDivAlgorithm : DHAlgorithm

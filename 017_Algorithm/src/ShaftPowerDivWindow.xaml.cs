@@ -8,11 +8,9 @@ using AnalysisInterface;
 using FenbeVel;
 using FuntionLib;
 using Common;
-using DHAlgorithm;
 using System.Windows.Documents;
 using System.Windows.Input;
 using ViewControl;
-using AnalysisMath;
 using FlowDesigner;
 using FlowDesigner.Properties;
 using System.Windows.Controls.Primitives;
@@ -170,7 +168,7 @@ namespace Algorithm
             CurDesSignal = null;
             Signal InputSignal = (Signal)this.mathLeftView.GetListBoxCurrentSelectSignal();
 
-            DHAlgorithm.DHAlgorithm dhAlg = m_Group.FindAlgBaseSourceSignal(InputSignal);
+            DHAlgorithm dhAlg = m_Group.FindAlgBaseSourceSignal(InputSignal);
             if (dhAlg != null && dhAlg.DesSignals != null)
             {
                 if (dhAlg.DesSignals.Count > 0)

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using CommonInterface;
 using ObdeVio;
-using DHAlgorithm;
-using Voyager;
 
 namespace Algorithm
 {
@@ -31,7 +28,7 @@ namespace Algorithm
             m_RefRenneliaSignalSerial = "";
         }
 
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int type)
+        public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             if (type == 19)
             {
@@ -94,7 +91,7 @@ namespace Algorithm
 
         public override void ReplaceSourceSignalAfterCloneOtherRun(List<string> sourceserials,
             List<Signal> signals,
-            ObdeVio.ILookupSignal look, ObdeVio.ITimeAnalysisQuery sourceTimeAnalysis, ObdeVio.ITimeAnalysisQuery desTimeAnalysis)
+            ILookupSignal look, ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {
             base.ReplaceSourceSignalAfterCloneOtherRun(sourceserials, signals, look, sourceTimeAnalysis, desTimeAnalysis);
             // Re-applies the current reference. This refreshes the delete-event subscription and
@@ -102,7 +99,7 @@ namespace Algorithm
             SetRefSignal(m_RefRenneliaSignal);
         }
 
-        public override void RepalceSourceSignalAfterOpenRun(ObdeVio.ILookupSignal ifind)
+        public override void RepalceSourceSignalAfterOpenRun(ILookupSignal ifind)
         {
             base.RepalceSourceSignalAfterOpenRun(ifind);            
             Signal refsignal = null;
@@ -140,7 +137,7 @@ namespace Algorithm
             }
         }
         
-        public override void RepalceSourceSignalAfterCloneOtherRun(ObdeVio.ILookupSignal iFind, ObdeVio.ITimeAnalysisQuery sourceTimeAnalysis, ObdeVio.ITimeAnalysisQuery desTimeAnalysis)
+        public override void RepalceSourceSignalAfterCloneOtherRun(ILookupSignal iFind, ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {            
             base.RepalceSourceSignalAfterCloneOtherRun(iFind, sourceTimeAnalysis, desTimeAnalysis);
             if (!string.IsNullOrEmpty(m_RefRenneliaSignalSerial))
@@ -322,7 +319,7 @@ namespace Algorithm
             {
                 // Each unlinked torque signal gets its own algorithm, paired with the shared speed
                 // signal.
-                DHAlgorithm.DHAlgorithm newalgorithm = this.CreateShaftPowerAlgorithm();
+                DHAlgorithm newalgorithm = this.CreateShaftPowerAlgorithm();
                 if (newalgorithm != null)
                 {
                     List<Signal> algosignal = newalgorithm.LinkSignal(notlinkSignals[i], tachosignal);
@@ -339,7 +336,7 @@ namespace Algorithm
         protected override void DelAlgorithmNotFromSourceGroup(Group sourceGroup)
         {
             List<Signal> sourGroupSignal = sourceGroup.GetAllDesSignals();
-            List<DHAlgorithm.DHAlgorithm> delAlgor = new List<DHAlgorithm.DHAlgorithm>();
+            List<DHAlgorithm> delAlgor = new List<DHAlgorithm>();
             for (int i = 0; i < m_Algorithms.Count; i++)
             {
                 bool bExists = false;

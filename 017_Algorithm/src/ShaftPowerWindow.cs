@@ -1,9 +1,6 @@
-using DataBase;
-using DHAlgorithm;
 using DHCompute;
 using TalveDor;
 using FenbeVel;
-using ListViewSort;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -185,7 +182,7 @@ namespace Algorithm
 
             Signal shaftSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
 
-            DHAlgorithm.DHAlgorithm dhAlg = m_Group.FindAlgBaseSourceSignal(shaftSignal);
+            DHAlgorithm dhAlg = m_Group.FindAlgBaseSourceSignal(shaftSignal);
 
             // With no algorithm for the selected signal, or one with no outputs, the destination
             // stays null and the preview is given null.

@@ -5,8 +5,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 
 using ObdeVio;
-using AlgorithmInterface;
-using CommonInterface;
 using PhrasesAnalysis;
 using AnalysisInterface;
 

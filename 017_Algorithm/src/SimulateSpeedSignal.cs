@@ -4,18 +4,18 @@ namespace Algorithm
     /// Speed channel built from stored pulse positions; outside real-time mode, X values come from
     /// those positions and Y values are read from the data operator.
     /// </summary>
-    internal class SimulateSpeedSignal : ZalneBex.Signal
+    internal class SimulateSpeedSignal : Signal
     {
         public SimulateSpeedSignal()
         {
             this.m_SignalAttri.m_SignalType = 18;
             this.m_Header.m_SignalType = this.m_SignalAttri.m_SignalType;
-            this.m_DataBuffer = new ZalneBex.DataBuffer(2);
+            this.m_DataBuffer = new DataBuffer(2);
             this.m_SignalAttri.m_IsInside = false;
             this.m_SignalAttri.m_IsStoreData = true;
-            this.m_lstPos = new System.Collections.Generic.List<ZalneBex.BLOCK_POS>();
+            this.m_lstPos = new System.Collections.Generic.List<BLOCK_POS>();
         }
-        public void SetPosOperator(TalveDor.SourceDataOperator oper)
+        public void SetPosOperator(SourceDataOperator oper)
         {
             this.m_PosOperator = oper;
         }
@@ -52,12 +52,12 @@ namespace Algorithm
             }
             // Only positions inside [iStart, iStart + iCount) are used, so the count of selected
             // pulses, not iCount, sets how many Y values are read.
-            System.Collections.Generic.List<ZalneBex.BLOCK_POS> lstPos = this.GetPos(iStart, iCount);
+            System.Collections.Generic.List<BLOCK_POS> lstPos = this.GetPos(iStart, iCount);
             lstXData = this.GetXData(lstPos);
             lstYData = null;
             if (lstPos.Count > 0)
             {
-                ZalneBex.BLOCK_POS item = lstPos[0];
+                BLOCK_POS item = lstPos[0];
                 // Y values are read as one contiguous run starting at the first selected pulse's
                 // m_RealIndex, which assumes the selected pulses have consecutive real indices.
                 ZalneBex.AlgoUtil.ReadStatDataFromFile(this.m_DataOperator, 0, item.m_RealIndex, (long)lstPos.Count, out lstYData, out lstzdata);
@@ -106,7 +106,7 @@ namespace Algorithm
         //
         // 返回结果:
         //     返回数据的总条数
-        public override long ReadStatDataFromFileEx(int nInstantIndex, long iStart, long iCount, out System.Collections.Generic.List<ZalneBex.DATAPOS> lstPos, out System.Collections.Generic.List<float[]> lstYData, out System.Collections.Generic.List<float[]> lstXData, out System.Collections.Generic.List<System.Collections.Generic.List<float[]>> lstZData)
+        public override long ReadStatDataFromFileEx(int nInstantIndex, long iStart, long iCount, out System.Collections.Generic.List<DATAPOS> lstPos, out System.Collections.Generic.List<float[]> lstYData, out System.Collections.Generic.List<float[]> lstXData, out System.Collections.Generic.List<System.Collections.Generic.List<float[]>> lstZData)
         {
             if (this.m_SignalAttri.m_IsRealTime)
             {
@@ -124,29 +124,29 @@ namespace Algorithm
         /// </summary>
         public override long GetReadStatDataCount(int instantIndex, long start, long count)
         {
-            System.Collections.Generic.List<ZalneBex.BLOCK_POS> lstPos = this.GetPos(start, count);
+            System.Collections.Generic.List<BLOCK_POS> lstPos = this.GetPos(start, count);
             return (long)lstPos.Count;
         }
         public override long CalXData(long iStart, long nCount, ref float[] lstXData)
         {
-            System.Collections.Generic.List<ZalneBex.BLOCK_POS> lstPos = this.GetPos(iStart, nCount);
+            System.Collections.Generic.List<BLOCK_POS> lstPos = this.GetPos(iStart, nCount);
             lstXData = this.GetXData(lstPos);
             return (long)lstXData.Length;
         }
-        private float[] GetXData(System.Collections.Generic.List<ZalneBex.BLOCK_POS> lstPos)
+        private float[] GetXData(System.Collections.Generic.List<BLOCK_POS> lstPos)
         {
             float[] lstXData = new float[lstPos.Count];
             float sampleFreq = base.GetSampleFreq();
             for (int i = 0; i < lstPos.Count; i++)
             {
-                ZalneBex.BLOCK_POS t0 = lstPos[i];
+                BLOCK_POS t0 = lstPos[i];
                 // Position in samples divided by the sample rate gives seconds; for example,
                 // position 5000 at 1000 Hz gives 5.0.
                 lstXData[i] = ((float)t0.m_Pos) / sampleFreq;
             }
             return lstXData;
         }
-        private System.Collections.Generic.List<ZalneBex.BLOCK_POS> GetPos(long iStart, long nCount)
+        private System.Collections.Generic.List<BLOCK_POS> GetPos(long iStart, long nCount)
         {
             // When a position operator is set, the stored list is refreshed from it on every call
             // before filtering.
@@ -157,10 +157,10 @@ namespace Algorithm
             // The range is half-open: a pulse exactly at iEnd is excluded; with nCount 0 nothing
             // is selected.
             long iEnd = iStart + nCount;
-            System.Collections.Generic.List<ZalneBex.BLOCK_POS> lstPos = new System.Collections.Generic.List<ZalneBex.BLOCK_POS>();
+            System.Collections.Generic.List<BLOCK_POS> lstPos = new System.Collections.Generic.List<BLOCK_POS>();
             for (int i = 0; i < this.m_lstPos.Count; i++)
             {
-                ZalneBex.BLOCK_POS t0 = this.m_lstPos[i];
+                BLOCK_POS t0 = this.m_lstPos[i];
                 if (t0.m_Pos >= iStart)
                 {
                     if (t0.m_Pos < iEnd)
@@ -196,7 +196,7 @@ namespace Algorithm
             return result;
         }
 
-        private System.Collections.Generic.List<ZalneBex.BLOCK_POS> m_lstPos;
-        private TalveDor.SourceDataOperator m_PosOperator;
+        private System.Collections.Generic.List<BLOCK_POS> m_lstPos;
+        private SourceDataOperator m_PosOperator;
     }
 }

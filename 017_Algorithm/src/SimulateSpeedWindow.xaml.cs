@@ -3,13 +3,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DataInterface;
 using TalveDor;
-using DHHeartAlg;
 using FenbeVel;
 using FlowDesigner;
-using ComponentInterface;
-using CommonInterface;
 
 namespace Algorithm
 {

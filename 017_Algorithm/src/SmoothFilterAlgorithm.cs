@@ -1,8 +1,6 @@
-using DHAlgorithm;
 using System;
 using System.Xml;
 using Mis = System.Runtime.InteropServices.Marshal;
-using FlowDirector;
 using ObdeVio;
 using DHCompute;
 using System.Collections.Generic;
@@ -12,7 +10,7 @@ namespace Algorithm
     /// <summary>
     ///平滑滤波算法
     /// </summary>
-    public class SmoothFilterAlgorithm : DHAlgorithm.DHAlgorithm
+    public class SmoothFilterAlgorithm : DHAlgorithm
     {
         /// <summary>
         /// 支持的信号类型
@@ -107,7 +105,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="cloneParentGroup"></param>
         /// <returns></returns>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             SmoothFilterAlgorithm algorithm = (SmoothFilterAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             algorithm.m_FileSuffix = m_FileSuffix;

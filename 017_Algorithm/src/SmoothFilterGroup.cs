@@ -20,14 +20,14 @@ namespace Algorithm
 
             return info;
         }
-        public override DHCompute.DHAlgorithm CreateDHAlgorithm(int type)
+        public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             // 39 is the only type code this group creates; any other code returns null.
             if (type == 39)
                 return CreateSmoothAlgorithm();
             return null;
         }
-        public void DelAlgBySignal(DataBase.Signal _signal)
+        public void DelAlgBySignal(Signal _signal)
         {
             if (_signal == null)
                 return;
@@ -78,7 +78,7 @@ namespace Algorithm
 
             base.LoadGroup(node, analysisDir, isNew, isOnLine);
         }
-        public override Group Clone(PassParam.PassParamAnaly.Analysis cloneParentAnalysis, PassParam passparam, string directory, bool bNew)
+        public override Group Clone(Analysis cloneParentAnalysis, PassParam passparam, string directory, bool bNew)
         {
             Group g = base.Clone(cloneParentAnalysis, passparam, directory, bNew);
 

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 
 using FlowDesigner;
-using FunLib;
 using PhrasesAnalysis;
 
 namespace Algorithm

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using ObdeVio;
-using DHData;
 using System.Windows.Forms;
 namespace Algorithm
 {

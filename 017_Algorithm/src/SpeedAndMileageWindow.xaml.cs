@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using FenbeVel;
 using System.Collections.ObjectModel;
-using CommonInterface;
 
 
 namespace Algorithm
@@ -262,7 +261,7 @@ namespace Algorithm
         /// </summary>
         private Signal GetDesSignal()
         {
-            DHCompute.DHAlgorithm _DHAlgorithm = null;
+            DHAlgorithm _DHAlgorithm = null;
             // Going through the property, not the field, unhooks EventBaseChanged from the
             // previous target before it is replaced.
             CurDesSignal = null;
@@ -270,7 +269,7 @@ namespace Algorithm
 
             if (null != _Signal)
             {
-                _DHAlgorithm = m_SpeedAndMileageGroup.FindAlgBaseSourceSignal(_Signal) as DHCompute.DHAlgorithm;
+                _DHAlgorithm = m_SpeedAndMileageGroup.FindAlgBaseSourceSignal(_Signal) as DHAlgorithm;
             }
             if (null != _DHAlgorithm)
             {
@@ -285,7 +284,7 @@ namespace Algorithm
             return CurDesSignal;
         }
 
-        public void SetInputSignal(CommonInterface.Signal sourceSignal)
+        public void SetInputSignal(Signal sourceSignal)
         {
             mathLeftView.SetInputSignal(sourceSignal as Signal);
         }

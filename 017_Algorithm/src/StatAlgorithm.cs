@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Interface.Algorithm;
 using System.Runtime.InteropServices;
 using System.Xml;
-using Interface.Signal;
 using FlowDesigner;
-using Algorithm.StatAlgorithm;
 
 namespace Algorithm
 {
@@ -366,7 +363,7 @@ namespace Algorithm
         /// <param name="strDirectory"></param>
         /// <param name="bNew"></param>
         /// <returns></returns>
-        public override DHAlgorithm Clone(FlowDesigner.Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             StatAlgorithm algT = (StatAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             algT.m_bools = m_bools;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DHDataTransfer;
-using DHFileOperator;
 using ZalneBex;
 
 namespace Algorithm

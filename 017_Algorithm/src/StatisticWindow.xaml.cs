@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using FenbeVel;
-using DHWinFormGlobal;
 using ObdeVio;
 using System.Windows.Threading;
 

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObdeVio;
-using ObdeVio.Algorithm;
 using System.Xml;
-using CommonInterface;
 using TalveDor;
-using Algorithm.Math;
-using Algorithm.Math.BufferData;
 
 namespace Algorithm
 {

@@ -68,7 +68,7 @@ namespace Algorithm
         }
 
         //加载
-        public void LoadSignal(DHCompute.ILookupSignal iLookUpSignal)
+        public void LoadSignal(ILookupSignal iLookUpSignal)
         {
             //取得信号机的文件名
             ObdeVio.ExtFun.GetValue(m_Node, XML_FILENAME, ref m_FileName);
@@ -118,7 +118,7 @@ namespace Algorithm
         }
 
         //加载
-        public void LoadSignal(DHCompute.ILookupSignal iLookUpSignal, DHCompute.ITimeAnalysisQuery sourceTimeAnalysis, DHCompute.ITimeAnalysisQuery desTimeAnalysis)
+        public void LoadSignal(ILookupSignal iLookUpSignal, ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {
             //取得信号机的文件名
             ObdeVio.ExtFun.GetValue(m_Node, XML_FILENAME, ref m_FileName);

@@ -2,11 +2,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
 
-using CommonInterface;
 using PhrasesAnalysis;
-using PhrasesAnalysis.EditAnalysis;
-using PhrasesAnalysis.CodeDom;
-using DHEntity;
 using TalveDor;
 
 

@@ -130,7 +130,7 @@ namespace Algorithm
             // The x-axis values come from the sibling second-level signal's helper, using the
             // stored start index, the block size and the sample frequency, with seconds as the
             // unit that GetXUnit reports.
-            StressComSecondSignal.GetXData((int)start, (int)iCount, iBlockSize, fSampleFreq, out lstXData);
+            StressComSecondSignal.GetXData((int)start, (int)iCount, iBlockSize, fSampleFreq, ref lstXData);
             return iCount;
         }
 
@@ -151,7 +151,7 @@ namespace Algorithm
             // Both start and count pass through the same window conversion as
             // ReadStatDataFromFile, so the x values computed here line up with the y values read
             // there.
-            return StressComSecondSignal.GetXData(start, (int)iCount, att.m_StatAlgParam.GetBlockSize(), GetSampleFreq(), out lstXData);//获得一级统计x数据int start, int iCount, int iStatBlockSize, float fSampleFreq, out float[] lstXData)
+            return StressComSecondSignal.GetXData(start, (int)iCount, att.m_StatAlgParam.GetBlockSize(), GetSampleFreq(), ref lstXData);//获得一级统计x数据int start, int iCount, int iStatBlockSize, float fSampleFreq, out float[] lstXData)
         }
 
         public override bool GetParamValue(string strParamName, object param, out object Value)

@@ -2,9 +2,6 @@ using System;
 using System.Data.Odbc;
 using System.Collections.Generic;
 
-using DHEntity;
-using DHVSCANOperator;
-using DHDBOperator;
 using ZalneBex;
 
 namespace Algorithm

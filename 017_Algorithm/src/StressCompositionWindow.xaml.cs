@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ObdeVio;
 using System.Collections.ObjectModel;
-using DataStructure;
 using ViewControl;
 using Algorithm.应力合成;
 using FenbeVel;

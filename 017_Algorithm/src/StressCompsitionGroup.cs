@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Analysis;
-using DataSource;
-using dataSource;
-using DataSourceModel;
-using DataSourceViewModel;
 using TalveDor;
-using PhraseResLib;
 
 namespace Algorithm
 {
@@ -109,7 +103,7 @@ namespace Algorithm
         /// 复制一个组
         /// </summary>
         /// <returns></returns>
-        public override Group Clone(Analysis.Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)
+        public override Group Clone(Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)
         {
             // This relies on base.Clone returning a StressCompsitionGroup. Otherwise the "as" cast
             // gives null and the next line throws.

@@ -1,10 +1,7 @@
 using Algorithm;
-using DataCollector;
-using DHAlgorithm;
 using DHCompute;
 using TalveDor;
 using ObdeVio;
-using PrepareSampleNameSpace;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -15,12 +12,12 @@ using System.Xml;
 
 namespace Algorithm
 {
-    public class SweepFreqAlgorithm : DHAlgorithm.DHAlgorithm
+    public class SweepFreqAlgorithm : DHAlgorithm
     {
         static public int[] SupportSignalType = new int[5] { 151, 152, 153, 154, 155 };
-        private DHCompute.CalCount m_CalCount = null;
-        private DHCompute.OverlapBlockData m_SweepFreqDataF = new DHCompute.OverlapBlockData();
-        private DHCompute.OverlapBlockData m_SweepFreqDataV = new DHCompute.OverlapBlockData();
+        private CalCount m_CalCount = null;
+        private OverlapBlockData m_SweepFreqDataF = new OverlapBlockData();
+        private OverlapBlockData m_SweepFreqDataV = new OverlapBlockData();
         public SweepFreqParam m_SweepFreqParam = null;
         private FFT m_FFT = null;
         private AddWindow m_AddWindow = null;
@@ -34,7 +31,7 @@ namespace Algorithm
             m_AlgorithmType = 31;
             m_ExistSignalTypes.AddRange(SupportSignalType);
             m_FileSuffix = ".gsao";
-            m_CalCount = new DHCompute.CalCount();
+            m_CalCount = new CalCount();
             m_FFT = new FFT();
             m_FileName = Guid.NewGuid().ToString();
         }
@@ -86,7 +83,7 @@ namespace Algorithm
         /// <param name="passparam"></param>
         /// <param name="strDirectory"></param>
         /// <returns></returns>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             SweepFreqAlgorithm clonealgorithm = (SweepFreqAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             clonealgorithm.m_FileSuffix = m_FileSuffix;
@@ -410,27 +407,27 @@ namespace Algorithm
                 return;
             }
             base.InitAttriAndHeader(signal);
-            if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F == (Signal.SIGNAL_TYPE)signal.GetSignalType())
+            if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F == (SIGNAL_TYPE)signal.GetSignalType())
             {
                 SweepFreqFSignal sweepFSignal = signal as SweepFreqFSignal;
                 sweepFSignal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1 == (Signal.SIGNAL_TYPE)signal.GetSignalType())
+            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1 == (SIGNAL_TYPE)signal.GetSignalType())
             {
                 SweepFreqW1Signal sweepW1Signal = signal as SweepFreqW1Signal;
                 sweepW1Signal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2 == (Signal.SIGNAL_TYPE)signal.GetSignalType())
+            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2 == (SIGNAL_TYPE)signal.GetSignalType())
             {
                 SweepFreqW2Signal sweepW2Signal = signal as SweepFreqW2Signal;
                 sweepW2Signal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V == (Signal.SIGNAL_TYPE)signal.GetSignalType())
+            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V == (SIGNAL_TYPE)signal.GetSignalType())
             {
                 SweepFreqVSignal sweepVSignal = signal as SweepFreqVSignal;
                 sweepVSignal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P == (Signal.SIGNAL_TYPE)signal.GetSignalType())
+            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P == (SIGNAL_TYPE)signal.GetSignalType())
             {
                 SweepFreqPSignal sweepPSignal = signal as SweepFreqPSignal;
                 sweepPSignal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
@@ -743,7 +740,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="args"></param>
-        public override void UpdateDataSource(object sender, SampleValue.DataChangedEventArgs args)
+        public override void UpdateDataSource(object sender, DataChangedEventArgs args)
         {
             if (this.m_DesSignals.Count == 0)
             {
@@ -840,7 +837,7 @@ namespace Algorithm
                         {
                             x1AmpData[k] = x1Block[k];
                         }
-                        x1AmpIndex = ObdeVio.ExtFun.GetMax(x1AmpData, ref x1Amp);
+                        x1AmpIndex = ObdeVio.ExtFun.GetMax(x1AmpData, out x1Amp);
                         float[] x2Block = blockDataV[nBlock];
                         float[] x2AmpData = new float[nHalfCount];
                         // The response block is transformed with the excitation channel's sample

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using ObdeVio;
-using ObdeVio.DHAlgorithm;
-using ObdeVio.DHAlgorithm.Command;
-using FunctionAPI;
 using FuntionLib;
-using ViewControlInterface;
 
 namespace Algorithm
 {

@@ -115,7 +115,7 @@ namespace Algorithm
 
             byte[] buff = null;
             // Data kind 4 selects the phase block; the voltage signal reads kind 3.
-            int nRetCount = m_DataOperator.ReadBlockData(nBlockIndex, ref buff, 4);
+            int nRetCount = m_DataOperator.ReadBlockData(nBlockIndex, out buff, 4);
             // Expected layout is blockSize frequencies then blockSize values, 8 * blockSize bytes
             // in all.
             if (nRetCount == 0 || buff.Length != nBlockSize * 4 * 2)

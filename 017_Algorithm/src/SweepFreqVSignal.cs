@@ -119,7 +119,7 @@ namespace Algorithm
             // Return value is not used here.
             GetSampleFreq();
             byte[] buff = null;
-            int nRetCount = m_DataOperator.ReadBlockData(nBlockIndex, ref buff, 3);
+            int nRetCount = m_DataOperator.ReadBlockData(nBlockIndex, out buff, 3);
             // A stored block is blockSize frequencies followed by blockSize values, both 4-byte
             // floats, so anything but 8 * blockSize bytes is rejected.
             if (nRetCount == 0 || buff.Length != nBlockSize * 4 * 2)

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalveDor;
 using DHCompute;
-using FunctionLib;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -113,7 +111,7 @@ namespace Algorithm
 
             byte[] blockBuffer = null;
             // The last argument selects the stored record; this channel reads record 1.
-            int nState = m_DataOperator.ReadBlockData(nBlockIndex, ref blockBuffer, 1);
+            int nState = m_DataOperator.ReadBlockData(nBlockIndex, out blockBuffer, 1);
 
             // The block must hold exactly nDataNum x values then nDataNum y values as 4-byte
             // floats; 1024 points need 8192 bytes.

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalveDor;
 using DHCompute;
-using FunctionLib;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -109,7 +107,7 @@ namespace Algorithm
 
             byte[] blockBuffer = null;
             // Record 2 holds this channel's data; changing it reads the other channel.
-            int nState = m_DataOperator.ReadBlockData(nBlockIndex, ref blockBuffer, 2);
+            int nState = m_DataOperator.ReadBlockData(nBlockIndex, out blockBuffer, 2);
 
             // Anything but exactly 2 x nDataNum floats (8 bytes per point) counts as no data and
             // returns 0.

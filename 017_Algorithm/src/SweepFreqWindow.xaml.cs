@@ -7,13 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using PreviewControl;
 using ObdeVio;
-using Series;
-using HistogramNameSpace;
 using System.Windows.Forms;
-using DataCommon;
-using DHAlgorithm;
-using Analysis;
-using BaseDrawEquipment;
 using FenbeVel;
 
 namespace Algorithm

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using CommonFun;
-using Config;
 using System.Xml;
 
 namespace Algorithm

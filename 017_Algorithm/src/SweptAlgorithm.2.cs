@@ -4,23 +4,17 @@ using System.Linq;
 using System.Xml;
 using System.Runtime.CompilerServices;
 
-using DHAlgorithm;
 using ObdeVio;
-using AnalysisManageData;
 using AnalysisInterface;
-using CSDefine;
-using DynamicCommStu;
 using DHCompute;
 using Algorithm;
-using DomainVarianted;
-using AnalysisUIInterface;
 
 namespace Algorithm
 {
     /// <summary>
     /// 掃描機演算法
     /// </summary>
-    public partial class SweptAlgorithm : DHAlgorithm.DHAlgorithm
+    public partial class SweptAlgorithm : DHAlgorithm
     {
         [MethodImpl( MethodImplOptions.NoInlining )]
 	public override void LoadDHAlgorithm(System.Xml.XmlNode node, string strDirectory, bool bNew, bool bRealTime)
@@ -220,7 +214,7 @@ namespace Algorithm
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             SweptAlgorithm cloneMain = (SweptAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             cloneMain.m_SweptAlgParam = (SweptAlgParam)m_SweptAlgParam.Clone();

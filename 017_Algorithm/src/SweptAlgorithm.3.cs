@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using AnalysisInterface.FuntionLib;
-using DHAlgorithm.Module;
-using CommonInterface.OperationCSharp;
 using System.Linq;
 
 namespace Algorithm
 {
-    public partial class SweptAlgorithm : DHAlgorithm.Module.DHAlgorithm
+    public partial class SweptAlgorithm : DHAlgorithm
     {
         public SweptFreqSignal CreateSweptFreq(Signal inputSignal)
         {
@@ -189,7 +186,7 @@ namespace Algorithm
             SetDefaultCoordMaxMin(lstSignal[0], signal, true);
 
         }
-        public override CommonInterface.Data_Structure.Signal CreateSignal(int signalType)
+        public override Signal CreateSignal(int signalType)
         {
             Signal newSignal=null;
             switch (signalType)

@@ -4,18 +4,12 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
-using ObdeVio.Utility;
 using TalveDor;
-using DHAlgorithm;
-using DHAlgorithm.DataSource;
 using ZalneBex;
-using ZalneBex.Utility;
-using CommonAlgorithm;
-using DHTachometerCalcArithmetic;
 
 namespace Algorithm
 {
-    public partial class SweptAlgorithm:DHAlgorithm.DHAlgorithm
+    public partial class SweptAlgorithm:DHAlgorithm
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         bool GetRenneliaAndSource(out Signal tachosignal, out List<Signal> sourceSignals)
@@ -194,7 +188,7 @@ namespace Algorithm
                 {
                     float startTime = curPos / BufferAlg.GetFs(tachosignal);
                     float endTime = checkEndPos / tachosignal.GetSampleFreq();
-                    if (!tachosignal.GetStatTrigData(checkIndex, startTime, endTime, trigInfo, ref statdata))
+                    if (!tachosignal.GetStatTrigData(checkIndex, startTime, endTime, trigInfo, out statdata))
                     {
                         // On a failed search the position reached is stored so the next call
                         // continues from there instead of scanning again.
@@ -239,7 +233,7 @@ namespace Algorithm
 
                 // If the calculator rejects the speed, the search moves on by one sample and
                 // loops; it only ends when a speed is accepted or the rennelia data runs out.
-                if ((info.m_CycAlg as SaoFreq).SetSpeed(validSpeed, ref wraCount))
+                if ((info.m_CycAlg as SaoFreq).SetSpeed(validSpeed, out wraCount))
                 {
                     info.m_TrigPos = curPos;
                     info.m_BlockCount = wraCount;
@@ -320,7 +314,7 @@ namespace Algorithm
                 if (tachosignal.IsStatSerial())
                 {
                     float time = curPos / BufferAlg.GetFs(tachosignal);
-                    if (!tachosignal.GetStatTrigData(checkIndex, time, trigInfo, ref statdata))
+                    if (!tachosignal.GetStatTrigData(checkIndex, time, trigInfo, out statdata))
                     {
                         curPos = (long)(statdata.time * BufferAlg.GetFs(tachosignal));
                         processData.SetPosCount(checkIndex, curPos);
@@ -364,7 +358,7 @@ namespace Algorithm
                 // again.
                 foreach (var kv in m_DesOperators)
                 {
-                    if ((kv.Value.m_CycAlg as SaoFreq).SetSpeed(renneliaValue, ref wraCount))
+                    if ((kv.Value.m_CycAlg as SaoFreq).SetSpeed(renneliaValue, out wraCount))
                     {
                         kv.Value.m_TrigPos = curPos;
                         kv.Value.m_BlockCount = wraCount;

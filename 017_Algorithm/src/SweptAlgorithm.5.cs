@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using AnalysisInterface;
 using PhrasesAnalysis;
-using ObdeVio.Utility;
 using ObdeVio;
 using TalveDor;
-using SupportBase;
 using System.Runtime.CompilerServices;
-using DHAlgorithm;
-using Service;
-using AlgorithmGetInterface;
 using System.Windows;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,7 +14,7 @@ namespace Algorithm
     /// <summary>
     /// 扫频算法类
     /// </summary>
-    public partial class SweptAlgorithm:DHAlgorithm.DHAlgorithm
+    public partial class SweptAlgorithm:DHAlgorithm
     {
         #region Private
         /// <summary>
@@ -170,19 +165,19 @@ namespace Algorithm
                         switch (type)
                         {
                             case SaoPinCalMethod.Peak:
-                                info.m_Alg.GetPeakXYData(ref sourceData, ref srcTimeData);
+                                info.m_Alg.GetPeakXYData(out sourceData, out srcTimeData);
                                 break;
                             case SaoPinCalMethod.MeanPeak:
-                                info.m_Alg.GetAveXYData(ref sourceData, ref srcTimeData);
+                                info.m_Alg.GetAveXYData(out sourceData, out srcTimeData);
                                 break;
                             case SaoPinCalMethod.Rms:
-                                info.m_Alg.GetRmsXYData(ref sourceData, ref srcTimeData);
+                                info.m_Alg.GetRmsXYData(out sourceData, out srcTimeData);
                                 break;
                             case SaoPinCalMethod.Filter:
-                                info.m_Alg.GetFilterXYData(ref sourceData, ref srcTimeData);
+                                info.m_Alg.GetFilterXYData(out sourceData, out srcTimeData);
                                 break;
                             case SaoPinCalMethod.Harmonic:
-                                info.m_Alg.GetHarmonicXYData(ref sourceData, ref srcTimeData);
+                                info.m_Alg.GetHarmonicXYData(out sourceData, out srcTimeData);
                                 break;
                         }
                         // The calculator may not have a curve yet for this method. That target is

@@ -12,24 +12,10 @@ using System.Media;
 using PreviewControl;
 
 using Common;
-using Common.UiFilter;
-using CommonInterface;
 using AnalysisInterface;
-using AnalysisInterface.IAlgInterface;
-using VC = ViewControlInterface;
-using Mcalgorithim;
-using McAnalysiscommon;
 
-using DHAlgorithm;
 using TalveDor;
-using DHFile;
-using Workspace;
 
-using ObdeVio.Utility;
-using ObdeVio.Algorithm.Interface;
-using ObdeVio.Algorithm.AlgorithmTool;
-using ObdeVio.Base;
-using ObdeVio.Workspace;
 
 namespace Algorithm
 {
@@ -131,7 +117,7 @@ namespace Algorithm
 
                     // 读取源信号数据
                     long readCount = param.m_sourceSignal.ReadSerialDataFromBuffer(param.m_sourceSignal.GetSerialNumber(), pos, count,
-                                                                        ref renneliaData, ref renneliaTimeData, false);
+                                                                        out renneliaData, ref renneliaTimeData, false);
                     info.m_Alg.FillData(param.m_renneliaValue, renneliaData, (int)readCount);
                     m_isProcess = true;
                     isAddReLastData = true;
@@ -154,19 +140,19 @@ namespace Algorithm
                     switch (sweptsignal.GetSweptAttri().m_SweptAlgParam.m_CalMethod)
                     {
                         case SaoPinCalMethod.Peak: // 峰值
-                            info.m_Alg.GetPeakXYData(ref xdata, ref ydata);
+                            info.m_Alg.GetPeakXYData(out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Ave: // 平均
-                            info.m_Alg.GetAveXYData(ref xdata, ref ydata);
+                            info.m_Alg.GetAveXYData(out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.RMS: // 有效值
-                            info.m_Alg.GetRmsXYData(ref xdata, ref ydata);
+                            info.m_Alg.GetRmsXYData(out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Fliter: // 滤波
-                            info.m_Alg.GetFilterXYData(ref xdata, ref ydata);
+                            info.m_Alg.GetFilterXYData(out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Harmonic: // 谐波
-                            info.m_Alg.GetHarmonicXYData(ref xdata, ref ydata);
+                            info.m_Alg.GetHarmonicXYData(out xdata, out ydata);
                             break;
                     }
 
@@ -266,7 +252,7 @@ namespace Algorithm
                         float[] data = null;
                         float[] timeData = null;
                         long readCount = param.m_sourceSignal.ReadSerialDataFromBuffer(param.m_sourceSignal.GetSerialNumber(),
-                                                                    pos, blockDataCount, ref data, ref timeData, false);
+                                                                    pos, blockDataCount, out data, ref timeData, false);
 
                         int fillcount = info.m_Block.FillData(pos, data, readCount, 0);
                         data = null;
@@ -318,19 +304,19 @@ namespace Algorithm
                     switch (sweptsignal.GetSweptAttri().m_SweptAlgParam.m_CalMethod)
                     {
                         case SaoPinCalMethod.Peak:     // 峰值
-                            ((SaoFreq)(info.m_CycAlg)).GetPeakValue(ref value, ref xdata, ref ydata);
+                            ((SaoFreq)(info.m_CycAlg)).GetPeakValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Ave:      // 平均值
-                            ((SaoFreq)(info.m_CycAlg)).GetAveValue(ref value, ref xdata, ref ydata);
+                            ((SaoFreq)(info.m_CycAlg)).GetAveValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.RMS:      // 均方根值
-                            ((SaoFreq)(info.m_CycAlg)).GetRmsValue(ref value, ref xdata, ref ydata);
+                            ((SaoFreq)(info.m_CycAlg)).GetRmsValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Fliter:   // 滤波值
-                            ((SaoFreq)(info.m_CycAlg)).GetFilterValue(ref value, ref xdata, ref ydata);
+                            ((SaoFreq)(info.m_CycAlg)).GetFilterValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Harmonic: // 谐波值
-                            ((SaoFreq)(info.m_CycAlg)).GetHarmonicValue(ref value, ref xdata, ref ydata);
+                            ((SaoFreq)(info.m_CycAlg)).GetHarmonicValue(out value, out xdata, out ydata);
                             break;
                     }
 
@@ -374,7 +360,7 @@ namespace Algorithm
             int len = 0;
             // The speed decides the block length; on failure, the block keeps its previous
             // settings.
-            if (!((SaoFreq)info.m_CycAlg).SetSpeed(param.m_renneliaValue, ref len))
+            if (!((SaoFreq)info.m_CycAlg).SetSpeed(param.m_renneliaValue, out len))
             {
                 return false;
             }
@@ -403,7 +389,7 @@ namespace Algorithm
             }
 
             int len = 0;
-            if (!((SaoFreq)info.m_CycAlg).SetSpeed(param.m_renneliaValue, ref len))
+            if (!((SaoFreq)info.m_CycAlg).SetSpeed(param.m_renneliaValue, out len))
             {
                 return false;
             }
@@ -449,7 +435,7 @@ namespace Algorithm
 
                 float[] buffer = null;
                 float[] timeBuffer = null;
-                tachosignal.ReadSerialDataFromBuffer(tachosignal.GetSerialNumber(), bufferpos, 1, ref buffer, ref timeBuffer, true);
+                tachosignal.ReadSerialDataFromBuffer(tachosignal.GetSerialNumber(), bufferpos, 1, out buffer, ref timeBuffer, true);
                 // An empty read counts as no speed, and the method returns false with all outputs
                 // at zero.
                 if (buffer.Length == 0) return false;

@@ -2,9 +2,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Windows;
-using DataAcquisition;
 using DHCompute;
-using Signals;
 
 namespace Algorithm
 {

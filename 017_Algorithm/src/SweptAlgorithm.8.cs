@@ -3,23 +3,17 @@ using System.Resources;
 using System.Xml.XPath;
 using System.Windows.Controls;
 
-using CommonInterface;
 using PhrasesAnalysis;
-using PhrasesAnalysis.EditAnalysis;
-using PhrasesAnalysis.CodeDom;
-using DHEntity;
 using TalveDor;
 using ZalneBex;
 
-using DHDataFile.LargeData;
-using DHAlgorithm;
 
 namespace Algorithm
 {
     /// <summary>
     /// 扫频测量运算类
     /// </summary>
-    public partial class SweptAlgorithm : DHAlgorithm.DHAlgorithm
+    public partial class SweptAlgorithm : DHAlgorithm
     {
         /// <summary>
         /// Untyped wrappers: each casts its arguments to the real type, so a wrong object type

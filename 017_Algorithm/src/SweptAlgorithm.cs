@@ -5,12 +5,7 @@ using System.Collections.Generic;
 using DHCompute;
 using ObdeVio;
 using TalveDor;
-using FlowDesign;
-using Message;
-using ObdeVioManagement;
 using System.Windows.Forms;
-using DataBaseManagement;
-using DataRelationLib;
 
 namespace Algorithm
 {

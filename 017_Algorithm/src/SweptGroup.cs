@@ -1,6 +1,5 @@
 namespace Algorithm
 {
-    using DHAlgorithm;
     using System;
     using System.Collections.Generic;
     using System.Linq;

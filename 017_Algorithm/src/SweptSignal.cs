@@ -3,21 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using FlowDesigner.Data;
 using FlowDesigner;
 
 using AnalysisInterface;
-using CommonInterface;
 
 
 using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
-using Mswdhp;
 using FlowDesigner;
-using Msxdhg;
 using TalveDor;
 using System.Collections.Generic;
-using DHAlgorithm;
 
 namespace Algorithm
 {
@@ -210,7 +205,7 @@ namespace Algorithm
                 _ = m_SignalAttri.m_AnalysisBlockSize; //nBlockSize
                 GetSampleFreq();
                 temp = null;
-                nTemp = m_DataOperator.ReadBlockData(nBlockIndex, ref temp, 0);
+                nTemp = m_DataOperator.ReadBlockData(nBlockIndex, out temp, 0);
                 // The block must hold exactly m_OutDataCount frequencies followed by
                 // m_OutDataCount amplitudes, all 4-byte floats; e.g. 512 points need 4096 bytes.
                 // Any other length falls through and returns 0 with empty arrays.

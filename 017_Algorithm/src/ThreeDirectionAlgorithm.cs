@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using CommonInterface;
 using System.Xml;
-using DHAlgorithm;
-using ExtendFun;
 using System.Windows;
 using TalveDor;
 //三方向分析算法
 namespace Algorithm
 {
-    class ThreeDirectionAlgorithm : DHAlgorithm.DHAlgorithm
+    class ThreeDirectionAlgorithm : DHAlgorithm
     {
         //输入信号数目
         public const int InputSignalCount = 3;
@@ -34,8 +31,8 @@ namespace Algorithm
             // Both signal types are registered once for the whole class, in the static
             // constructor.
             SupportSignalType = new int[2];
-            SupportSignalType[0] = ObdeVio.SignalType.THREEDIRECTIONSTAT;
-            SupportSignalType[1] = ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION;
+            SupportSignalType[0] = SignalType.THREEDIRECTIONSTAT;
+            SupportSignalType[1] = SignalType.THREEDIRECTIONCOMPOSITION;
         }
         #region 成员变量
         public static int[] SupportSignalType;
@@ -45,11 +42,11 @@ namespace Algorithm
         public override Signal CreateSignal(int _type)
         {
             Signal signal = null;
-            if (_type == ObdeVio.SignalType.THREEDIRECTIONSTAT)
+            if (_type == SignalType.THREEDIRECTIONSTAT)
             {
                 signal = CreateThreeDirectionStatSignal(null, 0);
             }
-            else if (_type == ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+            else if (_type == SignalType.THREEDIRECTIONCOMPOSITION)
             {
                 signal = CreateThreeDirectionCompositionSignal(null, 0);
             }
@@ -118,7 +115,7 @@ namespace Algorithm
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
                 Signal signal = m_DesSignals[i];
-                if (signal.GetSignalType() == ObdeVio.SignalType.THREEDIRECTIONSTAT)
+                if (signal.GetSignalType() == SignalType.THREEDIRECTIONSTAT)
                 {
                     ThreeDirectionStatSignal statSignal = signal as ThreeDirectionStatSignal;
                     if (statSignal.GetStatType() == dataType)
@@ -135,7 +132,7 @@ namespace Algorithm
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
                 Signal signal = m_DesSignals[i];
-                if (signal.GetSignalType() != ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+                if (signal.GetSignalType() != SignalType.THREEDIRECTIONCOMPOSITION)
                 {
                     continue;
                 }
@@ -154,7 +151,7 @@ namespace Algorithm
             ThreeDirectionCompositionSignal compositionSignal = null;
             foreach (Signal signal in m_DesSignals)
             {
-                if (signal.GetSignalType() != ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+                if (signal.GetSignalType() != SignalType.THREEDIRECTIONCOMPOSITION)
                 {
                     continue;
                 }
@@ -168,7 +165,7 @@ namespace Algorithm
             List<ThreeDirectionCompositionSignal> lstResult = new List<ThreeDirectionCompositionSignal>();
             foreach (Signal signal in m_DesSignals)
             {
-                if (signal.GetSignalType() != ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+                if (signal.GetSignalType() != SignalType.THREEDIRECTIONCOMPOSITION)
                 {
                     continue;
                 }
@@ -434,27 +431,27 @@ namespace Algorithm
         public void SetCalPsp(bool bSelect)
         {
             m_Option.m_bCalPsp = bSelect;
-            ChangeDesSignalbyType(ObdeVio.StatType.PspStat, bSelect);
+            ChangeDesSignalbyType(StatType.PspStat, bSelect);
         }
         public void SetCalVir(bool bSelect)
         {
             m_Option.m_bCalVir = bSelect;
-            ChangeDesSignalbyType(ObdeVio.StatType.VirStat, bSelect);
+            ChangeDesSignalbyType(StatType.VirStat, bSelect);
         }
         public void SetCalMax(bool bSelect)
         {
             m_Option.m_bCalMax = bSelect;
-            ChangeDesSignalbyType(ObdeVio.StatType.MaxStat, bSelect);
+            ChangeDesSignalbyType(StatType.MaxStat, bSelect);
         }
         public void SetCalMin(bool bSelect)
         {
             m_Option.m_bCalMin = bSelect;
-            ChangeDesSignalbyType(ObdeVio.StatType.MinStat, bSelect);
+            ChangeDesSignalbyType(StatType.MinStat, bSelect);
         }
         public void SetCalEffect(bool bSelect)
         {
             m_Option.m_bCalEffect = bSelect;
-            ChangeDesSignalbyType(ObdeVio.StatType.EffectStat, bSelect);
+            ChangeDesSignalbyType(StatType.EffectStat, bSelect);
         }
         #endregion
         #region 统计参数操作
@@ -476,7 +473,7 @@ namespace Algorithm
         protected override void InitAttriAndHeader(Signal signal)
         {
             base.InitAttriAndHeader(signal);
-            if(signal.GetSignalType() == ObdeVio.SignalType.THREEDIRECTIONSTAT)
+            if(signal.GetSignalType() == SignalType.THREEDIRECTIONSTAT)
             {
                 ThreeDirectionStatSignal statSignal = signal as ThreeDirectionStatSignal;
                 //修改信号的属性
@@ -490,7 +487,7 @@ namespace Algorithm
                 statAttri.m_Param = m_Param.Clone() as ThreeDirectionParam;
                 signal.SetAnalysisBlockSize(m_Param.m_AnalysisBlockSize);
             }
-            else if (signal.GetSignalType() == ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+            else if (signal.GetSignalType() == SignalType.THREEDIRECTIONCOMPOSITION)
             {
                 ThreeDirectionCompositionSignal compositionSignal = signal as ThreeDirectionCompositionSignal;
                 ThreeDirectionAttri compisitionAttri = compositionSignal.GetThreeDirectionCompositionAttri();
@@ -609,7 +606,7 @@ namespace Algorithm
         }
         #endregion
         #region 克隆接口
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             ThreeDirectionAlgorithm newAlg = base.Clone(cloneParentGroup, passparam, strDirectory, bNew) as ThreeDirectionAlgorithm;
             // base.Clone creates a new instance whose construction advances the static group
@@ -723,7 +720,7 @@ namespace Algorithm
             bool bStore = false;
             foreach (Signal signal in m_DesSignals)
             {
-                if (signal.GetSignalType() != ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+                if (signal.GetSignalType() != SignalType.THREEDIRECTIONCOMPOSITION)
                 {
                     continue;
                 }
@@ -784,7 +781,7 @@ namespace Algorithm
             }
             foreach (Signal signal in m_DesSignals)
             {
-                if (signal.GetSignalType() != ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+                if (signal.GetSignalType() != SignalType.THREEDIRECTIONCOMPOSITION)
                 {
                     continue;
                 }
@@ -932,7 +929,7 @@ namespace Algorithm
             SignalHeader compositionHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(bytes, 0, bytes.Length, compositionSignal.GetHeaderType());
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
-                if (m_DesSignals[i].GetSignalType() == ObdeVio.SignalType.THREEDIRECTIONCOMPOSITION)
+                if (m_DesSignals[i].GetSignalType() == SignalType.THREEDIRECTIONCOMPOSITION)
                 {
                     // Every composition signal receives its own copy of the one header stored in
                     // the shared file.
@@ -1175,19 +1172,19 @@ namespace Algorithm
                             int nType = signal.GetStatType();
                             switch (nType)
                             {
-                                case ObdeVio.StatType.PspStat:
+                                case StatType.PspStat:
                                     fValue = curDeal.m_Psp;
                                     break;
-                                case ObdeVio.StatType.VirStat:
+                                case StatType.VirStat:
                                     fValue = curDeal.m_Vir;
                                     break;
-                                case ObdeVio.StatType.MaxStat:
+                                case StatType.MaxStat:
                                     fValue = curDeal.m_Max;
                                     break;
-                                case ObdeVio.StatType.MinStat:
+                                case StatType.MinStat:
                                     fValue = curDeal.m_Min;
                                     break;
-                                case ObdeVio.StatType.EffectStat:
+                                case StatType.EffectStat:
                                     fValue = curDeal.m_Vir1;
                                     break;
                                 default:

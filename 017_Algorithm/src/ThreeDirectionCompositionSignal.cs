@@ -4,7 +4,6 @@ using ZalneBex;
 using ObdeVio;
 using DHCompute;
 
-using Mswdhp;
 
 namespace Algorithm
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
-using DataProcessInterface;
 using System.Windows.Forms;
-using ScriptInterface;
 
 namespace Algorithm
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using DHDB;
 using Algorithm;
-using DHAlgorithmInterface;
 using ZalneBex;
 
 namespace Algorithm
@@ -95,7 +93,7 @@ namespace Algorithm
             iCount = AlgoUtil.ReadStatDataFromFile(m_DataOperator, type, iNewStart, iNewEnd, out lstYData, out lstzdata);
 
             lstXData = null;
-            CalXData(iNewStart, iCount, out lstXData);
+            CalXData(iNewStart, iCount, ref lstXData);
 
             return iCount;
         }
@@ -119,13 +117,13 @@ namespace Algorithm
             return iCount;
         }
 
-        public override long CalXData(long iStart, long nCount, out float[] lstXData)
+        public override long CalXData(long iStart, long nCount, ref float[] lstXData)
         {
             float delta = m_SignalAttri.m_AnalysisBlockSize / GetSampleFreq();
             // Each statistic is stamped at the end of its block, one block length of time per
             // step. With a block size of 1024 samples at 1024 Hz, delta is 1 s, so iStart 2 and x
             // 0 give 3 s.
-            return AlgoUtil.CalXData(null, iStart, nCount, out lstXData, (x) => { return (float)((iStart + x + 1) * delta); });
+            return AlgoUtil.CalXData(null, iStart, nCount, ref lstXData, (x) => { return (float)((iStart + x + 1) * delta); });
         }
 
         public override long GetReadStatDataCount(int instantIndex, long start, long count)

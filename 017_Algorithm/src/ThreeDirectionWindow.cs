@@ -7,7 +7,6 @@ using ObdeVio;
 using FuntionLib;
 using System.Collections.Generic;
 using ViewControl;
-using Algorithm.Source;
 using System.Linq;
 namespace Algorithm
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using ObdeVio;
-using Algorithm.Math;
 using System.Runtime.CompilerServices;
 
 namespace Algorithm

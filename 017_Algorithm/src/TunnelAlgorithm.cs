@@ -4,7 +4,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using ObdeVio;
 using System.Runtime.CompilerServices;
-using CommonInterface;
 
 namespace Algorithm
 {

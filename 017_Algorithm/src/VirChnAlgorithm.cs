@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DHAlgorithm;
 using ObdeVio;
 using TalveDor;
 using DHCompute;
 using System.Xml;
 using System.Windows;
 using System.Runtime.InteropServices;
-using DHPhraseAnalysis;
-using DHAnalysisQuery;
 using AnalysisInterface;
 namespace Algorithm
 {
@@ -240,7 +237,7 @@ namespace Algorithm
             foreach (var item in m_SourceSignals)
             {
                 string strOldSerial = null;
-                if (Signal.FindSourceSerialNumber(item, sourceserials, signals, ref strOldSerial) && signals.Contains(item))
+                if (Signal.FindSourceSerialNumber(item, sourceserials, signals, out strOldSerial) && signals.Contains(item))
                 {
                     m_strExpress = m_strExpress.Replace(strOldSerial, item.GetSerialNumber());
                 }

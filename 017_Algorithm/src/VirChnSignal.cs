@@ -1,4 +1,3 @@
-using FunctionLib;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -352,7 +351,7 @@ namespace Algorithm
             long iReadCount = 0;
             // When GetDataIndex fails, the caller receives an empty array and 0 instead of a null
             // array.
-            if (m_DataIndexProcess.GetDataIndex(m_DataOperator, nBlockIndex, iStart, iCount, ref iStartPos, ref iReadCount) == false)
+            if (m_DataIndexProcess.GetDataIndex(m_DataOperator, nBlockIndex, iStart, iCount, out iStartPos, out iReadCount) == false)
             {
                 aData = new byte[0];
                 return 0;

@@ -13,11 +13,9 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Xml;
 
-using DHAlgorithm;
 using TalveDor;
 using PhrasesAnalysis;
 using FuntionLib;
-using CommonInterface;
 using DHCompute;
 using AnalysisInterface;
 using FenbeVel;

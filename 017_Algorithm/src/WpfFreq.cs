@@ -1,7 +1,6 @@
 using System;
 
 using FlowDesigner;
-using FlowDesigner.Expression;
 using Algorithm;
 using AnalysisInterface;
 using System.Security.Policy;

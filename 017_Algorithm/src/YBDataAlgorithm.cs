@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using FlowDesigner;
-using DHAlgorithm;
-using CommonInterface;
 using System.Runtime.InteropServices;
 using AnalysisInterface;
 using ObdeVio;
-using PresentationControls;
 
 namespace Algorithm
 {
-    public class YBDataAlgorithm : DHAlgorithm.DHAlgorithm
+    public class YBDataAlgorithm : DHAlgorithm
     {
         public const int InputSignalCount = 6;
         public const int m_ChannelsCount = 9;
@@ -1092,7 +1089,7 @@ namespace Algorithm
         /// <param name="cloneParentGroup"></param>
         /// <param name="strDirectory"></param>
         /// <param name="bNew"></param>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup,
+        public override DHAlgorithm Clone(Group cloneParentGroup,
             PassParam passparam, string strDirectory, bool bNew)
         {
             YBDataAlgorithm algm =

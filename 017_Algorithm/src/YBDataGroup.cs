@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using FlowDesigner;
 
-using DataInterface;
 
 namespace Algorithm
 {

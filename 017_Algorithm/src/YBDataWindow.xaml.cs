@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using ObdeVio;
 using FenbeVel;
-using PhraseProject;
 
 namespace Algorithm
 {

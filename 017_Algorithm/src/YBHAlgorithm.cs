@@ -6,7 +6,6 @@ using System.Windows;
 using System.Runtime.InteropServices;
 using DHCompute;
 using System.Linq;
-using CommonInterface;
 using AnalysisInterface;
 using PhrasesAnalysis;
 namespace Algorithm

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using DataType;
-using DataPOS;
-using FormulaHelper;
 using ObdeVio;
 
 namespace Algorithm

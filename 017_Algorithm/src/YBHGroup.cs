@@ -5,8 +5,6 @@ using System.Xml;
 using System.Windows.Forms;
 using ObdeVio;
 using TalveDor;
-using MyTable;
-using CommonInterface;
 using AnalysisInterface;
 
 namespace Algorithm

@@ -172,7 +172,7 @@ namespace Algorithm
             }
 
             lstFFT = null;
-            nReadCount = m_DataOperator.ReadBlockData(nBlockIndex, ref lstFFT, 0);
+            nReadCount = m_DataOperator.ReadBlockData(nBlockIndex, out lstFFT, 0);
             // An empty block gives the same result as a zero count: non-null arrays and a return
             // of 0.
             if (nReadCount == 0)

@@ -2,7 +2,6 @@ using AnalysisInterface;
 using ObdeVio;
 using System.Windows;
 using System.Windows.Controls;
-using CommonInterface;
 using System.Xml;
 using System.Drawing;
 

@@ -9,11 +9,8 @@ using System.Windows.Input;
 
 using ObdeVio;
 using FenbeVel;
-using FileOperation;
-using CommonInterface;
 using PreviewControl;
 using System.Windows.Controls.Primitives;
-using DHPrint;
 
 namespace Algorithm
 {

@@ -4,16 +4,14 @@ using System.Linq;
 using System.Xml;
 using FuntionLib;
 using TalveDor;
-using DHAlgorithm;
 using ObdeVio;
-using CommonInterface;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace Algorithm
 {
-    public class knockedDownAlgorithm : DHAlgorithm.DHAlgorithm
+    public class knockedDownAlgorithm : DHAlgorithm
     {
         protected const int DataCountEachTime = 1048576;
         private AddWindow m_AddWindow;

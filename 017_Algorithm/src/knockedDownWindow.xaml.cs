@@ -1,6 +1,4 @@
 using FenbeVel;
-using Signal;
-using SignalManagement;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -18,7 +16,7 @@ namespace Algorithm
         private knockedDownAlgorithm m_curDhAlg;
         private knockedDownSignal m_CurDesSignal;
         private knockedDownGroup m_knockedDownGroup;
-        private List<Signal.Signal> sourceSignals;
+        private List<Signal> sourceSignals;
         private bool m_IsConsiderLink = false;
         private DHAlgorithm _DifferentialAlg;
         private bool IsChangeSignal = false;
@@ -32,7 +30,7 @@ namespace Algorithm
         {
             InitializeComponent();
 
-            sourceSignals = new List<Signal.Signal>();
+            sourceSignals = new List<Signal>();
             mathLeftView.gridScale.Visibility = System.Windows.Visibility.Collapsed;
             mathLeftView.IsEnabled = false;
 
@@ -67,7 +65,7 @@ namespace Algorithm
         /// Both the group and the lookup are required; a group that is not a knockedDownGroup, or a
         /// null lookup, closes the window before any loading happens.
         /// </summary>
-        public void Init(Signal.Group group, FenbeVel.ILookupSignal ilookupSignal, DHCommonWpf.IProject iProject,
+        public void Init(Group group, ILookupSignal ilookupSignal, IProject iProject,
             bool isConsiderLink)
         {
             m_IsConsiderLink = isConsiderLink;
@@ -133,12 +131,12 @@ namespace Algorithm
         /// Both fields are cleared first, so a selection with no matching algorithm, or an
         /// algorithm with no outputs, leaves CurDesSignal null and returns null.
         /// </summary>
-        private Signal.Signal GetDesSignal()
+        private Signal GetDesSignal()
         {
             m_curDhAlg = null;
             CurDesSignal = null;
 
-            Signal.Signal SourceSignal = (Signal.Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal SourceSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
 
             m_curDhAlg = m_knockedDownGroup.FindAlgBaseSourceSignal(SourceSignal) as knockedDownAlgorithm;
 
@@ -152,7 +150,7 @@ namespace Algorithm
             return CurDesSignal as knockedDownSignal;
         }
 
-        public void SetInputSignal(Signal.Signal sourceSignal)
+        public void SetInputSignal(Signal sourceSignal)
         {
             mathLeftView.SetInputSignal(sourceSignal);
         }

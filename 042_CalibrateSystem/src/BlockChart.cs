@@ -108,7 +108,7 @@ namespace CalibrateSystem
             m_CursorIndex = index;
 
             PreviewControl.CursorInfo cursor = new PreviewControl.CursorInfo();
-            m_Chart.GetCursorData(ref cursor);
+            m_Chart.GetCursorData(out cursor);
             // nLeft1 is set as an offset from the current position to the target index.
             cursor.nLeft1 = index - curIndex;
             m_Chart.ChangeCursorSelectPos(cursor);

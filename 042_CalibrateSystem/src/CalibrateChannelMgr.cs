@@ -140,7 +140,7 @@ namespace CalibrateSystem
                     continue;
                 }
                 List<HardChannel> lstHardChannel = item.GetChannelBaseChannelStyle
-                    (CHANNEL_STYLE.CHANNEL_OUTPUT_SIGNAL);
+                    (CHANNEL_STYLE.EXTRA_SIGNAL_CHANNEL_STYLE);
                 if (lstHardChannel == null || lstHardChannel.Count == 0)
                 {
                     continue;

@@ -7,8 +7,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 
-using Common=Lib.Common;
-using Algorithm=Lib.Algorithm;
 
 #endregion
 
@@ -98,7 +96,7 @@ namespace CalibrateSystem
             // The old wrappers are unhooked first, so once replaced they no longer call
             // ch_PropertyChanged.
             DisposeChannels();
-            List<Channel.HardChannel> lstChn = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_SENSOR);
+            List<Channel.HardChannel> lstChn = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 
             // With no sensor channels, Channels stays the empty collection left by
             // DisposeChannels.
@@ -138,7 +136,7 @@ namespace CalibrateSystem
                 {
                     continue;
                 }
-                lstChn = chnGroup.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_EXTRA);
+                lstChn = chnGroup.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_SIGNAL_CHANNEL_STYLE);
 
                 if (lstChn == null || lstChn.Count == 0)
                 {

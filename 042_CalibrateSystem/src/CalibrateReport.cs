@@ -6,10 +6,10 @@ using MSOffice;
 using ViewControl;
 using Common;
 using Display;
-using View;
 using FenbeVel;
 using System.Diagnostics;
 using System.IO;
+using ExtFun = ObdeVio.ExtFun;
 
 namespace CalibrateSystem
 {
@@ -160,7 +160,7 @@ namespace CalibrateSystem
             fwChart.Height = 160;
             fwChart.InitChat(null);
             ChartStyleParamSet chartStyleParamSet = new ChartStyleParamSet();
-            chartStyleParamSet.SetStyle(CHART_STYLE.CHART_WORD, true);
+            chartStyleParamSet.SetStyle(CHART_STYLE.WHITE, true);
             fwChart.GetChat().SetStyleParam(chartStyleParamSet.GetStyle());
             try
             {
@@ -215,7 +215,7 @@ namespace CalibrateSystem
             }           
             linearChart.InitChat(null);
             ChartStyleParamSet chartStyleParamSet = new ChartStyleParamSet();
-            chartStyleParamSet.SetStyle(CHART_STYLE.CHART_WORD, true);
+            chartStyleParamSet.SetStyle(CHART_STYLE.WHITE, true);
             linearChart.GetChat().SetStyleParam(chartStyleParamSet.GetStyle());
             List<LineResultItem> lstLineResultItems = resultData.GetLineResult().GetItems();
             List<XYPointItem> lstXYPointItems = null;

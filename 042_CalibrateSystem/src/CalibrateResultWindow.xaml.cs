@@ -1,6 +1,5 @@
 using Common;
 using Display;
-using DHWpfControl;
 using FenbeVel;
 using Algorithm;
 using System;

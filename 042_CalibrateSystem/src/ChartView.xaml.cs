@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Display;
 using PreviewControl;
 using ObdeVio;
-using BaseDll;
 using Algorithm;
 using ViewControl;
 using System.Windows.Forms;
@@ -52,7 +51,7 @@ namespace CalibrateSystem
                 m_Chart = new CommonPreview();
                 m_Chart.InitChat(null);
                 Common.ChartStyleParamSet styleParam = new Common.ChartStyleParamSet();
-                styleParam.SetStyle(Display.CHART_STYLE.TIMEDISPLAY, true);
+                styleParam.SetStyle(Display.CHART_STYLE.DEFAULT, true);
                 m_Chart.GetChat().SetStyleParam(styleParam.GetStyle());
                 m_ChartPanel.Controls.Add(m_Chart);
                 m_Chart.Dock = DockStyle.Fill;
@@ -69,8 +68,8 @@ namespace CalibrateSystem
         /// </summary>
         protected virtual void SendCmd()
         {
-            ViewControl.ExtFun.SendCmd(m_Chart.GetChat(), 111, SCALE_TYPE.SCALE_TYPE_UDSCALE_SELECT);
-            ViewControl.ExtFun.SendCmd(m_Chart.GetChat(), 109, CURSOR_TYPE.CURSOR_TYPE_COOR);
+            ViewControl.ExtFun.SendCmd(m_Chart.GetChat(), 111, SCALE_TYPE.SCALE_TYPE_FIXED);
+            ViewControl.ExtFun.SendCmd(m_Chart.GetChat(), 109, CURSOR_TYPE.CURSOR_TYPE_CROSS);
             ViewControl.ExtFun.SendCmd(m_Chart.GetChat(), 178, false);
             ViewControl.ExtFun.SendCmd(m_Chart.GetChat(), 561, true);
         }

@@ -52,7 +52,7 @@ namespace CalibrateSystem
             this.m_WindowParam = new Algorithm.WindowParam();
             // A rectangular window is fixed here; GetAmpData passes the same type to the spectrum
             // scaling, so the two stay in step.
-            this.m_WindowParam.m_nWinType = Algorithm.WIN_TYPE.WIN_TYPE_RECTANGULAR;
+            this.m_WindowParam.m_nWinType = Algorithm.WIN_TYPE.WIN_TYPE_RECTANGLE;
             this.aSpec = new Algorithm.fcomplex[0];
             this.m_XData = new float[0];
         }

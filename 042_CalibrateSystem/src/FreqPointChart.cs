@@ -76,7 +76,7 @@ namespace CalibrateSystem
             base.ChangeSelectLine(sig, true);
 
             //暂时显示垂直光标
-            m_Chat.SendCmd(109, Display.CURSOR_TYPE.V_ONE);
+            m_Chat.SendCmd(109, Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE);
 
             //显示水平网格线
             m_Chat.SendCmd(561, true);
@@ -245,7 +245,7 @@ namespace CalibrateSystem
                 return;
 
             //获取坐标
-            QueryCommand qcmd = new QueryCommand((int)cmdMsgCodeQuery.QD_AREAPOINT_FROMVALUE);
+            QueryCommand qcmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_PELS);
             qcmd.m_wParam = xDatas;
             qcmd.m_lParam = yDatas;
 
@@ -275,12 +275,34 @@ namespace CalibrateSystem
         }
 
         /// <summary>
+        /// 绘制所有频点(限在第一条线的绘图区内)，并以直线依次连接各点
+        /// </summary>
+        private void DrawFreqPoint(Graphics g)
+        {
+            BaseChat chat = this.GetChat() as BaseChat;
+            if (chat == null || chat.GetAllLineController().Count == 0)
+                return;
+
+            SingleLineArea singleLineArea = chat.GetAllLineController()[0].GetLineArea();
+            List<PointF> lstPoint = new List<PointF>();
+            for (int i = 0; i < m_lstFreqPointItem.Count; i++)
+            {
+                this.DrawFreqPoint(g, m_lstFreqPointItem[i], singleLineArea, ref lstPoint);
+            }
+
+            if (lstPoint.Count > 1)
+            {
+                g.DrawLines(new Pen(Brushes.Green, 1), lstPoint.ToArray());
+            }
+        }
+
+        /// <summary>
         /// 绘制频点
         /// </summary>
         private void DrawFreqPoint(Graphics g, FreqPointItem freqPointItem, SingleLineArea singleLineArea, ref List<PointF> lstPoint)
         {
             //获取坐标
-            QueryCommand qcmd = new QueryCommand((int)cmdMsgCodeQuery.QD_AREAPOINT_FROMVALUE);
+            QueryCommand qcmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_PELS);
             qcmd.m_wParam = new float[] { freqPointItem.Freq };
             qcmd.m_lParam = new float[] { freqPointItem.Value };
 

@@ -62,7 +62,7 @@ namespace CalibrateSystem
             }
             if (this.m_SelectedSensors.Count == 0)
             {
-                FenbeVel.DHMsgBox.Show(37955, FenbeVel.DHMsgBoxIcon.Hand, null, false, 9);
+                FenbeVel.DHMsgBox.Show(37955, FenbeVel.DHMsgBoxIcon.Error, null, false, 9);
                 return;
             }
             if (!FenbeVel.WpfUtil.WinMsgBox(37956, FenbeVel.DHMsgBoxIcon.Question))

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using Common;
 using FenbeVel;
-using View;
 using Algorithm;
 
 namespace CalibrateSystem

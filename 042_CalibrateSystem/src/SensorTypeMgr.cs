@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 using ObdeVio;
-using Common = Lib.Common;
 
 #endregion
 

@@ -1,14 +1,7 @@
 using System;
 using System.Linq.Expressions;
-using DHExtFun;
-using DHDevCfg;
-using DHAnalysisInterface;
-using DHCommonInterface;
-using DHAlgorithm;
 using System.Windows;
 using System.Windows.Controls;
-using ViewController;
-using DataCenter;
 
 namespace CalibrateSystem
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common = Lib.Common;
 using System.Xml;
 using ObdeVio;
 

@@ -2,7 +2,6 @@
 
 using System.Xml;
 using ObdeVio;
-using Common=Lib.Common;
 
 
 #endregion

@@ -126,7 +126,7 @@ namespace CalibrateSystem
                 return;
             }
 
-            if (!WpfUtil.WinMsgBox(37956, DHMsgBoxIcon.OKCancel))
+            if (!WpfUtil.WinMsgBox(37956, DHMsgBoxIcon.Question))
             {
                 return;
             }

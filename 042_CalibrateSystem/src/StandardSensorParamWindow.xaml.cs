@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using BaseDll;
 using ObdeVio;
 using Display;
 using System.Windows.Media;

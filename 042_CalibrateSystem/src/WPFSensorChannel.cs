@@ -186,16 +186,16 @@ namespace CalibrateSystem
 
             // For full range and upper frequency, the list is assigned before the selected value.
             // A bound selector therefore already holds the choice when the selection arrives.
-            FullRandList = m_HardWareCtrl.GetParamSelectValue(m_HardChannel, (int)CHNPARAM.KEY_PARAM_FULL_RANGE);
-            FullRand = m_HardWareCtrl.GetParamValue(m_HardChannel, (int)CHNPARAM.KEY_PARAM_FULL_RANGE);
+            FullRandList = m_HardWareCtrl.GetParamSelectValue(m_HardChannel, Channel.ParamShowDefine.SHOW_CHANNEL_FULLVALUE);
+            FullRand = m_HardWareCtrl.GetParamValue(m_HardChannel, Channel.ParamShowDefine.SHOW_CHANNEL_FULLVALUE);
 
             // Input mode and upper frequency come from the channel's stored fields, while full
             // range is read through the hardware controller.
-            InputMode = m_HardChannel.m_cSignalInputMode;
-            InputModeList = m_HardWareCtrl.GetParamSelectValue(m_HardChannel, (int)CHNPARAM.KEY_PARAM_SIGINPUTMODE);
+            InputMode = m_HardChannel.m_cSignalInputMode.ToString();
+            InputModeList = m_HardWareCtrl.GetParamSelectValue(m_HardChannel, Channel.ParamShowDefine.SHOW_CHANNEL_INPUTMODE);
 
-            UpFreqList = m_HardWareCtrl.GetParamSelectValue(m_HardChannel, (int)CHNPARAM.KEY_PARAM_UPFREQUENCY);
-            UpFreq = m_HardChannel.m_AmplifierInfo.m_cUpFrequency;
+            UpFreqList = m_HardWareCtrl.GetParamSelectValue(m_HardChannel, Channel.ParamShowDefine.SHOW_CHANNEL_UPFREQ);
+            UpFreq = m_HardChannel.m_AmplifierInfo.m_cUpFrequency.ToString();
         }
 
         /// <summary>

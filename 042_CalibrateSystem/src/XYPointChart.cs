@@ -7,9 +7,8 @@ using Algorithm;
 using ObdeVio;
 using Display;
 using ViewControl;
-using ViewControlInterface;
-using ViewData;
 using PreviewControl;
+using ExtFun = ViewControl.ExtFun;
 
 namespace CalibrateSystem
 {

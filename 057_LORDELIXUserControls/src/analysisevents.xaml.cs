@@ -1,12 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Hardware;
-using System.Windows.Media.Chart;
 using System.Windows.Media.Media3D;
-using LORDELIX.ControlLibary;
-using LORDELIX.CommonInterface;
-using LORDELIX.UserControls.Common;
 
 namespace LORDELIX.UserControls
 {

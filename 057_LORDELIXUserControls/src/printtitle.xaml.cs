@@ -1,15 +1,7 @@
 using Display;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Hardware;
-using System.Windows.Media.Chart;
 using System.Windows.Media.Media3D;
-using LORDELIX.CommonInterface;
-using LORDELIX.ViewControlInterface;
-using LORDELIX.AnalysisInterface;
-using LORDELIX.DataInterface;
-using LORDELIX.ControlLibary;
-using LORDELIX.UserControls.Common;
 using System.Drawing.Printing;
 namespace LORDELIX.UserControls
 {

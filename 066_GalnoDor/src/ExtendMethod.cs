@@ -267,7 +267,7 @@ namespace GalnoDor
         }
 
         //获取两个节点的中间兄弟节点（包括自己和两个节点）
-        public static List<TreeItemData> GetMiddleItems(TreeItemData item1,TreeItemData item2)
+        public static List<TreeItemData> GetMiddleItems(this TreeItemData item1,TreeItemData item2)
         {
             List<TreeItemData> list = new List<TreeItemData>();
             TreeItemData item1Parent = item1.Parent;

@@ -108,7 +108,7 @@ namespace GalnoDor
             // rosette signals.
             if (this.FilterType == FilterType.YBHType)
             {
-                if (signal.GetSignalType() != (int)EnSignalType.enSignalType_YBH)
+                if (signal.GetSignalType() != Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER)
                 {
                     return false;
                 }
@@ -129,7 +129,7 @@ namespace GalnoDor
                 || this.FilterType == FilterType.CustomChnType)
             {
                 // Measure-type, range and custom-group filters accept only sample signals.
-                if (signal.GetSignalType() != (int)EnSignalType.enSignalType_Sample)
+                if (signal.GetSignalType() != Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     return false;
                 }

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Project;
-using OnlineProject;
-using CommonInterface;
 using AnalysisInterface;
 using System.Collections.ObjectModel;
 using Algorithm;
-using CommonClass;
 using System.Windows.Media;
-using HardStruct;
 
 namespace GalnoDor
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Algorithm;
 using DisplayCommon;
 using ObdeVio;
-using ProjectManager;
 
 namespace GalnoDor
 {

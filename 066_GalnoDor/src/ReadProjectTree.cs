@@ -340,7 +340,7 @@ namespace GalnoDor
 
                 // Fixed hardware channels get no method node. Their groups attach directly to
                 // parent.
-                if (analysisInfos[i].MethodType == ProjectConst.PROJECT_HARD_CHANNEL_FIXED) // 定义数据的树形列表
+                if (analysisInfos[i].MethodType == SystemGlobalOption.TIME_ANALYSIS_GUID) // 定义数据的树形列表(时域分析持有固定的硬件通道)
                 {
                     // bb and mm are format templates for the unit label. bb takes the 1-based unit
                     // number; mm takes the 1-based card number and 1-based channel group number.
@@ -360,7 +360,7 @@ namespace GalnoDor
                         }
                         // This group type is built from the algorithm list rather than the flat
                         // signal list.
-                        if (g[j].GroupType == DisplayCommon.SignalInfoConstants.UN_SIGNAL_GROUP) // 常规数字量
+                        if (g[j].GroupType == TimeDefine.DIGITAL_GROUP) // 常规数字量
                         {
                             List<AlgorithmInfo> a = query.GetGroupSignalInfo(strRunSerialNumber,
                                                                              analysisInfos[i].MethodType,
@@ -410,8 +410,8 @@ namespace GalnoDor
                                     {
                                         if (IniCfgQuery.IsExistControl(machineInfos[m].InstrumentType))
                                         {
-                                            int cardID, channelGroupId;
-                                            HardChannel.GetCollectInfo(machineInfos[m].InstrumentType, machineInfos[m].MachineID, out cardID, out channelGroupId);
+                                            int cardID = 0, channelGroupId = 0;
+                                            HardChannel.GetCollectInfo(machineInfos[m].InstrumentType, machineInfos[m].MachineID, ref cardID, ref channelGroupId);
                                             // The bracketed template is concatenated into a larger
                                             // format string, so its placeholders must stay {0} and
                                             // {1} for the {2} IP placeholder to line up.
@@ -505,7 +505,7 @@ namespace GalnoDor
                         // Ungrouped methods list signals straight under the group.
                         if (info.IsNeedGroup)
                         {
-                            if (info.AnalysisType == ProjectConst.PROJECT_ORDER_ANALYSIS)
+                            if (info.AnalysisType == SystemGlobalOption.ORDER_GUID)
                             {
                                 AddOrderGroupNode(t, methodItem, g[j], signaType, bOnline);
                             }
@@ -564,7 +564,7 @@ namespace GalnoDor
 
                 List<SignalInfo> lstTimeSignalInfo = lstAlgorithm[j].m_lstSignal;
                 AddSignalTreeNode(signaType, groupItem, lstTimeSignalInfo, bOnline,
-                                  groupInfo.AnalysisType == ProjectConst.PROJECT_TIMEANALYSIS);
+                                  groupInfo.AnalysisType == SystemGlobalOption.TIME_ANALYSIS_GUID);
 
                 if (groupItem.Items.Count > 0)
                 {
@@ -590,7 +590,7 @@ namespace GalnoDor
             {
                 List<SignalInfo> lstTimeSignalInfo = lstAlgorithm[j].m_lstSignal;
                 AddSignalTreeNode(signaType, temp, lstTimeSignalInfo, bOnline,
-                                  groupInfo.AnalysisType == ProjectConst.PROJECT_TIMEANALYSIS);
+                                  groupInfo.AnalysisType == SystemGlobalOption.TIME_ANALYSIS_GUID);
             }
 
             if (temp.Items.Count > 0)
@@ -612,7 +612,7 @@ namespace GalnoDor
             }
 
             TreeItemData temp = GetGroupItem(parent, info, bOnline);
-            AddSignalTreeNode(signaType, temp, lsSignaInfo, bOnline, info.AnalysisType == ProjectConst.PROJECT_TIMEANALYSIS);
+            AddSignalTreeNode(signaType, temp, lsSignaInfo, bOnline, info.AnalysisType == SystemGlobalOption.TIME_ANALYSIS_GUID);
             if (temp.Items.Count != 0)
             {
                 parent.Items.Add(temp);

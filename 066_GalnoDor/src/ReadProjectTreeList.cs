@@ -156,7 +156,7 @@ namespace GalnoDor
                         continue;
                     }
                     bool existCheckChannelDataExceedRange;
-                    bool isShow = CheckIsShow(signaType, temp[i], analysisInfo[j].MethodType == ProjectConst.PROJECT_TIMEANALYSIS, out existCheckChannelDataExceedRange);
+                    bool isShow = CheckIsShow(signaType, temp[i], analysisInfo[j].MethodType == SystemGlobalOption.TIME_ANALYSIS_GUID, out existCheckChannelDataExceedRange);
 
                     if (existCheckChannelDataExceedRange)
                     {

@@ -1,5 +1,4 @@
 using Algorithm;
-using DHScrollViewer;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -244,7 +244,7 @@ namespace GalnoDor
             if (SelectPaths.Count == 0)
             {
                 //请选择一个跑道
-                WpfUtil.WinMsgBox((int)TextId.em_Tree_RunWin_SelectRun, DHMsgBoxIcon.enInfo);
+                WpfUtil.WinMsgBox((int)TextId.em_Tree_RunWin_SelectRun, DHMsgBoxIcon.Information);
                 return;
             }
             IsOK = true;

@@ -49,7 +49,7 @@ namespace GalnoDor
         /// </summary>
         /// <param name="filterType">过滤器类型</param>
         /// <param name="isVisible">是否可视化</param>
-        public WpfFilter(FilterType filterType, bool isVisible)
+        public WpfFilter(FilterType filterType, bool isVisible = true)
         {
             _FilterType = filterType;
             _IsVisible = isVisible;

@@ -922,7 +922,7 @@ namespace GalnoDor
                             m_project.AddOldRun(path);
                             return;
                         }
-                        if(m_project.AddRun(path))
+                        if(m_project.AddRun(path, true))
                         {
                             RefreshTree();
                         }
@@ -1181,7 +1181,7 @@ namespace GalnoDor
                             // whichever way the merge went.
                             if (m_project.CombineRun(StrRunSerialNumber, selectRun))
                             {
-                                WpfUtil.WinMsgBox(22036,DHMsgBoxIcon.Success);//数据合并成功
+                                WpfUtil.WinMsgBox(22036,DHMsgBoxIcon.Information);//数据合并成功
                             }
                             else
                             {
@@ -1943,18 +1943,18 @@ namespace GalnoDor
 
         /// <summary>
         /// Rotation channels are navigated among rotation-style channels, and all others among
-        /// PEGLEG-style channels.
+        /// analog-style channels.
         /// </summary>
         List<HardChannel> GetListHardChannel(Project.Run run, bool isRotate)
         {
             List<HardChannel> lstHardChannel = null;
             if (isRotate)
             {
-                lstHardChannel = run.GetChannelGroupManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.ROTATE_STYLE);
+                lstHardChannel = run.GetChannelGroupManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);
             }
             else
             {
-                lstHardChannel = run.GetChannelGroupManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.PEGLEG_STYLE);
+                lstHardChannel = run.GetChannelGroupManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             }
             return lstHardChannel;
         }

@@ -299,9 +299,6 @@ namespace FenbeVel
                 nb.Text = nb.Value.ToString();
         }
 
-        // 017 YBHView names the value and the upper limit DValue / MaxValue: the same as Value / Max.
-        public double DValue { get { return Value; } set { Value = value; } }
-        public double MaxValue { get { return Max; } set { Max = value; } }
         /// <summary>Whether the value is entered in scientific notation (YBHView sets it False).</summary>
         public bool IsNotianNumber { get; set; }
 	}

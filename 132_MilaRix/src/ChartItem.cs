@@ -1,5 +1,3 @@
-using MilaRix.Source.View;
-using DHProperty;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,4 +1,3 @@
-using MilaRix.Source.View;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using ObdeVio;
 using Algorithm;
-using DHCommon;
 using System.Globalization;
 
 namespace MilaRix

@@ -32,7 +32,7 @@ namespace ViewControl
             // 800x400.
             baseControl.Size = new System.Drawing.Size((nWidth * 8) / 10, (nHeight * 8) / 10);
 
-            ThreeD.ThreeDChatView areaChat = new ThreeD.ThreeDChatView(false);
+            ThreeDChatView areaChat = new ThreeDChatView(false);
             base.InitBaseControl(baseControl, paramControl, areaChat, projectParam, node, isProjectChat);
             // This must follow InitBaseControl, since the chart and its analysis flag are only
             // available afterwards.

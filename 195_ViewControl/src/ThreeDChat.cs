@@ -283,6 +283,17 @@ namespace ViewControl
             }
         }
 
+        /// <summary>
+        /// 本图形所显示信号的信息(带试验号)，供查询图形信号时汇总
+        /// </summary>
+        public List<Algorithm.SignalInfo> sis
+        {
+            get
+            {
+                return new List<Algorithm.SignalInfo> { new Algorithm.SignalInfo(chartSignal) { RunSerialNumber = _RunSerialNumber } };
+            }
+        }
+
         Algorithm.Signal chartSignal;
         /*<IDL>
          * <MEMBER>Chart signal</MEMBER>
@@ -373,11 +384,11 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                if (value == Display.AXIS_Y_TYPE.dB &&
+                if (value == Display.AXIS_Y_TYPE.AXIS_YTYPE_DB &&
                     chartSignal.GetSignalType() != 11 &&
                     chartSignal.GetSignalType() != 12 &&
                     chartSignal.GetSignalType() != 184)
-                    value = Display.AXIS_Y_TYPE.Linear;
+                    value = Display.AXIS_Y_TYPE.AXIS_YTYPE_LIN;
                 _Linear = value;
                 this.SetInfoTitle();
                 if (CurrentChart!=null)
@@ -908,7 +919,7 @@ namespace ViewControl
                     SetTitle(2449, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
                 }
             }
-            if (Linear == Display.AXIS_Y_TYPE.dB)
+            if (Linear == Display.AXIS_Y_TYPE.AXIS_YTYPE_DB)
                 SetTitle(2499, (F) => CurrentChart.ZAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(F), "dB"));
             else
                 SetTitle(2499, (F) => CurrentChart.ZAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(F), this.chartSignal.GetUnit()));
@@ -952,6 +963,45 @@ namespace ViewControl
         {
             CurrentChart.ViewType = ChatAxisType;
             SetInfoTitle();
+        }
+
+        string m_XUnit;
+        string m_ZUnit;
+        /// <summary>
+        /// X轴/Z轴单位：单位变化时按信号重新生成坐标标题
+        /// </summary>
+        public void SetXUnit(string unit)
+        {
+            if (unit == m_XUnit)
+                return;
+            m_XUnit = unit;
+            SetInfoTitle();
+        }
+        public void SetZUnit(string unit)
+        {
+            if (unit == m_ZUnit)
+                return;
+            m_ZUnit = unit;
+            SetInfoTitle();
+        }
+
+        /// <summary>
+        /// 采样前按信号重新读取分析参数：重叠、信号类型，阶次谱(39)的最大阶次与阶次分辨率
+        /// </summary>
+        public void UpdateAnalysisParam()
+        {
+            if (chartSignal == null)
+                return;
+            Overlap = chartSignal.GetOverlap();
+            SelectSignalType = chartSignal.GetSignalType();
+            object obj;
+            if (SelectSignalType == 39)
+            {
+                if (chartSignal.GetParamValue("ORDER_UPLIMIT", null, out obj))
+                    OrderUpLimit = (int)obj;
+                if (chartSignal.GetParamValue("ORDER_RESOLUTION", null, out obj))
+                    OrderOffset = 1f / (int)obj;
+            }
         }
 
 
@@ -1065,7 +1115,7 @@ namespace ViewControl
             if (chartSignal.GetSignalType() == 11 ||
                 chartSignal.GetSignalType() == 12)
                 bShow = true;
-            if (this.Linear == Display.AXIS_Y_TYPE.dB && bShow)
+            if (this.Linear == Display.AXIS_Y_TYPE.AXIS_YTYPE_DB && bShow)
             {
                 double dPai = dBReference;
                 if (dPai < 1E-15) dPai = 1;

@@ -28,13 +28,13 @@ namespace ViewControl
                 item.ChangeDisplayType(displayType);
             }
             ThreeDControl parent = this.m_Parent as ThreeDControl;
-            // The 2D display forces the Z/Y axis to power, and that call refreshes the view before
+            // The 2D display forces the Z/Y axis to power (dB), and that call refreshes the view before
             // the rows are reset below.
             if (displayType == DisplayType.Display2d)
             {
-                this.SetAxisType(AXIS_Y_TYPE.AxisY_Power);
+                this.SetAxisType(AXIS_Y_TYPE.AXIS_YTYPE_DB);
             }
-            System.Windows.Controls.Primitives.UniformGrid gridMain = parent.gridMain;
+            System.Windows.Controls.Primitives.UniformGrid gridMain = parent.GetCurrentPanel();
             for (int j = 0; j < this.controls.Count; j++)
             {
                 // Rows are reset and parameters reapplied per chart after the display type
@@ -49,7 +49,7 @@ namespace ViewControl
             if (!this.m_isAnalysisChat)
             {
                 this.m_bRefresChat = true;
-                base.ReDraw();
+                base.RefreshChat();
             }
             else
             {
@@ -65,7 +65,7 @@ namespace ViewControl
             this.m_dBType = dbtype;
             foreach (ThreeDChat item in this.controls)
             {
-                item.SetdBValue(dbtype);
+                item.DBType = dbtype;
             }
         }
         public double GetdBReference()
@@ -77,7 +77,7 @@ namespace ViewControl
             this.m_dBReference = dbReference;
             foreach (ThreeDChat item in this.controls)
             {
-                item.SetdBReference(dbReference);
+                item.dBReference = dbReference;
             }
         }
         public bool IsHorizonSlice()
@@ -134,7 +134,7 @@ namespace ViewControl
             foreach (ThreeDChat current in this.controls)
             {
                 // Charts take the rainbow flag as an int, 1 for on and 0 for off.
-                current.SetUseRainbow((value ? 1 : 0));
+                current.Rainbow = (value ? 1 : 0);
             }
             this.RefrehControl();
         }
@@ -143,7 +143,7 @@ namespace ViewControl
             this.m_xAxisType = value;
             foreach (ThreeDChat t in this.controls)
             {
-                t.SetAxisXType(value);
+                t.XAxisType = value;
             }
             this.RefrehControl();
         }
@@ -152,7 +152,7 @@ namespace ViewControl
             this.m_nZType = value;
             foreach (ThreeDChat t in this.controls)
             {
-                t.SetZAxisType(value);
+                t.Linear = value;
             }
             this.RefrehControl();
         }
@@ -163,15 +163,15 @@ namespace ViewControl
             {
                 // Order signals always get CurrentSingal 0, whatever the time flag; other signals
                 // get 1 when time view is on, else 0.
-                if (IsOrderSignal(t.Signal))
+                if (IsOrderSignal(t.ChatSignal))
                 {
-                    t.CurrentSingal = 0;
+                    t.Time = 0;
                 }
                 else
                 {
-                    t.CurrentSingal = value ? 1 : 0;
+                    t.Time = value ? 1 : 0;
                 }
-                t.ReDrawTime();
+                t.ChangeParam();
             }
             this.RefrehControl();
         }
@@ -180,7 +180,7 @@ namespace ViewControl
             this.slicing = value;
             foreach (ThreeDChat t in this.controls)
             {
-                t.SetIsSlice(value);
+                t.Slicing = value;
             }
             this.RefrehControl();
         }
@@ -204,13 +204,13 @@ namespace ViewControl
                         else
                         {
                             this.yDotLen = value;
-                            t.SetDotYLen(value);
+                            t.YDotLen = value;
                         }
                     }
                     else
                     {
                         this.xDotLen = value;
-                        t.SetDotXLen(value);
+                        t.XDotLen = value;
                     }
                 }
             }
@@ -224,7 +224,7 @@ namespace ViewControl
         }
         public override void DrawAllLine(Graphics graph)
         {
-            base.DrawAllLine(graph, (int)this.m_CurrentStyle);
+            graph.Clear(this.m_CurrentStyle.ClrChartPanel);
         }
         private void ResetMaxLine()
         {
@@ -235,13 +235,13 @@ namespace ViewControl
             this.maxLineCount = this.lineCount;
             this.controls.ForEach(delegate(ThreeDChat a)
             {
-                a.SetMinLine((int)((double)this.lineCount / (double)this.controls.Count));
+                a.LineCount = (int)((double)this.lineCount / (double)this.controls.Count);
             });
             // The parent is redrawn only when it is a ThreeDControl.
             ThreeDControl parent = this.m_Parent as ThreeDControl;
             if (parent != null)
             {
-                parent.ReDraw();
+                parent.Invalidate();
             }
         }
     }

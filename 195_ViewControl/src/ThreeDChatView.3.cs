@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Display;
 using Algorithm;
 using ObdeVio;
-using ViewControl.Tools;
 
 
 namespace ViewControl
@@ -59,7 +58,7 @@ namespace ViewControl
             {
                 foreach (SignalInfo sinfo in ch.sis)
                 {
-                    if (e.datachangesignal == sinfo.si)
+                    if (e.datachangesignal.IsSameSignal(sinfo.SignalType, sinfo.SerialNumber))
                     {
                         return true;
                     }
@@ -148,36 +147,36 @@ namespace ViewControl
                     break;
                 case DisplayCommand.GetXYZAnalysisDataSource://分析的时候，然后获取数据
                     // The command text selects the action: BMP saves a picture, AVI adds a frame,
-                    // BKPIC starts playback from the given value, BKTRP sets the display size in
+                    // BKPIC sets the background picture file, BKTRP sets the chart opacity in
                     // quarter steps.
                     if (((object)cmd.m_wParam).ToString() == "BMP")
                     {
-                        FenbeVel.WpfUtil.ExportToPicture((FrameworkElement)((ThreeDControl)m_Parent).Get3dPanel(), true);
+                        FenbeVel.WpfUtil.ExportToPicture((FrameworkElement)((ThreeDControl)m_Parent).GetCurrentPanel(), true);
                     }
                     else if (((object)cmd.m_wParam).ToString() == "AVI")
                     {
                         // The file name is asked for only once, before the first frame, while no
                         // recording is running.
-                        if (!avi.IsRecording && string.IsNullOrEmpty(avi.FileName))
+                        if (!avi.IsSaving && string.IsNullOrEmpty(avi.FileName))
                         {
                             FenbeVel.WpfUtil.SaveFile(4074, Environment.GetFolderPath(Environment.SpecialFolder.Desktop), (string path) => avi.FileName = path, 4030, false);
                         }
-                        avi.TakeSinglePicture(cmd.m_lParam as CheckBox, ((ThreeDControl)m_Parent).Get3dPanel());
+                        avi.Save(cmd.m_lParam as CheckBox, ((ThreeDControl)m_Parent).GetCurrentPanel());
                     }
                     else if (((object)cmd.m_wParam).ToString() == "BKPIC")
                     {
-                        ((ThreeDControl)m_Parent).StartPlayBack(((object)cmd.m_lParam).ToString());
+                        ((ThreeDControl)m_Parent).SetBackPic(((object)cmd.m_lParam).ToString());
                     }
                     else if (((object)cmd.m_wParam).ToString() == "BKTRP")
                     {
-                        ((ThreeDControl)m_Parent).SetDisplaySizeRatio(0.25 * (int)cmd.m_lParam);
+                        ((ThreeDControl)m_Parent).SetOpacity(0.25 * (int)cmd.m_lParam);
                     }
                     break;
                 case DisplayCommand.CloseScrollSignal:
                     DeleteController((Signal)cmd.m_wParam);
                     break;
                 case DisplayCommand.SetChatAxisType:
-                    SetAxisType((AxisStyle)ExtFun.ToInt((string)cmd.m_wParam));
+                    SetAxisType((AxisStyle)ObdeVio.ExtFun.ToInt((string)cmd.m_wParam));
                     break;
                 case DisplayCommand.SetXYZDlgAxisType:
                     SetAxisType((AXIS_Y_TYPE)cmd.m_wParam);
@@ -216,7 +215,7 @@ namespace ViewControl
                         break;
                     }
                     Signal s = (Signal)cmd.m_wParam;
-                    ThreeDChat chat = AddController((string)cmd.m_lParam, s.DataTypeSize, s, s.GetMaxCoordValue(), s.GetMinCoordValue());
+                    ThreeDChat chat = AddController((string)cmd.m_lParam, s.GetOverlap(), s, s.GetMaxCoordValue(), s.GetMinCoordValue());
                     if (m_isAnalysisChat)
                     {
                         SetAnalysisValue(chat);
@@ -263,20 +262,20 @@ namespace ViewControl
         /// <param name="chat"></param>
         private void SetAnalysisValue(ThreeDChat chat)
         {
-            Signal s = chat.Signal;
+            Signal s = chat.ChatSignal;
             // Matrix and rain-flow signals are filled from matrix data instead of the time range,
             // even when they are not analysis signals.
-            if (s.AnalysisType == AnalysisType.AcstMatrix || s.AnalysisType == AnalysisType.RainFlow)
+            if (s.GetAnalysisType() == AnalysisType.AcstMatrix || s.GetAnalysisType() == AnalysisType.RainFlow)
             {
                 SetRainFlow_AcstMatrixValue(chat);
                 return;
             }
-            if (s.AnalysisType == AnalysisType.StrengMapMartix)
+            if (s.GetAnalysisType() == AnalysisType.StrengMapMartix)
             {
                 SetStrengMapMartixValue(chat);
                 return;
             }
-            if (!s.IsAnalysisSignal())
+            if (!s.IsBlcokSerial())
             {
                 return;
             }
@@ -291,8 +290,8 @@ namespace ViewControl
             // In playback only the single block at the playback position is shown.
             if (zd1.IsPlayback())
             {
-                int start = s.GetAnalysisIndex(s.sampleInfo.SampleOrder, m_nPosAfter);
-                s.ReadBlockDataFromFile(start, 0, s.GetAnalysisDataSize(), ref vs, ref xs);
+                int start = s.GetBlockDataIndex(s.GetBufferIntantIndex(), m_nPosAfter);
+                s.ReadBlockDataFromFile(start, 0, s.GetMaxScreenSize(), ref vs, ref xs);
                 // The data is treated as interleaved real and imaginary pairs when there are twice
                 // as many values as x positions; it is then reduced to magnitudes.
                 vs = ProcessComplexData(vs.Length == 2 * xs.Length, vs);
@@ -311,8 +310,8 @@ namespace ViewControl
             chat.ResetChatData(true);
             Algorithm.PreviewInfo area;
             zd1.GetTimeArea(out area);
-            int ss = s.GetAnalysisIndex(area.SampleOrder, area.DisplayTimeLeft);
-            int se = s.GetAnalysisIndex(area.SampleOrder, area.DisplayTimeRight);
+            int ss = s.GetBlockDataIndex(area.InstantIndex, area.StartTime);
+            int se = s.GetBlockDataIndex(area.InstantIndex, area.EndTime);
             // An inverted range yields nothing; a single block gives count 1.
             if (se - ss < 0)
             {
@@ -336,7 +335,7 @@ namespace ViewControl
             {
                 vs = null;
                 xs = null;
-                s.ReadBlockDataFromFile(j, 0, s.GetAnalysisDataSize(), ref vs, ref xs);
+                s.ReadBlockDataFromFile(j, 0, s.GetMaxScreenSize(), ref vs, ref xs);
                 vs = ProcessComplexData(vs.Length == 2 * xs.Length, vs);
                 if (vs != null)
                 {
@@ -356,12 +355,12 @@ namespace ViewControl
         /// <param name="chat"></param>
         private void SetRainFlow_AcstMatrixValue(ThreeDChat chat)
         {
-            Signal s = chat.Signal;
+            Signal s = chat.ChatSignal;
 
             if (s.IsBlcokSerial())
             {
                 // The block read is the one at the current buffer instant with offset 0.
-                int ss = s.GetAnalysisIndex(s.GetBufferIntantIndex(), 0d);
+                int ss = s.GetBlockDataIndex(s.GetBufferIntantIndex(), 0d);
                 object dss = null;
                 s.GetParamValue("RainFlowCoordData", null, out dss);
                 float[][] pp = dss as float[][];

@@ -25,8 +25,8 @@ namespace ViewControl
 
             chat.AllFreqs = xData.ToList();
 
-            ((BRARENIA.I3DView)chat.GetView()).XDataCount = yData.Length;
-            chat.SetSignalType(51);
+            ((BRARENIA.I3DView)chat.CurrentChart).XDataCount = yData.Length;
+            chat.SelectSignalType = 51;
             for (int j = 0; j < yData.Length; j++)
             {
                 // zData is row-major: line j starts at j * xCnt. For example, with xCnt 100, line
@@ -36,8 +36,8 @@ namespace ViewControl
                 // The line id keeps lines of different blocks apart. For example, idx 2, xCnt 100
                 // and j 3 give line 203.
                 int nnn = idx * xCnt + j;
-                chat.AddLine(nnn);
-                chat.SetYValue(nnn, yData[j]);
+                chat.SetXIndex(nnn);
+                chat.SetXIndex(nnn, yData[j]);
 
                 for (int k = 0; k < xData.Length; k++)
                 {
@@ -68,7 +68,7 @@ namespace ViewControl
                 return;
             }
 
-            int blockIndex = signal.GetBlockDataIndex();
+            int blockIndex = signal.GetDataIndex();
 
             int rowCount = GetParamValue( signal,
                 "SoundMapRowCount");
@@ -176,7 +176,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    Signal speed = signal.GetSpeedSignal() as Signal;
+                    Signal speed = signal.AssicateSignal as Signal;
 
                     if (speed != null && m_IsYSelfDefine)
                     {
@@ -194,7 +194,7 @@ namespace ViewControl
                         for (int r = index; r <= msCount; r++)
                         {
                             if (speed.ReadBlockDataFromFile(
-                                r, 0, signal.GetBlockLength(), ref yData, ref xData) == 0)
+                                r, 0, signal.GetMaxScreenSize(), ref yData, ref xData) == 0)
                             {
                                 continue;
                             }
@@ -209,13 +209,13 @@ namespace ViewControl
                     }
                     else
                     {
-                        int blockIndex = signal.GetBlockDataIndex();
+                        int blockIndex = signal.GetDataIndex();
 
                         float[] yData = null;
                         float[] xData = null;
 
                         if (signal.ReadBlockDataFromBuffer(
-                            blockIndex, 0, signal.GetBlockLength(), ref yData, ref xData) == 0)
+                            blockIndex, 0, signal.GetMaxScreenSize(), ref yData, ref xData) == 0)
                         {
                             // This leaves the whole refresh, including the remaining charts, for
                             // this cycle.
@@ -263,12 +263,12 @@ namespace ViewControl
             }
 
             // When the line is not added, nothing is drawn for this block.
-            if (!chat.AddLine(idx))
+            if (!chat.SetXIndex(idx))
             {
                 return;
             }
 
-            float commTime = s.GetBlockTime(idx);
+            float commTime = s.GetBlockDataTime(idx);
             float value = commTime;
 
             if (IsOrderSignal(chat.ChatSignal))
@@ -285,7 +285,7 @@ namespace ViewControl
             {
                 int index = speedSignal.GetDataIndex();
 
-                if (speedSignal.IsStatSignal())
+                if (speedSignal.IsStatSerial())
                 {
                     // The speed is searched in a window of 3 s on each side of the block time. For
                     // example, a block at 10 s reads 7 s to 13 s.
@@ -306,12 +306,12 @@ namespace ViewControl
                         long idxCount = endIdx - startIdx + 1;
 
                         speedSignal.ReadStatDataFromFile(
-                            index, startIdx, idxCount, ref speed, ref timeData, ref zData);
+                            index, startIdx, idxCount, out speed, out timeData, out zData);
                     }
                     else
                     {
                         speedSignal.ReadStatDataFromBuffer(
-                            index, minTime, maxTime, ref speed, ref timeData, ref zData);
+                            index, minTime, maxTime, out speed, out timeData, out zData);
                     }
 
                     if (timeData == null || timeData.Count() == 0)
@@ -366,7 +366,7 @@ namespace ViewControl
                 }
 
                 // 转速单位为Hz时换算为rpm
-                if (!speedSignal.IsRpm() && s.GetSignalType() != 39)
+                if (!ZalneBex.AlgoUtil.IsSpeed(speedSignal) && s.GetSignalType() != 39)
                 {
                     value *= 60f;
                 }
@@ -377,7 +377,7 @@ namespace ViewControl
                 FFTSignal fftSignal = s as FFTSignal;
                 if (fftSignal != null)
                 {
-                    chat.SpectrumType = ((FFTAttri)fftSignal.GetSignalAttri()).m_FFTAlgParam.m_nSpectrumType;
+                    chat.SpectrumType = ((FFTAttri)fftSignal.GetFFTAttri()).m_FFTAlgParam.m_nSpectrumType;
                 }
             }
 
@@ -405,17 +405,17 @@ namespace ViewControl
                 }
             }
 
-            chat.SetSignalType(chatType);
+            chat.SelectSignalType = chatType;
 
             if (chatType == 39)
             {
-                chat.SetMaxOrder(xCount);
-                chat.SetOrderResolution(orderResolution);
+                chat.OrderUpLimit = xCount;
+                chat.OrderOffset = orderResolution;
             }
 
             chat.SetXUnit(s.GetXUnit());
             chat.SetZUnit(s.GetUnit());
-            chat.SetYValue(idx, value);
+            chat.SetXIndex(idx, value);
 
             chat.SetValue(data, value, isNeedRefreshChat);
 

@@ -3,17 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
-using ConstDefine;
-using DHMath;
 using DHMedia;
 using Display;
 using DisplayCommon;
-using DisplayCommon.Constant;
-using OfficeReport;
-using OfficeReport.Word;
-using WWordParam;
-using SignalType = WWordParam.SignalType;
-using SPECTRUMTYPE = Algorithm.SPECTRUMTYPE;
 
 namespace ViewControl
 {
@@ -36,31 +28,31 @@ namespace ViewControl
                                         speedSignal.AssicateSignal.GetSerialNumber());
             }
             XmlElement child = node.OwnerDocument.CreateElement("MiddleData");
-            ObdeVio.ExtFun.AddAttribute(child, "TotalLine", controls.Count);
-            ObdeVio.ExtFun.AddAttribute(child, "DisplayType", (int)m_DisplayType);
-            ObdeVio.ExtFun.AddAttribute(child, "IsHorizonSlice", m_IsHorizonSlice);
+            ObdeVio.ExtFun.AddChild(child, "TotalLine", controls.Count);
+            ObdeVio.ExtFun.AddChild(child, "DisplayType", (int)m_DisplayType);
+            ObdeVio.ExtFun.AddChild(child, "IsHorizonSlice", m_IsHorizonSlice);
             ObdeVio.ExtFun.AddChild(child, "IsVerticalSlice", m_IsVerticalSlice);
-            ObdeVio.ExtFun.AddAttribute(child, "LL", (int)m_nZType);
-            ObdeVio.ExtFun.AddAttribute(child, "XAxisType", (int)m_xAxisType);
+            ObdeVio.ExtFun.AddChild(child, "LL", (int)m_nZType);
+            ObdeVio.ExtFun.AddChild(child, "XAxisType", (int)m_xAxisType);
 
-            ObdeVio.ExtFun.AddAttribute(child, "DBType", m_dBType);
-            ObdeVio.ExtFun.AddAttribute(child, "DBReference", m_dBReference);
+            ObdeVio.ExtFun.AddChild(child, "DBType", m_dBType);
+            ObdeVio.ExtFun.AddChild(child, "DBReference", m_dBReference);
 
-            ObdeVio.ExtFun.AddAttribute(child, "RG", rainbow);
+            ObdeVio.ExtFun.AddChild(child, "RG", rainbow);
 
-            ObdeVio.ExtFun.AddAttribute(child, "DT", (int)axisStyle);
+            ObdeVio.ExtFun.AddChild(child, "DT", (int)axisStyle);
             ObdeVio.ExtFun.AddChild(child, "LC", lineCount);
             ObdeVio.ExtFun.AddChild(child, "MLC", maxLineCount);
-            ObdeVio.ExtFun.AddAttribute(child, "XL", xDotLen);
-            ObdeVio.ExtFun.AddAttribute(child, "YL", yDotLen);
+            ObdeVio.ExtFun.AddChild(child, "XL", xDotLen);
+            ObdeVio.ExtFun.AddChild(child, "YL", yDotLen);
             ObdeVio.ExtFun.AddChild(child, "ZL", zDotLen);
 
-            ObdeVio.ExtFun.AddAttribute(child, "ClrChartPanel", m_CurrentStyle.ClrChartPanel.ToArgb());
-            ObdeVio.ExtFun.AddAttribute(child, "ClrCoord", m_CurrentStyle.ClrCoord.ToArgb());
+            ObdeVio.ExtFun.AddChild(child, "ClrChartPanel", m_CurrentStyle.ClrChartPanel.ToArgb());
+            ObdeVio.ExtFun.AddChild(child, "ClrCoord", m_CurrentStyle.ClrCoord.ToArgb());
             ObdeVio.ExtFun.AddChild(child, "TS", time);
-            ObdeVio.ExtFun.AddAttribute(child, "SC", slicing);
-            ObdeVio.ExtFun.AddAttribute(child, "SS", strline);
-            ObdeVio.ExtFun.AddAttribute(child, "PosAfter", m_nPosAfter);
+            ObdeVio.ExtFun.AddChild(child, "SC", slicing);
+            ObdeVio.ExtFun.AddChild(child, "SS", strline);
+            ObdeVio.ExtFun.AddChild(child, "PosAfter", m_nPosAfter);
             // MiddleData is appended before the LineController elements. LoadLayOut reads it by
             // name, and the lines by SelectNodes.
             node.AppendChild(child);
@@ -75,66 +67,66 @@ namespace ViewControl
                 XmlAttribute axistype = node.OwnerDocument.CreateAttribute("AxisType");
                 axistype.Value = "Y";
                 linecontrol.Attributes.Append(axistype);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "SignalType", controls[i].ChatSignal.GetSignalType());
+                ObdeVio.ExtFun.AddChild(linecontrol, "SignalType", controls[i].ChatSignal.GetSignalType());
                 // An online line is saved against the active run rather than the live source. It
                 // stores the associated signal's serial number and
                 // replaceInfo.ActiveRunSerialNumber, so reloading finds the recorded data. If no
                 // associated signal exists, the line's own identifiers are kept.
                 if (replaceInfo.NeedSaveAssicateSignalInfo == true && controls[i].RunSerialNumber.Contains("OnLineRunSerialNumber"))
                 {
-                    Signal signal = controls[i].Get3DAssicateSignal();
+                    Signal signal = controls[i].ChatSignal.AssicateSignal;
                     if (signal != null)
                     {
-                        ObdeVio.ExtFun.AddAttribute(linecontrol, "SerialNumber",
+                        ObdeVio.ExtFun.AddChild(linecontrol, "SerialNumber",
                                                      signal.GetSerialNumber());
-                        ObdeVio.ExtFun.AddAttribute(linecontrol, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(linecontrol, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                     }
                     else
                     {
-                        ObdeVio.ExtFun.AddAttribute(linecontrol, "SerialNumber",
+                        ObdeVio.ExtFun.AddChild(linecontrol, "SerialNumber",
                          controls[i].ChatSignal.GetSerialNumber());
-                        ObdeVio.ExtFun.AddAttribute(linecontrol, "RunSerialNumber", controls[i].RunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(linecontrol, "RunSerialNumber", controls[i].RunSerialNumber);
                     }
                 }
                 else
                 {
-                    ObdeVio.ExtFun.AddAttribute(linecontrol, "SerialNumber", controls[i].ChatSignal.GetSerialNumber());
+                    ObdeVio.ExtFun.AddChild(linecontrol, "SerialNumber", controls[i].ChatSignal.GetSerialNumber());
                     ObdeVio.ExtFun.AddChild(linecontrol, "RunSerialNumber", controls[i].RunSerialNumber);
                 }
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "SignalUnit", controls[i].ChatSignal.GetUnit());
-                ObdeVio.ExtFun.AddChild(linecontrol, "SignalName", controls[i].ChatSignal.GetSignalName());
+                ObdeVio.ExtFun.AddChild(linecontrol, "SignalUnit", controls[i].ChatSignal.GetUnit());
+                ObdeVio.ExtFun.AddChild(linecontrol, "SignalName", controls[i].ChatSignal.GetName());
                 // The cast needs every entry in controls to be a ThreeDChat, because the overlap
                 // size is read only from that type.
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "Overlap", ((ThreeDChat)controls[i]).GetOverlapSize());
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "SampleFreq", controls[i].ChatSignal.GetSampleFreq());
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "AnalysisBlockSize", controls[i].GetBlockTime());
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "IsAutoZAxis", controls[i].IsAutoZAxis);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "IsInputZ", controls[i].IsInputZ);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "XSelectIndex", controls[i].XSelectIndex);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "YSelectIndex", controls[i].GetSelectIndex());
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "ManualMinX", controls[i].ManualMinX);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "ManualMaxX", controls[i].ManualMaxX);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "ManualMinZ", controls[i].ManualMinZ);
+                ObdeVio.ExtFun.AddChild(linecontrol, "Overlap", ((ThreeDChat)controls[i]).Overlap);
+                ObdeVio.ExtFun.AddChild(linecontrol, "SampleFreq", controls[i].ChatSignal.GetSampleFreq());
+                ObdeVio.ExtFun.AddChild(linecontrol, "AnalysisBlockSize", controls[i].ChatSignal.GetAnalysisBlockSize());
+                ObdeVio.ExtFun.AddChild(linecontrol, "IsAutoZAxis", controls[i].IsAutoZAxis);
+                ObdeVio.ExtFun.AddChild(linecontrol, "IsInputZ", controls[i].IsInputZ);
+                ObdeVio.ExtFun.AddChild(linecontrol, "XSelectIndex", controls[i].XSelectIndex);
+                ObdeVio.ExtFun.AddChild(linecontrol, "YSelectIndex", controls[i].YSelectIndex);
+                ObdeVio.ExtFun.AddChild(linecontrol, "ManualMinX", controls[i].ManualMinX);
+                ObdeVio.ExtFun.AddChild(linecontrol, "ManualMaxX", controls[i].ManualMaxX);
+                ObdeVio.ExtFun.AddChild(linecontrol, "ManualMinZ", controls[i].ManualMinZ);
                 ObdeVio.ExtFun.AddChild(linecontrol, "ManualMaxZ", controls[i].ManualMaxZ);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "ManualMinY", controls[i].ManualMinY);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "ManualMaxY", controls[i].ManualMaxY);
+                ObdeVio.ExtFun.AddChild(linecontrol, "ManualMinY", controls[i].ManualMinY);
+                ObdeVio.ExtFun.AddChild(linecontrol, "ManualMaxY", controls[i].ManualMaxY);
                 // This call writes the slice settings into the view's own fields, so each pass
                 // through the loop overwrites them. After the loop they hold the last line's
                 // values.
                 controls[i].GetHorizonSliceParam(ref m_HorizonSliceXMin, ref m_HorizonSliceXMax, ref m_HorizonSliceYMin,
                                        ref m_HorizonSliceYMax, ref m_HorizonSliceCursorPos, ref m_StatInfo);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "HorizonSliceXMin", m_HorizonSliceXMin);
+                ObdeVio.ExtFun.AddChild(linecontrol, "HorizonSliceXMin", m_HorizonSliceXMin);
                 ObdeVio.ExtFun.AddChild(linecontrol, "HorizonSliceXMax", m_HorizonSliceXMax);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "HorizonSliceYMin", m_HorizonSliceYMin);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "HorizonSliceYMax", m_HorizonSliceYMax);
+                ObdeVio.ExtFun.AddChild(linecontrol, "HorizonSliceYMin", m_HorizonSliceYMin);
+                ObdeVio.ExtFun.AddChild(linecontrol, "HorizonSliceYMax", m_HorizonSliceYMax);
                 m_HorizonSliceCursorPos.Save(linecontrol);
-                ObdeVio.ExtFun.AddAttribute(linecontrol, "StatInfo", m_StatInfo);
+                ObdeVio.ExtFun.AddChild(linecontrol, "StatInfo", m_StatInfo);
                 linechild.AppendChild(linecontrol);
 
                 XmlElement layouttatachchild = node.OwnerDocument.CreateElement("LayOutData");
                 // LineSourceDataY is always written as 0 and is not read back by LoadLayOut.
-                ObdeVio.ExtFun.AddAttribute(layouttatachchild, "LineSourceDataY", 0);
-                ObdeVio.ExtFun.AddAttribute(layouttatachchild, "UV", controls[i].UpValue);
+                ObdeVio.ExtFun.AddChild(layouttatachchild, "LineSourceDataY", 0);
+                ObdeVio.ExtFun.AddChild(layouttatachchild, "UV", controls[i].UpValue);
                 ObdeVio.ExtFun.AddChild(layouttatachchild, "LV", controls[i].LowValue);
                 linechild.AppendChild(layouttatachchild);
                 node.AppendChild(linechild);
@@ -257,8 +249,8 @@ namespace ViewControl
                     signal.SetUnit(unit);
                     signal.SetSerialNumber(serialnumber);
                     signal.SetSampleFreq(faverage, 1);
-                    signal.SetAnalysisBlockTime(analysisBlockTime);
-                    signal.SetSignalName(signalname);
+                    signal.SetAnalysisBlockSize(analysisBlockTime);
+                    signal.ChangeSignalName(signalname);
                 }
                 else
                 {
@@ -273,7 +265,7 @@ namespace ViewControl
                 // The slice settings are applied after the line is created, because they go onto
                 // the new ThreeDChat.
                 ThreeDChat l = AddController(runserialnumber, overlape, signal, uv, lv);
-                l.LoadHorizonSliceChat(m_HorizonSliceXMin, m_HorizonSliceXMax, m_HorizonSliceYMin,
+                l.SetHorizonSliceParam(m_HorizonSliceXMin, m_HorizonSliceXMax, m_HorizonSliceYMin,
                                        m_HorizonSliceYMax, m_HorizonSliceCursorPos, m_StatInfo);
             }
             // The view refreshes once, after every line has been added.
@@ -283,14 +275,14 @@ namespace ViewControl
         public override bool SaveWordData(string strPath)
         {
             // Only the first line's data is written, so at least one line must exist.
-            this.controls[0].SaveWordData(strPath);
+            this.controls[0].SaveDataForWord(strPath);
             return true;
         }
 
         public override bool LoadWordData(string strPath)
         {
             // Data is loaded into the first line only, matching SaveWordData.
-            this.controls[0].LoadWordData(strPath);
+            this.controls[0].LoadDataForWord(strPath);
             return true;
         }
 
@@ -327,7 +319,7 @@ namespace ViewControl
             {
                 SetValueByPos();
             }
-            return ResetControlSource(this);
+            return base.EndSample();
         }
 
         /// <summary>

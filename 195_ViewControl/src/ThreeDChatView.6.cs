@@ -57,7 +57,7 @@ namespace ViewControl
         {
             // Style state is reset before the colors are read, so the background and chart styles
             // below use the refreshed m_CurrentStyle.
-            HyJCGbrbW5G588c5Knd(this);
+            base.ReSetStyleParam();
             // The background is set only when the parent is a ThreeDControl. Otherwise only the
             // charts themselves are restyled.
             ThreeDControl p = m_Parent as ThreeDControl;
@@ -65,7 +65,7 @@ namespace ViewControl
             {
                 // This cast assumes the style's background brush is a SolidColorBrush. Any other
                 // brush type throws InvalidCastException here.
-                p.SetBackgroundColor((System.Windows.Media.SolidColorBrush)(m_CurrentStyle.BackgroundColorBrush));
+                p.SetBackGround((System.Windows.Media.SolidColorBrush)(FenbeVel.ElriTix.GetColorBrush(m_CurrentStyle.ClrChartPanel)));
             }
             controls.ForEach(F => { F.SetStyle(m_CurrentStyle); });//<remarks>UserDefined成员--所有图形根据m_CurrentStyle重置</remarks>
         }
@@ -80,12 +80,12 @@ namespace ViewControl
         {
             string str = "";
             if (threeDChat.ChatSignal != null)
-                str = threeDChat.ChatSignal.RunSerialNumber;
+                str = threeDChat.RunSerialNumber;
             else
                 str = "";
             // When there is no signal or its serial number is blank, a localized default name is
             // used so the file name is never just the suffix.
-            if (str.IsNullOrEmptyOrWhiteSpace())
+            if (string.IsNullOrWhiteSpace(str))
                 str = MultiLanguage.GetText(2484);
             int index = 1;
             // Uses the bare serial number first and appends "_1", "_2", ... until no file exists,
@@ -187,7 +187,7 @@ namespace ViewControl
                 {
                     // The file is created before any rows are added. If a later step throws, the
                     // file may remain on disk with no data.
-                    excel.SaveExcelFile(GetFilePath(fileFolder, F, ".xlsx"), 1);
+                    excel.CreateExcel(GetFilePath(fileFolder, F, ".xlsx"), 1);
                     excel.SetSheetIndex(1, null);
                     OfficeReport.Excel.Writers.ExcelRowsSet rowsSet = new OfficeReport.Excel.Writers.ExcelRowsSet();
                     OfficeReport.Excel.Writers.ExcelRow row = new OfficeReport.Excel.Writers.ExcelRow();
@@ -211,7 +211,7 @@ namespace ViewControl
                     }
                     // All rows are written in one call after they have been built, so a failure
                     // during row building writes no data rows.
-                    excel.SetRowsData(rowsSet);
+                    excel.AddRow(rowsSet);
                     if (!bFirst) bFirst = true;
                 }
                 catch { }
@@ -232,11 +232,11 @@ namespace ViewControl
         private void AddExcelCell(int rowIndex, int columnIndex, object val, ref OfficeReport.Excel.Writers.ExcelRow excelRow)
         {
             OfficeReport.Excel.Writers.ExcelCell excelCell = new OfficeReport.Excel.Writers.ExcelCell();
-            excelCell.RowIndex = rowIndex;
-            excelCell.ColumnIndex = columnIndex;
+            excelCell.X = rowIndex;
+            excelCell.Y = columnIndex;
             // The value type passed in decides how the cell is stored: text for the header,
             // numbers for data.
-            excelCell.SetValue(val);
+            excelCell.Value = val;
             excelRow.Cells.Add(excelCell);
         }
         private bool IsOrderSignal(Signal signal)
@@ -256,7 +256,7 @@ namespace ViewControl
         private static bool IsNonPolarChat(ThreeDChat F) => (F.ChatSignal.GetSignalType() != 110);
         private static Signal SelectChatSignal(ThreeDChat F) => F.ChatSignal;
         private void DeleteSignalController(Signal F) => DeleteController(F);
-        private static int GetCurrentChartIndex(ThreeDChat F) => BmxIxSrywYVQ6fLdULw(F.CurrentChart);
+        private static int GetCurrentChartIndex(ThreeDChat F) => F.CurrentChart.MaxXCount;
         /// <summary>
         /// 设置最大行数并重置图形数据
         /// </summary>
@@ -267,9 +267,9 @@ namespace ViewControl
             // new maximum.
             F.LineCount = maxLineCount;
             F.ResetChatData(true);
-            TwMsQWrNUHZ3uWUSmD1(F.CurrentChart);
+            F.CurrentChart.Reset();
         }
-        private void SetAviFrame(string A) => avi.SetFrame(A);
+        private void SetAviFrame(string A) => avi.FileName = A;
         /// <summary>
         /// The static helpers below take object and cast directly. A wrong runtime type throws
         /// InvalidCastException rather than returning null.
@@ -330,10 +330,6 @@ namespace ViewControl
         internal static void SetZDotLen(object b, int value)
         {
             ((ThreeDChat)b).ZDotLen = value;
-        }
-        internal static void SetChatAxisType(object b, AxisStyle value)
-        {
-            ((ThreeDChat)b).ChatAxisType = value;
         }
         internal static void SetLinear(object b, AXIS_Y_TYPE value)
         {

@@ -10,10 +10,8 @@ using System.Collections;
 using Algorithm;
 using ObdeVio;
 using FenbeVel;
-using CommonInterface;
 using System.Xml;
 using ZalneBex;
-using AnalysisInterface;
 using System.IO;
 
 namespace ViewControl
@@ -640,7 +638,7 @@ namespace ViewControl
             {
                 // The left side is cast to string so the comparison is by text, not reference; a
                 // null serial number on both sides also counts as a match.
-                return (string)GetSerialNumberOf(GetChatSignal(chat)) == signal.GetSerialNumber();
+                return (string)GetSignalSerialNumber(GetChatSignalObject(chat)) == signal.GetSerialNumber();
             }
         }
     }

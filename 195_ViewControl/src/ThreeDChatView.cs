@@ -18,7 +18,7 @@ namespace ViewControl
     {
         private Signal speedSignal;
         private AviUtil avi = new AviUtil();
-        private AxisStyle axisStyle = AxisStyle.Type3D;
+        private AxisStyle axisStyle = AxisStyle.XYZ;
         private List<ThreeDChat> controls = new List<ThreeDChat>();
         private bool rainbow = true;
         private bool time = true;
@@ -110,7 +110,7 @@ namespace ViewControl
             bool hasSpeedSignal = false;
             foreach (ThreeDChat chat in this.controls)
             {
-                if (chat.ChatSignal.GetSpeedSignal() != null)
+                if (chat.ChatSignal.AssicateSignal != null)
                 {
                     hasSpeedSignal = true;
                     break;
@@ -147,15 +147,15 @@ namespace ViewControl
         {
             Dispatcher dispatcher = null;
             ThreeDChat item;
-            // Word output takes the dispatcher from the parent's host element instead of this
-            // view's own; m_Parent must then be a ThreeDControl or the cast yields null.
+            // Word output takes the dispatcher from the parent's WPF content instead of the
+            // application's; m_Parent must then be a ThreeDControl or the cast yields null.
             if (!this.isForWord)
             {
-                dispatcher = this.GetHostElement().Dispatcher;
+                dispatcher = System.Windows.Application.Current.Dispatcher;
             }
             else
             {
-                dispatcher = (this.m_Parent as ThreeDControl).GetHostElement().Dispatcher;
+                dispatcher = (this.m_Parent as ThreeDControl).Content.Dispatcher;
             }
             item = new ThreeDChat(this.m_DisplayType, signal, dispatcher, this.m_isAnalysisChat);
             // Word output charts are not registered for live signal updates, and AddController
@@ -184,7 +184,7 @@ namespace ViewControl
             // Any chart that fails IsNormalChat makes the view an acoustic matrix view. In that
             // case every normal chart is removed, including the one just added if it is normal, so
             // normal and non-normal charts never stay in the same view.
-            List<Signal> signals = this.controls.FindAll(IsNormalChat).Select(c => c.ChatSignal).ToList();
+            List<Signal> signals = this.controls.FindAll(IsNonPolarChat).Select(c => c.ChatSignal).ToList();
             if (signals.Count == this.controls.Count)
             {
                 this.isAcstMatrix = false;
@@ -208,8 +208,8 @@ namespace ViewControl
             chat.XDotLen = this.xDotLen;
             chat.YDotLen = this.yDotLen;
             chat.ZDotLen = this.zDotLen;
-            chat.AxisStyle = this.axisStyle;
-            chat.ZType = this.m_nZType;
+            chat.ChatAxisType = this.axisStyle;
+            chat.Linear = this.m_nZType;
             chat.XAxisType = this.m_xAxisType;
             chat.Rainbow = this.rainbow ? 1 : 0;
             // Order signals always get Time = 0, whatever the shared time setting is.
@@ -222,27 +222,27 @@ namespace ViewControl
                 chat.Time = 0;
             }
             chat.Slicing = this.slicing;
-            chat.IsAutoZ = this.m_isAutoZ;
+            chat.IsAutoZAxis = this.m_isAutoZ;
             chat.IsInputZ = this.m_isInputZ;
-            chat.IndexX = this.m_xselectcount;
-            chat.IndexY = this.m_yselectindex;
-            chat.MinX = this.m_manualMinX;
-            chat.MinZ = this.m_manualMinZ;
-            chat.MaxX = this.m_manualMaxX;
-            chat.MaxZ = this.m_manualMaxZ;
-            chat.MinY = this.m_manualMinY;
-            chat.MaxY = this.m_manualMaxY;
-            chat.CurrentStyle = this.m_CurrentStyle;
+            chat.XSelectIndex = this.m_xselectcount;
+            chat.YSelectIndex = this.m_yselectindex;
+            chat.ManualMinX = this.m_manualMinX;
+            chat.ManualMinZ = this.m_manualMinZ;
+            chat.ManualMaxX = this.m_manualMaxX;
+            chat.ManualMaxZ = this.m_manualMaxZ;
+            chat.ManualMinY = this.m_manualMinY;
+            chat.ManualMaxY = this.m_manualMaxY;
+            chat.SetStyle(this.m_CurrentStyle);
             ((I3DView) chat.CurrentChart).AllowMaxCountChanged += new RoutedEventHandler(this.XYZ_AllowMaxCountChanged);
             ((I3DView) chat.CurrentChart).MouseDownEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseDownEvent);
             ((I3DView) chat.CurrentChart).MouseMoveEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseMoveEvent);
             ((I3DView) chat.CurrentChart).MouseUpEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseUpEvent);
             ((I3DView) chat.CurrentChart).KeyDownEvent += new Action<KeyEventArgs>(this.CurrentChart_KeyDownEvent);
-            chat.UpValue = (float) chat.ChatSignal.GetUpValue();
-            chat.LowValue = (float) chat.ChatSignal.GetLowValue();
+            chat.UpValue = (float) chat.ChatSignal.GetMaxCoordValue();
+            chat.LowValue = (float) chat.ChatSignal.GetMinCoordValue();
             // m_Parent is assumed to be a ThreeDControl here; any other parent type makes this
             // cast null.
-            chat.SetIsDesign((this.m_Parent as ThreeDControl).IsDesign());
+            chat.SetDesigner((this.m_Parent as ThreeDControl).IsDesign());
             // Runs last, after all shared settings have been copied onto the chart.
             chat.ChangeParam();
         }
@@ -292,7 +292,7 @@ namespace ViewControl
                 return;
             }
             parent.ResetBackground();
-            UniformGrid grid = (UniformGrid) parent.GetChartGrid();
+            UniformGrid grid = (UniformGrid) parent.GetCurrentPanel();
             if (isAdded)
             {
                 // The chart's user control must be a grid child to be shown; DeleteController
@@ -337,7 +337,7 @@ namespace ViewControl
             this.isAcstMatrix = false;
             this.lineCount = 0x80;
             this.maxLineCount = 0x100;
-            (this.m_Parent as ThreeDControl).ResetView();
+            (this.m_Parent as ThreeDControl).RefreshParamPanel();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -10,9 +10,7 @@ using Common;
 using Algorithm;
 using System.Drawing;
 using ThreeDGraph;
-using Algorithm.ThreeD;
 using Display;
-using WpfGraphicControl;
 
 namespace ViewControl
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Display;
 using ThreeDGraph;
-using DataAnalysis;
 using System.IO;
 using ObdeVio;
 

@@ -368,10 +368,10 @@ namespace ViewControl
             ExtFun.QueryCmd(chat, qCmd, 68);
             switch ((AXIS_Y_TYPE)qCmd.m_wParam)
             {
-                case AXIS_Y_TYPE.Temperature:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LIN:
                     cb_ZType.SelectedIndex = 0;
                     break;
-                case AXIS_Y_TYPE.Speed:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LOG:
                     cb_ZType.SelectedIndex = 1;
                     break;
                 default:
@@ -530,15 +530,15 @@ namespace ViewControl
             switch (((ComboBox)sender).SelectedIndex)
             {
                 case 0:
-                    chat.SendCmd(550, AXIS_Y_TYPE.Temperature);
+                    chat.SendCmd(550, AXIS_Y_TYPE.AXIS_YTYPE_LIN);
                     break;
 
                 case 1:
-                    chat.SendCmd(550, AXIS_Y_TYPE.Speed);
+                    chat.SendCmd(550, AXIS_Y_TYPE.AXIS_YTYPE_LOG);
                     break;
 
                 default:
-                    chat.SendCmd(550, AXIS_Y_TYPE.Time);
+                    chat.SendCmd(550, AXIS_Y_TYPE.AXIS_YTYPE_DB);
                     break;
             }
 

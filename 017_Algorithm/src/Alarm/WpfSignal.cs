@@ -6,12 +6,7 @@ using System.Windows;
 using System.Xml.Serialization;
 using System.Drawing.Imaging;
 using System.ComponentModel;
-using DataFileViewer.Sources;
-using DataFileViewer.Services;
 using FuntionLib;
-using DataMatch;
-using ViewControlInterface;
-using DataTransformationLibrary;
 
 namespace Algorithm.Alarm
 {

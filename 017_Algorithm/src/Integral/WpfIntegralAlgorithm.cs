@@ -1,11 +1,7 @@
-using DHRegAdpPtfNet3_5.DHAlgorithm;
 using System.Collections.Generic;
-using CSDataHandleInterface;
 using System.ComponentModel;
-using Algorithm.Signals;
 using ObdeVio;
 using System.Windows;
-using CSDataHandleInterface.Flow;
 
 namespace Algorithm.Integral
 {

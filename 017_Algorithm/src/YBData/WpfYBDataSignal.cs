@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using DataProBase;
 using System.Runtime.CompilerServices;
 
 namespace Algorithm.YBData

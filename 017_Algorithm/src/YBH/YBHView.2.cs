@@ -5,12 +5,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ViewControlInterface;
 using TalveDor;
 using ObdeVio;
-using CommonInterface;
-using DHControl;
-using DHMDR;
 
 namespace Algorithm.YBH
 {
@@ -19,25 +15,6 @@ namespace Algorithm.YBH
     /// </summary>
     public partial class YBHView : UserControl, IMath
     {
-        /// <summary>
-        /// 泊松比
-        /// </summary>
-        public const int SHOW_STRAIN_POSION = 32;
-        /// <summary>
-        /// 弹性模量
-        /// </summary>
-        public const int SHOW_STRAIN_ELASTICITY = 33;
-        /// <summary>
-        /// 应变计的材料
-        /// </summary>
-        public const int SHOW_STRAIN_MATERIAL = 217;
-
-        private YBHGroup m_YBHGroup;
-
-        private ObservableCollection<WpfYBHAlgorithm> m_Items = null;
-
-        private IProject m_Project;
-
         #region 上方联动的改变
 
         //联动数据修改

@@ -9,20 +9,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 
 using AnalysisInterface;
-using GloableDataInterface;
-using DataContract;
-using DataHistoryBaseModule;
-using FXEGlobalDefine;
 using FlowDesigner;
 using FenbeVel;
-using ViewControlInterface;
-using RendererSystem;
 using DHCompute;
-using OverallDefine;
-using CommonInterface;
 using TalveDor;
 using System.Windows.Resources;
-using BarsDefines;
 using FuntionLib;
 
 #endregion using

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using BridgeAnalysisDefine;
 
 namespace Algorithm.YBH
 {
@@ -17,9 +16,9 @@ namespace Algorithm.YBH
     /// </summary>
     public partial class YBHView : UserControl, IMath, IDisposable
     {
-        public const int SHOW_STRAIN_POSION = 0x20;
-        public const int SHOW_STRAIN_ELASTICITY = 0x21;
-        public const int SHOW_STRAIN_MATERIAL = 0xd9;
+        public const int SHOW_STRAIN_POSION = 0x20;      //泊松比
+        public const int SHOW_STRAIN_ELASTICITY = 0x21;  //弹性模量
+        public const int SHOW_STRAIN_MATERIAL = 0xd9;    //应变计的材料
 
 
         private YBHGroup m_YBHGroup = null;

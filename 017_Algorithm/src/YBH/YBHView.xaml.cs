@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using FenbeVel;
 using ObdeVio;
-using DHDataAccess;
-using DHMatlabModule;
 using System.Windows.Media.Effects;
 
 namespace Algorithm.YBH

@@ -1,0 +1,13 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 微分信号文件头
+    /// </summary>
+    public class DifferentialHeader : SignalHeader
+    {
+        /// <summary>微分类型</summary>
+        public int m_nDifferentialType;
+        /// <summary>微分系数</summary>
+        public float m_fltCoief;
+    }
+}

@@ -1,0 +1,67 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// FFT信号
+    /// </summary>
+    public class FFTSignal : Signal
+    {
+        public FFTSignal()
+        {
+            m_SignalAttri = new FFTAttri();
+            m_Header = new FFTHeader();
+            m_DataBuffer = new DataBuffer(1);
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_FFT;
+            // 文件头的类型取自属性，两者一致
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
+
+        public FFTAttri GetFFTAttri()
+        {
+            return (FFTAttri)m_SignalAttri;
+        }
+
+        public FFTAttri GetAttri()
+        {
+            return (FFTAttri)m_SignalAttri;
+        }
+
+        public FFTHeader GetFFTHeader()
+        {
+            return (FFTHeader)m_Header;
+        }
+
+        /// <summary>FFT信号属性</summary>
+        public FFTAttri m_fftAttri
+        {
+            get { return (FFTAttri)m_SignalAttri; }
+        }
+
+        /// <summary>
+        /// 已计算的次数，每取一次加一
+        /// </summary>
+        private int m_nCalledCount;
+
+        public int GetCalledCount()
+        {
+            return m_nCalledCount++;
+        }
+
+        /// <summary>
+        /// 设置FFT点数(分析块大小)
+        /// </summary>
+        public void SetFFTSize(int nFFTSize)
+        {
+            SetAnalysisBlockSize(nFFTSize);
+        }
+
+        /// <summary>
+        /// 设置FFT结果的单位
+        /// </summary>
+        public void SetFFTUnit(string unit)
+        {
+            SetUnit(unit);
+        }
+    }
+}

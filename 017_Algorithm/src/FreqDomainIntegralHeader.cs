@@ -1,0 +1,15 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 频域积分信号文件头
+    /// </summary>
+    public class FreqDomainIntegralHeader : SignalHeader
+    {
+        /// <summary>积分类型</summary>
+        public int m_nIntegralType;
+        /// <summary>低频截止系数</summary>
+        public float m_fltCoief;
+        /// <summary>加窗参数</summary>
+        public WindowParam m_WindowParam = new WindowParam();
+    }
+}

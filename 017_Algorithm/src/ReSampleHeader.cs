@@ -1,0 +1,11 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 重采样信号文件头
+    /// </summary>
+    public class ReSampleHeader : SignalHeader
+    {
+        /// <summary>重采样频率</summary>
+        public float m_ReSampleFreq;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 残余应力信号属性
+    /// </summary>
+    public class RemainStressAttri : SignalAttri
+    {
+        /// <summary>结果数据类型</summary>
+        public int m_DataType;
+    }
+}

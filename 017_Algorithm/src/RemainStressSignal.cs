@@ -1,0 +1,25 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 残余应力信号
+    /// </summary>
+    public class RemainStressSignal : Signal
+    {
+        public RemainStressSignal()
+        {
+            m_SignalAttri = new RemainStressAttri();
+            m_Header = new SignalHeader();
+            m_DataBuffer = new DataBuffer(1);
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_REMAINSTRESS;
+            // 文件头的类型取自属性，两者一致
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
+
+        public RemainStressAttri GetRemainStressAttri()
+        {
+            return (RemainStressAttri)m_SignalAttri;
+        }
+    }
+}

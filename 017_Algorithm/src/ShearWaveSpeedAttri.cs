@@ -1,0 +1,11 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 剪切波速信号属性
+    /// </summary>
+    public class ShearWaveSpeedAttri : SignalAttri
+    {
+        /// <summary>结果数据类型</summary>
+        public int m_nDataType;
+    }
+}

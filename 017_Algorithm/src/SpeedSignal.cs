@@ -1,0 +1,33 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 速度信号
+    /// </summary>
+    public class SpeedSignal : SerialSignal
+    {
+        public SpeedSignal()
+        {
+            m_SignalAttri = new SpeedAndMileageAttri();
+            m_Header = new SpeedAndMileageHeader();
+            m_DataBuffer = new DataBuffer(1);
+            m_SignalAttri.m_SignalType = nSignalType;
+            // 文件头的类型取自属性，两者一致
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
+
+        public SpeedAndMileageAttri GetSpeedAttri()
+        {
+            return (SpeedAndMileageAttri)m_SignalAttri;
+        }
+
+        public SpeedAndMileageHeader GetSpeedHeader()
+        {
+            return (SpeedAndMileageHeader)m_Header;
+        }
+
+        /// <summary>速度信号类型</summary>
+        public const int nSignalType = SIGNAL_TYPE.SIGNAL_TYPE_SPEED;
+    }
+}

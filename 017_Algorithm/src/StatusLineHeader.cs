@@ -1,0 +1,9 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 状态线信号文件头
+    /// </summary>
+    public class StatusLineHeader : SignalHeader
+    {
+    }
+}

@@ -1,0 +1,22 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 三向信号属性
+    /// </summary>
+    public class ThreeDirectionAttri : SignalAttri
+    {
+        /// <summary>三向算法参数</summary>
+        public ThreeDirectionParam m_Param = new ThreeDirectionParam();
+        /// <summary>统计类型</summary>
+        public int m_StatType;
+
+        public override SignalAttri Clone()
+        {
+            ThreeDirectionAttri attri = (ThreeDirectionAttri)base.Clone();
+            // 参数对象各自复制一份，克隆与源不共用参数
+            if (m_Param != null)
+                attri.m_Param = m_Param.Clone() as ThreeDirectionParam;
+            return attri;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Algorithm
+{
+    /// <summary>
+    /// 应变花信号文件头
+    /// </summary>
+    public class YBHHeader : SignalHeader
+    {
+        /// <summary>应变花类型</summary>
+        public int m_nYBHType;
+        /// <summary>弹性模量</summary>
+        public double m_fltE;
+        /// <summary>泊松比</summary>
+        public double m_fltU;
+    }
+}

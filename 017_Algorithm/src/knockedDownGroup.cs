@@ -1,0 +1,33 @@
+using System.Xml;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// 跌落(knockedDown)算法组
+    /// </summary>
+    public class knockedDownGroup : Group
+    {
+        /// <summary>组是否已从文件读入(读入后参数窗口才可编辑)</summary>
+        public bool IsLoadParam = false;
+
+        public knockedDownGroup()
+        {
+            m_GroupName = "knockedDown";
+            m_GroupType = 48;
+        }
+
+        public override DHAlgorithm CreateDHAlgorithm(int type)
+        {
+            DHAlgorithm algo = new knockedDownAlgorithm();
+            this.InitialAlgorithm(algo);
+            this.AddAlgorithm(algo);
+            return algo;
+        }
+
+        public override void LoadGroup(XmlNode node, string m_strAnalysisDir, bool bNew, bool bOnLine)
+        {
+            base.LoadGroup(node, m_strAnalysisDir, bNew, bOnLine);
+            this.IsLoadParam = true;
+        }
+    }
+}
