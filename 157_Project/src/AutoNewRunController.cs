@@ -68,7 +68,7 @@ namespace Project
                 if (m_IsRight)
                 {
                     ObdeVio.Utility.WriteLog("CheckStopTime SampleFreq " + m_SampleFreq.ToString() + " OneTotalDataBytes " + m_OneTotalDataBytes.ToString() + " StoreType " +
-                        m_GlobalOption.m_ProjectRunParam.StoreType.ToString() + " EndPos " + m_EndPos.ToString(), ObdeVio.Utility.LogLevel.Normal);
+                        m_GlobalOption.m_ProjectRunParam.StoreType.ToString() + " EndPos " + m_EndPos.ToString(), ObdeVio.Utility.LogLevel.Info);
                 }
             }
         }
@@ -131,7 +131,7 @@ namespace Project
             // starts the new segment.
             if (m_EndPos <= lPos + nPerChnCount)
             {
-                ObdeVio.Utility.WriteLog("CheckNewRun " + (lPos + nPerChnCount).ToString(), ObdeVio.Utility.LogLevel.Normal);
+                ObdeVio.Utility.WriteLog("CheckNewRun " + (lPos + nPerChnCount).ToString(), ObdeVio.Utility.LogLevel.Info);
                 m_IsFireEvent = true;
                 if (ReStartevent != null)
                 {

@@ -81,7 +81,7 @@ namespace Project
                     {
                         if (hc.m_nUseCoiefType == 1)
                         {
-                            ExtFun.AddParamValue(sb, point, (string)hc.m_CalirateCoief.GetDetail());
+                            ExtFun.AddParamValue(sb, point, CalibrateCoief.GetDetail(hc.m_CalirateCoief.m_dbKCoief, hc.m_CalirateCoief.m_dbBCoief));
                         }
                         else if (hc.m_nUseCoiefType == 2)
                         {

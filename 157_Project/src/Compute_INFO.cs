@@ -1,10 +1,7 @@
 using Algorithm;
 using Channel;
 using System.Collections.Generic;
-using Hardware;
-using AnalysisManage;
 using Project;
-using CommonInterface;
 
 namespace Project
 {

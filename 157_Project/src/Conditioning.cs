@@ -1,10 +1,7 @@
-using Analysis;
 using System.Windows;
 using Algorithm;
 using Channel;
-using Data;
 
-using CommonInterface;
 
 namespace Project
 {

@@ -14,6 +14,16 @@ namespace Project
         int m_nDataByteSize; //传入数据类型的大小
         int m_nNeedDataCount; //传入数量
         byte[] m_pTmpData;//保存传入的数据
+        /// <summary>
+        /// nDataByteSize 为一个样本的字节数，nNeedDataCount 为环形缓冲的样本数
+        /// </summary>
+        public CycleByteBuffer(int nDataByteSize, int nNeedDataCount)
+        {
+            m_nDataByteSize = nDataByteSize;
+            m_nNeedDataCount = nNeedDataCount;
+            m_pTmpData = new byte[nDataByteSize * nNeedDataCount];
+            Reset();
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()  // 重置管理数组
         {

@@ -6,7 +6,6 @@ using Algorithm;
 using Channel;
 using Common;
 using ObdeVio;
-using ObdeVio.Utility;
 
 
 namespace Project
@@ -71,7 +70,7 @@ namespace Project
             bool isHave = false;
             List<int> lstType = null;
             List<int> lstInterface = null;
-            m_MainController.GetDefInstrumentTypeAndInterfaceType(ref lstType, ref lstInterface);
+            m_MainController.GetDefInstrumentTypeAndInterfaceType(out lstType, out lstInterface);
             // With zero or one instrument type there is no search, so isHave stays false and the
             // method returns false even though the type and interface were set. RebackData ignores
             // this result and plays back anyway.
@@ -219,7 +218,7 @@ namespace Project
             }
 
             // Nothing is started when the controller reports no lost data.
-            if (!m_MainController.IsHaveLostData())
+            if (!m_MainController.IsExistLostData())
             {
                 return false;
             }
@@ -229,7 +228,7 @@ namespace Project
             {
                 // The status text is shown only when the hardware layer has started the lost-data
                 // playback.
-                m_MainController.ShowStatusInfo(MultiLanguage.GetText(1020), false);
+                m_MainController.ShowTip(MultiLanguage.GetText(1020), false);
             }
             return m_IsRebackLostData;
         }
@@ -253,7 +252,7 @@ namespace Project
                 return !activeRun.GetChannelGroupManage().IsExistNeedRebackData();
             }
 
-            signal = m_MultiRunAnalysisManage.GetLookupSignal().FindSignal(nSignalType, strSignalSerial);
+            signal = m_MultiRunAnalysisManage.MultiRunAnalysis.FindSignal(nSignalType, strSignalSerial);
             if (signal != null)
             {
                 // Signals found in the multi-run lookup always count as fully played back.
@@ -293,7 +292,7 @@ namespace Project
         {
             Run run = GetRun(m_RebackRunSerial);
             bool hasNext = false;
-            if (m_MainController.IsMultiInstrument())
+            if (m_MainController.IsMultiHardWareManage())
             {
                 // Moves past the instrument that just finished before looking for the next one
                 // with data still to replay.
@@ -349,9 +348,9 @@ namespace Project
             // m_IsRebackData stays true during the whole recomputation. This keeps RebackData,
             // SendDataToClient and RecomputeActiveRunData from starting in the meantime.
             m_IsRebackData = false;
-            if (ai != null)
+            if (RebackDataEnd != null)
             {
-                ai.Invoke(this, new EventPrj(m_RebackRunSerial, false));
+                RebackDataEnd.Invoke(this, new EventPrj(m_RebackRunSerial, false));
             }
         }
         #endregion
@@ -400,15 +399,15 @@ namespace Project
             m_ReCompute.m_nDefaultReadCount = m_MainController.GetReadCount();
             m_ReCompute.m_computerun = activeRun;
             // Listeners get the current sampling state before the recomputation starts.
-            if (ao!= null)
+            if (PrepareCalc!= null)
             {
-                ao.Invoke(this,new PrepareCalEventArgs(tmpSampInfo));
+                PrepareCalc.Invoke(this,new PrepareCalEventArgs(tmpSampInfo));
             }
-            m_ReCompute.RecomputeActiveRunData(nInstantIndex, starttime, EndTime, bAllInstant);
+            m_ReCompute.Cal(nInstantIndex, starttime, EndTime, bAllInstant);
         }
         public void StopCalData()
         {
-            m_ReCompute.StopComput();
+            m_ReCompute.Stop();
         }
 
         /// <summary>
@@ -457,12 +456,12 @@ namespace Project
             // are still removed, the window is closed and the method returns true.
             try
             {
-                recomputing.ReComuputRunData(nInstantIndex, bAllInstant);
+                recomputing.ProcessAllData(nInstantIndex, bAllInstant);
             }
             catch (Exception ex)
             {
-                Log.ToLog(ex.Message+ex.StackTrace, LogLevel.Fatal);
-                MessageDialog.ShowBoolDialog(ex.Message + DateTime.Now.ToString());
+                Utility.WriteLog(ex.Message+ex.StackTrace, Utility.LogLevel.Fatal);
+                DHMsgBox.Show(ex.Message + DateTime.Now.ToString(), System.Windows.Forms.MessageBoxIcon.Error, "");
             }
             // The handlers are removed so that this ReCompute instance does not keep raising
             // events into the project after it is finished.
@@ -483,9 +482,9 @@ namespace Project
         /// <param name="lstRun">璁$畻鐨凴un搴忓垪</param>
         private void BeginCalc(List<string> lstRun)
         {
-            if (ap != null)
+            if (EventBeginCalc != null)
             {
-                ap.Invoke(this, new CalEventArgs(lstRun,false));
+                EventBeginCalc.Invoke(this, new CalEventArgs(lstRun,false));
             }
         }
         /// <summary>
@@ -495,9 +494,9 @@ namespace Project
         /// <param name="isTerminal">鏄惁鏄寜浜嗗仠姝㈡寜閽</param>
         private void FinishCalc(List<string> lstRun, bool isTerminal)
         {
-            if (aq != null)
+            if (EventFinishCalc != null)
             {
-                aq.Invoke(this, new CalEventArgs(lstRun, isTerminal));
+                EventFinishCalc.Invoke(this, new CalEventArgs(lstRun, isTerminal));
             }
         }
 
@@ -506,9 +505,9 @@ namespace Project
         /// </summary>
         private void CalScheduleChange(float schedule,float time)
         {
-            if (ar != null)
+            if (EventChangeSchedule != null)
             {
-                ar.Invoke(this, new CalSchedule(schedule, time));
+                EventChangeSchedule.Invoke(this, new CalSchedule(schedule, time));
             }
         }
 

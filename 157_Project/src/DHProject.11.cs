@@ -21,7 +21,7 @@ namespace Project
             {
                 return false;
             }
-            return run.m_SampleDataCollect.IsExistInvalidRange();
+            return run.m_SampleDataCollect.IsExistInvalidDataRange();
         }
         public bool IsIgnoreNoDataRange(string strRunSerialNumber)
         {
@@ -31,7 +31,7 @@ namespace Project
             {
                 return true;
             }
-            return run.m_SampleDataCollect.IsIgnoreInvalidRange();
+            return run.m_SampleDataCollect.IgnoreInvalidRange;
         }
         public bool ChangeIgnoreNoDataRange(string strRunSerialNumber, bool bIgnore)
         {
@@ -45,9 +45,9 @@ namespace Project
             // The ignore flag is saved to the run right away, then listeners are notified with
             // this run's serial number.
             run.SaveRun(false);
-            if (am != null)
+            if (EventRunNoDataRangeStatusChange != null)
             {
-                am(this, new EventPrj(strRunSerialNumber, false));
+                EventRunNoDataRangeStatusChange(this, new EventPrj(strRunSerialNumber, false));
             }
             return true;
         }
@@ -62,7 +62,7 @@ namespace Project
             {
                 if (run != null)
                 {
-                    return run.CreateGroup(type) as Group;
+                    return run.CreatePrjGroup(type) as Group;
                 }
             }
             return null;
@@ -210,15 +210,15 @@ namespace Project
 
         public void UpdateShowData()
         {
-            if (au != null)
+            if (EventDataChange != null)
             {
-                au(null, null);
+                EventDataChange(null, null);
             }
         }
 
         public IMTS GetMTSQuery()
         {
-            return m_MainController.GetMTS() as IMTS;
+            return m_MainController.GetMTSQuery();
         }
         /// <summary>
         /// 获取所有通道硬件参数最新的零位漂移值
@@ -303,7 +303,7 @@ namespace Project
         }
         public int GetCSMode()
         {
-            return m_MainController.GetCSMode();
+            return m_MainController.GetCSControlMode();
         }
 
         #region 菜单名称
@@ -330,7 +330,7 @@ namespace Project
             else
             {
                 ProjectRunParam runParam = m_MainController.GetProjectRunParam() as ProjectRunParam;
-                strProjectDir = runParam.GetProjectDir();
+                strProjectDir = runParam.CreateProjectDir;
             }
             // -1 is returned when no drive can be worked out from the project directory.
             long lSize = -1;
@@ -340,7 +340,7 @@ namespace Project
                 // of two characters or fewer, or null, leave the result at -1, which means free
                 // space is unknown.
                 string strDriver = strProjectDir.Substring(0, 2);
-                DHDriveInfo.GetDriverLeftSize(strDriver, ref lSize);
+                DHDriveInfo.GetDriverLeftSize(strDriver, out lSize);
             }
             return lSize;
         }
@@ -363,7 +363,7 @@ namespace Project
                 // the catch block, which only logs the error.
                 if (lRet == 0)
                 {
-                    runActive.m_SampleDataCollect.GetExistDataInfo(0, 0, -1, ref lstNoAnanlyse);
+                    runActive.m_SampleDataCollect.GetExistDataInfo(0, 0, -1, out lstNoAnanlyse);
                 }
                 //判断是否有可自动创建运行的
                 if (runActive != null && m_MainController.GetProjectRunParam().IsAutoCreateRun )
@@ -376,7 +376,7 @@ namespace Project
                 }
                 else if (m_MainController.GetOnLineGroupChannelManage().m_SoftSampleParam.IsAllShowTrigNewRun() && lstNoAnanlyse.Count <= 0)
                 { //若自动创建运行号的情况
-                    DeleteRun(runActive.GetRunInfo().m_RunSerialNumber);
+                    DeleteRun(runActive.GetRunInfo().RunSerialNumber);
                 }
             }
             catch (Exception ex)
@@ -412,7 +412,7 @@ namespace Project
                 return;
             }
             object obpos = null;
-            bool bRet = dhalgorithm.GetParamValue("TrigPos", null, ref obpos);
+            bool bRet = dhalgorithm.GetParamValue("TrigPos", null, out obpos);
             if (!bRet)
             {
                 return;
@@ -484,7 +484,7 @@ namespace Project
                 return false;
             }
             StringBuilder sbFlag = new StringBuilder();
-            if (run.IsKeepContinueSameParam(groupchannelManage, false, ref sbFlag) != 1)
+            if (run.GetChannelGroupManage().IsKeepContinueSameParam(groupchannelManage, false, out sbFlag) != 1)
             {
                 return false;
             }

@@ -5,11 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Windows.Threading;
 using ObdeVio;
-using ObdeVioControls;
-using DHSave;
-using DHHardChannel;
 using FenroTia;
-using DHMessageBox;
 using Algorithm;
 
 using Common;

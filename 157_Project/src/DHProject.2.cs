@@ -4,14 +4,7 @@ using System.Xml;
 using System.Windows.Forms;
 #region Other
 using Common;
-using CommonInterface;
-using HelpTree;
 using Algorithm;
-using HTREEBLL;
-using AnalysisManage;
-using AnalysisManage.AnalysisControl;
-using AnalysisManage.AnalysisDataType.MultiRun;
-using ScreenDisplay;
 using System.IO;
 #endregion
 namespace Project
@@ -50,7 +43,7 @@ namespace Project
                 // The cast assumes every IRun passed here is a Run; any other IRun makes run null
                 // and the next line throws.
                 Run run = iRun as Run;
-                string strProjectDir =Path.GetDirectoryName( run.GetSaveFilePath());
+                string strProjectDir =Path.GetDirectoryName( run.GetRunPath());
                 string strProjectLayoutFilePath = Path.Combine(strProjectDir, run.RunName + ".layout");
                 return strProjectLayoutFilePath;
             }
@@ -101,7 +94,7 @@ namespace Project
             {
                 // The cast assumes GetRunQuery() returns a ProjectRunParam whenever
                 // IsOpenProject() is false; another type throws InvalidCastException.
-                ProjectRunParam runParam = (ProjectRunParam)this.m_MainController.GetRunQuery();
+                ProjectRunParam runParam = (ProjectRunParam)this.m_MainController.GetProjectRunParam();
                 strRunDir = runParam.RunDir;
             }
             string strRunFilePath = Path.Combine(strRunDir, runName);
@@ -183,7 +176,7 @@ namespace Project
         /// <returns></returns>
         public bool JudgeNewRun(long lPos, int nPerChnCount)
         {
-            return this.m_AutoNewRunController.JudgeNewRun(lPos, nPerChnCount);
+            return this.m_AutoNewRunController.CheckNewRun(lPos, nPerChnCount);
         }
         /// <summary>
         /// 是否暂停采样判断
@@ -225,7 +218,7 @@ namespace Project
         {
             Run run = this.GetActiveRun();
             if (run != null)
-                run.SaveEventData(this.m_MainController.IsSampling());
+                run.SaveEventAndDataInfo(this.m_MainController.IsSampling());
         }
         /// <summary>
         /// 检测是否需要判断为触发点
@@ -317,7 +310,7 @@ namespace Project
         {
             // Signals in the project-level analysis take priority; a run is searched only when the
             // project has no match.
-            Signal s = m_MultiRunAnalysisManage.MultiRunAnalysis.GetSignalBySerialNumber(serialNumber);//先找工程内的 记录
+            Signal s = m_MultiRunAnalysisManage.MultiRunAnalysis.FindSignal(serialNumber);//先找工程内的 记录
 
             if (s == null)
             {
@@ -325,7 +318,7 @@ namespace Project
                 // found in more than one run resolves to the earliest run.
                 foreach (Run run in this.m_Runs)//再查找每个运行的记录
                 {
-                    s = run.GetSignalBySerialNumber(serialNumber);
+                    s = run.FindSignal(serialNumber);
                     if (s != null)
                         break;
                 }
@@ -340,12 +333,12 @@ namespace Project
         /// <returns>信号的引用</returns>
         public Signal FindSignal(int signalType, string serialNumber)
         {
-            Signal s = this.m_MultiRunAnalysisManage.MultiRunAnalysis.GetSignalBySerialNumber(signalType, serialNumber);
+            Signal s = this.m_MultiRunAnalysisManage.MultiRunAnalysis.FindSignal(signalType, serialNumber);
             if (s == null)//工程文件里面查询不到。去文件文件里面去查询
             {
                 foreach (Run run in this.m_Runs)
                 {
-                    s = run.GetSignalBySerialNumber(signalType, serialNumber);
+                    s = run.FindSignal(signalType, serialNumber);
                     if (s != null)//找到了就不用再查询了
                         break;
                 }
@@ -425,7 +418,7 @@ namespace Project
                 return null;
             // The project-level analysis is checked first, so a matching project signal is
             // returned even when strRunSerialNumber names a different run.
-            Signal s = this.m_MultiRunAnalysisManage.MultiRunAnalysis.GetSignalBySerialNumber(SignalType, strSerialNumber);
+            Signal s = this.m_MultiRunAnalysisManage.MultiRunAnalysis.FindSignal(SignalType, strSerialNumber);
             if (s != null)
                 return s;
             Run run = this.GetRun(strRunSerialNumber);

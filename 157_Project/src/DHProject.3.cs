@@ -1,17 +1,12 @@
 using Algorithm;
-using Analysis;
 using Common;
 using ObdeVio;
 using FenroTia;
-using DHUiLanguage;
-using Maths;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Xml;
-using DHXmlParse;
-using DHQuery;
 using Channel;
 using Windows = System.Windows;
 using Control = System.Windows.Forms.Control;
@@ -137,7 +132,7 @@ namespace Project
                 {
                     OpenRun(m_Runs[nIndex], false);
                 }
-                else if (m_Runs[nIndex].IsActive)
+                else if (m_Runs[nIndex].Active)
                 {
                     bFlag = true;
                 }
@@ -152,14 +147,14 @@ namespace Project
             }
             // Listeners get a null active-run argument here, both after opening and after closing,
             // so they must handle null.
-            if (ae != null)
+            if (ActiveRunChanged != null)
             {
-                ae(this, new EventActiveRunArgs(null));
+                ActiveRunChanged(this, new EventActiveRunArgs(null));
             }
 
-            if (ak != null)
+            if (EventProjectOpen != null)
             {
-                ak(this, new EventArgs());
+                EventProjectOpen(this, new EventArgs());
             }
 
             return true;
@@ -271,14 +266,14 @@ namespace Project
             param.eventcollect = run.m_EventCollect;
             param.query = m_Query;
             param.m_MTSQuery = m_MainController.GetMTSQuery();
-            IAnalysisManage analMrg = m_CreateManage.CreateAnalysis(false, run.m_ChannelManage, param, m_MultiRunAnalysisManage.m_analysis);
+            IAnalysisManage analMrg = m_CreateManage.CreateAnalysisManage(false, run.RunDir, param, m_MultiRunAnalysisManage.MultiRunAnalysis);
             run.SetAnalysisManage(analMrg);
         }
         private void InitRunAfterCreateRun(Run run)
         {
-            run.m_ProjectAnalysis = m_MultiRunAnalysisManage.m_analysis;
-            run.m_OnlineGroupManange = m_MainController.GetGroupNodeChannel();
-            run.m_TrigController.m_bAllowPause = m_MainController.GetTriggerAllowPause();
+            run.m_ProjectAnalysis = m_MultiRunAnalysisManage.MultiRunAnalysis;
+            run.m_OnlineGroupManange = m_MainController.GetOnLineGroupChannelManage();
+            run.m_TrigController.m_bAllowPause = m_MainController.IsAllowPause();
             run.m_TrigController.InitInstrumentState(m_MainController.GetMultiMode());
         }
 
@@ -306,7 +301,7 @@ namespace Project
                 if (close != MessageBoxResult.No)
                 {
                     ProjectRunParam projectParam = m_MainController.GetProjectRunParam();
-                    string m_PrjPath = GetUseSelectProjectPath(projectParam.m_project_path);//文件保存对话框，用于保存当前项目
+                    string m_PrjPath = GetUseSelectProjectPath(projectParam.UserSelectProjectPath);//文件保存对话框，用于保存当前项目
 
                     if (!string.IsNullOrEmpty(m_PrjPath))
                     {
@@ -321,9 +316,9 @@ namespace Project
             // the runs and path are still in place.
             SaveProject();//保存项目
 
-            if (aj != null)
+            if (EventProjectClosing != null)
             {
-                aj(this, new EventArgs());
+                EventProjectClosing(this, new EventArgs());
             }
             Run run;
 
@@ -337,9 +332,9 @@ namespace Project
 
             ResetPrjPath();
 
-            if (ae != null)
+            if (ActiveRunChanged != null)
             {
-                ae(this, new EventActiveRunArgs(null));
+                ActiveRunChanged(this, new EventActiveRunArgs(null));
             }
 
             return true;
@@ -390,8 +385,8 @@ namespace Project
 
         private void StoreRule_ClickEvent(object sender, EventArgs e)
         {
-            if (an != null)
-                an(sender, e);
+            if (EventStoreRule != null)
+                EventStoreRule(sender, e);
         }
         /// <summary>
         /// 选择保存的文件路径

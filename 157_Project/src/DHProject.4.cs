@@ -32,10 +32,10 @@ namespace Project
             }
 
             ProjectRunParam projectRunParam = m_MainController.GetProjectRunParam();
-            m_MainController.WriteLog("CheckAndCreateProject PrjDir: " + projectRunParam.CreateProjectDir + " PrjName: " + projectRunParam.CreateProjectName);
-            strPath = projectRunParam.CreateProjectDir + projectRunParam.CreateProjectName;
+            m_MainController.WriteDebugLog("CheckAndCreateProject PrjDir: " + projectRunParam.CreateProjectDir + " PrjName: " + projectRunParam.ProjectName);
+            strPath = projectRunParam.CreateProjectDir + projectRunParam.ProjectName;
 
-            if (string.IsNullOrEmpty(projectRunParam.CreateProjectName)) {
+            if (string.IsNullOrEmpty(projectRunParam.ProjectName)) {
                 return true;
             }
 
@@ -66,8 +66,8 @@ namespace Project
             projectRunParam = m_MainController.GetProjectRunParam();
             // The option name is used directly only when the user changed it; otherwise the user
             // is asked to select a path under the option directory.
-            if (!string.IsNullOrEmpty(projectRunParam.CreateProjectName) && projectRunParam.IsUserChangeProjectName) {
-                strPath = projectRunParam.CreateProjectDir + projectRunParam.CreateProjectName;
+            if (!string.IsNullOrEmpty(projectRunParam.ProjectName) && projectRunParam.IsUserChangeProjectName) {
+                strPath = projectRunParam.CreateProjectDir + projectRunParam.ProjectName;
                 // An existing file at the option path triggers a path prompt only when options are
                 // off; with options on, that path goes to NewProject as it is.
                 if (System.IO.File.Exists(strPath) && !bUseOption) {
@@ -129,7 +129,7 @@ namespace Project
             }
 
             // Creation is refused while the hardware is running, unless it is in scope sampling.
-            if (m_MainController.IsInHardwareRunning() && !m_MainController.IsScopeSample()) {
+            if (m_MainController.IsSampling() && !m_MainController.IsScopeSample()) {
                 DHMsgBox.Show((int)(ObdeVio.AlogrithmMessage.NO_ROOT_GROUP), System.Windows.Forms.MessageBoxIcon.Hand, "");
                 return false;
             }
@@ -157,7 +157,7 @@ namespace Project
                 return false;
             }
 
-            if (m_MainController.IsInHardwareRunning() && !m_MainController.IsScopeSample()) {
+            if (m_MainController.IsSampling() && !m_MainController.IsScopeSample()) {
                 DHMsgBox.Show((int)(ObdeVio.AlogrithmMessage.NO_ROOT_GROUP), System.Windows.Forms.MessageBoxIcon.Hand, "");
                 return false;
             }
@@ -197,8 +197,8 @@ namespace Project
             SaveProjectInfo();
 
             // Listeners are told only after the folder and the project file are in place.
-            if (al != null) {
-                al(this, null);
+            if (EventProjectNew != null) {
+                EventProjectNew(this, null);
             }
 
             return true;
@@ -228,10 +228,10 @@ namespace Project
                     strPrjPath = strPrjPath.Substring(0, strPrjPath.LastIndexOf(@"\") + 1);
                 }
                 
-                projectRunParam.SetProjectPath(strPrjPath);
-                projectRunParam.SetProjectName(m_ProjectName);
+                projectRunParam.CreateProjectDir = strPrjPath;
+                projectRunParam.ProjectName = m_ProjectName;
             } catch (Exception ex) {
-                ObdeVio.Utility.WriteLog(ex.Message + (ex.StackTrace), ObdeVio.Utility.LogLevel.ERROR);
+                ObdeVio.Utility.WriteLog(ex.Message + (ex.StackTrace), ObdeVio.Utility.LogLevel.Error);
             }
         }
         /// <summary>
@@ -245,7 +245,7 @@ namespace Project
                 // folder already exists.
                 System.IO.Directory.CreateDirectory(strDir);
             } catch (Exception ex) {
-                ObdeVio.DHMsgBox.Show(ex.Message, System.Windows.Forms.MessageBoxIcon.Hand, "");
+                DHMsgBox.Show(ex.Message, System.Windows.Forms.MessageBoxIcon.Hand, "");
                 return false;
             }
             return true;
@@ -290,7 +290,7 @@ namespace Project
                      for (i = 0; i < this.m_Runs.Count; i++) {
                          // Run paths are stored relative to the project folder, so the project
                          // file refers to its runs by relative path.
-                         strRunPath = m_MainController.GetRelativePath(m_PrjDirectory, m_Runs[i].GetRunPath());
+                         strRunPath = m_MainController.MakeRelativePath(m_PrjDirectory, m_Runs[i].GetRunPath());
                          xmlElementRun = xmlDocument.CreateElement("Run");
                          xmlElementProject.AppendChild(xmlElementRun);
                          xmlElementRunPath = xmlDocument.CreateElement(RUNPATH);
@@ -300,7 +300,7 @@ namespace Project
                      // Overwrites the whole project file; a failure is only logged.
                      xmlDocument.Save(this.m_ProjectPath);
             } catch (Exception e) {
-                ObdeVio.Utility.WriteLog(e.Message + (e.StackTrace), ObdeVio.Utility.LogLevel.ERROR);
+                ObdeVio.Utility.WriteLog(e.Message + (e.StackTrace), ObdeVio.Utility.LogLevel.Error);
             }
         }
         /// <summary>
@@ -362,7 +362,7 @@ namespace Project
             strHardDriveName = Convert.ToString(strRunPath[0]) + ":\\";
             // When the free space cannot be read, an empty string is returned with no message, and
             // the run is not created.
-            if (!DHDriveInfo.GetDriverLeftSize(strHardDriveName, ref lDriveSize)) {
+            if (!DHDriveInfo.GetDriverLeftSize(strHardDriveName, out lDriveSize)) {
                 return string.Empty;
             }
             // Free space must be strictly greater than OneG; exactly OneG counts as too little.
@@ -380,7 +380,7 @@ namespace Project
         public void SetRunAutoName(bool auto)
         {
             ProjectRunParam projectRunParam = m_MainController.GetProjectRunParam();
-            projectRunParam.SetAutoCreateRunPath(auto);
+            projectRunParam.IsAutoCreateRun = auto;
         }
         
         /// <summary>
@@ -392,7 +392,7 @@ namespace Project
             ProjectRunParam projectRunParam;
             Run run;
             String strRunPath;
-            if (!m_MainController.IsInHardwareRunning()) {
+            if (!m_MainController.IsSampling()) {
                 return false;
             }
             projectRunParam = m_MainController.GetProjectRunParam();
@@ -409,7 +409,7 @@ namespace Project
             // Keeping the sample is allowed only when the configured run path is empty or equals
             // the active run's name.
             strRunPath = projectRunParam.GetRunPath(true);
-            if (!string.IsNullOrEmpty(strRunPath) && strRunPath != run.GetRunName()) {
+            if (!string.IsNullOrEmpty(strRunPath) && strRunPath != run.RunName) {
                 return false;
             }
             // The old links are cleared before the active run's analysis is linked, so online

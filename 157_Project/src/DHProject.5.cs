@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CommonInterface;
 using Algorithm;
 using AnalysisInterface;
 using Channel;
@@ -9,14 +8,8 @@ using System.Windows.Forms;
 using System.IO;
 using System.Diagnostics;
 using System.Threading;
-using AnalysisManage;
 using Common;
 using System.Xml.Serialization;
-using Channel.SampleMethod;
-using AnalysisTime;
-using AnalysisInterface.PCATemplate;
-using AnalysisManage.Component.FormComponent;
-using ObdeVio.Component.Form;
 
 namespace Project
 {
@@ -51,7 +44,7 @@ namespace Project
                 m_MainController.GetOnLineGroupChannelManage().CopyFrom(run.GetChannelGroupManage());
                 return CheckRunPath(run.RunPath);
             }
-            string strRunName = param.GetRunName(true);
+            string strRunName = param.GetNewRunNameAndChangeIndex(true);
             // Only a non-empty generated name is used, and only if the default name is enabled or
             // the user changed the test name. Otherwise the user chooses the file.
             if (!string.IsNullOrEmpty(strRunName) && (param.IsUseDefaultRunName || param.IsUserChangeTestName))
@@ -77,7 +70,7 @@ namespace Project
                             Thread.Sleep(10);
                             // Each attempt asks for a fresh run name. The first free path in the
                             // project folder ends the search.
-                            strRunName = param.GetRunName(true);
+                            strRunName = param.GetNewRunNameAndChangeIndex(true);
                             strCurRunPath = Path.Combine(strFolderPath, strRunName);
                             if (!File.Exists(strCurRunPath))
                             {
@@ -220,7 +213,7 @@ namespace Project
                 // Only time analysis is kept before data is copied in. Other results are rebuilt
                 // by the recompute below.
                 run.GetAnalysisManage().ClearAnalysisBesideTimeAnalysis();
-                run.InitResampleParam(activeRun, fltNewSampleFreq, nInstantIndex, dbStart, dbEnd, bAllInstant);
+                run.ResampleChangeSampleFreq(activeRun, fltNewSampleFreq, nInstantIndex, dbStart, dbEnd, bAllInstant);
                 activeRun.ResampleCopyData(run, fltNewSampleFreq, nInstantIndex, dbStart, dbEnd, bAllInstant, ShowTip);
                 // The tip is hidden before recomputing because ShowTip was used for progress
                 // during the copy.

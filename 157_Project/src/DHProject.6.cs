@@ -59,7 +59,7 @@ namespace Project
                 // The cut-out run keeps only time analysis; other analyses copied from the source
                 // run are cleared before data is copied.
                 runNewRun.GetAnalysisManage().ClearAnalysisBesideTimeAnalysis();
-                runNewRun.SetInterceptTime(dbStart, dbEnd);
+                runNewRun.InterceptChangeSampleFreq(dbStart, dbEnd);
                 // Only the span between dbStart and dbEnd is copied; bInner is passed through to
                 // the copy.
                 run.CopyDataToRun(runNewRun, nInstantIndex, dbStart, dbEnd, bInner, ShowTip);
@@ -77,7 +77,7 @@ namespace Project
             }
             catch (System.Exception exception)
             {
-                Utility.WriteLog(exception.Message + exception.StackTrace, Utility.LogLevel.Exception);
+                Utility.WriteLog(exception.Message + exception.StackTrace, Utility.LogLevel.Error);
                 // The progress tip opened through ShowTip is hidden even when copying throws.
                 m_MainController.HideTip();
                 run.GetAnalysisManage().ClearAssicate();
@@ -190,7 +190,7 @@ namespace Project
                 Run run = lstRun[nrun];
                 // Every run is checked against the first resolved run, before sorting, so settings
                 // must all match that one.
-                if (run.GetChannelGroupManage().IsKeepContinueSameParam(baseRun.GetChannelGroupManage(),false, ref strErrorTips )!=1)
+                if (run.GetChannelGroupManage().IsKeepContinueSameParam(baseRun.GetChannelGroupManage(),false, out strErrorTips )!=1)
                 {
                     string strMessage = string.Format(MultiLanguage.GetText(1802), baseRun.RunName, run.RunName);
                     DHMsgBox.Show(strMessage, MessageBoxIcon.Error);
@@ -334,26 +334,26 @@ namespace Project
             InitRunAfterCreateRun(run);
             PassParam passParam = new PassParam();
             passParam.query = m_Query;
-            passParam.m_MTSQuery = (IMTS)m_MainController.GetGroupWavesChannel();
+            passParam.m_MTSQuery = m_MainController.GetMTSQuery();
             // The create result is checked only after the time analysis is set up and the hardware
             // is given the file paths, so the hardware receives them even when creation failed.
-            bool bCreateSuccess = run.CreateNewRun(m_OnLineAnalysisManage, m_MainController.GetHardWarePassCreateHighSamplePassParam(), passParam);
+            bool bCreateSuccess = run.CopyInstrParamAndAnalysisParam(m_OnLineAnalysisManage, m_MainController.GetHardWarePassCreateHighSamplePassParam(), passParam);
             run.GetTimeAnalysis().CreateHighSampleRun(0, sampleTime, true);
 
             List<Channel.Channel_Key_Value> vecSeedRange = run.GetTimeAnalysis().GetAllTimeGroupFilePathAndOffset();
 
-            m_MainController.GetHardWare().SetHLHighSampleFilePath(vecSeedRange); 
+            m_MainController.GetHardWareCtrl().SetHLHighSampleFilePath(vecSeedRange); 
 
             if (bCreateSuccess == false)
             {
-                DeleteRun(run);
+                DeleteRun(run.m_RunSerialNumber);
                 return false;
             }
 
             run.SaveRun(true);
             // The high-sample run is saved and then removed from the project again; only its files
             // on disk remain, and the hardware refers to them by path.
-            DeleteRun(run);
+            DeleteRun(run.m_RunSerialNumber);
             return true;
         }
 
@@ -408,11 +408,11 @@ namespace Project
 
             PassParam param = new PassParam();
             param.query = m_Query;
-            param.m_MTSQuery = (IMTS)m_MainController.GetGroupWavesChannel();
-            bool bInitSuccess = newRun.CreateNewRun(analysisManage, groupmanage, param);
+            param.m_MTSQuery = m_MainController.GetMTSQuery();
+            bool bInitSuccess = newRun.CopyInstrParamAndAnalysisParam(analysisManage, groupmanage, param);
             if (!bInitSuccess)
             {
-                DeleteRun(newRun);
+                DeleteRun(newRun.m_RunSerialNumber);
                 return null;
             }
 
@@ -433,7 +433,7 @@ namespace Project
                     }
                     catch (System.Exception e)
                     {
-                        Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Exception);
+                        Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
                     }
                 }
                 this.RemoveRun(m_Runs[0].m_RunSerialNumber);
@@ -448,11 +448,11 @@ namespace Project
             SaveProjectInfo();
             newRun.SaveRun(bBackup);
         
-            if (this.ag != null)
+            if (this.EventNewRun != null)
             {
                 // Listeners are told about the run only after it is in m_Runs and saved, so a
                 // handler can look it up by serial number.
-                this.ag(this, new EventPrj(newRun.m_RunSerialNumber, false));
+                this.EventNewRun(this, new EventPrj(newRun.m_RunSerialNumber, false));
             }
 
             return newRun;

@@ -45,7 +45,7 @@ namespace Project
 			m_MainController.SetSampleEnable(false);
 			string strOldDataFilePath = "";
 			long nAutoSampleInterval = 0;
-			if (!((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).GetOldRunInfo(strOldRunPath, ref strOldDataFilePath, ref nAutoSampleInterval))
+			if (!((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).GetOldRunInfo(strOldRunPath, out strOldDataFilePath, out nAutoSampleInterval))
 			{
 				return false;
 			}
@@ -74,7 +74,7 @@ namespace Project
 				return false;
 			}
 
-			Run oldRun = NewRun(strRunPath, m_OnLineAnalysisManage, (Channel.GroupChannelManage)m_MainController.GetBinChannel(), true, false, false);
+			Run oldRun = NewRun(strRunPath, m_OnLineAnalysisManage, m_MainController.GetOnLineGroupChannelManage(), true, false, false);
 			if (oldRun == null)
 			{
 				return false;
@@ -85,7 +85,7 @@ namespace Project
 			activeRun.GetChannelGroupManage().SetDataFileInfo(strOldDataFilePath, true, m_MainController.GetHardWareCtrl().IsUseGrouping());
 
 			((Algorithm.IAnalysisManage)activeRun.GetAnalysisManage()).ClearAnalysis();
-			Algorithm.AnalysisTime analysisTime = (Algorithm.AnalysisTime)activeRun.GetTimerAnalysis();
+			Algorithm.AnalysisTime analysisTime = (Algorithm.AnalysisTime)activeRun.GetTimeAnalysis();
 			analysisTime.InitChannel(activeRun.GetChannelGroupManage());
 
 			activeRun.PrePareSample(null, null, false, false, 0);
@@ -93,7 +93,7 @@ namespace Project
 			//Convert old seconds since 1970 to dotnet tick,so can save run file report to access
 			nAutoSampleInterval = nAutoSampleInterval * 10000000L + 621355968000000000L;
 			activeRun.m_SampleDataCollect.Init(0, nAutoSampleInterval, true);
-			((Algorithm.Analysis)activeRun.GetTimerAnalysis()).SetSampleTime(nAutoSampleInterval);
+			((Algorithm.Analysis)activeRun.GetTimeAnalysis()).SetSampleTime(nAutoSampleInterval);
 
 			activeRun.SaveRun(true);
 			List<Channel.Channel_Key_Value> lstKeyValue = analysisTime.GetAllGroupFileInfo((Channel.GroupChannelManage)activeRun.GetChannelGroupManage());
@@ -140,7 +140,7 @@ namespace Project
 			InitRunAfterOpen(tempRun);
 			tempRun.SetRunPath(strRunPath);
 			tempRun.SetProject(tempRun);
-            tempRun.InitRun();
+            tempRun.Init();
 			return tempRun;
 		}
 
@@ -187,7 +187,7 @@ namespace Project
 			}
 			catch (Exception ex)
 			{
-				ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.error);
+				ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
 				m_MainController.HideTip();
 			}
 			//whether operate SUCCESS or not,TRUE:SUCCESS;FALSE:FAIL
@@ -262,20 +262,20 @@ namespace Project
 				return true;
 			}
 			newRun.SetProject(this);
-			newRun.InitRun();
+			newRun.Init();
 			// Only the first run of an empty project becomes active; later runs are added outside
 			// collection.
 			if (oldActiveRun != null)
 			{
-				newRun.SetInCollect(false);
+				newRun.Active = false;
 			}
 			else
 			{
 				ActiveRun(newRun.m_RunSerialNumber);
 			}
-			if (ah != null)
+			if (EventOpenRun != null)
 			{
-				ah(this, new Algorithm.EventPrj(newRun.m_RunSerialNumber, false));
+				EventOpenRun(this, new Algorithm.EventPrj(newRun.m_RunSerialNumber, false));
 			}
 
 			return true;
@@ -298,7 +298,7 @@ namespace Project
 			}
 
 			System.Xml.XmlElement elem = null;
-			ObdeVio.Utility.NewXmlDoc("Clone", ref elem);
+			ObdeVio.Utility.NewXmlDoc("Clone", out elem);
 			System.Xml.XmlElement analysisElem = (System.Xml.XmlElement)elem.OwnerDocument.CreateElement("Analysis");
 			// The source analysis is serialized once and the same element is loaded into every
 			// matching run.
@@ -306,7 +306,7 @@ namespace Project
 			{
 				return false;
 			}
-			run.GetTimerAnalysis();
+			run.GetTimeAnalysis();
 			Algorithm.Analysis tempAnalysis;
 			StringBuilder strBuilder = null;
 			for (int nIndex = 0; nIndex < m_Runs.Count; nIndex++)
@@ -320,7 +320,7 @@ namespace Project
 				Channel.GroupChannelManage grpMn=(Channel.GroupChannelManage)run.GetChannelGroupManage();
 				// Only runs whose channel groups report the same parameters (result 1) take the
 				// cloned settings; runs without an analysis of that type are skipped.
-				if (grpMn.IsKeepContinueSameParam(m_Runs[nIndex].GetChannelGroupManage(), false, ref strBuilder) == 1)
+				if (grpMn.IsKeepContinueSameParam(m_Runs[nIndex].GetChannelGroupManage(), false, out strBuilder) == 1)
 				{
 					tempAnalysis = m_Runs[nIndex].GetAnalysis(analysis.AnalysisType);
 					if (tempAnalysis != null)
@@ -328,9 +328,9 @@ namespace Project
 						// The target analysis is stopped before loading so the new settings do not
 						// mix with a running analysis.
 						tempAnalysis.StopAnalysis();
-						if (tempAnalysis.Load(m_Runs[nIndex].GetChannelManage(), analysisElem, false, false))
+						if (tempAnalysis.Load(m_Runs[nIndex].GetChannelGroupManage(), analysisElem, false, false))
 						{
-							m_Runs[nIndex].UpdateAnalysis(run.GetTimerAnalysis(), tempAnalysis);
+							m_Runs[nIndex].UpdateAnalysis(run.GetTimeAnalysis(), tempAnalysis);
 							m_Runs[nIndex].SaveRun(false);
 							bModify = true;
 						}
@@ -352,7 +352,7 @@ namespace Project
 			{
 				return false;
 			}
-			bool bIsActive = tempRun.IsActive();
+			bool bIsActive = tempRun.Active;
 			// Only the active run is protected during real sampling; other runs may be removed.
 			if (m_MainController.IsSampling() && !m_MainController.IsScopeSample() && bIsActive)
 			{
@@ -373,9 +373,9 @@ namespace Project
 				ActiveRun(m_Runs[0].m_RunSerialNumber);
 			}
 
-			if (af != null)
+			if (EventRunRemoved != null)
 			{
-				af(this, new Algorithm.EventPrj(tempRun.m_RunSerialNumber, false));
+				EventRunRemoved(this, new Algorithm.EventPrj(tempRun.m_RunSerialNumber, false));
 			}
 
 			return true;
@@ -393,7 +393,7 @@ namespace Project
 			{
 				return false;
 			}
-			bool bIsActive = tempRun.IsActive();
+			bool bIsActive = tempRun.Active;
 			if (m_MainController.IsSampling() && !m_MainController.IsScopeSample() && bIsActive)
 			{
 				return false;
@@ -415,9 +415,9 @@ namespace Project
 				return true;
 			}
 
-			if (ae != null)
+			if (ActiveRunChanged != null)
 			{
-				ae(this, new Algorithm.EventActiveRunArgs((Algorithm.IRun)null));
+				ActiveRunChanged(this, new Algorithm.EventActiveRunArgs((Algorithm.IRun)null));
 			}
 
 			return true;

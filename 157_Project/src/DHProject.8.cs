@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
-using AnalysisManage;
 using Channel;
-using DataHelper;
 using ObdeVio;
 using Algorithm;
-using AnalysisHelper;
 using Common;
 using System.Windows.Forms;
-using FileObject;
-using DHFile;
-using WaveAnalysis;
 namespace Project
 {
     public partial class DHProject : Algorithm.ILookupSignal, Algorithm.IOnLineQuery, IProject, ICreatePrjGroup, ITrig, IFindSignal
@@ -44,11 +38,11 @@ namespace Project
                         r1.Active = false;
                     }
                     r.Active = true;
-                    if (ae != null)
+                    if (ActiveRunChanged != null)
                     {
                         // The event argument is the run that was active before the switch, not the
                         // newly activated one.
-                        ae(this, new EventActiveRunArgs(run));
+                        ActiveRunChanged(this, new EventActiveRunArgs(run));
                     }
                 }
             }
@@ -169,7 +163,7 @@ namespace Project
             // The cast assumes the run's channel group manager is a GroupChannelManage; any other
             // implementation throws InvalidCastException.
             GroupChannelManage cm = (GroupChannelManage)r.GetChannelGroupManage();
-            return cm.SoftSampleParam.SampleFrequency;
+            return cm.GetSampleFreq();
         }
         public void PrePareSample(float fltSampleFreq, bool bKeepSample, long lastSaveCount)
         {
@@ -504,7 +498,7 @@ namespace Project
         }
         public bool IsComputing()
         {
-            return m_ReCompute.IsComputing();
+            return m_ReCompute.Computing;
         }
         public static string CombineRunPath(string strProjectDir, string strRunName)
         {
@@ -544,7 +538,7 @@ namespace Project
             long ulDriverLeft;
             // Takes the first two characters of the run directory as the drive, e.g. "D:" from
             // "D:\Data\Run1". A directory shorter than two characters throws here.
-            string szPath = run.GetRunDir().Substring(0, 2);
+            string szPath = run.RunDir.Substring(0, 2);
             bool bgetdriver = DHDriveInfo.GetDriverLeftSize(szPath, out ulDriverLeft);
             // Free space is truncated to whole gigabytes before the comparison, so 1.9 GB free
             // counts as 1 GB.

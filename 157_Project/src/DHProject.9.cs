@@ -41,7 +41,7 @@ namespace Project
             int nDiskFreeSpaceGB = 0;
             long tmSample = 0;
 
-            if (!m_MainController.GetHardWareCtrl().GetRebackPrjGroupInfo(nInstrumentType, nInterfaceType, strRebackName, lstMacInfo, ref strGroupInfoXML, ref tmSample, ref nDiskFreeSpaceGB))
+            if (!m_MainController.GetHardWareCtrl().GetRebackPrjGroupInfo(nInstrumentType, nInterfaceType, strRebackName, lstMacInfo, out strGroupInfoXML, out tmSample, out nDiskFreeSpaceGB))
                 return false;
             // The hardware group settings must all sample alike, or the run is refused before any
             // project or run is created.
@@ -136,7 +136,7 @@ namespace Project
             }
             catch (Exception e)
             {
-                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.LOG_LEVEL_ERROR);
+                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 DHMsgBox.Show(e.Message, MessageBoxIcon.Error, "");
                 return false;
             }
@@ -304,7 +304,7 @@ namespace Project
 
             // The run is closed before being returned, and the caller then loads groups into it
             // and saves it.
-            if (pmRun.NewRun(strRunPath) == false)
+            if (pmRun.SetRunPath(strRunPath) == false)
                 return null;
 
             AnalysisManage pmAnalysisManage = new AnalysisManage(false, strName);
@@ -393,13 +393,13 @@ namespace Project
 
                 XmlNode XmlFS = groupNode.SelectSingleNode("SampleFrequency");
                 if (XmlFS != null)
-                    pmSampleParam.m_fltSampleFrequency = ObdeVio.ExtFun.ToFloat(XmlFS.InnerText);
+                    pmSampleParam.SetSampleFreq(ObdeVio.ExtFun.ToFloat(XmlFS.InnerText));
                 else
-                    pmSampleParam.m_fltSampleFrequency = 1000;
+                    pmSampleParam.SetSampleFreq(1000);
 
                 XmlNode XmlSM = groupNode.SelectSingleNode("SampleMode");
                 if (XmlSM != null)
-                    pmSampleParam.m_nSampleMode = Convert.ToInt32(XmlSM.InnerText);
+                    pmSampleParam.m_nSampleMode = Convert.ToByte(XmlSM.InnerText);
                 else
                     pmSampleParam.m_nSampleMode = 2;
 
@@ -416,13 +416,13 @@ namespace Project
             if (lstSimpleParam.Count < 2)
                 return false;
 
-            float fltSampleFrequency = lstSimpleParam[0].m_fltSampleFrequency;
+            float fltSampleFrequency = lstSimpleParam[0].GetSampleFreq();
             int nSampleMode = lstSimpleParam[0].m_nSampleMode;
             int nSampleBlockSize = lstSimpleParam[0].m_nSampleBlockSize;
 
             // Frequencies are compared as floats for exact equality, so values that read alike but
             // parse differently do not match.
-            bool bResultFs = lstSimpleParam.Where(p => p.m_fltSampleFrequency != fltSampleFrequency).Count<SampleParam>() == 0;
+            bool bResultFs = lstSimpleParam.Where(p => p.GetSampleFreq() != fltSampleFrequency).Count<SampleParam>() == 0;
             bool bResultSM = lstSimpleParam.Where(p => p.m_nSampleMode != nSampleMode).Count<SampleParam>() == 0;
 
             if (!bResultFs || !bResultSM)

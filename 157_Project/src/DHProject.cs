@@ -5,10 +5,6 @@ using System.Xml;
 using System.Collections.Generic;
 using Common;
 using Algorithm;
-using Msxdhg;
-using Msxdhg.Base;
-using Msxdhg.Util;
-using MDAChannel;
 
 namespace Project
 {
@@ -241,7 +237,7 @@ namespace Project
             // pressing stop does nothing.
             if (m_ReComputing != null)
             {
-                this.m_ReComputing.Abort();
+                this.m_ReComputing.Stop();
             }
         }
 

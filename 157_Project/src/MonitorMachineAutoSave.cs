@@ -384,7 +384,7 @@ namespace Project
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("m_CheckMachineStatusAndStatStoreTimer_Tick error " + ex.Source + ex.Message, LogLevel.Severity);
+                ObdeVio.Utility.WriteLog("m_CheckMachineStatusAndStatStoreTimer_Tick error " + ex.Source + ex.Message, LogLevel.Error);
             }
         }
 
@@ -422,7 +422,7 @@ namespace Project
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("AutoConnectMachine_MacLinkChanged error " + ex.Source + ex.Message, LogLevel.Severity);
+                ObdeVio.Utility.WriteLog("AutoConnectMachine_MacLinkChanged error " + ex.Source + ex.Message, LogLevel.Error);
             }
         }
         /// <summary>
@@ -475,7 +475,7 @@ namespace Project
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("StartStore " + ex.Message + ex.Source, LogLevel.Severity);
+                ObdeVio.Utility.WriteLog("StartStore " + ex.Message + ex.Source, LogLevel.Error);
             }
 
             m_IsProcessing = false;
@@ -562,7 +562,7 @@ namespace Project
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("ConnectAllMachines" + ex.Message + ex.Source, LogLevel.Severity);
+                ObdeVio.Utility.WriteLog("ConnectAllMachines" + ex.Message + ex.Source, LogLevel.Error);
             }
             finally
             {
@@ -620,7 +620,7 @@ namespace Project
             // running acquisition is left as it is.
             if (!System.IO.File.Exists(paramFileName))
             {
-                ObdeVio.Utility.WriteLog(paramFileName + " filenotExists", LogLevel.Severity);
+                ObdeVio.Utility.WriteLog(paramFileName + " filenotExists", LogLevel.Error);
                 return false;
             }
 
@@ -641,14 +641,14 @@ namespace Project
             {
                 if (!string.IsNullOrEmpty(mt))
                 {
-                    ObdeVio.Utility.WriteLog(mt, LogLevel.Severity);
+                    ObdeVio.Utility.WriteLog(mt, LogLevel.Error);
                 }
                 else
                 {
                     // When the loader gives no message, one of two localized texts is logged,
                     // chosen by whether the path contains localized text 1062.
                     int messageId = paramFileName.Contains(ObdeVio.MultiLanguage.GetText(1062)) ? 16138 : 16148;
-                    ObdeVio.Utility.WriteLog(ObdeVio.MultiLanguage.GetText(messageId), LogLevel.Severity);
+                    ObdeVio.Utility.WriteLog(ObdeVio.MultiLanguage.GetText(messageId), LogLevel.Error);
                 }
                 return false;
             }
@@ -671,7 +671,7 @@ namespace Project
 
                 if (!isCanSave)
                 {
-                    ObdeVio.Utility.WriteLog("LoadParamAndScopSample isCanSave ", LogLevel.Severity);
+                    ObdeVio.Utility.WriteLog("LoadParamAndScopSample isCanSave ", LogLevel.Error);
                     return false;
                 }
             }
@@ -732,7 +732,7 @@ namespace Project
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("DownBalanceData Error " + ex.Message + ex.StackTrace, LogLevel.Severity);
+                ObdeVio.Utility.WriteLog("DownBalanceData Error " + ex.Message + ex.StackTrace, LogLevel.Error);
             }
 
 
@@ -764,7 +764,7 @@ namespace Project
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("m_StartStoreTimer_Tick error " + ex.Message + ex.Source, LogLevel.Severity);
+                ObdeVio.Utility.WriteLog("m_StartStoreTimer_Tick error " + ex.Message + ex.Source, LogLevel.Error);
             }
         }
 

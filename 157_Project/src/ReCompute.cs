@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Algorithm;
 using Channel;
 using Common;
-using DataType;
 using System.Threading;
 using System.Diagnostics;
 

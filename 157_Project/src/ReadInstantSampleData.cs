@@ -108,7 +108,7 @@ namespace Project
             
             if (!m_bTeam)
             {
-                m_timeSampleData = m_TimeAnalysis.CreateAnalogSampleData(m_nDefaultReadCount, ref m_lstTimeGroup, ref m_nOneDataBytes);
+                m_timeSampleData = m_TimeAnalysis.CreateAnalogSampleData(m_nDefaultReadCount, out m_lstTimeGroup, out m_nOneDataBytes);
             }
             return m_nTotalNeedReadCount;
         }

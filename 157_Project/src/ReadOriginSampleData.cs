@@ -42,7 +42,7 @@ namespace Project
             //Prepare to find the original number
             m_SourceComputInfo = new Compute_INFO();
             
-            ((CDataCollect)m_SampleDataCollect).GetExistDataInfo(lstGroup[0].GetSampleParam().GetSampleFreq(), nSourceStartPos, nSourceCount, ref m_SourceComputInfo.lstExistDataInfo);
+            ((CDataCollect)m_SampleDataCollect).GetExistDataInfo(lstGroup[0].GetSampleParam().GetSampleFreq(), nSourceStartPos, nSourceCount, out m_SourceComputInfo.lstExistDataInfo);
             m_nExistReadCount = 0;
             m_nTotalNeedReadCount = 0;
             
@@ -57,7 +57,7 @@ namespace Project
             // result.
             if (!m_bTeam)
             {
-                m_timeSampleData = m_TimeAnalysis.CreateAnalogSampleData(m_nDefaultReadCount, ref m_lstTimeGroup, ref m_nOneDataBytes);
+                m_timeSampleData = m_TimeAnalysis.CreateAnalogSampleData(m_nDefaultReadCount, out m_lstTimeGroup, out m_nOneDataBytes);
             }
             
             return m_nTotalNeedReadCount;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Channel;
 using Algorithm;
-using Analysis;
 
 namespace Project
 {
@@ -32,7 +31,7 @@ namespace Project
         List<HardChannel> GetAllOriChannel()
         {
             List<HardChannel> lstChannels
-                = m_TrigBase.m_GroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_ORIGINAL);
+                = m_TrigBase.m_GroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 
             return lstChannels;
         }

@@ -3,13 +3,11 @@ namespace Project
 	using System;
 	using Channel;
 	using System.Xml;
-	using Analysis;
 	using System.IO;
 	using Common;
 	using Algorithm;
 	using ObdeVio;
 	using System.Windows.Forms;
-	using Survey;
 
 	// 运行  机构内唯一
 	public partial class Run : IRunEx, IRun, ILookupSignal
@@ -35,7 +33,7 @@ namespace Project
 			// This runs before the settings file is parsed.
 			CheckFileAndCopy(strRunPath);
 
-			XmlNode node = DocMain.GetXmlNode(strRunPath, RUN);
+			XmlNode node = Utility.GetXmlNode(strRunPath, RUN);
 			if(node != null)
 			{
 				XmlNodeList nodeList = node.ChildNodes;
@@ -88,7 +86,7 @@ namespace Project
 			m_InstruementManage.GetInstantSampleLongTime(out instantFreq, out m_SampleDataCollect.m_InstantSize);
 			m_SampleDataCollect.m_fltInstantFreq  = instantFreq;
 
-			m_SampleDataCollect.m_bLSample = m_InstruementManage.IsContinueSample();
+			m_SampleDataCollect.SetIsContinueSample(m_InstruementManage.IsContinueSample());
 		}
 
 		public Group CreatePrjGroup(int type)
@@ -133,7 +131,7 @@ namespace Project
 					// Channels are cleared before reading so a repeated GroupChannelManage element
 					// replaces the channels rather than appending to them.
 					m_InstruementManage.ClearAllGroupChannel();
-					m_InstruementManage.ReadGroupChannel(node);
+					m_InstruementManage.Load(node);
 					break;
 			}
 		}
@@ -156,7 +154,7 @@ namespace Project
 
 			try
 			{
-				XmlNode node = DocMain.GetXmlNode(datapath, "Root");
+				XmlNode node = Utility.GetXmlNode(datapath, "Root");
 				if (node == null)
 				{
 					return false;
@@ -165,7 +163,7 @@ namespace Project
 				XmlNode dataNode = node.SelectSingleNode("DataCollect");
 				if (dataNode != null)
 				{
-					_SampleDataCollect.ReadSampleData(dataNode);
+					_SampleDataCollect.Load(dataNode);
 				}
 
 				//兼容换方式列表存储数据 存在时间最大索引 引起的读取出错
@@ -174,7 +172,7 @@ namespace Project
 				XmlNode eventNode = node.SelectSingleNode("Event");
 				if (eventNode != null)
 				{
-					_EventCollect.ReadCollect(eventNode);
+					_EventCollect.Load(eventNode);
 				}
 			}
 			catch (Exception ex)
@@ -182,7 +180,7 @@ namespace Project
 				// The time-index check runs here as well, so a failed read still leaves the sample
 				// list indexes checked against the file.
 				_SampleDataCollect.CheckListTimeIndexs(datapath);
-				Utility.WriteLog(ex.Message + ex.ToString(), Utility.LogLevel.EXCEPTION);
+				Utility.WriteLog(ex.Message + ex.ToString(), Utility.LogLevel.Error);
 				return false;
 			}
 
@@ -253,12 +251,12 @@ namespace Project
 
 					if (eventNode != null)
 					{
-						m_EventCollect.SaveCollect2DataNode(eventNode, bIncrement);
+						m_EventCollect.Save(eventNode, bIncrement);
 					}
 
 					if (dataNode != null)
 					{
-						m_SampleDataCollect.SaveCollect2DataNode(dataNode, bIncrement);
+						m_SampleDataCollect.Save(dataNode, bIncrement);
 					}
 
 					if (doc != null)
@@ -272,7 +270,7 @@ namespace Project
 				}
 				catch (Exception e)
 				{
-					Utility.WriteLog(e.Message + e.ToString(), Utility.LogLevel.EXCEPTION);
+					Utility.WriteLog(e.Message + e.ToString(), Utility.LogLevel.Error);
 					if (bShowMessage)
 					{
 						DHMsgBox.Show(e.Message, MessageBoxIcon.Error, "");
@@ -328,7 +326,7 @@ namespace Project
 		/// </summary>
 		public void ReplaceSouceSignal(ILookupSignal look)
 		{
-			m_AnalysisManage.AnalysisAllSavedSignalGroupProcess(look);
+			m_AnalysisManage.ReplaceSourceSignal(look);
 		}	
 		// 当需要把另一个时间分析给拷贝过来并且 替换信号源的情况下 使用该函数处理
 		public void CloneAnalysisRepalceSourceSignal(ITimeAnalysisQuery sourceTimeAnalysis, Analysis desAnalysis)

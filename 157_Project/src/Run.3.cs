@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using ObdeVio.LogConfigManage;
 using ObdeVio;
-using ObdeVio.MyDataHandle;
-using ObdeVio.Win32API;
-using ObdeVio.ConfigManage;
-using ObdeVio.GraphConfig;
 using System.Xml;
 using System.Xml.Schema;
 using System.Resources;
@@ -80,7 +75,7 @@ namespace Project
             }
             // Exceptions while writing the run XML are only displayed, so the analysis setup and
             // data are still saved and the method still returns true.
-            m_AnalysisManage.Save(bBackup);
+            m_AnalysisManage.SaveAnalysis(bBackup);
             // Short-circuit order matters: with bBackup set, neither collection's Save is called
             // here, and if m_EventCollect.Save returns true, m_SampleDataCollect.Save is skipped.
             if (bBackup || m_EventCollect.Save() || m_SampleDataCollect.Save())
@@ -112,14 +107,14 @@ namespace Project
         {
             if (m_AnalysisManage != null)
             {
-                m_AnalysisManage.Finish();
+                m_AnalysisManage.CloseAllFile();
             }
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ResetRun()
         {
-            m_AnalysisManage.Finish();
+            m_AnalysisManage.CloseAllFile();
             m_AnalysisManage.DeleletAllAnalysis();
             m_SampleDataCollect.Reset();
             m_EventCollect.Reset();
@@ -220,12 +215,12 @@ namespace Project
                 // the converted parameters.
                 this.m_InstruementManage.ChangeHighSampleToCommonSampleParam();
                 GetTimeAnalysis().UpdateAllSignal(m_InstruementManage);
-                this.m_AnalysisManage.Save(false);
+                this.m_AnalysisManage.SaveAnalysis(false);
                 this.m_InstruementManage.GetSampleParam();
                 InitSampleDataCollect();
                 // The trigger controller receives the collections as they stand after
                 // InitSampleDataCollect, so this call must stay last.
-                this.m_TrigController.UpdateCollect(this.m_EventCollect, this.m_SampleDataCollect, this.m_OnlineGroupManange, GetTimeAnalysis());
+                this.m_TrigController.Init(this.m_EventCollect, this.m_SampleDataCollect, this.m_OnlineGroupManange, GetTimeAnalysis());
             }
             catch (System.Exception ex)
             {
@@ -250,11 +245,11 @@ namespace Project
                 // the analysis is saved before the instrument parameters are copied.
                 this.m_AnalysisManage = Analysismanage.CopyAnalysisManage(passParam, this.m_RunDirectory, true);
                 this.m_AnalysisManage.ReplaceSourceSignal(sigDictTemp);
-                this.m_AnalysisManage.Save(false);
+                this.m_AnalysisManage.SaveAnalysis(false);
                 this.m_InstruementManage = instrumanage.CopySampleParam();
                 this.m_InstruementManage.GetSampleParam();
                 InitSampleDataCollect();
-                this.m_TrigController.UpdateCollect(this.m_EventCollect, this.m_SampleDataCollect, this.m_OnlineGroupManange,GetTimeAnalysis());
+                this.m_TrigController.Init(this.m_EventCollect, this.m_SampleDataCollect, this.m_OnlineGroupManange,GetTimeAnalysis());
             }
             catch (System.Exception ex)
             {
@@ -279,7 +274,7 @@ namespace Project
             // rescaling.
             float oldFreq = sp.GetSampleFreq();
             sp.SetSampleFreq(fltSampleFreq);
-            if (false == sp.IsContinuousSample())
+            if (false == sp.IsContinueSample())
             {
                 double fltDistance = ObdeVio.Rfft.Log2RestrictByValue(dbEnd - dbStart);
                 // Block size is window seconds times the new rate, e.g. 0.5 s at 1000 Hz gives 500
@@ -296,17 +291,17 @@ namespace Project
                 }
                 else
                 {
-                    double dbTemp = (sp.GetStartPostivePoints() / oldFreq) - dbStart;
+                    double dbTemp = (sp.GetDelayPoints() / oldFreq) - dbStart;
                     // If the window starts at or after the pretrigger span, no pretrigger points
                     // remain, so the count is clamped to zero rather than going negative.
                     if (dbTemp > 0)
                     {
                         db = dbTemp * fltSampleFreq;
-                        sp.SetStartPostivePoints((int)db);
+                        sp.SetDelayPoints((int)db);
                     }
                     else
                     {
-                        sp.SetStartPostivePoints(0);
+                        sp.SetDelayPoints(0);
                     }
                 }
 

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using UI;
 using Algorithm;
 using System.Windows.Forms;
 using Channel;
 using System.Xml;
 using System.IO;
 using System.Runtime.Remoting.Channels;
-using HardDataSource;
-using BWAnalysis;
 using ObdeVio;
 namespace Project
 {
@@ -175,7 +172,7 @@ namespace Project
                         {
                             // The coefficients are recalculated right after the factor is set, so
                             // the signal attributes are updated from the new values.
-                            hardChn.m_fltTransFactor = transFactor;
+                            hardChn.m_fltTransFactor = (float)transFactor;
                             hardChn.CalcChannelCoiefs();
                             (sig as HardWareSignal).UpdateSignalAttri(hardChn, findChannelGroup, true);
                         }
@@ -276,7 +273,7 @@ namespace Project
             OutDataSignal hardwaresinal;
             // CreateInsideOutGroup reports failure through hardChannel being null, not through the
             // returned group.
-            ChannelGroup group = manage.CreateInsideOutGroup(signal, ref hardChannel);
+            ChannelGroup group = manage.CreateInsideOutGroup(signal, out hardChannel);
             if (hardChannel == null)
             {
                 return false;
@@ -370,7 +367,7 @@ namespace Project
             {
                 return 0;
             }
-            return timeAnalysis.ReadAllData(ref lstSignalName, ref desData, ref xData);
+            return timeAnalysis.ReadAllData(out lstSignalName, out desData, out xData);
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace Project
             // The event collection must share this sample collection before the trigger controller
             // is reset with both.
             m_EventCollect.m_SampleDataCollect = m_SampleDataCollect;
-            m_TrigController.ResetStatus(m_EventCollect, m_SampleDataCollect, null, null);
+            m_TrigController.Init(m_EventCollect, m_SampleDataCollect, null, null);
             m_IsActive = false;
             m_RunName = "";
             m_ShowName = "";
@@ -146,10 +146,10 @@ namespace Project
         public DateTime GetStopSampleTime(int instantIndex = 0)
         {
             DateTime tstartTime = GetStartSampleTime(0);
-            Int64 tSampleCount = m_SampleDataCollect.GetSampleInstantCount(m_InstruementManage.GetSampleRate(), -1);
+            Int64 tSampleCount = m_SampleDataCollect.GetSampleInstantCount(m_InstruementManage.GetSampleFreq(), -1);
             // Both operands are integers when GetSampleRate is integral, so fractional seconds are
             // lost. For example, 2500 samples at 1000 per second add 2 s, not 2.5 s.
-            double timeLeft = tSampleCount / m_InstruementManage.GetSampleRate();
+            double timeLeft = tSampleCount / m_InstruementManage.GetSampleFreq();
             tstartTime = tstartTime.AddSeconds(timeLeft);
             return tstartTime;
         }
@@ -159,7 +159,7 @@ namespace Project
         {
             // 清空分析历史事件原始数据 
             if (m_AnalysisManage != null)
-                m_AnalysisManage.ResetRange();
+                m_AnalysisManage.ClearData();
             CheckTotalDataCount();
         }
 
@@ -179,7 +179,7 @@ namespace Project
             {
                 return;
             }
-            m_SampleDataCollect.SetSampleCount(totalSecond, timeCount);
+            m_SampleDataCollect.SetTotalDataCount(totalSecond, timeCount);
 
             // 检测为实时采样，且无无效采样区段 更新到无效区段中
             if (m_InstruementManage.IsOnlineGroup() && !m_SampleDataCollect.IsExistInvalidDataRange())
@@ -276,7 +276,7 @@ namespace Project
             m_EventCollect.PrepareSample();
             m_SampleDataCollect.SetIsContinueSample(m_InstruementManage.IsOnlineGroup());  //初始化数据缓冲。
             m_SampleDataCollect.PrepareSample(bKeepSample, lastSaveCount);
-            m_TrigController.PauseStatus(pausestatus, trigstatus, newRun, lastSaveCount);
+            m_TrigController.PrePareStartCheckTrig(pausestatus, trigstatus, newRun, lastSaveCount);
             m_CheckEventCount = 0;            
             m_CheckNoDataCount = 0;
             m_Document = null;      
@@ -296,7 +296,7 @@ namespace Project
             if (m_TrigController != null)
             {
                 // The trigger state is stopped before the event and data info are saved.
-                m_TrigController.StopStatus();
+                m_TrigController.StopSample();
             }
             SaveEventAndDataInfo(false, false);
         }

@@ -5,17 +5,12 @@ using System.Diagnostics;
 
 using System.Windows.Forms;
 
-using CommonInterface;
 using AnalysisInterface;
-using HardChannel;
-using HardChannel.PulseCountFilter;
 
-using Msxdhg;
 using Common;
 using Algorithm;
 using Channel;
 using ObdeVio;
-using HardChannel.IEPE;
 using Utility = ObdeVio.Utility;
 
 
@@ -25,7 +20,7 @@ namespace Project
 	{
         public bool InterceptChangeSampleFreq(double dbStart, double dbEnd)
         {
-            if (m_InstruementManage.HasChannelGroup() == false)
+            if (m_InstruementManage.IsExistGroup() == false)
                 return false;
             SampleParam sampleparam = m_InstruementManage.GetSampleParam();
 
@@ -210,9 +205,9 @@ namespace Project
                 // Collections that are null are skipped. The collections of desrun are used as
                 // they are.
                 if (m_SampleDataCollect!=null)
-                    m_SampleDataCollect.CombineData(desrun.m_SampleDataCollect, fltSampleFeq, totalDataCount);
+                    m_SampleDataCollect.CombineRunData(desrun.m_SampleDataCollect, fltSampleFeq, totalDataCount);
                 if (m_EventCollect!=null)
-                    m_EventCollect.CombineData(desrun.m_EventCollect, fltSampleFeq, totalDataCount);
+                    m_EventCollect.CombineRunData(desrun.m_EventCollect, fltSampleFeq, totalDataCount);
             }
             catch (Exception e)
             {
@@ -561,18 +556,18 @@ namespace Project
 		{
             if (m_AnalysisManage == null ) return null;
             // The cast with "as" yields null when the registered analysis is of another type.
-            return m_AnalysisManage.GetAnalysis("437EBEBE-DD9B-4F54-96AC-752878ED376B") as Algorithm.AnalysisTime;
+            return m_AnalysisManage.FindAnalysis("437EBEBE-DD9B-4F54-96AC-752878ED376B") as Algorithm.AnalysisTime;
         }
 		public Algorithm.Analysis GetITimeAnalysis()
 		{
             if (m_AnalysisManage == null) return null;
             // Unlike GetTimeAnalysis, this cast throws if the analysis has another type.
-            return (Algorithm.Analysis)m_AnalysisManage.GetAnalysis("437EBEBE-DD9B-4F54-96AC-752878ED376B");
+            return (Algorithm.Analysis)m_AnalysisManage.FindAnalysis("437EBEBE-DD9B-4F54-96AC-752878ED376B");
         }
         public Algorithm.Analysis GetAnalysis(string type)
         {
             if (m_AnalysisManage == null) return null;
-            return (Algorithm.Analysis)m_AnalysisManage.GetAnalysis(type);
+            return (Algorithm.Analysis)m_AnalysisManage.FindAnalysis(type);
         }
 
         public bool IsModify()

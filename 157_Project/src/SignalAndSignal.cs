@@ -1,6 +1,5 @@
 using Algorithm;
 using Channel;
-using ExportInterface;
 using System.Collections.Generic;
 
 namespace Project

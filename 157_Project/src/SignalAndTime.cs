@@ -1,7 +1,5 @@
 using Algorithm;
-using AnalyseFFT;
 using Channel;
-using Msxdhg;
 using System;
 
 namespace Project

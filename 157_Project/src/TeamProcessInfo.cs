@@ -1,8 +1,6 @@
 using Algorithm;
 using Channel;
 using System.Collections.Generic;
-using HardChannel;
-using Hardware;
 using Project;
 
 namespace Project

@@ -5,7 +5,7 @@ using Algorithm;
 using Channel;
 namespace Project
 {
-    public class TrigBase
+    public class TrigBase : ITrigCondition
     {
         const int WAIT_TIP = 0;
         const int STORE_TIP = 1;

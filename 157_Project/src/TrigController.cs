@@ -1,7 +1,6 @@
 using Channel;
 using System.Runtime.Remoting;
 using Algorithm;
-using SignalAndEvent;
 using Common;
 
 namespace Project

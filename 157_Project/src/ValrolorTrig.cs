@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Algorithm;
 using Channel;
-using CommonInterface;
-using Trig;
 
 namespace Project
 {
@@ -11,7 +9,7 @@ namespace Project
     /// channel group and saves only whole blocks; under any other type it saves them as they
     /// arrive.
     /// </summary>
-    public class ValrolorTrig : Trig.Trig
+    public class ValrolorTrig : Trig
     {
         /// <summary>
         /// Limit passed to GetValidDataList. It is reset in Init and overwritten on each
@@ -68,8 +66,8 @@ namespace Project
         {
             switch (_sampleData.m_nMessageID)
             {
-                case (int)OPFlag.NORMAL:
-                case (int)OPFlag.REINIT_DIS_POS_UNTREATED:
+                case (int)MESSAGEIDType.MESSAGEID_DATAREADY:
+                case (int)MESSAGEIDType.MESSAGEID_TEAM_DATAREADY:
                     {
                         // Any control type other than 1 saves the block directly, with no
                         // buffering and no position update.
@@ -110,7 +108,7 @@ namespace Project
                         break;
                     }
                 // Same buffering as the analog case, but no position is saved afterwards.
-                case (int)OPFlag.OUT_DATA_SOURCE:
+                case (int)MESSAGEIDType.MESSAGEID_OUTDATAREADY:
                     {
                         if (m_TrigBase.m_HardWareCtrl.GetCSControlType() != 1)
                         {
@@ -138,7 +136,7 @@ namespace Project
                     }
                 // Shares the out-data-source map, so an IO message and an out-data-source message
                 // for the same group ID feed one buffer.
-                case (int)OPFlag.VALROLOR_IO_SOURCE:
+                case (int)MESSAGEIDType.MESSAGEID_MOOGIODATAREADY:
                     {
                         if (m_TrigBase.m_HardWareCtrl.GetCSControlType() != 1)
                         {
