@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using ViewControlInterface;
-using CommonInterface;
-using Analysis;
 using System.Windows;
 
 
@@ -25,8 +22,8 @@ namespace ViewControl
         /// <summary>
         /// 获取控件
         /// </summary>
-        public override void GetBaseControl(int nWidth, int nHeight, List<string> projectParam, XmlNode node, bool isProjectChat, out ViewControlInterface.CommonControl baseControl,
-            out ViewControlInterface.IParamControl paramControl)
+        public override void GetBaseControl(int nWidth, int nHeight, List<string> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl,
+            out IParamControl paramControl)
         {
             // The tip stays up while the control is built; HideTip is not reached if anything
             // below throws.

@@ -92,7 +92,7 @@ namespace ViewControl
             bool bRet = false;
             switch (querycmd.m_OperateID)
             {
-                case (int)ObdeVio.EnumCursorQuery.eGetVesselData:
+                case (int)Command_ID.ID_VIEW_QUERY_SIGNALINFOLIST:
                     bRet = true;
                     // The live list is handed out, so later adds and removes show through it.
                     querycmd.m_wParam = lstSignalInfo;
@@ -109,7 +109,7 @@ namespace ViewControl
             bool bRet = false;
             switch (cmd.m_OperateID)
             {
-                case (int)EnumViewCommand.eAddControler://增加控制器//增加卫星
+                case (int)XMsgCmd.CMD_SELECT_DEL_ONE://增加控制器//增加卫星
                     if(cmd.m_wParam is Signal && cmd.m_lParam is string)
                     {
                         bRet = true;
@@ -123,7 +123,7 @@ namespace ViewControl
                         AddControler(signal_, runserial);
                     }
                     break;
-                case (int)EnumViewCommand.eRemoveControler://移除控制器//移除卫星
+                case (int)XMsgCmd.CMD_SELECT_DEL_ONE_AND_ALL://移除控制器//移除卫星
                     if (cmd.m_wParam is Signal)
                     {
                         bRet = true;                    
@@ -131,11 +131,11 @@ namespace ViewControl
                         RemoveControler(signal_);
                     }
                     break;
-                case (int)EnumViewCommand.eRemoveAllControler://移除所有控制器//移除所有卫星
+                case (int)OPERATE_ID.OPERATE_DEL_ALLLINE://移除所有控制器//移除所有卫星
                     bRet = true;
                     RemoveAllController();
                     break;
-                case (int)EnumViewCommand.eSetPreviewInfo:
+                case (int)Command_ID.ID_VIEW_WND_ANCORLINE_CHANGED:
                     bRet = true;
                     SetPreviewInfo();
                     break;

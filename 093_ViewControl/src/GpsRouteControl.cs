@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Algorithm;
-using ViewControlInterface;
 using System.Windows.Controls;
 using ObdeVio;
-using ExportDataInterface;
 using ExportDataPlugin;
 using ExportData;
 using System.Windows.Forms;
-using ObdeVioCommunication;
 
 namespace ViewControl
 {
@@ -45,7 +42,7 @@ namespace ViewControl
 
         private void m_Project_ActiveRunChanged(object sender, EventArgs e)
         {
-            ExtFun.SendCmd(m_Chat, Display.CmdType.RefreshTree, null, null);//活动run时，刷新树
+            ExtFun.SendCmd(m_Chat, ChatCommand.REFRESH, null, null);//活动run时，刷新树
 
             UpdateSignal();
 
@@ -57,7 +54,7 @@ namespace ViewControl
             // Only the first GPS signal is sent to the chat; when none is found, nothing is sent.
             if (lstAllSignal.Count > 0)
             {
-                ExtFun.SendCmd(m_Chat, Display.CmdType.UpdateSignal, lstAllSignal[0], lstAllSignal[0].GetSerialNumber());
+                ExtFun.SendCmd(m_Chat, (int)XMsgCmd.CMD_SELECT_DEL_ONE, lstAllSignal[0], lstAllSignal[0].GetSerialNumber());
             }
         }
         private void FindAllSignal(out List<Signal> lstAllSignal)
@@ -65,7 +62,7 @@ namespace ViewControl
             lstAllSignal = new List<Signal>();
 
             List<int> query = new List<int>();
-            query.Add((int)DataType.GPS_PARAM);
+            query.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_GPS);
             ILookupSignal lookupSignal = null;
             // Analysis mode searches the active run, online mode the live signal query; a null
             // source leaves the list empty.
@@ -112,7 +109,7 @@ namespace ViewControl
                 GPSChnAttri attri = signal.GetAttri() as GPSChnAttri;
                 if (attri != null)
                 {
-                    if (attri.m_nGPSType != (int)EnumGpsData.Longitude && attri.m_nGPSType != (int)EnumGpsData.Latitude)
+                    if (attri.m_nGPSType != (int)DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_LONG && attri.m_nGPSType != (int)DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_LAT)
                         return false;
                 }
             }
@@ -144,12 +141,12 @@ namespace ViewControl
             Tmpparam.m_dbEndTime = preview_info.EndTime;
             int decimal_num = 3; //默认导出三位小数
             // DigitalCount is assigned only when the chat answers the query.
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, Display.CmdType.GetDecimalNumber, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, Display.QUERY_ID.OPERATE_QUERY_Y_DIGITS, null, null))
             {
                 decimal_num = (int)m_QueyCmd.m_wParam;
                 param.DigitalCount = decimal_num;
             }
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, Display.CmdType.GetSignalInfo, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)Command_ID.ID_VIEW_QUERY_SIGNALINFOLIST, null, null))
             {
                 List<SignalInfo> lstSignalInfo = m_QueyCmd.m_wParam as List<SignalInfo>;
                 foreach (SignalInfo info in lstSignalInfo)

@@ -13,5 +13,11 @@ namespace ViewControl
         /// </summary>
         public int m_Index;
         public double m_Result;
+
+        public DataPointTag(int index, double result)
+        {
+            m_Index = index;
+            m_Result = result;
+        }
     }
 }

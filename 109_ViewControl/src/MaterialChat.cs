@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Xml;
 using System.Windows.Forms;
 using Display;
-using Capability;
-using DataBase;
 using Algorithm;
 
 
@@ -31,10 +29,10 @@ namespace ViewControl
 		{
 			switch (cmd.m_OperateID)
 			{
-				case (int)Command.Operate.eDrawMoreUnder:
+				case (int)MaterialOperate.eDrawMoreUnder:
 					cmd.m_wParam = true;
 					break;
-				case (int)Command.Operate.eGetSingleSignal:
+				case (int)Command_ID.ID_VIEW_QUERY_SIGNALINFOLIST:
 					QueryCommand qcmd = (QueryCommand)cmd;
 					List<Algorithm.SignalInfo> infoList = new List<Algorithm.SignalInfo>();
 					// Answers with a single-entry list pairing the last selected signal with its
@@ -44,7 +42,7 @@ namespace ViewControl
 					infoList.Add(conSignalInfo);
 					qcmd.m_wParam = infoList;
 					break;
-				case (int)Command.Operate.eGetTrialType:
+				case Display.QUERY_ID.OPERATE_QUERY_BARTYPE:
 					cmd.m_wParam = this._trialType;
 					break;
 				default:
@@ -59,11 +57,11 @@ namespace ViewControl
 		{
 			switch (cmd.m_OperateID)
 			{
-				case (int)Command.Operate.eEndSingleTestData:
+				case (int)MaterialOperate.eEndSingleTestData:
 				{
 					break;
 				}
-				case (int)Command.Operate.eGetSingleSignal:
+				case (int)XMsgCmd.CMD_SELECT_DEL_ONE:
 					if (cmd.m_wParam is Signal)
 					{
 						this.m_SelSignal = (Signal)cmd.m_wParam;
@@ -72,7 +70,7 @@ namespace ViewControl
 						this.m_strRunSerialNum = (string)cmd.m_lParam;
 					}
 					break;
-				case (int)Command.Operate.ePreTrialTypeSet:
+				case Display.OPERATE_ID.OPERATE_CHANGE_BARTYPE:
 					// Unboxing requires wParam to hold a boxed int, otherwise it throws.
 					this._trialType = (int)cmd.m_wParam;
 					break;

@@ -5,17 +5,9 @@ using ViewControl.Views;
 using System.Windows;
 using Display;
 using QUANOFEN;
-using ViewControl.Chart2D;
 using Algorithm;
 using System.Windows.Threading;
-using OxyPlot.Series;
-using OxyPlot;
-using OxyPlot.Annotations;
-using OxyPlot.Axes;
 
-using Common.Common;
-using ViewControl.Chart2D.UserCrtl;
-using ViewControl.Common;
 using System.Windows.Controls;
 namespace ViewControl
 {

@@ -191,7 +191,7 @@ namespace ViewControl
 
             if (string.IsNullOrEmpty(ZipTemp))
             {
-                if (DHMsgBox.Show(3711, DHMsgBoxIcon.OK, null, false, 9))
+                if (DHMsgBox.Show(3711, DHMsgBoxIcon.Information, null, false, 9))
                 {
                     // Opening the exported file uses the program associated with its type.
                     System.Diagnostics.Process.Start(export.filePath);

@@ -1,9 +1,7 @@
 using ObdeVio;
-using Controls;
 using System.Windows;
 using System.Windows.Controls;
 using Algorithm;
-using ConstDefine;
 
 namespace ViewControl
 {

@@ -12,6 +12,8 @@ namespace QUANOFEN
     public enum XYLineType
     {
         Line,
-        Dot
+        Dot,
+        /// <summary>线和点都画</summary>
+        Both
     }
 }

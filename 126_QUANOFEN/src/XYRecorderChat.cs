@@ -252,14 +252,14 @@ namespace QUANOFEN
 
             Pen linePen = new Pen(xyRecordData.LineBrush, 1);
 
-            if (m_RecordSet.XYLineType == XYLineType.Dot)
+            if (m_RecordSet.XYLineType != XYLineType.Line)
             {
                 for (int i = 0; i < drawingPoints.Length; i++)
                 {
                     drawingContext.DrawEllipse(xyRecordData.LineBrush, linePen, drawingPoints[i], 1, 1);
                 }
             }
-            else
+            if (m_RecordSet.XYLineType != XYLineType.Dot)
             {
                 // Line mode joins neighbouring points in stored order, so unsorted X data gives
                 // back-and-forth strokes; under two points nothing is drawn.

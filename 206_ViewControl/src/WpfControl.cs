@@ -100,6 +100,15 @@ namespace ViewControl
             m_Panel.MouseUp += m_Panel_MouseUp;
         }
 
+        /// <summary>
+        /// 创建时即给定主控
+        /// </summary>
+        public WpfControl(Common.IMainController mainController)
+            : this()
+        {
+            m_MainController = mainController;
+        }
+
         protected override void BaseControl_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
             Graphics graph = null;
