@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using ChangeChannel;
+using Channel;
 using Common;
 using FenbeVel;
 
@@ -49,7 +49,7 @@ namespace ParamSetup
         private void ChangeChannelInfo(WPFChannel wpfChannel)
         {
             HardwareInfo hardwareInfo = wpfChannel.m_WPFMessage.m_HardwareInfo;
-            ChangeChannel.ChangeChannel.ChangeChannelInfo(hardwareInfo.m_MainController, hardwareInfo.m_HardWareCtrl, hardwareInfo.m_HardChannel);
+            ChangeChannel.ChangeChannelInfo(hardwareInfo.m_MainController, hardwareInfo.m_HardWareCtrl, hardwareInfo.m_HardChannel);
         }
 
     }

@@ -1,4 +1,4 @@
-using DHCommon;
+using Channel;
 using ObdeVio;
 using System;
 using System.Globalization;
@@ -6,9 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CommonInterface.CANSetup_DH;
 using System.Windows.Interop;
-using CommonInterface;
 
 
 
@@ -30,8 +28,8 @@ namespace ParamSetup
             bool Flag = true;
 
             //取出位置信息
-            int st = (StartIdx == -1) ? channel.StartBit : StartIdx;
-            int len = (Length == -1) ? channel.Length : Length;
+            int st = (StartIdx == -1) ? channel.StartIndex : StartIdx;
+            int len = (Length == -1) ? channel.DataLength : Length;
             chnDataFormat format = (Format == chnDataFormat.Null) ? channel.Dataformat : Format;
 
             // The list is cleared first, so on a false return it keeps only the bits added before
@@ -276,11 +274,11 @@ namespace ParamSetup
             {
                 return;
             }
-            if (this.m_WPFMessage.Type == (MessageType)num)
+            if (this.m_WPFMessage.messageType == (MessageType)num)
             {
                 return;
             }
-            this.m_WPFMessage.Type = (MessageType)num;
+            this.m_WPFMessage.messageType = (MessageType)num;
             this.OnMessageParamChanged(this.m_WPFMessage, MessageParamType.Message_Type);
             this.ChangeChannelInfo();
         }
@@ -355,6 +353,14 @@ namespace ParamSetup
                 return;
             }
             this.tbMessageOutPutCyc_LostFocus(sender, e);
+        }
+
+        /// <summary>
+        /// 报文属性参数改变：把界面上改过的这一项写回报文参数
+        /// </summary>
+        private void OnMessageParamChanged(WPFMessage message, MessageParamType type)
+        {
+            message.ModifyCANMessageParam(type);
         }
     }
 }

@@ -88,20 +88,20 @@ namespace ParamSetup
 
             WPFChannel chn = WPFChannel.CreateWPFChannel(m_WPFMessage, chnParam, ID, chnName);
 
-            bool isAuto = chn.SetChannelValue(StartIndex);
+            bool isAuto = chn.SetAutoLength(StartIndex);
 
             // Length is written back and the message data length is recomputed when the channel
             // sized itself automatically or was squeezed into a gap.
             if (isAuto || !IsLast)
             {
-                chn.Length = chnParam.m_nLength;
-                m_WPFMessage.ModifyMessageParam(MessageParamType.Message_DataLength);
+                chn.DataLength = chnParam.m_nLength;
+                m_WPFMessage.ModifyCANMessageParam(MessageParamType.Message_DataLength);
                 ChangeChannelInfo();
             }
 
             // Only soft channels get a clock source: the candidates are looked up, and the first
             // one becomes the default.
-            if (!m_WPFMessage.IsHardChannel)
+            if (!m_WPFMessage.IsRx)
             {
                 List<int> IDs = new List<int>();
                 IDs.Add(1);
@@ -131,7 +131,7 @@ namespace ParamSetup
             // includes it.
             m_WPFMessage.LstChannel.Add(chn);
 
-            m_WPFMessage.ModifyMessageParam(MessageParamType.Message_SignalList);
+            m_WPFMessage.ModifyCANMessageParam(MessageParamType.Message_SignalList);
             ChangeChannelInfo();
 
             RefreshChannelListUI();
@@ -156,9 +156,9 @@ namespace ParamSetup
             //判重
             foreach (WPFChannel item in m_WPFMessage.LstChannel)
             {
-                if (item.Name.Contains("Channel_"))
+                if (item.ChnName.Contains("Channel_"))
                 {
-                    name = name + item.Name + ";";
+                    name = name + item.ChnName + ";";
                     serial++;
                 }
             }
@@ -209,7 +209,7 @@ namespace ParamSetup
                 m_WPFMessage.LstChannel.Remove(m_WPFMessage.LstChannel[chnIndex]);
             }
 
-            m_WPFMessage.ModifyMessageParam(MessageParamType.Message_SignalList);
+            m_WPFMessage.ModifyCANMessageParam(MessageParamType.Message_SignalList);
 
             ChangeChannelInfo();
 
@@ -242,27 +242,27 @@ namespace ParamSetup
             // back into the channel. They are reattached at the end.
             ChnRemoveEvent();
 
-            tbChannelName.Text = m_SelectedChannel.Name;
+            tbChannelName.Text = m_SelectedChannel.ChnName;
             // The combo indices rely on the enum values matching the order of the items in the
             // XAML.
-            cbChannelUnit.SelectedIndex = (int)m_SelectedChannel.ChannelUnitType;
-            ColorBlock.Background = m_SelectedChannel.Color;
+            cbChannelUnit.SelectedIndex = IniCfgQuery.m_lstUnit.IndexOf(m_SelectedChannel.ChnUnit);
+            ColorBlock.Background = m_SelectedChannel.ForeBrush;
             cbDataFormat.SelectedIndex = (int)m_SelectedChannel.Dataformat;
             cbDataType.SelectedIndex = (int)m_SelectedChannel.DataType;
             tbStartPosion.Text = m_SelectedChannel.StartIndex.ToString();
-            tbLength.Text = m_SelectedChannel.Length.ToString();
+            tbLength.Text = m_SelectedChannel.DataLength.ToString();
             tbCoefficient.Text = m_SelectedChannel.Coefficient.ToString();
             tbOffset.Text = m_SelectedChannel.Offset.ToString();
 
-            cbValueType.SelectedIndex = (int)m_SelectedChannel.OutputType;
+            cbValueType.SelectedIndex = (int)m_SelectedChannel.ValueType;
             SetOutputVisible();
 
-            if (m_WPFMessage.IsHardChannel)
+            if (m_WPFMessage.IsRx)
             {
                 gd_MaxOrMinValue.Visibility = Visibility.Visible;
 
-                tbMaxValue.Text = m_SelectedChannel.MaxPhysicalValue.ToString();
-                tbMinValue.Text = m_SelectedChannel.MinPhysicalValue.ToString();
+                tbMaxValue.Text = m_SelectedChannel.MaxScale.ToString();
+                tbMinValue.Text = m_SelectedChannel.MinScale.ToString();
 
                 cbAuto.IsChecked = m_SelectedChannel.IsAuto;
                 // With auto max/min on, the limits are not editable.
@@ -297,11 +297,11 @@ namespace ParamSetup
 
             // The signal is matched by channel name. If nothing matches, m_SelectedSignal keeps
             // its previous value.
-            List<Signal> signals = m_WPFMessage.hardwareInfo.m_AnalysisTime.GetSignalsBaseHardChannel(m_WPFMessage.hardwareInfo.m_HardChannel);
+            List<Signal> signals = m_WPFMessage.m_HardwareInfo.m_AnalysisTime.GetSignalsBaseHardChannel(m_WPFMessage.m_HardwareInfo.m_HardChannel);
 
             foreach (Signal item in signals)
             {
-                if (item.Name == m_SelectedChannel.Name)
+                if (item.GetName() == m_SelectedChannel.ChnName)
                 {
                     m_SelectedSignal = item;
                     break;

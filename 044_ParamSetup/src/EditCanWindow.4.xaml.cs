@@ -11,7 +11,7 @@ using System.Windows.Media;
 using FenbeVel;
 using ParamSetup;
 using ObdeVio;
-using DHAnalysis;
+using Channel;
 using Microsoft.Win32;
 namespace ParamSetup
 {
@@ -237,7 +237,7 @@ namespace ParamSetup
                 ColorBlock.Background = oldBrush;
                 return;
             }
-            channel.ChnColor = ColorBlock.Background;
+            channel.ForeBrush = ColorBlock.Background;
             channel.ModifyCANSignalParam(ChannelParamType.Channel_Color);
             ChangeChannelInfo();
             ShowChannels[dgChnlst.SelectedIndex].Brush = ColorBlock.Background;

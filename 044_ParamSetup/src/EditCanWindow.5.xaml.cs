@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using AnalysisInterface;
-using CommonInterface;
-using HardChannel;
-using CommonInterface.Analysis;
+using Channel;
 
 namespace ParamSetup
 {
@@ -127,7 +125,7 @@ namespace ParamSetup
             if (ret == false)
             {
                 tbStartPosion.Text = currentEditChannel.StartIndex.ToString();
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ShowConfilct));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21704));   //文本号同213的CAN编辑窗口：位置冲突
                 RefreshChannelCanUI();
                 return;
             }
@@ -251,30 +249,30 @@ namespace ParamSetup
             // number is entered.
             if (string.IsNullOrEmpty(strText))
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));   //文本号同213的CAN编辑窗口：请输入一个浮点数
                 return;
             }
             if (float.TryParse(strText, out digit))
             {
                 // Exact float comparison: re-entering the stored value skips the update; any
                 // different parse, even "1.0" versus "1", only counts if the float value differs.
-                if (this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].Factor == (float)(digit))
+                if (this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].Coefficient == (float)(digit))
                 {
                     return;
                 }
                 else
                 {
-                    this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].Factor = (float)(digit);
+                    this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].Coefficient = (float)(digit);
                     this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].ModifyCANSignalParam(ChannelParamType.Channel_Factor);
                     ChangeChannelInfo(); 
                     // The displayed list is updated separately from the channel model; Factor here
                     // must be kept in step with the channel's Factor.
-                    ShowChannels[dgChnlst.SelectedIndex].Factor = (float)(digit);
+                    ShowChannels[dgChnlst.SelectedIndex].Coefficient = (float)(digit);
                 }
             }
             else
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
             }
         }
 
@@ -300,7 +298,7 @@ namespace ParamSetup
             float digit = 0.0f;
             if (string.IsNullOrEmpty(strText))
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
                 return;
             }
             if (float.TryParse(strText, out digit))
@@ -315,12 +313,12 @@ namespace ParamSetup
                     this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].ModifyCANSignalParam(ChannelParamType.Channel_Offset);
                     ChangeChannelInfo();
                     // The offset is shown in the display list under Zero, not Offset.
-                    ShowChannels[dgChnlst.SelectedIndex].Zero = (float)(digit);
+                    ShowChannels[dgChnlst.SelectedIndex].Offset = (float)(digit);
                 }
             }
             else
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
             }
         }
 
@@ -346,7 +344,7 @@ namespace ParamSetup
             float digit = 0.0f;
             if (string.IsNullOrEmpty(strText))
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
                 return;
             }
             if (float.TryParse(strText, out digit))
@@ -366,7 +364,7 @@ namespace ParamSetup
             }
             else
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
             }
         }
 
@@ -392,7 +390,7 @@ namespace ParamSetup
             float digit = 0.0f;
             if (string.IsNullOrEmpty(strText))
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
                 return;
             }
             if (float.TryParse(strText, out digit))
@@ -410,7 +408,7 @@ namespace ParamSetup
             }
             else
             {
-                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(ObdeVio.EditCanWindow_ErrorValueSetting));
+                System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(21708));
             }
         }
 
@@ -423,7 +421,7 @@ namespace ParamSetup
         {
             // IsChecked.Value assumes the check box is two-state; a null IsChecked would throw
             // here.
-            this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].cbAutoChecked = cbAuto.IsChecked.Value;
+            this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].IsAuto = cbAuto.IsChecked.Value;
 
             // When automatic calculation is on, the manual minimum and maximum boxes are disabled.
             tbMinValue.IsEnabled = !cbAuto.IsChecked.Value;

@@ -21,7 +21,7 @@ namespace ParamSetup {
     /// <summary>
     /// EditCanWindow
     /// </summary>
-    public partial class EditCanWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public partial class EditCanWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector {
         
         private const int MAX_CHANNEL_COUNT = 64;
         
@@ -145,7 +145,7 @@ namespace ParamSetup {
             if ((m_MainController == null)) {
                 return;
             }
-            IsCanModifyParam = m_MainController.IsCanModifyParam;
+            IsCanModifyParam = WPFMessage.GetIsCanModifyParam(m_MainController);
         }
         
         private bool IsCanModifyParam {
@@ -189,16 +189,16 @@ namespace ParamSetup {
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitMessageSetUI() {
-            tbMessageName.Text = m_WPFMessage.Name;
+            tbMessageName.Text = m_WPFMessage.MsgName;
             tbMessageID.Text = m_WPFMessage.ID.ToString();
             // The combo box index is the numeric value of the message type, so the item order must
             // match the enum order.
-            cbMessageType.SelectedIndex = ((int)(m_WPFMessage.MessageType));
-            tbMessageLength.Text = m_WPFMessage.Length.ToString();
+            cbMessageType.SelectedIndex = ((int)(m_WPFMessage.messageType));
+            tbMessageLength.Text = m_WPFMessage.DataLength.ToString();
             cbChannelUnit.ItemsSource = IniCfgQuery.m_lstUnit;
             // A send cycle applies only to transmitted messages, so the field is hidden for
             // received ones.
-            if ((m_WPFMessage.IsReceive == false)) {
+            if ((m_WPFMessage.IsRx == false)) {
                 gdOutPutCyc.Visibility = System.Windows.Visibility.Visible;
                 tbMessageOutPutCyc.Text = m_WPFMessage.OutPutCyc.ToString();
             }
@@ -252,7 +252,7 @@ namespace ParamSetup {
                 WPFChannelSet headerSet = new WPFChannelSet();
                 headerSet.Value = bit.ToString();
                 headerSet.Type = SetType.headerSet;
-                headerSet.Color = Brushes.Transparent;
+                headerSet.Brush = Brushes.Transparent;
                 ChannelSets.Add(headerSet);
             }
 
@@ -266,12 +266,12 @@ namespace ParamSetup {
                         WPFChannelSet rowHeader = new WPFChannelSet();
                         rowHeader.Value = (row - 1).ToString();
                         rowHeader.Type = SetType.headerSet;
-                        rowHeader.Color = Brushes.Transparent;
+                        rowHeader.Brush = Brushes.Transparent;
                         ChannelSets.Add(rowHeader);
                     }
                     else {
                         WPFChannelSet cell = new WPFChannelSet();
-                        cell.Position = position;
+                        cell.Posion = position;
                         cell.Type = SetType.Non;
                         cell.Value = position.ToString();
                         ChannelSets.Add(cell);
@@ -287,13 +287,13 @@ namespace ParamSetup {
                 CalWpfChannelPosion(chn, -1, -1, chnDataFormat.Null);
                 foreach (int pos in chn.AllPosion) {
                     foreach (WPFChannelSet set in ChannelSets) {
-                        if (set.Position != pos) {
+                        if (set.Posion != pos) {
                             continue;
                         }
                         // Header cells are never recoloured, even if their Position happens to
                         // equal a bit position a channel uses.
                         if (set.Type != SetType.headerSet) {
-                            set.Color = chn.Color;
+                            set.Brush = chn.ForeBrush;
                             set.Type = SetType.contentSet;
                         }
                     }

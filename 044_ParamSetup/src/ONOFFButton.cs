@@ -1,4 +1,4 @@
-using ChannelOperation;
+using Channel;
 using Common;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,4 @@
-using ChannelOperation;
+using Channel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

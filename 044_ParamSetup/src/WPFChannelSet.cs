@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Channel;
 using System.Windows.Media;
 using System.Drawing.Imaging;
 using System.Windows.Media.Media3D;

@@ -8,8 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Channel;
-using CommonInterface;
-using Container;
 using ObdeVio;
 
 
@@ -264,7 +262,7 @@ namespace ParamSetup
 
             // Only CAN-style channels of the online group are listed; the choice between the
             // single-channel path and machine buttons in InitGroup depends on how many there are.
-            List<Channel.HardChannel> listhardchannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CAN);
+            List<Channel.HardChannel> listhardchannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CAN_CHANNEL_STYLE);
 
             if (null == listhardchannels)
                 return;
@@ -342,7 +340,7 @@ namespace ParamSetup
             List<string> baudrateS = new List<string>();
             // The available names come from the ini configuration, and the current rate is mapped
             // to one of those names so SelectedItem can match an entry by string equality.
-            Channel.IniCfgQuery.GetCANBaudrateList(ref baudrateS);
+            Channel.IniCfgQuery.GetCANBaudrateList(out baudrateS);
 
             Channel.CANChnParam paramInfo = m_HardChannel.m_MeasureInfo as Channel.CANChnParam;
             string boteRateS = Channel.IniCfgQuery.GetCANBaudrateName(paramInfo.m_nBaudrate);
@@ -537,7 +535,7 @@ namespace ParamSetup
             m_MachineId = int.Parse(strTag.Split(',')[0]);
             m_ChnId = int.Parse(strTag.Split(',')[1]);
 
-            List<Channel.HardChannel> pHardChannels = ((Channel.GroupChannelManage)(m_MainController.GetOnLineGroupChannelManage())).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CAN);
+            List<Channel.HardChannel> pHardChannels = ((Channel.GroupChannelManage)(m_MainController.GetOnLineGroupChannelManage())).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CAN_CHANNEL_STYLE);
 
             // The channel list is fetched again and searched by both ids; if nothing matches, the
             // previous m_HardChannel stays selected.
@@ -593,7 +591,7 @@ namespace ParamSetup
             // the local m_nBaudrate is not written here.
             if (m_HardChannel.m_bAssicateInstrument)
             {                
-                m_HardWareCtrl.ModifyParam(m_HardChannel, (int)ParamID.CAN_Baudrate, sParam, true, true);
+                m_HardWareCtrl.ModifyParam(m_HardChannel, ParamShowDefine.SHOW_CAN_BAUDRATE, sParam, true, true);
                 return;
             }
 
@@ -610,7 +608,7 @@ namespace ParamSetup
         {
             // The combo box is driven by the hardware parameter value as a string, so it must
             // match one of the names loaded by InitBoteRate.
-            string sparam = m_HardWareCtrl.GetParamValue(m_HardChannel, (int)ParamID.CAN_Baudrate).ToString();
+            string sparam = m_HardWareCtrl.GetParamValue(m_HardChannel, ParamShowDefine.SHOW_CAN_BAUDRATE).ToString();
             cmbBoteRate.SelectedItem = sparam;
         }
 

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Algorithm;
-using ObdeVio.Draw;
-using ObdeVio.ParamInterface;
-using ParamSetup.Properties;
+using Channel;
 
 namespace ParamSetup
 {
@@ -234,7 +232,7 @@ namespace ParamSetup
         private void ChangeChannelInfo()
         {
             // 设置CAN硬件主控参数
-            DHParamSetup.SetCANMainInfo(m_MainController, m_HardWareCtrl, m_HardChannel);
+            ChangeChannel.ChangeChannelInfo(m_MainController, m_HardWareCtrl, m_HardChannel);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -295,7 +293,7 @@ namespace ParamSetup
         {
             // Restores the backed-up measurement parameters, then reconfigures the controller so
             // the hardware drops the edits made while the dialog was open.
-            m_MainController.SetChannelParam(false);
+            m_MainController.GetParamOperator().SetChannelParamChange(false);
             m_HardChannel.m_MeasureInfo = backupCANChnParam;
             // 主控重新配置
             ChangeChannelInfo();

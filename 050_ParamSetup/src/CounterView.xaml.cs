@@ -144,7 +144,7 @@ namespace ParamSetup
             // collections are emptied. This also runs when ch_PropertyChanged rebuilds after a
             // sensor type change.
             DisposeChannels();
-            List<HardChannel> hardChannels = ((Channel.GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_PULSE_COUNTER);
+            List<HardChannel> hardChannels = ((Channel.GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
             spGroup.Visibility = Visibility.Collapsed;
             if (hardChannels == null || hardChannels.Count == 0)
                 return;
@@ -409,7 +409,7 @@ namespace ParamSetup
             // Only the Reset item does anything here.
             if (source != menuReset)
                 return;
-            List<HardChannel> hchns=((Channel.GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_PULSE_COUNTER);
+            List<HardChannel> hchns=((Channel.GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
             if (hchns == null || hchns.Count <= 0)
                 return;
             m_MainController.StopSample(false);
@@ -504,18 +504,18 @@ namespace ParamSetup
                 // Both dialogs can only step through channels of the same sensor type in the
                 // current tab.
                 List<WPFPluse> chs = GetChannels(sensorTypeEnum);
-                if (sensorTypeEnum == SensorTypeEnum.SENSOR_TACH || sensorTypeEnum == SensorTypeEnum.SENSOR_SPEED)
+                if (sensorTypeEnum == SensorTypeEnum.Rennelia || sensorTypeEnum == SensorTypeEnum.Torgue)
                 {
                     WPFRennelia curRennelia = null;
                     List<WPFRennelia> tachos = new List<WPFRennelia>();
                     WPFRennelia rennelia = null;
                     foreach (WPFPluse chan in chs)
                     {
-                        // The rennelia instance is passed by ref, and only channels for which it is
+                        // The rennelia instance comes back as out, and only channels for which it is
                         // created are listed. curRennelia stays null if the clicked channel gets
                         // none.
                         bool create = ParamSetupCommon.Rennelia.WPFRennelia.CreateWPFRennelia(m_MainController, m_AnalysisTime,
-                        chan.m_HardChannel as HardChannel, chan.Signal, ref rennelia);
+                        chan.m_HardChannel as HardChannel, chan.Signal, out rennelia);
                         if (create)
                         {
                             if (chan == chData)

@@ -120,6 +120,31 @@ namespace ParamSetup
             InitParam();
         }
 
+        /// <summary>
+        /// 初始化编辑窗口的通用信息、类型信息等：摘下事件后按通道和硬件当前参数重填各项、重建硬件参数行，再挂回事件
+        /// </summary>
+        private void InitParam()
+        {
+            initCount++;
+            RemoveEvent();
+            channel.RefreshParam();
+            tbChannelName.Text = channel.ChannelName;
+            txtDescri.Text = channel.SignalDetail;
+            cbUnit.Text = channel.DataUnit;
+            txtTransFactor.Text = hardChannel.m_fltTransFactor.ToString();
+            PulseCounterChnParam param = hardChannel.m_MeasureInfo as PulseCounterChnParam;
+            if (param != null)
+                txtZeroValue.Text = param.m_fltZeroValue.ToString();
+            cbResetWhenStartMeasure.IsChecked = m_HardWareCtrl.GetParamValue(hardChannel, (int)HardParamID.InitReset) == "1";
+            cbCanResetWhenMeasure.IsChecked = m_IsCanResetWhenMeasure;
+            Speed_PosVisible();
+            InitCommonSetup(FilterParamInfos(m_HardWareCtrl.GetShowParamList((int)hardChannel.m_nInstrumentType,
+                                                                             (int)hardChannel.m_nInterfaceType,
+                                                                             (int)hardChannel.MeasureType)));
+            SetResetButtonEnable();
+            AddEvent();
+        }
+
         private void SetResetButtonEnable()
         {
             // The Reset button is enabled according to the shared static flag, not per channel.
@@ -190,14 +215,14 @@ namespace ParamSetup
                 sp.Children.Add(txtblk);
                 switch (Param.ShowType)
                 {
-                    case (int)ShowType.TextBox:
+                    case ShowParamInfo.SHOW_TYPE_EDIT:
                         TextBox txtedit = new TextBox() { Width = 180, Margin = new Thickness(2, 0, 0, 0), Style = txtBoxStyle };
                         InitTextBox(txtedit, Param);
                         txtedit.PreviewKeyDown += new KeyEventHandler(tb_PreviewKeyDown);
                         txtedit.LostFocus += new RoutedEventHandler(tb_LostFocus);
                         sp.Children.Add(txtedit);
                         break;
-                    case (int)ShowType.ComboBox:
+                    case ShowParamInfo.SHOW_TYPE_COMBOX:
                         cmbParam = new ComboBox() { Width = 180, Margin = new Thickness(2, 0, 0, 0) };
                         WpfExtFun.AddRange(cmbParam.Items, m_HardWareCtrl.GetParamSelectValue(hardChannel, Param.ShowParamID));
                         // The selected value is set before SelectionChanged is attached, so
@@ -232,13 +257,13 @@ namespace ParamSetup
             int type = signal.GetSignalType();
             switch (type)
             {
-                case (int)SignalType.Signal_Counter:
+                case (int)SignalType.SIGNAL_TYPE_COUNTER:
                     {
                         gridPos.Visibility = System.Windows.Visibility.Visible;
                         gridSpeed.Visibility = System.Windows.Visibility.Collapsed;
                         break;
                     }
-                case (int)SignalType.Signal_Revolve:
+                case (int)SignalType.SIGNAL_TYPE_RATE:
                     {
                         gridPos.Visibility = System.Windows.Visibility.Collapsed;
                         gridSpeed.Visibility = System.Windows.Visibility.Visible;
@@ -269,7 +294,7 @@ namespace ParamSetup
                     return;
                 }
                 int type = counterSignal.GetSignalType();
-                if (((int)SignalType.Signal_Counter) == type)
+                if (((int)SignalType.SIGNAL_TYPE_COUNTER) == type)
                 {
                     gridZero.Visibility = System.Windows.Visibility.Visible;
                     // The zero row is given a fixed height of 25 when it is shown.

@@ -1,17 +1,15 @@
 using ObdeVio;
 using Common;
 using Algorithm;
-using ParamSetupInterface;
 using System.Windows;
-using Common.Helper;
 
 namespace ParamSetup
 {
     /// <summary>
     /// The Plugins attribute marks this class for the host to pick up.
     /// </summary>
-    [Plugins]
-    public class ParamSetupPlugin : ParamSetupInterface.ParamSetupInterface
+    [Plugin]
+    public class ParamSetupPlugin : ParamSetupInterface
     {
         /// <summary>
         /// When noForm is true, mainForm is always set to null and no view is built, but a

@@ -413,7 +413,7 @@ namespace ParamSetup
             {
                 foreach (var type in ParamSetupCommon.SensorTypeHelper.SensorTypeDictionary.Keys)
                 {
-                    if (type != ParamSetupCommon.SensorTypeEnum.RandomSiginal) continue;
+                    if (type != ParamSetupCommon.SensorTypeEnum.Pluse) continue;
                     SensorTypeList.Add(ParamSetupCommon.SensorTypeHelper.SensorTypeDictionary[type]);
                 }
                 m_PlusType = PlusType.PlusSianlByPlusChannel;

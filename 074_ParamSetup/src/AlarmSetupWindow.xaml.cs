@@ -4,15 +4,11 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ProtocolInterface;
 using Algorithm;
 using Channel;
 using Common;
-using HardwareProject;
 using FenbeVel;
-using ParamSetupUC;
 using ObdeVio;
-using HardChannel;
 
 namespace ParamSetup
 {
@@ -78,11 +74,11 @@ namespace ParamSetup
             {
                 // Any entry whose type is not IO_BASE is treated as analog, and it is shown only
                 // if it matches an ANALOG signal by type and serial number.
-                if(ioChnAlarmInfo.m_nSignalType == (int)ANALYSISSIGNALTYPE.IO_BASE)
+                if(ioChnAlarmInfo.m_nSignalType == SIGNAL_TYPE.SIGNAL_TYPE_IO)
                 {
                     // The candidate list excludes signals already in the grid, so a duplicate
                     // saved entry is found no more and is dropped from the view.
-                    var canSelectSignals = GetCanSelectSignals((int)ANALYSISSIGNALTYPE.IO_BASE, m_IOItems);
+                    var canSelectSignals = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_TYPE_IO, m_IOItems);
                     Signal LookupSignal = null;
                     foreach (Signal signal in canSelectSignals)
                     {
@@ -105,7 +101,7 @@ namespace ParamSetup
                 }
                 else
                 {
-                    var canSelectSignals = GetCanSelectSignals((int)ANALYSISSIGNALTYPE.ANALOG, m_AnalogItems);
+                    var canSelectSignals = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_TYPE_TIME, m_AnalogItems);
                     Signal LookupSignal = null;
                     foreach (Signal signal in canSelectSignals)
                     {
@@ -168,7 +164,7 @@ namespace ParamSetup
                 IOBaseSignal ioSignal = signal as IOBaseSignal;
                 // For switch inputs, output channels are hidden so an output cannot be picked as
                 // its own trigger.
-                if (ioSignal != null && signalType == (int)ANALYSISSIGNALTYPE.IO_BASE && ioSignal.IsOutSignal() == true)
+                if (ioSignal != null && signalType == SIGNAL_TYPE.SIGNAL_TYPE_IO && ioSignal.IsOutSignal() == true)
                 {
                     continue;
                 }
@@ -254,7 +250,7 @@ namespace ParamSetup
             // chosen signal, this row's one included, and the ComboBox needs its selected item
             // among its items.
             lst.Add((comboBox.DataContext as WpfChannel).SelectSignal);
-            lst.AddRange( GetCanSelectSignals((int)ANALYSISSIGNALTYPE.IO_BASE, m_IOItems));
+            lst.AddRange( GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_TYPE_IO, m_IOItems));
             comboBox.ItemsSource = lst;
         }
 
@@ -265,7 +261,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void btnIOChannelAdd_Click(object sender, RoutedEventArgs e)
         {
-            List<Signal> lst = GetCanSelectSignals((int)ANALYSISSIGNALTYPE.IO_BASE, m_IOItems);
+            List<Signal> lst = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_TYPE_IO, m_IOItems);
             // With nothing left to choose, the add does nothing and shows no message.
             if (lst.Count == 0)
             {
@@ -306,7 +302,7 @@ namespace ParamSetup
             }
             List<Signal> lst = new List<Algorithm.Signal>();
             lst.Add((comboBox.DataContext as WpfChannel).SelectSignal);
-            lst.AddRange(GetCanSelectSignals((int)ANALYSISSIGNALTYPE.ANALOG, m_AnalogItems));
+            lst.AddRange(GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_TYPE_TIME, m_AnalogItems));
             comboBox.ItemsSource = lst;
         }
 
@@ -317,7 +313,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void btnAnalogChannelAdd_Click(object sender, RoutedEventArgs e)
         {
-            List<Signal> lst = GetCanSelectSignals((int)ANALYSISSIGNALTYPE.ANALOG , m_AnalogItems);
+            List<Signal> lst = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_TYPE_TIME , m_AnalogItems);
             if (lst.Count == 0)
             {
                 return;

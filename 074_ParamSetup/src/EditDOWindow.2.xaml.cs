@@ -12,7 +12,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using ParamSetupInterface;
 
 namespace ParamSetup
 {
@@ -142,7 +141,7 @@ namespace ParamSetup
 
             // These backups are taken after InitParam, so BackupOutTrigParam is the trigger entry
             // InitParam found or created.
-            BackupSignal = channel.Signal.Clone() as Signal;
+            BackupSignal = channel.Signal.Clone(null);
             BackupParam = channel.Clone();
             BackupOutTrigParam = channel.m_OutTrigParam.Clone() as OutTrigParam;
         }
@@ -523,7 +522,7 @@ namespace ParamSetup
 
             // A clone is assigned so that later changes to channel.Signal leave the backup as it
             // was.
-            channel.Signal = BackupSignal.Clone() as Signal;
+            channel.Signal = BackupSignal.Clone(null);
             channel.ChannelName = BackupSignal.GetName();
             channel.SignalDetail = BackupSignal.GetSignalDetail();
             channel.MaxValue = (float)BackupSignal.GetMaxCoordValue();

@@ -9,11 +9,8 @@ using System.Windows.Input;
 using Common;
 using Algorithm;
 using System.Xml;
-using AnalysisTime;
-using PopupWindow;
 using ObdeVio;
 using Channel;
-using AlarmSetup;
 
 namespace ParamSetup
 {

@@ -1,9 +1,6 @@
 using Algorithm;
 using ObdeVio;
 using Channel;
-using ParamSetupUC;
-using HardChannel;
-using HardwareProject;
 namespace ParamSetup
 {
     [ObdeVio.Plugin]

@@ -3,7 +3,6 @@ using System.Windows.Media;
 
 
 using Common;
-using Service;
 
 
  

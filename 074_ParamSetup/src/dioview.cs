@@ -13,7 +13,6 @@ using FenbeVel;
 using System.ComponentModel;
 using Algorithm;
 using System.Windows.Controls.Primitives;
-using System.Text.RegularExpressions;
 
 namespace ParamSetup
 {
@@ -121,7 +120,7 @@ namespace ParamSetup
             // push changes to the hardware.
             DisposeChannels();
 
-            List<HardChannel> hardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_DIO);
+            List<HardChannel> hardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.IO_CHANNEL_STYLE);
             if (hardChannels == null || hardChannels.Count == 0) return;
 
             ObservableCollection<WPFParam> showChannles = new ObservableCollection<WPFParam>();

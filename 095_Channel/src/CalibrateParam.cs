@@ -76,6 +76,21 @@ namespace Channel
             return result;
         }
 
+        //标定结果的文字：未标定时为空，否则为标定多项式，如"y=0.5+2x+0.1x^2"
+        public string GetDetail()
+        {
+            if (!m_bCalibrate || m_fltCalCoef == null)
+                return "";
+            string text = "y=";
+            for (int i = 0; i <= m_nCalPower && i < m_fltCalCoef.Length; i++)
+            {
+                if (i > 0 && m_fltCalCoef[i] >= 0)
+                    text += "+";
+                text += m_fltCalCoef[i] + (i == 0 ? "" : (i == 1 ? "x" : "x^" + i));
+            }
+            return text;
+        }
+
         //满度±fltFull经标定多项式换算后的量程
         public void GetMeasureRange(float fltFull, out double dbMin, out double dbMax)
         {

@@ -16,6 +16,20 @@ namespace Channel
         {
             return new GroupMachineInfo(GetInstrumentType());
         }
+
+        //与channel同卡的其它通道：同一台仪器上，按每卡通道数nCardChnCount划分的同一张卡
+        public void GetMacCardAssChannel(HardChannel channel, int nCardChnCount, out System.Collections.Generic.List<HardChannel> lstAssChannel)
+        {
+            lstAssChannel = new System.Collections.Generic.List<HardChannel>();
+            if (channel == null || nCardChnCount <= 0)
+                return;
+            int nCard = channel.m_nMacChnID / nCardChnCount;
+            foreach (HardChannel chn in m_lstChannel)
+            {
+                if (chn != channel && chn.m_nMachineID == channel.m_nMachineID && chn.m_nMacChnID / nCardChnCount == nCard)
+                    lstAssChannel.Add(chn);
+            }
+        }
     }
 
     //通道组所在的仪器

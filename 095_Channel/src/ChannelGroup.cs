@@ -18,6 +18,7 @@ namespace Channel
         public const string DEMO_CLIENTSN = "DEMO";
 
         private const string XML_MACHINEIP = "MachineIP";
+        private const string XML_VERSION = "Version";   //仪器版本；节点名树中无记载，选定
         private const string XML_GROUPID = "GroupChannelID";
         private const string XML_TEAMID = "TeamID";
         private const string XML_INSTRUMENTTYPE = "InstrumentType";
@@ -77,6 +78,8 @@ namespace Channel
         #region 基本信息
         public int GetChannelGroupID() { return m_nChannelGroupID; }
         public string GetMachineIP() { return m_strMachineIP; }
+        public string m_strVersion = "";
+        public string GetVersion() { return m_strVersion; }
         public int GetInstrumentType() { return m_nInstrumentType; }
         public int GetInterfaceType() { return m_nInterfaceType; }
         public int GetOperateType() { return m_nOperateType; }
@@ -437,6 +440,7 @@ namespace Channel
         public void Save(XmlElement node)
         {
             CalibrateParam.AddChild(node, XML_MACHINEIP, m_strMachineIP);
+            CalibrateParam.AddChild(node, XML_VERSION, m_strVersion);
             CalibrateParam.AddChild(node, XML_GROUPID, m_nChannelGroupID.ToString());
             CalibrateParam.AddChild(node, XML_TEAMID, m_nTeamID.ToString());
             CalibrateParam.AddChild(node, XML_INSTRUMENTTYPE, m_nInstrumentType.ToString());
@@ -468,6 +472,7 @@ namespace Channel
                 switch (child.Name)
                 {
                     case XML_MACHINEIP: m_strMachineIP = strValue; break;
+                    case XML_VERSION: m_strVersion = strValue; break;
                     case XML_GROUPID: Int32.TryParse(strValue, out m_nChannelGroupID); break;
                     case XML_TEAMID: Int32.TryParse(strValue, out m_nTeamID); break;
                     case XML_INSTRUMENTTYPE: Int32.TryParse(strValue, out m_nInstrumentType); break;

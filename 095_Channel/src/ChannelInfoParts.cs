@@ -168,7 +168,7 @@ namespace Channel
             return param != null && Array.IndexOf(HALF_BRIDGE_TYPES, param.m_nBridgeType) >= 0;
         }
 
-        public void Save(XmlElement node)
+        public override void Save(XmlElement node)
         {
             CalibrateParam.AddChild(node, "BridgeType", m_nBridgeType.ToString());
             CalibrateParam.AddChild(node, "UseBridgeInitValue", m_bUseBridgeInitValue.ToString());
@@ -183,7 +183,7 @@ namespace Channel
             CalibrateParam.AddChild(node, "NewCalBridgeType", m_bNewCalBridgeType.ToString());
         }
 
-        public void Load(XmlNode node)
+        public override void Load(XmlNode node)
         {
             foreach (XmlNode child in node.ChildNodes)
             {
@@ -278,6 +278,11 @@ namespace Channel
         public float m_fltRefLowValue;      //参考下限
         public float m_fltAlarmValue;       //报警值
         public int m_nAvgDataCount;         //平均点数
+
+        internal object MemberwiseCloneInfo()
+        {
+            return MemberwiseClone();
+        }
     }
 
     /// <summary>
@@ -316,6 +321,14 @@ namespace Channel
         public void SetTrigMode(int nTrigMode) { m_nTrigMode = nTrigMode; }
         public void SetTriggerPolarity(int nPolarity) { m_nTriggerPolarity = nPolarity; }
         public void SetTriggerDealType(int nDealType) { m_nTriggerDealType = nDealType; }
+
+        //复制一份，报警条件也各自复制，改副本不影响原参数
+        public OutTrigParam Clone()
+        {
+            OutTrigParam param = (OutTrigParam)MemberwiseClone();
+            param.m_lstAlarmInfo = Array.ConvertAll(m_lstAlarmInfo, a => a == null ? null : (IOChnAlarmInfo)a.MemberwiseCloneInfo());
+            return param;
+        }
     }
 
     /// <summary>

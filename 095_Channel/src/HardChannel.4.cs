@@ -127,6 +127,20 @@ namespace Channel
 
         public int GetDataType() { return m_nDataType; }
 
+        //频率通道作为转速通道使用时的序号(从0起)：同一台仪器中此类通道按组内顺序的位次，不在组内时为-1
+        public int GetExtraSpeedAsChnID(HardChannel channel)
+        {
+            int nID = 0;
+            foreach (HardChannel chn in m_lstChannel)
+            {
+                if (chn == channel)
+                    return nID;
+                if (chn.m_nMachineID == channel.m_nMachineID && chn.IsExtraSpeedAsChn())
+                    nID++;
+            }
+            return -1;
+        }
+
         //AD位数：树中没有记载，由采样数据类型推定，short存储为16位，否则为仪器的24位AD
         public int GetADBits() { return m_nDataType == Algorithm.ProcessStoreData.SAVE_TYPE_SHORT ? 16 : 24; }
 

@@ -250,6 +250,12 @@ namespace Channel
             }
         }
 
+        //还原Save保存的通道参数（编辑取消时把通道还原为打开窗口前的设置），调用处均传true，还原与Load相同
+        public void Load(XmlNode node, bool bRestore)
+        {
+            Load(node);
+        }
+
         //仪器返回的通道参数串
         public bool ParseXML(string strXML)
         {

@@ -82,6 +82,12 @@ namespace Channel
         {
             return m_ChnParams == null ? -1 : System.Array.IndexOf(m_ChnParams, param);
         }
+
+        //扭矩子信号在m_ChnParams中的序号：信号类型自瞬时(SIGNAL_TYPE_INSTANT_DEG_S)起依次排列，同TorqueADSignal
+        public static int GetIndex(int nSignalType)
+        {
+            return nSignalType - Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S;
+        }
     }
 
     /// <summary>

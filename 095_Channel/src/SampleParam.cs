@@ -58,6 +58,8 @@ namespace Channel
         public float m_HighSampleFreq;        //高速采样频率
         public float m_HighTime;              //高速采样时长(秒)
         public float m_HighDelayTime;         //高速采样的延迟时间(秒)
+        public float m_TrigTime;              //触发时间(秒)
+        public bool m_bCheckAllTrigChn;       //所有通道都参与触发条件判断
 
         public SampleParam()
         {

@@ -170,7 +170,7 @@ namespace FenbeVel
         /// <summary>
         /// 判断运行名称是否合法
         /// </summary>
-        public static bool IsRightRunName(string strNewRunName)
+        public static bool IsRightRunName(this string strNewRunName)
         {
             if (string.IsNullOrEmpty(strNewRunName))
             {

@@ -460,5 +460,16 @@ namespace FenbeVel
             image.Height = bitmapImg.PixelHeight;
             image.Width = bitmapImg.PixelWidth;
         }
+
+        /// <summary>
+        /// 串口波特率列表（项为 int，调用者按数值选中）
+        /// </summary>
+        public static void InitBoteRate(System.Windows.Controls.ComboBox cmb)
+        {
+            foreach (int rate in new int[] { 1200, 2400, 4800, 9600, 19200, 38400, 57600, 115200 })
+            {
+                cmb.Items.Add(rate);
+            }
+        }
     }
 }

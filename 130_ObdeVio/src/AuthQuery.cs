@@ -679,7 +679,16 @@ namespace ObdeVio
             /// <summary>
             /// 试用截止日期
             /// </summary>
-            AppEdate
+            AppEdate,
+
+            //以下为 ParamCommonControl 读取的授权项（节点名即成员名）
+            多分组拨码卡,
+            支持的分组数上限,
+            chi_soft_name,
+            //消息框标题（按钮名称）
+            BtnName,
+            //软件名称（消息框标题）
+            SoftName
         }
 
         #endregion

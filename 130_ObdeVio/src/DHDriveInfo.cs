@@ -12,5 +12,27 @@ namespace ObdeVio
         {
             return DriveInfo.GetDrives().Where(d => d.IsReady).ToArray();
         }
+
+        /// <summary>
+        /// 驱动器（如 "D:"、"D:\\"）的剩余可用字节数；驱动器不存在或未就绪时返回 false，lSize 为 -1
+        /// </summary>
+        public static bool GetDriverLeftSize(string strDriver, out long lSize)
+        {
+            lSize = -1;
+            try
+            {
+                DriveInfo drive = new DriveInfo(strDriver);
+                if (!drive.IsReady)
+                {
+                    return false;
+                }
+                lSize = drive.AvailableFreeSpace;
+                return true;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
+        }
     }
 }

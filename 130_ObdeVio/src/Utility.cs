@@ -854,6 +854,8 @@ namespace ObdeVio
             Warn = 4,
             Error = 5,
             Fatal = 6,
+            // 跟踪级（最详细）；值为选定，源码未记录
+            Trace = 7,
         }
         #endregion
     }

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using Algorithm;
 using Channel;
-using CommonInterface;
 using ObdeVio;
 
 namespace ParamCommonControl

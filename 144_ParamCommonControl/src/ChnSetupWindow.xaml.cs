@@ -152,7 +152,7 @@ namespace ParamCommonControl
                         // the family check below would always compare equal codes.
                         int oldMeasureType = wpfChn.HardChannel.MeasureType;
                         int newMeasureType = wpfChn.GetMeasureType();
-                        wpfChn.HardChannel.SetMeasureType(newMeasureType);
+                        wpfChn.HardChannel.SetMeasureType(newMeasureType, wpfChn.HardChannel.m_nMeterageType);
                         bool isSame = WpfOutDataChannel.IsSameTypeMeasureType(oldMeasureType, newMeasureType);
                         // When the type moves between the 109/110 and 111/112 families, the unit
                         // is reset to the first unit of the new family, e.g. mV becomes mA.

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Common;
 using ObdeVio;
-using DHWindows;
 using System.Collections.ObjectModel;
 using Channel;
 using ParamCommonControl.OutData;

@@ -139,7 +139,7 @@ namespace ParamCommonControl
                 GroupChannelManage groupChannelMange = m_IMainController.GetOnLineGroupChannelManage();
                 if (groupChannelMange != null)
                 {
-                    lstChannels = groupChannelMange.GetChannelBaseChannelStyle(CHANNEL_STYLE.WIFI);
+                    lstChannels = groupChannelMange.GetChannelBaseChannelStyle(CHANNEL_STYLE.WIFIINTENSION_CHANNEL_STYLE);
                 }
             }
             if (lstChannels == null)

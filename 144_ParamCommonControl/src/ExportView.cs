@@ -11,7 +11,7 @@ using System.Collections.ObjectModel;
 using Algorithm;
 using ObdeVio;
 using ViewControl;
-using Photo;
+using ExtFun = ObdeVio.ExtFun;
 using System.Xml;
 using System.Windows.Controls.Primitives;
 using FenbeVel;
@@ -2087,7 +2087,7 @@ namespace ParamCommonControl
             }
             leftGrid.SetValue(Grid.RowSpanProperty, 1);
             middleGrid.SetValue(Grid.ColumnSpanProperty, 1);
-            dhDataPreview.SetCommond( 109, CURSOR_TYPE.NONE );
+            dhDataPreview.SetCommond( 109, CURSOR_TYPE.CURSOR_TYPE_NONE );
             spDigital.Visibility = tbOutputTitle.Visibility = Visibility.Visible;
             // The project-file view needs a dual-line cursor, so any other cursor type is
             // switched.
@@ -2097,9 +2097,9 @@ namespace ParamCommonControl
                 CursorInfo cursorInfo;
                 if (dhDataPreview.GetCursorData(out cursorInfo))
                 {
-                    if (cursorInfo.cursortype != (int)CURSOR_TYPE.DUALLINE)
+                    if (cursorInfo.cursortype != (int)CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
                     {
-                        dhDataPreview.SetCommond(109, CURSOR_TYPE.DUALLINE);
+                        dhDataPreview.SetCommond(109, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
                     }
                 }
                 m_CyteTroView.SetParam( dhDataPreview, m_ExportParam, m_DataPreview, m_MainController.GetIProject()  );

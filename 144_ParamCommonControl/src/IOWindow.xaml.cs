@@ -213,7 +213,7 @@ namespace ParamCommonControl
             // rows and controls.
             this.lstWPFIO.Clear();
 
-            System.Collections.Generic.List<Channel.HardChannel> channelList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_STYLE_IO);
+            System.Collections.Generic.List<Channel.HardChannel> channelList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.IO_CHANNEL_STYLE);
             
             if (channelList == null || channelList.Count == 0)
             {

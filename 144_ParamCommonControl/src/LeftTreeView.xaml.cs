@@ -252,7 +252,7 @@ namespace ParamCommonControl
             // Info is null only for the this-computer node, which has no folder path.
             if (CurrentDirectoryRecord.Info == null)
             {
-                WpfUtil.WinMsgBox(LangResource.Str_CannotSetThisFolderAsDefault, DHMsgBoxIcon.Info);
+                WpfUtil.WinMsgBox(LangResource.Str_CannotSetThisFolderAsDefault, DHMsgBoxIcon.Information);
                 return;
             }
 
@@ -345,7 +345,7 @@ namespace ParamCommonControl
             // SelectFolder, so they cannot be renamed.
             if (record == null || record.Info == null || record.Info.FullName == Desktop || record.ParentDirectory == null)
             {
-                DHMsgBox.Show(LangResource.Str_UnableToRenameThisFolder, DHMsgBoxIcon.Info, null, autoAdaptedSize: 9);
+                DHMsgBox.Show(LangResource.Str_UnableToRenameThisFolder, DHMsgBoxIcon.Information, null, countDown: 9);
                 return;
             }
             string fileName = "";
@@ -361,7 +361,7 @@ namespace ParamCommonControl
                 newName = Path.Combine(record.ParentDirectory.Info.FullName, newName);
                 if (Directory.Exists(newName))
                 {
-                    DHMsgBox.Show(LangResource.Str_FolderAlreadyExists, DHMsgBoxIcon.Info, null, autoAdaptedSize: 9);
+                    DHMsgBox.Show(LangResource.Str_FolderAlreadyExists, DHMsgBoxIcon.Information, null, countDown: 9);
                     return;
                 }
 
@@ -378,7 +378,7 @@ namespace ParamCommonControl
                 }
                 catch
                 {
-                    DHMsgBox.Show(LangResource.Str_RenameFolderFailed, DHMsgBoxIcon.Error, null, autoAdaptedSize: 9);
+                    DHMsgBox.Show(LangResource.Str_RenameFolderFailed, DHMsgBoxIcon.Error, null, countDown: 9);
                     return;
                 }
                 parent._directories.Remove(record);
@@ -394,7 +394,7 @@ namespace ParamCommonControl
             var record = GetCurrentTreeItem();
             if (record == null || record.Info == null)
             {
-                DHMsgBox.Show(LangResource.Str_UnableToCreateFolderInCurrentDirectory, DHMsgBoxIcon.Info, null, autoAdaptedSize: 9);
+                DHMsgBox.Show(LangResource.Str_UnableToCreateFolderInCurrentDirectory, DHMsgBoxIcon.Information, null, countDown: 9);
                 return;
             }
             string dirName = "";
@@ -406,7 +406,7 @@ namespace ParamCommonControl
                 // (dirName). The returned value is used only as the displayed name.
                 if (Directory.Exists(dirName))
                 {
-                    DHMsgBox.Show(LangResource.Str_FolderAlreadyExists, DHMsgBoxIcon.Info, null, autoAdaptedSize: 9);
+                    DHMsgBox.Show(LangResource.Str_FolderAlreadyExists, DHMsgBoxIcon.Information, null, countDown: 9);
                     return;
                 }
                 DirectoryInfo MyDir = Directory.CreateDirectory(dirName);
@@ -675,7 +675,7 @@ namespace ParamCommonControl
                     }
                     catch
                     {
-                        WpfUtil.WinMsgBox(LangResource.Str_FolderOpenFailed, DHMsgBoxIcon.Info);
+                        WpfUtil.WinMsgBox(LangResource.Str_FolderOpenFailed, DHMsgBoxIcon.Information);
                     }
                 }
                 else

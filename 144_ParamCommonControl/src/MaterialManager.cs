@@ -165,7 +165,7 @@ namespace ParamCommonControl
                     // read throws.
                     if (!MSExcel.Open(filename))
                     {
-                        WpfUtil.WinMsgBox((int)CUEMsgId.ResourceAccessFail, DHMsgBoxIcon.Yes);
+                        WpfUtil.WinMsgBox((int)CUEMsgId.ResourceAccessFail, DHMsgBoxIcon.Information);
                         return false;
                     }
                     int count = 1;
@@ -224,7 +224,7 @@ namespace ParamCommonControl
                 {
                     if (!MSExcel.Open(filename))
                     {
-                        WpfUtil.WinMsgBox((int)CUEMsgId.ResourceAccessFail, DHMsgBoxIcon.Yes);
+                        WpfUtil.WinMsgBox((int)CUEMsgId.ResourceAccessFail, DHMsgBoxIcon.Information);
                         return false;
                     }
                     int count = 1;
@@ -396,7 +396,7 @@ namespace ParamCommonControl
             /// </summary>
             public void CalcEpsilona(float[] N,MaterialEntity material,ref float[] Epsilona)
             {
-                Fatigue.CalcEpsilona(N, 0, float.Parse(material.FatigueExtendC.ToString()), float.Parse(material.FatigueIntensityC.ToString()), float.Parse((material.Posion * 1000).ToString()), float.Parse(material.FatigueIntensityE.ToString()), float.Parse(material.FatigueExtendE.ToString()), out Epsilona);
+                Fatigue.CalcEpsilona(N, 0, float.Parse(material.FatigueExtendC.ToString()), float.Parse(material.FatigueIntensityC.ToString()), float.Parse((material.Posion * 1000).ToString()), float.Parse(material.FatigueIntensityE.ToString()), float.Parse(material.FatigueExtendE.ToString()), ref Epsilona);
             }
         }
     }

@@ -143,13 +143,13 @@ namespace ParamCommonControl
             if (delItem == null)
             {
                 //请选择要删除的材料
-                DHMsgBox.Show(30930, DHMsgBoxIcon.Hint);
+                DHMsgBox.Show(30930, DHMsgBoxIcon.Information);
                 return;
             }
             if (delItem.IsInside)
             {
                 //内置材料不能删除
-                DHMsgBox.Show(30935, DHMsgBoxIcon.Hint);
+                DHMsgBox.Show(30935, DHMsgBoxIcon.Information);
                 return;
             }
             // Declining the confirmation deletes nothing, but the selection still moves back to
@@ -259,7 +259,7 @@ namespace ParamCommonControl
             MaterialEntity item = datagrid.SelectedItem as MaterialEntity;
             if (item == null)
             {
-                DHMsgBox.Show(30930, DHMsgBoxIcon.Hint);
+                DHMsgBox.Show(30930, DHMsgBoxIcon.Information);
                 return;
             }
             OpenFileDialog oDia = new OpenFileDialog();
@@ -281,11 +281,11 @@ namespace ParamCommonControl
                 }
                 if (res)
                 {
-                    DHMsgBox.Show(30931, DHMsgBoxIcon.Info);
+                    DHMsgBox.Show(30931, DHMsgBoxIcon.Information);
                 }
                 else
                 {
-                    DHMsgBox.Show(30932, DHMsgBoxIcon.Info);
+                    DHMsgBox.Show(30932, DHMsgBoxIcon.Information);
                 }
             }
             // The chart is redrawn even when the dialog is cancelled or the import fails.
@@ -304,7 +304,7 @@ namespace ParamCommonControl
             if (item == null)
             {
                 //请选择要编辑的材料
-                DHMsgBox.Show(30930, DHMsgBoxIcon.Hint);
+                DHMsgBox.Show(30930, DHMsgBoxIcon.Information);
                 return;
             }
             OpenFileDialog oDia = new OpenFileDialog();
@@ -324,11 +324,11 @@ namespace ParamCommonControl
                 }
                 if (res)
                 {
-                    DHMsgBox.Show(30931, DHMsgBoxIcon.Info);
+                    DHMsgBox.Show(30931, DHMsgBoxIcon.Information);
                 }
                 else
                 {
-                    DHMsgBox.Show(30932, DHMsgBoxIcon.Info);
+                    DHMsgBox.Show(30932, DHMsgBoxIcon.Information);
                 }
             }
             ShowEnLine(item);
@@ -636,7 +636,7 @@ namespace ParamCommonControl
             // are.
             if (materialEntity.MaterialName == ObdeVio.MultiLanguage.GetText(30926))
             {
-                DHMsgBox.Show(30933, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(30933, DHMsgBoxIcon.Information);
                 return;
             }
             if (!CheckParam(materialEntity))                //如果是有效材料
@@ -675,7 +675,7 @@ namespace ParamCommonControl
             if (box.Text == ObdeVio.MultiLanguage.GetText(30926))
             {
                 //请输入材料名称
-                DHMsgBox.Show(30933, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(30933, DHMsgBoxIcon.Information);
                 return;
             }
             MaterialEntity item = datagrid.SelectedItem as MaterialEntity;
@@ -685,7 +685,7 @@ namespace ParamCommonControl
             if (isExist)
             {
                 //材料名称已存在，请输入其他名称
-                DHMsgBox.Show(30923, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(30923, DHMsgBoxIcon.Information);
                 // On a clash the name is reset to the placeholder text, which the later checks
                 // treat as unnamed.
                 box.Text = ObdeVio.MultiLanguage.GetText(30926);
@@ -711,7 +711,7 @@ namespace ParamCommonControl
             else
             {
                 //材料参数填写不完整
-                DHMsgBox.Show(30929, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(30929, DHMsgBoxIcon.Information);
             }
         }
 

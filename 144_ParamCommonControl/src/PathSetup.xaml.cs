@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Common;
 using Algorithm;
-using HardChannel;
 using Channel;
 
 namespace ParamCommonControl

@@ -233,7 +233,7 @@ namespace ParamCommonControl
                 ObdeVio.AuthQuery.SetPluginManage(PlugMgmNode.InnerXml);
                 PlugMgmNode = null;
 
-                if (DHMsgBox.Show(1174, DHMsgBoxIcon.Info, null, false, 9))
+                if (DHMsgBox.Show(1174, DHMsgBoxIcon.Information, null, false, 9))
                 {
                     // The dialog closes before the main window it is owned by, and the restart
                     // comes last.

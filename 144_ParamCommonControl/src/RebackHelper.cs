@@ -7,15 +7,6 @@ using ObdeVio;
 namespace ParamCommonControl
 {
     /// <summary>
-    /// 缓冲文件大小与回放耗时
-    /// </summary>
-    struct SizeAndTime
-    {
-        public long m_FileSize;
-        public float m_RebackTime;
-    }
-
-    /// <summary>
     /// Being a struct, it must stay a field of RebackHelper; the member assignments below would not
     /// compile against a property, which returns a copy.
     /// </summary>

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using FenbeVel;
-using FenbeVel.AppWindow;
 using ParamCommonControl;
 using System.Linq;
 using ObdeVio;

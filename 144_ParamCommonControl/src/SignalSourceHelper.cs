@@ -15,6 +15,17 @@ namespace ParamCommonControl
 {
     public class SignalSourceHelper
     {
+        /// <summary>
+        /// ModifyParamEx 的参数编号：频率 45（与 ModifyParamByPropertyName 相同）；
+        /// 磁盘波形的信号、记录编号为选定值（树中无记载）
+        /// </summary>
+        public static class ModifyType
+        {
+            public const int ChannelFrequency = 45;
+            public const int Signal = 505;
+            public const int Run = 506;
+        }
+
         private IHardWareCtrl m_HardWareCtrl = null;
 
         private IMainController m_MainController = null;

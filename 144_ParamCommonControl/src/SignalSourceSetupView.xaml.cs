@@ -261,7 +261,7 @@ namespace ParamCommonControl
                 }
 
                 // 获取该组里面是信号源的通道
-                List<HardChannel> signalSourcechannelList = grp.GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_SIGNALSOURCE);
+                List<HardChannel> signalSourcechannelList = grp.GetChannelBaseChannelStyle(CHANNEL_STYLE.OUT_CHANNEL_STYLE);
                 if (signalSourcechannelList == null || signalSourcechannelList.Count == 0)
                 {
                     continue;
@@ -398,7 +398,7 @@ namespace ParamCommonControl
             int outputType = 0;
             int state = 0;
             m_HardWareCtrl.IsSignalSourceHandle(out outputType);
-            m_HardWareCtrl.IsSignalSourceStart(ref state);
+            m_HardWareCtrl.IsSignalSourceStart(out state);
 
             bool isCanEdit = false;
             if (outputType == 1)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Algorithm;
 using Channel;
-using ParamCommonControl.StateRule;
 
 namespace ParamCommonControl
 {

@@ -2,8 +2,6 @@ namespace ParamCommonControl {
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using DHQueryResource;
-    using MSWord;
     using FenbeVel;
     using Channel;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Windows;
 using System;
 using Common;
 using Algorithm;
-using Displayer;
 namespace ParamCommonControl
 {
     

@@ -30,7 +30,7 @@ namespace ParamCommonControl
         /// <summary>
         /// 旧风格参数
         /// </summary>
-        public CHART_STYLE m_nOldStyle = CHART_STYLE.Style_Default;
+        public CHART_STYLE m_nOldStyle = CHART_STYLE.DEFAULT;
 
         /// <summary>
         /// 当前编辑的风格参数
@@ -164,7 +164,7 @@ namespace ParamCommonControl
             SolidColorBrush brush;
             // When null is returned, the existing fill is kept. The opacity reset below still runs
             // either way.
-            brush = ElriTix.GetColorBrush(out nColor, currentRect.Fill);
+            brush = ElriTix.GetColorBrush(ref nColor, currentRect.Fill);
             if (brush != null)
             {
                 currentRect.Fill = brush;

@@ -8,8 +8,6 @@ using Channel;
 using ObdeVio;
 using FenbeVel;
 using Algorithm;
-using Mswdhp;
-using SoundLight;
 
 namespace ParamCommonControl
 {
@@ -55,7 +53,7 @@ namespace ParamCommonControl
             {
                 return;
             }
-            IHardWareController pHardWareController = m_IMainController.GetHardWareCtrl();
+            IHardWareCtrl pHardWareController = m_IMainController.GetHardWareCtrl();
             // The handler is rebuilt from the same target and method, so this removes the handler
             // SetParam added.
             pHardWareController.MacLinkChanged -= new EventHandler<EventArgs>(TipWindow_MacLinkChanged);
@@ -74,7 +72,7 @@ namespace ParamCommonControl
             if (mIMainController != null)
             {
                 m_IMainController = mIMainController;
-                IHardWareController pHardWareController = mIMainController.GetHardWareCtrl();
+                IHardWareCtrl pHardWareController = mIMainController.GetHardWareCtrl();
                 pHardWareController.MacLinkChanged += new EventHandler<EventArgs>(TipWindow_MacLinkChanged);
             }
         }

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Channel;
 using FenbeVel;
 using Algorithm;
-using IHardWareInterface;
 using System.Windows.Data;
 using System.ComponentModel;
 using ParamCommonControl.OutData.Valrolor;

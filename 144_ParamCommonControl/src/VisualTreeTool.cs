@@ -12,7 +12,7 @@ namespace ParamCommonControl
         /// Walks up the visual tree from the parent of obj; an empty or null name matches the first
         /// ancestor of type T.
         /// </summary>
-        public static T GetParentElement<T>(DependencyObject obj, string name) where T : FrameworkElement
+        public static T GetParentElement<T>(this DependencyObject obj, string name = "") where T : FrameworkElement
         {
             for (DependencyObject parent = VisualTreeHelper.GetParent(obj); parent != null; parent = VisualTreeHelper.GetParent(parent))
             {
@@ -44,7 +44,7 @@ namespace ParamCommonControl
         /// Depth-first search: each child is tested before its own subtree, and the first match in
         /// that order is returned.
         /// </summary>
-        public static T GetChildObject<T>(DependencyObject obj, string name) where T : FrameworkElement
+        public static T GetChildObject<T>(DependencyObject obj, string name = "") where T : FrameworkElement
         {
             DependencyObject child = null;
             T grandChild = null;
@@ -72,7 +72,7 @@ namespace ParamCommonControl
         /// Only direct children are filtered by name; deeper levels are searched with an empty
         /// name, so every T below the first level is added whatever its name.
         /// </summary>
-        public static List<T> GetChildObjects<T>(DependencyObject obj, string name) where T : FrameworkElement
+        public static List<T> GetChildObjects<T>(DependencyObject obj, string name = "") where T : FrameworkElement
         {
             DependencyObject child = null;
 

@@ -7,7 +7,6 @@ using System.Linq;
 using Algorithm;
 using ObdeVio;
 using FenbeVel;
-using FenbeVel.AppWindow;
 using Channel;
 using Common;
 using System.Windows.Controls;
@@ -476,7 +475,7 @@ namespace ParamCommonControl
                 }
                 else
                 {
-                    hard.GetParamValue(ShowParamID, out val);
+                    hard.GetParamValue(ShowParamID, ref val);
                 }
             }
             return val;
@@ -869,7 +868,7 @@ namespace ParamCommonControl
             // disconnected. The result is rounded to 3 places.
             if (hardChannel.IsAnalogChn())
             {
-                if (((BaseChannel)hardChannel).IsBalance())
+                if (hardChannel.IsBalance())
                 {
                     //直接从signal里获取数值，以免在断开的情况下获取不到信息。
                     object obj;
@@ -895,8 +894,8 @@ namespace ParamCommonControl
             this.Rand = hardChannel.m_fltFullValue.ToString() + signal.GetUnit();
             Tag = signal.GetSignalDetail();
             this.TransFactor = hardChannel.m_fltTransFactor;
-            this.KCoief = hardChannel.m_CalirateCoief.m_dbKCoief;
-            this.BCoief = hardChannel.m_CalirateCoief.m_dbBCoief;
+            this.KCoief = (float)hardChannel.m_CalirateCoief.m_dbKCoief;
+            this.BCoief = (float)hardChannel.m_CalirateCoief.m_dbBCoief;
             this.RateUnit = signal.GetUnit() + @"/" + hardChannel.GetElecUnit(true);
 
             var factUnit = hardChannel.GetFactUnit();
@@ -933,9 +932,9 @@ namespace ParamCommonControl
                     if (strainParam != null)
                     {
                         this.BridgeType = strainParam.m_nBridgeType;
-                        this.BridgeWay = strainParam.m_cBridge;
+                        this.BridgeWay = strainParam.m_cBridge.ToString();
                         this.BridgeWayId = strainParam.m_nBridgeType;
-                        this.BridgePress = hardChannel.m_AmplifierInfo.m_cBridgeVoltage;
+                        this.BridgePress = hardChannel.m_AmplifierInfo.m_cBridgeVoltage.ToString();
                         this.StrainGauge = strainParam.m_fltRStrain;
                         this.StrainSensecoef = strainParam.m_fltSenseCoief;
                         this.Lead = strainParam.m_fltRLead;
@@ -966,11 +965,11 @@ namespace ParamCommonControl
                     //输入方式
                     if (lstInfo.Contains(12))
                     {
-                        this.InputMode = hardChannel.m_AcquisitionInfo.m_cSignalInputMode;
+                        this.InputMode = hardChannel.m_AcquisitionInfo.m_cSignalInputMode.ToString();
                     }
                     if (lstInfo.Contains(11))
                     {
-                        this.LowFreq = hardChannel.m_AmplifierInfo.m_cDnFrequency;
+                        this.LowFreq = hardChannel.m_AmplifierInfo.m_cDnFrequency.ToString();
                     }
                     if (hardChnAttri.m_MeasureType == 18)
                     {
@@ -1009,10 +1008,10 @@ namespace ParamCommonControl
                 }
 
                 //上下限频
-                this.UpFreq = hardChannel.m_AmplifierInfo.m_cUpFrequency;
+                this.UpFreq = hardChannel.m_AmplifierInfo.m_cUpFrequency.ToString();
                 if (lstInfo.Contains(10))
                 {
-                    this.UpFreq = hardChannel.m_AmplifierInfo.m_cUpFrequency;
+                    this.UpFreq = hardChannel.m_AmplifierInfo.m_cUpFrequency.ToString();
                 }
                 //抗混滤波
                 if (lstInfo.Contains(14))
@@ -1139,11 +1138,11 @@ namespace ParamCommonControl
                 {
                     pStrainVal.m_nStrainShowType = 1;
                 }
-                pStrainVal.m_fltRStrain = this.StrainGauge;
-                pStrainVal.m_fltSenseCoief = this.StrainSensecoef;
-                pStrainVal.m_fltRLead = this.Lead;
-                pStrainVal.m_fltElasticity = this.Elasticity;
-                pStrainVal.m_fltPosion = this.Posion;
+                pStrainVal.m_fltRStrain = (float)this.StrainGauge;
+                pStrainVal.m_fltSenseCoief = (float)this.StrainSensecoef;
+                pStrainVal.m_fltRLead = (float)this.Lead;
+                pStrainVal.m_fltElasticity = (float)this.Elasticity;
+                pStrainVal.m_fltPosion = (float)this.Posion;
             }
             if (this.m_HardChannel.IsAnalogChn() && this.m_HardChannel.IsShowCoief())
             {
@@ -1156,7 +1155,7 @@ namespace ParamCommonControl
                 }
                 else if (m_HardChannel.m_nUseCoiefType == 0)
                 {
-                    this.m_HardChannel.m_fltTransFactor = this.TransFactor;
+                    this.m_HardChannel.m_fltTransFactor = (float)this.TransFactor;
                 }
             }
         }

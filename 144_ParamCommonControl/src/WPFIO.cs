@@ -130,7 +130,7 @@ namespace ParamCommonControl
                 {
                     float[] datax = null;
                     float[] datay = null;
-                    long startPos = 0;
+                    int startPos = 0;
                     long count = signal.ReadSerialDataFromBuffer(startPos, Len - 1, 1, ref datax, ref datay, false);
                     if (count > 0)
                         data = datax[0];

@@ -15,7 +15,7 @@ namespace ParamCommonControl
     /// <summary>
     /// AnChannelSetupWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class AnChannelSetupWindow : WelviTec
+    public partial class AnChannelSetupWindow : DHWindow
     {
         public event Func<WPFChannelInfo, WPFChannelInfo> GetPreChannel;
         public event Func<WPFChannelInfo, WPFChannelInfo> GetNextChannel;
@@ -182,7 +182,7 @@ namespace ParamCommonControl
                 }
 
             }
-            this.cmbFreq.Text = ExtFun.FreqFormat(hardChannel.GetSampleFreq()) + "HZ";
+            this.cmbFreq.Text = ExtFun.FreqFormat(hardChannel.GetHardSampleFreq()) + "HZ";
            
             if (!string.IsNullOrEmpty(hardChannel.m_strEID))
             {
@@ -267,7 +267,7 @@ namespace ParamCommonControl
 
             #region Meterage,Unit单位
 
-            bool meterageVisiblity = ParamVisiblity.IsMeterageVisible(signalType: signal_type);
+            bool meterageVisiblity = ParamVisiblity.IsMeterageVisible(signal_type);
             tbMeterage.Visibility = GetVisibility(isVisible: meterageVisiblity);
 
             bool unitVisiblity = ParamVisiblity.IsUnitVisible(signal: m_CloneChannelInfo.Signal);
@@ -275,12 +275,12 @@ namespace ParamCommonControl
             #endregion
 
             #region Color颜色
-            bool colorVisiblity = ParamVisiblity.IsColorVisible(signalType:signal_type);
+            bool colorVisiblity = ParamVisiblity.IsColorVisible(signal_type);
             tbColor.Visibility = GetVisibility(colorVisiblity);
             #endregion
 
             #region 偏移
-            bool pianyiVisiblity = ParamVisiblity.IsPianYiVisible(signalType: signal_type);
+            bool pianyiVisiblity = ParamVisiblity.IsPianYiVisible(signal_type);
             tbPianYi.Visibility = GetVisibility(isVisible: pianyiVisiblity);
             #endregion
 
@@ -403,8 +403,8 @@ namespace ParamCommonControl
 
             int showParamId = showParamInfo.ShowParamID;
             HardChannel hardChnl = m_CloneChannelInfo.m_HardChannel;
-            string oldParamVal;
-            hardChnl.GetParamValue(showParamId, out oldParamVal);
+            string oldParamVal = "";
+            hardChnl.GetParamValue(showParamId, ref oldParamVal);
 
             // A value equal to the channel's current one is not queued, so retyping the same text
             // leaves the pending set unchanged.

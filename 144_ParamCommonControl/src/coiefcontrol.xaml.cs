@@ -198,7 +198,7 @@ namespace ParamCommonControl
             {
                 GroupChannelManage channelManage = m_IMainController.GetOnLineGroupChannelManage();
                 if (channelManage != null)
-                    lstChannels = channelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_ANALOG);
+                    lstChannels = channelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             }
 
             if (lstChannels == null)
@@ -214,7 +214,7 @@ namespace ParamCommonControl
             {
                 GroupChannelManage channelManage = m_IMainController.GetOnLineGroupChannelManage();
                 if (channelManage != null)
-                    lstChannels = channelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_SIGNAL_SOURCE);
+                    lstChannels = channelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.OUT_CHANNEL_STYLE);
             }
 
             if (lstChannels == null)
@@ -229,7 +229,7 @@ namespace ParamCommonControl
             lstChannelAll.AddRange(GetAnalogChannels());
             // Signal-source channels are appended after analog ones, so combo order is analog
             // first.
-            if (m_IMainController.IsExistDefInstrumentType(DefInstrumentType.SIGNAL_SOURCE))
+            if (m_IMainController.IsExistDefInstrumentType(Common.HardWareManage.DefInstrumentInfo.DefInstrumentType.SIGNAL_SOURCE))
             {
                 lstChannelAll.AddRange(GetSignalSourceChannels());
             }

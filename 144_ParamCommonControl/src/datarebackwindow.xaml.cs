@@ -399,7 +399,7 @@ namespace ParamCommonControl
         /// </summary>
         private void FillTimeSignals()
         {
-            List<int> signalTypeList = new List<int>() { (int)SignalType.ePhysimeter };
+            List<int> signalTypeList = new List<int>() { SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             List<Signal> allTimeSignals = new List<Signal>();
 
             m_mainControl.GetOnlineQuery().FindSignal(signalTypeList, ref allTimeSignals);
@@ -483,7 +483,7 @@ namespace ParamCommonControl
                 if (!bret)
                 {
                     CDataCollect collectData = (CDataCollect)currentRun.GetSampleDataCollect();
-                    long datacount = collectData.GetTotalDataCount();
+                    long datacount = collectData.GetTotalDataCount(currentRun.GetChannelGroupManage().GetSampleFreq());
                     if (datacount != 0)
                     {
                         m_RebackHelper.ClearAllInfo();

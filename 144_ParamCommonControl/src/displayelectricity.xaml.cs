@@ -471,7 +471,7 @@ namespace ParamCommonControl
 
             // Sorting happens here rather than in GetDisplayElectricity, so the popup order can
             // differ from the order used to pick the lowest level.
-            lstKeyValue.Sort(new Comparison<Channel.Channel_Key_Value>(Channel.Channel_Key.Sort));
+            lstKeyValue.Sort(new Comparison<Channel.Channel_Key_Value>(Channel.Channel_Key_Value.Keysort));
 
             popElecs.IsOpen = !popElecs.IsOpen;
         }

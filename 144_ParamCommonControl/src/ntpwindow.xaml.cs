@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using Channel;
 using Common;
-using ChannelMathCal;
 
 namespace ParamCommonControl
 {

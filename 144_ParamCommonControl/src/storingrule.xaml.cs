@@ -8,10 +8,8 @@ using System.Windows.Controls;
 using Channel;
 using Algorithm;
 using Common;
-using DHControls;
 using ObdeVio;
 using FenbeVel;
-using ParamCommonControl.StoreRule.Helper;
 
 #endregion
 
@@ -1069,7 +1067,7 @@ namespace ParamCommonControl
         /// </summary>
         private List<HardChannel> GetAnalogHardChannel()
         {
-            List<HardChannel> channels = m_InstrumentManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CSAI);
+            List<HardChannel> channels = m_InstrumentManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             return channels;
         }
 

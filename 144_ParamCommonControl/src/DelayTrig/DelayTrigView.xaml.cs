@@ -200,7 +200,7 @@ namespace ParamCommonControl.DelayTrig
             // True for a KN5020 whose model is not CK with a signal-set start. In that case the
             // positive option is never shown.
             bool bIsKn5020CKOnly =
-                (iType == (int)Channel.CHANNEL_STYLE.KN5020 && iModel != (int)Channel.BAID_SET_TYPE.CK) &&
+                (iType == (int)Channel.INSTRUMENT_TYPE.INSTRUMENT_TYPE_KN5020 && iModel != (int)Channel.BAID_SET_TYPE.CK) &&
                 m_InstrumentManage.GetStartStoreType(nTeamId) == (int)Channel.START_STORE_TYPE.SIGNAL_SET;
 
             if (!bIsKn5020CKOnly)
@@ -273,7 +273,7 @@ namespace ParamCommonControl.DelayTrig
                 //判断是否为波形模式，存储规则是信号开始立即结束
                 else if (m_InstrumentManage.GetStartStoreType(nTeamId) == (int)START_STORE_TYPE.IMMEDIATE)
                 {
-                    if (m_InstrumentManage.GetInstrumentType().Contains((int)Channel.CHANNEL_STYLE.KN5016)
+                    if (m_InstrumentManage.GetInstrumentType().Contains((int)Channel.INSTRUMENT_TYPE.INSTRUMENT_TYPE_KN5016)
                         && !m_InstrumentManage.IsContinueSample())
                     {
                         bVisible = true;

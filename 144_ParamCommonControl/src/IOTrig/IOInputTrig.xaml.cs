@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Algorithm;
 using Channel;
-using DHControls;
 using ObdeVio;
 using FenbeVel;
 

@@ -163,7 +163,7 @@ namespace ParamCommonControl.IOTrig
         /// </summary>
         public List<TimeSignal> GetAllTimeSignal()
         {
-            List<int> lstSignalType = new List<int>() { (int)SignalType.TimeWave };
+            List<int> lstSignalType = new List<int>() { SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             List<Signal> signals = new List<Signal>();
             m_AnalysisTime.FindSignal(lstSignalType, ref signals, true, false);
             List<TimeSignal> timeSignals = signals.Select(s => s as TimeSignal).ToList();

@@ -109,7 +109,7 @@ namespace ParamCommonControl.InterfaceSetup
         /// joined by commas. With 3 connected, 2 unconnected and a duplicate number, the result is
         /// text 1053 with 3, then 1057 with 2, then 1054.
         /// </summary>
-        protected static string GetTipInfo(int countConnect, int countNotConnect, bool isExistSameMacNo)
+        protected static string GetTipInfo(int countConnect, int countNotConnect, bool isExistSameMacNo = false)
         {
             string info = string.Empty;
             if (countConnect == 0 && countNotConnect == 0)

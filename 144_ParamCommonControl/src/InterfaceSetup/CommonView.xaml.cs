@@ -171,7 +171,7 @@ namespace ParamCommonControl.InterfaceSetup
                 ViewType vType = m_View.ViewType;
                 // The tip text is only shown for network and USB views, since only those report
                 // tip info through RefreshTipInfo.
-                if (vType == ViewType.Net || vType == ViewType.USB)
+                if (vType == ViewType.Net || vType == ViewType.Usb)
                 {
                     m_TbTipInfo.Visibility = Visibility.Visible;
                 }
@@ -222,9 +222,9 @@ namespace ParamCommonControl.InterfaceSetup
             switch (instrumentType)
             {
                 //一体化板卡，单COM
-                case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5920:
-                case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5920d:
-                case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5960d:
+                case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5920:
+                case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5920D:
+                case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5960D:
                     {
                         // Multi-port instruments send one entry per checked port, each carrying
                         // the same baud rate. With nothing checked, or no baud rate chosen,
@@ -423,7 +423,7 @@ namespace ParamCommonControl.InterfaceSetup
                 OwnerWindow.Close();
                 return;
             }
-            bool isModify = DHMsgBox.Show(strTip, DHMsgBoxIcon.Yes_No_Icon, null, false);
+            bool isModify = DHMsgBox.Show(strTip, DHMsgBoxIcon.Question, null, false);
             if (isModify)
             {
                 // Every group is written, changed or not, using the setting keys each group was
@@ -454,7 +454,7 @@ namespace ParamCommonControl.InterfaceSetup
         private void InitComBoteRate(int configInterfaceType, int configInstrumentType)
         {
             //COM口硬件
-            if (configInterfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INSTR_COM)
+            if (configInterfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INTERFACE_TYPE_COM)
             {
                 // Detach all three port and baud handlers while the lists are refilled. Otherwise
                 // filling them would push partial port and baud values to the hardware.
@@ -484,7 +484,7 @@ namespace ParamCommonControl.InterfaceSetup
                 //虚拟
             else if (configInstrumentType == (int)INSTRUMENT_TYPE.INSTR_UNKNOWN)
             {
-                if (configInterfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INSTR_COM)
+                if (configInterfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INTERFACE_TYPE_COM)
                 {
                     currentView = new ComView();
                 }
@@ -495,7 +495,7 @@ namespace ParamCommonControl.InterfaceSetup
             }
             else if (configInstrumentType == (int)INSTRUMENT_TYPE.INSTE_DG2000)
             {
-                if (configInterfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INSTR_USB)
+                if (configInterfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INTERFACE_TYPE_USB)
                 {
                     currentView = new UsbView();
                 }
@@ -516,10 +516,10 @@ namespace ParamCommonControl.InterfaceSetup
                 {
                     switch ((INSTRUMENT_INTERFACE_TYPE)configInterfaceType)
                     {
-                        case INSTRUMENT_INTERFACE_TYPE.INSTR_COM:
+                        case INSTRUMENT_INTERFACE_TYPE.INTERFACE_TYPE_COM:
                             currentView = new ComView();
                             break;
-                        case INSTRUMENT_INTERFACE_TYPE.INSTR_USB:
+                        case INSTRUMENT_INTERFACE_TYPE.INTERFACE_TYPE_USB:
                             currentView = new UsbView();
                             break;
                         default:
@@ -613,9 +613,9 @@ namespace ParamCommonControl.InterfaceSetup
             switch (configInstrumentType)
             {
                 //一体化板卡，单COM
-                case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5920:
-                case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5920d:
-                case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5960d:
+                case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5920:
+                case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5920D:
+                case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5960D:
                     {
                         List<Channel.Channel_Key_Value> portAndBoundrate;
                         m_HardWareCtrl.GetPortAndBoundrate(out portAndBoundrate);
@@ -649,7 +649,7 @@ namespace ParamCommonControl.InterfaceSetup
             bool isShow = false;
             // Show only when COM is both the picked and the configured interface. A COM pick that
             // is not yet saved cannot be edited here.
-            if (interfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INSTR_COM && interfaceType == configInterfaceType)
+            if (interfaceType == (int)INSTRUMENT_INTERFACE_TYPE.INTERFACE_TYPE_COM && interfaceType == configInterfaceType)
             {
                 isShow = true;
             }
@@ -667,9 +667,9 @@ namespace ParamCommonControl.InterfaceSetup
                 switch (instrumentType)
                 {
                     //一体化板卡，单COM
-                    case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5920:
-                    case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5920d:
-                    case (int)INSTRUMENT_TYPE.INSTR_DORVAREN5960d:
+                    case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5920:
+                    case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5920D:
+                    case (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5960D:
                         {
                             isMultiCom = true;
                             break;

@@ -127,11 +127,11 @@ namespace ParamCommonControl.InterfaceSetup
                 // silently.
                 if (flag == 1)
                 {
-                    FenbeVel.DHMsgBox.Show(1063, FenbeVel.DHMsgBoxIcon.Query, null, false, 9);
+                    FenbeVel.DHMsgBox.Show(1063, FenbeVel.DHMsgBoxIcon.Question, null, false, 9);
                 }
                 else if (flag == 0)
                 {
-                    FenbeVel.DHMsgBox.Show(1064, FenbeVel.DHMsgBoxIcon.Query, null, false, 9);
+                    FenbeVel.DHMsgBox.Show(1064, FenbeVel.DHMsgBoxIcon.Question, null, false, 9);
                 }
                 Close();
             }

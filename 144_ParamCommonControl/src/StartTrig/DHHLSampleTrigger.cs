@@ -37,7 +37,7 @@ namespace ParamCommonControl.StartTrig
             // Input channels show the dB level in Beton projects and the same level or
             // max-amplitude text as the base tile otherwise. Output channels always show the dB
             // level. Any other channel type leaves the first part empty.
-            if (type == ChannelType.InChannel)
+            if (type == ChannelType.AnalogChannel)
             {
                 if (isBetone)
                 {

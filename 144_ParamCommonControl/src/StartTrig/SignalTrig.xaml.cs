@@ -4,13 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Common;
-using Picture;
-using ViewControlInterface;
 using Channel;
 using ObdeVio;
 using Algorithm;
-using DHSocket;
-using StoreLib;
 
 namespace ParamCommonControl.StartTrig
 {
@@ -58,7 +54,7 @@ namespace ParamCommonControl.StartTrig
 
         protected virtual List<HardChannel> GetHardChannels()
         {
-            return m_InstrumentManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.E_SIMPLE_OSCILLOSCOPE);
+            return m_InstrumentManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
         }
 
         protected virtual DHTrigger CreateDHTrigger()

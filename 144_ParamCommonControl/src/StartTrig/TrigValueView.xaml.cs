@@ -1,7 +1,5 @@
 using Algorithm;
 using Channel;
-using ParamCommonControl.StateRule;
-using ParamRuleCommon;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Common;
-using ViewControlInterface;
 using Channel;
-using Picture;
 using Algorithm;
 
 namespace ParamCommonControl.StartTrig

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
-using ChannelBase.ChannelAPI;
 using System.Windows.Controls.Primitives;
 using Channel;
 using FenbeVel;

@@ -936,7 +936,7 @@ namespace ParamSetupCommon.Rennelia
                             rangeTime = (int)sMaxTime;
                         }
 
-                        signal.ReadSerialDataFromBuffer(0, sMaxTime - rangeTime, rangeTime, out pAddr, out pAddr2);
+                        signal.ReadSerialDataFromBuffer(0, sMaxTime - rangeTime, rangeTime, ref pAddr, ref pAddr2);
                     }
                 }
                 else
