@@ -798,7 +798,7 @@ namespace Algorithm
             }
             catch (System.Exception e)
             {
-                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.LogError);
+                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
             }
         }
 

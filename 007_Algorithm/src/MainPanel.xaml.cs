@@ -5,7 +5,6 @@ using ObdeVio;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DHBusinessLogic;
 using FenbeVel;
 
 
@@ -52,7 +51,7 @@ namespace Algorithm
             return this;
         }
 
-        public void SetInterface(DHAlgorithmInterface.Analysis _analysis, ILookupSignal _ilookupSignal, IProject _iproject)
+        public void SetInterface(Analysis _analysis, ILookupSignal _ilookupSignal, IProject _iproject)
         {
             m_Analysis = _analysis as AnalysisBatchvalCal;
             m_lookupSignal = _ilookupSignal;

@@ -34,7 +34,7 @@ namespace Algorithm
             if (instantDoCtrl1.SupportedDevices.Count <= 0 || string.IsNullOrEmpty(dirverInfo))
             {
                 MessageBox.Show("设备初始化失败,请检查后继续!");
-                Utility.WriteLog("研华USB-4711A设备初始化失败！", Utility.LogLevel.ERROR);
+                Utility.WriteLog("研华USB-4711A设备初始化失败！", Utility.LogLevel.Error);
                 return;
             }
 

@@ -150,7 +150,7 @@ namespace Algorithm
 
                 if (fg == false)
                 {
-                    Utility.WriteLog("设置研华设备输出电平失败!", Utility.LogLevel.WRAN);
+                    Utility.WriteLog("设置研华设备输出电平失败!", Utility.LogLevel.Warn);
                 }
             }
         }

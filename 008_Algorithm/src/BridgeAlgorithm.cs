@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Base.Core;
 using ObdeVio;
-using DHTable;
 using System.Xml;
 
 namespace Algorithm
@@ -146,7 +144,7 @@ namespace Algorithm
                 List<DATAPOS> lstDataPos = m_ProcessData.GetSyncPos(m_Param.GetAllSignal(), out machineid, out bIsBreak);
                 if (lstDataPos.Count == 0)
                     return;
-                long lStartTimeOfData = m_Param.GetAllSignal()[0].GetStartSampleTime();
+                long lStartTimeOfData = m_Param.GetAllSignal()[0].GetStartSampleTime(0);
                 // End position of the last block; handed back so the next call starts after it.
                 long lEndPos = lstDataPos[lstDataPos.Count - 1].nTotalDataPos + lstDataPos[lstDataPos.Count - 1].nPerDataCount;
                 m_ProcessData.SetPosCount(machineid, lEndPos);

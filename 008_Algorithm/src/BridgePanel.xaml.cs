@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using ObdeVio;
 using Algorithm;
-using DrawDataCommon;
 namespace Algorithm
 {
     /// <summary>

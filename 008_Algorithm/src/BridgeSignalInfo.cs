@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using ObdeVio;
 using System.Windows.Controls;
-using DHTable;
 
 namespace Algorithm
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Net.NetworkInformation;
 using System.IO;
 using ObdeVio;
-using TalveDorStore;
 namespace Algorithm
 {
     /// <summary>

@@ -8,5 +8,6 @@ namespace Algorithm
         AlgType_ExtraRennelia = TimeDefine.EXTRATACHO_ALGORITHM,
         AlgType_ChannelSignalSource = TimeDefine.SIGNAL_SOURCE_ALGORITHM,
         ALGORITHM_TORSIONAL_STATIC = TimeDefine.TORQUE_INSTANT_ALGORITHM,   //瞬态扭矩
+        DHALG_TTR = 901,                                                    //传递合成(TTRAlgorithm)，值为选定，源码未记录
     }
 }

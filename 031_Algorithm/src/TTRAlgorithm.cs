@@ -1,7 +1,5 @@
 using System;
 using ObdeVio;
-using do_dhg;
-using do_dhp;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,7 +9,7 @@ namespace Algorithm
     /// Builds one output signal of type 203 from several source signals: each source spectrum is
     /// multiplied by its stored transfer function, inverse-transformed and the results summed.
     /// </summary>
-    public class TTRAlgorithm : do_dhalgdh.DHAlgorithm
+    public class TTRAlgorithm : DHAlgorithm
     {
         /// <summary>
         /// 传递数据模块
@@ -28,7 +26,7 @@ namespace Algorithm
         {
             m_KKFFT = new KKFFT();
             m_ListTTRSignalDeal = new List<TTRSignalDeal>();
-            m_AlgorithmType = DHAlgorithmType.DHALG_TTR;
+            m_AlgorithmType = (int)DHAlgorithmType.DHALG_TTR;
             // 203 is the only type CreateSignal answers; any other type returns null.
             m_ExistSignalTypes.Add(203);
             // A fresh GUID gives each new instance its own data file name; LoadDHAlgorithm and
@@ -177,7 +175,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="cloneParentGroup"></param>
         /// <returns></returns>
-        public override do_dhalgdh.DHAlgorithm Clone(Group cloneParentGroup, do_dg.PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             TTRAlgorithm cloneObject = base.Clone(cloneParentGroup, passparam, strDirectory, bNew) as TTRAlgorithm;
             // The base clone may carry over the pairing list, so it is cleared and rebuilt here.
@@ -545,7 +543,7 @@ namespace Algorithm
             catch (Exception ex)
             {
                 // Errors are logged and swallowed so one bad block does not stop data updates.
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LL_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
         }
