@@ -7,8 +7,6 @@ using Algorithm;
 using Display;
 using ObdeVio;
 using FenbeVel;
-using Dhiwd;
-using Time;
 
 namespace ViewControl
 {
@@ -361,7 +359,7 @@ namespace ViewControl
             dUint = (m_dMaxCoordValue - m_dMinCoordValue) / (nCount - 1);
             for (int i = 0; i < nCount; i++)
             {
-                m_ScaleString[i] = string.Format("{0:g}", MathExtensions.Round(m_dMinCoordValue + dUint * i, spacing));
+                m_ScaleString[i] = string.Format("{0:g}", ObdeVio.ExtFun.Round(m_dMinCoordValue + dUint * i, spacing));
             }
 
         }

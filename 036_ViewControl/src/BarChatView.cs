@@ -1023,7 +1023,7 @@ namespace ViewControl
                 {
                     // After the column count changes, the host window is resized to the full grid
                     // plus the title bar: 8 columns of 100 gives a width of 800.
-                    this.m_nVertical = MathExtensions.ToInt(cmd.m_wParam.ToString());
+                    this.m_nVertical = ObdeVio.ExtFun.ToInt(cmd.m_wParam.ToString());
                     ResetRowAndColumn();
                     if (m_pWnd != IntPtr.Zero)
                     {
@@ -1310,7 +1310,7 @@ namespace ViewControl
             else if (signal.IsStatSerial())
             {
                 List<float[]> listDatas = null;
-                signal.ReadStatDataFromFile(m_nInstantIndex, nInstantOffset, 100000L, ref data, ref xPosData, ref listDatas);
+                signal.ReadStatDataFromFile(m_nInstantIndex, nInstantOffset, 100000L, out data, out xPosData, out listDatas);
                 if (data.Length == 0)
                 {
                     return;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using BarChat;
 using Display;
 using ObdeVio;
 
@@ -36,7 +35,7 @@ namespace ViewControl
             base.OnResize(e);
             if (this.chat != null)
             {
-                MathExtensions.SendCmd(this.chat, 0, this.ClientRectangle, null);
+                ExtFun.SendCmd(this.chat, 0, this.ClientRectangle, null);
             }
         }
 
@@ -67,7 +66,7 @@ namespace ViewControl
             string newXml = command.m_wParam.ToString();
             // The layout is saved only when the text inside DrawT differs, by replacing the whole
             // old DrawT element in the stored XML.
-            string oldXml = MathExtensions.ToXmlNode(base.XmlData, "//DrawT").InnerText;
+            string oldXml = ObdeVio.ExtFun.ToXmlNode(base.XmlData, "//DrawT").InnerText;
             if (oldXml != newXml)
             {
                 base.XmlData = base.XmlData.Replace(string.Format("<DrawT>{0}</DrawT>", oldXml), string.Format("<DrawT>{0}</DrawT>", newXml));

@@ -1,5 +1,4 @@
 using System;
-using DhsShare;
 using Display;
 using ObdeVio;
 using FenbeVel;

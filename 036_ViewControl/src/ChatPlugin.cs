@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Display;
 using System.Xml;
-using DW;
-using ViewControlInterface;
 using AnalysisInterface;
 using System.Runtime.InteropServices;
 

@@ -12,10 +12,10 @@ namespace ViewControl
         /// 构造函数
         /// </summary>
         public NewBarChat()
+            : base()
         {
             // Base initialisation runs before the drawing and value objects are created, so it
             // cannot rely on either of them.
-            InitialDrawChat();
             m_BaseDrawGraph = new NewDrawBarGraph();
             m_BaseGetSignalValue = new NewGetBarSignalValue();
         }

@@ -4,12 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Display;
-using DrawCommon;
 using Algorithm;
-using Simulate;
-using PresentationControl.Common;
-using PresentationControl;
-using View;
 using System.Linq;
 
 namespace ViewControl
@@ -92,6 +87,16 @@ namespace ViewControl
         ///  柱图显示的基本滚动条对象
         /// </summary>
         private BaseDrawScrollBar m_BaseDrawScrollBar = null;
+
+        public NewBarChatView(IntPtr hWnd, int width, int height, bool isForWord = false)
+        {
+            m_pWnd = hWnd;
+            m_nWidth = width;
+            m_nHeight = height;
+            m_IsForWord = isForWord;
+            m_AlarmModel = new AlarmModel();
+            m_BaseDrawScrollBar = new BaseDrawScrollBar();
+        }
 
         #region 设置数据的方法
 
@@ -812,7 +817,7 @@ namespace ViewControl
                         // Changing the bars per row changes the layout. If the view has a host
                         // window, that window is resized to the new grid, capped at its
                         // container's size.
-                        m_nVertical = MathExtensions.ToInt(cmd.m_wParam.ToString());
+                        m_nVertical = ObdeVio.ExtFun.ToInt(cmd.m_wParam.ToString());
 
                         ReCalculate();
 
@@ -1225,24 +1230,24 @@ namespace ViewControl
             // same order.
             XmlElement element = node.OwnerDocument.CreateElement("MiddleData");
 
-            MathExtensions.AddChild(element, "TotalLine", this.m_Controllers.Count);
-            MathExtensions.AddChild(element, "Vertical", this.m_nVertical);
-            MathExtensions.AddChild(element, "XSize", this.m_nXSize);
-            MathExtensions.AddChild(element, "YSize", this.m_nYSize);
-            MathExtensions.AddChild(element, "Cap", this.m_bShowUnit);
-            MathExtensions.AddChild(element, "Axis", this.m_bShowAxis);
-            MathExtensions.AddChild(element, "ShMM", this.m_bShowMaxMin);
-            MathExtensions.AddChild(element, "StatT", this.m_nStatType);
-            MathExtensions.AddChild(element, "StatTL", this.m_StatTL);
-            MathExtensions.AddChild(element, "TL", this.m_IntervalTime);
-            MathExtensions.AddChild(element, "DrawT", (int)this.m_BarType);
-            MathExtensions.AddChild(element, "MaxCV", this.m_dMaxCoordValue);
-            MathExtensions.AddChild(element, "MinCV", this.m_dMinCoordValue);
-            MathExtensions.AddChild(element, "MMArea", this.m_bMaxMinArea);
-            MathExtensions.AddChild(element, "ClrChartPanel", this.m_CurrentStyle.ClrChartPanel.ToArgb());
-            MathExtensions.AddChild(element, "ClrCoord", this.m_CurrentStyle.ClrCoord.ToArgb());
-            MathExtensions.AddChild(element, "ClrYAxis", this.m_CurrentStyle.ClrYAxis.ToArgb());
-            MathExtensions.AddChild(element, "PosAfter", this.m_nPosAfter);
+            ObdeVio.ExtFun.AddChild(element, "TotalLine", this.m_Controllers.Count);
+            ObdeVio.ExtFun.AddChild(element, "Vertical", this.m_nVertical);
+            ObdeVio.ExtFun.AddChild(element, "XSize", this.m_nXSize);
+            ObdeVio.ExtFun.AddChild(element, "YSize", this.m_nYSize);
+            ObdeVio.ExtFun.AddChild(element, "Cap", this.m_bShowUnit);
+            ObdeVio.ExtFun.AddChild(element, "Axis", this.m_bShowAxis);
+            ObdeVio.ExtFun.AddChild(element, "ShMM", this.m_bShowMaxMin);
+            ObdeVio.ExtFun.AddChild(element, "StatT", this.m_nStatType);
+            ObdeVio.ExtFun.AddChild(element, "StatTL", this.m_StatTL);
+            ObdeVio.ExtFun.AddChild(element, "TL", this.m_IntervalTime);
+            ObdeVio.ExtFun.AddChild(element, "DrawT", (int)this.m_BarType);
+            ObdeVio.ExtFun.AddChild(element, "MaxCV", this.m_dMaxCoordValue);
+            ObdeVio.ExtFun.AddChild(element, "MinCV", this.m_dMinCoordValue);
+            ObdeVio.ExtFun.AddChild(element, "MMArea", this.m_bMaxMinArea);
+            ObdeVio.ExtFun.AddChild(element, "ClrChartPanel", this.m_CurrentStyle.ClrChartPanel.ToArgb());
+            ObdeVio.ExtFun.AddChild(element, "ClrCoord", this.m_CurrentStyle.ClrCoord.ToArgb());
+            ObdeVio.ExtFun.AddChild(element, "ClrYAxis", this.m_CurrentStyle.ClrYAxis.ToArgb());
+            ObdeVio.ExtFun.AddChild(element, "PosAfter", this.m_nPosAfter);
             this.m_AlarmModel.SaveLayOut(element);
 
             node.AppendChild(element);
@@ -1259,31 +1264,31 @@ namespace ViewControl
 
                 Signal selectSignal = (Signal)this.m_Controllers[i].GetNewGetBarSignalValue().m_SelectSignal;
 
-                MathExtensions.AddChild(axisDataCondition, "SignalType", selectSignal.GetSignalType());
+                ObdeVio.ExtFun.AddChild(axisDataCondition, "SignalType", selectSignal.GetSignalType());
 
                 // A bar on an online signal is saved under its associated signal's serial number
                 // and the active run, when the replace info asks for this. Otherwise the bar's own
                 // serial number and run are written.
                 if (replaceInfo.NeedSaveAssicateSignalInfo && this.m_Controllers[i].GetNewGetBarSignalValue().m_RunSerialNumber == "OnLineRunSerialNumber" && selectSignal.AssicateSignal != null)
                 {
-                    MathExtensions.AddChild(axisDataCondition, "SerialNumber", selectSignal.AssicateSignal.GetSerialNumber());
-                    MathExtensions.AddChild(axisDataCondition, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
+                    ObdeVio.ExtFun.AddChild(axisDataCondition, "SerialNumber", selectSignal.AssicateSignal.GetSerialNumber());
+                    ObdeVio.ExtFun.AddChild(axisDataCondition, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                 }
                 else
                 {
-                    MathExtensions.AddChild(axisDataCondition, "SerialNumber", selectSignal.GetSerialNumber());
-                    MathExtensions.AddChild(axisDataCondition, "RunSerialNumber", this.m_Controllers[i].GetNewGetBarSignalValue().m_RunSerialNumber);
+                    ObdeVio.ExtFun.AddChild(axisDataCondition, "SerialNumber", selectSignal.GetSerialNumber());
+                    ObdeVio.ExtFun.AddChild(axisDataCondition, "RunSerialNumber", this.m_Controllers[i].GetNewGetBarSignalValue().m_RunSerialNumber);
                 }
 
-                MathExtensions.AddChild(axisDataCondition, "SignalName", this.m_Controllers[i].GetNewDrawBarGraph().SignalName);
+                ObdeVio.ExtFun.AddChild(axisDataCondition, "SignalName", this.m_Controllers[i].GetNewDrawBarGraph().SignalName);
 
                 lineController.AppendChild(axisDataCondition);
 
                 XmlElement layOutData = node.OwnerDocument.CreateElement("LayOutData");
                 // The current value is saved so playback can draw the bar without a live signal.
-                MathExtensions.AddChild(layOutData, "LineSourceDataY", this.m_Controllers[i].GetNewGetBarSignalValue().GetCurrentValue());
-                MathExtensions.AddChild(layOutData, "MaxCV", this.m_Controllers[i].GetNewDrawBarGraph().GetMaxCV());
-                MathExtensions.AddChild(layOutData, "MinCV", this.m_Controllers[i].GetNewDrawBarGraph().GetMinCV());
+                ObdeVio.ExtFun.AddChild(layOutData, "LineSourceDataY", this.m_Controllers[i].GetNewGetBarSignalValue().GetCurrentValue());
+                ObdeVio.ExtFun.AddChild(layOutData, "MaxCV", this.m_Controllers[i].GetNewDrawBarGraph().GetMaxCV());
+                ObdeVio.ExtFun.AddChild(layOutData, "MinCV", this.m_Controllers[i].GetNewDrawBarGraph().GetMinCV());
 
                 lineController.AppendChild(layOutData);
                 node.AppendChild(lineController);
@@ -1319,48 +1324,48 @@ namespace ViewControl
 
             XmlNode medNode = chatnode.SelectSingleNode("MiddleData");
 
-            MathExtensions.GetValue(medNode, "Vertical", ref this.m_nVertical);
-            MathExtensions.GetValue(medNode, "XSize", ref this.m_nXSize);
-            MathExtensions.GetValue(medNode, "YSize", ref this.m_nYSize);
-            MathExtensions.GetValue(medNode, "Cap", ref this.m_bShowUnit);
-            MathExtensions.GetValue(medNode, "Axis", ref this.m_bShowAxis);
-            MathExtensions.GetValue(medNode, "ShMM", ref this.m_bShowMaxMin);
-            MathExtensions.GetValue(medNode, "StatT", ref this.m_nStatType);
-            MathExtensions.GetValue(medNode, "StatTL", ref this.m_StatTL);
-            MathExtensions.GetValue(medNode, "TL", ref this.m_IntervalTime);
+            ObdeVio.ExtFun.GetValue(medNode, "Vertical", ref this.m_nVertical);
+            ObdeVio.ExtFun.GetValue(medNode, "XSize", ref this.m_nXSize);
+            ObdeVio.ExtFun.GetValue(medNode, "YSize", ref this.m_nYSize);
+            ObdeVio.ExtFun.GetValue(medNode, "Cap", ref this.m_bShowUnit);
+            ObdeVio.ExtFun.GetValue(medNode, "Axis", ref this.m_bShowAxis);
+            ObdeVio.ExtFun.GetValue(medNode, "ShMM", ref this.m_bShowMaxMin);
+            ObdeVio.ExtFun.GetValue(medNode, "StatT", ref this.m_nStatType);
+            ObdeVio.ExtFun.GetValue(medNode, "StatTL", ref this.m_StatTL);
+            ObdeVio.ExtFun.GetValue(medNode, "TL", ref this.m_IntervalTime);
 
             int iBarType = 0;
-            MathExtensions.GetValue(medNode, "DrawT", ref iBarType);
+            ObdeVio.ExtFun.GetValue(medNode, "DrawT", ref iBarType);
             // The saved integer is cast straight to BarType.
             this.m_BarType = (BarType)iBarType;
 
-            MathExtensions.GetValue(medNode, "MaxCV", ref this.m_dMaxCoordValue);
-            MathExtensions.GetValue(medNode, "MinCV", ref this.m_dMinCoordValue);
-            MathExtensions.GetValue(medNode, "MMArea", ref this.m_bMaxMinArea);
+            ObdeVio.ExtFun.GetValue(medNode, "MaxCV", ref this.m_dMaxCoordValue);
+            ObdeVio.ExtFun.GetValue(medNode, "MinCV", ref this.m_dMinCoordValue);
+            ObdeVio.ExtFun.GetValue(medNode, "MMArea", ref this.m_bMaxMinArea);
 
-            MathExtensions.GetValue(medNode, "ClrChartPanel", ref clr);
+            ObdeVio.ExtFun.GetValue(medNode, "ClrChartPanel", ref clr);
             this.m_CurrentStyle.ClrChartPanel = Color.FromArgb(clr);
-            MathExtensions.GetValue(medNode, "ClrCoord", ref clr);
+            ObdeVio.ExtFun.GetValue(medNode, "ClrCoord", ref clr);
             this.m_CurrentStyle.ClrCoord = Color.FromArgb(clr);
-            MathExtensions.GetValue(medNode, "ClrYAxis", ref clr);
+            ObdeVio.ExtFun.GetValue(medNode, "ClrYAxis", ref clr);
             this.m_CurrentStyle.ClrYAxis = Color.FromArgb(clr);
 
-            MathExtensions.GetValue(medNode, "PosAfter", ref this.m_nPosAfter);
+            ObdeVio.ExtFun.GetValue(medNode, "PosAfter", ref this.m_nPosAfter);
 
             this.m_AlarmModel.LoadLayOut(medNode);
 
             foreach (XmlNode lineNode in chatnode.SelectNodes("LineController"))
             {
                 XmlNode axisData = lineNode.SelectSingleNode("AxisDataCondition");
-                MathExtensions.GetValue(axisData, "SignalName", ref signalName);
-                MathExtensions.GetValue(axisData, "SerialNumber", ref serialNumber);
-                MathExtensions.GetValue(axisData, "SignalType", ref AssocateType);
-                MathExtensions.GetValue(axisData, "RunSerialNumber", ref run);
+                ObdeVio.ExtFun.GetValue(axisData, "SignalName", ref signalName);
+                ObdeVio.ExtFun.GetValue(axisData, "SerialNumber", ref serialNumber);
+                ObdeVio.ExtFun.GetValue(axisData, "SignalType", ref AssocateType);
+                ObdeVio.ExtFun.GetValue(axisData, "RunSerialNumber", ref run);
 
                 XmlNode layOutData = lineNode.SelectSingleNode("LayOutData");
-                MathExtensions.GetValue(layOutData, "LineSourceDataY", ref dSourceDataY);
-                MathExtensions.GetValue(layOutData, "MaxCV", ref maxCV);
-                MathExtensions.GetValue(layOutData, "MinCV", ref minCV);
+                ObdeVio.ExtFun.GetValue(layOutData, "LineSourceDataY", ref dSourceDataY);
+                ObdeVio.ExtFun.GetValue(layOutData, "MaxCV", ref maxCV);
+                ObdeVio.ExtFun.GetValue(layOutData, "MinCV", ref minCV);
 
                 // During playback bars are built from the saved name, range and value, with no
                 // signal attached.
@@ -1556,7 +1561,7 @@ namespace ViewControl
 
             // A press on a scroll bar button steps the scroll position. Any other press goes to
             // the scroll bar's drag handling.
-            ret = m_BaseDrawScrollBar.IsMouseDownOnButton(point, ref buttonkind);
+            ret = m_BaseDrawScrollBar.IsMouseDownOnButton(point, out buttonkind);
 
             if (ret)
             {

@@ -522,7 +522,7 @@ namespace ViewControl
             dscalevalue = (m_dMaxCoordValue - m_dMinCoordValue) / (num - 1);
             for (int i = 0; i < num; i++)
             {
-                m_ScaleString[i] = string.Format("{0:g}", MathExtensions.Round(m_dMinCoordValue + dscalevalue * i, 3));
+                m_ScaleString[i] = string.Format("{0:g}", ObdeVio.ExtFun.Round(m_dMinCoordValue + dscalevalue * i, 3));
             }
         }
         /// <summary>

@@ -44,7 +44,7 @@ namespace ViewControl
                 {   //未采集从文件中读取数据
                     if (0 == m_nStatType)
                     {
-                        SignalObj.ReadSerialDataFromFile(nInstantIndex, llInstantPos_In_Pos, 1, out data, out fTime, false);
+                        SignalObj.ReadSerialDataFromFile(nInstantIndex, llInstantPos_In_Pos, 1, ref data, ref fTime, false);
                     }
                     else
                     {
@@ -52,7 +52,7 @@ namespace ViewControl
                         // The window of IntervalTime seconds ends at the current position and is
                         // clamped at 0, so early positions read from the start of the file.
                         long lReadStartPosition = llInstantPos_In_Pos - lReadLength > 0 ? llInstantPos_In_Pos - lReadLength : 0;
-                        SignalObj.ReadSerialDataFromFile(nInstantIndex, lReadStartPosition, (int)lReadLength, out data, out fTime, false);
+                        SignalObj.ReadSerialDataFromFile(nInstantIndex, lReadStartPosition, (int)lReadLength, ref data, ref fTime, false);
                     }
                     bHasData = data != null && data.Length > 0;
                 }
@@ -60,7 +60,7 @@ namespace ViewControl
                 {
                     // Live path: the last read position is passed by reference so each refresh
                     // continues after the data already processed.
-                    bHasData = ViewUtil.ProcessData(SignalObj, m_nStatType, m_IntervalTime, out data, ref m_nLastPosition); //预处理数据分析
+                    bHasData = ViewUtil.ProcessData(SignalObj, m_nStatType, m_IntervalTime, ref data, ref m_nLastPosition); //预处理数据分析
                 }
 
                 // If no data arrived, the previous value is kept rather than reset.

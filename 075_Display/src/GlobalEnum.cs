@@ -68,7 +68,8 @@ namespace Display
         CURSOR_TYPE_TIME = 17,              //时间光标
         CURSOR_TYPE_POWER = 18,             //功率光标
         CURSOR_TYPE_THD = 19,               //谐波失真光标
-        CURSOR_TYPE_AREA = 20               //面积光标
+        CURSOR_TYPE_AREA = 20,              //面积光标
+        CURSOR_WAIT = 21                    //等待(106 LoadingChat加信号时设置；值为选定)
     }
 
     public enum CHART_STYLE

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ViewControl.Views;
 using Algorithm;
 using System.Drawing.Imaging;
-using WaveFormControl;
 
 namespace ViewControl
 {

@@ -9,12 +9,9 @@ using PreviewControl;
 using ViewControl.Properties;
 using ViewControl.Views;
 using Display;
-using DHAlgorithm;
 using System.Xml;
 using System.Drawing;
 using System.Windows.Controls;
-using DHAlgorithm.HammerSHPB;
-using DHAlgorithm.SHPB;
 using System.Windows.Forms;
 
 namespace ViewControl

@@ -1,5 +1,4 @@
 using Algorithm;
-using ExtendMethod;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;

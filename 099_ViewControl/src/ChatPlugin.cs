@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Display;
-using DHAlgorithm;
 using System.Windows.Controls;
 using System.Xml;
-using Analysis;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 

@@ -6,7 +6,6 @@ using ObdeVio;
 using Algorithm;
 using Display;
 using FenbeVel;
-using FenbeVel.Controls.ThreeDimensional;
 using System.Windows.Forms;
 using ViewControl.Views;
 
@@ -280,7 +279,7 @@ namespace ViewControl
 
                 // The live reading is rounded to 3 decimals. For example, a total of 12.3456 over
                 // 4 samples gives 3.086.
-                wsL[i].SignalData = ExtFun.Round(DCValue, 3); 
+                wsL[i].SignalData = ObdeVio.ExtFun.Round(DCValue, 3); 
                 
             }
         }
@@ -442,7 +441,7 @@ namespace ViewControl
             List<Signal> signals = new List<Signal>();
             List<int> channelTypes = new List<int>()
             {
-                (int)eumSIGNALTYPE.SIGNALTIME							/*时域*/
+                (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME							/*时域*/
             };
 
             m_OnlineSignalQuery.FindSignal(channelTypes, ref signals, true, false);

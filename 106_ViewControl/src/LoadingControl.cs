@@ -11,9 +11,6 @@ using Algorithm;
 using Display;
 using PreviewControl;
 using ViewControl.Views;
-using CommonInterface;
-using MultDAProcess;
-using HelperClass;
 namespace ViewControl
 {
     /// <summary>

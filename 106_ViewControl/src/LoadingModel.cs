@@ -674,7 +674,7 @@ namespace ViewControl
             if (string.IsNullOrEmpty(Vm1) || string.IsNullOrEmpty(Vm2) || string.IsNullOrEmpty(Vm3) ||
                 string.IsNullOrEmpty(Vm4) || string.IsNullOrEmpty(Vm5) || string.IsNullOrEmpty(Vm6))
             {
-                WpfUtil.WinMsgBox(32102, DHMsgBoxIcon.Critical);
+                WpfUtil.WinMsgBox(32102, DHMsgBoxIcon.Error);
                 num = 0;
                 progressData = null;
                 return null;
@@ -682,7 +682,7 @@ namespace ViewControl
 
             if (!MSOffice.MSExcel.Open(path))
             {
-                WpfUtil.WinMsgBox(32161, DHMsgBoxIcon.Critical);
+                WpfUtil.WinMsgBox(32161, DHMsgBoxIcon.Error);
                 num = 0;
                 progressData = null;
                 return null;
@@ -690,13 +690,13 @@ namespace ViewControl
 
             float[][] vm;
 
-            int row, col;
-            MSOffice.MSExcel.GetUsedRange(out row, out col);
+            int row = 0, col = 0;
+            MSOffice.MSExcel.GetUsedRange(ref row, ref col);
             // The sheet needs at least one data row after the two header rows. It may use no more
             // than 10 columns, which covers the progress column plus eight channel columns.
             if (row < 3 || col > 10)
             {
-                WpfUtil.WinMsgBox(32103, DHMsgBoxIcon.Critical);
+                WpfUtil.WinMsgBox(32103, DHMsgBoxIcon.Error);
                 num = 0;
                 progressData = null;
                 return null;
@@ -723,7 +723,7 @@ namespace ViewControl
                 // read. A non-numeric cell makes float.Parse throw.
                 if (MSExcel.GetCellValue(i + 3, 2) == "")
                 {
-                    WpfUtil.WinMsgBox(32104, DHMsgBoxIcon.Critical);
+                    WpfUtil.WinMsgBox(32104, DHMsgBoxIcon.Error);
                     num = 0;
                     progressData = null;
                     return null;
@@ -751,15 +751,15 @@ namespace ViewControl
             float[][] balance = new float[6][];
             if (!MSOffice.MSExcel.Open(path))
             {
-                WpfUtil.WinMsgBox(32160, DHMsgBoxIcon.Critical);
+                WpfUtil.WinMsgBox(32160, DHMsgBoxIcon.Error);
                 return null;
             }
 
-            int row, col;
-            MSOffice.MSExcel.GetUsedRange(out row, out col);
+            int row = 0, col = 0;
+            MSOffice.MSExcel.GetUsedRange(ref row, ref col);
             if (row != 7 || col != 29)
             {
-                WpfUtil.WinMsgBox(32105, DHMsgBoxIcon.Critical);
+                WpfUtil.WinMsgBox(32105, DHMsgBoxIcon.Error);
                 // The workbook is disposed here and on success. If float.Parse throws partway
                 // through, disposal is skipped.
                 MSOffice.MSExcel.Dispose();

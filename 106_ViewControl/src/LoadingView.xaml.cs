@@ -2,10 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Display;
-using Display.Item;
-using Display.List;
-using CommonControl = Display.UserControl.Control;
-using AlgCommon = Algorithm.AlgorithmCommon;
 
 namespace ViewControl
 {

@@ -10,7 +10,6 @@ namespace ViewControl
     using System.Xml;
 
     using Display;
-    using DraggableControl;
     using Algorithm;
     /// <summary>
     /// 仪表盘控制类
@@ -884,22 +883,22 @@ namespace ViewControl
             // All shared settings go into one MiddleData element, followed by one LineController
             // element per gauge. LoadLayOut reads them back in the same shape.
             XmlElement middleData = node.OwnerDocument.CreateElement("MiddleData");
-            ExtFun.AddChild(middleData, "TotalLine", controllers.Count);
-            ExtFun.AddChild(middleData, "Vertical", vertical);
-            ExtFun.AddChild(middleData, "XSize", xSize);
-            ExtFun.AddChild(middleData, "YSize", ySize);
-            ExtFun.AddChild(middleData, "Cap", isShowUnit);
-            ExtFun.AddChild(middleData, "MeterType", meterType);
-            ExtFun.AddChild(middleData, "StatT", statType);
-            ExtFun.AddChild(middleData, "StatTL", statTL);
-            ExtFun.AddChild(middleData, "TL", intervalTime);
-            ExtFun.AddChild(middleData, "MaxCoordValue", maxCoordValue);
-            ExtFun.AddChild(middleData, "MinCoordValue", minCoordValue);
-            ExtFun.AddChild(middleData, "ShMM", showMaxMin);
-            ExtFun.AddChild(middleData, "ClrChartPanel", m_CurrentStyle.ClrChartPanel.ToArgb());
-            ExtFun.AddChild(middleData, "ClrCoord", m_CurrentStyle.ClrCoord.ToArgb());
-            ExtFun.AddChild(middleData, "PosAfter", posAfter);
-            ExtFun.AddChild(middleData, "ShowMaxMinArea", showMaxMinArea);
+            ObdeVio.ExtFun.AddChild(middleData, "TotalLine", controllers.Count);
+            ObdeVio.ExtFun.AddChild(middleData, "Vertical", vertical);
+            ObdeVio.ExtFun.AddChild(middleData, "XSize", xSize);
+            ObdeVio.ExtFun.AddChild(middleData, "YSize", ySize);
+            ObdeVio.ExtFun.AddChild(middleData, "Cap", isShowUnit);
+            ObdeVio.ExtFun.AddChild(middleData, "MeterType", meterType);
+            ObdeVio.ExtFun.AddChild(middleData, "StatT", statType);
+            ObdeVio.ExtFun.AddChild(middleData, "StatTL", statTL);
+            ObdeVio.ExtFun.AddChild(middleData, "TL", intervalTime);
+            ObdeVio.ExtFun.AddChild(middleData, "MaxCoordValue", maxCoordValue);
+            ObdeVio.ExtFun.AddChild(middleData, "MinCoordValue", minCoordValue);
+            ObdeVio.ExtFun.AddChild(middleData, "ShMM", showMaxMin);
+            ObdeVio.ExtFun.AddChild(middleData, "ClrChartPanel", m_CurrentStyle.ClrChartPanel.ToArgb());
+            ObdeVio.ExtFun.AddChild(middleData, "ClrCoord", m_CurrentStyle.ClrCoord.ToArgb());
+            ObdeVio.ExtFun.AddChild(middleData, "PosAfter", posAfter);
+            ObdeVio.ExtFun.AddChild(middleData, "ShowMaxMinArea", showMaxMinArea);
             AlarmModel.SaveLayOut(middleData);
             node.AppendChild(middleData);
             for (int i = 0; i < controllers.Count; i++)
@@ -909,7 +908,7 @@ namespace ViewControl
                 XmlAttribute axisType = node.OwnerDocument.CreateAttribute("AxisType");
                 axisType.Value = "Y";
                 dataCondition.Attributes.Append(axisType);
-                ExtFun.AddChild(dataCondition, "SignalType", controllers[i].Signal.GetSignalType());
+                ObdeVio.ExtFun.AddChild(dataCondition, "SignalType", controllers[i].Signal.GetSignalType());
                 // For the online placeholder run, a layout that asks for associated signals stores
                 // the associated signal together with the active run. This lets the layout reopen
                 // against recorded data.
@@ -917,30 +916,30 @@ namespace ViewControl
                 {
                     if (controllers[i].Signal.AssicateSignal != null)
                     {
-                        ExtFun.AddChild(dataCondition, "SerialNumber", controllers[i].Signal.AssicateSignal.GetSerialNumber());
-                        ExtFun.AddChild(dataCondition, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(dataCondition, "SerialNumber", controllers[i].Signal.AssicateSignal.GetSerialNumber());
+                        ObdeVio.ExtFun.AddChild(dataCondition, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                     }
                     else
                     {
-                        ExtFun.AddChild(dataCondition, "SerialNumber", controllers[i].Signal.GetSerialNumber());
-                        ExtFun.AddChild(dataCondition, "RunSerialNumber", controllers[i].RunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(dataCondition, "SerialNumber", controllers[i].Signal.GetSerialNumber());
+                        ObdeVio.ExtFun.AddChild(dataCondition, "RunSerialNumber", controllers[i].RunSerialNumber);
                     }
                 }
                 else
                 {
-                    ExtFun.AddChild(dataCondition, "SerialNumber", controllers[i].Signal.GetSerialNumber());
-                    ExtFun.AddChild(dataCondition, "RunSerialNumber", controllers[i].RunSerialNumber);
+                    ObdeVio.ExtFun.AddChild(dataCondition, "SerialNumber", controllers[i].Signal.GetSerialNumber());
+                    ObdeVio.ExtFun.AddChild(dataCondition, "RunSerialNumber", controllers[i].RunSerialNumber);
                 }
-                ExtFun.AddChild(dataCondition, "SignalName", controllers[i].SignalName);
-                ExtFun.AddChild(dataCondition, "SignalUnit", controllers[i].SignalUnit);
+                ObdeVio.ExtFun.AddChild(dataCondition, "SignalName", controllers[i].SignalName);
+                ObdeVio.ExtFun.AddChild(dataCondition, "SignalUnit", controllers[i].SignalUnit);
 
                 lineController.AppendChild(dataCondition);
                 XmlElement chatData = node.OwnerDocument.CreateElement("LayOutData");
                 // The gauge's current value is saved so that a text-document view can show it
                 // without reading any signal.
-                ExtFun.AddChild(chatData, "LineSourceDataY", controllers[i].GetValue());
-                ExtFun.AddChild(chatData, "MaxCV", controllers[i].MaxCV);
-                ExtFun.AddChild(chatData, "MinCV", controllers[i].MinCV);
+                ObdeVio.ExtFun.AddChild(chatData, "LineSourceDataY", controllers[i].GetValue());
+                ObdeVio.ExtFun.AddChild(chatData, "MaxCV", controllers[i].MaxCV);
+                ObdeVio.ExtFun.AddChild(chatData, "MinCV", controllers[i].MinCV);
                 lineController.AppendChild(chatData);
                 node.AppendChild(lineController);
             }
@@ -975,25 +974,25 @@ namespace ViewControl
             {
                 return;
             }
-            ExtFun.GetValue(tempChatNode, "Vertical", ref vertical);
-            ExtFun.GetValue(tempChatNode, "XSize", ref xSize);
-            ExtFun.GetValue(tempChatNode, "YSize", ref ySize);
-            ExtFun.GetValue(tempChatNode, "Cap", ref isShowUnit);
-            ExtFun.GetValue(tempChatNode, "MeterType", ref meterType);
-            ExtFun.GetValue(tempChatNode, "StatT", ref statType);
-            ExtFun.GetValue(tempChatNode, "StatTL", ref statTL);
-            ExtFun.GetValue(tempChatNode, "TL", ref intervalTime);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "Vertical", ref vertical);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "XSize", ref xSize);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "YSize", ref ySize);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "Cap", ref isShowUnit);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "MeterType", ref meterType);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "StatT", ref statType);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "StatTL", ref statTL);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "TL", ref intervalTime);
             // colorValue is reused for both colours. Each colour is applied before the next read
             // overwrites it.
-            ExtFun.GetValue(tempChatNode, "ClrChartPanel", ref colorValue);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "ClrChartPanel", ref colorValue);
             m_CurrentStyle.ClrChartPanel = Color.FromArgb(colorValue);
-            ExtFun.GetValue(tempChatNode, "ClrCoord", ref colorValue);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "ClrCoord", ref colorValue);
             m_CurrentStyle.ClrCoord = Color.FromArgb(colorValue);
-            ExtFun.GetValue(tempChatNode, "PosAfter", ref posAfter);
-            ExtFun.GetValue(tempChatNode, "MaxCoordValue", ref maxCoordValue);
-            ExtFun.GetValue(tempChatNode, "MinCoordValue", ref minCoordValue);
-            ExtFun.GetValue(tempChatNode, "ShMM", ref showMaxMin);
-            ExtFun.GetValue(tempChatNode, "ShowMaxMinArea", ref showMaxMinArea);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "PosAfter", ref posAfter);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "MaxCoordValue", ref maxCoordValue);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "MinCoordValue", ref minCoordValue);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "ShMM", ref showMaxMin);
+            ObdeVio.ExtFun.GetValue(tempChatNode, "ShowMaxMinArea", ref showMaxMinArea);
             AlarmModel.LoadLayOut(tempChatNode);
             XmlNodeList controllerNodes = chatnode.SelectNodes("LineController");
             // The per-signal locals are not reset between gauges, so a missing child element keeps
@@ -1001,15 +1000,15 @@ namespace ViewControl
             foreach (XmlNode controllerNode in controllerNodes)
             {
                 XmlNode conditionNode = controllerNode.SelectSingleNode("AxisDataCondition");
-                ExtFun.GetValue(conditionNode, "SignalName", ref signalName);
-                ExtFun.GetValue(conditionNode, "SignalUnit", ref signalUnit);
-                ExtFun.GetValue(conditionNode, "SerialNumber", ref signalSerialNumber);
-                ExtFun.GetValue(conditionNode, "SignalType", ref signalType);
-                ExtFun.GetValue(conditionNode, "RunSerialNumber", ref runSerialNumber);
+                ObdeVio.ExtFun.GetValue(conditionNode, "SignalName", ref signalName);
+                ObdeVio.ExtFun.GetValue(conditionNode, "SignalUnit", ref signalUnit);
+                ObdeVio.ExtFun.GetValue(conditionNode, "SerialNumber", ref signalSerialNumber);
+                ObdeVio.ExtFun.GetValue(conditionNode, "SignalType", ref signalType);
+                ObdeVio.ExtFun.GetValue(conditionNode, "RunSerialNumber", ref runSerialNumber);
                 XmlNode dataNode = controllerNode.SelectSingleNode("LayOutData");
-                ExtFun.GetValue(dataNode, "LineSourceDataY", ref fValue);
-                ExtFun.GetValue(dataNode, "MaxCV", ref fMaxCV);
-                ExtFun.GetValue(dataNode, "MinCV", ref fMinCV);
+                ObdeVio.ExtFun.GetValue(dataNode, "LineSourceDataY", ref fValue);
+                ObdeVio.ExtFun.GetValue(dataNode, "MaxCV", ref fMaxCV);
+                ObdeVio.ExtFun.GetValue(dataNode, "MinCV", ref fMinCV);
                 if (isForWord)
                 {
                     // A text-document view forces a 1 x 1 grid before each add, and AddController
@@ -1181,7 +1180,7 @@ namespace ViewControl
                 case Command.OperateID.SetLute:
                     // The column limit changes, so the grid is laid out again. The host window is
                     // then resized to exactly fit the grid plus the title bar.
-                    vertical = ExtFun.ToInt(cmd.m_wParam.ToString());
+                    vertical = ObdeVio.ExtFun.ToInt(cmd.m_wParam.ToString());
                     ReCalculate();
                     if (wnd != IntPtr.Zero)
                     {

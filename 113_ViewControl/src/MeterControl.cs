@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows;
 using AnalysisInterface;
-using DrawCommon;
 using Algorithm;
 using ObdeVio;
 

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Collections.Generic;
 using ObdeVio;
-using DrawCommon;
 using Algorithm;
 
 namespace ViewControl

@@ -546,7 +546,7 @@ namespace ViewControl
             {
                 case (int)DefaultGlobalValue.CommandID.CHANGECHATSHAPE:
                     {
-                        m_Vertical = ExtFun.ToInt(cmd.m_wParam.ToString());
+                        m_Vertical = ObdeVio.ExtFun.ToInt(cmd.m_wParam.ToString());
                         ReCalculate();
 
                         // After a shape change, the host window is resized to the new grid, but
@@ -908,23 +908,23 @@ namespace ViewControl
                 return;
             }
             XmlElement elelntism = node.OwnerDocument.CreateElement("MiddleData");
-            ExtFun.AddChild(elelntism, "TotalLine", m_Controllers.Count);
-            ExtFun.AddChild(elelntism, "Vertical", m_Vertical);
-            ExtFun.AddChild(elelntism, "XSize", m_XSize);
-            ExtFun.AddChild(elelntism, "YSize", m_YSize);
-            ExtFun.AddChild(elelntism, "Cap", m_IsShowUnit);
-            ExtFun.AddChild(elelntism, "MeterType", m_MeterType);
-            ExtFun.AddChild(elelntism, "StatT", m_StatType);
-            ExtFun.AddChild(elelntism, "StatTL", m_StatTL);
-            ExtFun.AddChild(elelntism, "TL", m_IntervalTime);
-            ExtFun.AddChild(elelntism, "MaxCoordValue", m_MaxCoordValue);
-            ExtFun.AddChild(elelntism, "MinCoordValue", m_MinCoordValue);
+            ObdeVio.ExtFun.AddChild(elelntism, "TotalLine", m_Controllers.Count);
+            ObdeVio.ExtFun.AddChild(elelntism, "Vertical", m_Vertical);
+            ObdeVio.ExtFun.AddChild(elelntism, "XSize", m_XSize);
+            ObdeVio.ExtFun.AddChild(elelntism, "YSize", m_YSize);
+            ObdeVio.ExtFun.AddChild(elelntism, "Cap", m_IsShowUnit);
+            ObdeVio.ExtFun.AddChild(elelntism, "MeterType", m_MeterType);
+            ObdeVio.ExtFun.AddChild(elelntism, "StatT", m_StatType);
+            ObdeVio.ExtFun.AddChild(elelntism, "StatTL", m_StatTL);
+            ObdeVio.ExtFun.AddChild(elelntism, "TL", m_IntervalTime);
+            ObdeVio.ExtFun.AddChild(elelntism, "MaxCoordValue", m_MaxCoordValue);
+            ObdeVio.ExtFun.AddChild(elelntism, "MinCoordValue", m_MinCoordValue);
             
-            ExtFun.AddChild(elelntism, "ShMM", m_ShowMaxMin);
-            ExtFun.AddChild(elelntism, "ClrChartPanel", m_CurrentStyle.ClrChartPanel.ToArgb());
-            ExtFun.AddChild(elelntism, "ClrCoord", m_CurrentStyle.ClrCoord.ToArgb());
-            ExtFun.AddChild(elelntism, "PosAfter", m_PosAfter);
-            ExtFun.AddChild(elelntism, "ShowMaxMinArea", m_ShowMaxMinArea);
+            ObdeVio.ExtFun.AddChild(elelntism, "ShMM", m_ShowMaxMin);
+            ObdeVio.ExtFun.AddChild(elelntism, "ClrChartPanel", m_CurrentStyle.ClrChartPanel.ToArgb());
+            ObdeVio.ExtFun.AddChild(elelntism, "ClrCoord", m_CurrentStyle.ClrCoord.ToArgb());
+            ObdeVio.ExtFun.AddChild(elelntism, "PosAfter", m_PosAfter);
+            ObdeVio.ExtFun.AddChild(elelntism, "ShowMaxMinArea", m_ShowMaxMinArea);
 
             m_AlarmModel.SaveLayOut(elelntism);
 
@@ -940,7 +940,7 @@ namespace ViewControl
                 axisDataCondition.Attributes.Append(xyAttribute);
 
                 //信号类型
-                ExtFun.AddChild(axisDataCondition, "SignalType", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.GetSignalType());
+                ObdeVio.ExtFun.AddChild(axisDataCondition, "SignalType", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.GetSignalType());
                 // When the layout is saved for an online run, a gauge whose signal has an
                 // associated signal is saved under that associated serial number and the active
                 // run, so it can be found again on reload.
@@ -948,30 +948,30 @@ namespace ViewControl
                 {
                     if (m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.AssicateSignal != null)
                     {
-                        ExtFun.AddChild(axisDataCondition, "SerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.AssicateSignal.GetSerialNumber());
-                        ExtFun.AddChild(axisDataCondition, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(axisDataCondition, "SerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.AssicateSignal.GetSerialNumber());
+                        ObdeVio.ExtFun.AddChild(axisDataCondition, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                     }
                     else
                     {
-                        ExtFun.AddChild(axisDataCondition, "SerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.GetSerialNumber());
-                        ExtFun.AddChild(axisDataCondition, "RunSerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_RunSerialNumber);
+                        ObdeVio.ExtFun.AddChild(axisDataCondition, "SerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.GetSerialNumber());
+                        ObdeVio.ExtFun.AddChild(axisDataCondition, "RunSerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_RunSerialNumber);
                     }
                 }
                 else
                 {
-                    ExtFun.AddChild(axisDataCondition, "SerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.GetSerialNumber());
-                    ExtFun.AddChild(axisDataCondition, "RunSerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_RunSerialNumber);
+                    ObdeVio.ExtFun.AddChild(axisDataCondition, "SerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_SelectSignal.GetSerialNumber());
+                    ObdeVio.ExtFun.AddChild(axisDataCondition, "RunSerialNumber", m_Controllers[i].GetNewGetMeterSignalValue().m_RunSerialNumber);
                 }
 
-                ExtFun.AddChild(axisDataCondition, "SignalName", m_Controllers[i].GetNewDrawMeterGraph().SignalName);
+                ObdeVio.ExtFun.AddChild(axisDataCondition, "SignalName", m_Controllers[i].GetNewDrawMeterGraph().SignalName);
                 line.AppendChild(axisDataCondition);
 
                 XmlElement layData = node.OwnerDocument.CreateElement("LayOutData");
                 // The current value is stored so that a document rendering can show it without a
                 // live signal.
-                ExtFun.AddChild(layData, "LineSourceDataY", m_Controllers[i].GetNewGetMeterSignalValue().GetCurrentValue());
-                ExtFun.AddChild(layData, "MaxCV", m_Controllers[i].GetNewDrawMeterGraph().GetMaxCV());
-                ExtFun.AddChild(layData, "MinCV", m_Controllers[i].GetNewDrawMeterGraph().GetMinCV());
+                ObdeVio.ExtFun.AddChild(layData, "LineSourceDataY", m_Controllers[i].GetNewGetMeterSignalValue().GetCurrentValue());
+                ObdeVio.ExtFun.AddChild(layData, "MaxCV", m_Controllers[i].GetNewDrawMeterGraph().GetMaxCV());
+                ObdeVio.ExtFun.AddChild(layData, "MinCV", m_Controllers[i].GetNewDrawMeterGraph().GetMinCV());
                 line.AppendChild(layData); 
                 node.AppendChild(line);
             }
@@ -1005,25 +1005,25 @@ namespace ViewControl
                 return;
             }
 
-            ExtFun.GetValue(elementism, "Vertical", ref m_Vertical);
-            ExtFun.GetValue(elementism, "XSize", ref m_XSize);
-            ExtFun.GetValue(elementism, "YSize", ref m_YSize);
-            ExtFun.GetValue(elementism, "Cap", ref m_IsShowUnit);
-            ExtFun.GetValue(elementism, "MeterType", ref m_MeterType);
-            ExtFun.GetValue(elementism, "StatT", ref m_StatType);
-            ExtFun.GetValue(elementism, "StatTL", ref m_StatTL);
-            ExtFun.GetValue(elementism, "TL", ref m_IntervalTime);
+            ObdeVio.ExtFun.GetValue(elementism, "Vertical", ref m_Vertical);
+            ObdeVio.ExtFun.GetValue(elementism, "XSize", ref m_XSize);
+            ObdeVio.ExtFun.GetValue(elementism, "YSize", ref m_YSize);
+            ObdeVio.ExtFun.GetValue(elementism, "Cap", ref m_IsShowUnit);
+            ObdeVio.ExtFun.GetValue(elementism, "MeterType", ref m_MeterType);
+            ObdeVio.ExtFun.GetValue(elementism, "StatT", ref m_StatType);
+            ObdeVio.ExtFun.GetValue(elementism, "StatTL", ref m_StatTL);
+            ObdeVio.ExtFun.GetValue(elementism, "TL", ref m_IntervalTime);
             int iValue = 0;
-            ExtFun.GetValue(elementism, "ClrChartPanel", ref iValue);
+            ObdeVio.ExtFun.GetValue(elementism, "ClrChartPanel", ref iValue);
             m_CurrentStyle.ClrChartPanel = Color.FromArgb(iValue);
-            ExtFun.GetValue(elementism, "ClrCoord", ref iValue);
+            ObdeVio.ExtFun.GetValue(elementism, "ClrCoord", ref iValue);
             m_CurrentStyle.ClrCoord = Color.FromArgb(iValue);
-            ExtFun.GetValue(elementism, "PosAfter", ref m_PosAfter);
+            ObdeVio.ExtFun.GetValue(elementism, "PosAfter", ref m_PosAfter);
 
-            ExtFun.GetValue(elementism, "MaxCoordValue", ref m_MaxCoordValue);
-            ExtFun.GetValue(elementism, "MinCoordValue", ref m_MinCoordValue);
-            ExtFun.GetValue(elementism, "ShMM", ref m_ShowMaxMin);
-            ExtFun.GetValue(elementism, "ShowMaxMinArea", ref m_ShowMaxMinArea);
+            ObdeVio.ExtFun.GetValue(elementism, "MaxCoordValue", ref m_MaxCoordValue);
+            ObdeVio.ExtFun.GetValue(elementism, "MinCoordValue", ref m_MinCoordValue);
+            ObdeVio.ExtFun.GetValue(elementism, "ShMM", ref m_ShowMaxMin);
+            ObdeVio.ExtFun.GetValue(elementism, "ShowMaxMinArea", ref m_ShowMaxMinArea);
 
             m_AlarmModel.LoadLayOut(elementism);
 
@@ -1033,17 +1033,17 @@ namespace ViewControl
                 // keeps the value from the previous one.
                 XmlNode axisDataConditionNode = lineCNode.SelectSingleNode("AxisDataCondition");
                 //图例的名称
-                ExtFun.GetValue(axisDataConditionNode, "SignalName", ref signalName);
+                ObdeVio.ExtFun.GetValue(axisDataConditionNode, "SignalName", ref signalName);
                 //图例的单位
-                ExtFun.GetValue(axisDataConditionNode, "SignalUnit", ref unit);
-                ExtFun.GetValue(axisDataConditionNode, "SerialNumber", ref serialNumber);
-                ExtFun.GetValue(axisDataConditionNode, "SignalType", ref signalType);
-                ExtFun.GetValue(axisDataConditionNode, "RunSerialNumber", ref runSerialNumber);
+                ObdeVio.ExtFun.GetValue(axisDataConditionNode, "SignalUnit", ref unit);
+                ObdeVio.ExtFun.GetValue(axisDataConditionNode, "SerialNumber", ref serialNumber);
+                ObdeVio.ExtFun.GetValue(axisDataConditionNode, "SignalType", ref signalType);
+                ObdeVio.ExtFun.GetValue(axisDataConditionNode, "RunSerialNumber", ref runSerialNumber);
 
                 XmlNode layNode = lineCNode.SelectSingleNode("LayOutData");
-                ExtFun.GetValue(layNode, "LineSourceDataY", ref valueY);
-                ExtFun.GetValue(layNode, "MaxCV", ref maxv);
-                ExtFun.GetValue(layNode, "MinCV", ref minv);
+                ObdeVio.ExtFun.GetValue(layNode, "LineSourceDataY", ref valueY);
+                ObdeVio.ExtFun.GetValue(layNode, "MaxCV", ref maxv);
+                ObdeVio.ExtFun.GetValue(layNode, "MinCV", ref minv);
 
                 // In document mode the gauges are built from stored values alone, with no live
                 // signal. The grid is set to 1 by 1 first, and AddController then recomputes it

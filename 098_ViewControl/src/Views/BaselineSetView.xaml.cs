@@ -10,7 +10,6 @@ using FenbeVel;
 using Algorithm;
 using Display;
 using ViewControl.Properties;
-using DHAlgorithm;
 
 namespace ViewControl.Views
 {

@@ -7,7 +7,6 @@ using System.Windows.Forms.Integration;
 
 using Display;
 using Algorithm;
-using WaveFormControl;
 using PreviewControl;
 
 namespace ViewControl.Views

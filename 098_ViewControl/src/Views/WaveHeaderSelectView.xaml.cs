@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PreviewControl;
-using ExtendMethod;
 using Display;
 using Algorithm;
 

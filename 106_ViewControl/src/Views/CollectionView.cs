@@ -91,7 +91,7 @@ namespace ViewControl.Views
             ExtFun.SendCmd(chart.GetChat(), 573, true, null);
 
             Common.ChartStyleParamSet cs = new Common.ChartStyleParamSet();
-            cs.SetStyle(Display.CHART_STYLE.STYLE_D, true);
+            cs.SetStyle(Display.CHART_STYLE.DEFAULT, true);
 
             chart.GetChat().SetStyleParam(cs.GetStyle());
             return chart;

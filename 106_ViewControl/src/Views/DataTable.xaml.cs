@@ -10,7 +10,6 @@ using System.Windows.Media;
 using ViewControl;
 using Display;
 using Algorithm;
-using ViewControl.LoadingControl;
 
 namespace ViewControl.Views
 {

@@ -10,9 +10,7 @@ using ViewControl;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Threading;
-using LoadingChat.DataBase;
 using MSOffice;
-using LoadingChat.Databind;
 
 namespace ViewControl.Views
 {
@@ -90,7 +88,7 @@ namespace ViewControl.Views
                   {
                       ccLoading.Visibility = Visibility.Collapsed;
                       if (FenbeVel.DHMsgBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(4064), fn), 
-                          FenbeVel.DHMsgBoxIcon.Message, null, false, 9
+                          FenbeVel.DHMsgBoxIcon.Information, null, false, 9
                           ))
                           Process.Start(fn);
                   }));
@@ -138,7 +136,7 @@ namespace ViewControl.Views
                 {
                     ccLoading.Visibility = Visibility.Collapsed;
                     if (FenbeVel.DHMsgBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(4064), fn),
-                        FenbeVel.DHMsgBoxIcon.Message, null, false, 9
+                        FenbeVel.DHMsgBoxIcon.Information, null, false, 9
                         ))
                         Process.Start(fn);
                 }));
@@ -154,7 +152,7 @@ namespace ViewControl.Views
 
             if (!isRight)
             {
-                FenbeVel.WpfUtil.WinMsgBox(32167, FenbeVel.DHMsgBoxIcon.Stop);
+                FenbeVel.WpfUtil.WinMsgBox(32167, FenbeVel.DHMsgBoxIcon.Error);
                 return;
             }
 
@@ -192,7 +190,7 @@ namespace ViewControl.Views
                 {
                     ccLoading.Visibility = Visibility.Collapsed;
                     if (FenbeVel.DHMsgBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(4064), fn),
-                        FenbeVel.DHMsgBoxIcon.Message, null, false, 9
+                        FenbeVel.DHMsgBoxIcon.Information, null, false, 9
                         ))
                         Process.Start(fn);
                 }));
@@ -251,7 +249,7 @@ namespace ViewControl.Views
                                 // shows the collection view.
                                 if (signal.Count < 6)
                                 {
-                                    FenbeVel.WpfUtil.WinMsgBox(32166, FenbeVel.DHMsgBoxIcon.Stop);
+                                    FenbeVel.WpfUtil.WinMsgBox(32166, FenbeVel.DHMsgBoxIcon.Error);
                                     // This sets the step on the sender. The field set in Loading
                                     // is the same model only when the event comes from that model.
                                     loading.LoadingStep = LoadingStep.Collection;
@@ -542,14 +540,14 @@ namespace ViewControl.Views
 
             if (!MSExcel.Open(output))
             {
-                FenbeVel.WpfUtil.WinMsgBox(32161, FenbeVel.DHMsgBoxIcon.Stop);
+                FenbeVel.WpfUtil.WinMsgBox(32161, FenbeVel.DHMsgBoxIcon.Error);
                 return null;
             }
 
             int sensor = model.LoadParamModel.CollectionChannel;
             int totalRow = 0;
             int totalCol = 0;
-            MSExcel.GetUsedRange(out totalRow, out totalCol);
+            MSExcel.GetUsedRange(ref totalRow, ref totalCol);
             int nStep = model.LoadParamModel.NStep;
             // The sheet's first two rows are headers, so each remaining row is one reading. The
             // count must be a whole number of up-and-down ramps of NStep levels each. For example,
@@ -558,7 +556,7 @@ namespace ViewControl.Views
 
             if (total % (nStep*2) != 0)
             {
-                FenbeVel.WpfUtil.WinMsgBox(32157, FenbeVel.DHMsgBoxIcon.Stop);
+                FenbeVel.WpfUtil.WinMsgBox(32157, FenbeVel.DHMsgBoxIcon.Error);
                 MSExcel.Dispose();
                 return null;
             }
@@ -570,7 +568,7 @@ namespace ViewControl.Views
             string colName = MSExcel.GetCellValue(3, sensor +2);
             if (colName == "")
             {
-                FenbeVel.WpfUtil.WinMsgBox(32162, FenbeVel.DHMsgBoxIcon.Stop);
+                FenbeVel.WpfUtil.WinMsgBox(32162, FenbeVel.DHMsgBoxIcon.Error);
                 MSExcel.Dispose();
                 return null;
             }

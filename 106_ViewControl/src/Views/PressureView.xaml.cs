@@ -127,7 +127,7 @@ namespace ViewControl.Views
             string strPath = loading.LoadParamModel.FilePath + "\\" + loading.LoadParamModel.FileName + ".xlsx";
             if (!MSExcel.Open(strPath))
             {
-                WpfUtil.WinMsgBox(32161, DHMsgBoxIcon.Stop);
+                WpfUtil.WinMsgBox(32161, DHMsgBoxIcon.Error);
                 return null;
             }
 
@@ -141,7 +141,7 @@ namespace ViewControl.Views
             int temp = m - 2;
             if (temp % (step * 2) != 0)
             {
-                WpfUtil.WinMsgBox(32157, DHMsgBoxIcon.Stop);
+                WpfUtil.WinMsgBox(32157, DHMsgBoxIcon.Error);
                 MSExcel.Dispose();
                 return null;
             }
@@ -153,7 +153,7 @@ namespace ViewControl.Views
             string value = MSExcel.GetCellValue(3, channel+2);
             if (value == "")
             {
-                WpfUtil.WinMsgBox(32162, DHMsgBoxIcon.Stop);
+                WpfUtil.WinMsgBox(32162, DHMsgBoxIcon.Error);
                 MSExcel.Dispose();
                 return null;
             }

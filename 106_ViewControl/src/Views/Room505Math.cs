@@ -317,7 +317,7 @@ namespace ViewControl.Views
             Result.fPrecision = (delt1 + 3 * mean / 1.69f) / (inter * fValue[nStepNums - 1]);               /**精密度*/
             /**拟合灵敏度、输出电压基值*/
             Polynomial fit = new Polynomial(1);
-            fit.SetData(data, fValue, nStepNums);
+            fit.SetData(fValue, data, nStepNums);
             fit = fit.GetPoly();
             Result.fSlope = (float)fit.m_coefficient[1];
             Result.fZeroOffset = (float)fit.m_coefficient[0];

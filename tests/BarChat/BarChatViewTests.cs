@@ -1,0 +1,40 @@
+extern alias BarChat;
+using System;
+using Display;
+using Xunit;
+
+namespace Tests.BarChatTests
+{
+    public class BarChatViewTests
+    {
+        [Theory]
+        [InlineData("ViewControl.BarChatView")]
+        [InlineData("ViewControl.NewBarChatView")]
+        public void PanelCommands_AreAnsweredByTheMatchingQueries(string viewType)
+        {
+            // Both views are internal; ChatPlugin creates them as (handle, 64, 217, false)
+            Type t = typeof(BarChat::ViewControl.ChatPlugin).Assembly.GetType(viewType);
+            Chat chat = (Chat)Activator.CreateInstance(t, new object[] { IntPtr.Zero, 64, 217, false });
+            chat.m_Parent = new System.Windows.Forms.Panel();
+
+            // BarView / StatDataType send: 407 bar type, 408 unit, 406 max-min area, 410 max-min lines, 414 stat cycle
+            chat.ReceiveOperateID(new Command(407) { m_wParam = 2 });
+            chat.ReceiveOperateID(new Command(408) { m_wParam = true });
+            chat.ReceiveOperateID(new Command(406) { m_wParam = true });
+            chat.ReceiveOperateID(new Command(410) { m_wParam = false });
+            chat.ReceiveOperateID(new Command(414) { m_wParam = 5 });
+
+            QueryCommand q = new QueryCommand(60);
+            chat.Query(q);
+            Assert.Equal(2, q.m_wParam);
+            q = new QueryCommand(57); chat.Query(q);
+            Assert.Equal(true, q.m_wParam);
+            q = new QueryCommand(59); chat.Query(q);
+            Assert.Equal(true, q.m_wParam);
+            q = new QueryCommand(58); chat.Query(q);
+            Assert.Equal(false, q.m_wParam);
+            q = new QueryCommand(63); chat.Query(q);
+            Assert.Equal(5, q.m_wParam);
+        }
+    }
+}
