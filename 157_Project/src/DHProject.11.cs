@@ -277,7 +277,7 @@ namespace Project
             {
                 return "";
             }
-            return m_MainController.GetHardWareCtrl().GetParamFromChannel(hchannel, paramID);
+            return m_MainController.GetHardWareCtrl().GetParamValue(hchannel, paramID);
         }
         public bool IsOnlineChnBalance(string ip, int groupchannelID, int channelID)
         {
@@ -299,7 +299,7 @@ namespace Project
         }
         public bool IsSupportBalanceReresultDisplay(int instrumentType)
         {
-            return m_MainController.GetHardWareCtrl().IsSupportBalanceReresultDisplay(instrumentType);
+            return m_MainController.GetHardWareCtrl().IsSupportBalanceResultDisplay(instrumentType);
         }
         public int GetCSMode()
         {
@@ -401,7 +401,7 @@ namespace Project
             DHAlgorithm dhalgorithm = null;
             foreach (DHAlgorithm alg in group.Algorithms)
             {
-                if (alg.GetTypeID() == 1)
+                if (alg.GetAlgorithmType() == 1)
                 {
                     dhalgorithm = alg;
                     break;

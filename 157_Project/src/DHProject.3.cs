@@ -297,7 +297,7 @@ namespace Project
             // other than No, including a closed box, goes on to the save dialog.
             if (m_IsOpenRun)
             {
-                MessageBoxResult close = System.Windows.MessageBox.Show(MultiLanguage.GetText(1191), LanguageParam.GetInformationTx(ObdeVio.AuthQuery.CfgOption.eTextTitle), MessageBoxButton.YesNo, MessageBoxImage.Question);
+                MessageBoxResult close = System.Windows.MessageBox.Show(MultiLanguage.GetText(1191), ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.SoftName), MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (close != MessageBoxResult.No)
                 {
                     ProjectRunParam projectParam = m_MainController.GetProjectRunParam();

@@ -276,7 +276,7 @@ namespace Project
             }
             // Only a path ending with the project suffix, ignoring case, is written; any other
             // path is silently skipped.
-            if (!this.m_ProjectPath.EndsWith(StringRes.PROJECT, System.StringComparison.CurrentCultureIgnoreCase))
+            if (!this.m_ProjectPath.EndsWith(PROJECT, System.StringComparison.CurrentCultureIgnoreCase))
                 return;
             try {
                      XmlDocument xmlDocument = new XmlDocument();

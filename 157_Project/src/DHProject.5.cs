@@ -100,7 +100,7 @@ namespace Project
                     {
                         string strFilePath, strTestName, strSerialNum;
                         SystemGlobalOption.ParseString(strCurRunPath, out strFilePath, out strTestName, out strSerialNum);
-                        param.DefaultRunName = strTestName;
+                        param.RunName = strTestName;
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace Project
             }
             string filePath, testName, testNumber;
             SystemGlobalOption.ParseString(runPath, out filePath, out testName, out testNumber);
-            param.DefaultRunName = testName;
+            param.RunName = testName;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace Project
 					}
 					else
 					{
-						strRunPath = ObdeVio.Utility.SelectRunPath(GetProjectDir());
+						strRunPath = GetUseSelectRunFilePath(GetProjectDir());
 					}
 				}
 			}
@@ -204,7 +204,7 @@ namespace Project
 			{
 				// Answering No closes the current project, so the runs are then opened as a fresh
 				// set.
-				System.Windows.MessageBoxResult result = ContinueMsg(ObdeVio.MultiLanguage.GetText(1190), ObdeVio.AuthQuery.OptionQuery(ObdeVio.AuthQuery.CfgOption.ENVISONQ), MessageBoxButton.YesNo, MessageBoxImage.Question);
+				System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(1190), ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.SoftName), MessageBoxButton.YesNo, MessageBoxImage.Question);
 				if (result == MessageBoxResult.No)
 				{
 					//open prj ,close prj, if not add result,will close added prj
@@ -302,7 +302,7 @@ namespace Project
 			System.Xml.XmlElement analysisElem = (System.Xml.XmlElement)elem.OwnerDocument.CreateElement("Analysis");
 			// The source analysis is serialized once and the same element is loaded into every
 			// matching run.
-			if (!analysis.Save(analysisElem))
+			if (!analysis.SaveAnaLysis(analysisElem))
 			{
 				return false;
 			}
@@ -330,7 +330,7 @@ namespace Project
 						tempAnalysis.StopAnalysis();
 						if (tempAnalysis.Load(m_Runs[nIndex].GetChannelGroupManage(), analysisElem, false, false))
 						{
-							m_Runs[nIndex].UpdateAnalysis(run.GetTimeAnalysis(), tempAnalysis);
+							m_Runs[nIndex].CloneAnalysisRepalceSourceSignal(run.GetTimeAnalysis(), tempAnalysis);
 							m_Runs[nIndex].SaveRun(false);
 							bModify = true;
 						}
@@ -444,7 +444,7 @@ namespace Project
 			// character is rejected, not cleaned.
 			string strOldName = strNewRunName;
 			//init illegal char
-			char[] illegalChar = ObdeVio.IO.GetIllegalCharArray();
+			char[] illegalChar = System.IO.Path.GetInvalidFileNameChars();
 			foreach (char ch in illegalChar)
 			{
 				//set name
@@ -472,7 +472,7 @@ namespace Project
 			{
 				return false;
 			}
-			string strNewPath = renameRun.GetNewRunPath(strNewRunName);
+			string strNewPath = renameRun.GetRenameDir(strNewRunName);
 			// Renaming never overwrites an existing run file.
 			if (System.IO.File.Exists(strNewPath))
 			{

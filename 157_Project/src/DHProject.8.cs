@@ -547,7 +547,7 @@ namespace Project
             // callers cannot use the return value to stop saving.
             if (ulDriverLeft < nNeed2G)
             {
-                string szMsg = MultiLanguage.GetText(1179, szPath);
+                string szMsg = string.Format(MultiLanguage.GetText(1179), szPath);
                 DHMsgBox.Show(szMsg);
             }
             return true;

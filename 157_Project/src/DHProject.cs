@@ -260,7 +260,7 @@ namespace Project
                 return null;
             }
             // Reads the section whose name is XML_PROJECTLAYOUT from the active run's layout file.
-            XmlNode node = Tools.XMLTools.XMLTools.ReadSection(layOutPath, XML_PROJECTLAYOUT);
+            XmlNode node = ObdeVio.Utility.GetXmlNode(layOutPath, XML_PROJECTLAYOUT);
             if (null == node)
             {
                 return null;

@@ -192,6 +192,30 @@ namespace Project
             }
             return newRunPath;
         }
+
+        //delete run files: the same files ReNameRun moves
+        public void DeleteRunFile()
+        {
+            try
+            {
+                // When the folder carries the run name the whole run folder goes; otherwise only
+                // the run file and its data file are removed from the shared folder.
+                if (m_bDirAndRunNameSame)
+                {
+                    if (Directory.Exists(m_RunDirectory))
+                        Directory.Delete(m_RunDirectory, true);
+                }
+                else
+                {
+                    File.Delete(m_RunPath);
+                    File.Delete(m_RunDirectory + m_RunName + ".data");
+                }
+            }
+            catch (System.Exception ex)
+            {
+                ObdeVio.Utility.WriteLog(ex.ToString() + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
+            }
+        }
        
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CopyHigFreqInstrParamAndAnalysisParam(IAnalysisManage Analysismanage, GroupChannelManage instrumanage,PassParam passParam)
@@ -207,9 +231,9 @@ namespace Project
                 passParam.datacollect = m_SampleDataCollect;
                 passParam.eventcollect = m_EventCollect;
                 passParam.isAssciate = (false);
-                this.m_AnalysisManage = Analysismanage.CopyAnalysisManage(passParam, this.m_RunDirectory, true);
+                this.m_AnalysisManage = Analysismanage.Clone(passParam, this.m_RunDirectory, true);
                 this.m_AnalysisManage.ReplaceSourceSignal(sigDictTemp);
-                this.m_InstruementManage = instrumanage.CopySampleParam();
+                this.m_InstruementManage = instrumanage.Clone();
                 // Signals are updated only after the copied parameters are converted from high to
                 // common sampling, and before the analysis is saved, so the saved setup reflects
                 // the converted parameters.
@@ -243,10 +267,10 @@ namespace Project
                 passParam.eventcollect = m_EventCollect;
                 // Unlike the high-frequency variant, isAssciate is left as the caller set it, and
                 // the analysis is saved before the instrument parameters are copied.
-                this.m_AnalysisManage = Analysismanage.CopyAnalysisManage(passParam, this.m_RunDirectory, true);
+                this.m_AnalysisManage = Analysismanage.Clone(passParam, this.m_RunDirectory, true);
                 this.m_AnalysisManage.ReplaceSourceSignal(sigDictTemp);
                 this.m_AnalysisManage.SaveAnalysis(false);
-                this.m_InstruementManage = instrumanage.CopySampleParam();
+                this.m_InstruementManage = instrumanage.Clone();
                 this.m_InstruementManage.GetSampleParam();
                 InitSampleDataCollect();
                 this.m_TrigController.Init(this.m_EventCollect, this.m_SampleDataCollect, this.m_OnlineGroupManange,GetTimeAnalysis());
@@ -311,7 +335,7 @@ namespace Project
                     sp.m_nSampleTimes = 1;
                 }
             }
-            this.m_InstruementManage.SetAllSampleParam(sp);
+            this.m_InstruementManage.UpdateSampleParam(sp);
             // The modified flag is cleared because these values come from re-sampling, not user
             // edits.
             this.m_InstruementManage.SetModifiedFlag(false);

@@ -286,8 +286,8 @@ namespace Project
         public int GetExistSampleInstantCount()
         {
             AnalysisTime tANalysis = GetTimeAnalysis();
-            // Throws if no time analysis is available. The long count is cast to int.
-            return (int)tANalysis.GetExistSampleInstantCount();
+            // Throws if no time analysis is available.
+            return tANalysis.GetInstantCount();
         }
         
         // 结束采样

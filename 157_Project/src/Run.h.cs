@@ -42,7 +42,7 @@ namespace Project
             // After the cut the run holds a single untriggered block.
             sampleparam.setCollTimes(0);
             sampleparam.m_nSampleTimes = 1;
-            m_InstruementManage.SetSampleParam(sampleparam);
+            m_InstruementManage.UpdateSampleParam(sampleparam);
 
             m_InstruementManage.SetTrigger(false);
 
