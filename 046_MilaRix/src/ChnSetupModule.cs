@@ -593,7 +593,7 @@ namespace MilaRix
                     if (m_lstBuffer[i].IsNeedRefresh)
                     {
                         m_lstBuffer[i].IsNeedRefresh = false;
-                        iParamSetup.InitUI();
+                        iParamSetup.InitUI(true);
                     }
                     control = iParamSetup.GetUserControl();
                     break;
@@ -605,14 +605,14 @@ namespace MilaRix
                 ParamSetup.IParamSetup param = null;
                 // Uncached or not-yet-built plugins come from the manager each time; the result
                 // becomes m_LastParamSetup and is disposed later unless its GUID is cached.
-                m_ParamSetupPluginManage.GetPluginInfo(guid, out param, false);
+                m_ParamSetupPluginManage.GetPluginInfo(guid, ref param, false);
                 if (param != null)
                 {
                     control = param.GetUserControl();
                     if (control != null)
                     {
                         SetLastParamSetup(guid, param);
-                        param.InitUI();
+                        param.InitUI(true);
                     }
                 }
             }

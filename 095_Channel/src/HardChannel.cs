@@ -276,5 +276,23 @@ namespace Channel
             return root.OuterXml;
         }
         #endregion
+
+        //通道列表的统计信息(通道数，其中使用中/平衡电桥通道数)：045 通道模块的试验详情
+        public static string GetStatInfo(List<HardChannel> lstChannel)
+        {
+            int used = 0, bridge = 0;
+            foreach (HardChannel chn in lstChannel)
+            {
+                if (chn.IsChannelUsed()) used++;
+                if (chn.IsStrainMeter()) bridge++;
+            }
+            return string.Format("Channels: {0}  Used: {1}  Bridge: {2}", lstChannel.Count, used, bridge);
+        }
+
+        //是否存在平衡电桥(应变)通道
+        public static bool IsExistBalanceChannel(List<HardChannel> lstChannel)
+        {
+            return lstChannel.Exists(chn => chn.IsStrainMeter());
+        }
     }
 }

@@ -315,7 +315,7 @@ namespace MilaRix
                 {
                     // The message box is shown only after the active run has been saved.
                     iRun.SaveRun(false);
-                    WpfUtil.WinMsgBox(7002, FenbeVel.DHMsgBoxIcon.Asterisk);
+                    WpfUtil.WinMsgBox(7002, FenbeVel.DHMsgBoxIcon.Information);
                 }
             }
             else if (DHBaseModule.IsPlugType("PluginMathSetupType", info))
@@ -382,7 +382,7 @@ namespace MilaRix
                     {
                         case "MathSaveCurrentAlgParamFunc":
                             MenuButton menuButton = null;
-                            base.FindMenuButton("MultiScreenFunc", ref menuButton);
+                            base.FindMenuButton("MultiScreenFunc", out menuButton);
                             if (menuButton != null)
                             {
                                 // The save-parameters button state controls the visibility of the
@@ -395,7 +395,7 @@ namespace MilaRix
             }
             catch(Exception e)
             {
-                FenbeVel.WpfUtil.LOG(e);
+                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
     }

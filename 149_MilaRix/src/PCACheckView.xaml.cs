@@ -8,17 +8,14 @@ using Common;
 using Display;
 using ObdeVio;
 using System.Windows.Threading;
-using Handler;
 using System.Windows.Forms.Integration;
 
 
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-using Keysight.Msx;
 using ZalneBex;
 using ViewControl;
-using DHAlgorithm;
 
 namespace MilaRix
 {
@@ -44,7 +41,7 @@ namespace MilaRix
         private WIN_TYPE m_WinType;
         private int m_nAnalysisBlockSize;
         private int m_Overlap;
-        private AVERAGE_TYPE m_AvgType = AVERAGE_TYPE.AVERAGE_TYPE_OFF;
+        private AVERAGE_TYPE m_AvgType = AVERAGE_TYPE.AVERAGE_MODE_NONE;
         private float m_ExpValue = 0.0F;
 
         public PCACheckView(IMainController _MainController, IBaseWindow window)
@@ -211,7 +208,7 @@ namespace MilaRix
             // A calculation is needed only when averaging is on, the chart has at least one
             // selected line, and the click ticked rather than cleared. After clearing "all",
             // item.IsSelect is false, so nothing starts.
-            if (m_AvgType != AVERAGE_TYPE.AVERAGE_TYPE_OFF && m_FFTChart.GetSelectSignal().Length > 0 && item.IsSelect == true)
+            if (m_AvgType != AVERAGE_TYPE.AVERAGE_MODE_NONE && m_FFTChart.GetSelectSignal().Length > 0 && item.IsSelect == true)
             {
                 AutoCal();
                 m_RefreshTimer.Start();
@@ -285,7 +282,7 @@ namespace MilaRix
                             foreach (Signal signal in group.GetSourceList())
                             {
                                 // Only measured signals marked as modal references are listed.
-                                if (signal.GetSignalType() == SignalType.SignalType_Measurent && signal.IsModalRef())
+                                if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TIME && signal.IsModalRef())
                                 {
                                     lstSignal.Add(signal);
                                 }

@@ -1,7 +1,6 @@
 using Algorithm;
 using System.Windows;
 using System.Windows.Controls;
-using ModuleInterface;
 
 namespace MilaRix
 {
