@@ -1,6 +1,4 @@
 using Algorithm;
-using CalParamDefine;
-using SharpTemplateClass;
 
 namespace ViewControl
 {

@@ -6,11 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Display;
-using View_Tool;
 using Algorithm;
-using Calculator;
-using DisplayForm;
-using DisplayFacade;
 using FenbeVel;
 
 namespace ViewControl

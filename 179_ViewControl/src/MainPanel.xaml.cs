@@ -9,7 +9,6 @@ using Common;
 using ObdeVio;
 using System.Windows.Threading;
 using Display;
-using SampleCommand;
 using Algorithm;
 using ViewControl.RenneliaHardParam;
 
@@ -152,7 +151,7 @@ namespace ViewControl
             // Old subscriptions are dropped first, so repeated calls never add a handler twice or
             // a duplicate dictionary key.
             RemoveRennelia();
-            List<HardChannel> lsttacho = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_CHANNEL_TRIG);
+            List<HardChannel> lsttacho = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);
             AnalysisTime mainCurTime = m_MainController.GetOnlineAnalysisTime() as AnalysisTime;
             foreach (HardChannel chn in lsttacho)
             {
@@ -260,9 +259,9 @@ namespace ViewControl
                     HardChannel chn = m_lstRennelia[analysis.Signal];
                     if (chn != null)
                     {
-                        string fazistr = m_MainController.GetHardWareCtrl().GetParamValue(chn, (uint)Rennelia_Param.T_FaZhi);
+                        string fazistr = m_MainController.GetHardWareCtrl().GetParamValue(chn, (int)Rennelia_Param.T_FaZhi);
                         tbFazhi.Text = fazistr;
-                        string fazibistr = m_MainController.GetHardWareCtrl().GetParamValue(chn, (uint)Rennelia_Param.T_FaZhi_Bi);
+                        string fazibistr = m_MainController.GetHardWareCtrl().GetParamValue(chn, (int)Rennelia_Param.T_FaZhi_Bi);
                         // The hardware stores the ratio switch as the text "ON" or "OFF".
                         cbUseFazbi.IsChecked = fazibistr == "ON";
                     }
@@ -364,7 +363,7 @@ namespace ViewControl
 
             // The threshold goes to the hardware straight away; unlike distance it needs no Set
             // button.
-            m_MainController.GetHardWareCtrl().ModifyParam(chn, (uint)Rennelia_Param.T_FaZhi, tbFazhi.Text, false, true);
+            m_MainController.GetHardWareCtrl().ModifyParam(chn, (int)Rennelia_Param.T_FaZhi, tbFazhi.Text, false, true);
         }
 
         private void cbUseFazbi_Click(object sender, RoutedEventArgs e)
@@ -381,7 +380,7 @@ namespace ViewControl
                 return;
             }
 
-            m_MainController.GetHardWareCtrl().ModifyParam(chn, (uint)Rennelia_Param.T_FaZhi_Bi, cbUseFazbi.IsChecked.Value ? "ON" : "OFF", false, true);
+            m_MainController.GetHardWareCtrl().ModifyParam(chn, (int)Rennelia_Param.T_FaZhi_Bi, cbUseFazbi.IsChecked.Value ? "ON" : "OFF", false, true);
         }
 
         private void cbChn_DropDownOpened(object sender, EventArgs e)

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ObdeVio;
 using Display;
-using SampleCommand;
 
 namespace ViewControl
 {

@@ -5,7 +5,6 @@ namespace ViewControl
     using System.ComponentModel.Composition;
     using Channel;
     using Common;
-    using DataAlarmInterface;
     using Display;
     using DisplayCommon;
     using System.Runtime.InteropServices;
@@ -21,7 +20,7 @@ namespace ViewControl
     /// MEF exports this type as ChatPluginInterface so the host can discover it without a direct
     /// reference.
     /// </summary>
-    [Export(typeof(ChatPluginInterface))]
+    [Export(typeof(ViewControlPluginInterface))]
     [ComVisible(false)]
     public class ChatPlugin : ViewControlPluginInterface
     {

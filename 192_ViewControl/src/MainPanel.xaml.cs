@@ -15,7 +15,6 @@ namespace ViewControl
     using System.Windows.Controls.Primitives;
     using System.Windows.Threading;
     using ObdeVio;
-    using CommonConstSet;
     #endregion
 
     /// <summary>
@@ -369,7 +368,7 @@ namespace ViewControl
             List<BaseSignalInfo> sigs = new List<BaseSignalInfo>();
             List<BaseSignalInfo> signals = new List<BaseSignalInfo>();
 
-            List<HardChannel> chnList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_IO);
+            List<HardChannel> chnList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.IO_CHANNEL_STYLE);
             if (chnList == null || chnList.Count == 0)
             {
                 return signals;

@@ -7,7 +7,6 @@ namespace ViewControl
     using System.Xml;
     using Algorithm;
     using Common;
-    using DataAlarmInterface;
     using Display;
     #endregion
 

@@ -4,8 +4,6 @@ namespace ViewControl
     using System.Collections.Generic;
     using System.Windows;
     using Common;
-    using ErrorInfo;
-    using DataAlarmInterface;
     using Algorithm;
     using Channel;
     #endregion
@@ -82,7 +80,7 @@ namespace ViewControl
             #region
             // With no IO hardware the method returns early, and the model keeps its previous
             // channels.
-            List<HardChannel> chnList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_IO);
+            List<HardChannel> chnList = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.IO_CHANNEL_STYLE);
             AnalysisTime pTime = m_MainController.GetOnlineAnalysisTime() as AnalysisTime;
             if (chnList == null || chnList.Count == 0)
             {

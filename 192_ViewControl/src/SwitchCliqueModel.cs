@@ -3,7 +3,6 @@ namespace ViewControl
     #region 引用命名空间
     using System.Collections.Generic;
     using Channel;
-    using ErrorInfo;
     using ObdeVio;
     #endregion
     /// <summary>

@@ -1,7 +1,6 @@
 using Display;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ViewController;
 using System.Drawing;
 using System.Xml;
 using System.Windows.Forms;

@@ -4,12 +4,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows;
 using System.Xml.Schema;
-using ViewControlInterface;
-using CommonInterface;
 using ViewControl;
-using BasicAttribute;
 using AnalysisInterface;
-using Analysis;
 
 namespace Algorithm
 {

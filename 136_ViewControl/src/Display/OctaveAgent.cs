@@ -1,4 +1,3 @@
-using CommonInterface;
 using Algorithm;
 
 namespace Display

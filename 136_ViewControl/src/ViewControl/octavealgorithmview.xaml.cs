@@ -8,7 +8,6 @@ using FenbeVel;
 using System.Windows;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
-using PluginInterface;
 
 namespace ViewControl
 {
