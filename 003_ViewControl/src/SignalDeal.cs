@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CommonInterface;
 using ObdeVio;
 using Algorithm;
 using Display;

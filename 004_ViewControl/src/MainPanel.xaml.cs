@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ViewControl;
-using ViewControlInterface;
 using ObdeVio;
 using FenbeVel;
 using Display;

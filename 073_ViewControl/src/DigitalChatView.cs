@@ -7,8 +7,6 @@ using System.Drawing;
 using Algorithm;
 using System.Xml;
 using Common;
-using BaseDraw;
-using DrawingControl;
 //数字波形窗口的实现类
 namespace ViewControl
 {

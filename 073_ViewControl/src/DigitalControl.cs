@@ -1,5 +1,3 @@
-using Algorithm.BaseInfo;
-using DigitalChat;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Media;
 using Algorithm;
 using System.Diagnostics;
-using ViewControlInterface;
 using System.Windows.Documents;
 using DisplayCommon;
 

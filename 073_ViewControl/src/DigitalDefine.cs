@@ -1,9 +1,6 @@
 using Display;
-using CommonInterface;
-using BaseDrawChat;
 using System.Windows.Forms;
 using AnalysisInterface;
-using AnalysisInterface.BaseQueryInterface.QueryData;
 using Microsoft.Win32;
 
 namespace ViewControl

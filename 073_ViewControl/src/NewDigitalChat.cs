@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 
-using DHAlgorithm;
-using CommonInterface;
 
 namespace ViewControl
 {

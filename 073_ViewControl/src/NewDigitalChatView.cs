@@ -7,10 +7,7 @@ using ObdeVio;
 using Algorithm;
 using Display;
 using System.Xml;
-using Dhiwd;
 using Common;
-using Mswdhp;
-using DHCore;
 using Signal = Algorithm.Signal;
 
 namespace ViewControl

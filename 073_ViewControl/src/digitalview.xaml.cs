@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ObdeVio;
 using Display;
-using ViewControlInterface;
 using System.Runtime.InteropServices;
 namespace ViewControl
 {

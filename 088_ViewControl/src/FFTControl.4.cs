@@ -1,7 +1,5 @@
 using Algorithm;
 using Display;
-using DisplayFacade;
-using DisplayFacade.Common;
 using ExportData;
 using System;
 using System.Collections.Generic;
@@ -9,7 +7,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Xml;
-using ViewControlInterface;
 
 namespace ViewControl
 {

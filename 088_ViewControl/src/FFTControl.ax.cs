@@ -5,10 +5,7 @@ using System.IO;
 using System.Drawing;
 
 using Display;
-using Applic;  
 using Algorithm;
-using AxCtrlInterface;
-using DisplayFacade;
 using DisplayCommon;
 using AnalysisInterface;
 

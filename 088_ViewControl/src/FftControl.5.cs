@@ -4,10 +4,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Threading;
 using Algorithm;
-using CommonInterface;
 using DisplayCommon;
-using DisplayFacade;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace ViewControl

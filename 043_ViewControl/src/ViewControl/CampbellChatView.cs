@@ -451,8 +451,8 @@ namespace ViewControl
                 XmlElement xmlSignalInfo = node.OwnerDocument.CreateElement(SignalInfo);
                 // The anchor position belongs to the whole view, but it is written into every
                 // signal entry, and on load the last entry read wins.
-                ExtFun.AddChild(xmlSignalInfo, PosAfter, m_nPosAfter);
-                ExtFun.AddChild(xmlSignalInfo, SignalType, c.ChatSignal.GetSignalType());
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, PosAfter, m_nPosAfter);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, SignalType, c.ChatSignal.GetSignalType());
                 Algorithm.Signal signal = c.ChatSignal;
                 string signalNum = "";
                 string runSerialNum = "";
@@ -470,19 +470,19 @@ namespace ViewControl
                 // every entry gets the same value.
                 runSerialNum = parent.GetRunSerialNumber();
 
-                ExtFun.AddChild(xmlSignalInfo, SignalSerialNum, signalNum);
-                ExtFun.AddChild(xmlSignalInfo, RunSerialNum, runSerialNum);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, SignalSerialNum, signalNum);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, RunSerialNum, runSerialNum);
 
-                ExtFun.AddChild(xmlSignalInfo, StrUpSpeedValue, c.UpSpeedValue);
-                ExtFun.AddChild(xmlSignalInfo, StrLowSpeedValue, c.LowSpeedValue);
-                ExtFun.AddChild(xmlSignalInfo, StrUpOrderLimit, c.OrderUpLimit);
-                ExtFun.AddChild(xmlSignalInfo, StrOrderOffset, c.OrderOffset);
-                ExtFun.AddChild(xmlSignalInfo, StrManualUpSpeedValue, c.ManualUpSpeedValue);
-                ExtFun.AddChild(xmlSignalInfo, StrManualLowSpeedValue, c.ManualLowSpeedValue);
-                ExtFun.AddChild(xmlSignalInfo, StrManualUpOrderLimit, c.ManualOrderUpLimit);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrUpSpeedValue, c.UpSpeedValue);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrLowSpeedValue, c.LowSpeedValue);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrUpOrderLimit, c.OrderUpLimit);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrOrderOffset, c.OrderOffset);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrManualUpSpeedValue, c.ManualUpSpeedValue);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrManualLowSpeedValue, c.ManualLowSpeedValue);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrManualUpOrderLimit, c.ManualOrderUpLimit);
 
-                ExtFun.AddChild(xmlSignalInfo, StrCycleMultiple, c.CycleMultiple);
-                ExtFun.AddChild(xmlSignalInfo, StrManualOrderRate, c.ManualOrderRate);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrCycleMultiple, c.CycleMultiple);
+                ObdeVio.ExtFun.AddChild(xmlSignalInfo, StrManualOrderRate, c.ManualOrderRate);
                 xmlSignalInfos.AppendChild(xmlSignalInfo);
             }
             node.AppendChild(xmlSignalInfos);
@@ -506,29 +506,29 @@ namespace ViewControl
                     for (int index = 0; index < xmlSignalInfoList.Count; ++index)
                     {
                         XmlNode xmlSignalInfo = xmlSignalInfoList[index];
-                        ExtFun.GetValue(xmlSignalInfo, PosAfter, ref m_nPosAfter);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, PosAfter, ref m_nPosAfter);
 
                         string signalName = "";
                         string signalSerialNum = "";
                         string runSerialNum = "";
                         int signalType = 0;
-                        ExtFun.GetValue(xmlSignalInfo, SignalType, ref signalType);
-                        ExtFun.GetValue(xmlSignalInfo, SignalSerialNum, ref signalSerialNum);
-                        ExtFun.GetValue(xmlSignalInfo, RunSerialNum, ref runSerialNum);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, SignalType, ref signalType);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, SignalSerialNum, ref signalSerialNum);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, RunSerialNum, ref runSerialNum);
 
                         // The values are read into the shared fields before AddController, which
                         // copies them into the new chart. Each entry overwrites them, so after
                         // loading the fields hold the values of the last entry.
-                        ExtFun.GetValue(xmlSignalInfo, StrUpSpeedValue, ref upSpeedValue);
-                        ExtFun.GetValue(xmlSignalInfo, StrLowSpeedValue, ref lowSpeedValue);
-                        ExtFun.GetValue(xmlSignalInfo, StrUpOrderLimit, ref upOrderLimit);
-                        ExtFun.GetValue(xmlSignalInfo, StrOrderOffset, ref orderOffset);
-                        ExtFun.GetValue(xmlSignalInfo, StrManualUpSpeedValue, ref manualUpSpeedValue);
-                        ExtFun.GetValue(xmlSignalInfo, StrManualLowSpeedValue, ref manualLowSpeedValue);
-                        ExtFun.GetValue(xmlSignalInfo, StrManualUpOrderLimit, ref manualUpOrderLimit);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrUpSpeedValue, ref upSpeedValue);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrLowSpeedValue, ref lowSpeedValue);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrUpOrderLimit, ref upOrderLimit);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrOrderOffset, ref orderOffset);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrManualUpSpeedValue, ref manualUpSpeedValue);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrManualLowSpeedValue, ref manualLowSpeedValue);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrManualUpOrderLimit, ref manualUpOrderLimit);
 
-                        ExtFun.GetValue(xmlSignalInfo, StrCycleMultiple, ref m_cycleMultiple);
-                        ExtFun.GetValue(xmlSignalInfo, StrManualOrderRate, ref manualOrderRate);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrCycleMultiple, ref m_cycleMultiple);
+                        ObdeVio.ExtFun.GetValue(xmlSignalInfo, StrManualOrderRate, ref manualOrderRate);
                         // A signal that cannot be found is skipped, and its saved settings stay in
                         // the shared fields. Passing a null findsignal when entries exist throws.
                         Algorithm.Signal signal = findsignal.FindSignal(signalSerialNum, signalType, signalName);

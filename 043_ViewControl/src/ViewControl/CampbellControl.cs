@@ -1,12 +1,8 @@
 using System.Windows.Forms;
 using Algorithm;
-using PublicFunc;
 using System.Drawing;
 using Display;
-using Analysis;
-using ControlStyle;
 using DisplayCommon;
-using ViewControlInterface;
 
 namespace ViewControl
 {

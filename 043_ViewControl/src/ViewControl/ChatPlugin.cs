@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CommonControl;
 using System.Xml;
-using ViewControlInterface;
 using Display;
 using System.Windows.Forms;
 using System.Drawing;
@@ -36,7 +34,7 @@ namespace ViewControl
         /// <param name="isProjectChat"></param>
         /// <param name="baseControl"></param>
         /// <param name="paramControl"></param>
-        public override void GetBaseControl(int nWidth, int nHeight, List<String> projectParam, XmlNode node, bool isProjectChat, out CommonControl.CommonControl baseControl, out ViewControlInterface.IParamControl paramControl)
+        public override void GetBaseControl(int nWidth, int nHeight, List<String> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out IParamControl paramControl)
         {
             CampbellView pView = new CampbellView();
             paramControl = pView;
