@@ -9,16 +9,12 @@ using System.Windows.Media.Effects;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
 
-using DHDataStructFile;
-using DHDataServiceInterface;
 
 
-using DHControlsDll;
 using ObdeVio;
 
 using Channel;
 using Common;
-using Analyse;
 using System.Windows.Controls;
 using Algorithm;
 using System.Windows.Input;

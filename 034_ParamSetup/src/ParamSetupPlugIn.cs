@@ -1,10 +1,9 @@
 using Algorithm;
-using ParamSetupInterface;
 
 namespace ParamSetup
 {
     [docosahexaenoicacid]
-    public class ParamSetupPlugIn : ParamSetupInterface.ParamSetupInterface
+    public class ParamSetupPlugIn : ParamSetupInterface
     {
         /// <summary>
         /// 获取插件信息

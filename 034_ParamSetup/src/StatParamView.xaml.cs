@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ObdeVio;
 using Algorithm;
-using HardChannel;
 using System.ComponentModel;
 using System.Timers;
 

@@ -280,7 +280,7 @@ namespace ParamSetup
             // ObservableCollection is assigned, the old signals could no longer be reached to
             // unsubscribe.
             UnRegisterSignal();
-            List<HardChannel> list = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.GPS);
+            List<HardChannel> list = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.GPS_CHANNEL_STYLE);
             Channels = new ObservableCollection<WPFChannel>();
             ShowChannels = new ObservableCollection<WPFChannel>();
             bool isAttribute = m_MainController.IsCSCanModifyParam() && !m_MainController.IsChannelLock();

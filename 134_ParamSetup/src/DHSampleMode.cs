@@ -1,5 +1,4 @@
 using ObdeVio;
-using HardChannel;
 using System.Windows;
 
 namespace ParamSetup

@@ -487,7 +487,7 @@ namespace ParamSetup
                         isValid = false;
                         // A bad point count leaves intRecords at 0 and the checks below still run,
                         // so a later message can follow this one.
-                        DHMsgBox.Show(MultiLanguage.GetText(52600), DHMsgBoxIcon.Hint, null, false,9);
+                        DHMsgBox.Show(MultiLanguage.GetText(52600), DHMsgBoxIcon.Information, null, false,9);
                     }
                     break;
             }
@@ -511,7 +511,7 @@ namespace ParamSetup
                             tbNumOfRecord.Text = MaxDataCount.ToString();
                             break;
                     }
-                    DHMsgBox.Show(MultiLanguage.GetText(52580), DHMsgBoxIcon.Hint, null, false,9);
+                    DHMsgBox.Show(MultiLanguage.GetText(52580), DHMsgBoxIcon.Information, null, false,9);
                     intRecords = MaxDataCount;    
                 }
                 // Delay is entered in ms and converted to points at the selected rate; it must end
@@ -521,7 +521,7 @@ namespace ParamSetup
                 {
                     isValid = false;
                     tbTriggerDelay.Text = "0";
-                    DHMsgBox.Show(MultiLanguage.GetText(52596), DHMsgBoxIcon.Hint, null, false,9);
+                    DHMsgBox.Show(MultiLanguage.GetText(52596), DHMsgBoxIcon.Information, null, false,9);
                 }
 
                 // Trigger type index 2 is Immediate, which needs no trigger channel or level
@@ -539,7 +539,7 @@ namespace ParamSetup
                     }
                     if (currentTrigger == null)
                     {
-                        DHMsgBox.Show(MultiLanguage.GetText(52597), DHMsgBoxIcon.Hint, null, false,9);
+                        DHMsgBox.Show(MultiLanguage.GetText(52597), DHMsgBoxIcon.Information, null, false,9);
                         isValid = false;
                         return isValid;
                     }
@@ -550,7 +550,7 @@ namespace ParamSetup
                         // the apply is stopped.
                         if (Math.Abs(currentTrigger.TriggerLevel) > currentTrigger.VerticalRange)
                         {
-                            DHMsgBox.Show(MultiLanguage.GetText(52598), DHMsgBoxIcon.Hint, null, false,9);
+                            DHMsgBox.Show(MultiLanguage.GetText(52598), DHMsgBoxIcon.Information, null, false,9);
                             currentTrigger.TriggerLevel = currentTrigger.TriggerLevel > 0 ? currentTrigger.VerticalRange : -currentTrigger.VerticalRange;
                             isValid = false;
                             return isValid;
@@ -562,7 +562,7 @@ namespace ParamSetup
                         // reset to 0 when exceeded.
                         if (Math.Abs(currentTrigger.TriggerLevel) > 2.5)
                         {
-                            DHMsgBox.Show(MultiLanguage.GetText(52599), DHMsgBoxIcon.Hint, null, false,9);
+                            DHMsgBox.Show(MultiLanguage.GetText(52599), DHMsgBoxIcon.Information, null, false,9);
                             currentTrigger.TriggerLevel = 0;
                             isValid = false;
                             return isValid;

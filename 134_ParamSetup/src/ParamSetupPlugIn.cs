@@ -3,7 +3,7 @@ using ObdeVio;
 
 namespace ParamSetup
 {
-    [PlugInAttribute]
+    [docosahexaenoicacid]
     public class ParamSetupPlugIn : ParamSetupInterface
     {
         /// <summary>

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AnalysisInterface.XmlModel;
 using Channel;
-using ParamSetup.Channel;
-using PELVORO.Res;
-using PELVORO.DB;
 
 namespace ParamSetup
 {

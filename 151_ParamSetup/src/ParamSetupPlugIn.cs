@@ -1,6 +1,6 @@
 namespace ParamSetup
 {
-    [DHSign]
+    [docosahexaenoicacid]
     public class ParamSetupPlugIn : ParamSetupInterface
     {
         /// <summary>

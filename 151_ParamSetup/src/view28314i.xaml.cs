@@ -8,9 +8,6 @@ using System.Windows.Input;
 using Channel;
 using Common;
 using AnalysisInterface;
-using ParamDefine;
-using ErrorCode;
-using Util;
 
 namespace ParamSetup
 {

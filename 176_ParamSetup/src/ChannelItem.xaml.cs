@@ -69,7 +69,7 @@ namespace ParamSetup
             // Parses the sender's text into fValue and reports through isWriteSucceess whether it
             // may be stored; a null result means there is no channel to write to, so nothing
             // changes and isEdit keeps its value.
-            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, ref fValue, ref isWriteSucceess);
+            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, out fValue, out isWriteSucceess);
             if (ssParam == null)
             {
                 return;
@@ -106,7 +106,7 @@ namespace ParamSetup
             }
             float fValue = 0;
             bool isWriteSucceess = false;
-            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, ref fValue, ref isWriteSucceess);
+            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, out fValue, out isWriteSucceess);
             if (ssParam == null)
             {
                 return;
@@ -140,7 +140,7 @@ namespace ParamSetup
             }
             float fValue = 0;
             bool isWriteSucceess = false;
-            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, ref fValue, ref isWriteSucceess);
+            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, out fValue, out isWriteSucceess);
             if (ssParam == null)
             {
                 return;
@@ -175,7 +175,7 @@ namespace ParamSetup
 
             float fValue = 0;
             bool isWriteSucceess = false;
-            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, ref fValue, ref isWriteSucceess);
+            var ssParam = ParamCommonControl.SignalSourceParam.GetWPFChannel(sender, out fValue, out isWriteSucceess);
             if (ssParam == null)
             {
                 return;

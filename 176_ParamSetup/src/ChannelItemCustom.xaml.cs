@@ -82,7 +82,7 @@ namespace ParamSetup
 			}
 			float a = 0f;
 			bool flag = false;
-			SignalSourceParam signalSourceParamFromTextBoxUnderCHN = SignalSourceParam.GetWPFChannel(sender, ref a, ref flag);
+			SignalSourceParam signalSourceParamFromTextBoxUnderCHN = SignalSourceParam.GetWPFChannel(sender, out a, out flag);
 			if (signalSourceParamFromTextBoxUnderCHN != null)
 			{
 				if (flag)
@@ -116,7 +116,7 @@ namespace ParamSetup
 			}
 			float b = 0f;
 			bool flag = false;
-			SignalSourceParam signalSourceParamFromTextBoxUnderCHN = SignalSourceParam.GetWPFChannel(sender, ref b, ref flag);
+			SignalSourceParam signalSourceParamFromTextBoxUnderCHN = SignalSourceParam.GetWPFChannel(sender, out b, out flag);
 			if (signalSourceParamFromTextBoxUnderCHN != null)
 			{
 				if (flag)

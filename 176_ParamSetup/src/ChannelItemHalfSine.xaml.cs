@@ -69,7 +69,7 @@ namespace ParamSetup
 
             float value = 0;
             bool bInChanged = false;
-            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, ref value, ref bInChanged);
+            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, out value, out bInChanged);
             if (null == wpfChannel)
             {
                 // With no channel resolved, isEdit stays true and nothing is written back.
@@ -113,7 +113,7 @@ namespace ParamSetup
 
             float value = 0;
             bool bInChanged = false;
-            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, ref value, ref bInChanged);
+            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, out value, out bInChanged);
             if (null == wpfChannel)
             {
                 return;
@@ -157,7 +157,7 @@ namespace ParamSetup
 
             float value = 0;
             bool bInChanged = false;
-            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, ref value, ref bInChanged);
+            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, out value, out bInChanged);
             if (null == wpfChannel)
             {
                 return;
@@ -197,7 +197,7 @@ namespace ParamSetup
 
             float value = 0;
             bool bInChanged = false;
-            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, ref value,ref bInChanged);
+            SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, out value,out bInChanged);
             if (null == wpfChannel)
             {
                 return;

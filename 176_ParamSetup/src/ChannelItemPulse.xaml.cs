@@ -63,7 +63,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool isOk = false;
-            SignalSourceParam SourceParam = SignalSourceParam.GetWPFChannel(sender, ref value, ref isOk);
+            SignalSourceParam SourceParam = SignalSourceParam.GetWPFChannel(sender, out value, out isOk);
             // With no channel found, the method returns before the reset below, so isEdit stays
             // true.
             if (null == SourceParam) return;
@@ -94,7 +94,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool isOk = false;
-            SignalSourceParam SourceParam = SignalSourceParam.GetWPFChannel(sender, ref value, ref isOk);
+            SignalSourceParam SourceParam = SignalSourceParam.GetWPFChannel(sender, out value, out isOk);
             if (null == SourceParam) return;
             if (isOk)
             {
@@ -120,7 +120,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool isOk = false;
-            SignalSourceParam SourceParam = SignalSourceParam.GetWPFChannel(sender, ref value, ref isOk);
+            SignalSourceParam SourceParam = SignalSourceParam.GetWPFChannel(sender, out value, out isOk);
 
             // Same steps as the breadth handler; isEdit is cleared only when a channel is found.
             if (SourceParam!=null)

@@ -75,7 +75,7 @@ namespace ParamSetup
 				this.isEdit = false;
                 float num = 0f;
                 bool isint = false;
-				SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, ref num, ref isint);
+				SignalSourceParam wpfChannel = SignalSourceParam.GetWPFChannel(sender, out num, out isint);
 				if (wpfChannel != null)
 				{
 					if (isint)

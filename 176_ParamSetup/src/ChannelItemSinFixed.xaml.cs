@@ -60,7 +60,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool bExist = false;
-            var param = SignalSourceParam.GetWPFChannel(sender, ref value, ref bExist);
+            var param = SignalSourceParam.GetWPFChannel(sender, out value, out bExist);
             if (param == null) return;
             if (!bExist)
             {
@@ -90,7 +90,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool bExist = false;
-            var param = SignalSourceParam.GetWPFChannel(sender, ref value, ref bExist);
+            var param = SignalSourceParam.GetWPFChannel(sender, out value, out bExist);
 
             if (param == null) return;
             if (!bExist)
@@ -118,7 +118,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool bExist = false;
-            var param = SignalSourceParam.GetWPFChannel(sender, ref value, ref bExist);
+            var param = SignalSourceParam.GetWPFChannel(sender, out value, out bExist);
 
             if (param == null) return;
             if (!bExist)

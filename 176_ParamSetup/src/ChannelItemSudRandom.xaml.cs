@@ -8,7 +8,6 @@ namespace ParamSetup {
     using System.Windows.Markup;
     using Microsoft.Win32;
     using ParamCommonControl;
-    using CommonInterface;
 
     /// <summary>
     /// ChannelItemSudRandom
@@ -70,7 +69,7 @@ namespace ParamSetup {
             res = false;
             // fl and res are filled from the sender's text. A null param means no channel setting
             // matches, so nothing is stored and isEdit stays set.
-            SignalSourceParam param = SignalSourceParam.GetWPFChannel(sender, ref fl, ref res);//取得被改变的物体对应的param
+            SignalSourceParam param = SignalSourceParam.GetWPFChannel(sender, out fl, out res);//取得被改变的物体对应的param
             if (param == null) {
                 return;
             }
@@ -105,7 +104,7 @@ namespace ParamSetup {
             bool res;
             fl = 0;
             res = false;
-            SignalSourceParam param = SignalSourceParam.GetWPFChannel(sender, ref fl, ref res);
+            SignalSourceParam param = SignalSourceParam.GetWPFChannel(sender, out fl, out res);
             if (param == null) {
                 return;
             }
@@ -137,7 +136,7 @@ namespace ParamSetup {
             bool res;
             fl = 0;
             res = false;
-            SignalSourceParam param = SignalSourceParam.GetWPFChannel(sender, ref fl, ref res);
+            SignalSourceParam param = SignalSourceParam.GetWPFChannel(sender, out fl, out res);
             if (param == null) {
                 return;
             }

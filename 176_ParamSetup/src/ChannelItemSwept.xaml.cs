@@ -58,7 +58,7 @@ namespace ParamSetup
             bool flag = false;
             // Returns null when no channel is found for the sender; in that case nothing is stored
             // and isEdit keeps its value.
-            var channel = SignalSourceParam.GetWPFChannel(sender, ref value, ref flag);
+            var channel = SignalSourceParam.GetWPFChannel(sender, out value, out flag);
             if (channel != null)
             {
                 if (flag)
@@ -92,7 +92,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool flag = false;
-            var channel = SignalSourceParam.GetWPFChannel(sender, ref value, ref flag);
+            var channel = SignalSourceParam.GetWPFChannel(sender, out value, out flag);
             if (channel != null)
             {
                 if (flag)
@@ -124,7 +124,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool flag = false;
-            var channel = SignalSourceParam.GetWPFChannel(sender, ref value, ref flag);
+            var channel = SignalSourceParam.GetWPFChannel(sender, out value, out flag);
             if (channel != null)
             {
                 if (flag)
@@ -156,7 +156,7 @@ namespace ParamSetup
             }
             float value = 0;
             bool flag = false;
-            var channel = SignalSourceParam.GetWPFChannel(sender, ref value, ref flag);
+            var channel = SignalSourceParam.GetWPFChannel(sender, out value, out flag);
             if (channel != null)
             {
                 if (flag)

@@ -83,7 +83,7 @@ namespace ParamSetup
             bool middle = false;
             // When middle stays false, the property is assigned its own current value, which
             // leaves the stored value as it was.
-            var data = SignalSourceParam.GetWPFChannel(sender, ref value, ref middle);
+            var data = SignalSourceParam.GetWPFChannel(sender, out value, out middle);
             if (data == null)
             {
                 // With no channel for the sender, isEdit stays set, so the next LostFocus will not
@@ -125,7 +125,7 @@ namespace ParamSetup
             float value = 0;
 
             bool middle = false;
-            var data = SignalSourceParam.GetWPFChannel(sender, ref value, ref middle);
+            var data = SignalSourceParam.GetWPFChannel(sender, out value, out middle);
             if (data == null)
             {
                 return;
@@ -163,7 +163,7 @@ namespace ParamSetup
             float value = 0;
 
             bool middle = false;
-            var data = SignalSourceParam.GetWPFChannel(sender, ref value, ref middle);
+            var data = SignalSourceParam.GetWPFChannel(sender, out value, out middle);
             if (data == null)
             {
                 return;

@@ -657,7 +657,7 @@ namespace ParamSetup
             SignalSourceParam Param = null;
             // The helper finds the parameter behind the sender and parses its text; fValue is only
             // used when isValidValue comes back true.
-            Param=SignalSourceParam.GetWPFChannel(sender, ref fValue, ref isValidValue);
+            Param=SignalSourceParam.GetWPFChannel(sender, out fValue, out isValidValue);
             if (Param == null)
             {
                 return;
@@ -679,7 +679,7 @@ namespace ParamSetup
             float fValue = 0;
             bool isValidValue = false;
             SignalSourceParam Param = null;
-            Param = SignalSourceParam.GetWPFChannel(sender, ref fValue, ref isValidValue);
+            Param = SignalSourceParam.GetWPFChannel(sender, out fValue, out isValidValue);
             if (Param == null)
             {
                 return;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using Common;
-using PubFun;
 using ParamCommonControl;
 using Channel;
 using Algorithm;

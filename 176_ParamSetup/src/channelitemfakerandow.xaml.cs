@@ -52,7 +52,7 @@ namespace ParamSetup
             }
             float single = 0f;
             bool flag = false;
-            SignalSourceParam signalSourceParam = SignalSourceParam.GetWPFChannel(sender, ref single, ref flag);
+            SignalSourceParam signalSourceParam = SignalSourceParam.GetWPFChannel(sender, out single, out flag);
             if (signalSourceParam == null)
             {
                 return;
@@ -90,7 +90,7 @@ namespace ParamSetup
             }
             float single = 0f;
             bool flag = false;
-            SignalSourceParam signalSourceParam = SignalSourceParam.GetWPFChannel(sender, ref single, ref flag);
+            SignalSourceParam signalSourceParam = SignalSourceParam.GetWPFChannel(sender, out single, out flag);
             if (signalSourceParam == null)
             {
                 return;

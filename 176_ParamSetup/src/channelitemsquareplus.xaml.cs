@@ -63,7 +63,7 @@ namespace ParamSetup
             var isValid = false;
             // Parses the sender's text into value and sets isValid. A null result means no channel
             // to store into; isEdit then stays set.
-            var now = SignalSourceParam.GetWPFChannel(sender, ref value, ref isValid);
+            var now = SignalSourceParam.GetWPFChannel(sender, out value, out isValid);
             if (now == null)
                 return;
             if (isValid)
@@ -86,7 +86,7 @@ namespace ParamSetup
                 CtlHelper.HideTextBox(sender);
             var value = 0f;
             var isValid = false;
-            var now = SignalSourceParam.GetWPFChannel(sender, ref value, ref isValid);
+            var now = SignalSourceParam.GetWPFChannel(sender, out value, out isValid);
             if (now == null)
                 return;
             if (isValid)
@@ -109,7 +109,7 @@ namespace ParamSetup
                 CtlHelper.HideTextBox(sender);
             var value = 0f;
             var isValid = false;
-            var now = SignalSourceParam.GetWPFChannel(sender, ref value, ref isValid);
+            var now = SignalSourceParam.GetWPFChannel(sender, out value, out isValid);
             if (now == null)
                 return;
             if (isValid)
@@ -132,7 +132,7 @@ namespace ParamSetup
                 CtlHelper.HideTextBox(sender);
             var value = 0f;
             var isValid = false;
-            var now = SignalSourceParam.GetWPFChannel(sender, ref value, ref isValid);
+            var now = SignalSourceParam.GetWPFChannel(sender, out value, out isValid);
             if (now == null)
                 return;
             if (isValid)

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using DataBase;
 
 using ParamSetupCommon;
 using System.Windows;
 using ParamSetupCommon.Rennelia;
-using Common.Channel;
 using Algorithm;
-using ProtoType;
 
-using Channel.Rennelia;
 using Channel;
 using System.Windows.Data;
 using System.Linq;

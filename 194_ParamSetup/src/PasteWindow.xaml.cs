@@ -1,6 +1,5 @@
 using ObdeVio;
 using FenbeVel;
-using ParamSetupCommon.Model;
 using ParamSetupCommon.Rennelia;
 using System;
 using System.Collections.Generic;

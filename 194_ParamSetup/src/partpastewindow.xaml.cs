@@ -1,5 +1,4 @@
 using ObdeVio;
-using HardChannel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
 using System.Windows.Forms.Integration;
-using HardChannel;
-using ParamSetupInterface;
 
 using ObdeVio;
 using System.Windows;
@@ -12,7 +10,7 @@ namespace ParamSetup
     /// <summary>
     /// 外挂DLL接口类
     /// </summary>
-    public class ParamSetupPlugin : ParamSetupInterface.ParamSetupInterface
+    public class ParamSetupPlugin : ParamSetupInterface
     {
         public override Algorithm.PluginInfo GetPluginInfo(ref IParamSetup mainForm, bool noForm = true)
         {

@@ -12,11 +12,7 @@ using DHMedia;
 using WelviRex;
 using FenbeVel;
 using System.Windows.Input;
-using DHWpfControlLib;
 using Common;
-using WinFormControlLib;
-using VectorGraph;
-using ParamSetupInterface;
 using System.Windows.Forms;
 
 namespace ParamSetup
