@@ -209,7 +209,7 @@ namespace Algorithm
             CanSendInfo.nStruct = (byte)0;
             CanSendInfo.nDataCount = canMsg.m_nDLC;
 
-            if (CanSendInfo.nType == (byte)Channel.EnumCANType.enumCANExtended)
+            if (CanSendInfo.nType == (byte)Channel.MessageType.ExpandCan)
             {
                 if (m_bBigger)
                 {
@@ -269,7 +269,7 @@ namespace Algorithm
                     {
                         nMaxVal += (long)System.Math.Pow(2, nMaxBitLen - j - 1);
                     }
-                    if (signalParam.m_nDataType == (int)Channel.EnumCANSignalDataType.enumCANUnsigned)
+                    if (signalParam.m_nDataType == (int)Channel.chnDataType.Unsigned)
                     {
                         ulong nMinFinalVal = 0;
                         ulong nMaxFinalVal = (ulong)System.Math.Pow(2, signalParam.m_nLength) - 1;
@@ -408,7 +408,7 @@ namespace Algorithm
                 int nStartBit = nStartPos % 8;
                 int nCurrentEffect = nEffect;
                 int nLocal = 0;
-                if (signalParam.m_nDataType == (int)Channel.EnumCANSignalDataType.enumCANUnsigned)
+                if (signalParam.m_nDataType == (int)Channel.chnDataType.Unsigned)
                 {
                     ulong nMinVal = 0;
                     ulong nMaxVal = (ulong)System.Math.Pow(2, signalParam.m_nLength) - 1;
@@ -453,14 +453,14 @@ namespace Algorithm
                         for (int i = 0; i < nByteMore; i++)
                         {
                             int nByteNoLocal = 0;
-                            if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Intel)
+                            if (signalParam.m_nDataFormat == (int)Channel.chnDataFormat.Intel)
                             {
                                 // Intel continues into higher byte numbers and Motorola into lower
                                 // ones. For example, start byte 1 continues into byte 2 (Intel) or
                                 // byte 0 (Motorola).
                                 nByteNoLocal = i + nByteNo + 1;
                             }
-                            else if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Moto)
+                            else if (signalParam.m_nDataFormat == (int)Channel.chnDataFormat.Motorola)
                             {
                                 nByteNoLocal = nByteNo - i - 1;
                             }
@@ -518,11 +518,11 @@ namespace Algorithm
                         for (int i = 0; i < nByteMore; i++)
                         {
                             int nByteNoLocal = 0;
-                            if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Intel)
+                            if (signalParam.m_nDataFormat == (int)Channel.chnDataFormat.Intel)
                             {
                                 nByteNoLocal = i + nByteNo + 1;
                             }
-                            else if (signalParam.m_nDataFormat == (int)Channel.CANDataFormat.enumCAN_Moto)
+                            else if (signalParam.m_nDataFormat == (int)Channel.chnDataFormat.Motorola)
                             {
                                 nByteNoLocal = nByteNo - i - 1;
                             }
