@@ -12,5 +12,14 @@ namespace Algorithm
         public const int AlgExtraCounter = TimeDefine.EXTRA_PULSE_ALGORITHM;
         public const int ValrolorIOAlgo = TimeDefine.VALROLOR_IO_ALGORITHM;
         public const int ValrolorIOGroup = TimeDefine.VALROLOR_IO_GROUP;
+        // AnalysisMath's algorithm codes (its ALGORITHM_TYPE), read here under these names
+        public const int ALGORITHM_SWEPT = 13;
+        public const int SWEPTALGORITHM = 13;
+        public const int ALG_RAIN_FLOW = 7;
+        public const int ALG_SIGNALANA_HP = 32;
+        public const int Alg_CycleCounter = 25;
+        public const int EM_FREQ_DOMAIN_INTEGRAL_ALGORITHM = 37;
+        public const int EnumDensity = 6;
+        public const int FreqDomainDifferentialAlgorithm = 43;
     }
 }

@@ -39,30 +39,20 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// Returns how many samples follow dataOffset in the raw array. It returns zero with a null
-        /// array until the ring has wrapped at least once.
+        /// Returns the raw array, where the next block is written (dataOffset) and how many slots
+        /// follow it, before and after the ring has wrapped, as DoubleCycleBuffer does; the caller
+        /// fills the slots and then advances the position with WriteData(count).
         /// </summary>
         public int GetValidBuffer(out float[] data, out int dataOffset)
         {
             dataOffset = m_pointPos;
-            int Count;
-            if (m_isSwitchSave)
-            {
-                data = m_buffer;
-                Count = m_DataCount;
-                // When the position sits at the end after a full-size write, the valid data starts
-                // at index 0 instead.
-                if (dataOffset >= Count)
-                {
-                    dataOffset = 0;
-                }
-
-            }
-            else
+            data = m_buffer;
+            int Count = m_DataCount;
+            // When the position sits at the end after a full-size write, the valid data starts
+            // at index 0 instead.
+            if (dataOffset >= Count)
             {
                 dataOffset = 0;
-                data = null;
-                Count = 0;
             }
             return Count - dataOffset;
         }

@@ -9,5 +9,10 @@ namespace Algorithm
         AlgType_ChannelSignalSource = TimeDefine.SIGNAL_SOURCE_ALGORITHM,
         ALGORITHM_TORSIONAL_STATIC = TimeDefine.TORQUE_INSTANT_ALGORITHM,   //瞬态扭矩
         DHALG_TTR = 901,                                                    //传递合成(TTRAlgorithm)，值为选定，源码未记录
+        // AnalysisMath's algorithm codes (its ALGORITHM_TYPE)
+        ALG_VIRCHN = 0,
+        Pulse = 27,
+        AT_PEAKVALUE = 29,
+        FREQ_DIFFERENTIAL = 43,
     }
 }

@@ -7,5 +7,6 @@ namespace Algorithm
     {
         emOutStatType = TimeDefine.EXTRA_OUTDATA_STAT_ALGORITHM,
         Deg_S = TimeDefine.TORQUE_DEG_S_ALGORITHM,
+        Special = 2,                    //AnalysisMath's differential algorithm (its ALGORITHM_TYPE.DIFFERENTIAL_ALGORITHM)
     }
 }

@@ -359,6 +359,27 @@ namespace Algorithm
         }
 
         /// <summary>
+        /// The number of output signals of the group's algorithms.
+        /// </summary>
+        public int GetSignalCount()
+        {
+            int count = 0;
+            for (int i = 0; i < Algorithms.Count; i++)
+            {
+                count += Algorithms[i].DesSignals.Count;
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Whether any algorithm of the group has an output signal.
+        /// </summary>
+        public bool HasSignal
+        {
+            get { return GetSignalCount() > 0; }
+        }
+
+        /// <summary>
         /// 判断当前组下的算法输出通道是否有离线信号
         /// </summary>
         /// <returns>有返回true </returns>

@@ -251,6 +251,32 @@ namespace Algorithm
         /// 获取或设置组的名称
         /// </summary>
         public string ShowGroupName { get; set; }
+
+        // the row's number, group code, algorithm name, module text and signal count as the math
+        // view (AnalysisMath) fills them
+        public int id_index { get; set; }
+        public int Number { get { return id_index; } }
+        public string GroupID { get; set; }
+        public string GroupAlgoName { get; set; }
+        public string ChModule { get; set; }
+        public int SignalCount { get; set; }
+
+        /// <summary>
+        /// A row stands for its group where the view hands it on as one.
+        /// </summary>
+        public static explicit operator Group(GroupMessage message)
+        {
+            return message == null ? null : message.Group;
+        }
+
+        /// <summary>
+        /// The row that adds a signal to this group: a signal message of the group with no signal.
+        /// </summary>
+        public SignalMessage AddSignalMsg()
+        {
+            return new SignalMessage() { GroupMessage = this };
+        }
+
         
     }
 }

@@ -19,6 +19,11 @@ namespace Algorithm
         Signal FindSourceSignal(string serialNumber);
 
         /// <summary>
+        /// 时域分析各信号的序列号（复制分析到另一运行时替换源信号用）
+        /// </summary>
+        System.Collections.Generic.List<string> GetSrcSignalNames();
+
+        /// <summary>
         /// 通过从历程信号序号查找源历程信号
         /// </summary>
         /// <param name="signalType">信号类型</param>

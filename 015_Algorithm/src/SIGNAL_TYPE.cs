@@ -209,6 +209,12 @@ namespace Algorithm
         public const int SIGNAL_TYPE_FREQDOMAININTEGRAL_FFT = 208;              //频域积分 = FFT + 原信号 + 积分
         public const int SIGNAL_TYPE_FREQDOMAINDIFFAL_FFT = 209;              //频域微分 = FFT + 原信号 + 微分
 		public const int SIGNAL_TYPE_FALL_FILTER = 210;                      //  跌落工况——滤波
+        // the same codes under the names AnalysisMath's FFT and statistics read
+        public const int SIGNAL_TYPE_TIME_SERIAL = SIGNAL_TYPE_TIME;
+        public const int SIG_TYPE_FFT = SIGNAL_TYPE_FFT;
+        public const int SIG_TYPE_AVE_FFT = SIGNAL_TYPE_FFT_AVE;
+        public const int SIG_TYPE_FFT_AVE_COUNT = SIGNAL_TYPE_FFTAVECOUNT;
+        public const int SIG_TYPE_ZOOM_FFT = SIGNAL_TYPE_ZOOM_FFT;
 
 		public const int SIGNAL_TYPE_STOCKSOURCE = 805;							//股票源
 		public const int SIGNAL_TYPE_STOCKMOVE = 806;							//股票移动平均源

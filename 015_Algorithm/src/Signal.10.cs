@@ -3,10 +3,14 @@ namespace Algorithm
     public partial class Signal : ISignalInfoQuery
     {
         /// <summary>
-        /// 建立信号属性和信号头(子类已建立的保留)，并用属性更新信号头
+        /// 建立信号属性、信号头和码跳数据(子类已建立的保留)，并用属性更新信号头
         /// </summary>
         protected virtual void InitSignalAttri()
         {
+            if (m_PickJumpData == null)
+            {
+                m_PickJumpData = new PickupJumpData();
+            }
             if (m_SignalAttri == null)
             {
                 m_SignalAttri = new SignalAttri();

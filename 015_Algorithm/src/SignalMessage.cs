@@ -30,6 +30,20 @@ namespace Algorithm
             get { return _signal; }
             set { _signal = value; }
         }
+        // the same group and signal under the names the math view (AnalysisMath) uses
+        public GroupMessage ParentGroupMsg
+        {
+            get { return _groupMessage; }
+            set { _groupMessage = value; }
+        }
+        public Signal DesSignal
+        {
+            get { return _signal; }
+            set { _signal = value; }
+        }
+        // the row's position in its group and the brush of the signal's wave colour
+        public int Signal_Top { get; set; }
+        public System.Windows.Media.Brush SelectColor { get; set; }
         private Int32 _id;
         public Int32 ID
         {

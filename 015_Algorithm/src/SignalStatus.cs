@@ -17,5 +17,6 @@ namespace Algorithm
         /// 用于SetValid：信号丢失(SignalAttri.SIGNAL_VALID_LOSTINPUT)
         /// </summary>
         Det_LostData = SignalAttri.SIGNAL_VALID_LOSTINPUT,
+        Free = SignalAttri.SIGNAL_STATUS_ON,
     }
 }

@@ -732,7 +732,7 @@ namespace Algorithm
             }
             catch (System.Exception error)
             {
-                Utility.WriteLog(error.Message + error.StackTrace, Utility.LogLevel.LOG_LEVEL_PROMPT);
+                Utility.WriteLog(error.Message + error.StackTrace, Utility.LogLevel.Info);
             }
         }
         public override int NeedOneBlockBufferSize(ref int nTmpBufferSize)

@@ -216,7 +216,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.L_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return;

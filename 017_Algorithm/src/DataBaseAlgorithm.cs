@@ -113,7 +113,7 @@ namespace Algorithm
             SignalDbHelper.CreateTable(strSql, m_strEquipToTblHeaderName);
             IsCleanDBNow = false;
 
-            Utility.WriteLog("初始化数据库成功", Utility.LogLevel.INFO);
+            Utility.WriteLog("初始化数据库成功", Utility.LogLevel.Info);
 
             #region 清表时间
             // The purge size in StartCleanDB uses this rate. Until InitDB runs, it stays at 1024.

@@ -16,5 +16,10 @@ namespace Algorithm
         /// 秒数据
         /// </summary>
         Second,
+
+        // the FFT results' signal types, as the FFT algorithm reads them here
+        DH_DATA_FFT = SIGNAL_TYPE.SIGNAL_TYPE_FFT,
+        DH_DATA_AVERAGEFFT = SIGNAL_TYPE.SIGNAL_TYPE_FFT_AVE,
+        DH_DATA_ZOOMFFT = SIGNAL_TYPE.SIGNAL_TYPE_ZOOM_FFT,
     }
 }

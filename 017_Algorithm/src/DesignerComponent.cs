@@ -65,7 +65,7 @@ namespace Algorithm
         void m_designer_CopyParamToAllTestClicked()
         {
             // The copy runs only after the user confirms the question dialog.
-            if (!WpfUtil.WinMsgBox(30008, DHMsgBoxIcon.eQuestion))
+            if (!WpfUtil.WinMsgBox(30008, DHMsgBoxIcon.Question))
                 return;
 
             IRun run = m_project.GetActiveIRun();
@@ -270,17 +270,17 @@ namespace Algorithm
                     }
                 case 0:
                     {
-                        DHMsgBox.ShowDialog(5631, DHMsgBoxIcon.eInform);
+                        DHMsgBox.ShowDialog(5631, DHMsgBoxIcon.Information, false);
                         break;
                     }
                 case -1:
                     {
-                        DHMsgBox.ShowDialog(5632, DHMsgBoxIcon.eInform);
+                        DHMsgBox.ShowDialog(5632, DHMsgBoxIcon.Information, false);
                         break;
                     }
                 case 2:
                     {
-                        DHMsgBox.ShowDialog(5633, DHMsgBoxIcon.eInform);
+                        DHMsgBox.ShowDialog(5633, DHMsgBoxIcon.Information, false);
                         break;
                     }
             }

@@ -612,7 +612,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Warning);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Warn);
             }
         }
         /// <summary>

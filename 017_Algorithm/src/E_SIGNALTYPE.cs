@@ -34,13 +34,13 @@ namespace Algorithm
     /// <summary>
     /// 三向算法的统计类型，值同 eSignalProcessType
     /// </summary>
-    public enum StatType
+    public static class StatType
     {
-        PspStat = eSignalProcessType.ProcessPsp,
-        VirStat = eSignalProcessType.ProcessVir,
-        MaxStat = eSignalProcessType.ProcessMax,
-        MinStat = eSignalProcessType.ProcessMin,
-        EffectStat = eSignalProcessType.ProcessEffect,
-        EffStat = eSignalProcessType.ProcessEffect,
+        public const int PspStat = (int)eSignalProcessType.ProcessPsp;
+        public const int VirStat = (int)eSignalProcessType.ProcessVir;
+        public const int MaxStat = (int)eSignalProcessType.ProcessMax;
+        public const int MinStat = (int)eSignalProcessType.ProcessMin;
+        public const int EffectStat = (int)eSignalProcessType.ProcessEffect;
+        public const int EffStat = (int)eSignalProcessType.ProcessEffect;
     }
 }

@@ -16,6 +16,11 @@ namespace Algorithm
     /// </summary>
     public partial class EnvelopeWindow : Window,IDisposable,IMath
     {
+        public EnvelopeWindow()
+        {
+            InitializeComponent();
+        }
+
         #region 成员和属性
 
         int SignalIndex = 0;//索引

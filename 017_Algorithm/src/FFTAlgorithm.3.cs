@@ -22,7 +22,7 @@ namespace Algorithm
             m_FFTSel.Save(newChild);
             node.AppendChild(newChild);
             newChild = node.OwnerDocument.CreateElement("FFTAlgParam");
-            m_FFTAlgParam.SaveAlgorithm(newChild);
+            m_FFTAlgParam.SaveAlgParam(newChild);
             node.AppendChild(newChild);
             newChild = node.OwnerDocument.CreateElement("XML_ZOOMFFTFILENAME");
             newChild.InnerText = m_ZoomFFTFileName;
@@ -54,7 +54,7 @@ namespace Algorithm
             oNode = node.SelectSingleNode("FFTAlgParam");
             if (oNode != null)
             {
-                m_FFTAlgParam.LoadAlgorithm(oNode);
+                m_FFTAlgParam.ReadAlgParam(oNode);
             }
             oNode = node.SelectSingleNode("XML_ZOOMFFTFILENAME");
             if (oNode != null)
@@ -89,14 +89,14 @@ namespace Algorithm
             // first destination signal's analysis frequency replaces it.
             float num = 1000f;
             WindowParam nowwinprop = null;
-            if (m_DesSignals.Length > 0)
+            if (m_DesSignals.Count > 0)
             {
                 num = ((WDSignal)m_DesSignals[0]).AnalysisFrequency;
             }
             if (m_FFTSel.m_bAverage)
             {
                 m_CplxAverage.SetAttribute(GetAnalysisBlockSize(), m_FFTAlgParam.m_nAverageType, m_FFTAlgParam.m_nAverageCount);
-                m_CplxAverage.ClearCounter();
+                m_CplxAverage.ResetAverage();
                 // Online the block wrapper is configured with 10 as its third argument, offline
                 // with 0; the same split with 1 and 0 applies when averaging is off.
                 if (m_IsOnLineStatus)
@@ -109,10 +109,10 @@ namespace Algorithm
                 }
                 // Zoom spectra are only prepared offline, and only when a destination signal
                 // exists to take the zoom length from.
-                if (m_FFTSel.m_IsZoomFFT && (!m_IsOnLineStatus) && (m_DesSignals.Length > 0))
+                if (m_FFTSel.m_IsZoomFFT && (!m_IsOnLineStatus) && (m_DesSignals.Count > 0))
                 {
                     m_ZoomFFTCplxAverage.SetAttribute(GetZoomFFTLen(m_DesSignals[0]), m_FFTAlgParam.m_nAverageType, m_FFTAlgParam.m_nAverageCount);
-                    m_ZoomFFTCplxAverage.ClearCounter();
+                    m_ZoomFFTCplxAverage.ResetAverage();
                     m_zoomfftwrap.SetWrapInfo(GetZoomFFTAnalysisBlockSize(), m_FFTAlgParam.m_nOverlap, 0);
                 }
             }
@@ -143,7 +143,7 @@ namespace Algorithm
                 // stored parameters unchanged, so the user-defined type survives saving and
                 // reloading.
                 nowwinprop = (WindowParam)m_FFTAlgParam.m_WindowParam.Clone();
-                nowwinprop.m_nWinType = WIN_TYPE.EHANNING;
+                nowwinprop.m_nWinType = WIN_TYPE.WIN_TYPE_HANNING;
                 m_AddWindow.SetAttribute(nowwinprop, GetAnalysisBlockSize(), num);
             }
             else
@@ -189,7 +189,7 @@ namespace Algorithm
             if (target != null)
             {
                 FFTAveCountSignal signal2 = target as FFTAveCountSignal;
-                signal2.ResetAverageCount(0);
+                signal2.SetAveCount(0);
             }
         }
 
@@ -210,7 +210,7 @@ namespace Algorithm
             base.PrepareSample(sampleinfo);
             // Start time is cleared for every new sampling run.
             this.degStartTime = 0.0;
-            assfftalg = GetAssicateAlgorithm(false) as FFTAlgorithm;
+            assfftalg = GetSaveDataAlgorithm(false) as FFTAlgorithm;
             if (assfftalg != null)
             {
                 // The associated algorithm's data file is opened for fast saving with the mapped
@@ -225,7 +225,7 @@ namespace Algorithm
             }
             else
             {
-                m_CplxAverage.ClearCounter();
+                m_CplxAverage.ResetAverage();
             }
             m_averagefftwrap.ReSet();
             if (m_FFTSel.m_IsZoomFFT && (!m_IsOnLineStatus))
@@ -237,7 +237,7 @@ namespace Algorithm
                 }
                 else
                 {
-                    this.m_ZoomFFTCplxAverage.ClearCounter();
+                    this.m_ZoomFFTCplxAverage.ResetAverage();
                 }
             }
             this.ResetAveCountSignalAveCount();
@@ -265,7 +265,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void StopSample()
         {
-            FFTAlgorithm assfftalg = GetAssicateAlgorithm(false) as FFTAlgorithm;
+            FFTAlgorithm assfftalg = GetSaveDataAlgorithm(false) as FFTAlgorithm;
             if (assfftalg != null)
             {
                 // Sampling stopped: the associated algorithm's spectrum averaging is reset and its
@@ -324,7 +324,7 @@ namespace Algorithm
                 return;
             }
             int i = 0;
-            while (i < DesSignals.Length)
+            while (i < DesSignals.Count)
             {
                 if (DesSignals[i].GetSignalType() == 0xb)
                 {
@@ -333,7 +333,7 @@ namespace Algorithm
                     {
                         // The unit depends on each signal's own FFT type, the configured spectrum
                         // type and the source signal's engineering unit.
-                        string fFTUnit = GetSignalUnit(signal.GetFFTAttri().m_nType, m_FFTAlgParam.m_nSpectrumType, e.datachangesignal.DhVar_EngUnit);
+                        string fFTUnit = GetSignalUnit(signal.GetFFTAttri().m_nType, m_FFTAlgParam.m_nSpectrumType, e.datachangesignal.GetUnit());
                         signal.SetFFTUnit(fFTUnit);
                     }
                 }
@@ -342,7 +342,7 @@ namespace Algorithm
                     AverageFFTSignal signal2 = DesSignals[i] as AverageFFTSignal;
                     if (signal2 != null)
                     {
-                        string str2 = GetSignalUnit(signal2.GetFFTAttri().m_nType, m_FFTAlgParam.m_nSpectrumType, e.datachangesignal.DhVar_EngUnit);
+                        string str2 = GetSignalUnit(signal2.GetFFTAttri().m_nType, m_FFTAlgParam.m_nSpectrumType, e.datachangesignal.GetUnit());
                         signal2.SetUnit(str2);
                     }
                 }
@@ -351,7 +351,7 @@ namespace Algorithm
                     ZoomFFTSignal signal3 = DesSignals[i] as ZoomFFTSignal;
                     if (signal3 != null)
                     {
-                        string str3 = GetSignalUnit(signal3.GetFFTAttri().m_nType, m_FFTAlgParam.m_nSpectrumType, e.datachangesignal.DhVar_EngUnit);
+                        string str3 = GetSignalUnit(signal3.GetFFTAttri().m_nType, m_FFTAlgParam.m_nSpectrumType, e.datachangesignal.GetUnit());
                         signal3.SetFFTUnit(str3);
                     }
                 }

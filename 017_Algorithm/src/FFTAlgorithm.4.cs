@@ -34,7 +34,7 @@ namespace Algorithm
             // what was set above.
             InitAttriAndHeader(signal);
 
-            SetSignalHead(signal);
+            SetSignalHead();
 
             // The signal is registered as an output only after its attributes and header are
             // complete.
@@ -53,7 +53,7 @@ namespace Algorithm
             // The average spectrum follows the same build order as CreateFFTSignal: type, then
             // name and unit, then range, then attributes, header and registration.
             signal = new AverageFFTSignal();
-            signal.GetAttri().m_nType = nType;
+            signal.GetFFTAttri().m_nType = nType;
             if (null != sourcesignal)
             {
                 name = GetSignalName(signal.GetSignalType(), sourcesignal.GetName(), nType);
@@ -61,12 +61,12 @@ namespace Algorithm
                 signal.InitSignal(sourcesignal);
                 unit = GetSignalUnit(nType, m_FFTAlgParam.m_nSpectrumType, sourcesignal.GetUnit());
                 signal.SetUnit(unit);
-                SetDefaultCoordMaxMin(sourcesignal, signal, nType, signal.GetAttri().m_FFTAlgParam.m_nSpectrumType, false);
+                SetDefaultCoordMaxMin(sourcesignal, signal, nType, signal.GetFFTAttri().m_FFTAlgParam.m_nSpectrumType, false);
             }
 
             InitAttriAndHeader(signal);
 
-            SetSignalHead(signal);
+            SetSignalHead();
 
             AddDesSignal(signal);
 
@@ -84,7 +84,7 @@ namespace Algorithm
             name = DataGlobal.GetInfo(30006);
             signal.ChangeSignalName(name);
             InitAttriAndHeader(signal);
-            SetSignalHead(signal);
+            SetSignalHead();
             AddDesSignal(signal);
 
             return signal;
@@ -100,7 +100,7 @@ namespace Algorithm
             newsignal.GetFFTAttri().m_nType = nType;
             // The average flag is set before InitSignal and the attribute and header setup, so
             // those steps see the zoom mode.
-            newsignal.SetIsAverage(isaverage);
+            newsignal.IsZoomFFTAve = isaverage;
 
             if (null != sourcesignal)
             {
@@ -120,7 +120,7 @@ namespace Algorithm
 
             InitAttriAndHeader(newsignal);
 
-            SetSignalHead(newsignal);
+            SetSignalHead();
 
             base.AddDesSignal(newsignal);
 
@@ -180,8 +180,8 @@ namespace Algorithm
                 if (signal.GetSignalType() == RegPreDfine.AVERAGE)
                 {
                     AverageFFTSignal sig = signal as AverageFFTSignal;
-                    SetDefaultCoordMaxMin(this.SourceSignals[0], sig, sig.GetAttri().m_nType,
-                        sig.GetAttri().m_FFTAlgParam.m_nSpectrumType, true);
+                    SetDefaultCoordMaxMin(this.SourceSignals[0], sig, sig.GetFFTAttri().m_nType,
+                        sig.GetFFTAttri().m_FFTAlgParam.m_nSpectrumType, true);
                 }
                 else
                 {

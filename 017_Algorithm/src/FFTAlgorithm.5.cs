@@ -243,7 +243,7 @@ namespace Algorithm
 
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].IsFile2Save())
+                if (DesSignals[i].IsStoreData())
                 {
                     return true;
                 }
@@ -265,7 +265,7 @@ namespace Algorithm
             FFTAlgorithm pAlgorithm = this.GetSourceAlgorithm(false) as FFTAlgorithm;
             if (pAlgorithm != null)
             {
-                pAlgorithm.m_DataOperator.AddData(nBlockIndex, buffer, count, 0);
+                pAlgorithm.m_DataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
             }
         }
 
@@ -277,7 +277,7 @@ namespace Algorithm
         /// <param name="count"></param>
         public void SaveZoomFFTData(int nBlockIndex, fcomplex[] buffer, int count)
         {
-            this.m_ZoomFFTDataOperator.AddData(nBlockIndex, buffer, count, 0);
+            this.m_ZoomFFTDataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
         }
 
         public void SetCalComplex(bool bCalComplex)
@@ -314,7 +314,7 @@ namespace Algorithm
                     Signal pAveFFTSignal = GetAveFFTSignal(5);
                     if (pAveFFTSignal != null)
                     {
-                        RemoveDesSignal(pAveFFTSignal);
+                        DelDesSignal(pAveFFTSignal);
                     }
                 }
                 else
@@ -322,7 +322,7 @@ namespace Algorithm
                     Signal pFFTSignal = GetFFTSignal(5);
                     if (pFFTSignal != null)
                     {
-                        RemoveDesSignal(pFFTSignal);
+                        DelDesSignal(pFFTSignal);
                     }
                 }
                 // This uses the same offline-and-zoom condition as the add path, so only a zoom
@@ -332,7 +332,7 @@ namespace Algorithm
                     Signal pZoomFFTSignal = GetZoomFFTSignal(5);
                     if (pZoomFFTSignal != null)
                     {
-                        RemoveDesSignal(pZoomFFTSignal);
+                        DelDesSignal(pZoomFFTSignal);
                     }
                 }
             }

@@ -188,7 +188,7 @@ namespace Algorithm
                         FFTAveCountSignal signalSharedCount = GetFftAveCountSignal() as FFTAveCountSignal;
                         if (signalSharedCount != null)
                         { 
-                            int nAve = signalSharedCount.GetTheLatestProcessCount();
+                            int nAve = signalSharedCount.GetAveCount();
                             if (nAve == m_FFTAlgParam.m_nAverageCount)
                             { 
                                 bRlt = false;
@@ -203,7 +203,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void UpdateDataSource(object sender, DataChangedEventArgs args)
         {
-            if (!IsRunning()
+            if (!IsProcess()
                 || !IsFFTCalActive)
             {
                 return;
@@ -259,7 +259,7 @@ namespace Algorithm
             catch (Exception ex)
             {
                 // Failures are logged and the update ends without raising a data-changed event.
-                Logger.PutoutLog(ex.Message + ex.StackTrace, LogLevel.Error);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
 

@@ -400,7 +400,7 @@ namespace Algorithm
                 // The count is written to the buffer and also set as the signal's average count,
                 // so both places show the same value.
                 countsignal.SaveStatDataToBuffer(0, 0, aveCount, 0, null, false);
-                countsignal.SetAverageCount(aveCount);
+                countsignal.SetAveCount(aveCount);
             }
         }
         #endregion
@@ -468,13 +468,13 @@ namespace Algorithm
             // The header size comes from the first output signal's head-info struct. The layout
             // written is the file header followed directly by the algorithm header.
             fhi.SetSignalHeaderSize(1,
-                Marshal.SizeOf(s.GetSignalHeadInfo()), bCorectSaveFlag);
+                Marshal.SizeOf(s.GetHeaderType()), bCorectSaveFlag);
 
-            fhi_bytes = StructToBytes(fhi);
+            fhi_bytes = ObjectBytesMutualConvert.ObjectToBytes(fhi);
             m_DataOperator.WriteHeadData(0, fhi_bytes, 0, fhi_bytes.Length);
 
             //将算法头信息转化为字节进行存储
-            alg_bytes = StructToBytes(s.GetAlgHeadInfo());
+            alg_bytes = ObjectBytesMutualConvert.ObjectToBytes(s.GetAlgHeadInfo());
             // The algorithm header starts right after the file header bytes. The two writes depend
             // on each other's offsets.
             m_DataOperator.WriteHeadData(fhi_bytes.Length, alg_bytes, 0, alg_bytes.Length);

@@ -24,23 +24,23 @@ namespace Algorithm
 			// headers rather than being filled from partial bytes.
 			if (nRealCount != bHeadInfo.Length)
 				return;
-			FileHeadInfo fileHeadInfo = MarshalData.BytesToStruct(bHeadInfo, 0, bHeadInfo.Length, typeof(FileHeadInfo)) as FileHeadInfo;
+			FileHeadInfo fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(bHeadInfo, 0, bHeadInfo.Length, typeof(FileHeadInfo)) as FileHeadInfo;
 			// Only a header whose flag checks out is trusted; otherwise nothing is read past the
 			// file header.
 			if (fileHeadInfo != null && fileHeadInfo.IsFlagCorrect())
 			{
 				byte[] bSignalHeaderInfo = new byte[fileHeadInfo.GetSignalHeaderSize()];
-				nRealCount = m_DataOperator.ReadHeadData(bSignalHeaderInfo, fileHeadInfo.GetSignalHeaderStartPos(), bSignalHeaderInfo.Length);
+				nRealCount = m_DataOperator.ReadHeadData(bSignalHeaderInfo, fileHeadInfo.GetHeadInfoSize(), bSignalHeaderInfo.Length);
 				if (nRealCount != bSignalHeaderInfo.Length)
 					return;
 				// The stored header is decoded with the first signal's header type, so every
 				// result signal is assumed to share that header layout.
-				SignalHeader sigHeader = (SignalHeader)MarshalData.BytesToStruct(bSignalHeaderInfo, 0, bSignalHeaderInfo.Length, sourceSignal.GetSignalHeaderType());
+				SignalHeader sigHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(bSignalHeaderInfo, 0, bSignalHeaderInfo.Length, sourceSignal.GetHeaderType());
 				for (int i = 0; i < DesSignals.Count; i++)
 				{
 					// Each signal gets its own clone, so changing one signal's header does not
 					// change the others.
-					DesSignals[i].SetSignalHeader(sigHeader.Clone());
+					DesSignals[i].SetHeader(sigHeader.Clone());
 				}
 			}
 		}
@@ -58,21 +58,21 @@ namespace Algorithm
 			FileHeadInfo headInfo = new FileHeadInfo();
 			// The signal header size recorded here is what ReadZoomFFTFileHeader later allocates,
 			// so it must match the serialized length of the source signal's header type.
-			headInfo.Init(1, Marshal.SizeOf(sourceSignal.GetSignalHeaderType()), bCorectSaveFlag);
-			byte[] bHeadInfo = (byte[])MarshalData.StructToBytes(headInfo);
+			headInfo.SetSignalHeaderSize(1, Marshal.SizeOf(sourceSignal.GetHeaderType()), bCorectSaveFlag);
+			byte[] bHeadInfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(headInfo);
 
 			// The zoom store gets the file header at offset 0 here; the main store's header is
 			// written separately (SaveFileHeader), so only the signal header below goes to both
 			// stores.
-			m_ZoomFFTDataOperator.SaveHeadData(0, bHeadInfo, 0, bHeadInfo.Length);
+			m_ZoomFFTDataOperator.WriteHeadData(0, bHeadInfo, 0, bHeadInfo.Length);
 
-			byte[] bSignalHeaderInfo = (byte[])MarshalData.StructToBytes(sourceSignal.GetSignalHeader());
+			byte[] bSignalHeaderInfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(sourceSignal.GetHeader());
 
 			// The signal header sits right after the file header, so its offset is the serialized
 			// FileHeadInfo length; the read side locates it through GetSignalHeaderStartPos, so
 			// both must agree.
-			m_DataOperator.SaveHeadData(bHeadInfo.Length, bSignalHeaderInfo, 0, bSignalHeaderInfo.Length);
-			m_ZoomFFTDataOperator.SaveHeadData(bHeadInfo.Length, bSignalHeaderInfo, 0, bSignalHeaderInfo.Length);
+			m_DataOperator.WriteHeadData(bHeadInfo.Length, bSignalHeaderInfo, 0, bSignalHeaderInfo.Length);
+			m_ZoomFFTDataOperator.WriteHeadData(bHeadInfo.Length, bSignalHeaderInfo, 0, bSignalHeaderInfo.Length);
 		}
 		/// <summary>
 		/// 读文件头标识
@@ -88,18 +88,18 @@ namespace Algorithm
 			int nRealCount = m_ZoomFFTDataOperator.ReadHeadData(bHeadInfo, 0, bHeadInfo.Length);
 			if (nRealCount != bHeadInfo.Length)
 				return;
-			FileHeadInfo fileHeadInfo = MarshalData.BytesToStruct(bHeadInfo, 0, bHeadInfo.Length, typeof(FileHeadInfo)) as FileHeadInfo;
+			FileHeadInfo fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(bHeadInfo, 0, bHeadInfo.Length, typeof(FileHeadInfo)) as FileHeadInfo;
 
 			if (fileHeadInfo != null && fileHeadInfo.IsFlagCorrect())
 			{
 				byte[] bSignalHeaderInfo = new byte[fileHeadInfo.GetSignalHeaderSize()];
-				nRealCount = m_ZoomFFTDataOperator.ReadHeadData(bSignalHeaderInfo, fileHeadInfo.GetSignalHeaderStartPos(), bSignalHeaderInfo.Length);
+				nRealCount = m_ZoomFFTDataOperator.ReadHeadData(bSignalHeaderInfo, fileHeadInfo.GetHeadInfoSize(), bSignalHeaderInfo.Length);
 				if (nRealCount != bSignalHeaderInfo.Length)
 					return;
-				SignalHeader sigHeader = (SignalHeader)MarshalData.BytesToStruct(bSignalHeaderInfo, 0, bSignalHeaderInfo.Length, sourceSignal.GetSignalHeaderType());
+				SignalHeader sigHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(bSignalHeaderInfo, 0, bSignalHeaderInfo.Length, sourceSignal.GetHeaderType());
 				for (int i = 0; i < DesSignals.Count; i++)
 				{
-					DesSignals[i].SetSignalHeader(sigHeader.Clone());
+					DesSignals[i].SetHeader(sigHeader.Clone());
 				}
 			}
 		}
@@ -135,13 +135,13 @@ namespace Algorithm
 
 			// The block length is multiplied by 8, the byte size of one double sample.
 			m_DataOperator.Alloc(m_SampleDataCollect, 8 * GetAnalysisBlockSize(), GetDataType(), GetDataVarType(), 1, 0);
-			m_DataOperator.SetIOInfomation(strDir, m_FileName, m_FileSuffix, bCreate, false, true);
+			m_DataOperator.OpenFile(strDir, m_FileName, m_FileSuffix, bCreate, false, true);
 			if (m_FFTSel.m_IsZoomFFT)
 			{
 				// The zoom store is sized from the zoom length of the first signal, not the
 				// analysis block size.
 				m_ZoomFFTDataOperator.Alloc(m_SampleDataCollect, 8 * GetZoomFFTLen(DesSignals[0]), GetDataType(), GetDataVarType(), 1, 0);
-				m_ZoomFFTDataOperator.SetIOInfomation(strDir, m_ZoomFFTFileName, m_FileSuffix, bCreate, false, true);
+				m_ZoomFFTDataOperator.OpenFile(strDir, m_ZoomFFTFileName, m_FileSuffix, bCreate, false, true);
 			}
 
 			// A new file gets fresh headers written with flag 0; an existing file has its headers

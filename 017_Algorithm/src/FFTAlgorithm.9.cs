@@ -132,7 +132,7 @@ namespace Algorithm
                 }
 
                 AverageFFTSignal averageFFTSignal = desSignal as AverageFFTSignal;
-                if (averageFFTSignal.m_fftAttri.m_nType == nType)
+                if (averageFFTSignal.GetFFTAttri().m_nType == nType)
                 {
                     return averageFFTSignal;
                 }
@@ -153,7 +153,7 @@ namespace Algorithm
                 }
 
                 ZoomFFTSignal zoomFFTSignal = desSignal as ZoomFFTSignal;
-                if (zoomFFTSignal.m_fftAttri.m_nType == nType)
+                if (zoomFFTSignal.GetFFTAttri().m_nType == nType)
                 {
                     return zoomFFTSignal;
                 }
@@ -223,7 +223,7 @@ namespace Algorithm
 
             // Duration times sample rate gives the sample count, e.g. 2.5 s at 51200 Hz is 128000
             // samples; the result is capped at 8388608 samples.
-            long num = (long)(m_FFTSel.m_fltValue * base.DesSignals[0].GetSampleFrequency());
+            long num = (long)(m_FFTSel.m_fltValue * base.DesSignals[0].GetSampleFreq());
             if (num >= 8388608L)
             {
                 num = 8388608L;
@@ -324,7 +324,7 @@ namespace Algorithm
                 GetPeakList(startIndexLst[m], endIndexLst[m], lstYData, lstXData, peakCount, ref peakXData, ref peakData);
                 // Sections are keyed by signal ID plus the matched band number, so each signal
                 // writes to its own sections in the shared file.
-                string section = signal.GetSignalID().ToString() + "-" + m.ToString();
+                string section = signal.GetSerialNumber().ToString() + "-" + m.ToString();
                 for (int q = 0; q < peakCount; q++)
                 {
                     string key = "PeakHz" + q.ToString();

@@ -65,7 +65,7 @@ namespace Algorithm
                 // DesSignals no longer holds the old results.
                 for (i = 0; i < DesSignals.Count; ++i)
                 {
-                    pFFTAttri = DesSignals[i].GetAttried() as FFTAttri;
+                    pFFTAttri = DesSignals[i].GetAttri() as FFTAttri;
                     if (pFFTAttri != null)
                     {
                         dictColor[pFFTAttri.m_nType] = GetPenColor(DesSignals[i]);
@@ -327,7 +327,7 @@ namespace Algorithm
                 // Colors are saved by result type before the full rebuild, as in SetCalAverage.
                 for (i = 0; i < DesSignals.Count; ++i)
                 {
-                    pFFTAttri = DesSignals[i].GetAttried() as FFTAttri;
+                    pFFTAttri = DesSignals[i].GetAttri() as FFTAttri;
                     if (pFFTAttri != null)
                     {
                         dictColor[pFFTAttri.m_nType] = GetPenColor(DesSignals[i]);

@@ -44,9 +44,9 @@ namespace Algorithm
 
         private List<WinTypeItem> m_lstWinTypeItem = new List<WinTypeItem>() 
         {
-            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.FLTWIN),RealWinType=WIN_TYPE.FLTWIN },
-            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.HNWIN),RealWinType=WIN_TYPE.HNWIN },
-            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.HMWIN),RealWinType=WIN_TYPE.HMWIN },
+            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.WIN_TYPE_FLATTOP),RealWinType=WIN_TYPE.WIN_TYPE_FLATTOP },
+            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.WIN_TYPE_HANNING),RealWinType=WIN_TYPE.WIN_TYPE_HANNING },
+            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.WIN_TYPE_HAMMING),RealWinType=WIN_TYPE.WIN_TYPE_HAMMING },
             new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.CSWIN),RealWinType=WIN_TYPE.CSWIN },
             new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.HNMWIN),RealWinType=WIN_TYPE.HNMWIN },
             new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.HNSWIN),RealWinType=WIN_TYPE.HNSWIN },
@@ -61,7 +61,7 @@ namespace Algorithm
             new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.SINCWIN),RealWinType=WIN_TYPE.SINCWIN }, 
             new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.GK_FLEXWIN),RealWinType=WIN_TYPE.GK_FLEXWIN },  
             new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.GK_FLATTOPWIN),RealWinType=WIN_TYPE.GK_FLATTOPWIN }, 
-            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.RECTANGLE),RealWinType=WIN_TYPE.RECTANGLE }, 
+            new WinTypeItem() { ShowWinType=UiFun.GetExtraWindowName(WIN_TYPE.WIN_TYPE_RECTANGLE),RealWinType=WIN_TYPE.WIN_TYPE_RECTANGLE }, 
         };
 
         /// <summary>

@@ -657,6 +657,9 @@ namespace Algorithm
         public const int KNOCKEDDOWN_ALGORITHM = 48; //Knock-down分析
         public const int FALLFILTER_ALGORITHM = 49; //跌落测试滤波
         public const int PENYOUQI_ALGORITHM = 50; //喷油器分析
+        public const int ALG_SHEARWAVE_SPEED = SHEARWAVESPEED_ALGORITHM;
+        public const int FALLFILTER_ALGORITHM_TYPE = FALLFILTER_ALGORITHM;
+        public const int RAINFLOW = RAINFLOW_ALGORITHM;
         public ALGORITHM_TYPE()
         { }
     }

@@ -490,7 +490,7 @@ namespace Algorithm
 			}
 			catch (Exception ex)
             {
-				Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Log_Error);
+				Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 

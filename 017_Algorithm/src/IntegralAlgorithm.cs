@@ -183,7 +183,7 @@ namespace Algorithm
         {
             // Headers and file length are finalized on the algorithm that actually stores the
             // data, which may be another instance.
-            IntegralAlgorithm integralAlgorithm = base.GetSaveDataAlgorithm(bGetFilter: false) as IntegralAlgorithm;
+            IntegralAlgorithm integralAlgorithm = base.GetSaveDataAlgorithm(false) as IntegralAlgorithm;
             if (integralAlgorithm != null)
             {
                 // Flag 1 is passed when sampling ends; CreateOrOpenFile writes the header with 0
@@ -240,7 +240,7 @@ namespace Algorithm
         {
             // Returns 0 when no storing algorithm exists; callers treat the return value as the
             // new data count.
-            IntegralAlgorithm integralAlgorithm = base.GetSaveDataAlgorithm(bGetFilter: false) as IntegralAlgorithm;
+            IntegralAlgorithm integralAlgorithm = base.GetSaveDataAlgorithm(false) as IntegralAlgorithm;
             if (integralAlgorithm == null)
             {
                 return 0L;
@@ -435,7 +435,7 @@ namespace Algorithm
         protected void SaveJumpData(JUMPDATA[] lstJumpData)
         {
             // Markers go to the same storing algorithm's file as the data.
-            if (!(GetSaveDataAlgorithm(bGetFilter: false) is IntegralAlgorithm integralAlgorithm))
+            if (!(GetSaveDataAlgorithm(false) is IntegralAlgorithm integralAlgorithm))
             {
                 return;
             }
@@ -603,7 +603,7 @@ namespace Algorithm
         public override void PrepareSample(Sample_Info sampleinfo)
         {
             base.PrepareSample(sampleinfo);
-            IntegralAlgorithm integralAlgorithm = base.GetSaveDataAlgorithm(bGetFilter: false) as IntegralAlgorithm;
+            IntegralAlgorithm integralAlgorithm = base.GetSaveDataAlgorithm(false) as IntegralAlgorithm;
             if (integralAlgorithm != null)
             {
                 // The mapped file size comes from the sample settings and must be opened before

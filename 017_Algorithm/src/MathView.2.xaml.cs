@@ -28,8 +28,8 @@ namespace Algorithm
         {
             // The menu icon must be an Image; any other icon content makes this cast give null and
             // the next access fail.
-            btn.Icon = (menu.Icon as Image).Source;
-            btn.Text = menu.Header.ToString();
+            btn.LeftImageSource = (menu.Icon as Image).Source;
+            btn.LeftText = menu.Header.ToString();
             btn.Tag = menu.Tag;
             btn.ToolTip = menu.ToolTip;
             btn.Uid = menu.Uid;
@@ -43,7 +43,7 @@ namespace Algorithm
         private void DHMathButton_LeftClick(object sender, RoutedEventArgs e)
         {
             PreviewControl.DHMathButton dhmathButton = sender as PreviewControl.DHMathButton;
-            AddSignalMessage((string)dhmathButton.Tag, (ImageSource)dhmathButton.Icon);
+            AddSignalMessage((string)dhmathButton.Tag, (ImageSource)dhmathButton.LeftImageSource);
         }
         #endregion       
 
@@ -168,7 +168,7 @@ namespace Algorithm
             popup.IsOpen = false;
             // The menu's Uid is passed as the group type, and the button's icon has just been
             // copied from the menu.
-            this.AddSignalMessage(menu.Uid, (ImageSource)button.Icon);
+            this.AddSignalMessage(menu.Uid, (ImageSource)button.LeftImageSource);
         }
         #endregion
 
@@ -182,7 +182,7 @@ namespace Algorithm
         {
             // AddGroup may return null, for example for an unknown type; then no row is added and
             // no setup window opens.
-            Group group = (Group)this.m_analysis.AddGroup(groupType);
+            Group group = (Group)this.m_analysis.CreateGroup(groupType);
 
             if (group == null)
             {
@@ -196,7 +196,7 @@ namespace Algorithm
             groupMessage.id_index = ++id_index;
             groupMessage.GroupAlgoName = "A1";
             groupMessage.GroupID = groupType;
-            groupMessage.ShowGroupName = (string)ObdeVioFuncs.GetAnalysisAlgorithmName(group);
+            groupMessage.ShowGroupName = AnalysisMath.GetMathShowGroupName(group);
             groupMessage.ChModule = ObdeVio.MultiLanguage.GetText(17);
 
             groupMessage.MathImage = mathImage;
@@ -324,9 +324,9 @@ namespace Algorithm
 
             id_index = 0;
             this.Groups.Clear();
-            for (int i = 0; i < this.m_analysis.Groups.Length; i++)
+            for (int i = 0; i < this.m_analysis.Groups.Count; i++)
             {
-                measue = (string)ObdeVioFuncs.GetAnalysisAlgorithmName(this.m_analysis.Groups[i]);
+                measue = AnalysisMath.GetMathShowGroupName(this.m_analysis.Groups[i]);
                 groupType = GROUP_DETAILTYPE.GetGroupDetailType(this.m_analysis.Groups[i]);
 
                 imageSource = null;
@@ -431,9 +431,9 @@ namespace Algorithm
             // signal.Tag must convert to an integer; a value that cannot be converted makes
             // Convert throw.
             signalMessage.Signal_Top = Convert.ToInt32(signal.Tag);
-            signalMessage.SignalName = signal.GetSignalName();
+            signalMessage.SignalName = signal.GetName();
             signalMessage.IsValid = signal.IsSignalValid();
-            signalMessage.SelectColor = new SolidColorBrush(ObdeVioFuncs.DHColorToColor(signal.GetColor())); // 波形颜色 
+            signalMessage.SelectColor = new SolidColorBrush(FenbeVel.ElriTix.GetColor(signal.GetColor())); // 波形颜色 
             signalMessage.ParentGroupMsg = groupMessage;
 
             // Each message is subscribed so that a rename is passed up to the owning group's

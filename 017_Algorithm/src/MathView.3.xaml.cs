@@ -28,7 +28,7 @@ namespace Algorithm
         /// <param name="_group"></param>
         private void ReMove(Group _group)
         {
-            m_analysis.RemoveArray(_group);
+            m_analysis.DelGroup(_group);
             InitGroup();
         }
         private void AddSignal(Group _group)
@@ -38,7 +38,7 @@ namespace Algorithm
             List<GroupMessage> messages = Groups.Where(x => x.Number == _group.iIndex).ToList();
             if (messages.Count > 0)
             {
-                messages[0].SignalStatus = ViewConvert.SourceToSignalStatus((Group)messages[0]);
+                messages[0].SignalStatus = ((Group)messages[0]).GetGroupSignalStatus();
                 InitMath(messages[0]);
             }
             // Resetting ItemsSource to null and then back forces the grid to rebuild its rows from
@@ -158,7 +158,7 @@ namespace Algorithm
             if (outPut != null)
             {
                 //删除通道
-                m_analysis.RemoveArray((Group)outPut);
+                m_analysis.DelGroup((Group)outPut);
                 ListCollectionView.Remove(outPut);
             }
             // With no rows, all three buttons are disabled. With one row, moving is pointless but

@@ -272,7 +272,7 @@ namespace Algorithm
             // signal-processing function always matches what that button shows.
             if (element != null)
             {
-                AddSignalMessage(element.FuncName(), element.ImageType());
+                AddSignalMessage((string)element.Tag, element.ImageSource);
                 return true;
             }
 

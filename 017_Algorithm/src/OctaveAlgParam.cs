@@ -33,40 +33,6 @@ namespace Algorithm
 	   DBD         = 0x01 << 4,	//Dbd权重类型	
 	   ISOA        = 0x01 << 5,	//IsoA权重类型	
     };
-    //窗口类型
-    public enum WIN_TYPE
-    {
-	   /// <summary>
-	   /// Each window is a single bit. The value is cast to int when passed to
-	   /// Spectrum.CalSpectrum.
-	   /// </summary>
-	   WINDOWERROR			 = -1,				//有效的窗口类型	
-	   NONEWIN				= 0x01 << 0,		//无窗口任务	
-	   HANINGWIN			= 0x01 << 1,		//海宁窗		
-	   HAMMINGWIN			= 0x01 << 2,		//汉明窗		
-	   BARTLETTWIN			= 0x01 << 3,		//bartlett窗	
-	   TRIANGLEWIN			= 0x01 << 4,		//三角窗		
-       BLACKMANWIN          = 0x01 << 5,		//布莱克曼窗	
-       BLACKMANNUTTALLWIN   = 0x01 << 6,		//Blackman-nutall窗
-       KAISERWIN            = 0x01 << 7,		    //凯泽窗	 
-              
-    };
-    //平均类型
-    public enum AVERAGE_TYPE
-    {
-       /// <summary>
-       /// Averaging modes are single bits. The default parameters use AVERAGEERROR, which is -1.
-       /// </summary>
-       AVERAGEERROR			= -1,				//无效的平均类型	
-       NONEAVERAGE          = (0x01 << 0),	//无平均			
-       LINEAR				= (0x01 << 1),	//线性平均			
-       PEAK					= (0x01 << 2),	//峰值平均			
-       COLLECT				= (0x01 << 3),	//聚集平均			
-       EXPONETIAL			= (0x01 << 4),	//指数平均			
-       WEIGHTEDCURRENT		= (0x01 << 5),	//当前值加权平均	
-       WEIGHTEDVALUE		= (0x01 << 6),	//数值加权平均		
-       WEIGHTEDVALUECONSTANT = (0x01 << 7),	//数值加权常数		
-    };
     //EXP值类型
     public enum EXPVALUE_TYPE
     {
@@ -126,6 +92,38 @@ namespace Algorithm
         {
             SetDefaultValue();
         }
+        /// <summary>
+        /// 参数是否相同
+        /// </summary>
+        public bool IsSameParam(OctaveAlgParam param)
+        {
+            return param != null
+                && m_AnalysisBlcokSize == param.m_AnalysisBlcokSize
+                && m_OctaveType == param.m_OctaveType
+                && m_WeightType == param.m_WeightType
+                && m_OctaveHighIndex == param.m_OctaveHighIndex
+                && m_OctaveLowIndex == param.m_OctaveLowIndex
+                && m_StartPos == param.m_StartPos
+                && m_CenterFreqNum == param.m_CenterFreqNum
+                && m_StartFreq == param.m_StartFreq
+                && m_EndFreq == param.m_EndFreq
+                && m_IsAverage == param.m_IsAverage
+                && m_AverageCount == param.m_AverageCount
+                && m_ExpValue == param.m_ExpValue
+                && m_AverageType == param.m_AverageType
+                && (m_WindowParam == null ? param.m_WindowParam == null : m_WindowParam.IsSameParam(param.m_WindowParam))
+                && m_Overlap == param.m_Overlap
+                && m_nSpectrumType == param.m_nSpectrumType
+                && m_bMaxValue == param.m_bMaxValue
+                && m_bTenValue == param.m_bTenValue
+                && m_bDbAmp == param.m_bDbAmp
+                && m_strDBRefMeterage == param.m_strDBRefMeterage
+                && m_dDB == param.m_dDB
+                && m_bFreqValueNotAddWeight == param.m_bFreqValueNotAddWeight
+                && m_ManualAverageCount == param.m_ManualAverageCount
+                && m_bManualAverageCount == param.m_bManualAverageCount;
+        }
+
         public OctaveAlgParam Clone()
         {
             OctaveAlgParam m_Temp = new OctaveAlgParam();
@@ -174,7 +172,7 @@ namespace Algorithm
             m_ExpValue = 0.125f;
             m_AverageType = AVERAGE_TYPE.AVERAGEERROR;//平均类型		        
             m_WindowParam = new WindowParam();//成员变量	窗口类型参数	
-            m_WindowParam.m_nWinType = Algorithm.WIN_TYPE.HANINGWIN;
+            m_WindowParam.m_nWinType = Algorithm.WIN_TYPE.WIN_TYPE_HANNING;
             m_Overlap = 50;  //重叠比例
             m_nSpectrumType = 1;//频谱类型
             m_bMaxValue = false;//求最大值
@@ -243,7 +241,7 @@ namespace Algorithm
                         // A new WindowParam is created here so the clone no longer shares the
                         // loaded window setting.
                         m_WindowParam = new WindowParam();
-                        m_WindowParam.LoadAlgParam(node.ChildNodes[i]);
+                        m_WindowParam.Load(node.ChildNodes[i]);
                         break;
                     case "Overlap"://重叠比例
                         m_Overlap = Convert.ToInt32(strValue);
@@ -353,7 +351,7 @@ namespace Algorithm
                         break;
                     case AlgParamSaveSequence.WindowParam:
                         xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("WindowParam");
-                        m_WindowParam.SaveAlgParam(xmlNodeChild);
+                        m_WindowParam.Save(xmlNodeChild);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.Overlap:

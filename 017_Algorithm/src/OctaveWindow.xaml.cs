@@ -275,15 +275,15 @@ namespace Algorithm
             // An average type with no case here leaves all three average radio buttons unchecked.
             switch (m_OctaveGroup.GetAverageType())
             {
-                case ConstDefine.AVERAGE_TYPE.AVERAGE_TYPE_INDEX://指数
+                case AVERAGE_TYPE.AVERAGE_TYPE_INDEX://指数
                     uiIndexAvg.IsChecked = true;
                     IsVisibleExpvalue(true);
                     nbExponeValue.Value = m_OctaveGroup.m_AlgParam.m_ExpValue.ToDouble();
                     break;
-                case ConstDefine.AVERAGE_TYPE.AVERAGE_TYPE_PEAK: //峰值保持
+                case AVERAGE_TYPE.AVERAGE_TYPE_PEAK: //峰值保持
                     uiPeakAvg.IsChecked = true;
                     break;
-                case ConstDefine.AVERAGE_TYPE.AVERAGE_TYPE_XIANXING://线性
+                case AVERAGE_TYPE.AVERAGE_TYPE_XIANXING://线性
                     uiXianAvg.IsChecked = true;
                     break;
                 default:
@@ -603,7 +603,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void uiPeakAvg_Click(object sender, RoutedEventArgs e)
         {
-            this.m_OctaveGroup.SetAverageType(ConstDefine.AVERAGE_TYPE.AVERAGE_TYPE_PEAK);
+            this.m_OctaveGroup.SetAverageType(AVERAGE_TYPE.AVERAGE_TYPE_PEAK);
             IsVisibleExpvalue(false);
         }
 
@@ -615,7 +615,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void uiIndexAvg_Click(object sender, RoutedEventArgs e)
         {
-            m_OctaveGroup.SetAverageType(ConstDefine.AVERAGE_TYPE.AVERAGE_TYPE_INDEX);
+            m_OctaveGroup.SetAverageType(AVERAGE_TYPE.AVERAGE_TYPE_INDEX);
             IsVisibleExpvalue(true);
         }
 
@@ -626,7 +626,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void uiXianAvg_Click(object sender, RoutedEventArgs e)
         {
-            m_OctaveGroup.SetAverageType(ConstDefine.AVERAGE_TYPE.AVERAGE_TYPE_XIANXING);
+            m_OctaveGroup.SetAverageType(AVERAGE_TYPE.AVERAGE_TYPE_XIANXING);
             IsVisibleExpvalue(false);
         }
 

@@ -22,7 +22,7 @@ namespace Algorithm
             // and nothing is reported as updated.
             if (group == null || iLookupSignal == null)
             {
-                DHMsgBox.Show(250, DHMsgBoxIcon.WARN_32X32, null, false, 9);
+                DHMsgBox.Show(250, DHMsgBoxIcon.Warning, null, false, 9);
                 return false;
             }
 

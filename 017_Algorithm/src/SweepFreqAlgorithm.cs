@@ -137,27 +137,27 @@ namespace Algorithm
             int nSignalType = _Type;
             switch (nSignalType)
             {
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                     sig = new SweepFreqW1Signal();
                     strExName = " W1";
                     strUnit = "°";
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                     sig = new SweepFreqW2Signal();
                     strExName = " W2";
                     strUnit = "°";
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                     sig = new SweepFreqVSignal();
                     strExName = " V"; 
                     strUnit = respondSignal == null ? "" : respondSignal.GetUnit();
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                     sig = new SweepFreqFSignal();
                     strExName = " F";
                     strUnit = "N";
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                     sig = new SweepFreqPSignal();
                     strExName = " P";
                     strUnit = "W";
@@ -201,23 +201,23 @@ namespace Algorithm
             double xmin = 0;
             switch (nTypeCode)
             {
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                     xmax = 180;
                     xmin = -180;
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                     xmax = 180;
                     xmin = -180;
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                     xmax = SourceSignals[1].GetMaxCoordValue();
                     xmin = SourceSignals[1].GetMinCoordValue();
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                     xmax = SourceSignals[0].GetMaxCoordValue();
                     xmin = SourceSignals[0].GetMinCoordValue();
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                     {
                         // The power axis is ±(max of excitation × max of response), rounded to 2
                         // decimals. For example, 10 × 5 gives ±50.
@@ -259,11 +259,11 @@ namespace Algorithm
             base.AddSourceSignal(sourcesignal1);
             base.AddSourceSignal(sourcesignal2);
             //创建扫频信号
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)Algorithm.Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)Algorithm.Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)Algorithm.Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)Algorithm.Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)Algorithm.Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP);
             // Preparation must follow the creation of the result signals, because PrepareAlg reads
             // the sample rate from m_DesSignals[0].
             this.PrepareAlgModule(false, true);
@@ -309,7 +309,7 @@ namespace Algorithm
             // The window is fixed to cosine regardless of the saved parameters. It is built for
             // the current block size and sample rate, so PrepareAlg must run again after the block
             // size changes.
-            wp.m_nWinType = WIN_TYPE.cosine;
+            wp.m_nWinType = WIN_TYPE.WIN_TYPE_HANN;
             m_AddWindow.SetAttribute(wp, nAnalysisBlockSize, fs);
             // Offline analysis uses 0 for the third wrap argument and online analysis uses 10.
             // Both channels must share the same wrap settings so their blocks stay aligned.
@@ -331,31 +331,31 @@ namespace Algorithm
                 int nSignalType = this.m_DesSignals[i].GetSignalType();
                 switch (nSignalType)
                 {
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                         {
                             SweepFreqW1Signal desW1Signal = this.m_DesSignals[i] as SweepFreqW1Signal;
                             desW1Signal.ClearData();
                         }
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                         {
                             SweepFreqW2Signal desW2Signal = this.m_DesSignals[i] as SweepFreqW2Signal;
                             desW2Signal.ClearData ();
                         }
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                         {
                             SweepFreqVSignal desVSignal = this.m_DesSignals[i] as SweepFreqVSignal;
                             desVSignal.ClearData ();
                         }
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                         {
                             SweepFreqFSignal desFSignal = this.m_DesSignals[i] as SweepFreqFSignal;
                             desFSignal.ClearData ();
                         }
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                         {
                             SweepFreqPSignal desPSignal = this.m_DesSignals[i] as SweepFreqPSignal;
                             desPSignal.ClearData();
@@ -407,27 +407,27 @@ namespace Algorithm
                 return;
             }
             base.InitAttriAndHeader(signal);
-            if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F == (SIGNAL_TYPE)signal.GetSignalType())
+            if (SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF == signal.GetSignalType())
             {
                 SweepFreqFSignal sweepFSignal = signal as SweepFreqFSignal;
                 sweepFSignal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1 == (SIGNAL_TYPE)signal.GetSignalType())
+            else if (SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1 == signal.GetSignalType())
             {
                 SweepFreqW1Signal sweepW1Signal = signal as SweepFreqW1Signal;
                 sweepW1Signal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2 == (SIGNAL_TYPE)signal.GetSignalType())
+            else if (SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2 == signal.GetSignalType())
             {
                 SweepFreqW2Signal sweepW2Signal = signal as SweepFreqW2Signal;
                 sweepW2Signal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V == (SIGNAL_TYPE)signal.GetSignalType())
+            else if (SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV == signal.GetSignalType())
             {
                 SweepFreqVSignal sweepVSignal = signal as SweepFreqVSignal;
                 sweepVSignal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
             }
-            else if (Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P == (SIGNAL_TYPE)signal.GetSignalType())
+            else if (SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP == signal.GetSignalType())
             {
                 SweepFreqPSignal sweepPSignal = signal as SweepFreqPSignal;
                 sweepPSignal.SetAnalysisBlockSize(m_SweepFreqParam.m_AnalysisBlockSize);
@@ -473,19 +473,19 @@ namespace Algorithm
                 string signalExName = "";
                 switch (SignalTypeCode)
                 {
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                         signalExName = " F";
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                         signalExName = " V";
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                         signalExName = " W1";
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                         signalExName = " W2";
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                         signalExName = " P";
                         break;
                     default:
@@ -671,19 +671,19 @@ namespace Algorithm
             }
             switch (_type)
             {
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                     nYData = 0;
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                     nYData = 1;
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                     nYData = 2;
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                     nYData = 3;
                     break;
-                case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P:
+                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                     nYData = 4;
                     break;
                 default:
@@ -908,35 +908,35 @@ namespace Algorithm
                 int signalTypeCode = this.m_DesSignals[i].GetSignalType();
                 switch (signalTypeCode)
                 {
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W1:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                         SweepFreqW1Signal sweepW1Signal = this.m_DesSignals[i] as SweepFreqW1Signal;
                         sweepW1Signal.SetData(x1AmpIndex, phaseDegX1);
                         xdata = (float[])sweepW1Signal.GetXdata();
                         ydata = (float[])sweepW1Signal.GetYdata();
                         sweepW1Signal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_W2:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                         SweepFreqW2Signal sweepW2Signal = this.m_DesSignals[i] as SweepFreqW2Signal;
                         sweepW2Signal.SetData(x1AmpIndex, phaseDegX2);
                         xdata = (float[])sweepW2Signal.GetXdata();
                         ydata = (float[])sweepW2Signal.GetYdata();
                         sweepW2Signal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_V:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                         SweepFreqVSignal vSignal = this.m_DesSignals[i] as SweepFreqVSignal;
                         vSignal.SetData(x1AmpIndex, ampV);
                         xdata = (float[])vSignal.GetXdata();
                         ydata = (float[])vSignal.GetYdata();
                         vSignal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_F:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                         SweepFreqFSignal sweepFSingnal = this.m_DesSignals[i] as SweepFreqFSignal;
                         sweepFSingnal.SetData(x1AmpIndex, amp);
                         ydata = (float[])sweepFSingnal.GetYdata();
                         xdata = (float[])sweepFSingnal.GetXdata();
                         sweepFSingnal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)Signal.SIGNAL_TYPE.SIGNAL_SWEEPFREQ_P:
+                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                         SweepFreqPSignal pSignal = (this.m_DesSignals[i] as SweepFreqPSignal);
                         pSignal.SetData(x1AmpIndex, power);
                         xdata = (float[])pSignal.GetXdata();

@@ -26,7 +26,7 @@ namespace Algorithm
             singlenode = (XmlNode)node.SelectSingleNode(@"SweptAlgParam");
             if (singlenode != null)
             {
-                m_SweptAlgParam.Initialize(singlenode);
+                m_SweptAlgParam.ReadAlgParam(singlenode);
             }
 
             singlenode = (XmlNode)node.SelectSingleNode(@"FileSuffix");
@@ -369,7 +369,7 @@ namespace Algorithm
             // among the sources.
             if (SourceSignals.Contains(newsignal) == false)
             {
-                RemoveSourceSignal(signal);
+                DeleteSourceSignal(signal);
                 AddSourceSignal(newsignal);
                 if (SourceSignals.Remove(newsignal))
                 {
@@ -459,7 +459,7 @@ namespace Algorithm
                     // removed even when it had no outputs.
                     m_DesOperators.Remove(strKey);
                 }                
-                RemoveSourceSignal(signal);
+                DeleteSourceSignal(signal);
                 RefreshAlgModule();
             }
         }

@@ -60,7 +60,7 @@ namespace Algorithm
             {
                 // The name is the input name plus a method suffix, e.g. "Ch1" with RMS becomes
                 // "Ch1_rms"; unknown methods add nothing.
-                strCalType = inputSignal.GetSignalName() + GetCalTypeName(nCalType);
+                strCalType = inputSignal.GetName() + GetCalTypeName(nCalType);
                 sweptSignal.ChangeSignalName(strCalType);
                 sweptSignal.SetSourceSignal(inputSignal);
                 SetDefaultCoordMaxMin(inputSignal, sweptSignal,false);
@@ -207,7 +207,7 @@ namespace Algorithm
             SweptAlgorithm pAlg=null;
             // Output file lengths are only adjusted when a linked SweptAlgorithm module exists;
             // the base stop always runs afterwards.
-            pAlg = GetLinkModule(false) as SweptAlgorithm;
+            pAlg = GetSaveDataAlgorithm(false) as SweptAlgorithm;
             if (pAlg != null)
             {
                 foreach (KeyValuePair<string, SweptDesInfo> pair in m_DesOperators)
@@ -283,7 +283,7 @@ namespace Algorithm
                        SweptDesInfo pDes = pair.Value;
                        foreach (DesFile des in pDes.m_DesOperator)
                        {
-                           des.m_TargetOperator.DeleteFile();
+                           des.m_TargetOperator.DelFile();
                        }
 
                     }

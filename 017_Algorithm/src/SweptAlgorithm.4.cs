@@ -60,7 +60,7 @@ namespace Algorithm
                 }
                 catch (Exception e)
                 {
-                    Logger.Log(e.Message + e.StackTrace, LogLevel.Error);
+                    ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 }
             }
         }
@@ -186,7 +186,7 @@ namespace Algorithm
             {
                 if (tachosignal.IsStatSerial())
                 {
-                    float startTime = curPos / BufferAlg.GetFs(tachosignal);
+                    float startTime = curPos / tachosignal.GetSampleFreq();
                     float endTime = checkEndPos / tachosignal.GetSampleFreq();
                     if (!tachosignal.GetStatTrigData(checkIndex, startTime, endTime, trigInfo, out statdata))
                     {
@@ -240,7 +240,7 @@ namespace Algorithm
                     info.m_ValidSpeed = validSpeed;
                     // Trigger time in seconds is the sample position over the sampling rate, e.g.
                     // 48000 / 12000 Hz = 4 s.
-                    info.m_TrigTime = curPos / BufferAlg.GetFs(tachosignal);
+                    info.m_TrigTime = curPos / tachosignal.GetSampleFreq();
 
                     info.m_Block.OnlyOneBlockData = true;
                     info.m_Block.SetWrapInfo(wraCount, 0, 1);
@@ -313,10 +313,10 @@ namespace Algorithm
             {
                 if (tachosignal.IsStatSerial())
                 {
-                    float time = curPos / BufferAlg.GetFs(tachosignal);
+                    float time = curPos / tachosignal.GetSampleFreq();
                     if (!tachosignal.GetStatTrigData(checkIndex, time, trigInfo, out statdata))
                     {
-                        curPos = (long)(statdata.time * BufferAlg.GetFs(tachosignal));
+                        curPos = (long)(statdata.time * tachosignal.GetSampleFreq());
                         processData.SetPosCount(checkIndex, curPos);
                         return false;
                     }
@@ -363,7 +363,7 @@ namespace Algorithm
                         kv.Value.m_TrigPos = curPos;
                         kv.Value.m_BlockCount = wraCount;
                         kv.Value.m_ValidSpeed = renneliaValue;
-                        kv.Value.m_TrigTime = curPos / BufferAlg.GetFs(tachosignal);
+                        kv.Value.m_TrigTime = curPos / tachosignal.GetSampleFreq();
                         kv.Value.m_Block.OnlyOneBlockData = true;
 
                         kv.Value.m_Block.SetWrapInfo(wraCount, 0, 1);

@@ -184,7 +184,7 @@ namespace Algorithm
                         // then left as it is.
                         if (sourceData == null || srcTimeData == null) continue;
                         desSignal.WriteXYDataToBuffer(0, sourceData.Length, srcTimeData, sourceData, false, false);
-                        if (!desSignal.IsSaveToFile()) continue;
+                        if (!desSignal.IsStoreData()) continue;
                         // Each float takes 4 bytes, so this is a byte count, not a point count.
                         // For 256 points it is 1024 bytes, and the buffer gets 2048 bytes.
                         int fltSpecLinesCount = sourceData.Length * 4;
@@ -202,7 +202,7 @@ namespace Algorithm
             }
             catch (Exception e)
             {
-                LogService.ShowLog(e.Message + e.StackTrace, LogLevel.Fatal);
+                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Fatal);
             }
         }
 
@@ -322,7 +322,7 @@ namespace Algorithm
             if (freSignal == null) return;
             // The frequency is also copied to the sweep frequency channel of the linked target
             // algorithm, if one exists, so both show the same value.
-            var algTarget = FindTarAlgorithm(false) as SweptAlgorithm;
+            var algTarget = GetSaveDataAlgorithm(false) as SweptAlgorithm;
             if (algTarget != null)
             {
                 SweptFreqSignal signal =(SweptFreqSignal) algTarget.DesSignals.Where(sig => sig.IsKindOf<SweptFreqSignal>()).FirstOrDefault();

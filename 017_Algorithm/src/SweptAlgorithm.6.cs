@@ -47,7 +47,7 @@ namespace Algorithm
                     SweptDesInfo info = item.Value;
                     foreach (DesFile temp in info.m_DesOperator)
                     {
-                        temp.m_TargetOperator.Prepare(sampleinfo.m_NumberOfBytesToMap);
+                        temp.m_TargetOperator.OpenFastSaveData(sampleinfo.m_NumberOfBytesToMap);
                     }
                 }
             }
@@ -57,7 +57,7 @@ namespace Algorithm
             float importantGap = 1000;
             if (SourceSignals.Count > 0)
             {
-                importantGap = SourceSignals[0].GetSamplingFreq();
+                importantGap = SourceSignals[0].GetSampleFreq();
             }
 
             foreach (KeyValuePair<string, SweptDesInfo> item in m_DesOperators)
@@ -188,7 +188,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                PublicMethods.WriteLog(PublicMethods.ExceptionAnalysis(ex.Message, ex.StackTrace), LogLevel.Error);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
 
@@ -341,7 +341,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                PublicMethods.WriteLog(PublicMethods.ExceptionAnalysis(ex.Message, ex.StackTrace), LogLevel.Error);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
 
@@ -485,7 +485,7 @@ namespace Algorithm
             // An operator index past the end is ignored silently, with no error.
             if (info.m_DesOperator.Count <= j) return;
             
-            info.m_DesOperator[j].m_TargetOperator.SaveDataToFile(0, buffer, 0);
+            info.m_DesOperator[j].m_TargetOperator.SaveBlockData(0, buffer, 0);
         }
 
         #endregion

@@ -48,7 +48,7 @@ namespace Algorithm
                 foreach (DesFile current2 in value.m_DesOperator)
                 {
                     // Every target file is closed, whatever its signal's save setting.
-                    current2.m_TargetOperator.Close();
+                    current2.m_TargetOperator.CloseFile();
                 }
             }
         }
@@ -86,14 +86,14 @@ namespace Algorithm
             }
             // The operator is set up and attached even when the signal is not saved, so later
             // processing still has one. With m_OutDataCount = 100 the second argument is 800.
-            fileOperator.InitParam(this.m_SampleDataCollect, 4 * this.m_SweptAlgParam.m_OutDataCount * 2, base.SampleFrequency, base.BlockSize, 1, 0);
+            fileOperator.SetParam(this.m_SampleDataCollect, 4 * this.m_SweptAlgParam.m_OutDataCount * 2, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
             desSignal.SetDataOperator(fileOperator);
             // Only signals marked for saving get a file created or opened.
-            if (!desSignal.IsSaveFile)
+            if (!desSignal.IsStoreData())
             {
                 return;
             }
-            fileOperator.CreateOrOpenFile(strDirectory, desSignal.GetSerialNumber(), this.m_FileSuffix, bCreate, false, true);
+            fileOperator.OpenFile(strDirectory, desSignal.GetSerialNumber(), this.m_FileSuffix, bCreate, false, true);
             // A new file gets a fresh header with flag 0. An existing file has its header loaded
             // back into the signal.
             if (bCreate)
@@ -127,14 +127,14 @@ namespace Algorithm
             {
                 return;
             }
-            if (!signal.IsSaveFile)
+            if (!signal.IsStoreData())
             {
                 return;
             }
             FileHeadInfo fileHeadInfo = new FileHeadInfo();
             // The head info records the marshalled size of the header type, which ReadFileHeader
             // uses to size its read.
-            fileHeadInfo.SetInfo(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
+            fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
             byte[] headInfoBytes = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             fileOperator.WriteHeadData(0, headInfoBytes, 0, headInfoBytes.Length);
             byte[] headerBytes = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
@@ -149,7 +149,7 @@ namespace Algorithm
             {
                 return;
             }
-            if (!signal.IsSaveFile)
+            if (!signal.IsStoreData())
             {
                 return;
             }
@@ -160,7 +160,7 @@ namespace Algorithm
             fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(headInfoBytes, 0, headInfoBytes.Length, fileHeadInfo.GetType()) as FileHeadInfo;
             // If the head info is unreadable or invalid, the signal keeps its current header and
             // nothing more is read.
-            if (fileHeadInfo == null || !fileHeadInfo.IsValid())
+            if (fileHeadInfo == null || !fileHeadInfo.IsFlagCorrect())
             {
                 return;
             }

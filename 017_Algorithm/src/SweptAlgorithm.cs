@@ -102,7 +102,7 @@ namespace Algorithm
             {
                 // The end frequency is kept above the start frequency. For example, with a start
                 // of 100 and an end of 50, the end becomes 101.
-                m_SweptAlgParam.SetSweptEndFreq(m_SweptAlgParam.StartFreq + 1);
+                m_SweptAlgParam.EndFreq = m_SweptAlgParam.StartFreq + 1;
             }
 
             this.AllParamSignalFileReset();
@@ -115,9 +115,9 @@ namespace Algorithm
 
             // This checks the range after the new end value has been stored and resets the end
             // frequency through the parameter object when it is not above the start.
-            if (m_SweptAlgParam.SweptFreqHz <= m_SweptAlgParam.StartFreq)
+            if (m_SweptAlgParam.EndFreq <= m_SweptAlgParam.StartFreq)
             {
-                m_SweptAlgParam.SetSweptEndFreq(1);
+                m_SweptAlgParam.EndFreq = 1;
             }
             
             this.AllParamSignalFileReset();
@@ -379,7 +379,7 @@ namespace Algorithm
             }
 
             /* 增加Swept算法参数记录单元 */
-            m_SweptAlgParam.SaveAlgorithm(node);
+            m_SweptAlgParam.SaveAlgParam(node);
 
             node.AppendChild(fileElement);
 

@@ -15,6 +15,18 @@ namespace Algorithm
         public float fltOutsideDia;
         public float fltPosion;
 
+        /// <summary>
+        /// 参数是否相同
+        /// </summary>
+        public bool IsSameParam(TorqueParam param)
+        {
+            return param != null
+                && fltElasticity == param.fltElasticity
+                && fltInsideDia == param.fltInsideDia
+                && fltOutsideDia == param.fltOutsideDia
+                && fltPosion == param.fltPosion;
+        }
+
         public object Clone()
         {
             TorqueParam param = new TorqueParam();

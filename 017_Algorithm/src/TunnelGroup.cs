@@ -15,7 +15,7 @@ namespace Algorithm
         //构造函数
         public TunnelGroup()
         {
-            this.m_GroupType = (int)GroupType.GT_TUNNELFIND;
+            this.m_GroupType = GROUP_TYPE.TUNNEL_GROUP;
             this.m_GroupName = ObdeVio.MultiLanguage.GetText(5246);
             m_AlgParam = new TunnelAlgParam();
         }
@@ -63,7 +63,7 @@ namespace Algorithm
         public override DHAlgorithm CreateDHAlgorithm(int t)
         {
             // Only the tunnel type is created here; any other type gives null.
-            if (t == (int)GroupType.GT_TUNNELFIND)
+            if (t == GROUP_TYPE.TUNNEL_GROUP)
                 return CreateTunnelalg();
             return null;
         }

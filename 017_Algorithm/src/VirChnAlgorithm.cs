@@ -753,7 +753,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Warning);
+                ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, ObdeVio.Utility.LogLevel.Warn);
             }
         }
         private bool DealTimeSerialData(VirChnSignal virsignal)

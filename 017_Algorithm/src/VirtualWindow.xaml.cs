@@ -368,9 +368,9 @@ namespace Algorithm
             //查看表达式存扔有几个信号
             for (int i = 0; i < m_expressionAna.m_expressstore.DataCount; i++)
             {
-                // Symbols the parser cannot classify are taken as signal names. Each one must
+                // Quoted names are signal names. Each one must
                 // match an entry of ls_Signal by name, or the whole formula is rejected.
-                if (m_expressionAna.m_expressstore.GetSymbolType(i).Equals(SymbolType.Unknown))
+                if (m_expressionAna.m_expressstore.GetSymbolType(i).Equals(SymbolType.Signal))
                 {
                     strSignalName = (string)m_expressionAna.m_expressstore.GetValue(i);
                     signal = null;
@@ -411,7 +411,7 @@ namespace Algorithm
                 {
                     if (sampleFreq != m_lsSourceSignal[i].GetSampleFreq())
                     {
-                        WpfUtil.WinMsgBox(253, DHMsgBoxIcon.WARN);
+                        WpfUtil.WinMsgBox(253, DHMsgBoxIcon.Warning);
                         return false;
                     }
                 }

@@ -637,7 +637,7 @@ namespace AnalysisStable
                             float fltStopTime = fltStartTime + (m_nBlockSize / dataSignal.GetSampleFreq());
                             // 获取车速
                             int result_speed = speedSignal.ReadStatDataFromBuffer(chn_number, fltStartTime, fltStopTime,
-                                ref speedmax, ref speedmin, ref speedMinMax);
+                                out speedmax, out speedmin, out speedMinMax);
                             if (result_speed > 0)
                             {
                                 double speedTemp = 0;

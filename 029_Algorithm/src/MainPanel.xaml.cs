@@ -364,7 +364,7 @@ namespace Algorithm
         {
             if (wpfSignal == null)
             {
-                Utility.WriteLog("wpfSignal is null", Utility.LogLevel.ERROR);
+                Utility.WriteLog("wpfSignal is null", Utility.LogLevel.Error);
                 return false;
             }
             try
@@ -412,7 +412,7 @@ namespace Algorithm
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             // Reformats the text from the stored floats, so "80.0" is shown back as "80".
             wpfSignal.AlarmInfo = GetWpfSignalAlarmInfo(wpfSignal);

@@ -11,8 +11,8 @@ namespace Algorithm
         public StrainAlarmLogAlgorithm()
             : base()
         {
-            m_AlgorithmType = (int)AlgorithmType.StrainAlarmLog;
-            m_ExistSignalTypes.Add((int)EngineType.Time_Single);
+            m_AlgorithmType = AlgorithmDefine.StrainAlarmLogAlgorithmType;
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".strainAlarm";
             m_StrainAlarmParam = new StrainAlarmLogParam();

@@ -13,7 +13,7 @@ namespace Algorithm
         public StrainAlarmLogGroup()
             : base()
         {
-            m_GroupType = (int)GroupType.StrainAlarmLog;
+            m_GroupType = AlgorithmDefine.StrainAlarmLogGroupType;
             m_StrainAlarmParam = new StrainAlarmLogParam();
             m_LastStatus = 0;
         }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Xml;
 using ObdeVio;
 using FenbeVel;
+using System.ComponentModel.Composition;
 
 namespace Algorithm
 {
@@ -35,7 +36,7 @@ namespace Algorithm
             return new PluginInfo()
             {
                 Key = ExtFun.ToGuid("18DB772A-E78D-414D-B1A9-F94E82E8333A"),
-                Name = MultiLanguage.GetText((uint)53621),
+                Name = MultiLanguage.GetText((int)53621),
                 
                 Icon = "/AnalysisFFTAlarm;component/Source/Images/FFTAlarm.png"
             };

@@ -321,7 +321,7 @@ namespace ParamSetup
         private void RefreshParam()
         {
             string strFileName = "";
-            bool bRtn = m_HardWareCtrl.GetShaftingParam(ref strFileName);
+            bool bRtn = m_HardWareCtrl.GetShaftingParam(out strFileName);
 
             if (bRtn)
             {
@@ -449,7 +449,7 @@ namespace ParamSetup
                             Channels[i].SignalDetail = var.m_strInfo;
                         }
 
-                        if (Channels[i].m_HardChannel.m_nMeterageType == (int)DAS_METERAGE_TYPE.DAS_DISPLACEMENT)
+                        if (Channels[i].m_HardChannel.m_nMeterageType == (int)MEASURE_METERAGE.MEASURE_METERAGE_DISPLACEMENT)
                         {
                             foreach (WPFParam staticdis in StaticDisWPFParam)
                             {
@@ -509,7 +509,7 @@ namespace ParamSetup
                             pram.EquipmentList = m_ShaftTypeListShow;
                             // Index 3 is the blank entry, so new channels start unassigned.
                             pram.Equipment = m_ShaftTypeListShow[3];
-                            if (var.m_nMeterageType == (int)DAS_METERAGE_TYPE.DAS_DISPLACEMENT)
+                            if (var.m_nMeterageType == (int)MEASURE_METERAGE.MEASURE_METERAGE_DISPLACEMENT)
                             {
                                 WPFParam Static = WPFParam.CreateWpfChannel(m_MainController, m_HardWareCtrl, var);
                                 Static.UnitName = var.GetFactUnit();

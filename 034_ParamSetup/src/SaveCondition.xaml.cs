@@ -31,7 +31,7 @@ namespace ParamSetup
             SaveConditionParam savparam = this.DataContext as SaveConditionParam;
             // Non-main shafts hide the type combo and the relative threshold. Hidden keeps their
             // layout space, so the rows don't shift.
-            if (savparam.ShaftType != SHAFT_TYPE.TYPE_MAINSHAFT)
+            if (savparam.ShaftType != SHAFT_TYPE.MainShaft)
             {
                 cobRenneliaThresholdType.Visibility = System.Windows.Visibility.Hidden;
                 tbfltRenneliaRelativeThreshold.Visibility = System.Windows.Visibility.Hidden;
@@ -55,7 +55,7 @@ namespace ParamSetup
             SaveConditionParam savparam = this.DataContext as SaveConditionParam;
             tbfltRenneliaRelativeThreshold.IsEnabled = true;
             fltRenneliaAbsoluteThreshold.IsEnabled = true;
-            if (savparam.ShaftType == SHAFT_TYPE.TYPE_MAINSHAFT)
+            if (savparam.ShaftType == SHAFT_TYPE.MainShaft)
             {
                 savparam.selectType = cobRenneliaThresholdType.SelectedIndex;
                 if (savparam.RenneliaThresholdType == "绝对量")

@@ -15,6 +15,12 @@ namespace ViewControl
         private Display.QueryCommand qCmd;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public BarView()
+        {
+            InitializeComponent();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddChildControl(UserControl control)
         {
         }

@@ -94,6 +94,7 @@ namespace ViewControl
             m_nWidth = width;
             m_nHeight = height;
             m_IsForWord = isForWord;
+            m_nVertical = 8;
             m_AlarmModel = new AlarmModel();
             m_BaseDrawScrollBar = new BaseDrawScrollBar();
         }

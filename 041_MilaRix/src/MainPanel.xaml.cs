@@ -7,7 +7,6 @@ using ObdeVio;
 using FenbeVel;
 using Channel;
 using MilaRix;
-using BlowupModule.Source.Common;
 using Algorithm;
 
 namespace MilaRix

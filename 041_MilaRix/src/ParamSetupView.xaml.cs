@@ -101,7 +101,7 @@ namespace MilaRix
 
         private void InitChannel()
         {
-            List<HardChannel> lstChn = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_BASE);
+            List<HardChannel> lstChn = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             ShowChannels.Clear();
             // The grid is cleared before this check, so a missing or empty channel list leaves an
             // empty grid.

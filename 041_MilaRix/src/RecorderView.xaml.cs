@@ -132,7 +132,7 @@ namespace MilaRix
             param.SupportSignalType = new int[1] { 1 };
             m_RecorderChart.SetChartParam(param);
 
-            ExtFun.SendCmd(m_RecorderChart.GetChat(), 109, Display.CURSOR_TYPE.Line, null);
+            ExtFun.SendCmd(m_RecorderChart.GetChat(), 109, Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE, null);
         }
 
         /// <summary>

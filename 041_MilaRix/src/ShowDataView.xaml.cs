@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using BlowupModule.Source.Common;
 using Algorithm;
 using Channel;
 
@@ -115,14 +114,14 @@ namespace MilaRix
         public void ChangeSignal(bool needStart)
         {
             m_RecorderView.GetRecordControl().GetSelectSignal();
-            Display.QueryCommand qCmd = new Display.QueryCommand((int)Display.QUERY_TYPE.QUERY_GETSIGNAL_FROM_SCOPE);
+            Display.QueryCommand qCmd = new Display.QueryCommand(Display.QUERY_ID.OPERATE_QUERY_SIGNAL);
             // The channels are downloaded only when the chart answers the query for its current
             // signals.
             if (m_RecorderView.GetRecordControl().GetChat().Query(qCmd))
             {
                 // 获取选中信号的硬通道号
                 List<HardChannel> lstHardChannel = HFGlobal.MainCtrl.GetOnLineGroupChannelManage()
-                    .GetChannelBaseChannelStyle(CHANNEL_STYLE.ALL_CHANNEL);
+                    .GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_UNKNOW);
                 List<Algorithm.SignalInfo> infoList = qCmd.m_wParam as List<Algorithm.SignalInfo>;
                 List<Channel_Key> keyList = new List<Channel_Key>();
                 foreach (var info in infoList)

@@ -313,6 +313,23 @@ namespace Common
         /// 是否支持外部输出数据源
         /// </summary>
         bool IsSupportOutData();
+        /// <summary>
+        /// 新建运行后为其nWfmCount个信号添加波形（通知信号改变）
+        /// </summary>
+        void AddWfm(int nWfmCount);
+        /// <summary>
+        /// 运行是否存到远程存储（GetRemoteStorage）
+        /// </summary>
+        bool IsRemoteStorage();
+        IRemoteStorage GetRemoteStorage();
+    }
+
+    /// <summary>
+    /// 运行的远程存储：新建运行前准备其目录
+    /// </summary>
+    public interface IRemoteStorage
+    {
+        bool PrepareRunDir(string strRunDir);
     }
 
     public interface IModule

@@ -150,6 +150,16 @@ namespace ProjectChat
             this.SetDefaultCursorType();
             // Watches the added signal so later base changes reach the derived signals.
             e.datachangesignal.EventBaseChanged += new EventHandler<SignalEventArgs>(datachangesignal_EventBaseChanged);
+            // 存储信号，并由本组的算法（组类型即算法类型）计算，结果送到画面工程控件
+            lstoutSignal.Add(e.datachangesignal);
+            DHAlgorithm alg = CreateDHAlgorithm(m_GroupType);
+            if (alg != null)
+            {
+                foreach (Signal desSignal in alg.LinkSignal(e.datachangesignal))
+                {
+                    desSignal.EventDataChanged += new EventHandler<DataChangedEventArgs>(projectControl.UpdateDataSource);
+                }
+            }
             // The style is applied again after the signal is added so the view picks up the
             // chart's current settings.
             SetStyle(chat.GetSytleParam());

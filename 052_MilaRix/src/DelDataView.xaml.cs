@@ -122,7 +122,7 @@ namespace MilaRix
             }
 
             if(!WpfUtil.WinMsgBox((int)CommonDefine.LanguageDefine.LANGUAGE_MODULE_DELETE_DATA,
-                DHMsgBoxIcon.MSG_OKCANCEL_ICON_QUESTION))
+                DHMsgBoxIcon.Question))
             {
                 return;
             }

@@ -21,7 +21,7 @@ namespace Algorithm
         private int m_nJourneyType;             // 单双程标志
         private int m_nCycCount;                // 循环次数
         public int m_ranks;                     // 多项式校准的阶数
-        public float[] m_fCoefficient;              // 多项式系数
+        public float[] m_fCoefficient = new float[20];              // 多项式系数
 
         private Polynomial m_Ploynomial;        // 多项式拟合最小二乘法
         #endregion
@@ -31,8 +31,6 @@ namespace Algorithm
         public void InitParam()
         {
             int nIndex;
-            // m_fCoefficient must already hold at least 20 elements; this method does not allocate
-            // it.
             for (nIndex = 0; nIndex < 20; nIndex++)
                 m_fCoefficient[nIndex] = 0;
 

@@ -97,7 +97,13 @@ namespace Algorithm
         /// <summary>
         /// 同步平均
         /// </summary>
-        AVERAGE_MODE_TIMING
+        AVERAGE_MODE_TIMING,
+        // the same modes under the names AnalysisMath's files use; AVERAGEERROR is no mode chosen yet
+        AVERAGEERROR = -1,
+        AVERAGE_TYPE_NONE = AVERAGE_MODE_NONE,
+        LINER_AVERAGE = AVERAGE_MODE_LINEAR, AVERAGE_ARITHMETIC = AVERAGE_MODE_LINEAR, ENERGY = AVERAGE_MODE_LINEAR, AVERAGE_TYPE_XIANXING = AVERAGE_MODE_LINEAR,
+        EXPONENT_AVERAGE = AVERAGE_MODE_EXPONENT, EXP = AVERAGE_MODE_EXPONENT, AVERAGE_TYPE_INDEX = AVERAGE_MODE_EXPONENT,
+        PEAKHOLD_AVERAGE = AVERAGE_MODE_PEAKHOLD, MAX = AVERAGE_MODE_PEAKHOLD, AVERAGE_TYPE_PEAK = AVERAGE_MODE_PEAKHOLD
     }
     /// <summary>
     /// 频谱倍频程类型
@@ -421,7 +427,13 @@ namespace Algorithm
         /// Harmonic has the value 4; new members should be appended after it to keep the existing
         /// values.
         /// </summary>
-        Harmonic
+        Harmonic,
+        // the same five methods under the names AnalysisMath's swept-sine files use
+        Peak = AMP, SAOPIN_PEAK = AMP, SaoPinCalMethodPeak = AMP, SAO_PIN_QUADRATICMATCH = AMP, E_SPMAX = AMP,
+        Ave = AVE, MeanPeak = AVE, SAOPIN_AVE = AVE, SaoPinCalMethodAVERAGE = AVE, SAO_PIN_LINEARMATCH = AVE, E_SPAVE = AVE,
+        Rms = RMS, SAOPIN_RMS = RMS, SaoPinCalMethodRMS = RMS, SAO_PIN_EQUALMATCH = RMS, E_SPMS = RMS,
+        Filter = FILTER, Fliter = FILTER, SAOPIN_FILETR = FILTER, SaoPinCalMethodFILTER = FILTER, SAO_PIN_FILTER = FILTER, E_SPAMP = FILTER,
+        SAOPIN_HARMONIC = Harmonic, SaoPinCalMethodHarmonic = Harmonic, SAO_PIN_HARMONIC = Harmonic, E_SPHARMONIC = Harmonic
     }
     /// <summary>
     /// Every field is a float with no defaults, so a new instance reads all zeros until it is

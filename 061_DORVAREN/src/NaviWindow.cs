@@ -10,7 +10,7 @@ using ObdeVio;
 namespace MilaRix
 {
     /// <summary>
-    /// 导航窗口：列出 config\menu\soft.xml 中的软件包，选择后启动该软件包
+    /// 导航窗口：列出 config\menu\soft.xml 中授权允许的软件包，选择后启动该软件包(显示主窗口)
     /// </summary>
     public class NaviWindow : FenbeVel.DHWindow
     {
@@ -23,18 +23,9 @@ namespace MilaRix
 
         public NaviWindow()
         {
-            XmlDocument doc = Utility.NewXmlDoc(Path.Combine(Utility.CfgDir, "menu", "soft.xml"));
-            foreach (XmlElement node in doc.SelectNodes("//SoftPackage"))
+            m_Packages = PackageMenu.ReadPackages(Path.Combine(Utility.CfgDir, "menu", "soft.xml"));
+            foreach (SoftPackageInfo info in m_Packages)
             {
-                SoftPackageInfo info = new SoftPackageInfo();
-                foreach (var property in typeof(SoftPackageInfo).GetProperties())
-                {
-                    if (node.HasAttribute(property.Name))
-                    {
-                        property.SetValue(info, node.GetAttribute(property.Name), null);
-                    }
-                }
-                m_Packages.Add(info);
                 m_List.Items.Add(info.PackageName);
             }
             m_IsOnlyOnePackage = m_Packages.Count == 1;
@@ -54,7 +45,7 @@ namespace MilaRix
         }
 
         /// <summary>
-        /// 启动第 index 个软件包：创建主控制器，设置软件、软件包类型并切换到其模块
+        /// 启动第 index 个软件包：创建主控制器，设置软件、软件包类型并切换到其模块，显示主窗口
         /// </summary>
         public object ShowSoftPackage(int index)
         {
@@ -68,6 +59,7 @@ namespace MilaRix
             controller.SetSoftType(info.SoftType, info.SoftName);
             controller.SetPacketType(info.PackageType, info.PackageName);
             controller.SwitchModule(info.ModuleType, info.ModuleName);
+            new MainWindow((object)controller as Common.IMainController, info).Show();
             return controller;
         }
     }

@@ -49,6 +49,7 @@ namespace DHPolyMaxCalc
             }
             catch (Exception e)
             {
+                flag = 1;
                 Utility.WriteLog(string.Format("DHPolyMaxCalc.PMCalc Failed\t{0}\r\n{1}", e.Message, e.StackTrace), Utility.LogLevel.Fatal);
             }
 

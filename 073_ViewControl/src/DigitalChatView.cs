@@ -643,7 +643,8 @@ namespace ViewControl
                     // Up to 100000 statistic points are read from the cursor. minValue holds the
                     // position of each point, which is compared against the cursor time in
                     // seconds.
-                    s.ReadStatDataFromFile(m_nInstantIndex, posAfter, 100000, ref dstBuffer, ref minValue, ref statData);
+                    s.ReadStatDataFromFile(m_nInstantIndex, posAfter, 100000, out dstBuffer, out minValue, out statData);
+
                     statData = null;
                     if (dstBuffer.Length != 0)
                     {

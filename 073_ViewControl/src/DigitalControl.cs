@@ -33,7 +33,18 @@ namespace ViewControl
         }
 
 
+        public DigitalControl(Boolean isNew = false)
+            : this("", isNew)
+        {
+        }
+
+        private void InitializeComponent()
+        {
+            this.Name = "DigitalControl";
+        }
+
         public DigitalControl(String ControlSize, Boolean isNew = false)
+
         {
             InitializeComponent();            
             m_CanExportToWord = true;

@@ -58,6 +58,17 @@ namespace ViewControl
         private AlarmModel m_AlarmModel = new AlarmModel();
         private BaseDrawScrollBar m_BaseDrawScrollBar;
 
+        public NewDigitalChatView(IntPtr hWnd, int width, int height, bool isForWord = false)
+        {
+            m_pWnd = hWnd;
+            m_nWidth = width;
+            m_nHeight = height;
+            m_IsForWord = isForWord;
+            m_nVertical = 4;
+            m_Rects = new List<Rectangle>();
+            m_BaseDrawScrollBar = new BaseDrawScrollBar();
+        }
+
         #region 与Displaychat相同的地方
 
         /// <summary>
@@ -1108,7 +1119,7 @@ namespace ViewControl
             ButtonKind buttonKind = default(ButtonKind);
             // Clicks on a scroll button step by one. Other clicks start a thumb drag, which
             // MouseMove and LButtonUp continue.
-            if (!m_BaseDrawScrollBar.IsMouseDownOnButton(point, ref buttonKind))
+            if (!m_BaseDrawScrollBar.IsMouseDownOnButton(point, out buttonKind))
             {
                 m_BaseDrawScrollBar.LeftButtonDown(point);
             }

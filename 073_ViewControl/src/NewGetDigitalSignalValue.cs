@@ -170,7 +170,8 @@ namespace ViewControl
                 if (m_isAnalysisChat && !m_isStartSample)
                 {
                     List<float[]> buffers = null;
-                    signal.ReadStatDataFromFile(m_nInstantIndex, curPos, 100000, ref data, ref times, ref buffers);
+                    signal.ReadStatDataFromFile(m_nInstantIndex, curPos, 100000, out data, out times, out buffers);
+
                     if (data.Length > 0)
                     {
                         bool bFound = false;

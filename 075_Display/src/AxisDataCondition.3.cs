@@ -38,19 +38,20 @@ namespace Display
             // instant read limit below, and every later size check compares against drawMaxCount.
             drawMaxCount = m_nMaxGetSerialRealDataCount;
 
-            // 数据的类型.
-            bool bBlock;
-            bool bInstant;
+            // 数据的读取方式: the signal's pair from GetReadType, whether a read type was set and
+            // whether it reads from the buffer.
+            bool bSetReadType;
+            bool bReadFromBuffer;
             // The read type is queried only when the buffer is read directly; otherwise both flags
-            // stay false, so the instant branch below is skipped.
+            // stay false, so the file branch below is skipped.
             if (m_bBufferRead)
             {
-                GetReadType(out bBlock, out bInstant);
+                GetReadType(out bSetReadType, out bReadFromBuffer);
             }
             else
             {
-                bBlock = false;
-                bInstant = false;
+                bSetReadType = false;
+                bReadFromBuffer = false;
             }
 
             if (m_bContinueSample)
@@ -88,9 +89,11 @@ namespace Display
                 }
             }
 
-            // For instant data the start position is checked against the serial end again, since
-            // the earlier guard used the same test; any position before the end is read by blocks.
-            if (bInstant)
+            // A signal whose read type was set (ChangeReadType) is read as it says, as in
+            // ProcessGetStatDataType: from the buffer, or else by blocks from the file. The start
+            // position is checked against the serial end again, since the earlier guard used the
+            // same test.
+            if (bSetReadType)
             {
                 if (nStartDataPos >= m_DataBuffer.GetSerialEndPos())
                 {
@@ -99,7 +102,7 @@ namespace Display
                 }
                 else
                 {
-                    nGetDataType = 1;
+                    nGetDataType = bReadFromBuffer ? 0 : 1;
                     return true;
                 }
             }
@@ -211,11 +214,11 @@ namespace Display
                                 else
                                 {
                                     // Without direct buffer reads the read type has not been
-                                    // fetched yet, so it is fetched here and a block type selects
-                                    // block reads.
-                                    GetReadType(out bBlock, out bInstant);
+                                    // fetched yet, so it is fetched here and a signal set to read
+                                    // from its file selects block reads.
+                                    GetReadType(out bSetReadType, out bReadFromBuffer);
 
-                                    if (bBlock)
+                                    if (bSetReadType && !bReadFromBuffer)
                                     {
                                         nGetDataType = 1;
                                     }

@@ -204,6 +204,13 @@ namespace ProjectModel
             fltResult = fltResult * 100f;
 
         }
+        // 组添加信号时连接源信号，返回目标信号
+        public override System.Collections.Generic.List<Signal> LinkSignal(params Signal[] sourceSignal)
+        {
+            LinkSourceSignal(sourceSignal[0]);
+            return DesSignals;
+        }
+
         public Signal LinkSourceSignal(Signal sourcesignal)
         {
             Signal Sysignal = null;

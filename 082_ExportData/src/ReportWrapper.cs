@@ -11,7 +11,7 @@ namespace ExportData
         /// All setup, file choice and saving are handed to this report, and its results are
         /// returned unchanged.
         /// </summary>
-        private Report m_Report;
+        private Report m_Report = new Report();
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool InitParam()
         {

@@ -26,9 +26,9 @@ namespace ExportData
             foreach (Signal signal in m_Signals)
             {
                 m_IsFirst = true;
-                ExportDataPlugin.StatPosition statPosition = new ExportDataPlugin.StatPosition();
-                ExportDataPlugin.StatPosition statPosition2 = new ExportDataPlugin.StatPosition();
-                ExportDataPlugin.StatPosition statPosition3 = new ExportDataPlugin.StatPosition();
+                global::ExportDataPlugin.StatPosition statPosition = new global::ExportDataPlugin.StatPosition();
+                global::ExportDataPlugin.StatPosition statPosition2 = new global::ExportDataPlugin.StatPosition();
+                global::ExportDataPlugin.StatPosition statPosition3 = new global::ExportDataPlugin.StatPosition();
                 KeyValueList statValues = new KeyValueList();
                 // Cancellation between signals removes the whole output directory; cancellation
                 // inside the block loop below returns without deleting and without closing the
@@ -43,7 +43,7 @@ namespace ExportData
                 StreamWriter streamWriter = null;
                 StreamWriter streamWriter2 = null;
                 StreamWriter streamWriter3 = null;
-                ExportDataPlugin.StatPosition[] array2;
+                global::ExportDataPlugin.StatPosition[] array2;
                 if (m_IsTxt)
                 {
                     streamWriter = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, false, out array2);
@@ -290,7 +290,7 @@ namespace ExportData
         /// <param name="signal"></param>
         /// <param name="statPosition"></param>
         /// <param name="isPeak"></param>
-        private void WritePVData2File(StreamWriter sw, double[] data, double[] xData, Signal signal, ExportDataPlugin.StatPosition statPosition, bool isPeak)
+        private void WritePVData2File(StreamWriter sw, double[] data, double[] xData, Signal signal, global::ExportDataPlugin.StatPosition statPosition, bool isPeak)
         {
             if (sw == null)
             {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using Algorithm;
 using ObdeVio;
-using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using ExportDataPlugin;

@@ -1,8 +1,6 @@
 using ObdeVio;
-using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
-using MatOperator.Mif;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ObdeVio;
-using ExportDatas.Source.ExportAlgorithm;
 using ExportDatas.Source.ReadData;
 
 namespace ExportDatas

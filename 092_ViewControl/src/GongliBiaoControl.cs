@@ -2066,7 +2066,7 @@ namespace ViewControl
             // The GPS flag is reset for every newly selected signal and set only for GPS speed
             // signals.
             this.m_RunGongliData.m_bIsGpsSpeed = false;
-            if (m_SelSignal.GetSignalType() == (int)SIGNAL_TYPE.TYPE_GPSSPEED)
+            if (m_SelSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_GPS)
             {
                 this.m_RunGongliData.m_bIsGpsSpeed = true;
                 this.m_RunGongliData.m_strSpeedUnit = this.m_SelSignal.GetUnit();

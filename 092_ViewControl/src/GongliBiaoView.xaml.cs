@@ -93,7 +93,7 @@ namespace ViewControl
             // Only 1 and 0 produce a message. Any other return value is silent.
             if (nret == 1)
             {
-                DHMsgBox.Show(3603, DHMsgBoxIcon.Info, null, false, 9);
+                DHMsgBox.Show(3603, DHMsgBoxIcon.Information, null, false, 9);
             }
             else if(nret==0)
             {

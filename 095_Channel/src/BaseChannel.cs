@@ -8,6 +8,8 @@ namespace Channel
     /// </summary>
     public partial class BaseChannel
     {
+        public static float m_flt5916HFreq = 5;     //5916高频(HardWareCfg.ini SystemParameter 5916HFreq)
+
         //通道位置
         public string m_strMachineIP = "";
         public int m_nChannelGroupID;

@@ -56,6 +56,8 @@ namespace Channel
             CalibrateParam.AddChild(node, "Offset", m_fOffset.ToString("R"));
             CalibrateParam.AddChild(node, "Maximum", m_fMaximum.ToString("R"));
             CalibrateParam.AddChild(node, "Minimum", m_fMinimum.ToString("R"));
+            CalibrateParam.AddChild(node, "Used", m_bUsed.ToString());
+            CalibrateParam.AddChild(node, "Color", m_Color.ToString());
         }
 
         public void Load(XmlNode node)
@@ -75,6 +77,8 @@ namespace Channel
                     case "Offset": Single.TryParse(strValue, out m_fOffset); break;
                     case "Maximum": Single.TryParse(strValue, out m_fMaximum); break;
                     case "Minimum": Single.TryParse(strValue, out m_fMinimum); break;
+                    case "Used": Boolean.TryParse(strValue, out m_bUsed); break;
+                    case "Color": Int32.TryParse(strValue, out m_Color); break;
                 }
             }
         }
@@ -87,7 +91,7 @@ namespace Channel
     {
         public uint m_nMsgID;
         public string m_cMessage = "";      //报文名称
-        public int m_nDLC;                  //数据长度(字节)，不超过8
+        public int m_nDLC = 8;              //数据长度(字节)，不超过8
         public int m_nMsgType;              //0-接收 其他-发送
         public byte m_nType;                //标准帧/扩展帧
         public int m_nOutputCyc;            //发送周期
@@ -140,13 +144,7 @@ namespace Channel
                     {
                         case "MsgID": UInt32.TryParse(strValue, out param.m_nMsgID); break;
                         case "Name": param.m_cMessage = strValue; break;
-                        case "DLC":
-                            {
-                                int nDLC;
-                                Int32.TryParse(strValue, out nDLC);
-                                param.SetDLC(nDLC);
-                            }
-                            break;
+                        case "DLC": Int32.TryParse(strValue, out param.m_nDLC); break;
                         case "MsgType": Int32.TryParse(strValue, out param.m_nMsgType); break;
                         case "Type": Byte.TryParse(strValue, out param.m_nType); break;
                         case "OutputCyc": Int32.TryParse(strValue, out param.m_nOutputCyc); break;
@@ -159,7 +157,9 @@ namespace Channel
                             break;
                     }
                 }
-                m_lstCANMessageParam.Add(param);
+                //数据长度为1~8字节的报文才可用，同CAN页面(WPFMessage.CreateWPFMessage)
+                if (param.m_nDLC > 0 && param.m_nDLC <= 8)
+                    m_lstCANMessageParam.Add(param);
             }
         }
 

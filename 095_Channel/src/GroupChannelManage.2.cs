@@ -343,6 +343,18 @@ namespace Channel
 
             return true;
         }
+
+        /// <summary>
+        /// 把Save写出的参数载入已有的通道组（按IP、组号匹配，不新建组）
+        /// </summary>
+        public void LoadGroupChannel(XmlNode node)
+        {
+            for (int m = 0; m < node.ChildNodes.Count; m++)
+            {
+                LoadValueNotCreate(node.ChildNodes[m], node.ChildNodes[m].Name, node.ChildNodes[m].InnerText);
+            }
+            SortChannelGroup();
+        }
     }
 
 }

@@ -198,13 +198,38 @@ namespace Channel
             CalibrateParam.AddChild(node, "DBTrigValue", m_TrigInfo.m_fltDBTrigValue.ToString());
             CalibrateParam.AddChild(node, "TriggerPolarity", m_TrigInfo.m_nTriggerPolarity.ToString());
             CalibrateParam.AddChild(node, "DealType", m_TrigInfo.m_nDealType.ToString());
+            CalibrateParam.AddChild(node, "Unit", m_strEngiUnit);
+            CalibrateParam.AddChild(node, "UpFrequency", m_AmplifierInfo.m_cUpFrequency.ToString());
+            CalibrateParam.AddChild(node, "DnFrequency", m_AmplifierInfo.m_cDnFrequency.ToString());
+            CalibrateParam.AddChild(node, "AntiFilter", m_AcquisitionInfo.m_nAntiFilter.ToString());
+            CalibrateParam.AddChild(node, "InputMode", m_AcquisitionInfo.m_cSignalInputMode.ToString());
             XmlElement ele = node.OwnerDocument.CreateElement("CalibrateParam");
             m_CalibrateParam.Save(ele);
             node.AppendChild(ele);
+            ele = node.OwnerDocument.CreateElement(XML_MEASUREINFO);
+            m_MeasureInfo.Save(ele);
+            node.AppendChild(ele);
+        }
+
+        public const string XML_MEASUREINFO = "MeasureInfo";
+
+        //通道类型对应的测量参数：CAN通道带报文(CANChnParam)，RS422/RS485通道带串口设置(RS422Param)
+        public static MeasureInfo CreateMeasureInfo(int nChannelStyle)
+        {
+            switch ((CHANNEL_STYLE)nChannelStyle)
+            {
+                case CHANNEL_STYLE.CAN_CHANNEL_STYLE:
+                case CHANNEL_STYLE.CAN_SERIAL_CHANNEL_STYLE:
+                    return new CANChnParam();
+                case CHANNEL_STYLE.RS422_CHANNEL_STYLE:
+                    return new RS422Param();
+            }
+            return null;
         }
 
         public void Load(XmlNode node)
         {
+            XmlNode measureNode = null;
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
                 XmlNode child = node.ChildNodes[i];
@@ -245,9 +270,21 @@ namespace Channel
                     case "DBTrigValue": Single.TryParse(strValue, out m_TrigInfo.m_fltDBTrigValue); break;
                     case "TriggerPolarity": Int32.TryParse(strValue, out m_TrigInfo.m_nTriggerPolarity); break;
                     case "DealType": Int32.TryParse(strValue, out m_TrigInfo.m_nDealType); break;
+                    case "Unit": m_strEngiUnit = strValue; break;
+                    case "UpFrequency": Int32.TryParse(strValue, out m_AmplifierInfo.m_cUpFrequency); break;
+                    case "DnFrequency": Int32.TryParse(strValue, out m_AmplifierInfo.m_cDnFrequency); break;
+                    case "AntiFilter": Int32.TryParse(strValue, out m_AcquisitionInfo.m_nAntiFilter); break;
+                    case "InputMode": Int32.TryParse(strValue, out m_AcquisitionInfo.m_cSignalInputMode); break;
                     case "CalibrateParam": m_CalibrateParam.Load(child); break;
+                    case XML_MEASUREINFO: measureNode = child; break;
                 }
             }
+            //测量参数按通道类型建立后再读入
+            MeasureInfo info = CreateMeasureInfo(m_nChannelStyle);
+            if (info != null && info.GetType() != m_MeasureInfo.GetType())
+                m_MeasureInfo = info;
+            if (measureNode != null)
+                m_MeasureInfo.Load(measureNode);
         }
 
         //还原Save保存的通道参数（编辑取消时把通道还原为打开窗口前的设置），调用处均传true，还原与Load相同

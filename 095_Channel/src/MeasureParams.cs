@@ -195,6 +195,60 @@ namespace Channel
         {
             return m_ChnParams == null ? 0 : m_ChnParams.Length;
         }
+
+        //波特率、校验和各拆分信号(名称、单位、说明、使用)
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "BaudRate", m_BaudRate.ToString());
+            CalibrateParam.AddChild(node, "VerfyStatus", m_VerfyStatus.ToString());
+            for (int i = 0; i < GetSplitCount(); i++)
+            {
+                System.Xml.XmlElement split = node.OwnerDocument.CreateElement("Split");
+                CalibrateParam.AddChild(split, "Name", m_ChnParams[i].m_Name);
+                CalibrateParam.AddChild(split, "Unit", m_ChnParams[i].m_Unit);
+                CalibrateParam.AddChild(split, "Detail", m_ChnParams[i].m_Detail);
+                CalibrateParam.AddChild(split, "Used", m_ChnParams[i].m_Used.ToString());
+                node.AppendChild(split);
+            }
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            List<SignalBaseParam> lstSplit = new List<SignalBaseParam>();
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                switch (child.Name)
+                {
+                    case "BaudRate": int.TryParse(child.InnerText, out m_BaudRate); break;
+                    case "VerfyStatus": int.TryParse(child.InnerText, out m_VerfyStatus); break;
+                    case "Split":
+                        {
+                            SignalBaseParam split = new SignalBaseParam();
+                            foreach (System.Xml.XmlNode item in child.ChildNodes)
+                            {
+                                switch (item.Name)
+                                {
+                                    case "Name": split.m_Name = item.InnerText; break;
+                                    case "Unit": split.m_Unit = item.InnerText; break;
+                                    case "Detail": split.m_Detail = item.InnerText; break;
+                                    case "Used": bool.TryParse(item.InnerText, out split.m_Used); break;
+                                }
+                            }
+                            lstSplit.Add(split);
+                        }
+                        break;
+                }
+            }
+            m_ChnParams = lstSplit.ToArray();
+        }
+    }
+
+    /// <summary>
+    /// 视频通道参数
+    /// </summary>
+    public class VideoChnParam : SignalBaseParam
+    {
+        public int m_nType;                     //视频测量方式
     }
 
     /// <summary>

@@ -27,6 +27,13 @@ namespace Channel
         CS_UNKNOW = -1,//不区分类型(全部通道)
         en_HardChannel = ANALOG_CHANNEL_STYLE,//硬件(模拟)通道
         CHANNEL_ANALOG = ANALOG_CHANNEL_STYLE,//模拟通道
+        //以下为参数设置插件(034/151/167/176/194/203)所用的名称
+        STYLE_VIDEO = VIDEO_CHANNEL_STYLE,//视频通道
+        SIGNAL_SOURCE = OUT_CHANNEL_STYLE,//信号源(输出)通道
+        TEMPSTYLE = ANALOG_CHANNEL_STYLE,//温度通道(含电压、电流)，属模拟通道
+        CHANNEL_STYLE_WAVE = EXTRA_RENNELIA_CHANNEL_STYLE,//转速波形通道
+        CHANNEL_DYNA = EXTRA_RENNELIA_CHANNEL_STYLE,//轴系动态(转速)通道
+        VIRTUALSCALECLIQUE_CHANNEL = PWM_CHANNEL_STYLE,//刻度组(PWM)通道
 
     }
 

@@ -99,9 +99,13 @@ namespace LorveRa
 		}
 
 		/// <summary>
-		/// 采样开始后待停止，StopSample 读后清除
+		/// 采样开始后待停止：即采样状态，StopSample 读后清除
 		/// </summary>
-		public bool IsSampleStop { get; set; }
+		public bool IsSampleStop
+		{
+			get { return m_bSampling; }
+			set { SetSampleStatus(value); }
+		}
 
 		/// <summary>
 		/// 异常停止：软件处于采样中而硬件已不在采样
@@ -147,8 +151,6 @@ namespace LorveRa
 		public void SetSampleStatus(bool bSampling)
 		{
 			m_bSampling = bSampling;
-			if (bSampling)
-				IsSampleStop = true;
 			CheckStatus();
 		}
 

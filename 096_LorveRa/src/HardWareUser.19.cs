@@ -145,6 +145,12 @@ namespace LorveRa
             return m_bRebackLostDataStatus;
         }
 
+        //在线通道组有丢失、需续传的数据
+        public bool IsExistLostDataNeedReback()
+        {
+            return m_OnlineGroupChannelManage.IsExistLostData();
+        }
+
         /**
         *@brief 设置续传过滤条件
         *@param bFilter 是否过滤

@@ -89,7 +89,7 @@ namespace MainController
                 case 104:
                     {
                         List<Channel_Key> allChnKey = null;
-                        Channel_Key.ConvertXMLToC(info, ref allChnKey);
+                        Channel_Key.ConvertXMLToC(info, out allChnKey);
 
                         m_HardWareCtrl.UpdateChnFromClient(allChnKey);
                         break;
@@ -121,7 +121,7 @@ namespace MainController
                         string runName = allStr[0];
                         string allCfg = allStr[1];
                         List<Channel_Key_Value> allKeyValue = null;
-                        Channel_Key_Value.ConvertXMLToString(allCfg, ref allKeyValue);
+                        Channel_Key_Value.ConvertXMLToString(allCfg, out allKeyValue);
                         Run run = m_Project.GetRunFromName(runName);
 
                         if (null == run)

@@ -3,11 +3,8 @@ using Project;
 using LorveRa;
 using Algorithm;
 using ParamSetup;
-using DHOnLine;
 using Common;
 using ViewControl;
-using Multitask;
-using ViewControlDH;
 
 
 namespace MainController
@@ -167,8 +164,8 @@ namespace MainController
             // Support holds when the highest sampling rate set on the online channel groups does
             // not exceed the instrument's maximum rate; equal rates count as supported. For
             // example, an instrument max of 100000 and a group max of 102400 returns false.
-            float maxFreq = m_SearchInstrument.GetMaxRateX();
-            float sampleFreqMax = m_OnlineGroupChannelManage.GetMaxSampleFreqX();
+            float maxFreq = m_SearchInstrument.GetMaxContinueSampleFreq();
+            float sampleFreqMax = m_OnlineGroupChannelManage.GetMaxSampleFreq();
             // A NaN from either call makes this comparison false, so the method then returns true.
             if (sampleFreqMax > maxFreq)
             {

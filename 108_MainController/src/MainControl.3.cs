@@ -10,7 +10,6 @@ using Algorithm;
 using LorveRa;
 
 using Channel;
-using DisplayInterface;
 using ObdeVio;
 
 namespace MainController
@@ -176,7 +175,7 @@ namespace MainController
 						//等待最后一个块数据获得
 						while (true)
 						{
-							if (!GetHardWareCtrl().CheckGetAudioDataEnd(ref DateStart))
+							if (!GetHardWareCtrl().CheckGetAudioDataEnd(out DateStart))
 							{
 								TimeSpan TsSpan = DateTime.Now - DateStart;
 								if (Math.Abs(TsSpan.TotalSeconds) > 20)
@@ -249,7 +248,7 @@ namespace MainController
 			catch (Exception ex)
 			{
 				HideTip();
-				Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Warning);
+				Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Warn);
 			}
 		}
 

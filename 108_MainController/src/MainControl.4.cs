@@ -6,12 +6,9 @@ using Common;
 using Algorithm;
 using Project;
 using Channel;
-using DataCollect;
 using ParamSetup;
 using ObdeVio;
 using FenbeVel;
-using GlobalAlgorithmDef;
-using MultiAnalysis;
 using TalveDor;
 using LorveRa;
 
@@ -101,7 +98,7 @@ namespace MainController
                 string cap = null;
                 // IsPrepareSample fills cap with the reason. On the non-scope path it is shown
                 // even when showMessageBox is false.
-                if (!m_SearchInstrument.IsPrepareSample(ref cap))
+                if (!m_SearchInstrument.IsPrepareSample(out cap))
                 {
                     if (bScope)
                     {
@@ -404,7 +401,7 @@ namespace MainController
                 {
                     MessageBox.Show(e.Message + "\r\n" + e.StackTrace);
                 }
-                Utility.WriteLog(e.Message + "\r\n" + e.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(e.Message + "\r\n" + e.StackTrace, Utility.LogLevel.Error);
             }
             return false;
         }

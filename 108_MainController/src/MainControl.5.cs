@@ -79,19 +79,19 @@ namespace MainController
             {
                 if (!HasHardWareClientControl(m_SearchInstrument))
                 {
-                    ShowWinMessageBox(281, DHMsgBoxIcon.MessageBoxIcon_Error);
+                    ShowWinMessageBox(281, DHMsgBoxIcon.Error);
                 }
                 // Fails whether or not the licence message was shown; when the hardware holds
                 // client control the error box is suppressed.
                 return false;
             }
-            if (!IsAmpSecond() && !m_SearchInstrument.IsPrepareSample(ref strQuestion))
+            if (!IsAmpSecond() && !m_SearchInstrument.IsPrepareSample(out strQuestion))
             {
                 // The instruments report why they are not ready through strQuestion; an empty
                 // reason gives a silent failure.
                 if (showMessageBox && !IsStringNullOrEmpty(strQuestion))
                 {
-                    ShowMessageBox(strQuestion, DHMsgBoxIcon.MessageBoxIcon_Warning, null, false, 9);
+                    ShowMessageBox(strQuestion, DHMsgBoxIcon.Warning, null, false, 9);
                 }
                 return false;
             }
@@ -99,7 +99,7 @@ namespace MainController
             // message boxes this step is skipped rather than stopping them unasked.
             if (m_bCheckMacSampleStatus && HasMacSampling(m_SearchInstrument) && showMessageBox)
             {
-                if (!ShowMessageBoxByCode(463, DHMsgBoxIcon.MessageBoxIcon_Question, null, false, 9))
+                if (!ShowMessageBoxByCode(463, DHMsgBoxIcon.Question, null, false, 9))
                 {
                     return false;
                 }
@@ -111,7 +111,7 @@ namespace MainController
             try
             {
                 if (IsAmpSecond() && HasChannelParamChanged(m_ParamOperator)
-                    && ShowMessageBoxByCode(334, DHMsgBoxIcon.MessageBoxIcon_Question, null, false, 9))
+                    && ShowMessageBoxByCode(334, DHMsgBoxIcon.Question, null, false, 9))
                 {
                     // Saving changed channel settings is optional; declining still continues the
                     // start.
@@ -128,7 +128,7 @@ namespace MainController
                 // sampling continues an existing run.
                 if (IsStringNullOrEmpty(runPath))
                 {
-                    if (!dHProject.CreateNewRun(ref bContinueSample))
+                    if (!dHProject.CreateNewRun(out bContinueSample))
                     {
                         return false;
                     }
@@ -144,7 +144,7 @@ namespace MainController
                     {
                         showName = ((IRun)GetActiveRunItem(m_Project)).GetShowName();
                         if (CheckInstrumentRunName(m_SearchInstrument, showName)
-                            && !ShowMessageBoxByCode(1388, DHMsgBoxIcon.MessageBoxIcon_Question, null, false, 9))
+                            && !ShowMessageBoxByCode(1388, DHMsgBoxIcon.Question, null, false, 9))
                         {
                             return false;
                         }

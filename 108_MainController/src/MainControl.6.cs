@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MSXML;
 using System.Windows;
 using System.Windows.Threading;
 using System.Diagnostics;
@@ -10,21 +9,15 @@ using FenbeVel;
 using Common;
 using TalveDor;
 using Algorithm; 
-using FilterInterface;
 using Channel;
 using Project;           
-using DHRealTime;
 using LorveRa;
-using DHARes;
-using TimeControl;
 using DHMedia;
 
 using System.IO;
 
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using DigitalAnalysis;
-using MessageContext;
 using Display;
 
 
@@ -282,7 +275,7 @@ namespace MainController
                 // reset. The view is locked only on success.
                 bool bInstrRet = InstrumentStartSample(param, existSmpCount);
                 string strDebugLog = "StartSample " + GetCurrentTime() + " Path: " + GetRunPath(run);
-                WriteLogEntry(strDebugLog, ObdeVio.Utility.LogLevel.INFO);
+                WriteLogEntry(strDebugLog, ObdeVio.Utility.LogLevel.Info);
                 WriteDebugLog("StartSample10 ");
 
                 m_EnterStopSampleCount = 0;
@@ -307,7 +300,7 @@ namespace MainController
                 {
                     System.Windows.MessageBox.Show(ex.Message + "\r\n" + ex.StackTrace);
                 }
-                WriteLogEntry(ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.ERROR);
+                WriteLogEntry(ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                 return false;
             }
  

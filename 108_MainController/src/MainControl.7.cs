@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DHProject;
 using Algorithm;
-using ObdeVio.Utility;
+using static ObdeVio.Utility;
 using Common;
 using Project;
 using Channel;
@@ -13,10 +12,6 @@ using System.Windows;
 using System.Threading;
 using System.Windows.Threading;
 using LorveRa;
-using ParamSetup.Panel;
-using ObdeVio.IPC;
-using ObdeVio.Event.Param;
-using ObdeVio.Event.Cmd;
 
 namespace MainController
 {
@@ -89,7 +84,7 @@ namespace MainController
 
                     if (state._run != null)
                     {
-                        strLog = string.Concat("StopSample ", GetCurrentTime().ToString(), " RunName: ", state._run.m_RunName);
+                        strLog = string.Concat("StopSample ", GetCurrentTime().ToString(), " RunName: ", state._run.RunName);
                         WriteLogEntry(strLog, LogLevel.Info);
 
                         state._run.StopSample();
@@ -167,7 +162,7 @@ namespace MainController
                     value = 0;
                     if (run.m_TrigController.m_Triggercon != null)
                     {
-                        run.m_TrigController.m_Triggercon.GetTrigInfo(ref type, ref value);
+                        run.m_TrigController.m_Triggercon.GetTrigInfo(out type, out value);
                     }
 
                     if (GetProjectRunParam().IsAutoCreateRun

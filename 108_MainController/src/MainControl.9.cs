@@ -8,12 +8,10 @@ using System.Windows.Threading;
 using System.Xml;
 using Algorithm;
 using Channel;
-using ChannelCommon;
 using Common;
 using ObdeVio;
 using LorveRa;
 using FenbeVel;
-using HardWare;
 using Project;
 using ViewControl;
 
@@ -39,6 +37,11 @@ namespace MainController
         internal static object FetchCheckSampleStatus(object hardWareUser)
         {
             return ((HardWareUser)hardWareUser).GetCheckSampleStatus();
+        }
+
+        internal static void SetCheckStatus(object sampleStatus, bool bSample)
+        {
+            ((CheckSampleStatus)sampleStatus).ChangeStatus(bSample);
         }
 
         internal static bool IsSampleTriggered(object sampleStatus)

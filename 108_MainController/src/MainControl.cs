@@ -156,14 +156,14 @@ namespace MainController
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Analysis GetOnlineAnalysisTime()
         {
-            // Returns the analysis module held by the online analysis manager rather than
+            // Returns the time analysis held by the online analysis manager rather than
             // m_OnlineAnalysisTime.
-            return m_OnLineController.m_AnalysisManage._GetAnalysisModule();
+            return m_OnLineController.m_AnalysisManage.FindAnalysis(SystemGlobalOption.TIME_ANALYSIS_GUID);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Analysis GetOnlineAnalysis(string strType)
         {
-            return m_OnLineController.m_AnalysisManage._GetAnalysis(strType);
+            return m_OnLineController.m_AnalysisManage.FindAnalysis(strType);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public AnalysisPluginManage GetPluginManage()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Diagnostics;
-using Analysis;
 using Algorithm;
 using Common;
 using Channel;
@@ -22,9 +21,9 @@ namespace MainController
             Stopwatch sw = new Stopwatch();
             sw.Start();
 
-            // Only remote-style channels are exported. When there are none, it returns false
-            // before any file is written.
-            List<HardChannel> listChannels = m_OnlineGroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_REMOTE);
+            // The channels of the instrument groups are exported, of every style. When there are
+            // none, it returns false before any file is written.
+            List<HardChannel> listChannels = m_OnlineGroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_UNKNOW);
 
             if (listChannels == null || listChannels.Count == 0)
             {
@@ -85,84 +84,84 @@ namespace MainController
                     // parameters.
                     ShowParamInfo info = new ShowParamInfo();
                     info.ShowParamID = 90;
-                    info.ShowType = ShowType.ST_SELECT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_COMBOX;
                     listParams.Insert(0, info);
 
-                    if (channel.ShowCoief)
+                    if (channel.IsShowCoief())
                     {
                         info = new ShowParamInfo();
                         info.ShowParamID = 6;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Insert(0, info);
                     }
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 7;
-                    info.ShowType = ShowType.ST_EDIT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 80;
-                    info.ShowType = ShowType.ST_SELECT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_COMBOX;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 220;
-                    info.ShowType = ShowType.ST_EDIT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 219;
-                    info.ShowType = ShowType.ST_EDIT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 108;
-                    info.ShowType = ShowType.ST_EDIT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 3;
-                    info.ShowType = ShowType.ST_SELECT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_COMBOX;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 107;
-                    info.ShowType = ShowType.ST_EDIT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                     listParams.Insert(0, info);
 
                     info = new ShowParamInfo();
                     info.ShowParamID = 106;
-                    info.ShowType = ShowType.ST_EDIT;
+                    info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                     listParams.Insert(0, info);
 
                     // Strain meters get columns 29 to 33 at the end. Other channels get 138 and
                     // 139 instead.
-                    if (channel.IsStrainMeter)
+                    if (channel.IsStrainMeter())
                     {
                         info = new ShowParamInfo();
                         info.ShowParamID = 29;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Add(info);
 
                         info = new ShowParamInfo();
                         info.ShowParamID = 30;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Add(info);
 
                         info = new ShowParamInfo();
                         info.ShowParamID = 31;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Add(info);
 
                         info = new ShowParamInfo();
                         info.ShowParamID = 32;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Add(info);
 
                         info = new ShowParamInfo();
                         info.ShowParamID = 33;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Add(info);
 
                         // This moves 217 behind the newly appended 29 to 33, so it stays after
@@ -182,12 +181,12 @@ namespace MainController
                     {
                         info = new ShowParamInfo();
                         info.ShowParamID = 138;
-                        info.ShowType = ShowType.ST_SELECT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_COMBOX;
                         listParams.Add(info);
 
                         info = new ShowParamInfo();
                         info.ShowParamID = 139;
-                        info.ShowType = ShowType.ST_EDIT;
+                        info.ShowType = ShowParamInfo.SHOW_TYPE_EDIT;
                         listParams.Add(info);
                     }
 
@@ -218,7 +217,7 @@ namespace MainController
                 if (!dicMeasureParam.ContainsKey(nMeasureType))
                 {
                     dicMeasureParam[nMeasureType] = new MSOffice.MeasureParam();
-                    dicMeasureParam[nMeasureType].Name = SMeasuretype.GetSMeasureTypeByMeasureType(nMeasureType);
+                    dicMeasureParam[nMeasureType].Name = Channel.IniCfgQuery.GetMeasureTypeName(nMeasureType);
 
                     for (int i = 0; i < listParams.Count; ++i)
                     {
@@ -235,7 +234,7 @@ namespace MainController
                             continue;
                         }
                         chnName.ID = listParams[i].ShowParamID;
-                        chnName.IsCombox = ShowType.ST_SELECT==listParams[i].ShowType;
+                        chnName.IsCombox = ShowParamInfo.SHOW_TYPE_COMBOX==listParams[i].ShowType;
                         dicMeasureParam[nMeasureType].ChnNames.Add(chnName);
                     }
                 }
@@ -252,7 +251,7 @@ namespace MainController
                     int nShowParamID = listChnName[i].ID;
                     if (nShowParamID == 7)
                     {
-                        chnValue.Value = channel.Unit;
+                        chnValue.Value = channel.GetUnit();
                     }
                     else if (nShowParamID == 106)
                     {
@@ -302,13 +301,13 @@ namespace MainController
             // Elements must be created by the document that owns node, so node has to belong to a
             // document.
             XmlElement groupChannelManage = node.OwnerDocument.CreateElement("GroupChannelManage");
-            m_OnlineGroupChannelManage.SaveParam(groupChannelManage);
+            m_OnlineGroupChannelManage.Save(groupChannelManage);
             node.AppendChild(groupChannelManage);
 
             // The channel settings are appended before the analysis settings, which fixes the
             // order of the two child nodes.
             XmlElement analysisManage = node.OwnerDocument.CreateElement("AnalysisManage");
-            m_OnlineAnalysisManage.SaveParam(analysisManage);
+            m_OnlineAnalysisManage.SaveAnalysis(analysisManage);
             node.AppendChild(analysisManage);
 
             // Listeners are notified only after both children are appended, so they receive the

@@ -4,13 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using ObdeVio;
-using ObdeVio.Utility;
+using static ObdeVio.Utility;
 using Common;
 using Algorithm;
 using Channel;
-using ObdeVio.Excel;
-using ObdeVio.Xml;
-using ObdeVio.Files;
 
 namespace MainController
 {
@@ -33,7 +30,7 @@ namespace MainController
             bool bResult = true;
             // Channel parameters are read only when the control mode is not 0; in mode 0 only
             // analysis parameters are loaded.
-            if (m_MainConroller.GetControlMode() != 0)
+            if (m_MainConroller.GetCSControlMode() != 0)
             {
                 XmlNode groupChannelManageNode = node.SelectSingleNode("GroupChannelManage");
                 if (groupChannelManageNode == null)
@@ -48,13 +45,13 @@ namespace MainController
                 // channels after loading; differences are reported in errorString, but the load
                 // still goes on.
                 GroupChannelManage groupChannelManage = new GroupChannelManage();
-                groupChannelManage.ReadGroupChannel(groupChannelManageNode);
+                groupChannelManage.Read(groupChannelManageNode);
                 m_OnlineGroupChannelManage.LoadGroupChannel(groupChannelManageNode);
                 // Pushes the newly loaded channel settings to the hardware before the comparison
                 // runs.
-                m_HardwareUser.DownloadAllChannels();
+                m_HardwareUser.DownAndGetAllChannel();
                 StringBuilder errorBuilder = null;
-                if (groupChannelManage.IsKeepContinueSameParam(m_OnlineGroupChannelManage, true, ref errorBuilder) != 1)
+                if (groupChannelManage.IsKeepContinueSameParam(m_OnlineGroupChannelManage, true, out errorBuilder) != 1)
                 {
                     errorString = errorBuilder.ToString();
                     bResult = false;
@@ -181,7 +178,7 @@ namespace MainController
             }
             catch (Exception ex)
             {
-                LogTrace.LogOut(ex.Message + ex.StackTrace, LogLevel.Exception);
+                WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
                 m_MainConroller.HideTip();
             }
 
@@ -215,7 +212,7 @@ namespace MainController
             }
             catch (Exception ex)
             {
-                LogTrace.LogOut(ex.Message + ex.StackTrace, LogLevel.Exception);
+                WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
             }
 
             return result;
@@ -238,7 +235,7 @@ namespace MainController
             XmlNode groupChannelManageNode = null;
             if (System.IO.File.Exists(path))
             {
-                jalnetecNode = XmlOperator.GetXMLNode(path, "JalneTec");
+                jalnetecNode = GetXmlNode(path, "JalneTec");
                 if (jalnetecNode == null)
                 {
                     return result;
@@ -266,13 +263,13 @@ namespace MainController
                 {
                     // Attribute access is direct, so a HardChannel without ChannelStyle or
                     // MeasureType throws and the whole summary comes back empty.
-                    int type = MConverter.ToInt32(hardchannelNode.Attributes["ChannelStyle"].Value);
+                    int type = Convert.ToInt32(hardchannelNode.Attributes["ChannelStyle"].Value);
                     if (type != 0)
                     {
                         continue;
                     }
 
-                    int measure = MConverter.ToInt32(hardchannelNode.Attributes["MeasureType"].Value);
+                    int measure = Convert.ToInt32(hardchannelNode.Attributes["MeasureType"].Value);
                     bool bHaveMeasure = false;
                     ParamChnInfo paramChnInfo = null;
                     foreach (var item in channelNumList)
@@ -290,7 +287,7 @@ namespace MainController
                     {
                         paramChnInfo = new ParamChnInfo();
                         paramChnInfo.MeasureType = measure;
-                        paramChnInfo.Name = AssSetupJudge.GetMeasureNameDef(measure);
+                        paramChnInfo.Name = IniCfgQuery.GetMeasureTypeName(measure);
                         channelNumList.Add(paramChnInfo);
                     }
 
@@ -350,7 +347,7 @@ namespace MainController
             // lines like "strain:4" and "voltage:2".
             if (total > 0 && channelNumList.Count > 0)//如果通道数量大于0则有效
             {
-                channelNumList.Sort(this.MEASURETYPESORT);
+                channelNumList.Sort(MEASURETYPESORT);
 
                 result = string.Format(MultiLanguage.GetText(50931), total);
 

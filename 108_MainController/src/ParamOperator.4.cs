@@ -8,7 +8,6 @@ using ObdeVio;
 using Common;
 using MSOffice;
 using System.Runtime.CompilerServices;
-using MessageInfrastructure.EnumsClass;
 
 namespace MainController
 {
@@ -38,7 +37,7 @@ namespace MainController
             int nTryID = 0;
             foreach (KeyValuePair<string, MSOffice.MeasureParam> de in dicMeasureParam)
             {
-                dicMeasureParam[de.Key].IsValid = IniCfgQuery.GetMeasureTypeID(de.Key, ref nTryID);
+                dicMeasureParam[de.Key].IsValid = IniCfgQuery.GetMeasureTypeID(de.Key, out nTryID);
                 // The entry is keyed by the ID that GetMeasureTypeID wrote into nTryID. When two
                 // sheet keys map to the same ID, the later one replaces the earlier. An unresolved
                 // key may leave nTryID at the previous value, so it can also overwrite an entry.
@@ -56,7 +55,7 @@ namespace MainController
                 {
                     // The resolved parameter ID is written straight into the column entry. The ID
                     // checks below (3, 219, 220) depend on this lookup having run first.
-                    param.ChnNames[i].IsValid = IniCfgQuery.GetParamIDByName(measureType, param.ChnNames[i].Name, ref param.ChnNames[i].ID);
+                    param.ChnNames[i].IsValid = IniCfgQuery.GetParamIDByName(measureType, param.ChnNames[i].Name, out param.ChnNames[i].ID);
                 }
                 bool bExist = false;  //是否存在
                 ParamChnInfo measureTypeInfo = null;

@@ -6,20 +6,13 @@ using System.IO;
 
 using Channel;
 using ObdeVio;
-using ObdeVio.Utility;
-using DH.Pipe;
+using static ObdeVio.Utility;
 using System.Windows;
 using System.Windows.Threading;
-using ViewControlInterface;
 using AnalysisInterface;
 using Common;
-using HardWare;
-using Message;
-using AnalysisManage;
 using Project;
 using System.Runtime.CompilerServices;
-using DataBase;
-using AnalysisDataAccess;
 using MSOffice;
 
 namespace MainController
@@ -37,7 +30,7 @@ namespace MainController
             {
                 //获取所有输出温度IO通道
                 List<HardChannel> lstAllChannels = new List<HardChannel>();
-                List<HardChannel> lstTemperatureOutputChannel = m_OnlineGroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CONST_CHANNEL_STYLE_CONSTANT_VALUE_OUTPUT);
+                List<HardChannel> lstTemperatureOutputChannel = m_OnlineGroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_UNKNOW);
                 //获取所有输出电压通道
                 List<HardChannel> lstOutputChannel = m_OnlineGroupChannelManage.GetAllOutDataChannel();
                 lstAllChannels.AddRange(lstTemperatureOutputChannel);
@@ -54,19 +47,19 @@ namespace MainController
                 // The helper must be filled from the parameter files before GetExcelData,
                 // otherwise the temperature and pressure lists below are built from an empty
                 // helper.
-                ReadHeatFlowParams(helper, Get8301Files(sourceFileName), false);
+                helper.Read(HeatFlowParamHelper.Get8301Files(sourceFileName), false);
                 ////初始化HeatFlowParamHelper对象中的温度信息和压力信息
                 List<MeasureTempChanInfo> lstTempInfo = null;
                 List<MeasureTempChanInfo> lstPressInfo = null;
                 // Both lists are dereferenced by Count just below, so GetExcelData has to assign
                 // them even when the sheets hold no rows.
-                helper.GetExcelData(ref lstTempInfo, ref lstPressInfo);
+                helper.GetExcelData(out lstTempInfo, out lstPressInfo);
                 List<MeasureTempChanInfo> lstErrorInfo1 = null;
                 List<MeasureTempChanInfo> lstErrorInfo2 = null;
                 List<MeasureTempChanInfo> lstErrorInfo3 = null;
                 List<List<MeasureTempChanInfo>> lstErrorGroups = null;
                 List<MeasureTempChanInfo> lstErrorInfo4 = null;
-                helper.GetErrorData(ref lstErrorInfo1, ref lstErrorInfo2, ref lstErrorInfo3, ref lstErrorGroups, ref lstErrorInfo4);
+                helper.GetErrorData(out lstErrorInfo1, out lstErrorInfo2, out lstErrorInfo3, out lstErrorGroups, out lstErrorInfo4);
                 if (lstPressInfo.Count == 0 && lstTempInfo.Count == 0)
                 {
                     // With no rows in either sheet nothing is saved, and the message appears only
@@ -146,7 +139,7 @@ namespace MainController
                                 {
                                     info.BlowUpChannelName = MeasureTempChanInfo.GetBlowUpChannelNameByRepairId(channel.m_nRepairChannelID);
                                 }
-                                info.BridgePress = channel.m_AmplifierInfo.m_cBridgeVoltage;
+                                info.BridgePress = channel.m_AmplifierInfo.m_cBridgeVoltage.ToString();
                                 info.Rand = m_HardwareUser.GetParamValue(channel, 90);
                                 SetInputMode(info, channel.m_cSignalInputMode);
                                 info.Filter = m_HardwareUser.GetParamValue(channel, 14);
@@ -294,7 +287,7 @@ namespace MainController
 
                 // The tip stays up during the save; if the save throws, the catch block hides it.
                 m_MainConroller.ShowTip(MultiLanguage.GetText(1306), false);
-                bool bResut = HeatFlowParamHelper.SaveParamInfo(lstPressInfo, lstTempInfo, (string[])Get8301Files(sourceFileName));
+                bool bResut = HeatFlowParamHelper.SaveParamInfo(lstPressInfo, lstTempInfo, HeatFlowParamHelper.Get8301Files(sourceFileName));
                 m_MainConroller.HideTip();
                 // The change flag is cleared even when SaveParamInfo returns false.
                 m_IsChannelParamChange = false;
@@ -318,7 +311,7 @@ namespace MainController
             {
                 // The tip is hidden first so it does not stay on screen behind the message box.
                 m_MainConroller.HideTip(); 
-                LogHelper.WriteLog(Ex.Message + Ex.StackTrace, LogLevel.Error);
+                WriteLog(Ex.Message + Ex.StackTrace, LogLevel.Error);
                 MessageBox.Show(Ex.Message);
 
             }
@@ -344,7 +337,7 @@ namespace MainController
                 {
                     folder = HeatFlowParamHelper.SecondAmpExcelFilePath;
                 }
-                filePath = (string)ShowFolderBrowser(18174, folder, false);
+                filePath = (string)FenbeVel.WpfUtil.FolderBrowser(18174, folder, false);
 
                 if (!string.IsNullOrEmpty(filePath))
                 {

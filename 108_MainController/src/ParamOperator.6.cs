@@ -3,25 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Common;
-using DataTreatment;
-using AnalysisManage;
-using Disk;
-using GlobalPath;
 using ObdeVio;
-using AnalysisMath;
-using Waveplay;
 using Channel;
-using UtilTool;
-using AnalysisMultiRun;
-using MECF;
 using AnalysisInterface;
-using HardWareUser;
-using MasterData;
-using TemperatureUnit = ObdeVio.TemperatureUnit;
-using PressureUnit = ObdeVio.PressureUnit;
 using FenbeVel;
 using System.Runtime.CompilerServices;
-using AnalysisSecondAmp;
 using System.Collections.Concurrent;
 using System.Windows;
 
@@ -38,7 +24,7 @@ namespace MainController
             bool returnvalue = false;
             // Loading is refused while sampling, but scope-mode sampling is allowed through. The
             // refusal happens before the try block, so the finally step does not run for it.
-            if (CheckIsSampling(m_MainConroller) && !CheckIsScopeSample(m_MainConroller))
+            if (m_MainConroller.IsSampling() && !m_MainConroller.IsScopeSample())
             {
                 return false;
             }
@@ -49,10 +35,10 @@ namespace MainController
                 bool isAllExist = MSOffice.HeatFlowParamHelper.IsAllExist(folderName, out saveFiles);
                 if(!isAllExist)
                 {
-                    ShowWinMsgBox(18175, DHMsgBoxIcon.Warning);
+                    WpfUtil.WinMsgBox(18175, DHMsgBoxIcon.Warning);
                     return returnvalue;
                 }
-                MSOffice.HeatFlowParamHelper helper = new MSOffice.HeatFlowParamHelper(m_MainConroller.ShowTip, m_MainConroller.HideTip, GetSecondAmpMeasureType());
+                MSOffice.HeatFlowParamHelper helper = new MSOffice.HeatFlowParamHelper(m_MainConroller.ShowTip, m_MainConroller.HideTip, IniCfgQuery.SecondAmpMeasureType);
                 helper.Read(saveFiles, false);
                 List<MSOffice.MeasureTempChanInfo> sisPressInfo;
                 List<MSOffice.MeasureTempChanInfo> sisTempInfo;
@@ -72,7 +58,7 @@ namespace MainController
                 CheckExcelParam(sisPressInfo, sisTempInfo, out msg0);
                 // The files are copied into the second-amp configuration folder before the
                 // parameters are applied, so the copy is kept even if applying reports problems.
-                CopyHeatFlowFiles(folderName, MSOffice.HeatFlowParamHelper.SecondAmpExcelFilePath, saveFiles, Get8301Files(MSOffice.HeatFlowParamHelper.SecondAmpExcelFilePath), false, true);
+                MSOffice.HeatFlowParamHelper.CopyFiles(folderName, MSOffice.HeatFlowParamHelper.SecondAmpExcelFilePath, saveFiles, MSOffice.HeatFlowParamHelper.Get8301Files(MSOffice.HeatFlowParamHelper.SecondAmpExcelFilePath), false, true);
                 string msg1;
                 returnvalue = LoadSecondAmpAllParamExcel(sisPressInfo, sisTempInfo, detOutErrorTempInfo, detOutErrorPressInfo,
                 detOutNotMeasInfo, detOutLiquidTempInfo, detOutFanSpeedInfo, out msg1);
@@ -98,7 +84,7 @@ namespace MainController
                 // Runs on every exit path, including early returns after the sampling check passes
                 // and any exception, so the NI output channel parameters are re-applied even when
                 // loading fails partway.
-                ApplyNIOutDataChannelParam(FetchNIControl(m_HardwareUser));
+                m_HardwareUser.GetNIControl().SetNIOutDataChannelParam();
             }
 
             return returnvalue;

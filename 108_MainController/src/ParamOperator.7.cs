@@ -41,7 +41,7 @@ namespace MainController
                 // lstInChannel and lstOutChannel are the lists the matched index refers to. They
                 // must be the same lists, in the same order, as the ones passed to
                 // GetMachineChannelIdList below, or an index can pick the wrong channel.
-                List<Channel.HardChannel> lstInChannel = this.m_OnlineGroupChannelManage.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.UNVALID_STYLE);
+                List<Channel.HardChannel> lstInChannel = this.m_OnlineGroupChannelManage.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CS_UNKNOW);
                 List<Channel.HardChannel> lstOutChannel = this.m_OnlineGroupChannelManage.GetAllOutDataChannel();
                 List<Channel.HardChannel> changeChannelList = new List<Channel.HardChannel>();
                 List<Channel.Channel_Key> listInkey = new List<Channel.Channel_Key>();
@@ -173,7 +173,7 @@ namespace MainController
                     if (chnInfo.IsNIChannel)
                     {
                         bGetIndex = MSOffice.SecondAmpExtension.GetFeachIndex(chnInfo, true, outMachineIdList, outChannelIdList,
-                            ref nNIOutIndex);
+                            out nNIOutIndex);
                         if (bGetIndex)
                         {
                             hardChannel = lstOutChannel[nNIOutIndex];
@@ -182,7 +182,7 @@ namespace MainController
                     else
                     {
                         bGetIndex = MSOffice.SecondAmpExtension.GetFeachIndex(chnInfo, false, inMachineIdList, inChannelIdList,
-                            ref nHardChannelIndex);
+                            out nHardChannelIndex);
                         if (bGetIndex)
                         {
                             hardChannel = lstInChannel[nHardChannelIndex];
@@ -199,7 +199,7 @@ namespace MainController
                     }
 
                     //sisInfo为数据库中未经过比例系数转换的数据
-                    Algorithm.Signal sisInfo = m_MainConroller.GetOnlineAnalysisTime().GetSignalBaseHardChannel(hardChannel);
+                    Algorithm.Signal sisInfo = ((Algorithm.AnalysisTime)m_MainConroller.GetOnlineAnalysisTime()).GetSignalBaseHardChannel(hardChannel);
                     if (sisInfo == null)
                     {
                         AppendString(strBuilder, nEndStr, curPoint, differentPointCount);
@@ -212,7 +212,7 @@ namespace MainController
                     // newline.
                     bool dirty = false;
                     int nIndex = 0;//第二放大器系列里面的测试类型
-                    bool bIndex = Channel.IniCfgQuery.GetMeasureTypeID(chnInfo.MeasureName, ref nIndex);
+                    bool bIndex = Channel.IniCfgQuery.GetMeasureTypeID(chnInfo.MeasureName, out nIndex);
                     // If the measure name is not found in the configuration, the row is dropped
                     // without anything being reported. Its input channel is not added to
                     // changeChannelList, so it is flagged unused further down.
@@ -280,7 +280,7 @@ namespace MainController
                                 && (!chnInfo.IsVltChn)
                                 && !chnInfo.IsIEPE)
                             {
-                                if (hardChannel.m_AmplifierInfo.m_cBridgeVoltage !=
+                                if (hardChannel.m_AmplifierInfo.m_cBridgeVoltage.ToString() !=
                                     chnInfo.BridgePress)
                                 {
                                     m_HardwareUser.ModifyParam(hardChannel, 35,
@@ -304,7 +304,7 @@ namespace MainController
                             // The input mode is applied only if the row is flagged IsReadChnParam,
                             // has a non-empty mode that differs from the current one, and its work
                             // type is not the one given by text 18115.
-                            if (bShowParam && chnInfo.IsReadChnParam && hardChannel.m_cSignalInputMode
+                            if (bShowParam && chnInfo.IsReadChnParam && hardChannel.m_cSignalInputMode.ToString()
                                 != chnInfo.InputMode && !string.IsNullOrEmpty(chnInfo.InputMode)
                                 && chnInfo.BlowUpMacWorkType != ObdeVio.MultiLanguage.GetText(18115))
                             {
@@ -355,7 +355,7 @@ namespace MainController
                                         curPoint, differentPointCount);
                                 }
                             }
-                            if (chnInfo.IsReadChnParam && hardChannel.m_AmplifierInfo.m_cUpFrequency !=
+                            if (chnInfo.IsReadChnParam && hardChannel.m_AmplifierInfo.m_cUpFrequency.ToString() !=
                                 chnInfo.UpFreq && !string.IsNullOrEmpty(chnInfo.UpFreq))
                             {
                                 m_HardwareUser.ModifyParam(hardChannel, 10, chnInfo.UpFreq, false);
@@ -378,7 +378,7 @@ namespace MainController
                                 m_HardwareUser.GetParamSelectValue(hardChannel, 11);
 
                             if (bShowUpFrq && (vhgValues != null && vhgValues.Count > 0) &&
-                                chnInfo.IsReadChnParam && hardChannel.m_AmplifierInfo.m_cDnFrequency != chnInfo.DownFreq &&
+                                chnInfo.IsReadChnParam && hardChannel.m_AmplifierInfo.m_cDnFrequency.ToString() != chnInfo.DownFreq &&
                                 !String.IsNullOrEmpty(chnInfo.DownFreq))
                             {
                                 m_HardwareUser.ModifyParam(hardChannel, 11, chnInfo.DownFreq.ToString(), false);
@@ -442,7 +442,7 @@ namespace MainController
                             hardChannel.m_cDetail = chnInfo.GetSignalDetail();
                             if (hardChannel.MeasureType != nIndex)
                             {
-                                hardChannel.SetMeasureType(nIndex);
+                                hardChannel.SetMeasureType(nIndex, Channel.IniCfgQuery.GetMeasureTypeDefaultMeterage(nIndex));
                             }
                             float fltvalue = 0;
                             // The range is applied only when it parses as a float. If it does not
@@ -469,13 +469,14 @@ namespace MainController
                             {
                                 hardChannel.m_nRepairChannelID = -1;
                             }
-                            // Bridge voltage for measure type 152 is stored twice: as text, and as
-                            // a number parsed from that text. The last character is dropped before
+                            // Bridge voltage for measure type 152 is stored twice: as the gear the
+                            // text gives when it is a whole number (otherwise 0), and as a number
+                            // parsed from that text. The last character is dropped before
                             // parsing, for example "10V" becomes 10. A one-character value gives
                             // an empty string, the parse fails, and the number becomes 0.
                             if (nIndex == 152 && !String.IsNullOrEmpty(chnInfo.BridgePress))
                             {
-                                hardChannel.m_AmplifierInfo.m_cBridgeVoltage = chnInfo.BridgePress;
+                                Int32.TryParse(chnInfo.BridgePress, out hardChannel.m_AmplifierInfo.m_cBridgeVoltage);
                                 string bridgeValue = chnInfo.BridgePress.Substring(0, chnInfo.BridgePress.Length - 1);
                                 Single.TryParse(bridgeValue, out hardChannel.m_AmplifierInfo.m_fltBridgeVoltageValue);
                             }
@@ -544,7 +545,7 @@ namespace MainController
                     if (chnInfo.IsNIChannel)
                     {
                         bGetIndex = MSOffice.SecondAmpExtension.GetFeachIndex(chnInfo, true, outMachineIdList, outChannelIdList,
-                            ref nNIOutIndex);
+                            out nNIOutIndex);
                         if (bGetIndex)
                         {
                             hardChannel = lstOutChannel[nNIOutIndex];
@@ -553,7 +554,7 @@ namespace MainController
                     else
                     {
                         bGetIndex = MSOffice.SecondAmpExtension.GetFeachIndex(chnInfo, false, inMachineIdList, inChannelIdList,
-                            ref nHardChannelIndex);
+                            out nHardChannelIndex);
                         if (bGetIndex)
                         {
                             hardChannel = lstInChannel[nHardChannelIndex];
@@ -568,7 +569,7 @@ namespace MainController
                     }
                     // A channel with no online signal is skipped, so a partial import cannot write
                     // parameters to it.
-                    Algorithm.Signal sisInfo = m_MainConroller.GetOnlineAnalysisTime().GetSignalBaseHardChannel(hardChannel);
+                    Algorithm.Signal sisInfo = ((Algorithm.AnalysisTime)m_MainConroller.GetOnlineAnalysisTime()).GetSignalBaseHardChannel(hardChannel);
                     //下面代码保证导入的参数即使不全也不会有问题
                     if (sisInfo == null)
                     {
@@ -579,7 +580,7 @@ namespace MainController
                        continue;
                     }
                     int nIndex = 0;//第二放大器系列里面的测试类型
-                    bool bIndex = Channel.IniCfgQuery.GetMeasureTypeID(chnInfo.MeasureName, ref nIndex);
+                    bool bIndex = Channel.IniCfgQuery.GetMeasureTypeID(chnInfo.MeasureName, out nIndex);
                     if (bIndex)
                     {
                         // In this loop dirty is declared per row inside the matched block. In the
@@ -635,7 +636,7 @@ namespace MainController
 
                             if (bShowParam && lststrInputMode != null && lststrInputMode.Count > 0)
                             {
-                                if (chnInfo.IsReadChnParam && hardChannel.m_cSignalInputMode != chnInfo.InputMode && !string.IsNullOrEmpty(chnInfo.InputMode))
+                                if (chnInfo.IsReadChnParam && hardChannel.m_cSignalInputMode.ToString() != chnInfo.InputMode && !string.IsNullOrEmpty(chnInfo.InputMode))
                                 {
                                     m_HardwareUser.ModifyParam(hardChannel, 12, chnInfo.InputMode, false);
                                     paramsValue = m_HardwareUser.GetParamValue(hardChannel, 12);
@@ -667,7 +668,7 @@ namespace MainController
                                         curPoint, differentPointCount);
                                 }
                             }
-                            if (chnInfo.IsReadChnParam && hardChannel.m_AmplifierInfo.m_cUpFrequency !=
+                            if (chnInfo.IsReadChnParam && hardChannel.m_AmplifierInfo.m_cUpFrequency.ToString() !=
                                 chnInfo.UpFreq && !string.IsNullOrEmpty(chnInfo.UpFreq))
                             {
                                 m_HardwareUser.ModifyParam(hardChannel, 10, chnInfo.UpFreq, false);
@@ -689,7 +690,7 @@ namespace MainController
                             List<string> vhgValues = m_HardwareUser.GetParamSelectValue(hardChannel,
                                 11);
                             if (bShowDndFrq && vhgValues != null && vhgValues.Count > 0 && chnInfo.IsReadChnParam &&
-                                hardChannel.m_AmplifierInfo.m_cDnFrequency != chnInfo.DownFreq &&
+                                hardChannel.m_AmplifierInfo.m_cDnFrequency.ToString() != chnInfo.DownFreq &&
                                 !string.IsNullOrEmpty(chnInfo.DownFreq))
                             {
                                 m_HardwareUser.ModifyParam(hardChannel, 11, chnInfo.DownFreq, false);
@@ -714,7 +715,7 @@ namespace MainController
 
                             if (bIntegral
                                 && chnInfo.IsReadChnParam &&
-                                hardChannel.m_AmplifierInfo.m_cIntegral !=
+                                hardChannel.m_AmplifierInfo.m_cIntegral.ToString() !=
                                 chnInfo.Intergral && !string.IsNullOrEmpty(chnInfo.Intergral))
                             {
                                 m_HardwareUser.ModifyParam(hardChannel, 
@@ -764,7 +765,7 @@ namespace MainController
                             hardChannel.m_cDetail = chnInfo.GetSignalDetail();
                             if (hardChannel.MeasureType != nIndex)
                             {
-                                hardChannel.SetMeasureType(nIndex);
+                                hardChannel.SetMeasureType(nIndex, Channel.IniCfgQuery.GetMeasureTypeDefaultMeterage(nIndex));
                             }
                             string blowuId = chnInfo.GetBlowUpChannelId();
                             if (!String.IsNullOrEmpty(blowuId))

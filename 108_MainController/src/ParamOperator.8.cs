@@ -24,9 +24,9 @@ namespace MainController
         {
             ProjectRunParam prp = m_MainConroller.GetProjectRunParam();
 
-            // The settings file sits directly under m_AppPath with no separator added, so
-            // m_AppPath is expected to end with a path separator.
-            string filerun = prp.m_AppPath + "lastParam.dhparam";
+            // The settings file sits directly in the default parameter folder, with no separator
+            // added, as ProjectRunParam writes its LastParamPath.
+            string filerun = prp.DefaultParamDir + ProjectRunParam.LAST_PARAM_NAME;
             if (!System.IO.File.Exists(filerun))
             {
                 // The saved channel snapshot is read on every exit path, so CheckChannelStatus has
@@ -48,7 +48,7 @@ namespace MainController
                 return false;
             }
 
-            m_OnlineGroupChannelManage.LoadGroupChannelManage(channelAuto);
+            m_OnlineGroupChannelManage.LoadGroupChannel(channelAuto);
             ReadChannelStatus();
             return true;
         }
@@ -97,7 +97,7 @@ namespace MainController
                         }
                     }
                     
-                    List<HardChannel> lst = lstCG[i].GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_CHANNEL);
+                    List<HardChannel> lst = lstCG[i].GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_UNKNOW);
                     List<Channel_Key_Value> lstP = new List<Channel_Key_Value>();
                     // A group seen for the first time produces no warnings; its channels only
                     // become the baseline for the next check.
@@ -159,9 +159,9 @@ namespace MainController
                     }
                 }
             }
-            // The combined result across all linked groups is ordered with Channel_Key.Sort,
+            // The combined result across all linked groups is ordered with Channel_Key.IPSort,
             // whatever order the groups were visited in.
-            lstRe.Sort(Channel_Key.Sort);
+            lstRe.Sort(Channel_Key.IPSort);
             return lstRe;
         }
 
@@ -292,16 +292,16 @@ namespace MainController
             // Camera settings are applied only when video is enabled and the same authorization
             // checked in WriteGlobalOption passes. Saved cameras whose drive ID matches no current
             // device are ignored; for duplicate drive IDs only the first device is updated.
-            if (m_GlobalOption.m_SystemOption.IsUseVideo && ValidateAuthorization(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4")))
+            if (m_GlobalOption.m_SystemOption.IsUseVideo && AuthQuery.Validate(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4")))
             {
                 foreach (Camera_SaveInfo info in m_GlobalOption.m_SystemOption.m_Cameras)
                 {
                     for (int c = 0; c < WelviRex.Video.Devices.Count; c++)
                     {
-                        if (WelviRex.Video.Devices[c].strDriveID == info.m_DriveID)
+                        if (WelviRex.Video.Devices[c].ID == info.m_DriveID)
                         {
-                            WelviRex.Video.Devices[c].bUse = info.m_IsUse == 1;
-                            WelviRex.Video.Devices[c].ChangeCameraVideoCapability(info.m_Rate, info.m_Width, info.m_Height);
+                            WelviRex.Video.Devices[c].IsEnable = info.m_IsUse == 1;
+                            WelviRex.Video.Devices[c].ChangeVideoCapability(info.m_Rate, info.m_Width, info.m_Height);
                             break;
                         }
                     }
@@ -319,7 +319,7 @@ namespace MainController
             switch (node.Name)
             {
                 case "DataFileOption":
-                    m_GlobalOption.LoadSystemGlobalOption(node);
+                    m_GlobalOption.Load(node);
                     return;
                 default:
                     return;
@@ -342,7 +342,7 @@ namespace MainController
                 XmlElement root = (XmlElement)doc.CreateElement("Param");
 
                 elt = (XmlElement)root.OwnerDocument.CreateElement("DataFileOption");
-                if (ValidateAuthorization(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4")))
+                if (AuthQuery.Validate(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4")))
                 {
                     List<CameraInfo> lst = WelviRex.Video.GetListCamera();
                     m_GlobalOption.m_SystemOption.m_Cameras.Clear();
@@ -361,7 +361,7 @@ namespace MainController
                     m_GlobalOption.m_SystemOption.m_EIDCustomParamIDs.Clear();
                     m_GlobalOption.m_SystemOption.m_EIDCustomParamIDs.AddRange(Channel.EIDAssManage.m_lstSelSupportID);
                 }
-                m_GlobalOption.SaveSystemGlobalOption(elt);
+                m_GlobalOption.Save(elt);
                 root.AppendChild(elt);
 
                 doc.AppendChild(root);
@@ -381,13 +381,13 @@ namespace MainController
             m_GlobalOption.m_SystemOption.IsUseVideo = bVideo;
             // The video flag is stored even without the authorization; the devices are touched
             // only when it passes.
-            if (!ValidateAuthorization(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4"))) return;
+            if (!AuthQuery.Validate(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4"))) return;
             // Turning video on leaves each device's use flag as it was; turning it off disables
             // every device.
             if (bVideo) return;
             for (int i = 0; i < WelviRex.Video.Devices.Count; i++)
             {
-                WelviRex.Video.Devices[i].bUse = false;
+                WelviRex.Video.Devices[i].IsEnable = false;
             }
         }
         #endregion

@@ -16,7 +16,7 @@ namespace MainController
         #region 構造函數
         public ParamOperator()
         {
-            m_SysIni = new ObdeVio.CommonIniFile();
+            m_SysIni = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
             m_GlobalOption = new SystemGlobalOption();
             m_DicChannekStatus = new Dictionary<Channel_Key, List<Channel_Key>>();
             LoadSysInfoCfg();
@@ -48,7 +48,7 @@ namespace MainController
                         strDir += "\\";
                     }
 
-                    CopyHeatFlowFiles(HeatFlowParamHelper.SecondAmpExcelFilePath, strDir, HeatFlowParamHelper.Get8301Files(HeatFlowParamHelper.SecondAmpExcelFilePath), GetRun8301Files(strDir), true, true);
+                    HeatFlowParamHelper.CopyFiles(HeatFlowParamHelper.SecondAmpExcelFilePath, strDir, HeatFlowParamHelper.Get8301Files(HeatFlowParamHelper.SecondAmpExcelFilePath), HeatFlowParamHelper.GetRun8301Files(strDir), true, true);
                 }
                 catch(Exception ex)
                 {
@@ -65,7 +65,7 @@ namespace MainController
         {
             // The kept-file list comes from strDir as passed, so it must name the same folder form
             // that Directory.GetFiles uses below.
-            string[] strRunFiles = (string[])GetRun8301Files(strDir);
+            string[] strRunFiles = HeatFlowParamHelper.GetRun8301Files(strDir);
             string[] strFileName = Directory.GetFiles(strDir);
             if (strFileName != null)
             {

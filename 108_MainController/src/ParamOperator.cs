@@ -85,7 +85,7 @@ namespace MainController
                 m_GlobalOption.m_SystemOption.AllowScopeSample = (nDefScopeSample == 1);
             }
             int nBufferCount = iniFile.ReadInt("SystemParameter", "DefaultBufferCount", 200 * 1024);
-            m_GlobalOption.m_SystemOption.MemoryBufferCount = nBufferCount;
+            m_GlobalOption.m_SystemOption.SetMemoryBufferCount(nBufferCount);
             m_GlobalOption.m_SystemOption.MaxCountReadFromFile = iniFile.ReadInt("SystemParameter", "MaxCountFromFile", 512 * 1024);
             // The read-from-file count has a floor of 32 * 1024 = 32768. A smaller INI value,
             // including zero or a negative one, is raised to it.
@@ -103,7 +103,7 @@ namespace MainController
         public bool SaveAllParamXML(string path)
         {
             XmlElement ele = null;
-            XmlDocument doc = Utility.NewXmlDoc("JalneTec", ref ele);
+            XmlDocument doc = Utility.NewXmlDoc("JalneTec", out ele);
             SaveParam(ele);
             doc.Save(path);
             return true;
@@ -129,9 +129,9 @@ namespace MainController
                 }
                 else if (!SaveParamToExcel(path))
                 {
-                    WpfUtil.ShowMessageBox(MultiLanguage.GetText(19411) + "\r\n" + MultiLanguage.GetText(247), DHMsgBoxIcon.Warning, null, false, 9);
+                    DHMsgBox.Show(MultiLanguage.GetText(19411) + "\r\n" + MultiLanguage.GetText(247), DHMsgBoxIcon.Warning, null, false, 9);
                 }
-                else if (WpfUtil.ShowMessageBox(string.Format(MultiLanguage.GetText(4064), path), DHMsgBoxIcon.Question, null, false, 9))
+                else if (DHMsgBox.Show(string.Format(MultiLanguage.GetText(4064), path), DHMsgBoxIcon.Question, null, false, 9))
                 {
                     // After a successful spreadsheet save, and only when the user answers yes, the
                     // file opens in its associated program.
@@ -162,7 +162,7 @@ namespace MainController
             {
                 return false;
             }
-            docNode = (XmlNode)Utility.LoadXMLFile(path, "JalneTec");
+            docNode = (XmlNode)Utility.GetXmlNode(path, "JalneTec");
             if (docNode == null)
             {
                 return false;
@@ -181,7 +181,7 @@ namespace MainController
 
         protected bool IsParamCanDeal()
         {
-            if (m_MainConroller.GetControlMode() != 0)
+            if (m_MainConroller.GetCSControlMode() != 0)
             {
                 return true;
             }
@@ -248,7 +248,7 @@ namespace MainController
                 // A sheet name that maps to no measure type still adds an entry under whatever ID
                 // was last written to nMeasType. Two names with the same ID keep only the last
                 // one.
-                kv.Value.IsValid = IniCfgQuery.GetMeasureTypeID(kv.Key, ref nMeasType);
+                kv.Value.IsValid = IniCfgQuery.GetMeasureTypeID(kv.Key, out nMeasType);
                 nMeasts[nMeasType] = kv.Value;
             }
             mps.Clear();
@@ -261,7 +261,7 @@ namespace MainController
                 MSOffice.MeasureParam mp = kv.Value;
                 for (i = 0; i < mp.ChnNames.Count; i++)
                 {
-                    mp.ChnNames[i].IsValid = IniCfgQuery.GetParamIDByName(nMeasType, mp.ChnNames[i].Name, ref mp.ChnNames[i].ID);
+                    mp.ChnNames[i].IsValid = IniCfgQuery.GetParamIDByName(nMeasType, mp.ChnNames[i].Name, out mp.ChnNames[i].ID);
                     // Column ID 106 holds the channel address. iVoltIndx maps each measure type to
                     // the index of that column. A type without the column is skipped later.
                     if (mp.ChnNames[i].ID == 106)
@@ -310,7 +310,7 @@ namespace MainController
             bool bNoError = ParamCore.GetShowText(nMeasts, out errText);
             watch.Stop();
             Console.WriteLine("CheckLoadParamCorrect " + watch.ElapsedMilliseconds.ToString());
-            WpfUtil.WinMsgBox(errText, bNoError ? DHMsgBoxIcon.Info : DHMsgBoxIcon.Error);
+            WpfUtil.WinMsgBox(errText, bNoError ? DHMsgBoxIcon.Information : DHMsgBoxIcon.Error);
             return bNoError;
         }
 
@@ -321,7 +321,7 @@ namespace MainController
             Dictionary<int, MSOffice.MeasureParam> nMeasts = new Dictionary<int, MSOffice.MeasureParam>();
             foreach (KeyValuePair<string, MSOffice.MeasureParam> kv in mps)
             {
-                kv.Value.IsValid = IniCfgQuery.GetMeasureTypeID(kv.Key, ref nMeasType);
+                kv.Value.IsValid = IniCfgQuery.GetMeasureTypeID(kv.Key, out nMeasType);
                 nMeasts[nMeasType] = kv.Value;
             }
             mps.Clear();
@@ -334,7 +334,7 @@ namespace MainController
                 MSOffice.MeasureParam mp = kv.Value;
                 for (i = 0; i < mp.ChnNames.Count; i++)
                 {
-                    mp.ChnNames[i].IsValid = IniCfgQuery.GetParamIDByName(nMeasType, mp.ChnNames[i].Name, ref mp.ChnNames[i].ID);
+                    mp.ChnNames[i].IsValid = IniCfgQuery.GetParamIDByName(nMeasType, mp.ChnNames[i].Name, out mp.ChnNames[i].ID);
                     if (mp.ChnNames[i].ID == 106)
                     {
                         iVoltIndx[nMeasType] = i;
@@ -507,7 +507,7 @@ namespace MainController
             hardwareCtrl.SetupHardWare(m_OnlineGroupChannelManage.GetAllChannelKey());
             m_HardwareUser.FireMacLinkChange();
             bool bNoError = ParamCore.GetShowText(nMeasts, out errText);
-            WpfUtil.WinMsgBox(errText, bNoError ? DHMsgBoxIcon.Info : DHMsgBoxIcon.Error);
+            WpfUtil.WinMsgBox(errText, bNoError ? DHMsgBoxIcon.Information : DHMsgBoxIcon.Error);
             return bNoError;
         }
 

@@ -10,8 +10,7 @@ namespace MainController
 
     using ObdeVio;
 
-    using MainController.Display;
-
+    using Display;
     public class TaskCenter : Algorithm.IProcessChatEvent
     {
         /// <summary>
@@ -193,7 +192,7 @@ namespace MainController
                 }
                 catch (System.Exception e)
                 {
-                    Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.ERROR);
+                    Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
                 }
                 // The release sits after the catch, so the lock is freed even when a chart throws.
                 // Without it no later tick would ever refresh.

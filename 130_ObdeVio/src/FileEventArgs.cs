@@ -7,6 +7,16 @@ namespace ObdeVio
     /// </summary>
     public class FileEventArgs : EventArgs
     {
+        public FileEventArgs()
+        {
+        }
+
+        public FileEventArgs(string fileName, bool isAnalysis)
+        {
+            FileName = fileName;
+            IsAnalysis = isAnalysis;
+        }
+
         public bool IsAnalysis { get; set; }
 
         public string FileName { get; set; }

@@ -9,6 +9,17 @@ namespace ObdeVio
         public const string EnglishLanguage = "english";
         public const string ChineseLanguage = "chinese";
         private static Dictionary<int, string> items;
+
+        /// <summary>
+        /// 预定义文本编号(language.xml 的 item id)
+        /// </summary>
+        public enum PreDefTextIDDef
+        {
+            PreProjectOpen = 62101,
+            PreProjectSwith = 62102,
+            SUB_OBVETIX_MODULE_ANALYSIS_OPEN_FILE_FILTER = 62103,
+            SUB_OBVETIX_MODULE_ANALYSIS_DEF_STR_3 = 62104,
+        }
         public static string LanguageType;
 
         /// <summary>

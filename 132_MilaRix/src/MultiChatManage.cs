@@ -905,7 +905,7 @@ namespace MilaRix
             //验证是否超过总数量
             if (charts.Count >= maxChatCount)
             {
-                WpfUtil.WinMsgBox(String.Format(MultiLanguage.GetText(284), maxChatCount), FenbeVel.DHMsgBoxIcon.Info);
+                WpfUtil.WinMsgBox(String.Format(MultiLanguage.GetText(284), maxChatCount), FenbeVel.DHMsgBoxIcon.Information);
                 return null;
             }
 

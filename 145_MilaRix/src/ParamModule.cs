@@ -335,7 +335,7 @@ namespace MilaRix
             // message instead of a crash.
             try
             {
-                bSucc = m_MainController.GetParamOperator().LoadAllParam(fileName, ref msg);
+                bSucc = m_MainController.GetParamOperator().LoadAllParam(fileName, out msg);
             }
             catch
             {
@@ -348,11 +348,11 @@ namespace MilaRix
                 if (string.IsNullOrEmpty(msg))
                 {
                     int msgId = fileName.Contains(MultiLanguage.GetText(1062)) == true ? 16138 : 16148;
-                    DHMsgBox.Show(msgId, DHMsgBoxIcon.Exclamation);
+                    DHMsgBox.Show(msgId, DHMsgBoxIcon.Warning);
                 }
                 else
                 {
-                    DHMsgBox.Show(msg, DHMsgBoxIcon.Exclamation);
+                    DHMsgBox.Show(msg, DHMsgBoxIcon.Warning);
                 }
                 return;
             }

@@ -231,7 +231,7 @@ namespace MilaRix
         {
             if (SelectedFile == null)
             {
-                DHMsgBox.Show(255, DHMsgBoxIcon.Warn, null, false, 9);
+                DHMsgBox.Show(255, DHMsgBoxIcon.Warning, null, false, 9);
                 return;
             }
             string fileName = "";
@@ -245,7 +245,7 @@ namespace MilaRix
 
                 if (File.Exists(fileName) == true)
                 {
-                    DHMsgBox.Show(1137, DHMsgBoxIcon.Warn, null, false, 9);
+                    DHMsgBox.Show(1137, DHMsgBoxIcon.Warning, null, false, 9);
                     return;
                 }
 
@@ -269,7 +269,7 @@ namespace MilaRix
                     }
                     if (index == -1)
                     {
-                        DHMsgBox.Show(255, DHMsgBoxIcon.Warn, null, false, 9);
+                        DHMsgBox.Show(255, DHMsgBoxIcon.Warning, null, false, 9);
                         return;
                     }
                     RadioButton rb = wpFiles.Children[index] as RadioButton;
@@ -283,7 +283,7 @@ namespace MilaRix
                 }
                 else
                 {
-                    DHMsgBox.Show(189, DHMsgBoxIcon.Warn, null, false, 9);
+                    DHMsgBox.Show(189, DHMsgBoxIcon.Warning, null, false, 9);
                 }
             }
         }
@@ -446,7 +446,7 @@ namespace MilaRix
             DHFileInfo fileInfoEx = SelectedFile;
             if ((fileInfoEx != null) && (fileInfoEx.FileInfo != null))
             {
-                if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(142), fileInfoEx.FileInfo.Name), DHMsgBoxIcon.Ask) == true)
+                if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(142), fileInfoEx.FileInfo.Name), DHMsgBoxIcon.Question) == true)
                 {
                     // The file is deleted before the view is touched. Any exception in this block,
                     // including one from the removals, shows message 143 with the file name.
@@ -550,7 +550,7 @@ namespace MilaRix
                     // set, because the folder already shows a tile for that name.
                     if (File.Exists(destFile.FullName))
                     {
-                        if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(261), CutFile.FileInfo.Name), DHMsgBoxIcon.Ask))
+                        if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(261), CutFile.FileInfo.Name), DHMsgBoxIcon.Question))
                         {
                             isDelete = true;
                         }
@@ -595,7 +595,7 @@ namespace MilaRix
                     if (currFoldFiles.Contains(destPath))
                     {
                         isPaste = true;
-                        if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(261), data.Name), DHMsgBoxIcon.Ask))
+                        if (WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(261), data.Name), DHMsgBoxIcon.Question))
                         {
                             destFile = new FileInfo(destPath);
                             File.Delete(destPath);

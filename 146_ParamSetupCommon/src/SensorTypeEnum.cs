@@ -8,6 +8,7 @@ namespace ParamSetupCommon
     {
         Pluse,
         Rennelia,
-        Torgue
+        Torgue,
+        OnOff   //开关量
     }
 }

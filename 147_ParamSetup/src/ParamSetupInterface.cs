@@ -33,6 +33,14 @@ namespace ParamSetup
         public List<AddinStruct> AddinStructs;
 
         /// <summary>
+        /// 初始化插件管理器：参数设置插件即插件列表(plugin.xml)中的通道管理(ChannelManage)项
+        /// </summary>
+        public ParamSetupPluginManage()
+        {
+            AddinStructs = Utility.InitAddinStructs(AuthQuery.CfgOption.ChannelManage);
+        }
+
+        /// <summary>
         /// 加载插件dll
         /// </summary>
         /// <param name="key">dll信息Key</param>

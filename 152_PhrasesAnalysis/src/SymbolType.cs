@@ -7,6 +7,7 @@ namespace PhrasesAnalysis
     {
         Unknown,
         Signal,       //单引号括起的信号
+        SepetateSymbol = Signal,   //the same token: the text between two separators
         Number,
         Comma,
         FunString,    //函数名

@@ -282,7 +282,7 @@ namespace Project
         public void RebackLostEnd(object sender, EventArgs e)
         {
             m_IsRebackLostData = false;
-            m_MainController.RebackLostDataEnd();
+            m_MainController.HideTip();
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace Project
             {
                 // The time file, the replay status and the saved run are updated before
                 // recomputation, so it works on the stored state.
-                run.GetTimeAnalysis().UpdateTimeFile();
+                run.GetTimeAnalysis().RebackDataEnd();
                 run.UpdateRebackStatus();
                 run.SaveRun(false);
             }
@@ -396,7 +396,7 @@ namespace Project
             tmpSampInfo.m_IsScopeSample = m_MainController.IsScopeSample();
             tmpSampInfo.m_IsKeepSample = false;
             tmpSampInfo.m_IsReCalData = true;
-            m_ReCompute.m_nDefaultReadCount = m_MainController.GetReadCount();
+            m_ReCompute.m_nDefaultReadCount = m_MainController.GetProcessDataCount();
             m_ReCompute.m_computerun = activeRun;
             // Listeners get the current sampling state before the recomputation starts.
             if (PrepareCalc!= null)
@@ -440,7 +440,7 @@ namespace Project
             recomputing.m_MainController = m_MainController;
             recomputing.m_computerun = run;
             recomputing.m_Sensor = m_AfterwardsSensor;
-            recomputing.m_nDefaultReadCount = m_MainController.GetReadCount();
+            recomputing.m_nDefaultReadCount = m_MainController.GetProcessDataCount();
             recomputing.m_bIgnoreRange = bIgnoreRange;
             recomputing.EventChangeSchedule += ShowScheduleEx;
             // The window belongs to the UI thread, and this method may run on the thread started

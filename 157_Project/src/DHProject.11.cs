@@ -354,7 +354,7 @@ namespace Project
             {
                 return;
             }
-            long lRet = runActive.m_SampleDataCollect.GetCommonRangeSize();
+            long lRet = runActive.m_SampleDataCollect.GetSampleDataRangeCount();
             try
             {
                 List<DATAPOS> lstNoAnanlyse = null;
@@ -369,7 +369,7 @@ namespace Project
                 if (runActive != null && m_MainController.GetProjectRunParam().IsAutoCreateRun )
                 {
                     //找到项目路径
-                    string strDriverPath = runActive.GetRunInfo().PrjDir;
+                    string strDriverPath = GetProjectDir();
                     //赋值到AutoDelRunDir
                     Utility.WriteLog("AutoDelRunDir " + strDriverPath, Utility.LogLevel.Error);
                     AutoDelRunDir(strDriverPath, true);
@@ -442,8 +442,8 @@ namespace Project
                 return false;
             }
             GroupChannelManage groupchannelManage = m_MainController.GetOnLineGroupChannelManage();
-            // When the registration code has subject 1201, resuming sampling is always refused.
-            if (m_MainController.GetRegCode().HaveSubject(1201))
+            // When the licence registers module 1201, resuming sampling is always refused.
+            if (ObdeVio.AuthQuery.IsAllowLoadModule("1201"))
             {
                 return false;
             }
@@ -453,7 +453,7 @@ namespace Project
             {
                 return false;
             }
-            if (groupchannelManage.m_SoftSampleParam.IsNotAllowKeepSample())
+            if (!groupchannelManage.m_SoftSampleParam.IsAllowKeepSample())
             {
                 return false;
             }

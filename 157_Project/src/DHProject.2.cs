@@ -95,7 +95,7 @@ namespace Project
                 // The cast assumes GetRunQuery() returns a ProjectRunParam whenever
                 // IsOpenProject() is false; another type throws InvalidCastException.
                 ProjectRunParam runParam = (ProjectRunParam)this.m_MainController.GetProjectRunParam();
-                strRunDir = runParam.RunDir;
+                strRunDir = runParam.CreateProjectDir;
             }
             string strRunFilePath = Path.Combine(strRunDir, runName);
             // A run is stored as a directory, so only a directory of that name counts; a plain
@@ -184,9 +184,7 @@ namespace Project
         /// <returns>bool。true：暂停采集：false：正常运作</returns>
         public bool IsSetStop()
         {
-            // The cast assumes GetRunQuery() returns a RunQuery_Cache at this point; another type
-            // throws.
-            return ((RunQuery_Cache)this.m_MainController.GetRunQuery()).IsSetStop();
+            return this.m_MainController.GetProjectRunParam().IsSetStop;
         }
         /// <summary>
         /// 获取抽象类型实例，然后检测触发。

@@ -274,7 +274,7 @@ namespace Project
             run.m_ProjectAnalysis = m_MultiRunAnalysisManage.MultiRunAnalysis;
             run.m_OnlineGroupManange = m_MainController.GetOnLineGroupChannelManage();
             run.m_TrigController.m_bAllowPause = m_MainController.IsAllowPause();
-            run.m_TrigController.InitInstrumentState(m_MainController.GetMultiMode());
+            run.m_TrigController.SetHardWareCtrl(m_MainController.GetHardWareCtrl());
         }
 
         /// <summary>

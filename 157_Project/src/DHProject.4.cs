@@ -111,7 +111,7 @@ namespace Project
             }
             // For model 0x72 the path is rejected when its first folder name is exactly "C"; the
             // check is case-sensitive.
-            return !string.Equals(StringRegex.GetFirstFolderName(strFilePath), "C");
+            return !string.Equals(GetFirstFolderName(strFilePath), "C");
         }
         
         /// <summary>
@@ -396,7 +396,7 @@ namespace Project
                 return false;
             }
             projectRunParam = m_MainController.GetProjectRunParam();
-            if (!projectRunParam.KEepSampleChecked()) {
+            if (projectRunParam.IsAutoCreateRun) {
                 return false;
             }
             run = GetActiveRun();
@@ -408,7 +408,7 @@ namespace Project
             }
             // Keeping the sample is allowed only when the configured run path is empty or equals
             // the active run's name.
-            strRunPath = projectRunParam.GetRunPath(true);
+            strRunPath = projectRunParam.RunName;
             if (!string.IsNullOrEmpty(strRunPath) && strRunPath != run.RunName) {
                 return false;
             }

@@ -30,7 +30,7 @@ namespace Project
             // A manual path also returns before ChangeDefaultRunName is called.
             if (!bUseAutoRunPath)
             {
-                strCurRunPath = SystemOption.GetCurRunFile(strFolderPath);
+                strCurRunPath = GetCurRunFile(strFolderPath);
                 return CheckRunPath(strCurRunPath);
             }
             ProjectRunParam param = m_MainController.GetProjectRunParam();
@@ -47,7 +47,7 @@ namespace Project
             string strRunName = param.GetNewRunNameAndChangeIndex(true);
             // Only a non-empty generated name is used, and only if the default name is enabled or
             // the user changed the test name. Otherwise the user chooses the file.
-            if (!string.IsNullOrEmpty(strRunName) && (param.IsUseDefaultRunName || param.IsUserChangeTestName))
+            if (!string.IsNullOrEmpty(strRunName) && (param.IsAutoCreateRun || param.IsUserChangeTestName))
             {
                 strCurRunPath = Path.Combine(strFolderPath, strRunName);
                 if (File.Exists(strCurRunPath))
@@ -83,7 +83,7 @@ namespace Project
                         // run file from the system options.
                         if (bRepeat)
                         {
-                            strCurRunPath = SystemOption.GetCurRunFile(strFolderPath);
+                            strCurRunPath = GetCurRunFile(strFolderPath);
                         }
                     }
                 }
@@ -118,7 +118,7 @@ namespace Project
         {
             ProjectRunParam param = (ProjectRunParam)m_MainController.GetProjectRunParam();
             // While the default run name is in use, its value is kept as configured.
-            if (param.IsUseDefaultRunName)
+            if (param.IsAutoCreateRun)
             {
                 return;
             }
@@ -166,7 +166,7 @@ namespace Project
                     DHMsgBox.Show(1186, MessageBoxIcon.Hand, "");
                     return false;
                 }
-                if (!activeRun.GetChannelGroupManage().HasSampleData())
+                if (!activeRun.GetChannelGroupManage().IsExistChannel())
                 {
                     DHMsgBox.Show(1192, MessageBoxIcon.Hand, "");
                     return false;

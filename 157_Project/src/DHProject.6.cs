@@ -323,7 +323,7 @@ namespace Project
             // Any loaded run already at this path is deleted first so two runs never share one
             // file.
             CheckAndRemoveExistNewRun(strRunPath);
-            SystemGlobalOption.PrepareRunDir(strRunPathDir);
+            CreateAllDir(strRunPathDir);
 
             Run run = null;
             run = new Run();
@@ -337,10 +337,10 @@ namespace Project
             passParam.m_MTSQuery = m_MainController.GetMTSQuery();
             // The create result is checked only after the time analysis is set up and the hardware
             // is given the file paths, so the hardware receives them even when creation failed.
-            bool bCreateSuccess = run.CopyInstrParamAndAnalysisParam(m_OnLineAnalysisManage, m_MainController.GetHardWarePassCreateHighSamplePassParam(), passParam);
-            run.GetTimeAnalysis().CreateHighSampleRun(0, sampleTime, true);
+            bool bCreateSuccess = run.CopyInstrParamAndAnalysisParam(m_OnLineAnalysisManage, m_MainController.GetOnLineGroupChannelManage(), passParam);
+            run.m_SampleDataCollect.SetStartSample(0, sampleTime, true);
 
-            List<Channel.Channel_Key_Value> vecSeedRange = run.GetTimeAnalysis().GetAllTimeGroupFilePathAndOffset();
+            List<Channel.Channel_Key_Value> vecSeedRange = run.GetTimeAnalysis().GetAllTimeGroupFilePathAndOffset(0);
 
             m_MainController.GetHardWareCtrl().SetHLHighSampleFilePath(vecSeedRange); 
 
@@ -396,7 +396,7 @@ namespace Project
             }
             else
             {
-                SystemGlobalOption.PrepareRunDir(strRunPath1);
+                CreateAllDir(strRunPath1);
             }
 
             Run newRun = new Run();
@@ -421,7 +421,7 @@ namespace Project
             // Count != 0 guard keeps a zero limit from evicting from an empty list.
             if (m_Runs.Count != 0 && m_Runs.Count >= m_CanLoadRunCount)
             {
-                string strMode = (string)m_MainController.GetConfigInfo("CreateDirFileName");
+                string strMode = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath).ReadString("SystemParameter", "CreateDirFileName", "");
                 if (string.IsNullOrEmpty(strMode) == false)
                 {
                     try

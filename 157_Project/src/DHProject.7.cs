@@ -40,9 +40,9 @@ namespace Project
 			{
 				return false;
 			}
-			// Sampling stays disabled from here on; every later early return leaves it off, and
-			// only the paths that reach ScopSample restore it.
-			m_MainController.SetSampleEnable(false);
+			// Sampling stops here; every later early return leaves it stopped, and only the paths
+			// that reach ScopSample restart it.
+			m_MainController.StopSample();
 			string strOldDataFilePath = "";
 			long nAutoSampleInterval = 0;
 			if (!((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).GetOldRunInfo(strOldRunPath, out strOldDataFilePath, out nAutoSampleInterval))
@@ -50,7 +50,7 @@ namespace Project
 				return false;
 			}
 
-            strTemp = ObdeVio.Utility.GetCoverHeadByDate("Convert_", strTemp);
+            strTemp = GetCoverHeadByDate("Convert_", strTemp);
 			strRunPath = System.IO.Path.Combine(m_PrjDirectory, strTemp);
 			if (System.IO.File.Exists(strRunPath))
 			{
@@ -86,13 +86,13 @@ namespace Project
 
 			((Algorithm.IAnalysisManage)activeRun.GetAnalysisManage()).ClearAnalysis();
 			Algorithm.AnalysisTime analysisTime = (Algorithm.AnalysisTime)activeRun.GetTimeAnalysis();
-			analysisTime.InitChannel(activeRun.GetChannelGroupManage());
+			analysisTime.CreateAllSignal(activeRun.GetChannelGroupManage());
 
 			activeRun.PrePareSample(null, null, false, false, 0);
 
 			//Convert old seconds since 1970 to dotnet tick,so can save run file report to access
 			nAutoSampleInterval = nAutoSampleInterval * 10000000L + 621355968000000000L;
-			activeRun.m_SampleDataCollect.Init(0, nAutoSampleInterval, true);
+			activeRun.m_SampleDataCollect.SetStartSample(0, nAutoSampleInterval, true);
 			((Algorithm.Analysis)activeRun.GetTimeAnalysis()).SetSampleTime(nAutoSampleInterval);
 
 			activeRun.SaveRun(true);
@@ -103,7 +103,7 @@ namespace Project
 			RemoveRun(activeRun.m_RunSerialNumber);
 
 			// On a failed conversion the sampling state is still restored by ScopSample, which
-			// balances the SetSampleEnable(false) call above.
+			// balances the StopSample call above.
 			if (!((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).ConvertOldDataToNewFile(lstKeyValue))
 			{
 				m_MainController.ScopSample();
@@ -139,7 +139,7 @@ namespace Project
 			}
 			InitRunAfterOpen(tempRun);
 			tempRun.SetRunPath(strRunPath);
-			tempRun.SetProject(tempRun);
+			tempRun.ReplaceSouceSignal(tempRun);
             tempRun.Init();
 			return tempRun;
 		}
@@ -261,7 +261,7 @@ namespace Project
 			{
 				return true;
 			}
-			newRun.SetProject(this);
+			newRun.ReplaceSouceSignal(this);
 			newRun.Init();
 			// Only the first run of an empty project becomes active; later runs are added outside
 			// collection.
@@ -327,8 +327,8 @@ namespace Project
 					{
 						// The target analysis is stopped before loading so the new settings do not
 						// mix with a running analysis.
-						tempAnalysis.StopAnalysis();
-						if (tempAnalysis.Load(m_Runs[nIndex].GetChannelGroupManage(), analysisElem, false, false))
+						tempAnalysis.StopSample();
+						if (tempAnalysis.LoadAnalysis(m_Runs[nIndex].RunDir, analysisElem, false, false))
 						{
 							m_Runs[nIndex].CloneAnalysisRepalceSourceSignal(run.GetTimeAnalysis(), tempAnalysis);
 							m_Runs[nIndex].SaveRun(false);

@@ -17,10 +17,10 @@ namespace Project
         /// <returns></returns>
         public bool ActiveRun(string strRunSerialNumber)
         {
-            // While the controller is in recovery, the active run may change only if the
-            // controller allows it; outside recovery the switch is always allowed.
-            bool b = m_MainController.IsInRecovery();
-            if (!b || m_MainController.CanActiveRunChange())
+            // While data is played back, the active run may change only when no sampling runs;
+            // otherwise the switch is always allowed.
+            bool b = IsRebackData;
+            if (!b || !m_MainController.IsSampling())
             {
                 Run r = GetRun(strRunSerialNumber);
                 if (r != null)
@@ -177,21 +177,19 @@ namespace Project
             }
             bool bNeedQuickSave = false;
             GroupChannelManage cm = (GroupChannelManage)r.GetChannelGroupManage();
-            // A quick-save setting on the run's own sample parameters takes precedence. Otherwise
-            // quick save is needed only when auto-save is on and the main sample mode is infinite
-            // sampling.
-            if (cm.GetSampleParam().bQuickSave)
+            // The run's own auto-store setting takes precedence. Otherwise quick save is needed
+            // only when the online group auto-stores and samples continuously.
+            if (cm.IsAutoStore())
             {
                 bNeedQuickSave = true;
             }
             else
             {
-                bNeedQuickSave = m_MainController.bAutoSave() && (m_MainController.GetSampleParam().SampleMode == SAMPLE_mode.INFITE_SAMPLE);
+                bNeedQuickSave = m_MainController.GetOnLineGroupChannelManage().IsAutoStore() && m_MainController.GetOnLineGroupChannelManage().IsContinueSample();
             }
-            // The soft sample parameters passed here come from the controller's minimum-sample
-            // channel group, not from the active run's group.
-            r.PrePareSample(cm.GetSample().CurSampleStatus, m_MainController.GetHardWareCtrl().GetStatus(2),
-                bNeedQuickSave, bKeepSample, lastSaveCount, ((GroupChannelManage)m_MainController.GetMinSampleChannelGroupManage()).m_SoftSampleParam);
+            // The pause and trigger states come from the hardware (StatusEnumType 1 and 2).
+            r.PrePareSample(m_MainController.GetHardWareCtrl().GetStatus(1), m_MainController.GetHardWareCtrl().GetStatus(2),
+                bNeedQuickSave, bKeepSample, lastSaveCount);
         }
         /// <summary>
         /// 获得工程信息。

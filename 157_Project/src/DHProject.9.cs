@@ -181,7 +181,7 @@ namespace Project
             pmRun.CloseRun();
 
             string strDataDir;
-            strDataDir = SystemGlobalOption.GetDir(strDir) + StringResource.Get_REBACK_DATA();
+            strDataDir = SystemGlobalOption.GetDir(strDir) + REBACK_DATA;
 
             // 获取当前Run的所有数据文件
             string firstDataFile;

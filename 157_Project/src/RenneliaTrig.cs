@@ -6,7 +6,7 @@ using Algorithm;
 
 namespace Project
 {
-    public class RenneliaTrig : Trig
+    public partial class RenneliaTrig : Trig
     {
         //多模块通道缓存Index
         protected Dictionary<int, int> m_BufferIndex;

@@ -51,9 +51,9 @@ namespace Project
 			}
 			else
 			{
-				// A failed instrument setup marks the run invalid, but loading goes on; if an
+				// A run without channel groups is marked invalid, but loading goes on; if an
 				// analysis manager exists, the run is marked valid again further down.
-				if (!m_InstruementManage.Initialize())
+				if (!m_InstruementManage.IsExistGroup())
 				{
 					m_IsValid = false;
 				}
@@ -129,9 +129,10 @@ namespace Project
 					break;
 				case "GroupChannelManage":
 					// Channels are cleared before reading so a repeated GroupChannelManage element
-					// replaces the channels rather than appending to them.
+					// replaces the channels rather than appending to them; Read creates the groups
+					// that Save wrote.
 					m_InstruementManage.ClearAllGroupChannel();
-					m_InstruementManage.Load(node);
+					m_InstruementManage.Read(node);
 					break;
 			}
 		}
@@ -284,7 +285,7 @@ namespace Project
 		{
 			int nEventCount = 0;
 			int nSampleCount = 0;
-			nSampleCount = m_SampleDataCollect.GetSampleIndex();
+			nSampleCount = m_SampleDataCollect.GetSampleDataRangeCount();
 			nEventCount = m_EventCollect.GetSampleEventCount();
 			// Nothing is written when neither the event count nor the sample index has moved since
 			// the last successful save.

@@ -76,9 +76,8 @@ namespace Project
             // Exceptions while writing the run XML are only displayed, so the analysis setup and
             // data are still saved and the method still returns true.
             m_AnalysisManage.SaveAnalysis(bBackup);
-            // Short-circuit order matters: with bBackup set, neither collection's Save is called
-            // here, and if m_EventCollect.Save returns true, m_SampleDataCollect.Save is skipped.
-            if (bBackup || m_EventCollect.Save() || m_SampleDataCollect.Save())
+            // The data file is copied on a backup save or when either collection has changed.
+            if (bBackup || m_EventCollect.IsChangeEventList() || m_SampleDataCollect.IsChangeList())
             {
                 //keep a copy of the data file
                 try
@@ -288,8 +287,9 @@ namespace Project
         public bool ResampleChangeSampleFreq(Project.Run sourcerun, float fltSampleFreq, int nInstantIndex, double dbStart, double dbEnd, bool bAllInstant)
         {
             SampleParam sp;
-            // Only a real board can be re-sampled; nothing is changed otherwise.
-            if (this.m_InstruementManage.RealBoard() == false)
+            // Only a run with hardware channel groups can be re-sampled; nothing is changed
+            // otherwise.
+            if (this.m_InstruementManage.GetAllChannelGroup().Count == 0)
             {
                 return false;
             }
@@ -300,7 +300,7 @@ namespace Project
             sp.SetSampleFreq(fltSampleFreq);
             if (false == sp.IsContinueSample())
             {
-                double fltDistance = ObdeVio.Rfft.Log2RestrictByValue(dbEnd - dbStart);
+                double fltDistance = Log2RestrictByValue(dbEnd - dbStart);
                 // Block size is window seconds times the new rate, e.g. 0.5 s at 1000 Hz gives 500
                 // points.
                 sp.m_nSampleBlockSize = (int)(fltDistance * fltSampleFreq);
@@ -336,9 +336,6 @@ namespace Project
                 }
             }
             this.m_InstruementManage.UpdateSampleParam(sp);
-            // The modified flag is cleared because these values come from re-sampling, not user
-            // edits.
-            this.m_InstruementManage.SetModifiedFlag(false);
             GetTimeAnalysis().ReGetSampleParam(m_InstruementManage.GetAllChannelGroup());
             return true;
         } 

@@ -194,7 +194,7 @@ namespace Project
             // the raw value.
             DateTime dt = DateTime.FromBinary(nAbTime);
 
-            m_SampleDataCollect.AddBreakRunTime(pos, nAbTime, GetDataList(m_InstruementManage), dt.ToString(), true);
+            m_SampleDataCollect.AddKeepSampleInfo(pos, nAbTime, m_InstruementManage.GetSampleFreq(), dt.ToString(), true);
             // The break time is saved at once, so it is kept if the program stops again.
             SaveEventAndDataInfo(false,false);
         }

@@ -146,7 +146,7 @@ namespace Project
         public DateTime GetStopSampleTime(int instantIndex = 0)
         {
             DateTime tstartTime = GetStartSampleTime(0);
-            Int64 tSampleCount = m_SampleDataCollect.GetSampleInstantCount(m_InstruementManage.GetSampleFreq(), -1);
+            Int64 tSampleCount = m_SampleDataCollect.GetTotalDataCount(m_InstruementManage.GetSampleFreq(), -1);
             // Both operands are integers when GetSampleRate is integral, so fractional seconds are
             // lost. For example, 2500 samples at 1000 per second add 2 s, not 2.5 s.
             double timeLeft = tSampleCount / m_InstruementManage.GetSampleFreq();
@@ -182,9 +182,9 @@ namespace Project
             m_SampleDataCollect.SetTotalDataCount(totalSecond, timeCount);
 
             // 检测为实时采样，且无无效采样区段 更新到无效区段中
-            if (m_InstruementManage.IsOnlineGroup() && !m_SampleDataCollect.IsExistInvalidDataRange())
+            if (m_InstruementManage.IsContinueSample() && !m_SampleDataCollect.IsExistInvalidDataRange())
             {
-                m_EventCollect.AddEventRange(totalSecond, timeCount);
+                m_EventCollect.ChangeStopStoreEvent(totalSecond, timeCount);
             }
         }
 
@@ -261,20 +261,19 @@ namespace Project
         {
             //计算总点数，如果为在线采集，由当前通道配置决定     
             //计算控制状态，如果已经设置，则会采集到实时总点数       
-            m_InstruementManage.CalcTotalSampleCount();
+            m_InstruementManage.GetTotalInstantSize();
            
             // 如果是在线或者是实时在线分析
-            if (m_SampleDataCollect.IsRealTimeSample())
+            if (m_SampleDataCollect.IsContinueSample())
             {
-                // Real-time data is marked invalid before the count is recomputed and the run
-                // saved. The collections are then reset, the trigger state is paused, the check
-                // counters are cleared, and the cached document is dropped, in that order.
-                m_SampleDataCollect.SetDataValid(false);
+                // For real-time data the count is recomputed and the run saved first. The
+                // collections are then reset, the trigger state is paused, the check counters are
+                // cleared, and the cached document is dropped, in that order.
                 CheckTotalDataCount();
                 SaveRun(false);
             }
             m_EventCollect.PrepareSample();
-            m_SampleDataCollect.SetIsContinueSample(m_InstruementManage.IsOnlineGroup());  //初始化数据缓冲。
+            m_SampleDataCollect.SetIsContinueSample(m_InstruementManage.IsContinueSample());  //初始化数据缓冲。
             m_SampleDataCollect.PrepareSample(bKeepSample, lastSaveCount);
             m_TrigController.PrePareStartCheckTrig(pausestatus, trigstatus, newRun, lastSaveCount);
             m_CheckEventCount = 0;            

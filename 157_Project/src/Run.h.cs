@@ -40,11 +40,11 @@ namespace Project
             sampleparam.m_nSampleBlockSize = (int)(lDataSizeEnd - lDataSizeStart);
 
             // After the cut the run holds a single untriggered block.
-            sampleparam.setCollTimes(0);
+            sampleparam.SetSampleTrigMode(0);
             sampleparam.m_nSampleTimes = 1;
             m_InstruementManage.UpdateSampleParam(sampleparam);
 
-            m_InstruementManage.SetTrigger(false);
+            m_InstruementManage.SetUseTrig(false);
 
             GetTimeAnalysis().ReGetSampleParam(m_InstruementManage.GetAllChannelGroup());
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.ComponentModel;
@@ -881,7 +880,7 @@ namespace MilaRix
                 return Ls_DicSignalChannel;
             }
             AnalysisTime analysis = run.GetTimeAnalysis();
-            var channels = run.GetChannelGroupManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.DATACHANNEL);
+            var channels = run.GetChannelGroupManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             foreach (var channel in channels)
             {
                 var innersignals = analysis.GetSignalsBaseHardChannel(channel);
@@ -920,7 +919,7 @@ namespace MilaRix
             }
             if (channelGroup != null)
             {
-                ls = channelGroup.GetChannelBaseChannelStyle(CHANNEL_STYLE.DATACHANNEL);
+                ls = channelGroup.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             }
             
             return ls;

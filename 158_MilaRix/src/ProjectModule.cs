@@ -2,9 +2,7 @@ using System.Windows.Controls;
 
 using Algorithm;
 using FenbeVel;
-using DHWpfControl;
 using ObdeVio;
-using ObdeVio.Log;
 using CommonInterface;
 
 namespace MilaRix

@@ -356,7 +356,7 @@ namespace RunGongliLine
                     strError = "Create ";
                 }
                 strError = string.Format(MultiLanguage.GetText(3618), strError, m_DataOperator.DataFilePath);
-                Utility.WriteLog(strError, Utility.LogLevel.LogLevelSystem);
+                Utility.WriteLog(strError, Utility.LogLevel.Error);
             }
             // This is set even when opening fails, so SaveMileageFile will try to write to a file
             // that did not open.
@@ -529,7 +529,7 @@ namespace RunGongliLine
                     {
                         string strError = "Open ";
                         strError = string.Format(MultiLanguage.GetText(3618), strError, m_DataOperator.DataFilePath);
-                        Utility.WriteLog(strError, Utility.LogLevel.LogLevelSystem);
+                        Utility.WriteLog(strError, Utility.LogLevel.Error);
                         return 0;
                     }
                     int nMileageSize = Marshal.SizeOf(typeof(MileageDataAve));
@@ -638,7 +638,7 @@ namespace RunGongliLine
                     {
                         string strError = "Open ";
                         strError = string.Format(MultiLanguage.GetText(3618), strError, m_DataOperator.DataFilePath);
-                        Utility.WriteLog(strError, Utility.LogLevel.LogLevelSystem);
+                        Utility.WriteLog(strError, Utility.LogLevel.Error);
                         return;
                     }
                     m_lstMileage.Clear();
@@ -754,7 +754,7 @@ namespace RunGongliLine
                 {
                     string strError = "Open ";
                     strError = string.Format(MultiLanguage.GetText(3618), strError, m_DataOperator.DataFilePath);
-                    Utility.WriteLog(strError, Utility.LogLevel.LogLevelSystem);
+                    Utility.WriteLog(strError, Utility.LogLevel.Error);
                     return false;
                 }
                 int nMileageSize = Marshal.SizeOf(typeof(MileageDataAve));

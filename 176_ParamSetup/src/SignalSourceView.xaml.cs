@@ -134,7 +134,7 @@ namespace ParamSetup
             int isHandle = 0;
             // IsHandle is filled from the hardware after the lists are built; the setter raises a
             // change only when the value differs.
-            m_HardWareCtrl.IsSignalSourceHandle(ref isHandle);
+            m_HardWareCtrl.IsSignalSourceHandle(out isHandle);
             IsHandle = isHandle;
 
             // This subscription is added on every InitUI call, so repeated calls make each

@@ -18,6 +18,14 @@ namespace ParamSetup
             InitializeComponent();
         }
 
+        /// <summary>
+        /// 行在界面建立前的初始状态：不在编辑中
+        /// </summary>
+        private static void InitializeChannelItem(ChannelItemSquarePlus item)
+        {
+            item.isEdit = false;
+        }
+
         public event Action<object> HideAllControlTextboxBesideItesSelf;
 
         /// <summary>

@@ -19,8 +19,9 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// Starts the panel at its first step over the preview's time area. The busy tip of a
-        /// calculation is shown as the wait cursor.
+        /// Starts the panel at its first step over the preview's time area, offering the signals of
+        /// the chart's input types: from the active run in analysis, else from the online query.
+        /// The busy tip of a calculation is shown as the wait cursor.
         /// </summary>
         public void Init()
         {
@@ -31,7 +32,13 @@ namespace ViewControl
                 startTime = area.StartTime;
                 endTime = area.EndTime;
             }
-            m_MainPanel.Init(new System.Collections.Generic.List<Signal>(),
+            var lstSignal = new System.Collections.Generic.List<Signal>();
+            ILookupSignal querySignal = m_IsAnalysis && m_Project != null ? m_Project.GetActiveIRun() : m_OnlineSignalQuery;
+            if (querySignal != null)
+            {
+                querySignal.FindSignal(GetSupportSignalType(), ref lstSignal, true, false);
+            }
+            m_MainPanel.Init(lstSignal,
                 (tip, isSuccess) => Cursor = System.Windows.Forms.Cursors.WaitCursor,
                 () => Cursor = System.Windows.Forms.Cursors.Default, startTime, endTime);
         }

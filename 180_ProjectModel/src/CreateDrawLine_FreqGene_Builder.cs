@@ -1,6 +1,5 @@
 using ObdeVio;
 using Display;
-using Architecture;
 
 namespace ProjectModel
 {

@@ -1,6 +1,5 @@
 using Display;
 using System.Drawing;
-using Architecture;
 using ObdeVio;
 
 namespace ProjectModel

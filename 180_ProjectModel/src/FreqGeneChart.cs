@@ -15,7 +15,7 @@ namespace ProjectModel
         /// <summary>
         /// Supplies the frequency-gene module that the base chart uses for drawing.
         /// </summary>
-        protected override Display.BaseCreateModule CreateModule()
+        protected override Display.ICreateModule CreateModule()
         {
             return new FreqGeneCreateModule();
         }

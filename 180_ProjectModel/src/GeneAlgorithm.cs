@@ -16,7 +16,7 @@ namespace ProjectModel
         /// One query command is reused for every chart query. Each query overwrites m_OperateID and
         /// m_wParam, so a result must be read before the next query.
         /// </summary>
-        protected QueryCommand queryCommand = new QueryCommand(CommandName.CreateSingleLineInfoLayer);
+        protected QueryCommand queryCommand = new QueryCommand(QUERY_ID.OPERATE_QUERY_CURSORTYPE);
         object locker = new object(); // 锁
         /// <summary>
         /// Must be set before UpdateDataSource or GetDoubleCursorData runs; both query it directly.
@@ -121,9 +121,9 @@ namespace ProjectModel
 
 
                 // 计算数据
-                queryCommand.m_OperateID = CommandID.ID_GETGENERATIONDB_OPERATAE;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_DBVALUE;
                 chat.Query(queryCommand);
-                float fltDB = (int)queryCommand.m_wParam;
+                float fltDB = (float)(double)queryCommand.m_wParam;
 
                 float geneValue;
                 float freq;
@@ -133,7 +133,7 @@ namespace ProjectModel
                 CalData(out geneValue, out freq);
 
                 // 赋值
-                queryCommand.m_OperateID = CommandID.ID_GETFREQGENEDIGITAL_OPERATAE;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_Y_DIGITS;
                 // This one digit count is used to format both the frequency and the gene value.
                 chat.Query(queryCommand);
 
@@ -165,7 +165,7 @@ namespace ProjectModel
             if (SourceSignals.Count > 0)
             {
                 Signal signal = SourceSignals[0];
-                queryCommand.m_OperateID = CommandID.ID_QueryCursorData;
+                queryCommand.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
                 chat.Query(queryCommand);
                 CURSOR cursor = (CURSOR)queryCommand.m_wParam;
                 // Exactly two cursors are needed to bound the range; any other count reads
@@ -173,7 +173,7 @@ namespace ProjectModel
                 if (cursor.GetCursorCount() == 2) // 必须是双光标
                 {
                     // 获取当前间隙
-                    queryCommand.m_OperateID = CommandID.ID_QueryChartPosition; // 32+2
+                    queryCommand.m_OperateID = QUERY_ID.OPERATE_QUERY_POSITION;
                     chat.Query(queryCommand);
                     Position pos = (Position)queryCommand.m_wParam;
                     // Cursor positions are relative to the screen start, so adding it gives buffer
@@ -183,7 +183,7 @@ namespace ProjectModel
 
                     long xMin = Math.Min(cursor.GetCursorPos(0), cursor.GetCursorPos(1)) + lastBlockStartPos;
                     long xMax = Math.Max(cursor.GetCursorPos(0), cursor.GetCursorPos(1)) + lastBlockStartPos;
-                    int nGetCount = signal.ReadBlockDataFromBuffer(pos.BlockIndex, (int)xMin, (int)(xMax - xMin + 1), out yValue, out xValue);
+                    int nGetCount = signal.ReadBlockDataFromBuffer(pos.BlockIndex, (int)xMin, (int)(xMax - xMin + 1), ref yValue, ref xValue);
                     // One point is enough for success here, but CalFreqGene.Cal rejects fewer than
                     // three.
                     if (nGetCount > 0)
@@ -223,6 +223,13 @@ namespace ProjectModel
         }
 
 
+        // 组添加信号时连接源信号，返回目标信号
+        public override System.Collections.Generic.List<Signal> LinkSignal(params Signal[] sourceSignal)
+        {
+            LinkSourceSignal(sourceSignal[0]);
+            return DesSignals;
+        }
+
         /// <summary>
         /// 链接通道
         /// </summary>
@@ -248,13 +255,13 @@ namespace ProjectModel
             }
 
             desSignal.GetAttri().m_IsRealTime = true;
-            desSignal.SetSignalStatus((int)SIGNAL_STATUS.SIGNAL_STATUS_NORMAL);
+            desSignal.SetSignalStatus(SignalAttri.SIGNAL_STATUS_ON);
 
             if (!sourcesignal.IsSignalValid())
             {
                 // An invalid source also marks the output invalid, flagged as depending on an
                 // invalid channel.
-                DesSignals[0].SetValid((int)SIGNAL_STATE_STATUS.STATE_INVALID | (int)SIGNAL_STATE_STATUS.STATE_DEPENDENCE_CHANNEL_INVALID);
+                DesSignals[0].SetValid(SignalAttri.SIGNAL_VALID_ERROR);
             }
             return desSignal;
         }

@@ -52,7 +52,7 @@ namespace ProjectModel
             Common.ChartStyleParamSet boardStyle = new Common.ChartStyleParamSet();
 
             // 设置基础样式
-            boardStyle.SetStyle(CHART_STYLE.CHART_STYLE_BUTTERFLY_DARK, true);
+            boardStyle.SetStyle(CHART_STYLE.BLACK, true);
 
             StyleParamter param = boardStyle.GetStyle();
             param.FontChannel = BoldFont;
@@ -61,14 +61,14 @@ namespace ProjectModel
         }
 
         /// <summary>
-        /// 创建一个 BaseCreateModule
+        /// 创建一个 ICreateModule
         /// </summary>
         /// <returns></returns>
-        protected virtual BaseCreateModule CreateModule()
+        protected virtual ICreateModule CreateModule()
         {
             // Subclasses override this to decide how lines are drawn. CreateChat uses the result
             // directly, so the override has to return a module.
-            BaseCreateModule baseCreateModule = null;
+            ICreateModule baseCreateModule = null;
             return baseCreateModule;
         }
 
@@ -83,14 +83,14 @@ namespace ProjectModel
             chat.SetHWnd(hWnd);
             // This runs from the GeneChart constructor, so an override executes before the
             // subclass constructor body and must not depend on its fields.
-            BaseCreateModule createManager = CreateModule();
+            ICreateModule createManager = CreateModule();
             createManager.SetHWnd(hWnd);
             createManager.SetMiddleData(chat.GetMiddleData());
             createManager.SetListController(chat.GetAllLineController());
             createManager.SetChat(chat);
             chat.SetCreateModule(createManager);
             // The first sizing uses the full client rectangle; later resizes subtract Offset.
-            Command cmd = new Command(CommandName.CHART_RESIZE);
+            Command cmd = new Command(OPERATE_ID.OPERATE_VIEW_RESIZE);
             cmd.m_wParam = rect;
             chat.ReceiveOperateID(cmd);
             return chat;
@@ -116,7 +116,7 @@ namespace ProjectModel
 
             List<AddLineInfo> lstLine = GetAddLineInfos(lstSignal, bReadBuffer);
             // One command deletes all current lines and adds the new set.
-            ViewControl.ExtFun.SendCmd(m_Chat, CommandID.ID_DELALLADDSINGLELINE_OPERATAE, lstLine);
+            ViewControl.ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADDL_MORE_LINE_EX, lstLine);
 
             // Dropping the bitmap makes the next paint rebuild it with the new lines.
             base.DisposeBitmap();
@@ -147,10 +147,10 @@ namespace ProjectModel
                         if (item.IsRealTime())
                         {
                             // Real-time signals are read under the online run serial number.
-                            lineAgent.m_strYRunSerialNumber = RUNSERIALNUMBER_DEFINE.ONLINERUNSERIALNUMBER;
+                            lineAgent.m_strYRunSerialNumber = SystemGlobalOption.ONLINE_RUN_SERIALNUMBER;
                         }
-                        lineAgent.SetYScaleType(SCALE_TYPE.SCALE_TYPE_DEFINED);
-                        lineAgent.SetXScaleType(SCALE_TYPE.SCALE_TYPE_DEFINED);
+                        lineAgent.SetYScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
+                        lineAgent.SetXScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
                         AddLineInfo addLineInfo;
                         if (lineAgent.GetLineCondition(out addLineInfo))
                         {
@@ -227,7 +227,7 @@ namespace ProjectModel
                 Rectangle bounds = ClientRectangle;
                 bounds.Height -= Offset;
                 // When SendCmd returns false, a plain Invalidate is used to repaint.
-                if (!ViewControl.ExtFun.SendCmd(m_Chat, CommandName.CHART_RESIZE, bounds))
+                if (!ViewControl.ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_VIEW_RESIZE, bounds))
                 {
                     Invalidate();
                 }

@@ -1,8 +1,6 @@
 using Algorithm;
 using ProjectChat;
-using ProjectChat.Report;
 using System.Xml;
-using View;
 using ViewControl;
 
 namespace ProjectModel

@@ -3,7 +3,6 @@ using ObdeVio;
 using FenbeVel;
 using Display;
 using ProjectChat;
-using ProjectChat.Report;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +10,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using View;
 using ViewControl;
 
 namespace ProjectModel

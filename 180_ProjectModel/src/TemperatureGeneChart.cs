@@ -1,11 +1,9 @@
 using Algorithm;
 using ObdeVio;
 using Display;
-using Display.FunctionTool;
 using System.Drawing;
 using System.Timers;
 using ViewControl;
-using ViewController;
 
 namespace ProjectModel
 {
@@ -30,7 +28,7 @@ namespace ProjectModel
         /// <summary>
         /// Own module so the same chart can draw both on screen and into report images.
         /// </summary>
-        protected override BaseCreateModule CreateModule()
+        protected override ICreateModule CreateModule()
         {
             return new TemperatureGenCreateModule();            //为了可以显示在图表界也可以显示在报表，不使用图的createModule
         }

@@ -206,6 +206,13 @@ namespace ProjectModel
 
         
 
+        // 组添加信号时连接源信号，返回目标信号
+        public override System.Collections.Generic.List<Signal> LinkSignal(params Signal[] sourceSignal)
+        {
+            LinkSourceSignal(sourceSignal[0]);
+            return DesSignals;
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Signal LinkSourceSignal(Signal sourcesignal)
         {

@@ -21,6 +21,14 @@ namespace ViewControl
         public Reload ReloadParam;
         private DisplayResultControl stockParamControl;
 
+        public StockWaveControl()
+        {
+            stockParam = new StockControlParam();
+            stockParamControl = new DisplayResultControl();
+            stockParamControl.Visible = false;
+            Controls.Add(stockParamControl);
+        }
+
         public override void SetIsDrawTitle(bool isDrawTitle)
         {
             base.SetIsDrawTitle(isDrawTitle);

@@ -135,7 +135,7 @@ namespace ParamSetup
             {
                 WPFRennelia rennelia = null;
 
-                WPFRennelia.CreateWPFRennelia(m_MainController, m_AnalysisTime, channel, signal, ref rennelia);
+                WPFRennelia.CreateWPFRennelia(m_MainController, m_AnalysisTime, channel, signal, out rennelia);
 
 			// 追加信号的坐标改变时事件
 			signal.CoordinateChanged +=

@@ -573,7 +573,7 @@ namespace ParamSetup
                         {
                             startTime = 0f;
                         }
-                        signal.ReadStatDataFromBuffer(0, startTime, maxTime, ref values, ref times, ref statData);
+                        signal.ReadStatDataFromBuffer(0, startTime, maxTime, out values, out times, out statData);
                     }
 
                     if (values != null && values.Length > 0)
@@ -675,7 +675,7 @@ namespace ParamSetup
                 {
                     continue;
                 }
-                if (((RenneliaChnParamInfo)renneliaParam).m_IsSwitchRenneliaToTorque)
+                if (((SignalBaseParam)renneliaParam).m_IsSwitchRenneliaToTorque)
                 {
                     sensorTypeColumn.Width = new DataGridLength(140);
                     break;

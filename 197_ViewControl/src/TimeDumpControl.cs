@@ -21,6 +21,23 @@ namespace ViewControl
         private object locker = new object();
         private List<Signal> m_CalSignal = new List<Signal>();
 
+        public TimeDumpControl()
+        {
+            resultControl = new ProjectChat.DisplayResultControl();
+            Controls.Add(resultControl);
+        }
+
+        /// <summary>
+        /// The chart reports each line it adds or drops as an output signal; those are the signals
+        /// whose damping ratio is calculated.
+        /// </summary>
+        public override void SetChat(Chat chat)
+        {
+            base.SetChat(chat);
+            chat.EventAddOutSignal += new EventHandler<SignalEventArgs>(AddSignal);
+            chat.EventDelOutSignal += new EventHandler<SignalEventArgs>(DelSignal);
+        }
+
         public override void SetIsDrawTitle(bool isDrawTitle)
         {
             base.SetIsDrawTitle(isDrawTitle);

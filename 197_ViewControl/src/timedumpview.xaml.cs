@@ -19,6 +19,11 @@ namespace ViewControl {
 
         private TimeDumpControl m_Control;
 
+        public TimeDumpView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// 매개 변수 컨트롤을 가져오는 메소드
         /// </summary>

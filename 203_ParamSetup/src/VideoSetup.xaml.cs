@@ -219,7 +219,7 @@ namespace ParamSetup
             if (cbbRate.SelectedIndex >= 0)                         // 修改码流参数
             {
                 // 判断
-                HardChannel hardChannel = selectedChannel.channel as HardChannel;
+                HardChannel hardChannel = selectedChannel.m_HardChannel;
                 VideoChnParam param = hardChannel.m_MeasureInfo as VideoChnParam;
                 // Only when the measurement type is 2 does changing the resolution need the user's
                 // confirmation; declining restores the last accepted index and leaves the hardware

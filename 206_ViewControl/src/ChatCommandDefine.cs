@@ -102,16 +102,17 @@ namespace ViewControl
     }
 
     /// <summary>
-    /// 视图布局命令号(BaseControl)
+    /// 视图布局命令号(BaseControl)：取视图接收的号——加入信号3、删除信号4、信号列表7、
+    /// 最小尺寸查询2(wParam为null时答Rectangle与Point)
     /// </summary>
     public enum XMsgCmd
     {
         CMD_RESIZE_CHART = OPERATE_ID.OPERATE_VIEW_RESIZE,
         CMD_SET_CURSOR = OPERATE_ID.OPERATE_CURSORTYPE_CHANGE,
-        CMD_SELECT_DEL_ONE = OPERATE_ID.OPERATE_DELETE_LINE,
-        CMD_SELECT_DEL_ONE_AND_ALL = OPERATE_ID.OPERATE_DELETE_LINE_EX,
-        CMD_SELECT_MULTI = OPERATE_ID.OPERATE_LINE_ACTIVE_CHANGE,
-        CMD_GET_MINSIZE = 143,
+        CMD_SELECT_DEL_ONE = OPERATE_ID.OPERATE_ADD_LINE,
+        CMD_SELECT_DEL_ONE_AND_ALL = OPERATE_ID.OPERATE_DELETE_LINE,
+        CMD_SELECT_MULTI = OPERATE_ID.OPERATE_PROCESS_MORELINE,
+        CMD_GET_MINSIZE = 2,
     }
 
     public static class QUERY_CHARCTCMDID
@@ -211,7 +212,7 @@ namespace Display
         eSetFFTWeight = OPERATE_ID.OPERATE_FFT_WEIGHT,
         eLayoutDiscription = OPERATE_ID.OPERATE_CHANGE_SHOWDISCRIPTION,
         eLayoutGuide = OPERATE_ID.OPERATE_LOG_GUIDELINE,
-        eLayoutColCount = 63,
+        eLayoutColCount = 1,
         eLayoutCaption = 64,
     }
 

@@ -117,14 +117,16 @@ namespace Display
                 m_OriginDataCondition.m_Position.SampleTime = m_CalCoordDataY.GetSampleTime(m_OriginDataCondition.m_Position.BlockIndex);
                 m_LineCoordData.m_lstNoDataInfo = new List<DATAPOS>();
 
-                int nSampleGain = 0;
-                m_PelsPosition.m_bDirection = yAxisDataCondition.ProcessGetSerialDataType(m_CalCoordDataY.m_Chat.m_bSampling, xPos, yPos, out nSampleGain);
+                // ProcessGetSerialDataType's result says whether the range may be read directly, not
+                // jump-data mode, and GetData asks it for the read type itself; so, as in the stat
+                // offer, the continuous line reads its points.
+                m_PelsPosition.m_bDirection = false;
                 m_LineCoordData.m_bDataCount = true;
                 m_LineCoordData.m_dbDataOffset = 0;
                 m_LineCoordData.m_nOffsetCount = 0;
 
-                // When the serial-data-type check returns true, jump data replaces the point
-                // arrays. The point arrays are emptied so nothing stale is drawn.
+                // In jump-data mode jump data replaces the point arrays. The point arrays are
+                // emptied so nothing stale is drawn.
                 if (m_PelsPosition.m_bDirection)
                 {
                     m_LineCoordData.m_bDataCount = false;

@@ -118,9 +118,9 @@ namespace Display
 
                 m_OriginDataCondition.m_Position.SampleTime = m_CalCoordDataY.GetSampleTime(m_OriginDataCondition.m_Position.BlockIndex);
 
-                int iSerialDataType = 0;
-
-                m_PelsPosition.m_bDirection = yAxisCondition.ProcessGetSerialDataType(m_CalCoordDataY.m_Chat.m_bSampling, dataFromPos, nCount, out iSerialDataType);
+                // ProcessGetSerialDataType's result says whether the range may be read directly, not
+                // jump-data mode, and GetData asks it for the read type itself.
+                m_PelsPosition.m_bDirection = false;
 
                 m_LineCoordData.m_bDataCount = true;
                 m_LineCoordData.m_dbDataOffset = 0;

@@ -18,11 +18,18 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 本分析自身没有组类型，组都由工程创建
+        /// 组由工程（当前运行的分析）创建，再挂入本分析：调用者（PrjAnalysisCreateGroup）和加载（LoadAnalysis）都要拿到本分析持有的组
         /// </summary>
         public override Group CreateGroup(int groupType)
         {
-            return null;
+            Group group = CreatePrjGroup(groupType);
+            if (group == null)
+            {
+                return null;
+            }
+            InitGroup(group);
+            AddGroup(group);
+            return group;
         }
 
         public override Group CreatePrjGroup(int groupType)

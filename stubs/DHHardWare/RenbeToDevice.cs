@@ -3,8 +3,10 @@
 // It overrides the control's forwarding calls the program makes (each one is virtual for this) and
 // keeps the device's state: the sampling flag (StartSample/StopSample), the output data sources
 // (SetOutDataSourceStatusEx), the Valrolor I/O protocol, grouping (SetUseTeam), the machines it
-// manages, and the output port that receives the announced output channels and the data blocks
-// sent to them.
+// manages, the output port that receives the announced output channels and the data blocks
+// sent to them, and what HardWareUser's Init and start hand it: the client serial number, demo
+// status, camera list, store type and the channel groups (the GroupChannelManage xml it is sent
+// and hands back). It is connected to its machine once initialised; no other client controls it.
 using System.Collections.Generic;
 using AxDHHardWareLib;
 
@@ -32,6 +34,79 @@ namespace DHHardWare
         public readonly List<string> m_lstManagedMachine = new List<string>();
 
         private int m_bUseTeam;
+
+        public string m_strClientSN = "";
+        public int m_nDemoStatus;
+        public string m_strCameraXML = "";
+        public int m_nStoreType;
+        private bool m_bInit;
+        private string m_strGroupChannelXML = "<GroupChannelManage />";
+
+        public override void SetClientSN(string strSerialNumber)
+        {
+            m_strClientSN = strSerialNumber ?? "";
+        }
+
+        public override void SetDemoStatus(int bDemoStatus)
+        {
+            m_nDemoStatus = bDemoStatus;
+        }
+
+        public override void Init(string strParentDir, string strMultiLanguage, out int returnValue)
+        {
+            m_bInit = true;
+            returnValue = 1;
+        }
+
+        public override void SetCameraInfo(string strXMLCamera)
+        {
+            m_strCameraXML = strXMLCamera ?? "";
+        }
+
+        /// <summary>
+        /// 初始化后即与采集机相连
+        /// </summary>
+        public override void IsConnectMachine(out int returnValue)
+        {
+            returnValue = m_bInit ? 1 : 0;
+        }
+
+        /// <summary>
+        /// 没有别的客户端控制本设备
+        /// </summary>
+        public override void IsExistClientControl(out int returnValue)
+        {
+            returnValue = 0;
+        }
+
+        /// <summary>
+        /// 没有平面触发条件（MTS）
+        /// </summary>
+        public override void GetPlaneTrigCondition(out string strXML, out int returnValue)
+        {
+            strXML = "";
+            returnValue = 0;
+        }
+
+        public override void SetStoreType(int nStoreType, out int returnValue)
+        {
+            m_nStoreType = nStoreType;
+            returnValue = 1;
+        }
+
+        /// <summary>
+        /// 通道组设置（GroupChannelManage 的 xml）：下发后原样取回
+        /// </summary>
+        public override void SetAllGroupChannel(string strChannelXML, out int returnValue)
+        {
+            m_strGroupChannelXML = strChannelXML ?? "";
+            returnValue = 1;
+        }
+
+        public override void GetAllGroupChannel(out string strGroupChannelXML)
+        {
+            strGroupChannelXML = m_strGroupChannelXML;
+        }
 
         public override void SetUseTeam(int bUseTeam)
         {

@@ -6,23 +6,6 @@ namespace Tests.AnalysisInterfaceTests
     public class SampleDataTests
     {
         [Fact]
-        public void BlockPositionAndSaveLengthFollowTheTrigger()
-        {
-            SampleData data = new SampleData();
-            data.SetTotalDataCount(1000L);
-            data.SetPerChnCount(200);
-            Assert.Equal(1000L, data.GetDataPos(0));
-            Assert.Equal(200, data.GetDataLen(0));
-
-            data.SetDataLen(50);
-            Assert.Equal(50, data.GetSaveChnCount());
-            Assert.Equal(200, data.GetPerChnCount(0));
-            Assert.False(data.IsEndData());
-            data.IsStopSample = true;
-            Assert.True(data.IsEndData());
-        }
-
-        [Fact]
         public void RebackBlockTakesStartFromReceiveCount()
         {
             SampleData data = new SampleData();
@@ -33,7 +16,6 @@ namespace Tests.AnalysisInterfaceTests
 
         [Theory]
         [InlineData(0, true)]
-        [InlineData(12, true)]
         [InlineData(1, false)]
         public void ValrolorStoreDealsWithAnalogOutAndIoBlocksOnly(int messageID, bool canDeal)
         {

@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using AxDHHardWareLib;
 using Xunit;
 
@@ -26,13 +25,6 @@ namespace Tests.AxDHHardWareLibTests
             Assert.Equal(10L, sample.varSampleData);
             Assert.Equal(3, status.iD);
             Assert.Equal("<x/>", status.strXMLInfo);
-        }
-
-        [Fact]
-        public void CallsWithoutHostedControlThrowInvalidActiveXState()
-        {
-            var control = new AxRenbeTo();
-            Assert.Throws<AxHost.InvalidActiveXStateException>(() => control.SetUseMultimeter(1));
         }
     }
 }

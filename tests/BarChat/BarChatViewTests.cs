@@ -36,5 +36,37 @@ namespace Tests.BarChatTests
             q = new QueryCommand(63); chat.Query(q);
             Assert.Equal(5, q.m_wParam);
         }
+
+        [Fact]
+        public void BaseControlLayoutQueries_AreAnsweredByTheNewBarChart()
+        {
+            Type t = typeof(BarChat::ViewControl.ChatPlugin).Assembly.GetType("ViewControl.NewBarChatView");
+            Chat chat = (Chat)Activator.CreateInstance(t, new object[] { IntPtr.Zero, 64, 217, false });
+
+            // BaseControl.SetMinSize unboxes the answer as the chart's size
+            QueryCommand q = new QueryCommand((int)ViewControl.XMsgCmd.CMD_GET_MINSIZE);
+            chat.Query(q);
+            Assert.Equal(new System.Drawing.Rectangle(0, 0, 64, 217), q.m_wParam);
+            // CommonSetup asks the same query with 'C' for the bars per row, which the layout divides by
+            q = new QueryCommand((int)ViewControl.XMsgCmd.CMD_GET_MINSIZE) { m_wParam = 'C' };
+            chat.Query(q);
+            Assert.Equal(8, q.m_wParam);
+        }
+
+        [Fact]
+        public void ClickedSignalOfAMeasureTypeTheBarChartDoesNotOffer_GetsNoBar()
+        {
+            Type t = typeof(BarChat::ViewControl.ChatPlugin).Assembly.GetType("ViewControl.NewBarChatView");
+            Chat chat = (Chat)Activator.CreateInstance(t, new object[] { IntPtr.Zero, 64, 217, false });
+            Algorithm.Signal signal = new Algorithm.Signal();
+            signal.SetDataBuffer(new Algorithm.DataBuffer(Algorithm.DataBuffer.TIME_SERIAL_DATA));
+            signal.SetMeasureType(56, 0);
+
+            // what BaseControl sends for a signal clicked in the tree
+            chat.ReceiveOperateID(new Command((int)ViewControl.XMsgCmd.CMD_SELECT_DEL_ONE) { m_wParam = signal, m_lParam = "Run1" });
+            QueryCommand q = new QueryCommand(QUERY_ID.OPERATE_QUERY_SIGNAL);
+            chat.Query(q);
+            Assert.Empty((System.Collections.Generic.List<Algorithm.SignalInfo>)q.m_wParam);
+        }
     }
 }

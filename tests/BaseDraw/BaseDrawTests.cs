@@ -1,6 +1,9 @@
+extern alias BarChat;
 extern alias BaseDraw;
+using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Algorithm;
 using BaseDraw::ViewControl;
 using Xunit;
 
@@ -8,33 +11,30 @@ namespace Tests.BaseDrawTests
 {
     public class BaseDrawTests
     {
-        class RecordingGraph : BaseDrawGraph
-        {
-            public object Value;
-            public SolidBrush Brush;
-            public override void SetDrawValue(object value1, object value2 = null) { Value = value1; }
-            public override void Draw(Graphics graph) { Brush = m_ValueBrush; }
-        }
-
-        class ValueChat : BaseDrawChat
-        {
-            public RecordingGraph Graph = new RecordingGraph();
-            public ValueChat(object value) { m_BaseDrawGraph = Graph; m_oCurrentValue = value; }
-        }
-
         [Fact]
-        public void DrawChat_PassesValueWithAlarmBrush()
+        public void Bar_TakesTheRmsOfItsSignalOverTheStatInterval()
         {
-            ValueChat chat = new ValueChat("1200");
-            chat.GetAlarmModel().UpAlarm1 = true;
-            chat.DrawChat(null);
-            Assert.Equal("1200", chat.Graph.Value);
-            Assert.Same(chat.GetAlarmModel().BrushForUpValue1, chat.Graph.Brush);
+            // 036's bar cell, as NewBarChatView builds one per signal
+            Type type = typeof(BarChat::ViewControl.ChatPlugin).Assembly.GetType("ViewControl.NewBarChat");
+            BaseDrawChat bar = (BaseDrawChat)Activator.CreateInstance(type, true);
+            BaseGetSignalValue value = (BaseGetSignalValue)type.GetMethod("GetNewGetBarSignalValue").Invoke(bar, null);
 
-            chat = new ValueChat("---");
-            chat.GetAlarmModel().UpAlarm1 = true;
-            chat.DrawChat(null);
-            Assert.Same(chat.GetAlarmModel().BrushForNomalValue, chat.Graph.Brush);
+            Signal signal = new Signal();
+            signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+            signal.Reset();
+            signal.SetSampleFreq(1000f);
+            value.m_SelectSignal = signal;
+            value.SetStatType(3);       // RMS
+            value.SetIntervalTime(1.0); // over 1 s
+
+            // one second of 1, 2, 3, 4, 5, ...: mean square 11
+            float[] y = new float[1000];
+            for (int i = 0; i < y.Length; i++) y[i] = i % 5 + 1;
+            signal.SaveSerialDataToBuffer(0, 0, y.Length, y, 0, null, 0, true);
+
+            // the value the chart's refresh takes before it draws the bar (drawing needs the BarControl)
+            bar.GetCurrentValue();
+            Assert.Equal(Math.Sqrt(11), value.GetCurrentValue(), 4);
         }
 
         [Fact]

@@ -1,38 +1,29 @@
 extern alias DumpModel;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
 using Display;
 using DumpModel::ProjectModel;
-using Tests.FreqDumpModelTests;
+using Tests.CommonProjectChatTests;
 using Xunit;
 
 namespace Tests.DumpModelTests
 {
     public class DumpModelTests
     {
-        class Rows : DumpControl
-        {
-            public Dictionary<string, ProjectChat.DisplayInfo> Content { get { return contentInfo; } }
-        }
-
         [Fact]
-        public void WithoutDoubleCursor_ResultIsMissing_AndShownAsDashes()
+        public void ChartLineWithoutDoubleCursor_ShowsNoDampingOnThePanel()
         {
-            AnswerChat chat = new AnswerChat();
-            chat.Answers[QUERY_ID.OPERATE_QUERY_CURSORTYPE] = (int)CURSOR_TYPE.CURSOR_TYPE_SINGLE;
-            chat.Answers[QUERY_ID.OPERATE_QUERY_Y_DIGITS] = 2;
-            DumpAlgorithm alg = new DumpAlgorithm { chat = chat };
-            DumpSignal dump = (DumpSignal)alg.CreateSignal(DumpDefine.Signal_Type_Dump);
-            dump.ChangeSignalName("S1");
-            alg.UpdateDataSource(null, new DataChangedEventArgs(dump));
-            Assert.Equal(new object[] { -1f, -1f, 2 }, new object[] { dump.GetDumpAttri().CalResult, dump.GetDumpAttri().Freq, dump.GetDumpAttri().Digits });
-
-            Rows rows = new Rows();
-            rows.SetStyle(new StyleParamter());
-            rows.UpdateDataSource(null, new DataChangedEventArgs(dump));
-            Assert.Equal("--Hz", rows.Content[dump.GetSerialNumber() + "Freq"].valueInfo);
-            Assert.Equal("--%", rows.Content[dump.GetSerialNumber() + DumpDefine.ShortName].valueInfo);
+            using (Panel panel = new Panel { Size = new Size(400, 300) })
+            {
+                Chat chat = ProjectChart.Create(panel);
+                DumpControl view = new DumpControl();
+                ProjectChart.JoinAsTheGroupDoes(chat, new DumpAlgorithm { chat = chat }, view);
+                ProjectChart.AddSineLine(chat);
+                Assert.Equal(new[] { "--Hz", "--%" }, ProjectChart.Shown(view));
+            }
         }
 
         [Fact]

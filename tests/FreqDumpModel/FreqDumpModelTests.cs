@@ -1,11 +1,14 @@
 extern alias FreqDumpModel;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
 using Display;
 using FreqDumpModel::ProjectModel;
+using Tests.CommonProjectChatTests;
 using Xunit;
 
 namespace Tests.FreqDumpModelTests
@@ -18,24 +21,16 @@ namespace Tests.FreqDumpModelTests
         }
 
         [Fact]
-        public void WithoutDoubleCursor_ResultIsMissing_AndShownAsDashes()
+        public void ChartLineWithoutDoubleCursor_ShowsNoDampingOnThePanel()
         {
-            AnswerChat chat = new AnswerChat();
-            chat.Answers[QUERY_ID.OPERATE_QUERY_CURSORTYPE] = (int)CURSOR_TYPE.CURSOR_TYPE_SINGLE;
-            chat.Answers[QUERY_ID.OPERATE_QUERY_Y_DIGITS] = 3;
-            FreqDumpAlgorithm alg = new FreqDumpAlgorithm { chat = chat };
-            FreqDumpSignal dump = (FreqDumpSignal)alg.CreateSignal(FreqDumpDefine.Signal_Type_Dump);
-            dump.ChangeSignalName("S1");
-            alg.UpdateDataSource(null, new DataChangedEventArgs(dump));
-            Assert.Equal(-1f, dump.GetDumpAttri().CalResult);
-            Assert.Equal(-1f, dump.GetDumpAttri().Freq);
-            Assert.Equal(3, dump.GetDumpAttri().Digits);
-
-            Rows rows = new Rows();
-            rows.SetStyle(new StyleParamter());
-            rows.UpdateDataSource(null, new DataChangedEventArgs(dump));
-            Assert.Equal("--Hz", rows.Content[dump.GetSerialNumber() + "Freq"].valueInfo);
-            Assert.Equal("--%", rows.Content[dump.GetSerialNumber() + "Dump"].valueInfo);
+            using (Panel panel = new Panel { Size = new Size(400, 300) })
+            {
+                Chat chat = ProjectChart.Create(panel);
+                FreqDumpControl view = new FreqDumpControl();
+                ProjectChart.JoinAsTheGroupDoes(chat, new FreqDumpAlgorithm { chat = chat }, view);
+                ProjectChart.AddSineLine(chat);
+                Assert.Equal(new[] { "--Hz", "--%" }, ProjectChart.Shown(view));
+            }
         }
 
         [Fact]

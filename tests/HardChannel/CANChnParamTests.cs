@@ -1,37 +1,46 @@
-using System.Xml;
 using Channel;
+using DHHardWare;
 using Xunit;
 
 namespace Tests.HardChannelTests
 {
     public class CANChnParamTests
     {
-        // The CAN view exports a channel's baud rate and messages to xml and imports them back.
+        // A CAN channel sent to the device with the channels and read back keeps its messages: a message
+        // added as the CAN page adds it (no length set), its signal switched on with a colour; a
+        // 9-byte frame is refused as the page refuses it.
         [Fact]
-        public void SaveThenLoadKeepsBaudrateMessagesAndSignals()
+        public void CANMessagesGoToTheDeviceAndComeBack()
         {
-            CANChnParam param = new CANChnParam() { m_nBaudrate = 500 };
-            CANMessageParam msg = new CANMessageParam() { m_nMsgID = 0x18F, m_cMessage = "Engine", m_nType = 1, m_nOutputCyc = 100 };
-            msg.SetDLC(8);
-            msg.m_SignalParam.Add(new CANSignalParam() { m_cName = "Speed", m_nStartPos = 8, m_nLength = 16, m_nDataFormat = 1, m_fFactor = 0.5f });
+            GroupChannelManage manage = new GroupChannelManage();
+            manage.GetAllChannelGroup().Add(ChannelGroupTests.MakeGroup("10.0.0.5", 1, CHANNEL_STYLE.CAN_CHANNEL_STYLE));
+            GroupChannelManage online = new GroupChannelManage();
+            Assert.True(online.LoadAndCreateChannelGroup(manage.ConvertAllChannelGroupToXML(), false, false));
+            HardChannel channel = online.GetAllChannelGroup()[0].GetAllChannel()[0];
+            CANChnParam param = Assert.IsType<CANChnParam>(channel.m_MeasureInfo);
+            param.m_nBaudrate = 500;
+            CANMessageParam msg = new CANMessageParam() { m_nMsgID = 0x18F, m_cMessage = "Engine" };
+            msg.m_SignalParam.Add(new CANSignalParam() { m_cName = "Speed", m_nLength = 16, m_bUsed = true, m_Color = 0xFF8000 });
             param.m_MessageParam.Add(msg);
+            param.m_MessageParam.Add(new CANMessageParam() { m_nMsgID = 0x190, m_nDLC = 9 });
 
-            XmlDocument doc = new XmlDocument();
-            XmlElement node = doc.CreateElement("MeasureInfo");
-            doc.AppendChild(node);
-            ((MeasureInfo)param).Save(node);
+            RenbeToDevice device = new RenbeToDevice();
+            int nRet;
+            device.SetAllGroupChannel(online.ConvertAllChannelGroupToXML(), out nRet);
+            string xml;
+            device.GetAllGroupChannel(out xml);
+            GroupChannelManage back = new GroupChannelManage();
+            Assert.True(back.LoadAndCreateChannelGroup(xml, false, false));
 
-            CANChnParam loaded = new CANChnParam();
-            ((MeasureInfo)loaded).Load(node);
+            CANChnParam loaded = Assert.IsType<CANChnParam>(back.GetAllChannelGroup()[0].GetAllChannel()[0].m_MeasureInfo);
             Assert.Equal(500, loaded.m_nBaudrate);
-            CANMessageParam back = Assert.Single(loaded.m_MessageParam);
-            Assert.Equal((uint)0x18F, back.m_nMsgID);
-            Assert.Equal("Engine", back.m_cMessage);
-            Assert.Equal(8, back.m_nDLC);
-            Assert.Equal(1, back.m_nType);
-            CANSignalParam signal = Assert.Single(back.m_SignalParam);
+            CANMessageParam message = Assert.Single(loaded.m_MessageParam);
+            Assert.Equal("Engine", message.m_cMessage);
+            Assert.Equal(8, message.m_nDLC);
+            CANSignalParam signal = Assert.Single(message.m_SignalParam);
             Assert.Equal(16, signal.m_nLength);
-            Assert.Equal(0.5f, signal.m_fFactor);
+            Assert.True(signal.m_bUsed);
+            Assert.Equal(0xFF8000, signal.m_Color);
         }
 
         // A signal is found by its name; an unknown name leaves the given one untouched.

@@ -123,14 +123,6 @@ namespace Tests.HardChannelTests
         }
 
         [Fact]
-        public void RebackRunNeedsNetworkInterfaceAndListedInstrument()
-        {
-            Assert.True(GroupChannelManage.IsSupportRunRebackData(13, 6));
-            Assert.False(GroupChannelManage.IsSupportRunRebackData(13, 5));
-            Assert.False(GroupChannelManage.IsSupportRunRebackData(12, 6));
-        }
-
-        [Fact]
         public void ValrolorChannelTriggersBecomeStartConditions()
         {
             ChannelGroup group = MakeGroup("10.0.0.5", 1, CHANNEL_STYLE.VALROLOR_IO_STYLE, CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);

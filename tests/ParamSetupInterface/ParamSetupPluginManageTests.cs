@@ -1,58 +1,38 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
-using Algorithm;
+using System.Linq;
 using ObdeVio;
 using ParamSetup;
 using Xunit;
 
-namespace ParamSetup
-{
-    // A licence-marked plug-in named as RS422Setup/RS485Setup name theirs (the real ones build WPF views, which Mono cannot load).
-    [docosahexaenoicacid]
-    public class ParamSetupPlugIn : ParamSetupInterface
-    {
-        public override PluginInfo GetPluginInfo(ref IParamSetup mainForm, bool noForm = true)
-        {
-            mainForm = null;
-            return new PluginInfo() { Key = ExtFun.ToGuid("11111111-2222-3333-4444-555555555555"), Validated = true };
-        }
-    }
-}
-
 namespace Tests.ParamSetupInterfaceTests
 {
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so these run with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
     public class ParamSetupPluginManageTests
     {
-        // The host finds the dll by its key in Imports/, creates ParamSetup.ParamSetupPlugin from it (any case) and checks its licence.
+        // The manager knows the setup plug-ins (ChannelManage) of the shipped Imports/plugin.xml.
+        // The plug-ins' GetPluginInfo builds WPF views Mono cannot load, so the class the manager
+        // creates from the listed dll is checked as GetPluginInfo checks it: RS485Setup's needs a
+        // licence.
         [Fact]
-        public void CreatesThePluginFromImportsAndChecksItsLicence()
+        public void TheShippedListGivesTheSetupPluginsAndALicensedOneIsRefused()
         {
-            const string key = "11111111-2222-3333-4444-555555555555";
-            string dir = Path.Combine(Path.GetTempPath(), "psetup_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.Copy(typeof(ParamSetupPlugIn).Assembly.Location, Path.Combine(dir, "Plugin.dll"));
-            string oldDir = Utility.ImportsDir;
+            const string rs485 = "4AC45249-DBA6-4DB4-929F-D6E7DAD7E8F6";
+            string old = Utility.ImportsDir;
+            Utility.ImportsDir = Path.Combine(Utility.BaseDir, "Imports") + Path.DirectorySeparatorChar;
             try
             {
-                Utility.ImportsDir = dir + Path.DirectorySeparatorChar;
                 ParamSetupPluginManage manage = new ParamSetupPluginManage();
-                manage.AddinStructs = new List<AddinStruct>() { new AddinStruct() { Key = key, Path = "Plugin.dll" } };
-
-                IParamSetup form = null;
-                PluginInfo info = manage.GetPluginInfo(key, ref form, false);
-                Assert.Equal(new Guid(key), info.Key);
-                // No licence file here: the marked plug-in's own claim is overruled.
-                Assert.False(info.Validated);
-
-                // An unknown key loads nothing.
-                PluginInfo none = manage.GetPluginInfo(Guid.NewGuid().ToString(), ref form, false);
-                Assert.Equal(Guid.Empty, none.Key);
+                string path = manage.AddinStructs.Single(a => a.Key == rs485).Path;
+                ParamSetupInterface plugin = Utility.CreateInstance(Utility.ImportsDir + path, "ParamSetup.ParamSetupPlugin") as ParamSetupInterface;
+                Assert.NotNull(plugin);
+                Assert.False(AuthQuery.Validate<ParamSetupInterface>(plugin, ExtFun.ToGuid(rs485)));
             }
             finally
             {
-                Utility.ImportsDir = oldDir;
-                Directory.Delete(dir, true);
+                Utility.ImportsDir = old;
             }
         }
     }

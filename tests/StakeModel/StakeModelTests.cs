@@ -1,39 +1,31 @@
 extern alias StakeModel;
-using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
 using Display;
 using StakeModel::ProjectModel;
-using Tests.FreqDumpModelTests;
+using Tests.CommonProjectChatTests;
 using Xunit;
 
 namespace Tests.StakeModelTests
 {
     public class StakeModelTests
     {
-        class Rows : StakeControl
-        {
-            public Dictionary<string, ProjectChat.DisplayInfo> Content { get { return contentInfo; } }
-        }
-
         [Fact]
-        public void WithoutDoubleCursor_ResultIsMissing_AndShownAsDashesInMetres()
+        public void ChartLineWithoutDoubleCursor_ShowsNoLengthOnThePanel()
         {
-            AnswerChat chat = new AnswerChat();
-            chat.Answers[QUERY_ID.OPERATE_QUERY_CURSORTYPE] = (int)CURSOR_TYPE.CURSOR_TYPE_SINGLE;
-            StakeAlgorithm alg = new StakeAlgorithm { chat = chat };
-            alg.stakeParam = new StakeParam { IsWaveSpeed = true, WaveSpeedValue = 3500f };
-            Signal source = new Signal();
-            source.ChangeSignalName("S1");
-            StakeSignal output = (StakeSignal)alg.LinkSourceSignal(source);
-            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
-            Assert.Equal(-1f, output.GetStakeAttri().CalResult);
-            Assert.Equal(3500f, output.GetStakeAttri().stakeParam.WaveSpeedValue);
-
-            Rows rows = new Rows();
-            rows.SetStyle(new StyleParamter());
-            rows.UpdateDataSource(null, new DataChangedEventArgs(output));
-            Assert.Equal("--m", rows.Content[output.GetSerialNumber()].valueInfo);
+            using (Panel panel = new Panel { Size = new Size(400, 300) })
+            {
+                Chat chat = ProjectChart.Create(panel);
+                StakeControl view = new StakeControl();
+                StakeAlgorithm alg = new StakeAlgorithm { chat = chat };
+                alg.stakeParam = new StakeParam { IsWaveSpeed = true, WaveSpeedValue = 3500f };
+                ProjectChart.JoinAsTheGroupDoes(chat, alg, view);
+                ProjectChart.AddSineLine(chat);
+                Assert.Equal(new[] { "--m" }, ProjectChart.Shown(view));
+                Assert.Equal(3500f, ((StakeSignal)alg.DesSignals[0]).GetStakeAttri().stakeParam.WaveSpeedValue);
+            }
         }
 
         [Fact]

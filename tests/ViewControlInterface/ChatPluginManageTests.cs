@@ -1,7 +1,9 @@
+extern alias DumpModel;
 using System;
 using System.Collections.Generic;
 using ObdeVio;
 using ViewControl;
+using DumpDefine = DumpModel::ProjectModel.DumpDefine;
 using Xunit;
 
 namespace Tests.ViewControlInterfaceTests
@@ -57,13 +59,13 @@ namespace Tests.ViewControlInterfaceTests
             {
                 string k = PluginImports.WaveKey;
                 Assert.Equal(3, m.GetBaseControlCanCreateCount(k, false, null));
-                Assert.Equal(2, m.GetBaseControlCanCreateCount(k, true, new List<string> { "FakeProjectModel.dll", "Extra.dll" }));
-                Assert.Equal(0, m.GetBaseControlCanCreateCount(k, true, new List<string> { "Extra.dll", "FakeProjectModel.dll" }));
+                Assert.Equal(2, m.GetBaseControlCanCreateCount(k, true, new List<string> { "DumpModel.dll", "Extra.dll" }));
+                Assert.Equal(0, m.GetBaseControlCanCreateCount(k, true, new List<string> { "Extra.dll", "DumpModel.dll" }));
                 Assert.Equal("Dump", m.GetCommonChatProjectChatKey(k));
-                Assert.Equal(new[] { "FakeProjectModel.dll", "Extra.dll" }, m.GetProjectChatControl(k, "DUMP"));
+                Assert.Equal(new[] { "DumpModel.dll", "Extra.dll" }, m.GetProjectChatControl(k, "DUMP"));
                 Assert.Empty(m.GetCommonChatWithProjectControl(k, "dump"));
                 Algorithm.PluginInfo prj = m.GetProjectPluginInfo("dump");
-                Assert.Equal("Dump", prj.Name);
+                Assert.Equal(MultiLanguage.GetText(DumpDefine.GroupName), prj.Name);
                 Assert.True(prj.Validated);
                 return 0;
             });

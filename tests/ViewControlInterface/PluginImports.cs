@@ -1,3 +1,4 @@
+extern alias DumpModel;
 using System;
 using System.CodeDom.Compiler;
 using System.IO;
@@ -7,7 +8,7 @@ using Microsoft.CSharp;
 namespace Tests.ViewControlInterfaceTests
 {
     /// <summary>
-    /// A temporary Imports folder as the host sees it: plugin.xml and plug-in assemblies compiled here.
+    /// A temporary Imports folder as the host sees it: plugin.xml, chat plug-in assemblies compiled here and a project plug-in.
     /// </summary>
     internal static class PluginImports
     {
@@ -21,18 +22,11 @@ namespace ViewControl { {ATTR} public class ChatPlugin : ViewControlPluginInterf
   public override void GetBaseControl(int w, int h, List<string> p, XmlNode n, bool prj, out CommonControl b, out IParamControl c) {
     b = null; c = null; System.AppDomain.CurrentDomain.SetData(""{KEY}"", w + ""x"" + h + "":"" + string.Join("","", p) + "":"" + prj + "":"" + m_IsAnalysis); } } }";
 
-        private const string Project = @"using Algorithm; using Display; using ProjectChat;
-namespace ProjectModel {
-  public class DumpGroup : ProjectGroup { public DumpGroup() { projectControl = new ProjectViewControl(); } public override DHAlgorithm CreateDHAlgorithm(int t) { return null; } }
-  public class ProjectPlugin : ProjectPluginInterface {
-    public override PluginInfo GetPluginInfo() { return new PluginInfo { Name = ""Dump"" }; }
-    public override ProjectGroup CreateProjectGroup(Chat c) { return new DumpGroup(); } } }";
-
         private const string PluginXml = @"<Plugins><ChatManage>
   <Chat ShowType='1' Count='3'><key>{W}</key><path>TestChat.dll</path><projectKey>Dump</projectKey></Chat>
   <Chat ShowType='1'><key>{L}</key><path>Locked.dll</path></Chat>
   <Chat ShowType='1' Count='2' IsProjectChat='true'><key>{W}</key><path>TestChat.dll</path><projectKey>Dump</projectKey>
-    <projectPath>FakeProjectModel.dll</projectPath><projectPath>Extra.dll</projectPath></Chat>
+    <projectPath>DumpModel.dll</projectPath><projectPath>Extra.dll</projectPath></Chat>
 </ChatManage></Plugins>";
 
         /// <summary>The folder (with a trailing separator, as Utility.ImportsDir is used).</summary>
@@ -46,7 +40,8 @@ namespace ProjectModel {
                 File.WriteAllText(d + "plugin.xml", PluginXml.Replace("{W}", WaveKey).Replace("{L}", LockedKey));
                 Compile(d + "TestChat.dll", Chat.Replace("{ATTR}", "").Replace("{KEY}", WaveKey));
                 Compile(d + "Locked.dll", Chat.Replace("{ATTR}", "[docosahexaenoicacid]").Replace("{KEY}", LockedKey));
-                Compile(d + "FakeProjectModel.dll", Project);
+                // the damping model (078) as the project plug-in
+                File.Copy(typeof(DumpModel::ProjectModel.ProjectPlugin).Assembly.Location, d + "DumpModel.dll");
                 return dir = d;
             }
         }

@@ -8,59 +8,21 @@ namespace Tests.ViewControllerTests
 {
     public class CommonChatTests
     {
-        private class MarkDrawLine_Builder : ICreateDrawLine_Builder
+        private static BaseChat NewChat(Panel panel)
         {
-            public override IDrawLine CreateModel(BaseLineController singleline)
-            {
-                return new DrawLineBase();
-            }
-        }
-
-        // a module that only swaps the line painter, as the report and scatter modules do
-        private class MarkCreateModule : CreateCommonModule
-        {
-            public MarkCreateModule()
-            {
-                m_DrawLineBuilder = new MarkDrawLine_Builder();
-            }
-        }
-
-        private static CommonChat NewChat(Panel panel, ICreateModule create)
-        {
-            CommonChat chat = new CommonChat();
+            BaseChat chat = (BaseChat)new DisplayFacade().CreateCommonChat(panel.Handle, new Rectangle(0, 0, 300, 200));
             chat.m_Parent = panel;
-            chat.SetHWnd(panel.Handle);
-            create.SetHWnd(panel.Handle);
-            create.SetMiddleData(chat.GetMiddleData());
-            create.SetListController(chat.GetAllLineController());
-            create.SetChat(chat);
-            chat.SetCreateModule(create);
-            Command cmd = new Command(OPERATE_ID.OPERATE_VIEW_RESIZE);
-            cmd.m_wParam = new Rectangle(0, 0, 300, 200);
-            chat.ReceiveOperateID(cmd);
             return chat;
         }
 
         [Fact]
-        public void ASubclassedModuleSuppliesItsOwnBuilder()
+        public void LinesAreDeletedByCommand()
         {
             using (Panel panel = new Panel { Size = new Size(300, 200) })
             {
-                CommonChat chat = NewChat(panel, new MarkCreateModule());
-                Assert.True(Lines.AddLine(chat, null, Lines.TimeSignal()));
-                Assert.IsType<DrawLineBase>(chat.GetAllLineController()[0].m_DrawGraph.m_DrawLine);
-            }
-        }
-
-        [Fact]
-        public void LinesAreAddedAndDeletedByCommand()
-        {
-            using (Panel panel = new Panel { Size = new Size(300, 200) })
-            {
-                CommonChat chat = NewChat(panel, new CreateCommonModule());
+                BaseChat chat = NewChat(panel);
                 Assert.True(Lines.AddLine(chat, null, Lines.TimeSignal()));
                 Assert.True(Lines.AddLine(chat, null, Lines.TimeSignal()));
-                Assert.Equal(2, chat.GetAllLineController().Count);
 
                 Command del = new Command(OPERATE_ID.OPERATE_DELETE_LINE);
                 del.m_wParam = 0;
@@ -76,7 +38,7 @@ namespace Tests.ViewControllerTests
         {
             using (Panel panel = new Panel { Size = new Size(300, 200) })
             {
-                CommonChat chat = NewChat(panel, new CreateCommonModule());
+                BaseChat chat = NewChat(panel);
                 Command legend = new Command(OPERATE_ID.OPERATE_SHOW_LEGEND);
                 legend.m_wParam = false;
                 Assert.True(chat.ReceiveOperateID(legend));

@@ -15,6 +15,8 @@ namespace Tests.ViewControllerTests
             {
                 BaseChat chat = (BaseChat)new DisplayFacade().CreateXYChat(panel.Handle, new Rectangle(0, 0, 300, 200));
                 chat.m_Parent = panel;
+                Assert.IsType<XYChat>(chat);
+                Assert.True(chat.GetMiddleData().m_nXYChart);
                 Assert.True(Lines.AddLine(chat, Lines.TimeSignal(), Lines.TimeSignal()));
                 BaseLineController line = Assert.Single(chat.GetAllLineController());
                 Assert.IsType<XYLineController>(line);

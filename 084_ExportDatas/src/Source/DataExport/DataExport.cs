@@ -1,5 +1,4 @@
 using Algorithm;
-using DataExportInterface;
 using ObdeVio;
 using FenbeVel;
 using ExportDataPlugin;

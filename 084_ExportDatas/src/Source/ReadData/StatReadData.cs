@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using ObdeVio;
 using Algorithm;
-using Algorithm.FastPlay.Stat;
 
 namespace ExportDatas.Source.ReadData
 {

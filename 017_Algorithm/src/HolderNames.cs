@@ -1,0 +1,171 @@
+// The algorithm, group, signal-type and status codes that AnalysisMath's files read under their
+// own holder names. Each member is the code its file means, taken from the holders that keep them:
+// ALGORITHM_TYPE and GROUP_TYPE (GlobalDefine.cs), SIGNAL_TYPE and SignalAttri (AnalysisInterface).
+namespace Algorithm
+{
+    public static class ALGORITHMTYPE { public const int ALGTYPE_CEPSTRUM = ALGORITHM_TYPE.CEPSTRUM_ALGORITHM; }
+    public static class ALGTYPE { public const int ALGTYPE_DISTORTION = ALGORITHM_TYPE.Distortion_ALGORITHM; }
+    public static class AlgType
+    {
+        public const int ALG_INJECTION = ALGORITHM_TYPE.PENYOUQI_ALGORITHM;
+        public const int PulseLimitTransform = ALGORITHM_TYPE.PULSE_ALGORITHM;
+    }
+    public static class AlgorithFlag { public const int PulseShaftPower = ALGORITHM_TYPE.PULSESHAFTPOWER_ALGORITHM; }
+    public static class AlgorithmNumber { public const int AlgNumber_FreqDatasClear = ALGORITHM_TYPE.FREQDATASCLEAR_ALGORITHM; }
+    public static class AlgorithmTypeEnum { public const int PeakValue = ALGORITHM_TYPE.PEAKVALUE_ALGORITHM; }
+    public static class AlgotithmType { public const int ALG_Tunnel_Type = ALGORITHM_TYPE.TUNNEL_ALGORITHM; }
+    public static class DH_ALGORITHM_TYPE { public const int DH_ALG_TYPE_STAT = ALGORITHM_TYPE.STAT_ALGORITHM; }
+    public static class DH_ALGORTITHM_TYPE { public const int AT_SRS = ALGORITHM_TYPE.SRS_ALGORITHM; }
+    public static class DHALGORITHM_TYPE { public const int SRS_ALGORITHM = ALGORITHM_TYPE.SRS_ALGORITHM; }
+    public static class DhAlgorithmType { public const int dhAlgorithmType_Heat = ALGORITHM_TYPE.HEATFLOW_ALGORITHM; }
+    public static class EAlgorithmType { public const int ALG_INTERPOLATION = ALGORITHM_TYPE.RESAMPLE_ALGORITHM; }
+    public static class E_ALGORITHMTYPE { public const int ALGORITHM_CORRELATION = ALGORITHM_TYPE.CORRELATION_ALGORITHM; }
+    public static class EnumDHAlgNames { public const int DH_RAINFLOW = ALGORITHM_TYPE.RAINFLOW_ALGORITHM; }
+    public static class EnumDHAlgType { public const int DHALGTYPE_SIMUATESPEED = ALGORITHM_TYPE.SIMULATESPEED_ALGORITHM; }
+    public static class PredefinedAlgorithmType { public const int RemainStress = ALGORITHM_TYPE.REMAINSTRESS_ALGORITHM; }
+    public static class TypeEnum { public const int Distortion = ALGORITHM_TYPE.Distortion_ALGORITHM; }
+    public static class enumAlgType { public const int ALG_FALLFILTER = ALGORITHM_TYPE.FALLFILTER_ALGORITHM; }
+
+    public static class ANALYSIS_MATH { public const int ANALYSIS_OCTAVE = GROUP_TYPE.OCTAVE_GROUP; }
+    public static class AlgGroupType { public const int FreqDomainDifferential = GROUP_TYPE.FREQDOMAINDIFFERENTIAL_GROUP; }
+    public static class AlgorithmGroupName { public const int StressComposition = GROUP_TYPE.STRESSCOMPSITION_GROUP; }
+    public static class AnalysisMothod { public const int HighPowerSpectral = GROUP_TYPE.HP_GROUP; }
+    public static class MathNodeType { public const int MNT_DataBase = GROUP_TYPE.DATABASESAVE_GROUP; }
+    public static class _CheckItemEnum { public const int ciCheckOver = GROUP_TYPE.OVERLIMIT_GROUP; }
+
+    public static class AlgSignalType { public const int SIGNAL_DENSITY = SIGNAL_TYPE.SIGNAL_TYPE_DENSITY; }
+    public static class AttriType { public const int SIGNAL_HP = SIGNAL_TYPE.SIGNAL_TYPE_HP; }
+    public static class DataStruct
+    {
+        public static class SignalType { public const int FreqDatasClearSignal = SIGNAL_TYPE.SIGNAL_TYPE_FREQDATASCLEAR; }
+    }
+    public static class DhSignalTypeDef { public const int dhSignalType_Heat = SIGNAL_TYPE.SIGNAL_TYPE_HEATFLOW; }
+    public static class EM_SIGNALTYPE { public const int ST_CURVE_SPECTRUM = SIGNAL_TYPE.SIGNAL_TYPE_STATUS_LINE; }
+    public static class ParamGlobal { public const int SIGNALTYPE_SIGNALBASE = SIGNAL_TYPE.SIGNAL_TYPE_STATUS_LINE; }
+    public static class EM_SignalType { public const int SAOFREQ = SIGNAL_TYPE.SIGNAL_TYPE_SAOFREQ; }
+    public static class ERatioFrequencySignalType
+    {
+        public const int sweepfreqw1 = SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1;
+        public const int sweepfreqw2 = SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2;
+    }
+    public static class E_SIGNAL_TYPE { public const int SIGNAL_SHEARWAVE_SPEED = SIGNAL_TYPE.SIGNAL_TYPE_SHEARWAVESPEED; }
+    public static class EnumTypeOfSignal
+    {
+        public const int TypeOfSignalSweptSignal = SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP;
+        public const int TypeOfSignalFreq = SIGNAL_TYPE.SIGNAL_TYPE_SAOFREQ;
+    }
+    public static class StaticVariable
+    {
+        public static class ENUM_SignalType { public const int SignalType_HP = SIGNAL_TYPE.SIGNAL_TYPE_HP; }
+    }
+    public static class eSignalType { public const int st_RainFlow = SIGNAL_TYPE.SIGNAL_RAINFLOW; }
+    public static class SignalTypeEnum
+    {
+        public const int INPUT_TYPE = SIGNAL_TYPE.SIGNAL_TYPE_CEP_FACT;
+        public const int MIDDLE_TYPE = SIGNAL_TYPE.SIGNAL_TYPE_CEP_DUPLICATE;
+        public const int OUTPUT_TYPE = SIGNAL_TYPE.SIGNAL_TYPE_CEP_IDUPLICATE;
+    }
+    public static class SupportSignalTypeDefine { public const int ST_TACHOSIGNAL = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE; }
+    public static class OtherSignalType { public const int RENNELIA = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE; }
+    public static class ChannelType { public const int SensorRPM = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE; }
+    public static class EquimentSignalType { public const int 键相 = SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE; }
+    public static class GroupType
+    {
+        public const int ProductionRennelia = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE;
+        public const int Analog = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
+    }
+    public static class DHFlag
+    {
+        public const int siAlarm = SIGNAL_TYPE.SIGNAL_TYPE_ALARM;
+        public const int siUnknow = SignalAttri.SIGNAL_STATUS_ON;
+    }
+    public static class EnumDefine
+    {
+        public const int SIGNALTYPE_RPM = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE;
+        public static class DcStatus { public const int DCSTATUS_ALGPROCESSING = SignalAttri.SIGNAL_STATUS_ON; }
+        // the byte size of one stored value (the algorithm stores floats)
+        public static class DataType { public const int DHEnumTypeShort = sizeof(float); }
+    }
+    public static class ByteType { public const int BT_DOUBLE = sizeof(double); }
+    public static class SourceDataType { public const int DataTypeFloat = sizeof(float); }
+
+    // signal status codes (SignalAttri.SIGNAL_STATUS_*) set on an algorithm's results
+    public static class ALGSIGNALSTATUS { public const int COMPELETE = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class ALGSTATUS { public const int INIT = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class AlgModuleSignalStatus { public const int ALGMODULESTATUS_CLOSE = SignalAttri.SIGNAL_STATUS_OFF; }
+    public static class AlgSignalStatus { public const int ValidOrExist = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class AlgorithmStatus { public const int ALG_READSTOP = SignalAttri.SIGNAL_STATUS_OFFLINE; }
+    public static class DhSignalStatusDef { public const int dhSignalStatus_Link = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class DataStatusType { public const int CreateFileStatus = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class E_ALG_STATE { public const int ALG_STATE_OPENING = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class E_AlgStatus { public const int Run = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class E_SIGNAL_STATE { public const int SIGNAL_STATE_VALID = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class LifeSignalStatus { public const int LSS_CREATE = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class SIGNALSTATUS
+    {
+        public const int STATUS_CREATE_NOSTORE = SignalAttri.SIGNAL_STATUS_ON;
+        public const int SIGNALSTATUS_ALGINI = SignalAttri.SIGNAL_STATUS_ON;
+    }
+    public static class SignalState { public const int Preprocess = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class SignalStatusFlag { public const int CanLoad = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class enumAlgSignalStatus { public const int enumAlgSignalStatus_Change = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class enumProcStatus { public const int STATUS_OFFLINE_PARSE = SignalAttri.SIGNAL_STATUS_OFFLINE; }
+
+    // the SRS results' signal types, each named case setting the flag of its own result,
+    // and the response quantity (SRSParam.m_CalType: the window lists acceleration, then displacement)
+    public static class SRS_TYPE
+    {
+        public const int SRS_PSRS = SIGNAL_TYPE.SIGNAL_TYPE_SRS_MAX;
+        public const int SRS_NSRS = SIGNAL_TYPE.SIGNAL_TYPE_SRS_POSITIVE;
+        public const int SRS_MSR = SIGNAL_TYPE.SIGNAL_TYPE_SRS_NEGATIVE;
+        public const int SRS_RSR = SIGNAL_TYPE.SIGNAL_TYPE_SRS_MAIN;
+        public const int SRS_PSR = SIGNAL_TYPE.SIGNAL_TYPE_SRS_REMAIN;
+        public const int SRS_G = 0;
+        public const int SRS_MOVE = 1;
+        public const int SRS_SPEED = 2;
+    }
+    // the order of a (frequency-domain) differential: once or twice, as CreateGroup("2_1"/"43_1", ...) sets it
+    public static class E_DifferentialType
+    {
+        public const int MEAN = 1;
+        public const int TWO = 2;
+    }
+    public static class IntegralType
+    {
+        public const int FreqDITYPE1 = 1;
+        public const int FreqDITYPE2 = 2;
+    }
+
+    // the statistics' calculation modes (StatAlgParam.m_nCalType): 0 real time, 1 sections,
+    // 2 spectrum (the window's three buttons); tracking is the fourth mode, which the window does not offer
+    public static class DH_STAT_TYPE { public const int DH_STAT_SPECTRUM = 2; }
+    public static class StatCalType { public const int TRACK = 3; }
+
+    public static class GlobalVar
+    {
+        public static class SIGNALFILETYPE
+        {
+            public const int SIG_VIRCHANNAL = SIGNAL_TYPE.SIGNAL_TYPE_VIR_TIME;
+            public const int SIG_STATISTICS = SIGNAL_TYPE.SIGNAL_TYPE_STAT;
+        }
+        // the result's validity (SignalAttri.SIGNAL_VALID_*) and, for SIG_NOCALCULATED, its status
+        public static class SIGNALSTATUS
+        {
+            public const int SIG_NOTCOMMON = SignalAttri.SIGNAL_VALID_ERROR;
+            public const int SIG_SOURCECNANNOTSET = SignalAttri.SIGNAL_VALID_ERROR;
+            public const int SIG_SOURCEINVALID = SignalAttri.SIGNAL_VALID_LOSTINPUT;
+            public const int SIG_NOCALCULATED = SignalAttri.SIGNAL_STATUS_OFFLINE;
+        }
+        // the number of signal headers written after the file head
+        public static class SIGNALSAVETYPE { public const int SAVE_VIRCHN = 1; }
+    }
+}
+
+namespace ObdeVio
+{
+    public static class SignalTypeFlag
+    {
+        public const int TC_MIN = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_SMOOTHFILTER;
+        public const int PulseShaftPower = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_PULSE_SHAFTPOWER;
+    }
+}
