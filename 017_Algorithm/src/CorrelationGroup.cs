@@ -24,7 +24,7 @@ namespace Algorithm
         {
             m_RefSignalSerial = "";
             m_algParam = new CorrelationAlgParam();
-            m_GroupType = GroupType.GROUP_CORRELATIONANALYSIS;
+            m_GroupType = GROUP_TYPE.CORRELATION_GROUP;
             m_GroupName = "CorrelationGroup";
             // When a static template is set, new groups start from a copy of it instead of the
             // defaults.

@@ -101,7 +101,7 @@ namespace Algorithm
             if (!m_IsOnLineStatus)
             {
                 CreateOrOpenFile(m_AlgDir, true);
-                SetAlgSignalStatus(SignalStatus.Free);
+                SetAlgSignalStatus((int)SignalStatus.Free);
             }
 
             return m_DesSignals;

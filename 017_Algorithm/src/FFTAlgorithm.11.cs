@@ -12,7 +12,7 @@ namespace Algorithm
         /// </summary>
         internal static bool IsAlgorithmStatusOn(object algorithm)
         {
-            return ((DHAlgorithm)algorithm).IsExistStatusOn();
+            return ((FFTAlgorithm)algorithm).IsExistStatusOn();
         }
 
         internal static int GetSignalDataType(object signal)
@@ -239,7 +239,7 @@ namespace Algorithm
 
         internal static void CreateOrOpenAlgorithmFile(object algorithm, object fileName, bool open)
         {
-            ((DHAlgorithm)algorithm).CreateOrOpenFile((string)fileName, open);
+            ((FFTAlgorithm)algorithm).CreateOrOpenFile((string)fileName, open);
         }
 
         internal static TimeSpan SubtractTime(DateTime end, DateTime start)

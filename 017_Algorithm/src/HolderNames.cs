@@ -39,6 +39,7 @@ namespace Algorithm
     {
         public static class SignalType { public const int FreqDatasClearSignal = SIGNAL_TYPE.SIGNAL_TYPE_FREQDATASCLEAR; }
     }
+    public static class DHSignalDefine { public const int Envelope = SIGNAL_TYPE.SIGNAL_TYPE_ENVELOPE_LINE; }
     public static class DhSignalTypeDef { public const int dhSignalType_Heat = SIGNAL_TYPE.SIGNAL_TYPE_HEATFLOW; }
     public static class EM_SIGNALTYPE { public const int ST_CURVE_SPECTRUM = SIGNAL_TYPE.SIGNAL_TYPE_STATUS_LINE; }
     public static class ParamGlobal { public const int SIGNALTYPE_SIGNALBASE = SIGNAL_TYPE.SIGNAL_TYPE_STATUS_LINE; }
@@ -163,6 +164,7 @@ namespace Algorithm
 
 namespace ObdeVio
 {
+    public static class AlgorithmTypeFlag { public const int ALG_SmoothFilter = Algorithm.ALGORITHM_TYPE.SMOOTHFILTER_ALGORITHM; }
     public static class SignalTypeFlag
     {
         public const int TC_MIN = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_SMOOTHFILTER;

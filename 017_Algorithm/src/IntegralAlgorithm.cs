@@ -639,7 +639,7 @@ namespace Algorithm
             }
             // Written with 4 bytes per value, which matches float samples.
             m_DataOperator.SetParam(m_SampleDataCollect, 4, GetInstantBlockSize(), base.GetSampleFreq(), 1, 0);
-            m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix, bCreate, bMakeDir: true, bDelFileData: true);
+            m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix, bCreate, false, true);
             // An existing file has its header read back; a new file gets a fresh header with flag
             // 0.
             if (!bCreate)

@@ -7,6 +7,8 @@ namespace Algorithm
     /// </summary>
     public class MSRSignal : Signal
     {
+        // the signal type the SRS algorithm supports for this result
+        public const int galTypeMSRSignal = SignalType.MSR;
         public MSRSignal()
         {
             // The header and attribute must be the SRS-specific subclasses, because GetMsrAttri,

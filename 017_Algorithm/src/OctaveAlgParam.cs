@@ -3,36 +3,6 @@ using System.Xml;
 
 namespace Algorithm
 {
-    //倍频程算子参数类型
-    public enum OCTAVE_TYPE				
-	{									
-		/// <summary>
-		/// Each valid value is a distinct bit. -1 marks an invalid type.
-		/// </summary>
-		OCTAVEFREQERROR = -1,			//无效的倍频程
-		_1OCTAVE	    =  0x01 << 0,	//1倍频程
-		_13OCTAVE       = (0x01 << 1),	//1/3 倍频程
-		_130OCTAVE      = (0x01 << 2),	//1/3 倍频程 统计值 
-		_1024OCTAVE     = (0x01 << 3),    
-		_2048OCTAVE     = (0x01 << 4),
-		_4096OCTAVE     = (0x01 << 5),
-		_8192OCTAVE     = (0x01 << 6),
-		_16384OCTAVE    = (0x01 << 7),
-	};
-    //倍频程权重类型
-    public enum WEIGHT_TYPE				
-    {
-       /// <summary>
-       /// The same layout as OCTAVE_TYPE: single bits, with -1 as the error value.
-       /// </summary>
-       WEIGHTERROR = -1,		//有效的权重类型	
-	   NONE		   = 0x01 << 0,	//无权重类型	
-	   DBA         = 0x01 << 1,	//Dba权重类型	
-	   DBB         = 0x01 << 2,	//Dbb权重类型	
-	   DBC         = 0x01 << 3,	//Dbc权重类型	
-	   DBD         = 0x01 << 4,	//Dbd权重类型	
-	   ISOA        = 0x01 << 5,	//IsoA权重类型	
-    };
     //EXP值类型
     public enum EXPVALUE_TYPE
     {
@@ -159,8 +129,8 @@ namespace Algorithm
         void SetDefaultValue()
         {
             m_AnalysisBlcokSize = 8192;//分析快大小
-            m_OctaveType = OCTAVE_TYPE._1OCTAVE;//倍频程类型
-            m_WeightType = WEIGHT_TYPE.NONE;//倍频权重类型
+            m_OctaveType = OCTAVE_TYPE.TYPE_ONE_OCTAVE;//倍频程类型
+            m_WeightType = WEIGHT_TYPE.WEIGHT_TYPE_NONE;//倍频权重类型
             // These defaults are only a starting point. The octave module recalculates the start
             // position, band count and frequency limits from the indices when the algorithm is
             // prepared.

@@ -678,7 +678,7 @@ namespace Algorithm
             //频率上限，下限
             int index1 = m_OctaveGroup.m_AlgParam.m_OctaveLowIndex;
             int index2 = m_OctaveGroup.m_AlgParam.m_OctaveHighIndex;
-            if (m_OctaveGroup.GetOctaveType() == OCTAVE_TYPE.ONE_THIRD_OCTAVE)
+            if (m_OctaveGroup.GetOctaveType() == OCTAVE_TYPE.TYPE_THIRD_OCTAVE)
             {
                 IsThirdOctave(true);
             }
@@ -704,11 +704,11 @@ namespace Algorithm
                 // the enum order must match the list.
                 uiWeightType.SelectedIndex = 12;
             }
-            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_V)
+            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_ADDFREQ_V)
             {
                 uiWeightType.SelectedIndex = 13;
             }
-            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_K2)
+            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_BASEFREQ_K2)
             {
                 uiWeightType.SelectedIndex = 14;
             }
@@ -782,11 +782,11 @@ namespace Algorithm
             }
             else if (uiWeightType.SelectedIndex == 13)
             {
-                m_OctaveGroup.SetWeightType(WEIGHT_TYPE.WEIGHT_TYPE_V);
+                m_OctaveGroup.SetWeightType(WEIGHT_TYPE.WEIGHT_TYPE_ADDFREQ_V);
             }
             else if (uiWeightType.SelectedIndex == 14)
             {
-                m_OctaveGroup.SetWeightType(WEIGHT_TYPE.WEIGHT_TYPE_K2);
+                m_OctaveGroup.SetWeightType(WEIGHT_TYPE.WEIGHT_TYPE_BASEFREQ_K2);
             }
             else
             {
@@ -794,7 +794,7 @@ namespace Algorithm
             }
 
             //1/3倍频处理
-            if (m_OctaveGroup.GetOctaveType() == OCTAVE_TYPE.ONE_THIRD_OCTAVE)
+            if (m_OctaveGroup.GetOctaveType() == OCTAVE_TYPE.TYPE_THIRD_OCTAVE)
             {
                 ThirdOctaveSetDefaultFreq();
             }
@@ -808,20 +808,20 @@ namespace Algorithm
         {
             if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_C ||
                 m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_D ||
-                m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_E ||
-                m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_J ||
-                m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_K)
+                m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_ADDFREQ_E ||
+                m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_ADDFREQ_J ||
+                m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_BASEFREQ_K)
             {
                 // Indexes into the 1/3-octave center-frequency table: 7 to 43.
                 m_OctaveGroup.SetStartFreqIndex(7);
                 m_OctaveGroup.SetEndFreqIndex(43);
             }
-            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_F)
+            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_BASEFREQ_F)
             {
                 m_OctaveGroup.SetStartFreqIndex(0);
                 m_OctaveGroup.SetEndFreqIndex(23);
             }
-            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_K2)
+            else if (m_OctaveGroup.GetWeightType() == WEIGHT_TYPE.WEIGHT_TYPE_BASEFREQ_K2)
             {
                 m_OctaveGroup.SetStartFreqIndex(17);
                 m_OctaveGroup.SetEndFreqIndex(36);

@@ -4,6 +4,8 @@ namespace Algorithm
 {
     public class PSRSignal : Signal
     {
+        // the signal type the SRS algorithm supports for this result
+        public const int galTypePSRSignal = SignalType.PSR;
         public PSRSignal()
             : base()
         {

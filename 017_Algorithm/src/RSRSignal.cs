@@ -8,6 +8,8 @@ namespace Algorithm
     /// </summary>
     public class RSRSignal : Signal
     {
+        // the signal type the SRS algorithm supports for this result
+        public const int galTypeRSRSignal = SignalType.RSR;
         // 构造函数
         // 参数
         // 返回值：void

@@ -8,6 +8,8 @@ namespace Algorithm
     /// </summary>
     public class SRSSignal : Signal
     {
+        // the signal type the SRS algorithm supports for this result
+        public const int galTypeSRSSignal = SignalType.SRS;
         public SRSSignal()
         {
             m_SignalAttri = new SRSAttri();
@@ -78,6 +80,8 @@ namespace Algorithm
     /// </summary>
     public class NSRSignal : Signal
     {
+        // the signal type the SRS algorithm supports for this result
+        public const int galTypeNSRSignal = SignalType.NSR;
         public NSRSignal()
         {
             m_SignalAttri = new SRSAttri();

@@ -15,6 +15,9 @@ namespace Algorithm
         /// <summary>轴功率单位</summary>
         public string m_strUnit;
 
+        /// <summary>界面可选的轴功率单位</summary>
+        public static System.Collections.Generic.List<string> lstUnit = new System.Collections.Generic.List<string>() { "W", "kW", "MW" };
+
         public ShaftPowerParam()
         {
             // 缺省值：树中无处记载，按各调用处的用法选定

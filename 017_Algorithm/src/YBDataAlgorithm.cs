@@ -942,7 +942,7 @@ namespace Algorithm
         //数据类型
         public void SetDataType(DataType dataType)
         {
-            m_Param.m_DataType = dataType;
+            m_Param.m_DataType = (int)dataType;
             AllParamSignalFileReset();
         }
 
@@ -960,7 +960,7 @@ namespace Algorithm
 
         protected override void processSampleFreqChangedEvent(object sender, SignalEventArgs arg)
         {
-            if (m_ParentGroup != null && m_Param.m_DataType == DataType.Second)
+            if (m_ParentGroup != null && m_Param.m_DataType == (int)DataType.Second)
             {
                 // In Second mode the block size follows the sample rate: 1000 Hz over 0.5 s gives
                 // 500. The block size is set on the parent group, not on this instance.

@@ -172,7 +172,7 @@ namespace Algorithm
         /// <param name="dataType"></param>
         public void SetDataType(DataType dataType)
         {
-            m_Param.m_DataType = dataType;
+            m_Param.m_DataType = (int)dataType;
             foreach (YBDataAlgorithm alg in base.Algorithms)
             {
                 alg.SetDataType(dataType);
@@ -181,7 +181,7 @@ namespace Algorithm
 
         public DataType GetDataType()
         {
-            return m_Param.m_DataType;
+            return (DataType)m_Param.m_DataType;
         }
 
         public void SetSecond(double second)

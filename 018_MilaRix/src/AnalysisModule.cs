@@ -6,18 +6,13 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Algorithm;
-using Config;
 using System.Windows.Input;
 using Common;
-using DHSystemCfgTool;
 using PreviewControl;
 using System.Drawing.Printing;
 using AnalysisInterface;
-using DataReport;
-using DataReport.Common;
 using FenbeVel;
 using OfficeReport;
-using AnalysisTime;
 using Channel;
 namespace MilaRix
 {

@@ -10,7 +10,6 @@ using System.Threading;
 
 using ObdeVio;
 using FenbeVel;
-using MultiChartControl;
 
 using CommonInterface;
 using Algorithm;

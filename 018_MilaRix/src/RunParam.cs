@@ -2,7 +2,6 @@ using System;
 using Microsoft.Win32;
 using ObdeVio;
 using FenbeVel;
-using MultiChartControl;
 using System.Windows.Controls;
 using Algorithm;
 using System.Windows;

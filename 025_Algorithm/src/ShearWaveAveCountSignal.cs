@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DHSignalHelper;
 using ObdeVio;
-using DHDataOper;
 
 
 namespace Algorithm

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using DataHelper;
 using System.Runtime.InteropServices;
 
 namespace Algorithm

@@ -1,4 +1,3 @@
-using DHDataOper;
 using ZalneBex;
 
 namespace Algorithm

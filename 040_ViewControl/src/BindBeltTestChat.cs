@@ -4,7 +4,6 @@ using System.Windows;
 using System.Drawing;
 using Display;
 using Algorithm;
-using Palette;
 using ObdeVio;
 
 namespace ViewControl

@@ -154,6 +154,18 @@ namespace ViewControl
         }
 
         /// <summary>
+        /// 采样准备时重新初始化数据显示：a test data view on screen is replaced by a fresh one.
+        /// </summary>
+        public void iniDataView()
+        {
+            if (changePanel.Children.Contains(m_ControlsMarage.GetBaoDaiTestDatasShow()))
+            {
+                ReloadShowView(CURRENT_VIEW.BAODAI_TEST_SHOW);
+            }
+        }
+
+
+        /// <summary>
         /// 根据不同状态采用不同界面
         /// </summary>
         /// <param name="cview">当前状态</param>

@@ -186,9 +186,9 @@ namespace ViewControl
                     if (item != null)
                     {
                         XmlElement childNode1 = node.OwnerDocument.CreateElement(XML_SignalInfo);
-                        ExtFun.AddChild(childNode1, XML_SignalType, item.GetSignalType());
-                        ExtFun.AddChild(childNode1, XML_MachineID, item.GetMachineID());
-                        ExtFun.AddChild(childNode1, XML_MacChnID, item.GetMacChnID());
+                        ObdeVio.ExtFun.AddChild(childNode1, XML_SignalType, item.GetSignalType());
+                        ObdeVio.ExtFun.AddChild(childNode1, XML_MachineID, item.GetMachineID());
+                        ObdeVio.ExtFun.AddChild(childNode1, XML_MacChnID, item.GetMacChnID());
                         childNode.AppendChild(childNode1);
                     }
             }
@@ -284,10 +284,10 @@ namespace ViewControl
                                     int MacChnID = 0;
                                     int SignalType = 0;
 
-                                    ExtFun.GetValue(itemNode, XML_SignalType, ref SignalType);
+                                    ObdeVio.ExtFun.GetValue(itemNode, XML_SignalType, ref SignalType);
 
-                                    ExtFun.GetValue(itemNode, XML_MachineID, ref MachineID);
-                                    ExtFun.GetValue(itemNode, XML_MacChnID, ref MacChnID);
+                                    ObdeVio.ExtFun.GetValue(itemNode, XML_MachineID, ref MachineID);
+                                    ObdeVio.ExtFun.GetValue(itemNode, XML_MacChnID, ref MacChnID);
 
                                     Signal findSignal1 = null;
                                     // When several signals match on type, machine and channel, the

@@ -50,13 +50,6 @@ namespace MilaRix
             panel.Children.Add(m_Ribbon);
             panel.Children.Add(m_WorkArea);
             Content = panel;
-
-            m_Module = CreateModule(info.ModuleType) as DHBaseModule;
-            if (m_Module != null)
-            {
-                m_Module.InitModule(m_Ribbon, m_Menu.m_MenuNodes, ModuleMode.Default);
-                m_Module.ShowModule();
-            }
             Closed += (sender, e) =>
             {
                 if (m_Module != null)
@@ -64,7 +57,22 @@ namespace MilaRix
                     m_Module.CloseModule();
                     m_Module.DisposeModule();
                 }
+                // 主控制器停止采样，保存参数、工程与分析并释放硬件
+                ((dynamic)m_MainController).Quit();
             };
+        }
+
+        /// <summary>
+        /// 创建并显示软件包的模块：主控制器以本窗口初始化之后调用(模块取主控的硬件、工程和分析)
+        /// </summary>
+        public void ShowPackageModule(string moduleType)
+        {
+            m_Module = CreateModule(moduleType) as DHBaseModule;
+            if (m_Module != null)
+            {
+                m_Module.InitModule(m_Ribbon, m_Menu.m_MenuNodes, ModuleMode.Default);
+                m_Module.ShowModule();
+            }
         }
 
         public void ShowControl(UserControl control)

@@ -45,7 +45,7 @@ namespace MilaRix
         }
 
         /// <summary>
-        /// 启动第 index 个软件包：创建主控制器，设置软件、软件包类型并切换到其模块，显示主窗口
+        /// 启动第 index 个软件包：创建主控制器，设置软件、软件包类型，以主窗口和多场分析初始化(非虚拟采集)，切换到其模块，显示主窗口
         /// </summary>
         public object ShowSoftPackage(int index)
         {
@@ -58,8 +58,11 @@ namespace MilaRix
             }
             controller.SetSoftType(info.SoftType, info.SoftName);
             controller.SetPacketType(info.PackageType, info.PackageName);
+            MainWindow window = new MainWindow((object)controller as Common.IMainController, info);
+            controller.Init(false, window, new AnalysisMultiRun());
             controller.SwitchModule(info.ModuleType, info.ModuleName);
-            new MainWindow((object)controller as Common.IMainController, info).Show();
+            window.ShowPackageModule(info.ModuleType);
+            window.Show();
             return controller;
         }
     }

@@ -6,11 +6,13 @@ using System.Text;
 using System.Windows;
 using Algorithm;
 using ObdeVio;
+using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using ExportDataPlugin;
 using Microsoft.Office.Interop.Access;
 using ViewControl;
+using Microsoft.Office.Interop.Access.Dao;
 
 namespace ExportDatas
 {

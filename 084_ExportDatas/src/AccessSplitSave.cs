@@ -1,5 +1,6 @@
 using Algorithm;
 using ObdeVio;
+using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using System;

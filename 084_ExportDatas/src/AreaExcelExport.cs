@@ -1,4 +1,5 @@
 using ObdeVio;
+using DriversMgr;
 using Excel = Microsoft.Office.Interop.Excel;
 using ExportDatas.Source.DataExport;
 using AreaExcel = Microsoft.Office.Interop.Excel;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using Algorithm;
 using ObdeVio;
+using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using ExportDataPlugin;

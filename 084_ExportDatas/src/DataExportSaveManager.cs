@@ -1,6 +1,8 @@
 using Algorithm;
 using MatOperator.IO.Mat5;
 using MatOperator.IO.Types;
+using MathWrapper;
+using Plot;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,6 +5,7 @@ using Algorithm;
 using OfficeReport;
 using OfficeReport.Excel;
 using OfficeReport.Excel.Writers;
+using FileAccess;
 using ObdeVio;
 using System.Windows;
 using System.IO;

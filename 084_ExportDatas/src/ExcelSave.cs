@@ -12,6 +12,8 @@ using OfficeReport.Excel;
 using System.IO;
 using System.Windows;
 using System.Windows.Forms;
+using ExportDatas.Source.FileExe;
+using HardChannel.Contract.Data;
 using System.Windows.Controls;
 using ObdeVio;
 

@@ -1,7 +1,10 @@
 using Algorithm;
+using DataAnalysis.CSVData;
+using DataAnalysis.UserCanData;
 using ObdeVio;
 using ExportDataPlugin;
 using ExportDatas.Source.DataExport;
+using MSOffice.MSExcel;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,6 +3,10 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using ObdeVio;
+using ObdeVio.Msx;
+using ObdeVio.Msx.Comtrade;
+using ObdeVio.Msx.Dadisp;
+using ObdeVio.Msx.MatLab;
 using MatOperator.IO.Mat5;
 using MatOperator.IO.Types;
 

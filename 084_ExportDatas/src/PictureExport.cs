@@ -2,6 +2,7 @@ using ExportDataPlugin;
 using Algorithm;
 using ExportDatas.Source.DataExport;
 using ViewControl;
+using DhUtilityLibrary;
 
 namespace ExportDatas
 {

@@ -7,10 +7,12 @@ using ObdeVio;
 using System.Runtime.InteropServices;
 using Algorithm;
 using ZaldeRia;
+using Report.Excel;
 using ViewControl;
 using Language = ObdeVio.MultiLanguage;
 using ExportDatas.Source.PickData;
 using ExportDatas.Source.ReadData;
+using ExportDatas.Source.FilterHelper;
 using ExportDataPlugin;
 
 namespace ExportDatas

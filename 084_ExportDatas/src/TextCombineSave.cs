@@ -1,6 +1,8 @@
 using ObdeVio;
+using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
+using MatOperator.Mif;
 using System;
 using System.Collections.Generic;
 using System.IO;

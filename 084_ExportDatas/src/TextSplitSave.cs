@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ObdeVio;
+using ExportDatas.Source.ExportAlgorithm;
 using ExportDatas.Source.ReadData;
 
 namespace ExportDatas

@@ -1,8 +1,10 @@
+using DataExportInterface;
 using ObdeVio;
 using ExportDataPlugin;
 using ExportDatas.Source.DataExport;
 using System.Windows.Forms;
 using ViewControl;
+using ResultInterface;
 using FenbeVel;
 
 namespace ExportDatas

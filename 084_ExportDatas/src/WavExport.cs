@@ -1,5 +1,6 @@
 using System;
 using ExportDatas.Source.DataExport;
+using ExportDatas.Source.ExportAlgorithm;
 
 namespace ExportDatas
 {

@@ -9,10 +9,7 @@ using System.Xml.Serialization;
 using ViewControl;
 using System.Collections.ObjectModel;
 using System.Windows;
-using DHWpfControl;
 using System.Windows.Controls;
-using Math;
-using ViewControlInterface;
 
 namespace ViewControl
 {
@@ -377,14 +374,14 @@ namespace ViewControl
             {
                 if (m_YBHGroup != null)
                 {
-                    ExtFun.AddChild(element,XML_YBHGROUPSerialNumber,m_YBHGroup.SerialNumber);
+                    ObdeVio.ExtFun.AddChild(element,XML_YBHGROUPSerialNumber,m_YBHGroup.SerialNumber);
                 }
             }
             else
             {
                 if (m_YBHGroup != null && m_YBHGroup.m_AssociateGroup != null)
                 {
-                    ExtFun.AddChild(element, XML_YBHGROUPSerialNumber, m_YBHGroup.m_AssociateGroup.SerialNumber);
+                    ObdeVio.ExtFun.AddChild(element, XML_YBHGROUPSerialNumber, m_YBHGroup.m_AssociateGroup.SerialNumber);
                 }
             }
             //save sel param
@@ -397,14 +394,14 @@ namespace ViewControl
                 {
                     str += id + ",";
                 }
-                ExtFun.AddChild(element, XML_SelParam, str);
+                ObdeVio.ExtFun.AddChild(element, XML_SelParam, str);
                 //save sel ybh
                 str = "";
                 foreach (string sName in m_lstSelYBH)
                 {
                     str += sName + ",";
                 }
-                ExtFun.AddChild(element, XML_SelSignalName, str);
+                ObdeVio.ExtFun.AddChild(element, XML_SelSignalName, str);
             }
         }
         /// <summary>

@@ -158,7 +158,7 @@ namespace ViewControl
             {
                 // The group is passed by reference and may be null when no match was found; the
                 // call can replace it, and it also fills in m_YBHControl.
-                bret = analysis.GetChildConrol(YBH_GUID, query, m_Project, false, ref analysisgroup, ref m_YBHControl);
+                bret = analysis.GetChildConrol(YBH_GUID, query, m_Project, false, ref analysisgroup, out m_YBHControl);
                 if (bret)
                 {
                     model.m_YBHGroup = analysisgroup;

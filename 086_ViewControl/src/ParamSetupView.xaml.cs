@@ -1,4 +1,3 @@
-using ARCI;
 using ObdeVio;
 using FenbeVel;
 using System;
@@ -8,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Config.YBHControl;
 using System.Reflection;
 
 namespace ViewControl

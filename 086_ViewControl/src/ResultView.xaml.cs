@@ -125,7 +125,7 @@ namespace ViewControl
                 {
                         DHAlgorithm dhAlgo = m_lstDHAlgorithm[nLog];
                         object oName = new object();
-                        dhAlgo.GetParamValue("TreeAlgorithmName", null, ref oName);
+                        dhAlgo.GetParamValue("TreeAlgorithmName", null, out oName);
                         Node algorithmNode = new Node();
                         algorithmNode.Name = oName.ToString();
                         algorithmNode.IsCheckboxVisible = Visibility.Collapsed;

@@ -110,8 +110,8 @@ namespace ViewControl
         /// <returns></returns>
         public void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_GROUPID, GroupId);
-            ExtFun.AddChild(element, XML_POSITIONEXPLAIN, PositionExplain);
+            ObdeVio.ExtFun.AddChild(element, XML_GROUPID, GroupId);
+            ObdeVio.ExtFun.AddChild(element, XML_POSITIONEXPLAIN, PositionExplain);
             // The three signal elements are written only when a signal is set. LoadLayOut reads a
             // missing element as -1.
             if (LoadSignal.Signal != null)
@@ -120,9 +120,9 @@ namespace ViewControl
                 int signalType = s.GetSignalType();
                 int machineID = s.GetMachineID();
                 int chnID = s.GetMacChnID();
-                ExtFun.AddChild(element, XML_SignalType, signalType);
-                ExtFun.AddChild(element, XML_MachineID, machineID);
-                ExtFun.AddChild(element, XML_ChnID, chnID);
+                ObdeVio.ExtFun.AddChild(element, XML_SignalType, signalType);
+                ObdeVio.ExtFun.AddChild(element, XML_MachineID, machineID);
+                ObdeVio.ExtFun.AddChild(element, XML_ChnID, chnID);
             }
         }
 
@@ -135,21 +135,21 @@ namespace ViewControl
         {
             // Writes the backing fields directly, so no change notice is raised for GroupId or
             // PositionExplain.
-            ExtFun.GetValue(node, XML_GROUPID, ref _GroupId);
-            ExtFun.GetValue(node, XML_POSITIONEXPLAIN, ref _PositionExplain);
+            ObdeVio.ExtFun.GetValue(node, XML_GROUPID, ref _GroupId);
+            ObdeVio.ExtFun.GetValue(node, XML_POSITIONEXPLAIN, ref _PositionExplain);
             // -1 marks an element absent from the XML, for example a group saved without a signal.
             int signalType = -1;
             int machineID = -1;
             int chnID = -1;
             XmlNode subNode = node.SelectSingleNode(XML_SignalType);
             if (subNode != null)
-                signalType = ExtFun.ToInt(subNode.InnerText);
+                signalType = ObdeVio.ExtFun.ToInt(subNode.InnerText);
             subNode = node.SelectSingleNode(XML_MachineID);
             if (subNode != null)
-                machineID = ExtFun.ToInt(subNode.InnerText);
+                machineID = ObdeVio.ExtFun.ToInt(subNode.InnerText);
             subNode = node.SelectSingleNode(XML_ChnID);
             if (subNode != null)
-                chnID = ExtFun.ToInt(subNode.InnerText);
+                chnID = ObdeVio.ExtFun.ToInt(subNode.InnerText);
             // The signal lookup and assignment happen in FatigueTestLayOut.FindSignal.
             FatigueTestLayOut.FindSignal(this, lstSignal, signalType, machineID, chnID);
         }

@@ -7,8 +7,7 @@ namespace ViewControl
 {
     /// <summary>
     /// 公里标视图插件：the line-kilometre chart (GongliBiaoControl), its parameter view and chat.
-    /// The GUID is this build's own (no file of the part names one); the name id is the part's
-    /// first line text block.
+    /// The GUID and the name id are chosen here: no file of the part names either.
     /// </summary>
     [ComVisible(false)]
     public class ChatPlugin : ViewControlPluginInterface

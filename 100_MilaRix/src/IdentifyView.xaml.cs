@@ -10,7 +10,6 @@ using Algorithm;
 using Channel;
 using Common;
 using ObdeVio;
-using DHMatlab;
 using PelviFen;
 using FenbeVel;
 using ParamCommonControl;

@@ -74,7 +74,7 @@ namespace MainController
                 bool IsResistanceValue = false;
                 // The Check calls run before the loop so their text comes first in Sb, ahead of
                 // the list of channels without an entry. The bool says whether the channels come
-                // from the output list (true) or the constant-value list (false).
+                // from the output list (true) or the instrument channel list (false).
                 CheckTemperatureChannelsMeasureType(false, lstTemperatureOutputChannel, lstTempInfo, ref Sb, ref IsResistanceValue);
                 CheckTemperatureChannelsMeasureType(true, lstOutputChannel, lstTempInfo, ref Sb, ref IsResistanceValue);
                 CheckPressChannelsMeasureType(false, lstTemperatureOutputChannel, lstPressInfo, ref Sb, ref IsResistanceValue);

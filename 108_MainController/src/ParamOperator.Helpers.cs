@@ -13,12 +13,15 @@ namespace MainController
         protected CommonIniFile m_SysIni;
 
         /// <summary>
-        /// 全局选项的三组参数（系统、运行、导出）在参数文件或配置读入前先建好
+        /// 全局选项的三组参数（系统、运行、导出）在参数文件或配置读入前先建好；
+        /// 运行参数的两个路径未选时为空（保存时要写出）
         /// </summary>
         protected void LoadSysInfoCfg()
         {
             m_GlobalOption.m_SystemOption = new DHSystemParam();
             m_GlobalOption.m_ProjectRunParam = new ProjectRunParam();
+            m_GlobalOption.m_ProjectRunParam.UserSelectProjectPath = "";
+            m_GlobalOption.m_ProjectRunParam.CursorDataSavePath = "";
             m_GlobalOption.m_ExportParam = new ExportParam();
         }
 

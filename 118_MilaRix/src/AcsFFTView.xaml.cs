@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Algorithm;
 using PelviFen;
 using ObdeVio;
-using DHDisplay;
 using Display;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;

@@ -8,8 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using DHDisplay;
-using DHCommon;
 using Display;
 
 namespace MilaRix

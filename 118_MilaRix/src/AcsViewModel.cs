@@ -210,18 +210,18 @@ namespace MilaRix
             {
                 if (fftWindow.Equals(ObdeVio.MultiLanguage.GetText(19566)))
                 {
-                    return WIN_TYPE.WIN_RECTANGLE;
+                    return WIN_TYPE.WIN_TYPE_RECTANGLE;
                 }
                 else if (fftWindow.Equals(ObdeVio.MultiLanguage.GetText(19567)))
                 {
-                    return WIN_TYPE.WIN_HANNING;
+                    return WIN_TYPE.WIN_TYPE_HANNING;
                 }
                 else if (fftWindow.Equals(ObdeVio.MultiLanguage.GetText(19568)))
                 {
-                    return WIN_TYPE.WIN_FORCE;
+                    return WIN_TYPE.WIN_TYPE_FORCE;
                 }
                 // Text that matches none of the listed windows falls back to rectangular.
-                return WIN_TYPE.WIN_RECTANGLE;
+                return WIN_TYPE.WIN_TYPE_RECTANGLE;
             }
         }
 
@@ -267,7 +267,7 @@ namespace MilaRix
 
         public Algorithm.AVERAGE_TYPE Average
         {
-            get { return AVERAGE_TYPE.Average_SPEC; }
+            get { return AVERAGE_TYPE.AVERAGE_MODE_LINEAR; }
         }
 
         private void ResetFFTParameters()

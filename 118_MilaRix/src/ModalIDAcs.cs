@@ -21,7 +21,7 @@ namespace MilaRix
 
         public ForceType TypeID
         {
-            get { return ForceType.FORCE_IMPACT; }
+            get { return ForceType.NOMEASURE_FORCE; }
         }
 
         public string[] CmdSupported

@@ -5,7 +5,6 @@ using ObdeVio;
 using Display;
 using PelviFen;
 using Common;
-using ModalControl;
 
 namespace MilaRix
 {
@@ -26,7 +25,7 @@ namespace MilaRix
 
         public PelviFen.ForceType TypeID
         {
-            get { return PelviFen.ForceType.ImpactHammer; }
+            get { return PelviFen.ForceType.NOMEASURE_FORCE; }
         }
 
         #region IModalIdentifyCommon成员

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Display;
-using FSCommon;
 using Algorithm;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,8 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using PelviFen;
-using Display.Markup;
-using MilaRix.Localization;
 
 namespace MilaRix {
     public partial class ParamIdView : UserControl {

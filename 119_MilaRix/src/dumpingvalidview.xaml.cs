@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using PelviFen;
-using ModalControl;
 using System.Drawing;
 using ObdeVio;
 

@@ -1,4 +1,3 @@
-using ModalControl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +41,7 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.ToString(), Utility.LogLevel.Critical);
+                Utility.WriteLog(ex.ToString(), Utility.LogLevel.Fatal);
             }
             if (!success) VM.ClearFFT();
             // Redraws with whatever the selection is now, either spectra or, after a failure, the

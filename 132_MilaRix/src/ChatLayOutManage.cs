@@ -622,7 +622,7 @@ namespace MilaRix
                         AddDefaultStatic(chatSerialNo, lstShowSignal);
                         break;
                     default:
-                        m_ChatManage.AddView(chatSerialNo, projectSerNo, m_ChatManage.IsPutChartInWindow, false, isClass);
+                        m_ChatManage.AddView(chatSerialNo, projectSerNo, m_ChatManage.IsPutChartInWindow, false, isClass, false);
                         break;
                 }
 
@@ -1096,9 +1096,9 @@ namespace MilaRix
 
             // Position and size are scaled with rounding. Only the size is capped at the panel
             // size, so a chart can still extend past the panel's edge.
-            item.Left = (int)ExtFun.Round(kx * item.Left);
-            item.Top = (int)ExtFun.Round(ky * item.Top);
-            Size size = new System.Drawing.Size((int)ExtFun.Round(kx * item.Width), (int)ExtFun.Round(ky * item.Height)); ///设置size
+            item.Left = (int)ObdeVio.ExtFun.Round(kx * item.Left, 0);
+            item.Top = (int)ObdeVio.ExtFun.Round(ky * item.Top, 0);
+            Size size = new System.Drawing.Size((int)ObdeVio.ExtFun.Round(kx * item.Width, 0), (int)ObdeVio.ExtFun.Round(ky * item.Height, 0)); ///设置size
             if (size.Width > m_SplitContainerLayout.Width)
             {
                 size.Width = m_SplitContainerLayout.Width;

@@ -204,7 +204,7 @@ namespace MilaRix
                 return false;
             }
 
-            XmlNode rootNode = Utility.GetXmlNode(m_ChartMenuPath, "JalneTec", ref m_Doc);
+            XmlNode rootNode = Utility.GetXmlNode(m_ChartMenuPath, "JalneTec", out m_Doc);
             // The path runs root "JalneTec", then m_ModuleName, then m_NodeType, then each Control
             // element. Each element needs id and hidden attributes.
             XmlNodeList menuButtonNodeList = rootNode.SelectSingleNode(m_ModuleName).SelectSingleNode(m_NodeType).SelectNodes(XML_CONTROL);
@@ -341,7 +341,7 @@ namespace MilaRix
         private bool AmendNodeAttributes(string nodeId,bool isHidden)
         {
          
-            XmlNode rootNode = Utility.GetXmlNode(m_ChartMenuPath, "JalneTec", ref m_Doc);
+            XmlNode rootNode = Utility.GetXmlNode(m_ChartMenuPath, "JalneTec", out m_Doc);
             XmlNodeList menuButtonNodeList = rootNode.SelectSingleNode(m_ModuleName).SelectSingleNode(m_NodeType).SelectNodes(XML_CONTROL);
             
             foreach (XmlNode node in menuButtonNodeList)

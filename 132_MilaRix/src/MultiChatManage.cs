@@ -776,7 +776,7 @@ namespace MilaRix
             }
             catch (Exception e)
             {
-                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
             }
 
         }
@@ -803,7 +803,7 @@ namespace MilaRix
                     var chat = ctrl.GetChat();
                     if (chat != null)
                     {
-                        ExtFun.SendCmd(chat, (int)CmdTag.EM_RegetDealData);
+                        ViewControl.ExtFun.SendCmd(chat, (int)CmdTag.EM_RegetDealData);
                     }
                 }
             }

@@ -271,7 +271,7 @@ namespace MilaRix
 
                 // Needs SetParam to have run; the selected layout is added to the current chart
                 // layout, which is then reloaded by name.
-                DHChatLayOut layOut = m_ChatLayOutManage.m_ViewFormLayOut;
+                ChartLayOut layOut = m_ChatLayOutManage.m_ViewFormLayOut;
                 layOut.AddScreenToCurLayout(rootItem.m_Root);
                 m_ChatLayOutManage.ForceLoadLayOut(layOut.GetLayOutName());
             }

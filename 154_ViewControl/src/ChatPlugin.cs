@@ -10,6 +10,12 @@ namespace ViewControl
     [System.Runtime.InteropServices.ComVisible(false)]
     public class ChatPlugin : ViewControlPluginInterface
     {
+        public ChatPlugin()
+        {
+            this.ChatNameID = PolarDefine.CHAT_NAMEID;
+            this.ChatGUID = PolarDefine.CHAT_GUID;
+        }
+
         /// <summary>
         /// 得到控件
         /// </summary>
@@ -42,9 +48,6 @@ namespace ViewControl
             // Runs after the event hookup, so the parameter panel is already wired when the base
             // setup starts.
             base.InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);
-
-            this.ChatNameID = PolarDefine.CHAT_NAMEID;
-            this.ChatGUID = PolarDefine.CHAT_GUID;
         }
     }
 }

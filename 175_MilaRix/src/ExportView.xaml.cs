@@ -1,7 +1,6 @@
 using Algorithm;
 using ObdeVio;
 using ExportData;
-using ExportDataInterface;
 using PreviewControl;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,7 +11,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows.Input;
 using ViewControl;
-using ViewControlInterface;
 
 namespace MilaRix
 {

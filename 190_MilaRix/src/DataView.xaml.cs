@@ -10,7 +10,6 @@ using ObdeVio;
 using FenbeVel;
 using MSOffice;
 
-using StressComModule;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace MilaRix

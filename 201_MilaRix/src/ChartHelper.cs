@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Algorithm;
 using Common;
 using Display;
-using ViewControlInterface;
 using PreviewControl;
 using ViewControl; 
 

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+﻿using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -698,13 +698,6 @@ namespace MilaRix
             }
         }
         #endregion
-    }
-
-    //添加节点类型
-    public enum TreeItemType
-    {
-        Project,
-        Run
     }
 
     public class TreeItemData : INotifyPropertyChanged

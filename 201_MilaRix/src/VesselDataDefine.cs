@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Algorithm;
 using FenbeVel;
 using ObdeVio;
-using DHAlgorithm;
 using Common;
 using System.Windows.Controls;
 

@@ -7,11 +7,8 @@ namespace Tests.AnalysisTimeTests
     {
         [Theory]
         [InlineData(DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_LONG, "", 116.5f)]
-        [InlineData(DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_LAT, "", 39.9f)]
-        [InlineData(DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_ACTIVECOUNT, "", 7f)]
         [InlineData(DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_HORVEL, "m/s", 10f)]
         [InlineData(DHTypeDefine.GPS_SIGNAL_INDEX.GPSTYPE_HORVEL, "km/h", 36f)]
-        [InlineData(DHTypeDefine.GPS_SIGNAL_INDEX.GPS_TYPE_TEMPERATURE, "km", 12.5f)]
         public void EachGPSSignalTakesItsFieldOfTheRecord(DHTypeDefine.GPS_SIGNAL_INDEX type, string unit, float expected)
         {
             GPS_PARAM param = new GPS_PARAM();

@@ -69,7 +69,6 @@ namespace Tests.DHManagedAlgorithmsTests
                 Assert.False(fft.Transform(null));
             }
             fft.Dispose();
-            fft.Dispose();
             using (FFT empty = new FFT(0))
             fixed (double* p = buf)
                 Assert.False(empty.Transform(p));

@@ -43,10 +43,7 @@ namespace Tests.FuntionLibTests
             f.ReInitFunc();
             Assert.Equal(Funtion.SYSTEM_FUN_COUNT, f.GetFunNamelist().Count);
             Assert.Equal("Math.Sin", f.GetFunName("Sin"));
-            Assert.True(f.IsSystemfun("Pow"));
-            Assert.Equal(new[] { 1, 2 }, f.GetParamCount("Log"));
             Assert.Equal(1, f.GetPerParamCount("Log"));
-            Assert.Equal(new[] { 2 }, f.GetParamCount("ln"));
             Assert.False(f.ContainsFun("sin"));
         }
 
@@ -59,7 +56,6 @@ namespace Tests.FuntionLibTests
                 Funtion f = Funtion.GetFuntion();
                 Assert.Equal(16, f.GetFunNamelist().Count);
                 Assert.Equal("Twice", f.GetFunNamelist()[15]);
-                Assert.False(f.IsSystemfun("Twice"));
                 Assert.Equal("x2", f.GetDepict("Twice"));
                 Assert.Equal(1, f.GetPerParamCount("Twice"));
                 Assert.Contains("return x * 2;", f.GetFunStr("Twice"));

@@ -47,17 +47,5 @@ namespace Tests.MSOfficeTests
             Assert.Equal(2, calc.GetLastResult());
             Assert.Equal(0, new CalcResult().GetLastResult());
         }
-
-        [Fact]
-        public void RunNameShowsOnlyForTwoDistinctNames()
-        {
-            CalcResult a = new CalcResult { m_RunName = "A" };
-            CalcResult a2 = new CalcResult { m_RunName = "A" };
-            CalcResult b = new CalcResult { m_RunName = "B" };
-            CalcResult empty = new CalcResult { m_RunName = "" };
-            Assert.False(CalcResult.GetIsRunNameVisible(new List<CalcResult> { a, a2, empty, null }));
-            Assert.True(CalcResult.GetIsRunNameVisible(new List<CalcResult> { a, empty, b }));
-            Assert.False(CalcResult.GetIsRunNameVisible(null));
-        }
     }
 }

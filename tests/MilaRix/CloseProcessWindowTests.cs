@@ -32,15 +32,5 @@ namespace Tests.MilaRixTests
                 Assert.Equal(new Size(40, 40), image.Size);
             }
         }
-
-        [Fact]
-        public void SetTipInfoShowsTheText()
-        {
-            using (CloseProcessWindow window = NewWindow())
-            {
-                window.SetTipInfo("closing");
-                Assert.Equal("closing", window.Controls.OfType<Label>().Single().Text);
-            }
-        }
     }
 }

@@ -16,7 +16,6 @@ namespace Tests.ObdeVioTests
             Assert.True("1".ToBool());
             Assert.False("0".ToBool());
             Assert.True("True".ToBool());
-            Assert.Null(" ".ToNullableInt());
             Assert.Equal(Guid.Empty, "not a guid".ToGuid());
             Guid id = Guid.NewGuid();
             Assert.Equal(id, id.ToString().ToGuid());

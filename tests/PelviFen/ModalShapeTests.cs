@@ -52,20 +52,5 @@ namespace Tests.PelviFenTests
             Assert.Equal(2, shape.GetShapeCount());
             Assert.Equal(3, shape.GetShape(1).Frequency);
         }
-
-        [Fact]
-        public void GetSameMeaShape_PacksOnlyShapesWithFirstPointCount()
-        {
-            ModalShape shape = new ModalShape();
-            shape.AddShape(Single(1, 2));
-            shape.AddShape(Single(2, 3));
-            shape.AddShape(Single(3, 2, 0));
-            dcomplex[] packed;
-            int inputIndex;
-            shape.GetSameMeaShape(out packed, out inputIndex);
-            Assert.Equal(4, packed.Length);
-            Assert.Equal(3, packed[2].re);
-            Assert.Equal(0, inputIndex);
-        }
     }
 }

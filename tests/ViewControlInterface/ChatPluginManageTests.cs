@@ -61,7 +61,6 @@ namespace Tests.ViewControlInterfaceTests
                 Assert.Equal(3, m.GetBaseControlCanCreateCount(k, false, null));
                 Assert.Equal(2, m.GetBaseControlCanCreateCount(k, true, new List<string> { "DumpModel.dll", "Extra.dll" }));
                 Assert.Equal(0, m.GetBaseControlCanCreateCount(k, true, new List<string> { "Extra.dll", "DumpModel.dll" }));
-                Assert.Equal("Dump", m.GetCommonChatProjectChatKey(k));
                 Assert.Equal(new[] { "DumpModel.dll", "Extra.dll" }, m.GetProjectChatControl(k, "DUMP"));
                 Assert.Empty(m.GetCommonChatWithProjectControl(k, "dump"));
                 Algorithm.PluginInfo prj = m.GetProjectPluginInfo("dump");

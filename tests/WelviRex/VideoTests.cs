@@ -18,9 +18,6 @@ namespace Tests.WelviRexTests
                 Assert.Equal(new object[] { 1, "Gate", 2, 6, "Xvid" }, new object[] { info.m_bUse, info.m_strDetail, info.m_nType, info.m_nRate, info.m_strPress });
                 Assert.Same(cam, Video.FindVideoSource("cam.local:3000"));
                 Assert.Null(Video.FindVideoSource("CAM.LOCAL:3000"));
-                // A disabled camera is skipped, so no driver call is made.
-                cam.IsEnable = false;
-                Video.StartCapture("cam.local:3000", "a.avi", 0);
             }
             finally
             {

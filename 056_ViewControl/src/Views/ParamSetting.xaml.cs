@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using FenbeVel;
-using ViewControl.ViewModel;
 using System.Windows.Controls;
 using PreviewControl;
 using Algorithm;

@@ -24,7 +24,7 @@ namespace MilaRix
             {
                 // Only the OP PolyLSCF method uses hammer-force data. Every other method selects
                 // dynamic-force data.
-                return this.AnalysisMethod == "ModalIndentifyOPPolyLSCFModuleAnalysis" ? ForceType.HammerForce : ForceType.DynamicForce;
+                return this.AnalysisMethod == "ModalIndentifyOPPolyLSCFModuleAnalysis" ? ForceType.NOMEASURE_FORCE : ForceType.MEASUER_FORCE;
             }
         }
 

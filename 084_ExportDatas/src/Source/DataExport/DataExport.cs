@@ -1,4 +1,5 @@
 using Algorithm;
+using DataExportInterface;
 using ObdeVio;
 using FenbeVel;
 using ExportDataPlugin;

@@ -1,5 +1,6 @@
 using Algorithm;
 using CommonReport;
+using DataExportInterface;
 using ObdeVio;
 using FenbeVel;
 using ExportDataPlugin;

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using ObdeVio;
 using Algorithm;
+using Algorithm.FastPlay.Stat;
 
 namespace ExportDatas.Source.ReadData
 {
