@@ -1,4 +1,3 @@
-using DeviceModule;
 using ObdeVio;
 using AnalysisInterface;
 

@@ -8,7 +8,7 @@ namespace Algorithm
 	/// <summary>
 	/// 用于供本插件的公共函数
 	/// </summary>
-	public static class CommonDefine
+	public static partial class CommonDefine
 	{
         public static string CfgFileName = "MapChannelID.ini";
         public static CommonIniFile m_IniFile;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using ObdeVio;
 
-using TorlavelDeviceNamespace;
 namespace Algorithm
 {
    

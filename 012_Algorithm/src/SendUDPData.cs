@@ -261,7 +261,7 @@ namespace Algorithm
                 {
                     // Errors are logged and the loop goes on, so a single bad send does not stop
                     // streaming.
-                    Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.eCritical);
+                    Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Fatal);
                 }
             }
             // Clearing this lets StopSendThread's wait end; the socket is closed here once the

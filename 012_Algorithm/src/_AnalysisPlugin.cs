@@ -1,6 +1,5 @@
 using System.Xml;
 using ObdeVio;
-using ObdeVio.UI;
 
 namespace Algorithm
 {

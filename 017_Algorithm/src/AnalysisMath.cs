@@ -664,7 +664,7 @@ namespace Algorithm
                 // The unboxing cast needs the parameter to be stored as a boxed int; any other
                 // boxed type throws InvalidCastException.
                 int value = (int)paramValue;
-                if (value == (int)Data_Property.PROPERTY_FFT_COMPLEX)
+                if (value == FFT_SEL.COMPLEX_POS)
                 {
                     bComplex = true;
                 }

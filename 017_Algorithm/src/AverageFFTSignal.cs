@@ -21,6 +21,24 @@ namespace Algorithm
 
         #region 公开接口
 
+        /// <summary>
+        /// 已计算的次数，每取一次加一（同FFTSignal）
+        /// </summary>
+        private int m_nCalledCount;
+
+        public int GetCalledCount()
+        {
+            return m_nCalledCount++;
+        }
+
+        /// <summary>
+        /// 设置FFT点数(分析块大小)
+        /// </summary>
+        public void SetFFTSize(int nFFTSize)
+        {
+            SetAnalysisBlockSize(nFFTSize);
+        }
+
         public FFTAttri GetFFTAttri()
         {
             return (FFTAttri)m_SignalAttri;

@@ -288,7 +288,8 @@ namespace Algorithm
 
         internal static int WriteIniString(object iniFile, object section, object key, object value)
         {
-            return ((ObdeVio.CommonIniFile)iniFile).WriteString((string)section, (string)key, (string)value);
+            ((ObdeVio.CommonIniFile)iniFile).WriteString((string)section, (string)key, (string)value);
+            return 0;
         }
 
         /// <summary>

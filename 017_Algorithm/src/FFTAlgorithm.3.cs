@@ -91,7 +91,7 @@ namespace Algorithm
             WindowParam nowwinprop = null;
             if (m_DesSignals.Count > 0)
             {
-                num = ((WDSignal)m_DesSignals[0]).AnalysisFrequency;
+                num = m_DesSignals[0].GetAnalysisFreq();
             }
             if (m_FFTSel.m_bAverage)
             {
@@ -185,7 +185,7 @@ namespace Algorithm
         {
             // Assumes the first target signal is an FFTAveCountSignal; any other non-null signal
             // type makes signal2 null and the call on it throws.
-            Signal target = (Signal)alg.m_TargetSignal[0];
+            Signal target = (Signal)alg.m_DesSignals[0];
             if (target != null)
             {
                 FFTAveCountSignal signal2 = target as FFTAveCountSignal;
@@ -270,7 +270,7 @@ namespace Algorithm
             {
                 // Sampling stopped: the associated algorithm's spectrum averaging is reset and its
                 // data file is trimmed to the written length.
-                assfftalg.SetSpecAveReset(1);
+                assfftalg.m_CplxAverage.ResetAverage();
                 assfftalg.m_DataOperator.ModifyFileLength();
                 if (m_FFTSel.m_IsZoomFFT)
                 {

@@ -81,7 +81,7 @@ namespace Algorithm
             string name = "";
             // The count signal's name comes from the global text table and not from any source
             // signal.
-            name = DataGlobal.GetInfo(30006);
+            name = ObdeVio.MultiLanguage.GetText(30006);
             signal.ChangeSignalName(name);
             InitAttriAndHeader(signal);
             SetSignalHead();
@@ -405,7 +405,7 @@ namespace Algorithm
                 ZoomFFTSignal sig = signal as ZoomFFTSignal;
                 if (null != sig)
                 {
-                    attri = sig.GetAttri();
+                    attri = sig.GetFFTAttri();
                     desheader = sig.GetFFTHeader();
                 }
             }

@@ -181,7 +181,7 @@ namespace Algorithm
                 // 3 reads resource 5262; any type of 5 or more shares resource 30005.
                 nResID = 5259 + nType;
             }
-            return ((IPlatform)GetPlatform()).GetString(nResID);
+            return ObdeVio.MultiLanguage.GetText(nResID);
         }
 
         /// <summary>
@@ -211,24 +211,24 @@ namespace Algorithm
             // whether the removal applies, so both must keep using the same condition.
             if (m_FFTAlgParam.m_fltGeZhi != 0f)
             {
-                if (!RemoveDC(_aData, _aData.Length))
+                if (!CommonFunc.MoveDC(_aData, _aData.Length))
                 {
                     return false;
                 }
             }
             // DC removal and windowing both work in place on _aData, so the caller's buffer is
             // changed even when a later step fails.
-            if (!m_AddWindow.AddWindowFunction(_aData, _aData.Length))
+            if (!m_AddWindow.window(_aData, _aData.Length))
             {
                 return false;
             }
-            if (!this.m_FFT.PeformFFT(_aData.Length, _aData))
+            if (!this.m_FFT.fft(_aData.Length, _aData))
             {
                 return false;
             }
             // The window time is taken from GetAnalysisBlockSize rather than _aData.Length, so
             // both lengths are expected to be equal.
-            int lWinTime = CalWinTime(fltSampleFreq, GetAnalysisBlockSize(), m_FFTAlgParam.m_fltGeZhi);
+            int lWinTime = FFT.GetSeparateCount(fltSampleFreq, GetAnalysisBlockSize(), m_FFTAlgParam.m_fltGeZhi);
             m_FFT.SetGeZhiCount(lWinTime, m_FFTAlgParam.m_fltGeZhi != 0f);
             m_FFT.GetSpec(aSpec);
             return true;
@@ -262,7 +262,7 @@ namespace Algorithm
         {
             // Data goes into the source algorithm's data operator rather than this instance's, and
             // is dropped if the source is not an FFTAlgorithm.
-            FFTAlgorithm pAlgorithm = this.GetSourceAlgorithm(false) as FFTAlgorithm;
+            FFTAlgorithm pAlgorithm = this.GetSaveDataAlgorithm(false) as FFTAlgorithm;
             if (pAlgorithm != null)
             {
                 pAlgorithm.m_DataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);

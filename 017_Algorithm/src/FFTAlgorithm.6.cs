@@ -34,16 +34,16 @@ namespace Algorithm
                         indexInSaveFile = aveSignal.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
                         bIsCalculateFiledData = true;
                     }
-                    m_CplxAverage.GetData(aTmpData);
+                    m_CplxAverage.GetAmp(aTmpData);
                     int spectrumType = m_FFTAlgParam.m_nSpectrumType;
                     float[] outputAddr = aTmpData;
                     int nFFTLen = nAnalysisFFTBlockSize;
                     int nDimion = 0;
                     int winNumberInBlock = aveSignal.GetCalledCount();
                     int nWinType = (int)m_FFTAlgParam.m_WindowParam.m_nWinType;
-                    // Only the amplitude output goes through Calulate_Spec. The real, imaginary
+                    // Only the amplitude output goes through CalSpectrum. The real, imaginary
                     // and phase outputs are saved as returned.
-                    Calulate_Spec(spectrumType, outputAddr, nFFTLen, nDimion, winNumberInBlock, nWinType);
+                    Spectrum.CalSpectrum(spectrumType, outputAddr, nFFTLen, nDimion, aveSignal.GetSampleFreq(), nWinType);
                     aveSignal.SaveBlockDataToBuffer(indexInSaveFile, nAnalysisFFTBlockSize, aTmpData, fftFileData, false, false);
                 }
                 aveSignal = GetAveFFTSignal(1);
@@ -115,9 +115,9 @@ namespace Algorithm
                     int nDimion = 0;
                     int winNumberInBlock = signalShared.GetCalledCount();
                     int nWinType = (int)m_FFTAlgParam.m_WindowParam.m_nWinType;
-                    Calulate_Spec(spectrumType, outputAddr, nFFTLen, nDimion, winNumberInBlock, nWinType);
+                    Spectrum.CalSpectrum(spectrumType, outputAddr, nFFTLen, nDimion, signalShared.GetSampleFreq(), nWinType);
                     signalShared.SaveBlockDataToBuffer(indexInSaveFile, nAnalysisFFTBlockSize, aTmpData, shardFileData, false, false);
-                    // The export uses aTmpData right after Calulate_Spec. It has to run here,
+                    // The export uses aTmpData right after CalSpectrum. It has to run here,
                     // before GetReal overwrites the buffer.
                     if (FFTHelper.IsExportFFTAmpValue)
                     {
@@ -145,7 +145,7 @@ namespace Algorithm
                         indexInSaveFile = signalShared.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
                         bDoSharedFFt = true;
                     }
-                    m_FFT.GetImg(aTmpData);
+                    m_FFT.GetImag(aTmpData);
                     signalShared.SaveBlockDataToBuffer(indexInSaveFile, nAnalysisFFTBlockSize, aTmpData, shardFileData, false, false);
                 }
                 signalShared = GetFFTSignal(3);
@@ -218,7 +218,7 @@ namespace Algorithm
                 int analysisFFTBlockSize = GetAnalysisBlockSize();
                 // Statistic-format sources use their own path and never reach the block FFT or the
                 // zoom FFT.
-                if (SourceSiganl.GetDataFormat() == Signal.DATAFORMAT.Statistic)
+                if (SourceSiganl.IsStatSerial())
                 {
                     if (UpdataStatSignalFFTDataSource(SourceSiganl, analysisFFTBlockSize, 0))
                     {

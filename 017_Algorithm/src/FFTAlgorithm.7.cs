@@ -179,8 +179,8 @@ namespace Algorithm
                     m_ZoomFFTCplxAverage.GetAmp(fsDataVec);
                     // Only the amplitude output goes through spectrum-type conversion. Phase,
                     // imaginary and real are stored as they are computed.
-                    ConvertSpectrumType(m_FFTAlgParam.m_nSpectrumType, fsDataVec,
-                                        nAnalysisFFTBlockSize, 0, tFFTSignal.GetDeltaFreq(),
+                    Spectrum.CalSpectrum(m_FFTAlgParam.m_nSpectrumType, fsDataVec,
+                                        nAnalysisFFTBlockSize, 0, tFFTSignal.GetSampleFreq(),
                                         (int)m_FFTAlgParam.m_WindowParam.m_nWinType);
                     tFFTSignal.SaveBlockDataToBuffer(
                                     nFFTBlockIndex,
@@ -271,8 +271,8 @@ namespace Algorithm
                             tFFTSignal.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
                     }
                     GetComplexAmp(nLen, m_aSpecZoomFFT, fsData);
-                    ConvertSpectrumType(m_FFTAlgParam.m_nSpectrumType, fsData,
-                                        nAnalysisFFTBlockSize, 0, tFFTSignal.GetDeltaFreq(),
+                    Spectrum.CalSpectrum(m_FFTAlgParam.m_nSpectrumType, fsData,
+                                        nAnalysisFFTBlockSize, 0, tFFTSignal.GetSampleFreq(),
                                         (int)m_FFTAlgParam.m_WindowParam.m_nWinType);
                     tFFTSignal.SaveBlockDataToBuffer(
                                     nFFTBlockIndex,
@@ -474,7 +474,7 @@ namespace Algorithm
             m_DataOperator.WriteHeadData(0, fhi_bytes, 0, fhi_bytes.Length);
 
             //将算法头信息转化为字节进行存储
-            alg_bytes = ObjectBytesMutualConvert.ObjectToBytes(s.GetAlgHeadInfo());
+            alg_bytes = ObjectBytesMutualConvert.ObjectToBytes(s.GetHeader());
             // The algorithm header starts right after the file header bytes. The two writes depend
             // on each other's offsets.
             m_DataOperator.WriteHeadData(fhi_bytes.Length, alg_bytes, 0, alg_bytes.Length);

@@ -134,13 +134,13 @@ namespace Algorithm
 				return;
 
 			// The block length is multiplied by 8, the byte size of one double sample.
-			m_DataOperator.Alloc(m_SampleDataCollect, 8 * GetAnalysisBlockSize(), GetDataType(), GetDataVarType(), 1, 0);
+			m_DataOperator.SetParam(m_SampleDataCollect, 8 * GetAnalysisBlockSize(), GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 			m_DataOperator.OpenFile(strDir, m_FileName, m_FileSuffix, bCreate, false, true);
 			if (m_FFTSel.m_IsZoomFFT)
 			{
 				// The zoom store is sized from the zoom length of the first signal, not the
 				// analysis block size.
-				m_ZoomFFTDataOperator.Alloc(m_SampleDataCollect, 8 * GetZoomFFTLen(DesSignals[0]), GetDataType(), GetDataVarType(), 1, 0);
+				m_ZoomFFTDataOperator.SetParam(m_SampleDataCollect, 8 * GetZoomFFTLen(DesSignals[0]), GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 				m_ZoomFFTDataOperator.OpenFile(strDir, m_ZoomFFTFileName, m_FileSuffix, bCreate, false, true);
 			}
 

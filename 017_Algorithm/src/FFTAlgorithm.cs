@@ -68,7 +68,7 @@ namespace Algorithm
                     pFFTAttri = DesSignals[i].GetAttri() as FFTAttri;
                     if (pFFTAttri != null)
                     {
-                        dictColor[pFFTAttri.m_nType] = GetPenColor(DesSignals[i]);
+                        dictColor[pFFTAttri.m_nType] = DesSignals[i].GetColor();
                     }
                 }
                 // Switching between plain and averaged FFT rebuilds every result from scratch
@@ -330,7 +330,7 @@ namespace Algorithm
                     pFFTAttri = DesSignals[i].GetAttri() as FFTAttri;
                     if (pFFTAttri != null)
                     {
-                        dictColor[pFFTAttri.m_nType] = GetPenColor(DesSignals[i]);
+                        dictColor[pFFTAttri.m_nType] = DesSignals[i].GetColor();
                     }
                 }
 

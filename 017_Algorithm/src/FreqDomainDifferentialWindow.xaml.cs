@@ -154,7 +154,7 @@ namespace Algorithm
             // missing Type counts as invalid.
             if (signal.GetParamValue("Type", null, out tempObject))
             {
-                if ((DHSignalType)tempObject == ObdeVio.DHSignalType.RealSpectrum)
+                if ((int)tempObject == FFT_SEL.REAL_POS)
                 {
                     isvalid = true;
                 }

@@ -131,6 +131,12 @@ namespace Algorithm
         public const int MEAN = 1;
         public const int TWO = 2;
     }
+    // the frequency-domain differential window's title: type 1 ("43_1") is the differential, 2 the frequency multiple
+    public static class EDifferentialType { public const int FrequencyDifferentialAlgorithm = E_DifferentialType.MEAN; }
+    // the rain-flow mean signal's statistic (RainFlowParam.m_RainFlowCalType, the window's combo index)
+    public enum EnumAvgOrStd { AVG = 0, STD = 1 }
+    // the value column a serial signal reads (SourceDataOperator's data index): the fall filter stores one, at 0
+    public static class DataColumn { public const int Amplitude = 0; }
     public static class IntegralType
     {
         public const int FreqDITYPE1 = 1;
@@ -141,6 +147,15 @@ namespace Algorithm
     // 2 spectrum (the window's three buttons); tracking is the fourth mode, which the window does not offer
     public static class DH_STAT_TYPE { public const int DH_STAT_SPECTRUM = 2; }
     public static class StatCalType { public const int TRACK = 3; }
+
+    // the octave's spectrum type (OctaveAlgParam.m_nSpectrumType, a Spectrum.SPECTRUM_TYPE_* code):
+    // a sound pressure level is taken from the rms amplitude
+    public static class SpetrumType { public const int Spl = Spectrum.SPECTRUM_TYPE_EUrms; }
+    // text keys looked up in language.xml (MultiLanguage.GetText(string))
+    public static class MCommonResStrName { public const string OctaveGroupName = "OctaveGroupName"; }
+
+    // floats per stored value handed to SourceDataOperator.ReadBlockData (one, as CepFactSignal reads the same file layout)
+    public static class ListFlag { public const int LIST_FLAG_CONTROL = 1; }
 
     public static class GlobalVar
     {
@@ -169,5 +184,23 @@ namespace ObdeVio
     {
         public const int TC_MIN = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_SMOOTHFILTER;
         public const int PulseShaftPower = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_PULSE_SHAFTPOWER;
+    }
+}
+
+namespace Algorithm
+{
+    // the FFT window's spectrum choices, each the Spectrum.SPECTRUM_TYPE_* code it stands for
+    public enum FFTSPECTRYM_TYPE
+    {
+        SPECTRYM_A = Spectrum.SPECTRUM_TYPE_EU,             // 幅值
+        SPECTRYM_AX = Spectrum.SPECTRUM_TYPE_EUrms,         // 有效值谱
+        SPECTRYM_G = Spectrum.SPECTRUM_TYPE_EUEU,           // 功率
+        SPECTRYM_GLP = Spectrum.SPECTRUM_TYPE_EUrmsEUrms,   // 功率谱
+        SPECTRYM_GZY = Spectrum.SPECTRUM_TYPE_EUrmsEUrmsHZ, // 功率谱密度
+        SPECTRYM_A2 = Spectrum.SPECTRUM_TYPE_EU2,           // 幅值谱
+        SPECTRYM_DBA = Spectrum.SPECTRUM_TYPE_DBA,
+        SPECTRYM_DBB = Spectrum.SPECTRUM_TYPE_DBB,
+        SPECTRYM_DBC = Spectrum.SPECTRUM_TYPE_DBC,
+        SPECTRYM_DBL = Spectrum.SPECTRUM_TYPE_DBL,
     }
 }

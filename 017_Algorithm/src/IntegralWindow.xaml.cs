@@ -121,7 +121,7 @@ namespace Algorithm
         /// </summary>
         private void ValidateBinding()
         {
-            this.Rule = (RuleValidator)nbDownFreq.ValidateBinding("LessFreqValue", this.nbFactor, "FileStartNum");
+            this.Rule = WpfExtFun.ValidateBinding(nbDownFreq, "LessFreqValue", this.nbFactor, "FileStartNum");
         }
         /// <summary>
         /// 显示谱的方法

@@ -1246,7 +1246,7 @@ namespace Algorithm
                 OctaveStatSignal soundSignal = this.DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
                 float[] valueBuffer = null;
                 // Assumes an OCTAVESTAT signal exists whenever either statistic is enabled.
-                soundSignal.GetXData((long)nIndex, 1, ref valueBuffer);
+                soundSignal.CalXData((long)nIndex, 1, ref valueBuffer);
                 float[] statValues = new float[2];
                 statValues[0] = maxValue;
                 statValues[1] = this.tenvalue;

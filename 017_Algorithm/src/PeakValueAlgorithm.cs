@@ -943,7 +943,7 @@ namespace Algorithm
                         int _dataIndex = _sourceSignal.GetCurrentIndexBaseBlockIndex(nInstantIndex, startBlockIndex);
                         #region 计算峰值信号
                         float x = 0.0f, y = 0.0f; 
-                        int _rIndex = _data.GetMax(ref x);
+                        int _rIndex = _data.GetMax(out x);
                         // This is the absolute sample index of the peak: whole blocks before it
                         // plus its offset inside the block. For example, block 3 of size 400 with
                         // the maximum at index 10 gives 1210. At 10000 Hz, y then becomes 0.121 s.

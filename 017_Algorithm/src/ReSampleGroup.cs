@@ -11,7 +11,7 @@ namespace Algorithm
         ReSampleParam m_ReSampleParam;
                 public ReSampleGroup()
         {
-            this.InitialAlgorithm(this);
+            this.InitialGroup();
 
             m_ReSampleParam = new ReSampleParam();
 

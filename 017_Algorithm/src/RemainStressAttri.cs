@@ -7,5 +7,7 @@ namespace Algorithm
     {
         /// <summary>结果数据类型</summary>
         public int m_DataType;
+        /// <summary>建立时的计算参数</summary>
+        public RemainStressParam m_Param;
     }
 }

@@ -7,5 +7,7 @@ namespace Algorithm
     {
         /// <summary>结果数据类型</summary>
         public int m_nDataType;
+        /// <summary>建立时的触发参数</summary>
+        public TrigAlgParam m_Param;
     }
 }

@@ -15,7 +15,7 @@ namespace Algorithm
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SimulateSpeedGroup() 
 		{
-			InitializeGroup(this);
+			InitialGroup();
 			m_GroupType = 33;
 			// A default set exists before any load, so cloning works on a group that was never
 			// loaded.

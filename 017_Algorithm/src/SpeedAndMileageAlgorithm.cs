@@ -122,7 +122,7 @@ namespace Algorithm
             {
                 // Offline, the files are created and the signals marked ready straight away.
                 CreateOrOpenFile(m_AlgDir, true);
-                base.SetAlgSignalStatus((int)Signal.SignalStatus.Ready);
+                base.SetAlgSignalStatus(SignalAttri.SIGNAL_STATUS_ON);
             }
 
             return base.DesSignals;

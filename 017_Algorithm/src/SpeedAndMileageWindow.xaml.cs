@@ -220,11 +220,11 @@ namespace Algorithm
             mathLeftView.InitSignals(m_SpeedAndMileageGroup, m_ilookupSignal, _SignalSyntax, m_IsConsiderLink , ItemTypeEnum.CheckBox , true);
 
             //获取界面右侧信号列表中所有勾选信号
-            List<CommonInterface.Signal> RightSignals = mathLeftView.GetAllSelectSignal(); 
+            List<Signal> RightSignals = mathLeftView.GetAllSelectSignal(); 
 
             // Builds one row per ticked signal that already has an algorithm in the group. Ticked
             // signals without one get no row.
-            foreach (CommonInterface.Signal signal in RightSignals)
+            foreach (Signal signal in RightSignals)
             {
                 SpeedAndMileageAlgorithm _SpeedAndMileageAlgorithm = m_SpeedAndMileageGroup.FindAlgBaseSourceSignal(signal) as SpeedAndMileageAlgorithm;
                 if (null == _SpeedAndMileageAlgorithm)

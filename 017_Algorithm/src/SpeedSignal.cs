@@ -17,6 +17,11 @@ namespace Algorithm
             m_SignalAttri.m_IsStoreData = true;
         }
 
+        public void FireBaseInfoChangedEvent()
+        {
+            FireBaseInfoChanged();
+        }
+
         public SpeedAndMileageAttri GetSpeedAttri()
         {
             return (SpeedAndMileageAttri)m_SignalAttri;

@@ -348,7 +348,7 @@ namespace Algorithm
 
             Signal signal = (e.Source as CheckBox).Tag as Signal; //获取所选信号
 
-            StatAlgorithm statAlg = m_StatGroup.CreateDHAlgorithm((int)FenbeVel.DHDataMananger.AlgorithmType.STAT_4) as StatAlgorithm;
+            StatAlgorithm statAlg = m_StatGroup.CreateDHAlgorithm(ALGORITHM_TYPE.STAT_ALGORITHM) as StatAlgorithm;
 
             signals[0] = signal;
 

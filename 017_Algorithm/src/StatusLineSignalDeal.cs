@@ -134,7 +134,7 @@ namespace Algorithm
             ObdeVio.ExtFun.GetValue(m_Node, XML_SOURCESERIAL, ref sourceSerial);
 
             //查找信号机
-            m_SourceSignal = DHCompute.Signal.FindSignal(signalType, sourceSerial, iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis);
+            m_SourceSignal = Signal.FindSignal(signalType, sourceSerial, iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis);
 
             //目标信号机
             XmlNode desSignals = m_Node.SelectSingleNode(XML_DESSIGNALS);

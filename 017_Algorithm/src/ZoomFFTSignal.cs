@@ -25,6 +25,14 @@ namespace Algorithm
             return GetFFTAttri().m_FFTAlgParam.m_nOverlap;
         }
 
+        /// <summary>
+        /// 设置FFT结果的单位
+        /// </summary>
+        public void SetFFTUnit(string unit)
+        {
+            SetUnit(unit);
+        }
+
         public FFTAttri GetFFTAttri()
         {
             return (FFTAttri)this.m_SignalAttri;

@@ -231,7 +231,15 @@ namespace Algorithm
         /// <summary>
         /// 基础频率计权：K2
         /// </summary>
-        WEIGHT_TYPE_BASEFREQ_K2
+        WEIGHT_TYPE_BASEFREQ_K2,
+        /// <summary>
+        /// 声压级（倍频程按固定频段、Spl谱）
+        /// </summary>
+        WEIGHT_TYPE_SPL,
+        /// <summary>
+        /// 等效声级Leq（同声压级）
+        /// </summary>
+        WEIGHT_TYPE_LEQ
     }
     /// <summary>
     /// This holds two-plane balancing data: for each mode there is the original reading, one trial

@@ -13,6 +13,11 @@ namespace Algorithm
         public const int SPECTRUM_TYPE_EURootHZ = 6;
         public const int SPECTRUM_TYPE_EUrmsRootHZ = 7;
         public const int SPECTRUM_TYPE_EU2 = 8;
+        // sound pressure level spectra (dB re 20 uPa) through the A, B, C or no (linear) weighting network
+        public const int SPECTRUM_TYPE_DBA = 9;
+        public const int SPECTRUM_TYPE_DBB = 10;
+        public const int SPECTRUM_TYPE_DBC = 11;
+        public const int SPECTRUM_TYPE_DBL = 12;
 
 
         /// <summary>
@@ -77,8 +82,42 @@ namespace Algorithm
                     for (int i = nOffset; i < nAnalysisBlockSize; i++)
                         fltData[i] = Convert.ToSingle(fltData[i] * 2);
                     break;
+                case SPECTRUM_TYPE_DBA:
+                case SPECTRUM_TYPE_DBB:
+                case SPECTRUM_TYPE_DBC:
+                case SPECTRUM_TYPE_DBL:
+                    // rms amplitude of each line as a level re 20 uPa, plus the network's gain at
+                    // the line's frequency; a line the network removes (DC) is set to 0
+                    for (int i = nOffset; i < nAnalysisBlockSize; i++)
+                    {
+                        double gain = GetWeightGain(nSpectrumType, (i - nOffset) * d_freq);
+                        double rms = fltData[i] / Math.Sqrt(2);
+                        fltData[i] = (gain > 0 && rms > 0) ? Convert.ToSingle(20 * Math.Log10(rms * gain / 2e-5)) : 0f;
+                    }
+                    break;
                 default:
                     return;
+            }
+        }
+
+        /// <summary>
+        /// Linear gain of the A, B or C weighting network (IEC 61672, normalised to 1 at 1 kHz)
+        /// at frequency f; the linear network (DBL) has gain 1.
+        /// </summary>
+        private static double GetWeightGain(int nSpectrumType, double f)
+        {
+            double f2 = f * f;
+            double c1 = 20.6 * 20.6, c4 = 12194.0 * 12194.0;
+            switch (nSpectrumType)
+            {
+                case SPECTRUM_TYPE_DBA:
+                    return c4 * f2 * f2 / ((f2 + c1) * Math.Sqrt((f2 + 107.7 * 107.7) * (f2 + 737.9 * 737.9)) * (f2 + c4)) * Math.Pow(10, 2.00 / 20);
+                case SPECTRUM_TYPE_DBB:
+                    return c4 * f2 * f / ((f2 + c1) * Math.Sqrt(f2 + 158.5 * 158.5) * (f2 + c4)) * Math.Pow(10, 0.17 / 20);
+                case SPECTRUM_TYPE_DBC:
+                    return c4 * f2 / ((f2 + c1) * (f2 + c4)) * Math.Pow(10, 0.06 / 20);
+                default:
+                    return 1.0;
             }
         }
 

@@ -69,7 +69,9 @@ namespace Display
         CURSOR_TYPE_POWER = 18,             //功率光标
         CURSOR_TYPE_THD = 19,               //谐波失真光标
         CURSOR_TYPE_AREA = 20,              //面积光标
-        CURSOR_WAIT = 21                    //等待(106 LoadingChat加信号时设置；值为选定)
+        CURSOR_WAIT = 21,                   //等待(106 LoadingChat加信号时设置；值为选定)
+        CURSOR_NORMAL = CURSOR_TYPE_NONE,   //无光标(214所用的名称)
+        eCUR_Y = CURSOR_TYPE_DELTA_Y,       //Y光标(214所用的名称)
     }
 
     public enum CHART_STYLE

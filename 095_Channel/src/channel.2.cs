@@ -34,6 +34,11 @@ namespace Channel
         CHANNEL_STYLE_WAVE = EXTRA_RENNELIA_CHANNEL_STYLE,//转速波形通道
         CHANNEL_DYNA = EXTRA_RENNELIA_CHANNEL_STYLE,//轴系动态(转速)通道
         VIRTUALSCALECLIQUE_CHANNEL = PWM_CHANNEL_STYLE,//刻度组(PWM)通道
+        //以下为视图插件(209/210)所用的名称
+        CHANNEL_CHS = ANALOG_CHANNEL_STYLE,//测量(模拟)通道
+        CHANNEL_IO = IO_CHANNEL_STYLE,//IO口通道
+        IOChannel = IO_CHANNEL_STYLE,//IO口通道
+        INVALID = CS_UNKNOW,//不区分类型(全部通道)
 
     }
 

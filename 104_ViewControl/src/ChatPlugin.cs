@@ -1,4 +1,3 @@
-using DHLoadDeviationChat;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;

@@ -5,9 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using ADRecordLib;
 using FenbeVel;
-using Display.Graph;
 using ObdeVio;
 
 namespace ViewControl

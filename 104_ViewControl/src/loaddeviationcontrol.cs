@@ -2,7 +2,6 @@ using ObdeVio;
 using System;
 using System.Collections.Generic;
 
-using DHLoadDeviationChat;
 
 namespace ViewControl
 {

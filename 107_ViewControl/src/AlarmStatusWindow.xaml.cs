@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using ObdeVio;
-using MachineStatus;
-using GlobalCommonUICtrol;
 using FenbeVel;
 
 

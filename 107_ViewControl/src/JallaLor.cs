@@ -12,7 +12,6 @@ using System.Xml;
 using ObdeVio;
 using System.Windows.Controls;
 
-using RadioGroup;
 using Common;
 using Point = System.Drawing.Point;
 

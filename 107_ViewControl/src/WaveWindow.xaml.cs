@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using ObdeVio;
-using MachineStatus;
 using Algorithm;
 using PreviewControl;
 using Display;

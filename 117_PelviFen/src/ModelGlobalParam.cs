@@ -26,7 +26,10 @@ namespace PelviFen
     {
         MISO, //Frf Signal
         SIMO, //Frf Signal
-        MIMO  //Frf or ODS Signal
+        MIMO,  //Frf or ODS Signal
+        // the identification methods the ModalIDMeasure pages name
+        FFTAnalyze,
+        P_LSCF
     }
     public struct DataPosition
     {

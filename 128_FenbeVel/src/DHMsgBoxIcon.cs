@@ -10,5 +10,6 @@ namespace FenbeVel
         Warning,
         Error,
         Question,
+        Success = Information,
     }
 }

@@ -57,7 +57,7 @@ namespace ViewControl
                 case DisplayType.Digital:
                     baseDraw = new DrawDigital(forceBrush, displayString, isRotateSignal);
                     break;
-                case DisplayType.Vertical:
+                case DisplayType.Bar:
                     baseDraw = new DrawBar(forceBrush, signal, displayString, upValue1, upValue2);
                     break;
             }

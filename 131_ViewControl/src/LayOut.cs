@@ -139,9 +139,9 @@ namespace ViewControl
             ClearLayOut();
             //系统布局模式
             int iValue = -1;
-            ExtFun.GetValue(layOutMgrNode, XML_LAYOUTENUM, ref iValue);
+            ObdeVio.ExtFun.GetValue(layOutMgrNode, XML_LAYOUTENUM, ref iValue);
             m_LayOutEnum = (LayOutEnum)iValue;
-            ExtFun.GetValue(layOutMgrNode, XML_LAYOUTNAME, ref m_LayOutName);
+            ObdeVio.ExtFun.GetValue(layOutMgrNode, XML_LAYOUTNAME, ref m_LayOutName);
 
             XmlNode rowItemsNode = layOutMgrNode.SelectSingleNode(XML_ROWITEMS);
             if (null != rowItemsNode)
@@ -159,8 +159,8 @@ namespace ViewControl
         }
         public void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_LAYOUTENUM, (int)m_LayOutEnum);
-            ExtFun.AddChild(element, XML_LAYOUTNAME, m_LayOutName);
+            ObdeVio.ExtFun.AddChild(element, XML_LAYOUTENUM, (int)m_LayOutEnum);
+            ObdeVio.ExtFun.AddChild(element, XML_LAYOUTNAME, m_LayOutName);
 
             XmlElement itemsElement = element.OwnerDocument.CreateElement(XML_ROWITEMS);
             XmlElement subElement;
@@ -514,12 +514,12 @@ namespace ViewControl
         /// </summary>
         public void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_ControlAreaCount, AreaCount);
+            ObdeVio.ExtFun.AddChild(element, XML_ControlAreaCount, AreaCount);
         }
         public static ColumnItem LoadLayOut(XmlNode xmlNode)
         {
             int count = 0;
-            ExtFun.GetValue(xmlNode, XML_ControlAreaCount, ref count);
+            ObdeVio.ExtFun.GetValue(xmlNode, XML_ControlAreaCount, ref count);
             return null;
         }
     #endregion

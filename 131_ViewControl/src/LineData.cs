@@ -75,7 +75,7 @@ namespace ViewControl
             // y arrays go to the caller.
             System.Collections.Generic.List<float[]> lstHFData;
             long beginTime = (long)(m_YellowLineTime * m_SampleFreq);
-            m_Signal.ReadStatDataFromFile(m_InstantIndex, beginTime, dataCount, ref m_YData, ref m_XData, out lstHFData);
+            m_Signal.ReadStatDataFromFile(m_InstantIndex, beginTime, dataCount, out m_YData, out m_XData, out lstHFData);
             yData = m_YData;
             xData = m_XData;
         }

@@ -1,5 +1,4 @@
 using System.Drawing;
-using DHChart;
 using Algorithm;
 using ExportDataPlugin;
 using ExportData;

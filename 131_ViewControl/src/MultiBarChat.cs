@@ -1,5 +1,4 @@
 using Algorithm;
-using CommonInteract.ControlProcess;
 using ObdeVio;
 using Display;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using Algorithm;
-using DHChart;
 using ExportData;
 using ExportDataPlugin;
 using ObdeVio;
@@ -191,7 +190,7 @@ namespace ViewControl
         /// </summary>
         private string GetFilePath()
         {
-            string filePath = m_ConfigHelper.GetZHYSourceDataFolder();
+            string filePath = m_ConfigHelper.GetEVLENORSourceDataFolder();
             DateTime nowTime = DateTime.Now;
             filePath += nowTime.Year.ToString();
             if (nowTime.Month <= 9)
@@ -291,7 +290,7 @@ namespace ViewControl
         private void PrepareParameterFolder()
         {
             //清除
-            string paramFileFolder = m_ConfigHelper.GetZHYParamFileFolder();
+            string paramFileFolder = m_ConfigHelper.GetEVLENORParamFileFolder();
             string[] paramFileList = Directory.GetFiles(paramFileFolder);
             foreach (string paramFile in paramFileList)
             {
@@ -305,7 +304,7 @@ namespace ViewControl
         /// </summary>
         private void WriteParameterFile(string sourceDataFilePath)
         {
-            string paramFilePath = m_ConfigHelper.GetZHYParamFileFile();
+            string paramFilePath = m_ConfigHelper.GetEVLENORParamFileFile();
             if (File.Exists(paramFilePath))
             {
                 File.Delete(paramFilePath);

@@ -157,16 +157,16 @@ namespace ViewControl
         }
         public void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_MAXPAGEINDEX, m_MaxPageCount);
-            ExtFun.AddChild(element, XML_CURRENTPAGEINDEX, m_CurrentPageIndex);
+            ObdeVio.ExtFun.AddChild(element, XML_MAXPAGEINDEX, m_MaxPageCount);
+            ObdeVio.ExtFun.AddChild(element, XML_CURRENTPAGEINDEX, m_CurrentPageIndex);
         }
 
         public void LoadLayOut(XmlNode node)
         {
             // Only the page count and the current index are persisted. The page list itself is not
             // rebuilt on load.
-            ExtFun.GetValue(node, XML_MAXPAGEINDEX, ref m_MaxPageCount);
-            ExtFun.GetValue(node, XML_CURRENTPAGEINDEX, ref m_CurrentPageIndex);
+            ObdeVio.ExtFun.GetValue(node, XML_MAXPAGEINDEX, ref m_MaxPageCount);
+            ObdeVio.ExtFun.GetValue(node, XML_CURRENTPAGEINDEX, ref m_CurrentPageIndex);
 
         }
         #endregion

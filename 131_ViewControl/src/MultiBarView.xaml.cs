@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Analysis;
 using Display;
 
 namespace ViewControl
@@ -65,7 +64,7 @@ namespace ViewControl
             m_CmbFeiJianCeDataType.Visibility = Visibility.Hidden;
             switch (m_MultiBarParam.m_JianCeMode)
             {
-                case JianCeMode.PeakPageMode:
+                case JianCeMode.ShiJiJianCe:
                     m_ListPageSelect.Visibility = Visibility.Visible;
                     break;
                 default:

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using ZalneBex;
 using FenbeVel;
-using ViewControlInterface;
 using Display;
 using ObdeVio;
 using System.Linq;

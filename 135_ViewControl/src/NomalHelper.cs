@@ -1,14 +1,10 @@
 using System.Windows.Forms.Integration;
 using Algorithm;
-using Algorithm.Tool;
 using ZalneBex;
 using ObdeVio;
-using ObdeVio.Global;
 using Display;
-using DisplayFacade;
 using PreviewControl;
 using ViewControl;
-using ViewControlInterface;
 
 namespace ViewControl
 {

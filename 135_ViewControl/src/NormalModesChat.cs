@@ -4,9 +4,7 @@ using Algorithm;
 using ZalneBex;
 using ObdeVio;
 using Display;
-using DisplayFacade;
 using PreviewControl;
-using ViewControlInterface;
 using System;
 using System.Xml;
 

@@ -33,7 +33,9 @@ namespace ViewControl
             baseControl.Width = nWidth*2/3;
             baseControl.Height = nHeight*2/3;
             paramControl = new OverloadView();
-            InitBaseControl(baseControl, paramControl, null, projectParam, node, isProjectChat);
+            OverloadChat chat = new OverloadChat(baseControl.Handle);
+            ((OverloadControl)baseControl).OverLoadSizeChange += chat.OverLoadSizeChange;
+            InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);
         }
 
     }

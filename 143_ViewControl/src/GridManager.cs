@@ -1,4 +1,3 @@
-using Commom;
 
 namespace ViewControl
 {

@@ -1,6 +1,5 @@
 using Algorithm;
 using CommonInterface;
-using GraphDataControl;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ViewControl;
 using Common;
 using Display;
-using CommonInterface;
 using System.Xml;
 
 namespace ViewControl

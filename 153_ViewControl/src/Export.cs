@@ -1,5 +1,4 @@
 using System.Threading;
-using DHSmartImage;
 using System.Collections.Generic;
 using Common;
 using System;

@@ -184,9 +184,9 @@ namespace ViewControl
             foreach (var signal in list)
             {
                 var pSignal = node.OwnerDocument.CreateElement(SignalInfo);
-                ExtFun.AddChild(pSignal, SignalType, signal.GetSignalType());
-                ExtFun.AddChild(pSignal, MachineId, signal.GetMachineID());
-                ExtFun.AddChild(pSignal, ChnId, signal.GetChannelID());
+                ObdeVio.ExtFun.AddChild(pSignal, SignalType, signal.GetSignalType());
+                ObdeVio.ExtFun.AddChild(pSignal, MachineId, signal.GetMachineID());
+                ObdeVio.ExtFun.AddChild(pSignal, ChnId, signal.GetChannelID());
                 // Each signal entry goes under the parameter node, not under node itself.
                 pNode.AppendChild(pSignal);
             }
@@ -214,9 +214,9 @@ namespace ViewControl
                     int machineId = -1;
                     int chnid = -1;
                     int signalType = -1;
-                    ExtFun.GetValue(pSigInfo, SignalType, ref signalType);
-                    ExtFun.GetValue(pSigInfo, MachineId, ref machineId);
-                    ExtFun.GetValue(pSigInfo, ChnId, ref chnid);
+                    ObdeVio.ExtFun.GetValue(pSigInfo, SignalType, ref signalType);
+                    ObdeVio.ExtFun.GetValue(pSigInfo, MachineId, ref machineId);
+                    ObdeVio.ExtFun.GetValue(pSigInfo, ChnId, ref chnid);
                     // A saved entry is matched by channel, machine and signal type together.
                     // Entries with no match in m_lstSignal are dropped without notice.
                     var tempSignal = m_lstSignal.Find(F => F.GetChannelID() == chnid && F.GetMachineID() == machineId && F.GetSignalType() == signalType);

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Algorithm;
 using Common;
-using DataPreView;
 using Display;
-using Display.CmdExecuter;
 
 namespace ViewControl
 {

@@ -1,5 +1,4 @@
 using Common;
-using CommonInterface;
 using Display;
 using System.ComponentModel;
 using System.Windows;

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Display;
 using System.IO;
-using CtrlControllerInterface;
 using System.Drawing;
 
 namespace ViewControl

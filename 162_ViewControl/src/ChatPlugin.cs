@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Display;
 using Algorithm;
 using System.Xml;
-using ViewControlInterface;
 using System.Runtime.InteropServices;
 using System.Drawing;
 namespace ViewControl

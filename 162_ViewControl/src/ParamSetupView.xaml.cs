@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DHView;
-using DHCCD;
 using Display;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ using System.Linq;
 using Display;
 using ObdeVio;
 using PreviewControl;
-using DHUltraView;
 using System.Windows;
 using System.Windows.Controls;
 using Common;

@@ -4,7 +4,6 @@ using ObdeVio;
 using Algorithm;
 using Display;
 using Common;
-using ViewControlInterface;
 
 namespace ViewControl
 {

@@ -239,11 +239,11 @@ namespace ViewControl
             set
             {
                 // Setting the same step again raises no events; otherwise IsFirst and IsLast are
-                // kept mutually exclusive, with every step other than MainStep counting as last.
+                // kept mutually exclusive, with every step other than ParamSetup counting as last.
                 if (rigitidyCurvesStep != value)
                 {
                     rigitidyCurvesStep = value;
-                    if (value == RigitidyCurvesStep.MainStep)
+                    if (value == RigitidyCurvesStep.ParamSetup)
                     {
                         IsFirst = true;
                         IsLast = false;
@@ -375,7 +375,7 @@ namespace ViewControl
             XmlNode tolHeightNode = node.SelectSingleNode(XML_ShowLineHeight);
             if (tolHeightNode != null)
             {
-                m_ShowLineHeight = ExtFun.ToDouble(tolHeightNode.InnerText);
+                m_ShowLineHeight = ObdeVio.ExtFun.ToDouble(tolHeightNode.InnerText);
             }
         }
 

@@ -124,7 +124,7 @@ namespace ViewControl
                     XmlNode node = nodeTemp.SelectSingleNode(XML_GroupID);
                     if (node != null)
                     {
-                        paraTemp.GroupId = ExtFun.ToInt(node.InnerText);
+                        paraTemp.GroupId = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     node = nodeTemp.SelectSingleNode(XML_PositionExplain);
                     if (node != null)
@@ -134,23 +134,23 @@ namespace ViewControl
                     node = nodeTemp.SelectSingleNode(XML_Rigitidy);
                     if (node != null)
                     {
-                        paraTemp.Rigitidy = ExtFun.ToFloat(node.InnerText);
+                        paraTemp.Rigitidy = ObdeVio.ExtFun.ToFloat(node.InnerText);
                     }
                     int signalType = -1, machineID = -1, macChnID = -1;
                     node = nodeTemp.SelectSingleNode(XML_XSignalType);
                     if (node != null)
                     {
-                        signalType = ExtFun.ToInt(node.InnerText);
+                        signalType = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     node = nodeTemp.SelectSingleNode(XML_XMachineId);
                     if (node != null)
                     {
-                        machineID = ExtFun.ToInt(node.InnerText);
+                        machineID = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     node = nodeTemp.SelectSingleNode(XML_XChnId);
                     if (node != null)
                     {
-                        macChnID = ExtFun.ToInt(node.InnerText);
+                        macChnID = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     FindSignal(paraTemp, model.m_lstSignal, signalType, machineID, macChnID,true);
                     // Ids are reset so values read for the X side never leak into the Y lookup.
@@ -158,17 +158,17 @@ namespace ViewControl
                     node = nodeTemp.SelectSingleNode(XML_YSignalType);
                     if (node != null)
                     {
-                        signalType = ExtFun.ToInt(node.InnerText);
+                        signalType = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     node = nodeTemp.SelectSingleNode(XML_YMachineId);
                     if (node != null)
                     {
-                        machineID = ExtFun.ToInt(node.InnerText);
+                        machineID = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     node = nodeTemp.SelectSingleNode(XML_YChnId);
                     if (node != null)
                     {
-                        macChnID = ExtFun.ToInt(node.InnerText);
+                        macChnID = ObdeVio.ExtFun.ToInt(node.InnerText);
                     }
                     FindSignal(paraTemp, model.m_lstSignal, signalType, machineID, macChnID, false);
                     lisParm.Add(paraTemp);

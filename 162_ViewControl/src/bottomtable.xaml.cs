@@ -200,7 +200,7 @@ namespace ViewControl
         {
             // Polling is done only during a live, non-scope sample in the Result step, with cyclic
             // time-limited stop-store. In any other case the timer stops itself.
-            if (!m_MainController.IsSampling() || m_MainController.IsScopeSample() || m_RigitidyCurvesModel.RigitidyCurvesStep != RigitidyCurvesStep.Result || m_MainController.GetOnLineGroupChannelManage().GetStopStoreType() != (int)StopStoreType.By_Cyc_TimelongLimited)
+            if (!m_MainController.IsSampling() || m_MainController.IsScopeSample() || m_RigitidyCurvesModel.RigitidyCurvesStep != RigitidyCurvesStep.Result || m_MainController.GetOnLineGroupChannelManage().GetStopStoreType() != (int)Channel.ENUM_SEGMENT_TRIG_MODE.SEGMENT_TRIG_CYC)
             {
                 StopTimer();
                 return;

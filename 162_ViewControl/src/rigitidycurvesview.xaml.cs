@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Display;
-using Display.Designer;
 using Algorithm;
 using Common;
 

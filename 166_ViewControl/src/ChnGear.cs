@@ -56,7 +56,7 @@ namespace ViewControl
         public void Save(XmlElement node)
         {
 
-            ExtFun.AddChild(node, XML_ChnId, m_ChnId);
+            ObdeVio.ExtFun.AddChild(node, XML_ChnId, m_ChnId);
 
             XmlElement allWpfGearNode = node.OwnerDocument.CreateElement(XML_AllWpfGear);
             foreach (WpfGear gear in m_GearItems)
@@ -74,7 +74,7 @@ namespace ViewControl
         /// </summary>
         public void LoadLayOut(XmlNode node)
         {
-            ExtFun.GetValue(node, XML_ChnId, ref m_ChnId);
+            ObdeVio.ExtFun.GetValue(node, XML_ChnId, ref m_ChnId);
             XmlNode allWpfGearNode = node.SelectSingleNode(XML_AllWpfGear);
             if (allWpfGearNode != null)
             {

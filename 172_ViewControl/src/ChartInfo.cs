@@ -66,12 +66,12 @@ namespace ViewControl
         /// </summary>
         public void SaveLayOut(XmlElement node)
         {
-            ExtFun.AddChild(node, XML_Index, m_nIndex);
-            ExtFun.AddChild(node, XML_Depth, m_nDepth);
-            ExtFun.AddChild(node, XML_StartPos1, m_nStartPos1);
-            ExtFun.AddChild(node, XML_Ds1, m_nDs1);
-            ExtFun.AddChild(node, XML_StartPos2, m_nStartPos2);
-            ExtFun.AddChild(node, XML_Ds2, m_nDs2);
+            ObdeVio.ExtFun.AddChild(node, XML_Index, m_nIndex);
+            ObdeVio.ExtFun.AddChild(node, XML_Depth, m_nDepth);
+            ObdeVio.ExtFun.AddChild(node, XML_StartPos1, m_nStartPos1);
+            ObdeVio.ExtFun.AddChild(node, XML_Ds1, m_nDs1);
+            ObdeVio.ExtFun.AddChild(node, XML_StartPos2, m_nStartPos2);
+            ObdeVio.ExtFun.AddChild(node, XML_Ds2, m_nDs2);
         }
 
         /// <summary>
@@ -80,12 +80,12 @@ namespace ViewControl
         /// </summary>
         public void LoadLayOut(XmlNode node)
         {
-            ExtFun.GetValue(node, XML_Index, ref m_nIndex);
-            ExtFun.GetValue(node, XML_Depth, ref m_nDepth);
-            ExtFun.GetValue(node, XML_StartPos1, ref m_nStartPos1);
-            ExtFun.GetValue(node, XML_Ds1, ref m_nDs1);
-            ExtFun.GetValue(node, XML_StartPos2, ref m_nStartPos2);
-            ExtFun.GetValue(node, XML_Ds2, ref m_nDs2);
+            ObdeVio.ExtFun.GetValue(node, XML_Index, ref m_nIndex);
+            ObdeVio.ExtFun.GetValue(node, XML_Depth, ref m_nDepth);
+            ObdeVio.ExtFun.GetValue(node, XML_StartPos1, ref m_nStartPos1);
+            ObdeVio.ExtFun.GetValue(node, XML_Ds1, ref m_nDs1);
+            ObdeVio.ExtFun.GetValue(node, XML_StartPos2, ref m_nStartPos2);
+            ObdeVio.ExtFun.GetValue(node, XML_Ds2, ref m_nDs2);
         }
     }
 }

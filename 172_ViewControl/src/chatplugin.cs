@@ -1,5 +1,4 @@
 using Algorithm;
-using ConstDefine;
 using Display;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,8 +1,5 @@
 using Algorithm;
 using Common;
-using ConstDefine;
-using LORDELIX.Devices.Global;
-using MessageMgr;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ViewController;
 using Display;
 using System.Xml;
 using System.Drawing;

@@ -5,7 +5,6 @@ using Display;
 using Algorithm;
 using System.Drawing;
 using ObdeVio;
-using ViewBuilder;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -847,8 +846,8 @@ namespace ViewControl
         public override void SaveLayOut(XmlElement element, Int32 containerHeight, Int32 containerWidth, ReplaceOnlineSignalInfo replaceInfo)
         {
             base.SaveLayOut(element, containerHeight, containerWidth,replaceInfo);
-            ExtFun.AddChild(element, XML_REVERSALTIME, this.m_ReversalTime);
-            ExtFun.AddChild(element, XML_ISREVERSAL, this.m_Reversal);
+            ObdeVio.ExtFun.AddChild(element, XML_REVERSALTIME, this.m_ReversalTime);
+            ObdeVio.ExtFun.AddChild(element, XML_ISREVERSAL, this.m_Reversal);
 
             XmlElement pSlopeResultsElement = element.OwnerDocument.CreateElement(XML_SLOPERESULTS);
             element.AppendChild(pSlopeResultsElement);
@@ -874,8 +873,8 @@ namespace ViewControl
             Boolean bSuc = base.LoadLayOut(node, containerHeight, containerWidth);
             // Values are read into the fields directly, so a missing element keeps the current
             // values.
-            ExtFun.GetValue(node, XML_REVERSALTIME, ref this.m_ReversalTime);
-            ExtFun.GetValue(node, XML_ISREVERSAL, ref this.m_Reversal);
+            ObdeVio.ExtFun.GetValue(node, XML_REVERSALTIME, ref this.m_ReversalTime);
+            ObdeVio.ExtFun.GetValue(node, XML_ISREVERSAL, ref this.m_Reversal);
             if (this.m_Reversal)
             {
                 SetCursorEnable(false);

@@ -91,10 +91,10 @@ namespace ViewControl
         {
             SignalInfo info = m_SignalInfo;
             XmlElement pSignalInfoElement = node.OwnerDocument.CreateElement(Xml_SignalInfo);
-            ExtFun.AddChild(pSignalInfoElement, Xml_SignalName, info.Name);
-            ExtFun.AddChild(pSignalInfoElement, Xml_SignalType, info.SignalType);
-            ExtFun.AddChild(pSignalInfoElement, Xml_SignalSerialNum, info.SerialNumber);
-            ExtFun.AddChild(pSignalInfoElement, Xml_RunSerialNum, info.RunSerialNumber);
+            ObdeVio.ExtFun.AddChild(pSignalInfoElement, Xml_SignalName, info.Name);
+            ObdeVio.ExtFun.AddChild(pSignalInfoElement, Xml_SignalType, info.SignalType);
+            ObdeVio.ExtFun.AddChild(pSignalInfoElement, Xml_SignalSerialNum, info.SerialNumber);
+            ObdeVio.ExtFun.AddChild(pSignalInfoElement, Xml_RunSerialNum, info.RunSerialNumber);
             node.AppendChild(pSignalInfoElement);
         }
 
@@ -114,10 +114,10 @@ namespace ViewControl
                 string SignalNum = "";
                 string RunSerial = "";
                 int SignalType = 0;
-                ExtFun.GetValue(pSignalInfoElement, Xml_SignalName, ref SignalName);
-                ExtFun.GetValue(pSignalInfoElement, Xml_SignalType, ref SignalType);
-                ExtFun.GetValue(pSignalInfoElement, Xml_SignalSerialNum, ref SignalNum);
-                ExtFun.GetValue(pSignalInfoElement, Xml_RunSerialNum, ref RunSerial);
+                ObdeVio.ExtFun.GetValue(pSignalInfoElement, Xml_SignalName, ref SignalName);
+                ObdeVio.ExtFun.GetValue(pSignalInfoElement, Xml_SignalType, ref SignalType);
+                ObdeVio.ExtFun.GetValue(pSignalInfoElement, Xml_SignalSerialNum, ref SignalNum);
+                ObdeVio.ExtFun.GetValue(pSignalInfoElement, Xml_RunSerialNum, ref RunSerial);
 
                 info.Name = SignalName;
                 info.SignalType = SignalType;

@@ -63,7 +63,7 @@ namespace ViewControl
           // straight to the rollback below.
           if (!string.IsNullOrEmpty(reversalTime) && float.TryParse(reversalTime,out f))
           {
-              result = m_SlopeControl.SetReversalTime(ExtFun.ToFloat(reversalTime));
+              result = m_SlopeControl.SetReversalTime(ObdeVio.ExtFun.ToFloat(reversalTime));
           }
           // Both unparseable text and a value the control refuses restore the box to the control's
           // current reversal time.

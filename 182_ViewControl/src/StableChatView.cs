@@ -367,7 +367,7 @@ namespace ViewControl
             bool bResult = signal.GetParamValue("MaxSpeed", null, out objValue);
             if (bResult)
             {
-                maxSpeed = ExtFun.ToInt(objValue.ToString());
+                maxSpeed = ObdeVio.ExtFun.ToInt(objValue.ToString());
                 isMaxSpeed = true;
             }
 
@@ -376,7 +376,7 @@ namespace ViewControl
             bResult = signal.GetParamValue("SpeedStep", null, out objValue);
             if (bResult)
             {
-                speedLevel = ExtFun.ToInt(objValue.ToString());
+                speedLevel = ObdeVio.ExtFun.ToInt(objValue.ToString());
                 isSpeedLevel = true;
             }
 
@@ -516,10 +516,10 @@ namespace ViewControl
             foreach (SignalInfo item in lstSignalInfo)
             {
                 signalInfo = node.OwnerDocument.CreateElement(SignalInfo);
-                ExtFun.AddChild(signalInfo, SignalName, item.Name);
-                ExtFun.AddChild(signalInfo, SignalType, item.SignalType);
-                ExtFun.AddChild(signalInfo, SignalSerialNum, item.SerialNumber);
-                ExtFun.AddChild(signalInfo, RunSerialNum, item.RunSerialNumber);
+                ObdeVio.ExtFun.AddChild(signalInfo, SignalName, item.Name);
+                ObdeVio.ExtFun.AddChild(signalInfo, SignalType, item.SignalType);
+                ObdeVio.ExtFun.AddChild(signalInfo, SignalSerialNum, item.SerialNumber);
+                ObdeVio.ExtFun.AddChild(signalInfo, RunSerialNum, item.RunSerialNumber);
                 signalInfosNode.AppendChild(signalInfo);
             }
 
@@ -528,8 +528,8 @@ namespace ViewControl
             XmlElement stableParm = node.OwnerDocument.CreateElement(StableParam);
             node.AppendChild(stableParm);
 
-            ExtFun.AddChild(stableParm, DigitalCount, digits);
-            ExtFun.AddChild(stableParm, CurrentSerialNum, m_CurrentRunSerialNum);
+            ObdeVio.ExtFun.AddChild(stableParm, DigitalCount, digits);
+            ObdeVio.ExtFun.AddChild(stableParm, CurrentSerialNum, m_CurrentRunSerialNum);
 
             if (m_StableView != null)
             {
@@ -563,10 +563,10 @@ namespace ViewControl
                             string serialNum = "";
                             string runSerailNum = "";
                             int signalType = 0;
-                            ExtFun.GetValue(node, SignalName, ref name);
-                            ExtFun.GetValue(node, SignalType, ref signalType);
-                            ExtFun.GetValue(node, SignalSerialNum, ref serialNum);
-                            ExtFun.GetValue(node, RunSerialNum, ref runSerailNum);
+                            ObdeVio.ExtFun.GetValue(node, SignalName, ref name);
+                            ObdeVio.ExtFun.GetValue(node, SignalType, ref signalType);
+                            ObdeVio.ExtFun.GetValue(node, SignalSerialNum, ref serialNum);
+                            ObdeVio.ExtFun.GetValue(node, RunSerialNum, ref runSerailNum);
 
 
                             // Run once per entry. A later entry's run can replace the speed signal
@@ -600,8 +600,8 @@ namespace ViewControl
                 {
                     // Digits and the current run number are read after the signals. A run switch
                     // on the next add compares against this value.
-                    ExtFun.GetValue(stableParmNode, DigitalCount, ref digits);
-                    ExtFun.GetValue(stableParmNode, CurrentSerialNum, ref m_CurrentRunSerialNum);
+                    ObdeVio.ExtFun.GetValue(stableParmNode, DigitalCount, ref digits);
+                    ObdeVio.ExtFun.GetValue(stableParmNode, CurrentSerialNum, ref m_CurrentRunSerialNum);
                 }
 
 

@@ -513,7 +513,7 @@ namespace ViewControl
             {
                 fltVal = "0";
             }
-            return ExtFun.ToString(ExtFun.ToFloat(fltVal), m_Digital, "f");
+            return ExtFun.ToString(ObdeVio.ExtFun.ToFloat(fltVal), m_Digital, "f");
         }
 
         private void SetRecords()
@@ -568,7 +568,7 @@ namespace ViewControl
                             for (int j = 0; j < lstSpeed.Count; j++)
                             {
                                 WpfInfo speedInfo = lstSpeed[j];
-                                float fltSpeed = ExtFun.ToFloat(speedInfo.Name);
+                                float fltSpeed = ObdeVio.ExtFun.ToFloat(speedInfo.Name);
                                 StatValue statValue = GetStatValue(lineIndex, fltSpeed, desSignal, isMax);
                                 statValue.m_fltVal = Convert(statValue.m_fltVal);
                                 record.WpfValues.Add(statValue);
@@ -606,7 +606,7 @@ namespace ViewControl
                         for (int j = 0; j < lstSpeed.Count; j++)
                         {
                             WpfInfo speedInfo = lstSpeed[j];
-                            float fltSpeed = ExtFun.ToFloat(speedInfo.Name);
+                            float fltSpeed = ObdeVio.ExtFun.ToFloat(speedInfo.Name);
                             StatValue statValue = GetStatValue(LineId_NotUseXianKuang, fltSpeed, desSignal, isMax);
                             statValue.m_fltVal = Convert(statValue.m_fltVal);
                             record.WpfValues.Add(statValue);
@@ -655,7 +655,7 @@ namespace ViewControl
                 {
                     List<RunGongliLine.MileageInfo> lstMileage = new List<MileageInfo>();
                     WpfInfo speedInfo = lstSpeeds[i];
-                    float fltSpeed = ExtFun.ToFloat(speedInfo.Name);
+                    float fltSpeed = ObdeVio.ExtFun.ToFloat(speedInfo.Name);
 
                     // Collects the track sections of this line that were run at this speed level.
                     // If there are none, no statistic is stored for that speed.
@@ -700,7 +700,7 @@ namespace ViewControl
             for (int i = 0; i < lstSpeeds.Count; i++)
             {
                 WpfInfo speedInfo = lstSpeeds[i];
-                float fltSpeed = ExtFun.ToFloat(speedInfo.Name);
+                float fltSpeed = ObdeVio.ExtFun.ToFloat(speedInfo.Name);
 
                 foreach (Signal sourceSignal in dicSourceDes.Keys)
                 {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using OfficeReport.Excel;
-using HardChannel;
 using System;
 using OfficeReport.Excel.Writers;
-using DotNet4.Utilities.UtilityHelper;
 using CommonInterface;
 
 namespace ViewControl

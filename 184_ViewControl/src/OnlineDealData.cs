@@ -1,5 +1,4 @@
 using Algorithm;
-using CurveCalc;
 
 namespace ViewControl
 {

@@ -120,7 +120,7 @@ namespace ViewControl
             // the IsCurrentLastPage getter can change the text box.
             if (CheckIsPageValueRight())
             {
-                return ExtFun.ToInt(txtPageIndex.Text);
+                return ObdeVio.ExtFun.ToInt(txtPageIndex.Text);
             }
             return 1;
         }

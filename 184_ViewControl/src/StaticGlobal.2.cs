@@ -1,5 +1,4 @@
 using System;
-using HardChannel;
 using ObdeVio;
 using System.Windows;
 using CommonInterface;

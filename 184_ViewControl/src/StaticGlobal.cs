@@ -66,7 +66,7 @@ namespace ViewControl
                 // page division throw.
                 strValue = "100";
             }
-            MaxRowCount = ExtFun.ToInt(strValue);
+            MaxRowCount = ObdeVio.ExtFun.ToInt(strValue);
         }
 
         #region 公共成员
@@ -588,39 +588,39 @@ namespace ViewControl
                 return;
             }
             int digitalCount = 0;
-            ExtFun.GetValue(root, XML_DIGITALCOUNT, ref digitalCount);  //单位
+            ObdeVio.ExtFun.GetValue(root, XML_DIGITALCOUNT, ref digitalCount);  //单位
 
             bool isUseDemarcateLibWay = false;
-            ExtFun.GetValue(root, XML_ISUSEDEMARCATELIBWAY, ref isUseDemarcateLibWay);
+            ObdeVio.ExtFun.GetValue(root, XML_ISUSEDEMARCATELIBWAY, ref isUseDemarcateLibWay);
 
             int demarcateLibWay = 0;
-            ExtFun.GetValue(root, XML_DEMARCATELIBWAY, ref demarcateLibWay);
+            ObdeVio.ExtFun.GetValue(root, XML_DEMARCATELIBWAY, ref demarcateLibWay);
 
 
             int dataTakenWay = 0; //采样方式
-            ExtFun.GetValue(root, XML_DATATAKENWAY, ref dataTakenWay);
+            ObdeVio.ExtFun.GetValue(root, XML_DATATAKENWAY, ref dataTakenWay);
 
             int valueType = 0;
-            ExtFun.GetValue(root, XML_DATATYPE, ref valueType);
+            ObdeVio.ExtFun.GetValue(root, XML_DATATYPE, ref valueType);
 
             float aveDataTakenInterval = 1;
-            ExtFun.GetValue(root, XML_AVEDATATAKENINTERVAl, ref aveDataTakenInterval);
+            ObdeVio.ExtFun.GetValue(root, XML_AVEDATATAKENINTERVAl, ref aveDataTakenInterval);
 
             float dataTakenInterval = 1;
-            ExtFun.GetValue(root, XML_DATATAKENINTERVAl, ref dataTakenInterval);
+            ObdeVio.ExtFun.GetValue(root, XML_DATATAKENINTERVAl, ref dataTakenInterval);
 
             float dataTakenTimes = 1;
-            ExtFun.GetValue(root, XML_DATATAKENTIMES, ref dataTakenTimes);
+            ObdeVio.ExtFun.GetValue(root, XML_DATATAKENTIMES, ref dataTakenTimes);
 
             int displayDataType = 0;
-            ExtFun.GetValue(root, XML_DISPLAYDATATYPE, ref displayDataType);
+            ObdeVio.ExtFun.GetValue(root, XML_DISPLAYDATATYPE, ref displayDataType);
 
             string strBalance = "";
             {
                 XmlNode topTable = root.SelectSingleNode(XML_TOPTABLE);
                 if (topTable != null)
                 {
-                    string strValue = ExtFun.GetValue(topTable, XML_BALANCEVALUES);
+                    string strValue = ObdeVio.ExtFun.GetValue(topTable, XML_BALANCEVALUES);
                     if (!string.IsNullOrEmpty(strValue))
                     {
                         strBalance = strValue;
@@ -669,7 +669,7 @@ namespace ViewControl
                 return;
             }
             File.Delete(filePath);
-            Utility.WriteLog("重新开始新的采集并且不是追加采集的时候导致的删除整个文件", Utility.LogLevel.INFORMATION);
+            Utility.WriteLog("重新开始新的采集并且不是追加采集的时候导致的删除整个文件", Utility.LogLevel.Info);
         }
 
         //删除所有记录
@@ -682,7 +682,7 @@ namespace ViewControl
                 return;
             }
             File.Delete(filePath);
-            Utility.WriteLog("点击了界面上的删除所有数据的按钮导致的所有取数数据的删除", Utility.LogLevel.INFORMATION);
+            Utility.WriteLog("点击了界面上的删除所有数据的按钮导致的所有取数数据的删除", Utility.LogLevel.Info);
         }
 
         //删除指定的记录
@@ -722,7 +722,7 @@ namespace ViewControl
             // copy is renamed.
             File.Delete(filePath);
             File.Move(newFilePath, filePath);
-            Utility.WriteLog("点击了界面上的删除数据的按钮导致的取数数据的删除", Utility.LogLevel.INFORMATION);
+            Utility.WriteLog("点击了界面上的删除数据的按钮导致的取数数据的删除", Utility.LogLevel.Info);
         }
 
         //添加记录
@@ -854,7 +854,7 @@ namespace ViewControl
                 File.Delete(filePath);
             }
             XmlElement root = null;
-            XmlDocument doc = Utility.NewXmlDoc("Root", ref root);
+            XmlDocument doc = Utility.NewXmlDoc("Root", out root);
             if (doc == null || root == null)
             {
                 return;
@@ -878,19 +878,19 @@ namespace ViewControl
             // m_DataTakenWay), so the two formats cannot be read with the same names.
             XmlElement childElement = element.OwnerDocument.CreateElement("StaticParam");
 
-            ExtFun.AddChild(childElement, XML_DIGITALCOUNT, digitalCount);
+            ObdeVio.ExtFun.AddChild(childElement, XML_DIGITALCOUNT, digitalCount);
 
-            ExtFun.AddChild(childElement, "DataTakenWay", dataTakenWay);
-            ExtFun.AddChild(childElement, "ValueType", valueType);
-            ExtFun.AddChild(childElement, "DataTakenInterval", dataTakenInterval);
-            ExtFun.AddChild(childElement, "IsSetDataTakenTimes", IsSetDataTakenTimes);
-            ExtFun.AddChild(childElement, "DataTakenTimes", dataTakenTimes);
-            ExtFun.AddChild(childElement, "AveDataTakenInterval", aveDataTakenInterval);
-            ExtFun.AddChild(childElement, XML_DISPLAYDATATYPE, displayDataType);
-            ExtFun.AddChild(childElement, "IsUseDemarcateLibWay", isUseDemarcateLibWay);
-            ExtFun.AddChild(childElement, "DemarcateLibWay", demarcateLibWay);
-            ExtFun.AddChild(childElement, "BalacenResult", balacenResult);
-            ExtFun.AddChild(childElement, "IsAutoGetValue", isAutoGetValue);
+            ObdeVio.ExtFun.AddChild(childElement, "DataTakenWay", dataTakenWay);
+            ObdeVio.ExtFun.AddChild(childElement, "ValueType", valueType);
+            ObdeVio.ExtFun.AddChild(childElement, "DataTakenInterval", dataTakenInterval);
+            ObdeVio.ExtFun.AddChild(childElement, "IsSetDataTakenTimes", IsSetDataTakenTimes);
+            ObdeVio.ExtFun.AddChild(childElement, "DataTakenTimes", dataTakenTimes);
+            ObdeVio.ExtFun.AddChild(childElement, "AveDataTakenInterval", aveDataTakenInterval);
+            ObdeVio.ExtFun.AddChild(childElement, XML_DISPLAYDATATYPE, displayDataType);
+            ObdeVio.ExtFun.AddChild(childElement, "IsUseDemarcateLibWay", isUseDemarcateLibWay);
+            ObdeVio.ExtFun.AddChild(childElement, "DemarcateLibWay", demarcateLibWay);
+            ObdeVio.ExtFun.AddChild(childElement, "BalacenResult", balacenResult);
+            ObdeVio.ExtFun.AddChild(childElement, "IsAutoGetValue", isAutoGetValue);
 
 
             element.AppendChild(childElement);
@@ -966,24 +966,24 @@ namespace ViewControl
             {
                 return;
             }
-            ExtFun.GetValue(childNode, XML_DIGITALCOUNT, ref digitalCount);
+            ObdeVio.ExtFun.GetValue(childNode, XML_DIGITALCOUNT, ref digitalCount);
 
-            ExtFun.GetValue(childNode, "DataTakenWay", ref dataTakenWay);
+            ObdeVio.ExtFun.GetValue(childNode, "DataTakenWay", ref dataTakenWay);
             // Offline, the fetch mode is forced to 0 whatever was stored.
             if (isAnalysis)
             {
                 dataTakenWay = 0;  //离线只能是自动获取数据
             }
 
-            ExtFun.GetValue(childNode, "ValueType", ref valueType);
-            ExtFun.GetValue(childNode, "DataTakenInterval", ref dataTakenInterval);
+            ObdeVio.ExtFun.GetValue(childNode, "ValueType", ref valueType);
+            ObdeVio.ExtFun.GetValue(childNode, "DataTakenInterval", ref dataTakenInterval);
             // 下面几个参数是设置采样点次数的数据
-            ExtFun.GetValue(childNode, "IsSetDataTakenTimes", ref IsSetDataTakenTimes);
-            ExtFun.GetValue(childNode, "DataTakenTimes", ref dataTakenTimes);
-            ExtFun.GetValue(childNode, "AveDataTakenInterval", ref aveDataTakenInterval);
-            ExtFun.GetValue(childNode, XML_DISPLAYDATATYPE, ref displayDataType);
+            ObdeVio.ExtFun.GetValue(childNode, "IsSetDataTakenTimes", ref IsSetDataTakenTimes);
+            ObdeVio.ExtFun.GetValue(childNode, "DataTakenTimes", ref dataTakenTimes);
+            ObdeVio.ExtFun.GetValue(childNode, "AveDataTakenInterval", ref aveDataTakenInterval);
+            ObdeVio.ExtFun.GetValue(childNode, XML_DISPLAYDATATYPE, ref displayDataType);
 
-            ExtFun.GetValue(childNode, "IsUseDemarcateLibWay", ref isUseDemarcateLibWay);
+            ObdeVio.ExtFun.GetValue(childNode, "IsUseDemarcateLibWay", ref isUseDemarcateLibWay);
             // Offline, the calibration library is always switched off.
             if (isAnalysis)
             {
@@ -991,10 +991,10 @@ namespace ViewControl
             }
 
 
-            ExtFun.GetValue(childNode, "DemarcateLibWay", ref demarcateLibWay);
-            ExtFun.GetValue(childNode, "BalacenResult", ref balacenResult);
+            ObdeVio.ExtFun.GetValue(childNode, "DemarcateLibWay", ref demarcateLibWay);
+            ObdeVio.ExtFun.GetValue(childNode, "BalacenResult", ref balacenResult);
 
-            ExtFun.GetValue(childNode, "IsAutoGetValue", ref isAutoGetValue);
+            ObdeVio.ExtFun.GetValue(childNode, "IsAutoGetValue", ref isAutoGetValue);
         }
 
         private void LoadRecordFile(string fileName, bool isShowTip, out int totalCount, out List<string> lstRecord)

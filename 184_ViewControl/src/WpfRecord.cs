@@ -212,7 +212,7 @@ namespace ViewControl
 
                 // The DealData readers assign val only on success, so a failed read rounds and
                 // rewrites the previously parsed value.
-                signalValue.Value = ExtFun.Round(val, digitalCount).ToString();
+                signalValue.Value = ObdeVio.ExtFun.Round(val, digitalCount).ToString();
             }
         }
 
@@ -339,7 +339,7 @@ namespace ViewControl
             }
             
             //索引
-            Index = ExtFun.ToInt(strs[2]);
+            Index = ObdeVio.ExtFun.ToInt(strs[2]);
 
             //值的发生绝对时间
             long val1 = 0;
@@ -350,14 +350,14 @@ namespace ViewControl
             //值的类型
             if (strs.Length > 5)
             {
-                int valuetype = ExtFun.ToInt(strs[5]);
+                int valuetype = ObdeVio.ExtFun.ToInt(strs[5]);
                 ValueType = (ValueType)valuetype;
             }
 
             //平均值区间
             if (strs.Length > 6)
             {
-                AveDataTakenInterval = ExtFun.ToFloat(strs[6]);
+                AveDataTakenInterval = ObdeVio.ExtFun.ToFloat(strs[6]);
             }
            
 
@@ -376,16 +376,16 @@ namespace ViewControl
         {
             //工况名
             string gongKuang = "";
-            ExtFun.GetValue(node, XML_GONGKUANGNAME, ref gongKuang);
+            ObdeVio.ExtFun.GetValue(node, XML_GONGKUANGNAME, ref gongKuang);
             this.GongKuangName = gongKuang;
 
             //值集合
             string strTempValues = "";
-            ExtFun.GetValue(node, XML_VALUES, ref strTempValues);
+            ObdeVio.ExtFun.GetValue(node, XML_VALUES, ref strTempValues);
 
             //值得记录时间
             long posTemp = 0;
-            ExtFun.GetValue(node, XML_POS, ref posTemp);
+            ObdeVio.ExtFun.GetValue(node, XML_POS, ref posTemp);
 
             if (!string.IsNullOrEmpty(strTempValues))
             {
@@ -403,12 +403,12 @@ namespace ViewControl
 
             //索引
             int indexTemp = 1;
-            ExtFun.GetValue(node, XML_INDEX, ref indexTemp);
+            ObdeVio.ExtFun.GetValue(node, XML_INDEX, ref indexTemp);
             Index = indexTemp;
 
             //值的发生绝对时间
             long val = 0;
-            ExtFun.GetValue(node, XML_DATETIME, ref val);
+            ObdeVio.ExtFun.GetValue(node, XML_DATETIME, ref val);
             SetGetValueTime(DateTime.FromBinary(val));
 
             return !string.IsNullOrEmpty(strTempValues);

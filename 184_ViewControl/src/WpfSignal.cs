@@ -68,13 +68,13 @@ namespace ViewControl
                 // CAN signals format through CANSignal so they can show a name-specific string;
                 // other signals are rounded to m_Dot places, e.g. 1.23456 with 3 places gives
                 // 1.235.
-                if (m_Signal.GetSignalType() == (int)SignalType.TypeCANSignal)
+                if (m_Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CAN)
                 {
                     return CANSignal.GetCanSiganlDisplayString(m_Signal.GetName(), m_SignalVal, m_Dot);
                 }
                 else
                 {
-                    return ExtFun.Round(m_SignalVal, m_Dot).ToString();
+                    return ObdeVio.ExtFun.Round(m_SignalVal, m_Dot).ToString();
                 }
             }
         }
@@ -263,7 +263,7 @@ namespace ViewControl
             }
             // The average is rounded with the current digit count; when isGetAve is false the
             // result is 0.
-            return ExtFun.Round(val, m_Dot);
+            return ObdeVio.ExtFun.Round(val, m_Dot);
         }
 
         private void SetSignalData()
@@ -272,7 +272,7 @@ namespace ViewControl
             // In real-time mode the live value is shown; otherwise the balance text is shown,
             // rounded when it parses as a number and passed through as-is when it does not (for
             // example the not-balanced text).
-            if (m_DisplayDataType == DisplayDataType.RealTimeValue)
+            if (m_DisplayDataType == DisplayDataType.SignalValue)
             {
                 if (IsNotBalance)
                 {
@@ -281,13 +281,13 @@ namespace ViewControl
                 else
                 {
                     var val = m_SignalVal;
-                    if (m_Signal.GetSignalType() == (int)SignalType.TypeCANSignal)
+                    if (m_Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CAN)
                     {
                         instrData = CANSignal.GetCanSiganlDisplayString(m_Signal.GetName(), val, m_Dot);
                     }
                     else
                     {
-                        var roundVal = ExtFun.Round(val, m_Dot);
+                        var roundVal = ObdeVio.ExtFun.Round(val, m_Dot);
                         instrData = roundVal.ToString();
                     }
                 }
@@ -298,7 +298,7 @@ namespace ViewControl
                 float balanceVal;
                 if (float.TryParse(_BalanceVal, out balanceVal))
                 {
-                    instrData = ExtFun.Round(balanceVal, m_Dot).ToString();
+                    instrData = ObdeVio.ExtFun.Round(balanceVal, m_Dot).ToString();
                 }
                 else
                 {

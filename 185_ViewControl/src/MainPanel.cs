@@ -1472,21 +1472,21 @@ namespace ViewControl
                                 //数据加载出来但显示原始值 未显示坐标轴 则显示
                                 float xMax, xMin;
                                 chn.GetXMaxMin(out xMin, out xMax);
-                                ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                                ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                             }
                         }
                         else
                         {
                             float xMax, xMin;
                             chn.GetXMaxMin(out xMin, out xMax);
-                            ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                            ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                         }
                     }
                     else
                     {
                         float xMax, xMin;
                         chn.GetXMaxMin(out xMin, out xMax);
-                        ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                        ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                     }
                 }
             }
@@ -1512,7 +1512,7 @@ namespace ViewControl
                                 // lies entirely outside, the data's own range is used.
                                 if (dbMin > xMax || xMin > dbMax)
                                 {
-                                    ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                                    ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                                 }
                                 else
                                 {
@@ -1521,17 +1521,17 @@ namespace ViewControl
                             }
                             else
                             {
-                                ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                                ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                             }
                         }
                         else
                         {
-                            ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                            ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                         }
                     }
                     else
                     {
-                        ChangeXCoorMinMax(ExtFun.ToDouble(xMin), ExtFun.ToDouble(xMax));
+                        ChangeXCoorMinMax(ObdeVio.ExtFun.ToDouble(xMin), ObdeVio.ExtFun.ToDouble(xMax));
                     }
                 }
             }
@@ -1910,8 +1910,8 @@ namespace ViewControl
                         XmlNode SignalInfo = lstSignalInfo[i];
                         string SignalSerialNum = "";
                         int iSignalType = 0;
-                        ExtFun.GetValue(SignalInfo, MainPanel.SignalType, ref iSignalType);
-                        ExtFun.GetValue(SignalInfo, MainPanel.SignalSerialNum, ref SignalSerialNum);
+                        ObdeVio.ExtFun.GetValue(SignalInfo, MainPanel.SignalType, ref iSignalType);
+                        ObdeVio.ExtFun.GetValue(SignalInfo, MainPanel.SignalSerialNum, ref SignalSerialNum);
                         Algorithm.Signal signal = findsignal.FindSignal(iSignalType, SignalSerialNum);
                         if (signal != null)
                         {

@@ -307,11 +307,11 @@ namespace ViewControl
                 WpfMTS.SaveLayOut(child);
                 element.AppendChild(child);
             }
-            ExtFun.AddChild(element, XML_DisplayDataType, (int)m_DisplayDataType);
+            ObdeVio.ExtFun.AddChild(element, XML_DisplayDataType, (int)m_DisplayDataType);
 
-            ExtFun.AddChild(element, XML_IsShowLine, m_IsShowLine);
+            ObdeVio.ExtFun.AddChild(element, XML_IsShowLine, m_IsShowLine);
 
-            ExtFun.AddChild(element, XML_ISSHOWSOURCEDATA, m_IsShowSourcData);
+            ObdeVio.ExtFun.AddChild(element, XML_ISSHOWSOURCEDATA, m_IsShowSourcData);
 
            
         }
@@ -333,11 +333,11 @@ namespace ViewControl
 
             //加载显示数据类型
             int DisplayDataType = 0;
-            ExtFun.GetValue(node, XML_DisplayDataType, ref DisplayDataType);
+            ObdeVio.ExtFun.GetValue(node, XML_DisplayDataType, ref DisplayDataType);
             // SaveLayOut stores the enum as an int, so it is cast back here.
             m_DisplayDataType = (DisplayDataType)DisplayDataType;
-            ExtFun.GetValue(node, XML_IsShowLine, ref m_IsShowLine);
-            ExtFun.GetValue(node, XML_ISSHOWSOURCEDATA, ref m_IsShowSourcData);
+            ObdeVio.ExtFun.GetValue(node, XML_IsShowLine, ref m_IsShowLine);
+            ObdeVio.ExtFun.GetValue(node, XML_ISSHOWSOURCEDATA, ref m_IsShowSourcData);
 
         }
     }

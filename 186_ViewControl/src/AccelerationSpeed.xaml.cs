@@ -439,14 +439,14 @@ namespace ViewControl
             bool bSpeedLevel = false;
             if (signal.GetParamValue("MaxSpeed", null, out value))
             {
-                nMaxSpeed = ExtFun.ToInt(value.ToString());
+                nMaxSpeed = ObdeVio.ExtFun.ToInt(value.ToString());
                 bMaxSpeed = true;
             }
             //速度步长
             int nSpeedStep = 0;
             if (signal.GetParamValue("SpeedStep", null, out value))
             {
-                nSpeedStep = ExtFun.ToInt(value.ToString());
+                nSpeedStep = ObdeVio.ExtFun.ToInt(value.ToString());
                 // m_SpeedLevel is stored as soon as SpeedStep is read, even when MaxSpeed is
                 // missing or the list turns out empty. CalData uses it as the band width.
                 m_SpeedLevel = nSpeedStep;
@@ -552,7 +552,7 @@ namespace ViewControl
                 for (int i = 0; i < m_Rank; i++)
                 {
                     float fValue = min + (i+1) * value;
-                    fValue= ExtFun.Round(fValue, 3);
+                    fValue= ObdeVio.ExtFun.Round(fValue, 3);
                     // Rows are looked up by level, which runs from 1 to m_Rank as assigned when
                     // the rows were created.
                     WpfValue wpfValue = GetWpfValue(i+1);

@@ -126,7 +126,7 @@ namespace ViewControl
             float fDet = (fMax - fMin) / m_Rank;
             for (int i = 0; i < m_Rank; i++)
             {
-                m_MingYiValue[i] = ExtFun.Round(fMin + (i + 1) * fDet, 3);
+                m_MingYiValue[i] = ObdeVio.ExtFun.Round(fMin + (i + 1) * fDet, 3);
             }
 
         }

@@ -282,10 +282,10 @@ namespace ViewControl
             {
                 XmlElement node_SignalInfo = node.OwnerDocument.CreateElement(SignalInfo);
 
-                ExtFun.AddChild(node_SignalInfo, SignalName, signalinfo.Name);
-                ExtFun.AddChild(node_SignalInfo, SignalType, signalinfo.SignalType);
-                ExtFun.AddChild(node_SignalInfo, SignalSerialNum, signalinfo.SerialNumber);
-                ExtFun.AddChild(node_SignalInfo, RunSerialNum, signalinfo.RunSerialNumber);
+                ObdeVio.ExtFun.AddChild(node_SignalInfo, SignalName, signalinfo.Name);
+                ObdeVio.ExtFun.AddChild(node_SignalInfo, SignalType, signalinfo.SignalType);
+                ObdeVio.ExtFun.AddChild(node_SignalInfo, SignalSerialNum, signalinfo.SerialNumber);
+                ObdeVio.ExtFun.AddChild(node_SignalInfo, RunSerialNum, signalinfo.RunSerialNumber);
 
                 node_SignalInfos.AppendChild(node_SignalInfo);
             }
@@ -330,10 +330,10 @@ namespace ViewControl
                         string runserialnumber = "";
                         int signaltype = 0;
 
-                        ExtFun.GetValue(signalinfo, SignalName, ref name);
-                        ExtFun.GetValue(signalinfo, SignalType, ref signaltype);
-                        ExtFun.GetValue(signalinfo, SignalSerialNum, ref serialnumber);
-                        ExtFun.GetValue(signalinfo, RunSerialNum, ref runserialnumber);
+                        ObdeVio.ExtFun.GetValue(signalinfo, SignalName, ref name);
+                        ObdeVio.ExtFun.GetValue(signalinfo, SignalType, ref signaltype);
+                        ObdeVio.ExtFun.GetValue(signalinfo, SignalSerialNum, ref serialnumber);
+                        ObdeVio.ExtFun.GetValue(signalinfo, RunSerialNum, ref runserialnumber);
 
                         // Signals that cannot be found are dropped. If two entries give the same
                         // signal, the last run serial wins.

@@ -2,8 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Display;
-using CommonControl = ViewControlInterface.CommonControl;
-using ViewControlInterface;
+using CommonControl = ViewControl.CommonControl;
 
 namespace ViewControl
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Controls;
 
-using CommonControl = ViewControlInterface.CommonControl;
+using CommonControl = ViewControl.CommonControl;
 using Algorithm;
 using FenbeVel;
 using ObdeVio;
@@ -263,9 +263,9 @@ namespace ViewControl
         public void SaveLayOut(XmlElement node)
         {
             // The kind is stored as its integer enum value, which LoadLayOut casts back.
-            ExtFun.AddChild(node, XML_TABLETYPE, (int)m_TableType);
+            ObdeVio.ExtFun.AddChild(node, XML_TABLETYPE, (int)m_TableType);
 
-            ExtFun.AddChild(node, XML_RANK, this.m_Rank);
+            ObdeVio.ExtFun.AddChild(node, XML_RANK, this.m_Rank);
         }
 
         /// <summary>
@@ -273,8 +273,8 @@ namespace ViewControl
         /// </summary>
         public void LoadLayOut(XmlNode chatnode)
         {
-            int tableType = 0; ExtFun.GetValue(chatnode, XML_TABLETYPE, ref tableType);
-            int rank = 0; ExtFun.GetValue(chatnode, XML_RANK, ref rank);
+            int tableType = 0; ObdeVio.ExtFun.GetValue(chatnode, XML_TABLETYPE, ref tableType);
+            int rank = 0; ObdeVio.ExtFun.GetValue(chatnode, XML_RANK, ref rank);
 
             // The kind is applied before the rank. The new table is built with the old rank and
             // then updated by SetRank.

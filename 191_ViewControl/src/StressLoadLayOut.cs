@@ -125,7 +125,7 @@ namespace ViewControl
                     XmlNode nodesub = ParameterNode.SelectSingleNode(XML_GroupID);
                     if (nodesub != null)
                     {
-                        param.GroupId = ExtFun.ToInt(nodesub.InnerText);
+                        param.GroupId = ObdeVio.ExtFun.ToInt(nodesub.InnerText);
                     }
 
                     nodesub = ParameterNode.SelectSingleNode(XML_PositionExplain);
@@ -140,19 +140,19 @@ namespace ViewControl
                     nodesub = ParameterNode.SelectSingleNode(XML_SignalType);
                     if (nodesub != null)
                     {
-                        signalType = ExtFun.ToInt(nodesub.InnerText);
+                        signalType = ObdeVio.ExtFun.ToInt(nodesub.InnerText);
                     }
 
                     nodesub = ParameterNode.SelectSingleNode(XML_MachineId);
                     if (nodesub != null)
                     {
-                        machineId = ExtFun.ToInt(nodesub.InnerText);
+                        machineId = ObdeVio.ExtFun.ToInt(nodesub.InnerText);
                     }
 
                     nodesub = ParameterNode.SelectSingleNode(XML_ChnId);
                     if (nodesub != null)
                     {
-                        chnId = ExtFun.ToInt(nodesub.InnerText);
+                        chnId = ObdeVio.ExtFun.ToInt(nodesub.InnerText);
                     }
                     FindSignal(param, model.m_lstSignal, signalType, machineId, chnId);
                     lstParam.Add(param);

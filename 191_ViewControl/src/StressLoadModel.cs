@@ -462,14 +462,14 @@ namespace ViewControl
                 {
                     str += i + ",";
                 }
-                ExtFun.AddChild(element, XML_SelLoadParam, str);
+                ObdeVio.ExtFun.AddChild(element, XML_SelLoadParam, str);
 
                 str = "";
                 foreach (int i in m_lstSelStrainParam)
                 {
                     str += i + ",";
                 }
-                ExtFun.AddChild(element, XML_SelStrainParam, str);
+                ObdeVio.ExtFun.AddChild(element, XML_SelStrainParam, str);
             }
         }
 

@@ -38,7 +38,7 @@ namespace ViewControl
                 {
                     STATDATA data = lst[i];
                     times[i] = Convert.ToDouble(data.time);
-                    vals[i] = ExtFun.ToDouble(data.statValue);
+                    vals[i] = ObdeVio.ExtFun.ToDouble(data.statValue);
                 }
             }
             else
@@ -62,8 +62,8 @@ namespace ViewControl
 
                 for (int i = 0; i < count; i++)
                 {
-                    times[i] = ExtFun.ToDouble(t[i]);
-                    vals[i] = ExtFun.ToDouble(fs[i]);
+                    times[i] = ObdeVio.ExtFun.ToDouble(t[i]);
+                    vals[i] = ObdeVio.ExtFun.ToDouble(fs[i]);
                 }
             }
 

@@ -18,11 +18,11 @@ namespace ViewControl
 
         public void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_CONTENT, m_Content);
+            ObdeVio.ExtFun.AddChild(element, XML_CONTENT, m_Content);
 
             // The colour is stored as a single ARGB integer, so alpha is kept along with red,
             // green and blue.
-            ExtFun.AddChild(element, XML_COLOR, m_Brush.Color.ToArgb());
+            ObdeVio.ExtFun.AddChild(element, XML_COLOR, m_Brush.Color.ToArgb());
         }
 
         public static TableCell LoadLayOut(XmlNode node)
@@ -31,10 +31,10 @@ namespace ViewControl
 
             // When a value is not found, the starting value is used: empty text and colour 0.
             string content = "";
-            ExtFun.GetValue(node, XML_CONTENT, ref content);
+            ObdeVio.ExtFun.GetValue(node, XML_CONTENT, ref content);
 
             int argb = 0;
-            ExtFun.GetValue(node, XML_COLOR, ref argb);
+            ObdeVio.ExtFun.GetValue(node, XML_COLOR, ref argb);
 
             tableCell.m_Content = content;
             tableCell.m_Brush = new SolidBrush(Color.FromArgb(argb));

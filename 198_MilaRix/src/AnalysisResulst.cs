@@ -1,4 +1,3 @@
-using Dranelin.Analysis;
 
 namespace MilaRix
 {

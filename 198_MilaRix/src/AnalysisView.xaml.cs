@@ -4,12 +4,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Algorithm;
-using BaseModule;
 using CommonInterface;
 using ObdeVio;
 using DisplayCommon;
 using PreviewControl;
-using Tools;
 
 namespace MilaRix
 {

@@ -5,9 +5,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Algorithm;
-using BaseModule;
 using ObdeVio;
-using Tools;
 
 namespace MilaRix
 {

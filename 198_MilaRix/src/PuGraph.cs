@@ -99,7 +99,7 @@ namespace MilaRix
             RemoveAllCursorPosChangedEvent();
             CursorInfo cursorInfo = new CursorInfo();
             CommonPreview commonPreview = e.m_Chat.m_Parent as CommonPreview;
-            commonPreview.GetCursorData(ref cursorInfo);
+            commonPreview.GetCursorData(out cursorInfo);
             // The left cursor's selected point index becomes the shared selection, truncated to
             // int, and drives both the value table and the other charts.
             nSelect = (int)cursorInfo.nSelectLeft1;

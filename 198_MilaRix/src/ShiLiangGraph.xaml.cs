@@ -63,7 +63,7 @@ namespace MilaRix
             this.RemoveAllCursorPosChangedEvent();
             CursorInfo cursorInfo = new CursorInfo();
             CommonPreview chart = e.m_Chat.m_Parent as CommonPreview;
-            chart.GetCursorData(ref cursorInfo);
+            chart.GetCursorData(out cursorInfo);
             // The cursor's left-cursor index is used directly as the sample index into every
             // path's yDatas and xiangweiAngle arrays, so it must stay below the shortest of them.
             nSelect = (int)cursorInfo.nSelectLeft1;

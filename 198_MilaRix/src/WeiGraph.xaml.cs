@@ -8,9 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using ObdeVio;
-using HighInformationEntity;
-using Dranelin.Analysis;
-using Algorithm = Dranelin.Analysis.Algorithm;
 
 // 赫兹/振幅/相位图表
 namespace MilaRix

@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using ChatInterface;
 using Algorithm;
 using Display;
 using System.Drawing;
 using ObdeVio;
 using System.Xml;
 using FenbeVel;
-using Documents.Recorder;
 using Common;
-using ViewControlInterface;
 using System.Windows.Forms;
 
 namespace ViewControl
@@ -50,7 +47,7 @@ namespace ViewControl
         /// <param name="isProjectChat">是否工程聊天</param>
         /// <param name="baseControl">视图窗体</param>
         /// <param name="paramControl">参数窗体</param>
-        override public void GetBaseControl(int width, int height, List<String> projectParam, XmlNode node, bool isProjectChat, out DHWinFormGlobal.CommonControl baseControl, out ViewControlInterface.IParamControl paramControl)
+        override public void GetBaseControl(int width, int height, List<String> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out IParamControl paramControl)
         {
             VibrationShockControl recorderControl = new VibrationShockControl(m_MainController);
             // Integer arithmetic, e.g. 1000 x 600 gives 700 x 480.

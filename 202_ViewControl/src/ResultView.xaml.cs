@@ -1,8 +1,6 @@
-using ChatInterface;
 using Display;
 using ObdeVio;
 using FenbeVel;
-using ViewControlInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,7 +53,7 @@ namespace ViewControl
         #endregion
 
         #region Constructors
-        public ResultView(DHWinFormGlobal.CommonControl xychart)
+        public ResultView(CommonControl xychart)
         {
             InitializeComponent();
             m_lstChnItems = new List<ChannelCheckedItem>();

@@ -1,9 +1,7 @@
 using System;
 using Display;
 using Algorithm;
-using Layout;
 using Common;
-using DHWinFormGlobal;
 using System.Xml;
 
 namespace ViewControl
@@ -56,7 +54,7 @@ namespace ViewControl
                     if (cmd.m_wParam is int)
                     {                       
                         bhandle = true;
-                        CommonControl parent = m_Parent;
+                        CommonControl parent = m_Parent as CommonControl;
                     }
                     break;
             }

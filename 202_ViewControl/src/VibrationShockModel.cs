@@ -63,9 +63,9 @@ namespace ViewControl
                 if (rigitidyCurvesStep != value)
                 {
                     rigitidyCurvesStep = value;
-                    // Only RigidityCurvesHitokote counts as the first page. Any other value is the
+                    // Only ParamSetup counts as the first page. Any other value is the
                     // last page, so after a change IsFirst and IsLast are always opposite.
-                    if (value == VibrationShockStep.RigidityCurvesHitokote)
+                    if (value == VibrationShockStep.ParamSetup)
                     {
                         IsFirst = true;
                         IsLast = false;

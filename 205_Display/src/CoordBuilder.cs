@@ -1,20 +1,5 @@
 namespace Display
 {
-    /// <summary>
-    /// Base builder for curve-area drag handlers; the default returns null.
-    /// </summary>
-    public class ICreateLineAreaMove_Builder
-    {
-        public MiddleData m_MiddleData;
-        public LineAreaMove.EventGetMaxMinHandler m_Min;
-        public Chat m_Chat;
-
-        public virtual IRespond CreateModel(BaseLineController singleline)
-        {
-            return null;
-        }
-    }
-
     public class CreateLineMove_Common_Builder : ICreateLineAreaMove_Builder
     {
         public override IRespond CreateModel(BaseLineController singleline)

@@ -4,7 +4,6 @@ using Common;
 using DisplayCommon;
 using System.ComponentModel;
 using ObdeVio;
-using WidgetLibrary;
 
 namespace ViewControl
 {

@@ -587,7 +587,7 @@ namespace ViewControl
             for (int i = 0; i < wavePositions.Count; i++)
             {
                 StatPosition pos = wavePositions[i];
-                AddExcelCell(rowIndex, columnIndex, ExtFun.Round(pos.PingJunValue, nDigitalCount).ToString(), ref excelRowPingJun);
+                AddExcelCell(rowIndex, columnIndex, ObdeVio.ExtFun.Round(pos.PingJunValue, nDigitalCount).ToString(), ref excelRowPingJun);
                 columnIndex++;
             }
             rowIndex++;
@@ -667,8 +667,8 @@ namespace ViewControl
             int digital = GetDigitalCount();
             int timeDigital = Signal.GetXDigitalCount(signal);
             string sDateFormatString = GetTimeFormatString(timeDigital);
-            timeString = ExtFun.Round(time, timeDigital).ToString();
-            return string.Format(format, ExtFun.Round(val, digital), timeString);
+            timeString = ObdeVio.ExtFun.Round(time, timeDigital).ToString();
+            return string.Format(format, ObdeVio.ExtFun.Round(val, digital), timeString);
         }
 
         #endregion
@@ -741,8 +741,8 @@ namespace ViewControl
         {
             int nDigitalCount = GetDigitalCount();
             int xDigitalCount = Signal.GetXDigitalCount(signals[0]);
-            Signal.SerialType type = signals[0].GetSignalType();
-            DateTime startTime = signals[0].GetStartSampleTime(m_InstantIndex);
+            int type = signals[0].GetSignalType();
+            long startTime = signals[0].GetStartSampleTime(m_InstantIndex);
 
             OfficeReport.Excel.Writers.ExcelCell excelCell;
             if (signals[0].IsBlcokSerial())
@@ -758,7 +758,7 @@ namespace ViewControl
                     excelCell.X = rowIndex;
                     excelCell.Y = columIndex;
                     columIndex++;
-                    excelCell.Value = ExtFun.Round(xData[nRecordIndex], xDigitalCount);
+                    excelCell.Value = ObdeVio.ExtFun.Round(xData[nRecordIndex], xDigitalCount);
                     excelRow.Cells.Add(excelCell);
 
                     for (int j = 0; j < signals.Count; j++)
@@ -800,7 +800,7 @@ namespace ViewControl
                     excelCell.X = rowIndex;
                     excelCell.Y = columIndex;
                     columIndex++;
-                    excelCell.Value = ExtFun.Round(xData[nRecordIndex], xDigitalCount);
+                    excelCell.Value = ObdeVio.ExtFun.Round(xData[nRecordIndex], xDigitalCount);
                     excelRow.Cells.Add(excelCell);
 
                     for (int j = 0; j < signals.Count; j++)
@@ -820,7 +820,7 @@ namespace ViewControl
                             excelCell.X = rowIndex;
                             excelCell.Y = columIndex;
                             columIndex++;
-                            excelCell.Value = ExtFun.Round(averageData[j][nRecordIndex], nDigitalCount);
+                            excelCell.Value = ObdeVio.ExtFun.Round(averageData[j][nRecordIndex], nDigitalCount);
                             excelRow.Cells.Add(excelCell);
                         }
                     }
@@ -1007,8 +1007,8 @@ namespace ViewControl
                 {
                     // Counts and averages come back from strings written with ToString, parsed
                     // through ExtFun.
-                    dSumValue += ExtFun.ToDouble(kv.Key) * ExtFun.ToDouble(kv.Value);
-                    nSumCount += ExtFun.ToInt(kv.Key);
+                    dSumValue += ObdeVio.ExtFun.ToDouble(kv.Key) * ObdeVio.ExtFun.ToDouble(kv.Value);
+                    nSumCount += ObdeVio.ExtFun.ToInt(kv.Key);
                 }
                 // Guards the division when every key parses to 0 or less.
                 if (nSumCount <= 0)

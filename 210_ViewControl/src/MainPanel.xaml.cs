@@ -852,8 +852,8 @@ namespace ViewControl
                             float[] f = list[i];
                             float fMaxValue = 0f;
                             float fMinValue = 0f;
-                            ObdeVio.ExtFun.GetMax(f, ref fMaxValue);
-                            ObdeVio.ExtFun.GetMin(f, ref fMinValue);
+                            ObdeVio.ExtFun.GetMax(f, out fMaxValue);
+                            ObdeVio.ExtFun.GetMin(f, out fMinValue);
                             CheckValue(fMaxValue, fMinValue, j);
                         }
 

@@ -4,7 +4,6 @@ using Common;
 using Channel;
 using System.Windows;
 using Algorithm;
-using KnowledgeData;
 using Display;
 
 namespace ViewControl

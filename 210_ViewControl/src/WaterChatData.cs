@@ -228,14 +228,14 @@ namespace ViewControl
         {
             // Fields are set directly, so loading raises no property-change notices and skips the
             // negative-value clamping.
-            node.GetValue(XML_TIME, out time);
-            node.GetValue(XML_NAME, out name);
-            node.GetValue(XML_NUMBER, out number);
-            node.GetValue(XML_MODEL, out model);
-            node.GetValue(XML_UPLOWVALUE, out uplowValue);
-            node.GetValue(XML_ALARMVALUE, out alarmValue);
-            node.GetValue(XML_ZHUSHUI1, out zhushui1);
-            node.GetValue(XML_ZHUSHUI2, out zhushui2);
+            node.GetValue(XML_TIME, ref time);
+            node.GetValue(XML_NAME, ref name);
+            node.GetValue(XML_NUMBER, ref number);
+            node.GetValue(XML_MODEL, ref model);
+            node.GetValue(XML_UPLOWVALUE, ref uplowValue);
+            node.GetValue(XML_ALARMVALUE, ref alarmValue);
+            node.GetValue(XML_ZHUSHUI1, ref zhushui1);
+            node.GetValue(XML_ZHUSHUI2, ref zhushui2);
             XmlNode allGongKuangRoot = node.SelectSingleNode(XML_ALLGONGKUANG);
             if (allGongKuangRoot != null)
             {
@@ -321,9 +321,9 @@ namespace ViewControl
         public void LoadLayOut(XmlNode node)
         {
             // Read back in the same order and with the same names as SaveLayOut writes them.
-            node.GetValue(XML_INDEX, out index);
-            node.GetValue(XML_PRESSURE, out pressure);
-            node.GetValue(XML_TIME, out time);
+            node.GetValue(XML_INDEX, ref index);
+            node.GetValue(XML_PRESSURE, ref pressure);
+            node.GetValue(XML_TIME, ref time);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Display;
-using KnowledgeData;
 using System.Xml;
 using ObdeVio;
 using System.IO;

@@ -1,8 +1,6 @@
 using Algorithm;
-using ChatInterface;
 using ObdeVio;
 using Display;
-using ServiceInterface;
 using System.Collections.Generic;
 
 namespace ViewControl

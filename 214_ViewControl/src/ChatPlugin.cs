@@ -5,7 +5,6 @@ namespace ViewControl
 	using System.Collections.Generic;
 	using System.Windows;
 	using System.Windows.Controls;
-	using DHBase;
 	using Algorithm;
 	using Display;
 	using System.Windows.Media;

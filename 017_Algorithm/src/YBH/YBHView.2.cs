@@ -209,7 +209,7 @@ namespace Algorithm.YBH
             {
                 // Setting the type leaves source and destination signals to be checked against it
                 // at once.
-                me.m_YBHType = ybhType;
+                me.SetYBHType(ybhType);
                 me.CheckSourceDesSignal();
             }
             else

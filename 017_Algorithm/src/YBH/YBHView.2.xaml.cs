@@ -75,40 +75,40 @@ namespace Algorithm.YBH
             switch (dataType)
             {
                 case 0:
-                    m_YBHGroup.SetEpsilon0(bSelect);
+                    m_YBHGroup.SetE1(bSelect);
                     break;
                 case 1:
-                    m_YBHGroup.SetEpsilon2(bSelect);
+                    m_YBHGroup.SetE2(bSelect);
                     break;
                 case 2:
-                    m_YBHGroup.SetEpsilonX(bSelect);
+                    m_YBHGroup.SetQ1(bSelect);
                     break;
                 case 3:
-                    m_YBHGroup.SetEpsilonY(bSelect);
+                    m_YBHGroup.SetQ2(bSelect);
                     break;
                 case 4:
                     m_YBHGroup.SetTMax(bSelect);
                     break;
                 case 5:
-                    m_YBHGroup.SetTMaxDir(bSelect);
+                    m_YBHGroup.SetAngle(bSelect);
                     break;
                 case 6:
                     m_YBHGroup.SetDiagonal(bSelect);
                     break;
                 case 7:
-                    m_YBHGroup.SetTMin(bSelect);
+                    m_YBHGroup.SetS1(bSelect);
                     break;
                 case 8:
-                    m_YBHGroup.SetValueX(bSelect);
+                    m_YBHGroup.SetS2(bSelect);
                     break;
                 case 9:
-                    m_YBHGroup.SetYIJS(bSelect);
+                    m_YBHGroup.SetS3(bSelect);
                     break;
                 case 10:
-                    m_YBHGroup.SetYLJZ(bSelect);
+                    m_YBHGroup.SetS4(bSelect);
                     break;
                 case 11:
-                    m_YBHGroup.SetValueY(bSelect);
+                    m_YBHGroup.SetEstimate(bSelect);
                     break;
                 default:
                     break;
@@ -129,7 +129,7 @@ namespace Algorithm.YBH
             }
             // The value passes through float before reaching a double parameter, so precision is
             // limited to float.
-            ChangeUCoief(selects[0].YBHAlgorithm, (float)nbBerth.DValue);
+            ChangeUCoief(selects[0].YBHAlgorithm, (float)nbBerth.Value);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Algorithm.YBH
             {
                 return;
             }
-            ChangeECoief(selects[0].YBHAlgorithm, (float)nbFlex.DValue);
+            ChangeECoief(selects[0].YBHAlgorithm, (float)nbFlex.Value);
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace Algorithm.YBH
                 return;
             }
 
-            int chart = alg.ChartType;
+            int chart = alg.GetYBHType();
 
             // ChartType 0 to 4 picks one of five layout images; any other value leaves the
             // previous image showing.
@@ -224,11 +224,11 @@ namespace Algorithm.YBH
             // Handlers are detached while the boxes are filled from the algorithm, so loading
             // values does not fire the ValueChanged handlers and write them back.
             RemoveEvent();
-            nbFlex.Value = alg.Flexibility;
-            nbBerth.Value = alg.Rigidity;
+            nbFlex.Value = alg.GetECoief();
+            nbBerth.Value = alg.GetUCoief();
             AddEvent();
 
-            string str = show.AlgType as string;
+            string str = show.Material;
             bool isShow = true;
             // A self-defined material keeps the coefficient panel disabled; every other type,
             // including an empty type, enables it.
@@ -351,7 +351,7 @@ namespace Algorithm.YBH
             int index = ObdeVio.ExtFun.ToInt(element.Tag.ToString());
             // The drop-down opens only when the row accepts releasing this item; otherwise the
             // cell stays as text.
-            bool isSuccess = alg.IgnoreItem(index);
+            bool isSuccess = alg.GetIsCanEdit(index);
             if (isSuccess)
             {
                 ShowTextBlock(element, false);

@@ -92,7 +92,7 @@ namespace Algorithm.YBH
                 // same item twice.
                 foreach (Signal item in signals)
                 {
-                    string strName = item.Name;
+                    string strName = item.GetName();
                     if (!string.IsNullOrEmpty(strName) && strName.Contains(strFind))
                     {
                         isAdd = true;

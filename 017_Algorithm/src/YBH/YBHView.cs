@@ -172,7 +172,7 @@ namespace Algorithm.YBH
                     m_Items.Add(ybh);
                     if (isForcedSet)
                     {
-                        ls.Add(ybh.Name);
+                        ls.Add(ybh.YBHName);
                     }
                 }
             }
@@ -182,18 +182,18 @@ namespace Algorithm.YBH
             // Runs after all entries are added so the IDs follow the final list order.
             ResetId(); //重新设置ID
 
-            out0.IsChecked = m_YBHGroup.IsStressSelect();
-            out1.IsChecked = m_YBHGroup.IsStrainSelect();
-            out2.IsChecked = m_YBHGroup.IsTVSelect();
-            out3.IsChecked = m_YBHGroup.IsIWSelect();
+            out0.IsChecked = m_YBHGroup.IsE1Select();
+            out1.IsChecked = m_YBHGroup.IsE2Select();
+            out2.IsChecked = m_YBHGroup.IsQ1Select();
+            out3.IsChecked = m_YBHGroup.IsQ2Select();
             out4.IsChecked = m_YBHGroup.IsTMaxSelect();
-            this.out5.IsChecked = m_YBHGroup.IsLiFuDianSelect();
-            out6.IsChecked = m_YBHGroup.IsPiGouSelect();
-            this.out7.IsChecked = m_YBHGroup.IsShowAZZCSelect();
-            this.out8.IsChecked = m_YBHGroup.IsShowBZZCSelect();
-            out9.IsChecked = m_YBHGroup.IsLFJSelect();
-            out10.IsChecked = m_YBHGroup.IsLuDianSelect();
-            out11.IsChecked = m_YBHGroup.IsHuanSuanSuiLeiJiSelect();
+            this.out5.IsChecked = m_YBHGroup.IsAngleSelect();
+            out6.IsChecked = m_YBHGroup.IsDiagonalSelect();
+            this.out7.IsChecked = m_YBHGroup.IsS1Select();
+            this.out8.IsChecked = m_YBHGroup.IsS2Select();
+            out9.IsChecked = m_YBHGroup.IsS3Select();
+            out10.IsChecked = m_YBHGroup.IsS4Select();
+            out11.IsChecked = m_YBHGroup.IsEstimateSelect();
 
             AddEvent();
             // Runs after AddEvent, so setting SelectedItem also raises SelectionChanged through
@@ -317,7 +317,7 @@ namespace Algorithm.YBH
                 return;
             }
 
-            int setValue = frmAppend.GetUserSet();
+            int setValue = frmAppend.GetGroupCount();
 
             // The user value is added to the current count to give the new total, e.g. 5 entries
             // plus 3 gives 8.

@@ -79,7 +79,7 @@ namespace Algorithm.YBH
             {
                 return;
             }
-            if (!DHWpfMsgBox.ShowMsg(3812, DHMsgBoxIcon.Question))
+            if (!DHMsgBox.Show(3812, DHMsgBoxIcon.Question))
             {
                 return;
             }
@@ -109,9 +109,9 @@ namespace Algorithm.YBH
         private void DeleteWpfYBH(WpfYBHAlgorithm item)
         {
             // A row with no model only exists in the view, so only m_Items is updated for it.
-            if (item.model != null)
+            if (item.YBHAlgorithm != null)
             {
-                m_YBHGroup.RemoveAlgorithm(item.model);
+                m_YBHGroup.DeleteAlgorithm(item.YBHAlgorithm);
             }
             m_Items.Remove(item);
         }
@@ -120,7 +120,7 @@ namespace Algorithm.YBH
         {
             for (int i = 0; i < m_Items.Count; i++)
             {
-                m_Items[i].TabIndex = i + 1;
+                m_Items[i].GroupId = i + 1;
             }
         }
         private void btnSaveParam_Click(object sender, RoutedEventArgs e)
@@ -251,8 +251,8 @@ namespace Algorithm.YBH
                     }
                     YBHAlgorithm ybh = (m_YBHGroup.Algorithms[0] as YBHAlgorithm).Clone();
                     ybh.SetYBHType(id[i]);
-                    ybh.SetECoief(ecoef[i]);
-                    ybh.SetUCoief(ucoef[i]);
+                    ybh.SetfltECoief(ecoef[i]);
+                    ybh.SetfltUCoief(ucoef[i]);
                     List<int> lst = YBHAlgorithm.GetItemIndex(ybh.GetYBHType());
                     for (int j = 0; j < dessignal.Count; j++)
                     {
@@ -307,7 +307,7 @@ namespace Algorithm.YBH
             }
             // Confirming always clears every existing row before the grouped channels are added,
             // even when none were found, which leaves the table empty.
-            if (DHWpfMsgBox.ShowMsg(error, DHMsgBoxIcon.Question))
+            if (DHMsgBox.Show(error, DHMsgBoxIcon.Question))
             {
                 while (m_Items.Count > 0)
                 {

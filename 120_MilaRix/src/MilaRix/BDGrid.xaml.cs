@@ -95,7 +95,7 @@ namespace MilaRix
         {
             // In/out measurements list point, direction and batch; the other force type lists
             // input and output points instead.
-            if (ModelService.ST.ModelParam.MeasureForceType == ForceType.InOut)
+            if (ModelService.ST.ModelParam.MeasureForceType == ForceType.MEASUER_FORCE)
             {
                 this.dcBatNo.Visibility = System.Windows.Visibility.Visible;
                 this.dcNumber.Visibility = System.Windows.Visibility.Visible;

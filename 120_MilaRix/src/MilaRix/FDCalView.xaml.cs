@@ -28,7 +28,7 @@ namespace MilaRix
         public FDCalView(RecognizeMethod method)
         {
             InitializeComponent();
-            tbTitle.Text = AuthQuery.GetValue(AuthQuery.CfgOption.Title);
+            tbTitle.Text = AuthQuery.GetValue(AuthQuery.CfgOption.productName);
             this.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(Window_MouseLeftButtonDown);
             this.reMethod = method;
             this.InitData(method);

@@ -1,6 +1,5 @@
 using PelviFen;
 using Algorithm;
-using ObdeVio.Model;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -126,7 +125,7 @@ namespace MilaRix
             // current results in place.
             if (ModelService.ST.ModalResourceData.ChooseFreq == null)
             {
-                DHMsgBox.ShowDialog(19510, DHMsgBoxIcon.Remind, false, null, false);
+                DHMsgBox.ShowDialog(19510, DHMsgBoxIcon.Information, false, null, false);
                 return;
             }
 

@@ -1,7 +1,6 @@
 using PelviFen;
 using Display;
 using Algorithm;
-using ObdeVio.Model;
 using Common;
 using System.Windows.Controls;
 

@@ -1,5 +1,3 @@
-using DHCommon;
-using DHAlgorithm;
 
 namespace MilaRix
 {

@@ -1,5 +1,4 @@
 using System;
-using ObdeVio.Model;
 using Algorithm;
 
 namespace MilaRix

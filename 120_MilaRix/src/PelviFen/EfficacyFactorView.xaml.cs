@@ -15,7 +15,7 @@ namespace PelviFen
         public EfficacyFactorView()
         {
             InitializeComponent();
-            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.ApplicationName);
+            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.productName);
             this.MouseLeftButtonDown += new MouseButtonEventHandler(Window_MouseLeftButtonDown);
             this.Loaded += new RoutedEventHandler(EfficacyFactorView_Loaded);
         }

@@ -15,7 +15,7 @@ namespace PelviFen
         public ShapeNormedControl()
         {
             InitializeComponent();
-            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.ApplicationName);
+            tbTitle.Text = ObdeVio.AuthQuery.GetValue(ObdeVio.AuthQuery.CfgOption.productName);
             this.MouseLeftButtonDown += new MouseButtonEventHandler(Window_MouseLeftButtonDown);
             this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
             this.Owner = Application.Current.MainWindow;

@@ -6,11 +6,9 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
-using AlgorithmWrap;
 using ObdeVio;
 using ZalneBex;
 using Display;
-using DHDrawDis;
 using ExportDataPlugin;
 
 namespace ViewControl
