@@ -97,7 +97,7 @@ namespace Algorithm
             int refMeanode = ModalSystemMgr.Instance.SpiritModuleMgr.GetChosenSpiritCfg().MeaNodeID;
             m_RefSignalItem = null;
 
-            ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(refSourceSignal: sit, SensorIndex: refMeanode, isRefLocation: true, refSignal: ref tempSignal);
+            ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(lstSignal: sit, MeaNodeId: refMeanode, IsRef: true, resSignal: out tempSignal);
 
             if (tempSignal != null)
             {
@@ -108,7 +108,7 @@ namespace Algorithm
             Signal sss = null;
             foreach (var item in allMeaNode)
             {
-                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(sit, item, false, ref sss);
+                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(sit, item, false, out sss);
                 if (sss != null)
                 {
                     PureSignalItem ps = new PureSignalItem(sss, true, item);
@@ -162,8 +162,8 @@ namespace Algorithm
         {
             int handle = 0;
             int startValue = 0;
-            this.m_MainController.GetHardWareCtrl().IsSignalSourceHandle(ref handle);
-            this.m_MainController.GetHardWareCtrl().IsSignalSourceStart(ref startValue);
+            this.m_MainController.GetHardWareCtrl().IsSignalSourceHandle(out handle);
+            this.m_MainController.GetHardWareCtrl().IsSignalSourceStart(out startValue);
             this.m_MainController.StopSample(false);
             this.m_MainController.GetHardWareCtrl().SetSignalSourceHandle(0);
             if (handle == 1 && startValue == 0)

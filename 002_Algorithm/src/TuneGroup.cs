@@ -3,16 +3,11 @@ using Common;
 using PelviFen;
 using MilaRix;
 using ObdeVio;
-using ImpactHammer;
-using ModalDefine;
-using ModalInterface;
-using ModalSystem;
 using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Windows;
 using Channel;
-using ModalSystem.DataStructure;
 using ParamCommonControl;
 
 namespace Algorithm

@@ -128,7 +128,7 @@ namespace Algorithm
                 {
                     continue;
                 }
-                List<HardChannel> tmpDevices = tmpChannelGroup.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.SIGNALSOURCE);
+                List<HardChannel> tmpDevices = tmpChannelGroup.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.SIGNAL_SOURCE);
                 if (tmpDevices == null || tmpDevices.Count == 0)
                 {
                     continue;
@@ -683,7 +683,7 @@ namespace Algorithm
             }
             Signal scopeBusbar = null;
             int nScopeMeaNode = ModalSystemMgr.Instance.SpiritModuleMgr.GetChosenSpiritCfg().MeaNodeID;
-            ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(lsthalInfoModal, nScopeMeaNode, true, ref scopeBusbar);
+            ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(lsthalInfoModal, nScopeMeaNode, true, out scopeBusbar);
             if(scopeBusbar == null)
             {
                 bRes = false;
@@ -691,7 +691,7 @@ namespace Algorithm
             Signal tmpSignal = null;
             foreach(int nMeanode in lstMeaNode)
             {
-                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(lsthalInfoModal, nMeanode, false, ref tmpSignal);
+                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(lsthalInfoModal, nMeanode, false, out tmpSignal);
                 // tmpSignal is passed by ref and not reset on each pass. Whether a signal left
                 // from an earlier node carries over depends on GetSignal.
                 if (tmpSignal == null)

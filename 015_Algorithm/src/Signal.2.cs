@@ -102,6 +102,16 @@ namespace Algorithm
 			return m_DataBuffer.GetSerialData(instantIndex, dataPos, dataCount, out actCount, ref lstYData, ref lstXData, isNeedX);
 		}
 
+		/// <summary>
+		/// 按信号序列号读取缓冲数据（同其他按序列号的查询，序列号即本信号；读第一个瞬时值通道）
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public long ReadSerialDataFromBuffer(string signalSerial, long dataPos, long dataCount, out float[] lstYData, ref float[] lstXData, bool isNeedX)
+		{
+			lstYData = null;
+			return ReadSerialDataFromBuffer(0, dataPos, dataCount, ref lstYData, ref lstXData, isNeedX);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public long ReadSerialDataFromBuffer(int instantIndex, long dataPos, long dataCount, ref double[] lstYData, ref double[] lstXData, bool isNeedX = false)
 		{

@@ -7,7 +7,17 @@ namespace ObdeVio
     public sealed class AppCfg
     {
         private static readonly AppCfg singleton = new AppCfg();
-        private Dictionary<string, string> items;
+        private Dictionary<string, string> items = new Dictionary<string, string>();
+
+        // The settings are read from the same app.xml item nodes that the setter writes.
+        private AppCfg()
+        {
+            XmlDocument document = Utility.NewXmlDoc(Path.Combine(Utility.BaseDir, "app.xml"));
+            foreach (XmlNode node in document.SelectNodes("//item"))
+            {
+                this.items[node.Attributes["key"].Value] = node.Attributes["value"].Value;
+            }
+        }
 
         public static AppCfg Setting
         {

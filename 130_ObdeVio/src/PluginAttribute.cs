@@ -8,5 +8,18 @@ namespace ObdeVio
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public class PluginAttribute : Attribute
     {
+        public PluginAttribute()
+        {
+        }
+
+        /// <summary>
+        /// 插件所实现的接口(如212的ViewControlPluginInterface)
+        /// </summary>
+        public PluginAttribute(Type pluginType)
+        {
+            PluginType = pluginType;
+        }
+
+        public Type PluginType { get; private set; }
     }
 }

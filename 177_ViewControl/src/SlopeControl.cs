@@ -448,7 +448,7 @@ namespace ViewControl
                         break;
                     case 2: //统计量序列
                         List<float[]> statvalues = null;
-                        count = signal.ReadStatDataFromFile(instantIndex, preBeginIndex, preReadCount, ref lstYData, ref lstXData, ref statvalues);
+                        count = signal.ReadStatDataFromFile(instantIndex, preBeginIndex, preReadCount, out lstYData, out lstXData, out statvalues);
                         break;
                 }
 

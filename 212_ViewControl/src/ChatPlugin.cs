@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using CommonLib.Message;
-using CommonLib.Function;
 using Algorithm;
-using DisplayLib;
+using ObdeVio;
 using Display;
-using ViewControlInterface;
 
 namespace ViewControl
 {

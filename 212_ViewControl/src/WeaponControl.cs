@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DisplayLib;
-using CommonLib.Function;
-using CommonLib.Control;
 using System.Windows;
-using CommonLib.Message;
 using Display;
 using System.Windows.Controls;
 

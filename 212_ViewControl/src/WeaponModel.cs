@@ -8,7 +8,6 @@ using System.Xml;
 using ObdeVio;
 using Algorithm;
 using  ExportDataPlugin;
-using WeaponChat.View;
 
 namespace ViewControl
 {

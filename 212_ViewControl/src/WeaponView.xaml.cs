@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CommonLib.Control;
 using Display;
 
 namespace ViewControl

@@ -6,7 +6,10 @@
 #include <dlfcn.h>
 #include <fftw3.h>
 
-typedef struct { int n, dir, real; fftw_plan p; } plan2;
+/* magic marks this library's plans: other libraries loaded into the same process call FFTW 3's
+ * fftw_destroy_plan, and the process-wide name may resolve to the FFTW 2 entry point below. */
+#define PLAN2_MAGIC 0x32574646
+typedef struct { int magic, n, dir, real; fftw_plan p; } plan2;
 
 /* fftw_destroy_plan is an FFTW 2 entry point here, so FFTW 3's function of that name is looked up
  * in its own library. */
@@ -25,7 +28,7 @@ static plan2 *make(int n, int dir, int real)
     plan2 *q;
     if (n <= 0) return NULL;
     q = calloc(1, sizeof *q);
-    q->n = n; q->dir = dir; q->real = real;
+    q->magic = PLAN2_MAGIC; q->n = n; q->dir = dir; q->real = real;
     if (real) {
         double *a = fftw_alloc_real(n), *b = fftw_alloc_real(n);
         q->p = fftw_plan_r2r_1d(n, a, b, dir < 0 ? FFTW_R2HC : FFTW_HC2R, FFTW_ESTIMATE | FFTW_UNALIGNED);
@@ -69,6 +72,10 @@ void rfftw_one(void *p, double *in, double *out)
     }
 }
 
-/* FFTW 2's fftw_destroy_plan (complex plans). */
+/* FFTW 2's fftw_destroy_plan (complex plans); an FFTW 3 plan goes to FFTW 3's. */
 void fftw_destroy_plan_v2(void *p) __asm__("fftw_destroy_plan");
-void fftw_destroy_plan_v2(void *p) { drop(p); }
+void fftw_destroy_plan_v2(void *p)
+{
+    if (p && ((plan2 *)p)->magic != PLAN2_MAGIC) destroy3(p);
+    else drop(p);
+}
