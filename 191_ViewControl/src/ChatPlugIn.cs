@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Display;
-using PalmSheetViewCOM;
-using DCSystem.BaseDef;
 using System.Runtime.InteropServices;
-using DCSystem.Intf.ChatDef;
 using System.Xml;
 
 namespace ViewControl

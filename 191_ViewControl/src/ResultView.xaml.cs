@@ -5,13 +5,10 @@ using System.Collections.Generic;
 using Algorithm;
 using Microsoft.Win32;
 using Common;
-using View;
-using DataItem;
 using System.Windows.Media.Animation;
 using Display;
 using System.Windows.Markup.Primitives;
 using ObdeVio;
-using Architecture;
 using System.Windows.Threading;
 using System.Linq;
 
@@ -371,7 +368,7 @@ namespace ViewControl
             copyNode.Sort(ChartSignalSORT);
             // Clear all curves first; the chart is then rebuilt from the full selection rather
             // than patched.
-            ExtFun.SendCmd(m_RecorderChart.GetChat(), ChartCmd.Cmd_CancelAllSelectLine);
+            ExtFun.SendCmd(m_RecorderChart.GetChat(), OPERATE_ID.OPERATE_DEL_ALLLINE);
             // For a saved run, signals are tied to the active run's serial number; with no project
             // or active run nothing is drawn after the clear.
             if( m_StressLoadModel.m_IsAnalysis )

@@ -1,14 +1,10 @@
-using DCSystem.BaseDef;
-using DCSystem.Intf.ChatDef;
 using Display;
-using LoadingCultureDll;
 using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
 using Algorithm;
 using System.Xml.Serialization;
-using DCSystem.Intf.ReportDef;
 
 namespace ViewControl
 {
@@ -68,7 +64,7 @@ namespace ViewControl
         {
             base.RefreshChat();
 
-            // The result view refreshes only on the last step, the one that is not LoadingSignal.
+            // The result view refreshes only on the last step, the one that is not ParamSetup.
             if (m_MainPanel.resultView != null && m_StressLoadModel.IsLast)
             {
                 m_MainPanel.resultView.RefreshChat();

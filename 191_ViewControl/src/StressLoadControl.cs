@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Algorithm;
-using DataControl;
 using Display;
 using ObdeVio;
-using DHOperation;
 using ViewControl;
 using System.Windows;
 

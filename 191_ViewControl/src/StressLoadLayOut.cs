@@ -1,4 +1,3 @@
-using DCSystem.Intf.ReportDef;
 using System.Collections.Generic;
 using System.Xml;
 using Algorithm;

@@ -338,7 +338,7 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// Setting the step also sets IsFirst and IsLast; any step other than LoadingSignal counts
+        /// Setting the step also sets IsFirst and IsLast; any step other than ParamSetup counts
         /// as the last step.
         /// </summary>
         public StressLoadStep StressLoadStep
@@ -352,7 +352,7 @@ namespace ViewControl
                 if (rigitidyCurvesStep != value)
                 {
                     rigitidyCurvesStep = value;
-                    if (value == StressLoadStep.LoadingSignal)
+                    if (value == StressLoadStep.ParamSetup)
                     {
                         IsFirst = true;
                         IsLast = false;

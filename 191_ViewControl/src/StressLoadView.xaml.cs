@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using DataControl;
 using ObdeVio;
-using DHOperation;
 using System.Windows;
 using ViewControl;
 using System.Security.Cryptography;
