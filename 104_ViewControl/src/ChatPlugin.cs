@@ -32,7 +32,7 @@ namespace ViewControl
 
             view.SetParam(control.m_RecorderView);
 
-            this.InitBaseControl(baseControl, paramControl, new DHLoadDeviationChat.LoadDeviationChat(), projectParam, node, isProjectChat);
+            this.InitBaseControl(baseControl, paramControl, new LoadDeviationChat(), projectParam, node, isProjectChat);
             // This runs after InitBaseControl because Init looks for the LoadDeviationChat passed
             // there and hands it the model and panel.
             control.Init();

@@ -122,7 +122,7 @@ namespace ViewControl
                     XmlNode xmlGroupID = item.SelectSingleNode(XML_GroupID);
                     if (xmlGroupID != null)
                     {
-                        param.GroupId = ExtFun.ToInt(xmlGroupID.InnerText);
+                        param.GroupId = ObdeVio.ExtFun.ToInt(xmlGroupID.InnerText);
                     }
 
                     xmlGroupID = item.SelectSingleNode(XML_PositionExplain);
@@ -134,7 +134,7 @@ namespace ViewControl
                     xmlGroupID = item.SelectSingleNode(XML_DesignValue);
                     if (xmlGroupID != null)
                     {
-                        param.DesignValue = ExtFun.ToFloat(xmlGroupID.InnerText);
+                        param.DesignValue = ObdeVio.ExtFun.ToFloat(xmlGroupID.InnerText);
                     }
 
 
@@ -146,17 +146,17 @@ namespace ViewControl
                     xmlGroupID = item.SelectSingleNode(XML_SignalType);
                     if (xmlGroupID != null)
                     {
-                        nSignalType = ExtFun.ToInt(xmlGroupID.InnerText);
+                        nSignalType = ObdeVio.ExtFun.ToInt(xmlGroupID.InnerText);
                     }
                     xmlGroupID = item.SelectSingleNode(XML_MachineId);
                     if (xmlGroupID != null)
                     {
-                        nMachineID = ExtFun.ToInt(xmlGroupID.InnerText);
+                        nMachineID = ObdeVio.ExtFun.ToInt(xmlGroupID.InnerText);
                     }
                     xmlGroupID = item.SelectSingleNode(XML_ChnId);
                     if (xmlGroupID != null)
                     {
-                        nMacChnID = ExtFun.ToInt(xmlGroupID.InnerText);
+                        nMacChnID = ObdeVio.ExtFun.ToInt(xmlGroupID.InnerText);
                     }
 
                     // The model's m_lstSignal must already be filled, or every parameter loads

@@ -156,7 +156,7 @@ namespace ViewControl
             listSignal.ForEach(delegate(Signal F)
             {
                 // Only load and deflection signals are kept and watched.
-                if (F.GetMeterageType() == (int)eFuncMeterage.LoadDeviation_WY)
+                if (F.GetMeterageType() == (int)Channel.MEASURE_METERAGE.MEASURE_METERAGE_DISPLACEMENT)
                 {
                     F.EventSignalClosed += new EventHandler<SignalEventArgs>(signal_EventSignalClosed);
                     F.EventStatusChanged += new EventHandler<SignalEventArgs>(signal_EventStatusChanged);
@@ -226,7 +226,7 @@ namespace ViewControl
         /// </summary>
         public List<WpfSignal> GetAllLeftSignal()
         {
-            int mt = (int)eFuncMeterage.LoadDeviation_WY;
+            int mt = (int)Channel.MEASURE_METERAGE.MEASURE_METERAGE_DISPLACEMENT;
             List<Signal> remianSignal = m_lstSignal.FindAll(F => F.GetMeterageType() == mt);//所有信号
 
             //赋值条件排除已经赋值信号

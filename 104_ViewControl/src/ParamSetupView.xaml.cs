@@ -187,7 +187,7 @@ namespace ViewControl
 
             WpfParam paramn = tb.DataContext as WpfParam;
             // The text goes through ExtFun.ToFloat rather than being parsed here.
-            paramn.DesignValue = ExtFun.ToFloat(tb.Text);
+            paramn.DesignValue = ObdeVio.ExtFun.ToFloat(tb.Text);
         }
 
 

@@ -144,11 +144,11 @@ namespace ViewControl
         // 保存通道信息
         public void SaveLayOut(System.Xml.XmlElement element)
         {
-            ExtFun.AddChild(element, XML_GROUPID, GroupId);
-            ExtFun.AddChild(element, XML_POSITIONEXPLAIN, PositionExplain);
-            ExtFun.AddChild(element, XML_DesignValue, DesignValue);
+            ObdeVio.ExtFun.AddChild(element, XML_GROUPID, GroupId);
+            ObdeVio.ExtFun.AddChild(element, XML_POSITIONEXPLAIN, PositionExplain);
+            ObdeVio.ExtFun.AddChild(element, XML_DesignValue, DesignValue);
 
-            ExtFun.AddChild(element, XML_Result, Result);
+            ObdeVio.ExtFun.AddChild(element, XML_Result, Result);
 
             // Channel keys are written only for an assigned channel; on load their absence leaves
             // the keys at -1.
@@ -159,19 +159,19 @@ namespace ViewControl
                 int macid = signal.GetMachineID();
                 int chnid = signal.GetMacChnID();
 
-                ExtFun.AddChild(element, XML_SignalType, sigtype);
-                ExtFun.AddChild(element, XML_MachineID, macid);
-                ExtFun.AddChild(element, XML_ChnID, chnid);
+                ObdeVio.ExtFun.AddChild(element, XML_SignalType, sigtype);
+                ObdeVio.ExtFun.AddChild(element, XML_MachineID, macid);
+                ObdeVio.ExtFun.AddChild(element, XML_ChnID, chnid);
             }
         }
 
         public void LoadLayOut(System.Xml.XmlNode node, List<Algorithm.Signal> lstSignal)
         {
             // Loads into the backing fields, so no change notifications fire for these values.
-            ExtFun.GetValue(node, XML_GROUPID, ref _GroupId);
-            ExtFun.GetValue(node, XML_POSITIONEXPLAIN, ref _PositionExplain);
-            ExtFun.GetValue(node, XML_DesignValue, ref _DesignValue);
-            ExtFun.GetValue(node, XML_Result, ref _Result);
+            ObdeVio.ExtFun.GetValue(node, XML_GROUPID, ref _GroupId);
+            ObdeVio.ExtFun.GetValue(node, XML_POSITIONEXPLAIN, ref _PositionExplain);
+            ObdeVio.ExtFun.GetValue(node, XML_DesignValue, ref _DesignValue);
+            ObdeVio.ExtFun.GetValue(node, XML_Result, ref _Result);
 
             // -1 marks a key missing from the file.
             int sigtype = -1;
@@ -181,17 +181,17 @@ namespace ViewControl
             var norSingnal = node.SelectSingleNode(XML_SignalType);
             if (norSingnal != null)
             {
-                sigtype = ExtFun.ToInt(norSingnal.InnerText);
+                sigtype = ObdeVio.ExtFun.ToInt(norSingnal.InnerText);
             }
             norSingnal = node.SelectSingleNode(XML_MachineID);
             if (norSingnal != null)
             {
-                machine = ExtFun.ToInt(norSingnal.InnerText);
+                machine = ObdeVio.ExtFun.ToInt(norSingnal.InnerText);
             }
             norSingnal = node.SelectSingleNode(XML_ChnID);
             if (norSingnal != null)
             {
-                channel = ExtFun.ToInt(norSingnal.InnerText);
+                channel = ObdeVio.ExtFun.ToInt(norSingnal.InnerText);
             }
 
             // The signal is matched against the given list by type, machine and channel, not

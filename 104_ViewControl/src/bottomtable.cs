@@ -196,7 +196,7 @@ namespace ViewControl
             Algorithm.IRun run = m_MainController.GetIProject().GetActiveIRun();
 
             Algorithm.CDataCollect collect = (Algorithm.CDataCollect)run.GetSampleDataCollect();
-            long dataCount = collect.GetTotalDataCount(frequency, (int)DataCountType.Show);
+            long dataCount = collect.GetTotalDataCount(frequency);
 
             if (continuousStore)
             {
@@ -216,7 +216,7 @@ namespace ViewControl
                 // where this block ended.
                 m_CurrentDataPos = dataCount;
             }
-            else if (stopStore.GetStopStoreType() == (int)StopStoreType.Single)
+            else if (stopStore.GetStopStoreType() == (int)Channel.ENUM_SEGMENT_TRIG_MODE.SEGMENT_TRIG_INSTANT)
             {
                 // Single stop-store gives no deviation updates here.
                 return;
@@ -226,7 +226,7 @@ namespace ViewControl
                 List<Algorithm.DATAPOS> lstExistDataPos = null;
                 // Only the range since the last evaluated position is requested, so earlier blocks
                 // are not evaluated twice.
-                bool bHaveTrig = collect.GetExistDataInfo(frequency, m_CurrentDataPos, dataCount - m_CurrentDataPos, ref lstExistDataPos);
+                bool bHaveTrig = collect.GetExistDataInfo(frequency, m_CurrentDataPos, dataCount - m_CurrentDataPos, out lstExistDataPos);
                 if (bHaveTrig && dataCount > 0 && lstExistDataPos.Count > 0)
                 {
                     for (int i = 0; i < lstExistDataPos.Count; i++)

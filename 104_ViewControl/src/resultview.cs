@@ -248,7 +248,7 @@ namespace ViewControl
         {
             // The chart is cleared first and every selected line is added again, so deselected
             // lines disappear.
-            DHLoadDeviationChat.Common.ExtFun.SendCmd(m_RecorderChart.GetChat(), (int)V_Command_ID.Cmd_ClearDrawInfo, null, null);
+            ExtFun.SendCmd(m_RecorderChart.GetChat(), Display.OPERATE_ID.OPERATE_DEL_ALLLINE, null, null);
 
             if (m_LoadDeviationModel.m_IsAnalysis)
             {

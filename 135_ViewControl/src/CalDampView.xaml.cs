@@ -87,7 +87,7 @@ namespace ViewControl
                 this.operateCount++;
                 if (this.operateCount > 1)
                 {
-                    bool? isOk = FenbeVel.DHMsgBox.ShowDialog(4938, FenbeVel.DHMsgBoxIcon.Warning);
+                    bool? isOk = FenbeVel.DHMsgBox.ShowDialog(4938, FenbeVel.DHMsgBoxIcon.Warning, false);
                     if (!isOk.GetValueOrDefault() || !isOk.HasValue)
                     {
                         return;

@@ -133,7 +133,7 @@ namespace ViewControl
             }
             nmm.InitQualityAnalisys();
 
-            string path = FenbeVel.WpfUtil.FolderBrowser(FenbeVel.WpfUtil.ImportExportType.Import, string.Empty, false);
+            string path = FenbeVel.WpfUtil.FolderBrowser(0, string.Empty, false);
             if (!string.IsNullOrEmpty(path))
             {
                 // The file name is the local time to the second, so two saves within one second to
@@ -250,7 +250,7 @@ namespace ViewControl
                 PreviewControl.CursorInfo cur = new PreviewControl.CursorInfo();
                 // One cursor entry is built per signal, so the cursor list always matches the
                 // signal list in length and order.
-                cur.cursortype = (int)PreviewControl.CursorType.UnlimitedSingleCursor;
+                cur.cursortype = (int)Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE;
                 cursors.Add(cur);
 
                 // Removing before adding keeps one UpdataSource subscription per signal however

@@ -40,7 +40,7 @@ namespace ViewControl
                 ExtFun.SendCmd(chat, ACEnum.CHAT_SET_CURSOR_IN_ONLINE_SHOW, true, null);
                 ExtFun.SendCmd(chat, ACEnum.CHAT_SET_CURSOR_DRAGGING, false, null);
 
-                ExtFun.SendCmd(chat, ACEnum.CHAT_SET_DEFDISPLAY, CURSOR_TYPE.CURSOR_ONE, null);
+                ExtFun.SendCmd(chat, ACEnum.CHAT_SET_DEFDISPLAY, CURSOR_TYPE.CURSOR_TYPE_SINGLE, null);
                 ExtFun.SendCmd(chat, ACEnum.CHAT_DEFDISPLAY_VERTICALLINE, true, null);
 
                 ExtFun.SendCmd(chat, ACEnum.CHAT_SET_COORD_UNIT, "f  [Hz]", null);

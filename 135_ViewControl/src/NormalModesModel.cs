@@ -1140,7 +1140,7 @@ namespace ViewControl
                     tranData[i * fftSize + j].im = tranArray[j].im;
                 }
             }
-            Polylscf.DH_MMIF(dim, tranData, ref mifData);
+            Polylscf.DH_MMIF(dim, tranData, out mifData);
         }
 
         /// <summary>

@@ -300,7 +300,7 @@ namespace ViewControl
             // partly filled row saves only its set cells.
             if (null != value)
             {
-                ExtFun.AddChild(node, key, value);
+                ObdeVio.ExtFun.AddChild(node, key, value);
             }
         }
         #endregion Persist data

@@ -146,7 +146,7 @@ namespace ViewControl
 #region 启动警告？
                 if (operateCount > 1)
                 {
-                    if (true != FenbeVel.DHMsgBox.ShowDialog(4938, FenbeVel.DHMsgBoxIcon.Warning))
+                    if (true != FenbeVel.DHMsgBox.ShowDialog(4938, FenbeVel.DHMsgBoxIcon.Warning, false))
                         return;
                 }
 #endregion
