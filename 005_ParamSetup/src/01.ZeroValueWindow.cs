@@ -9,8 +9,6 @@ using Common;
 using Channel;
 using Algorithm;
 using ObdeVio;
-using ObdeVio.DHTable.Common;
-using ObdeVio.DHTable;
 using FenbeVel;
 
 namespace ParamSetup

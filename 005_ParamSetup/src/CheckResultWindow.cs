@@ -3,21 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DHDataCtrl;
-using DHCommonCtrl;
-using DHType;
 using System.Windows;
 using System.Windows.Media;
-using ParamSetupCtrl;
 using System.Windows.Threading;
-using CommonCtrl;
-using DataInstance;
-using SetupCtrl;
 using System.Collections.Generic;
 using Channel;
 using Microsoft.Win32;
-using DHChannel;
-using CommonDefine;
 namespace ParamSetup
 {
     class CheckResultWindow : BaseInfoWindow

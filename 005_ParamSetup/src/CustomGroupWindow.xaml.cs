@@ -6,7 +6,6 @@ using Channel;
 using Common;
 using ObdeVio;
 using FenbeVel;
-using MyAttribute;
 using Algorithm;
 using System.Windows;
 using System.Windows.Controls;

@@ -18,11 +18,7 @@ using Channel;
 using System.Windows.Threading;
 using System.Drawing.Imaging;
 using Algorithm;
-using Mswdhp;
 using Common;
-using DHDMN;
-using DH3DCTL;
-using DH3DBase;
 
 namespace ParamSetup
 {

@@ -3,10 +3,7 @@ namespace ParamSetup
     using System.Collections.Generic;
 
     using MSOffice;
-    using DHRegisterDataMgr;
     using Channel;
-    using DHDateTime;
-    using Helpers;
     /// <summary>
     /// VLT文件操作
     /// </summary>

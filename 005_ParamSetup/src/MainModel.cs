@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ObdeVio;
 using Common;
-using HardChannel;
 namespace ParamSetup
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using ParamSetupInterface;
 
 namespace ParamSetup
 {

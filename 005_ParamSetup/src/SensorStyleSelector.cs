@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Controls;
-using ParamonConfig.Sensor;
 using System.Windows.Data;
 
 namespace ParamSetup

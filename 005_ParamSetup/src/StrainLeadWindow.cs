@@ -7,9 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using Channel;
 using ObdeVio;
-using HardChannel;
 using Common;
-using DHDevParam;
 
 namespace ParamSetup
 {

@@ -3,11 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
-using StyxWpfControlLib.Converters;
 using FenbeVel;
-using ParamSetupInterface;
-using CommonPgpdqSupport;
-using Base.Chl;
 using ParamSetup;
 
 namespace ParamSetup

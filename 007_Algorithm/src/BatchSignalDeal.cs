@@ -157,7 +157,7 @@ namespace Algorithm
             ExtFun.GetValue(m_Node, XML_YLSOURCESIGNALTYPE, ref sigalType);
             // Signals are found by type and serial number; a YL signal that is not found stays
             // null.
-            m_YLSourceSignal = iLookUpSignal.FindSignal((SignalType)sigalType, strSerialnumber);
+            m_YLSourceSignal = iLookUpSignal.FindSignal(sigalType, strSerialnumber);
 
             XmlNode nodeybsignals = m_Node.SelectSingleNode(XML_YBSIGNALS);
             if (nodeybsignals != null)
@@ -171,7 +171,7 @@ namespace Algorithm
                         ExtFun.GetValue(ybnodes[i], XML_YBSERIAL, ref strSerial);
                         int StrType = 0;
                         ExtFun.GetValue(ybnodes[i], XML_YBSIGNALTYPE, ref StrType);
-                        Signal signal = iLookUpSignal.FindSignal((SignalType)StrType, strSerial);
+                        Signal signal = iLookUpSignal.FindSignal(StrType, strSerial);
                         // YB signals that are not found are skipped, so the list can be shorter
                         // than the saved one.
                         if (signal != null)
@@ -194,7 +194,7 @@ namespace Algorithm
                         ExtFun.GetValue(desnodes[i], XML_DESSERIAL, ref strSerial);
                         int StrType = 0;
                         ExtFun.GetValue(desnodes[i], XML_DESSIGNALTYPE, ref StrType);
-                        Signal signal = iLookUpSignal.FindSignal((SignalType)StrType, strSerial);
+                        Signal signal = iLookUpSignal.FindSignal(StrType, strSerial);
                         // Only signals that are found and are VirChnSignal are kept as outputs.
                         if (signal is VirChnSignal)
                         {

@@ -21,7 +21,7 @@ namespace Algorithm
         private int m_SignalDealCount;//信号处理函数个数
 
         public BatchvalCalParam m_AlgParam;//参数设置
-        public static int[] SupportSignalType = new[] { (int)SignalType.SGN_VIRCHN };//支持信号类型
+        public static int[] SupportSignalType = new[] { SIGNALTYPE.SIGNALTYPE_VIRCHN };//支持信号类型
 
         public BatchvalCalAlgorithm()
         {
@@ -117,10 +117,9 @@ namespace Algorithm
         public override Signal CreateSignal(int _type)
         {
             Signal signal = null;
-            SignalType type = (SignalType)_type;
-            switch (type)
+            switch (_type)
             {
-                case SignalType.SGN_VIRCHN:
+                case SIGNALTYPE.SIGNALTYPE_VIRCHN:
                     signal = CreateVirChnSignal(null, null, 0);
                     break;
                 default:
@@ -378,7 +377,7 @@ namespace Algorithm
             BatchvalCalAlgorithm algOrg = GetSaveDataAlgorithm(false) as BatchvalCalAlgorithm;
             if (algOrg != null)
             {
-                algOrg.SaveFileHeader((int)CorrectSaveFlag.Finish);
+                algOrg.SaveFileHeader((int)SaveHeaderCorectFlag.End);
                 algOrg.m_DataOperator.ModifyFileLength();
                 foreach (BatchSignalDeal deal in algOrg.m_lstSourceSignalDeal)
                 {
@@ -411,7 +410,7 @@ namespace Algorithm
 
                 Signal signal = deal.m_lstDesSignal[0];
                 FileHeadInfo head = new FileHeadInfo();
-                head.SetSignalHeaderSize((int)SignalType.SGN_GHAHTER,
+                head.SetSignalHeaderSize(1,
                     System.Runtime.InteropServices.Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
 
                 byte[] headinfoByte = ObjectBytesMutualConvert.ObjectToBytes(head);
@@ -557,7 +556,7 @@ namespace Algorithm
 
             if (bCreate)
             {
-                SaveFileHeader((int)CorrectSaveFlag.Unfinished);
+                SaveFileHeader((int)SaveHeaderCorectFlag.Normal);
             }
             else
             {
@@ -587,7 +586,7 @@ namespace Algorithm
         private int GetSourceSignalBlockSize()
         {
             // If no source signal is present, the default block size constant is returned.
-            int inputSample = (int)BlockSize.BLOCK_1024;
+            int inputSample = (int)SizeInstantblock.INSTANTBLOCK_1024;
             List<Signal> lstSignal = SourceSignals;
             if (lstSignal != null && lstSignal.Count > 0 && lstSignal[0] != null) //实时参数的采样频率
             {

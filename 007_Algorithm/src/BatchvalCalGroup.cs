@@ -17,7 +17,7 @@ namespace Algorithm
         private YanHuaIOControl m_YanHuaIOControl;
         public BatchvalCalGroup()
         {
-            m_GroupType = GroupType.BatchvalCal;
+            m_GroupType = AlgorithmDefine.BatchvalCalGroupType;
             m_GroupName = "BatchvalCal";
             m_AlgParam = new BatchvalCalParam();
         }
@@ -72,7 +72,7 @@ namespace Algorithm
             DHAlgorithm algo = null;
             switch (m_AlgType)
             {
-                case (int)AlgorithmType.VIRALGO:
+                case AlgorithmDefine.BatchvalCalAlgorithmType:
                     algo = CreateVirAlogrithm();
                     break;
             }

@@ -594,12 +594,12 @@ namespace Algorithm
             // least one magnitude and one phase signal.
             if (lstSource.Count == 0)
             {
-                DHMsgBox.Show(52990, DHMsgBoxIcon.ShowWarning, null, false, 9);
+                DHMsgBox.Show(52990, DHMsgBoxIcon.Warning, null, false, 9);
                 return;
             }
             if (phaseSignal==null)
             {
-                DHMsgBox.Show(52991, DHMsgBoxIcon.ShowWarning, null, false, 9);
+                DHMsgBox.Show(52991, DHMsgBoxIcon.Warning, null, false, 9);
                 return;
             }
 

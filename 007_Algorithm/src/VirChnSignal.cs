@@ -11,7 +11,7 @@ namespace Algorithm
         public VirChnSignal()
         {
             m_SignalAttri = new VirchnAttri();
-            m_SignalAttri.m_SignalType = SignalType.stSpectral_Virtual;
+            m_SignalAttri.m_SignalType = SIGNALTYPE.SIGNALTYPE_VIRCHN;
             // The header type must match the attribute type set on the line above.
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             

@@ -318,7 +318,7 @@ namespace Algorithm
                     grouplist.Add(group1);
                 }
             }
-            List<List<List<Signal>>> signalList = new List<List<List<Signal>>>();//这是该工程所有信号的列表
+            List<List<Signal>> signalList = new List<List<Signal>>();//这是该工程所有信号的列表
             {
                 List<Group> list = new List<Group>();//这是交集
                 // No run qualified, so the list stays empty.
@@ -601,7 +601,7 @@ namespace Algorithm
                     FatigueGroup loadGroup = new FatigueGroup();
                     if (value)
                     {
-                        if (m_FatigueGroup.GroupType == GroupType.GroupType_Analysis)
+                        if (m_FatigueGroup.GroupType == MathDefine.FATIGUE_GROUP)
                         {
                             m_FatigueGroup.SetIsAnalysisProject(true);
                             // Project groups are found and created with type 3, the same as in
@@ -881,7 +881,7 @@ namespace Algorithm
             }
             // One fatigue algorithm is created per checked row and linked to all of that row's
             // signals, one per run in whole-project mode.
-            FatigueAlgorithm alg = m_FatigueGroup.CreateDHAlgorithm(AlgorithmType.ALG_TYPE_FATIGUE) as FatigueAlgorithm;
+            FatigueAlgorithm alg = m_FatigueGroup.CreateDHAlgorithm(MathDefine.FATIGUE_ALGORITHM) as FatigueAlgorithm;
             //用户选择的信号
             WpfSignal wpfSignal = m_WpfSignals.FirstOrDefault(t =>
             {

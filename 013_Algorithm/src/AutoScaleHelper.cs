@@ -134,12 +134,12 @@ namespace Algorithm
             {
                 return;
             }
-            ExtFun.GetValue(node1, AutoScaleHelper.Xml_IsSetMageValue, out m_IsSetMagValue);
-            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MinMage, out m_MinMage);
-            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MaxMage, out m_MaxMage);
-            ExtFun.GetValue(node1, AutoScaleHelper.Xml_IsSetAveValue, out m_IsSetAveValue);
-            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MinAve, out m_MinAve);
-            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MaxAve, out m_MaxAve);
+            ExtFun.GetValue(node1, AutoScaleHelper.Xml_IsSetMageValue, ref m_IsSetMagValue);
+            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MinMage, ref m_MinMage);
+            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MaxMage, ref m_MaxMage);
+            ExtFun.GetValue(node1, AutoScaleHelper.Xml_IsSetAveValue, ref m_IsSetAveValue);
+            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MinAve, ref m_MinAve);
+            ExtFun.GetValue(node1, AutoScaleHelper.Xml_MaxAve, ref m_MaxAve);
         }
 
         /// <summary>

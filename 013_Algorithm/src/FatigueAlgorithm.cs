@@ -86,7 +86,7 @@ namespace Algorithm
             m_strFatigueLastYearFileSuffix = ".last";
             m_strFatigueStressRingFileSuffix = ".stressring";
 
-            m_AlgorithmType = (int)ALGORITHMTYPE.FATIGUE;
+            m_AlgorithmType = MathDefine.FATIGUE_ALGORITHM;
 
             m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
             m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
@@ -382,7 +382,7 @@ namespace Algorithm
             CreateFatiguePredictWorkYearSignal(souceSigal);
 
             // The stress-ring output exists only for the strain-life method.
-            if (m_AlgParam.m_FatigueMethodType == (int)CALCUALTEMETHODTYPE.DWELL_EN)
+            if (m_AlgParam.m_FatigueMethodType == MathDefine.EN_TYPE)
             {
                 CreateFatigueStressRingSignal(souceSigal);
             }
@@ -440,13 +440,13 @@ namespace Algorithm
                 Array.Copy(trendData, pvData, data.Length);
                 // Peak-valley reduction keeps only turning points, and the array is then trimmed
                 // to the new length.
-                int newLength = Fatigue.CalcPV(pvData, ref lstIndex, 2);
+                int newLength = Fatigue.CalcPV(pvData, out lstIndex, 2);
                 float[] finalData = new float[newLength];
                 Array.Copy(pvData, finalData, newLength);
 
                 // Percentage cycle removal at this stage applies only to the stress-life method.
                 // The strain-life method filters cycles later, in CaculateEN.
-                if (m_AlgParam.m_FatigueMethodType == (int)CALCUALTEMETHODTYPE.DWELL_SN && m_AlgParam.m_IsRemoveLoop)
+                if (m_AlgParam.m_FatigueMethodType == MathDefine.SN_TYPE && m_AlgParam.m_IsRemoveLoop)
                 {
                     Fatigue.CalcInvalidAmp(m_AlgParam.m_RemoveLoopPer, finalData);
                 }
@@ -562,7 +562,7 @@ namespace Algorithm
             }
 
             //方法类型
-            if (m_AlgParam.m_FatigueMethodType == (int)CALCUALTEMETHODTYPE.DWELL_SN)
+            if (m_AlgParam.m_FatigueMethodType == MathDefine.SN_TYPE)
             {
                 //SN载荷计算   //不同的材料类型
                 CaculateSN(time);
@@ -686,7 +686,7 @@ namespace Algorithm
                 Fatigue.CalcYingli(YingbianData, spring, C, E, ref Ydata);
                 float[] interval90Y = null;
                 float[] interval90X = null;
-                Fatigue.GetInterData(YingbianData, Ydata, blockIndex, spring, C, E, ref interval90X, ref interval90Y);
+                Fatigue.GetInterData(YingbianData, Ydata, blockIndex, spring, C, E, out interval90X, out interval90Y);
 
                 SaveStressRingData(0, interval90X, interval90Y);
             }
@@ -699,7 +699,7 @@ namespace Algorithm
                 float[] interval90X = null;
                 float[] interval90Y = null;
                 float[] interval90Z = null;
-                Fatigue.GetInterData(YingbianData, Ydata1, Ydata2, blockIndex, spring, C, E, E1, ref interval90X, ref interval90Y, ref interval90Z);
+                Fatigue.GetInterData(YingbianData, Ydata1, Ydata2, blockIndex, spring, C, E, E1, out interval90X, out interval90Y, out interval90Z);
 
                 // In the two-branch case the loop is saved as Y against Z, not X against Y, so the
                 // stored pairs are the two stress branches.
@@ -747,7 +747,7 @@ namespace Algorithm
 
             //得到各个应力环的中间位置 YingliValue
             Fatigue.STRESSRING[] pBuffer = null;
-            int value = Fatigue.CalcStressRingEx(YingbianData, ref pBuffer);
+            int value = Fatigue.CalcStressRingEx(YingbianData, out pBuffer);
 
             List<float> lstEpsilonA = new List<float>();
             List<float> lstSigmaM = new List<float>();
@@ -774,7 +774,7 @@ namespace Algorithm
                     continue;
                 }
 
-                if (Fatigue.CalcNj(epsilonA, sigmaM, fE, ffi, spring, B, fn, ref nf))
+                if (Fatigue.CalcNj(epsilonA, sigmaM, fE, ffi, spring, B, fn, out nf))
                 {
                     lstEpsilonA.Add(epsilonA);
                     lstSigmaM.Add(sigmaM);
@@ -1121,7 +1121,7 @@ namespace Algorithm
             Signal signal = GetSignal((int)SIGNALTYPE.FATIGUESTRESSRING);
             DelDesSignal(signal);
 
-            if (fatigueMethodType == (int)CALCUALTEMETHODTYPE.DWELL_EN)
+            if (fatigueMethodType == MathDefine.EN_TYPE)
             {
                 CreateFatigueStressRingSignal(SourceSignals[0]);
             }
@@ -1461,7 +1461,7 @@ namespace Algorithm
             {
                 // Exceptions are logged and swallowed so that one failed update does not stop the
                 // data-changed chain of the source signal.
-                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.LogMessage);
+                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Info);
             }
         }
 

@@ -225,9 +225,7 @@ namespace Algorithm
             ExtFun.GetValue(subnode, FATIGUEEXTENDC, ref this.m_FatigueExtendC);
             ExtFun.GetValue(subnode, LOOPINDURATEE, ref this.m_LoopIndurateE);
             ExtFun.GetValue(subnode, GAPSPRINGE, ref this.m_GapSpringE);
-            // The trailing argument is passed only for MaxMag, which was also written last when
-            // saving.
-            ExtFun.GetValue(subnode, MAXMAG, ref this.m_MaxMag, 1);
+            ExtFun.GetValue(subnode, MAXMAG, ref this.m_MaxMag);
 
             // The loaded flat values overwrite the current material object in place rather than
             // replacing it, so the saved material is restored even if the library changed. Any

@@ -19,7 +19,7 @@ namespace Algorithm
         public FatigueRainFlowRangeSignal()
         {
             this.m_SignalAttri = new FatigueAttri();
-            this.m_SignalAttri.m_SignalType = SignalTypes.FatigueRainFlowRange;
+            this.m_SignalAttri.m_SignalType = SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE;
             this.m_SignalAttri.m_IsInside = false;
             this.m_SignalAttri.m_IsStoreData = true;
             this.m_SignalAttri.m_IsAutoGetScale = false;
@@ -291,7 +291,7 @@ namespace Algorithm
         public FatigueStressRingSignal()
         {
             this.m_SignalAttri = new FatigueAttri();
-            this.m_SignalAttri.m_SignalType = SignalTypes.FatigueStressRing;
+            this.m_SignalAttri.m_SignalType = SIGNALTYPE.FATIGUESTRESSRING;
             this.m_SignalAttri.m_IsInside = false;
             this.m_SignalAttri.m_IsStoreData = true;
             this.m_SignalAttri.m_IsAutoGetScale = false;

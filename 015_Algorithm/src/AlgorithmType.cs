@@ -21,5 +21,7 @@ namespace Algorithm
         public const int EM_FREQ_DOMAIN_INTEGRAL_ALGORITHM = 37;
         public const int EnumDensity = 6;
         public const int FreqDomainDifferentialAlgorithm = 43;
+        // AnalysisRainFlow's (023) algorithm code: the type its RainFlowGroup.CreateDHAlgorithm builds
+        public const int RainFlow = 0;
     }
 }

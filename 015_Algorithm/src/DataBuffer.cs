@@ -256,6 +256,11 @@ namespace Algorithm
             m_StatSerial.Clear();
             m_JumpSerial.Reset();
         }
+        // a buffer given up holds no data any more
+        public void Dispose()
+        {
+            Clear();
+        }
         //////////////////////////////////////////////////////////////////////////
         //▒시계열 형태의 버퍼
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -81,6 +81,13 @@ namespace Algorithm
         /// </summary>
         public Analysis m_ParentAnalysis;
         /// <summary>
+        /// 组在所属分析中的序号（从1起，与分析界面的行号一致；不属于分析时为0）
+        /// </summary>
+        public int iIndex
+        {
+            get { return m_ParentAnalysis == null ? 0 : m_ParentAnalysis.Groups.IndexOf(this) + 1; }
+        }
+        /// <summary>
         /// 组间自动匹配的关键
         /// </summary>
         public ILink m_Link;

@@ -260,6 +260,8 @@ namespace Algorithm
         public string GroupAlgoName { get; set; }
         public string ChModule { get; set; }
         public int SignalCount { get; set; }
+        // the group's signal name, taken from its summary row when that is renamed
+        public string SignalName { get; set; }
 
         /// <summary>
         /// A row stands for its group where the view hands it on as one.

@@ -81,6 +81,9 @@ namespace Algorithm
         public const int SIGNAL_TYPE_PULSE_COUNTER = 53;//脉冲计数信号
         public const int SIGNAL_TYPE_PULSE_POS = 54;//脉冲计位置信号
         public const int SIGNAL_TYPE_IO = 55;//开关量信号
+        // 开关量/模拟量告警(166 ScaleCliqueChat)所读的名称：开关量即IO信号，模拟量即时域信号
+        public const int SIGNAL_BINARY = SIGNAL_TYPE_IO;
+        public const int SIGNAL_ANALOG = SIGNAL_TYPE_TIME;
         public const int SIGNAL_TYPE_VIDEO = 56;//视频信号
         public const int SIGNAL_TYPE_AUDIO = 57;//音频信号
         public const int SIGNAL_TYPE_HEATFLOW = 58;							//热通量信号

@@ -2,6 +2,11 @@ namespace Algorithm
 {
     public partial class Signal : ISignalInfoQuery
     {
+        // the source types AnalysisMath's injector analysis reads under these names: a rotation speed over time and an ordinary time signal
+        public const int SIGNAL_TYPE_SPEED_TIMEN = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE;
+        public const int SIGNAL_TYPE_AV = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
+        // what a view hangs on the signal (the math view keeps the row's top flag here; none is 0)
+        public object Tag { get; set; }
         /// <summary>
         /// 建立信号属性、信号头和码跳数据(子类已建立的保留)，并用属性更新信号头
         /// </summary>

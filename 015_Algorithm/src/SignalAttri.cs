@@ -489,6 +489,9 @@ namespace Algorithm
         /// </summary>
         public bool m_IsReCalData = false;
 
+        // 混淆器生成的初始化辅助方法（原程序集中缺失，AnalysisMath 的 StatAttri 调用），这里不做任何事
+        protected void StartTimeMode() { }
+
         /// <summary>
         /// 默认构造函数
         /// </summary>

@@ -24,5 +24,23 @@ namespace Algorithm
         SIGNAL_TYPE_VIDEORATE = 901,
         SIGNAL_TYPE_NIOUTDATA = 902,
         SIGNAL_SWITCH_INPUT = 903,                                      //开关量输入
+        SIGNAL_Sickness_Comprehensive = SIGNAL_TYPE.SIGNAL_TYPE_SHAKE_COMPREHENSIVE, //振动综合(暴露)值
+        SIGNAL_Sickness_Feeling = SIGNAL_TYPE.SIGNAL_TYPE_SHAKE_FEELING,             //振动舒适度
+        OrderSpectrumSignal = SIGNAL_TYPE.SIGNAL_TYPE_ORDER_FFT,        //阶次谱
+        OrderBodeSignal = SIGNAL_TYPE.SIGNAL_TYPE_BODE,                 //bode图
+        CanvSignal = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE, //阶次分析的转速信号
+        PhaseSignal = SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE,        //阶次分析的键相信号
+        ResampleSignal = 914,                                           //阶次重采样信号，树中无处记载，取选定值
+        // 多图控件(132)数据预览支持的信号类型，树中无处记载，取选定值
+        TypeElasticWave = 904,
+        TypeElectro = 905,
+        TypeReference = 906,
+        TypeRef = 907,
+        TypeImpedance = 908,
+        TypeTempreature = 909,
+        TypeSonar = 910,
+        TypeVoltage = 911,
+        TypeOscillogram = 912,
+        TypePV = 913,
     }
 }

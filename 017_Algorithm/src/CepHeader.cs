@@ -1,8 +1,10 @@
+using System.Runtime.InteropServices;
 namespace Algorithm
 {
     /// <summary>
     /// 倒谱信号文件头
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public class CepHeader : SignalHeader
     {
         /// <summary>加窗参数</summary>

@@ -20,6 +20,12 @@ namespace Algorithm
             m_DataBuffer = new DataBuffer(1);
         }
 
+        // brings the header's sample parameters in line with the attributes just set
+        private static void RefreshSignalAttriPara(Signal signal)
+        {
+            signal.ChangeHeaderAttriSameParam();
+        }
+
         public override int GetMaxScreenSize()
         {
             // A full correlation of two N-sample blocks spans 2N-1 lags, so a block size of 1024

@@ -1,8 +1,10 @@
+using System.Runtime.InteropServices;
 namespace Algorithm
 {
     /// <summary>
     /// 概率密度信号文件头
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public class DensityHeader : SignalHeader
     {
         /// <summary>是否自动取统计上下限</summary>

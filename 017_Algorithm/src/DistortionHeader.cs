@@ -1,8 +1,10 @@
+using System.Runtime.InteropServices;
 namespace Algorithm
 {
     /// <summary>
     /// 非稳态谐波信号文件头
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public class DistortionHeader : SignalHeader
     {
         /// <summary>计算数据块大小</summary>

@@ -259,5 +259,7 @@ namespace Algorithm
         }
 
         private static bool isInitialized;
+        // 混淆器生成的实例初始化辅助方法（原程序集中缺失），这里不做任何事
+        internal static void aAMI3vxQzrgCNxRJX0cV(object resolver) { }
     }
 }

@@ -101,6 +101,8 @@ namespace Algorithm
         /// <summary>
         /// 构造函数
         /// </summary>
+        // the base constructor already made the list of the source types; nothing more is wired here
+        private void InitExistSignalEvent() { }
         public EnvelopeAlgorithm():base()
         {
             // OverlapBlockData collects source samples until whole analysis blocks are available.

@@ -40,6 +40,9 @@ namespace Algorithm
             base.SaveSignalAttri(node);
         }
 
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        private void Initiate(object o) { }
+
         public EnvelopeAttri()
         {
             m_Param = new EnvelopeParam();

@@ -360,8 +360,8 @@ namespace Algorithm
             int lPointBegin = (int)ZoomFFTAlgorithm.Zoom_GetRealSampleNum(signal);
             int nPointNumAfterZoom = m_FFTAlgParam.m_ZoomFFTZoomInNum;          // 变换过Zoom到后，数据的个数
             int iResultPointNum = Get_FramLength();            // 2^n
-            int fStartFreq = m_FFTAlgParam.m_ZoomFFTStartFreq;                        // 起始频率
-            int fObservedFreq = m_FFTAlgParam.m_ZoomFFTEndFreq;                       // 需要分析的最高频率
+            float fStartFreq = m_FFTAlgParam.m_ZoomFFTStartFreq;                        // 起始频率
+            float fObservedFreq = m_FFTAlgParam.m_ZoomFFTEndFreq;                       // 需要分析的最高频率
             int nNeedPoints = 0;
 
             ZoomFFTAlgorithm.Zoom_GetNeedCount(lPointBegin, nPointNumAfterZoom, iResultPointNum, fStartFreq, fObservedFreq, ref nNeedPoints);

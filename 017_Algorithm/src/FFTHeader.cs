@@ -1,8 +1,10 @@
+using System.Runtime.InteropServices;
 namespace Algorithm
 {
     /// <summary>
     /// FFT信号文件头
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public class FFTHeader : SignalHeader
     {
         /// <summary>频谱类型</summary>

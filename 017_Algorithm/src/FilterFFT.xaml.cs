@@ -12,6 +12,8 @@ namespace Algorithm
     public partial class FilterFFT : UserControl, IDisposable
     {
         FilterGroup m_filterGroup = null;
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        private static void PrepareControl(object control) { }
         public FilterFFT()
         {
             PrepareControl(this);

@@ -25,6 +25,14 @@ namespace Algorithm
         /// </summary>
         public FilterUser m_FilterUser = null;
 
+        public FilterGroup()
+        {
+            m_GroupName = "Filter";
+            m_GroupType = GROUP_TYPE.FILTER_GROUP;
+            // 有共用参数时新组取其副本，否则用缺省参数
+            m_AlgParam = m_StaticParam != null ? (FilterAlgParam)m_StaticParam.Clone() : new FilterAlgParam();
+        }
+
         /// <summary>
         /// 获取滤波器器设计方式
         /// </summary>

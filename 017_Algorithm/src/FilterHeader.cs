@@ -1,8 +1,10 @@
+using System.Runtime.InteropServices;
 namespace Algorithm
 {
     /// <summary>
     /// 滤波信号文件头
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public class FilterHeader : SignalHeader
     {
         /// <summary>设计方法</summary>

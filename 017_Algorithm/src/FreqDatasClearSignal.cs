@@ -24,6 +24,11 @@ namespace Algorithm
         }
         #endregion
         #region 公用方法
+        // fills in what the constructor left unset (jump-data picker, attributes, header)
+        private void Init()
+        {
+            InitSignal();
+        }
                       /// <summary>
         /// 获得信号属性对象
         /// </summary>

@@ -69,6 +69,8 @@ namespace Algorithm
         /// <summary>
         /// 类构造函数
         /// </summary>
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        private void RegisterEventHandler() { }
         public FreqDomainIntegralAlgorithm()
         {
             RegisterEventHandler();

@@ -28,5 +28,10 @@ namespace Algorithm
             panel.Children.Add(new TextBlock() { Text = content, TextWrapping = TextWrapping.Wrap, MaxWidth = 300 });
             control.ToolTip = new ToolTip() { Content = panel, Tag = tipType };
         }
+
+        // the window keeps the style its XAML gives it on every Windows version
+        public static void WindowXPAdapter_Mini(Window window)
+        {
+        }
     }
 }

@@ -65,6 +65,15 @@ namespace Algorithm
         public const int INPUT_TYPE = SIGNAL_TYPE.SIGNAL_TYPE_CEP_FACT;
         public const int MIDDLE_TYPE = SIGNAL_TYPE.SIGNAL_TYPE_CEP_DUPLICATE;
         public const int OUTPUT_TYPE = SIGNAL_TYPE.SIGNAL_TYPE_CEP_IDUPLICATE;
+        public const int SIG_TYPE_YBH = SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER;
+        public const int SIG_TYPE_TIME = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
+    }
+    public static class AnalysisChannelType { public const int AnalysisYBH = ALGORITHM_TYPE.YBH_ALGORITHM; }
+    public static class EMDataType { public const int DT_KnocktedDown = SIGNAL_TYPE.SIGNAL_TYPE_KNOCKEDDOWN; }
+    public static class ValidEnum { public const int SIG_OPEN = SignalAttri.SIGNAL_STATUS_ON; }
+    public static class DHDataMgmt
+    {
+        public static class SourceDataType { public const int ChnFloat = sizeof(float); }
     }
     public static class SupportSignalTypeDefine { public const int ST_TACHOSIGNAL = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE; }
     public static class OtherSignalType { public const int RENNELIA = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE; }
@@ -202,5 +211,41 @@ namespace Algorithm
         SPECTRYM_DBB = Spectrum.SPECTRUM_TYPE_DBB,
         SPECTRYM_DBC = Spectrum.SPECTRUM_TYPE_DBC,
         SPECTRYM_DBL = Spectrum.SPECTRUM_TYPE_DBL,
+    }
+}
+
+namespace Algorithm
+{
+    // the measure type of a time channel (an NTP time channel, Channel.MEASURE_TYPE)
+    public static class MEASURE_TYPE { public const int MEASURE_TIME = (int)global::Channel.MEASURE_TYPE.MEASURE_TYPE_NTPTIME; }
+    // the groups (GROUP_TYPE) whose signal list keeps statistic signals: the AE save setting and the distortion (THD)
+    public static class QueryType
+    {
+        public const int Setting = GROUP_TYPE.AETIME_GROUP;
+        public const int THD = GROUP_TYPE.Distortion_GROUP;
+    }
+    // the frequency characteristic's source kinds by quantity (Channel.MEASURE_METERAGE): sound pressure
+    // is analysed as a steady signal, a user-defined quantity by its range
+    public static class MeterageType
+    {
+        public const int METE_METERAGE = (int)global::Channel.MEASURE_METERAGE.MEASURE_METERAGE_AUDIO;
+        public const int STAT_METERAGE = (int)global::Channel.MEASURE_METERAGE.MEASURE_METERAGE_OTHER;
+    }
+    // the filter's design (FilterAlgParam.m_nFilterMode as the summary reads it)
+    public enum FilterMode { FIR = ConstDefine.FILTER_FIR_TYPE, IIR = ConstDefine.FILTER_IIR_TYPE, SVG, MEAN }
+    // the rock layer types TrigParam.GetTypeRatio knows (1 泥岩, 2 砂泥岩, ...)
+    public enum RockLittype { shabonite = 2 }
+    // text keys looked up in language.xml (MultiLanguage.GetText(string))
+    public static class Phrase { public const string StressSynthesis = "StressSynthesis"; }
+    // the strain rosette's result kinds (YBHAttri.m_nDataType, 0-11) hold no boolean one
+    public static class YBHDataType { public const int TYPE_BOOL = -1; }
+}
+
+namespace ZalneBex.Algorithm
+{
+    public static class AlgoCommon
+    {
+        // the injector's cycle-count result
+        public static class AlgoType { public const int ANGLESIGNAL = global::Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_PENYOUQI_CYCLETIMES; }
     }
 }

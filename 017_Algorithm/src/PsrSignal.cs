@@ -33,6 +33,12 @@ namespace Algorithm
             this.InitDataOperator();
         }
 
+        // the SRS algorithm hands the signal its store (SetDataOperator) when it opens its files; until then it has none
+        private void InitDataOperator()
+        {
+            m_DataOperator = null;
+        }
+
         public SRSAttri GetPsrAttri()
         {
             return (SRSAttri)m_SignalAttri;

@@ -25,6 +25,8 @@ namespace Algorithm
             m_SignalAttri.m_MinScaleValue = 0;
             m_DataBuffer = new DataBuffer(1);
         }
+        // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
+        private void UpdateSignalFlowDir() { }
         public RainFlowAttri GetRainFlowAttri()
         {
             // This returns null if the attribute object is not a RainFlowAttri. The setters below

@@ -21,5 +21,11 @@ namespace Algorithm
         {
             return (RemainStressAttri)m_SignalAttri;
         }
+
+        // the data column the algorithm stores this result's jump data in: its data type
+        public int GetSaveDataIndex()
+        {
+            return GetRemainStressAttri().m_DataType;
+        }
     }
 }

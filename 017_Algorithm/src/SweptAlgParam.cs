@@ -88,6 +88,9 @@ namespace Algorithm
         public bool m_CalRms;
         public bool m_CalFilter;
         public bool m_CalHarmonic;
+        /// <summary>Rennelia trigger level and speed of the cycle method, in Hz.</summary>
+        public float TrigLevel { get; set; }
+        public float TrigSpeed { get; set; }
         /// <summary>
         /// Defaults: linear sweep from 5 to 100 Hz at rate 10 with 400 spectrum lines and only peak
         /// computed. ReCalXTotalCount then sets the output count to 401.

@@ -276,9 +276,9 @@ namespace Algorithm
 	public Signal GetAssicateRenneliaSignal()
         {
             List<Signal> signallist = SourceSignals;
-            // The rennelia is picked as the first source that is a SpectrumSignal; null if there is
-            // none.
-            Signal signal = signallist.Where((Signal temp) => temp is SpectrumSignal).FirstOrDefault();
+            // The rennelia is picked as the first source that is a rotate-speed signal; null if
+            // there is none.
+            Signal signal = signallist.Where(IsRenneliaSignal).FirstOrDefault();
             return signal;
         }
 
@@ -394,7 +394,7 @@ namespace Algorithm
                         head = oldtitle.Substring(0, index);
                         tail = oldtitle.Substring(index + titlestr.Length);
                         newtitle = head + newsignal.GetName() + tail;
-                        sweepfreq.ChangeName(newtitle);
+                        sweepfreq.ChangeSignalName(newtitle);
                     }
                 }
             }
@@ -424,7 +424,7 @@ namespace Algorithm
             sweptDesInfo.m_DesOperator.Add(desProcess);
             // Later algorithms that subscribe to this one are refreshed so they see the new
             // output.
-            RefreshDependentAlg(false, true); //刷新该算法后续的算法订阅
+            PrepareAlgModule(false, true); //刷新该算法后续的算法订阅
             if (m_IsOnLineStatus == false)
             {
                 SetAlgSignalStatus((int)SignalStatus.SIGNAL_STATUS_UNLOADED);
@@ -460,7 +460,7 @@ namespace Algorithm
                     m_DesOperators.Remove(strKey);
                 }                
                 DeleteSourceSignal(signal);
-                RefreshAlgModule();
+                PrepareAlgModule(false, true);
             }
         }
     }

@@ -13,14 +13,14 @@ namespace Algorithm
             if (inputSignal != null)
             {
                 sweptFreqsignal.ChangeSignalName("Swept_Freq");
-                sweptFreqsignal.SetSourceSignal(inputSignal);
+                sweptFreqsignal.InitSignal(inputSignal);
                 sweptFreqsignal.SetUnit("HZ");
-                sweptFreqsignal.m_GetCoordStatus = true;
+                sweptFreqsignal.SetAutoGetScale(true);
                 SetDefaultFreqSignalCoordMaxMin(sweptFreqsignal, false);
             }
-            AddNewOrHangsSignal(sweptFreqsignal);
-            InitNoteChildFreqProp(sweptFreqsignal);
-            AddDefaultOutput(sweptFreqsignal);
+            InitAttriAndHeader(sweptFreqsignal);
+            InitSignal(sweptFreqsignal);
+            AddDesSignal(sweptFreqsignal);
             return sweptFreqsignal;
         }
         protected override void signal_EventUnitChanged(object sender, SignalInfoChangeEventArgs e)
@@ -41,7 +41,7 @@ namespace Algorithm
             float yMaxValue, xMaxValue;
             // On an update, a signal whose automatic scaling is off keeps its own range; the
             // initial setup (bUpdate false) always applies it.
-            if (bUpdate && Dessignal.m_IsAutoGetScale == false)
+            if (bUpdate && Dessignal.IsAutoGetScale() == false)
                 return;
 
             // The frequency signal's y range takes the start frequency and its x range the end
@@ -55,19 +55,19 @@ namespace Algorithm
         {
             SweptSignal sweptSignal = new SweptSignal();
             string strCalType=null;
-            ((SweptAttri)sweptSignal.m_Attri).m_SweptAlgParam.m_CalMethod = (SaoPinCalMethod)nCalType;
+            sweptSignal.GetSweptAttri().m_SweptAlgParam.m_CalMethod = (SaoPinCalMethod)nCalType;
             if (inputSignal != null)
             {
                 // The name is the input name plus a method suffix, e.g. "Ch1" with RMS becomes
                 // "Ch1_rms"; unknown methods add nothing.
                 strCalType = inputSignal.GetName() + GetCalTypeName(nCalType);
                 sweptSignal.ChangeSignalName(strCalType);
-                sweptSignal.SetSourceSignal(inputSignal);
+                sweptSignal.InitSignal(inputSignal);
                 SetDefaultCoordMaxMin(inputSignal, sweptSignal,false);
             }
-            AddNewOrHangsSignal(sweptSignal);
-            InitNoteChildFreqProp(sweptSignal);
-            AddDefaultOutput(sweptSignal);
+            InitAttriAndHeader(sweptSignal);
+            InitSignal(sweptSignal);
+            AddDesSignal(sweptSignal);
             return sweptSignal;
         }
         protected string GetCalTypeName(int nCalType)
@@ -108,12 +108,12 @@ namespace Algorithm
 
             // Same rule as for the frequency signal: updates never override a range for a signal
             // whose automatic scaling is off.
-            if (bUpdate && Dessignal.m_IsAutoGetScale == false)
+            if (bUpdate && Dessignal.IsAutoGetScale() == false)
                 return;
 
             yMaxValue = 0;
-            // The x range follows the source signal's GetSecondSignal value, with y fixed at 0.
-            xMaxValue = sourcesignal.GetSecondSignal();
+            // The range runs from 0 up to the source signal's maximum coordinate value.
+            xMaxValue = sourcesignal.GetMaxCoordValue();
             Dessignal.UpdateMaxMinCoordValue(xMaxValue, yMaxValue);
 
         }
@@ -145,8 +145,8 @@ namespace Algorithm
             }
             // Reinitialise and reset output after the range update so both run with the final
             // start and end frequencies.
-            ReInit();
-            ResetOutput();
+            PrepareAlgModule(false, true);
+            ClearData();
          
         }
         protected override void signal_CoordinateChanged(object sender, SignalEventArgs e)
@@ -171,16 +171,16 @@ namespace Algorithm
         {
             if (this.CanAlg(signal) == false)
                 return;
-            ((SignalAttri)signal.m_Attri).m_IsAutoGetScale = bAutoGetScale;
+            signal.SetAutoGetScale(bAutoGetScale);
             if (signal.GetSignalType() != (int)EnumTypeOfSignal.TypeOfSignalSweptSignal)
             {
                 SetDefaultFreqSignalCoordMaxMin(signal, true);
                 return;
             }
             List<Signal> lstSignal;
-            // Swept outputs take their range from the first visible source signal; with no visible
-            // source, the range is left unchanged.
-            lstSignal = (from s in SourceSignals where s.m_Visiable == true select s).ToList();
+            // Swept outputs take their range from the first valid measured source signal; with none,
+            // the range is left unchanged.
+            lstSignal = (from s in SourceSignals where IsSourceSignal(s) && s.IsSignalValid() select s).ToList();
             if ((lstSignal==null ) || (lstSignal.Count == 0 ))
                 return;
             SetDefaultCoordMaxMin(lstSignal[0], signal, true);
@@ -248,8 +248,7 @@ namespace Algorithm
                 Attri = signal as SweptSignal;
                 if (Attri != null)
                 {
-                    Attri.AddHeader(m_SweptAlgParam);
-                    pSaope = Attri.m_Header as SweptHeader;
+                    pSaope = Attri.GetSweptHeader();
                 }
             }
             // The header is filled only for swept signals whose AddHeader produced a SweptHeader.
@@ -259,7 +258,7 @@ namespace Algorithm
                 pSaope.m_fltEndFreq = m_SweptAlgParam.EndFreq;
                 pSaope.m_nSpectrumLines = m_SweptAlgParam.SpectrumLines;
             }
-            signal.UpdateMaxMinCoordValue(m_SweptAlgParam.m_OutDataCount);
+            signal.SetMaxScreenSize(m_SweptAlgParam.m_OutDataCount);
             
 
         }

@@ -35,15 +35,15 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void UpdateDataSource(object sender, DataChangedEventArgs args)
         {
-            // Updates are ignored unless the data type matches and the algorithm is enabled; any
-            // exception is logged here so it never reaches the data source event.
-            if (m_DataTypeRelated && IsEnable)
+            // Updates are ignored unless a source is linked and an output is on; any exception is
+            // logged here so it never reaches the data source event.
+            if (IsExistSourceSignal() && IsExistStatusOn())
             {
                 try
                 {
-                    // A ParallelLine of zero selects spectral-line processing, split into offline
-                    // and live paths; any other value selects cycle processing.
-                    if (this.m_SweptAlgParam.ParallelLine == 0)
+                    // A DiscerningMethod of zero selects spectral-line processing, split into
+                    // offline and live paths; any other value selects cycle processing.
+                    if (this.m_SweptAlgParam.DiscerningMethod == 0)
                     {
                         if (!m_IsOnLineStatus)
                         {
@@ -160,7 +160,7 @@ namespace Algorithm
             long curPos;
             int wraCount;
 
-            if (!(info.m_CycAlg as SaoFreq).HasValidSpeed)
+            if (!(info.m_CycAlg as SaoFreq).IsSpeedValid())
             {
                 bInvalidData = true;
             }
@@ -276,7 +276,7 @@ namespace Algorithm
             // speed of the last operator checked are the values reported.
             foreach (var kv in m_DesOperators)
             {
-                if (!(kv.Value.m_CycAlg as SaoFreq).HasValidSpeed)
+                if (!(kv.Value.m_CycAlg as SaoFreq).IsSpeedValid())
                 {
                     bInvalidData = true;
                     break;
@@ -392,8 +392,9 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// Builds a falling-to-rising trigger at the set level and speed; for speed signals both
-        /// settings are multiplied by 60 so they match the signal's unit.
+        /// Builds a trigger on rennelia values at or above the set level (the speed is kept as
+        /// the upper value); for speed signals both settings are multiplied by 60 so they match the
+        /// signal's unit.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         TrigInfo CreateTrigInfo(Signal tachosignal, out bool bSpeed)
@@ -412,7 +413,10 @@ namespace Algorithm
                 speed = m_SweptAlgParam.TrigSpeed;
             }
 
-            TrigInfo trigInfo = new TrigInfo(RenneliaType.TRIG_FALL_TO_RISE, level, speed);
+            TrigInfo trigInfo = new TrigInfo();
+            trigInfo.m_TrigType = TrigInfo.TRIG_TYPE_HIGH;
+            trigInfo.m_MinTrigValue = level;
+            trigInfo.m_MaxTrigValue = speed;
             // Asks the trigger search to handle exceptional rennelia samples itself instead of
             // failing on them.
             trigInfo.m_DealExceptData = true;

@@ -25,7 +25,6 @@ namespace Algorithm
         private bool GetAnalysisRotateValue(Signal tachosignal, out List<float> renneliaValue, out List<float> fltMaxTime, out List<float> fltRenneliaHz)
         {
             bool isBackData = false;
-            if (tachosignal.HasSyncAttri()) isBackData = tachosignal.GetSyncAttri().IsBackSynchoVal;
             renneliaValue = new List<float>();
             fltMaxTime = new List<float>();
             fltRenneliaHz = new List<float>();
@@ -57,12 +56,12 @@ namespace Algorithm
                 float[] attriVal = null;
                 float[] times = null;
                 // Only the newest block is read. Earlier blocks returned in lstPos are not used.
-                tachosignal.ReadSerialDataFromBuffer(tachosignal.m_uiDataAttriPos, sPos, length, ref attriVal, ref times, true);
+                tachosignal.ReadSerialDataFromBuffer(tachosignal.GetBufferIntantIndex(), sPos, length, ref attriVal, ref times, true);
                 if (attriVal.Length == 0) return false;
                 renneliaValue = attriVal.ToList();
                 fltMaxTime = times.ToList();
                 
-                m_StartPos = tachosignal.GetBufferLastTime();
+                m_StartPos = tachosignal.GetSerialBufferEndPos();
             }
             if (renneliaValue.Count == 0) return false;
 
@@ -144,8 +143,8 @@ namespace Algorithm
                         sCalPos = sPos + iPerCalLen;
                         float[] sourceData = null;
                         float[] srcTimeData = null;
-                        long length = calParam.m_sourceSignal.ReadSerialDataFromBuffer(calParam.m_sourceSignal.m_uiDataAttriPos, sPos, iPerCalLen, ref sourceData, ref srcTimeData, false);
-                        info.m_Alg.SetCalParam(calParam.m_listRenneliaValue[index_renneliaValue], sourceData, (int)length);
+                        long length = calParam.m_sourceSignal.ReadSerialDataFromBuffer(calParam.m_sourceSignal.GetBufferIntantIndex(), sPos, iPerCalLen, ref sourceData, ref srcTimeData, false);
+                        info.m_Alg.DataAnalyse(calParam.m_listRenneliaValue[index_renneliaValue], sourceData, (int)length);
                         m_isProcess = true;
                         isDataChange = true;
                     }
@@ -154,7 +153,7 @@ namespace Algorithm
                     if (!isDataChange) continue;
                     for (int i = 0; i < info.m_DesOperator.Count; i++)
                     {
-                        Signal desSignal = GetDesSignal(info.m_DesOperator[i].m_DesSignalSerialNumber);
+                        Signal desSignal = FindDesSignal(info.m_DesOperator[i].m_DesSignalSerialNumber);
                         SweptSignal sweptSignal = desSignal as SweptSignal;
                         if (sweptSignal == null) continue;
                         float[] sourceData = null;
@@ -183,7 +182,7 @@ namespace Algorithm
                         // The calculator may not have a curve yet for this method. That target is
                         // then left as it is.
                         if (sourceData == null || srcTimeData == null) continue;
-                        desSignal.WriteXYDataToBuffer(0, sourceData.Length, srcTimeData, sourceData, false, false);
+                        desSignal.SaveBlockDataToBuffer(0, sourceData.Length, srcTimeData, sourceData, false, false);
                         if (!desSignal.IsStoreData()) continue;
                         // Each float takes 4 bytes, so this is a byte count, not a point count.
                         // For 256 points it is 1024 bytes, and the buffer gets 2048 bytes.
@@ -301,15 +300,14 @@ namespace Algorithm
         private void CheckDataChange(float fltMaxTime, float fltRenneliaHz)
         {
             if (!m_isProcess) return;
-            // Only the first swept channel is used. If it is not a SweptFreqSignal, the cast
-            // throws.
-            Signal signal = base.DesSignals.Where(sig => sig.IsKindOf<SweptSignal>()).FirstOrDefault();
+            // Only the first swept frequency channel is used.
+            Signal signal = base.DesSignals.Where(sig => sig is SweptFreqSignal).FirstOrDefault();
             SaveSweptFreqData((SweptFreqSignal)signal, fltMaxTime, fltRenneliaHz);
-            // The targets are marked as not yet sent, so the new data gets transmitted.
+            // The targets announce their new data, so it gets transmitted.
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
                 //目标信号置脏
-                m_DesSignals[i].SetTransmit(false);
+                m_DesSignals[i].FireDataChangedEvent();
             }
         }
 
@@ -325,11 +323,11 @@ namespace Algorithm
             var algTarget = GetSaveDataAlgorithm(false) as SweptAlgorithm;
             if (algTarget != null)
             {
-                SweptFreqSignal signal =(SweptFreqSignal) algTarget.DesSignals.Where(sig => sig.IsKindOf<SweptFreqSignal>()).FirstOrDefault();
+                SweptFreqSignal signal =(SweptFreqSignal) algTarget.DesSignals.Where(sig => sig is SweptFreqSignal).FirstOrDefault();
                 if (signal != null) signal.GetSaoFreqAttri().m_fltFreqValue = fltRenneliaHz;
             }
             freSignal.GetSaoFreqAttri().m_fltFreqValue = fltRenneliaHz;
-            freSignal.BuildInterpolationData(0, 0, fltRenneliaHz, fltMaxTime, null, false);
+            freSignal.SaveStatDataToBuffer(0, 0, fltRenneliaHz, fltMaxTime, null, false);
         }
         #endregion
     }

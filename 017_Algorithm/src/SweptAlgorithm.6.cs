@@ -93,7 +93,7 @@ namespace Algorithm
                 // across calls; a fresh call starts from empty.
                 if (!param.m_isCoinutinue)
                 {
-                    info.m_Alg.ClearData();
+                    info.m_Alg.Restart();
                 }
 
                 bool isAddReLastData = false;
@@ -108,7 +108,7 @@ namespace Algorithm
                     // 数据不连续时清除已填充的数据
                     if (i != 0 && lastEndPos != pos)
                     {
-                        info.m_Alg.ClearData();
+                        info.m_Alg.Restart();
                     }
                     lastEndPos = pos + count;
 
@@ -118,7 +118,7 @@ namespace Algorithm
                     // 读取源信号数据
                     long readCount = param.m_sourceSignal.ReadSerialDataFromBuffer(param.m_sourceSignal.GetSerialNumber(), pos, count,
                                                                         out renneliaData, ref renneliaTimeData, false);
-                    info.m_Alg.FillData(param.m_renneliaValue, renneliaData, (int)readCount);
+                    info.m_Alg.DataAnalyse(param.m_renneliaValue, renneliaData, (int)readCount);
                     m_isProcess = true;
                     isAddReLastData = true;
                 }
@@ -159,7 +159,7 @@ namespace Algorithm
                     if (xdata == null || ydata == null)
                         continue;
 
-                    psignal.UpdateXYData(0, xdata.Length, ydata, xdata, false, false);
+                    psignal.SaveBlockDataToBuffer(0, xdata.Length, ydata, xdata, false, false);
 
                     // 数据保存操作
                     if (psignal.IsStoreData())
@@ -222,7 +222,7 @@ namespace Algorithm
 
                 // This registers the current global instant index and start position with this
                 // operator's process data before any segment is read.
-                info.m_Processdata.AddBufferData(m_ProcessData.LastInstantIndex, m_ProcessData.GetStartPos());
+                info.m_Processdata.SetPosCount(m_ProcessData.LastInstantIndex, m_ProcessData.GetStartPos());
 
                 bool isAddReLastData = false;
 
@@ -240,7 +240,7 @@ namespace Algorithm
                     // skipped when the rennelia check up to its end position fails.
                     if (i != 0)
                     {
-                        info.m_CycAlg.Reset();
+                        info.m_CycAlg.Restart();
                         if (!CheckSingleRennelia(TachometerSignal, info, pos + blockDataCount))
                         {
                             continue;
@@ -265,12 +265,12 @@ namespace Algorithm
                         buffferlist = info.m_Block.GetProcessBlockData();
                         // Only the first buffer of the processed block is passed to the cycle
                         // calculation.
-                        info.m_CycAlg.StartCal(buffferlist[0]);
+                        info.m_CycAlg.CalSaoAmp(buffferlist[0]);
 
                         // This is the last block index reached so far: the global end position
                         // plus the number of blocks of this operator.
                         blockPos = m_ProcessData.EndPos + info.m_BlockCount;        // 最后一段截至段数
-                        info.m_Processdata.SetPosCount(m_ProcessData.GetStartPos(), blockPos);
+                        info.m_Processdata.SetPosCount(m_ProcessData.LastInstantIndex, blockPos);
 
                         m_isProcess = true;
                         isAddReLastData = true;
@@ -323,7 +323,7 @@ namespace Algorithm
                     if (xdata == null || ydata == null)
                         continue;
 
-                    psignal.UpdateXYData(0, xdata.Length, ydata, xdata, false, false);
+                    psignal.SaveBlockDataToBuffer(0, xdata.Length, ydata, xdata, false, false);
 
                     // 数据保存操作
                     if (psignal.IsStoreData())
@@ -367,8 +367,8 @@ namespace Algorithm
 
             // The block is rebuilt with the length given by SetSpeed so that each block matches
             // the new speed.
-            info.m_Block.SetBlockParam(len, 0, 1);
-            info.m_Block.ResetBlock(true);
+            info.m_Block.SetWrapInfo(len, 0, 1);
+            info.m_Block.ReSet();
 
             return true;
         }
@@ -394,8 +394,8 @@ namespace Algorithm
                 return false;
             }
 
-            info.m_Block.SetBlockParam(len, 0, 1);
-            info.m_Block.ResetBlock(true);
+            info.m_Block.SetWrapInfo(len, 0, 1);
+            info.m_Block.ReSet();
 
             return true;
         }
@@ -410,16 +410,16 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool GetRotateValue(Signal tachosignal, out float renneliaValue, out float fltMaxTime, out float fltRenneliaHz)
         {
-            bool isPurseRennelia = PublicMethods.IsPulseRennelia(tachosignal);
+            bool isPurseRennelia = ZalneBex.AlgoUtil.IsSpeed(tachosignal);
 
             renneliaValue = 0f;
             fltMaxTime = 0f;
             fltRenneliaHz = 0f;
 
             // A static rennelia gives a constant value; its time is the static buffer's maximum time.
-            if (Helper.Common.IsStatRenneliaSignal(tachosignal))               // 如果为静态信号
+            if (tachosignal.IsStatSerial())               // 如果为静态信号
             {
-                renneliaValue = tachosignal.GetConstValue();
+                renneliaValue = tachosignal.GetLastStatBufferValue();
                 fltMaxTime = (float)tachosignal.GetStatBufferMaxTime();
             }
             else                                                          // 如果非静态转速信号
@@ -473,9 +473,9 @@ namespace Algorithm
             SweptAlgorithm thisptr = GetSaveDataAlgorithm(false) as SweptAlgorithm;
             if (thisptr == null) return;
 
-            // i indexes only the tachometer signals among the sources, in source order; an index
+            // i indexes only the measured signals among the sources, in source order; an index
             // outside them saves nothing.
-            List<Signal> list = thisptr.SourceSignals.Where(temp => (temp is TachometerSignal)).ToList();
+            List<Signal> list = thisptr.SourceSignals.Where(IsSourceSignal).ToList();
             if (list.Count <= i) return;
 
             string serialnumber = list[i].GetSerialNumber();

@@ -20,8 +20,8 @@ namespace Algorithm
             // Zero does the reverse, so only one of the two holds state for the step.
             if (this.m_SweptAlgParam.DiscerningMethod != 0)
             {
-                info.m_Alg.Reset();
-                info.m_CycAlg.SetSweptParam(freq, this.m_SweptAlgParam.m_CycCount, this.m_SweptAlgParam.StartFreq, this.m_SweptAlgParam.EndFreq, this.m_SweptAlgParam.m_nSweptDirection);
+                info.m_Alg.Restart();
+                info.m_CycAlg.SetParams(freq, this.m_SweptAlgParam.m_CycCount, this.m_SweptAlgParam.StartFreq, this.m_SweptAlgParam.EndFreq, this.m_SweptAlgParam.m_nSweptDirection);
                 info.m_CycAlg.IsCalAve = this.m_SweptAlgParam.m_CalAve;
                 info.m_CycAlg.IsCalRms = this.m_SweptAlgParam.m_CalRms;
                 ((SaoFreq)info.m_CycAlg).IsCalPeak = this.m_SweptAlgParam.m_CalPeak;
@@ -30,8 +30,8 @@ namespace Algorithm
             }
             else
             {
-                info.m_CycAlg.Reset();
-                info.m_Alg.SetSweptParam(this.m_SweptAlgParam.StartFreq, this.m_SweptAlgParam.EndFreq, this.m_SweptAlgParam.SweptType, this.m_SweptAlgParam.SpectrumLines, this.m_SweptAlgParam.m_fltSweptRapidity, this.m_SweptAlgParam.m_nSweptDirection, freq);
+                info.m_CycAlg.Restart();
+                info.m_Alg.SetParams(this.m_SweptAlgParam.StartFreq, this.m_SweptAlgParam.EndFreq, this.m_SweptAlgParam.SweptType, this.m_SweptAlgParam.SpectrumLines, this.m_SweptAlgParam.m_fltSweptRapidity, this.m_SweptAlgParam.m_nSweptDirection, freq);
                 info.m_Alg.IsCalAve = this.m_SweptAlgParam.m_CalAve;
                 info.m_Alg.IsCalRms = this.m_SweptAlgParam.m_CalRms;
                 info.m_Alg.IsCalPeak = this.m_SweptAlgParam.m_CalPeak;

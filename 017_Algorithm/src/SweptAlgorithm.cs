@@ -43,17 +43,13 @@ namespace Algorithm
             m_lock = new object();
             // The default parameter file name is resolved through the global attribute lookup, and
             // results use the .swept suffix.
-            m_FileName = GlobalWaveAttribute.GetStringMatchResult("GetSweptDefaultParamFileName", new ParamValue(null));
+            m_FileName = Guid.NewGuid().ToString();
 
             /* 初始化参数 */
             m_SweptAlgParam = new SweptAlgParam();
             m_FileSuffix = ".swept";
 
             m_DesOperators = new Dictionary<string, SweptDesInfo>();
-
-            // The destination operators are set up by CalSnapUtil after the dictionary exists, so
-            // this call must come after line 51.
-            CalSnapUtil.GetSnapDesOperator(this);
 
             m_ExistSignalTypes.AddRange(SupportSignalType);
 
@@ -67,7 +63,7 @@ namespace Algorithm
         {
             // Every setter in this region finishes with AllParamSignalFileReset, so any parameter
             // change resets the files of all result signals.
-            m_SweptAlgParam.SetCalDef(type);
+            m_SweptAlgParam.DiscerningMethod = type;
             
             this.AllParamSignalFileReset();
         }
@@ -82,7 +78,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSweptType(int type)
         {
-            m_SweptAlgParam.SetStepFAndDuration(type);
+            m_SweptAlgParam.SweptType = type;
             
             this.AllParamSignalFileReset();
         }
@@ -133,7 +129,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSpectrumLines(int lines)
         {
-            m_SweptAlgParam.SetFilterPointsAndDuration(lines);
+            m_SweptAlgParam.SpectrumLines = lines;
             
             this.AllParamSignalFileReset();
         }
@@ -243,7 +239,7 @@ namespace Algorithm
                 return;
             }
 
-            // Removed signals are collected first and passed to RecordSignalRange only after the
+            // Removed signals are collected first and passed to DelDesSignal only after the
             // scan. This means DesSignals and the operator lists are not touched by that call
             // while they are being iterated.
             List<Signal> desSignals = new List<Signal>();
@@ -252,7 +248,7 @@ namespace Algorithm
                 var desSignal = DesSignals[i] as SweptSignal;
                 // Only swept outputs produced by the method being switched off are removed.
                 // Signals of other types or other methods are left as they are.
-                if (desSignal == null || ((SweptAttri)desSignal.GetSignalAttribute()).m_SweptAlgParam.m_CalMethod != type)
+                if (desSignal == null || ((SweptAttri)desSignal.GetAttri()).m_SweptAlgParam.m_CalMethod != type)
                     continue;
 
                 bool removed = false;
@@ -261,7 +257,7 @@ namespace Algorithm
                     var oldMethodDesInfo = desInfo.Value;
                     for (int j = 0; j < oldMethodDesInfo.m_DesOperator.Count; j++)
                     {
-                        if (oldMethodDesInfo.m_DesOperator[j].m_DesSignalSerialNumber == desSignal.m_SerialNumber)
+                        if (oldMethodDesInfo.m_DesOperator[j].m_DesSignalSerialNumber == desSignal.GetSerialNumber())
                         {
                             oldMethodDesInfo.m_DesOperator[j].m_TargetOperator.DelFile();
                             oldMethodDesInfo.m_DesOperator.RemoveAt(j);
@@ -284,7 +280,7 @@ namespace Algorithm
 
             for (int i = 0; i < desSignals.Count; i++)
             {
-                RecordSignalRange(desSignals[i]);
+                DelDesSignal(desSignals[i]);
             }
         }
         #endregion 计算方法移除

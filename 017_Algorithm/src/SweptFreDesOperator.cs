@@ -53,7 +53,7 @@ namespace Algorithm
     public class DesFile
     {
         public string m_DesSignalSerialNumber;  // 序号
-        public SourceDataOperator m_TargetOperator; // 数据算子
+        public SourceDataOperator m_TargetOperator = new SourceDataOperator(); // 数据算子
     }
    
 

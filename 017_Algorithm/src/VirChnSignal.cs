@@ -9,6 +9,18 @@ namespace Algorithm
     /// </summary>
     public class VirChnSignal : SerialSignal
     {
+        public VirChnSignal()
+        {
+            m_SignalAttri = new VirchnAttri();
+            m_Header = new SignalHeader();
+            m_DataBuffer = new DataBuffer(DataBuffer.TIME_SERIAL_DATA);
+            m_SignalAttri.m_SignalType = (int)GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL;
+            // 文件头的类型取自属性，两者一致
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
+
         public VirchnAttri GetVirchnAttri()
         {
             // This cast assumes m_SignalAttri holds a VirchnAttri, and it throws

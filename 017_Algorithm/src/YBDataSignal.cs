@@ -21,5 +21,13 @@ namespace Algorithm
         {
             return (YBDataAttri)m_SignalAttri;
         }
+
+        /// <summary>
+        /// 结果数据类型即本输出在存盘数据中的序号(与 YBHSignal 相同)
+        /// </summary>
+        public int GetSaveDataIndex()
+        {
+            return GetYBDataAttri().m_DataType;
+        }
     }
 }

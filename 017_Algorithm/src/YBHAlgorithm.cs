@@ -598,6 +598,17 @@ namespace Algorithm
             return sampleAlg;
         }
 
+        /// <summary>
+        /// 在本算法所在组中新建一个算法(界面添加一行)：沿用本算法的输出选择与计算参数，不带信号
+        /// </summary>
+        public YBHAlgorithm Clone()
+        {
+            YBHAlgorithm alg = ((YBHGroup)m_ParentGroup).CreateYBHAlgorithm();
+            alg.m_YBHSel = m_YBHSel.Clone();
+            alg.m_YBHAlgParam = m_YBHAlgParam.Clone();
+            return alg;
+        }
+
         public override void StopSample() 
         {
             YBHAlgorithm saveYbhAlg = GetSaveDataAlgorithm(false) as YBHAlgorithm;

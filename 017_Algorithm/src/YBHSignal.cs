@@ -8,6 +8,17 @@ namespace Algorithm
     /// </summary>
     public class YBHSignal : SerialSignal
     {
+        public YBHSignal()
+        {
+            m_SignalAttri = new YBHAttri();
+            m_Header = new YBHHeader();
+            m_DataBuffer = new DataBuffer(DataBuffer.TIME_SERIAL_DATA);
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER;
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
+
         /// <summary>
         /// Maps a rosette parameter type to its localized display name; an unknown type yields an
         /// empty string.

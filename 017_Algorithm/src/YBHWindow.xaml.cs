@@ -5,6 +5,12 @@ namespace Algorithm
 {
     public partial class YBHWindow : Window, IDisposable, IMath
     {
+        public YBHWindow()
+        {
+            InitializeComponent();
+            this.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.EditChannal_MouseLeftButtonDown);
+            this.m_YBHView.ParentWindow = this;
+        }
 
         /// <summary>
         /// Forwards setup to the embedded view; call this before SetInputSignal, SetGroupParam or

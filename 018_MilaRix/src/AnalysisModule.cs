@@ -779,6 +779,99 @@ namespace MilaRix
                 }
             }
         }
+        //处理工具条按钮消息：回放、计算、视图与布局按钮交给分析视图
+        protected override bool OnProcessToolButton(DHControlInfo info)
+        {
+            bool bProcess = true;
+            switch (info.CmdID)
+            {
+                case "AnalysisStartPlaybackFunc":
+                    m_AnalysisViewControl.StartPlayBack();
+                    if (m_MainController.IsPlayback())
+                    {
+                        SetStartPlayBackChecked(true);
+                        SetHandCalButtonEnable(false);
+                        SetAutoCalEnable(false);
+                        m_MainController.ChangeLockViewStatus(true);
+                        ShowSpeed();
+                    }
+                    break;
+                case "AnalysisStopPlaybackFunc":
+                    m_AnalysisViewControl.StopPlayBack();
+                    break;
+                case "AnalysisSlowPlaybackFunc":
+                    m_AnalysisViewControl.PlayBackLow();
+                    ShowSpeed();
+                    break;
+                case "AnalysisStepPlaybackFunc":
+                    m_AnalysisViewControl.PlayBackHigh();
+                    ShowSpeed();
+                    break;
+                case "AnalysisHandCalFunc":
+                    m_AnalysisViewControl.ClickHandCalc();
+                    break;
+                case "AnalysisAutoCalFunc":
+                    m_AnalysisViewControl.ClickAutoCalc();
+                    m_MainController.ChangeLockViewStatus(m_AnalysisParam.IsAutoCalc && m_Project.GetActiveIRun() != null);
+                    break;
+                case "MeasureTagFunc":
+                    AddRemarkEvent();
+                    if (m_Project.GetActiveIRun() != null)
+                    {
+                        RefreshEvent();
+                    }
+                    break;
+                case "DelAllChatFunc":
+                    m_AnalysisViewControl.RemoveAllControl();
+                    break;
+                case "DelChatFunc":
+                    m_AnalysisViewControl.m_ChatsManage.RemoveActiveChart();
+                    break;
+                case "ChatHorizFunc":
+                    m_AnalysisViewControl.m_ChatsManage.CheckIsNeedMemorizeInfo();
+                    m_AnalysisViewControl.m_ChatsManage.Horizontal();
+                    break;
+                case "ChatVertFunc":
+                    m_AnalysisViewControl.m_ChatsManage.CheckIsNeedMemorizeInfo();
+                    m_AnalysisViewControl.m_ChatsManage.Vertical();
+                    break;
+                case "MultiScreenFunc":
+                    m_AnalysisViewControl.m_ChatsManage.IsPutChartInWindow = !m_AnalysisViewControl.m_ChatsManage.IsPutChartInWindow;
+                    break;
+                case "AnalysisExportTestFunc":
+                    ExportTestWindow exportWindow = new ExportTestWindow();
+                    exportWindow.SetParam(m_MainController);
+                    exportWindow.ShowDialog();
+                    break;
+                default:
+                    bProcess = false;
+                    if (info.IsLayoutButton)
+                    {
+                        LayoutNode node = GetLayoutNode(info.CmdID);
+                        if (node != null)
+                        {
+                            bProcess = true;
+                            info.IsSelected = true;
+                            m_AnalysisViewControl.LoadLayOut(node.LayoutID);
+                        }
+                    }
+                    else if (IsPlugType("PluginChatType", info))
+                    {
+                        bProcess = true;
+                        PluginMenuIDInfo pi = m_Plugs[info.CmdID];
+                        m_AnalysisViewControl.m_ChatsManage.AddView(pi.PlugGuid, "", m_AnalysisViewControl.m_ChatsManage.IsPutChartInWindow, true, false, false);
+                    }
+                    else if (IsPlugType("PluginPrjChatType", info))
+                    {
+                        bProcess = true;
+                        PluginMenuIDInfo pi = m_Plugs[info.CmdID];
+                        m_AnalysisViewControl.m_ChatsManage.AddView(pi.AssicateGuid, pi.PlugGuid, m_AnalysisViewControl.m_ChatsManage.IsPutChartInWindow, true, true, false);
+                    }
+                    break;
+            }
+            return bProcess;
+        }
+
         protected override void OnUpdateToolButtonStatus(DHControlInfo info)
         {
             switch (info.CmdID)

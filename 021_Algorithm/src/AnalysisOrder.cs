@@ -1,6 +1,3 @@
-using Snapgene;
-using Controls;
-using Lib;
 using System.Windows;
 using ObdeVio;
 using System.Runtime.CompilerServices;

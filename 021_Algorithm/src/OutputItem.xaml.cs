@@ -2,8 +2,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using ObdeVio;
-using DHPanel;
-using ObdeVio.Service;
 using System.Windows.Media;
 using System.Reflection.Emit;
 

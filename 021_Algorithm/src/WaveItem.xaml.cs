@@ -172,7 +172,7 @@ namespace Algorithm {
                 List<float[]> listvalue = new List<float[]>();
                 // Reads the last one time unit, clamped at 0: maxTime 0.4 gives 0 to 0.4, maxTime
                 // 5 gives 4 to 5.
-                signal.ReadStatDataFromBuffer(start, maxTime - blockSize < 0 ? 0 : maxTime - blockSize, maxTime, ref values, ref offsets, ref listvalue);
+                signal.ReadStatDataFromBuffer(start, maxTime - blockSize < 0 ? 0 : maxTime - blockSize, maxTime, out values, out offsets, out listvalue);
                 if (listvalue.Count > 0)
                 {
                     values = listvalue[0];

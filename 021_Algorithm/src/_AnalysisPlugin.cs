@@ -1,7 +1,7 @@
 using ObdeVio;
 using Algorithm;
-using System.Xml;
 using Window;
+using System.Xml;
 
 namespace Algorithm
 {

@@ -5,10 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Documents;
 using System.Xml;
-using DHAlgorithm;
-using DHAlgorithm.Signal;
 using ObdeVio;
-using HardWareUser;
 using static Algorithm.RainFlow;
 using static Algorithm.RainFlowMeanSignal;
 using static Algorithm.RainFlowRangeSignal;
@@ -19,7 +16,7 @@ namespace Algorithm
     /// <summary>
     /// Rain flow analysis class
     /// </summary>
-    public class RainFlowAlgorithm : DHAlgorithm.DHAlgorithm
+    public class RainFlowAlgorithm : DHAlgorithm
     {
 
         public const string XML_RAINSTREAMSUFFIX = "RainStreamSuffix";
@@ -860,7 +857,7 @@ namespace Algorithm
         private void SetOperatorFileRealitive(Signal signal, SourceDataOperator fileOperator, int analysisSize, string strDirectory, string fileName, string fileSuffix,bool bCreate)
         {
             signal.SetDataOperator(fileOperator);
-            fileOperator.OpenFile(strDirectory, fileName, fileSuffix, bCreate);
+            fileOperator.OpenFile(strDirectory, fileName, fileSuffix, bCreate, false);
             // Records are 4 bytes per value, matching float samples.
             fileOperator.SetParam(m_SampleDataCollect,
                 4 * analysisSize,
@@ -1164,7 +1161,7 @@ namespace Algorithm
         /// Clone
         /// </summary>
         /// <returns>Algorithm class</returns>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             RainFlowAlgorithm rainFlowAlg = (RainFlowAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             rainFlowAlg.m_AlgParam = m_AlgParam.Clone();

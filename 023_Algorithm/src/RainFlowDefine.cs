@@ -1,7 +1,5 @@
 using Algorithm;
-using Interface;
 using System.Windows.Forms;
-using Analysis;
 
 namespace Algorithm
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Interface;
 using System.Xml;
-using Analysis;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
@@ -120,7 +118,7 @@ namespace Algorithm
         /// <param name="strDirectory"></param>
         /// <param name="bNew"></param>
         /// <returns></returns>
-        public override Group Clone(Analysis.Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)
+        public override Group Clone(Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)
         {
             RainFlowGroup pAvgStream = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew) as RainFlowGroup;
             if (pAvgStream != null)

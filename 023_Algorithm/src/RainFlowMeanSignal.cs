@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Interface;
-using Analysis;
-using HardwareClient;
-using DataOperator;
+using Header = Algorithm.SignalHeader;
 
 namespace Algorithm
 {

@@ -11,14 +11,8 @@ using System.Windows.Threading;
 
 using ObdeVio;
 using FenbeVel;
-using DHAlgorithm;
-using DHMath;
 using LorveRa;
 
-using DataWFSN3509;
-using DataDevice;
-using DataSign;
-using DataSingModule;
 
 
 namespace Algorithm

@@ -208,7 +208,7 @@ namespace Algorithm
             // The size is 23 because CarOctave fills this array and indices 0 to 22 are then
             // copied out.
             float[] fltNums = new float[23];
-            co.GetDefaultWeightValue(m_nShakeType, ref fltNums);
+            co.GetDefaultWeightValue(m_nShakeType, out fltNums);
             m_fltNum0 = fltNums[0];
             m_fltNum1 = fltNums[1];
             m_fltNum2 = fltNums[2];

@@ -155,7 +155,7 @@ namespace Algorithm
             }
         }
 
-        public override void ReplaceSourceSignalAfterCloneOtherRun(List<string> sourceserials, List<Signal> signals, IObdeVio.ILookupSignal look, ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
+        public override void ReplaceSourceSignalAfterCloneOtherRun(List<string> sourceserials, List<Signal> signals, ILookupSignal look, ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {
             base.ReplaceSourceSignalAfterCloneOtherRun(sourceserials, signals, look, sourceTimeAnalysis, desTimeAnalysis);
             //复制到其他runID
@@ -1266,12 +1266,12 @@ namespace Algorithm
                     }
                     // CalData returns false while it is still collecting blocks. Nothing is stored
                     // or written until it reports a result for this block.
-                    bool accumulate = m_CarOctave.CalData(octaveSignal, ref desOutput, ref total, ref compresive);
+                    bool accumulate = m_CarOctave.CalData(octaveSignal, out desOutput, out total, out compresive);
 
                     if (accumulate)//实时分析 不采集完一直累计
                     {
                         float[] xValue=null;
-                        m_CarOctave.GetXValue(ref xValue);
+                        m_CarOctave.GetXValue(out xValue);
                         //保存各项结果
                         GetSaveDataAlgorithm(false);
 
@@ -1347,7 +1347,7 @@ namespace Algorithm
             }
             catch (Exception e)
             {
-                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.LogLevelERROR);
+                Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Error);
             }
            
            

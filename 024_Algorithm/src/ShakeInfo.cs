@@ -1,12 +1,7 @@
 using System;
 using System.Windows.Controls;
-using SearchSignalGlobal;
-using DHData;
-using DHSignal;
 using ObdeVio;
-using GlobalCommon;
 
-using DHAlgorithm;
 
 
 namespace Algorithm
@@ -101,7 +96,7 @@ namespace Algorithm
             // Sized 23 to match the octave points FltNum0 to FltNum22.
             float[] nums = new float[23];
             CarOctave CarOctave = new CarOctave();
-            CarOctave.GetDefaultWeightValue(type, ref nums);
+            CarOctave.GetDefaultWeightValue(type, out nums);
 
             FltNum0 = nums[0]; FltNum1 = nums[1]; FltNum2 = nums[2]; FltNum3 = nums[3]; FltNum4 = nums[4];
             FltNum5 = nums[5]; FltNum6 = nums[6]; FltNum7 = nums[7]; FltNum8 = nums[8]; FltNum9 = nums[9];

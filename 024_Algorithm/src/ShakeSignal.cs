@@ -1,6 +1,5 @@
 using ObdeVio;
 using System.Collections.Generic;
-using ZalneBex = ObdeVio.AlgoGlobal;
 
 
 namespace Algorithm

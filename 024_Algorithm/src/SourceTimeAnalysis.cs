@@ -1,12 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using SearchSignalGlobal;
-using DHData;
 using ObdeVio;
 using System.Xml;
-using DHSignal;
-using GlobalCommon;
-using DHAlgorithm;
 
 namespace Algorithm
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Display;
-using ViewControlInterface;
 
 namespace ViewControl
 {

@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Display;
-using MSDataHandler;
 using Algorithm;
 using ObdeVio;
-using MSDataDefine;
 using System.Diagnostics;
 using FenbeVel;
 using Common;
 using System.Xml;
 using System.Drawing;
 using System.Runtime.CompilerServices;
-using DisplayFacade;
 using AnalysisInterface;
 
 namespace ViewControl
@@ -628,7 +625,7 @@ namespace ViewControl
             {
                 return;
             }
-            ExtFun.SendCmd(m_Chat, 109, CURSOR_TYPE.CURSOR_DOUBLE, null);
+            ExtFun.SendCmd(m_Chat, 109, CURSOR_TYPE.CURSOR_TYPE_DOUBLE, null);
         }
 
 
@@ -1468,7 +1465,7 @@ namespace ViewControl
             double dbvalue = 0;
             if (!ExtFun.QueryCmd(m_Chat, m_QueyCmd, 19, null, null))
             {
-                DHMsgBox.Show(4512, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(4512, DHMsgBoxIcon.Information);
                 return;
             }
             // Both cursor positions are read below, so exactly two cursors are required.
@@ -1476,7 +1473,7 @@ namespace ViewControl
             olecursor= (CURSOR)m_QueyCmd.m_wParam;
             if (olecursor.GetCursorCount() != 2)
             {
-                DHMsgBox.Show(4513, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(4513, DHMsgBoxIcon.Information);
                 return;
             }
             startTime = olecursor.GetCursorPos(0);
@@ -1539,7 +1536,7 @@ namespace ViewControl
             }
             if (lstYSignal.Count == 0)
             {
-                DHMsgBox.Show(4515, DHMsgBoxIcon.Info);
+                DHMsgBox.Show(4515, DHMsgBoxIcon.Information);
                 return;
             }
             // Taking a value counts as the normal flow. This tells PrepareSample to advance to the
@@ -1847,7 +1844,7 @@ namespace ViewControl
                 {
                     // After a failed write, the file is not offered for opening.
                     bShow = false;
-                    DHMsgBox.Show(ex.Message, DHMsgBoxIcon.Info);
+                    DHMsgBox.Show(ex.Message, DHMsgBoxIcon.Information);
                 }
                 finally
                 {

@@ -71,7 +71,13 @@ namespace Algorithm
         /// <summary>
         /// 凯塞（Kaiser）
         /// </summary>
-        WIN_TYPE_KAISER
+        WIN_TYPE_KAISER,
+        // the further windows AnalysisMath's FFT window offers, after the ten above (WindowCoef and the native side know none of them and leave the data unweighted)
+        CSWIN, HNMWIN, HNSWIN, FFWIN, BMHWIN, SFTWIN, CSCQWIN, CSLJWIN, DWFDSC9WIN, DWFDSC8WIN, FWHWIN, SINCWIN, GK_FLEXWIN, GK_FLATTOPWIN,
+        /// <summary>
+        /// 用户自定义窗
+        /// </summary>
+        EUSERDEFINE
     }
     /// <summary>
     /// 平均类型
@@ -103,7 +109,11 @@ namespace Algorithm
         AVERAGE_TYPE_NONE = AVERAGE_MODE_NONE,
         LINER_AVERAGE = AVERAGE_MODE_LINEAR, AVERAGE_ARITHMETIC = AVERAGE_MODE_LINEAR, ENERGY = AVERAGE_MODE_LINEAR, AVERAGE_TYPE_XIANXING = AVERAGE_MODE_LINEAR,
         EXPONENT_AVERAGE = AVERAGE_MODE_EXPONENT, EXP = AVERAGE_MODE_EXPONENT, AVERAGE_TYPE_INDEX = AVERAGE_MODE_EXPONENT,
-        PEAKHOLD_AVERAGE = AVERAGE_MODE_PEAKHOLD, MAX = AVERAGE_MODE_PEAKHOLD, AVERAGE_TYPE_PEAK = AVERAGE_MODE_PEAKHOLD
+        PEAKHOLD_AVERAGE = AVERAGE_MODE_PEAKHOLD, MAX = AVERAGE_MODE_PEAKHOLD, AVERAGE_TYPE_PEAK = AVERAGE_MODE_PEAKHOLD,
+        // and under the names the octave charts' files use (136, 137)
+        AVERAGE_TYPE_LINE = AVERAGE_MODE_LINEAR, LINE_AVERAGE_SOUND_PRESSURE = AVERAGE_MODE_LINEAR,
+        AVERAGE_TYPE_EXPONENT = AVERAGE_MODE_EXPONENT, EXPONENTIAL_AVERAGE_SOUND_PRESSURE = AVERAGE_MODE_EXPONENT,
+        AVERAGE_TYPE_MAX = AVERAGE_MODE_PEAKHOLD, MAX_SOUND_PRESSURE = AVERAGE_MODE_PEAKHOLD
     }
     /// <summary>
     /// 频谱倍频程类型
@@ -133,7 +143,9 @@ namespace Algorithm
         /// <summary>
         /// 1/24倍频程    
         /// </summary>
-        TYPE_TWENTYFOURTH_OCTAVE
+        TYPE_TWENTYFOURTH_OCTAVE,
+        // 1/3 octave under the name the octave charts' files use (136, 137)
+        THIRD_OCTAVE = TYPE_THIRD_OCTAVE
 
     }
     /// <summary>

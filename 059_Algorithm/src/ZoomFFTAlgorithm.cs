@@ -5,6 +5,14 @@ namespace Algorithm
     public class ZoomFFTAlgorithm
     {
         /// <summary>
+        /// 一次 Zoom FFT 读入的实际采样点数：信号的分析块长
+        /// </summary>
+        public static long Zoom_GetRealSampleNum(Signal signal)
+        {
+            return signal.GetAnalysisBlockSize();
+        }
+
+        /// <summary>
         /// Asks the native library how many output points a zoom over the start to end band will
         /// produce, returned in nZoomLen.
         /// </summary>

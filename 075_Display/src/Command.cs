@@ -36,6 +36,16 @@ namespace Display
             PROCESS_STOP = OPERATE_ID.OPERATE_GET_ORIGIN_DATA,
             PROCESS_UPDATE = OPERATE_ID.OPERATE_REFRESH_CHAT
         }
+        /// <summary>
+        /// 预览图形(013 疲劳分析的 S-N 曲线)所发命令号：自动刻度即刻度改变(wParam 为刻度类型)；
+        /// 禁止图形切换、关联坐标轴两项树中无处记载其编号，取选定值
+        /// </summary>
+        public static class COMMAND_EN
+        {
+            public const int CMD_AUTO_SCALE = OPERATE_ID.OPERATE_SCALE_CHANGE;
+            public const int CMD_ENABLE_CHATSWITCH = 901;
+            public const int CMD_RELATED_AXIS = 902;
+        }
         public int m_OperateID;
         public int m_nLineIndex;
         public object m_wParam;

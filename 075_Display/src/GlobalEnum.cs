@@ -113,7 +113,17 @@ namespace Display
         SCALE_TYPE_FIXED,           //固定刻度
         SCALE_TYPE_ANNULAR,         //环形刻度
         CHART_SCALE_DEVIATION,      //偏差刻度
-        BOTH_LOGARITHM              //XY同时对数显示（144 材料 S-N 曲线用，取值接在末尾）
+        BOTH_LOGARITHM,             //XY同时对数显示（144 材料 S-N 曲线用，取值接在末尾）
+        SCALE_YT_TYPE = SCALE_TYPE_AUTO, //Y轴随数据自动刻度(013 疲劳分析预览)
+    }
+
+    /// <summary>
+    /// 关联坐标轴(Command.COMMAND_EN.CMD_RELATED_AXIS)的轴(013 疲劳分析预览)
+    /// </summary>
+    public enum SCALE_XY_TYPE
+    {
+        SCALE_X_TYPE = 0,
+        SCALE_Y_TYPE = 1,
     }
 
     public enum CAL_TYPE_X

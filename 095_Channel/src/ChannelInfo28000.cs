@@ -30,10 +30,23 @@ namespace Channel
         public static ChannelBaseParam28000 CreateParam(int nCardType, int nMeasureType)
         {
             if (nCardType == (int)CARD_TYPE_28000.CARD_TYPE_28314)
-                return new ChannelParam28314C();
+                return nMeasureType == (int)CARD_MEASURE_TYPE_28000.CARD_MEASURE_TYPE_IEPE ? (ChannelBaseParam28000)new ChannelParam28314I() : new ChannelParam28314C();
             if (nMeasureType == (int)CARD_MEASURE_TYPE_28000.CARD_MEASURE_TYPE_CURRENT)
                 return new ChannelParam28144I();
             return new ChannelParam28144V();
+        }
+
+        /// <summary>
+        /// 由仪器返回的通道xml串装载
+        /// </summary>
+        public void Load(string str)
+        {
+            if (string.IsNullOrEmpty(str))
+                return;
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
+            xmlDoc.InnerXml = str;
+            Load(xmlDoc.DocumentElement);
         }
 
         public void Load(XmlNode node)

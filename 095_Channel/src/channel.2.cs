@@ -39,6 +39,9 @@ namespace Channel
         CHANNEL_IO = IO_CHANNEL_STYLE,//IO口通道
         IOChannel = IO_CHANNEL_STYLE,//IO口通道
         INVALID = CS_UNKNOW,//不区分类型(全部通道)
+        //以下为刻度组插件(166)所用的名称
+        CIRCUIT_IO = IO_CHANNEL_STYLE,//IO口通道
+        CHAN_STYLE_BOBACK_GT216 = PWM_CHANNEL_STYLE,//PWM通道
 
     }
 

@@ -11,5 +11,8 @@ namespace FenbeVel
         Error,
         Question,
         Success = Information,
+        Achieve = Information,
+        Info = Information,
+        Warn = Warning,
     }
 }

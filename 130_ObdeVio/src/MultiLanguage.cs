@@ -69,6 +69,19 @@ namespace ObdeVio
         }
 
         /// <summary>
+        /// 用键 key 的文本设置控件的标题（Title、Text 或 Header，取其一）
+        /// </summary>
+        public static void UpdateControlText(object control, string key)
+        {
+            System.Type type = control.GetType();
+            System.Reflection.PropertyInfo title = type.GetProperty("Title") ?? type.GetProperty("Text") ?? type.GetProperty("Header");
+            if (title != null && title.PropertyType.IsAssignableFrom(typeof(string)))
+            {
+                title.SetValue(control, GetText(key), null);
+            }
+        }
+
+        /// <summary>
         /// Any failure reading LanguageConfig.xml, including a missing node or attribute, falls
         /// back to "chinese".
         /// </summary>

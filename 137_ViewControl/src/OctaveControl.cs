@@ -61,6 +61,13 @@ namespace ViewControl
             this.SetStyle(ControlStyles.DoubleBuffer | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
             m_Event.Reset();
         }
+        /// <summary>
+        /// No file says which action type the octave chart sets (its twin, 136's OctaveAlgorithmControl,
+        /// sets none), so the base control's mouse and menu actions stay as they are.
+        /// </summary>
+        private void SetActionType()
+        {
+        }
         public int GetAverageCount()
         {
             if (m_lstChatSignal.Count != 0)
@@ -210,8 +217,8 @@ namespace ViewControl
 
         void CalStartPosAndFreqNum(bool bChangeLow)
         {
-            Octave.GetOctaveFreqNumAndStartPos((int)m_AlgParam.m_OctaveType, ref m_AlgParam.m_WeightType, ref m_AlgParam.m_OctaveHighIndex, ref m_AlgParam.m_OctaveLowIndex, ref m_AlgParam.m_StartPos,
-                   ref m_AlgParam.m_CenterFreqNum, ref m_AlgParam.m_StartFreq, ref m_AlgParam.m_EndFreq, bChangeLow);
+            Octave.GetOctaveFreqNumAndStartPos((int)m_AlgParam.m_OctaveType, ref m_AlgParam.m_WeightType, ref m_AlgParam.m_OctaveHighIndex, ref m_AlgParam.m_OctaveLowIndex, out m_AlgParam.m_StartPos,
+                   out m_AlgParam.m_CenterFreqNum, out m_AlgParam.m_StartFreq, out m_AlgParam.m_EndFreq, bChangeLow);
         }
 
         private void AddChat(Signal signal)

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Display;
+using Algorithm;
 using System.Drawing;
 
 namespace ViewControl
@@ -109,13 +110,13 @@ namespace Display
             
             addline.condition.m_Scale.m_nXScaleType = m_nXScaleType;
             // The octave curve always uses this Y scale type, whatever m_nXScaleType holds.
-            addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.SCALE_TIME_SERIAL;
+            addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.SCALE_TYPE_AUTO;
 
             addline.condition.m_Cursor.ChangeCursorType(m_CursorType);
 
             addline.condition.m_YSignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
             addline.origin.m_YAxisDataCondition.m_nSignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
-            addline.condition.m_YDataType = (int)DATA_TYPE.DATA_TYPE_CURVE;
+            addline.condition.m_YDataType = (int)LINE_DATA_TYPE.LINETYPEConnect;
 
             addline.origin.m_YAxisDataCondition.m_strRunSerialNumber = m_strYRunSerialNumber;
             addline.origin.m_YAxisDataCondition.m_strRunName = m_strYRunName;

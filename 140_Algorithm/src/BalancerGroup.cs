@@ -122,7 +122,7 @@ namespace Algorithm
                  signal = null;
                  return signal;
              }
-             signal = lists[index].DesSignals.Find(info => info.GetSignalType() == (int)Signal.SignalType.SPEEDORDERRESAMPLING);
+             signal = lists[index].DesSignals.Find(info => info.GetSignalType() == (int)SignalType.ResampleSignal);
              return signal;
          }
          public Signal GetOrderSignal(string algName, int index)
@@ -134,7 +134,7 @@ namespace Algorithm
                  signal = null;
                  return signal;
              }
-             signal = lists[index].DesSignals.Find(info => info.GetSignalType() == (int)Signal.SignalType.ORDERDATA);
+             signal = lists[index].DesSignals.Find(info => info.GetSignalType() == (int)SignalType.OrderSpectrumSignal);
              return signal;
          }
          public Signal GetBodeSignal(string algName, int index)
@@ -146,7 +146,7 @@ namespace Algorithm
                  signal = null;
                  return signal;
              }
-             signal = lists[index].DesSignals.Find(info => info.GetSignalType() == (int)Signal.SignalType.BODE);
+             signal = lists[index].DesSignals.Find(info => info.GetSignalType() == (int)SignalType.OrderBodeSignal);
              return signal;
          }
          public Signal GetCanSignal(string algName)
@@ -160,7 +160,7 @@ namespace Algorithm
              }
              // All analyses under one name share the same speed channel, so the first one is
              // enough.
-             signal = lists[0].SourceSignals.Find(info => info.GetSignalType() == (int)Signal.SignalType.ROTATEDATA);
+             signal = lists[0].SourceSignals.Find(info => info.GetSignalType() == (int)SignalType.CanvSignal);
              return signal;
          }
          public String GetCanChannel()
@@ -230,7 +230,7 @@ namespace Algorithm
          public BalancerGroup() : base()
          {
              m_GroupName = "Balancer";
-             m_GroupType = (int)SIDType.STGROUP.GROUP_BALANCER;
+             m_GroupType = OrderDefine.BalancerType;
              orderParam = new OrderAlgorithmParam();
              orderParam.CanUpLimit = -1.0f;
              orderParam.OrderUpLimit = 8;

@@ -1,5 +1,4 @@
 using ObdeVio;
-using ObdeVio.BigDataAboutComputer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -530,7 +529,7 @@ namespace Algorithm
             return 3;
         }
 
-        public override void PrepareSample(ObdeVio.Sample_Info sampleinfo)
+        public override void PrepareSample(Sample_Info sampleinfo)
         {
             base.PrepareSample(sampleinfo);
 

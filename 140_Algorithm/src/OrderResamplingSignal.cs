@@ -9,6 +9,17 @@ namespace Algorithm
         private int currentBlockIndex = 0; // Block索引，用来获取转速
         private int dataIndex = 0;
 
+        public OrderResamplingSignal()
+        {
+            m_SignalAttri = new OrderSignalAttri();
+            m_Header = new OrderBodeHeader();
+            m_SignalAttri.m_SignalType = (int)SignalType.ResampleSignal;
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+            m_DataBuffer = new DataBuffer(DataBuffer.BLOCK_DATA);
+        }
+
 
         public List<OrderPostion> PositionList
         {
@@ -376,16 +387,16 @@ namespace Algorithm
         private fcomplex GetOrderData(int blockIndex, int startIndex)//blockIndex，想要读第几行
         {
             fcomplex res = new fcomplex();
-            if (m_ParentAlgo != null && m_ParentAlgo.IsExistSignalType((int)SigType.Order1))
+            if (m_ParentAlgo != null && m_ParentAlgo.IsExistSignalType((int)SignalType.OrderSpectrumSignal))
             {
-                Signal sig = m_ParentAlgo.DesSignals.Find(F => F.GetSignalType() == (int)SigType.Order1);
+                Signal sig = m_ParentAlgo.DesSignals.Find(F => F.GetSignalType() == (int)SignalType.OrderSpectrumSignal);
                 if (sig != null)
                 {
                     float[] resAmp = null, resPhase = null;//接收参数
                     List<float[]> temp = null;//接收参数 接收Order日志
 
                     float time = GetTime(blockIndex);
-                    sig.ReadStatDataFromBuffer(sig.GetBufferIntantIndex(), time, (float)(time + 0.001), ref resAmp, ref resPhase, ref temp);
+                    sig.ReadStatDataFromBuffer(sig.GetBufferIntantIndex(), time, (float)(time + 0.001), out resAmp, out resPhase, out temp);
                     if (temp == null || temp.Count == 0)
                     {
                         int index = GetPosition(blockIndex);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DHAlgorithm;
 using ZalneBex;
 namespace Algorithm
 {
@@ -36,9 +35,9 @@ namespace Algorithm
             // GetOrderSignalAttri and GetOrderSignalHead cast with "as" and return null otherwise.
             m_SignalAttri=new OrderSignalAttri();
             m_Header = new OrderBodeHeader();
-            m_Header.m_SignalType = (int)HeaderSignalType.enOrderSpectrum;
+            m_Header.m_SignalType = (int)SignalType.OrderSpectrumSignal;
 
-            m_SignalAttri.m_SignalType = (int)HeaderSignalType.enOrderSpectrum;
+            m_SignalAttri.m_SignalType = (int)SignalType.OrderSpectrumSignal;
             m_SignalAttri.m_MaxScaleValue = 20000;
             m_SignalAttri.m_MinScaleValue = 0;
             m_SignalAttri.m_IsInside = false;
@@ -186,7 +185,7 @@ namespace Algorithm
             // values.
             int num = orderSignalAttri.OrderUpLimit * orderSignalAttri.OrderCycleCount * 2;
             fcomplex[] lstData = null;
-            int iReaded = this.m_DataOperator.ReadBlockData(nBlockIndex, ref lstData, 0);
+            int iReaded = this.m_DataOperator.ReadBlockData(nBlockIndex, out lstData, 0);
             if (iReaded == 0)
             {
                 if (lstYData == null)

@@ -218,7 +218,7 @@ namespace ParamSetup
             m_MainController.ShowTip(MultiLanguage.GetText(52593));// 正在初始化电压和电阻值，请稍候....
             string strKeyValues = "";
             // 正在初始化电压和电阻数值，请稍后...
-            m_IPFIControl.GetInitialVolAndRes(ref strKeyValues);
+            m_IPFIControl.GetInitialVolAndRes(out strKeyValues);
             List<Channel_Key_Value> lstKeyValue;
             // The XML returned by the unit is parsed into one key-value per channel; m_fltValue
             // holds the voltage and m_fltValue2 the resistance.
@@ -231,7 +231,7 @@ namespace ParamSetup
             }
             InitUI(false);
             m_MainController.HideTip();
-            FenbeVel.DHMsgBox.ShowC(MultiLanguage.GetText(52586));
+            FenbeVel.DHMsgBox.Show(MultiLanguage.GetText(52586));
             m_MainController.ScopSample();
         }
         /// <summary>
@@ -428,7 +428,7 @@ namespace ParamSetup
                 lstMeasureTempChanInfo.Add(measureChanInfo);
             }
 
-            bool bSuccess = MSOffice.HeatFlowParamHelper.FillPluseByBlowUpChannelName(lstMeasureTempChanInfo, ref errorMessage);
+            bool bSuccess = MSOffice.HeatFlowParamHelper.FillPluseByBlowUpChannelName(lstMeasureTempChanInfo, out errorMessage);
             return bSuccess;
         }
 

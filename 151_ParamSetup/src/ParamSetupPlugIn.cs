@@ -15,8 +15,8 @@ namespace ParamSetup
             }
             else
             {
-                mainForm = new ZENMETROView();
-                ((ZENMETROView)mainForm).SetParam(m_MainController, m_HardWareCtrl);
+                mainForm = new PFIView();
+                ((PFIView)mainForm).SetParam(m_MainController, m_HardWareCtrl);
             }
             // Key is the plugin's identity and should stay the same across builds. Name is the
             // localized text for id 52501.

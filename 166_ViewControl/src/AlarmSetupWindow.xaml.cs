@@ -2,7 +2,6 @@
 using Algorithm;
 using Channel;
 using Common;
-using DateAnalysis;
 using ObdeVio;
 using FenbeVel;
 using System;

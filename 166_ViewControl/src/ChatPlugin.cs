@@ -1,6 +1,5 @@
 #region using
 using ObdeVio;
-using DHInterface;
 using Display;
 using DisplayCommon;
 

@@ -4,7 +4,6 @@ using Channel;
 using DisplayCommon;
 using Common;
 using ObdeVio;
-using Analyse;
 using Algorithm;
 using Display;
 

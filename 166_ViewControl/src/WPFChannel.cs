@@ -113,9 +113,7 @@ namespace ViewControl
             set
             {
                 _DownLimit = value;
-                // The event names "DownLimit" while the bound property is LowLimit, so bindings to
-                // LowLimit do not refresh from this event.
-                OnPropertyChanged("DownLimit");
+                OnPropertyChanged("LowLimit");
             }
         }
 

@@ -3,7 +3,6 @@
 using Algorithm;
 using Channel;
 using Common;
-using DateAnalysis;
 using ObdeVio;
 using System;
 using System.ComponentModel;

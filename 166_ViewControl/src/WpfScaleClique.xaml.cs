@@ -31,11 +31,10 @@ namespace ViewControl
         {
             bool Prepared = base.PrepareSample(sampleinfo);
 
-            // IO write data is passed only during live sampling, and the cast assumes the sample
-            // info is a Sample_AkInfoEx2.
+            // IO write data is passed only during live sampling.
             if (!m_IsAnalysis)
             {
-                m_MainPanel.PrepareSample((sampleinfo as Sample_AkInfoEx2).m_WriteIO);
+                m_MainPanel.PrepareSample(sampleinfo.m_WriteIO);
             }
             return Prepared;
         }

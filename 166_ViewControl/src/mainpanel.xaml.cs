@@ -129,7 +129,7 @@ namespace ViewControl
             }
 
             Signal signal = m_SelectPWMParam.m_Signal;
-            DAQCHANINFO daqChnInfo = signal.GetAttri();
+            SignalAttri daqChnInfo = signal.GetAttri();
             float dutyValue;
             m_IWriteIO.GetPWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, (int)daqChnInfo.m_MacChnID, out dutyValue);
             tbDutyRatio.Text = dutyValue.ToString();
@@ -192,7 +192,7 @@ namespace ViewControl
             this.Dispatcher.Invoke(new Action(() => 
             {
                 Signal signal = m_SelectPWMParam.m_Signal;
-                DAQCHANINFO daqChnInfo = signal.GetAttri();
+                SignalAttri daqChnInfo = signal.GetAttri();
                 float dutyValue;
                 m_IWriteIO.GetPWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, (int)daqChnInfo.m_MacChnID, out dutyValue);
                 tbDutyRatio.Text = dutyValue.ToString();
@@ -435,7 +435,7 @@ namespace ViewControl
 
                 foreach (Signal signal in signallist)
                 {
-                    Group mygroup = analysisTime.FindGroup((SIGNAL_TYPE)signal.GetSignalType(), signal.GetSerialNumber());
+                    Group mygroup = analysisTime.FindGroup(signal.GetSignalType(), signal.GetSerialNumber());
 
                     if (null == mygroup)
                     {
@@ -580,7 +580,7 @@ namespace ViewControl
             }
 
             Signal signal = m_SelectPWMParam.m_Signal;
-            DAQCHANINFO daqChnInfo = signal.GetAttri();
+            SignalAttri daqChnInfo = signal.GetAttri();
 
             if (m_IWriteIO != null)
             {

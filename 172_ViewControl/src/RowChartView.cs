@@ -408,7 +408,7 @@ namespace ViewControl
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog("BaseControl_Paint " + ex.StackTrace + ex.Message, ObdeVio.Utility.LogLevel.LOG_ERROR);
+                ObdeVio.Utility.WriteLog("BaseControl_Paint " + ex.StackTrace + ex.Message, ObdeVio.Utility.LogLevel.Error);
             }
         }
 

@@ -48,18 +48,16 @@ namespace ViewControl
             base.InitChat(null);
 
             Common.ChartStyleParamSet data = new Common.ChartStyleParamSet();
-            data.SetStyle(CHART_STYLE.CHART_STYLE_OSCI, true);
+            data.SetStyle(CHART_STYLE.DEFAULT, true);
             base.GetChat().SetStyleParam(data.GetStyle());
 
             base.ChangeSelectLine(lstSignal, true);
             base.SetContextMenu(null);
 
-            ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SCALETYPE, SCALE_TYPE.SCALE_TYPE_RECTANGLE, null);	                 //设置笛卡尔直角坐标系
-            ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SETCURSOR, CURSOR_TYPE.CURSOR_TYPE_NEWDOUBLEZONE, null);	    //设置游标类型
-            ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SHOW_CHAT_MENU, false, null);
+            ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SCALETYPE, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);	                 //设置笛卡尔直角坐标系
+            ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SETCURSOR, CURSOR_TYPE.CURSOR_TYPE_DOUBLE, null);	    //设置游标类型
             ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SHOWADATEASTEXT, true, null);				//设置时标为True
             ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_SHOW_CURSOR_TIPS, false, null);						//设置是否显示游标
-            ExtFun.SendCmd(base.GetChat(), CommandId.CMD_ID_REVERSEYAXIS, 4, null);        //设置为反转Y轴的坐标系
 
             AddCursorChangedEvent(base.GetChat());
         }
@@ -103,9 +101,9 @@ namespace ViewControl
         private void ChartView_EventCursorPosChanged(object sender, Display.CursorPosChangedArgs e)
         {
             CursorInfo cursorInfo = new PreviewControl.CursorInfo();
-            base.GetCursorData(ref cursorInfo);      //获得游标信息
+            base.GetCursorData(out cursorInfo);      //获得游标信息
 
-            QueryCommand queryCommandAttr = new QueryCommand((int)CommandId.CMD_ID_GETCHATDATARANGE);
+            QueryCommand queryCommandAttr = new QueryCommand(CommandId.CMD_ID_GETCHATDATARANGE);
             if (!base.GetChat().Query(queryCommandAttr))
             {
                 return;
@@ -190,7 +188,7 @@ namespace ViewControl
         public void ChangeCursor(int startPos, int ds)
         {
             PreviewControl.CursorInfo cursorInfo = new CursorInfo();
-            base.GetCursorData(ref cursorInfo);
+            base.GetCursorData(out cursorInfo);
             cursorInfo.nLeft1 = startPos;
             cursorInfo.nRight1 = startPos + ds;
             base.ChangeCursorSelectPos(cursorInfo);

@@ -340,7 +340,7 @@ namespace MilaRix
             // unchanged.
             FileInfo[] beforefiles = subFolder.GetFiles("*.csv");
             Export export = new Export();
-            export.OutPut(param, selPara);
+            export.OutPut(param, selPara, null);
 
             FileInfo[] afterfiles = subFolder.GetFiles("*.csv");
             if (afterfiles != null && afterfiles.Length > 0)

@@ -327,7 +327,7 @@ namespace MilaRix
                     text[i + 1, 6] = resultData.m_SensorId.ToString();
                     text[i + 1, 7] = resultData.m_TransFactor.ToString();
                 }
-                MSWord.CreateAndFillTable(rowCount, colCount, text, true, true, 10.5f, null);
+                MSWord.CreateAndFillTable(rowCount, colCount, text, true, true, 10.5f);
 
                 MSWord.StartNewPage();
                 
@@ -530,7 +530,7 @@ namespace MilaRix
             {
                 return;
             }
-            List<int> lstDataType = new List<int>{ (int)DataType.Time };
+            List<int> lstDataType = new List<int>{ SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             run.FindSignal(lstDataType, ref m_AllTimeSignals, true, false );
         }
 

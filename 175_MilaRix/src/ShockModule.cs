@@ -282,7 +282,7 @@ namespace MilaRix
                     bool succeed = DHMsgBox.Show(3711, DHMsgBoxIcon.Question, null, false, 9);
                     if (succeed)
                     {
-                        Process.Start(fileName);
+                        System.Diagnostics.Process.Start(fileName);
                     }
                 }
                 else

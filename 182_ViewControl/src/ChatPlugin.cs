@@ -5,7 +5,6 @@ using ObdeVio;
 using Display;
 using System.Xml;
 using System.Windows.Forms;
-using RunGongli;
 using RunGongliLine;
 
 namespace ViewControl
@@ -30,7 +29,7 @@ namespace ViewControl
         /// Builds the view pair: StableControl is the shown table host and StableView is the
         /// parameter panel. The chat object ties them together.
         /// </summary>
-        public override void GetBaseControl(int width, int height, List<string> projectParams, XmlNode node, bool isProjectChat, out Display.CommonControl baseControl, out Display.IParamControl paramControl)
+        public override void GetBaseControl(int width, int height, List<string> projectParams, XmlNode node, bool isProjectChat, out CommonControl baseControl, out IParamControl paramControl)
         {
             StableControl stableControl1 = null;
             StableView stableView1 = null;

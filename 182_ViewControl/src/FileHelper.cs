@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Algorithm;
-using RunPublic;
 using ObdeVio;
 using System.IO;
 

@@ -4,13 +4,9 @@ using System.Linq;
 using ObdeVio;
 using Display;
 using Algorithm;
-using RunPublic;
 using System.Windows.Forms;
-using RunGongli;
-using HardChannel;
 using RunGongliLine;
 using System.IO;
-using WinFormLib;
 using FenbeVel;
 using System.Windows;
 

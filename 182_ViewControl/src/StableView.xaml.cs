@@ -11,8 +11,6 @@ using System.ComponentModel;
 using ObdeVio;
 using ViewControl;
 using FenbeVel;
-using Analysis;
-using StableChat.src;
 using System.Xml;
 
 
@@ -66,7 +64,7 @@ namespace ViewControl
         {
         }
 
-        public void SetChat(Display.Chat chat, ObdeVio.CommonControl control)
+        public void SetChat(Display.Chat chat, CommonControl control)
         {
             this.chat = chat;
 

@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using Common;
 using System.Collections.ObjectModel;
 using Channel;
-using Base;
 using FenbeVel;
 using ObdeVio;
 using System.Windows.Forms;
@@ -513,7 +512,7 @@ namespace ViewControl
             {
                 fltVal = "0";
             }
-            return ExtFun.ToString(ObdeVio.ExtFun.ToFloat(fltVal), m_Digital, "f");
+            return ObdeVio.ExtFun.ToString(ObdeVio.ExtFun.ToFloat(fltVal), m_Digital, "f");
         }
 
         private void SetRecords()
@@ -1199,14 +1198,14 @@ namespace ViewControl
                 try
                 {
                     ListCollectionView listCollectionView = GetDisplayList();
-                    List<RunGongliLine.WpfRecord> lstTable = new List<RunGongliLine.WpfRecord>();
+                    List<WpfRecord> lstTable = new List<WpfRecord>();
                     // The grouped view yields the WpfRecord items in grouped order. The type check
                     // keeps only records.
                     foreach (object item in listCollectionView)
                     {
-                        if (item is RunGongliLine.WpfRecord)
+                        if (item is WpfRecord)
                         {
-                            lstTable.Add(item as RunGongliLine.WpfRecord);
+                            lstTable.Add(item as WpfRecord);
                         }
                     }
                     List<ColumnParam> lstColumnParam_Horizontal;
@@ -1256,7 +1255,7 @@ namespace ViewControl
             ChartStyleParamSet chartStyle = m_MainController.GetChartStyle();
             // With the black-background style the header borders are white; in all other cases
             // they are black.
-            if (chartStyle.GetStyleEnum() == Display.CHART_STYLE.CS_BLACK_BACKGROUND)
+            if (chartStyle.GetStyleEnum() == Display.CHART_STYLE.BLACK)
             {
                 borderBrush = Brushes.White;
             }

@@ -328,6 +328,69 @@ namespace ViewControl
             return lstRecord;
         }
 
+        /// <summary>
+        /// 另存为: the records go to a text or Excel file (the dialog's first filter is text), or,
+        /// with the calibration-library way on, into the chosen library's template.
+        /// </summary>
+        private void btnSaveAs_Click(object sender, RoutedEventArgs e) {
+            if (m_AllRecordCount == 0) {
+                WpfUtil.WinMsgBox(30314, DHMsgBoxIcon.Warning);
+                return;
+            }
+
+            string fileName = "";
+            int filterIndex = WpfUtil.SaveFile(4431, ValteRio.Desktop, (string strFile) => {
+                fileName = strFile;
+            }, 4030, false);
+            if (string.IsNullOrEmpty(fileName))
+                return;
+
+            bool isSuccess;
+            if (m_StaticGlobal.m_IsUseDemarcateLibWay) {
+                List<List<string>> lstData = GetDemarcateLibData(ReadExportRecord());
+                if (m_StaticGlobal.m_DemarcateLibWay == DemarcateLibWay.AccuracyDemarcateLib)
+                    isSuccess = new AccuracyDemarcateLibSave().SaveFile(fileName, lstData);
+                else
+                    isSuccess = new TempZeroDemarcateLibSave().SaveFile(fileName, lstData);
+            }
+            else {
+                isSuccess = FileHelper.SaveFile(fileName, filterIndex, m_AllRecordCount, ShowTip,
+                    m_StaticGlobal.m_MainController.HideTip, GetExportHeader(), m_StaticGlobal.ReadRecord,
+                    m_StaticGlobal.IsVerticalExport, GetExportDetail());
+            }
+
+            if (isSuccess) {
+                if (WpfUtil.WinMsgBox(3711, DHMsgBoxIcon.Question))
+                    System.Diagnostics.Process.Start(fileName);
+            }
+            else {
+                WpfUtil.WinMsgBox(19411, DHMsgBoxIcon.Error);
+            }
+        }
+
+        /// <summary>
+        /// 导出的列头: the grid's column headers (index, time, condition, then one per signal).
+        /// </summary>
+        private List<string> GetExportHeader() {
+            List<string> lstHeader = new List<string>();
+            foreach (DataGridColumn column in m_DataGrid.Columns)
+                lstHeader.Add(column.Header == null ? "" : column.Header.ToString());
+            return lstHeader;
+        }
+
+        /// <summary>
+        /// 导出的明细行, lined up with the headers: each signal's channel number (machine-channel).
+        /// </summary>
+        private List<string> GetExportDetail() {
+            List<string> lstDetail = new List<string>();
+            lstDetail.Add(MultiLanguage.GetText((int)LType.LangStaticMainView.SerialNumber));
+            lstDetail.Add("");
+            lstDetail.Add("");
+            foreach (Signal signal in m_lstSignal)
+                lstDetail.Add(signal.GetMachineID() + "-" + signal.GetChannelID());
+            return lstDetail;
+        }
+
         private void ShowTip(string str) {
             m_StaticGlobal.m_MainController.ShowTip(str, false);
         }

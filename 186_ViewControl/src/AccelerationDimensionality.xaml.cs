@@ -455,7 +455,7 @@ namespace ViewControl
 
             System.Windows.Media.Brush border = System.Windows.Media.Brushes.Black;
             ChartStyleParamSet chartstyle = m_IMainController.GetChartStyle();
-            if (chartstyle.GetStyleEnum() == CHART_STYLE.CHART_STYLE_BLACK)
+            if (chartstyle.GetStyleEnum() == CHART_STYLE.BLACK)
             {
                 border = System.Windows.Media.Brushes.White;
             }

@@ -619,7 +619,7 @@ namespace ViewControl
 
             if (nStart >= 0 && nCount > 0)
             {
-                nReadedCount = m_SpeedSignal.ReadStatDataFromFile(m_InstantIndex, nStart, nCount, ref lstYData, ref lstXData, ref lstzdata);
+                nReadedCount = m_SpeedSignal.ReadStatDataFromFile(m_InstantIndex, nStart, nCount, out lstYData, out lstXData, out lstzdata);
             }
             return nReadedCount;
         }
@@ -730,7 +730,7 @@ namespace ViewControl
             Brush borderBrush = Brushes.Black;
             ChartStyleParamSet chartStyleSet = m_IMainController.GetChartStyle();
             // The depressed chart style gets white grid lines, and every other style gets black.
-            if (chartStyleSet.GetStyleEnum() == Display.CHART_STYLE.CHART_STYLE_DEPRESS)
+            if (chartStyleSet.GetStyleEnum() == Display.CHART_STYLE.BLACK)
             { borderBrush = Brushes.White; }
 
             dataGrid.HorizontalGridLinesBrush = borderBrush;

@@ -30,7 +30,7 @@ namespace MilaRix
         private void InitChart()
         {
             ChartStyleParamSet chartStyleParamSet = new ChartStyleParamSet();
-            chartStyleParamSet.SetStyle(Display.CHART_STYLE.CHART_TIME, true);
+            chartStyleParamSet.SetStyle(Display.CHART_STYLE.DEFAULT, true);
             //图形1
             m_Chart1 = new CommonPreview();
             m_Chart1.Dock = System.Windows.Forms.DockStyle.Fill;

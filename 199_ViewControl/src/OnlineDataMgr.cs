@@ -1,7 +1,4 @@
 using System;
-using wdhp = Mswdhp;
-using wedho = Mswedho;
-using Phrase;
 using Algorithm;
 using System.Windows;
 using DisplayCommon;

@@ -3,7 +3,6 @@ using Algorithm;
 using ObdeVio;
 using CommonInterface;
 using System.Windows;
-using ExternForm;
 
 namespace ViewControl
 {

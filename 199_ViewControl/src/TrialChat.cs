@@ -13,7 +13,6 @@ using CommonInterface;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using ViewControlInterface.Wpf;
 
 namespace ViewControl
 {

@@ -7,16 +7,12 @@ using System.Drawing.Printing;
 using System.Xml;
 
 using Display;
-using ViewControlInterface;
 using Algorithm;
 
 using ObdeVio;
 using CommonInterface;
 using AnalysisInterface;
 
-using Phrase;
-using DrawingCommon;
-using ViewControlInterface.Wpf;
 
 using DrawingForm = System.Drawing;
 
@@ -27,9 +23,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Ink;
 using Channel;
-using WinDisplay;
-using BasicAlgorithmForCS6.CSAlgorithm;
-using SpeedOLP;
 
 using System.Windows.Markup;
 using System.Runtime.CompilerServices;
@@ -222,7 +215,7 @@ namespace ViewControl
                 string fileRealTimePath = GetFilePath(TrialGlobal.LayOutFileRootFolder, DateTime.Now.ToString("yyyyMMddHHmmss"), ".txt");//存储实时采集数据的文件名为年月日时分秒 
                 // The path is written into the layout XML so that LoadLayOut can reload the live
                 // records from it.
-                ExtFun.AddChild(element, Xml_TrialChatFilePath, fileRealTimePath);
+                ObdeVio.ExtFun.AddChild(element, Xml_TrialChatFilePath, fileRealTimePath);
 
                 m_StaticGlobal.SaveRealTimeLayOut(fileRealTimePath);
             }
@@ -233,7 +226,7 @@ namespace ViewControl
             if (m_IsAnalysis == false)
             {
                 string fileRealTimePath = "";
-                ExtFun.GetValue(node, Xml_TrialChatFilePath, ref fileRealTimePath);
+                ObdeVio.ExtFun.GetValue(node, Xml_TrialChatFilePath, ref fileRealTimePath);
                 // The live UI is rebuilt from the saved file before the base layout is loaded.
                 m_StaticGlobal.LoadUI(true, fileRealTimePath);
             }

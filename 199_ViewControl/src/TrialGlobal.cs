@@ -151,8 +151,8 @@ namespace ViewControl
                 //加载黄线位置
                 PreviewInfo info = m_DataPreView.GetTimeArea();
                 int instantIndex = info.InstantIndex;
-                DateTime minTime = info.StartTime;
-                DateTime maxTime = info.EndTime;
+                double minTime = info.StartTime;
+                double maxTime = info.EndTime;
                 double yellowLinePos = m_DataPreView.GetYellowLinePos();
                 ChangeYellowPos(instantIndex, yellowLinePos);
             }

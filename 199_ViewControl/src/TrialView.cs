@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using Display;
 using Channel;
-using DataBase;
 using ObdeVio;
 
 namespace ViewControl

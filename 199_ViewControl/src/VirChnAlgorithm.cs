@@ -366,7 +366,7 @@ namespace ViewControl
                 // Field 0 holds type,serial pairs, so the index advances by two.
                 for (int i = 0; i < strSignals.Length; i += 2)
                 {
-                    int SignalType = ExtFun.ToInt(strSignals[i]);
+                    int SignalType = ObdeVio.ExtFun.ToInt(strSignals[i]);
                     Signal findSignal = ILookupSignal.FindSignal(SignalType, strSignals[i + 1]);
                     if (findSignal == null)//可能是虚拟通道
                     {

@@ -212,7 +212,7 @@ namespace ViewControl
             }           
 
             //番号
-            this.Index = ExtFun.ToInt(aryStr[2]);
+            this.Index = ObdeVio.ExtFun.ToInt(aryStr[2]);
 
             //位置
             long.TryParse(aryStr[3], out this.m_Pos);

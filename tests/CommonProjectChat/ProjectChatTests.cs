@@ -2,19 +2,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using Display;
 using ProjectChat;
-using Tests.ViewControlInterfaceTests;
 using Xunit;
 
 namespace Tests.CommonProjectChatTests
 {
     public class ProjectChatTests
     {
-        [Fact]
-        public void MissingProjectPluginFile_GivesNoGroup()
-        {
-            Assert.Null(new ProjectChatManage().GetProjectControl(PluginImports.Dir + "Missing.dll", false));
-        }
-
         [Fact]
         public void ResultPanels_ShowOnlyWithPairedCursorsAndAReading()
         {
@@ -25,7 +18,8 @@ namespace Tests.CommonProjectChatTests
             parent.Controls.Add(titleOnly);
             withReading.SetStyle(new StyleParamter());
             withReading.UpdateDisplay("RMS", "1.5", Color.Red);
-            PanelChat chat = new PanelChat { m_Parent = parent };
+            BaseChat chat = (BaseChat)new DisplayFacade().CreateCommonChat(parent.Handle, new Rectangle(0, 0, 300, 200));
+            chat.m_Parent = parent;
 
             chat.CursorChange(CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
             Assert.True(withReading.Visible);

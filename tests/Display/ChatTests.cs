@@ -1,50 +1,40 @@
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Display;
+using Lines = Tests.DisplayFacadeTests.DisplayFacadeTests;
 using Xunit;
 
 namespace Tests.DisplayTests
 {
     public class ChatTests
     {
-        // the built CommonChat, made through DisplayFacade, noting the commands it receives
-        private class RecordingChat : CommonChat
+        // the built CommonChat, made through DisplayFacade as the program makes it
+        private static BaseChat NewChat(Panel panel)
         {
-            public List<int> Received = new List<int>();
-            public override bool ReceiveOperateID(Command cmd) { Received.Add(cmd.m_OperateID); return base.ReceiveOperateID(cmd); }
-        }
-
-        private static RecordingChat NewChat(Panel panel)
-        {
-            RecordingChat chat = new RecordingChat();
-            new DisplayFacade().InitCommonChat(chat, panel.Handle, new Rectangle(0, 0, 100, 200));
+            BaseChat chat = (BaseChat)new DisplayFacade().CreateCommonChat(panel.Handle, new Rectangle(0, 0, 100, 200));
             chat.m_Parent = panel;
-            chat.Received.Clear();
             return chat;
         }
 
         [Fact]
-        public void DelayedCommandsRunAtOnceOrReplayOnceOnResume()
+        public void DelayedCommandsRunAtOnceWhileLiveAndOnlyTheProcessOnesReplayOnResume()
         {
             using (Panel panel = new Panel { Size = new Size(100, 200) })
             {
-                RecordingChat chat = NewChat(panel);
-                chat.DelayDealCmd(OPERATE_ID.OPERATE_REFRESH_CHAT);
-                Assert.Equal(new[] { OPERATE_ID.OPERATE_REFRESH_CHAT }, chat.Received);
+                BaseChat chat = NewChat(panel);
+                Assert.True(Lines.AddLine(chat, null, Lines.TimeSignal()));
+                Assert.True(Lines.AddLine(chat, null, Lines.TimeSignal()));
 
-                chat.Received.Clear();
+                // paused: the delete is queued, and on resume dropped, being no start, stop or update
                 chat.ProcessUpdateChange(false);
-                chat.DelayDealCmd(OPERATE_ID.OPERATE_REFRESH_CHAT);
-                chat.DelayDealCmd(OPERATE_ID.OPERATE_CREATE_MODULE);
-                chat.DelayDealCmd(OPERATE_ID.OPERATE_CREATE_MODULE);
-                Assert.Empty(chat.Received);
+                chat.DelayDealCmd(OPERATE_ID.OPERATE_DEL_ALLLINE);
+                Assert.Equal(2, chat.GetAllLineController().Count);
+                chat.ProcessUpdateChange(true);
+                Assert.Equal(2, chat.GetAllLineController().Count);
 
-                // the rebuild covers the refresh, so only it is sent, once
-                chat.ProcessUpdateChange(true);
-                Assert.Equal(new[] { OPERATE_ID.OPERATE_CREATE_MODULE }, chat.Received);
-                chat.ProcessUpdateChange(true);
-                Assert.Single(chat.Received);
+                // live: it runs at once
+                chat.DelayDealCmd(OPERATE_ID.OPERATE_DEL_ALLLINE);
+                Assert.Empty(chat.GetAllLineController());
             }
         }
 

@@ -26,23 +26,20 @@ namespace Tests.DumpModelTests
             spectrum.SetDataBuffer(new DataBuffer(DataBuffer.BLOCK_DATA));
             spectrum.SaveBlockDataToBuffer(0, n, y, x, true, false);
 
-            CURSOR cursor = new CURSOR();
-            cursor.ChangeCursorType(CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
-            cursor.SetCursorPos(0, n - 1);
-            cursor.SetCursorPos(1, 0);
-            AnswerChat chat = new AnswerChat();
-            chat.Answers[QUERY_ID.OPERATE_QUERY_CURSORTYPE] = (int)CURSOR_TYPE.CURSOR_TYPE_DOUBLE;
-            chat.Answers[QUERY_ID.OPERATE_GET_CURSORVALUE] = cursor;
-            chat.Answers[QUERY_ID.OPERATE_QUERY_POSITION] = new Position();
-            chat.Answers[QUERY_ID.OPERATE_QUERY_YTYPE] = 2;   // dB axis
-            chat.Answers[QUERY_ID.OPERATE_QUERY_Y_DIGITS] = 2;
-            DumpAlgorithm alg = new DumpAlgorithm { chat = chat };
-            DumpSignal dump = (DumpSignal)alg.CreateSignal(DumpDefine.Signal_Type_Dump);
+            using (System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel())
+            {
+                BaseChat chat = CursorChat.Make(panel, n - 1, 0);
+                Condition condition = (Condition)chat.GetAllLineController()[0].GetCondition();
+                condition.m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_DB;
+                condition.m_nDigitsY = 2;
+                DumpAlgorithm alg = new DumpAlgorithm { chat = chat };
+                DumpSignal dump = (DumpSignal)alg.CreateSignal(DumpDefine.Signal_Type_Dump);
 
-            alg.UpdateDataSource(null, new DataChangedEventArgs(spectrum));
+                alg.UpdateDataSource(null, new DataChangedEventArgs(spectrum));
 
-            Assert.Equal(2.0, dump.GetDumpAttri().CalResult, 1);
-            Assert.Equal(10f, dump.GetDumpAttri().Freq, 2);
+                Assert.Equal(2.0, dump.GetDumpAttri().CalResult, 1);
+                Assert.Equal(10f, dump.GetDumpAttri().Freq, 2);
+            }
         }
     }
 }

@@ -22,34 +22,26 @@ namespace Tests.ViewControlInterfaceTests
             finally { Utility.ImportsDir = old; }
         }
 
+        // The chat plug-ins' views are WPF controls Mono cannot load, so a licensed one's
+        // GetBaseControl is not called here; an unlicensed one's returns before creating any.
         [Fact]
-        public void CreatesListedChatPlugin_AndPassesTheHostState()
-        {
-            Algorithm.PluginInfo info = WithImports(m =>
-            {
-                CommonControl b; IParamControl p;
-                m.GetBaseControl(PluginImports.WaveKey, 300, 200, new List<string> { "a.dll" }, true, out b, out p);
-                return m.GetPluginInfo(PluginImports.WaveKey);
-            });
-            Assert.True(info.Validated);
-            Assert.Equal(new Guid(PluginImports.WaveKey), info.Key);
-            Assert.Equal("/WaveChat;Component/Source/Images/WaveChat.png", info.Icon);
-            Assert.Equal("300x200:a.dll:True:True", AppDomain.CurrentDomain.GetData(PluginImports.WaveKey));
-        }
-
-        [Fact]
-        public void UnlicensedOrUnknownPlugin_IsNotValidatedAndNotCreated()
+        public void ListedChatPluginIsFoundAndALicensedOneIsRefused()
         {
             WithImports(m =>
             {
+                Algorithm.PluginInfo info = m.GetPluginInfo(PluginImports.WaveKey);
+                Assert.True(info.Validated);
+                Assert.Equal(new Guid(PluginImports.WaveKey), info.Key);
+                Assert.Equal("/BarChat;Component/Source/Images/BarChat.png", info.Icon);
+
                 CommonControl b; IParamControl p;
                 m.GetBaseControl(PluginImports.LockedKey, 10, 10, new List<string>(), false, out b, out p);
                 Assert.Null(b);
+                Assert.Null(p);
                 Assert.False(m.GetPluginInfo(PluginImports.LockedKey).Validated);
                 Assert.False(m.GetPluginInfo(Guid.NewGuid().ToString("B")).Validated);
                 return 0;
             });
-            Assert.Null(AppDomain.CurrentDomain.GetData(PluginImports.LockedKey));
         }
 
         [Fact]

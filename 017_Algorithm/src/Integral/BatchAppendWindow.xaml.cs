@@ -21,6 +21,13 @@ namespace Algorithm.Integral
             get;
             set;
         }
+
+        public BatchAppendWindow(bool isVibration)
+        {
+            InitializeComponent();
+            // Starts at 10 with all text selected so typing replaces the default.
+            SetGroupCount(10);
+        }
      
         /// <summary>
         /// 设置组数

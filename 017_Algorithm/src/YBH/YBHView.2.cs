@@ -51,7 +51,7 @@ namespace Algorithm.YBH
             List<WpfSignal> wpfSignals = new List<WpfSignal>();
             // The combo's Tag holds the gauge index within the parent row, so this picks the
             // signal currently linked to that gauge.
-            WpfSignal currentSignal = (WpfSignal)(cbo.Parent as WpfYBHAlgorithm).Items[ExtFun.ToInt(cbo.Tag.ToString())].Signal;
+            WpfSignal currentSignal = (WpfSignal)(cbo.DataContext as WpfYBHAlgorithm).Items[ExtFun.ToInt(cbo.Tag.ToString())].Signal;
             // A linked signal gets an empty entry at the top of the list so the user can unlink
             // the gauge; the current signal always follows so the selection stays valid.
             if (currentSignal.IsRightSignal)
@@ -94,7 +94,7 @@ namespace Algorithm.YBH
             if (cbo == null || cbo.Parent == null || cbo.SelectedItem == null)
                 return;
 
-            yu = cbo.Parent as WpfYBHAlgorithm;
+            yu = cbo.DataContext as WpfYBHAlgorithm;
             wpfSignal = cbo.SelectedItem as WpfSignal;
             alg = (YBHAlgorithm)yu.YBHAlgorithm;
 
@@ -134,13 +134,13 @@ namespace Algorithm.YBH
             {
                 return;
             }
-            wpfYbh = txtbox.Parent as WpfYBHAlgorithm;
+            wpfYbh = txtbox.DataContext as WpfYBHAlgorithm;
             if (wpfYbh == null)
             {
                 return;
             }
 
-            wpfYbh.YBHName = txtbox.Text;
+            wpfYbh.ChangeYBHName(txtbox.Text);
         }
 
         private void YBHType_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -184,7 +184,7 @@ namespace Algorithm.YBH
             ComboBox cbo = sender as ComboBox;
             WpfYBHAlgorithm wpfYbh;
 
-            wpfYbh = cbo.Parent as WpfYBHAlgorithm;
+            wpfYbh = cbo.DataContext as WpfYBHAlgorithm;
             
             if (wpfYbh == null) return;
 
@@ -267,7 +267,7 @@ namespace Algorithm.YBH
             WpfYBHAlgorithm wpfYbh;
             object material;
 
-            wpfYbh = cbo.Parent as WpfYBHAlgorithm;
+            wpfYbh = cbo.DataContext as WpfYBHAlgorithm;
             material = cbo.SelectedItem;
 
             if (material != null)
@@ -306,7 +306,7 @@ namespace Algorithm.YBH
 
             ModifyParam(yb, SHOW_STRAIN_ELASTICITY, yb.GetECoief().ToString());
 
-            ModifyParam(yb, SHOW_STRAIN_POSION, yb.m_Material.m_Poisson.ToString());
+            ModifyParam(yb, SHOW_STRAIN_POSION, yb.GetUCoief().ToString());
 
             alg.Refresh();
         }
@@ -333,20 +333,20 @@ namespace Algorithm.YBH
             // In the normal state the stored hardware parameter is changed through the project;
             // otherwise it is changed live through the current run, and nothing is sent when there
             // is no run.
-            if (m_YBHGroup.IsNormalState())
+            if (!m_YBHGroup.IsOnLine())
             {
                 // The 0 before the parameter ID and the trailing false are passed unchanged for
                 // every parameter.
-                m_Project.ModifyOnlineParam(signal.GetMachineIP(), signal.GetMachineID(), signal.GetChannelID(), signal.GetSerial(), 0,
+                m_Project.ModifyOnlineParam(signal.GetMachineIP(), signal.GetMachineID(), signal.GetChannelID(), signal.GetMacCellID(), 0,
                                             paramId, value, false);
             }
             else
             {
-                run = m_Project.GetRun();
+                run = m_Project.GetActiveIRun();
                 if (run != null)
                 {
-                    run.RealtimeModifyOnlineParam(signal.GetMachineIP(), signal.GetMachineID(), signal.GetChannelID(),
-                                                  signal.GetSerial(), 0, paramId, value);
+                    run.ModifyParam(signal.GetMachineIP(), signal.GetMachineID(), signal.GetChannelID(),
+                                                  signal.GetMacCellID(), 0, paramId, value);
                 }
             }
         }

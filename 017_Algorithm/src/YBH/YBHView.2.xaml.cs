@@ -143,7 +143,7 @@ namespace Algorithm.YBH
             {
                 // The group coefficient is updated only when alg is set, but ModifyParam is still
                 // called with the value.
-                alg.Group.ChangeUCoief(berth);
+                alg.SetfltUCoief(berth);
             }
             // The value is stored as text via double.ToString(), which follows the current
             // culture's decimal separator.
@@ -172,7 +172,7 @@ namespace Algorithm.YBH
         {
             if (alg != null)
             {
-                alg.Group.ChangeECoief(flex);
+                alg.SetfltECoief(flex);
             }
             // Stored under the elasticity key, while ChangeUCoief stores under the Poisson key.
             ModifyParam(alg, SHOW_STRAIN_ELASTICITY, flex.ToString());
@@ -232,7 +232,7 @@ namespace Algorithm.YBH
             bool isShow = true;
             // A self-defined material keeps the coefficient panel disabled; every other type,
             // including an empty type, enables it.
-            if (!string.IsNullOrEmpty(str) && App.StrEqual(str, MaterialInfo.SelfDefine))
+            if (!string.IsNullOrEmpty(str) && string.Equals(str, MaterialInfo.SelfDefine))
             {
                 isShow = false;
             }
@@ -247,7 +247,7 @@ namespace Algorithm.YBH
         {
             if (m_YBHGroup != null)
             {
-                m_YBHGroup.UpdateParent();
+                m_YBHGroup.UpdateGroup();
             }
         }
         /// <summary>
@@ -258,7 +258,7 @@ namespace Algorithm.YBH
             // The linked group is rebuilt only when links are considered and a group exists.
             if (m_IsConsiderLink && m_YBHGroup != null)
             {
-                m_YBHGroup.SetDesGroup();
+                m_YBHGroup.DesGroupAutoCreateAlg();
             }
         }
 

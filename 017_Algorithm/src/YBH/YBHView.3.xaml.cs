@@ -98,13 +98,13 @@ namespace Algorithm.YBH
                         isAdd = true;
                         break;
                     }
-                    string strChannel = item.ChannelName;
+                    string strChannel = Channel.HardChannel.GetChannelName(item.GetInstrumentType(), item.GetMachineID(), item.GetMacChnID());
                     if (!string.IsNullOrEmpty(strChannel) && strChannel.Contains(strFind))
                     {
                         isAdd = true;
                         break;
                     }
-                    string strYBH = item.GetDescription();
+                    string strYBH = item.GetSignalDetail();
                     if (!string.IsNullOrEmpty(strYBH) && strYBH.Contains(strFind))
                     {
                         isAdd = true;
@@ -206,7 +206,7 @@ namespace Algorithm.YBH
         public void Dispose()
         {
             // Removes the Delete shortcut from the grid before the event handlers are detached.
-            FenbeVel.WpfExtFun.DeleteShortCutKey(m_ChannelDataGrid, ModifierKeys.None, Key.Delete);
+            FenbeVel.WpfExtFun.RemoveShortKey(m_ChannelDataGrid, ModifierKeys.None, Key.Delete);
             RemoveEvent();
         }
         #endregion 释放

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using FenbeVel;
 
 
 namespace Algorithm.YBH
@@ -19,6 +20,17 @@ namespace Algorithm.YBH
         public const int SHOW_STRAIN_POSION = 0x20;      //泊松比
         public const int SHOW_STRAIN_ELASTICITY = 0x21;  //弹性模量
         public const int SHOW_STRAIN_MATERIAL = 0xd9;    //应变计的材料
+
+        // 输出栏其余选项的标记(Tag)：这些结果本组件不计算，编号接在 out0..out11 的 0..11 之后，SetSelect 不作处理
+        public const int SHOW_STRAIN_ALIT = 12, SHOW_STRAIN_ALIT2 = 13, SHOW_STRAIN_X = 14, SHOW_STRAIN_XDIR = 15,
+            SHOW_STRAIN_Y = 16, SHOW_STRAIN_YDIR = 17, SHOW_STRAIN_TMAX = 18, SHOW_STRAIN_TMAXDIR = 19,
+            SHOW_STRAIN_TMIN = 20, SHOW_STRAIN_TMINDIR = 21, SHOW_STRAIN_DELTA_TMAX = 22, SHOW_STRAIN_DELTA_TMAXDIR = 23,
+            SHOW_STRAIN_DELTA_TMIN = 24, SHOW_STRAIN_DELTA_TMINDIR = 25, SHOW_STRAIN_GAMMA_TMAX = 26,
+            SHOW_STRAIN_GAMMA_TMAXDIR = 27, SHOW_STRAIN_GAMMA_TMIN = 28, SHOW_STRAIN_GAMMA_TMINDIR = 29,
+            SHOW_STRAIN_EPSILON1 = 30, SHOW_STRAIN_EPSILON2 = 31, SHOW_STRAIN_ULJZ = 32, SHOW_STRAIN_YLJZ = 33,
+            SHOW_STRAIN_EPSILON00 = 34, SHOW_STRAIN_EPSILON045 = 35, SHOW_STRAIN_EPSILON090 = 36,
+            SHOW_STRAIN_EPSILON0135 = 37, SHOW_STRAIN_POWER = 38, SHOW_STRAIN_TEMPURE = 39, SHOW_STRAIN_PMISSED = 40,
+            SHOW_STRAIN_TCT = 41, SHOW_STRAIN_TEMP = 42, SHOW_STRAIN_TSV = 43, SHOW_STRAIN_R = 44;
 
 
         private YBHGroup m_YBHGroup = null;
@@ -63,7 +75,7 @@ namespace Algorithm.YBH
             this.m_ChannelDataGrid.ItemsSource = m_Items;
             // Delete key on the grid goes through the same DeleteClick handler as the remove
             // command.
-            this.m_ChannelDataGrid.AddUserCommand(ModifierKeys.None, Key.Delete, new ExecutedRoutedEventHandler(DeleteClick));
+            this.m_ChannelDataGrid.AddShortcutKey(ModifierKeys.None, Key.Delete, new ExecutedRoutedEventHandler(DeleteClick));
         }
 
         private int m_SelectIndex;
@@ -76,8 +88,8 @@ namespace Algorithm.YBH
 
         private void ValidateBinding()
         {
-            ReflectionHelper.SetBindingValidates(nbFlex, "Elasticity");
-            ReflectionHelper.SetBindingValidates(nbBerth, "Posion");
+            nbFlex.ValidateBinding("Elasticity");
+            nbBerth.ValidateBinding("Posion");
         }
 
         private void InitImageSource()
@@ -311,8 +323,8 @@ namespace Algorithm.YBH
             }
 
             frmAppend.ShowDialog();
-            // DialogResult is a nullable bool; both false and null (window closed) cancel.
-            if (frmAppend.DialogResult != true)
+            // Only OK (or Enter) sets IsOK; closing the window any other way cancels.
+            if (!frmAppend.IsOK)
             {
                 return;
             }

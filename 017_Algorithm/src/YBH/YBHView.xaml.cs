@@ -163,7 +163,7 @@ namespace Algorithm.YBH
                 bool isnotSelectAll = true;
                 foreach (Signal signal in item.DesSignals)
                 {
-                    if (!signal.HasValue())
+                    if (!signal.IsSignalValid())
                     {
                         isnotSelectAll = false;
                         break;
@@ -221,11 +221,11 @@ namespace Algorithm.YBH
                         Signal signal = null;
                         foreach (Signal temp in m_lstAllSignal)
                         {
-                            if (temp.GetChnID() != desindex[i][j])
+                            if (temp.GetSignalType() != desindex[i][j])
                             {
                                 continue;
                             }
-                            if (temp.GetChnIndex() != sourceindex[i][j])
+                            if (temp.GetMachineID() != sourceindex[i][j])
                             {
                                 continue;
                             }
@@ -242,8 +242,8 @@ namespace Algorithm.YBH
                         }
                     }
                     #endregion
-                    // A row is only rebuilt when every saved channel was found again by channel
-                    // ID, channel index and machine channel ID; a row with any channel missing is
+                    // A row is only rebuilt when every saved channel was found again by signal
+                    // type, machine ID and machine channel ID (as YBHLayOut saves them); a row with any channel missing is
                     // skipped rather than loaded partly linked.
                     if (dessignal.Count != desindex[i].Count)
                     {

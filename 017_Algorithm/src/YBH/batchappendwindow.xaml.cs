@@ -13,6 +13,13 @@ namespace Algorithm.YBH
     {
         public bool IsOK { get; set; }
 
+        public BatchAppendWindow()
+        {
+            InitializeComponent();
+            SetGroupCount(10);
+            txtGroupCount.KeyDown += new KeyEventHandler(txtGroupCount_KeyDown);
+        }
+
         private void SetGroupCount(int groupCount)
         {
             txtGroupCount.Text = groupCount.ToString();

@@ -153,8 +153,8 @@ namespace Algorithm
         private void CalStartPosAndFreqNum(bool bChangeLow)
         {
             Octave.GetOctaveFreqNumAndStartPos((int)m_AlgParam.m_OctaveType, ref m_AlgParam.m_WeightType,
-                    ref m_AlgParam.m_OctaveHighIndex, ref m_AlgParam.m_OctaveLowIndex, ref m_AlgParam.m_StartPos, ref m_AlgParam.m_CenterFreqNum,
-                    ref m_AlgParam.m_StartFreq, ref m_AlgParam.m_EndFreq, bChangeLow);
+                    ref m_AlgParam.m_OctaveHighIndex, ref m_AlgParam.m_OctaveLowIndex, out m_AlgParam.m_StartPos, out m_AlgParam.m_CenterFreqNum,
+                    out m_AlgParam.m_StartFreq, out m_AlgParam.m_EndFreq, bChangeLow);
         }
 
         public void SetAverageType(AVERAGE_TYPE type)

@@ -375,8 +375,8 @@ namespace Algorithm
             // that was passed in.
             Octave.GetOctaveFreqNumAndStartPos((int)m_AlgParam.m_OctaveType, ref m_AlgParam.m_WeightType,
                  ref m_AlgParam.m_OctaveHighIndex, ref m_AlgParam.m_OctaveLowIndex,
-                 ref m_AlgParam.m_StartPos, ref m_AlgParam.m_CenterFreqNum,
-                 ref m_AlgParam.m_StartFreq, ref m_AlgParam.m_EndFreq,
+                 out m_AlgParam.m_StartPos, out m_AlgParam.m_CenterFreqNum,
+                 out m_AlgParam.m_StartFreq, out m_AlgParam.m_EndFreq,
                  bChangeLow);
         }
 

@@ -1,0 +1,24 @@
+// Written from its callers (OrderAlgorithm): no file of this library holds it.
+using System.Collections.Generic;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// 阶次bode信号：one value per resampled block, stored at the block's position in the source.
+    /// </summary>
+    public class OrderBodeSignal : Signal
+    {
+        public List<OrderPostion> PositionList { get; set; }
+
+        public OrderBodeSignal()
+        {
+            m_SignalAttri = new OrderSignalAttri();
+            m_Header = new OrderBodeHeader();
+            m_SignalAttri.m_SignalType = (int)SignalType.OrderBodeSignal;
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+            m_DataBuffer = new DataBuffer(DataBuffer.STAT_DATA);
+        }
+    }
+}
