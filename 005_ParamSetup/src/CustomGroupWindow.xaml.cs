@@ -833,7 +833,7 @@ namespace ParamSetup
         #endregion
     }
 
-    [Feature]
+    [docosahexaenoicacid]
     public class ParamSetupPlugin : ParamSetupInterface
     {
         /// <summary>

@@ -68,6 +68,14 @@ namespace Algorithm
             SetDefault();
         }
 
+        /// <summary>
+        /// 默认为基频信号
+        /// </summary>
+        private void SetDefault()
+        {
+            m_nDataType = DATA_TYPE_BASE_FREQ;
+        }
+
     }
     /// <summary>
     /// Save the parameter of a cable: quality of unit length , elasticity modulus and so on.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DHAlgorithm;
 using ObdeVio;
 using System.Xml;
 
@@ -10,7 +9,7 @@ namespace Algorithm
     /// <summary>
     /// 电缆应力测量的算法
     /// </summary>
-    public class CableAlgorithm : DHAlgorithm.DHAlgorithm
+    public class CableAlgorithm : DHAlgorithm
     {
         public CableAlgParam m_CableAlgParam; //算法参数
         public FFTAlgParam m_FFTAlgParam; //FFT算法参数
@@ -30,6 +29,27 @@ namespace Algorithm
         FFT m_FFT;
         AddWindow m_AddWindow;
         NewCable m_NewCable;
+
+        public CableAlgorithm()
+        {
+            m_AlgorithmType = CableDefine.Cable_ALGORITHM;
+            m_ExistSignalTypes.Add(12); //频谱平均信号
+            m_ExistSignalTypes.Add(31); //频率、索力信号
+            m_CableAlgParam = new CableAlgParam();
+            m_FFTAlgParam = new FFTAlgParam();
+            m_FFTAlgParam.m_WindowParam = new WindowParam();
+            m_nAnalysisBlockSize = 1024;
+            m_strUnit = "N";
+            m_strCableFileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".cfft";
+            m_strFileStatSuffix = ".cstat";
+            m_StatOperator = new SourceDataOperator();
+            m_averagefftwrap = new OverlapBlockData();
+            m_CplxAverage = new ComplexAverage();
+            m_FFT = new FFT();
+            m_AddWindow = new AddWindow();
+            m_NewCable = new NewCable();
+        }
 
         /// <summary>
         /// 设置通道名称
@@ -344,7 +364,7 @@ namespace Algorithm
         /// <summary>
         /// 拷贝算法
         /// </summary>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             CableAlgorithm algTmp;
             algTmp = (CableAlgorithm)(base.Clone(cloneParentGroup, passparam, strDirectory, bNew));
@@ -534,7 +554,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="signalType">信号类型</param>
         /// <returns>返回创建的信号对象指针</returns>
-        public override DHAlgorithm.Signal CreateSignal(int signalType)
+        public override Signal CreateSignal(int signalType)
         {
             Signal sig = null;
             int nType = signalType;
@@ -726,7 +746,7 @@ namespace Algorithm
                         if (CableDefine.IsFengLingDuBridge)
                         {
                             m_NewCable.FLDCalAutoCableAndFreq(aData, aCableData, m_nAnalysisBlockSize, CableDefine.m_fStartFreq,
-                                                                CableDefine.m_fEndFreq, ref fFrequency, ref fCableForce);
+                                                                CableDefine.m_fEndFreq, out fFrequency, out fCableForce);
                         }
                         else
                         {

@@ -7,6 +7,17 @@ namespace Algorithm
     // 带平均的FFT谱数据类，负责FFT实值谱数据的读取和分析
     public class CableAvgFFTSignal : Signal
     {
+        public CableAvgFFTSignal()
+        {
+            m_SignalAttri = new CableFFTAttri();
+            m_Header = new CableFFTHeader();
+            m_SignalAttri.m_SignalType = 12;
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+            m_DataBuffer = new DataBuffer(1);
+        }
+
         // 获取每帧数据的重叠数
         public override int GetOverlap()
         {
@@ -55,7 +66,7 @@ namespace Algorithm
             fcomplex[] vectFFTData = null;
 
             // 先读取块数据
-            if (m_DataOperator.ReadBlockData(nBlockIndex, ref vectFFTData, 0) == 0)
+            if (m_DataOperator.ReadBlockData(nBlockIndex, out vectFFTData, 0) == 0)
             {
                 // When no block is read, null buffers become empty arrays so callers can index
                 // Length safely; non-null buffers are left unchanged.

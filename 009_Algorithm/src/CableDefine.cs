@@ -57,4 +57,12 @@ namespace Algorithm
 
         }
     }
+
+    /// <summary>
+    /// 组类型：CableGroup 保存的类型，AnalysisCable.CreateGroup 据此重建
+    /// </summary>
+    public enum GROUPTYPE
+    {
+        GT_Cable = CableDefine.Cable_GROUP,
+    }
 }

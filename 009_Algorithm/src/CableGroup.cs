@@ -1,10 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using DrawingMath;
 using System.Linq;
-using DHAlgorithm;
-using DHMath;
 using System.Xml;
 
 namespace Algorithm

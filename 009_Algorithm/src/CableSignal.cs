@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using DHAlgorithmInterface.Analysis;
 using ZalneBex;
-using DataRecord;
 
 namespace Algorithm
 {

@@ -23,6 +23,18 @@ namespace Algorithm
         private string[] _strState;
         private List<CableChannel> _channels;//通道界面元素
 
+        /// <summary>
+        /// 一个算法的输出项：界面文字和该算法的输出信号
+        /// </summary>
+        public OuputItem(string[] partDisplays, DHAlgorithm dhAlg)
+        {
+            InitializeComponent();
+            _dhAlg = dhAlg;
+            _channels = new List<CableChannel>();
+            SetDisplay(partDisplays);
+            InitView();
+        }
+
         #region 响应事件
 
         /// <summary>
@@ -309,7 +321,7 @@ namespace Algorithm
                 return;
 
             int size = signal.GetBlockBufferBlockSize();
-            signal.ReadBlockDataFromBuffer(index, 0, size, out values, out offsets);
+            signal.ReadBlockDataFromBuffer(index, 0, size, ref values, ref offsets);
 
             int maxCount = signal.GetMaxScreenSize();
             // Only the first GetMaxScreenSize points are used for the scaling maxima.

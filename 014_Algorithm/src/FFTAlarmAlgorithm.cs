@@ -2,20 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
-using DHExtFun;
-using AHLdhp;
 using ObdeVio;
-using DHInterface;
-using DHAlgorithm;
 
 using System.Runtime.InteropServices;
-using AHLdhg;
-using AHLdsg;
-using AHLmath;
-using AHLdhd;
-using AHLdwv;
-using DHDataExchanging;
-using ProcessBurst;
 
 namespace Algorithm
 {
@@ -23,7 +12,7 @@ namespace Algorithm
     /// Checks one source spectrum per block against a list of frequency bands. It writes each alarm
     /// value into the .fftAlarm data file and the block position into the .pos file.
     /// </summary>
-    public class FFTAlarmAlgorithm : DHAlgorithm.DHAlgorithm
+    public class FFTAlarmAlgorithm : DHAlgorithm
     {
         private const string XML_POSFILENAME = "PosFileName";
         private const string XML_POSFILESUFFIX = "PosFileSuffix";
@@ -75,7 +64,7 @@ namespace Algorithm
             Reset();
         }
 
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             FFTAlarmAlgorithm alg = (FFTAlarmAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             // The clone keeps the same file names, so it opens the same data and position files in
@@ -227,11 +216,11 @@ namespace Algorithm
             FFTAlarmAlgorithm alg = GetSaveDataAlgorithm(false) as FFTAlarmAlgorithm;
             if (alg != null)
             {
-                alg.m_DataOperator.OpenFastSaveData((long)sampleinfo.m_NumberOfBytesToMap);
+                alg.m_DataOperator.OpenFastSaveData(sampleinfo.m_NumberOfBytesToMap);
                 // The .pos file is cleared before it is mapped again, so positions left from an
                 // earlier run do not stay behind.
                 alg.m_PosOperator.ClearData();
-                alg.m_PosOperator.OpenFastSaveData((long)sampleinfo.m_NumberOfBytesToMap);
+                alg.m_PosOperator.OpenFastSaveData(sampleinfo.m_NumberOfBytesToMap);
             }
         }
 

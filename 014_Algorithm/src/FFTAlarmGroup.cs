@@ -2,15 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Threading;
 using System.Xml;
-using AHLdhg;
-using AHLdhp;
-using AHLdsg;
-using AHLmath;
-using AHLmath.Filter;
-using DHAlgorithm;
-using DHExtFun;
 using ObdeVio;
-using DHInterface;
 using System.Windows;
 
 namespace Algorithm
@@ -54,7 +46,7 @@ namespace Algorithm
             return alg;
         }
 
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int type)
+        public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             if (type == (int)ALG_TYPE_FFTALARM.ALG_TYPE_FFTALARM)
             {

@@ -4,7 +4,7 @@ using Algorithm.Source;
 
 namespace Algorithm
 {
-	[PluginInterface]
+	[Plugin]
 	public class _AnalysisPlugin : PluginInterface
 	{
 		/// <summary>

@@ -5,6 +5,8 @@ namespace Algorithm
         // the source types AnalysisMath's injector analysis reads under these names: a rotation speed over time and an ordinary time signal
         public const int SIGNAL_TYPE_SPEED_TIMEN = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE;
         public const int SIGNAL_TYPE_AV = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
+        // the octave signal's type under the name OctaveAlgorithmChat's files use
+        public const int OCTAVE_SIGNAL = SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
         // what a view hangs on the signal (the math view keeps the row's top flag here; none is 0)
         public object Tag { get; set; }
         /// <summary>

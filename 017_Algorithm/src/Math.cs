@@ -116,7 +116,7 @@ namespace Algorithm
         }
     }
 
-    internal class WinTypeItem
+    public class WinTypeItem
     {
         private int m_nIndex;
         private string m_strWinType;

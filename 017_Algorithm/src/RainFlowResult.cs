@@ -1,5 +1,8 @@
 using System;
 
+// AnalysisRainFlow (023) carries this leftover-sample buffer between blocks.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("AnalysisRainFlow")]
+
 namespace Algorithm
 {
     class RainFlowResult

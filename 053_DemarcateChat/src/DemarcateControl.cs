@@ -1,13 +1,9 @@
 using System;
 using Display;
 using ViewControl;
-using Analysis.Interface;
 using Algorithm;
 using Common;
-using Demarcate.Common;
-using Demarcate.Utilities;
 using Microsoft.Win32.SafeHandles;
-using CalibrateChat;
 
 namespace DemarcateChat
 {

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using Algorithm;
 using Common;
 using Channel;
-using Demarcate.Component.Param;
-using CalibrateChat;
 using ViewControl;
 using System.Timers;
 using Display;

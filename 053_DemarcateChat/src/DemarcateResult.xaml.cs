@@ -17,7 +17,6 @@ using System.Windows.Controls.Primitives;
 using System.ComponentModel;
 #endregion
 
-using DHConverterValidator;
 
 namespace DemarcateChat
 {

@@ -23,6 +23,7 @@ using System.Collections.Generic;
         private fcomplex[] m_aSpec = new fcomplex[0]; //对时、频域数据进行FFT转换后的数据(频域)
         private CalStatInfo m_CalStatInfo = new CalStatInfo(); //静态统计量获取
         private int m_nLastBlockIndex;                //当前检测信号的最后块序号
+        private bool m_bNeedReset;                    //FFT 分块重置后，处理位置从0重新计
         //数据处理对象
         protected ProcessData m_ProcessData;
         //信号描述对象
@@ -59,7 +60,7 @@ using System.Collections.Generic;
         {
             DetectSignal detectSignal = new DetectSignal();
             detectSignal.m_airParam = airParam;
-            int signalType = (int)SIGNAL_TYPE.EN_SINGLE_DETECT;
+            int signalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME;
             int instantCount = 0;
 
             string suffixName = "";
@@ -70,7 +71,7 @@ using System.Collections.Generic;
             string xUnit = sourceSignal.GetXUnit();
             if (detectSignal.m_airParam.SignalType == (int)AirconditionParam.SIGNAL_TYPE.SIGNAL_FREQUENCE)
             {
-                signalType = (int)SIGNAL_TYPE.EN_SINGLE_FFT;
+                signalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_FFT;
                 instantCount = 1;
                 suffixName += "_FFT";
                 xUnit = "Hz";
@@ -92,7 +93,7 @@ using System.Collections.Generic;
             detectSignal.SetColor(sourceSignal.GetColor());
             detectSignal.SetMaxMinCoordValue(sourceSignal.GetMaxCoordValue(), sourceSignal.GetMinCoordValue());
             detectSignal.SetSignalType(signalType);
-            detectSignal.SetSampleFreq(sourceSignal.GetSampleFreq(), (int)SAMPLE_MODE.EN_SAMPLE_CONTINUE);
+            detectSignal.SetSampleFreq(sourceSignal.GetSampleFreq(), (int)AirconditionParam.SAMPLE_MODE.EN_SAMPLE_CONTINUE);
             detectSignal.SetAnalysisBlockSize(airParam.m_SetupParam.m_nAnalysisPoints);
             // The frequency type passes 1 to the buffer, while the time type passes 0.
             DataBuffer dataBuffer = new DataBuffer(instantCount);
@@ -232,7 +233,8 @@ using System.Collections.Generic;
         /// </summary>
         private void UpdateaFFTParam()
         {
-            m_CplxAverage.SetAttribute(m_airParam.m_SetupParam.m_nAnalysisPoints, AVERAGE_TYPE.EN_RMS_AVERAGE, (int)ComplexAverage.BlockMode.BUFFMODE);
+            // RMS (energy) average over blocks as they come; 0 sets no limit on the count.
+            m_CplxAverage.SetAttribute(m_airParam.m_SetupParam.m_nAnalysisPoints, AVERAGE_TYPE.ENERGY, 0);
             m_CplxAverage.ResetAverage();
             if (IsRealTime())
             {
@@ -249,11 +251,12 @@ using System.Collections.Generic;
             WindowParam param = new WindowParam();
             // This uses a rectangular window with no taper widths, so the samples are passed
             // through unweighted.
-            param.m_nWinType = WIN_TYPE.EN_RECTANGLE;
+            param.m_nWinType = WIN_TYPE.WIN_TYPE_RECTANGLE;
             param.m_fltStartWinWidth = 0.0f;
             param.m_fltEndWinWidth = 0.0f;
             m_AddWindow.SetAttribute(param, GetAnalysisBlockSize(), GetSampleFreq());
             m_averagefftwrap.ReSet();
+            m_bNeedReset = true;
             // The last stored block index starts again at 0. CheckBlockIndexCorrect clamps offline
             // lookups to this value.
             m_nLastBlockIndex = 0;
@@ -425,7 +428,7 @@ using System.Collections.Generic;
                     {
                         // Online time statistics use this signal's own buffer, so a filtered curve
                         // is measured after filtering.
-                        long nCopyCount = BufferToData(instantIndex, start, count, ref lstData, ref lstNoUsing);
+                        long nCopyCount = ReadSerialDataFromBuffer(instantIndex, start, count, ref lstData, ref lstNoUsing);
                         if (nCopyCount <= 0) //不够一屏数据
                         {
                             return;

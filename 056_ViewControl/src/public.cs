@@ -78,7 +78,7 @@ namespace ViewControl
         public int[] m_nStatCol;
         public int m_nTotalStatSel;
     }
-    public class AirconditionParam
+    public partial class AirconditionParam
     {
         public SetupParam m_SetupParam;
 

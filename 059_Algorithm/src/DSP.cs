@@ -251,7 +251,10 @@ namespace Algorithm
         /// <summary>
         /// 等效声级Leq（同声压级）
         /// </summary>
-        WEIGHT_TYPE_LEQ
+        WEIGHT_TYPE_LEQ,
+        // the two CAWT audibility weightings OctaveAlgorithmChat's group names; Octave computes neither
+        WEIGHT_CAWTAudibilityLL,
+        WEIGHT_CAWTAudibilityCM
     }
     /// <summary>
     /// This holds two-plane balancing data: for each mode there is the original reading, one trial

@@ -411,7 +411,7 @@ namespace MilaRix
             valrolorSignals.Clear();
 
             //过滤计算通道
-            List<HardChannel> listHardChannel = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_NORMAL);
+            List<HardChannel> listHardChannel = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             // Only analog normal channels whose signal exists and is switched on become
             // acquisition entries. Duplicate signal names would make m_listSingal.Add throw.
             foreach (var item in listHardChannel)
@@ -447,7 +447,7 @@ namespace MilaRix
 
             // Control (VALROLOR) signals that are switched on feed every control combo and every row
             // combo through this one shared collection.
-            List<HardChannel> listValrolorHardChannel = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_VALROLOR);
+            List<HardChannel> listValrolorHardChannel = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.VALROLOR_IO_STYLE);
             foreach (var item in listValrolorHardChannel)
             {
                 Algorithm.Signal signal = m_AnalysisTime.GetSignalBaseHardChannel(item);
@@ -728,7 +728,7 @@ namespace MilaRix
             }
             //写回xml文件
             XmlElement elemFile = null;
-            XmlDocument document = Utility.NewXmlDoc(Xml_ExperimentParam, ref elemFile);
+            XmlDocument document = Utility.NewXmlDoc(Xml_ExperimentParam, out elemFile);
             if (document == null || elemFile == null)
             {
                 return;
@@ -882,7 +882,7 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-               Utility.WriteLog("NewXmlDoc " + pPath + " " + ex.Message + ex.StackTrace, Utility.LogLevel.LOG_DEBUG);
+               Utility.WriteLog("NewXmlDoc " + pPath + " " + ex.Message + ex.StackTrace, Utility.LogLevel.Debug);
             }
 
             // If the file is missing or failed to parse, the document stays empty, root is null,

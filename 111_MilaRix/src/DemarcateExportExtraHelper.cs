@@ -146,8 +146,8 @@ namespace MilaRix
                                                                           ref dataBuf, ref timeBuf, false);
                     if (validDataCount > 0)
                     {
-                        ExtFun.GetMax(dataBuf, ref tmpMax);
-                        ExtFun.GetMin(dataBuf, ref tmpMin);
+                        ExtFun.GetMax(dataBuf, out tmpMax);
+                        ExtFun.GetMin(dataBuf, out tmpMin);
                         if (tmpMax > max)
                         {
                             max = tmpMax;

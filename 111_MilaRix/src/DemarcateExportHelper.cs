@@ -4,7 +4,6 @@ using System.Linq;
 using ObdeVio;
 using MSWord = MSOffice.MSWord;
 using Common;
-using ModuleCommon;
 using Algorithm;
 
 using System.Threading;
@@ -179,8 +178,8 @@ namespace MilaRix
 
                                 float max = 0;
                                 float min = 0;
-                                ObdeVio.ExtFun.GetMax(signalBufferOut, ref max);
-                                ObdeVio.ExtFun.GetMin(signalBufferOut, ref min);
+                                ObdeVio.ExtFun.GetMax(signalBufferOut, out max);
+                                ObdeVio.ExtFun.GetMin(signalBufferOut, out min);
 
                                 dataStr[i + 1, 6] = ObdeVio.ExtFun.ToString(max, 3, "f");
                                 dataStr[i + 1, 7] = ObdeVio.ExtFun.ToString(min, 3, "f");
@@ -449,8 +448,8 @@ namespace MilaRix
                 }
 
                 signal.ReadSerialDataFromBuffer(nInstanFilterIndex, endPos, count, out listValueOut, ref signalBufferOut);
-                ObdeVio.ExtFun.GetMax(signalBufferOut, ref max);
-                ObdeVio.ExtFun.GetMin(signalBufferOut, ref min);
+                ObdeVio.ExtFun.GetMax(signalBufferOut, out max);
+                ObdeVio.ExtFun.GetMin(signalBufferOut, out min);
             }  
         }
 
@@ -547,7 +546,7 @@ namespace MilaRix
                     float displace = 0;
                     GetNowData(param.DisplacementChannel, out displace);
                     param.L0 = (float)displace;
-                    Utility.WriteLog(param.L0.ToString(), ModuleCommon.Utility.LogLevel.Info);
+                    Utility.WriteLog(param.L0.ToString(), Utility.LogLevel.Info);
                 }
                
             }

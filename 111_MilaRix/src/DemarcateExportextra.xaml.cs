@@ -12,7 +12,6 @@ using ExportData;
 using FenbeVel;
 using ObdeVio;
 using OfficeReport;
-using MilaRix.source.Algrithm;
 
 namespace MilaRix
 {
@@ -117,7 +116,7 @@ namespace MilaRix
         {
             m_lstYBSignal.Clear();
             //数据量测通道
-            List<HardChannel> lstHardchn = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHN_DATA);
+            List<HardChannel> lstHardchn = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             Signal signal = null;
             foreach (HardChannel hardchn in lstHardchn)
             {
@@ -139,7 +138,7 @@ namespace MilaRix
             }
 
             //带动态传感器 对准位移信号
-            List<HardChannel> lstHardchnDynamic = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHN_DYNCCT);
+            List<HardChannel> lstHardchnDynamic = this.m_mainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             Signal displacementSignal = null;
             foreach (HardChannel hardchn in lstHardchnDynamic)
             {

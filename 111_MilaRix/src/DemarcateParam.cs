@@ -1,7 +1,6 @@
 using Algorithm;
 using Channel;
 using ObdeVio;
-using ObdeVio.EnumData;
 
 
 namespace MilaRix

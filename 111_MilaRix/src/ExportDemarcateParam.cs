@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Algorithm;
 using ObdeVio;
-using ObdeVio.EnumData;
 using System.ComponentModel;
 
 namespace MilaRix

@@ -1,5 +1,4 @@
 using System.Windows;
-using MilaRix.Business;
 
 namespace MilaRix
 {

@@ -9,7 +9,6 @@ using ObdeVio;
 using MilaRix;
 using FenbeVel;
 using ExportData;
-using ExportDataInterface;
 using ExportDataPlugin;
 using OfficeReport.Excel;
 using OfficeReport.Excel.Writers;
@@ -335,7 +334,7 @@ namespace MilaRix
                     {
                         string strXDataTime;
                         int nMilliSecond = 0;
-                        strXDataTime = signal.GetValueTime(superInfo, nStartBackTime, xData[r], timeType, ref nMilliSecond, 0).ToString(timeFormatStr);
+                        strXDataTime = signal.GetValueTime(superInfo, nStartBackTime, xData[r], timeType, out nMilliSecond, 0).ToString(timeFormatStr);
                         if (m_ExportParam.IsGPSTime)
                         {
                             // The milliseconds are formatted as seconds, for example 0.045, and
@@ -479,7 +478,7 @@ namespace MilaRix
                         xCell.X = rowIndex; xCell.Y = y_Index++;
                         // This cell is not added inside this branch. It is added by the shared
                         // Cells.Add after the if/else.
-                        xCell.Value = signals[0].GetValueTime(superInfo, nStartBackTime, xData[r], timeType, ref nMilliSecond, absoluteTimeStartPos + r);
+                        xCell.Value = signals[0].GetValueTime(superInfo, nStartBackTime, xData[r], timeType, out nMilliSecond, absoluteTimeStartPos + r);
                     }
                     else
                     {
@@ -491,7 +490,7 @@ namespace MilaRix
                         }
                         else
                         {
-                            xCell.Value = signals[0].GetValueTime(superInfo, nStartBackTime, xData[r], timeType, ref nMilliSecond, absoluteTimeStartPos + r);
+                            xCell.Value = signals[0].GetValueTime(superInfo, nStartBackTime, xData[r], timeType, out nMilliSecond, absoluteTimeStartPos + r);
                         }
                     }
                     excelRow.Cells.Add(xCell);

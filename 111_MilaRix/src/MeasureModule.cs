@@ -11,13 +11,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Media;
 using System.IO;
 using Channel;
-using Mswedho;
 using System.Collections.ObjectModel;
 using FenbeVel;
 using System.Windows.Input;
 using System.Threading;
-using WindowsGPSInfo;
-using WindowsTrigerInfo;
 
 
 namespace MilaRix
@@ -686,7 +683,7 @@ namespace MilaRix
             }
             catch (Exception ee)
             {
-                Utility.WriteLog("MeasureModule t_Elapsed " + ee.Message + ee.StackTrace, Utility.LogLevel.EXCEP);
+                Utility.WriteLog("MeasureModule t_Elapsed " + ee.Message + ee.StackTrace, Utility.LogLevel.Error);
             }
             // The lock is released after the try/catch, so an exception inside the tick still
             // frees it. If this line moved into the try, a single failure would block every later
@@ -1001,7 +998,7 @@ namespace MilaRix
                     {
                         string xmlParam = lcLoadBalanceDoc.InnerXml;
                         List<Channel_Key_Value> lstKeyValues = null;
-                        bLoadRet = Channel_Key_Value.ConvertXMLToString(xmlParam, ref lstKeyValues);
+                        bLoadRet = Channel_Key_Value.ConvertXMLToString(xmlParam, out lstKeyValues);
                         if (bLoadRet)
                         {
                             bLoadRet = m_HardWareCtrl.DownBalanceData(lstKeyValues);
@@ -1134,7 +1131,7 @@ namespace MilaRix
                         MultiScreenLayView.SaveCurrentLayOutToFile(lpLayoutInfo);
                     }
                     MultiScreenMgrWindow multScreenMgrWindow = new MultiScreenMgrWindow();
-                    multScreenMgrWindow.SetParam(m_MainController, m_MainController.GetOnLineProcessChatEvent(), m_MeasureViewForm.m_ChatLayOut);
+                    multScreenMgrWindow.SetParam(m_MainController, m_MainController.GetOnLineProcessChatEvent(), m_MeasureViewForm.m_ChatLayOut, false);
                     multScreenMgrWindow.ShowDialog();
                     break;
                 case "MeasureUDPSaveFunc":
@@ -1281,7 +1278,7 @@ namespace MilaRix
                             bProcess = true;
                             info.IsSelected = true;
                             PluginMenuIDInfo pi = m_Plugs[info.CmdID];
-                            m_MeasureViewForm.m_ChatsManage.AddView(pi.PlugGuid, "", m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true);
+                            m_MeasureViewForm.m_ChatsManage.AddView(pi.PlugGuid, "", m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true, false, false);
                         }
                         else if (IsPlugType("PluginPrjChatType", info))
                         {
@@ -1289,7 +1286,7 @@ namespace MilaRix
                             info.IsSelected = true;
                             PluginMenuIDInfo pi = m_Plugs[info.CmdID];
                             m_MeasureViewForm.m_ChatsManage.AddView(pi.AssicateGuid, pi.PlugGuid, 
-                                m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true, true);
+                                m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true, true, false);
                         }
                     }
                     break;
@@ -1578,12 +1575,12 @@ namespace MilaRix
                 PluginMenuIDInfo plug = (PluginMenuIDInfo)(sourceElement.Tag);
                 if (plug.Type == "PluginChatType")
                 {
-                    m_MeasureViewForm.m_ChatsManage.AddView(plug.PlugGuid, "", m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true);
+                    m_MeasureViewForm.m_ChatsManage.AddView(plug.PlugGuid, "", m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true, false, false);
                 }
                 else if (plug.Type == "PluginPrjChatType")
                 {
                     m_MeasureViewForm.m_ChatsManage.AddView(plug.AssicateGuid, plug.PlugGuid,
-                        m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true, true);
+                        m_MeasureViewForm.m_ChatsManage.IsPutChartInWindow, true, true, false);
                 }
             }
         }

@@ -15,19 +15,17 @@ using System.Windows.Threading;
 using System.Threading;
 using System.Xml;
 using System.Diagnostics;
-using MultiChartControl;
 using DisplayCommon;
 using ObdeVio;
 using FenbeVel;
 using ParamCommonControl;
-using AnalysisTime;
 
 namespace MilaRix
 {
     /// <summary>
     /// 测试界面
     /// </summary>
-    public class MeasureViewControl : MultiChartControl.MultiChartControl
+    public class MeasureViewControl : MultiChartControl
     {
         #region 字段
 
@@ -103,8 +101,8 @@ namespace MilaRix
 
             //有关联关系的波形
             List<int> selectCondition = new List<int>() { 
-                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_LINE,
-                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_SPECTRUM,
+                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT,
                 33,
                 55,
                 32};
@@ -697,7 +695,7 @@ namespace MilaRix
             // IsLoad is false during the rewrite and set true only on success. Either early return
             // above leaves it as it was.
             m_MainController.GetMeasureLayoutInfo().IsLoad = false;
-            List<AddinStruct> allstruct = Utility.InitAddinStructs(AuthQuery.CfgOption.AdxMonitor);
+            List<AddinStruct> allstruct = Utility.InitAddinStructs(AuthQuery.CfgOption.ChatManage);
             List<XmlNode> listRemove2Node = new List<XmlNode>();
             for (int i = 0; i < nodelist.Count; i++)
             {
@@ -708,12 +706,12 @@ namespace MilaRix
                 var findResult = allstruct.Where(e => e.Key.Equals(sValue)).ToList();
                 if (findResult == null || findResult.Count < 1)
                 {
-                    // Panels whose control is not in the add-in list, or whose ShowType is Nothing
-                    // or ShowForExpress, are dropped from the saved layout.
+                    // Panels whose control is not in the add-in list, or whose ShowType is None
+                    // or Analysis (analysis only), are dropped from the saved layout.
                     listRemove2Node.Add(Node);
                     continue;
                 }
-                if (findResult[0].ShowType == MenuShowType.Nothing || findResult[0].ShowType == MenuShowType.ShowForExpress)
+                if (findResult[0].ShowType == MenuShowType.None || findResult[0].ShowType == MenuShowType.Analysis)
                 {
                     listRemove2Node.Add(Node);
                     continue;
@@ -972,7 +970,7 @@ namespace MilaRix
 
                     double[] xValue = null, yValue = null;
                     //get value
-                    long lGet = ExportDataPlugin.ExportDataProvider.GetDataEx(item, 0, 0, dbStart, dbEnd, datacount01, lCount, ref xValue, ref yValue);
+                    long lGet = ExportDataPlugin.ExportDataProvider.GetDataEx(item, 0, 0, dbStart, dbEnd, datacount01, lCount, out xValue, out yValue);
                     KeyValue kv = new KeyValue();
 
                     // The offset advances only when a block returned data. After an empty read,
@@ -1111,7 +1109,7 @@ namespace MilaRix
             userSel.m_dbEndTime = dbEndTime;
 
             List<Signal> TimeSignalList = new List<Signal>();
-            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_LINE };
+            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             run.FindSignal(selectCondition, ref TimeSignalList);
             TimeSignalList.ForEach(F => { userSel.m_SaveSignal.Add(F); });
 
@@ -1146,7 +1144,7 @@ namespace MilaRix
             userSel.m_dbEndTime = dbEndTime;
 
             List<Signal> signalList = new List<Signal>();
-            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_LINE };
+            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             run.FindSignal(selectCondition, ref signalList);
             // The export goes into a single text file without a time column.
             signalList.ForEach(F => { userSel.m_SaveSignal.Add((F as Signal)); });
@@ -1191,7 +1189,7 @@ namespace MilaRix
 
 
             List<Signal> signalList = new List<Signal>();
-            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_LINE, (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_SPECTRUM };
+            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME, (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT };
             run.FindSignal(selectCondition, ref signalList);
             signalList.ForEach(F => { userSel.m_SaveSignal.Add(F); });
 
@@ -1613,7 +1611,7 @@ namespace MilaRix
 
                 if (!runEx.GetChannelGroupManage().IsExistLostData())
                 {
-                    m_MainController.GetIProject().RecomputeRunAllData(runEx.GetRunSerialNumber(), 0);
+                    m_MainController.GetIProject().RecomputeRunAllData(runEx.GetRunSerialNumber(), 0, false);
                 }
             }
         }

@@ -12,7 +12,6 @@ using ObdeVio;
 using FenbeVel;
 using System.IO;
 
-using MilaRix.source.view;
 using System.Collections.ObjectModel;
 
 namespace MilaRix

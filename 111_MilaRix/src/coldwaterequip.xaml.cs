@@ -177,7 +177,7 @@ namespace MilaRix
             float[] timeDatas = null;
             float[] datas = null;
             List<float[]> minMaxData = null;
-            int nCount = signal.ReadStatDataFromBuffer(0, m_fltLastTime, nSampleTime, ref datas, ref timeDatas, ref minMaxData);
+            int nCount = signal.ReadStatDataFromBuffer(0, m_fltLastTime, nSampleTime, out datas, out timeDatas, out minMaxData);
             if (nCount > 0)
             {
                 m_fltLastTime = nSampleTime;

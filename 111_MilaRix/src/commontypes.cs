@@ -16,6 +16,8 @@ namespace MilaRix
     {
         Excle = 0,
         Text = 1,
+        DataExport = Excle,
+        TextExport = Text,
     }
 
     public enum MacStatus

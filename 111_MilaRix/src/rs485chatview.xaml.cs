@@ -126,7 +126,7 @@ namespace MilaRix
         public void ResetParam()
         {
             //根据驱动进行参数改变
-            List<HardChannel> listhardchannl = this.m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle( CHANNEL_STYLE.USART_STYLE );
+            List<HardChannel> listhardchannl = this.m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle( CHANNEL_STYLE.RS422_CHANNEL_STYLE );
             // Undoes a collapse left by an earlier call that found no channels.
             this.tabControl.Visibility = Visibility.Visible;
             if (listhardchannl.Count == 0)
@@ -168,62 +168,62 @@ namespace MilaRix
                 //查找是哪一个类型，后面如果新增，这里需要增加它具体条目个数
                 switch (measuretype)
                 {
-                    case (int)MEASURE_TYPE.TYPE_JUFU_TEMPRETURATE:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_TEMP_JUFU_CONTROL:
                         this.cbTemperBoxOne.Header = detailname;
                         cbTemperBoxOne.Visibility = Visibility.Visible;
                         this.ucTemperBoxOne.Visibility = Visibility.Visible;
                         ucTemperBoxOne.SetParam(m_MainController, item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_SANMU_TEMPRETURATE:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_TEMP_SANMU_CONTROL:
                         this.cbTemperBoxTwo.Header = detailname;
                         cbTemperBoxTwo.Visibility = Visibility.Visible;
                         ucTemperBoxTwo.Visibility = Visibility.Visible;
                         ucTemperBoxTwo.SetParam(m_MainController,item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_ADG_1000_51_POWER_CONTROL:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_POWER_ADG_1000_51_CONTROL:
                         this.cbElecControlTwo.Header = detailname;
                         cbElecControlTwo.Visibility = Visibility.Visible;
                         ucElecControlTwo.Visibility = Visibility.Visible;
                         ucElecControlTwo.SetParam(m_MainController,item );
                         break;
-                    case (int)MEASURE_TYPE.TYPE_CHROMA_62000H_POWER_CONTROL:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_POWER_CHROMA_62000H_CONTROL:
                         this.cbElecControlOne.Header = detailname;
                         cbElecControlOne.Visibility = Visibility.Visible;
                         ucElecControlOne.Visibility = Visibility.Visible;
                         ucElecControlOne.SetParam(m_MainController, item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_CHROMA_8335_COLD:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_1540HPROS_COOL_WATER_CONTROL:
                         this.cbWaterEquip.Header = detailname;
                         cbWaterEquip.Visibility = Visibility.Visible;
                         ucColdWaterEquip.Visibility = Visibility.Visible;
                         ucColdWaterEquip.SetParam(m_MainController, item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_5764_COLD:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_15PROS_COOL_WATER_CONTROL:
                         this.cbWater15PROSEquip.Header = detailname;
                         cbWater15PROSEquip.Visibility = Visibility.Visible;
                         uc15PROSColdWaterEquip.Visibility = Visibility.Visible;
                         uc15PROSColdWaterEquip.SetParam(m_MainController, item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_JUFU_SALTFOG:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_SALT_FOG_CONTROL:
                         this.cbYanWuBox.Header = detailname;
                         this.cbYanWuBox.Visibility = Visibility.Visible;
                         ucYanwuBox.Visibility = Visibility.Visible;
                         ucYanwuBox.SetParam(m_MainController, item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_8505:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_TEMP_U8555P_CONTROL:
                         this.cbU8555PControl.Header = detailname;
                         this.cbU8555PControl.Visibility = Visibility.Visible;
                         ucU8555PControl.Visibility = Visibility.Visible;
                         ucU8555PControl.SetParam(m_MainController, item);
                         break;
-                    case (int)MEASURE_TYPE.TYPE_M334:
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_POWER_PBZ40_10_CONTROL:
                         this.cbPBZ40Control.Header = detailname;
                         this.cbPBZ40Control.Visibility = Visibility.Visible;
                         ucPBZ40Control.Visibility = Visibility.Visible;
                         ucPBZ40Control.SetParam(m_MainController, item);
                         break;
-                    // Precipitation and unknown types get no tab.
-                    case (int)MEASURE_TYPE.TYPE_PRECIPITATION:
+                    // The ShangJiaoDa temperature controller and unknown types get no tab.
+                    case (int)MEASURE_TYPE.MEASURE_TYPE_TEMP_SHANGJIAODA_CONTROL:
                         break;
                     default:
                         break;
@@ -246,12 +246,12 @@ namespace MilaRix
                         break;
                     }
                 }
-                if (measuretype > (int)MEASURE_TYPE.TYPE_INVALID)
+                if (measuretype > (int)MEASURE_TYPE.MEASURE_TYPE_RS485_COMMON_CONTROL)
                 {
                     // The tab index is the type's offset from TYPE_JUFU_TEMPRETURATE, so a type
                     // one above it gives index 1. This lands on the right tab only while
                     // MEASURE_TYPE values follow the XAML tab order.
-                    selectID = measuretype - (int)MEASURE_TYPE.TYPE_JUFU_TEMPRETURATE;
+                    selectID = measuretype - (int)MEASURE_TYPE.MEASURE_TYPE_TEMP_JUFU_CONTROL;
                 }
                 if (tabselectindex != -1)
                 {

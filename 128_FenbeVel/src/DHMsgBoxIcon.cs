@@ -14,5 +14,6 @@ namespace FenbeVel
         Achieve = Information,
         Info = Information,
         Warn = Warning,
+        Confirm = Question,
     }
 }

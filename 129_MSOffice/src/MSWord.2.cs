@@ -47,6 +47,18 @@ namespace MSOffice
         }
 
         /// <summary>
+        /// 同上，并按align[行,列]设置各单元格的段落对齐(WdParagraphAlignment的值)
+        /// </summary>
+        public static void CreateAndFillTable(int rowCount, int columnCount, string[,] values, bool hasBorder, bool setFontSize, float fontSize, int[,] align)
+        {
+            CreateTable(rowCount, columnCount, hasBorder, setFontSize, fontSize, 0, values);
+            Table table = doc.Tables[doc.Tables.Count];
+            for (int i = 1; i <= rowCount; i++)
+                for (int j = 1; j <= columnCount; j++)
+                    table.Cell(i, j).Range.ParagraphFormat.Alignment = (WdParagraphAlignment)align[i - 1, j - 1];
+        }
+
+        /// <summary>
         /// 在光标处建表；values不为null时填入内容，extraStyle为特殊列的格式(见SetExtraStyle)
         /// </summary>
         public static void CreateTable(int rowCount, int columnCount, bool hasBorder, bool setFontSize, float fontSize, int extraStyle, string[,] values)

@@ -1,9 +1,5 @@
-using Common_Platform.Exceptions;
-using DHAlgorithm;
-using DHAlgorithm.DHMswdhp;
 using System.Windows.Controls;
 using Algorithm;
-using Algorithm.DHMswdhp;
 
 namespace MilaRix
 {

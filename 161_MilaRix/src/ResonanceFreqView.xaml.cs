@@ -87,7 +87,7 @@ namespace MilaRix
         /// <summary>
         /// Calibrate传感器
         /// </summary>
-        private Sensor m_CalibrateSensor = null;
+        private CalibrateSystem.Sensor m_CalibrateSensor = null;
         /// <summary>
         /// Standard传感器
         /// </summary>
@@ -545,8 +545,8 @@ namespace MilaRix
             m_StandardSignal.SourceSignal.EventDataChanged -= OnSignalDataChanged;
 
             int isSignalSource = 0, isSignalSourceStart = 0;
-            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(ref isSignalSource);
-            m_MainController.GetHardWareCtrl().IsSignalSourceStart(ref isSignalSourceStart);
+            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(out isSignalSource);
+            m_MainController.GetHardWareCtrl().IsSignalSourceStart(out isSignalSourceStart);
             // Sampling is stopped before ReSet reallocates the buffers so that no data event
             // arrives halfway through a reset.
             m_MainController.StopSample(false);
@@ -674,7 +674,7 @@ namespace MilaRix
             // are not needed.
             if (resultItem != null)
             {
-                SignalInfo signalInfo = resultItem.GetSignalInfo();
+                CalibrateSystem.SignalInfo signalInfo = resultItem.GetSignalInfo();
                 float standardSampleFreq = signalInfo.GetStandardSampleFreq();
                 string standardSignalName = signalInfo.GetStandardSignalName();
                 string standardSignalUnit = signalInfo.GetStandardSignalUnit();
@@ -812,7 +812,7 @@ namespace MilaRix
             HardChannel signalSourceHard = null;
             ChannelGroup signalSourceChannelGroup = null;
             // Without a signal source, m_ExtraSignal stays null and any start is refused.
-            if (CalibrateMgr.Instance.SensorChannelMgr.GetSignalSourceSignalAndHard(m_MainController, ref signalSourceSignal, ref signalSourceHard, ref signalSourceChannelGroup))
+            if (CalibrateMgr.Instance.SensorChannelMgr.GetSignalSourceSignalAndHard(m_MainController, out signalSourceSignal, out signalSourceHard, out signalSourceChannelGroup))
             {
                 SignalSourceHelper helper = new SignalSourceHelper();
                 helper.SetParam(m_HardWareCtrl, m_MainController);
@@ -976,7 +976,7 @@ namespace MilaRix
             }
             ResonanceFreqResult result = m_CurrentResultData.GetResonanceFreqResult();
 
-            SignalInfo signalInfo = result.GetSignalInfo();
+            CalibrateSystem.SignalInfo signalInfo = result.GetSignalInfo();
 
             // The signal metadata is stored with the curves so that a saved result can be redrawn
             // later without the live channels.
@@ -1157,8 +1157,8 @@ namespace MilaRix
             }));
             m_MainController.StopSample(false);
             int isSignalSource = 0, isSignalSourceStart = 0;
-            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(ref isSignalSource);
-            m_MainController.GetHardWareCtrl().IsSignalSourceStart(ref isSignalSourceStart);
+            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(out isSignalSource);
+            m_MainController.GetHardWareCtrl().IsSignalSourceStart(out isSignalSourceStart);
             // The source is stopped only if it exists and is running.
             if (isSignalSource == 1 && isSignalSourceStart == 1)
             {

@@ -101,7 +101,7 @@ namespace MilaRix
         #region  传感器
         private IMainController m_MainController;
         private IHardWareCtrl m_HardWareCtrl;
-        private Sensor m_CalibrateSensor;//待标定传感器；
+        private CalibrateSystem.Sensor m_CalibrateSensor;//待标定传感器；
         private StandardSensor m_StandardSensor;//标准传感器；
         private SignalItem m_StandardSignal;//标准信号；
         private SignalItem m_CalibrateSignal;//标定信号；
@@ -175,7 +175,7 @@ namespace MilaRix
         {
             if (resultItem != null)//传入值不为空时
             {
-                SignalInfo signalInfo = resultItem.GetSignalInfo();
+                CalibrateSystem.SignalInfo signalInfo = resultItem.GetSignalInfo();
                 this.standardSensorVirView.Init(signalInfo.GetStandardSampleFreq(), signalInfo.GetStandardSignalName(), m_DataCount, signalInfo.GetStandardSignalUnit());
                 this.calibrateSensorVirView.Init(signalInfo.GetCaliSampleFreq(), signalInfo.GetCaliSignalName(), m_DataCount, signalInfo.GetCaliSignalUnit());
                 this.standardSensorMageView.Init(signalInfo.GetStandardSampleFreq(), signalInfo.GetStandardSignalName() + "_FFT", m_DataCount, signalInfo.GetStandardSignalUnit());
@@ -327,7 +327,7 @@ namespace MilaRix
             Signal DASignal = null;
             HardChannel hardChannel = null;
             ChannelGroup chGroup = null;
-            if (CalibrateMgr.Instance.SensorChannelMgr.GetSignalSourceSignalAndHard(m_MainController, ref DASignal, ref hardChannel, ref chGroup))
+            if (CalibrateMgr.Instance.SensorChannelMgr.GetSignalSourceSignalAndHard(m_MainController, out DASignal, out hardChannel, out chGroup))
             {
                 SignalSourceHelper helper = new SignalSourceHelper();
                 helper.SetParam(m_HardWareCtrl, m_MainController);
@@ -384,8 +384,8 @@ namespace MilaRix
             m_StandardSignal.SourceSignal.EventDataChanged -= this.OnSignalDataChanged;
             int nHandle = 0;
             int nStart = 0;
-            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(ref nHandle);
-            m_MainController.GetHardWareCtrl().IsSignalSourceStart(ref nStart);
+            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(out nHandle);
+            m_MainController.GetHardWareCtrl().IsSignalSourceStart(out nStart);
             // Sampling is stopped before ReSet retunes the source and clears buffers. The signal
             // source is started only if it is open but not running.
             m_MainController.StopSample(false);
@@ -689,7 +689,7 @@ namespace MilaRix
                 return;
             }
             SensitiveResult result = m_CurrentResultData.GetSensitiveResult();
-            SignalInfo signalInfo = result.GetSignalInfo();
+            CalibrateSystem.SignalInfo signalInfo = result.GetSignalInfo();
             //save signal info;
             signalInfo.SetCaliSampleFreq(m_CalibrateSignal.SourceSignal.GetSampleFreq());
             signalInfo.SetCaliSignalName(m_CalibrateSignal.SourceSignal.GetName());

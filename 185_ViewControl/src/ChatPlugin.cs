@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using System.Runtime.InteropServices;
-using ViewControlInterface;
 using ObdeVio;
 using Display;
 namespace ViewControl

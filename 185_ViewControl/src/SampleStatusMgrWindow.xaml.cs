@@ -9,7 +9,6 @@ namespace ViewControl
     using System.Windows.Documents;
     using System.Windows.Input;
     using FenbeVel;
-    using DHCommonInterface.NetSupport;
     using System.Windows.Forms;
     using System.Windows.Controls.Primitives;/// <summary>
                                              /// 样本状态管理窗口

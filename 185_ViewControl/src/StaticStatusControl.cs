@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Algorithm;
 using Display;
-using Display.Line;
 
 namespace ViewControl
 {

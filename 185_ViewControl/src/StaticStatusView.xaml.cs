@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Diagnostics;
 
-using DHDataReadWriteLib;
 using ObdeVio;
 using Algorithm;
 using Display;

@@ -7,7 +7,6 @@ using Algorithm;
 using System.ComponentModel;
 using System.IO;
 
-using DHDataCommon;
 
 namespace ViewControl
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using ObdeVio;
 using System.Collections.ObjectModel;
-using ViewControlInterface;
 
 namespace ViewControl
 {

@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using System.Drawing.Text;
-using ViewControl.Helpers;
-using Chart;
 using MSOffice;
 namespace ViewControl
 {

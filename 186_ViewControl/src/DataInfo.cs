@@ -169,8 +169,9 @@ namespace ViewControl
                 {
                     float value = lstYData[j];
                     // A sample is counted when it is above the previous bound and at or below this
-                    // one, so a sample equal to a bound goes to the lower level.
-                    if (value > mmin && value <= mmax)
+                    // one, so a sample equal to a bound goes to the lower level; the first level
+                    // also takes the minimum itself.
+                    if ((value > mmin || (i == 0 && value == mmin)) && value <= mmax)
                     {
                         pincivalue++;
                     }

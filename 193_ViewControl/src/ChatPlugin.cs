@@ -22,7 +22,7 @@ namespace ViewControl
             ChatGUID = "E2B9E3E3-3CC3-42F9-9EC8-36779A9CAD07";
         }
 
-        public override void GetBaseControl(int nWidth, int nHeight, List<string> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out DisplayCommon.IParamControl paramControl)
+        public override void GetBaseControl(int nWidth, int nHeight, List<string> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out IParamControl paramControl)
         {
             TableView view = new TableView();
             TableControl baseCtrl = new TableControl();

@@ -6,7 +6,6 @@ using ObdeVio;
 using CommonInterface;
 using Algorithm;
 using AnalysisInterface;
-using ObdeVioCommunication;
 
 namespace ViewControl
 {

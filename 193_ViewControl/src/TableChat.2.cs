@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Xml;
 using Common;
 using ObdeVio;
-using AnalysisProject;
 using Display;
 using Algorithm;
 using System.Windows.Forms;

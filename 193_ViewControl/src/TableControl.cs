@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Common;
 using System.Windows.Media.Media3D;
 using System.Diagnostics.PerformanceData;
-using Common.Controls;
 
 namespace ViewControl
 {

@@ -1,5 +1,4 @@
 using CommonInterface;
-using DHAlgorithm;
 using ObdeVio;
 using Display;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using FenbeVel;
-using AdhLog;
 using Display;
 using Algorithm;
 using System.Windows.Input;

@@ -18,7 +18,7 @@ namespace MilaRix
             SetCommonChatXCoorMinMax(commonPreview, minTime, maxTime);
             DisplayLengend(commonPreview, true);
             ShowYellowLine(commonPreview, false);
-            ChangeScaleType(commonPreview, SCALE_TYPE.ST_NORMAL);
+            ChangeScaleType(commonPreview, SCALE_TYPE.SCALE_TYPE_DEFAULT);
             ShowStatInfo(commonPreview);
         }
 
@@ -75,7 +75,7 @@ namespace MilaRix
 
             commonPreview.ChangeSelectLine(blockSignal, true);
             DisplayLengend(commonPreview, true);
-            ChangeScaleType(commonPreview, SCALE_TYPE.ST_NORMAL);
+            ChangeScaleType(commonPreview, SCALE_TYPE.SCALE_TYPE_DEFAULT);
         }
 
         public static CommonPreview CreateChart()
@@ -84,7 +84,7 @@ namespace MilaRix
             commonPreview.InitChat(null);
 
             ChartStyleParamSet chartStyleParamSet = new ChartStyleParamSet();
-            chartStyleParamSet.SetStyle(CHART_STYLE.CS_RAY, true);
+            chartStyleParamSet.SetStyle(CHART_STYLE.DEFAULT, true);
             commonPreview.GetChat().SetStyleParam(chartStyleParamSet.GetStyle());
 
             return commonPreview;

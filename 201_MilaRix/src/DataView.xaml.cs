@@ -15,6 +15,7 @@ using FenbeVel;
 using Algorithm;
 using PreviewControl;
 using ViewControl;
+using ExtFun = ObdeVio.ExtFun;
 
 namespace MilaRix
 {

@@ -24,7 +24,7 @@ namespace MilaRix
             m_FFT = new FFT();
             m_AddWindow = new AddWindow();
             m_WindowParam = new WindowParam();
-            m_WindowParam.m_nWinType = WIN_TYPE.WINTYPE_RECTANGLE;
+            m_WindowParam.m_nWinType = WIN_TYPE.WIN_TYPE_RECTANGLE;
             aSpec = new fcomplex[0];
             m_XData = new float[0];
         }

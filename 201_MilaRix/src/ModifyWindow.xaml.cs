@@ -58,7 +58,7 @@ namespace MilaRix
 
         private void Init3DChart()
         {
-            m_threeChart.ViewType = ObdeVio.AxisStyle.Spatial;
+            m_threeChart.ViewType = ObdeVio.AxisStyle.XYZ;
             m_threeChart.XDigits = ThreeDChartDigitalCount;
             m_threeChart.YDigits = ThreeDChartDigitalCount;
             m_threeChart.ZDigits = ThreeDChartDigitalCount;

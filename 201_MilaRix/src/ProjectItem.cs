@@ -29,7 +29,7 @@ namespace MilaRix
         {
             ClearRunItems();
             List<int> para = new List<int>();
-            para.Add((int)SignalType.SIGTYPE_CONTINUE);
+            para.Add(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             List<string> nameCollection = new List<string>();
             List<List<Signal>> signalList = new List<List<Signal>>();
             List<RunInfo> haveSignalRunList = new List<RunInfo>();

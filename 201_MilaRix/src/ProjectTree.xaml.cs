@@ -688,8 +688,8 @@ namespace MilaRix
                 {
                     XmlNode XmlNode = lstRunItemNode[i];
                     string strRunSerialNumber = "";
-                    bool bReturn = ObdeVio.ExtFun.GetValue(XmlNode, XML_RunSerial, ref strRunSerialNumber);
-                    if (bReturn && !string.IsNullOrEmpty(strRunSerialNumber))
+                    ObdeVio.ExtFun.GetValue(XmlNode, XML_RunSerial, ref strRunSerialNumber);
+                    if (!string.IsNullOrEmpty(strRunSerialNumber))
                     {
                         lstRunSerial.Add(strRunSerialNumber);
                     }

@@ -175,11 +175,11 @@ namespace MilaRix
             {
                 if (isSuccess)
                 {
-                    if (FenbeVel.DHMsgBox.Show(3711, DHMsgBoxIcon.Hint, null, false, 9) == true)
+                    if (FenbeVel.DHMsgBox.Show(3711, DHMsgBoxIcon.Question, null, false, 9) == true)
                     {
                         // Opens the saved file with its associated application, only after the
                         // user confirms the hint.
-                        Process.Start(fileName);
+                        System.Diagnostics.Process.Start(fileName);
                     }
                 }
                 else

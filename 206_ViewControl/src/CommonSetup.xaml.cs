@@ -49,6 +49,10 @@ namespace ViewControl
             /// </summary>
             CT_DISPLAY_INFO = 8,
             CT_FX_INFO = 9,
+
+            // the coupling and voltage range that OctaveAlgorithmChat's view hides: this panel holds neither, so HideCtrl leaves them
+            coupling = 10,
+            voltrange = 11,
          }
         /// <summary>
         /// One query object is reused for every read in ReloadParam. Each query overwrites its

@@ -14,6 +14,14 @@ namespace ViewControl
     /// </summary>
     public class WPFParam : INotifyPropertyChanged
     {
+        /// <summary>
+        /// 开出数据类型(DataType)：1为超限开出(同210的WaterPressChat)
+        /// </summary>
+        public enum enDataType
+        {
+            DT_BeyondRange = 1,
+        }
+
         #region 成员变量
         public IMainController m_MainController;
         #endregion

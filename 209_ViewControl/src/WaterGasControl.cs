@@ -88,11 +88,11 @@ namespace ViewControl
                     // if there are no IO channels, the machine id stays 0.
                     machineId = m_WaterGasModel.IOChnParamItems[0].Signal.GetMachineID();
                 }
-                List<int> lstSignalType = new List<int> { (int)Algorithm.Analysis.SignalType.ST_Time};
+                List<int> lstSignalType = new List<int> { Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME};
                 List<Signal> lstSignals = new List<Signal>();
                 this.m_OnlineSignalQuery.FindSignal(lstSignalType, ref lstSignals, true);
 
-                List<Signal> lstSig = lstSignals.FindAll(F => F.GetMeterageType() == (int)Channel.ANALYSIS_TYPE.AT_Pressure && F.GetMachineID() == machineId);
+                List<Signal> lstSig = lstSignals.FindAll(F => F.GetMeterageType() == (int)Channel.MEASURE_METERAGE.MEASURE_METERAGE_PRESSURE && F.GetMachineID() == machineId);
                 // The count is taken from pressure signals on that machine, but the BP lookup
                 // below searches all time signals, not just the filtered ones.
                 if (lstSig.Count >= BPSignalCount)

@@ -476,7 +476,7 @@ namespace ViewControl
             long curPos = wpfSignal.dataPos;
             double timeEnd = (curPos + cnt) / signal.GetSampleFreq();
             double timeStart = curPos / signal.GetSampleFreq();
-            ExportDataProvider.GetDataEx(signal, 0, 0, timeStart, timeEnd, curPos, cnt, ref wpfSignal.YData, ref wpfSignal.XData);
+            ExportDataProvider.GetDataEx(signal, 0, 0, timeStart, timeEnd, curPos, cnt, out wpfSignal.YData, out wpfSignal.XData);
             curPos += perEachTime;
             wpfSignal.dataPos = curPos;
         }

@@ -22,6 +22,45 @@ namespace MSFlexGridLib
 
 namespace AxMSFlexGridLib
 {
+    public class DMSFlexGridEvents_MouseDownEvent
+    {
+        public short button;
+        public short shift;
+        public int x;
+        public int y;
+
+        public DMSFlexGridEvents_MouseDownEvent(short button, short shift, int x, int y)
+        {
+            this.button = button; this.shift = shift; this.x = x; this.y = y;
+        }
+    }
+
+    public class DMSFlexGridEvents_MouseMoveEvent : DMSFlexGridEvents_MouseDownEvent
+    {
+        public DMSFlexGridEvents_MouseMoveEvent(short button, short shift, int x, int y) : base(button, shift, x, y) { }
+    }
+
+    public class DMSFlexGridEvents_MouseUpEvent : DMSFlexGridEvents_MouseDownEvent
+    {
+        public DMSFlexGridEvents_MouseUpEvent(short button, short shift, int x, int y) : base(button, shift, x, y) { }
+    }
+
+    public class DMSFlexGridEvents_KeyDownEvent
+    {
+        public short keyCode;
+        public short shift;
+
+        public DMSFlexGridEvents_KeyDownEvent(short keyCode, short shift)
+        {
+            this.keyCode = keyCode; this.shift = shift;
+        }
+    }
+
+    public delegate void DMSFlexGridEvents_MouseDownEventHandler(object sender, DMSFlexGridEvents_MouseDownEvent e);
+    public delegate void DMSFlexGridEvents_MouseMoveEventHandler(object sender, DMSFlexGridEvents_MouseMoveEvent e);
+    public delegate void DMSFlexGridEvents_MouseUpEventHandler(object sender, DMSFlexGridEvents_MouseUpEvent e);
+    public delegate void DMSFlexGridEvents_KeyDownEventHandler(object sender, DMSFlexGridEvents_KeyDownEvent e);
+
     public class AxMSFlexGrid : Control, ISupportInitialize
     {
         const int TwipsPerPixel = 15;
@@ -41,6 +80,15 @@ namespace AxMSFlexGridLib
         public AxHost.State OcxState { get; set; }
 
         public MSFlexGridLib.MergeCellsSettings MergeCells { get; set; }
+
+        public event EventHandler ClickEvent;
+        public event DMSFlexGridEvents_MouseDownEventHandler MouseDownEvent;
+        public event DMSFlexGridEvents_MouseMoveEventHandler MouseMoveEvent;
+        public event DMSFlexGridEvents_MouseUpEventHandler MouseUpEvent;
+        public event DMSFlexGridEvents_KeyDownEventHandler KeyDownEvent;
+
+        /// <summary>Rows at the top that do not scroll.</summary>
+        public int FixedRows { get; set; } = 1;
 
         public int Row { get; set; }
 
@@ -115,6 +163,58 @@ namespace AxMSFlexGridLib
         {
             bool b;
             return m_MergeCol.TryGetValue(col, out b) && b;
+        }
+
+        /// <summary>Empties every cell's text.</summary>
+        public void Clear()
+        {
+            m_Text.Clear();
+            Repaint();
+        }
+
+        /// <summary>Alignment of a column's text; the stand-in keeps it only.</summary>
+        public void set_ColAlignment(int col, short value)
+        {
+        }
+
+        static short Button(MouseButtons buttons)
+        {
+            return (short)(buttons == MouseButtons.Left ? 1 : buttons == MouseButtons.Right ? 2 : buttons == MouseButtons.Middle ? 4 : 0);
+        }
+
+        static short Shift(Keys modifiers)
+        {
+            return (short)(((modifiers & Keys.Shift) != 0 ? 1 : 0) | ((modifiers & Keys.Control) != 0 ? 2 : 0) | ((modifiers & Keys.Alt) != 0 ? 4 : 0));
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            ClickEvent?.Invoke(this, e);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            MouseDownEvent?.Invoke(this, new DMSFlexGridEvents_MouseDownEvent(Button(e.Button), Shift(ModifierKeys), e.X, e.Y));
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            MouseMoveEvent?.Invoke(this, new DMSFlexGridEvents_MouseMoveEvent(Button(e.Button), Shift(ModifierKeys), e.X, e.Y));
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            MouseUpEvent?.Invoke(this, new DMSFlexGridEvents_MouseUpEvent(Button(e.Button), Shift(ModifierKeys), e.X, e.Y));
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            KeyDownEvent?.Invoke(this, new DMSFlexGridEvents_KeyDownEvent((short)e.KeyCode, Shift(e.Modifiers)));
         }
 
         public void BeginInit()

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
-using ViewControlInterface;
 
 namespace ViewControl
 {

@@ -4,8 +4,6 @@ using Algorithm;
 using ObdeVio;
 using ZalneBex;
 using ExportData;
-using Mswdhp;
-using Mswdhp.Items;
 
 namespace Display
 {

@@ -18,7 +18,7 @@ namespace Display
                 return false;
             }
 
-            addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.SCALE_AMPLITUDE;
+            addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.SCALE_TYPE_AUTO;
             addline.condition.m_Scale.m_nXScaleType = m_nXScaleType;
             // Y signal type 14 is also written to the Y origin condition and passed to
             // InitOriginCondition; these must stay in step.

@@ -1195,7 +1195,7 @@ namespace ViewControl
                     }
                     catch (Exception ex)
                     {
-                        Utility.WriteLog(ex.Message + "\r\n"+ ex.StackTrace, ObdeVio.Utility.LogLevel.LOG_LV_ERROR);
+                        Utility.WriteLog(ex.Message + "\r\n"+ ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
                     }
                 }
                 else

@@ -47,7 +47,7 @@ namespace ViewControl
             System.Drawing.Size size = new System.Drawing.Size(nWidth / 2, nHeight * 2 / 5);
             baseControl.Size = size;
             // 通用通道代码 2012-11-14
-            IDisplayFacade df = new DisplayFacade();
+            DisplayFacade df = new DisplayFacade();
             // The chart is drawn into the control's window handle, so the control must be sized
             // before its handle is created here.
             Chat chat = df.CreateCommonChat(baseControl.Handle, baseControl.ClientRectangle);

@@ -1,0 +1,73 @@
+extern alias MeasureModule;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using Xunit;
+using WPFArtsShow = MeasureModule::MilaRix.WPFArtsShow;
+using WPFArtsProcess = MeasureModule::MilaRix.WPFArtsProcess;
+
+namespace Tests.MeasureModuleTests
+{
+    public class ArtsRecordsTests
+    {
+        static WPFArtsProcess Step(int id, float time, float temperature, float humidity, int ts1)
+        {
+            return new WPFArtsProcess { StepID = id, Time = time, Temperature = temperature, ShiDu = humidity, TSOne = ts1 };
+        }
+
+        // The temperature box's programme records: ArtsProcessWindow writes each programme's Save() joined
+        // by '$' to its record file and reads each segment back with Load
+        [Fact]
+        public void ProgrammesWrittenToTheRecordFileAreReadBackStepByStep()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                WPFArtsShow cure = new WPFArtsShow { ID = 3, ArtsName = "Cure",
+                    m_WPFArtsProcess = new List<WPFArtsProcess> { Step(1, 30, 85.5f, 40, 1), Step(2, 12.5f, -20, 0, 0) } };
+                WPFArtsShow hold = new WPFArtsShow { ID = 4, ArtsName = "Hold",
+                    m_WPFArtsProcess = new List<WPFArtsProcess> { Step(1, 60, 25, 50, 2) } };
+                string file = cure.Save() + "$" + hold.Save();
+
+                List<WPFArtsShow> read = new List<WPFArtsShow>();
+                foreach (string line in file.Split('$'))
+                {
+                    WPFArtsShow entry = new WPFArtsShow();
+                    entry.Load(line);
+                    read.Add(entry);
+                }
+
+                Assert.Equal(2, read.Count);
+                Assert.Equal(3, read[0].ID);
+                Assert.Equal("Cure", read[0].ArtsName);
+                Assert.Equal(2, read[0].m_WPFArtsProcess.Count);
+                WPFArtsProcess second = read[0].m_WPFArtsProcess[1];
+                Assert.Equal(2, second.StepID);
+                Assert.Equal(12.5f, second.Time);
+                Assert.Equal(-20f, second.Temperature);
+                Assert.Equal("Hold", read[1].ArtsName);
+                Assert.Equal(2, read[1].m_WPFArtsProcess[0].TSOne);
+                Assert.Equal(50f, read[1].m_WPFArtsProcess[0].ShiDu);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        // A record cut short keeps what was read before the cut; a programme without step rows saves as
+        // nothing, so an empty programme never reaches the file as a named entry
+        [Fact]
+        public void ATruncatedRecordKeepsItsHeadAndAProgrammeWithoutStepsSavesNothing()
+        {
+            WPFArtsShow entry = new WPFArtsShow();
+            entry.Load("7|Soak");
+            Assert.Equal(7, entry.ID);
+            Assert.Equal("Soak", entry.ArtsName);
+            Assert.Null(entry.m_WPFArtsProcess);
+
+            Assert.Equal("", new WPFArtsShow { ID = 9, ArtsName = "Empty" }.Save());
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System.IO;
+using System.Linq;
+using Algorithm;
+using ObdeVio;
+using ParamSetup;
+using Xunit;
+
+namespace Tests.SignalSourceSetupTests
+{
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so these run with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
+    public class SignalSourcePluginTests
+    {
+        // The host asks for the signal source list page by the system's key for it; the listed dll holds the
+        // setup plug-in the manager creates, and it needs no licence.
+        [Fact]
+        public void TheSignalSourcePageIsCreatedUnderTheSystemKey()
+        {
+            string key = SystemGlobalOption.SIGNALSOUCE_PARAM_GUID;
+            string old = Utility.ImportsDir;
+            Utility.ImportsDir = Path.Combine(Utility.BaseDir, "Imports") + Path.DirectorySeparatorChar;
+            try
+            {
+                string path = new ParamSetupPluginManage().AddinStructs.Single(a => a.Key == key).Path;
+                File.Copy(Path.Combine(Utility.BaseDir, path), Utility.ImportsDir + path, true);
+                ParamSetupInterface plugin = Utility.CreateInstance(Utility.ImportsDir + path, "ParamSetup.ParamSetupPlugin") as ParamSetupInterface;
+                Assert.Equal("SignalSourceSetup", plugin.GetType().Assembly.GetName().Name);
+                Assert.True(AuthQuery.Validate<ParamSetupInterface>(plugin, ExtFun.ToGuid(key)));
+            }
+            finally
+            {
+                Utility.ImportsDir = old;
+            }
+        }
+    }
+}
