@@ -6,11 +6,9 @@ using roadDl = ZalneBex;
 using System.ComponentModel;
 using roadFenbeVel = FenbeVel;
 using roadDhAlgo = ZalneBex;
-using roadDhCurveCtrlGlobal = DHCurveCtrlGlobal;
 using roadObdeVio = ObdeVio;
 using System.Windows.Controls;
 using System.Linq;
-using CommonUser;
 using ObdeVio;
 
 namespace Algorithm

@@ -6,10 +6,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Data;
 using System.Windows;
 using ObdeVio;
-using DHWpfControl;
-using DirectionType = ZalneBex.DirectionType;
 using FenbeVel;
-using SmartInstrument.General;
 using System.Windows.Input;
 using AnalysisInterface;
 

@@ -4,7 +4,6 @@ using roadDl = ZalneBex;
 using System.ComponentModel;
 using roadFenbeVel = FenbeVel;
 using roadDhAlgo = ZalneBex;
-using roadDhCurveCtrlGlobal = DHCurveCtrlGlobal;
 using roadObdeVio = ObdeVio;
 
 namespace Algorithm

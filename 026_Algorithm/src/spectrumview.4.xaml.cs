@@ -8,9 +8,6 @@ using System.Windows.Shapes;
 using ObdeVio;
 using System.Windows;
 using ZalneBex;
-using LORDELIX.AnalysisInterface;
-using DHInterface;
-using DHAdHlg;
 namespace Algorithm
 {
     /// <summary>

@@ -1,4 +1,5 @@
 extern alias StockAlgorithm;
+using System.IO;
 using System.Xml;
 using Algorithm;
 using StockAlgorithm::Algorithm;
@@ -50,24 +51,28 @@ namespace Tests.StockAlgorithmTests
             Assert.Equal(8f, oy[6]);
         }
 
-        class FileSignal : StockSourceSignal
-        {
-            public float[] Data;
-            public override long ReadSerialDataFromFile(int instantIndex, long start, long count, ref float[] lstYData, ref float[] lstXData, bool isNeedX = false)
-            {
-                lstYData = new float[count];
-                System.Array.Copy(Data, start, lstYData, 0, count);
-                return count;
-            }
-        }
-
         [Fact]
         public void Pulse_IsCutFromTriggerWithLeadIn()
         {
             // 1000 Hz, half-sine 100 ms: lead-in 0.57 * 100 = 57 samples, trigger at 0.5 * 100 = 50.
-            FileSignal src = new FileSignal { Data = new float[1000] };
+            // The recorded channel is a data file written here and read back by a time signal,
+            // to which the stock source hands its file reads as the program links them.
+            double[] data = new double[1000];
+            for (int i = 300; i < 1000; i++) data[i] = 60.0;
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            CDataCollect collect = new CDataCollect();
+            SourceDataOperator op = new SourceDataOperator();
+            op.SetParam(collect, sizeof(double), 1, 1000f);
+            Assert.True(op.OpenFile(path, true));
+            op.SaveSerialData(0, 0, data.Length, data);
+            collect.SetTotalDataCount(1000f, data.Length);
+            TimeSignal file = new TimeSignal();
+            file.GetAttri().m_IsRealTime = false;
+            file.SetSampleFreq(1000f);
+            file.SetDataOperator(op);
+            StockSourceSignal src = new StockSourceSignal();
             src.SetSampleFreq(1000f);
-            for (int i = 300; i < 1000; i++) src.Data[i] = 60f;
+            src.SetAssicateSignal(file);
             StockAlgorithm::Algorithm.StockAlgorithm alg = new StockAlgorithm::Algorithm.StockAlgorithm();
             alg.SetParam(new StockWaveParam { StockWaveType = StockWaveType.HalfSinPluse, Acceleration = 100, PluaseWidth = 100 });
             Signal des = alg.LinkSourceSignal(src);
@@ -79,6 +84,8 @@ namespace Tests.StockAlgorithmTests
             Assert.Equal(0.243f, ox[0], 5);
             Assert.Equal(0f, oy[56]);
             Assert.Equal(60f, oy[57]);
+            op.CloseFile();
+            File.Delete(path);
         }
 
         [Fact]
