@@ -410,7 +410,7 @@ namespace ParamSetup
         {
             if (Results == null || Results.Count == 0)
             {
-                FenbeVel.WpfUtil.WinMsgBox(ObdeVio.MultiLanguage.GetText(7089), FenbeVel.DHMsgBoxIcon.MsgBox);
+                FenbeVel.WpfUtil.WinMsgBox(ObdeVio.MultiLanguage.GetText(7089), FenbeVel.DHMsgBoxIcon.Information);
                 return;
             }
             var mgr = GetCommonColumnMgr();

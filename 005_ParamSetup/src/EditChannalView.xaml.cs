@@ -405,7 +405,7 @@ namespace ParamSetup
             rbCalibrate.IsChecked = (hardChannel.m_nUseCoiefType == 2 ? true : false);
             tbCalibrateResult.Text = hardChannel.m_CalibrateParam.GetDetail();
             rbCalibrateQuotiety.IsChecked = (hardChannel.m_nUseCoiefType == 1 ? true : false);
-            tbCalibrateCoiefResult.Text = hardChannel.m_CalirateCoief.GetDetail();
+            tbCalibrateCoiefResult.Text = CalibrateCoief.GetDetail(hardChannel.m_CalirateCoief.m_dbKCoief, hardChannel.m_CalirateCoief.m_dbBCoief);
             this.m_DemQuView.Init();
             //特殊系数
             bool isMoment = IsStrainmeterMoment(channel.m_HardChannel);
@@ -576,7 +576,7 @@ namespace ParamSetup
            
             // Parameters 219 and 220 are saved to configuration only, without a hardware write, so
             // sampling is not stopped.
-            m_HardWareCtrl.ModifyParam(channel.ChannelKey, 219, strSetupParts, bSetHard: false, bSaveCfg: true);
+            m_HardWareCtrl.ModifyParam(channel.ChannelKey, 219, strSetupParts, bSetHard: false);
             InitParam();
         }
 
@@ -596,7 +596,7 @@ namespace ParamSetup
                 return;
             }
             
-            m_HardWareCtrl.ModifyParam(channel.ChannelKey, 220, strSort, bSetHard: false, bSaveCfg: true);
+            m_HardWareCtrl.ModifyParam(channel.ChannelKey, 220, strSort, bSetHard: false);
             InitParam();
         }
         
@@ -667,7 +667,7 @@ namespace ParamSetup
         private void cbMeterage_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             m_MainController.StopSample(false);
-            m_HardWareCtrl.ModifyParam(m_ChannelInfo, 80, cbMeterage.SelectedItem as string, true, bSaveCfg: true);
+            m_HardWareCtrl.ModifyParam(m_ChannelInfo, 80, cbMeterage.SelectedItem as string, true);
             InitParam();
             m_MainController.ScopSample();
         }
@@ -680,7 +680,7 @@ namespace ParamSetup
             if (cbUnit.SelectedIndex != -1)
             {
                 m_MainController.StopSample(false);
-                m_HardWareCtrl.ModifyParam(m_ChannelInfo, 7, cbUnit.SelectedItem.ToString(), bSetHard: false, bSaveCfg: true);
+                m_HardWareCtrl.ModifyParam(m_ChannelInfo, 7, cbUnit.SelectedItem.ToString(), bSetHard: false);
                 InitParam();
                 m_MainController.ScopSample();
             }
@@ -747,7 +747,7 @@ namespace ParamSetup
                 return;
             }
             m_MainController.StopSample(false);
-            m_HardWareCtrl.ModifyParam(m_ChannelInfo, 7, cbUnit.Text, bSetHard: false, bSaveCfg: true);
+            m_HardWareCtrl.ModifyParam(m_ChannelInfo, 7, cbUnit.Text, bSetHard: false);
             this.InitParam();
             m_MainController.ScopSample();
         }
@@ -1189,7 +1189,7 @@ namespace ParamSetup
                 return;
             }
             m_MainController.StopSample(false);
-            m_HardWareCtrl.ModifyParam(m_ChannelInfo, param.ShowParamID, txtBox.Text, param.IsNeedHardSet, bSaveCfg: true);
+            m_HardWareCtrl.ModifyParam(m_ChannelInfo, param.ShowParamID, txtBox.Text, param.IsNeedHardSet);
             InitParam();
             m_MainController.ScopSample();
         }
@@ -1307,7 +1307,7 @@ namespace ParamSetup
                 // 7167. Those are the same keys as the three coefficient radio buttons. An unknown
                 // or empty name falls back to type 0.
                 hardChannel.m_nUseCoiefType = GetCoiefTypeFromName(sensor.CoeffTypeName);
-                hardChannel.m_fltTransFactor = sensor.Transfor;
+                hardChannel.m_fltTransFactor = (float)sensor.Transfor;
                 hardChannel.m_CalirateCoief.m_dbKCoief = sensor.KCoief;
                 hardChannel.m_CalirateCoief.m_dbBCoief = sensor.BCoief;
                 hardChannel.SetEngiUnit(sensor.Unit);
@@ -1566,7 +1566,7 @@ namespace ParamSetup
             // Restores the hardware channel from the XML snapshot taken in SetChannel.
             // ChangeChannelInfo may return several channels, and all of them are refreshed through
             // ChangeChannels.
-            hardChannel.Load(this.xmlElement, isDefaultCalParam: true);
+            hardChannel.Load(this.xmlElement);
 
             var infs = this.m_HardWareCtrl.ChangeChannelInfo(hardChannel);
             this.ChangeChannels(infs);

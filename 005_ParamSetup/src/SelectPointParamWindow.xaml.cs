@@ -162,7 +162,7 @@ namespace ParamSetup
 
                     string name = "";
 
-                    Channel.IniCfgQuery.GetParamName(id, ref name);
+                    Channel.IniCfgQuery.GetParamName(id, out name);
 
                     // IDs without a configured name are skipped and never shown, so Confirm leaves
                     // them unselected.

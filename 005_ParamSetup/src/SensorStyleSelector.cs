@@ -27,11 +27,11 @@ namespace ParamSetup
             {
                 return base.SelectTemplate(item, container);
             }
-            else if (sensorProperty.Type == ValueType.ENUM)
+            else if (sensorProperty.Type == PropertyType.ReadOnlyCombox)
             {
                 return this.ComboxStyle;
             }
-            else if (sensorProperty.Type == ValueType.EDITENUM)
+            else if (sensorProperty.Type == PropertyType.Combox)
             {
                 return this.EidtComboxStyle;
             }

@@ -69,7 +69,7 @@ namespace ParamSetup
             if (!IsAlreadySave)
             {
                 //提示保存
-                bool? btRes = FenbeVel.DHMsgBox.ShowDialog(7003, FenbeVel.DHMsgBoxIcon.Question);
+                bool? btRes = FenbeVel.DHMsgBox.ShowDialog(7003, FenbeVel.DHMsgBoxIcon.Question, true);
                 if (btRes == true)
                 {
                     this.SaveSensor(false);

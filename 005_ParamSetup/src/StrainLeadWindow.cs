@@ -88,7 +88,7 @@ namespace ParamSetup
                     float fValue = Convert.ToSingle(value.m_fltValue);
                     // A half bridge stores double the measured value, e.g. a reading of 1.25 is
                     // written as 2.5.
-                    if (type == BRIDGE_TYPE.HALF_BRIDGE)
+                    if (type == BRIDGE_TYPE.BRIDGE_HALF_TYPE)
                     {
                         fValue = fValue * 2;
                     }

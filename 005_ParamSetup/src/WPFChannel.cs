@@ -1323,11 +1323,11 @@ namespace ParamSetup
                 // of the voltage.
                 if (1 == m_HardChannel.m_AmplifierInfo.m_nBridgeVoltageMode)
                 {
-                    this.BridgePress = this.m_HardChannel.m_AmplifierInfo.m_cElectricCurrent;
+                    this.BridgePress = this.m_HardChannel.m_AmplifierInfo.m_cElectricCurrent.ToString();
                 }
                 else
                 {
-                    this.BridgePress = this.m_HardChannel.m_AmplifierInfo.m_cBridgeVoltage;
+                    this.BridgePress = this.m_HardChannel.m_AmplifierInfo.m_cBridgeVoltage.ToString();
                 }
                 this.BridgePressList = ParamHelper.GetItems(m_HardChannel, m_HardWareCtrl, 35, lstMgr);
                 {
@@ -1832,7 +1832,7 @@ namespace ParamSetup
             #region 输入模式
 
             IsInputModeVisible = m_HardWareCtrl.IsShowParamList((int)m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, (int)m_HardChannel.MeasureType, 12);
-            this.InputMode = m_HardChannel.m_cSignalInputMode;
+            this.InputMode = m_HardChannel.m_cSignalInputMode.ToString();
             this.InputModeList = ParamHelper.GetItems(m_HardChannel, m_HardWareCtrl, 12, lstMgr);
 
             #endregion
@@ -1843,7 +1843,7 @@ namespace ParamSetup
             if (this.IsUpFreqVisible)
             {
                 this.UpFreqList = ParamHelper.GetItems(m_HardChannel, m_HardWareCtrl, 10, lstMgr);
-                this.UpFreq = m_HardChannel.m_AmplifierInfo.m_cUpFrequency;
+                this.UpFreq = m_HardChannel.m_AmplifierInfo.m_cUpFrequency.ToString();
             }
             #region 单位显示(量纲)
             //逻辑量纲需要电压单位

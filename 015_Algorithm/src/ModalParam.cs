@@ -62,6 +62,29 @@ namespace Algorithm
             return s_Dirs[coordinate][direction];
         }
 
+        static readonly string[] s_Coordinates = { "笛卡尔坐标系", "柱坐标系", "球坐标系" };
+
+        /// <summary>
+        /// 坐标系的显示文字(0笛卡尔、1柱、2球)；超出范围时返回空串
+        /// </summary>
+        public static string GetCoordinate(int coordinate)
+        {
+            return coordinate < 0 || coordinate >= s_Coordinates.Length ? string.Empty : s_Coordinates[coordinate];
+        }
+
+        public static System.Collections.Generic.List<string> GetCoordinateList()
+        {
+            return new System.Collections.Generic.List<string>(s_Coordinates);
+        }
+
+        /// <summary>
+        /// 坐标系下全部方向的显示文字(见GetDir)；超出范围时为空表
+        /// </summary>
+        public static System.Collections.Generic.List<string> GetDirList(int coordinate)
+        {
+            return coordinate < 0 || coordinate >= s_Dirs.Length ? new System.Collections.Generic.List<string>() : new System.Collections.Generic.List<string>(s_Dirs[coordinate]);
+        }
+
         public ModalParam Clone()
         {
             return (ModalParam)MemberwiseClone();

@@ -31,6 +31,8 @@ namespace Algorithm
         CanvSignal = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE, //阶次分析的转速信号
         PhaseSignal = SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE,        //阶次分析的键相信号
         ResampleSignal = 914,                                           //阶次重采样信号，树中无处记载，取选定值
+        ST_Load = 915,                                                  //静态状态图(185)的工况信号，树中无处记载，取选定值
+        Hybird = 916,                                                   //以目标信号代之的混合信号(185)，树中无处记载，取选定值
         // 多图控件(132)数据预览支持的信号类型，树中无处记载，取选定值
         TypeElasticWave = 904,
         TypeElectro = 905,

@@ -84,7 +84,7 @@ namespace Algorithm
             double aa;
             if (Double.TryParse(e.NewValue.ToString(), out aa))
             {
-                return ExtensionFunctions.ToString(aa, 4, "f");
+                return ExtFun.ToString(aa, 4, "f");
             }
             return "0.000";
         }

@@ -302,9 +302,9 @@ namespace Algorithm
             }
             else
             {
-                nbWidthValue.Value = roadObdeVio.ExtensionFunctions.ToDouble(widthPercent);
+                nbWidthValue.Value = roadObdeVio.ExtFun.ToDouble(widthPercent);
             }
-            WidthRatioText = roadObdeVio.ExtensionFunctions.ToString(windowParam.m_fltEndWinWidth - windowParam.m_fltStartWinWidth, 4, "f");
+            WidthRatioText = roadObdeVio.ExtFun.ToString(windowParam.m_fltEndWinWidth - windowParam.m_fltStartWinWidth, 4, "f");
             // Span time is (sample count + 1) / sample rate. Example: points 0..512 at 1024 Hz
             // gives 513/1024, about 0.501 s. GetSampleFreq returns float, so this is float
             // division.
@@ -431,7 +431,7 @@ namespace Algorithm
             }
 
             windowParam.m_fltEndWinWidth = windowParam.m_fltStartWinWidth + offsetX;
-            WidthRatioText = roadObdeVio.ExtensionFunctions.ToString(offsetX, 4, "f");
+            WidthRatioText = roadObdeVio.ExtFun.ToString(offsetX, 4, "f");
             // The blue line is placed at the red line plus the pixel distance between the start
             // and end samples.
             newBlueX = RedLineX + Math.Abs(GetLinePos((int)(windowParam.m_fltEndWinWidth * blockSize)) - GetLinePos((int)(windowParam.m_fltStartWinWidth * blockSize)));
@@ -725,7 +725,7 @@ namespace Algorithm
                 }
                 else
                 {
-                    nbWidthValue.Value = roadObdeVio.ExtensionFunctions.ToDouble(widthPercent);
+                    nbWidthValue.Value = roadObdeVio.ExtFun.ToDouble(widthPercent);
                 }
 
                 SpanTimeText = (Math.Abs(dataBluePos - dataRedPos + 1) / trigSignal.GetSampleFreq()).ToString();
@@ -786,7 +786,7 @@ namespace Algorithm
                 }
                 else
                 {
-                    nbWidthValue.Value = roadObdeVio.ExtensionFunctions.ToDouble(widthPercent);
+                    nbWidthValue.Value = roadObdeVio.ExtFun.ToDouble(widthPercent);
                 }
                 SpanTimeText = (Math.Abs(dataBluePos - dataRedPos + 1) / trigSignal.GetSampleFreq()).ToString();
 
@@ -992,8 +992,8 @@ namespace Algorithm
                     float[] yCoordinates = owner.GetYCoordinates(yTemp);
                     owner.commmonControler.Paint(xCoordinates, yCoordinates, startPos, endPos);
 
-                    // The exponential-window overlay is drawn only for WIN_TYPE.EXPONENTIAL.
-                    if (owner.m_WIN_TYPE != WIN_TYPE.EXPONENTIAL)
+                    // The exponential-window overlay is drawn only for WIN_TYPE.WIN_TYPE_EXPONENT.
+                    if (owner.m_WIN_TYPE != WIN_TYPE.WIN_TYPE_EXPONENT)
                     {
                         return;
                     }

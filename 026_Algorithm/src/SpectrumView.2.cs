@@ -32,9 +32,8 @@ namespace Algorithm
                 return;
 
             DHWinWidth dhPopUp = new DHWinWidth();
-            // Only the first key of WinWidthSaveDataMap picks the window type passed in, and
-            // First() throws if that map is empty.
-            dhPopUp.SetOriginData(SelectedSpectrumSignal, trigTimeSignal, (WIN_TYPE)trigTimeSignal.WinWidthSaveDataMap.First().Key);
+            // The signal's own window type is passed in.
+            dhPopUp.SetParam(SelectedSpectrumSignal, trigTimeSignal, trigTimeSignal.GetTrigTimeAttri().m_WindowParam.m_nWinType);
             dhPopUp.Owner = Application.Current.MainWindow;
 
             // ShowDialog blocks until the popup closes; setting Owner first keeps the dialog above
@@ -127,7 +126,7 @@ namespace Algorithm
             // The detail goes to the picked signal too, when there is one, so both copies keep the
             // same text.
             if (selectedSignal.SelectedSignal != null)
-                selectedSignal.SelectedSignal.SignalDetail = UserDetail;
+                selectedSignal.SelectedSignal.SetSignalDetail(UserDetail);
 
             selectedSignal.SignalDetail = UserDetail;
         }
@@ -144,7 +143,7 @@ namespace Algorithm
         private void btnCopyParamToAllTest_Click(object sender, RoutedEventArgs e)
         {
             // Only the question box is shown here; no parameters are copied in this handler.
-            DHMsgBox.ShowMessageBox(30008, DHMsgBoxIcon.DHMB_ICONQUESTION);
+            DHMsgBox.ShowDialog(30008, DHMsgBoxIcon.Question, true);
         }
 
     }

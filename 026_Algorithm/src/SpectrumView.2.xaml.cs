@@ -47,7 +47,7 @@ namespace Algorithm
         {
             if (cmbStoreType.SelectedIndex == -1)
                 return;
-            m_SpectrumGroup.SetStorePoint(cmbStoreType.SelectedIndex);
+            m_SpectrumGroup.SetStoreType(cmbStoreType.SelectedIndex);
             SetSaveBlockDataVisibility();
         }
 
@@ -123,8 +123,8 @@ namespace Algorithm
         {
             switch (_Type)
             {
-                case AVERAGE_TYPE.NONE:
-                case AVERAGE_TYPE.SUCCESSION:
+                case AVERAGE_TYPE.AVERAGE_MODE_NONE:
+                case AVERAGE_TYPE.AVERAGE_MODE_PEAKHOLD:
                     txtPercent.Visibility = Visibility.Collapsed;
                     tbOverlap.Visibility = Visibility.Collapsed;
                     cmbOverlap.Visibility = Visibility.Collapsed;
@@ -137,7 +137,7 @@ namespace Algorithm
                     m_SpectrumGroup.Overlap = 0;
                     cmbOverlap.SelectedIndex = 0;
                     break;
-                case AVERAGE_TYPE.LINEAR:
+                case AVERAGE_TYPE.AVERAGE_MODE_LINEAR:
                     nbAverageCount.Visibility = Visibility.Visible;
                     cbAveCount.Visibility = Visibility.Visible;
                     tbOverlap.Visibility = Visibility.Collapsed;
@@ -146,7 +146,7 @@ namespace Algorithm
                     m_SpectrumGroup.Overlap = 0;
                     cmbOverlap.SelectedIndex = 0;
                     break;
-                case AVERAGE_TYPE.INDEX:
+                case AVERAGE_TYPE.AVERAGE_MODE_EXPONENT:
                     nbAverageCount.Visibility = Visibility.Visible;
                     cbAveCount.Visibility = Visibility.Visible;
                     tbOverlap.Visibility = Visibility.Visible;
@@ -165,7 +165,7 @@ namespace Algorithm
             SetFreScreenValue(temp);
             // A trigger delay must stay below the block size. For example, with a block of 1024
             // and a delay of 1024, the delay is reset to 0 in both the group and the panel.
-            if (trigTimeAlg != null && trigTimeAlg.DelayCount >= temp)
+            if (trigTimeAlg != null && trigTimeAlg.GetDelayCount() >= temp)
             {
                 m_SpectrumGroup.SetDelayCount(0);
                 SetDelayCount(0);
@@ -182,7 +182,7 @@ namespace Algorithm
             Signal temp = SpectrumSignal.SourceSignals.FirstOrDefault();
             if (temp != null)
             {
-                float totalFre = temp.SampleFreq;
+                float totalFre = temp.GetSampleFreq();
                 runFreScreenValue.Text = (totalFre / count).ToString("f3") + "Hz";
             }
             else
@@ -211,7 +211,7 @@ namespace Algorithm
         /// </summary>
         private void CreateSpectrumGroup()
         {
-            m_SpectrumGroup = m_analysis.CreateChildGroup(1) as SpectrumGroup;
+            m_SpectrumGroup = m_analysis.CreateGroup(1) as SpectrumGroup;
             m_SpectrumGroup.CheckNeedAlgorithm();
         }
 
@@ -221,7 +221,7 @@ namespace Algorithm
             // The added source signals are cleared before the group is removed, so a later New
             // starts without them.
             SpectrumSignal.AddedSourceSignals.Clear();
-            m_analysis.DeleteChildGroup(m_SpectrumGroup);
+            m_analysis.DelGroup(m_SpectrumGroup);
             spectrumListView.Visibility = Visibility.Collapsed;
             gridSpectrum.Visibility = Visibility.Collapsed;
             btnOutputList.Visibility = Visibility.Visible;

@@ -63,7 +63,7 @@ namespace Algorithm
             SetFreScreenValue(m_SpectrumGroup.m_nAnalysisBlockSize);
             ApplySelectedIndex(cmbAverageType, (int)ReadAverageType(m_SpectrumGroup));
             ChangecmbAverageType(ReadAverageType(m_SpectrumGroup));
-            ApplyNumericValue(nbExpValue, ExtensionFunctions.ToDouble(ReadExpValue(m_SpectrumGroup)));
+            ApplyNumericValue(nbExpValue, ExtFun.ToDouble(ReadExpValue(m_SpectrumGroup)));
             // A stored count of zero or less means averaging by count is off, so the box is
             // unchecked and the number is shown as 0.
             if (ReadAverageCount(m_SpectrumGroup) <= 0)
@@ -126,7 +126,7 @@ namespace Algorithm
                 #endregion
 
                 //触发门限值
-                ApplyNumericValue(nbTrigLevel, ExtensionFunctions.ToDouble(ReadTrigLevel(trigTimeAlg)));
+                ApplyNumericValue(nbTrigLevel, ExtFun.ToDouble(ReadTrigLevel(trigTimeAlg)));
                 rabNegativeTrig.IsChecked = QueryNegativeTrig(trigTimeAlg);
                 rabPositiveTrig.IsChecked = !trigTimeAlg.IsNegativeTrig();
                 ApplyNumericValue(nbDelayCount, ReadDelayCount(trigTimeAlg));
@@ -331,7 +331,7 @@ namespace Algorithm
         /// <returns></returns>
         KeyValue GetDefaultWinType(bool isInput)
         {
-            KeyValue returnValue = null;
+            KeyValue returnValue = default(KeyValue);
             // Input rows default to window type index 7, output rows to index 6; WinTypes must
             // hold at least 8 entries.
             switch ((isInput ? 0 : 1))

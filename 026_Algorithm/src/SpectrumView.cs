@@ -31,7 +31,7 @@ namespace Algorithm
             // Fetched before the switch so SetSignalMsg gets a trigger signal for every property,
             // not only for channel changes; the first-selection branch replaces it with the signal
             // the group returns.
-            trigSignalMsg = (TrigTimeSignal)trigTimeAlg.GetLatestSignal(signalMsg.SelectedSignal);
+            trigSignalMsg = (TrigTimeSignal)trigTimeAlg.GetTrigTimeSignal(signalMsg.SelectedSignal);
             signalMsg.PropertyChanged -= new PropertyChangedEventHandler(signalMsg_PropertyChanged);
 
             switch (e.PropertyName)
@@ -40,10 +40,10 @@ namespace Algorithm
                     // Always true here because the method already returned on a null
                     // SelectedSignal.
                     if (signalMsg.SelectedSignal != null)
-                        m_SpectrumGroup.SetNodeId(signalMsg.SelectedSignal, signalMsg.TestNumber);
+                        m_SpectrumGroup.SetMeaNodeID(signalMsg.SelectedSignal, signalMsg.TestNumber);
                     break;
                 case "SelectedSignal":
-                    m_SpectrumGroup.SetNodeId(signalMsg.SelectedSignal, signalMsg.TestNumber);
+                    m_SpectrumGroup.SetMeaNodeID(signalMsg.SelectedSignal, signalMsg.TestNumber);
                     // A first selection adds a new source to the group; later selections swap
                     // OldSignal for the new one so the group keeps one entry per row.
                     if (signalMsg.IsFirst)
@@ -60,10 +60,10 @@ namespace Algorithm
                         else
                             m_SpectrumGroup.ChangeRespondSourceSignal(signalMsg.OldSignal, signalMsg.SelectedSignal);
 
-                        trigSignalMsg = (TrigTimeSignal)trigTimeAlg.GetLatestSignal(signalMsg.SelectedSignal);
+                        trigSignalMsg = (TrigTimeSignal)trigTimeAlg.GetTrigTimeSignal(signalMsg.SelectedSignal);
                     }
 
-                    m_SpectrumGroup.CheckApsInside();
+                    m_SpectrumGroup.CheckApsSignalInside();
                     // Keeps the shared AddedSourceSignals set in step with the group: the previous
                     // channel is freed and the new one claimed, so for a first selection OldSignal
                     // is whatever the row held before.
@@ -72,15 +72,15 @@ namespace Algorithm
                     m_IsListChanged = true;
                     break;
                 case "Coordinate":
-                    m_SpectrumGroup.SetCoordinate(signalMsg.SelectedSignal, Convert.ToInt32(signalMsg.coordinateMsg.Key));
+                    m_SpectrumGroup.SetCoordinateType(signalMsg.SelectedSignal, Convert.ToInt32(signalMsg.Coordinate.Key));
                     break;
-                case "Direction": m_SpectrumGroup.SetDirection(signalMsg.SelectedSignal, Convert.ToInt32(signalMsg.directMsg.Key));
+                case "Direction": m_SpectrumGroup.SetDirection(signalMsg.SelectedSignal, Convert.ToInt32(signalMsg.Direction.Key));
                     break;
                 case "WinType":
-                    m_SpectrumGroup.SetWinType(signalMsg.SelectedSignal, (WIN_TYPE)Convert.ToInt32(signalMsg.winTypeMsg.Key));
+                    m_SpectrumGroup.SetWinType(signalMsg.SelectedSignal, (WIN_TYPE)Convert.ToInt32(signalMsg.WinType.Key));
                     break;
                 case "WinWidth":
-                    m_SpectrumGroup.SetWinWidthElem(signalMsg.SelectedSignal, signalMsg.WinParam.m_fltStartWinWidth, ((WindowParam)(signalMsg.WinParam)).m_fltEndWinWidth);
+                    m_SpectrumGroup.SetWinWidth(signalMsg.SelectedSignal, signalMsg.WinParam.m_fltStartWinWidth, ((WindowParam)(signalMsg.WinParam)).m_fltEndWinWidth);
                     break;
                 // Only a display flag changes here, so nothing is pushed to the group and
                 // SetSignalMsg is skipped; the handler is re-attached before returning.
@@ -188,7 +188,7 @@ namespace Algorithm
             {
                 // The group entry and the shared used-channel entry are released before the row
                 // goes, so the channel can be chosen again.
-                m_SpectrumGroup.DelRefSourceSignal(signalMsg.SelectedSignal);
+                m_SpectrumGroup.DelSourceSignal(signalMsg.SelectedSignal);
                 SpectrumSignal.AddedSourceSignals.Remove(signalMsg.SelectedSignal);
 
                 InputListView.Remove(signalMsg);
@@ -229,7 +229,7 @@ namespace Algorithm
             {
                 m_SpectrumGroup.DelSourceSignal(signalMsg.SelectedSignal);
                 // Re-run after removing a response source, as it is after a channel change.
-                m_SpectrumGroup.CheckApsInside();
+                m_SpectrumGroup.CheckApsSignalInside();
                 SpectrumSignal.AddedSourceSignals.Remove(signalMsg.SelectedSignal);
 
                 OutputListView.Remove(signalMsg);

@@ -90,7 +90,7 @@ namespace Algorithm
             mWindowParam = new WindowParam();
             // The exponent box gets its allowed range from the "Exp" range set rather than from
             // fixed limits.
-            nbExpValue.SetValueRange("Exp");
+            nbExpValue.ValidateBinding("Exp");
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Algorithm
         private void InitList()
         {
             //窗函数
-            WinTypes.AddRange(
+            WinTypes.AddRange(new KeyValue[] {
                 new KeyValue { Key = "0", Value = MultiLanguage.GetText(5709) },   //矩形窗
                 new KeyValue { Key = "1", Value = MultiLanguage.GetText(5710) },     //汉宁窗
                 new KeyValue { Key = "2", Value = MultiLanguage.GetText(5711) },     //海明窗
@@ -109,7 +109,7 @@ namespace Algorithm
                 new KeyValue { Key = "5", Value = MultiLanguage.GetText(5714) },      //平顶窗
                 new KeyValue { Key = "6", Value = MultiLanguage.GetText(5715) },
                 new KeyValue { Key = "7", Value = MultiLanguage.GetText(5716) }
-            );
+            });
         }
 
         private void AddEvent()
@@ -214,13 +214,13 @@ namespace Algorithm
         {
             // Changing the manual abort option can change whether the per-block save option is
             // shown, so visibility is refreshed after the group is updated.
-            m_SpectrumGroup.SetHandAborted(ckbHandDelData.IsChecked.Value);
+            m_SpectrumGroup.SetHandDelData(ckbHandDelData.IsChecked.Value);
             SetSaveBlockDataVisibility();
         }
 
         void ckSaveBlockData_Click(object sender, RoutedEventArgs e)
         {
-            m_SpectrumGroup.SetAutoSaveBlock(ckSaveBlockData.IsChecked.Value);
+            m_SpectrumGroup.SetIsSaveBlockData(ckSaveBlockData.IsChecked.Value);
         }
 
         void nbPPPercent_ValueChanged(object sender, RoutedEventArgs e)
@@ -239,7 +239,7 @@ namespace Algorithm
                 nbPPPercent.Value = 100;
                 return;
             }
-            m_SpectrumGroup.SetAutoDeleteDataPercent(percent);
+            m_SpectrumGroup.SetPPPercent(percent);
         }
 
         void ckbDblClikDelData_Click(object sender, RoutedEventArgs e)
@@ -257,12 +257,12 @@ namespace Algorithm
                 nbPPPercent.IsEnabled = false;
                 nbPPPercent.Value = 0;
             }
-            m_SpectrumGroup.SetDoubleClickDeleteData(ckbDblClikDelData.IsChecked.Value);
+            m_SpectrumGroup.SetDblClickDelData(ckbDblClikDelData.IsChecked.Value);
         }
 
         void ckbAutoDelData_Click(object sender, RoutedEventArgs e)
         {
-            m_SpectrumGroup.SetIsAutoDelAbnormal(ckbAutoDelData.IsChecked.Value);
+            m_SpectrumGroup.SetAutoDelData(ckbAutoDelData.IsChecked.Value);
         }
 
         void nbDelayCount_ValueChanged(object sender, RoutedEventArgs e)
@@ -275,9 +275,9 @@ namespace Algorithm
             int delayCount = (int)nbDelayCount.Value;
             // The delay must be smaller than the analysis block size, e.g. with 1024-point blocks
             // only 0 to 1023 is accepted; anything else leaves the group unchanged.
-            if (delayCount < m_SpectrumGroup.AnalysisBlockDataCount)
+            if (delayCount < m_SpectrumGroup.m_nAnalysisBlockSize)
             {
-                m_SpectrumGroup.TrigTimeAlgorithm.SetDelayCount(delayCount);
+                m_SpectrumGroup.GetTrigTimeAlgorithm().SetDelayCount(delayCount);
                 return;
             }
 
@@ -308,11 +308,11 @@ namespace Algorithm
             bool? IsChecked = rabNegativeTrig.IsChecked;
             if(IsChecked.Value)
             {
-                this.m_SpectrumGroup.SetTrigMode(true);
+                this.m_SpectrumGroup.SetNegativeTrig(true);
             }
             else
             {
-                this.m_SpectrumGroup.SetTrigMode(false);
+                this.m_SpectrumGroup.SetNegativeTrig(false);
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Algorithm
             gback.Name = ObdeVio.MultiLanguage.GetText(309);
             // The key is a fixed GUID that identifies this module to the host, so it must stay the
             // same.
-            gback.Key = ObdeVio.ExtensionFunctions.ToGuid(@"85D1EA8B-AEF5-4FF3-9EAF-F9436E94C21F");
+            gback.Key = ObdeVio.ExtFun.ToGuid(@"85D1EA8B-AEF5-4FF3-9EAF-F9436E94C21F");
             // The caller's form reference is always cleared first. A view is only built when
             // noForm is false.
             mainForm = null;

@@ -54,7 +54,7 @@ namespace Algorithm
             // "I". If the chosen direction list has no such entry, Find returns null and Direction
             // is set to null.
             signalMsg.Direction = ((List<KeyValue>)ReadDirections(signalMsg)).Find(
-                new Predicate<KeyValue>(direction => signal.m_emDirection == DAChannelDir.CHANNEL_OUTPUT ? direction.Value == "R" : direction.Value == "I"));
+                new Predicate<KeyValue>(direction => !signal.IsModalRef() ? direction.Value == "R" : direction.Value == "I"));
 
             // The coordinate is matched by its string value, so code 1 selects the entry whose
             // Value is "1". This must run after the coordinate list has been applied above.
@@ -67,19 +67,19 @@ namespace Algorithm
             string winTypeName = null;
             // Window type codes outside 0 to 3 leave winTypeName null, so no window type is
             // matched and a null window type is applied.
-            if (signal.GetWindowType() == 0)
+            if (signal.GetTrigTimeAttri().m_WindowParam.m_nWinType == WIN_TYPE.WIN_TYPE_RECTANGLE)
             {
                 winTypeName = "Rectangle";
             }
-            else if (signal.GetWindowType() == 1)
+            else if (signal.GetTrigTimeAttri().m_WindowParam.m_nWinType == WIN_TYPE.WIN_TYPE_HANNING)
             {
                 winTypeName = "Hanning";
             }
-            else if (signal.GetWindowType() == 2)
+            else if (signal.GetTrigTimeAttri().m_WindowParam.m_nWinType == WIN_TYPE.WIN_TYPE_HAMMING)
             {
                 winTypeName = "Hamming";
             }
-            else if (signal.GetWindowType() == 3)
+            else if (signal.GetTrigTimeAttri().m_WindowParam.m_nWinType == WIN_TYPE.WIN_TYPE_FLATTOP)
             {
                 winTypeName = "Flat Top";
             }

@@ -53,7 +53,7 @@ namespace DemarcateChat
             this.m_AnalysisTime = m_MainController.GetOnlineAnalysisTime() as AnalysisTime;
 
             GroupChannelManage groupManage = m_MainController.GetOnLineGroupChannelManage();
-            List<HardChannel> lstHardChannel = groupManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_PACKET);
+            List<HardChannel> lstHardChannel = groupManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             if (lstHardChannel != null && lstHardChannel.Count > 0)
             {
                 Signal signal;
@@ -142,7 +142,7 @@ namespace DemarcateChat
             // were never backed up are not affected.
             foreach (var key in dicParam.Keys)
             {
-                dicParam[key].SetPedometer(m_WPFDemarcateParam.StepValue);
+                dicParam[key].m_CalibrateParam.SetPedometer(m_WPFDemarcateParam.StepValue);
             }
         }
 
@@ -150,7 +150,7 @@ namespace DemarcateChat
         {
             foreach (var key in dicParam.Keys)
             {
-                dicParam[key].SetJourneyType(m_WPFDemarcateParam.JourneyType);
+                dicParam[key].m_CalibrateParam.SetJourneyType(m_WPFDemarcateParam.JourneyType);
             }
         }
 
@@ -158,7 +158,7 @@ namespace DemarcateChat
         {
             foreach (var key in dicParam.Keys)
             {
-                dicParam[key].SetCycCount(m_WPFDemarcateParam.CycleCount);
+                dicParam[key].m_CalibrateParam.SetCycCount(m_WPFDemarcateParam.CycleCount);
             }
         }
 
@@ -166,7 +166,7 @@ namespace DemarcateChat
         {
             foreach (var key in dicParam.Keys)
             {
-                dicParam[key].SetCalibrateCount(m_WPFDemarcateParam.StandardPointCount);
+                dicParam[key].m_CalibrateParam.SetCalibrateCount(m_WPFDemarcateParam.StandardPointCount);
             }
         }
 
@@ -178,7 +178,7 @@ namespace DemarcateChat
                 return;
             }
             HardChannel hardChannel = dicParam[signal];
-            hardChannel.SetFirstValue(firstValue);
+            hardChannel.m_CalibrateParam.SetFirstValue(firstValue);
         }
         
         #endregion
@@ -206,7 +206,7 @@ namespace DemarcateChat
                     if (result.UserResult)
                     {
                         //设置校系数类型是多点校准
-                        signal.SetParamValue("UseCoiefType", (int)CoiefType.COIEF_TYPE_MORE_POINT);
+                        signal.SetParamValue("UseCoiefType", (int)Define.E_CalCoefType.COEF_BY_FIT);
 
                         if (dicParam.ContainsKey(signal))
                         {
@@ -308,7 +308,7 @@ namespace DemarcateChat
                         // results are applied.
                         calParam.m_nCalPower = (byte)0;
                         // 设置系数类型为多点校准
-                        signal.SetParamValue("UseCoiefType", (int)CoiefType.COIEF_TYPE_MORE_POINT);
+                        signal.SetParamValue("UseCoiefType", (int)Define.E_CalCoefType.COEF_BY_FIT);
 
                         signal.SetParamValue("Calibrate", calParam);
                     }
@@ -333,9 +333,9 @@ namespace DemarcateChat
             {
                 if(signal != null && constDicParam.ContainsKey(signal))
                 {
-                    // Writes back the object kept by BackUp. Signals that were never backed up
-                    // keep their current settings.
-                    signal.SetParamValue("Calibrate", constDicParam[signal]);
+                    // Writes back the calibration of the channel kept by BackUp. Signals that were
+                    // never backed up keep their current settings.
+                    signal.SetParamValue("Calibrate", constDicParam[signal].m_CalibrateParam);
                 }
             }
             m_MainController.ScopSample();
@@ -421,7 +421,7 @@ namespace DemarcateChat
             {
                 Channel_Key key = new Channel_Key(hardChannel);
                 // Each channel gets its own call, all made while sampling is stopped.
-                this.m_IHardWareCtrl.ModifyParam(key, HardwareCtrlParam.PARAM_AD_USESAMPLECHANNEL_COEIF_TYPE, ((int)CoiefType.COIEF_TYPE_MORE_POINT).ToString(), false, true);
+                this.m_IHardWareCtrl.ModifyParam(key, ParamShowDefine.SHOW_USECOIEF_TYPE, ((int)Define.E_CalCoefType.COEF_BY_FIT).ToString(), false, true);
             }
             // 继续采样
             this.m_MainController.ScopSample();

@@ -286,7 +286,7 @@ namespace DemarcateChat
         /// <param name="e"></param>
         private void btnReDemarcateClick(object sender, RoutedEventArgs e)
         {
-            if (DHMsgBox.ShowDialog(ObdeVio.MultiLanguage.GetText(17742), ObdeVio.MultiLanguage.GetText(17701), DHMsgBoxIcon.question_q) == true)
+            if (DHMsgBox.ShowDialog(ObdeVio.MultiLanguage.GetText(17742), ObdeVio.MultiLanguage.GetText(17701), DHMsgBoxIcon.Question) == true)
             {
                 GetDemarcatItem();
                 // The reset happens before the toggle below. If sampling was on, that toggle turns
@@ -470,7 +470,7 @@ namespace DemarcateChat
             // temporary calibration settings.
             if (isStart)
             {
-                FenbeVel.WpfUtil.WinMsgBox(tipStr, DHMsgBoxIcon.warning);
+                FenbeVel.WpfUtil.WinMsgBox(tipStr, DHMsgBoxIcon.Warning);
                 return;
             }
             // The first step has no earlier step, so Previous keeps SetParam.
@@ -498,7 +498,7 @@ namespace DemarcateChat
         {
             if (isStart)
             {
-                FenbeVel.WpfUtil.WinMsgBox(tipStr, DHMsgBoxIcon.warning);
+                FenbeVel.WpfUtil.WinMsgBox(tipStr, DHMsgBoxIcon.Warning);
                 return;
             }
             if (m_UIStatus == UIStatus.SetParam)
@@ -798,10 +798,10 @@ namespace DemarcateChat
             // Restart is refused while sampling so that the channel parameters are restored first.
             if (isStart)
             {
-                DHMsgBox.Show(tipStr, DHMsgBoxIcon.information);
+                DHMsgBox.Show(tipStr, DHMsgBoxIcon.Information);
                 return;
             }
-            bool isResult = DHMsgBox.Show(ObdeVio.MultiLanguage.GetText(17703), DHMsgBoxIcon.question_q);
+            bool isResult = DHMsgBox.Show(ObdeVio.MultiLanguage.GetText(17703), DHMsgBoxIcon.Question);
             if (!isResult)
             {
                 return;

@@ -149,7 +149,7 @@ namespace DemarcateChat
                         element = m_CalibrateControlManager.GetDemarcateValue();
                     }
                     break;
-                case CalibrateChat.UIStatus.DemarcateResult:
+                case UIStatus.DemarcateResult:
                     {
                         m_CalibrateControlManager.SetDemarcateResultParam(m_WPFDemarcateParam, m_CalibrateControlManager, m_MainController, m_IHardWareCtrl, m_CalibrateParamManager);
 

@@ -9,6 +9,7 @@ using ViewControl;
 using FenbeVel;
 using ObdeVio;
 using Algorithm;
+using ExtFun = ObdeVio.ExtFun;
 
 namespace DemarcateChat
 {
@@ -152,7 +153,7 @@ namespace DemarcateChat
             List<WPFChannel> lstWPFChannel = this.GetOrigionChns();
 
             //放在列表中的通道一定是组内相激采集的
-            List<Channel.HardChannel> lstHardChannel = this.m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_PHYSICAL);
+            List<Channel.HardChannel> lstHardChannel = this.m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
 
             bool IsContain = false;
             foreach (Channel.HardChannel temp in lstHardChannel)

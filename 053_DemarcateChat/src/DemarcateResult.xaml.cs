@@ -68,7 +68,7 @@ namespace DemarcateChat
             this.m_MainController = _MainController;
             this.m_AnalysisTime = this.m_MainController.GetOnlineAnalysisTime() as Algorithm.AnalysisTime;
             this.m_GroupChannelManage = this.m_MainController.GetOnLineGroupChannelManage();
-            this.lstChannel = this.m_GroupChannelManage.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHANNEL_INPUT);
+            this.lstChannel = this.m_GroupChannelManage.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             this.m_IHardWareCtrl = _IHardWareCtrl;
             this.m_CalibrateParamManager = _CalibrateParamManager;
             // This runs last because it reads m_WPFDemarcateParam, which must already be assigned.
@@ -275,7 +275,7 @@ namespace DemarcateChat
         {
             Binding binding = new Binding("IsChecked");
             binding.RelativeSource = RelativeSource.Self;
-            binding.Converter = new IsEnabledConverter();
+            binding.Converter = new Display.Core.Converters.InverseBoolConverter();
             binding.Mode = BindingMode.OneWay;
             binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             return binding;

@@ -34,7 +34,7 @@ namespace DemarcateChat
                 DemarcateState oDemarcateState = (DemarcateState)values[1];
                 // Shown only on the standard value row and only once that row no longer needs
                 // collection; every other row stays collapsed.
-                if(strContent == WPFDemarcateParam.StandardValue && oDemarcateState != DemarcateState.NeedDemarcate)
+                if(strContent == WPFDemarcateParam.StandardValue && oDemarcateState != DemarcateState.NoDemarcate)
                 {
                     visibility = Visibility.Visible;
                 }

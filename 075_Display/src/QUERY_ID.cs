@@ -290,5 +290,10 @@ namespace Display
 		public const int OPERATE_QUERY_SYPOSITION = 129;
 
 		public const int OPERATE_QUERY_TAKEPOINT = 130;
+
+		// XY图当前线的X、Y轴最大值(m_wParam X, m_lParam Y)与最小值；131-133为视图(Command_ID)所用
+		public const int OPERATE_QUERY_XY_MAXSCALE = 134;
+
+		public const int OPERATE_QUERY_XY_MINSCALE = 135;
 	}
 }

@@ -153,6 +153,12 @@ namespace Channel
             return GetBridgeType(m_nBridgeType);
         }
 
+        //桥路图序号：1/4桥0，半桥1，全桥2(BRIDGE_TYPE的值)
+        public static int GetShowBridgePictureIndex(int nBridgeType)
+        {
+            return (int)GetBridgeType(nBridgeType);
+        }
+
         public bool IsBridgeQuarterType()
         {
             return GetBridgeType() == BRIDGE_TYPE.BRIDGE_QUARTER_TYPE;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -13,6 +14,8 @@ using DHMedia;
 using JalneTec.Wpf3D.Core;
 using JalneTec.Wpf3D.Presentation;
 using FenbeVel;
+using MilaRix;
+using PelviFen;
 
 namespace ViewControl
 {
@@ -65,13 +68,13 @@ namespace ViewControl
 
             // GetModelFiles yields at most one model, so the model list holds zero or one entry.
             m_ShapeManager.ModalFiles = new ObservableCollection<ModelFile>(GetModelFiles());
-            IEnumerable<ModelParamFileInfo> files = LoadParamFiles();
+            IEnumerable<ModalShape> files = LoadParamFiles();
             if (files != null)
             {
                 // Source and target get separate collections over the same loaded file objects, so
                 // changing one list's membership does not alter the other.
-                m_ShapeManager.SourceParamFiles = new ObservableCollection<ModelParamFileInfo>(files);
-                m_ShapeManager.TargetParamFiles = new ObservableCollection<ModelParamFileInfo>(files);
+                m_ShapeManager.SourceParamFiles = new ObservableCollection<ModalShape>(files);
+                m_ShapeManager.TargetParamFiles = new ObservableCollection<ModalShape>(files);
             }
             m_ShapeManager.IsSourceReference = true;
         }
@@ -99,18 +102,23 @@ namespace ViewControl
             return models;
         }
 
-        ModelParamFileInfo LoadFileInfos(string path)
+        /// <summary>
+        /// The shape manager asks by shape name: the file of that name is read again from its path.
+        /// </summary>
+        ModalShape LoadFileInfos(string name)
         {
-            return ZalneBex.ModelParamFile.Load(path);
+            ModalShape shape = m_ShapeManager.SourceParamFiles.FirstOrDefault(F => F.ShapeName == name);
+            if (shape == null) return null;
+            return ParamFile.ToModalShape(ZalneBex.ModelParamFile.Load(shape.Path));
         }
 
         /// <summary>
         /// Returns an empty list instead of failing when the project has no folder or no parameter
         /// subfolder.
         /// </summary>
-        IEnumerable<ModelParamFileInfo> LoadParamFiles()
+        IEnumerable<ModalShape> LoadParamFiles()
         {
-            List<ModelParamFileInfo> ps = new List<ModelParamFileInfo>();
+            List<ModalShape> ps = new List<ModalShape>();
             string projectDir = m_IProject.GetProjectDir();
             if (projectDir == null) return ps;
             string paraPath = Path.Combine(projectDir, MultiLanguage.GetText(4438/*Para*/));
@@ -121,7 +129,7 @@ namespace ViewControl
                 foreach (string path in paths)
                 {
                     ModelParamFileInfo info = ZalneBex.ModelParamFile.Load(path);
-                    ps.Add(info);
+                    ps.Add(ParamFile.ToModalShape(info));
                 }
             }
             return ps;
@@ -155,7 +163,9 @@ namespace ViewControl
 
         public void dgrdSourceParams_SelectionChanged(ObservableCollection<ModelParam> pas)
         {
-            m_ShapeManager.SelectedSourceParams = pas;
+            // The grid's parameters are matched by mode number to the manager's shapes.
+            m_ShapeManager.SelectedSourceParams = new ObservableCollection<ModalSingleShapeModel>(
+                m_ShapeManager.SourceParams.Where(F => pas.Any(P => P.Model == F.Model)));
         }
 
         public void btnAmplitude_Click()

@@ -6,7 +6,7 @@ namespace ViewControl
     /// Fans each shared toolbar action out to every comparison view in the base class's controllers
     /// list, so all views stay in step; with an empty list every override does nothing.
     /// </summary>
-    public class MultiViewComparer : JalneTec.Wpf3D.Presentation.MeshControllerComparer
+    public class MultiViewComparer : MilaRix.MeshControllerComparer
     {
         /// <summary>
         /// Every controller starts before the base class runs, so base logic that follows sees all

@@ -158,6 +158,41 @@ namespace ViewControl
         }
 
         /// <summary>
+        /// 转为振型管理所用的振型文件：每个振型一个ModalSingleShape，其测点振型取该振型的卓形图数据，
+        /// 键如"12X+"拆为测点号12与方向"X+"
+        /// </summary>
+        /// <param name="paramInfo">参数信息</param>
+        /// <returns></returns>
+        public static PelviFen.ModalShape ToModalShape(ModelParamFileInfo paramInfo)
+        {
+            PelviFen.ModalShape shape = new PelviFen.ModalShape() { ShapeName = paramInfo.Name, Path = paramInfo.Path };
+            Dictionary<string, int> keys = GetKeys(paramInfo);
+            string[] names = keys.Keys.ToArray();
+            string forceType = (IsNotMeasurePressure ? PelviFen.ForceType.NOMEASURE_FORCE : PelviFen.ForceType.MEASUER_FORCE).ToString();
+            for (int i = 0; i < paramInfo.Params.Count; i++)
+            {
+                PelviFen.ModalSingleShape single = new PelviFen.ModalSingleShape() { Frequency = paramInfo.Params[i].Frequency, DampingRatio = paramInfo.Params[i].DampingRatio, MeaShapes = new List<PelviFen.ModalMeaShape>() };
+                List<ModeScfcPhase> scfc = GetScfcData(paramInfo, names.Length, i);
+                for (int k = 0; scfc != null && k < names.Length; k++)
+                {
+                    string key = names[k];
+                    int coord = keys[key];
+                    single.MeaShapes.Add(new PelviFen.ModalMeaShape()
+                    {
+                        MeaNodeID = key.Substring(0, key.Length - 2).ToInt(),
+                        Coordinate = coord,
+                        Direction = Algorithm.ModalParam.GetDirList(coord).IndexOf(key.Substring(key.Length - 2, 2)),
+                        ForceType = forceType,
+                        ScfcMag = scfc[k].ScfcMag,
+                        ScfcPhase = scfc[k].ScfcPhase
+                    });
+                }
+                shape.AddShape(single);
+            }
+            return shape;
+        }
+
+        /// <summary>
         /// 整理模型信息
         /// </summary>
         /// <param name="paramFileInfo"></param>

@@ -18,6 +18,10 @@ namespace FenbeVel
         private TextBox tb;
         private ToolTip tt = new ToolTip();
 
+        public DoubleBox(int x, int y, string initValue, string caption = null)
+            : this(new Point(x, y), initValue, caption)
+        { }
+
         public DoubleBox(Point startPoint, string initValue, string caption = null)
         {
             FormBorderStyle = FormBorderStyle.None;

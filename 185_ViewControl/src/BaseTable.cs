@@ -33,6 +33,10 @@ namespace ViewControl
         /// instances.
         /// </summary>
         public static int MaxColumnCount;
+        /// <summary>
+        /// 通道信息的首行：第0、1行为时间与样本状态表头(DrawSampleStatusColumn)，同TimeTable与YBHTable的 i + 2
+        /// </summary>
+        public const int BaseInfoStart = 2;
         public List<BaseChannel> ShowChannels;
         public int BaseValueCol = -1;
         /// <summary>
@@ -209,7 +213,7 @@ namespace ViewControl
             DrawDataGridBaseInfo();
             // The time/status header rows are drawn in analysis mode and in any live collect mode
             // other than AllData.
-            if (m_IsAnalysis || m_StaticStatusParam.AnalysisMTS.GetTrigCondition().m_CollectDataMode != CollectDataMode.AllData)
+            if (m_IsAnalysis || m_StaticStatusParam.AnalysisMTS.GetTrigCondition().m_CollectDataMode != Algorithm.PlaneTrigCondition.CONTINUE_COLLECT_MODE)
             {
                 DrawSampleStatusColumn();
             }

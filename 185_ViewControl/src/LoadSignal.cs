@@ -29,7 +29,7 @@ namespace ViewControl
             // Needs at least one entry in the shared colour list.
             Load.SetColor(Display.MiddleData.m_lstColor[0]);
             Load.SetMaxMinCoordValue(10000, -10000);
-            Load.SetSignalType(Algorithm.SignalType.ST_Load);
+            Load.SetSignalType((int)Algorithm.SignalType.ST_Load);
             Load.SetSampleFreq(1, 1);
             Load.SetDataBuffer(new Algorithm.DataBuffer(0));
             Load.SetSerialNumber(new Guid().ToString());

@@ -123,9 +123,9 @@ namespace ViewControl
             m_Chart = new PreviewControl.CommonPreview();
             m_Chart.Dock = System.Windows.Forms.DockStyle.Fill;
             m_Chart.InitChat(null);
-            ExtFun.SendCmd(m_Chart.GetChat(), 109, Display.CURSOR_TYPE.CT_MOUSE,null);
+            ExtFun.SendCmd(m_Chart.GetChat(), 109, Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE,null);
             ExtFun.SendCmd(m_Chart.GetChat(), 178, false,null);
-            ExtFun.SendCmd(m_Chart.GetChat(), 105, Display.CAL_TYPE_X.CT_X_DATE, null);
+            ExtFun.SendCmd(m_Chart.GetChat(), 105, Display.CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE, null);
             m_Panel.Controls.Add(m_Chart);
         }
         #region 公共函数
@@ -261,7 +261,7 @@ namespace ViewControl
                 Algorithm.Signal signal = m_lstSelectSignal[i];
                 BaseChannel chn;
 
-                if (signal.GetSignalType() != (ushort)Algorithm.SIGNALTYPE.SIGNALTYPE_YBH)
+                if (signal.GetSignalType() != (ushort)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER)
                 {
                     chn = new BaseChannel(signal, false, m_IsAnalysis);
                 }
@@ -992,7 +992,7 @@ namespace ViewControl
             //分析不读取实时数据
             if (!m_IsAnalysis)
             {
-                isOk = m_StaticStatusParam.AnalysisMTS.GetRealData(m_StaticStatusParam.m_DisplayDataType == DisplayDataType.YLData, ref data);
+                isOk = m_StaticStatusParam.AnalysisMTS.GetRealData(m_StaticStatusParam.m_DisplayDataType == DisplayDataType.YLData, out data);
             }
 
             return isOk;
@@ -1398,7 +1398,7 @@ namespace ViewControl
                 return;
             // The chart's current X range is read before the line is changed, so SetCoorValue can
             // keep the user's zoom where that still fits the data.
-            var query= new Display.QueryCommand((int)Display.CHATCMD.CC_GET_X_COORD);
+            var query= new Display.QueryCommand(Display.QUERY_ID.OPERATE_QUERY_XMAXMIN);
             bool isGetCoorValue = m_Chart.GetChat().Query(query);
             double dbMin = 0;
             double dbMax = 0;
@@ -1494,7 +1494,7 @@ namespace ViewControl
             {
                 if (m_StaticStatusParam.m_IsShowSourcData)
                 {
-                    ExtFun.SendCmd(m_Chart.GetChat(), 112, Display.SCALE_TYPE.ST_WORLD
+                    ExtFun.SendCmd(m_Chart.GetChat(), 112, Display.SCALE_TYPE.SCALE_TYPE_AUTO
                     , null);
                 }
                 else
@@ -1538,7 +1538,7 @@ namespace ViewControl
         }
         private void ChangeXCoorMinMax(double minTime, double maxTime)
         {
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CHATCMD.CC_SET_X_COORD, minTime, maxTime);
+            ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, minTime, maxTime);
         }
         /// <summary>
         /// Runs the strain algorithm over the full files of the source signals and writes the

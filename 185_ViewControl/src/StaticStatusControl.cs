@@ -10,6 +10,7 @@ namespace ViewControl
     public enum DisplayDataType
     {
         TimeData,
+        RealData = TimeData,
         YLData,
         YBH
     }
@@ -111,7 +112,7 @@ namespace ViewControl
             // Nothing to repopulate until a chart and a signal source exist.
             if (m_Chat != null && m_SignalQuery != null)
             {
-                ExtFun.SendCmd(m_Chat, (int) CMDIndex.RemoveAllSignal, null, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_ALLLINE, null, null);
                 
                 if (!AddLastSelectSignal())
                 {
@@ -212,12 +213,12 @@ namespace ViewControl
             // channel signals.
             if (m_StaticStatusParam.m_DisplayDataType == DisplayDataType.YBH)
             {
-                if (info.SignalType != (int)SignalType.ANALYSIS)
+                if (info.SignalType != SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER)
                     return false;
             }
             else
             {
-                if (info.SignalType != (int)SignalType.ORIGINAL)
+                if (info.SignalType != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     return false;
                 }
@@ -245,7 +246,7 @@ namespace ViewControl
                 else
                 {
                     Dictionary<Signal, string> lstLayoutSignalInfo = GetSignalInfo(lstLyoutSignal);
-                    ExtFun.SendCmd(m_Chat, (int)CMDIndex.AddLine, lstLayoutSignalInfo, true);
+                    ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_PROCESS_MORELINE, lstLayoutSignalInfo, true);
                 }
             }
             if (m_IsAnalysis)
@@ -280,7 +281,7 @@ namespace ViewControl
             // The selection is rebuilt against the new run: previous signals are matched by
             // channel identity, otherwise all signals are added.
             m_StaticStatusView.ResetParam();
-            ExtFun.SendCmd(m_Chat, (int)CMDIndex.RemoveAllSignal, null, null);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_ALLLINE, null, null);
             if (!AddLastSelectSignal())
             {
                 AddAllSignal();
@@ -337,11 +338,11 @@ namespace ViewControl
                 // drops the others.
                 if (m_StaticStatusParam.m_DisplayDataType == DisplayDataType.YBH)
                 {
-                    lstLastSelectSignal.RemoveAll(F => F.GetSignalType() != (int) SignalType.ANALYSIS);
+                    lstLastSelectSignal.RemoveAll(F => F.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER);
                 }
                 else
                 {
-                    lstLastSelectSignal.RemoveAll(F => F.GetSignalType() == (int) SignalType.ANALYSIS);
+                    lstLastSelectSignal.RemoveAll(F => F.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER);
                 }
 
             if (lstLastSelectSignal.Count == 0)
@@ -355,7 +356,7 @@ namespace ViewControl
             {
                 return false;
             }
-            ExtFun.SendCmd(m_Chat, (int)CMDIndex.AddLine, lstLastSignalInfo, true);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_PROCESS_MORELINE, lstLastSignalInfo, true);
             FireSelectSignalChanged();
             return true;
         }
@@ -374,7 +375,7 @@ namespace ViewControl
                 info = new Chn_StoreInfo();
                 // Analysis signals take their data index from the "YBHDataIndex" parameter, which
                 // must hold a boxed int or the unboxing cast throws.
-                if(signal.GetSignalType() == (int)SignalType.ANALYSIS)
+                if(signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER)
                 {
                     info.m_GroupChannelID = signal.GetAttri().m_nChannelGroupID;
                     info.m_MachineID = signal.GetAttri().m_MachineID;
@@ -413,11 +414,11 @@ namespace ViewControl
             List<int> lstSupportSignal = new List<int>();
             if (m_StaticStatusParam.m_DisplayDataType != DisplayDataType.YBH)
             {
-                lstSupportSignal.Add((int)SignalType.ORIGINAL);
+                lstSupportSignal.Add(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             }
             else
             {
-                lstSupportSignal.Add((int)SignalType.ANALYSIS);
+                lstSupportSignal.Add(SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER);
             }
 
             Dictionary<Signal, string> lstLastSignalInfo = new Dictionary<Signal, string>();
@@ -442,14 +443,14 @@ namespace ViewControl
             List<int> lstSupportSignal = new List<int>();
             if (m_StaticStatusParam.m_DisplayDataType != DisplayDataType.YBH)
             {
-                lstSupportSignal.Add((int)SignalType.ORIGINAL);
+                lstSupportSignal.Add(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             }
             else
             {
-                lstSupportSignal.Add((int)SignalType.ANALYSIS);
+                lstSupportSignal.Add(SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER);
             }
             Dictionary<Signal, string> lstSignalInfo = GetSupportSignalInfo(lstSupportSignal);
-            ExtFun.SendCmd(m_Chat, (int)CMDIndex.AddLine, lstSignalInfo, true);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_PROCESS_MORELINE, lstSignalInfo, true);
             FireSignalChanged();
         }
         /// <summary>

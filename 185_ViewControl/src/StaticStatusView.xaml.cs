@@ -357,7 +357,7 @@ namespace ViewControl
             {
                 fileName = A;
                 bSuccess = m_MainPanel.SaveStaticData(A);
-            }, 4066, bOpenInitPath:false);
+            }, 4066, isOpen:false);
 
             if (!string.IsNullOrEmpty(fileName))
             {
@@ -387,7 +387,7 @@ namespace ViewControl
             {
                 fileName = A;
                 bSuccess = m_MainPanel.SaveFatigueData(A);
-            }, 4066, bOpenInitPath: false);
+            }, 4066, isOpen: false);
 
             if (!string.IsNullOrEmpty(fileName))
             {
@@ -623,7 +623,7 @@ namespace ViewControl
                 item.IsChecked = false;
             }
             m_MainPanel.ResetMTSChannel();
-            ExtFun.SendCmd(m_Chat, Cmd.MSG_StaticStatus_ClearAll);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_ALLLINE);
             if (m_Chat.m_Parent is StaticStatusControl)
                 (m_Chat.m_Parent as StaticStatusControl).FireSignalChanged();
         }
@@ -637,7 +637,7 @@ namespace ViewControl
             m_MainPanel.ResetMTSChannel();
             // Sends the clear command before the parent adds every signal again, so the signals
             // are not added twice.
-            ExtFun.SendCmd(m_Chat, Cmd.MSG_StaticStatus_ClearAll);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_ALLLINE);
 
             if (m_Chat.m_Parent is StaticStatusControl)
                 (m_Chat.m_Parent as StaticStatusControl).AddAllSignal();

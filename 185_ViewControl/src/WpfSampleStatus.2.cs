@@ -250,7 +250,7 @@ namespace ViewControl
             foreach (AnalysisPosAndCount PosCount in lstPosCount)
             {
                 lst = new List<string[]>();
-                AnalysisMTS.ReadMTSStatusFromFile(PosCount.Pos, PosCount.Count, ref lst, chn.m_WpfMTSStatus.SIGID);
+                AnalysisMTS.ReadMTSStatusFromFile(PosCount.Pos, PosCount.Count, out lst, chn.m_WpfMTSStatus.SIGID);
                 lstMTS.AddRange(lst);
             }
 

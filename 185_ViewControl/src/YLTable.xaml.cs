@@ -261,7 +261,7 @@ namespace ViewControl
                 int tempLocationIdx = 0;
                 // After the MTS rows, non-MTS rows come in pairs. An even offset is the strain row
                 // (index 0) and an odd offset is the stress row (index 1). For example, with
-                // BaseInfoStart 1 and MTSRowCount 2, row 6 gives offset 3, which is odd, so index
+                // BaseInfoStart 2 and MTSRowCount 2, row 7 gives offset 3, which is odd, so index
                 // 1 is used. Outside YLData the index stays 0.
                 if (m_StaticStatusParam.m_DisplayDataType == DisplayDataType.YLData && ((rowIdx - MTSRowCount - BaseInfoStart) % 2 != 0))
                 {

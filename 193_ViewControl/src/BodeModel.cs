@@ -14,6 +14,13 @@ namespace ViewControl
 
         public static readonly List<string> ListHeader = ObdeVio.MultiLanguage.GetText(2653).Split(',').ToList();
 
+        public BodeModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo, int order)
+            : base(signal, runSerial, digitalCount, previewInfo)
+        {
+            m_ModelType = ModelType.Bode;
+            m_Order = order;
+        }
+
         public override void RefreshTableData()
         {
             float[] fftData = null;

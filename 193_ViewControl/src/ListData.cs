@@ -30,6 +30,8 @@ namespace ViewControl
         protected ListData(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo)
             : base(signal, runSerial, digitalCount, previewInfo)
         {
+            m_XData = new List<string>();
+            m_YData = new List<string>();
         }
 
         #region GetData

@@ -60,7 +60,7 @@ namespace ViewControl
       yDoubleData = null;
 
       //特殊时刻取对应的原始数据
-      long readOriCount = m_Signal.ReadSerialDataFromFile(InstantIndex, startPos, readCount, out yDoubleData, out xDoubleData, true);
+      long readOriCount = m_Signal.ReadSerialDataFromFile(InstantIndex, startPos, readCount, ref yDoubleData, ref xDoubleData, true);
 
       // Runs before rounding so GetDataBySampleFreq sees the processed arrays; a null or empty
       // result is left untouched.
@@ -78,7 +78,7 @@ namespace ViewControl
       xDoubleData = null;
       yDoubleData = null;
 
-      readOriCount = m_Signal.ReadSerialDataFromBuffer(InstantIndex, startPos, readCount, out yDoubleData, out xDoubleData, true);
+      readOriCount = m_Signal.ReadSerialDataFromBuffer(InstantIndex, startPos, readCount, ref yDoubleData, ref xDoubleData, true);
 
       ProtectDeal(ref xDoubleData, ref yDoubleData);
 

@@ -31,6 +31,18 @@ namespace ViewControl
         /// </summary>
         private List<DATAPOS> m_lstOldPos = new List<DATAPOS>();
 
+        public SerialModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo,
+            bool isRelative, bool isSFM, int rowCount, bool isStoreData, bool isValrolorCFileSignal)
+            : base(signal, runSerial, digitalCount, previewInfo)
+        {
+            m_ModelType = ModelType.SerialData;
+            SetIsRelative(isRelative);
+            SetIsSFM(isSFM);
+            SetRowCount(rowCount);
+            SetIsStoreData(isStoreData);
+            SetIsValrolorCFileSignal(isValrolorCFileSignal);
+        }
+
         /// <summary>
         /// 刷新当前表格相关数据
         /// </summary>

@@ -11,6 +11,16 @@ namespace ViewControl
 {
     class StatModel : ListData
     {
+        public StatModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo,
+            bool isRelative, bool isSFM, int rowCount)
+            : base(signal, runSerial, digitalCount, previewInfo)
+        {
+            m_ModelType = ModelType.CommonStat;
+            SetIsRelative(isRelative);
+            SetIsSFM(isSFM);
+            SetRowCount(rowCount);
+        }
+
         /// <summary>
         /// Fills the table from the latest live readings or from a stored time range, keeping at
         /// most m_RowCount rows.
@@ -54,7 +64,7 @@ namespace ViewControl
                 List<float[]> vs = null;
                 // The returned count sizes the arrays, so t and fs are read only up to what the
                 // file gave back.
-                count = m_Signal.ReadStatDataFromFile(m_PreviewInfo.InstantIndex, beginIndex, length, ref fs, ref t, ref vs);
+                count = m_Signal.ReadStatDataFromFile(m_PreviewInfo.InstantIndex, beginIndex, length, out fs, out t, out vs);
 
                 times = new double[count];
                 vals = new double[count];
@@ -79,6 +89,13 @@ namespace ViewControl
 
     class ShakeFeelingModel: StatModel
     {
+        public ShakeFeelingModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo,
+            bool isRelative, bool isSFM, int rowCount)
+            : base(signal, runSerial, digitalCount, previewInfo, isRelative, isSFM, rowCount)
+        {
+            m_ModelType = ModelType.ShakeFeeling;
+        }
+
         /// <summary>
         /// Shows a localized comfort text in place of the number, looked up from the rating that
         /// CarOctave returns.

@@ -15,6 +15,12 @@ namespace ViewControl
 
         public static readonly List<string> ListHeader = ObdeVio.MultiLanguage.GetText(2658).Split(',').ToList();
 
+        public StrengthMapModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo)
+            : base(signal, runSerial, digitalCount, previewInfo)
+        {
+            m_ModelType = ModelType.StrengthMap;
+        }
+
         protected override void Init()
         {
             // Missing parameters read as 0, which makes RefreshTableData produce no rows.
@@ -47,7 +53,7 @@ namespace ViewControl
             int iXDataStep = m_RowCount * m_ColumnCount;
             float[] xDoubleData = null;
             float[] yDoubleData = null;
-            int readCount = m_Signal.ReadBlockDataFromFile(0, 0, iXDataStep, out xDoubleData, out yDoubleData);
+            int readCount = m_Signal.ReadBlockDataFromFile(0, 0, iXDataStep, ref xDoubleData, ref yDoubleData);
             // Indexing below assumes a nonzero read returned the full grid; a shorter array would
             // throw.
             if (readCount == 0)

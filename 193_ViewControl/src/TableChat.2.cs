@@ -333,7 +333,7 @@ namespace ViewControl
                 PrepareDrawInfo();
             }
 
-            IEnumerable<TableRow> rows = m_lstRow;
+            List<TableRow> rows = m_lstRow;
             if (rows == null)
             {                
                 return;

@@ -13,6 +13,15 @@ namespace ViewControl
         private readonly string NoBalance;
         // 是否需要显示电平线
         private bool m_IsBalance;
+
+        public TimeSerialModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo,
+            bool isRelative, bool isSFM, int rowCount, bool isStoreData, bool isValrolorCFileSignal, bool isBalance)
+            : base(signal, runSerial, digitalCount, previewInfo, isRelative, isSFM, rowCount, isStoreData, isValrolorCFileSignal)
+        {
+            m_ModelType = ModelType.TimeSignalData;
+            NoBalance = MultiLanguage.GetText(7336);
+            m_IsBalance = isBalance;
+        }
         /// <summary>
         /// 设置是否需要显示电平线
         /// </summary>

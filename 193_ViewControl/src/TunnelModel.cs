@@ -24,6 +24,12 @@ namespace ViewControl
         /// </summary>
         private List<List<string>> m_RowData;
         public static readonly List<string> ListHeader;
+        public TunnelModel(Signal signal, string runSerial, int digitalCount, PreviewInfo previewInfo)
+            : base(signal, runSerial, digitalCount, previewInfo)
+        {
+            m_ModelType = ModelType.Tunnel;
+            m_RowData = new List<List<string>>();
+        }
         static TunnelModel()
         {
             // Header texts come as one comma-separated localized string.
@@ -61,7 +67,7 @@ namespace ViewControl
             data = null;
             // Reads the statistics at the yellow cursor, converting its time to a sample index,
             // e.g. 2.5 × 1000 Hz gives sample 2500; only val is used.
-            m_Signal.ReadStatDataFromFile(0, (long)(m_PreviewInfo.YellowLinePos * m_Signal.GetSampleFreq()), 1, ref val, ref stat, ref data);
+            m_Signal.ReadStatDataFromFile(0, (long)(m_PreviewInfo.YellowLinePos * m_Signal.GetSampleFreq()), 1, out val, out stat, out data);
             stat = null;
             data = null;
             if (val == null)

@@ -53,6 +53,10 @@ namespace ViewControl
             // the coupling and voltage range that OctaveAlgorithmChat's view hides: this panel holds neither, so HideCtrl leaves them
             coupling = 10,
             voltrange = 11,
+
+            // the time display and time length that XYRecorderChat's view hides: this panel holds neither, so HideCtrl leaves them
+            kTimeDisplay = 12,
+            kTimeLength = 13,
          }
         /// <summary>
         /// One query object is reused for every read in ReloadParam. Each query overwrites its

@@ -217,6 +217,21 @@ namespace Display
                         }
                     }
                     break;
+                // The axis range of the first active line: X in m_wParam, Y in m_lParam.
+                case QUERY_ID.OPERATE_QUERY_XY_MAXSCALE:
+                case QUERY_ID.OPERATE_QUERY_XY_MINSCALE:
+                    foreach (BaseLineController lc in m_lstSingleLineController)
+                    {
+                        if (!lc.GetCondition().m_bActiveLine)
+                            continue;
+                        Scale scale = ((Condition)lc.GetCondition()).m_Scale;
+                        bool bMax = querycmd.m_OperateID == QUERY_ID.OPERATE_QUERY_XY_MAXSCALE;
+                        querycmd.m_wParam = bMax ? scale.m_dbSingleMaxX : scale.m_dbSingleMinX;
+                        querycmd.m_lParam = bMax ? scale.m_dbSingleMaxY : scale.m_dbSingleMinY;
+                        bResult = true;
+                        break;
+                    }
+                    break;
                 
                 default:
                     break;

@@ -23,7 +23,7 @@ namespace ViewControl
         public float[] m_XRealData;
         public float[] m_YRealData;
 
-        public Point[] m_Point;
+        public PointF[] m_Point;
 
         public Pen m_Pen = null;
 
@@ -37,7 +37,7 @@ namespace ViewControl
         {
             m_XDrawData = new float[2];
             m_YDrawData = new float[2];
-            m_Point = new Point[2];
+            m_Point = new PointF[2];
         }
 
         public void CalKBAndXYDrawData(double xCoorMin, double xCoorMax,
@@ -60,7 +60,7 @@ namespace ViewControl
                 {
                     // k is rounded to 3 places before b is derived, so b stays consistent with the
                     // stored k. For (1,2) to (4,4), k = 0.667 and b = 1.333.
-                    k = ExtFun.Round((y / x), 3);  //y / x
+                    k = ObdeVio.ExtFun.Round((y / x), 3);  //y / x
                     b = m_YRealData[0] - k * m_XRealData[0]; //Y1 - (y/x) * X1
 
                     SetKBValue(k, b);
@@ -191,11 +191,11 @@ namespace ViewControl
         /// <param name="element"></param>
         public virtual void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_K, m_K);
-            ExtFun.AddChild(element, XML_B, m_B);
+            ObdeVio.ExtFun.AddChild(element, XML_K, m_K);
+            ObdeVio.ExtFun.AddChild(element, XML_B, m_B);
             // Throws if no pen colour was ever set, since m_Pen starts as null.
-            ExtFun.AddChild(element, XML_COLOR, m_Pen.Color.ToArgb());
-            ExtFun.AddChild(element, XML_ISDISPLAY, (m_IsDisplay ? 1 : 0));
+            ObdeVio.ExtFun.AddChild(element, XML_COLOR, m_Pen.Color.ToArgb());
+            ObdeVio.ExtFun.AddChild(element, XML_ISDISPLAY, (m_IsDisplay ? 1 : 0));
         }
 
         /// <summary>
@@ -206,19 +206,19 @@ namespace ViewControl
         {
             // A missing colour defaults to 0, which becomes a fully transparent pen.
             int value1 = 0;
-            ExtFun.GetValue(node, XML_COLOR, ref value1);
+            ObdeVio.ExtFun.GetValue(node, XML_COLOR, ref value1);
             SetPenColor(Color.FromArgb(value1));
 
             // A missing flag defaults to 1, so the line stays visible. Any value other than 1
             // hides it.
             int value2 = 1;
-            ExtFun.GetValue(node, XML_ISDISPLAY, ref value2);
+            ObdeVio.ExtFun.GetValue(node, XML_ISDISPLAY, ref value2);
             m_IsDisplay = ((value2 == 1) ? true : false);
 
             // k and b are only loaded after the colour. If the node lacks them, the current values
             // remain.
-            ExtFun.GetValue(node, XML_K, ref m_K);
-            ExtFun.GetValue(node, XML_B, ref m_B);
+            ObdeVio.ExtFun.GetValue(node, XML_K, ref m_K);
+            ObdeVio.ExtFun.GetValue(node, XML_B, ref m_B);
         }
 
         /// <summary>

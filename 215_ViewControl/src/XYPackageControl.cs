@@ -1173,9 +1173,9 @@ namespace ViewControl
             m_PackageDataMgr.m_DownPackage.m_XRealData = actualDataOfXAxis;
 
             //根据计算出来的实际数据计算出画图数据
-            m_PackageDataMgr.m_Impersonate.CalKBAndXYDrawData(dblXMax, dblYMax, dblXMin, dblYMin);
-            m_PackageDataMgr.m_UpPackage.CalKBAndXYDrawData(dblXMax, dblYMax, dblXMin, dblYMin);
-            m_PackageDataMgr.m_DownPackage.CalKBAndXYDrawData(dblXMax, dblYMax, dblXMin, dblYMin);
+            m_PackageDataMgr.m_Impersonate.CalKBAndXYDrawData(dblXMin, dblXMax, dblYMin, dblYMax);
+            m_PackageDataMgr.m_UpPackage.CalKBAndXYDrawData(dblXMin, dblXMax, dblYMin, dblYMax);
+            m_PackageDataMgr.m_DownPackage.CalKBAndXYDrawData(dblXMin, dblXMax, dblYMin, dblYMax);
         }
         /// <summary>
         /// Draws the three slopes in a box at the top right of the plot area. The box is as wide as
@@ -1266,7 +1266,7 @@ namespace ViewControl
 
             double dblXMin = (double)dqc.m_wParam;
             double dblYMin = (double)dqc.m_lParam;
-            m_PackageDataMgr.CalXYDrawData((float)dblXMax, (float)dblYMax, (float)dblXMin, (float)dblYMin);//调整x,y轴的比例
+            m_PackageDataMgr.CalXYDrawData((float)dblXMin, (float)dblXMax, (float)dblYMin, (float)dblYMax);//调整x,y轴的比例
 
             foreach (var item in m_PackageDataMgr.m_lstHandPackageData)
             {

@@ -13,6 +13,14 @@ namespace ViewControl
     [ComVisible(false)]
     public class ChatPlugin : ViewControlPluginInterface
     {
+        public ChatPlugin()
+        {
+            // the short name the Word control (XYRecorderControlAx) and the Word export use
+            ChatShortName = "XYRecorder";
+            ChatGUID = XYDefine.CHAT_GUID;
+            ChatNameID = XYDefine.CHAT_NAMEID;
+        }
+
         public override void GetBaseControl(int nWidth,int nHeight,List<string> projectParam,XmlNode node,bool isProjectChat,out CommonControl baseControl,out IParamControl paramControl)
         {
             paramControl = new XYRecorderView();
@@ -29,6 +37,9 @@ namespace ViewControl
             // Signal info is passed to the control only after base initialization.
             base.InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);
             recordCtl.SetSignalInfos(xychat.GetListSignalInfo(), xychat.GetListSignalInfoBlock());
+            // the chat's pair type (0 by default, or as its layout holds it), which the view shows
+            // but hands on only when it is changed
+            recordCtl.m_SignalPairType = xychat.GetMiddleData().m_XYPairType;
 
             // Lets the control follow XY pair type changes raised by the chat.
             xychat.EventChangeXYPairType += recordCtl.ChangeXYPairType;

@@ -11,6 +11,7 @@ using FenbeVel;
 using ExportData;
 using System.IO;
 using ExportDataPlugin;
+using RentaTra = FenbeVel.DHMsgBoxIcon;
 
 namespace ViewControl
 {

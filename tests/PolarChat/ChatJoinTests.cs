@@ -24,6 +24,8 @@ namespace Tests.PolarChatTests
         [InlineData("7E971CEC-0DB9-4CD7-B588-B19B4D756921", "SwitchCliqueChat")]
         [InlineData("68AECEEA-53CC-41AF-A4D7-B661A92C8424", "TimeDumpChat")]
         [InlineData("85C950BE-936A-436B-A267-351613C422ED", "TwoDChat")]
+        [InlineData("DB603BAF-3610-4AB4-81D7-51B56619F0D0", "Cloud3DChat")]
+        [InlineData("39E31744-D1C3-4222-BA10-FBAE7235E9B5", "MediaChat")]
         public void TheListedChartAnswersWithItsKey(string key, string assembly)
         {
             string old = Utility.ImportsDir;
