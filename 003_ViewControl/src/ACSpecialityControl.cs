@@ -159,12 +159,12 @@ namespace ViewControl
             // Time ranges are forwarded to the panel only in analysis mode.
             if (info != null && m_IsAnalysis)
             {
-                long m_nFileStart = info.StartTime;
-                int m_nSampleFreq = info.SampleFreq;
+                long m_nFileStart = (long)info.StartTime;
+                int m_nSampleFreq = (int)info.SampleFreq;
 
-                long m_nFileEnd = info.EndTime;
-                long m_nFileStep = info.StartTime;
-                int m_nSigleFreq = info.SampleFreq;
+                long m_nFileEnd = (long)info.EndTime;
+                long m_nFileStep = (long)info.StartTime;
+                int m_nSigleFreq = (int)info.SampleFreq;
 
                 m_Global.m_MainPanel.SetTimeArea(info);
             }

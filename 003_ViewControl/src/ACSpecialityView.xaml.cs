@@ -54,7 +54,7 @@ namespace ViewControl
         private void ReloadParam()
         {
             if (chat == null) return;
-            QueryCommand command = new QueryCommand((int)MsgID.Msg_GetGlobal);
+            QueryCommand command = new QueryCommand(QUERY_ID.OPERATE_QUERY_SIGNAL_ENTITY);
             chat.Query(command);
             // The grid binds straight to the global's ObservableCollection, so adding, deleting or
             // importing groups there redraws the rows without a manual refresh.
@@ -265,7 +265,7 @@ namespace ViewControl
             WpfGroupInfo wpfGroupInfo = cmb.DataContext as WpfGroupInfo;
             // The Tag set in the template picks the slot: 0-2 AC phases A-C, 3-5 current phases
             // A-C; any other value changes nothing.
-            switch (ExtFun.ToInt(cmb.Tag.ToString()))
+            switch (ObdeVio.ExtFun.ToInt(cmb.Tag.ToString()))
             {
                 case 0://交流A相
                     wpfGroupInfo.ACSignalA = wpfSignal.Signal;
@@ -357,7 +357,7 @@ namespace ViewControl
 
             WpfGroupInfo wpfGroupInfo = cmb.DataContext as WpfGroupInfo;
             WpfSignal wpfSignal = null;
-            switch (ExtFun.ToInt(cmb.Tag.ToString()))
+            switch (ObdeVio.ExtFun.ToInt(cmb.Tag.ToString()))
             {
                 case 0://交流A相
                     if(wpfGroupInfo.ACSignalA !=null)                                      

@@ -174,9 +174,9 @@ namespace ViewControl
             // Each chart gets line cursors, with processing and the base line turned off. The
             // analysis flag is copied from the global settings at creation time.
             preview.InitChat(null);
-            preview.GetChat().SendCmd(DisplayDefine.CHART_COMMAND_TYPE.CHART_SET_INDICATOR_TYPE, CURSOR_TYPE.CURSOR_LINES, null);
-            preview.GetChat().SendCmd(DisplayDefine.CHART_COMMAND_TYPE.CHART_SET_PROCESS_FUNC_ENABLE, false, null);
-            preview.GetChat().SendCmd(DisplayDefine.CHART_COMMAND_TYPE.CHART_DRAW_BASE_LINE, false, null);
+            preview.GetChat().SendCmd(OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, CURSOR_TYPE.CURSOR_TYPE_DOUBLE, null);
+            preview.GetChat().SendCmd(OPERATE_ID.OPERATE_SHOW_YELLOWLINE, false, null);
+            preview.GetChat().SendCmd(OPERATE_ID.OPERATE_SHOW_REFLINE, false, null);
             preview.GetChat().m_isAnalysisChat = this.m_Global.m_IsAnalysis;
             return preview;
         }
@@ -252,11 +252,11 @@ namespace ViewControl
             }
             if (this.m_Chart1 != null)
             {
-                this.m_Chart1.ChangeSelectLine(lstACSignal);
+                this.m_Chart1.ChangeSelectLine(lstACSignal, !this.m_Global.m_IsAnalysis);
             }
             if (this.m_Chart2 != null)
             {
-                this.m_Chart2.ChangeSelectLine(lstElectricSignal);
+                this.m_Chart2.ChangeSelectLine(lstElectricSignal, !this.m_Global.m_IsAnalysis);
             }
         }
 

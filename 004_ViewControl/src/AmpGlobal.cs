@@ -445,7 +445,7 @@ namespace ViewControl
                 else
                 {
                     List<float[]> dataBlockFLst = new List<float[]>();
-                    m_BlockProcess.GetBlockData(tmpSignal, ref dataBlockFLst);
+                    m_BlockProcess.GetBlockData(tmpSignal, out dataBlockFLst);
                     if (dataBlockFLst.Count > 0)
                     {
                         float sum = 0;
@@ -460,8 +460,8 @@ namespace ViewControl
                         //ő咨gȟvZ
                         float max = 0;
                         float min = 0;
-                        ObdeVio.ExtFun.GetMax(dest, ref max);
-                        ObdeVio.ExtFun.GetMin(dest, ref min);
+                        ObdeVio.ExtFun.GetMax(dest, out max);
+                        ObdeVio.ExtFun.GetMin(dest, out min);
 
                         // Amplitude is half the peak-to-peak range, e.g. max 5 and min -3 give 4;
                         // the mean is the block average.

@@ -8,6 +8,7 @@ using ObdeVio;
 using FenbeVel;
 using Display;
 using Algorithm;
+using CCoord = Algorithm.DPOS;
 
 namespace ViewControl
 {
@@ -397,7 +398,7 @@ namespace ViewControl
 
             int nRow = 0;
             int nCol = 0;
-            bool bGetOK = MSOffice.MSExcel.GetUsedRange(ref nRow, ref nCol);
+            MSOffice.MSExcel.GetUsedRange(ref nRow, ref nCol);
 
             // The sheet needs at least a title row, a header row and one data row, and no more
             // than the eight columns that DoExport writes.
@@ -540,7 +541,7 @@ namespace ViewControl
                         return;
                     }
 
-                    bool bGetOK = MSOffice.MSExcel.GetUsedRange(ref nRow, ref nCol);
+                    MSOffice.MSExcel.GetUsedRange(ref nRow, ref nCol);
 
                     // When appending, the new block starts two rows below the used range, so one
                     // empty row separates it from the previous block. A new file starts at row 1.

@@ -9,8 +9,8 @@ namespace Algorithm
     /// </summary>
     public abstract class MultProcessData
     {
-        protected List<Signal> m_Signals;
-        protected ProcessData m_Process;  
+        protected List<Signal> m_Signals = new List<Signal>();
+        protected ProcessData m_Process = new ProcessData();
 
         public virtual void Reset()
         {
@@ -38,7 +38,7 @@ namespace Algorithm
         /// <summary>
         /// Each source signal has its own overlap block buffer, keyed by the signal instance.
         /// </summary>
-        protected Dictionary<Signal, OverlapBlockData> m_BlockDatas;
+        protected Dictionary<Signal, OverlapBlockData> m_BlockDatas = new Dictionary<Signal, OverlapBlockData>();
         protected int m_BlockSize;       
         protected int m_Overlap;
         protected int m_BlockCount = 0;

@@ -33,6 +33,12 @@ namespace Algorithm
         ResampleSignal = 914,                                           //阶次重采样信号，树中无处记载，取选定值
         ST_Load = 915,                                                  //静态状态图(185)的工况信号，树中无处记载，取选定值
         Hybird = 916,                                                   //以目标信号代之的混合信号(185)，树中无处记载，取选定值
+        // 交流特性图(003)分组所列的录波装置信号，树中无处记载，取选定值
+        SIGNAL_RECORD = 917,                                            //录波
+        SIGNAL_TIMER = 918,                                             //定时
+        SIGNAL_SWITCH = 919,                                            //动作余量
+        SIGNAL_PD = 920,
+        SIGNAL_FAULT = 921,
         // 多图控件(132)数据预览支持的信号类型，树中无处记载，取选定值
         TypeElasticWave = 904,
         TypeElectro = 905,
@@ -44,5 +50,12 @@ namespace Algorithm
         TypeVoltage = 911,
         TypeOscillogram = 912,
         TypePV = 913,
+        // 霍普金森杆(098)所选的应变片/加速度/后处理信号，树中无处记载，取选定值
+        ST_BAR_SG1 = 922,
+        ST_BAR_SG2 = 923,
+        ST_BAR_SG3 = 924,
+        ST_BAR_SG4 = 925,
+        ST_BAR_ACCUP = 926,
+        ST_POST_PROCESS = 927,
     }
 }

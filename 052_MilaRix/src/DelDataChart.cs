@@ -35,7 +35,7 @@ namespace MilaRix
             m_Chat = chat;
 
             ViewControlParam chartParam = new ViewControlParam();
-            chartParam.SupportSignalType= new int[]{(int)SignalType.ESST_RECORD}; // 只支持记录
+            chartParam.SupportSignalType= new int[]{SIGNAL_TYPE.SIGNAL_TYPE_TIME}; // 只支持记录
 
             SetChartParam(chartParam);
         }
@@ -51,7 +51,7 @@ namespace MilaRix
             {
                 return null;
             }
-            return m_IFindSignal.FindSignal(m_SignalInfo.RunSerialNumber, (SignalType)m_SignalInfo.SignalType, m_SignalInfo.SerialNumber );
+            return m_IFindSignal.FindSignal(m_SignalInfo.RunSerialNumber, m_SignalInfo.SignalType, m_SignalInfo.SerialNumber );
         }
 
         public SignalInfo GetSelectSignalInfo()
@@ -66,7 +66,7 @@ namespace MilaRix
         /// </summary>
         public override void ChangeSelectLine(Algorithm.SignalInfo signainfo)
         {
-            Signal signal = m_IFindSignal.FindSignal(signainfo.RunSerialNumber,(SignalType) signainfo.SignalType, signainfo.SerialNumber);
+            Signal signal = m_IFindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             // 判断是否存在
             if (IsExistLine(signal))
             {
@@ -80,7 +80,7 @@ namespace MilaRix
            
 
             // 都要设置选择框
-            ViewControl.ExtFun.SendCmd(m_Chat, (int)Display.PanelCmd.PANELCMD_ACTIVE_CURSOR, Display.CURSOR_TYPE.CURSORSTYLE_SELECTION, null);
+            ViewControl.ExtFun.SendCmd(m_Chat, Display.OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, Display.CURSOR_TYPE.CURSOR_TYPE_DOUBLE, null);
 
             FireSelectSignalChanged();
 
@@ -115,7 +115,7 @@ namespace MilaRix
             }
 
              
-            ViewControl.ExtFun.SendCmd(m_Chat, (int)Display.PanelCmd.PANELCMD_READ_HIS_DATA, true, null);
+            ViewControl.ExtFun.SendCmd(m_Chat, Display.OPERATE_ID.OPERATE_GET_ORIGIN_DATA, true, null);
                         
                        
         }
@@ -133,7 +133,7 @@ namespace MilaRix
         }
 
         /// <summary>
-        /// Converts the two selection-cursor pixel positions into absolute times. Returns false
+        /// Converts the two selection-cursor data positions into absolute times. Returns false
         /// only when the chart position query fails; the times are then 0.
         /// </summary>
         public bool  GetStartEndTime(out double startTime,out double endTime)
@@ -141,7 +141,7 @@ namespace MilaRix
             startTime = 0;
             endTime = 0;
             
-            Display.QueryCommand gets = new Display.QueryCommand((int)Display.EChatOperateCmd.CHAT_OPERATE_GET_POSITION);
+            Display.QueryCommand gets = new Display.QueryCommand(Display.QUERY_ID.OPERATE_QUERY_POSITION);
 
             if(!m_Chat.Query(gets))
             {return false;}
@@ -157,10 +157,10 @@ namespace MilaRix
             // distance as the length.
             int begin = (begin0 < begin1) ? begin0 : begin1;
             int posInterVal = Math.Abs(begin0 - begin1);
-            ViewControl.ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)Display.PanelCmd.PANELCMD_PRESEC, null, null);
+            ViewControl.ExtFun.QueryCmd(m_Chat, m_QueyCmd, Display.QUERY_ID.OPERATE_QUERY_FREQ, null, null);
             float presec = (float)m_QueyCmd.m_wParam;
 
-            // Example: screen start 10 s, cursor at 200 px, 100 px per second: start 12 s; a 50 px
+            // Example: screen start 10 s, cursor at point 200, 100 points per second: start 12 s; a 50 point
             // gap gives end 12.5 s.
             startTime = currenttime+ begin/presec;
             endTime = startTime + posInterVal/presec;
@@ -175,10 +175,10 @@ namespace MilaRix
             PreviewControl.CursorInfo cursorinfo = new CursorInfo();
             cursorinfo.cursortype = 0;//未知
 
-            QueryCommand gets = new QueryCommand((int)EChatOperateCmd.CHAT_OPERATE_GET_POSITION);
+            QueryCommand gets = new QueryCommand(QUERY_ID.OPERATE_QUERY_POSITION);
             if (!m_Chat.Query(gets))
                 return cursorinfo;
-            gets.m_OperateID = (int)EChatOperateCmd.PANELCMD_GET_SELECT_CURSOR;
+            gets.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
             if (!m_Chat.Query(gets))
                 return cursorinfo;
 

@@ -46,6 +46,36 @@ namespace Display
             public const int CMD_ENABLE_CHATSWITCH = 901;
             public const int CMD_RELATED_AXIS = 902;
         }
+        /// <summary>
+        /// 指针图(113 MeterChatView)所收命令号的名字，取OPERATE_ID中同义项的值
+        /// (Bar图、数字图、其参数面板与BaseControl所发的同一组号)
+        /// </summary>
+        public static class OperateID
+        {
+            public const int ResizeBound = OPERATE_ID.OPERATE_VIEW_RESIZE;
+            public const int SetLute = OPERATE_ID.OPERATE_VERT_LINE_CHANGE;            //列数
+            public const int AddSignal = OPERATE_ID.OPERATE_ADD_LINE;
+            public const int RemoveSignal = OPERATE_ID.OPERATE_DELETE_LINE;
+            public const int AnchorMove = OPERATE_ID.OPERATE_SET_YELLOWPOS;
+            public const int ShowAllSignal = OPERATE_ID.OPERATE_PROCESS_MORELINE;
+            public const int SendOffLineDataPos = OPERATE_ID.OPERATE_CURSOR_MOVETO_POS;
+            public const int SetMaxMinCoord = OPERATE_ID.OPERATE_BAR_EDIT_MAXMIN;
+            public const int SetStatType = OPERATE_ID.OPERATE_STAT_INTERVAL_CHANGE;   //统计方式与间隔时间
+            public const int SetMaxMinCoordType = OPERATE_ID.OPERATE_CHANGE_BARMAXMINAREA;
+            public const int SetMeterType = OPERATE_ID.OPERATE_CHANGE_BARTYPE;
+            public const int SetUnitShow = OPERATE_ID.OPERATE_CHANGE_SHOWUNIT;
+            public const int SetShowMaxMinValue = OPERATE_ID.OPERATE_CHANGE_SHOWMAXMIN;
+            public const int SetStatTL = OPERATE_ID.OPERATE_STAT_TYPE;                 //按时间周期统计
+            public const int OverstepBoundaryParam1235 = OPERATE_ID.OPERATE_CHANGE_UPALARM1;
+            public const int Boundary1312 = OPERATE_ID.COORDINATE_EDIT_UPBRUSH1;
+            public const int OverstepBoundaryParam1234 = OPERATE_ID.OPERATE_CHANGE_UPALARM2;
+            public const int Boundary1311 = OPERATE_ID.COORDINATE_EDIT_UPBRUSH2;
+            public const int NormalParam1216 = OPERATE_ID.COORDINATE_EDIT_NOMALBRUSH;
+            public const int OverstepBoundaryParam1236 = OPERATE_ID.OPERATE_CHANGE_LOWALARM2;
+            public const int Boundary1313 = OPERATE_ID.COORDINATE_EDIT_LOWBRUSH2;
+            public const int OverstepBoundaryParam1237 = OPERATE_ID.OPERATE_CHANGE_LOWALARM1;
+            public const int Boundary1314 = OPERATE_ID.COORDINATE_EDIT_LOWBRUSH1;
+        }
         public int m_OperateID;
         public int m_nLineIndex;
         public object m_wParam;

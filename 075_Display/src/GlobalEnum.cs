@@ -72,6 +72,11 @@ namespace Display
         CURSOR_WAIT = 21,                   //等待(106 LoadingChat加信号时设置；值为选定)
         CURSOR_NORMAL = CURSOR_TYPE_NONE,   //无光标(214所用的名称)
         eCUR_Y = CURSOR_TYPE_DELTA_Y,       //Y光标(214所用的名称)
+        CURSOR_TIME = CURSOR_TYPE_TIME,     //时间光标(098 霍普金森所用的名称)
+        C_NONE = CURSOR_TYPE_NONE,          //(098)
+        PREVIEW_MODE_NO = CURSOR_TYPE_NONE, //预览图不显示光标(098)
+        C_DOUBLE = CURSOR_TYPE_DOUBLE,      //(098)
+        CURSOR_TYPE_LEFTMOVE = CURSOR_TYPE_DOUBLE, //双光标移左光标(098)
     }
 
     public enum CHART_STYLE
@@ -115,6 +120,11 @@ namespace Display
         CHART_SCALE_DEVIATION,      //偏差刻度
         BOTH_LOGARITHM,             //XY同时对数显示（144 材料 S-N 曲线用，取值接在末尾）
         SCALE_YT_TYPE = SCALE_TYPE_AUTO, //Y轴随数据自动刻度(013 疲劳分析预览)
+        SCALE_TABLE = SCALE_TYPE_AUTO,   //随每次拟合的曲线自动刻度(004 幅值图预览)
+        SCALE_ORIGIN = SCALE_TYPE_DEFAULT, //按原图刻度(098 霍普金森所用的名称)
+        SCALE_CENTRE = SCALE_TYPE_AUTO,    //随所选信号自动刻度(098)
+        ALL_VER_HOR = SCALE_TYPE_AUTO,     //横纵整体自动刻度(098)
+        SCALE_TYPE_CURVE = SCALE_TYPE_AUTO, //随曲线自动刻度(098)
     }
 
     /// <summary>
@@ -249,7 +259,9 @@ namespace Display
         CAL_TYPE_Y_INTEG_NEG,               //负积分
         CAL_TYPE_Y_FIR_MAG,                 //FIR幅值
         CAL_TYPE_Y_TORSION_TIME,            //扭振时间
-        CAL_TYPE_Y_VAR                      //方差
+        CAL_TYPE_Y_VAR,                     //方差
+        SIGNAL_CAL_MEAN = CAL_TYPE_Y_MAGNITUDE, //阶次信号取均值(159 记录仪所用的名称；查询17答0)
+        SIGNAL_CAL_RMS = CAL_TYPE_Y_REAL,       //阶次信号取有效值(159 记录仪所用的名称；查询17答1，非0按常规线画)
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace ViewControl
 			}
 
 			QueryCommand qc = new QueryCommand(104);
-			if (!m_Chat.OnUpdate(qc))
+			if (!m_Chat.Query(qc))
 			{
 				return false;
 			}

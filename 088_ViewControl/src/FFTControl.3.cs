@@ -17,12 +17,12 @@ namespace ViewControl
             // false.
             if (m_bAverage == true)
                 return false;
-            float SampleFre = fftchp.m_Signal.SampleFrequency();
+            float SampleFre = fftchp.m_Signal.GetSampleFreq();
             // The start index is rounded to a whole number of blocks only when the quotient is
             // integer-valued; with float math here it is just m_dbPoint times the sample rate,
             // truncated to a long. E.g. 2.5 s at 1000 Hz gives sample 2500.
             long tmp_datastartindex = (long)(m_nAnalysisBlockSize * ((m_dbPoint * SampleFre) / m_nAnalysisBlockSize));
-            long tmp_dataendindex = fftchp.m_Signal.SamplePointsForFile();
+            long tmp_dataendindex = fftchp.m_Signal.GetTotalDataCount();
             // If fewer than one block remains after the start, the window is moved back so it ends
             // at the last sample and a full block can still be read.
             if (tmp_dataendindex - tmp_datastartindex < m_nAnalysisBlockSize)
@@ -59,7 +59,7 @@ namespace ViewControl
             // The buffer is reset before copying so no points from an earlier, longer result
             // remain.
             fftchp.m_DataBuffer.Reset();
-            fftchp.m_DataBuffer.CopyFrom(0, m_nAnalysisBlockSize, fltData, tmp_xData, false);
+            fftchp.m_DataBuffer.AddBlockData(0, m_nAnalysisBlockSize, fltData, tmp_xData, false);
             return true;
         }
 
@@ -173,7 +173,7 @@ namespace ViewControl
                             CalRealData(tmp_Signal);
                     }
 
-                    SetProjectCursor(Display.CURSOR_TYPE.CURSOR_SELECT);
+                    SetProjectCursor(Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE);
                 }
             }
         }
@@ -237,7 +237,7 @@ namespace ViewControl
                     }
                 }
 
-                SetProjectCursor(Display.CURSOR_TYPE.CURSOR_SELECT);
+                SetProjectCursor(Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE);
             }
         }
 
@@ -316,7 +316,7 @@ namespace ViewControl
             foreach (Signal tmpSignal in m_lstSignal)
             {
                 if (tmpSignal == null) continue;
-                m_SelSignalSerial[tmp_Index] = (string)tmpSignal.SignalInfo.RunSerialNumber;
+                m_SelSignalSerial[tmp_Index] = (string)GetRunSerialNumber(tmpSignal);
                 tmp_Index++;
             }
             return m_SelSignalSerial;
@@ -338,7 +338,7 @@ namespace ViewControl
             {
                 foreach (Signal item in m_lstSignal)
                 {
-                    if ((string)item.SignalInfo.RunSerialNumber == (string)e.datachangesignal.SignalInfo.RunSerialNumber)
+                    if ((string)GetRunSerialNumber(item) == (string)GetRunSerialNumber(e.datachangesignal))
                     {
                         // The removal happens only if some entry shares the run serial, but it
                         // removes the event's own signal object.
@@ -360,7 +360,7 @@ namespace ViewControl
             UnRegisterSignal(e.datachangesignal);
             // The chart removes lines by run serial, so only that field is filled in.
             SignalInfo tmp_SignalInfo = new SignalInfo((Signal)null);
-            tmp_SignalInfo.RunSerialNumber = (string)e.datachangesignal.SignalInfo.RunSerialNumber;
+            tmp_SignalInfo.RunSerialNumber = (string)GetRunSerialNumber(e.datachangesignal);
             ExtFun.SendCmd(m_Chat, 113, tmp_SignalInfo, null);
             ExtFun.SendCmd(m_Chat, 139, null, null);
         }
@@ -372,7 +372,7 @@ namespace ViewControl
             UnRegisterAllSignal();
             // If the chart does not answer query 6, all chart parameters are dropped, since no
             // signal list can be matched.
-            if (ExtFun.JudgeActive(m_Chat, m_QueyCmd, 6, null, null) == false)
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, 6, null, null) == false)
             {
                 lock (m_lstChatSignal)
                 {

@@ -33,7 +33,7 @@ namespace ViewControl
             {
                 // A signal that already has a curve is skipped, so calling this twice for one
                 // signal never adds a duplicate.
-                param = FindChatParam(signal.GetID());
+                param = FindChatParam(signal.GetSerialNumber());
                 if (param != null)
                     return;
             }
@@ -75,7 +75,7 @@ namespace ViewControl
             switch (key)
             {
                 case "FFTAlgParam": 
-                    m_FFTAlgParam.Save(node);
+                    m_FFTAlgParam.SaveAlgParam(node);
                     break;
                 case ANALYSISBLOCKSIZE:
                     node.InnerText = m_nAnalysisBlockSize.ToString();
@@ -100,7 +100,7 @@ namespace ViewControl
             {
                 // Each child node is read before the block size is applied below, so the stored
                 // block size, coefficient and averaging values take effect in this load.
-                SetValue(childNode, childNode.Name, childNode.InnerText, this, m_SignalQuery);
+                SetValue(childNode, childNode.Name, childNode.InnerText, m_SignalQuery, this);
             }
             
             // The block size is applied before the panel is reset and the curves are rebuilt, so
@@ -114,8 +114,8 @@ namespace ViewControl
 
             // The chart is sent the algorithm settings and the plot rectangle only after every
             // curve exists.
-            m_Chat.SendCmd(DispCmd.SET_FFT_ALGPARAM, null);
-            ExtFun.SendCmd(m_Chat, (long)DispCmd.SET_RECTCHART, (object)GetChartRect(), (object)null);
+            m_Chat.SendCmd((int)DispCmd.SET_FFT_ALGPARAM, null);
+            ExtFun.SendCmd(m_Chat, (int)DispCmd.SET_RECTCHART, (object)GetChartRect(), (object)null);
 
             return true;
         }
@@ -124,7 +124,7 @@ namespace ViewControl
         {
             switch (key)
             {
-                case "FFTAlgParam": m_FFTAlgParam.Set(node);
+                case "FFTAlgParam": m_FFTAlgParam.ReadAlgParam(node);
                 break;
                 // A value that fails to parse sets the field to 0, 0.0 or false instead of keeping
                 // the old value.
@@ -149,7 +149,7 @@ namespace ViewControl
             if (param.m_Signal == null)
                 return true;
 
-            return param.m_Signal.IsConSample();
+            return param.m_Signal.IsContinueSampleMode();
         }
 
         public int GetSampleClockMode(int SignalType, string strSignalSerial)
@@ -199,25 +199,25 @@ namespace ViewControl
             switch ((SPECTRUM_TYPE)nSpectrumType)
             {
                 default: str = strSourceUnit; break;
-                case SPECTRUM_TYPE.AUTO_POWER_SPECTRUM:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrms:
                     str = strSourceUnit + "rms";
                     break;
-                case SPECTRUM_TYPE.REAL_CPSD:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUEU:
                     str = strSourceUnit + "^2";
                     break;
-                case SPECTRUM_TYPE.IMG_CPSD:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrmsEUrms:
                     str = strSourceUnit + "rms^2";
                     break;
-                case SPECTRUM_TYPE.SPECTRUM:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUEUHZ:
                     str = strSourceUnit + "^2/Hz";
                     break;
-                case SPECTRUM_TYPE.POWER_SPECTRAL_DENSITY:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrmsEUrmsHZ:
                     str = strSourceUnit + "rms^2/Hz";
                     break;
-                case SPECTRUM_TYPE.TRANSFER_FUNCTION:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EURootHZ:
                     str = strSourceUnit + "/sqrt(Hz)";
                     break;
-                case SPECTRUM_TYPE.COHERENCE_FUNCTION:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrmsRootHZ:
                     str = strSourceUnit + "rms/sqrt(Hz)";
                     break;
             }
@@ -263,7 +263,7 @@ namespace ViewControl
             if (param.m_Signal == null)
                 return string.Empty;
 
-            return param.m_Signal.QueryFFTSignalDetail();
+            return param.m_Signal.GetSignalDetail();
         }
 
         public int GetColor(int SignalType, string strSignalSerial)
@@ -312,15 +312,15 @@ namespace ViewControl
         {
             switch((SPECTRUM_TYPE)this.m_FFTAlgParam.m_nSpectrumType)
             {
-                case SPECTRUM_TYPE.REAL_SPECTRUM:
-                case SPECTRUM_TYPE.AUTO_POWER_SPECTRUM:
-                case SPECTRUM_TYPE.REAL_CPSD:
-                case SPECTRUM_TYPE.IMG_CPSD:
-                case SPECTRUM_TYPE.SPECTRUM:
-                case SPECTRUM_TYPE.POWER_SPECTRAL_DENSITY:
-                case SPECTRUM_TYPE.TRANSFER_FUNCTION:
-                case SPECTRUM_TYPE.COHERENCE_FUNCTION:
-				case SPECTRUM_TYPE.PSD:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EU:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrms:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUEU:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrmsEUrms:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUEUHZ:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrmsEUrmsHZ:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EURootHZ:
+                case SPECTRUM_TYPE.SPECTRUM_TYPE_EUrmsRootHZ:
+				case SPECTRUM_TYPE.SPECTRUM_TYPE_EU2:
 				break;
             }
             return fltMaxValue;

@@ -26,8 +26,8 @@ namespace ViewControl
 
             // The menu item's Tag holds the output type as an integer. It must be set first
             // because the branch right after reads it back.
-            SetOutputType(pExportParam, (int)GetMenuItemTag(menuItem1));
-            if (GetOutputType(pExportParam) != 5)
+            pExportParam.OutputType = (int)menuItem1.Tag;
+            if (pExportParam.OutputType != 5)
             {
                 // Query 34 leaves its result in m_QueyCmd.m_wParam. The time fields of muOutput
                 // are filled only when that result is a non-null Position; otherwise they keep the
@@ -39,10 +39,10 @@ namespace ViewControl
                     PreviewInfo prevInfo = m_DataPreView.GetTimeArea();
                     // The instant index taken here is used later in the signal loop to locate each
                     // signal's block, so this query has to run before that loop.
-                    muOutput.m_nInstantIndex = GetInstantIndex(prevInfo);
-                    muOutput.m_dbBeginTime = GetStartTime(prevInfo);
+                    muOutput.m_nInstantIndex = prevInfo.InstantIndex;
+                    muOutput.m_dbBeginTime = prevInfo.StartTime;
                     muOutput.m_dbEndTime = prevInfo.EndTime;
-                    muOutput.m_dbYellowLine = GetYellowLinePosition(m_DataPreView);
+                    muOutput.m_dbYellowLine = m_DataPreView.GetYellowLinePos();
                 }
 
                 // Three digits is the fallback. When query 21 fails, SetDigitalCount is not called
@@ -52,7 +52,7 @@ namespace ViewControl
                 if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, 21, null, null))
                 {
                     nDigitalCount = (int)m_QueyCmd.m_wParam;
-                    SetDigitalCount(pExportParam, nDigitalCount);
+                    pExportParam.DigitalCount = nDigitalCount;
                 }
 
                 if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, 35, null, null))
@@ -74,7 +74,7 @@ namespace ViewControl
                             }
                             // Each signal is switched to a frequency unit before its block is
                             // written.
-                            SetSignalUnit(Sig, "Hz");
+                            Sig.SetUnit("Hz");
                             // The screen size is derived from the block size as blockSize / 2.56 +
                             // 1, truncated to int. For example, a block size of 1024 gives 1024 /
                             // 2.56 + 1 = 401.
@@ -82,13 +82,13 @@ namespace ViewControl
 
                             // A returned index of 0 means no block is saved for this signal, so
                             // the loop moves on to the next one.
-                            int nBlockIndex = GetBlockDataIndexAt(Sig, muOutput.m_nInstantIndex, muOutput.m_dbYellowLine);
+                            int nBlockIndex = Sig.GetBlockDataIndex(muOutput.m_nInstantIndex, muOutput.m_dbYellowLine);
                             if (nBlockIndex == 0)
                             {
                                 continue;
                             }
 
-                            int nBlockSize = GetAnalysisBlockSize2(Sig);
+                            int nBlockSize = Sig.GetAnalysisBlockSize();
                             float[] ImArrayData = null;
                             float[] ReArrayData = null;
                             // The read starts at offset 0 for nBlockSize values and fills the real
@@ -97,7 +97,7 @@ namespace ViewControl
                             int nFlag = Sig.ReadBlockDataFromBuffer(0, 0, nBlockSize, ref ReArrayData, ref ImArrayData);
                             if (nFlag != 0)
                             {
-                                SaveBlockData(Sig, nBlockIndex, nFlag, ReArrayData, ImArrayData, true, false);
+                                Sig.SaveBlockDataToBuffer(nBlockIndex, nFlag, ReArrayData, ImArrayData, true, false);
                             }
                         }
                     }
@@ -114,8 +114,8 @@ namespace ViewControl
                         {
                             ExtFun.QueryCmd(m_Chat, m_QueyCmd, 19, null, null);
                             CURSOR cursor = (CURSOR)m_QueyCmd.m_wParam;
-                            int nStartPos = (int)GetCursorPosition(cursor, 0);
-                            int nEndPos = (int)GetCursorPosition(cursor, 1);
+                            int nStartPos = (int)cursor.GetCursorPos(0);
+                            int nEndPos = (int)cursor.GetCursorPos(1);
                             // The two cursor positions may be in either order, so they are sorted
                             // into a minimum and a maximum before being converted to times.
                             int nMinPos = nStartPos > nEndPos ? nEndPos : nStartPos;
@@ -125,7 +125,7 @@ namespace ViewControl
                             // Only the first signal's sample frequency and block size are used, so
                             // the range assumes every saved signal shares them.
                             float fltSampleFreq = SaveList[0].GetSampleFreq();
-                            int nBlockSize = GetAnalysisBlockSize2(SaveList[0]);
+                            int nBlockSize = SaveList[0].GetAnalysisBlockSize();
                             // Each position is scaled by sampleFreq / blockSize. For example, with
                             // 1024 Hz, a block size of 1024 and positions 10 and 40, the range is
                             // 10 to 40. The division is done in float, so a block size of 0 gives
@@ -170,7 +170,7 @@ namespace ViewControl
                 case "AvgType":
                     // Any average type other than NONE turns averaging on and then sets the type.
                     // NONE only turns averaging off and leaves the previous average type in place.
-                    if ((Algorithm.AVERAGE_TYPE)Algorithm.AVERAGE_TYPE.NONE != (Algorithm.AVERAGE_TYPE)value)
+                    if ((Algorithm.AVERAGE_TYPE)Algorithm.AVERAGE_TYPE.AVERAGE_MODE_NONE != (Algorithm.AVERAGE_TYPE)value)
                     {
                         SetCalAverage(true);
                         SetAverageType((Algorithm.AVERAGE_TYPE)value);
@@ -506,12 +506,12 @@ namespace ViewControl
 
         static internal void SaveControlState(object control, object element, object name, object replaceInfo, bool flag)
         {
-            ((BaseControl)control).Save((XmlElement)element, (string)name, (ReplaceOnlineSignalInfo)replaceInfo, flag);
+            ((FFTControl)control).Save((XmlElement)element, (string)name, (ReplaceOnlineSignalInfo)replaceInfo, flag);
         }
 
         static internal void LoadControlAttributes(object control, object node, int first, int second)
         {
-            ((BaseControl)control).LoadAttri((XmlNode)node, first, second);
+            ((FFTControl)control).LoadAttri((XmlNode)node, first, second);
         }
 
         static internal object GetXmlChildNodes(object node)

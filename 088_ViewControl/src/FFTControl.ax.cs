@@ -124,5 +124,16 @@ public partial class FFTControlAx: AxCtrl
 		public float[] lstResultData = null;
 		public float[] lstXData = null;
 
+		public FFTChatParam()
+		{
+			// 每条谱线各自的加窗、FFT、平均、重叠分块与结果缓存对象(InitFFTChatParam设置其参数)
+			m_AverageWrap = new OverlapBlockData();
+			m_ProcessData = new ProcessData();
+			m_average = new ComplexAverage();
+			Spectrum = new FFT();
+			m_AddWindow = new AddWindow();
+			m_DataBuffer = new DataBuffer(DataBuffer.BLOCK_DATA);
+		}
+
 	}
 }

@@ -135,7 +135,7 @@ namespace ViewControl
         public double GetDelta()
         {
             m_QueyCmd.m_nLineIndex = -1;
-            if (ExtFun.SendCmd(m_Chat, (int)DisplayCommand.GET_SIGNAL_INFO_BYNAME, m_QueyCmd, null) == false)
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)DisplayCommand.GET_SIGNAL_INFO_BYNAME) == false)
             {
                 // 1 is returned as a neutral resolution whenever the display query, the parameter
                 // lookup or the signal is missing.
@@ -152,7 +152,7 @@ namespace ViewControl
 
             // Resolution is sample rate over block size, for example 40960 / 4096 = 10.
             if (p.m_Signal != null)
-                return p.m_Signal.SignalBase.SampleFreq / m_nAnalysisBlockSize;
+                return p.m_Signal.GetSampleFreq() / m_nAnalysisBlockSize;
             return 1;
         }
 
@@ -250,7 +250,7 @@ namespace ViewControl
             QueryCommand query = new QueryCommand((int)DisplayCommand.GET_MEASURE_DISPLAY_PARAM);
             // The display's measurement settings are read before the recompute is queued, so they
             // can be restored afterwards.
-            if (m_Chat.OnInquire((int)DisplayCommand.GET_MEASURE_DISPLAY_PARAM, ref query))
+            if (m_Chat.Query(query))
             {
                 isChange = true;
                 average = (double)query.m_wParam;
@@ -258,7 +258,7 @@ namespace ViewControl
             }
 
             query = new QueryCommand((int)DisplayCommand.GET_AXIS_DELTX);
-            if (m_Chat.OnInquire((int)DisplayCommand.GET_AXIS_DELTX, ref query))
+            if (m_Chat.Query(query))
             {
                 isValid = true;
                 delta = (double)query.m_wParam;
@@ -277,13 +277,13 @@ namespace ViewControl
             if (isValid)
             {
                 query = new QueryCommand((int)DisplayCommand.GET_AXIS_SCALE_TYPE);
-                if (m_Chat.OnInquire((int)DisplayCommand.GET_AXIS_SCALE_TYPE, ref query))
+                if (m_Chat.Query(query))
                 {
-                    Display.SCALE_TYPE isScale = (Display.SCALE_TYPE)query.m_wParam;
+                    Display.AXIS_X_TYPE isScale = (Display.AXIS_X_TYPE)query.m_wParam;
 
                     // The saved axis delta is resent only for a logarithmic axis; linear axes keep
                     // what the recompute produces.
-                    if (isScale == Display.SCALE_TYPE.SCALE_TYPE_LOG)
+                    if (isScale == Display.AXIS_X_TYPE.AXIS_XTYPE_LOG)
                     {
                         ExtFun.SendCmd(GetChat(), (int)DisplayCommand.COMMAND_AXIS_DELTX_CHANGE, delta, deltaValue);
                     }
@@ -311,10 +311,10 @@ namespace ViewControl
             // A flat-top selection is computed with a Hanning window. The shared parameter is
             // cloned before the change so m_WindowParam keeps WIN_FLATTOP and GetWindowType still
             // reports the user's choice.
-            if (m_FFTAlgParam.m_WindowParam.m_nWinType == WIN_TYPE.WIN_FLATTOP)
+            if (m_FFTAlgParam.m_WindowParam.m_nWinType == WIN_TYPE.WIN_TYPE_FLATTOP)
             {
                 winParam = (WindowParam)m_FFTAlgParam.m_WindowParam.Clone();
-                winParam.m_nWinType = WIN_TYPE.WIN_HANNING;
+                winParam.m_nWinType = WIN_TYPE.WIN_TYPE_HANNING;
             }
             else
             {
@@ -324,7 +324,7 @@ namespace ViewControl
 
             // The window setup depends on the block size and the signal's sample rate, so any
             // change to either must rerun this method.
-            fftParam.m_AddWindow.SetAttribute(winParam, m_nAnalysisBlockSize, fftParam.m_Signal.SignalBase.SampleFreq);
+            fftParam.m_AddWindow.SetAttribute(winParam, m_nAnalysisBlockSize, fftParam.m_Signal.GetSampleFreq());
 
             if (m_bAverage)
             {
@@ -332,11 +332,11 @@ namespace ViewControl
 
                 fftParam.m_average.SetExpValue(m_FFTAlgParam.m_expValue);
 
-                fftParam.m_average.Reset();
+                fftParam.m_average.ResetAverage();
 
                 // Real-time and recorded signals get different third wrap arguments, with the
                 // configured overlap only while averaging is on.
-                if (fftParam.m_Signal.IsRealTime)
+                if (fftParam.m_Signal.IsRealTime())
                     fftParam.m_AverageWrap.SetWrapInfo(m_nAnalysisBlockSize, m_FFTAlgParam.m_nOverlap, 10);
                 else
                     fftParam.m_AverageWrap.SetWrapInfo(m_nAnalysisBlockSize, m_FFTAlgParam.m_nOverlap, 0);
@@ -346,7 +346,7 @@ namespace ViewControl
                 fftParam.m_average.Clear();
 
                 // With averaging off, overlap is forced to 0 whatever m_nOverlap holds.
-                if (fftParam.m_Signal.IsRealTime)
+                if (fftParam.m_Signal.IsRealTime())
                     fftParam.m_AverageWrap.SetWrapInfo(m_nAnalysisBlockSize, 0, 1);
                 else
                     fftParam.m_AverageWrap.SetWrapInfo(m_nAnalysisBlockSize, 0, 0);
@@ -354,7 +354,7 @@ namespace ViewControl
 
             // The wrap is reset after SetWrapInfo in both branches, so a new block size or overlap
             // never mixes with old partial data.
-            fftParam.m_AverageWrap.Reset();
+            fftParam.m_AverageWrap.ReSet();
 
             // The buffer count keeps the total near 1048576 (integer division). A block of 4096
             // gives 32768 per entry and 32 entries; 65536 gives 524288 and 2; 131072 gives 0,
@@ -369,7 +369,7 @@ namespace ViewControl
                 count = 2;
 
             //设置内存
-            fftParam.m_DataBuffer.InitBuffer(count, 0);
+            fftParam.m_DataBuffer.SetBlockBufferSize(count, 0);
 
             fftParam.m_DataBuffer.Reset();
 

@@ -317,13 +317,13 @@ namespace ViewControl
 
             switch (aveType)
             {
-                case AVERAGE_TYPE.LINEAR:
+                case AVERAGE_TYPE.AVERAGE_MODE_LINEAR:
                     this.rbline.IsChecked = true;
                     break;
-                case AVERAGE_TYPE.MAXVALUE:
+                case AVERAGE_TYPE.AVERAGE_MODE_PEAKHOLD:
                     this.rbMaxValue.IsChecked = true;
                     break;
-                case AVERAGE_TYPE.EXPONENTIAL:
+                case AVERAGE_TYPE.AVERAGE_MODE_EXPONENT:
                     this.IsVisibleExpvalue(true);
                     this.rbexponext.IsChecked = true;
                     break;
@@ -1039,15 +1039,15 @@ namespace ViewControl
             switch ((e.Source as RadioButton).Name)
             {
                 case "rbline":
-                    temp = AVERAGE_TYPE.LINEAR;
+                    temp = AVERAGE_TYPE.AVERAGE_MODE_LINEAR;
                     IsVisibleExpvalue(false);
                     break;
                 case "rbMaxValue":
-                    temp = AVERAGE_TYPE.MAXVALUE;
+                    temp = AVERAGE_TYPE.AVERAGE_MODE_PEAKHOLD;
                     IsVisibleExpvalue(false);
                     break;
                 case "rbexponext":
-                    temp = AVERAGE_TYPE.EXPONENTIAL;
+                    temp = AVERAGE_TYPE.AVERAGE_MODE_EXPONENT;
                     IsVisibleExpvalue(true);
                     break;
 

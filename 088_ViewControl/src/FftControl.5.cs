@@ -55,7 +55,7 @@ namespace ViewControl
             // Every channel's buffers, overlap state and previous results are reset here.
             // Averaging is reset when it is on and cleared when it is off.
             PrepareAlgorithm();
-            return PrepareChatSample(m_Chat, sampleinfo);
+            return m_Chat.PrepareSample(sampleinfo);
         }
 
         
@@ -71,7 +71,7 @@ namespace ViewControl
                 ResetOverlapBlockData(fftcsp.m_AverageWrap);
                 fftcsp.lstXData = null;
                 fftcsp.lstResultData = null;
-                fftcsp.m_bCal = false;
+                fftcsp.Calculated = false;
                 if(m_bAverage)
                 {
                     ResetComplexAverage(fftcsp.m_average);
@@ -81,7 +81,7 @@ namespace ViewControl
                     ClearComplexAverage(fftcsp.m_average);
                 }
                 ResetDataBuffer(fftcsp.m_DataBuffer);
-                ResetProcessData(fftcsp.m_ProcessData);
+                fftcsp.m_ProcessData.Reset();
             }
             m_bExistData = false;
         }
@@ -100,7 +100,7 @@ namespace ViewControl
                     {
                         m_Thread = new Thread(new ParameterizedThreadStart(CalFFTThread));
                     }
-                    SetThreadName(m_Thread, "FFTControl");
+                    m_Thread.Name = "FFTControl";
                     // As a background thread it does not keep the process alive on exit.
                     m_Thread.IsBackground = true;
                     m_Thread.Start(this);
@@ -145,7 +145,7 @@ namespace ViewControl
                     }
                     catch (Exception ex)
                     {
-                        Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.error);
+                        Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.Error);
                     }
 
                 }
@@ -179,10 +179,10 @@ namespace ViewControl
             // The flag stays true while this channel is being computed; every exit path (success,
             // FFT failure, exception) clears it together with m_CalInfo, so the request is used
             // once.
-            fftchatParam.m_bCal = true;
+            fftchatParam.Calculated = true;
             List<DATAPOS> lstDataPos = fftchatParam.m_CalInfo.DataPoses;            
             int nInstantIndex = fftchatParam.m_CalInfo.InstantIndex;
-            float[] pCalBuffer = fftchatParam.m_CalInfo.CalBuffer;
+            float[] pCalBuffer = fftchatParam.m_CalInfo.Data;
             try
             {
                 int nAnalysisBlockSize = m_nAnalysisBlockSize;
@@ -208,7 +208,7 @@ namespace ViewControl
                     if (nCountInOneBlock == 0)
                         continue;
 
-                    int currentProcessedBlockIndex = GetStartBlockIndexOf(fftchatParam.m_AverageWrap);
+                    int currentProcessedBlockIndex = fftchatParam.m_AverageWrap.GetStartBlockIndex();
                     List<float[]> pProcessBlockData = fftchatParam.m_AverageWrap.GetProcessBlockData();
                     float[] pData = null;
 
@@ -220,22 +220,22 @@ namespace ViewControl
                         pData = pProcessBlockData[k];
                         // If the FFT fails, the whole request is dropped and the remaining
                         // segments are not processed.
-                        if (!CalFFT(fftchatParam.m_FFT, fftchatParam.m_AddWindow, nSampleRate, pData, pCmpBuffer))
+                        if (!CalFFT(fftchatParam.Spectrum, fftchatParam.m_AddWindow, nSampleRate, pData, pCmpBuffer))
                         {
                             fftchatParam.m_CalInfo = null;
-                            fftchatParam.m_bCal = false;
+                            fftchatParam.Calculated = false;
                             return;
                         }
 
                         if (bAverage)
                         {
-                            SetOriginalComplexData(fftchatParam.m_average, pCmpBuffer);
-                            GetAmplitudes(fftchatParam.m_average, pData);
+                            fftchatParam.m_average.SetOrginalData(pCmpBuffer);
+                            fftchatParam.m_average.GetAmp(pData);
                             FireAverageChanged();//notify display that avg block data index has been changed
                         }
                         else
                         {
-                            GetFftAmple(fftchatParam.m_FFT, pData);
+                            GetFftAmple(fftchatParam.Spectrum, pData);
                         }
                         CalculateSpectrum(m_FFTAlgParam.m_nSpectrumType, pData, nAnalysisBlockSize, 0, nSampleRate, (int)m_FFTAlgParam.m_WindowParam.m_nWinType);
                         // After the loop this index points one past the last processed block, and
@@ -258,12 +258,12 @@ namespace ViewControl
                 }
 
                 fftchatParam.m_CalInfo = null;
-                fftchatParam.m_bCal = false;
+                fftchatParam.Calculated = false;
             }
             catch
             {
                 fftchatParam.m_CalInfo = null;
-                fftchatParam.m_bCal = false;
+                fftchatParam.Calculated = false;
             }
         }
 
@@ -275,7 +275,7 @@ namespace ViewControl
             {
                 // At the end of sampling only the newest block is kept, and only when it holds a
                 // full analysis block; shorter tails are skipped.
-                int nPos = GetMaxBlockIndexOf(tfc.m_DataBuffer);
+                int nPos = tfc.m_DataBuffer.GetBlockMaxIndex();
                 float[] dataBuffer = null;
                 float[] fftinfo = null;
                 int count = tfc.m_DataBuffer.GetBlockData(nPos, 0, m_nAnalysisBlockSize, ref fftinfo, ref dataBuffer);
@@ -310,7 +310,7 @@ namespace ViewControl
                 if (m_Chat != null)
                 {
                     m_Chat.m_bRefresChat = true;
-                    RefreshChatView(m_Chat);
+                    m_Chat.RefreshChat();
                     m_bExistData = false;
                 }
             }
@@ -329,24 +329,24 @@ namespace ViewControl
             // menu.
             base.InitPopMenu();
 
-            SetCursorTypeMenu(this, 10003, "10300,10301,10302,10303,10305,10307");
+            SetMenuForCursorType(10003, "10300,10301,10302,10303,10305,10307");
 
-            SetStatInfoMenu(this, 10004, "10400,10413,10499,10401,10402");
+            SetMenuForStatInfo(10004, "10400,10413,10499,10401,10402");
 
             // Without export support the menu ends after the cursor and statistics entries.
-            if (!GetSupportsExport(this))
+            if (!GetIsSupportExport())
                 return;
 
             // Inside Word only bitmap export is offered; analysis mode adds more export formats
             // and image copy; otherwise no export items are added.
             if (m_IsRunInWord)
             {
-                SetExportMenu(this, 10005, "10505", new EventHandler(this.ToBmpInWord));
+                SetMenuForExport(10005, "10505", new EventHandler(this.ToBmpInWord));
             }
             else if (m_IsAnalysis)
             {
-                SetExportMenu(this, 10005, "10505,10502,10500", new EventHandler(this.MenuItemClick_Save));
-                AddCopyImageMenu(this);
+                SetMenuForExport(10005, "10505,10502,10500", new EventHandler(this.MenuItemClick_Save));
+                AddMenuOfCopyImage();
             }
         }  
     }

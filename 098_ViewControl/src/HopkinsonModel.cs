@@ -158,7 +158,7 @@ namespace ViewControl
                     CanCalculate = false;
                     switch (value)
                     {
-                        case HopkinsonStep.ExperimentalSpeciment:
+                        case HopkinsonStep.SignalSelect:
                             {
                                 IsFirst = true;
                                 IsLast = false;
@@ -723,8 +723,8 @@ namespace ViewControl
                 hopkinsonWaves[0][n] = Convert.ToSingle(x1[indexCutff[0, 0] + indexStart + n] - baselines[0] + offsetY[0]);
                 // Zero-filled when the reflected wave takes no part in the method.
                 hopkinsonWaves[1][n] = (CalculateMethod == ViewControl.CalculateMethod.IncidenceTransmission) ? 0 : Convert.ToSingle(x1[indexCutff[1, 0] + indexStart + n] - baselines[1] + offsetY[1]);
-                // Zero-filled when no method is selected, so only the incident wave is used.
-                hopkinsonWaves[2][n] = (CalculateMethod == ViewControl.CalculateMethod.None) ? 0 : Convert.ToSingle(x2[indexCutff[2, 0] + indexStart + n] - baselines[2] + offsetY[2]);
+                // Zero-filled when the method leaves the transmitted wave out (incidence-reflect).
+                hopkinsonWaves[2][n] = (CalculateMethod == ViewControl.CalculateMethod.IncidenceReflect) ? 0 : Convert.ToSingle(x2[indexCutff[2, 0] + indexStart + n] - baselines[2] + offsetY[2]);
             }
             return hopkinsonWaves;
         }

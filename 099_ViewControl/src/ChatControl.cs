@@ -160,7 +160,7 @@ namespace ViewControl
             if (type == 3)
             {
                 //光标类型 - 十字线
-                SetProjectCursor(CURSOR_TYPE.CROSS_LINE);
+                SetProjectCursor(CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
             }
             RefreshMainTree();
         }
@@ -248,7 +248,7 @@ namespace ViewControl
             // the X value and the value computed between the two cursor positions becomes the Y
             // value of one new point.
             if (m_lstSignalInfo == null || m_lstSignalInfo.Count != 2 || cursor == null 
-                || cursor.GetCursorType() != CURSOR_TYPE.CROSS_LINE) return;
+                || cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_DOUBLE) return;
             DoubleBox input = new DoubleBox(
                 new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y + 35), "0", MultiLanguage.GetText(4633));
             input.ShowDialog();
@@ -378,7 +378,7 @@ namespace ViewControl
                 // The vertical cursor goes at the middle of the time area, converted to a sample
                 // index. Example: start 2 s, end 6 s at 1000 Hz gives (2 + 2) * 1000 = 4000.
                 int start = (int)((TimeArea.Starttime + (TimeArea.EndTime - TimeArea.Starttime) / 2) * defSignal.GetSampleFreq());
-                SetCursor(CURSOR_TYPE.VERTICAL_LINE, start, 0);
+                SetCursor(CURSOR_TYPE.CURSOR_TYPE_SINGLE, start, 0);
             }
             if (Param.Type == ExperimentType.InternalLeakage
                 || Param.Type == ExperimentType.PressureCharacters
@@ -933,8 +933,8 @@ namespace ViewControl
             List<SignalInfo> infoList = new List<SignalInfo>();
             // When a special signal is given it takes the first slot, so one fewer signal is
             // fetched and that signal is excluded from the search.
-            List<Signal> signals = GetSignals(ChatEnum == ChatTypeDefine.TwoDChat ? (int)SIGNAL_TYPE.PRESLINE :
-                (int)SIGNAL_TYPE.NORMAL, signalInfo != null ? count - 1 : count, signalInfo);
+            List<Signal> signals = GetSignals(ChatEnum == ChatTypeDefine.TwoDChat ? SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER :
+                SIGNAL_TYPE.SIGNAL_TYPE_TIME, signalInfo != null ? count - 1 : count, signalInfo);
             int i = 0;
             if (signalInfo != null)
             {
@@ -1080,9 +1080,9 @@ namespace ViewControl
         {
             // The recorder and XY charts accept only normal signals, and the 2D chart accepts only
             // pressure-line signals.
-            if ((ChatEnum == ChatTypeDefine.RecorderChat && signalInfo.SignalType != (int)SIGNAL_TYPE.NORMAL)
-                || (ChatEnum == ChatTypeDefine.XYChat && signalInfo.SignalType != (int)SIGNAL_TYPE.NORMAL)
-                || (ChatEnum == ChatTypeDefine.TwoDChat && signalInfo.SignalType != (int)SIGNAL_TYPE.PRESLINE))
+            if ((ChatEnum == ChatTypeDefine.RecorderChat && signalInfo.SignalType != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
+                || (ChatEnum == ChatTypeDefine.XYChat && signalInfo.SignalType != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
+                || (ChatEnum == ChatTypeDefine.TwoDChat && signalInfo.SignalType != SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER))
             {
                 return true;
             }

@@ -75,7 +75,7 @@ namespace ViewControl
                 // DeltaI 0.5 with RailValue 20 gives 2.5, shown as "2.50". A RailValue of zero
                 // shows 0 instead of dividing by zero.
                 double dbDeltaI = (param.RailValue == 0) ? 0 : param.DeltaI / param.RailValue * 100;
-                this.ResetViews(false, new List<string> { string.Format(MultiLanguage.GetText(4605), ExtFun.ToString(dbDeltaI, 2)) });
+                this.ResetViews(false, new List<string> { string.Format(MultiLanguage.GetText(4605), ObdeVio.ExtFun.ToString(dbDeltaI, 2)) });
             }
         }
         /// <summary>
@@ -282,6 +282,13 @@ namespace ViewControl
         {
             this.ChangeParam(RefreshChatControl);
         }
+        private void RefreshChatControl(ChatControl chatControl)
+        {
+            if (chatControl != null)
+            {
+                chatControl.RefreshChat();
+            }
+        }
         internal void SetTimeArea(int nIntantIndex, double starttime, double EndTime, double dbPos)
         {
             this.ChangeParam(chatControl =>
@@ -314,7 +321,7 @@ namespace ViewControl
             if(result != null)
             {
                 // Each result is formatted with two decimals.
-                List<string> lst = result.Select(f => ExtFun.ToString(f, 2)).ToList();
+                List<string> lst = result.Select(f => ObdeVio.ExtFun.ToString(f, 2)).ToList();
                 return lst;
             }
             return null;
@@ -504,19 +511,19 @@ namespace ViewControl
             {
                 case ExperimentType.InternalLeakage:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线范围
                     chatList[0].SetDisplayParam<int>(161, 2048);//结束值
                     break;
                 case ExperimentType.PressureCharacters:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线范围
                     chatList[0].SetDisplayParam<int>(161, 2048);//结束值
                     break;
                 case ExperimentType.NoloadFlow:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     // The end value follows the chart's current data length, so the call must come
                     // after the data has been loaded to cover all of it.
@@ -524,80 +531,80 @@ namespace ViewControl
                     break;
                 case ExperimentType.LoadFlow:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.ValveDropFlow:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.SupplyVoltDrift:
                     chatList[0].SetDisplayParam<bool>(100, false);
                     chatList[0].SetDisplayParam<bool>(144, false);//计算坐标纵坐标是否固定坐标
-                    chatList[0].SetDisplayParam<CAL_TYPE_X>(105, CAL_TYPE_X.CAL_X_LAST_TIME);//计算坐标横坐标
+                    chatList[0].SetDisplayParam<CAL_TYPE_X>(105, CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY);//计算坐标横坐标
                     chatList[0].SetDisplayParam<int>(142, 3);
                     chatList[0].SetDisplayParam<int>(143, 3);//计算坐标纵坐标
-                    chatList[0].SetDisplayParam<CURSOR_TYPE>(109, CURSOR_TYPE.YELLOW_CURSOR);
+                    chatList[0].SetDisplayParam<CURSOR_TYPE>(109, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
 
                     chatList[1].SetDisplayParam<bool>(100, false);
-                    chatList[1].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[1].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[1].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[1].SetDisplayParam<int>(161, chatList[1].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.BackVoltDrift:
                     chatList[0].SetDisplayParam<bool>(100, false);
                     chatList[0].SetDisplayParam<bool>(144, false);//计算坐标纵坐标是否固定坐标
-                    chatList[0].SetDisplayParam<CAL_TYPE_X>(105, CAL_TYPE_X.CAL_X_LAST_TIME);//计算坐标横坐标
+                    chatList[0].SetDisplayParam<CAL_TYPE_X>(105, CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY);//计算坐标横坐标
                     chatList[0].SetDisplayParam<int>(142, 3);
                     chatList[0].SetDisplayParam<int>(143, 3);//计算坐标纵坐标
-                    chatList[0].SetDisplayParam<CURSOR_TYPE>(109, CURSOR_TYPE.YELLOW_CURSOR);
+                    chatList[0].SetDisplayParam<CURSOR_TYPE>(109, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
                     chatList[1].SetDisplayParam<bool>(100, false);
-                    chatList[1].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[1].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[1].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[1].SetDisplayParam<int>(161, chatList[1].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.Resolution:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.FlowEffect:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.DiffPressureCharacters:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.TemperateDriftCharacter:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.ControlPressure:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;
                 case ExperimentType.PressureTest:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     break;
                 case ExperimentType.FrequencyCharacters:
                     chatList[0].SetDisplayParam<bool>(100, false);
                     chatList[0].SetDisplayParam<bool>(101, true);
-                    chatList[0].SetDisplayParam<SIGNAL_CAL_TYPE>(106, SIGNAL_CAL_TYPE.CAL_SIGNAL_X_AXLE_DB);				//2边缘点幅度 
+                    chatList[0].SetDisplayParam<SIGNAL_CAL_TYPE>(106, SIGNAL_CAL_TYPE.CAL_TYPE_Y_MAGNITUDE);				//2边缘点幅度 
                     chatList[0].SetDisplayParam<int>(103, 0);
                     chatList[0].SetDisplayParam<int>(104, 0);
                     chatList[0].SetDisplayParam<int>(142, 3);//计算坐标纵坐标
@@ -606,7 +613,7 @@ namespace ViewControl
 
                     chatList[1].SetDisplayParam<bool>(100, false);
                     chatList[1].SetDisplayParam<bool>(101, true);
-                    chatList[1].SetDisplayParam<SIGNAL_CAL_TYPE>(106, SIGNAL_CAL_TYPE.CAL_SIGNAL_X_AXLE_DEG);				//2边缘点相位 
+                    chatList[1].SetDisplayParam<SIGNAL_CAL_TYPE>(106, SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE);				//2边缘点相位 
                     chatList[1].SetDisplayParam<int>(103, 0);
                     chatList[1].SetDisplayParam<int>(104, 0);
                     chatList[1].SetDisplayParam<int>(142, 3);//计算坐标纵坐标
@@ -616,14 +623,14 @@ namespace ViewControl
                 case ExperimentType.StepTest:
                     chatList[0].SetDisplayParam<bool>(100, false);
                     chatList[0].SetDisplayParam<bool>(144, false);//计算坐标纵坐标是否固定坐标
-                    chatList[0].SetDisplayParam<CAL_TYPE_X>(105, CAL_TYPE_X.CAL_X_LAST_TIME);//计算坐标横坐标
+                    chatList[0].SetDisplayParam<CAL_TYPE_X>(105, CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY);//计算坐标横坐标
                     chatList[0].SetDisplayParam<int>(142, 3);
                     chatList[0].SetDisplayParam<int>(143, 3);//计算坐标纵坐标
-                    chatList[0].SetDisplayParam<CURSOR_TYPE>(109, CURSOR_TYPE.YELLOW_CURSOR);
+                    chatList[0].SetDisplayParam<CURSOR_TYPE>(109, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
                     break;
                 case ExperimentType.PowerLoadTest:
                     chatList[0].SetDisplayParam<bool>(100, false);
-                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.DT_FREE_ACTIVE_Y);//曲线坐标
+                    chatList[0].SetDisplayParam<XY_DRAWTYPE>(153, XY_DRAWTYPE.GENERAL);//曲线坐标
                     chatList[0].SetDisplayParam<int>(157, -1);//曲线初始显示范围
                     chatList[0].SetDisplayParam<int>(161, chatList[0].GetShowDataLength());//结束值
                     break;

@@ -445,10 +445,10 @@ namespace MilaRix
         {
             if (m_lstSpiritCfg.Count == 0)
                 return;
-            // Only acceleration channels are searched for reference and response signals.
+            // Only time signals are searched for reference and response signals.
             List<int> lstChnStyle = new List<int>()
             {
-                (int)Common.CHANNEL_STYLE.CHNSTYLE_ACC 
+                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME 
             };
             List<Algorithm.Signal> SignalList = new List<Algorithm.Signal>();
             (m_MainController.GetOnlineQuery() as ILookupSignal).FindSignal(lstChnStyle, ref SignalList, true, false);
@@ -458,11 +458,9 @@ namespace MilaRix
             Algorithm.Signal RefSignal = null, ResponseSignal = null;
             foreach (var item in m_lstSpiritCfg)
             {
-                // Each node may add one reference item and one response item. The ref variables
-                // are not reset between nodes, so a leftover value from an earlier node can carry
-                // over.
-                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(SignalList, item.MeaNodeID, true, ref RefSignal);
-                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(SignalList, item.MeaNodeID, false, ref ResponseSignal);
+                // Each node may add one reference item and one response item.
+                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(SignalList, item.MeaNodeID, true, out RefSignal);
+                ModalSystemMgr.Instance.PurityChannelMgr.GetSignal(SignalList, item.MeaNodeID, false, out ResponseSignal);
                 if (RefSignal != null)
                 {
                     PureSignalItem p = new PureSignalItem(RefSignal, false, item.MeaNodeID);
@@ -559,7 +557,7 @@ namespace MilaRix
             {
                 if (cg == null) continue;
                 //track为信号源
-                List<HardChannel> channelist = cg.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CHNSTYLE_TACH);
+                List<HardChannel> channelist = cg.GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.SIGNAL_SOURCE);
                 if (channelist == null || channelist.Count == 0)
                     continue;
                 foreach (HardChannel ch in channelist)
@@ -603,8 +601,8 @@ namespace MilaRix
             int IsHandle = 0, IsStart = 0;
             // The source is started only if the hardware reports it as handled and not yet
             // running. This avoids a second start.
-            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(ref IsHandle);
-            m_MainController.GetHardWareCtrl().IsSignalSourceStart(ref IsStart);
+            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(out IsHandle);
+            m_MainController.GetHardWareCtrl().IsSignalSourceStart(out IsStart);
             // Sampling is stopped before the sweep is set up. ForceScopeSample at the end starts
             // it again once the data handlers are attached.
             m_MainController.StopSample(false);
@@ -652,8 +650,8 @@ namespace MilaRix
         {
             m_MainController.StopSample(false);
             int IsHandle = 0, IsStart = 0;
-            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(ref IsHandle);
-            m_MainController.GetHardWareCtrl().IsSignalSourceStart(ref IsStart);
+            m_MainController.GetHardWareCtrl().IsSignalSourceHandle(out IsHandle);
+            m_MainController.GetHardWareCtrl().IsSignalSourceStart(out IsStart);
             // The source is stopped only if it is handled and currently running, which mirrors the
             // check in StartSwept.
             if (IsHandle == 1 && IsStart == 1)
@@ -764,7 +762,7 @@ namespace MilaRix
             // The current frequency, the accepted tune's force ratios and the quarter-blocks are
             // turned into one complex power point. A false result ends the sweep, and so does an
             // empty frequency queue.
-            bool isSweptEnd = ModalSystemMgr.Instance.DrataZo.CalcComplexPower(m_CurrentFreq, ModalSystemMgr.Instance.TuneModuleCfgMgr.GetAcceptTuneInfo().GetForceRatio().ToArray(), m_RefData, m_ResponseData, ref realValue, ref imgValue);
+            bool isSweptEnd = ModalSystemMgr.Instance.DrataZo.CalcComplexPower(m_CurrentFreq, ModalSystemMgr.Instance.TuneModuleCfgMgr.GetAcceptTuneInfo().GetForceRatio().ToArray(), m_RefData, m_ResponseData, out realValue, out imgValue);
             if (!isSweptEnd || m_lstFreq.Count == 0)
             {
                 btnStop_Click(null, null);
@@ -792,7 +790,7 @@ namespace MilaRix
             if (m_lstFreq.Count == 0)
             {
                 float freq = 0, damp = 0;
-                if (ModalSystemMgr.Instance.DrataZo.GetComplexPower(ref freq, ref damp))
+                if (ModalSystemMgr.Instance.DrataZo.GetComplexPower(out freq, out damp))
                 {
                     ModalSystemMgr.Instance.IdentifyModuleCfg.SetResFreq(freq);
                     ModalSystemMgr.Instance.IdentifyModuleCfg.SetResDamp(damp);

@@ -58,7 +58,7 @@ namespace MilaRix
             // The helper signals are registered with the chart so that it gives them styles; their
             // buffers then hold the same points as the item lists.
             ChangeSelectLine(lstSignal, true);
-            ViewControl.ExtFun.SendCmd(m_Chat, (int)Display.CMD_TYPE.CMD_ZOOM_SET_CURSOR_TYPE, Display.CURSOR_TYPE.CURSOR_SELECT_HORIZONTAL, null);
+            ViewControl.ExtFun.SendCmd(m_Chat, (int)Display.CMD_TYPE.CMD_ZOOM_SET_CURSOR_TYPE, Display.ZOOMTYPE.HORIZONTAL, null);
             ExtFun.SendCmd(m_Chat, (int)CMD_TYPE.CMD_MOUSE_SWITCH_ACTION, true, null);
             ExtFun.SendCmd(m_Chat, (int)CMD_TYPE.CMD_CCONTROL_MOVING_ENABLE, false, null);
         }
@@ -71,7 +71,7 @@ namespace MilaRix
             sig.GetAttri().m_StateValid = 0;
             sig.SetMacAndChnID(0, 0, 0, 0, 0);
             sig.SetMaxMinCoordValue(10000, -10000);
-            sig.SetSignalType((int)SIGNAL_TYPE.SINE_FREQUENCYRESPONSE);
+            sig.SetSignalType((int)SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP);
             sig.SetSampleFreq(1, 1);
             // Creates a small starting buffer; points are written into it later by index in
             // AddXYPointItem.
@@ -92,7 +92,7 @@ namespace MilaRix
         }
         public void SetMaxMinX(double _xMax,double _xMin)
         {
-            ExtFun.SendCmd(m_Chat, (int)CMD_TYPE.CMD_CHART_DISPLAY_RANGE_X, _xMin, _xMax);
+            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, _xMin, _xMax);
             xMax = _xMax;
             xMin = _xMin;
         }
@@ -229,7 +229,7 @@ namespace MilaRix
 
         private void DrawXYPoint(Graphics g, XYPointItem freqPointItem, ref List<PointF> lstPoint)
         {
-            QueryCommand cmd = new QueryCommand((int)Display.CMD_TYPE.CMD_CHART_DP2LP);
+            QueryCommand cmd = new QueryCommand((int)Display.QUERY_ID.OPERATE_QUERY_PELS);
             // One data-space point is sent for conversion; anything other than exactly one
             // returned point is skipped, so no marker is drawn for it.
             cmd.m_wParam = new float[1] { freqPointItem.XValue };
@@ -274,7 +274,7 @@ namespace MilaRix
 
         private void DrawZero(Graphics g)
         {
-            QueryCommand cmd = new QueryCommand((int)Display.CMD_TYPE.CMD_CHART_DP2LP);
+            QueryCommand cmd = new QueryCommand((int)Display.QUERY_ID.OPERATE_QUERY_PELS);
             // The zero line runs from xMin to xMax at Y = 0, so SetMaxMinX must be called before
             // painting or the line spans 0 to 0.
             cmd.m_wParam = new float[2] { (float)xMin,(float)xMax };

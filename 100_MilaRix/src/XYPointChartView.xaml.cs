@@ -18,7 +18,7 @@ namespace MilaRix
             m_Chart = new XYPointChart();
             m_Chart.InitChat(null);
             ChartStyleParamSet styleParam = new ChartStyleParamSet();
-            styleParam.SetStyle(CHART_STYLE.CHART_BACKCOLOR_WHITE, true);
+            styleParam.SetStyle(CHART_STYLE.WHITE, true);
             // The white background takes effect only once the style set is passed to the chart
             // returned by GetChat.
             m_Chart.GetChat().SetStyleParam(styleParam.GetStyle());

@@ -724,7 +724,7 @@ namespace ViewControl
                 // Statistic signals are read in one fixed block from the cursor onward. Only the
                 // values and their x positions are used here.
                 signal.ReadStatDataFromFile(instantindex, pointPos, 100000, 
-                    ref fData, ref fXData, ref statDatas);
+                    out fData, out fXData, out statDatas);
                 statDatas = null;
 
                 double value = 0;

@@ -80,7 +80,7 @@ namespace ViewControl
                 {
                     long pos = (long)(m_nPosAfter*selectSignal.GetSampleFreq());
                     List<float[]> tempFloat2 = null;
-                    selectSignal.ReadStatDataFromFile(m_nInstantIndex,pos,100000,ref fdata,ref time,ref tempFloat2);
+                    selectSignal.ReadStatDataFromFile(m_nInstantIndex,pos,100000,out fdata,out time,out tempFloat2);
                     tempFloat2 = null;
 
                     // fdata is used here without a null check, so this branch assumes the read

@@ -1159,7 +1159,7 @@ namespace ViewControl
 
         public override bool LButtonDown(Point point, IntPtr pWnd)
         {
-            ButtonKind btnKind = ButtonKind.None;
+            ButtonKind btnKind = ButtonKind.Non;
             bool isMouseDownOnButton = m_BaseDrawScrollBar.IsMouseDownOnButton(point, out btnKind);
 
             // A click on a scroll button steps the view; otherwise the press may start dragging a

@@ -15,5 +15,8 @@ namespace FenbeVel
         Info = Information,
         Warn = Warning,
         Confirm = Question,
+        MSGDIALOG_ICON_WARNING = Warning,
+        MSGDIALOG_ICON_ERROR = Error,
+        MSGDIALOG_ICON_QUESTION = Question,
     }
 }

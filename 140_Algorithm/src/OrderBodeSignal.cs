@@ -20,5 +20,19 @@ namespace Algorithm
             m_SignalAttri.m_IsStoreData = true;
             m_DataBuffer = new DataBuffer(DataBuffer.STAT_DATA);
         }
+
+        /// <summary>
+        /// ORDER_RESOLUTION is the lines per order (OrderCycleCount): the order table (ZalneBex.OrderHelper)
+        /// reads it to take the first order's pair from a Bode point.
+        /// </summary>
+        public override bool GetParamValue(string strParamName, object param, out object Value)
+        {
+            if (strParamName == "ORDER_RESOLUTION")
+            {
+                Value = (m_SignalAttri as OrderSignalAttri).OrderCycleCount;
+                return true;
+            }
+            return base.GetParamValue(strParamName, param, out Value);
+        }
     }
 }

@@ -66,7 +66,7 @@ namespace ViewControl
             bool bRet = false;
             switch (cmd.m_OperateID)
             {
-                case (int)OrderCommandDefine.enOrderAdd:
+                case OPERATE_ID.OPERATE_ADD_LINE:
                     {
                         if (cmd.m_wParam is Signal && cmd.m_lParam is string)
                         {
@@ -89,7 +89,7 @@ namespace ViewControl
                         }
                     }
                     break;
-                case (int)OrderCommandDefine.enOrderDel:
+                case OPERATE_ID.OPERATE_DELETE_LINE:
                     {
                         if (cmd.m_wParam is Signal)
                         {
@@ -99,7 +99,7 @@ namespace ViewControl
                         }
                     }
                     break;
-                case (int)OrderCommandDefine.enSelAnchorPoint:
+                case OPERATE_ID.OPERATE_SET_YELLOWPOS:
                     {
                         bRet = true;
                         // The cast yields null for another argument type, and reading m_pos then
@@ -110,7 +110,7 @@ namespace ViewControl
                         Refresh();
                     }
                     break;
-                case (int)OrderCommandDefine.enChangeHistoryValue:
+                case OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN_DIS:
                     SetPos();
                     Refresh();
                     break;
@@ -189,7 +189,7 @@ namespace ViewControl
             if (timeSerial == null)
                 return;
             List<Signal> lstDesSignal = signal.GetDesSignals();
-            Signal bodeValueItem = lstDesSignal.Where(s => s.GetSignalType() == (int)AlgType.ALG_BODE_VALUE).FirstOrDefault();
+            Signal bodeValueItem = lstDesSignal.Where(s => s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME).FirstOrDefault();
 
             double anchorytime = 0;
             int index = 0;
@@ -202,7 +202,7 @@ namespace ViewControl
             }
             // Only bode signal values reach the table; other types are still subscribed and
             // listed, so they are saved and restored with the layout.
-            if (type == (int)AlgType.ALG_BODE_SIGNAL_VALUE && m_OrderTable != null && m_Parent != null)
+            if (type == SIGNAL_TYPE.SIGNAL_TYPE_BODE && m_OrderTable != null && m_Parent != null)
             {
                 m_OrderTable.AddBodeSignal(timeSerial, signal, anchorytime, index,
                     instanttime, value, bodeValueItem);
@@ -275,8 +275,8 @@ namespace ViewControl
             if (timeSerial == null)
                 return;
             List<Signal> lstDesSignal = signal.GetDesSignals();
-            Signal bodeValueItem = lstDesSignal.Where(s => s.GetSignalType() == (int)AlgType.ALG_BODE_VALUE).FirstOrDefault();
-            if (type == (int)AlgType.ALG_BODE_SIGNAL_VALUE && m_OrderTable != null)
+            Signal bodeValueItem = lstDesSignal.Where(s => s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME).FirstOrDefault();
+            if (type == SIGNAL_TYPE.SIGNAL_TYPE_BODE && m_OrderTable != null)
             {
                 m_OrderTable.RemoveBodeSignal(timeSerial, signal, bodeValueItem);
             }
@@ -315,7 +315,7 @@ namespace ViewControl
             bool bRet = false;
             switch (querycmd.m_OperateID)
             {
-                case (int)OrderCommandDefine.enGetOrderSignal:
+                case QUERY_ID.OPERATE_QUERY_SIGNAL:
                     {
                         bRet = true;
                         querycmd.m_wParam = lstSignalInfo;
@@ -368,10 +368,10 @@ namespace ViewControl
             foreach (var info in lstSignalInfo)
             {
                 System.Xml.XmlElement SignalItem = node.OwnerDocument.CreateElement(SignalInfo);
-                ExtFun.AddChild(SignalItem, SignalName, info.Name);
-                ExtFun.AddChild(SignalItem, SignalType, info.SignalType);
-                ExtFun.AddChild(SignalItem, SignalSerialNum, info.SerialNumber);
-                ExtFun.AddChild(SignalItem, RunSerialNum, info.RunSerialNumber);
+                ObdeVio.ExtFun.AddChild(SignalItem, SignalName, info.Name);
+                ObdeVio.ExtFun.AddChild(SignalItem, SignalType, info.SignalType);
+                ObdeVio.ExtFun.AddChild(SignalItem, SignalSerialNum, info.SerialNumber);
+                ObdeVio.ExtFun.AddChild(SignalItem, RunSerialNum, info.RunSerialNumber);
                 Signals.AppendChild(SignalItem);
             }
             node.AppendChild(Signals);
@@ -379,7 +379,7 @@ namespace ViewControl
             //保存当前实验的索引号
             Signals = node.OwnerDocument.CreateElement(OrderParam);
             node.AppendChild(Signals);
-            ExtFun.AddChild(Signals, CurrentSerialNum, m_CurrentRunSerialNum);
+            ObdeVio.ExtFun.AddChild(Signals, CurrentSerialNum, m_CurrentRunSerialNum);
         }
 
         public override void LoadLayOut(System.Xml.XmlNode node, IFindSignal findsignal = null, ISignalInfoQuery query = null)
@@ -392,7 +392,7 @@ namespace ViewControl
             System.Xml.XmlNode param = node.SelectSingleNode(OrderParam);
             if (param != null)
             {
-                ExtFun.GetValue(param, CurrentSerialNum, ref m_CurrentRunSerialNum);
+                ObdeVio.ExtFun.GetValue(param, CurrentSerialNum, ref m_CurrentRunSerialNum);
             }
             // The run number is given to the table before signals are re-added, matching the order
             // used when a new run arrives in ReceiveOperateID.
@@ -414,10 +414,10 @@ namespace ViewControl
                     string signalRunSerial = "";
                     int type = 0;
                     // Missing child elements leave the defaults: empty strings and type 0.
-                    ExtFun.GetValue(SignalItem, SignalName, ref signalName);
-                    ExtFun.GetValue(SignalItem, SignalType, ref type);
-                    ExtFun.GetValue(SignalItem, SignalSerialNum, ref signalSerialNumber);
-                    ExtFun.GetValue(SignalItem, RunSerialNum, ref signalRunSerial);
+                    ObdeVio.ExtFun.GetValue(SignalItem, SignalName, ref signalName);
+                    ObdeVio.ExtFun.GetValue(SignalItem, SignalType, ref type);
+                    ObdeVio.ExtFun.GetValue(SignalItem, SignalSerialNum, ref signalSerialNumber);
+                    ObdeVio.ExtFun.GetValue(SignalItem, RunSerialNum, ref signalRunSerial);
                     // findsignal defaults to null and is used without a check, so callers loading
                     // saved signal links have to pass it; signals not found are skipped.
                     Signal signal = findsignal.FindSignal(signalRunSerial, type, signalSerialNumber);

@@ -292,7 +292,7 @@ namespace ViewControl
                 {
                     // Only signals of this type had the table's deletion handler attached, in
                     // AddBodeSignal.
-                    if (s.GetSignalType().Equals((int)DGSIGNAL_TYPE.S_TIME_ORDER_WLFB_NEW_RESULT))
+                    if (s.GetSignalType().Equals(SIGNAL_TYPE.SIGNAL_TYPE_BODE))
                     {
                         s.EventDelSignal -= orderSignal_EventDelSignal;
                     }
@@ -563,7 +563,7 @@ namespace ViewControl
             }
             else if (type == 1)
             {
-                fCoeff = new float[] { coief.m_dbBCoief, coief.m_dbKCoief };
+                fCoeff = new float[] { (float)coief.m_dbBCoief, (float)coief.m_dbKCoief };
             }
 
             // 初值相位
@@ -677,7 +677,8 @@ namespace ViewControl
 
         public void AddFullSignal(Signal signal)
         {
-            if (lstSignal == null)
+            // A Bode signal with no full-cycle partner hands null here (OrderTable.AddBodeSignal).
+            if (lstSignal == null || signal == null)
             {
                 return;
             }
@@ -760,11 +761,11 @@ namespace ViewControl
                 return;
             }
             int signalType = signal.GetSignalType();
-            if (signalType == (int)DGSIGNAL_TYPE.S_TIME_ORDER_WLFB_NEW_RESULT)
+            if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_BODE)
             {
                 RemoveBodeDataChangeEvent(signal);
             }
-            if (signalType == (int)DGSIGNAL_TYPE.S_TIME_ORDER_FULL_NC_ORDER_RESULT)
+            if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
             {
                 RemoveFullCycleSignalDataChangeEvent(signal);
             }
@@ -787,11 +788,11 @@ namespace ViewControl
                 foreach (Signal s in lstSignal)
                 {
                     int signalType = s.GetSignalType();
-                    if (signalType == (int)DGSIGNAL_TYPE.S_TIME_ORDER_WLFB_NEW_RESULT)
+                    if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_BODE)
                     {
                         this.FillBodeValue(s);
                     }
-                    else if (signalType == (int)DGSIGNAL_TYPE.S_TIME_ORDER_FULL_NC_ORDER_RESULT)
+                    else if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
                     {
                         this.SetFullCycleSignalValue(s);
                     }

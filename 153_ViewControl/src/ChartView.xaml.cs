@@ -204,7 +204,7 @@ namespace ViewControl
                 m_Chart.InitChat(null);
                 //设置x预览
                 ChartStyleParamSet chartParam = new ChartStyleParamSet();
-                chartParam.SetStyle(CHART_STYLE.SPM_滚动图, true);
+                chartParam.SetStyle(CHART_STYLE.DEFAULT, true);
                 m_Chart.GetChat().SetStyleParam(chartParam.GetStyle());
                 m_ChartPanel.Controls.Add(m_Chart);
                 m_Chart.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -219,8 +219,8 @@ namespace ViewControl
         /// </summary>
         protected void SendCmd()
         {
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CmdExecuter.ExecuterEvent.ESetScaleType, SCALE_TYPE.ST_XY_AXIS_COORD, null);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CmdExecuter.ExecuterEvent.ESetCursorType, CURSOR_TYPE.CT_LEFT_RIGHT, null);
+            ExtFun.SendCmd(m_Chart.GetChat(), (int)CmdExecuter.ExecuterEvent.ESetScaleType, SCALE_TYPE.SCALE_TYPE_AUTO, null);
+            ExtFun.SendCmd(m_Chart.GetChat(), (int)CmdExecuter.ExecuterEvent.ESetCursorType, CURSOR_TYPE.CURSOR_TYPE_DOUBLE, null);
             ExtFun.SendCmd(m_Chart.GetChat(), (int)CmdExecuter.ExecuterEvent.ESetXCoorMaxMinRangeMode, false, null);
             ExtFun.SendCmd(m_Chart.GetChat(), (int)CmdExecuter.ExecuterEvent.ESetHistDataCursorMove, true, null);
         }

@@ -10,7 +10,7 @@ namespace ViewControl
     /// Static tables of categories, sub-items and table layout, loaded once when the type is first
     /// used.
     /// </summary>
-    public static class CommonDefine
+    public static partial class CommonDefine
     {
         //存储XML文件
         #region XML 变量

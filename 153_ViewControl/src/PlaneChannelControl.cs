@@ -119,7 +119,7 @@ namespace ViewControl
             if (findSignal == null)
                 return false;
             // Type 1 signals with measure type 2 are shown, plus the two idle special types.
-            if ((info.SignalType == 1 && info.MeasureType == 2) || info.SignalType == (int)SpecSignalType.EIdle_98 || info.SignalType == (int)SpecSignalType.EIdle_99)
+            if ((info.SignalType == 1 && info.MeasureType == 2) || info.SignalType == SIGNAL_TYPE.SIGNAL_TYPE_STRESSCOM_FIRST || info.SignalType == SIGNAL_TYPE.SIGNAL_TYPE_STRESSCOM_SECOND)
                 return true;
             return false;
         }
@@ -184,13 +184,13 @@ namespace ViewControl
             //获取上一次的signal
             var lastSignalInfo = GetLastSignal(m_MainPanel.GetSelectSignal());
             //清除线
-            ExtFun.SendCmd(base.m_Chat, (int)ExecuterEvent.ESelectedNone_170, null, null);
+            ExtFun.SendCmd(base.m_Chat, OPERATOR_ID.OPERTOR_REMOVE_ALL, null, null);
             // If no earlier line exists in the new run, the chart stays empty.
             if (lastSignalInfo.Count != 0)
             {
                 Dictionary<Signal, string> dicSignalInfo = GetSignalInfo(lastSignalInfo);
                 //重新添加
-                ExtFun.SendCmd(base.m_Chat, (int)ExecuterEvent.ESelectSignal, dicSignalInfo, true);
+                ExtFun.SendCmd(base.m_Chat, OPERATOR_ID.OPERTOR_MULTI_SIGNAL, dicSignalInfo, true);
             }
             // The panel is rebuilt with the new run's signals and time area.
             m_MainPanel.SetParam(m_MainController, m_PlaneChannelParam, m_IsAnalysis, GetAllSignal(), m_DataPreView.GetTimeArea());

@@ -302,19 +302,19 @@ namespace ViewControl
         {
             // These write the backing fields directly, so no PropertyChanged notification is
             // raised for the restored values.
-            ObdeVio.ExtFun.GetValue(node, XML_Date, out _Date);
-            ObdeVio.ExtFun.GetValue(node, XML_Temperature, out _Temperature);
-            ObdeVio.ExtFun.GetValue(node, XML_Hummity, out _Humidity);
-            ObdeVio.ExtFun.GetValue(node, XML_Atmosphere, out _Atmosphere);
+            ObdeVio.ExtFun.GetValue(node, XML_Date, ref _Date);
+            ObdeVio.ExtFun.GetValue(node, XML_Temperature, ref _Temperature);
+            ObdeVio.ExtFun.GetValue(node, XML_Hummity, ref _Humidity);
+            ObdeVio.ExtFun.GetValue(node, XML_Atmosphere, ref _Atmosphere);
 
             // The small project list is not refreshed here after a new big project index is
             // loaded.
-            ObdeVio.ExtFun.GetValue(node, XML_BigProjectIdx, out m_BigProjectIdx);
-            ObdeVio.ExtFun.GetValue(node, XML_SmallProjectIdx, out m_SmallProjectIdx);
-            ObdeVio.ExtFun.GetValue(node, XML_LineIdx, out m_LineIdx);
-            ObdeVio.ExtFun.GetValue(node, XML_MeasurePointIdx, out m_MeasrePointIdx);
-            ObdeVio.ExtFun.GetValue(node, XML_ShowLineHeight, out m_ShowLineHeight);
-            ObdeVio.ExtFun.GetValue(node, XML_ShowLineWidth, out m_ShowLineWidth);
+            ObdeVio.ExtFun.GetValue(node, XML_BigProjectIdx, ref m_BigProjectIdx);
+            ObdeVio.ExtFun.GetValue(node, XML_SmallProjectIdx, ref m_SmallProjectIdx);
+            ObdeVio.ExtFun.GetValue(node, XML_LineIdx, ref m_LineIdx);
+            ObdeVio.ExtFun.GetValue(node, XML_MeasurePointIdx, ref m_MeasrePointIdx);
+            ObdeVio.ExtFun.GetValue(node, XML_ShowLineHeight, ref m_ShowLineHeight);
+            ObdeVio.ExtFun.GetValue(node, XML_ShowLineWidth, ref m_ShowLineWidth);
 
             // The tables read from the XML replace the ones built in the constructor, so the count
             // and IDs now come from the file rather than CommonDefine.TableCount.

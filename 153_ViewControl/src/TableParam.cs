@@ -332,22 +332,22 @@ namespace ViewControl
                 
                 float dltX1 = 0, dltY1 = 0, dltSUM1 = 0, dltX2 = 0, dltY2 = 0, dltSUM2 = 0;
 
-                ObdeVio.ExtFun.GetMax(aX1, ref lmaxx);
-                ObdeVio.ExtFun.GetMin(aX1, ref lminx);
+                ObdeVio.ExtFun.GetMax(aX1, out lmaxx);
+                ObdeVio.ExtFun.GetMin(aX1, out lminx);
                 // Half the peak-to-peak value of the block. Example: max 0.8 and min -0.4 give
                 // (0.8 - (-0.4)) / 2 = 0.6.
                 dltX1 = (lmaxx - lminx) / 2;
 
-                ObdeVio.ExtFun.GetMax(aY1, ref lmaxx);
-                ObdeVio.ExtFun.GetMin(aY1, ref lminx);
+                ObdeVio.ExtFun.GetMax(aY1, out lmaxx);
+                ObdeVio.ExtFun.GetMin(aY1, out lminx);
                 dltY1 = (lmaxx - lminx) / 2;
 
-                ObdeVio.ExtFun.GetMax(aX2, ref lmaxx);
-                ObdeVio.ExtFun.GetMin(aX2, ref lminx);
+                ObdeVio.ExtFun.GetMax(aX2, out lmaxx);
+                ObdeVio.ExtFun.GetMin(aX2, out lminx);
                 dltX2 = (lmaxx - lminx) / 2;
 
-                ObdeVio.ExtFun.GetMax(aY2, ref lmaxx);
-                ObdeVio.ExtFun.GetMin(aY2, ref lminx);
+                ObdeVio.ExtFun.GetMax(aY2, out lmaxx);
+                ObdeVio.ExtFun.GetMin(aY2, out lminx);
                 dltY2 = (lmaxx - lminx) / 2;
 
                 // Combined amplitude of the X and Y half-ranges. Example: dltX1 = 0.3 and dltY1 =
@@ -874,7 +874,7 @@ namespace ViewControl
         public void LoadLayOut(XmlNode node)
         {
             // This local is never read.
-            string[] m_AllNodeInfo = CommonDefine.AllNodeInfo;
+            var m_AllNodeInfo = CommonDefine.AllNodeInfo;
             ObdeVio.ExtFun.GetValue(node, XML_ID, ref ID);
 
             ObdeVio.ExtFun.GetValue(node, XML_TableName, ref TableName);

@@ -59,9 +59,9 @@ namespace ViewControl
             m_Chart.Dock = System.Windows.Forms.DockStyle.Fill;
 
             m_Chart.InitChat(null);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CMD_Type.CMD_SET_CURSORMODE, Display.CURSOR_TYPE.NO_CURSOR);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CMD_Type.CMD_SET_SHOW_CURMARK, false);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CMD_Type.CMD_SET_XCOORDUNIT, Display.CAL_TYPE_X.eCAL_S);
+            ExtFun.SendCmd(m_Chart.GetChat(), Display.OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, Display.CURSOR_TYPE.CURSOR_TYPE_NONE);
+            ExtFun.SendCmd(m_Chart.GetChat(), Display.OPERATE_ID.OPERATE_SHOW_YELLOWLINE, false);
+            ExtFun.SendCmd(m_Chart.GetChat(), Display.OPERATE_ID.OPERATE_XCALTYPE_CHANGE, Display.CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY);
 
             m_Panel.Controls.Add(m_Chart);
         }
@@ -405,8 +405,8 @@ namespace ViewControl
         private void ChangeSelectLine()
         {
             m_Chart.ChangeSelectLine(m_lstSelectSignal, false);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CMD_Type.CMD_SET_CURSORMODE, Display.CURSOR_TYPE.NO_CURSOR);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)CMD_Type.CMD_SET_SHOW_CURMARK, false);
+            ExtFun.SendCmd(m_Chart.GetChat(), Display.OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, Display.CURSOR_TYPE.CURSOR_TYPE_NONE);
+            ExtFun.SendCmd(m_Chart.GetChat(), Display.OPERATE_ID.OPERATE_SHOW_YELLOWLINE, false);
         }
 
         public List<Signal> GetSelectSignal()

@@ -41,7 +41,7 @@ namespace ViewControl
                             Display.CURSOR_TYPE cursorType = lineController.GetCursor().GetCursorType();
                             // Positions are saved only for this cursor type; other cursors leave
                             // the stored list unchanged.
-                            if (cursorType == Display.CURSOR_TYPE.C_SXT)
+                            if (cursorType == Display.CURSOR_TYPE.CURSOR_TYPE_SINGLE)
                             {
                                 // A run without a display name is not recorded, since the name is
                                 // stored with its cursors and reported later.
@@ -233,7 +233,7 @@ namespace ViewControl
         {
             switch (querycmd.m_OperateID)
             {
-                case (int)Display.QUERYID.Q_GETALLSAVECURSOR:
+                case Display.QUERY_ID.OPERATE_QUERY_SYPOSITION:
                     {
                         Dictionary<string, List<long>> ret = new Dictionary<string, List<long>>();
                         foreach (var item in m_ChartHelper.recorderParam)
@@ -246,7 +246,7 @@ namespace ViewControl
                         querycmd.m_wParam = ret;
                         return true;
                     }
-                case (int)Display.QUERYID.Q_GETSAVERECODERPARAM:
+                case Display.QUERY_ID.OPERATE_QUERY_TAKEPOINT:
                     {
                         List<Tuple<string, string, List<double>>> param
                             = new List<Tuple<string, string, List<double>>>();
@@ -273,7 +273,7 @@ namespace ViewControl
         {
             cursorVal = 0L;
             pointXVal = 0.0;
-            Display.QueryCommand queryCmd = new Display.QueryCommand((int)Display.QUERYID.Q_GETSCREENINFO);
+            Display.QueryCommand queryCmd = new Display.QueryCommand(Display.QUERY_ID.OPERATE_QUERY_POSITION);
             if (!Query(queryCmd))
             {
                 // A null result means callers that read the screen range cannot use it.
@@ -281,7 +281,7 @@ namespace ViewControl
             }
             Display.Position pos = (Display.Position)queryCmd.m_wParam;
             long val = pos.ScreenStartPos;
-            queryCmd.m_OperateID = (int)Display.QUERYID.Q_GETCURSORMAP;
+            queryCmd.m_OperateID = Display.QUERY_ID.OPERATE_GET_CURSORVALUE;
             if (!Query(queryCmd))
             {
                 return pos;

@@ -40,7 +40,7 @@ namespace ViewControl
             if (bAdd)
             {
                 //增加曲线
-                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_ALL_SIGNAL, null, null))
+                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_SIGNAL, null, null))
                 {
                     List<SignalInfo> lstCurSig = (List<SignalInfo>)m_QueyCmd.m_wParam;
                     List<AddLineInfo> lstAddInfo = new List<AddLineInfo>();
@@ -75,7 +75,7 @@ namespace ViewControl
                         AddMoreLine(lstsignainfo);
                         return ;
                     }
-                    ExtFun.SendCmd(m_Chat, (int)Chat.CHAT_CMD.REFRESH_ALL_WAVECHART, lstAddInfo, null);
+                    ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADDL_MORE_LINE, lstAddInfo, null);
                 }
                 else
                 {
@@ -87,7 +87,7 @@ namespace ViewControl
             }
             else
             {
-                ExtFun.SendCmd(m_Chat, (int)Chat.CHAT_CMD.REMOVESIGNALCHART, lstsignainfo, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_MORE_LINE, lstsignainfo, null);
             }
         }
 
@@ -101,7 +101,7 @@ namespace ViewControl
                 if (this.GetAddLineInfo(signal, lstsignainfo[i].RunSerialNumber, lstsignainfo[i].RunName, out info))
                     lstLine.Add(info);
             }
-            ExtFun.SendCmd(m_Chat, (int)Chat.CHAT_CMD.RESTORE_WAVECHART, lstLine, true);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_PROCESS_MORELINE, lstLine, true);
         }
 
         public override void ChangeSelectLine(SignalInfo signainfo)
@@ -124,7 +124,7 @@ namespace ViewControl
                 if (GetAddLineInfo(s, signainfo.RunSerialNumber, signainfo.RunName, out info))
                 {
                     object wParam = info;
-                    ExtFun.SendCmd(m_Chat, (int)ExtFun.CHART_CMD.CMD_ADD_LINECHART_ENDPOS, wParam, null);
+                    ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADD_LINE, wParam, null);
                     SetProjectCursor(DoubleCursorType);
                 }
                 else
@@ -179,7 +179,7 @@ namespace ViewControl
             {
                 occurCmds += ",10422";
             }
-            if (MiddleData.m_bWelteMex)
+            if (MiddleData.m_bEvnolinUniversity)
             {
                 occurCmds += ",10417,10418,10419,10420";
             }
@@ -363,15 +363,15 @@ namespace ViewControl
             param.OutputType = (int)item.Tag;
             param.IsForPopMenu = true;
 
-            if (param.OutputType == (int)Algorithm.OUTPUY_TYPE.OT_TEMPLATE)
+            if (param.OutputType == ExportParam.AREA)
             {
                 bool bCanExport = true;
-                ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_CURSOR_TYPE, null, null);
+                ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_CURSORTYPE, null, null);
                 // Template export is allowed only in double-cursor mode.
                 if ((Display.CURSOR_TYPE)m_QueyCmd.m_wParam != DoubleCursorType)
                     bCanExport = false;
 
-                ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_EXPORT_TOEXCEL, null, null);
+                ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_STATINFO, null, null);
                 bool[] blSucceed = (bool[])m_QueyCmd.m_wParam;
                 // Slot 15 of the export capability flags must be set for template export. A null
                 // array also blocks export.
@@ -384,7 +384,7 @@ namespace ViewControl
                     return;
                 }
 
-                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_CURSOR_AREA, null, null)
+                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_AREA, null, null)
                     && m_QueyCmd.m_wParam is List<double> && m_QueyCmd.m_lParam is List<string>)
                 {
                     exportUserSelTmpParam.Area = m_QueyCmd.m_wParam as List<double>;
@@ -392,9 +392,9 @@ namespace ViewControl
                 }
             }
 
-            if (param.OutputType != (int)Algorithm.OUTPUY_TYPE.OT_TO_PICTURE)
+            if (param.OutputType != ExportParam.EXPORT_BMP)
             {
-                ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)Chat.CHAT_CMD.QUERY_ALL_LINE, null, null);
+                ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_POSITION, null, null);
                 Position position = (Position)m_QueyCmd.m_wParam;
                 if (position != null)
                 {
@@ -405,14 +405,14 @@ namespace ViewControl
                     exportUserSelTmpParam.m_dbYellowLine = this.m_DataPreView.GetYellowLinePos();
                 }
 
-                ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_CURSOR_TYPE, null, null);
+                ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_CURSORTYPE, null, null);
                 if ((Display.CURSOR_TYPE)m_QueyCmd.m_wParam == DoubleCursorType)
                 {
-                    ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)wavechart.CWChart.QUERY_COMMAND.GET_CURSOR_POS, null, null);
+                    ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_GET_CURSORVALUE, null, null);
                     Display.CURSOR cursor = (Display.CURSOR)m_QueyCmd.m_wParam;
                     int pos1 = (int)cursor.GetCursorPos(0);
                     int pos2 = (int)cursor.GetCursorPos(1);
-                    ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)Chat.CHAT_CMD.GET_TIMEVIEWSCALE, null, null);
+                    ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_FREQ, null, null);
                     float freq = (float)m_QueyCmd.m_wParam;
                     //计算起止点
                     int iStart = pos1 < pos2 ? pos1 : pos2;
@@ -426,10 +426,10 @@ namespace ViewControl
                     exportUserSelTmpParam.m_dbEndTime = exportUserSelTmpParam.m_dbBeginTime + iEnd / freq;
                 }
 
-                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)wavechart.CWChart.QUERY_COMMAND.GET_CURSOR_DIGIT, null, null))
+                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_Y_DIGITS, null, null))
                     param.DigitalCount = (int)m_QueyCmd.m_wParam;
 
-                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_TIME_TYPE, null, null))
+                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_XCALTYPE, null, null))
                 {
                     int nTimeType = (int)m_QueyCmd.m_wParam;
                     if (nTimeType == 1)
@@ -455,7 +455,7 @@ namespace ViewControl
                     }
                 }
 
-                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_ALL_SIGNAL, null, null))
+                if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_SIGNAL, null, null))
                 {
                     List<SignalInfo> lstInfo = m_QueyCmd.m_wParam as List<SignalInfo>;
                     foreach (var v in lstInfo)
@@ -559,7 +559,7 @@ namespace ViewControl
             if (m_Chat == null)
                 return;
 
-            query = new QueryCommand((int)Chat.CHAT_CMD.QUERY_ALL_LINE);
+            query = new QueryCommand(QUERY_ID.OPERATE_QUERY_POSITION);
             if (!m_Chat.Query(query))
             { return; }
             ptRet = (Position)query.m_wParam;
@@ -567,7 +567,7 @@ namespace ViewControl
             startpos = ptRet.ScreenStartPos;
 
             //游标位置
-            query.m_OperateID = (int)wavechart.CWChart.QUERY_COMMAND.GET_CURSOR_POS;
+            query.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
             if (!m_Chat.Query(query))
             { return; }
             cursor = (CURSOR)query.m_wParam;
@@ -680,7 +680,7 @@ namespace ViewControl
             Display.CURSOR cursor;
             bool isRelativeTime;
 
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_CURSOR_TYPE, null, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_CURSORTYPE, null, null);
             // Two-cursor export is allowed only in double-cursor mode.
             if ((Display.CURSOR_TYPE)m_QueyCmd.m_wParam != DoubleCursorType)
             {
@@ -688,7 +688,7 @@ namespace ViewControl
                 return;
             }
 
-            query = new QueryCommand((int)Chat.CHAT_CMD.QUERY_ALL_LINE);
+            query = new QueryCommand(QUERY_ID.OPERATE_QUERY_POSITION);
             if (!m_Chat.Query(query))
             { return; }
             ptRet = (Position)query.m_wParam;
@@ -697,7 +697,7 @@ namespace ViewControl
             startpos = ptRet.ScreenStartPos;
 
             isRelativeTime = true;
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)ExtFun.QUERY_CMD.GET_TIME_TYPE, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_XCALTYPE, null, null))
             {
                 // Only time type 1 is relative time; every other type produces absolute
                 // timestamps.
@@ -706,17 +706,17 @@ namespace ViewControl
 
             // Three decimals are used when the chart does not report a cursor digit count.
             int nDigCount = 3;
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)wavechart.CWChart.QUERY_COMMAND.GET_CURSOR_DIGIT, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_Y_DIGITS, null, null))
             {
                 nDigCount = (int)m_QueyCmd.m_wParam;
             }
 
             //游标位置
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)wavechart.CWChart.QUERY_COMMAND.GET_CURSOR_POS, null, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_GET_CURSORVALUE, null, null);
             cursor = (Display.CURSOR)m_QueyCmd.m_wParam;
             int pos1 = (int)cursor.GetCursorPos(0);
             int pos2 = (int)cursor.GetCursorPos(1);
-            ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)Chat.CHAT_CMD.GET_TIMEVIEWSCALE, null, null);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_FREQ, null, null);
             float freq = (float)m_QueyCmd.m_wParam;
 
             int startIndex = pos1 < pos2 ? pos1 : pos2;
@@ -839,7 +839,7 @@ namespace ViewControl
             val = rightVal - leftVal;
 
             int nDec = 3;
-            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)wavechart.CWChart.QUERY_COMMAND.GET_CURSOR_DIGIT, null, null))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_Y_DIGITS, null, null))
             {
                 nDec = (int)m_QueyCmd.m_wParam;
             }

@@ -77,8 +77,8 @@ namespace ViewControl
             this.pcUtil.SetXCalType(this.cmb_XCalType);
             this.pcUtil.SetEventShow(this.ckbox_EventShow);
             Display.AXISX_FORMAT_TYPE eAxisXType = this.pcUtil.GetXAxisEditType();
-            this.rb_XAxisEdit1.IsChecked = new bool?(eAxisXType == Display.AXISX_FORMAT_TYPE.AXISX_EDIT_TYPE1);
-            this.rb_XAxisEdit2.IsChecked = new bool?(eAxisXType == Display.AXISX_FORMAT_TYPE.AXISX_EDIT_TYPE2);
+            this.rb_XAxisEdit1.IsChecked = new bool?(eAxisXType == Display.AXISX_FORMAT_TYPE.AXISX_FORMAT_TYPE_NORMAL);
+            this.rb_XAxisEdit2.IsChecked = new bool?(eAxisXType == Display.AXISX_FORMAT_TYPE.AXISX_FORMAT_TYPE_SCIENCE);
 
             // One QueryCommand is reused for every query below. m_wParam holds only the result of
             // the latest query, so each value is read right after its own query.

@@ -52,7 +52,7 @@ namespace ViewControl
         {
             // The create module needs the chat's middle data and controllers before LOAD_BASEDATA
             // builds the base chart.
-            Display.Chat onechat = new ScatterChatView();
+            Display.BaseChat onechat = new ScatterChatView();
             onechat.SetHWnd(hWnd);
             ScatterCreateModule create = new ScatterCreateModule();
             create.SetHWnd(hWnd);
@@ -60,7 +60,7 @@ namespace ViewControl
             create.SetListController(onechat.GetAllLineController());
             create.SetChat(onechat);
             onechat.SetCreateModule(create);
-            Display.Command command16 = new Command((int)Display.Command.LOADTYPE.LOAD_BASEDATA);
+            Display.Command command16 = new Command(OPERATE_ID.OPERATE_VIEW_RESIZE);
             command16.m_wParam = rect;    // 设置页面区域
             onechat.ReceiveOperateID(command16);   // 加载基本图
             return onechat;

@@ -147,7 +147,7 @@ namespace ViewControl
         /// <param name="signalinfo"></param>
         protected void SingleXLineChange(string strSerialNumber, SignalInfo signainfo)
         {
-            if (signainfo.SignalType == (int)SignalType.EMPTY_CHANNEL)
+            if (signainfo.SignalType == (int)SignalType.UNKNOWN)
                 return;
             if (m_lstSignalInfo.Count == 0)
             {
@@ -241,7 +241,7 @@ namespace ViewControl
         /// <param name="signal"></param>
         protected void SingleYLineChange(string strSerialNumber, SignalInfo signainfo)
         {
-            if (signainfo.SignalType == (int)SignalType.EMPTY_CHANNEL)
+            if (signainfo.SignalType == (int)SignalType.UNKNOWN)
                 return;
             if (m_lstSignalInfo.Count == 0)
             {
@@ -324,7 +324,7 @@ namespace ViewControl
         /// <param name="strSerialNumber"></param>
         protected void PairsScatterLineChange(string strSerialNumber, SignalInfo signainfo)
         {
-            if (signainfo.SignalType == (int)SignalType.EMPTY_CHANNEL)
+            if (signainfo.SignalType == (int)SignalType.UNKNOWN)
                 return;
             if (m_lstSignalInfo.Count == 0)
             {
@@ -439,8 +439,8 @@ namespace ViewControl
             ls.m_XSignal = m_SignalQuery.FindSignal(signalinfo1.RunSerialNumber, signalinfo1.SignalType, signalinfo1.SerialNumber);
             ls.m_strYRunSerialNumber = signalinfo2.RunSerialNumber;
             ls.m_YSignal = m_SignalQuery.FindSignal(signalinfo2.RunSerialNumber, signalinfo2.SignalType, signalinfo2.SerialNumber);
-            ls.SetXScaleType(SCALE_TYPE.SCALE_NONE);
-            ls.SetYScaleType(SCALE_TYPE.SCALE_NONE);
+            ls.SetXScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
+            ls.SetYScaleType(SCALE_TYPE.SCALE_TYPE_DEFAULT);
             ls.GetLineCondition(out lineinfo);
 
             // 28800 seconds is the screen time used when the chat is not an analysis chat or there

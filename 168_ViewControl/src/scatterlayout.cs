@@ -92,7 +92,7 @@ namespace ViewControl
 
             Display.DrawLineBase draw = null;
 
-            if (cond.m_nDrawType == XY_DRAWTYPE.XY_DISCRETE)
+            if (cond.m_nDrawType == XY_DRAWTYPE.GENERAL)
             {
                 DrawLine_Scatter scatterDraw = new DrawLine_Scatter();
                 IntPtr handle = singleline.m_CalLineArea.m_hWnd;
@@ -107,11 +107,11 @@ namespace ViewControl
                 scatterDraw.m_Cursor = singleline.GetCursor();
                 draw = scatterDraw;
             }
-            else if (cond.m_nDrawType == XY_DRAWTYPE.XY_BUBBLE)
+            else if (cond.m_nDrawType == XY_DRAWTYPE.INCREASE)
             {
                 draw = new DrawLine_ScatterIncrease();
             }
-            else if (cond.m_nDrawType == XY_DRAWTYPE.XY_LANMENEX)
+            else if (cond.m_nDrawType == XY_DRAWTYPE.DESCENDING)
             {
                 draw = new DrawLine_ScatterDescending();
             }

@@ -107,7 +107,7 @@ namespace ViewControl
             return this;
         }
 
-        Display.QueryCommand qCmd = new Display.QueryCommand((int)Display.Command.QUERYTYPE.QUERY_BASEDATA);
+        Display.QueryCommand qCmd = new Display.QueryCommand(QUERY_CHARCTCMDID.QCmd_GETQUERYPARAM);
         
         #region 加载参数
         /// <summary>
@@ -306,18 +306,18 @@ namespace ViewControl
         {
             var cbx = sender as ComboBox;
             int seltected = cbx.SelectedIndex;
-            XY_DRAWTYPE drawtype = XY_DRAWTYPE.XY_DISCRETE;
+            XY_DRAWTYPE drawtype = XY_DRAWTYPE.GENERAL;
             if (seltected == 0)
             {
-                drawtype = XY_DRAWTYPE.XY_DISCRETE;
+                drawtype = XY_DRAWTYPE.GENERAL;
             }
             else if (seltected == 1)
             {
-                drawtype = XY_DRAWTYPE.XY_BUBBLE;
+                drawtype = XY_DRAWTYPE.INCREASE;
             }
             else if (seltected == 2)
             {
-                drawtype = XY_DRAWTYPE.XY_LANMENEX;
+                drawtype = XY_DRAWTYPE.DESCENDING;
             }
             else
             {

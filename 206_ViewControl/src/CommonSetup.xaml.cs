@@ -57,6 +57,9 @@ namespace ViewControl
             // the time display and time length that XYRecorderChat's view hides: this panel holds neither, so HideCtrl leaves them
             kTimeDisplay = 12,
             kTimeLength = 13,
+            // the highlight and jump tool bars that ScatterChat's view hides: this panel holds neither, so HideCtrl leaves them
+            HighlightToolBar = 14,
+            JumpToolBar = 15,
          }
         /// <summary>
         /// One query object is reused for every read in ReloadParam. Each query overwrites its

@@ -15,6 +15,14 @@ namespace Display
 
         public CommonChat()
         {
+            CommonInit();
+        }
+
+        /// <summary>
+        /// 多线图的查询、命令、线管理与布局(构造时设置；派生图如159记录仪可再设为初始状态)
+        /// </summary>
+        protected void CommonInit()
+        {
             InitChat(new QueryController(), new DealCommand(), new SerialManageMoreLineController(), new CommonLayOut());
         }
 

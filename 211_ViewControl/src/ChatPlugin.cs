@@ -19,7 +19,7 @@ namespace ViewControl
             this.ChatGUID = "FFBC7834-20D6-4BF7-8388-30B6A5013F1B";
         }
 
-        public override void GetBaseControl(int width, int height, List<String> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out AnalysisInterface.IParamControl paramControl)
+        public override void GetBaseControl(int width, int height, List<String> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out IParamControl paramControl)
         {
             paramControl = new WaveletView();
             baseControl = new WaveletControl();

@@ -11,7 +11,6 @@ namespace ViewControl
     using System.Windows.Media;
 
     using QUANOFEN;
-    using MessageHub;
     using Display;
     using System.Windows.Shapes;
     using FenbeVel;
@@ -27,7 +26,7 @@ namespace ViewControl
             // A null background lets the host show through until ResetStyle sets the panel colour.
             this.Background = null;
             // Cursors start hidden, and SetSingleCursors acts on this value after each layout.
-            CursorType = CURSOR_TYPE.NONE;
+            CursorType = CURSOR_TYPE.CURSOR_TYPE_NONE;
         }
 
         /// <summary>
@@ -313,7 +312,7 @@ namespace ViewControl
                             // another SingleCursorDecorator, so a chart can hold several cursors,
                             // one per non-line series plus the one added when the chart was
                             // created.
-                            if (item.RenderType == RenderType.Line)
+                            if (item.RenderType == RenderType.BigDataLine)
                             {
                                 SetChartStyles(chart);
                             }
@@ -349,7 +348,7 @@ namespace ViewControl
                     {
                         foreach (var item in data2[i])
                         {
-                            if (item.RenderType == RenderType.Line)
+                            if (item.RenderType == RenderType.BigDataLine)
                             {
                                 SetChartStyles(chart2);
                             }
@@ -408,7 +407,7 @@ namespace ViewControl
                     {
                         foreach (var item in data1[i])
                         {
-                            if (item.RenderType == RenderType.Line)
+                            if (item.RenderType == RenderType.BigDataLine)
                             {
 								SetChartStyles(chart);
                             }
@@ -695,11 +694,11 @@ namespace ViewControl
         /// </summary>
         public void SetSingleCursors() 
         {
-            if (CursorType == CURSOR_TYPE.NONE)
+            if (CursorType == CURSOR_TYPE.CURSOR_TYPE_NONE)
             {
                 RemoveSingleCursors();
             }
-            else if (CursorType == CURSOR_TYPE.CURSOR)
+            else if (CursorType == CURSOR_TYPE.CURSOR_TYPE_SINGLE)
             {
                 AddSingleCursors();
             }

@@ -313,7 +313,7 @@ namespace ViewControl
                 return;
             }
             sourceDataChart = new DataSeries();
-            sourceDataChart.RenderType = RenderType.Line;
+            sourceDataChart.RenderType = RenderType.BigDataLine;
             sourceDataChart.Legend = "S";
             sourceDataChart.Unit = "Unit.S";
             sourceDataChart.DataPoints.AddRange(source);
@@ -334,7 +334,7 @@ namespace ViewControl
                 return false;
             }
             sourceDataChart = new DataSeries();
-            sourceDataChart.RenderType = RenderType.Line;
+            sourceDataChart.RenderType = RenderType.BigDataLine;
             sourceDataChart.Legend = "S";
             sourceDataChart.Unit = "Unit.S";
             sourceDataChart.DataPoints.AddRange(source);
@@ -355,7 +355,7 @@ namespace ViewControl
                 if (null != source)
                 {
                     tmpData = new DataSeries();
-                    tmpData.RenderType = RenderType.Line;
+                    tmpData.RenderType = RenderType.BigDataLine;
                     tmpData.FillBrush = Brushes.LimeGreen;
                     tmpData.Legend = 0==d ? (String.Format("a{0}", deReCount - 1)) : (String.Format("d{0}", deReCount-d));
                     tmpData.Unit = "Unit.S";
@@ -372,7 +372,7 @@ namespace ViewControl
             for (int d = 0; d < Deep; d++)
             {
                 extendDeCharts[d] = new DataSeries();
-                extendDeCharts[d].RenderType = RenderType.Line;
+                extendDeCharts[d].RenderType = RenderType.BigDataLine;
                 extendDeCharts[d].FillBrush = Brushes.LimeGreen;
                 extendDeCharts[d].Legend = String.Format("d{0}", Deep - d);
                 extendDeCharts[d].Unit = "Unit.S";
@@ -428,13 +428,13 @@ namespace ViewControl
 
             sourceFromDereChart = new DataSeries[2];
             sourceFromDereChart[0] = new DataSeries();
-            sourceFromDereChart[0].RenderType = RenderType.Line;
+            sourceFromDereChart[0].RenderType = RenderType.BigDataLine;
             sourceFromDereChart[0].Legend = "S";
             sourceFromDereChart[0].Unit = "Unit.S";
             sourceFromDereChart[0].DataPoints.AddRange(source);
 
             sourceFromDereChart[1] = new DataSeries();
-            sourceFromDereChart[1].RenderType = RenderType.Line;
+            sourceFromDereChart[1].RenderType = RenderType.BigDataLine;
             sourceFromDereChart[1].Legend = "S";
             sourceFromDereChart[1].Unit = "Unit.S";
             sourceFromDereChart[1].FillBrush = Brushes.Blue;
@@ -464,7 +464,7 @@ namespace ViewControl
             yDataCum = WaveletAnalyse.CalStatisticsFromCount(cutData, cutCount, diagramCount, out xDataProbCum);
             XY2[] tmpXY2 = Translate(cutData);
             lowSignal = new DataSeries();
-            lowSignal.RenderType = RenderType.Line;
+            lowSignal.RenderType = RenderType.BigDataLine;
             lowSignal.Legend = MultiLanguage.GetText(18027);
             lowSignal.Unit = "Unit.";
             lowSignal.DataPoints.AddRange(tmpXY2);
@@ -476,7 +476,7 @@ namespace ViewControl
             yDataCum = WaveletAnalyse.CalStatisticsFromCount(cutData, cutCount, diagramCount, out xDataProbCum);
             tmpXY2 = Translate(cutData);
             highSignal = new DataSeries();
-            highSignal.RenderType = RenderType.Line;
+            highSignal.RenderType = RenderType.BigDataLine;
             highSignal.Legend = MultiLanguage.GetText(18027);
             highSignal.Unit = "Unit.";
             highSignal.DataPoints.AddRange(tmpXY2);
@@ -496,8 +496,8 @@ namespace ViewControl
             object[,] data = new object[Length, 2];
             for (int i = 0; i < Length; ++i)
             {
-                data[i, 0] = ExtFun.ToString(sourceDataX[i], 3, "f");
-                data[i, 1] = ExtFun.ToString(noiseData[i], 3, "f");
+                data[i, 0] = ObdeVio.ExtFun.ToString(sourceDataX[i], 3, "f");
+                data[i, 1] = ObdeVio.ExtFun.ToString(noiseData[i], 3, "f");
             }
             return data;
         }
@@ -606,7 +606,7 @@ namespace ViewControl
             fftAlgorithm.GetAmple(outData);
             XY2[] xy2 = TranslateFFT(outData);
             DataSeries ds = new DataSeries();
-            ds.RenderType = RenderType.Line;
+            ds.RenderType = RenderType.BigDataLine;
             ds.Unit = "Unit.Hz";
             ds.DataPoints.AddRange(xy2);
             ds.FillBrush = Brushes.Red;

@@ -1,7 +1,9 @@
 /* Replacement for DensityCalibration.dll, the curve fits behind 004 AmpGlobal.cs (the amplitude/density
- * calibration chart): a polynomial of degree nOrder through the nSelected points (XValue, Yvalue), evaluated at the
- * nCount abscissae pX into pY. MinNorm is the least-squares fit (LAPACK dgels); Chebyshev is the best uniform
- * (minimax) fit on the points, by the Remez single-point exchange, each reference solved with LAPACK dgesv.
+ * calibration chart): a polynomial of degree nOrder through the points (XValue, Yvalue), evaluated at the nCount
+ * abscissae pX into pY. nSelected is the chart's selected channel count; its channels pair up (row i with row
+ * i + nSelected/2, sharing one position), so XValue and Yvalue hold nSelected/2 points. MinNorm is the
+ * least-squares fit (LAPACK dgels); Chebyshev is the best uniform (minimax) fit on the points, by the Remez
+ * single-point exchange, each reference solved with LAPACK dgesv.
  * x is scaled to [-1, 1] over the points for conditioning. */
 #include <stdlib.h>
 #include <string.h>
@@ -47,7 +49,7 @@ static int valid(const double *x, const double *y, int m, int n, const double *p
     return x && y && px && py && m > 0 && n >= 0 && cnt > 0;
 }
 
-void MinNorm(const double *x, const double *y, int m, int n, const double *px, double *py, int cnt)
+static void minnorm(const double *x, const double *y, int m, int n, const double *px, double *py, int cnt)
 {
     double *a;
     int i;
@@ -60,12 +62,17 @@ void MinNorm(const double *x, const double *y, int m, int n, const double *px, d
     free(a);
 }
 
-void Chebyshev(const double *x, const double *y, int m, int n, const double *px, double *py, int cnt)
+void MinNorm(const double *x, const double *y, int nSelected, int n, const double *px, double *py, int cnt)
 {
-    int k = n + 2, one = 1, info, i, j, it, *ref, *idx, *piv;
+    minnorm(x, y, nSelected / 2, n, px, py, cnt);
+}
+
+void Chebyshev(const double *x, const double *y, int nSelected, int n, const double *px, double *py, int cnt)
+{
+    int m = nSelected / 2, k = n + 2, one = 1, info, i, j, it, *ref, *idx, *piv;
     double *a, *M, *e;
     if (!valid(x, y, m, n, px, py, cnt)) return;
-    if (m < k) { MinNorm(x, y, m, n, px, py, cnt); return; }
+    if (m < k) { minnorm(x, y, m, n, px, py, cnt); return; }
     idx = malloc(sizeof(int) * m); ref = malloc(sizeof(int) * k); piv = malloc(sizeof(int) * k);
     a = malloc(sizeof(double) * k); M = malloc(sizeof(double) * k * k); e = malloc(sizeof(double) * m);
     for (i = 0; i < m; i++) idx[i] = i;                       /* points in order of x */

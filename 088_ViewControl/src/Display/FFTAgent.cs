@@ -27,7 +27,7 @@ namespace Display
                 return false;
             }
 
-            addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.ST_AMPLITUDE;
+            addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.SCALE_TYPE_AUTO;
             addline.condition.m_Scale.m_nXScaleType = m_nXScaleType;
             addline.condition.m_YSignalType = 11;
             addline.condition.m_YDataType = 1;

@@ -101,7 +101,7 @@ namespace ViewControl.Views
             // The sending chart is found from the event's chat parent, so e must not be null
             // despite the default value.
             CommonPreview commonPreview = e.m_Chat.m_Parent as CommonPreview;
-            commonPreview.GetCursorData(ref cursorInfo);
+            commonPreview.GetCursorData(out cursorInfo);
 
             //获取所有需要设置的窗体，并且设置游标
             List<CommonPreview> lChart = GetNeedSetChart(commonPreview);
@@ -168,7 +168,7 @@ namespace ViewControl.Views
             // IncidenceTransmission hides the reflected wave and ReflexIncidenceTransmission hides
             // the transmitted wave; any other method shows both.
             gbReflex.Visibility = method == CalculateMethod.IncidenceTransmission ? Visibility.Collapsed : Visibility.Visible;
-            gbPenetrable.Visibility = (method == CalculateMethod.ReflexIncidenceTransmission) ? Visibility.Collapsed : Visibility.Visible;
+            gbPenetrable.Visibility = (method == CalculateMethod.IncidenceReflect) ? Visibility.Collapsed : Visibility.Visible;
         }
         /// <summary>
         /// 设置流程随着进入窗口时进行该功能，模拟在page2的时候进入
@@ -225,17 +225,17 @@ namespace ViewControl.Views
             double uValue1 = 0,uValue2 = 0;
             long llSelectBeginOldVal,llSelectEndOldVal,llSelectBeginOldRightVal,llSelectBeginNewRightVal,llSelectEndOldRightVal,llSelectEndNewRightVal;
             CURSOR_TYPE nSelCurType;
-            CommonChart.GetCursorData(m_RuSheChart.GetChat(), out nwndSel, out uValue1, out uValue2, out llSelectBeginOldVal, out llSelectEndOldVal,
+            CommonChart.GetCursorData(m_RuSheChart.GetChat(), out nwndSel, out uValue1, out uValue2, out llSelectBeginOldVal,
                                 out llSelectBeginOldRightVal, out llSelectBeginNewRightVal, out llSelectEndOldRightVal, out llSelectEndNewRightVal,
                                 out nSelCurType);
             // The baseline range runs from the start cursor's old right position to its new one;
             // X1 serves incident and reflected, X2 serves transmitted.
             hopkinson.Baselines[0] = GetAvg(hopkinson.X1, llSelectBeginOldVal + llSelectBeginOldRightVal, llSelectBeginOldVal + llSelectBeginNewRightVal);
-            CommonChart.GetCursorData(m_FanSheChart.GetChat(), out nwndSel, out uValue1, out uValue2, out llSelectBeginOldVal, out llSelectEndOldVal,
+            CommonChart.GetCursorData(m_FanSheChart.GetChat(), out nwndSel, out uValue1, out uValue2, out llSelectBeginOldVal,
                                 out llSelectBeginOldRightVal, out llSelectBeginNewRightVal, out llSelectEndOldRightVal, out llSelectEndNewRightVal,
                                 out nSelCurType);
             hopkinson.Baselines[1] = GetAvg(hopkinson.X1, llSelectBeginOldVal + llSelectBeginOldRightVal, llSelectBeginOldVal + llSelectBeginNewRightVal);
-            CommonChart.GetCursorData(m_TouSheChart.GetChat(), out nwndSel, out uValue1, out uValue2, out llSelectBeginOldVal, out llSelectEndOldVal,
+            CommonChart.GetCursorData(m_TouSheChart.GetChat(), out nwndSel, out uValue1, out uValue2, out llSelectBeginOldVal,
                                 out llSelectBeginOldRightVal, out llSelectBeginNewRightVal, out llSelectEndOldRightVal, out llSelectEndNewRightVal,
                                 out nSelCurType);
             hopkinson.Baselines[2] = GetAvg(hopkinson.X2, llSelectBeginOldVal + llSelectBeginOldRightVal, llSelectBeginOldVal + llSelectBeginNewRightVal);

@@ -199,12 +199,12 @@ namespace ViewControl.Views
                 MSOffice.MSExcel.SetCellValue(6, 2, model.Bullet.MaterialName);
                 MSOffice.MSExcel.SetMergeCellValue("C", 6, model.Bullet.Modulus);
                 MSOffice.MSExcel.SetMergeCellValue("D", 6, model.Bullet.Density);
-                MSOffice.MSExcel.SetMergeCellValue("E", 6, ExtFun.ToString(model.Bullet.Speed, 3, "f"));
+                MSOffice.MSExcel.SetMergeCellValue("E", 6, ObdeVio.ExtFun.ToString(model.Bullet.Speed, 3, "f"));
                 MSOffice.MSExcel.SetCellValue(6, 6, model.Bullet.Diameter);
                 MSOffice.MSExcel.SetCellValue(6, 7, model.Bullet.Length);
 
                 MSOffice.MSExcel.SetCellValue(7, 2, model.IncidenceStick.MaterialName);
-                MSOffice.MSExcel.SetMergeCellValue("F", 7, ExtFun.ToString(model.IncidenceStick.Diameter, 3, "f"));
+                MSOffice.MSExcel.SetMergeCellValue("F", 7, ObdeVio.ExtFun.ToString(model.IncidenceStick.Diameter, 3, "f"));
                 MSOffice.MSExcel.SetCellValue(7, 7, model.IncidenceStick.Length);
                 MSOffice.MSExcel.SetCellValue(7, 8, model.IncidenceStick.Distance);
 

@@ -76,7 +76,7 @@ namespace ViewControl.Views
             m_Area = cmm;
             // The signal selection step is forced only when no calculation is running. This keeps
             // the running step from being overwritten.
-            if (hopkinson.HopkinsonStep != HopkinsonStep.CalThread)
+            if (hopkinson.HopkinsonStep != HopkinsonStep.ResultDisplay)
             {
                 hopkinson.HopkinsonStep = HopkinsonStep.SignalSelect;
             }
@@ -92,13 +92,13 @@ namespace ViewControl.Views
         // 方法改变处理
         private void UpdateControls(CalculateMethod method)
         {
-            if (hopkinson.HopkinsonStep != HopkinsonStep.CalThread)
+            if (hopkinson.HopkinsonStep != HopkinsonStep.ResultDisplay)
             {
                 hopkinson.HopkinsonStep = HopkinsonStep.SignalSelect;
             }
             // Three-wave uses the incident source for both waves, so the whole transmitted picker
             // and preview are hidden rather than disabled.
-            gbPenetrable.Visibility = tbPenetrableSignals.Visibility = cbPenetrableSignals.Visibility = method == CalculateMethod.ThreeWave ? Visibility.Collapsed : Visibility.Visible;
+            gbPenetrable.Visibility = tbPenetrableSignals.Visibility = cbPenetrableSignals.Visibility = method == CalculateMethod.IncidenceReflect ? Visibility.Collapsed : Visibility.Visible;
         }
 
         #region 界面操作
@@ -267,7 +267,7 @@ namespace ViewControl.Views
             hopkinson.CalIncidentCalSignalData();
             ShowIncidentSignal();
             // 三波法则输入输出信号相同
-            if (hopkinson.CalculateMethod == CalculateMethod.ThreeWave)
+            if (hopkinson.CalculateMethod == CalculateMethod.IncidenceReflect)
             {
                 hopkinson.PenetrableSignal.ChangeSourceSignal(signal);
                 hopkinson.CalPenetrableCalSignal();

@@ -52,7 +52,7 @@ namespace ViewControl.Views
             // Blue is hidden for incidence-transmission and green for three-wave. The red row
             // always shows.
             gridOffsetBlue.Visibility = gridLegendBlue.Visibility = method == CalculateMethod.IncidenceTransmission ? Visibility.Collapsed : Visibility.Visible;
-            gridOffsetGreen.Visibility = gridLegendGreen.Visibility = method == CalculateMethod.ThreeWave ? Visibility.Collapsed : Visibility.Visible;
+            gridOffsetGreen.Visibility = gridLegendGreen.Visibility = method == CalculateMethod.IncidenceReflect ? Visibility.Collapsed : Visibility.Visible;
         }
 
         private void OnValueChanged(object sender, RoutedEventArgs e)

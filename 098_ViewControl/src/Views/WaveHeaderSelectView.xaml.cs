@@ -17,7 +17,7 @@ namespace ViewControl.Views
 
         private HopkinsonModel hopkinson = null;
 
-        private HopkinsonStep m_LastHopkinsonStep = HopkinsonStep.ExperimentalSpeciment;
+        private HopkinsonStep m_LastHopkinsonStep = HopkinsonStep.SignalSelect;
         
         public WaveHeaderSelectView(HopkinsonModel hopkinsonModel, IQuery iQuery)
         {
@@ -68,7 +68,7 @@ namespace ViewControl.Views
             
             // 获取入射波数据
             CursorInfo cursorInfo = new CursorInfo();
-            m_RuSheChart.GetCursorData(ref cursorInfo);
+            m_RuSheChart.GetCursorData(out cursorInfo);
             int nColorIndex = 0;
             double dLeft1 = 0, dRight2 = 0;
             long lcursorLMM, lchatMinXIndex, lchatMaxIndex, lCursorLMMOffset, lCursorMMOffset;
@@ -151,7 +151,7 @@ namespace ViewControl.Views
                 ? Visibility.Collapsed 
                 : Visibility.Visible;
             this.gbPenetrable.Visibility =
-                (method == CalculateMethod.None)
+                (method == CalculateMethod.IncidenceReflect)
                 ? Visibility.Collapsed
                 : Visibility.Visible;
         }
@@ -201,21 +201,21 @@ namespace ViewControl.Views
             CURSOR_TYPE tempType;
             CursorInfo info = new CursorInfo();
 
-            m_RuSheChart.GetCursorData(ref info);
+            m_RuSheChart.GetCursorData(out info);
             CommonChart.GetCursorData(m_RuSheChart.GetChat(), out nColorIndex, out dLeft1, out dRight2,
                     out lcursorLMM, out lchatMinXIndex, out lchatMaxIndex,
                     out lCursorLMMOffset, out lCursorMMOffset, out tempType);
             this.UpdateWaveHeadTail(0, lcursorLMM + info.nSelectLeft1,
                 hopkinson.IndexCutff[0, 1] + hopkinson.DataPos.nTotalDataPos);
 
-            m_FanSheChart.GetCursorData(ref info);
+            m_FanSheChart.GetCursorData(out info);
             CommonChart.GetCursorData(m_FanSheChart.GetChat(), out nColorIndex, out dLeft1, out dRight2,
                     out lcursorLMM, out lchatMinXIndex, out lchatMaxIndex,
                     out lCursorLMMOffset, out lCursorMMOffset, out tempType);
             this.UpdateWaveHeadTail(1, lcursorLMM + info.nSelectLeft1,
                 hopkinson.IndexCutff[1, 1] + hopkinson.DataPos.nTotalDataPos);
 
-            m_TouSheChart.GetCursorData(ref info);
+            m_TouSheChart.GetCursorData(out info);
             CommonChart.GetCursorData(m_TouSheChart.GetChat(), out nColorIndex, out dLeft1, out dRight2,
                     out lcursorLMM, out lchatMinXIndex, out lchatMaxIndex,
                     out lCursorLMMOffset, out lCursorMMOffset, out tempType);

@@ -155,7 +155,7 @@ namespace ViewControl.Views
             // The source chart is taken from e.m_Chat, so this handler depends on e being
             // supplied, even though the parameter defaults to null.
             PreviewControl.CommonPreview commonPreview = (e.m_Chat.m_Parent as PreviewControl.CommonPreview);
-            commonPreview.GetCursorData(ref ci);
+            commonPreview.GetCursorData(out ci);
 
             List<PreviewControl.CommonPreview> NeedSetChart = GetNeedSetChart(commonPreview);
             foreach (PreviewControl.CommonPreview preView in NeedSetChart)
@@ -205,7 +205,7 @@ namespace ViewControl.Views
             ChangeYDigitalCount(hopkinson.m_YDigialCount);
 
             //仅从数据选择步骤过来时才重新调整图
-            if (lastStep == HopkinsonStep.DataSelect)
+            if (lastStep == HopkinsonStep.SignalSelect)
             {
                 // The handlers are removed before reloading so the three reloads do not sync with
                 // one another partway through. They are attached again once all charts hold their

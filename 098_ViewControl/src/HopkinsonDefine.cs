@@ -1,0 +1,71 @@
+using Display;
+
+namespace ViewControl
+{
+    /// <summary>
+    /// 霍普金森图(HopkinsonBarChatView)所收命令号：与OPERATE_ID同义的取其值；
+    /// 取参数的查询号与隐藏Y轴的命令号树中无处记载，取选定值
+    /// </summary>
+    public enum COMMAND_TYPE
+    {
+        COMMAND_INIT_CONTROLPARAM = OPERATE_ID.OPERATE_CREATE_MODULE,
+        COMMAND_LOAD_MAXMINCHAT = OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN_DIS,
+        COMMAND_SCALE = OPERATE_ID.OPERATE_SCALE_CHANGE,
+        COMMAND_CLICK_CURSOR = OPERATE_ID.OPERATE_CURSORTYPE_CHANGE,
+        COMMAND_TAG_CHANGE = OPERATE_ID.OPERATE_SHOW_CURSORVALUE,
+        COMMAND_IDENTIFYINFO_VIEWMODE = OPERATE_ID.OPERATE_XEDITTYPE_CHANGE,
+        COMMAND_DRAWCHANGE = OPERATE_ID.OPERATE_REFRESH_CHAT,
+        COMMAND_RECALC = OPERATE_ID.OPERATE_GET_ORIGIN_DATA,
+        COMMAND_IDENTIFYINFO_XDIGITALCOUNT = OPERATE_ID.OPERATE_XDIGITS_CHANGE,
+        COMMAND_IDENTIFYINFO_YDIGITALCOUNT = OPERATE_ID.OPERATE_YDIGITS_CHANGE,
+        COMMAND_HOPKINSON_GETPARAMETER = 3501,
+    }
+
+    /// <summary>
+    /// 波头选取步骤发给预览图的命令号(同上，取OPERATE_ID之值)
+    /// </summary>
+    public static class ChatCmd
+    {
+        public const int CHAT_SET_SCALE_TYPE = OPERATE_ID.OPERATE_SCALE_CHANGE;
+        public const int CHAT_CHANGE_TIME_AREA = OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN_DIS;
+        public const int CHAT_CHANGE_CURSOR_TYPE = OPERATE_ID.OPERATE_CURSORTYPE_CHANGE;
+        public const int CHAT_SET_CHARTSHELL_VIS = OPERATE_ID.OPERATE_CHANGE_ZOOMBTN;
+        public const int CHAT_RESET_DEFAULT = OPERATE_ID.OPERATE_CHAT_RESET;
+        public const int CHAT_SET_CURSOR_VIS = OPERATE_ID.OPERATE_SHOW_YELLOWLINE;
+        public const int CHAT_SET_X_AXIS_DIGITAL_COUNT = OPERATE_ID.OPERATE_XDIGITS_CHANGE;
+        public const int CHAT_SET_Y_AXIS_DIGITAL_COUNT = OPERATE_ID.OPERATE_YDIGITS_CHANGE;
+    }
+
+    /// <summary>
+    /// 信号选择步骤的预览图命令号(同上)
+    /// </summary>
+    public static class WaveFormPreview
+    {
+        public enum TransCmd
+        {
+            RTTRANS_CHANGE_WAVE_AREA = OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN_DIS,
+            RTTRANS_CHANGE_X_SCALE = OPERATE_ID.OPERATE_SCALE_CHANGE,
+            RTTRANS_VERIFY_CURSOR_MODE = OPERATE_ID.OPERATE_CURSORTYPE_CHANGE,
+            RTTRANS_CHANGE_X_DIGIT_COUNT = OPERATE_ID.OPERATE_XDIGITS_CHANGE,
+            RTTRANS_CHANGE_Y_DIGIT_COUNT = OPERATE_ID.OPERATE_YDIGITS_CHANGE,
+            RTTRANS_REDRAW = OPERATE_ID.OPERATE_REFRESH_CHAT,
+            RTTRANS_SHOW_YAXIS = 70,
+        }
+    }
+}
+
+namespace Display
+{
+    /// <summary>
+    /// 波形截取步骤发给图的命令号(同上；右键菜单开关树中无处记载，取选定值)
+    /// </summary>
+    public static class CmdListEnum
+    {
+        public const int CMD_SET_SCALE_TYPE = OPERATE_ID.OPERATE_SCALE_CHANGE;
+        public const int CMD_SET_TIMEAREA = OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN_DIS;
+        public const int CMD_SET_CURSOR_TYPE = OPERATE_ID.OPERATE_CURSORTYPE_CHANGE;
+        public const int CMD_SET_SHOW_CONTEXT_MENU = 71;
+        public const int CMD_SET_NUMBER_PATTERN_X = OPERATE_ID.OPERATE_XDIGITS_CHANGE;
+        public const int CMD_SET_NUMBER_PATTERN_Y = OPERATE_ID.OPERATE_YDIGITS_CHANGE;
+    }
+}
