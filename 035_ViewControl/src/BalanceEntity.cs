@@ -193,14 +193,14 @@ namespace ViewControl
 
         public void Save(XmlElement node)
         {
-            ExtFun.AddChild(node, "CanSpeed1", canSpeed1);
-            ExtFun.AddChild(node, "Phase1", phase1);
-            ExtFun.AddChild(node, "Amp1", amp1);
-            ExtFun.AddChild(node, "ChangeRate1", changeRate1);
-            ExtFun.AddChild(node, "CanSpeed2", canSpeed2);
-            ExtFun.AddChild(node, "Phase2", phase2);
-            ExtFun.AddChild(node, "Amp2", amp2);
-            ExtFun.AddChild(node, "ChangeRate2", changeRate2);
+            ObdeVio.ExtFun.AddChild(node, "CanSpeed1", canSpeed1);
+            ObdeVio.ExtFun.AddChild(node, "Phase1", phase1);
+            ObdeVio.ExtFun.AddChild(node, "Amp1", amp1);
+            ObdeVio.ExtFun.AddChild(node, "ChangeRate1", changeRate1);
+            ObdeVio.ExtFun.AddChild(node, "CanSpeed2", canSpeed2);
+            ObdeVio.ExtFun.AddChild(node, "Phase2", phase2);
+            ObdeVio.ExtFun.AddChild(node, "Amp2", amp2);
+            ObdeVio.ExtFun.AddChild(node, "ChangeRate2", changeRate2);
             SaveResult(node, m_Surface1Results, 1);
             SaveResult(node, m_Surface2Results, 2);
         }

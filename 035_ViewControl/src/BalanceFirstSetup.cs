@@ -229,32 +229,32 @@ namespace ViewControl
         {
             // Each value is read into its backing field and then assigned through its property, so
             // bindings are notified of the loaded value.
-            ExtFun.GetValue(node, "BalanceCount", ref balanceCount);
+            ObdeVio.ExtFun.GetValue(node, "BalanceCount", ref balanceCount);
             this.BalanceCount = balanceCount;
 
-            ExtFun.GetValue(node, "IsEffeictCoeif", ref isEffeictCoeif);
+            ObdeVio.ExtFun.GetValue(node, "IsEffeictCoeif", ref isEffeictCoeif);
             this.IsEffeictCoeif = isEffeictCoeif;
 
-            ExtFun.GetValue(node, "RotorWeight1", ref rotorWeight1);
+            ObdeVio.ExtFun.GetValue(node, "RotorWeight1", ref rotorWeight1);
             RotorWeight1 = rotorWeight1;
-            ExtFun.GetValue(node, "RotorWeight2", ref rotorWeight2);
+            ObdeVio.ExtFun.GetValue(node, "RotorWeight2", ref rotorWeight2);
             RotorWeight2 = rotorWeight2;
 
             // The XML element names here (Radii1, Radii2, BalanceGrade) differ from the property
             // names. They must match the names used in Save, or saved files will not load back.
-            ExtFun.GetValue(node, "Radii1", ref radius1);
+            ObdeVio.ExtFun.GetValue(node, "Radii1", ref radius1);
             Radius1 = radius1;
-            ExtFun.GetValue(node, "Radii2", ref radius2);
+            ObdeVio.ExtFun.GetValue(node, "Radii2", ref radius2);
             Radius2 = radius2;
 
-            ExtFun.GetValue(node, "BalanceGrade", ref balanceLevel);
+            ObdeVio.ExtFun.GetValue(node, "BalanceGrade", ref balanceLevel);
             this.BalanceLevel = balanceLevel;
 
             // All three serials are read before any signal is looked up, because the lookups below
             // depend on them.
-            ExtFun.GetValue(node, "CanSpeedSignal", ref canSpeedSignalSerial);
-            ExtFun.GetValue(node, "TimeSerialSignal1", ref timeSerialSignal1Serial);
-            ExtFun.GetValue(node, "TimeSerialSignal2", ref timeSerialSignal2Serial);
+            ObdeVio.ExtFun.GetValue(node, "CanSpeedSignal", ref canSpeedSignalSerial);
+            ObdeVio.ExtFun.GetValue(node, "TimeSerialSignal1", ref timeSerialSignal1Serial);
+            ObdeVio.ExtFun.GetValue(node, "TimeSerialSignal2", ref timeSerialSignal2Serial);
 
             CanSpeedSignalSerial = canSpeedSignalSerial;
             TimeSerialSignal1Serial = timeSerialSignal1Serial;
@@ -262,8 +262,8 @@ namespace ViewControl
 
             // These are read straight into the backing fields, so no change notification is raised
             // for them.
-            ExtFun.GetValue(node, "IsUseVirtualSpeed", ref _IsUseVirtualSpeed);
-            ExtFun.GetValue(node, "VirtualSpeed", ref _VirtualSpeed);
+            ObdeVio.ExtFun.GetValue(node, "IsUseVirtualSpeed", ref _IsUseVirtualSpeed);
+            ObdeVio.ExtFun.GetValue(node, "VirtualSpeed", ref _VirtualSpeed);
             // Loaded settings describe a saved job, so they are marked as not real-time. Reset
             // sets this flag back to true.
             IsRealTimeData = false;
@@ -285,18 +285,18 @@ namespace ViewControl
 
             // Element names and the set of values must stay in step with Load. Bitmaps, units and
             // vector combines are not saved.
-            ExtFun.AddChild(node, "BalanceCount", balanceCount);
-            ExtFun.AddChild(node, "IsEffeictCoeif", isEffeictCoeif);
-            ExtFun.AddChild(node, "RotorWeight1", rotorWeight1);
-            ExtFun.AddChild(node, "RotorWeight2", rotorWeight2);
-            ExtFun.AddChild(node, "Radii1", radius1);
-            ExtFun.AddChild(node, "Radii2", radius2);
-            ExtFun.AddChild(node, "BalanceGrade", balanceLevel);
-            ExtFun.AddChild(node, "CanSpeedSignal", canSpeedSignalSerial);
-            ExtFun.AddChild(node, "TimeSerialSignal1", timeSerialSignal1Serial);
-            ExtFun.AddChild(node, "TimeSerialSignal2", timeSerialSignal2Serial);
-            ExtFun.AddChild(node, "IsUseVirtualSpeed", _IsUseVirtualSpeed);
-            ExtFun.AddChild(node, "VirtualSpeed", _VirtualSpeed);
+            ObdeVio.ExtFun.AddChild(node, "BalanceCount", balanceCount);
+            ObdeVio.ExtFun.AddChild(node, "IsEffeictCoeif", isEffeictCoeif);
+            ObdeVio.ExtFun.AddChild(node, "RotorWeight1", rotorWeight1);
+            ObdeVio.ExtFun.AddChild(node, "RotorWeight2", rotorWeight2);
+            ObdeVio.ExtFun.AddChild(node, "Radii1", radius1);
+            ObdeVio.ExtFun.AddChild(node, "Radii2", radius2);
+            ObdeVio.ExtFun.AddChild(node, "BalanceGrade", balanceLevel);
+            ObdeVio.ExtFun.AddChild(node, "CanSpeedSignal", canSpeedSignalSerial);
+            ObdeVio.ExtFun.AddChild(node, "TimeSerialSignal1", timeSerialSignal1Serial);
+            ObdeVio.ExtFun.AddChild(node, "TimeSerialSignal2", timeSerialSignal2Serial);
+            ObdeVio.ExtFun.AddChild(node, "IsUseVirtualSpeed", _IsUseVirtualSpeed);
+            ObdeVio.ExtFun.AddChild(node, "VirtualSpeed", _VirtualSpeed);
             
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using FenbeVel;
-using ViewControlInterface;
 using Algorithm;
 using System.Runtime.CompilerServices;
 
@@ -133,7 +132,7 @@ namespace ViewControl
             float[] value = new float[2];
             // Both outputs go through Validate, so a NaN or infinite estimate, such as one from a
             // zero speed or radius, reaches the caller as 0.
-            CalcBalancer.WeightEstimate(rotorMass, canSpeed, radii, precisionGrade, out value[0], out value[1]);
+            CalcBalancer.WeightEstimate(rotorMass, canSpeed, radii, precisionGrade, ref value[0], ref value[1]);
             return Validate(value);
         }
 
@@ -184,14 +183,14 @@ namespace ViewControl
             float[] weight2 = new float[2];
             if (index == 0)
             {
-                CalcBalancer.VectorDecompound(balancer.CalWeight.BalanceAFaceAmp, balancer.CalWeight.BalanceAFacePhase, balancer.CalWeight.VectorOneAngle1Phase, balancer.CalWeight.VectorOneAngle2Phase, out weight2[0], out weight2[1]);
+                CalcBalancer.VectorDecompound(balancer.CalWeight.BalanceAFaceAmp, balancer.CalWeight.BalanceAFacePhase, balancer.CalWeight.VectorOneAngle1Phase, balancer.CalWeight.VectorOneAngle2Phase, ref weight2[0], ref weight2[1]);
                 weight2 = BalanceHelper.Validate(weight2);
                 balancer.CalWeight.VectorOneAngle1Amp = weight2[0];
                 balancer.CalWeight.VectorOneAngle2Amp = weight2[1];
             }
             else
             {
-                CalcBalancer.VectorDecompound(balancer.CalWeight.BalanceBFaceAmp, balancer.CalWeight.BalanceBFacePhase, balancer.CalWeight.VectorTwoAngle1Phase, balancer.CalWeight.VectorTwoAngle2Phase, out weight2[0], out weight2[1]);
+                CalcBalancer.VectorDecompound(balancer.CalWeight.BalanceBFaceAmp, balancer.CalWeight.BalanceBFacePhase, balancer.CalWeight.VectorTwoAngle1Phase, balancer.CalWeight.VectorTwoAngle2Phase, ref weight2[0], ref weight2[1]);
                 weight2 = BalanceHelper.Validate(weight2);
                 balancer.CalWeight.VectorTwoAngle1Amp = weight2[0];
                 balancer.CalWeight.VectorTwoAngle2Amp = weight2[1];
@@ -222,7 +221,7 @@ namespace ViewControl
             float[] coeif = new float[2];
             //单面平衡
             BALDATA_SINGLE singleBaldata = ParseSignleBalData(balancer);
-            CalcBalancer.DH_Balance_Single_CalcCoef(singleBaldata, out coeif[0], out coeif[1]);
+            CalcBalancer.DH_Balance_Single_CalcCoef(singleBaldata, ref coeif[0], ref coeif[1]);
             coeif = BalanceHelper.Validate(coeif);
             balancer.CalWeight.CoeifPAToOneAmp = coeif[0];
             balancer.CalWeight.CoeifPAToOnePhase = coeif[1];
@@ -262,7 +261,7 @@ namespace ViewControl
             float[] weight = new float[2];
             BALDATA_SINGLE balInfo = BalanceHelper.ParseSignleBalData(balancer);
             //计算单面矫正值
-            CalcBalancer.DH_Balance_Single(balInfo, (float)balancer.CalWeight.CoeifPAToOneAmp, (float)balancer.CalWeight.CoeifPAToOnePhase, out weight[0], out weight[1]);
+            CalcBalancer.DH_Balance_Single(balInfo, (float)balancer.CalWeight.CoeifPAToOneAmp, (float)balancer.CalWeight.CoeifPAToOnePhase, ref weight[0], ref weight[1]);
             weight = BalanceHelper.Validate(weight);
             balancer.CalWeight.BalanceAFaceAmp = weight[0];
             balancer.CalWeight.BalanceAFacePhase = weight[1];
@@ -292,7 +291,7 @@ namespace ViewControl
 
 
             //计算两面矫正值
-            CalcBalancer.DH_Balance_Double(doublebalInfo, weight2, out weight[0], out weight[1], out weight[2], out weight[3]);
+            CalcBalancer.DH_Balance_Double(doublebalInfo, weight2, ref weight[0], ref weight[1], ref weight[2], ref weight[3]);
             balancer.CalWeight.BalanceAFaceAmp = weight[0];
             balancer.CalWeight.BalanceAFacePhase = weight[1];
             balancer.CalWeight.BalanceBFaceAmp = weight[2];

@@ -205,11 +205,11 @@ namespace ViewControl
         {
             // The ref reads write into the backing fields, so a name missing from the node is left
             // at its current value rather than being cleared.
-            ExtFun.GetValue(node, "WeighUpLeft", ref weighUpLeft);
-            ExtFun.GetValue(node, "WeighUpRight", ref weighUpRight);
-            ExtFun.GetValue(node, "MeasureWeigh", ref measureWeigh);
-            ExtFun.GetValue(node, "MeasureLocation", ref measureLocation);
-            ExtFun.GetValue(node, "IsKeep", ref isKeep);
+            ObdeVio.ExtFun.GetValue(node, "WeighUpLeft", ref weighUpLeft);
+            ObdeVio.ExtFun.GetValue(node, "WeighUpRight", ref weighUpRight);
+            ObdeVio.ExtFun.GetValue(node, "MeasureWeigh", ref measureWeigh);
+            ObdeVio.ExtFun.GetValue(node, "MeasureLocation", ref measureLocation);
+            ObdeVio.ExtFun.GetValue(node, "IsKeep", ref isKeep);
             // Loaded data is stored data, not live readings, so the real-time flag is cleared
             // before the change notices go out; the setter also passes the flag on to the wrapped
             // entity.
@@ -234,11 +234,11 @@ namespace ViewControl
 
         public void Save(XmlElement node)
         {
-            ExtFun.AddChild(node, "WeighUpLeft", weighUpLeft);
-            ExtFun.AddChild(node, "WeighUpRight",weighUpRight);
-            ExtFun.AddChild(node, "MeasureWeigh", measureWeigh);
-            ExtFun.AddChild(node, "MeasureLocation", measureLocation);
-            ExtFun.AddChild(node, "IsKeep", isKeep);
+            ObdeVio.ExtFun.AddChild(node, "WeighUpLeft", weighUpLeft);
+            ObdeVio.ExtFun.AddChild(node, "WeighUpRight",weighUpRight);
+            ObdeVio.ExtFun.AddChild(node, "MeasureWeigh", measureWeigh);
+            ObdeVio.ExtFun.AddChild(node, "MeasureLocation", measureLocation);
+            ObdeVio.ExtFun.AddChild(node, "IsKeep", isKeep);
             XmlElement element = null;
             // The element is made by the owner document of the node, so the node must already
             // belong to a document; it is appended only after the entity has filled it.

@@ -9,8 +9,6 @@ using System.Windows.Forms;
 
 using Display;
 using Algorithm;
-using Basic;
-using ControlDrives;
 
 //平衡旋转器
 namespace ViewControl

@@ -1,5 +1,4 @@
 using System.Windows;
-using DisplayFacade;
 
 
 namespace ViewControl

@@ -4,10 +4,6 @@ using System.Windows;
 using System.Xml;
 
 using ObdeVio;
-using VarCollection;
-using DisplayFacade;
-using DataBase;
-using MsgHandle;
 
 namespace ViewControl
 {
@@ -143,17 +139,17 @@ namespace ViewControl
         /// </summary>
         public void SaveLayOut(XmlElement element)
         {
-            ExtFun.AddChild(element,    XML_ID,                 _Id);
-            ExtFun.AddChild(element,    XML_ISAVERAGE,          _IsAverage);
+            ObdeVio.ExtFun.AddChild(element,    XML_ID,                 _Id);
+            ObdeVio.ExtFun.AddChild(element,    XML_ISAVERAGE,          _IsAverage);
 
-            ExtFun.AddChild(element,    XML_TONGPINGVALUE,      _TongPingValue);
+            ObdeVio.ExtFun.AddChild(element,    XML_TONGPINGVALUE,      _TongPingValue);
 
-            ExtFun.AddChild(element,    XML_AMP1X,              _Amp1X);
-            ExtFun.AddChild(element,    XML_PHASE1X,            _Phase1X);
-            ExtFun.AddChild(element,    XML_AMP2X,              _Amp2X);
-            ExtFun.AddChild(element,    XML_PHASE2X,            _Phase2X);
+            ObdeVio.ExtFun.AddChild(element,    XML_AMP1X,              _Amp1X);
+            ObdeVio.ExtFun.AddChild(element,    XML_PHASE1X,            _Phase1X);
+            ObdeVio.ExtFun.AddChild(element,    XML_AMP2X,              _Amp2X);
+            ObdeVio.ExtFun.AddChild(element,    XML_PHASE2X,            _Phase2X);
 
-            ExtFun.AddChild(element,    XML_TACHOVALUE,         _RenneliaValue);
+            ObdeVio.ExtFun.AddChild(element,    XML_TACHOVALUE,         _RenneliaValue);
         }
 
         /// <summary>
@@ -171,15 +167,15 @@ namespace ViewControl
             float       phase2X         = 0;
             float       rennelia           = 0;
 
-            ExtFun.GetValue( node, XML_ID,              ref id); 
-            ExtFun.GetValue( node, XML_ISAVERAGE,       ref isAverage);
-            ExtFun.GetValue( node, XML_TONGPINGVALUE,   ref tongPingValue);
-            ExtFun.GetValue( node, XML_AMP1X,           ref amp1X);
-            ExtFun.GetValue( node, XML_PHASE1X,         ref phase1X);
-            ExtFun.GetValue( node, XML_AMP2X,           ref amp2X);
-            ExtFun.GetValue( node, XML_PHASE2X,         ref phase2X);
+            ObdeVio.ExtFun.GetValue( node, XML_ID,              ref id); 
+            ObdeVio.ExtFun.GetValue( node, XML_ISAVERAGE,       ref isAverage);
+            ObdeVio.ExtFun.GetValue( node, XML_TONGPINGVALUE,   ref tongPingValue);
+            ObdeVio.ExtFun.GetValue( node, XML_AMP1X,           ref amp1X);
+            ObdeVio.ExtFun.GetValue( node, XML_PHASE1X,         ref phase1X);
+            ObdeVio.ExtFun.GetValue( node, XML_AMP2X,           ref amp2X);
+            ObdeVio.ExtFun.GetValue( node, XML_PHASE2X,         ref phase2X);
 
-            ExtFun.GetValue( node, XML_TACHOVALUE,      ref rennelia);
+            ObdeVio.ExtFun.GetValue( node, XML_TACHOVALUE,      ref rennelia);
             
             return CreateWpfResult(id, isAverage, tongPingValue, amp1X, phase1X, amp2X, phase2X, rennelia);
         }

@@ -1,11 +1,7 @@
 using Algorithm;
-using DisplayCommon.Command;
-using DisplayCommon.Log;
 using System.Windows;
 using System.Runtime;
-using ViewControlInterface;
 using ViewControl.Views;
-using DisplayCommon.Parameters;
 
 namespace ViewControl
 {

@@ -116,10 +116,10 @@ namespace ViewControl
                 // separators vary by machine locale.
                 sw.Write("{0}\t", DateTime.Now);
                 sw.Write("{0}\t", tongPingValue);
-                sw.Write("{0}\t", ExtFun.Round(amp1X, 2));
-                sw.Write("{0}\t", ExtFun.Round(phase1X, 0));
-                sw.Write("{0}\t", ExtFun.Round(amp2X, 2));
-                sw.Write("{0}\t", ExtFun.Round(phase2X, 0));
+                sw.Write("{0}\t", ObdeVio.ExtFun.Round(amp1X, 2));
+                sw.Write("{0}\t", ObdeVio.ExtFun.Round(phase1X, 0));
+                sw.Write("{0}\t", ObdeVio.ExtFun.Round(amp2X, 2));
+                sw.Write("{0}\t", ObdeVio.ExtFun.Round(phase2X, 0));
 
                 if (isLastDatalst == true)
                 {

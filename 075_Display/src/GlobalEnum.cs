@@ -76,6 +76,7 @@ namespace Display
         C_NONE = CURSOR_TYPE_NONE,          //(098)
         PREVIEW_MODE_NO = CURSOR_TYPE_NONE, //预览图不显示光标(098)
         C_DOUBLE = CURSOR_TYPE_DOUBLE,      //(098)
+        CURSOR_NONE_ENABLE = CURSOR_TYPE_NONE, //无光标(107 设备状态图的波形窗口)
         CURSOR_TYPE_LEFTMOVE = CURSOR_TYPE_DOUBLE, //双光标移左光标(098)
     }
 
@@ -125,6 +126,7 @@ namespace Display
         SCALE_CENTRE = SCALE_TYPE_AUTO,    //随所选信号自动刻度(098)
         ALL_VER_HOR = SCALE_TYPE_AUTO,     //横纵整体自动刻度(098)
         SCALE_TYPE_CURVE = SCALE_TYPE_AUTO, //随曲线自动刻度(098)
+        A_COEF = SCALE_TYPE_AUTO,          //自动刻度(035 动平衡)
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using Channel;
 using System.Drawing;
 using System.Linq;
 using Algorithm;
-using BufferBase;
 using ObdeVio;
 
 namespace ViewControl
@@ -65,7 +64,7 @@ namespace ViewControl
         {
             if (IsNum(str))
             {
-                return GetValue(ExtFun.ToFloat(str));
+                return GetValue(ObdeVio.ExtFun.ToFloat(str));
             }
 
             return str;
@@ -462,7 +461,7 @@ namespace ViewControl
             var yValue = RealOrBalanceValue.YValue;
             showString = GetValue(yValue);
             backupShowString = (yValue).ToString();
-            newYValue = ExtFun.ToFloat(GetValue(yValue));
+            newYValue = ObdeVio.ExtFun.ToFloat(GetValue(yValue));
         }
 
         /// <summary>
@@ -492,7 +491,7 @@ namespace ViewControl
 
             showString = GetValue(val);
             backupShowString = val.ToString();
-            newYValue = ExtFun.ToFloat(GetValue(val));
+            newYValue = ObdeVio.ExtFun.ToFloat(GetValue(val));
         }
 
         /// <summary>
@@ -572,7 +571,7 @@ namespace ViewControl
         /// </summary>
         protected string GetValue(float yValue)
         {
-            var showVal = ExtFun.ToString(yValue, m_DigitalCount, "f");
+            var showVal = ObdeVio.ExtFun.ToString(yValue, m_DigitalCount, "f");
 
             return showVal;
         }

@@ -7,7 +7,6 @@ using Display;
 using OfficeReport.Excel;
 using OfficeReport.Excel.Writers;
 using System.Runtime;
-using ProcessBar;
 
 namespace ViewControl
 {
@@ -154,6 +153,22 @@ namespace ViewControl
                 DataGrid.Row = row;
                 DataGrid.CellBackColor = c.RealOrBalanceValue.FontColor;
             }
+        }
+
+        /// <summary>
+        /// Resets the grid to its header: row 0 the value times, row 1 the sample states (as DrawValues
+        /// writes them), columns 0 and 1 the name and unit; channels and values are added after these.
+        /// </summary>
+        protected void DrawHeader()
+        {
+            DataGrid.Rows = 2;
+            DataGrid.Cols = 2;
+            DataGrid.FixedRows = 2;
+            DataGrid.FixedCols = 2;
+            DataGrid.set_TextMatrix(0, 0, ObdeVio.MultiLanguage.GetText(0x9768));
+            DataGrid.set_TextMatrix(1, 0, ObdeVio.MultiLanguage.GetText(0x9769));
+            DataGrid.set_TextMatrix(0, 1, "");
+            DataGrid.set_TextMatrix(1, 1, "");
         }
 
         protected void ClearFirstRow()

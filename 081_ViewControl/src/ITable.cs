@@ -1,16 +1,9 @@
 using Common;
-using LORDELIX.GridTabelCommon;
 using ObdeVio;
 using FenbeVel;
-using ExportDataInterface;
-using ExportDataInterface.ExportData;
-using HardChannel;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Xceed.Wpf.DataGrid;
-using Xceed.Wpf.DataGrid.Export;
-using Xceed.Wpf.DataGrid.Print;
 using CheckBox = System.Windows.Controls.CheckBox;
 using MessageBox = System.Windows.MessageBox;
 

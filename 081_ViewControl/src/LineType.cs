@@ -1,7 +1,4 @@
-using ChartData;
 using DisplayCommon;
-using ExportExperimentData;
-using HardChannel;
 
 namespace ViewControl {
     /// <summary>線の種類</summary>
@@ -17,5 +14,6 @@ namespace ViewControl {
         /// 合計、近似値、目立った箇所データ、同一条件区画データ、比較データ
         /// </summary>
         SerialData = 2,
+        RealData = AllData,
     }
 }

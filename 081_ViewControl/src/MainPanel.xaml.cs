@@ -223,7 +223,7 @@ namespace ViewControl
                 WpfUtil.WinMsgBox(38830, DHMsgBoxIcon.Information);
                 return;
             }
-            if (WpfUtil.WinMsgBox(38831, DHMsgBoxIcon.Ask))
+            if (WpfUtil.WinMsgBox(38831, DHMsgBoxIcon.Question))
             {
                 DeleteRecords(lstIndex);
                 SetDataTotalCount(m_TotalRecordCount - lstIndex.Count, true);
@@ -237,7 +237,7 @@ namespace ViewControl
         /// </summary>
         public void DealAllData()
         {
-            if (WpfUtil.WinMsgBox(38832, DHMsgBoxIcon.Ask))
+            if (WpfUtil.WinMsgBox(38832, DHMsgBoxIcon.Question))
             {
                 ClearData();
                 DeleteRecordFile();
@@ -649,7 +649,7 @@ namespace ViewControl
             {
                 foreach (var framework in ybhGroup.Algorithms)
                 {
-                    framework.GetParamValue("TreeAlgorithmName", "", ref algorithmName);
+                    framework.GetParamValue("TreeAlgorithmName", "", out algorithmName);
                     foreach (var signal in framework.DesSignals)
                     {
                         // Dictionary.Add throws if the same signal appears in two algorithms.
@@ -1499,12 +1499,12 @@ namespace ViewControl
             }
             else
             {
-                QueryCommand queryCmd = new QueryCommand(QUERY_CMD.CHAT_QUERY_X_COORDINATE_MINIMUM_MAXIMUM);
+                QueryCommand queryCmd = new QueryCommand(QUERY_ID.OPERATE_QUERY_XMAXMIN);
                 isGetCoorValue = m_Chart.GetChat().Query(queryCmd);
                 if (isGetCoorValue)
                 {
-                    dbMin = queryCmd.m_wParam;
-                    dbMax = queryCmd.m_lParam;
+                    dbMin = Convert.ToDouble(queryCmd.m_wParam);
+                    dbMax = Convert.ToDouble(queryCmd.m_lParam);
                 }
             }
 
@@ -1574,7 +1574,7 @@ namespace ViewControl
             // trigger ChatMaxMinChanged, and is attached again at the end.
             chat.ChatMaxMinChanged -= ChatMaxMinChanged;
             m_Chart.ChangeSelectLine(lstSignal, m_LoadExperimentParam.m_LineType == LineType.GetValueData);
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)Chat_ENUM.CHAT_CUROVE_CURSOR_MOVE_BEHAVE, CURSOR_TYPE.CT_NONE, null);
+            ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, CURSOR_TYPE.CURSOR_TYPE_NONE, null);
             ExtFun.SendCmd(m_Chart.GetChat(), (int)Chat_ENUM.CHAT_DATA_DOMAIN_AUTO_SCAN_ENABLE, false, null);
             SetCoorValue(isChangeShowType, isGetCoorValue, dbMin, dbMax, m_BaseChannels[0]);
             chat.ChatMaxMinChanged += ChatMaxMinChanged;
@@ -1609,7 +1609,7 @@ namespace ViewControl
 
             if (m_LoadExperimentParam.m_LineType == LineType.SerialData)
             {
-                ExtFun.SendCmd(m_Chart.GetChat(), (int)Chat_ENUM.CHAT_CUROVE_X_COORDINATE_SCALE_DISPLAY_TYPE, SCALE_TYPE.ST_SCALE_NUMBER, null);
+                ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_XCALTYPE_CHANGE, CAL_TYPE_X.CAL_TYPE_X_NONE, null);
                 ChangeXCoorMinMax(dbMin, dbMax);
             }
             else
@@ -1657,7 +1657,7 @@ namespace ViewControl
                 {
                     if (m_LoadExperimentParam.m_LineType == LineType.RealData)
                     {
-                        ExtFun.SendCmd(m_Chart.GetChat(), (int)Chat_ENUM.CHAT_CUROVE_X_COORDINATE_SCALE_DISPLAY_TYPE, SCALE_TYPE.ST_SCALE_TIME, null);
+                        ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_XCALTYPE_CHANGE, CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY, null);
                     }
                     else
                     {
@@ -1682,7 +1682,7 @@ namespace ViewControl
         /// </summary>
         private void ChangeXCoorMinMax(double minTime, double maxTime)
         {
-            ExtFun.SendCmd(m_Chart.GetChat(), (int)Chat_ENUM.CHAT_CUROVE_X_COORDINATE_MINMAX_VALUE, minTime, maxTime);
+            ExtFun.SendCmd(m_Chart.GetChat(), OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, minTime, maxTime);
         }
         #region 保存数据
         /// <summary>

@@ -1,8 +1,4 @@
-using ChartData;
 using DisplayCommon;
-using ExportExperimentData;
-using HardChannel;
-using MeasureSetting;
 
 namespace ViewControl {
     /// <summary>Name欄に記述する文字列の種類</summary>
@@ -11,5 +7,6 @@ namespace ViewControl {
         ChannelName = 0,
         /// <summary>チャンネル名、:、補足説明</summary>
         ChannelDetail = 1,
+        sname = ChannelName,
     }
 }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using ObdeVio;
 using System.IO;
-using Export;
 using Display;
 using System.Linq;
 
@@ -150,10 +149,10 @@ namespace ViewControl
                 sig.SampleStatus = samplestatus;
                 sig.GetValueTime = getvaluetime;
 
-                sig.YValue = ExtFun.ToFloat(ss[0]);
+                sig.YValue = ObdeVio.ExtFun.ToFloat(ss[0]);
                 // Sets the backing fields directly, bypassing the property setters.
                 sig._Value = ss[1];
-                sig._FontColor = Color.FromArgb(ExtFun.ToInt(ss[2]));
+                sig._FontColor = Color.FromArgb(ObdeVio.ExtFun.ToInt(ss[2]));
                 sig.m_BackUpValue = ss[3];
 
                 lstSignalValue.Add(sig);

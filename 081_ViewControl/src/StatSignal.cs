@@ -22,9 +22,9 @@ namespace ViewControl
                  sourceSignal.GetMacChnID(),sourceSignal.GetMacCellID());
             statSignal.SetColor(sourceSignal.GetColor());
             statSignal.SetMaxMinCoordValue(10000, -10000);        //传入的是系统信号的最大最小值，不应该是MAXDOUBLE
-            statSignal.SetSignalType(SignalType.MainSignalStat);
+            statSignal.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_STAT);
             statSignal.SetSampleFreq(1.0f, 1);
-            statSignal.SetDataBuffer(new DataBuffer(DataSize.F4));
+            statSignal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
             // new Guid() is always the all-zero Guid, so every statistics signal gets the same
             // serial number.
             statSignal.SetSerialNumber(new Guid().ToString());

@@ -1,20 +1,12 @@
-using ChannelView.Display;
 using Common;
-using LORDELIX.Experiment.Reagent;
 using ObdeVio;
 using FenbeVel;
-using ExportDataInterface;
-using ExportDataInterface.ExportData;
-using HardChannel;
-using HardChannel.DynamicConnect;
-using ReportGenerator.Data;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using ViewControlInterface;
 namespace ViewControl {
     /// <summary>
     /// ExpritmentView.xaml 的交互逻辑
@@ -581,6 +573,7 @@ namespace ViewControl {
         TimeData,    // 时变曲线
         BalanceResult,   // 天平结果显示
         YBH,
+        RealTime = TimeData,
     }
     /// <summary>
     /// The numeric values 0 to 4 are the radio button indexes in getValueGrid; Non (-1) matches

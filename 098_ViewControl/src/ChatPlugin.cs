@@ -38,6 +38,8 @@ namespace ViewControl
             Chat chat = new HopkinsonBarChatView();
             // 初始化BaseControl
             InitBaseControl(baseControl, paramControl, chat, projectParams, node, isProjectChat);
+            // 新建图形的霍普金森参数(打开布局时LoadLayOut另行替换)
+            chat.SendCmd((int)COMMAND_TYPE.COMMAND_INIT_CONTROLPARAM, null, null);
             // A redraw is requested only after InitBaseControl has wired the chat.
             chat.SendCmd((int)WaveFormPreview.TransCmd.RTTRANS_REDRAW,null,null);
         }

@@ -158,7 +158,7 @@ namespace ViewControl
                         result = result.Replace("  ", ",");
                         string[] temple = result.Split(new char[] { ',' });
                         lstChannelName.Add(temple[0]);
-                        lstAlarmValue.Add(ExtFun.ToFloat(temple[1]));
+                        lstAlarmValue.Add(ObdeVio.ExtFun.ToFloat(temple[1]));
                         lstAlarmTime.Add(temple[2]);
                     }
 
@@ -177,14 +177,14 @@ namespace ViewControl
 
         public void SaveParam(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_ALARMFOLDER, m_AlarmFolder);
-            ExtFun.AddChild(element, XML_ALARMFILEPATH, m_AlarmFilePath);
+            ObdeVio.ExtFun.AddChild(element, XML_ALARMFOLDER, m_AlarmFolder);
+            ObdeVio.ExtFun.AddChild(element, XML_ALARMFILEPATH, m_AlarmFilePath);
         }
 
         public void LoadParam(XmlNode node)
         {
-            ExtFun.GetValue(node, XML_ALARMFOLDER, ref m_AlarmFolder);
-            ExtFun.GetValue(node, XML_ALARMFILEPATH, ref m_AlarmFilePath);
+            ObdeVio.ExtFun.GetValue(node, XML_ALARMFOLDER, ref m_AlarmFolder);
+            ObdeVio.ExtFun.GetValue(node, XML_ALARMFILEPATH, ref m_AlarmFilePath);
         }
     }
 }

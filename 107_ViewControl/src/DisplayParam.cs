@@ -49,15 +49,15 @@ namespace ViewControl
         public void SaveParam(XmlElement element)
         {
             /*************数字***************/
-            ExtFun.AddChild(element, Xml_DigitalCount, m_DigitalCount);
+            ObdeVio.ExtFun.AddChild(element, Xml_DigitalCount, m_DigitalCount);
             /*************坐标轴*************/
-            ExtFun.AddChild(element, XML_IsShowSetCoordinate, m_IsShowSetCoordinate);
-            ExtFun.AddChild(element, XML_MinCoordValue, m_dMinCoordValue);
-            ExtFun.AddChild(element, XML_MaxCoordValue, m_dMaxCoordValue);
+            ObdeVio.ExtFun.AddChild(element, XML_IsShowSetCoordinate, m_IsShowSetCoordinate);
+            ObdeVio.ExtFun.AddChild(element, XML_MinCoordValue, m_dMinCoordValue);
+            ObdeVio.ExtFun.AddChild(element, XML_MaxCoordValue, m_dMaxCoordValue);
             /*************最值*************/
-            ExtFun.AddChild(element, XML_IsShowMaxMinValue, m_IsShowMaxMinValue);
+            ObdeVio.ExtFun.AddChild(element, XML_IsShowMaxMinValue, m_IsShowMaxMinValue);
             /*************显示类型*************/
-            ExtFun.AddChild(element, XML_DispalyType, (int)m_DispalyType);
+            ObdeVio.ExtFun.AddChild(element, XML_DispalyType, (int)m_DispalyType);
             /*************报警*************/
             AlarmModel.SaveLayOut(element);
         }
@@ -65,17 +65,17 @@ namespace ViewControl
         public void LoadParam(XmlNode node)
         {
             /*************数字***************/
-            ExtFun.GetValue(node, Xml_DigitalCount, ref m_DigitalCount);
+            ObdeVio.ExtFun.GetValue(node, Xml_DigitalCount, ref m_DigitalCount);
             /*************坐标轴*************/
-            ExtFun.GetValue(node, XML_IsShowSetCoordinate, ref m_IsShowSetCoordinate);
-            ExtFun.GetValue(node, XML_MinCoordValue, ref m_dMinCoordValue);
-            ExtFun.GetValue(node, XML_MaxCoordValue, ref m_dMaxCoordValue);
+            ObdeVio.ExtFun.GetValue(node, XML_IsShowSetCoordinate, ref m_IsShowSetCoordinate);
+            ObdeVio.ExtFun.GetValue(node, XML_MinCoordValue, ref m_dMinCoordValue);
+            ObdeVio.ExtFun.GetValue(node, XML_MaxCoordValue, ref m_dMaxCoordValue);
             /*************最值*************/
-            ExtFun.GetValue(node, XML_IsShowMaxMinValue, ref m_IsShowMaxMinValue);
+            ObdeVio.ExtFun.GetValue(node, XML_IsShowMaxMinValue, ref m_IsShowMaxMinValue);
             /*************显示类型*************/
             int nValue = 0;
             // The display type is stored as its integer value; a missing element leaves 0.
-            ExtFun.GetValue(node, XML_DispalyType, ref nValue);
+            ObdeVio.ExtFun.GetValue(node, XML_DispalyType, ref nValue);
             m_DispalyType = (DisplayType)nValue;
             /*************报警*************/
             AlarmModel.LoadLayOut(node);

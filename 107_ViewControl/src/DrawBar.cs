@@ -237,7 +237,7 @@ namespace ViewControl
         public override bool SetValue(string str)
         {
             //　数值转换
-            double dValue = ExtFun.ToDouble(str);
+            double dValue = ObdeVio.ExtFun.ToDouble(str);
             //　报警标志
             bool alarm = AlarmModel.GetIsAlarm(dValue);
             //　获得画刷
@@ -325,7 +325,7 @@ namespace ViewControl
             for (int i = 0; i < nCount; i++)
             {
 
-                m_ScaleString[i] = string.Format("{0:g}", ExtFun.Round((m_dMinCoordValue + dDiff * i), 3));
+                m_ScaleString[i] = string.Format("{0:g}", ObdeVio.ExtFun.Round((m_dMinCoordValue + dDiff * i), 3));
             }
         }
 

@@ -104,7 +104,7 @@ namespace ViewControl
             if (IsNumber(m_BackUpString))
             {
                 // This reads m_BackUpString, so SetValue must store it before calling here.
-                double value = ExtFun.ToDouble(m_BackUpString);
+                double value = ObdeVio.ExtFun.ToDouble(m_BackUpString);
                 string strFormat = "0.";
                 for (int i=0;i< m_DigitalCount ;i++)
                 {
@@ -124,7 +124,7 @@ namespace ViewControl
             if (IsNumber(str))
             {
                 ChangeDigitalCount(); 
-                double value = ExtFun.ToDouble(str);
+                double value = ObdeVio.ExtFun.ToDouble(str);
 
                 bool isAlarm = AlarmModel.GetIsAlarm(value);
                 // The brush picked here is both the segment colour and the plain-text colour,

@@ -149,7 +149,7 @@ namespace ViewControl
         /// </summary>
         public override bool SetValue(string str)
         {
-            double v1 = ExtFun.ToDouble(str);
+            double v1 = ObdeVio.ExtFun.ToDouble(str);
 
             if (v1 > m_dMaxCoordValue)
             {

@@ -623,7 +623,7 @@ namespace ViewControl
         {
             // The order of saving does not matter for loading, because LoadLayOut finds each node
             // by name. The node names here must match the ones used there.
-            ExtFun.AddChild(root, Xml_DisplayInterval, m_DisplayInterval);
+            ObdeVio.ExtFun.AddChild(root, Xml_DisplayInterval, m_DisplayInterval);
             var nodeParam = root.OwnerDocument.CreateElement("MachineStatusParam");
             m_MachineStatusParam.SaveParam(nodeParam);
             root.AppendChild(nodeParam);
@@ -669,7 +669,7 @@ namespace ViewControl
 
             //...read file
             float flog = 1.0f;
-            ExtFun.GetValue(node, Xml_DisplayInterval, ref flog);
+            ObdeVio.ExtFun.GetValue(node, Xml_DisplayInterval, ref flog);
             // An interval of zero or less in the file is ignored, and the previous value (1 s by
             // default) is kept.
             if (flog > 0.0f)
@@ -1652,12 +1652,9 @@ namespace ViewControl
             var mianContoller = (m_Parent as MachineStatusControl).GetMainController();
             WpfUtil.OpenFile(4059, str, (A) =>
             {
-                // The view id packs the MASTER value into the upper 16 bits and FilterView into
-                // the lower bits.
-                var view = mianContoller.FindView(((int)MainControlValue.DIAGNOSISCFG.FilterView) | ((int)MainControlValue.DIAGNOSISCFG.MASTER << 16), MainControlValue.MACHINESTATUSID);
                 // The path and title are updated only when loading succeeds. ReSetUpLowValue is
                 // passed as the callback that pushes new levels onto the existing bars.
-                if (m_File.LoadKeyValue(A, view, ReSetUpLowValue))
+                if (m_File.LoadKeyValue(A, ReSetUpLowValue))
                 {
                     this.m_MachineStatusParam.ThresholdFilePath = A;
                     this.ResetWindowTitle();

@@ -144,8 +144,8 @@ namespace ViewControl
 
         public void SaveParam(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_MachineImageFilePath, m_MachineImageFilePath);
-            ExtFun.AddChild(element, Xml_ThresholdFilePath, m_ThresholdFilePath);
+            ObdeVio.ExtFun.AddChild(element, XML_MachineImageFilePath, m_MachineImageFilePath);
+            ObdeVio.ExtFun.AddChild(element, Xml_ThresholdFilePath, m_ThresholdFilePath);
             // Line types are written as their integers joined by commas, for example Experiment
             // and Threshold as "0,1" if those are their values.
             string lineType = "";
@@ -158,35 +158,35 @@ namespace ViewControl
                     lineType += ",";
                 }
             }
-            ExtFun.AddChild(element, Xml_LineTypes, lineType);
-            ExtFun.AddChild(element, Xml_ChartName, m_ChartName);
+            ObdeVio.ExtFun.AddChild(element, Xml_LineTypes, lineType);
+            ObdeVio.ExtFun.AddChild(element, Xml_ChartName, m_ChartName);
         }
 
         public void LoadParam(XmlNode node)
         {
             string filePath = "";
-            ExtFun.GetValue(node, XML_MachineImageFilePath, ref filePath);
+            ObdeVio.ExtFun.GetValue(node, XML_MachineImageFilePath, ref filePath);
             // The image is only reloaded when the stored file still exists; otherwise the previous
             // path and bitmap stay.
             if (!string.IsNullOrEmpty(filePath) && File.Exists(filePath))
             {
                 LoadBipmap(filePath);
             }
-            ExtFun.GetValue(node, Xml_ThresholdFilePath, ref m_ThresholdFilePath);
+            ObdeVio.ExtFun.GetValue(node, Xml_ThresholdFilePath, ref m_ThresholdFilePath);
             // The default lines are cleared first, so a saved empty list loads as no lines shown.
             m_lstLineType.Clear();
             string lineType = "";
-            ExtFun.GetValue(node, Xml_LineTypes, ref lineType);
+            ObdeVio.ExtFun.GetValue(node, Xml_LineTypes, ref lineType);
             if (!string.IsNullOrEmpty(lineType))
             {
                 var lineTypes = lineType.Split(new char[]{','});
                 foreach (var item in lineTypes)
                 {
-                    var type = ExtFun.ToInt(item);
+                    var type = ObdeVio.ExtFun.ToInt(item);
                     m_lstLineType.Add((LineType)type);
                 }
             }
-            ExtFun.GetValue(node, Xml_ChartName, ref m_ChartName);
+            ObdeVio.ExtFun.GetValue(node, Xml_ChartName, ref m_ChartName);
         }
     }
 }

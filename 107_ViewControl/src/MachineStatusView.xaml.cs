@@ -141,7 +141,7 @@ namespace ViewControl
                     var ck = lstCheckBox[i];
                     // Each line check box carries its LineType number in Tag, for example Tag "1"
                     // maps to LineType value 1.
-                    var lineType = (LineType)(ExtFun.ToInt(ck.Tag.ToString()));
+                    var lineType = (LineType)(ObdeVio.ExtFun.ToInt(ck.Tag.ToString()));
                     ck.IsChecked = m_Chat.IsContainLineType(lineType);
                 }
 
@@ -294,7 +294,7 @@ namespace ViewControl
         private void cbLineType_Click(object sender, RoutedEventArgs e)
         {
             var ck = sender as CheckBox;
-            var lineType = (LineType)(ExtFun.ToInt(ck.Tag.ToString()));
+            var lineType = (LineType)(ObdeVio.ExtFun.ToInt(ck.Tag.ToString()));
             if (ck.IsChecked.Value)
             {
                 m_Chat.AddLineType(lineType);
@@ -315,7 +315,7 @@ namespace ViewControl
             {
                 return;
             }
-            m_Chat.SetDigitalCount(ExtFun.ToInt(cmbDigitalCount.SelectedItem.ToString()));
+            m_Chat.SetDigitalCount(ObdeVio.ExtFun.ToInt(cmbDigitalCount.SelectedItem.ToString()));
         }
 
         private void txtInterval_KeyDown(object sender, KeyEventArgs e)

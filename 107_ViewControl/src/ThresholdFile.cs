@@ -39,10 +39,10 @@ namespace ViewControl
 
                 if(MSExcel.Open(filePath))
                 {
-                    int rowCount;
-                    int columnCount;
+                    int rowCount = 0;
+                    int columnCount = 0;
 
-                    MSExcel.GetUsedRange(out rowCount, out columnCount);
+                    MSExcel.GetUsedRange(ref rowCount, ref columnCount);
 
                     // Pairs after the name column: 7 columns give 3 pairs. At least 2 pairs are
                     // needed.
@@ -71,8 +71,8 @@ namespace ViewControl
                                         //  3- 4          level value
                                         //  5- 6           level vlaue
 
-                                        float level = (float)ExtFun.ToFloat(channelArray[index, 1 + valueColumn * 2]);
-                                        float value = (float)ExtFun.ToFloat(channelArray[index, 2 + valueColumn * 2]);
+                                        float level = (float)ObdeVio.ExtFun.ToFloat(channelArray[index, 1 + valueColumn * 2]);
+                                        float value = (float)ObdeVio.ExtFun.ToFloat(channelArray[index, 2 + valueColumn * 2]);
                                         // Only levels from 0 to 100 are kept, and each must be
                                         // above the one before it, so the curve ascends with no
                                         // duplicates. A pair that breaks this order is skipped.
@@ -127,6 +127,23 @@ namespace ViewControl
                 }
             }
 
+        }
+
+        /// <summary>
+        /// 加载阈值文件；读到阈值曲线时调用onLoaded，使已有的bar取新阈值
+        /// </summary>
+        public bool LoadKeyValue(string filePath, Action onLoaded)
+        {
+            Read(null, null, filePath);
+            if (m_lstItem.Count == 0)
+            {
+                return false;
+            }
+            if (onLoaded != null)
+            {
+                onLoaded();
+            }
+            return true;
         }
 
         /// <summary>

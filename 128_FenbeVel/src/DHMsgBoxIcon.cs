@@ -14,9 +14,11 @@ namespace FenbeVel
         Achieve = Information,
         Info = Information,
         Warn = Warning,
+        Alarm = Warning,
         Confirm = Question,
         MSGDIALOG_ICON_WARNING = Warning,
         MSGDIALOG_ICON_ERROR = Error,
         MSGDIALOG_ICON_QUESTION = Question,
+        Exclamation = Warning,
     }
 }

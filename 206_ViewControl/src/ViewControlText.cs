@@ -34,6 +34,7 @@ namespace ViewControl
         public const int ALARM_USE_FIRSTLOW = 20604;
         public const int ALARM_TIPMSG1 = 20605;
         public const int ALARM_TIPMSG2 = 20606;
+        public const int Str_ExashState_DelCurrent = 13;   //删除(107 设备状态图右键菜单，同114的删除项)
     }
 }
 

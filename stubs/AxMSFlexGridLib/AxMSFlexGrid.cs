@@ -56,10 +56,16 @@ namespace AxMSFlexGridLib
         }
     }
 
+    public class DMSFlexGridEvents_KeyUpEvent : DMSFlexGridEvents_KeyDownEvent
+    {
+        public DMSFlexGridEvents_KeyUpEvent(short keyCode, short shift) : base(keyCode, shift) { }
+    }
+
     public delegate void DMSFlexGridEvents_MouseDownEventHandler(object sender, DMSFlexGridEvents_MouseDownEvent e);
     public delegate void DMSFlexGridEvents_MouseMoveEventHandler(object sender, DMSFlexGridEvents_MouseMoveEvent e);
     public delegate void DMSFlexGridEvents_MouseUpEventHandler(object sender, DMSFlexGridEvents_MouseUpEvent e);
     public delegate void DMSFlexGridEvents_KeyDownEventHandler(object sender, DMSFlexGridEvents_KeyDownEvent e);
+    public delegate void DMSFlexGridEvents_KeyUpEventHandler(object sender, DMSFlexGridEvents_KeyUpEvent e);
 
     public class AxMSFlexGrid : Control, ISupportInitialize
     {
@@ -86,9 +92,25 @@ namespace AxMSFlexGridLib
         public event DMSFlexGridEvents_MouseMoveEventHandler MouseMoveEvent;
         public event DMSFlexGridEvents_MouseUpEventHandler MouseUpEvent;
         public event DMSFlexGridEvents_KeyDownEventHandler KeyDownEvent;
+        public event DMSFlexGridEvents_KeyUpEventHandler KeyUpEvent;
 
         /// <summary>Rows at the top that do not scroll.</summary>
         public int FixedRows { get; set; } = 1;
+
+        /// <summary>Columns at the left that do not scroll.</summary>
+        public int FixedCols { get; set; } = 1;
+
+        /// <summary>The other corner of the selected range (the current cell when one cell is selected).</summary>
+        public int RowSel { get; set; }
+
+        public int ColSel { get; set; }
+
+        /// <summary>Font size in points of the whole grid.</summary>
+        public float FontSize
+        {
+            get { return Font.SizeInPoints; }
+            set { Font = new Font(Font.FontFamily, value); }
+        }
 
         public int Row { get; set; }
 
@@ -215,6 +237,12 @@ namespace AxMSFlexGridLib
         {
             base.OnKeyDown(e);
             KeyDownEvent?.Invoke(this, new DMSFlexGridEvents_KeyDownEvent((short)e.KeyCode, Shift(e.Modifiers)));
+        }
+
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            base.OnKeyUp(e);
+            KeyUpEvent?.Invoke(this, new DMSFlexGridEvents_KeyUpEvent((short)e.KeyCode, Shift(e.Modifiers)));
         }
 
         public void BeginInit()

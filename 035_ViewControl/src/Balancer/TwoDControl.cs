@@ -39,7 +39,7 @@ namespace Balancer
 				signalInfo.SerialNumber = m_SelSignalSerial[0];
 				// Only the first selected serial number is sent to the chart; any others are
 				// ignored.
-				ExtFun.SendCmd(m_Chat, 113, signalInfo, null);
+				ViewControl.ExtFun.SendCmd(m_Chat, 113, signalInfo, null);
 			}
 			LineAgent lineAgent = new LineAgent();
 			if (m_Query != null)
@@ -53,7 +53,7 @@ namespace Balancer
 			AddLineInfo info;
 			if (lineAgent.GetLineCondition(out info))
 			{
-				ExtFun.SendCmd(m_Chat, 3, info, null);
+				ViewControl.ExtFun.SendCmd(m_Chat, 3, info, null);
 				// Removing the handler before adding it keeps one subscription per signal, so
 				// calling this again for the same signal does not redraw the chart twice per
 				// change.

@@ -2,10 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using Mswedho;
 using System.Xml.Serialization;
-using Msxdhg;
-using ViewControlInterface.Commmon;
 using System.Runtime.CompilerServices;
 using System.Windows.Threading;
 namespace ViewControl.Views

@@ -9,7 +9,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using Algorithm;
-using DataCtrl;
 using Display;
 using ObdeVio;
 using System.Xml;
@@ -682,7 +681,7 @@ namespace ViewControl.Views
 		private void Save(string fileName)
 		{
 			XmlElement node = null;
-			XmlDocument doc = ObdeVio.Utility.NewXmlDoc("BalanceMain", ref node);
+			XmlDocument doc = ObdeVio.Utility.NewXmlDoc("BalanceMain", out node);
 			balanceData.Save(node);
             doc.Save(fileName);
 			doc = null;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Algorithm;
 using System.Collections.ObjectModel;
 using Display;
-using Msxdhg;
 namespace ViewControl.Views
 {
     public partial class PreMeasure : UserControl, BalancerInterface
@@ -12,6 +11,21 @@ namespace ViewControl.Views
         Algorithm.ILookupSignal queryControl;
         BalanceData balanceData;
         private OutPutParam m_OutPutParam;
+        public PreMeasure(BalanceData balanceData, Algorithm.ILookupSignal queryControl, OutPutParam outPutParam)
+        {
+            InitializeComponent();
+            this.balanceData = balanceData;
+            this.queryControl = queryControl;
+            this.m_OutPutParam = outPutParam;
+            radio1.Checked += CheckedChange;
+            radio2.Checked += CheckedChange;
+            this.Unloaded += PreMeasure_Unloaded;
+            Signal canSignal = BalanceHelper.BalancerGroup == null ? null : BalanceHelper.BalancerGroup.GetCanSignal(balanceData.AlgName);
+            if (canSignal != null)
+            {
+                canSignal.EventUnitChanged += new EventHandler<SignalInfoChangeEventArgs>(UnitChanged);
+            }
+        }
         private void UnitChanged(object sender, SignalInfoChangeEventArgs e)
         {
             //单位改变了，重新修正幅值

@@ -8,7 +8,6 @@ using ObdeVio;
 using Algorithm;
 using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
-using DHDisplayCommon;
 
 namespace ViewControl.Views
 {
@@ -32,6 +31,18 @@ namespace ViewControl.Views
         private IQuery query;
         #endregion
      
+
+        #region ============= 构造函数 ==================
+        public SetupPanel(BalanceData balanceData, ILookupSignal queryControl, IQuery query)
+        {
+            InitializeComponent();
+            this.balanceData = balanceData;
+            this.queryControl = queryControl;
+            this.query = query;
+            this.DataContext = balanceData;
+            InitializeData();
+        }
+        #endregion
 
         #region ============= method define ==================
         /// <summary>
@@ -74,7 +85,7 @@ namespace ViewControl.Views
         {
             RadioButton rbtn = sender as RadioButton;
             // The radio buttons carry Tag "1" or "2", so BalanceCount becomes the plane count.
-            balanceData.FirstSetup.BalanceCount = ExtFun.ToInt(rbtn.Tag.ToString());
+            balanceData.FirstSetup.BalanceCount = ObdeVio.ExtFun.ToInt(rbtn.Tag.ToString());
             this.txtRotoMass2.Visibility = System.Windows.Visibility.Collapsed;
             this.rotoMass2Panel.Visibility = System.Windows.Visibility.Collapsed;
             this.txtRadius2.Visibility = System.Windows.Visibility.Collapsed;
@@ -210,10 +221,10 @@ namespace ViewControl.Views
                 this.txtCombineWidht.Text = resultWeight.ToString();
                 return;
             }
-            SLAlgorithm.Cal(ExtFun.ToFloat(source[0].Weight),
-                ExtFun.ToFloat(source[0].Degree),
-                ExtFun.ToFloat(source[1].Weight),
-                ExtFun.ToFloat(source[1].Degree), ref resultWeight, ref resultDegree);
+            SLAlgorithm.Cal(ObdeVio.ExtFun.ToFloat(source[0].Weight),
+                ObdeVio.ExtFun.ToFloat(source[0].Degree),
+                ObdeVio.ExtFun.ToFloat(source[1].Weight),
+                ObdeVio.ExtFun.ToFloat(source[1].Degree), ref resultWeight, ref resultDegree);
 
             if (source.Count < 3)
             {
@@ -228,7 +239,7 @@ namespace ViewControl.Views
                 for (int i = 2; i < source.Count; i++)
                 {
                     SLAlgorithm.Cal(resultWeight, resultDegree,
-                        ExtFun.ToFloat(source[i].Weight), ExtFun.ToFloat(source[i].Degree),
+                        ObdeVio.ExtFun.ToFloat(source[i].Weight), ObdeVio.ExtFun.ToFloat(source[i].Degree),
                         ref resultWeight, ref resultDegree);
                 }
             }

@@ -1,0 +1,167 @@
+extern alias PlaneChannelChat;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Algorithm;
+using Xunit;
+using CommonDefine = PlaneChannelChat::ViewControl.CommonDefine;
+using PlaneChannelParam = PlaneChannelChat::ViewControl.PlaneChannelParam;
+using TableParam = PlaneChannelChat::ViewControl.TableParam;
+
+namespace Tests.PlaneChannelChatTests
+{
+    /// <summary>
+    /// The plane channel chart's table: four recorded channels (X1, Y1, X2, Y2) per table, cut into
+    /// one-second blocks; each block gives half its peak-to-peak value and the combined X/Y amplitude,
+    /// the table cell of the chosen project holds the largest block value and the detail chart the
+    /// per-second series (the table and chart views are WPF, which Mono cannot load).
+    /// </summary>
+    public class PlaneChannelTableTests
+    {
+        const float Freq = 4f;
+        readonly List<SourceDataOperator> m_Files = new List<SourceDataOperator>();
+        readonly List<string> m_Paths = new List<string>();
+
+        // a recorded channel: its samples are written to a data file and read back as the run does
+        TimeSignal Channel(params double[] data)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            CDataCollect collect = new CDataCollect();
+            SourceDataOperator op = new SourceDataOperator();
+            op.SetParam(collect, sizeof(double), 1, Freq);
+            Assert.True(op.OpenFile(path, true));
+            op.SaveSerialData(0, 0, data.Length, data);
+            collect.SetTotalDataCount(Freq, data.Length);
+            TimeSignal signal = new TimeSignal();
+            signal.GetAttri().m_IsRealTime = false;
+            signal.SetSampleFreq(Freq);
+            signal.SetDataOperator(op);
+            m_Files.Add(op);
+            m_Paths.Add(path);
+            return signal;
+        }
+
+        void Close()
+        {
+            m_Files.ForEach(F => F.CloseFile());
+            m_Paths.ForEach(File.Delete);
+        }
+
+        static double[] Seconds(double[] amplitudes, double trailing = 0)
+        {
+            // each second one sine period of 4 samples: 0, a, 0, -a (half peak-to-peak a); then two more samples
+            List<double> data = new List<double>();
+            foreach (double a in amplitudes) data.AddRange(new[] { 0, a, 0, -a });
+            data.Add(trailing);
+            data.Add(trailing);
+            return data.ToArray();
+        }
+
+        TableParam Table(double[] x1, double[] y1, double[] x2, double[] y2)
+        {
+            return new TableParam { m_SignalX1 = Channel(x1), m_SignalY1 = Channel(y1), m_SignalX2 = Channel(x2), m_SignalY2 = Channel(y2) };
+        }
+
+        [Fact]
+        public void UpdateData_FillsTheProjectsCellsWithTheLargestSecondAndTheChartWithEachSecond()
+        {
+            // the two samples past the third second (100) make no block of their own
+            TableParam table = Table(Seconds(new[] { 1.0, 2.0, 0.5 }, 100), Seconds(new[] { 1.5, 1.5, 1.5 }),
+                Seconds(new[] { 0.12345, 0.1, 0.1 }), Seconds(new[] { 0.0, 0.0, 0.0 }));
+            table.UpdateData(0, 14, (int)CommonDefine.BigProjectEnum.Left, (int)CommonDefine.SmallProjectEnum.Enum3);
+            Close();
+
+            Assert.Equal(2f, table.Left_1X_2);
+            Assert.Equal(1.5f, table.Left_1Y_2);
+            Assert.Equal(2.5f, table.Left_1SUM_2);          // sqrt(2² + 1.5²)
+            Assert.Equal(0.123f, table.Left_2X_2);          // rounded to 3 digits
+            Assert.Equal(0f, table.Left_2Y_2);
+            Assert.Equal(0.123f, table.Left_2SUM_2);
+            Assert.Equal(0f, table.Right_1X_2);
+            Assert.Equal(0f, table.Left_1X_1);
+            Assert.Equal(new[] { 1f, 2f, 0.5f }, table.GetStatData(0, 2, 0).m_lstData);
+            Assert.Equal(new[] { 1.803f, 2.5f, 1.581f }, table.GetStatData(0, 2, 2).m_lstData.Select(F => (float)System.Math.Round(F, 3)));
+        }
+
+        [Fact]
+        public void UpdateData_AgainReplacesTheSeriesOfThatProjectOnly()
+        {
+            TableParam table = Table(Seconds(new[] { 1.0, 2.0 }), Seconds(new[] { 1.0, 1.0 }), Seconds(new[] { 1.0, 1.0 }), Seconds(new[] { 1.0, 1.0 }));
+            table.UpdateData(0, 10, 2, 0);
+            table.UpdateData(0, 10, 2, 0);
+            table.UpdateData(0, 10, 1, 7);
+            Close();
+
+            Assert.Equal(new[] { 1f, 2f }, table.GetStatData(2, 0, 0).m_lstData);
+            Assert.Equal(new[] { 1f, 2f }, table.GetStatData(1, 7, 0).m_lstData);
+            Assert.Equal(2f, table.Double_1X_0);
+            Assert.Equal(2f, table.Right_1X_7);
+            Assert.Equal(6 * 2, table.m_lstStatData.Count);
+        }
+
+        [Fact]
+        public void UpdateData_UnderOneSecondOrWithAChannelMissing_KeepsThePreviousValues()
+        {
+            TableParam table = Table(Seconds(new[] { 3.0 }), Seconds(new[] { 4.0 }), Seconds(new[] { 0.0 }), Seconds(new[] { 0.0 }));
+            table.UpdateData(0, 6, 0, 0);
+            Assert.Equal(5f, table.Left_1SUM_0);
+
+            // three samples are less than one second at 4 Hz
+            table.UpdateData(0, 3, 0, 0);
+            Assert.Equal(5f, table.Left_1SUM_0);
+            Assert.Equal(new[] { 3f }, table.GetStatData(0, 0, 0).m_lstData);
+
+            table.m_SignalY2 = null;
+            table.UpdateData(0, 6, 0, 1);
+            Close();
+            Assert.False(table.IsValid());
+            Assert.Null(table.m_lstStatData.Find(F => F.m_smallProjectIdx == 1));
+        }
+
+        [Fact]
+        public void Layout_SavedAndLoaded_KeepsTheSelectionAndTheLimits()
+        {
+            PlaneChannelParam param = new PlaneChannelParam();
+            param.Date = "2026-12-13";
+            param.Temperature = "21";
+            param.m_BigProjectIdx = 1;
+            param.m_SmallProjectIdx = 5;
+            param.m_LineIdx = 2;
+            param.m_ShowLineHeight = 250;
+            CommonDefine.RightProject[5].CliqueValue = 12.5f;
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("PlaneChannelChatParam");
+            doc.AppendChild(root);
+            param.SaveLayOut(root);
+
+            CommonDefine.RightProject[5].CliqueValue = 40;
+            PlaneChannelParam loaded = new PlaneChannelParam();
+            loaded.LoadLayOut(root);
+
+            Assert.Equal("2026-12-13", loaded.Date);
+            Assert.Equal("21", loaded.Temperature);
+            Assert.Equal(1, loaded.m_BigProjectIdx);
+            Assert.Equal(5, loaded.m_SmallProjectIdx);
+            Assert.Equal(2, loaded.m_LineIdx);
+            Assert.Equal(250, loaded.m_ShowLineHeight);
+            Assert.Equal(param.m_lstTableParam.Count, loaded.m_lstTableParam.Count);
+            Assert.Equal(12.5f, CommonDefine.RightProject[5].CliqueValue);
+            Assert.Equal(40f, CommonDefine.LeftProject[5].CliqueValue);
+            CommonDefine.RightProject[5].CliqueValue = 40;
+        }
+
+        [Fact]
+        public void LimitsLayout_SkipsAnUnknownCategory()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<C><Project><BigIdx>3</BigIdx><SmallIdx>0</SmallIdx><Value>1</Value></Project>"
+                + "<Project><BigIdx>2</BigIdx><SmallIdx>0</SmallIdx><Value>7</Value></Project></C>");
+            CommonDefine.LoadLayOut(doc.DocumentElement);
+            Assert.Equal(7f, CommonDefine.DoubleProject[0].CliqueValue);
+            Assert.Equal(40f, CommonDefine.LeftProject[0].CliqueValue);
+            Assert.Equal(40f, CommonDefine.RightProject[0].CliqueValue);
+            CommonDefine.DoubleProject[0].CliqueValue = 40;
+        }
+    }
+}

@@ -1,0 +1,191 @@
+extern alias ScatterChat;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Algorithm;
+using Display;
+using Xunit;
+using ScatterControl = ScatterChat::ViewControl.ScatterControl;
+using ScatterPlugin = ScatterChat::ViewControl.ChatPlugin;
+using DrawLine_ScatterIncrease = ScatterChat::ViewControl.DrawLine_ScatterIncrease;
+
+namespace Tests.ScatterChatTests
+{
+    /// <summary>
+    /// The scatter chart pairs the signals picked on it into XY curves of its own chart (ScatterChatView on
+    /// 207's XY chart), made as its ChatPlugin makes it. Its control derives from 206's BaseControl, whose
+    /// constructor makes a WPF object Mono cannot load, so the control is taken without running its
+    /// constructor and given what the host hands it (the chart, the signal lookup, the chart's signal list).
+    /// </summary>
+    public class ScatterChatTests
+    {
+        /// <summary>The host's signal lookup (MainControl, a WPF host): the signals by serial number.</summary>
+        class Signals : IFindSignal
+        {
+            public readonly List<Signal> All = new List<Signal>();
+            public Signal FindSignal(string runSerialNumber, int signalType, string signalSerialNumber)
+            {
+                return All.Find(s => s.GetSerialNumber() == signalSerialNumber);
+            }
+            public void FindTermSignal(string runSerialNumber, List<int> lstSignalID, ref List<Signal> lstSignal, bool isIncludePrjSignal = true, bool isFindInside = false)
+            {
+            }
+        }
+
+        static void Set(object o, string field, object value)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(o, value); return; }
+            }
+            throw new MissingFieldException(field);
+        }
+
+        static ScatterControl Scatter(Panel panel, Signals signals, int pairType, params string[] serials)
+        {
+            BaseChat chat = (BaseChat)new ScatterPlugin().CreateScatterChat(panel.Handle, new Rectangle(0, 0, 300, 200));
+            chat.m_Parent = panel;
+            chat.m_nMaxLineCount = 32;
+            ScatterControl ctl = (ScatterControl)FormatterServices.GetUninitializedObject(typeof(ScatterControl));
+            Set(ctl, "m_Chat", chat);
+            Set(ctl, "m_SignalQuery", signals);
+            // the chart's signal list, as ChatPlugin hands it on (ScatterChatView.GetListSignalInfo)
+            QueryCommand q = new QueryCommand(QUERY_ID.OPERATE_QUERY_XY_SIGNALINFO);
+            Assert.True(chat.Query(q));
+            ctl.SetSignalInfos((List<SignalInfo>)q.m_wParam);
+            ctl.m_SignalPairType = pairType;
+            foreach (string serial in serials)
+            {
+                Signal s = new Signal();
+                s.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+                s.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
+                s.SetSampleFreq(100f);
+                s.SetSampleMode(0, false);
+                s.SetMaxScreenSize(1001);
+                s.SetMaxMinCoordValue(5, -5);
+                s.SetSerialNumber(serial);
+                signals.All.Add(s);
+            }
+            ctl.GetSelectSignal();
+            return ctl;
+        }
+
+        // a pick as the host makes it (ViewUtil): the change, then the selection read back
+        static void Pick(ScatterControl ctl, Signals signals, params string[] serials)
+        {
+            foreach (string serial in serials)
+            {
+                ctl.ChangeSelectLine(new SignalInfo(signals.FindSignal("run", 1, serial)) { RunSerialNumber = "run" });
+                ctl.GetSelectSignal();
+            }
+        }
+
+        // the chart's curves as "X-Y" serial number pairs
+        static string[] Curves(ScatterControl ctl)
+        {
+            return ((BaseChat)ctl.GetChat()).GetAllLineController()
+                .Select(l => l.GetOriginDataCondition().m_XAxisDataCondition.m_strSerialNumber + "-" + l.GetOriginDataCondition().m_YAxisDataCondition.m_strSerialNumber)
+                .ToArray();
+        }
+
+        [Fact]
+        public void SignalsPickedAfterTheSharedX_AreScatteredAgainstIt()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                ScatterControl ctl = Scatter(panel, signals, 0, "x", "y1", "y2");
+                Pick(ctl, signals, "x", "y1", "y2");
+                Assert.Equal(new[] { "x-y1", "x-y2" }, Curves(ctl));
+                // the curves' signals are what the control reports as selected
+                Assert.Equal(new[] { "x", "y1", "y2" }, ctl.GetSelectSignal());
+            }
+        }
+
+        [Fact]
+        public void RemovingTheSharedX_RebuildsTheCurvesAgainstTheNext()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                ScatterControl ctl = Scatter(panel, signals, 0, "x", "y1", "y2", "y3");
+                Pick(ctl, signals, "x", "y1", "y2", "y3");
+                Pick(ctl, signals, "x");
+                Assert.Equal(new[] { "y1-y2", "y1-y3" }, Curves(ctl));
+                // another signal picked again removes only its own curve
+                Pick(ctl, signals, "y2");
+                Assert.Equal(new[] { "y1-y3" }, Curves(ctl));
+            }
+        }
+
+        [Fact]
+        public void InPairs_ARemovalPairsTheFollowingSignalsAgain()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                ScatterControl ctl = Scatter(panel, signals, 2, "a", "b", "c", "d", "e");
+                Pick(ctl, signals, "a", "b", "c", "d", "e");
+                // e waits for a partner
+                Assert.Equal(new[] { "a-b", "c-d" }, Curves(ctl));
+                Pick(ctl, signals, "b");
+                Assert.Equal(new[] { "a-c", "d-e" }, Curves(ctl));
+            }
+        }
+
+        [Fact]
+        public void ChangingThePairType_RedrawsThePickedSignals()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                ScatterControl ctl = Scatter(panel, signals, 0, "s0", "s1", "s2");
+                Pick(ctl, signals, "s0", "s1", "s2");
+                ctl.ChangeScatterPairType(1);
+                Assert.Equal(new[] { "s1-s0", "s2-s0" }, Curves(ctl));
+            }
+        }
+
+        [Fact]
+        public void AnEmptyChannel_IsNotPicked()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                ScatterControl ctl = Scatter(panel, signals, 0, "x", "y");
+                Pick(ctl, signals, "x");
+                ctl.ChangeSelectLine(new SignalInfo(null) { SerialNumber = "empty", SignalType = (int)SignalType.UNKNOWN });
+                ctl.GetSelectSignal();
+                Pick(ctl, signals, "y");
+                Assert.Equal(new[] { "x-y" }, Curves(ctl));
+            }
+        }
+
+        [Fact]
+        public void IncreasingDraw_LeavesOutPointsThatStepBackInX()
+        {
+            using (Bitmap bmp = new Bitmap(100, 40))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                GraphAttribute graph = new GraphAttribute();
+                graph.SetLineColor(Color.Black);
+                graph.m_BoldLine = 2;
+                PelsPosition pels = new PelsPosition();
+                pels.m_aLinePelsData = new[] { new Point(10, 20), new Point(30, 20), new Point(20, 20), new Point(50, 20) };
+                DrawLine_ScatterIncrease draw = new DrawLine_ScatterIncrease { m_Graph = graph, m_PelsPosition = pels };
+                draw.DrawLine(g);
+                Func<int, bool> dot = x => bmp.GetPixel(x, 20).ToArgb() == Color.Black.ToArgb();
+                Assert.True(dot(10));
+                Assert.True(dot(30));
+                Assert.False(dot(20));
+                Assert.True(dot(50));
+            }
+        }
+    }
+}
