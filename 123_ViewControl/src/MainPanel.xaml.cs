@@ -67,7 +67,7 @@ namespace ViewControl
             m_ShapeManager.SelectedSourceParamsChanged += new Action<ModalShapeManager>(ShapeManager_SelectedSourceParamsChanged);
 
             // GetModelFiles yields at most one model, so the model list holds zero or one entry.
-            m_ShapeManager.ModalFiles = new ObservableCollection<ModelFile>(GetModelFiles());
+            m_ShapeManager.ModalFiles = new ObservableCollection<PelviFen.ModelFile>(GetModelFiles());
             IEnumerable<ModalShape> files = LoadParamFiles();
             if (files != null)
             {
@@ -79,9 +79,9 @@ namespace ViewControl
             m_ShapeManager.IsSourceReference = true;
         }
 
-        ObservableCollection<ModelFile> GetModelFiles()
+        ObservableCollection<PelviFen.ModelFile> GetModelFiles()
         {
-            ObservableCollection<ModelFile> models = new ObservableCollection<ModelFile>();
+            ObservableCollection<PelviFen.ModelFile> models = new ObservableCollection<PelviFen.ModelFile>();
             string projectDir = m_IProject.GetProjectDir();
             string paraPath = Path.Combine(projectDir, MultiLanguage.GetText(4438/*Para*/));
             if (Directory.Exists(paraPath))
@@ -91,7 +91,7 @@ namespace ViewControl
                 {
                     foreach (string path in modelPaths)
                     {
-                        ModelFile model = new ModelFile() { DisplayName = Path.GetFileNameWithoutExtension(path), Path = path };
+                        PelviFen.ModelFile model = new PelviFen.ModelFile() { DisplayName = Path.GetFileNameWithoutExtension(path), Path = path };
                         models.Add(model);
                         // The break keeps only the first matching model file; further files in the
                         // folder are ignored.
