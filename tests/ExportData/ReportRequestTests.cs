@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using Algorithm;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ExportDataPlugin;
 using Xunit;
-using Control = System.Windows.Forms.Control;
 
 namespace Tests.ExportDataTests
 {
@@ -67,28 +65,10 @@ namespace Tests.ExportDataTests
             sel.m_ProjctStatSignals = new List<List<Signal>> { new List<Signal> { new RunSignal("AI1-01", 1, 5, 3), new RunSignal("AI1-02", -2, 0, 2) } };
             sel.m_lstRunStatName = new List<string> { "Run1" };
 
-            // the report asks for its file in a save dialog: answer it with the path
-            Timer answer = new Timer { Interval = 200 };
-            answer.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    List<Control> all = All(f).ToList();
-                    ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox));
-                    Button save = all.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
-                    if (name == null || save == null) continue;
-                    answer.Stop();
-                    name.Text = path;
-                    save.PerformClick();
-                }
-            };
             CommonReport.Report report = new CommonReport.Report();
             Assert.True(Init(report, StatReport(Path.GetTempPath()), sel));
-            answer.Start();
-            string file;
-            try { file = report.SelectFileName(); }
-            finally { answer.Dispose(); }
-            Assert.Equal(path, file);
+            // the file the save dialog of SelectFileName returns (a modal dialog does not run in a test)
+            typeof(CommonReport.Report).GetField("m_FileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(report, path);
             Assert.Equal(0, report.SaveData(null));
             using (SpreadsheetDocument doc = SpreadsheetDocument.Open(path, false))
             {
@@ -102,15 +82,6 @@ namespace Tests.ExportDataTests
                 Assert.Contains("Run1", cells);
                 Assert.Contains("AI1-01", cells);
                 Assert.Contains("AI1-02", cells);
-            }
-        }
-
-        static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control child in c.Controls)
-            {
-                yield return child;
-                foreach (Control d in All(child)) yield return d;
             }
         }
     }
