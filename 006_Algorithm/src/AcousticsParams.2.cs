@@ -10,7 +10,7 @@ namespace Algorithm
     /// Static lookup tables that turn analysis enums into localized display strings and back again.
     /// Each array's order is the contract that the index-based converters below rely on.
     /// </summary>
-    public class AcousticsParams
+    public static partial class AcousticsParams
     {
         // 频谱分析相关参数
         #region  FFT分析窗参数常量
@@ -622,11 +622,11 @@ namespace Algorithm
         /// </summary>
         public static void CalStartPosAndFreqNum(OctaveAlgParam octparam, bool bChangeLow = false)
         {
-            AcousticsConst.GetOctaveFreqNumAndStartPos((short)octparam.m_OctaveType,
+            Octave.GetOctaveFreqNumAndStartPos((short)octparam.m_OctaveType,
                 ref octparam.m_WeightType, ref octparam.m_OctaveHighIndex,
-                ref octparam.m_OctaveLowIndex, ref octparam.m_StartPos,
-                ref octparam.m_CenterFreqNum, ref octparam.m_StartFreq,
-                ref octparam.m_EndFreq, bChangeLow);
+                ref octparam.m_OctaveLowIndex, out octparam.m_StartPos,
+                out octparam.m_CenterFreqNum, out octparam.m_StartFreq,
+                out octparam.m_EndFreq, bChangeLow);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Algorithm
     /// <summary>
     /// 声学基本参数
     /// </summary>
-    public static class AcousticsParams
+    public static partial class AcousticsParams
     {
         /// <summary>
         /// 加权方式下拉框的变化
@@ -96,28 +96,6 @@ namespace Algorithm
         //声压参考值
         public const double BASE_SOUND_PREFUNIT = 20;
 
-        /// <summary>
-        /// 可取分析块的个数
-        /// </summary>
-        public static List<int> avaliableAnalysisCount = new List<int>()
-        {
-            4,
-            8,
-            16,
-            32,
-            64,
-            128,
-            256,
-            512,
-            1024,
-            2048,
-            4096,
-            8192,
-            16384,
-            32768,
-            65536,
-            131072,
-        }; 
 
         /// <summary>
         /// One lock object shared by the whole process.

@@ -1,7 +1,8 @@
+extern alias ZalneBexLib;
 using System.Xml;
 using System.Collections.Generic;
 using ObdeVio;
-using ZalneBex;
+using ZalneBexLib::ZalneBex;
 
 namespace Algorithm
 {

@@ -88,15 +88,14 @@ namespace Algorithm
         }
         void rectColor_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            System.Drawing.Color color;
-            ElriTix.SolidColorBrushNamed namedColor;
+            int color = 0;
             // A null brush means the dialog was cancelled and the colour stays as it was.
-            System.Windows.Media.SolidColorBrush newBrush = ElriTix.GetColorBrush(out color, out namedColor);
+            System.Windows.Media.SolidColorBrush newBrush = ElriTix.GetColorBrush(ref color, this.rectColor.Fill);
             if (null != newBrush)
             {
-                // The fill takes whatever SetColor returns, so the rectangle shows the colour the
-                // signal accepted rather than the one picked.
-                this.rectColor.Fill = this.currentSignal.SetColor(newBrush);
+                // The rectangle shows the colour the signal holds after SetColor.
+                this.currentSignal.SetColor(color);
+                this.rectColor.Fill = ElriTix.GetColorBrush(this.currentSignal.GetColor());
             }
         }
         /// <summary>

@@ -14,6 +14,10 @@ namespace Algorithm
         SensorB,
         Path,
         PathInfo,
-        Noise
+        Noise,
+        // The first column of the multi-face views (their proxies read each row's Surface as the face
+        // number), where the other views pass default(ColumnTypes)
+        Empty = Surface,
+        WorkingCondition = Surface,
     }
 }

@@ -11,13 +11,13 @@ namespace Algorithm
         public static DataTable CreateDataTable(int columnCount, bool isScan)
         {
             DataTable data = new DataTable();
-            DataColumn column = new DataColumn();
+            System.Data.DataColumn column = new System.Data.DataColumn();
             column.ColumnName = MultiLanguage.GetText((int)RUNSTRINGINDEX.T_COL_TEST);
 
             data.Columns.Add(column);
             for (int i = 0; i < columnCount; ++i)
             {
-                column = new DataColumn();
+                column = new System.Data.DataColumn();
                 // Column names are "1" + count text, "2" + count text, and so on, so they stay
                 // unique for any columnCount.
                 column.ColumnName = (i + 1) + MultiLanguage.GetText((int)RUNSTRINGINDEX.T_COUNT); //"个";

@@ -95,7 +95,7 @@ namespace Algorithm
 				double xDelta = CalDelta(x => Math.Abs(x.X), ActualWidth / 2);
 				double yDelta = CalDelta(x => Math.Abs(x.Y), ActualHeight / 2);
                 Point center = new Point(ActualWidth / 2, ActualHeight / 2);
-				if (coordInfo == ObdeVio.CoordSystem.Coord2)
+				if (coordInfo == ObdeVio.CoordSystem.Rectangular)
 				{
 					OperatorData(x =>
 					{
@@ -104,7 +104,7 @@ namespace Algorithm
                         x.Location.Y = center.Y - x.Y * yDelta;
 					});
 				}
-				else if( coordInfo == ObdeVio.CoordSystem.Coord3)
+				else
 				{
 					OperatorData(x =>
 					{

@@ -1,6 +1,3 @@
-using AnalysisAcoustics.Globalization;
-using VibrationWpfLib;
-using VibrationWpfLib.Algorithm;
 
 namespace Algorithm
 {

@@ -1,6 +1,4 @@
-using Acoustics.Shared;
 using Common;
-using DHExcelLog;
 using System.Windows;
 using System.Windows.Controls;
 

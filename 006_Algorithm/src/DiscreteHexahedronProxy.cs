@@ -1,5 +1,4 @@
 using System;
-using DHDataProcess.Global;
 
 namespace Algorithm
 {

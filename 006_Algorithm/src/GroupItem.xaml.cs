@@ -50,7 +50,7 @@ namespace Algorithm
             // Clicking toggles: the new state is the opposite of the first signal's stored state,
             // so an empty or missing group always switches everything off.
             SetStoreStauts(CurrentGroup != null && CurrentGroup.DisplaySignal != null && CurrentGroup.DisplaySignal.Length > 0
-                    ? CurrentGroup.DisplaySignal[0].GetSignalStatus() == (int)SignalState.Store : false);
+                    ? CurrentGroup.DisplaySignal[0].GetSignalStatus() == SIGNAL_STATUS.SIGNAL_OFF : false);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Algorithm
                 // The first signal stands for the whole group; the header shows ON only when that
                 // signal is not yet stored, and OFF when the group is null or empty.
                 SetUIStatus(CurrentGroup != null && CurrentGroup.DisplaySignal != null && CurrentGroup.DisplaySignal.Length > 0 ?
-                     !(CurrentGroup.DisplaySignal[0].GetSignalStatus() == (int)SignalState.Store) : false);
+                     !(CurrentGroup.DisplaySignal[0].GetSignalStatus() == SIGNAL_STATUS.SIGNAL_OFF) : false);
             }
         }
 

@@ -1,6 +1,6 @@
+extern alias ZalneBexLib;
 using System;
 using System.Collections.Generic;
-using ObdeVio = DHDataProcess.Global.ObdeVio;
 
 namespace Algorithm
 {
@@ -38,7 +38,7 @@ namespace Algorithm
         private fcomplex[][][] m_CpsdData;
         private float[][][] m_PulseData;
 
-        public List<ZalneBex.MultiInputSignalData> m_lstTransferData;
+        public List<ZalneBexLib::ZalneBex.MultiInputSignalData> m_lstTransferData;
         private MIMOHV m_MultiInputMultiOutput;
         private SIMOHV m_OneInput;
         private SIMOHV m_OneOutPut;
@@ -60,7 +60,7 @@ namespace Algorithm
             m_CpsdData = null;
             m_PulseData = null;
 
-            m_lstTransferData = new List<ZalneBex.MultiInputSignalData>();
+            m_lstTransferData = new List<ZalneBexLib::ZalneBex.MultiInputSignalData>();
         }
         /// <summary>
         /// Stores the settings first, because ResetParam reads them through the fields. ClearData

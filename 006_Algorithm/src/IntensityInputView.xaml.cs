@@ -1,3 +1,4 @@
+using WPFControls_DH.AnalysisAcoustics;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DHAlgorithm;
 using ObdeVio;
 using System.Xml;
 using System.Runtime.InteropServices;
 
 namespace Algorithm
 {
-    public class LanguageDefinitionAlgorithm : DHAlgorithm.DHAlgorithm
+    public class LanguageDefinitionAlgorithm : DHAlgorithm
     {
         public const int SourceSignalCount = 2;
         private LanguageDefinitionAlg m_Alg;
@@ -54,7 +53,7 @@ namespace Algorithm
             base.SaveAlgorithm(node);
         }
 
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, String strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, String strDirectory, bool bNew)
         {
             LanguageDefinitionAlgorithm psAlg = base.Clone(cloneParentGroup, passparam, strDirectory, bNew) as LanguageDefinitionAlgorithm;
             psAlg.m_AlgParam = this.m_AlgParam.Clone();

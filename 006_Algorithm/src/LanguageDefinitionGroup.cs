@@ -15,7 +15,7 @@ namespace Algorithm
             m_AlgParam = new LanguageDefinitionParam();
         }
 
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int type)
+        public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             if (type == 5)
                 return CreateLanguageDefinitionAlgorithm();

@@ -1,12 +1,12 @@
+extern alias ZalneBexLib;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
 using AnalysisInterface;
-using DHAlgorithm;
-using ZalneBex;
 using System.Drawing;
+using ZalneBexLib::ZalneBex;
 using ObdeVio;
 
 namespace Algorithm
@@ -63,7 +63,7 @@ namespace Algorithm
         {
             get
             {
-                return AlgoUtil.GetCoordSystem(new CoordSystem[] { CoordSystem.CoordCylindrical, CoordSystem.CoordSpherical });
+                return AlgoUtil.GetCoordSystem(new CoordSystem[] { CoordSystem.Cylindrical, CoordSystem.Spherical });
             }
         }
         #endregion

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Algorithm

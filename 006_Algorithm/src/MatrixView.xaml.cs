@@ -159,7 +159,7 @@ namespace Algorithm
         {
             if (null != martixProxy)
             {
-                if (martixProxy.martixContent.CoordSystem == CoordSystem.Rectangle)
+                if (martixProxy.martixContent.CoordSystem == CoordSystem.Rectangular)
                 {
                     xCoord.Header = "X";
                     yCoord.Header = "Y";

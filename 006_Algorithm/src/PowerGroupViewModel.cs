@@ -1,6 +1,4 @@
-using ChannelsAlgoModel;
-using DataMonitorModel;
-using DHAlgorithm;
+using WPFControls_DH.AnalysisAcoustics;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

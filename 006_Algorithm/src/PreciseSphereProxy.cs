@@ -1,4 +1,3 @@
-using DHDataProcess.Global;
 
 namespace Algorithm
 {

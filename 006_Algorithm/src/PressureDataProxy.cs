@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Algorithm

@@ -1,4 +1,3 @@
-using Acoustics.Shared;
 using System.Windows;
 using System.Windows.Controls;
 

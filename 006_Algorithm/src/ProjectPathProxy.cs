@@ -1,4 +1,3 @@
-using DHAlgorithm;
 using ObdeVio;
 
 namespace Algorithm

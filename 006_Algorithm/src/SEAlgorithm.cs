@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
-using AcousticsFunc;
-using DataOperator;
-using DataCollect;
 
 namespace Algorithm
 {
@@ -493,7 +490,7 @@ namespace Algorithm
             // files which use 4 and the slot count.
             int headSize = 960;
             dataOperator.SetParam(m_SampleDataCollect, headSize, GetInstantBlockSize(), GetSampleFreq(), 1);
-            dataOperator.OpenFile(strDir, name, suffix, bCreate);
+            dataOperator.OpenFile(strDir, name, suffix, bCreate, false, true);
             if (bCreate)
             {
                 SaveBlockDataFileHeader(signal, dataOperator, 0);
@@ -579,7 +576,7 @@ namespace Algorithm
             signal.SetDataOperator(dataOperator);
             int headSize = 4;
             dataOperator.SetParam(m_SampleDataCollect, headSize, GetInstantBlockSize(), GetSampleFreq(), shareCount);
-            dataOperator.OpenFile(strDir, name, suffix, bCreate);
+            dataOperator.OpenFile(strDir, name, suffix, bCreate, false, true);
             if (bCreate)
             {
                 SaveStatDataFileHeader(signal, dataOperator, 0);
@@ -834,8 +831,8 @@ namespace Algorithm
                             float[] finalP = null;
                             //计算动态声学量
                             AcousticsFunc.CalcLoudAndSharp(floats, floats.Length, 70f, GetSampleFreq(), 0, ref ld,
-                                ref sp, ref specficLD,
-                                ref soundP, ref finalP);
+                                ref sp, out specficLD,
+                                out soundP, out finalP);
                             seFunc.Calc(floats);
                             
                             //处理声学量数据及存储
@@ -843,7 +840,7 @@ namespace Algorithm
                             float lae = 0f;
                             float psil = 0f;
                             float nr = 0f;
-                            seFunc.GetData(nBlockIndex, ref leq, ref lae, ref psil, ref nr);
+                            seFunc.GetData(nBlockIndex, out leq, out lae, out psil, out nr);
 
                             ProcessSEData(seSignalSet, seAssociateAlgorithm.dataOperators[0],
                                 instantIndex, nBlockIndex, x, bWriteData, ld, sp, leq, lae, psil, nr);
@@ -880,7 +877,7 @@ namespace Algorithm
                             if (offsetDataBuffer10x >= n10x)
                             {
                                 float[] lp = null;
-                                AcousticsFunc.CalcLp(dataBuffer10x, dataBuffer10x.Length / n10x, GetSampleFreq(), winType, GroupParameters.m_fltBaseSoundPress, ref lp);
+                                AcousticsFunc.CalcLp(dataBuffer10x, dataBuffer10x.Length / n10x, GetSampleFreq(), winType, GroupParameters.m_fltBaseSoundPress, out lp);
 
                                 // Level values accumulate in lpBuffer across the whole run; once
                                 // the next append would reach maxBufferSize (1,048,576 floats), no

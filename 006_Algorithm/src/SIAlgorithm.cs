@@ -4,10 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Runtime.InteropServices;
-using ObdeVio.AlgorithmLib;
 
-using CommonInterface.信号;
-using CommonInterface.Group组;
 
 using AnalysisInterface;
 using System.Xml;
@@ -259,7 +256,7 @@ namespace Algorithm
         public override Signal CreateSignal(int _type)
         {
             Signal res = null;
-            switch ((SIGNAL_TYPE)_type)
+            switch (_type)
             {
                 case SIGNAL_TYPE.SIGNAL_SOUNDOCT:
                     // While signals are being recreated, the current DesSignals count picks the
@@ -525,7 +522,7 @@ namespace Algorithm
             {
                 // Errors are logged and swallowed, so the rest of this update, including the
                 // change events, is skipped.
-                ObdeVio.Utility.WriteLog(err.Message + err.StackTrace, ObdeVio.Utility.LogLevel.ERROR);
+                ObdeVio.Utility.WriteLog(err.Message + err.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
         }
 
@@ -544,8 +541,8 @@ namespace Algorithm
                 GroupParameters.m_OctAlgParam.m_WeightType,
                 GroupParameters.m_OctAlgParam.m_OctaveLowIndex,GroupParameters.m_OctAlgParam.m_OctaveHighIndex,
                 GroupParameters.m_SoundBaseParam.m_fltBaseSoundStreng,GroupParameters.m_SoundBaseParam.m_fltBaseSoundPress,
-                GroupParameters.m_IsPlusOnly,ref effict,
-                ref Li,ref LpB,ref DeltaPI0,ref Ld, ref Ls, ref BandTotalSPL);
+                GroupParameters.m_IsPlusOnly,out effict,
+                out Li,out LpB,out DeltaPI0,out Ld, out Ls, out BandTotalSPL);
         }
 
         protected void DealOcataveData(SoundOctaveSignal signal, int nInstantIndex, int nBlockIndex, float[] octData, int index)

@@ -65,7 +65,7 @@ namespace Algorithm
 
             SoundPowerOctSignal soundPowerOctSignal = new SoundPowerOctSignal();
            soundPowerOctSignal.ChangeSignalName("Lw");
-            soundPowerOctSignal.SetSoundPowerOctaveDataType(SoundPowerOctaveDataType.Lw);
+            soundPowerOctSignal.SetSoundPowerOctaveDataType(SoundPowerOctDataType.Lw);
             destination.Add(soundPowerOctSignal);
 
 
@@ -504,7 +504,7 @@ namespace Algorithm
                         paramters.OctaveParameters.m_OctaveType, paramters.OctaveParameters.m_WeightType, paramters.OctaveParameters.m_OctaveLowIndex, paramters.OctaveParameters.m_OctaveHighIndex, out pbi[faceSignaleIndex], out Lbaver, out Lwi[faceSignaleIndex], out wwithsignal, out inputwithSignal);
                     currentlstWdata.Add(Lwi[faceSignaleIndex]); //需要单个Lwi值的addItle.
                 }
-                AcousticsFunc.CalcLwi(Lwi, pbi, valueCount, ref ChangedLwi[valueIndex], ref allLwi[valueIndex],  ref pbisplus[valueIndex]);
+                AcousticsFunc.CalcLwi(Lwi, pbi, valueCount, out ChangedLwi[valueIndex], out allLwi[valueIndex],  out pbisplus[valueIndex]);
           
                 currentlstWdata.Add(ChangedLwi[valueIndex]);   //需要Pw时间历程的addItle
             }

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using DHDataOperation;
-using DHVibration;
 using ObdeVio;
-using ACCTools;
 
 namespace Algorithm
 {

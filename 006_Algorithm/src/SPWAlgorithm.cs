@@ -4,13 +4,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-using Algorithm.HOAAlgorithms;
 
 using ObdeVio;
 
 #endregion
 
 
+using CommonControl;
 namespace Algorithm
 {
     ///<summary>

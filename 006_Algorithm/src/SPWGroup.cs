@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using DHDataOperation;
 using ObdeVio;
-using DHVibration;
 using System.Windows.Forms;
 using System.Data;
 

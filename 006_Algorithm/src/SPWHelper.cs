@@ -2,9 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using AnalysisAcoustics.Globalization;
-using DataTransferService;
-using VibrationWpfLib;
 
 #endregion
 

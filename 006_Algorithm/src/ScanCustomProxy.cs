@@ -1,7 +1,3 @@
-using AnalysisAcoustics.Globalization;
-using VibrationWpfLib;
-using VibrationWpfLib.Algorithm;
-using ObdeVio = VibrationWpfLib.ObdeVio;
 
 namespace Algorithm
 {

@@ -1,5 +1,3 @@
-using AnalysisAcoustics.Globalization;
-using VibrationWpfLib;
 
 namespace Algorithm
 {

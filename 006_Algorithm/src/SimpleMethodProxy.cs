@@ -1,3 +1,4 @@
+using WPFControls_DH.AnalysisAcoustics;
 namespace Algorithm
 {
     public class SimpleMethodProxy : BaseMethodProxy

@@ -231,11 +231,11 @@ namespace Algorithm
                 AddSourceSignal(s);
             }
             //2  创建新的 数据通道
-            CreateSoundCoefficientSignal(refSignal,(int)TestDH.SignalType.ST_PsSAlphaAnaAlg);
-            CreateSoundCoefficientSignal(refSignal,(int)TestDH.SignalType.ST_PsHcAnaAlg);
-            CreateSoundCoefficientSignal(refSignal, (int)TestDH.SignalType.ST_PsGsAnaAlg);
-            CreateSoundCoefficientSignal(refSignal, (int)TestDH.SignalType.ST_PsZsAnaAlg);
-            CreateSoundCoefficientSignal(refSignal, (int)TestDH.SignalType.ST_PsSAlpha2AnaAlg);
+            CreateSoundCoefficientSignal(refSignal,(int)SignalType.ST_PsSAlphaAnaAlg);
+            CreateSoundCoefficientSignal(refSignal,(int)SignalType.ST_PsHcAnaAlg);
+            CreateSoundCoefficientSignal(refSignal, (int)SignalType.ST_PsGsAnaAlg);
+            CreateSoundCoefficientSignal(refSignal, (int)SignalType.ST_PsZsAnaAlg);
+            CreateSoundCoefficientSignal(refSignal, (int)SignalType.ST_PsSAlpha2AnaAlg);
             PrepareAlgModule(false, true);
             // Only the offline side records and creates files; online instances never open files.
             if (!m_IsOnLineStatus)//界面端双通道分析算法
@@ -317,7 +317,7 @@ namespace Algorithm
         /// The save-data algorithm maps its fast-save files for the size given in sampleinfo.
         /// StopSample then trims them with ModifyFileLength.
         /// </summary>
-        public override void PrepareSample(Type.Sample_Info sampleinfo)
+        public override void PrepareSample(Sample_Info sampleinfo)
         {
             base.PrepareSample(sampleinfo);
             PrepareAlg();
@@ -680,11 +680,11 @@ namespace Algorithm
       public override void ChangeSaveFileStatus(List<string> lstSignalSerialNumber, bool bSaveFile)
       {
           List<int> lstType = new List<int>();
-          lstType.Add((int)DataExchangeDef.SignalType.ST_PsSAlphaAnaAlg);
-          lstType.Add((int)DataExchangeDef.SignalType.ST_PsSAlpha2AnaAlg);
-          lstType.Add((int)DataExchangeDef.SignalType.ST_PsHcAnaAlg);
-          lstType.Add((int)DataExchangeDef.SignalType.ST_PsGsAnaAlg);
-          lstType.Add((int)DataExchangeDef.SignalType.ST_PsZsAnaAlg);
+          lstType.Add((int)SignalType.ST_PsSAlphaAnaAlg);
+          lstType.Add((int)SignalType.ST_PsSAlpha2AnaAlg);
+          lstType.Add((int)SignalType.ST_PsHcAnaAlg);
+          lstType.Add((int)SignalType.ST_PsGsAnaAlg);
+          lstType.Add((int)SignalType.ST_PsZsAnaAlg);
 
           //对于数据存在变化的先删除原来的
           SourceDataOperator dataOperator = null;
@@ -965,7 +965,7 @@ namespace Algorithm
                 nType = DesSignal.GetSignalType();
                 switch (nType)
                 {
-                    case (int)TestDH.SignalType.ST_PsSAlphaAnaAlg:
+                    case (int)SignalType.ST_PsSAlphaAnaAlg:
                         DesSignal.CalXData(0, GetAnalysisBlockSize(), ref pXData);
                         DesSignal.SaveBlockDataToBuffer(nBlockIndex, GetAnalysisBlockSize(), pAlpha, pXData, false, false);
                         // The file write goes through the save-data algorithm's operators, not
@@ -975,7 +975,7 @@ namespace Algorithm
                             saveDataAlg.m_DataOperatorA1.SaveBlockData(nBlockIndex, pAlpha, GetAnalysisBlockSize(), 0);
                         }
                         break;
-                    case (int)TestDH.SignalType.ST_PsSAlpha2AnaAlg:
+                    case (int)SignalType.ST_PsSAlpha2AnaAlg:
                         {
                             // The band-averaged channel has m_Octave.GetFreqCount() points with
                             // band-centre x values, not GetAnalysisBlockSize() lines, so its
@@ -989,7 +989,7 @@ namespace Algorithm
                             saveDataAlg.m_DataOperatorA2.SaveBlockData(nBlockIndex, pOctaveData, nOctaveCount, 0);}
                         }
                         break;
-                    case (int)TestDH.SignalType.ST_PsHcAnaAlg:
+                    case (int)SignalType.ST_PsHcAnaAlg:
                         {
                             // Hc, Gs and Zs are published as one real value per line: the
                             // reciprocal of the complex magnitude, taken from interleaved re/im
@@ -1002,7 +1002,7 @@ namespace Algorithm
                             saveDataAlg.m_DataOperatorHc.SaveBlockData(nBlockIndex, pHcData, GetAnalysisBlockSize(), 0);}
                         }
                         break;
-                    case (int)TestDH.SignalType.ST_PsGsAnaAlg:
+                    case (int)SignalType.ST_PsGsAnaAlg:
                         {
                             float[] pGSdata = ConvertComplexTofloat(pFltGs, GetAnalysisBlockSize());
                             DesSignal.CalXData(0, GetAnalysisBlockSize(), ref pXData);
@@ -1012,7 +1012,7 @@ namespace Algorithm
                              saveDataAlg.m_DataOperatorGs.SaveBlockData(nBlockIndex, pGSdata, GetAnalysisBlockSize(), 0);}
                         }
                         break;
-                    case (int)TestDH.SignalType.ST_PsZsAnaAlg:
+                    case (int)SignalType.ST_PsZsAnaAlg:
                         {
                             float[] pZSdata = ConvertComplexTofloat(pFltZs, GetAnalysisBlockSize());
                             DesSignal.CalXData(0, GetAnalysisBlockSize(), ref pXData);
@@ -1403,10 +1403,10 @@ namespace Algorithm
                ref  m_Param.m_WeightType,
                ref  m_Param.m_OctaveHighIndex,
                ref  m_Param.m_OctaveLowIndex,
-               ref  m_Param.m_StartPos,
-                ref m_Param.m_CenterFreqNum, 
-                ref m_Param.m_StartFreq , 
-                ref m_Param.m_EndFreq , 
+               out  m_Param.m_StartPos,
+                out m_Param.m_CenterFreqNum, 
+                out m_Param.m_StartFreq , 
+                out m_Param.m_EndFreq , 
                 bChangeLow );
         }
 

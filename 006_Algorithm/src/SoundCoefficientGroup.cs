@@ -45,7 +45,7 @@ namespace Algorithm
             DHAlgorithm dhAlgorithm = null;
             // Only the sound coefficient type is handled. Any other type returns null, so callers
             // must check the result.
-            if ((ALGORITHM_TYPE)t == ALGORITHM_TYPE.ALG_SOUNDCOEFFICIENT)
+            if (t == (int)TestDH.AlgorithmType.AT_CpbWeiSoundTSPAlg)
             {
                 dhAlgorithm = CreateSoundCoefficientAlgorithm();
             }
@@ -447,7 +447,7 @@ namespace Algorithm
         /// </summary>
         private void CalStartPosAndFreqNum(bool bChangeLow)
         {
-            Octave.GetOctaveFreqNumAndStartPos((int)m_Param.m_OctaveType, ref m_Param.m_WeightType, ref m_Param.m_OctaveHighIndex, ref m_Param.m_OctaveLowIndex, ref m_Param.m_StartPos, ref m_Param.m_CenterFreqNum, ref m_Param.m_StartFreq, ref m_Param.m_EndFreq, bChangeLow);
+            Octave.GetOctaveFreqNumAndStartPos((int)m_Param.m_OctaveType, ref m_Param.m_WeightType, ref m_Param.m_OctaveHighIndex, ref m_Param.m_OctaveLowIndex, out m_Param.m_StartPos, out m_Param.m_CenterFreqNum, out m_Param.m_StartFreq, out m_Param.m_EndFreq, bChangeLow);
         }
 
         //获取起始频率

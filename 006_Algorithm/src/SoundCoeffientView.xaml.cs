@@ -9,9 +9,6 @@ using System.IO;
 
 using FenbeVel;
 using CommonInterface;
-using CommonInterface.Other;
-using CommonInterface.Const;
-using DHAlgorithm;
 using ObdeVio;
 namespace Algorithm
 {
@@ -247,7 +244,7 @@ namespace Algorithm
 
             List<Signal> AllSignal = new List<Signal>();
 
-            List<int> signalTypes = m_Analysis.m_AlgorithmQuery.GetGroupInputSignalType((int)MODULE_TYPE.ALGORITHM_COLOR_GROUP, ALGORITHM_TYPE.RESERVED_ALGORITHM);
+            List<int> signalTypes = m_Analysis.m_AlgorithmQuery.GetGroupInputSignalType((int)MODULE_TYPE.ALGORITHM_COLOR_GROUP, 0);
             //更新上面两个集合的一些数据
             foreach (RunInfo p in allRunInfo)
             {

@@ -16,7 +16,7 @@ namespace Algorithm
 		public SoundMatrixAlgorithm()
 		{
 			m_AlgorithmType = AlgorithmType.AT_SoundMatrix;
-			m_ExistSignalTypes.Add(SignalType.PostProcess_SoundMatrix);
+			m_ExistSignalTypes.Add((int)SignalType.PostProcess_SoundMatrix);
 			m_FileName = Guid.NewGuid().ToString();
 		}
 

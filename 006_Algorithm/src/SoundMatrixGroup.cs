@@ -2,7 +2,6 @@ using System.Windows.Threading;
 using CommonInterface;
 using System.Xml;
 using System.Windows;
-using MeaAcoustics;
 
 namespace Algorithm
 {

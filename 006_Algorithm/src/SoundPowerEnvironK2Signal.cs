@@ -1,8 +1,8 @@
+extern alias ZalneBexLib;
 using System;
 using ObdeVio;
-using ZalneBex;
+using ZalneBexLib::ZalneBex;
 using AnalysisInterface;
-using AnalysisCommon;
 
 namespace Algorithm
 {
@@ -36,7 +36,9 @@ namespace Algorithm
         {
             float[] xData = null;
             OctaveAlgParam param = GetOctaveAttri().m_AlgParam;
-            long length = AlgoUtil.CalXDataForSoundOctave(param, iStart, nCount, ref xData);
+            // The helper takes ZalneBex's OctaveAlgParam and reads these three fields of it.
+            var xParam = new ZalneBexLib::Algorithm.OctaveAlgParam { m_OctaveType = param.m_OctaveType, m_StartPos = param.m_StartPos, m_CenterFreqNum = param.m_CenterFreqNum };
+            long length = AlgoUtil.CalXDataForSoundOctave(xParam, iStart, nCount, ref xData);
 
             if (length == 0)
             {

@@ -28,7 +28,7 @@ namespace Algorithm
 
         public SoundPressAlgorithm()
         {
-            m_AlgorithmType = (int)ALGORITHM_TYPE.声压测量;
+            m_AlgorithmType = (int)ALGORITHMTYPES.SINGLE_PRESSURE;
             m_ExistSignalTypes.Add((int)SIGNAL_TYPE.倍频程信号);
             m_ExistSignalTypes.Add((int)SIGNAL_TYPE.声压声级信号);
             m_FileName = Guid.NewGuid().ToString();

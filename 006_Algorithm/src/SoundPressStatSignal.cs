@@ -1,6 +1,7 @@
+extern alias ZalneBexLib;
 using System;
 using System.Collections.Generic;
-using ZalneBex;
+using ZalneBexLib::ZalneBex;
 
 namespace Algorithm
 {

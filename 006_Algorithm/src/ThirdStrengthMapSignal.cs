@@ -1,4 +1,3 @@
-using CommonInterface.信号;
 
 namespace Algorithm
 {

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Data;
 
 using Algorithm;
-using Setups;
 
 namespace Algorithm
 {
@@ -62,17 +61,17 @@ namespace Algorithm
         {
             // Tag these controls according to the group type.
             // Refer to the constants defined in Group.cs.
-            this.miTorque.Uid = ((int)Group.GROUP_TYPE.TORQUE_PROFILE).ToString();
+            this.miTorque.Uid = ((int)DemoMathDefine.TORQUE_GROUP).ToString();
             // Menu_Click reads these Uid values as the group type, so a child item without a Uid
             // gives CreateGroup whatever ExtFunction.ToInt returns for it.
-            this.miFFT.Uid = ((int)Group.GROUP_TYPE.FFT).ToString();
+            this.miFFT.Uid = ((int)DemoMathDefine.FFT_GROUP).ToString();
 
             this.algorithmListControl.Items.GroupDescriptions.Clear();
             // Assigning a new collection raises PropertyChanged, so the grid rebinds to it.
             WpfGroups = new ObservableCollection<WpfGroup>();
             ((CollectionView)(this.algorithmListControl.Items)).GroupDescriptions.Add(
                               new PropertyGroupDescription("GroupName"));
-            this.miStat.Uid = ((int)Group.GROUP_TYPE.STATISTIC).ToString();
+            this.miStat.Uid = ((int)DemoMathDefine.STAT_GROUP).ToString();
         }
 
         #endregion
@@ -81,7 +80,7 @@ namespace Algorithm
         /// Must run before any menu or delete click, since those handlers use m_DHAnalysis. If
         /// analysis is not a DHAnalysis, m_DHAnalysis becomes null and InitDataGrid fails on it.
         /// </summary>
-        public void SetInterface(Analysis analysis, Setups.ILookupSignal ilookupSignal, Setups.IProject _iproject)
+        public void SetInterface(Analysis analysis, ILookupSignal ilookupSignal, IProject _iproject)
         {
             m_ILookupSignal = ilookupSignal;
             m_DHAnalysis = analysis as DHAnalysis;
@@ -174,7 +173,7 @@ namespace Algorithm
             // which is null if the group's type and class do not agree.
             switch (group.GroupType)
             {
-                case (int)Group.GROUP_TYPE.FFT:
+                case (int)DemoMathDefine.FFT_GROUP:
                     FFTView fftview = new FFTView();
                     fftview.Init(group as FFTDemoGroup, m_ILookupSignal);
                     // Owner keeps the modal dialog above the main window; ShowDialog blocks until
@@ -182,13 +181,13 @@ namespace Algorithm
                     fftview.Owner = Application.Current.MainWindow;
                     fftview.ShowDialog();
                     break;
-                case (int)Group.GROUP_TYPE.STATISTIC:
+                case (int)DemoMathDefine.STAT_GROUP:
                     StatView statview = new StatView();
                     statview.Init(group as StatDemoGroup, m_ILookupSignal);
                     statview.Owner = Application.Current.MainWindow;
                     statview.ShowDialog();
                     break;
-                case (int)Group.GROUP_TYPE.TORQUE_PROFILE:
+                case (int)DemoMathDefine.TORQUE_GROUP:
                     TorqueView torqueview = new TorqueView();
                     torqueview.Init(group as TorqueDemoGroup, m_ILookupSignal);
                     torqueview.Owner = Application.Current.MainWindow;

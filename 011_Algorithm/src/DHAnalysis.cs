@@ -1,5 +1,4 @@
 using System;
-using DynamicHOperating;
 using Algorithm; // for Analysis
 
 namespace Algorithm

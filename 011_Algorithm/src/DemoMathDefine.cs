@@ -1,4 +1,3 @@
-using AnalysisBase;
 namespace Algorithm
 {
     public class DemoMathDefine

@@ -1,12 +1,11 @@
 using System.Xml;
 using AnalysisInterface;
-using DHAlgorithm;
 
 namespace Algorithm
 {
     public class FFTDemoGroup : Group
     {
-        protected FFTParam m_FFTAlgParam;
+        protected FFTParam m_FFTAlgParam = new FFTParam();
         //---------------------------------------------------------------
         public FFTDemoAlgorithm CreateFFTAlogrithm()
         {
@@ -24,9 +23,9 @@ namespace Algorithm
         }
 
         //------------------------------------------------------------------------
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int algType)
+        public override DHAlgorithm CreateDHAlgorithm(int algType)
         {
-            DHAlgorithm.DHAlgorithm dhAlg = null;
+            DHAlgorithm dhAlg = null;
             switch (algType)
             {
                 // Only type 0 is known here; any other value returns null, so callers must check

@@ -1,5 +1,3 @@
-using DHAlgorithm;
-using Interface;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -110,7 +108,7 @@ namespace Algorithm
         {
             // The analysis is looked up by its source signal, so each signal is expected to feed
             // at most one algorithm in the group.
-            DHAlgorithm.DHAlgorithm algorithm = m_FFTGroup.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm algorithm = m_FFTGroup.FindAlgBaseSourceSignal(signal);
             m_FFTGroup.DeleteAlgorithm(algorithm);
         }
 
@@ -122,7 +120,7 @@ namespace Algorithm
         Signal GetDesSignal(Signal signal)
         {
             Signal desSignal = null;
-            DHAlgorithm.DHAlgorithm algorithm = m_FFTGroup.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm algorithm = m_FFTGroup.FindAlgBaseSourceSignal(signal);
             if (algorithm != null)
             {
                 if (algorithm.DesSignals != null

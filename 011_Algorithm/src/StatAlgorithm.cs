@@ -76,7 +76,7 @@ namespace Algorithm
         private Signal CreateStatSignal(Signal inputSignal, int index = 0)
         {
             StatDemoSignal StatDemoMaxSignal = new StatDemoSignal();
-            (StatDemoMaxSignal.GetStatAttri() as StatAttri).m_DataType = index;
+            (StatDemoMaxSignal.GetStatAttri() as StatAttri).m_nDataType = index;
 
             if (inputSignal != null)
             {
@@ -212,7 +212,7 @@ namespace Algorithm
         #endregion
 
         #region Deal SampleData
-        public override void PrepareSample(AnalysisInterface.Sample_Info sampleInfo)
+        public override void PrepareSample(Sample_Info sampleInfo)
         {
             base.PrepareSample(sampleInfo);
 
@@ -319,9 +319,9 @@ namespace Algorithm
                             statDemoSignal.GetXData(startBlockIndex, 1, ref time);
                             nCurrentIndex = statDemoSignal.GetCurrentIndexBaseBlockIndex(numReadFromSourceSignal, startBlockIndex);
 
-                            // m_DataType is 0 for a Max signal and 1 for a Min signal, so it picks
+                            // m_nDataType is 0 for a Max signal and 1 for a Min signal, so it picks
                             // m_Buffer[0] (max) or m_Buffer[1] (min) for each derived signal.
-                            base.DesSignals[k].SaveStatDataToBuffer(numReadFromSourceSignal, nCurrentIndex, m_Buffer[attri.m_DataType], time[0], null, false);
+                            base.DesSignals[k].SaveStatDataToBuffer(numReadFromSourceSignal, nCurrentIndex, m_Buffer[attri.m_nDataType], time[0], null, false);
                         }
                         if (IsStore())//有存储状态的信号才把数据写到文件里面
                         {

@@ -4,7 +4,13 @@ namespace Algorithm
 {
     public class StatDemoGroup : Group
     {
-        private StatDemoAlgParam m_StatParam;
+        private StatDemoAlgParam m_StatParam = new StatDemoAlgParam();
+
+        public StatDemoGroup()
+        {
+            // saved with the group and handed back to DHAnalysis.CreateGroup when it is loaded
+            m_GroupType = DemoMathDefine.STAT_GROUP;
+        }
 
         public StatAlgorithm CreateStatAlgorithm()
         {

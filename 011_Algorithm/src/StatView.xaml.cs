@@ -3,9 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Msadhlg;
-using DHAlgorithm;
-using AnalysisBase;
 namespace Algorithm
 {
     /// <summary>
@@ -94,7 +91,7 @@ namespace Algorithm
         {
             // Assumes an algorithm exists for this signal; the cast and delete are not guarded
             // against a missing match.
-            DHAlgorithm.DHAlgorithm alg = (DHAlgorithm.DHAlgorithm)m_Group.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(signal);
             m_Group.DeleteAlgorithm(alg);
         }
         /// <summary>
@@ -107,7 +104,7 @@ namespace Algorithm
             Signal desSig = null;
             // Only the first destination signal is returned; null when no algorithm or no
             // destinations exist.
-            DHAlgorithm.DHAlgorithm alg = (DHAlgorithm.DHAlgorithm)m_Group.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(signal);
             if (alg != null && alg.DesSignals != null && alg.DesSignals.Count > 0)
             {
                 desSig = alg.DesSignals[0];

@@ -51,7 +51,7 @@ namespace Algorithm
 
 
 
-            m_AlgorithmType = AlgorithmType.Off_Line;
+            m_AlgorithmType = DemoMathDefine.TORQUE_ALGORITHM;
 
 
 

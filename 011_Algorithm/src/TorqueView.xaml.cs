@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AnalysisInterface.Windows;
-using DHAlgorithm;
 
 
 namespace Algorithm
@@ -229,7 +227,7 @@ namespace Algorithm
         private Signal GetDesSignal( Signal signal )
         {
             Signal res = null;
-            DHAlgorithm.DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal( signal ) as DHAlgorithm.DHAlgorithm;
+            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal( signal ) as DHAlgorithm;
             // Only the first destination signal is reported as the output; null is returned when
             // no algorithm is found for the source or it has no outputs.
             if ( alg != null && alg.DesSignals != null && alg.DesSignals.Count > 0 )

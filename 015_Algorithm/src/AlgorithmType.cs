@@ -23,5 +23,8 @@ namespace Algorithm
         public const int FreqDomainDifferentialAlgorithm = 43;
         // AnalysisRainFlow's (023) algorithm code: the type its RainFlowGroup.CreateDHAlgorithm builds
         public const int RainFlow = 0;
+        // AnalysisAcoustics' (006) codes: SEGroup.CreateDHAlgorithm builds type 3; SoundMatrixGroup takes any
+        public const int SOUNDQUALITY = 3;
+        public const int AT_SoundMatrix = 0; // chosen: no file records it
     }
 }

@@ -13,7 +13,7 @@ namespace Algorithm
         public int m_nAverageCount;//平均次数
         public int m_nOverlap;//重叠度
         public float m_fltGeZhi;//定义谱线分辨力
-        public WindowParam m_WindowParam;//窗计算相关
+        public WindowParam m_WindowParam = new WindowParam();//窗计算相关(新参数为默认窗；Clone、Load、Save都要用它)
 
         public int m_bZoomFFTAve;//ZoomFFT是否平均后插值
         public float m_ZoomFFTStartFreq;//zoomfft起始频率

@@ -122,6 +122,10 @@ namespace Algorithm
         public const int SIGNAL_TYPE_SOUNDPOWER_F = 115;						//A计权声功率及能量平均声功率级指标 
         public const int SIGNAL_TYPE_LANGUAGEDEFINITION = 116;					//语言清晰度
         public const int SIGNAL_SOUNDSTRENGTHMAP = 117;                        //第三类声强图(ThirdStrengthMapSignal)；树中无记载，选定值
+        // 声学分析(006)文件所用的名称
+        public const int SIGNAL_SOUNDOCT = SIGNAL_TYPE_OCTAVE_SOUND, 倍频程信号 = SIGNAL_TYPE_OCTAVE_SOUND;
+        public const int 声压声级信号 = SIGNAL_TYPE_SOUNDPRESS_STAT, SIGNAL_SOUNDSTAT = SIGNAL_TYPE_SOUNDSTRENG_STAT;
+        public const int SIGNAL_TYPE_ENVIRON_K2 = SIGNAL_TYPE_ENVIRON_COIEF_K2;
         public const int SIGNAL_TYPE_FOURIER = 131;							    //傅里叶分析
         /// <summary>
         /// Spelled SIGNA_TYPE_ rather than SIGNAL_TYPE_; code that refers to it must use this exact

@@ -57,5 +57,16 @@ namespace Algorithm
         ST_BAR_SG4 = 925,
         ST_BAR_ACCUP = 926,
         ST_POST_PROCESS = 927,
+        // 声学分析(006)的信号：评价量与统计量取 SIGNAL_TYPE 中同义的编号；吸声系数的五种结果树中无处记载，取选定值
+        SOUND_EVALUATE_MEASURE = SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMEASURE, SoundEvaluateMeasure = SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMEASURE,
+        SOUND_EVALUATE_ACUITY = SIGNAL_TYPE.SIGNAL_TYPE_ACUITY, SoundEvaluateAcuity = SIGNAL_TYPE.SIGNAL_TYPE_ACUITY,
+        ACOUSTICS_SOUND_QUALITY_STAT_DATA = SIGNAL_TYPE.SIGNAL_TYPE_MEASURE_STAT,
+        STAT_DATA = SIGNAL_TYPE.SIGNAL_TYPE_ACUITY_STAT,
+        PostProcess_SoundMatrix = SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMATRIX,
+        ST_PsSAlphaAnaAlg = 928,                                        //吸声系数
+        ST_PsHcAnaAlg = 929,                                            //校准因子Hc
+        ST_PsSAlpha2AnaAlg = 930,                                       //吸声系数(二)
+        ST_PsGsAnaAlg = 931,                                            //反射因数
+        ST_PsZsAnaAlg = 932,                                            //声阻抗率
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Xml;
 
 namespace Algorithm
@@ -6,6 +7,8 @@ namespace Algorithm
     /// <summary>
     /// 加窗参数：窗类型及窗的起止宽度(占分析块长度的比例，0到1)
     /// </summary>
+    // laid out so that the FFT signal headers holding it (written by ObjectBytesMutualConvert) marshal it inline
+    [StructLayout(LayoutKind.Sequential)]
     public class WindowParam
     {
         protected const string XML_WINTYPE = "WinType";

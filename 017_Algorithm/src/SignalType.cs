@@ -4,8 +4,9 @@ namespace Algorithm
     /// 本部件(数学计算)所产生/支持的信号类型编号，值取 SIGNAL_TYPE 中同义的编号。
     /// 与 AnalysisInterface 的 Algorithm.SignalType(硬件信号类型)同名而各属一个程序集，本部件内用此类。
     /// 用 const int 以便既能直接赋给 m_SignalType，也能写成 (int)SignalType.X。
+    /// 只在本部件内可见，引用本部件的部件(如 AnalysisAcoustics)见到的是 AnalysisInterface 的那个。
     /// </summary>
-    public static class SignalType
+    internal static class SignalType
     {
         public const int SRS = SIGNAL_TYPE.SIGNAL_TYPE_SRS_MAX;
         public const int PSR = SIGNAL_TYPE.SIGNAL_TYPE_SRS_POSITIVE;

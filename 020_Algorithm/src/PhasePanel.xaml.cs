@@ -249,7 +249,7 @@ namespace Algorithm
                 }
             }
             listInputChannel.ItemsSource = null;
-            FenbeVel.CtrlExtFun.BindData<List<SChannel>>(this.listInputChannel, sourceChannel);
+            FenbeVel.CtrlExtFun.BindData<List<SChannel>>(this.listInputChannel, sourceChannel, string.Empty);
 
             //D20170411-解决转速角度域分析信号转速通道不显示的问题
             FenbeVel.CtrlExtFun.SetControlEnable(true, this.btnCreate);
@@ -727,7 +727,7 @@ namespace Algorithm
             }
             this.txtBlockAnalysisMode.Visibility = Visibility.Collapsed;
 
-            FenbeVel.CtrlExtFun.BindData<List<SChannel>>(this.listInputChannel, this.sourceChannel);
+            FenbeVel.CtrlExtFun.BindData<List<SChannel>>(this.listInputChannel, this.sourceChannel, string.Empty);
             if (orderProxy.CurrentGroup != null)
             {
                 // When the group had to adjust its parameters, the order and mode controls that
@@ -1069,7 +1069,7 @@ namespace Algorithm
             OrderGroup group = null;
             if (this.analysis != null)
             {
-                group = this.analysis.CreateGroup((int)AlgorithmType.ORDERALG) as OrderGroup;
+                group = this.analysis.CreateGroup(OrderDefine.OrderType) as OrderGroup;
                 group.IsHzOrder = false;
                 int max = orderProxy.Groups.Count > 0 ? orderProxy.Groups.Max((G) => { return G.SerialID; }) : 0;
                 group.SerialID = max + 1;

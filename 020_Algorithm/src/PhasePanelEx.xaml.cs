@@ -620,7 +620,7 @@ namespace Algorithm
                 IsChecked = sourceChannel.Count(item => item.IsChecked) == sourceChannel.Count
             });
             this.txtBlockAnalysisMode.Visibility = Visibility.Collapsed;
-            FenbeVel.CtrlExtFun.BindData(listInputChannel, sourceChannel);
+            FenbeVel.CtrlExtFun.BindData(listInputChannel, sourceChannel, string.Empty);
             if (orderProxy.CurrentGroup != null)
             {
                 #region 数据存在时布置显示
@@ -855,7 +855,7 @@ namespace Algorithm
             OrderGroup og = null;
             if (analysis != null)
             {
-                og = analysis.CreateGroup((int)AlgorithmType.Alg_Order) as OrderGroup;
+                og = analysis.CreateGroup(OrderDefine.OrderType) as OrderGroup;
                 // If CreateGroup returns something other than an OrderGroup, og is null and this
                 // line throws.
                 og.IsHzOrder = true;

@@ -42,9 +42,9 @@ namespace Algorithm
         #region Line Color
         private void rectColor_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            int source;
+            int source = 0;
             // A null brush leaves both the swatch and the signal colour unchanged.
-            var result = FenbeVel.ElriTix.GetColorBrush(out source, null);
+            var result = FenbeVel.ElriTix.GetColorBrush(ref source, null);
             if (result != null)
             {
                 rectColor.Fill = result;
@@ -174,7 +174,7 @@ namespace Algorithm
 
                     float endTime = (float)signal.GetStatBufferMaxTime();
                     var listValues = new List<float[]>();
-                    signal.ReadStatDataFromBuffer(index, endTime - maxCount < 0 ? 0 : endTime - maxCount, endTime, ref values, ref offsets, ref listValues);
+                    signal.ReadStatDataFromBuffer(index, endTime - maxCount < 0 ? 0 : endTime - maxCount, endTime, out values, out offsets, out listValues);
                     
                     if (listValues.Count > 0)
                     {

@@ -42,7 +42,7 @@ namespace Algorithm
       PluginInfo info = new PluginInfo()
       {
         Key = "FC95877B-5D5A-4635-B503-2433DBACEA29".ToGuid()
-        , Name = MultiLanguage.GetText((int)Algorithm.Algorithm.TextID.ID_PLUGINNAME)
+        , Name = MultiLanguage.GetText(OrderDefine.ShowName)
         , Icon = "/AnalysisMultiOrder;Component/Source/Images/AnalysisOrder.png"
       };
 

@@ -1,5 +1,5 @@
-using DH.Xml;
 using System.Xml;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate
 {

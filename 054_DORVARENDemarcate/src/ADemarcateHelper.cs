@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Channel;
-using DH.Windows.Forms;
 using DORVAREN.Demarcate.Sensor.Model;
 using MSOffice;
-using OfficeReport;
 using OfficeReport.Excel;
 using OfficeReport.Excel.Writers;
 using PreviewControl;
 using Algorithm;
+using DH.Windows.Forms;
 
 namespace DORVAREN.Demarcate
 {

@@ -1,4 +1,3 @@
-using DORVAREN.AnalysisInterface;
 
 namespace DORVAREN.Demarcate
 {

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Algorithm;
-using ChannelLib;
+using ObdeVio;
+using OfficeReport.Excel;
 using DH.Windows.Forms;
 using DH.Xml;
-using ObdeVio;
-using ObdeVio.Windows.Forms;
-using OfficeReport.Excel;
 using Trace = System.Diagnostics.Trace;
 
 namespace DORVAREN.Demarcate

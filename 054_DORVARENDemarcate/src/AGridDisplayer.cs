@@ -1,6 +1,6 @@
 using Algorithm;
-using DH.Windows.Forms;
 using System.Windows.Forms;
+using DH.Windows.Forms;
 
 namespace DORVAREN.Demarcate
 {

@@ -258,6 +258,7 @@ namespace DORVAREN.Demarcate
 
         #region ShowConfig
         public abstract bool ShowConfig();
+        public abstract void Save(ReportComment reportHeader, string fileName);
         #endregion ShowConfig
         #region ParameterControl
         public abstract ADemarcateParameterControl ParameterControl { get; }

@@ -1,8 +1,5 @@
-using DORVAREN.Device.MV2000.HardChannel;
 using ObdeVio;
 using  Algorithm;
-using DORVAREN.Config;
-using DORVAREN.AppContext;
 
 namespace DORVAREN.Demarcate
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
-using WpfDataGrid;
 using System.Windows.Media;
 
 namespace DORVAREN.Demarcate

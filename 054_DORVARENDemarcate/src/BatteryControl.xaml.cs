@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using ObdeVio;
-using DORVAREN.AppAPI.Analysis.HardChannel;
 using System.Windows.Controls.Primitives;
 
 namespace DORVAREN.Demarcate
@@ -22,7 +21,7 @@ namespace DORVAREN.Demarcate
             // The constructor's port is zero-based and is stored one-based, so the hardware lookup
             // below receives Port + 1.
             m_Port = Port + 1;
-            DemarcateEnv.Instance.HardWare.GetStrainSignalMachineID(m_Port, ref m_MachineId);
+            DemarcateEnv.Instance.HardWare.GetStrainSignalMachineID(m_Port, out m_MachineId);
             // The machine id from the hardware is shifted by one before display; with a returned
             // id of 0 the label shows machine 1.
             m_MachineId = m_MachineId + 1;

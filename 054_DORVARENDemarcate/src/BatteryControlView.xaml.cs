@@ -140,7 +140,7 @@
                       control.Visibility = Visibility.Visible;
                       try
                       {
-                        bReturn = DemarcateEnv.Instance.HardWare.GetStrainSignalBattery(control.GetPort(), ref nBattery);
+                        bReturn = DemarcateEnv.Instance.HardWare.GetStrainSignalBattery(control.GetPort(), out nBattery);
                       }
                       catch (Exception)
                       {

@@ -5,8 +5,8 @@ using System.Linq;
 using System.Windows;
 using System.Xml;
 using Channel;
-using DH.Xml;
 using ObdeVio;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate
 {

@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
-using DH.Commons.Language;
-using DORVAREN.Plugin.DataAnalysis.Common;
-using DH.Commons.Language.ManagedAffairs;
 using System.Windows.Forms;
+using ObdeVio;
 
 namespace DORVAREN.Demarcate
 {

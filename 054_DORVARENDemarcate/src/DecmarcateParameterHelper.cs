@@ -1,7 +1,6 @@
 using System.IO;
 using System.Xml;
 using Channel;
-using DHDataAccess;
 using ObdeVio;
 using DH.Xml;
 

@@ -1,4 +1,3 @@
-using DHDataAccess;
 using ObdeVio;
 using Channel;
 

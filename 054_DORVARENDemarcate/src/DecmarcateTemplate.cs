@@ -1,7 +1,6 @@
 namespace DORVAREN.Demarcate
 {
     using System.Collections.Generic;
-    using DORVAREN.Data.Template;
 
     /// <summary>
     /// In-memory form of one Template element: its name, statistics flag, ranges and optional

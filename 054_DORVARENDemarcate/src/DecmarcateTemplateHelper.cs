@@ -1,3 +1,5 @@
+using DH.Xml;
+using DH.Reflect;
 namespace DORVAREN.Demarcate
 {
     using System;
@@ -5,8 +7,6 @@ namespace DORVAREN.Demarcate
     using System.IO;
     using System.Reflection;
     using System.Xml;
-    using DH.Reflect;
-    using DH.Xml;
 
     /// <summary>
     /// 测量模板模板帮助类

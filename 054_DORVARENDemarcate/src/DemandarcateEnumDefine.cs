@@ -22,6 +22,9 @@ namespace DORVAREN.Demarcate
         FirstOpsonin = 1,
         SecondOpsonin = 2,
         System = 3,
+        // Chosen values (no file records them): the scopes the Is29Pzg checks name beside System.
+        Local = 4,
+        NonChannel = 5,
     }
 
     /// <summary>
@@ -53,6 +56,9 @@ namespace DORVAREN.Demarcate
         DH43019 = 2,
         ChnSignal = 4,
         Inside = 5,
+        // Chosen values (no file records them); handed to the device as the source type.
+        DH816 = 6,
+        LockInAmp = 7,
         Unknown = 255
     }
 

@@ -2,16 +2,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using LORDELIX.FormulaParser.Exception;
-using LORDELIX.Global;
-using DHControls;
-using DORVAREN.Demarcate.Battery;
 using DORVAREN.Demarcate.Sensor;
-using DHDomainCommon.Ixmera;
 using ObdeVio;
 using FenbeVel;
 using Utility = ObdeVio.Utility;
-using DHCBTFileAccess;
 
 
 namespace DORVAREN.Demarcate {

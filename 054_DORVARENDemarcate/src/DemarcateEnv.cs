@@ -3,17 +3,12 @@ using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
-using DH;
-using DH.IO;
-using Acquire;
 using Channel;
 using Algorithm;
 using Common;
-using DhcoreCLR;
-using DORVAREN.Lib;
-using DHVI;
 using ObdeVio;
-using DataStruct;
+using DH;
+using DH.IO;
 
 namespace DORVAREN.Demarcate
 {
@@ -175,7 +170,7 @@ namespace DORVAREN.Demarcate
         {
 
             GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (CurrentDemarcateItem.MeasureType.Count < 1 || CurrentDemarcateItem.MeasureType.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (CurrentDemarcateItem.MeasureType.Count < 1 || CurrentDemarcateItem.MeasureType.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
         }
         /// <summary>
         /// 是否已经下载过参数
@@ -354,12 +349,12 @@ namespace DORVAREN.Demarcate
         {
 
             GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || ((BaseChannel)e).MeasureType == measureType)).ToList();
+            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || ((BaseChannel)e).MeasureType == measureType)).ToList();
         }
         public List<HardChannel> UsefullChannels(List<MEASURE_TYPE> measureTypes)
         {
             GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
         }
         /// <summary>
         /// Group id -1 means all online channels. An unknown group id yields an empty list, not
@@ -376,7 +371,7 @@ namespace DORVAREN.Demarcate
             {
                 return new List<HardChannel>();
             }
-            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || ((BaseChannel)e).MeasureType == measureType)).ToList();
+            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || ((BaseChannel)e).MeasureType == measureType)).ToList();
         }
         public List<HardChannel> UsefullChannels(List<MEASURE_TYPE> measureTypes, int chnGroupId)
         {
@@ -389,7 +384,7 @@ namespace DORVAREN.Demarcate
             {
                 return new List<HardChannel>();
             }
-            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
         }
         public List<HardChannel> UsefullChannels(int measureType, int chnGroupId, DemarcateScope eScope)
         {
@@ -458,9 +453,9 @@ namespace DORVAREN.Demarcate
             // are fetched before the scope is checked.
             if (demarcateScope == DemarcateScope.System)
             {
-                return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE);
+                return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             }
-            else if (demarcateScope == DemarcateScope.Acq)
+            else if (demarcateScope == DemarcateScope.ShuCai)
             {
                 return lstCal;
             }
@@ -477,9 +472,9 @@ namespace DORVAREN.Demarcate
             }
             if (demarcateScope == DemarcateScope.System)
             {
-                return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.CURRENT_CHANNEL_STYLE);
+                return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
             }
-            else if (demarcateScope == DemarcateScope.Acq)
+            else if (demarcateScope == DemarcateScope.ShuCai)
             {
                 return group.GetAllCalibrateAcqChannel();
             }
@@ -561,7 +556,7 @@ namespace DORVAREN.Demarcate
                 // Ports are reported from zero but queried from one. The machine id returned by
                 // the query is also incremented by one before reading parameters.
                 int portId = lstPort[i] + 1;
-                if (Instance.HardWare.GetStrainSignalMachineID(portId, ref machineId))
+                if (Instance.HardWare.GetStrainSignalMachineID(portId, out machineId))
                 {
                     machineId++;
                     lstWpfMatchChn.AddRange(WpfMatchChn.ReadParameter(portId, machineId));

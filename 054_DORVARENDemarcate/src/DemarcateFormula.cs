@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DH.Xml;
 using System.Xml;
 using System.IO;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate
 {

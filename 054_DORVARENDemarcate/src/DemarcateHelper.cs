@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DH.Windows.Forms;
 using System.Windows.Forms;
-using DH.Windows.Forms.DataGridViewEventHandlers.DataGridViewFormulaFunction;
 using Algorithm;
-using DORVAREN.Common;
-using DORVAREN.AppContext;
 using ObdeVio;
-using DORVAREN.Config;
-using DORVAREN.Channel;
+using DH.Windows.Forms;
 
 namespace DORVAREN.Demarcate
 {

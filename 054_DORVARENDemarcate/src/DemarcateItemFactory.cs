@@ -1,25 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORVAREN.Driver;
-using DORVAREN.Hardware;
-using DH.Xml;
 using System.Xml;
 using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Controls;
+using Algorithm;
+using DH.Xml;
 using DH;
-using ObjComponents;
-using DORVAREN.AppAPI.Monitor.Channel;
-using DORVAREN.AppAPI.Monitor.Algorithmn;
-using DORVAREN.AppAPI;
-using DH.Log;
-using DORVAREN.AppAPI.Hardware.Driver;
-using DORVAREN.AppAPI.Hardware;
-using DORVAREN.AppAPI.Hardware.Monitor;
-using DORVAREN.UI.ViewControlInterface;
-using DORVAREN.Algorithm;
 namespace DORVAREN.Demarcate
 {
     /// <summary>
@@ -260,12 +249,12 @@ namespace DORVAREN.Demarcate
             }
             item.MeasureType = new List<Channel.MEASURE_TYPE>();
             string[] types = measureType.Split('|');
-            Channel.MEASURE_TYPE mType = Channel.MEASURE_TYPE.INSTANT;
+            Channel.MEASURE_TYPE mType = default(Channel.MEASURE_TYPE);
             bool success;
             foreach (string type in types)
             {
                 //data type
-                mType = Channel.MEASURE_TYPE.INSTANT;
+                mType = default(Channel.MEASURE_TYPE);
                 success = type.TryParseEnum<Channel.MEASURE_TYPE>(true, out mType);
                 if (success)
                 {

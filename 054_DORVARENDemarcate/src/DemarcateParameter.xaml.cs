@@ -839,7 +839,7 @@ namespace DORVAREN.Demarcate
         {
             // The resistance test runs only with the default signal source, at least one selected
             // channel and downloaded parameters.
-            if (SignalSourceHelper.GetSignalSourceType() != DemarcateInterface.SignalSourceType.DefaultSignalSource)
+            if (SignalSourceHelper.GetSignalSourceType() != SignalSourceType.DH43018)
             {
                 MessageBox.Show(MultiLanguage.GetText(35756), MultiLanguage.GetText(35348), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
@@ -879,19 +879,19 @@ namespace DORVAREN.Demarcate
             // Sampling is stopped before the strain source is switched for each channel.
             DemarcateEnv.Instance.SysMainController.StopSample(false);
             List<ResistanceItem> lstResistance = new List<ResistanceItem>();
-            if (SignalSourceHelper.GetSignalSourceType() == DemarcateInterface.SignalSourceType.DefaultSignalSource && DemarcateEnv.Instance.GetIsUseMatchChn())
+            if (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.DH43018 && DemarcateEnv.Instance.GetIsUseMatchChn())
             {
                 DemarcateEnv.Instance.InitMatchChn();
                 // Machine IDs 0 to 15 are queried in turn. The tip shows the ID plus 1.
                 for (int i = 0; i < 16; i++)
                 {
-                    Utility.WriteLog("_DH43018MachineID:" + i, Utility.LogLevel.DEBUG);
+                    Utility.WriteLog("_DH43018MachineID:" + i, Utility.LogLevel.Debug);
                     DemarcateEnv.Instance.SysMainController.ShowTip(string.Format(MultiLanguage.GetText(35758), i + 1), false);
                     List<MatchChn> lstChn = DemarcateEnv.Instance.ReadMatchChn(i);
-                    Utility.WriteLog("lstChn" + lstChn.Count, Utility.LogLevel.DEBUG);
+                    Utility.WriteLog("lstChn" + lstChn.Count, Utility.LogLevel.Debug);
                     if (lstChn.Count > 0)
                     {
-                        Utility.WriteLog("lstChn ChnID_Demarcate:" + lstChn[0].ChnID_Demarcate + " lstChn[0].PortID" + lstChn[0].PortID, Utility.LogLevel.DEBUG);
+                        Utility.WriteLog("lstChn ChnID_Demarcate:" + lstChn[0].ChnID_Demarcate + " lstChn[0].PortID" + lstChn[0].PortID, Utility.LogLevel.Debug);
                     }
                     foreach (MatchChn item in lstChn)
                     {
@@ -900,11 +900,11 @@ namespace DORVAREN.Demarcate
                         ChannelCheckedItem channelItem = SelectedChannelCheckedItem.Find(F => F.Channel.m_nChannelID == item.ChnID_Demarcate);
                         if (channelItem == null)
                         {
-                            Utility.WriteLog("channelItem  null  :item.ChnID_Demarcate" + item.ChnID_Demarcate, Utility.LogLevel.DEBUG);
+                            Utility.WriteLog("channelItem  null  :item.ChnID_Demarcate" + item.ChnID_Demarcate, Utility.LogLevel.Debug);
                         }
                         else 
                         {
-                            Utility.WriteLog("channelItem:" + channelItem.ChannelName, Utility.LogLevel.DEBUG);
+                            Utility.WriteLog("channelItem:" + channelItem.ChannelName, Utility.LogLevel.Debug);
                         }
                         if (channelItem != null)
                         {
@@ -914,7 +914,7 @@ namespace DORVAREN.Demarcate
                             // For each matched channel, the strain source is switched and then the
                             // single test runs. This keeps each reading tied to its own source
                             // setting.
-                            DemarcateEnv.Instance.HardWare.SingleResistanceTest(channelItem.Channel, ref nConnAdjErrorNo, ref resistance);
+                            DemarcateEnv.Instance.HardWare.SingleResistanceTest(channelItem.Channel, out nConnAdjErrorNo, out resistance);
                             string m_strResistance = "";
                             // An error number of 0 shows a fixed text instead of a value. Any
                             // other number shows the resistance with two decimals. For example,
@@ -943,7 +943,7 @@ namespace DORVAREN.Demarcate
                     SignalSourceHelper.ChangeStrainSource(key.m_nMachineID, key.m_nChannelID, bridgeType, 0);
                     int nConnAdjErrorNo = 0;
                     float resistance = 0.0f;
-                    DemarcateEnv.Instance.HardWare.SingleResistanceTest(key, ref nConnAdjErrorNo, ref resistance);
+                    DemarcateEnv.Instance.HardWare.SingleResistanceTest(key, out nConnAdjErrorNo, out resistance);
                     string m_strResistance = "";
                     if (nConnAdjErrorNo == 0)
                     {

@@ -12,7 +12,6 @@ using Common;
 using Display;
 using Algorithm;
 
-using DORVAREN.ObdeVio;
 
 namespace DORVAREN.Demarcate
 {
@@ -116,7 +115,7 @@ namespace DORVAREN.Demarcate
         {
             // Lines are cleared before the signals are re-added; with nothing selected the chart
             // stays empty.
-            ExtFun.SendCmd(_waveChart.GetChat(), CommandID.CMD_CLEARLINE, null, null);
+            ExtFun.SendCmd(_waveChart.GetChat(), OPERATE_ID.OPERATE_CLEAR_LINE, null, null);
             GroupChannelManage AllSelChnMgr = DemarcateEnv.Instance.SysMainController.GetOnLineGroupChannelManage();
             List<Signal> lstsignal = new List<Signal>();
             for(int i = 0; i < listBoxChannels.Items.Count; i++)
@@ -140,8 +139,8 @@ namespace DORVAREN.Demarcate
             oChartStyleParam.SetStyle(CHART_STYLE.CS_XYT, true);
             _waveChart.GetChat().SetStyleParam(oChartStyleParam.GetStyle());
             _waveChart.ChangeSelectLine(lstsignal, true);
-            ExtFun.SendCmd(_waveChart.GetChat(), CommandID.CMD_CURSOR_TYPE_CHANGE, CURSOR_TYPE.CT_NULL, null);
-            ExtFun.SendCmd(_waveChart.GetChat(), CommandID.CMD_SCALE_TYPE_CHANGE, SCALE_TYPE.ST_Y_FULLSCALE, null);
+            ExtFun.SendCmd(_waveChart.GetChat(), OPERATE_ID.OPERATE_CURSORTYPE_CHANGE, CURSOR_TYPE.CURSOR_TYPE_NONE, null);
+            ExtFun.SendCmd(_waveChart.GetChat(), OPERATE_ID.OPERATE_SCALE_CHANGE, SCALE_TYPE.ST_Y_FULLSCALE, null);
         }
         #endregion
     }

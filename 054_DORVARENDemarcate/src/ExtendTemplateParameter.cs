@@ -1,7 +1,6 @@
-using DORVAREN.Demarcate.HardChannel;
-using DH.Xml;
 using System;
 using System.Xml;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Channel;
 using ObdeVio;
-using DHDataAccess;
 
 namespace DORVAREN.Demarcate
 {

@@ -1,11 +1,9 @@
+using DH.Xml;
+using DH;
 namespace DORVAREN.Demarcate
 {
-    using AnalyseInterface;
-    using DH;
-    using DH.Xml;
     using ObdeVio;
     using FenbeVel;
-    using HardChannel;
     using System;
     using System.Collections.Generic;
     using System.Windows;
@@ -130,7 +128,7 @@ namespace DORVAREN.Demarcate
                     // Every port is listed for saving, including ports with no strain machine.
                     // Those ports get an empty string on OK.
                     m_lstPortId.Add(index);
-                    if (DemarcateEnv.Instance.HardWare.GetStrainSignalMachineID(index, ref num3))
+                    if (DemarcateEnv.Instance.HardWare.GetStrainSignalMachineID(index, out num3))
                     {
                         // The machine id from the hardware is zero-based; one is added for the
                         // caption and the sort order.

@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using ObdeVio;
 using DH;
 using DH.IO;
 using DH.Windows.Controls;
-using ObdeVio;
 namespace DORVAREN.Demarcate
 {
     /// <summary>

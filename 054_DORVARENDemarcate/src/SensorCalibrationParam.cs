@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using ObdeVio;
-using DORVAREN.App;
 
 namespace DORVAREN.Demarcate
 {

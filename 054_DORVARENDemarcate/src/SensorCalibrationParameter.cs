@@ -1,6 +1,5 @@
-using DORVAREN.App;
-using DH.Xml;
 using System.Xml;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate
 {

@@ -109,7 +109,7 @@ namespace DORVAREN.Demarcate
             // The per-machine channel count is used when the hardware supplies it. Otherwise the
             // shared count is used. For example, channel 21 with 16 channels per chip is chip
             // channel 5.
-            if (DemarcateEnv.Instance.HardWare.GetStrainSignalChnNumber(machineId,ref nSignalChannelCount))
+            if (DemarcateEnv.Instance.HardWare.GetStrainSignalChnNumber(machineId, out nSignalChannelCount))
             {
                 // A per-machine count of zero with a true result would throw a divide-by-zero
                 // exception.
@@ -177,7 +177,7 @@ namespace DORVAREN.Demarcate
         public static int IsSignalSourceHandler()
         {
             int nRes = 0;
-            DemarcateEnv.Instance.HardWare.IsSignalSourceHandle(ref nRes);
+            DemarcateEnv.Instance.HardWare.IsSignalSourceHandle(out nRes);
             return nRes;
         }
 

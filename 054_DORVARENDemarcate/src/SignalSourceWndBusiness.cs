@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DH.StringExtension;
 using ObdeVio;
+using DH;
 
 namespace DORVAREN.Demarcate
 {

@@ -110,13 +110,13 @@ namespace DORVAREN.Demarcate
                 // Any bridge value other than Full or Half is treated as Quarter.
                 StrainSourceBridgeType type;
                 if (_selectedBridgeType.Equals(DemarcateEnv.BridgeFull)) {
-                    type = this.m_isPositive ? StrainSourceBridgeType.FullPositive : StrainSourceBridgeType.FullNegative;
+                    type = this.m_isPositive ? StrainSourceBridgeType.PositiveFull : StrainSourceBridgeType.NegativeFull;
                 }
                 else if (_selectedBridgeType.Equals(DemarcateEnv.BridgeHalf)) {
-                    type = this.m_isPositive ? StrainSourceBridgeType.HalfPositve : StrainSourceBridgeType.HalfNegative;
+                    type = this.m_isPositive ? StrainSourceBridgeType.PositiveHalf : StrainSourceBridgeType.NegativeHalf;
                 }
                 else {
-                    type = this.m_isPositive ? StrainSourceBridgeType.QuarterPositve : StrainSourceBridgeType.QuarterNegative;
+                    type = this.m_isPositive ? StrainSourceBridgeType.PositiveQuarter : StrainSourceBridgeType.NegativeQuarter;
                 }
 
                 // The cast truncates toward zero and keeps the sign, so 12.9 sends 12 and -12.9

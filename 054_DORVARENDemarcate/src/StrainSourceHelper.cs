@@ -1,7 +1,4 @@
-using DORVAREN.Device.MV2000.HardChannel;
 using ObdeVio;
-using DORVAREN.Config;
-using DORVAREN.AppContext;
 using Algorithm;
 using System.Windows.Forms;
 
@@ -17,7 +14,9 @@ namespace DORVAREN.Demarcate
         PositiveQuarter = 2,
         NegativeFull = 3,
         NegativeHalf = 4,
-        NegativeQuarter = 5
+        NegativeQuarter = 5,
+        // Chosen value (no file records it); handed to the device as the bridge type.
+        Auto = 6
     }
 
     public enum StrainSourceMeasureType

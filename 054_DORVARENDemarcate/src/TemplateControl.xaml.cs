@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DORVAREN.AppAPI.Util;
 using Channel;
-using DORVAREN.AppAPI.GlobalAccessor;
 
 namespace DORVAREN.Demarcate
 {

@@ -1,9 +1,9 @@
-using DH.Xml;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Xml;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate
 {

@@ -144,5 +144,91 @@ namespace Algorithm
                 data[i] = (float)freqs[i + nStartPos];
             data[nFreqCount - 1] = ConstOctaveDefine.OCTAVE_WEIGHT_VALUE;
         }
+
+        /// <summary>
+        /// 背景噪声修正K1的方式(SPWGroupParameters.BackgroundNoiseMode):0 输入的修正值作为各频带K1,
+        /// 1 背景噪声取输入的恒定值,2 测量背景噪声和声源
+        /// </summary>
+        public static class BgNoiseMode_E
+        {
+            public const int OffsetK1Or0 = 0;
+            public const int Noise30I = 1;
+        }
+
+        /// <summary>
+        /// 环境修正K2的方式(SPWGroupParameters.EnvironmentSoundMode):0 输入的修正值作为K2,
+        /// 1 自由声场,2 房间(平均吸声系数),3 混响室(混响时间)
+        /// </summary>
+        public static class EvnSoundMode_E
+        {
+            public const int OffsetK2Or0 = 0;
+        }
+
+        /// <summary>
+        /// 获取纵坐标数据:与 GetOctaveXValue 对应,data(全部频带的值)中nStartPos起的 nFreqCount-1 个值,
+        /// 超出data的位置为0;末位为各频带的能量和(为0的频带不计)
+        /// </summary>
+        public static void GetOctaveYValue(double[] data, int octaveType, int nStartPos, int nFreqCount, float[] result)
+        {
+            double energy = 0;
+            for (int i = 0; i < nFreqCount - 1 && i + nStartPos < data.Length; i++)
+            {
+                if (data[i + nStartPos] != 0)
+                    energy += Math.Pow(10, 0.1 * data[i + nStartPos]);
+            }
+            float total = energy > 0 ? (float)(10 * Math.Log10(energy)) : 0f;
+            GetOctaveYValue(data, total, octaveType, nStartPos, nFreqCount, result);
+        }
+
+        /// <summary>
+        /// 获取纵坐标数据,末位为给定的总值
+        /// </summary>
+        public static void GetOctaveYValue(double[] data, float total, int octaveType, int nStartPos, int nFreqCount, float[] result)
+        {
+            if (nFreqCount < 1 || result.Length < nFreqCount)
+                return;
+            for (int i = 0; i < nFreqCount - 1; i++)
+                result[i] = (i + nStartPos < data.Length) ? (float)data[i + nStartPos] : 0f;
+            result[nFreqCount - 1] = total;
+        }
+
+        /// <summary>
+        /// 声强法的频带分组(ISO 9614-1/-2 的表,按1/3倍频程中心频率):0 为50~160Hz(1/1倍频程63~125Hz),
+        /// 1 为200~630Hz(250~500Hz),2 为800~5000Hz(1k~4kHz),3 为6300Hz及以上;总值(横坐标为标记值)为-1
+        /// </summary>
+        private static int GetIntensityBandGroup(float freq)
+        {
+            if (freq <= 0)
+                return -1;
+            if (freq < 180)
+                return 0;
+            if (freq < 710)
+                return 1;
+            if (freq < 5600)
+                return 2;
+            return 3;
+        }
+
+        /// <summary>
+        /// 扫描法(ISO 9614-2,工程级)两次扫描声功率级之差的允许值σ(标准偏差,dB);
+        /// 总值取A计权一行 1.5dB
+        /// </summary>
+        public static double GetσValue(OCTAVE_TYPE octaveType, float freq, WEIGHT_TYPE weightType)
+        {
+            double[] sigma = { 3, 2, 1.5, 2.5 };
+            int group = GetIntensityBandGroup(freq);
+            return group < 0 ? 1.5 : sigma[group];
+        }
+
+        /// <summary>
+        /// 离散点法(ISO 9614-1 表B.1,工程级)测点数判据 N ≥ C·F4² 的因子C;
+        /// 总值取A计权一行 8
+        /// </summary>
+        public static float GetCValue(OCTAVE_TYPE octaveType, float freq, WEIGHT_TYPE weightType)
+        {
+            float[] factor = { 11, 19, 29, 14 };
+            int group = GetIntensityBandGroup(freq);
+            return group < 0 ? 8 : factor[group];
+        }
     }
 }

@@ -77,7 +77,17 @@ namespace Algorithm
         /// <summary>
         /// 用户自定义窗
         /// </summary>
-        EUSERDEFINE
+        EUSERDEFINE,
+        // the first six windows under the names HammerHitTest's files use
+        IP_WIN_RECT = WIN_TYPE_RECTANGLE, IP_WIN_HANNING = WIN_TYPE_HANNING, IP_WIN_HAMMING = WIN_TYPE_HAMMING,
+        IP_WIN_FLATTOP = WIN_TYPE_FLATTOP, IP_WIN_TRIANGLE = WIN_TYPE_TRIANGLE, IP_WIN_BLACKMAN = WIN_TYPE_BLACKMAN,
+        // and under the names FFTAlgorithmChat's files use (087): its two flat tops are the weighted one (2) and
+        // the further flat top (1); GAUSS is a number chosen after EUSERDEFINE (no file records it; unweighted like CSWIN..)
+        RECT = WIN_TYPE_RECTANGLE, HANED = WIN_TYPE_HANNING, HAMM = WIN_TYPE_HAMMING, TRIANG = WIN_TYPE_TRIANGLE,
+        BLACKMAN = WIN_TYPE_BLACKMAN, COS = CSWIN, WINDOW_FLATTOP_1 = GK_FLATTOPWIN, WINDOW_FLATTOP_2 = WIN_TYPE_FLATTOP,
+        GAUSS = EUSERDEFINE + 1,
+        // and under the names AnalysisAcoustics's files use (006)
+        Hanning = WIN_TYPE_HANNING, WINDOW_HANNING = WIN_TYPE_HANNING, WINDOW_RECTANGLE = WIN_TYPE_RECTANGLE
     }
     /// <summary>
     /// 平均类型
@@ -113,7 +123,24 @@ namespace Algorithm
         // and under the names the octave charts' files use (136, 137)
         AVERAGE_TYPE_LINE = AVERAGE_MODE_LINEAR, LINE_AVERAGE_SOUND_PRESSURE = AVERAGE_MODE_LINEAR,
         AVERAGE_TYPE_EXPONENT = AVERAGE_MODE_EXPONENT, EXPONENTIAL_AVERAGE_SOUND_PRESSURE = AVERAGE_MODE_EXPONENT,
-        AVERAGE_TYPE_MAX = AVERAGE_MODE_PEAKHOLD, MAX_SOUND_PRESSURE = AVERAGE_MODE_PEAKHOLD
+        AVERAGE_TYPE_MAX = AVERAGE_MODE_PEAKHOLD, MAX_SOUND_PRESSURE = AVERAGE_MODE_PEAKHOLD,
+        // and under the names HammerHitTest's files use (REAL_TIME: the live spectrum, no average)
+        REAL_TIME = AVERAGE_MODE_NONE, LINEAR = AVERAGE_MODE_LINEAR, KEEP_MAX = AVERAGE_MODE_PEAKHOLD, EXPONENTIAL = AVERAGE_MODE_EXPONENT,
+        // and under the names FFTAlgorithmChat's files use (087); MIN_HOLD is a number chosen after the modes
+        // (no file records it; ComplexAverage computes no minimum hold)
+        NONEAVERAGE = AVERAGE_MODE_NONE, LINE = AVERAGE_MODE_LINEAR, INDEX = AVERAGE_MODE_EXPONENT, EXP_SMOOTH = AVERAGE_MODE_EXPONENT,
+        MAXVALUE = AVERAGE_MODE_PEAKHOLD, MAX_HOLD = AVERAGE_MODE_PEAKHOLD, MIN_HOLD = AVERAGE_MODE_TIMING + 1,
+        // and under the name ModelChat's files use (122)
+        AVERAGE_VALUE = AVERAGE_MODE_LINEAR,
+        // and under the names AnalysisAcoustics's files use (006): its four sound-level modes F_NONE, F_SYC, F_AIN, F_ONES
+        // (texts 8105, 8106, 8107, 8110) taken as none, linear, exponential, maximum hold, the order of the modes above;
+        // the instantaneous level is the exponential (time-weighted) one and its maximum the maximum hold (chosen, no file
+        // records them); AVERAGE_VECTOR is the synchronous (time-domain) average
+        F_NONE = AVERAGE_MODE_NONE, AverageType_None = AVERAGE_MODE_NONE, NO_AVERAGE = AVERAGE_MODE_NONE,
+        F_SYC = AVERAGE_MODE_LINEAR, AVERAGE_LINEAR = AVERAGE_MODE_LINEAR,
+        F_AIN = AVERAGE_MODE_EXPONENT, AVERAGE_EXP = AVERAGE_MODE_EXPONENT, EXP_AVERAGE = AVERAGE_MODE_EXPONENT, AVERAGE_SPL_INSTANCE = AVERAGE_MODE_EXPONENT,
+        F_ONES = AVERAGE_MODE_PEAKHOLD, AVERAGE_SPL_INSTANCE_MAX = AVERAGE_MODE_PEAKHOLD,
+        AVERAGE_VECTOR = AVERAGE_MODE_TIMING, AVERAGE_UNKNOWN = AVERAGEERROR
     }
     /// <summary>
     /// 频谱倍频程类型
@@ -145,7 +172,17 @@ namespace Algorithm
         /// </summary>
         TYPE_TWENTYFOURTH_OCTAVE,
         // 1/3 octave under the name the octave charts' files use (136, 137)
-        THIRD_OCTAVE = TYPE_THIRD_OCTAVE
+        THIRD_OCTAVE = TYPE_THIRD_OCTAVE,
+        // and under the names AnalysisAcoustics's files use (006): -1 no octave (invalid, line spectrum), 0 the 1/1 octave
+        // (F_1d1_3, whose name AcousticsParams.octaveTypes[0] gives), 1 the 1/3 octave; F_1d1, which names an entry
+        // octaveTypes lacks, is taken as no octave
+        OCTAVE_INVALID = TYPE_NONE_OCTAVE, OCTAVE_INVALID_PARAM = TYPE_NONE_OCTAVE, OT_NOTYPE = TYPE_NONE_OCTAVE, OCTAVE_1_LINE = TYPE_NONE_OCTAVE, F_1d1 = TYPE_NONE_OCTAVE,
+        F_1d1_3 = TYPE_ONE_OCTAVE, OCTAVE = TYPE_ONE_OCTAVE, OCTAVE_1_1 = TYPE_ONE_OCTAVE, OCTAVE_ONE = TYPE_ONE_OCTAVE, OCTAVE_ONE_TWO = TYPE_ONE_OCTAVE,
+        ONE_2BAND = TYPE_ONE_OCTAVE, TYPE_TWO = TYPE_ONE_OCTAVE, OT_OCTAVETYPE = TYPE_ONE_OCTAVE,
+        F_1d3 = TYPE_THIRD_OCTAVE, TierceCoef = TYPE_THIRD_OCTAVE, OCTAVE_1_3 = TYPE_THIRD_OCTAVE, OCTAVE_THIRD = TYPE_THIRD_OCTAVE, OCTAVE_THREE = TYPE_THIRD_OCTAVE,
+        OCTAVE_ONE_THREE = TYPE_THIRD_OCTAVE, ONE_3BAND = TYPE_THIRD_OCTAVE, ONE_THIRD_OCTAVE = TYPE_THIRD_OCTAVE, ONE_THREE = TYPE_THIRD_OCTAVE,
+        TYPE_THREE = TYPE_THIRD_OCTAVE, OT_OCTAVETHIRDTYPE = TYPE_THIRD_OCTAVE,
+        F_1d12 = TYPE_TWELFTH_OCTAVE
 
     }
     /// <summary>
@@ -254,7 +291,9 @@ namespace Algorithm
         WEIGHT_TYPE_LEQ,
         // the two CAWT audibility weightings OctaveAlgorithmChat's group names; Octave computes neither
         WEIGHT_CAWTAudibilityLL,
-        WEIGHT_CAWTAudibilityCM
+        WEIGHT_CAWTAudibilityCM,
+        // and under the names AnalysisAcoustics's files use (006)
+        F_NONE = WEIGHT_TYPE_NONE, F_A = WEIGHT_TYPE_A, F_B = WEIGHT_TYPE_B, F_C = WEIGHT_TYPE_C, F_D = WEIGHT_TYPE_D
     }
     /// <summary>
     /// This holds two-plane balancing data: for each mode there is the original reading, one trial

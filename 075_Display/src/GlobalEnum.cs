@@ -33,7 +33,13 @@ namespace Display
         SPECTRUM_TYPE_C_NOISE,          //载波噪声
         SPECTRUM_TYPE_P_NOISE,          //相位噪声
         SPECTRUM_TYPE_D_NOISE,          //噪声密度
-        SPECTRUM_TYPE_LEAKAGE_POWER     //泄漏功率
+        SPECTRUM_TYPE_LEAKAGE_POWER,    //泄漏功率
+        // 087的谱值类型名(m_nSpectrumType 0-8，次序同前九项)；其switch对各类型都不改值，配对为选定
+        SPECTRUM_PEAK = SPECTRUM_TYPE_EU, SPECTRUM_RMS = SPECTRUM_TYPE_EUrms,
+        SPECTRUM_AUTOSPECTRUM_PEAK = SPECTRUM_TYPE_EUEU, SPECTRUM_AUTOSPECTRUM_RMS = SPECTRUM_TYPE_EUrmsEUrms,
+        SPECTRUM_POWERSPECTRUM = SPECTRUM_TYPE_EUEUHZ, SPECTRUM_AUTOSPECTRUM = SPECTRUM_TYPE_EUrmsEUrmsHZ,
+        SPECTRUM_PSEUDOVALUE = SPECTRUM_TYPE_EURootHZ, SPECTRUM_AUTOSPECTRUM_PSEUDOVALUE = SPECTRUM_TYPE_EUrmsRootHZ,
+        SPECTRUM_CHANGELEVEL = SPECTRUM_TYPE_EU2
     }
 
     /// <summary>
@@ -78,6 +84,8 @@ namespace Display
         C_DOUBLE = CURSOR_TYPE_DOUBLE,      //(098)
         CURSOR_NONE_ENABLE = CURSOR_TYPE_NONE, //无光标(107 设备状态图的波形窗口)
         CURSOR_TYPE_LEFTMOVE = CURSOR_TYPE_DOUBLE, //双光标移左光标(098)
+        MULTI_CURSOR = CURSOR_TYPE_DOUBLE,  //加线后及导出时的双光标(087；088同处为2)
+        LOC_PER = CURSOR_TYPE_SINGLE,       //数值表下方曲线的光标(105；185同处为单光标)
     }
 
     public enum CHART_STYLE
@@ -85,7 +93,8 @@ namespace Display
         DEFAULT = 0,
         BLACK,
         WHITE,
-        CUSTOM
+        CUSTOM,
+        CS_XYT,     //054 标定波形图所用(值为选定，无文件记载；无风格节点，SetStyle只记下风格)
     }
 
     public enum AXIS_X_TYPE
@@ -120,6 +129,7 @@ namespace Display
         SCALE_TYPE_ANNULAR,         //环形刻度
         CHART_SCALE_DEVIATION,      //偏差刻度
         BOTH_LOGARITHM,             //XY同时对数显示（144 材料 S-N 曲线用，取值接在末尾）
+        ST_Y_FULLSCALE,             //Y轴满量程(054 标定波形图；值为选定，无文件记载，接在末尾)
         SCALE_YT_TYPE = SCALE_TYPE_AUTO, //Y轴随数据自动刻度(013 疲劳分析预览)
         SCALE_TABLE = SCALE_TYPE_AUTO,   //随每次拟合的曲线自动刻度(004 幅值图预览)
         SCALE_ORIGIN = SCALE_TYPE_DEFAULT, //按原图刻度(098 霍普金森所用的名称)
@@ -127,6 +137,8 @@ namespace Display
         ALL_VER_HOR = SCALE_TYPE_AUTO,     //横纵整体自动刻度(098)
         SCALE_TYPE_CURVE = SCALE_TYPE_AUTO, //随曲线自动刻度(098)
         A_COEF = SCALE_TYPE_AUTO,          //自动刻度(035 动平衡)
+        EMD = SCALE_TYPE_AUTO,             //FFT线的Y轴(087；088 FFTAgent同处为SCALE_TYPE_AUTO)
+        SCALE_DB = (int)AXIS_X_TYPE.AXIS_XTYPE_LOG, //087由X轴类型查询(QUERY_ID.OPERATE_QUERY_XTYPE)读到的对数轴(同088)
     }
 
     /// <summary>

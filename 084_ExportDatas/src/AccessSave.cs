@@ -6,13 +6,12 @@ using System.Text;
 using System.Windows;
 using Algorithm;
 using ObdeVio;
-using ObdeVio.DrillLogPort;
+using ExtFun = ObdeVio.ExtFun;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using ExportDataPlugin;
 using Microsoft.Office.Interop.Access;
 using ViewControl;
-using Microsoft.Office.Interop.Access.Dao;
 
 namespace ExportDatas
 {
@@ -269,7 +268,7 @@ namespace ExportDatas
                     {
                         // tmpI is passed by reference across rows so GetValueTime can carry its
                         // position in the super-add list from one sample to the next.
-                        string xTm = signal.GetValueTime(superaddInfo, startSamplePos, xData[xx], timeType, ref tmpI, 0).ToString(format);
+                        string xTm = signal.GetValueTime(superaddInfo, startSamplePos, xData[xx], timeType, out tmpI, 0).ToString(format);
                         double y1 = ExtFun.Round(data[xx], digitalCount);
                         if (m_ExportParam.IsOutPutChouDianAve && chouDianAve != null && chouDianAve.Length > xx)
                         {
@@ -289,7 +288,7 @@ namespace ExportDatas
                     List<SUPERADD_SAMPLEPOS> superaddInfo = signal.GetSuperAddInfo();
                     for (long xx = 0; xx < len; xx++)
                     {
-                        string xTm = signal.GetValueTime(superaddInfo, startSamplePos, xData[xx], timeType, ref tmpI, 0).ToString(format);
+                        string xTm = signal.GetValueTime(superaddInfo, startSamplePos, xData[xx], timeType, out tmpI, 0).ToString(format);
                         double y1 = ExtFun.Round(data[xx], digitalCount);
 
                         sw.WriteLine("{0},{1},{2}", xx + 1, xTm, y1);

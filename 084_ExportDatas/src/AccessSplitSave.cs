@@ -1,6 +1,5 @@
 using Algorithm;
 using ObdeVio;
-using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using System;

@@ -1,5 +1,4 @@
 using ObdeVio;
-using DriversMgr;
 using Excel = Microsoft.Office.Interop.Excel;
 using ExportDatas.Source.DataExport;
 using AreaExcel = Microsoft.Office.Interop.Excel;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using DhUtilityLibrary;
 using Algorithm;
 using ObdeVio;
 using ExportDataPlugin;

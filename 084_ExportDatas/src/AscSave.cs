@@ -268,7 +268,7 @@ namespace ExportDatas
             {
                 // DC signals get a channel-number heading in place of a time heading. For other
                 // signals the time heading appears only when time is saved.
-                if (signal.GetSignalType() == SIGNAL_TYPE.DC_Signal)
+                if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TUNNEL)
                 {
                     sw.Write(m_Fmt, MultiLanguage.GetText(4038)); //通道号
                 }
@@ -483,7 +483,7 @@ namespace ExportDatas
             if (sw == null) return;
             int digit = GetDigitalCount();
             // DC signals get no write-back, so their placeholders stay blank.
-            if (signal.GetSignalType() == SIGNAL_TYPE.DC_Signal) return;
+            if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TUNNEL) return;
             int timeType = CommonUtil.GetTimeType(m_ExportParam);
             int XDigit = Algorithm.Signal.GetXDigitalCount(signal);
             string fmt = CommonUtil.GetTimeFormatString(XDigit);
@@ -662,7 +662,7 @@ namespace ExportDatas
             }
             switch (signalType)
             {
-                case SIGNAL_TYPE.FFT_Signal:
+                case SIGNAL_TYPE.SIGNAL_TYPE_FFT:
                     sw.Write(m_Fmt, GetTimeHeader(signal, m_InstantIndex));
                     for (int i = 0; i < dataCount; ++i)
                     {
@@ -681,7 +681,7 @@ namespace ExportDatas
                         sw.WriteLine("");
                     }
                     return;
-                case SIGNAL_TYPE.CPB_Signal:
+                case SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE:
                     {//1/3倍频带，多行导出，用格式区分开
                         // CPB data is stored as triplets per band (3 * i + 0..2), with the band
                         // name in sns[i]. sns must have at least dataCount entries.
@@ -779,7 +779,7 @@ namespace ExportDatas
 
             switch (signalType)
             {
-                case SIGNAL_TYPE.FFT_Signal:
+                case SIGNAL_TYPE.SIGNAL_TYPE_FFT:
                     {
                         for (int i = 0; i < dataCount; ++i)
                         {
@@ -794,7 +794,7 @@ namespace ExportDatas
                         }
                         break;
                     }
-                case SIGNAL_TYPE.CPB_Signal:
+                case SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE:
                     {//1/3倍频带，多行导出，用格式区分开
                         string f = "{0}" + m_Separator + "{1}" + m_Separator + "{2}" + m_Separator + "{3}" + m_Separator;
                         for (int i = 0; i < dataCount; ++i)
@@ -912,7 +912,7 @@ namespace ExportDatas
             // Peak-to-peak needs both extremes, so it enables both searches.
             if (m_ExportParam.IsSaveMaxValue || m_ExportParam.IsSaveFengFeng)
             {
-                pos = ExtFun.GetMax(data, ref value);
+                pos = ExtFun.GetMax(data, out value);
                 if (pos > -1 && value > statPosition.MaxValue.Y)
                 {
                     statPosition.MaxValue.Y = value;
@@ -929,7 +929,7 @@ namespace ExportDatas
 
             if (m_ExportParam.IsSaveMinValue || m_ExportParam.IsSaveFengFeng)
             {
-                pos = ExtFun.GetMin(data, ref value);
+                pos = ExtFun.GetMin(data, out value);
                 if (pos > -1 && value < statPosition.MinValue.Y)
                 {
                     statPosition.MinValue.Y = value;
@@ -1053,7 +1053,7 @@ namespace ExportDatas
                         }
                         else
                         {
-                            sw.Write(m_Fmt, signal.GetValueTime(superList, startTime, xData[vIndexes[i]], timeType, ref superIndex, 0L).ToString(fmt));
+                            sw.Write(m_Fmt, signal.GetValueTime(superList, startTime, xData[vIndexes[i]], timeType, out superIndex, 0L).ToString(fmt));
                         }
                     }
                     sw.WriteLine(m_Fmt2, ExtFun.Round(vValues[i], digit));

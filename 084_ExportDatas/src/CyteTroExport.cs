@@ -28,7 +28,7 @@ namespace ExportDatas
         protected override bool InitParam()
         {
             bool bHasResult = true;
-            if (m_ExportParam.m_RunAction == Algorithm.RunOperator.ActCombine)
+            if (m_ExportParam.m_RunAction == Algorithm.RunOperator.Combine)
             {
                 if (m_UseSelParam.m_lstCombineRun==null || m_UseSelParam.m_lstCombineRun.Count <=1)
                 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using Algorithm;
 using ObdeVio;
-using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
 using ExportDataPlugin;
@@ -99,11 +98,11 @@ namespace ExportDatas
                 return (int)ExportResult.ER_Cancel;
             }
 
-            if (m_ExportParam.m_RunAction == RunOperator.RO_Delete)
+            if (m_ExportParam.m_RunAction == RunOperator.Del)
             {
                 m_Project.DeleteRunData(m_UseSelParam.m_lstStartEnd);
             }
-            else if (m_ExportParam.m_RunAction == RunOperator.RO_Combine)
+            else if (m_ExportParam.m_RunAction == RunOperator.Combine)
             {
                 m_Project.CombineRunData(m_UseSelParam.m_lstCombineRun);
             }
@@ -113,7 +112,7 @@ namespace ExportDatas
                 // throws here.
                 double dbStart = m_UseSelParam.m_lstStartEnd[0].m_StartTime;
                 double dbEnd = m_UseSelParam.m_lstStartEnd[0].m_EndTime;
-                if (m_ExportParam.m_RunAction == RunOperator.RO_Resample)
+                if (m_ExportParam.m_RunAction == RunOperator.ReSample)
                 {
                     int instantIndex = 0;
                     // IsAllBlock resamples from block 0; otherwise the current instant block is
@@ -128,7 +127,7 @@ namespace ExportDatas
                     }
                     m_Project.ResampleRun(m_ExportParam.SampleFreq, instantIndex, dbStart, dbEnd, m_ExportParam.IsAllBlock);
                 }
-                else if (m_ExportParam.m_RunAction == RunOperator.RO_Interception)
+                else if (m_ExportParam.m_RunAction == RunOperator.Intercept)
                 {
                     m_Project.IntercepteRun ("", m_InstantIndex, dbStart, dbEnd, true);
                 }

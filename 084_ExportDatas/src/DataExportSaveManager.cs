@@ -1,8 +1,6 @@
 using Algorithm;
 using MatOperator.IO.Mat5;
 using MatOperator.IO.Types;
-using MathWrapper;
-using Plot;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +42,7 @@ namespace ExportDatas
             }
             if (m_Signals[0].IsStatSerial())
             {
-                if (m_Signals[0].GetSignalType() == (int)SignalType.ST_SIVECAN)
+                if (m_Signals[0].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CAN)
                 {
                     return this.SaveStatCANToMatLab(dataCount, bOutPutSourceData, fns);
                 }
@@ -114,7 +112,7 @@ namespace ExportDatas
                 {
                     return DataExport.DATA_EXPORT_MEMORY_OUT;
                 }
-                save = new MatWriter(m_FileName, (int)dataCount, m_Signals.Count, MatArrayType.Double);
+                save = new MatWriter(m_FileName, (int)dataCount, m_Signals.Count, MatArrayType.mxDOUBLE_CLASS);
                 if (!m_ExportParam.IsOnlyData)
                 {
                     //添加文件头的数据
@@ -201,7 +199,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.MiddleEx);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 if (save != null)
                 {
                     save.Complete();
@@ -280,7 +278,7 @@ namespace ExportDatas
                 {
                     return DataExport.DATA_EXPORT_MEMORY_OUT;
                 }
-                save = new MatWriter(m_FileName, (int)dataCount, m_Signals.Count, MatArrayType.Double);
+                save = new MatWriter(m_FileName, (int)dataCount, m_Signals.Count, MatArrayType.mxDOUBLE_CLASS);
                 if (!m_ExportParam.IsOnlyData)
                 {
                     //添加文件头的数据
@@ -369,7 +367,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.MiddleEx);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 if (save != null)
                 {
                     save.Complete();
@@ -507,7 +505,7 @@ namespace ExportDatas
                     saveFile = this.m_FileName.Replace(".mat", sigTmp.StrMessageName() + ".mat");
 
                     //创建保存到Mat5Writer对象
-                    save = new MatWriter(saveFile, (int)dataCount, kvp.Value.Count, MatArrayType.Double);
+                    save = new MatWriter(saveFile, (int)dataCount, kvp.Value.Count, MatArrayType.mxDOUBLE_CLASS);
                     if (!m_ExportParam.IsOnlyData)
                     {
                         //添加文件头的数据
@@ -611,7 +609,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.MiddleEx);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 if (save != null)
                 {
                     save.Complete();

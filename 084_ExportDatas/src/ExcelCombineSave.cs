@@ -5,7 +5,6 @@ using Algorithm;
 using OfficeReport;
 using OfficeReport.Excel;
 using OfficeReport.Excel.Writers;
-using FileAccess;
 using ObdeVio;
 using System.Windows;
 using System.IO;
@@ -65,7 +64,7 @@ namespace ExportDatas
             }
             else
             {
-                if (m_Signals[0].GetSignalType() == (int)Algorithm.SignalType.CSVCAN)
+                if (m_Signals[0].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CAN)
                 {
                     // Fixed-step sampling is used only when the step lies between 0.001 and 20
                     // seconds; any other value falls back to the per-message export.
@@ -153,7 +152,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 MessageBox.Show(ex.Message);
                 ProgressBarUtil.CloseProcessBar();
                 // Any failure here is reported as USER_CANCEL, not as a separate error code.
@@ -288,7 +287,7 @@ namespace ExportDatas
                 catch (Exception)
                 {
                 }
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             return rtn;
         }
@@ -493,7 +492,7 @@ namespace ExportDatas
                 catch (Exception)
                 {
                 }
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             
             return rtn;
@@ -689,7 +688,7 @@ namespace ExportDatas
                 catch (Exception)
                 {
                 }
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             return rtn;
         }
@@ -878,7 +877,7 @@ namespace ExportDatas
                 catch (Exception)
                 {
                 }
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             return rtn;
         }
@@ -1193,7 +1192,7 @@ namespace ExportDatas
                 catch (Exception)
                 {
                 }
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             return rtn;
         }
@@ -1306,7 +1305,7 @@ namespace ExportDatas
                 catch (Exception)
                 {
                 }
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.LOG_ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             return rtn;
         }

@@ -12,8 +12,6 @@ using OfficeReport.Excel;
 using System.IO;
 using System.Windows;
 using System.Windows.Forms;
-using ExportDatas.Source.FileExe;
-using HardChannel.Contract.Data;
 using System.Windows.Controls;
 using ObdeVio;
 
@@ -424,7 +422,7 @@ namespace ExportDatas
 
                 for (int i = 1; i <= times; i++)
                 {
-                    MSOffice.ProgressBarUtil.DisplayProcessBar((int)(((i - 1) / (double)times) * 100),
+                    ProgressBarUtil.DisplayProcessBar((int)(((i - 1) / (double)times) * 100),
                         string.Format(ObdeVio.MultiLanguage.GetText(4111), signalTmp.GetName()));
 
                     int timeEachCount = 0;
@@ -823,7 +821,7 @@ namespace ExportDatas
                                     }
                                     else
                                     {
-                                        cell.Value = signals[0].GetValueTime(lstSaveInfo, tmStart, xData[i], timeType, ref predictIndex
+                                        cell.Value = signals[0].GetValueTime(lstSaveInfo, tmStart, xData[i], timeType, out predictIndex
                                         , (absoluteTimeStartPos + i));
                                     }
                                     timeRow.Cells.Add(cell);
@@ -1104,7 +1102,7 @@ namespace ExportDatas
                                 else
                                 {
                                     cell.Value = signals[0].GetValueTime(lstSaveInfo, tmStart, xData[i], timeType,
-                                            ref predictIndex, (absoluteTimeStartPos + i));
+                                            out predictIndex, (absoluteTimeStartPos + i));
                                 }
                                 excelRow.Cells.Add(cell);
                             }

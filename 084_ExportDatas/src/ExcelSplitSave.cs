@@ -4,9 +4,6 @@ using System.Linq;
 using Algorithm;
 using ViewControl;
 using ObdeVio;
-using DataAnalysis.UserCanData;
-using DataAnalysis.CSVData;
-using MSOffice.MSExcel;
 using System.Windows;
 using ExportDatas.Source.DataExport;
 using ExportDataPlugin;
@@ -89,7 +86,7 @@ namespace ExportDatas
                 {
                     // Bus (DBC) signals go one at a time through the message-sheet path when laid
                     // out down the sheet.
-                    if (m_Signals[i].GetSignalType()==(int)DefType.CANDBC)
+                    if (m_Signals[i].GetSignalType()==SIGNAL_TYPE.SIGNAL_TYPE_CAN)
                     {
                         retValue = SaveAsVertCanXLSX(new List<Signal>() { m_Signals[i] });
                     }

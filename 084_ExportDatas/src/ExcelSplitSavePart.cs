@@ -1,10 +1,7 @@
 using Algorithm;
-using DataAnalysis.CSVData;
-using DataAnalysis.UserCanData;
 using ObdeVio;
 using ExportDataPlugin;
 using ExportDatas.Source.DataExport;
-using MSOffice.MSExcel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,7 +79,7 @@ namespace ExportDatas
                 }
                 catch (Exception) { }
 
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
 
@@ -302,7 +299,7 @@ namespace ExportDatas
                 }
                 catch (Exception) { }
                 
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
             return retValue;
@@ -377,7 +374,7 @@ namespace ExportDatas
                 }
                 catch (Exception) { }
 
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             return retValue;
         }
@@ -511,7 +508,7 @@ namespace ExportDatas
             catch (Exception ex)
             {
                 // Any failure is logged, shown to the user and reported as CANCELED.
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
                 MessageBox.Show(ex.Message);
                 ProgressBarUtil.CloseProcessBar();
                 value = (int)OperationResult.CANCELED;
@@ -718,7 +715,7 @@ namespace ExportDatas
                 }
                 catch (Exception) { }
 
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.ERROR);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
 
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ObdeVio;
 using Algorithm;
 using ZaldeRia;
-using Report.Excel;
 using ViewControl;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.ReadData;

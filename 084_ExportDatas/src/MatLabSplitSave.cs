@@ -3,10 +3,6 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using ObdeVio;
-using ObdeVio.Msx;
-using ObdeVio.Msx.Comtrade;
-using ObdeVio.Msx.Dadisp;
-using ObdeVio.Msx.MatLab;
 using MatOperator.IO.Mat5;
 using MatOperator.IO.Types;
 
@@ -367,7 +363,7 @@ namespace ExportDatas
            
             string fileName = GetFileNameBySignal(F);
 
-            MatWriter mw = new MatWriter(fileName, (int)nLen, 1, MatArrayType.DOUBLE);
+            MatWriter mw = new MatWriter(fileName, (int)nLen, 1, MatArrayType.mxDOUBLE_CLASS);
 
             //数据头
             try
@@ -425,7 +421,7 @@ namespace ExportDatas
                         double max = 0;
                         // The peak only replaces info.MaxData when it is strictly larger. Starting
                         // from Double.MinValue, the first chunk always sets it.
-                        int maxIndex = Ydata.GetMax(ref max);
+                        int maxIndex = Ydata.GetMax(out max);
 
                         if (max > info.MaxData)
                         {
@@ -493,7 +489,7 @@ namespace ExportDatas
 
             string fileName = GetFileNameBySignal(F);
 
-            MatWriter mw = new MatWriter(fileName, (int)totalDataCount, 1, MatArrayType.DOUBLE);
+            MatWriter mw = new MatWriter(fileName, (int)totalDataCount, 1, MatArrayType.mxDOUBLE_CLASS);
 
             //数据头
             try
@@ -550,7 +546,7 @@ namespace ExportDatas
                     if (info.NeedMaxData)
                     {
                         double max = 0;
-                        int maxIndex = Ydata.GetMax(ref max);
+                        int maxIndex = Ydata.GetMax(out max);
 
                         if (max > info.MaxData)
                         {

@@ -2,7 +2,6 @@ using ExportDataPlugin;
 using Algorithm;
 using ExportDatas.Source.DataExport;
 using ViewControl;
-using DhUtilityLibrary;
 
 namespace ExportDatas
 {

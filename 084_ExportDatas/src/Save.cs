@@ -7,12 +7,10 @@ using ObdeVio;
 using System.Runtime.InteropServices;
 using Algorithm;
 using ZaldeRia;
-using Report.Excel;
 using ViewControl;
 using Language = ObdeVio.MultiLanguage;
 using ExportDatas.Source.PickData;
 using ExportDatas.Source.ReadData;
-using ExportDatas.Source.FilterHelper;
 using ExportDataPlugin;
 
 namespace ExportDatas
@@ -133,7 +131,7 @@ namespace ExportDatas
                     {
                         // Absolute time is resolved from the signal's start sample time, using the
                         // time type chosen in the export parameters.
-                        long bSTime = signal.GetStartSampleTime();
+                        long bSTime = signal.GetStartSampleTime(0);
 
                         int dummy;
                         strTime = signal.GetValueTime(bSTime, time, CommonUtil.GetTimeType(m_ExportParam), out dummy).ToString(fmtStr);
@@ -462,7 +460,7 @@ namespace ExportDatas
         public string TransforData(int signalType, int measureType, double data, int digitalCount)
         {
             string val = "";
-            if (signalType == (int)SIGNALTYPE.SBFREQUENCY)
+            if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_TIME)
             {
                 if (measureType == (int)DATATYPE.TIMEDIGITAL || measureType == (int)DATATYPE.TIMEANALOG)
                 {

@@ -1,8 +1,6 @@
 using ObdeVio;
-using ObdeVio.DrillLogPort;
 using ExportDatas.Source.DataExport;
 using ExportDatas.Source.PickData;
-using MatOperator.Mif;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,7 +74,7 @@ namespace ExportDatas
                 // used further below.
                 int step = 100 / count;
                 int noData = 0;
-                int blockCount; long dataPerBlock; 
+                int blockCount; int dataPerBlock; 
                 GetInfo(mFirst, signalGroup.Count, dataCount, out blockCount, out dataPerBlock);
                 StreamWriter sw = null;
                 try
@@ -238,7 +236,7 @@ namespace ExportDatas
                             // BuildCANHeader, so this must run after all data blocks and before
                             // the stream closes.
                             GetStatValue(ref statPositions[index], signalGroup[index], noCanFrameList[index], blockCount, dataCount, dataPerBlock);
-                            WriteBackStatValue(sw, signalGroup[index], statPositions[index]);
+                            WriteBackStatValue(sw, signalGroup[index], statPositions[index], false);
                         }
                     }
 
@@ -285,7 +283,7 @@ namespace ExportDatas
             // that can happen.
             int step = 100 / m_SignalCount;
 
-            int blockCount; long dataPerBlock; 
+            int blockCount; int dataPerBlock; 
             GetInfo(mFirst, m_Signals.Count, dataCount, out blockCount, out dataPerBlock);
             StreamWriter sw = null;
             try
@@ -411,7 +409,7 @@ namespace ExportDatas
                     if (statPositions.Length > xx)
                     {
                         GetStatValue(ref statPositions[xx], m_Signals[xx], noCanFrameList[xx], blockCount, dataCount, dataPerBlock);
-                        WriteBackStatValue(sw, m_Signals[xx], statPositions[xx]);
+                        WriteBackStatValue(sw, m_Signals[xx], statPositions[xx], false);
                     }
                 }
                 ObdeVio.CommonIniFile commonFile = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);

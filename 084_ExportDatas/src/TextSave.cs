@@ -973,7 +973,7 @@ namespace ExportDatas
                             for (int i = 0; i < dataCount; i++)
                             {
                                 var time = signal.GetValueTime(addInfo, tigerCnt,
-                                    xData[i], timeType, ref nNS).ToString(timeFormat);
+                                    xData[i], timeType, out nNS).ToString(timeFormat);
                                 if (m_ExportParam.IsGPSTime)
                                 {
                                     // Same extension as the vertical export: 456 becomes 0.456 and
@@ -1220,7 +1220,7 @@ namespace ExportDatas
                                 if (isSaveTime)
                                 {
                                     var time = signal.GetValueTime(addInfo, tigerCnt,
-                                        xData[i], timeType, ref nNS).ToString(timeFormat);
+                                        xData[i], timeType, out nNS).ToString(timeFormat);
                                     if (m_ExportParam.IsGPSTime)
                                     {
                                         // The extra value from GetValueTime is divided by 1000 and
@@ -1276,7 +1276,7 @@ namespace ExportDatas
             // selected even if they are not exported.
             if (m_ExportParam.IsSaveMaxValue || m_ExportParam.IsSaveFengFeng)
             {
-                index = ObdeVio.ExtFun.GetMax(data, ref maxMin);
+                index = ObdeVio.ExtFun.GetMax(data, out maxMin);
                 if (index > -1 && maxMin > statPosition.MaxValue.Y)
                 {
                     statPosition.MaxValue.Y = maxMin;
@@ -1290,7 +1290,7 @@ namespace ExportDatas
             }
             if (m_ExportParam.IsSaveMinValue || m_ExportParam.IsSaveFengFeng)
             {
-                index = ObdeVio.ExtFun.GetMin(data, ref maxMin);
+                index = ObdeVio.ExtFun.GetMin(data, out maxMin);
                 if (index > -1 && maxMin < statPosition.MinValue.Y)
                 {
                     statPosition.MinValue.Y = maxMin;
@@ -1403,7 +1403,7 @@ namespace ExportDatas
                             // The trailing 0 argument and the local ns are passed here unlike the
                             // main export, so the time text has no extra digits appended.
                             sw.Write(m_Fmt, signal.GetValueTime(addInfo, tigerCnt, xData[indexes[i]],
-                                timeType, ref ns, 0).ToString(timeFormat));
+                                timeType, out ns, 0).ToString(timeFormat));
                         }
                     }
 

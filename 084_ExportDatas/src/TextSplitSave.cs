@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ObdeVio;
-using ExportDatas.Source.ExportAlgorithm;
 using ExportDatas.Source.ReadData;
 
 namespace ExportDatas
@@ -164,7 +163,7 @@ namespace ExportDatas
                         //保存文件平均值
                         fileMean.Add(new KeyValue() { Key = rtnDataCount.ToString(), Value = gColYData.Average().ToString() });
 
-                        if (signal.GetSignalType() == (int)eSignalType.SIG_ORDER)
+                        if (signal.GetSignalType() == Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TUNNEL)
                         {
                             object name;
                             signal.GetParamValue("SignalNameList", null, out name);

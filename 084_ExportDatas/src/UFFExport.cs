@@ -1,10 +1,8 @@
-using DataExportInterface;
 using ObdeVio;
 using ExportDataPlugin;
 using ExportDatas.Source.DataExport;
 using System.Windows.Forms;
 using ViewControl;
-using ResultInterface;
 using FenbeVel;
 
 namespace ExportDatas

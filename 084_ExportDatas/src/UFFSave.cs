@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using ObdeVio;
+using ExtFun = ObdeVio.ExtFun;
 
 using Algorithm;
 using ExportDataPlugin;

@@ -1,6 +1,5 @@
 using System;
 using ExportDatas.Source.DataExport;
-using ExportDatas.Source.ExportAlgorithm;
 
 namespace ExportDatas
 {

@@ -11,6 +11,7 @@ using Algorithm;
 using Common;
 using Display;
 using ViewControl;
+using ExtFun = ViewControl.ExtFun;
 using ObdeVio;
 using FenbeVel;
 using ExportDataPlugin;
@@ -217,7 +218,7 @@ namespace ExportDatas
             }
 
             ChartStyleParamSet csps = new ChartStyleParamSet();
-            csps.SetStyle(CHART_STYLE.CS_WHITE_BACKGROUND, true);
+            csps.SetStyle(CHART_STYLE.WHITE, true);
             spWhite = csps.GetStyle();
             csps = null;
 
@@ -240,7 +241,7 @@ namespace ExportDatas
             ext = Path.GetExtension(m_FileName);
 
             QueryCommand cmd = new QueryCommand(0);
-            ExtFun.QueryCmd(baseControl.GetChat(), cmd); //获取当前图形选中曲线的序列号
+            ExtFun.QueryCmd(baseControl.GetChat(), cmd, 0); //获取当前图形选中曲线的序列号
             sns = cmd.m_wParam as List<SignalInfo>;
             runSN = m_Project.GetActiveRunInfo().RunSerialNumber;
 
@@ -303,7 +304,7 @@ namespace ExportDatas
                 // Drawing is held off while screenshots are taken and re-enabled only on success;
                 // the finally block does not re-enable it.
                 ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.IS_BIND_QUERY_COMPLETED, false); //统一开始绘图
-                ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.SET_SCREEN_SHOT, SCALE_TYPE.SCALE_TO_CHART);
+                ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.SET_SCREEN_SHOT, SCALE_TYPE.SCALE_TYPE_AUTO);
                 string picFileName = Path.Combine(temp, guid + ".bmp");
 
                 Utility.CreateFileFromConfig(TEMPLATE_FILE_PATH, m_FileName);
@@ -457,12 +458,12 @@ namespace ExportDatas
             }
             catch (OutOfMemoryException omx)
             {
-                Utility.WriteLog("Export Word Error\t" + omx.Message + "\r\n" + omx.StackTrace, Utility.LogLevel.Serious);
+                Utility.WriteLog("Export Word Error\t" + omx.Message + "\r\n" + omx.StackTrace, Utility.LogLevel.Error);
                 rst = (int)ExportMessage.ExceptionError;
             }
             catch (System.Exception e)
             {
-                Utility.WriteLog("Export Word Error\t" + e.Message + "\r\n" + e.StackTrace, Utility.LogLevel.Serious);
+                Utility.WriteLog("Export Word Error\t" + e.Message + "\r\n" + e.StackTrace, Utility.LogLevel.Error);
                 rst = (int)ExportMessage.ExceptionError;
             }
             #endregion
@@ -531,7 +532,7 @@ namespace ExportDatas
                     ChangeSelectLine(sn.GetSerialNumber(), runSN);
                 }
                 // A fresh XML document per signal keeps one signal's layout out of the next.
-                doc = Utility.NewXmlDoc("Chat", ref root); //换曲线时重新初始化XML数据
+                doc = Utility.NewXmlDoc("Chat", out root); //换曲线时重新初始化XML数据
             #region 生成导出XML
             if (!isWd03)
             {
@@ -642,7 +643,7 @@ namespace ExportDatas
                 {
                     ChangeSelectLine(sn.GetSerialNumber(), runSN);
                 }
-                doc = Utility.NewXmlDoc("Chat", ref root); //换曲线时重新初始化XML数据
+                doc = Utility.NewXmlDoc("Chat", out root); //换曲线时重新初始化XML数据
                 #region 生成导出数据串
                 if (!isWd03)//Word2007
                 {
@@ -718,7 +719,7 @@ namespace ExportDatas
         {
             // Drawing is suspended for the screenshot and resumed right after it.
             ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.IS_BIND_QUERY_COMPLETED, false); //统一开始绘图
-            ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.SET_SCREEN_SHOT, SCALE_TYPE.SCALE_TO_CHART);
+            ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.SET_SCREEN_SHOT, SCALE_TYPE.SCALE_TYPE_AUTO);
             baseControl.ExportImage.Save(picFileName);//方法内部会判断是否数据融合
             ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.IS_BIND_QUERY_COMPLETED, true);
             MSOffice.MSWord.Create();

@@ -244,6 +244,8 @@ namespace Channel
         MEASURE_TYPE_VIB_5976W = 193,
         MEASURE_TYPE_TEMP_597XW = 194,
         MEASURE_TYPE_VIB_5977ND = 195,
+        OUTSIDE_VOLTAGE = 196,                      //外部电压(054 频率响应标定；值为选定，无文件记载)
+        GENERAL_CHARGE = 197,                       //通用电荷(054 频率响应标定；值为选定，无文件记载)
     }
 
     //温度热电偶类型

@@ -4,11 +4,8 @@ using System.Windows.Input;
 using Display;
 using ObdeVio;
 using Common;
-using DHCommon;
 using Algorithm;
 using FenbeVel;
-using HeatFlowParams;
-using DataProcess;
 
 namespace HeatFlowAnalysis
 {

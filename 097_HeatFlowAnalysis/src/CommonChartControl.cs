@@ -15,9 +15,9 @@ namespace HeatFlowAnalysis
         /// <summary>
         /// 默认的四游标指示
         /// </summary>
-        public static readonly CursorInfo DefaultFourCursorInfo = new CursorInfo() { cursortype = (int)Display.CURSOR_TYPE.TYPE4 };
+        public static readonly CursorInfo DefaultFourCursorInfo = new CursorInfo() { cursortype = (int)Display.CURSOR_TYPE.CURSOR_TYPE_FOUR };
 
-        public static readonly CursorInfo DefaultTwoCursorInfo = new CursorInfo() { cursortype = (int)Display.CURSOR_TYPE.TYPE2 };
+        public static readonly CursorInfo DefaultTwoCursorInfo = new CursorInfo() { cursortype = (int)Display.CURSOR_TYPE.CURSOR_TYPE_DOUBLE };
 
         /// <summary>
         /// 是否设置过游标
@@ -359,7 +359,7 @@ namespace HeatFlowAnalysis
             }
             if (bAdd)
             {
-                if (ViewControl.ExtFun.QueryCmd(m_Chat, m_QueyCmd))
+                if (ViewControl.ExtFun.QueryCmd(m_Chat, m_QueyCmd, m_QueyCmd.m_OperateID))
                 {
                     List<Algorithm.SignalInfo> lstExist = (List<Algorithm.SignalInfo>)m_QueyCmd.m_wParam;
 
@@ -487,7 +487,7 @@ namespace HeatFlowAnalysis
                 {
                     CursorInfo cursorInfo = DataCal.m_CursorInfoManage.GetPosInfo(lstSignal[i], m_IsSetCursor, m_CursorInfo);
                     Display.CURSOR cursor = new Display.CURSOR();
-                    cursor.ChangeCursorType(Display.CURSOR_TYPE.TYPE4);
+                    cursor.ChangeCursorType(Display.CURSOR_TYPE.CURSOR_TYPE_FOUR);
                     // Every stepped signal gets four cursors at the stored or default positions.
                     // Fractional positions are cut off by the int cast.
                     cursor.SetSelectCursorPos((int)cursorInfo.nSelectLeft1, (int)cursorInfo.nSelectRight1, (int)cursorInfo.nSelectLeft2, (int)cursorInfo.nSelectRight2);

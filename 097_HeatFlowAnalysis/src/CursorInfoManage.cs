@@ -458,11 +458,11 @@ namespace HeatFlowAnalysis
 
             // Forces a recalculation when either this click or the previous one was the calculate
             // button.
-            if (thisTimeClickButton == ClickButton.Cal)
+            if (thisTimeClickButton == ClickButton.CalCurrent)
             {
                 bForce = true;
             }
-            else if (lastTimeClickButton == ClickButton.Cal)
+            else if (lastTimeClickButton == ClickButton.CalCurrent)
             {
                 bForce = true;
             }

@@ -303,7 +303,7 @@ namespace HeatFlowAnalysis
             for (int i = 0; i < lstSignal.Count; i++)
             {
                 Signal signal = lstSignal[i];
-                if (signal.GetSignalType() != (int)CHANNEL_TYPE.SIGNAL_TIME)
+                if (signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     continue;
                 }
@@ -383,25 +383,25 @@ namespace HeatFlowAnalysis
             InitChannelStatusShortCutKey();
             galnoDor1.ClickNode += galnoDor1_ClickNode;
             m_BoMoIntegerChart = new CommonChartControl();
-            InitChart(m_BoMoIntegerChart, GetContextMenuStrip(m_BoMoIntegerChart), control_PreviewKeyDown, HeatFlowChartType.BoMoIntegerChart, boMoIntegerDHDataPreview, CURSOR_TYPE.CURSOR_FOUR);
+            InitChart(m_BoMoIntegerChart, GetContextMenuStrip(m_BoMoIntegerChart), control_PreviewKeyDown, HeatFlowChartType.BoMoIntegerChart, boMoIntegerDHDataPreview, CURSOR_TYPE.CURSOR_TYPE_FOUR);
             m_BoMoNonIntegerTimeChart = new CommonChartControl();
             m_BoMoNonIntegerTimeChart.NotifyLoadHeatFlowSignal = LoadHeatFlowSignal;
-            InitChart(m_BoMoNonIntegerTimeChart, GetContextMenuStrip(m_BoMoNonIntegerTimeChart), control_PreviewKeyDown, HeatFlowChartType.BoMoNonIntegerTimeChart, boMoNonIntegerDHDataPreview, CURSOR_TYPE.CURSOR_DOUBLE);
+            InitChart(m_BoMoNonIntegerTimeChart, GetContextMenuStrip(m_BoMoNonIntegerTimeChart), control_PreviewKeyDown, HeatFlowChartType.BoMoNonIntegerTimeChart, boMoNonIntegerDHDataPreview, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
             m_BoMoNonIntegerHeatFlowChart = new CommonChartControl();
-            InitHeatSignalChart(m_BoMoNonIntegerHeatFlowChart, HeatFlowChartType.BoMoNonIntegerHeatFlowChart, CURSOR_TYPE.CURSOR_FOUR);
+            InitHeatSignalChart(m_BoMoNonIntegerHeatFlowChart, HeatFlowChartType.BoMoNonIntegerHeatFlowChart, CURSOR_TYPE.CURSOR_TYPE_FOUR);
             this.boMoSplitContainerLayout.Controls.Add(m_BoMoNonIntegerHeatFlowChart);
             m_TempeThermoIntegerChart = new CommonChartControl();
-            InitChart(m_TempeThermoIntegerChart, GetContextMenuStrip(m_TempeThermoIntegerChart), control_PreviewKeyDown, HeatFlowChartType.TempeThermoIntegerChart, tempeThermoIntegerDHDataPreview, CURSOR_TYPE.CURSOR_FOUR);
+            InitChart(m_TempeThermoIntegerChart, GetContextMenuStrip(m_TempeThermoIntegerChart), control_PreviewKeyDown, HeatFlowChartType.TempeThermoIntegerChart, tempeThermoIntegerDHDataPreview, CURSOR_TYPE.CURSOR_TYPE_FOUR);
             m_TempeThermoNonIntegerTimeChart = new CommonChartControl();
             m_TempeThermoNonIntegerTimeChart.NotifyLoadHeatFlowSignal = LoadHeatFlowSignal;
-            InitChart(m_TempeThermoNonIntegerTimeChart, GetContextMenuStrip(m_TempeThermoNonIntegerTimeChart), control_PreviewKeyDown, HeatFlowChartType.TempeThermoNonIntegerTimeChart, tempeThermoNonIntegerDHDataPreview, CURSOR_TYPE.CURSOR_DOUBLE);
+            InitChart(m_TempeThermoNonIntegerTimeChart, GetContextMenuStrip(m_TempeThermoNonIntegerTimeChart), control_PreviewKeyDown, HeatFlowChartType.TempeThermoNonIntegerTimeChart, tempeThermoNonIntegerDHDataPreview, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
             m_TempeThermoNonIntegerHeatFlowChart = new CommonChartControl();
-            InitHeatSignalChart(m_TempeThermoNonIntegerHeatFlowChart, HeatFlowChartType.TempeThermoNonIntegerHeatFlowChart, CURSOR_TYPE.CURSOR_FOUR);
+            InitHeatSignalChart(m_TempeThermoNonIntegerHeatFlowChart, HeatFlowChartType.TempeThermoNonIntegerHeatFlowChart, CURSOR_TYPE.CURSOR_TYPE_FOUR);
             this.tempeThermoNonIntegerSplitContainerLayout.Controls.Add(m_TempeThermoNonIntegerHeatFlowChart);
             m_PressChart = new CommonChartControl();
-            InitChart(m_PressChart, GetContextMenuStrip(m_PressChart), control_PreviewKeyDown, HeatFlowChartType.PressChart, pressDHDataPreview, CURSOR_TYPE.CURSOR_FOUR);
+            InitChart(m_PressChart, GetContextMenuStrip(m_PressChart), control_PreviewKeyDown, HeatFlowChartType.PressChart, pressDHDataPreview, CURSOR_TYPE.CURSOR_TYPE_FOUR);
             m_SerialChart = new CommonChartControl();
-            InitChart(m_SerialChart, GetSerialContextMenuStrip(m_SerialChart), null, HeatFlowChartType.SerialChart, serialDHDataPreview, CURSOR_TYPE.CURSOR_DOUBLE);
+            InitChart(m_SerialChart, GetSerialContextMenuStrip(m_SerialChart), null, HeatFlowChartType.SerialChart, serialDHDataPreview, CURSOR_TYPE.CURSOR_TYPE_DOUBLE);
             AddFFTChart();
             SetTreeViewControllerParam();
             HFGlobal.DHProject.EventProjectClosing += DHProject_EventProjectClose;
@@ -780,7 +780,7 @@ namespace HeatFlowAnalysis
         {
             m_TreeViewController.SetIsForHeatFlow(true);
             m_TreeViewController.SetParam(galnoDor1, HFGlobal.MainCtrl, HFGlobal.m_ProcessChatEvent, true);
-            m_TreeViewController.AddMenuItems(TreeItemType.SignalItem, new List<string> { ChannelCursorInfo.Validstr, ChannelCursorInfo.NotValidstr, ChannelCursorInfo.Waitstr }, new List<RoutedEventHandler> { SetSignalDetail, SetSignalDetail, SetSignalDetail });
+            m_TreeViewController.AddMenuItems(TreeItemType.SignalInfo, new List<string> { ChannelCursorInfo.Validstr, ChannelCursorInfo.NotValidstr, ChannelCursorInfo.Waitstr }, new List<RoutedEventHandler> { SetSignalDetail, SetSignalDetail, SetSignalDetail });
             m_TreeViewController.SetIsDetailVisible(true);
         }
 
@@ -1748,7 +1748,7 @@ namespace HeatFlowAnalysis
             {
                 return;
             }
-            if (ExpType == ExportType.Pop)
+            if (ExpType == ExportType.CopyPaste)
             {
                 OutPut_CopyPaste();
             }
@@ -2335,11 +2335,11 @@ namespace HeatFlowAnalysis
                     {
                         bret = true;
                     }
-                    else if (heat.m_CanCalCursorType == CURSOR_TYPE.CURSOR_DOUBLE)
+                    else if (heat.m_CanCalCursorType == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
                     {
                         strID = 18160;
                     }
-                    else if (heat.m_CanCalCursorType == CURSOR_TYPE.CURSOR_FOUR)
+                    else if (heat.m_CanCalCursorType == CURSOR_TYPE.CURSOR_TYPE_FOUR)
                     {
                         strID = 18161;
                     }
@@ -3851,12 +3851,12 @@ namespace HeatFlowAnalysis
             //提示
             switch (type)
             {
-                case CURSOR_TYPE.CURSOR_DOUBLE:
+                case CURSOR_TYPE.CURSOR_TYPE_DOUBLE:
                     {
                         OutPutDoubleCursorDataClick(sender, null);
                     }
                     break;
-                case CURSOR_TYPE.CURSOR_FOUR:
+                case CURSOR_TYPE.CURSOR_TYPE_FOUR:
                     {
                         OutPutFourCursorDataClick(sender, null);
                     }
@@ -3967,7 +3967,7 @@ namespace HeatFlowAnalysis
             col = 0;
             data = null;
             ExtFun.QueryCmd(m_Chat, qCmd, QUERYCOMMAND.COMMAND_GETSINGALSCURSORTPYE);
-            if ((CURSOR_TYPE)qCmd.m_wParam != CURSOR_TYPE.CURSOR_DOUBLE)
+            if ((CURSOR_TYPE)qCmd.m_wParam != CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
             {
                 WpfUtil.WinMsgBox(2625, DHMsgBoxIcon.Warning);
                 return false;
@@ -4716,7 +4716,7 @@ namespace HeatFlowAnalysis
             selparam.m_dbYellowLine = pos.YellowMarkPos;
 
             ExtFun.QueryCmd(chat, qCmd, QUERYCOMMAND.COMMAND_GETSINGALSCURSORTPYE);
-            if ((CURSOR_TYPE)qCmd.m_wParam == CURSOR_TYPE.CURSOR_DOUBLE)
+            if ((CURSOR_TYPE)qCmd.m_wParam == CURSOR_TYPE.CURSOR_TYPE_DOUBLE)
             {
                 //游标两个值时，必须有选中的值
                 ExtFun.QueryCmd(chat, qCmd, QUERYCOMMAND.COMMAND_GETCURSORSDATA);
@@ -4924,7 +4924,7 @@ namespace HeatFlowAnalysis
                             startTime = (double)qCmd.m_wParam;
                             endTime = (double)qCmd.m_lParam;
                         }
-                        SCALE_TYPE type = SCALE_TYPE.scale_Amp;
+                        SCALE_TYPE type = SCALE_TYPE.SCALE_TYPE_DEFAULT;
                         QueryCommand qCmd1 = new QueryCommand(QUERYCOMMAND.COMMAND_GETSCALETYPE);
                         if (chart.GetChat().Query(qCmd1))
                         {

@@ -1,6 +1,5 @@
 using Algorithm;
 using FenbeVel;
-using HardCodeCommon;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -90,7 +90,7 @@ namespace HeatFlowAnalysis
             {
                 FenbeVel.WpfUtil.WinMsgBox(
                       18134,
-                      FenbeVel.DHMsgBoxIcon.eMsgIcon_Error);
+                      FenbeVel.DHMsgBoxIcon.Error);
                 return;
             }
 
@@ -116,6 +116,20 @@ namespace HeatFlowAnalysis
             m_Timer.Start();
         }
 
+
+        /// <summary>
+        /// 为一个历程建参数读取对象及其线程(线程体为ReadRun)，加入列表
+        /// </summary>
+        private ParamFileAndThread AddParamFileAndThread(RunInfo runInfo)
+        {
+            ParamFileAndThread paramFileAndThread = new ParamFileAndThread();
+            HeatFlowParamHelper helper = new HeatFlowParamHelper(m_IMainController.ShowTip, m_IMainController.HideTip, Channel.IniCfgQuery.SecondAmpMeasureType);
+            Thread thread = new Thread(new ParameterizedThreadStart(ReadRun));
+            thread.IsBackground = true;
+            paramFileAndThread.Add(helper, thread, runInfo);
+            lstParamFileAndThread.Add(paramFileAndThread);
+            return paramFileAndThread;
+        }
 
         private object obj = new object();
         /// <summary>
@@ -275,7 +289,7 @@ namespace HeatFlowAnalysis
             // The SEC2AMP flag and the machine and channel IDs together select the matching sensor
             // entry.
             MeasureTempChanInfo info = _TemperatureSensorData.GetFeachInfo(
-                timesignal.GetSignalType() == (int)Signal.SignalType.SEC2AMP,
+                timesignal.GetSignalType() == (int)HeatFlowSignalType.SEC2AMP,
                 timesignal.GetMachineID(), timesignal.GetMacChnID());
             return info;
         }
@@ -290,7 +304,7 @@ namespace HeatFlowAnalysis
                 out _TemperatureSensorData,
                 out _PressSensorData);
             MeasureTempChanInfo info = _PressSensorData.GetFeachInfo(
-                timesignal.GetSignalType() == (int)Signal.SignalType.SEC2AMP,
+                timesignal.GetSignalType() == (int)HeatFlowSignalType.SEC2AMP,
                 timesignal.GetMachineID(), timesignal.GetMacChnID());
             return info;
         }
@@ -448,7 +462,7 @@ namespace HeatFlowAnalysis
                         WpfUtil.WinMsgBox(
                         String.Format(MultiLanguage.GetText(18126), strName
                         ),
-                        DHMsgBoxIcon.eMsgIcon_Warning
+                        DHMsgBoxIcon.Warning
                         );
                     }));
                 }

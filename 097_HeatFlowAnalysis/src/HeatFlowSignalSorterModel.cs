@@ -1,8 +1,5 @@
 using System.ComponentModel;
 using ObdeVio;
-using HardConfigure;
-using HardwareModelAdapter;
-using ModelInterface;
 
 namespace HeatFlowAnalysis
 {

@@ -5,10 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Algorithm;
-using API;
-using DataStruct;
 using Display;
-using DisplayWpf.SplitInterface;
 using PreviewControl;
 
 namespace HeatFlowAnalysis

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using ObdeVio;
-using DHBussinessLogicLayer;
 using Algorithm;
 using Display;
 using Common;

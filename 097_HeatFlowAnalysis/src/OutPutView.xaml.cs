@@ -4,14 +4,12 @@ using System.Windows.Controls.Primitives;
 using ViewControl;
 using FenbeVel;
 using ObdeVio;
-using DHCommon;
 using Algorithm;
 using Display;
 using PreviewControl;
 using ParamCommonControl;
 using Common;
 using ExportDataPlugin;
-using DHBussinessLogicLayer;
 
 namespace HeatFlowAnalysis
 {

@@ -3,11 +3,11 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Windows;
 using Display;
-using DHWpfControl;
 using Algorithm;
 using Common;
 using GalnoDor;
 using ViewControl;
+using ExtFun = ViewControl.ExtFun;
 using ObdeVio;
 
 namespace HeatFlowAnalysis

@@ -8,9 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FenbeVel;
-using ExtendMethod;
 using ExportData;
-using HardInfo;
 using MSOffice;
 
 namespace HeatFlowAnalysis
@@ -178,7 +176,7 @@ namespace HeatFlowAnalysis
             }
 
             // Declining the confirmation also throws the edits away.
-            if (!(bool)DHMsgBox.Show(16147, DHMsgBoxIcon.Ask))
+            if (!(bool)DHMsgBox.Show(16147, DHMsgBoxIcon.Question))
             {
                 btnReset_Click(null, null);
                 return;
@@ -251,7 +249,7 @@ namespace HeatFlowAnalysis
             // silently lost when the panel closes.
             if (bkSIs.Count > 0)
             {
-                if ((bool)DHMsgBox.Show(16150, DHMsgBoxIcon.Ask))
+                if ((bool)DHMsgBox.Show(16150, DHMsgBoxIcon.Question))
                 {
                     btnSave_Click(null, null);
                 }
@@ -340,7 +338,7 @@ namespace HeatFlowAnalysis
                 return;
             }
 
-            if (exportType == ExportType.ToClipBoard)
+            if (exportType == ExportType.CopyPaste)
             {
                 PasteTableData();
             }

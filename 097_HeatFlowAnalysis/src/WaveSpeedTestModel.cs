@@ -5,8 +5,6 @@ using Algorithm;
 using ObdeVio;
 using System.Linq;
 using MSOffice;
-using ObdeVio.MsChartHelper;
-using ModelInterface;
 using PreviewControl;
 using System.IO;
 

@@ -5,21 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using ObdeVio;
-using DHBussinessLogicLayer;
 using Algorithm;
 using Display;
-using DHCommon;
-using DHCommon.VibrationAnalysis;
 using FenbeVel;
 using GalnoDor;
 using Common;
 using OperatorRespond;
 using DisplayCommon;
-using MachineInterface;
-using MachineViewFac;
-using Export;
-using ExportForNode;
-using DataProcess;
 
 namespace HeatFlowAnalysis
 {

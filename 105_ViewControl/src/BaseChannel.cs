@@ -6,7 +6,6 @@ using System.Windows;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using StatSignalGeneratorEX;
 using ObdeVio;
 
 
@@ -347,7 +346,7 @@ namespace ViewControl
         /// <returns></returns>
         private float GetValue(float yValue)
         {
-            float value = ExtFun.Round(yValue, 3);
+            float value = ObdeVio.ExtFun.Round(yValue, 3);
             return value;
         }
 

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using DH.IPSM.DataAccessLayer;
 using Display;
 using System.Windows.Forms;
 using Algorithm;
-using DH.Commons.Enums;
 using System.Xml;
-using DH.Commons.Language;
-using Config;
-using DH.ViewControl;
 
 namespace ViewControl
 {

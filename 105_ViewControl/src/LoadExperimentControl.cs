@@ -1,6 +1,5 @@
 using FenbeVel;
 using System.Windows;
-using FenbeVel.ContextMenus;
 using System.Windows.Controls;
 using System.Xml;
 using System.Windows.Forms;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Display;
-using CommonInterface.DisplayPublish;
 using ObdeVio;
 using FenbeVel;
 

@@ -13,7 +13,6 @@ using PreviewControl;
 using System.Windows.Forms;
 using Display;
 using System.Windows.Forms.Integration;
-using FenbeVel.BaseControl;
 
 namespace ViewControl
 {

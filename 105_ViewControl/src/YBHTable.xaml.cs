@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
-using DH.Commons.Enums;
 using System.IO;
 
 namespace ViewControl

@@ -12,6 +12,7 @@ namespace ViewControl
         /// </summary>
         TimeData = 0, // 定时采集
         YBH,         // 样本号
+        Time = TimeData, // 定时采集(MainPanel所用的名称)
     }
 
     public enum NameType
@@ -21,5 +22,6 @@ namespace ViewControl
         /// </summary>
         ChannelName = 0,
         ChannelDetail,
+        标记名称 = ChannelName, // 信号名(BaseChannel所用的名称)
     }
 }

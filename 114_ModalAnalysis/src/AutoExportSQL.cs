@@ -1,6 +1,5 @@
 using Algorithm;
 using ZalneBex;
-using DHCustomControls;
 using TalveDor;
 using ObdeVio;
 using FenbeVel;
@@ -9,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ObdeVio.Archives;
 
 namespace ModalAnalysis
 {

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using DHAlgorithm.Math.LeastSquare.Complex;
 using ObdeVio;
 using FenbeVel;
 using MainController;
-using Mswdhp;
 using Project;
-using com.pribeto.hallo.device;
 using System.Collections.ObjectModel;
 using System.IO;
 

@@ -1,6 +1,5 @@
 using ObdeVio;
 using System.Xml.Serialization;
-using DHAlgorithm.Algorithm;
 
 namespace ModalAnalysis
 {

@@ -1,5 +1,4 @@
 using Algorithm;
-using DH.CustomControls.Resource;
 using ZalneBex;
 using ObdeVio;
 using Display;

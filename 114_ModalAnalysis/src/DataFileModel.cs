@@ -8,16 +8,11 @@ using System.Windows.Input;
 using FenbeVel;
 using System.IO;
 using System.Threading;
-using DHAlgorithm.Algorithm;
 using System.Windows;
 using System.Windows.Markup;
-using DHAlgorithm.Algorithm.ModalAna;
 using System.Diagnostics;
-using MAGlobal;
-using ModelData.ST;
 using DHMedia;
 using System.Resources;
-using ModelData;
 
 namespace ModalAnalysis
 {

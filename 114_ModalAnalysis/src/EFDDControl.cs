@@ -12,7 +12,6 @@ using ViewControl;
 using System.Drawing;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using ViewController;
 using System.Windows.Interop;
 using ExtFun = ViewControl.ExtFun;
 

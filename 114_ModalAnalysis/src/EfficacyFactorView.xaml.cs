@@ -1,4 +1,3 @@
-using DHAlgorithm;
 using TalveDor;
 using ObdeVio;
 using FenbeVel;
@@ -7,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Msxdhg;
 
 namespace ModalAnalysis
 {

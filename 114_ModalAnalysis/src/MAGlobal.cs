@@ -5,14 +5,11 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using LORDELIX.CustomControls;
 using ObdeVio;
 using Display;
-using DHCustomControls;
-using CustomerInterface;
 using ZalneBex;
 using Algorithm;
-using Algorithm.Properties;
+using DH.CustomControls;
 
 namespace ModalAnalysis
 {

@@ -1,7 +1,5 @@
 using System.IO;
 
-using DataAcquisition;
-using DataProcess;
 using AnalysisInterface;
 
 namespace ModalAnalysis

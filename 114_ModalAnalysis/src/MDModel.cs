@@ -1,11 +1,9 @@
 using System;
 using ObdeVio;
 using System.IO;
-using DisplayFacade;
 using Display;
 using QUANOFEN;
 using System.Windows.Media.Media3D;
-using Visual3D;
 using System.Windows;
 
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Algorithm;
 using AnalysisInterface;
 using ObdeVio;
-using DataAcquisition;
 
 namespace ModalAnalysis
 {
@@ -21,7 +20,7 @@ namespace ModalAnalysis
             this.recognizeMethods.Add(new PronyFD());
         }
 
-        public override bool ValidateFile(Algorithm.DataFileInfo datafile)
+        public override bool ValidateFile(DataFileInfo datafile)
         {
             if (!this.ValidateRepeated(datafile))
             {
@@ -40,7 +39,7 @@ namespace ModalAnalysis
         /// <summary>
         /// 验证是否重复
         /// </summary>
-        private bool ValidateRepeated(Algorithm.DataFileInfo datafile)
+        private bool ValidateRepeated(DataFileInfo datafile)
         {
             bool result = true;
             if (datafile != null && datafile.Tunnels != null)

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ViewController;
-using DisplayFacade;
 using Display;
-using Analysis;
 using ObdeVio;
 
 namespace ModalAnalysis

@@ -9,8 +9,6 @@ using Algorithm;
 using ZalneBex;
 using ObdeVio;
 using FenbeVel;
-using Matrix;
-using MonitorCommon;
 using Math = System.Math;
 
 namespace ModalAnalysis

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Algorithm;
 using Display;
 using ObdeVio;
-using ViewControlInterface;
 
 namespace ModalAnalysis
 {

@@ -2,7 +2,6 @@ using Algorithm;
 using ZalneBex;
 using TalveDor;
 using ObdeVio;
-using ObdeVio.Math;
 using DHMedia;
 using FenbeVel;
 using Project;

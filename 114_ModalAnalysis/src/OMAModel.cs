@@ -6,8 +6,6 @@ using FenbeVel;
 using MainController;
 using Project;
 using System.Windows;
-using Mswdhp;
-using com.pribeto.hallo.device;
 using System.IO;
 
 namespace ModalAnalysis

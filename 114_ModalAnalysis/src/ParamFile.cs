@@ -4,7 +4,6 @@ using System.Linq;
 using Algorithm;
 using ZalneBex;
 using ObdeVio;
-using MSADHDataStore;
 
 namespace ModalAnalysis
 {

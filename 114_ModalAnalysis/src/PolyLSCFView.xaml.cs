@@ -7,14 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using Msgdi;
-using Msgdi3;
 using Algorithm;
-using ViewController;
-using DisplayFacade;
 using CommonInterface;
 using Display;
-using Analysis;
 
 namespace ModalAnalysis
 {

@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 using Algorithm;
-using MAGlobal;
 using ObdeVio;
-using DHAlgorithm.Algorithm;
-using ModelData.ST;
-using ModelData.ModalAna;
-using DHAlgorithm.Algorithm.ModalAna;
 
 namespace ModalAnalysis
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using ObdeVio;
-using DHAlgorithm.Algorithm;
 using System.Collections.ObjectModel;
 using Project;
 

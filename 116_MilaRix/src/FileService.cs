@@ -6,7 +6,6 @@ using ObdeVio;
 using PelviFen;
 using FenbeVel;
 using Microsoft.Win32;
-using ModalControl;
 
 namespace MilaRix
 {
@@ -58,8 +57,8 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                DHMsgBox.ShowDialog(opID: 19033, icon: DHMsgBoxIcon.Error);
-                Utility.WriteLog(string.Format("InsertModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                DHMsgBox.ShowDialog(19033, DHMsgBoxIcon.Error, false);
+                Utility.WriteLog(string.Format("InsertModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
             }
         }
 
@@ -93,8 +92,8 @@ namespace MilaRix
                 }
                 catch (Exception ex)
                 {
-                    DHMsgBox.ShowDialog(opID: 19038, icon: DHMsgBoxIcon.Error);
-                    Utility.WriteLog(string.Format("RemoveModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error, false);
+                    Utility.WriteLog(string.Format("RemoveModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
                 }
             }
         }
@@ -123,8 +122,8 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                DHMsgBox.ShowDialog(opID: 19034, icon: DHMsgBoxIcon.Error);
-                Utility.WriteLog(string.Format("OpenModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                DHMsgBox.ShowDialog(19034, DHMsgBoxIcon.Error, false);
+                Utility.WriteLog(string.Format("OpenModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
             }
         }
 
@@ -144,8 +143,8 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                DHMsgBox.ShowDialog(opID: 19411, icon: DHMsgBoxIcon.Error);
-                Utility.WriteLog(string.Format("SaveModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                DHMsgBox.ShowDialog(19411, DHMsgBoxIcon.Error, false);
+                Utility.WriteLog(string.Format("SaveModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
             }
         }
 
@@ -170,7 +169,7 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("SaveToModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                Utility.WriteLog(string.Format("SaveToModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
             }
         }
 
@@ -199,7 +198,7 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("SaveToModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                Utility.WriteLog(string.Format("SaveToModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
             }
         }
 
@@ -214,7 +213,7 @@ namespace MilaRix
                 }
                 catch (Exception ex)
                 {
-                    Utility.WriteLog(string.Format("RevertModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                    Utility.WriteLog(string.Format("RevertModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
                 }
             }
         }
@@ -239,8 +238,8 @@ namespace MilaRix
                 }
                 catch (Exception ex)
                 {
-                    DHMsgBox.ShowDialog(opID: 19039, icon: DHMsgBoxIcon.Error);
-                    Utility.WriteLog(string.Format("RevertModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                    DHMsgBox.ShowDialog(19039, DHMsgBoxIcon.Error, false);
+                    Utility.WriteLog(string.Format("RevertModalData Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
                 }
             }
         }
@@ -300,7 +299,7 @@ namespace MilaRix
                 }
                 catch (Exception ex)
                 {
-                    Utility.WriteLog(string.Format("GetAllFiles Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                    Utility.WriteLog(string.Format("GetAllFiles Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
                 }
             }
         }
@@ -313,7 +312,7 @@ namespace MilaRix
         {
             string returnvalue = null;
             OpenFileDialog dialog = new OpenFileDialog();
-            if (ModelService.ST.ModelParam.MeasureForceType == ForceType.EXCITE)
+            if (ModelService.ST.ModelParam.MeasureForceType == ForceType.MEASUER_FORCE)
             {
                 dialog.Filter = string.Format("{0}(*{1})|*{1}", MultiLanguage.GetText(4812), ".ModalTransferData");
             }
@@ -335,14 +334,14 @@ namespace MilaRix
             string returnvalue = null;
 
             SaveFileDialog dialog = new SaveFileDialog();
-            if (ModelService.ST.ModelParam.MeasureForceType == ForceType.EXCITE) //瞬态激励
+            if (ModelService.ST.ModelParam.MeasureForceType == ForceType.MEASUER_FORCE) //瞬态激励
             {
-                dialog.Filter = String.Format("{0}(*{1})|*{1}", MultiLanguage.GetText(key: 4812), ".ModalTransferData");
+                dialog.Filter = String.Format("{0}(*{1})|*{1}", MultiLanguage.GetText(4812), ".ModalTransferData");
             }
             else
             {
                 // 稳态激励
-                dialog.Filter = String.Format("{0}(*{1})|*{1}", MultiLanguage.GetText(key: 4813), ".ModalTimeData");
+                dialog.Filter = String.Format("{0}(*{1})|*{1}", MultiLanguage.GetText(4813), ".ModalTimeData");
             }
 
             if (dialog.ShowDialog() == true)
@@ -430,7 +429,7 @@ namespace MilaRix
             int signalType = 0;
             // EXCITE keeps signals of type 26 and every other force type keeps type 1. Signals of
             // any other type are dropped from the list.
-            if (m_ViewModel.SelectedForceType.ForceType == ForceType.EXCITE)
+            if (m_ViewModel.SelectedForceType.ForceType == ForceType.MEASUER_FORCE)
             {
                 signalType = 26;
             }

@@ -12,7 +12,7 @@ namespace MilaRix
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             ForceTypeModel forceTypeModel = value as ForceTypeModel;
-            if (forceTypeModel != null && forceTypeModel.ForceType == PelviFen.ForceType.EXCITE)
+            if (forceTypeModel != null && forceTypeModel.ForceType == PelviFen.ForceType.MEASUER_FORCE)
             {
                 return Visibility.Visible;
             }

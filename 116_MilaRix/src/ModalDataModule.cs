@@ -339,7 +339,7 @@ namespace MilaRix
             }
             catch (Exception ex)
             {
-                Utility.WriteLog(string.Format("UpdateChart Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.FATAL);
+                Utility.WriteLog(string.Format("UpdateChart Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Fatal);
             }
 
         }

@@ -249,8 +249,8 @@ namespace MilaRix
 
         private void CheckDataIsEmpty()
         {
-            // With no force type, or with ForceType.None, the per-signal empty check is skipped.
-            if(SelectedForceType == null ||SelectedForceType.ForceType == PelviFen.ForceType.None)
+            // With no force type, or with ForceType.NOMEASURE_FORCE, the per-signal empty check is skipped.
+            if(SelectedForceType == null ||SelectedForceType.ForceType == PelviFen.ForceType.NOMEASURE_FORCE)
             {
                 return;
             }
@@ -645,19 +645,19 @@ namespace MilaRix
             // The order of adding sets the display order: with force first, then without force.
             if (IsForceTypeAllowed)
             {
-                ForceTypes.Add(new ForceTypeModel(ObdeVio.MultiLanguage.GetText(27613), PelviFen.ForceType.String, false, ChangeSelectedForceType));
+                ForceTypes.Add(new ForceTypeModel(ObdeVio.MultiLanguage.GetText(27613), PelviFen.ForceType.MEASUER_FORCE, false, ChangeSelectedForceType));
             }
 
             if (IsNoForceTypeAllowed)
             {
-                ForceTypes.Add(new ForceTypeModel(ObdeVio.MultiLanguage.GetText(27614), PelviFen.ForceType.None, false, ChangeSelectedForceType));
+                ForceTypes.Add(new ForceTypeModel(ObdeVio.MultiLanguage.GetText(27614), PelviFen.ForceType.NOMEASURE_FORCE, false, ChangeSelectedForceType));
             }
 
             // When neither option is allowed, it falls back to the with-force type so the list is
             // never empty.
             if (ForceTypes.Count < 1)
             {
-                ForceTypes.Add(new ForceTypeModel(ObdeVio.MultiLanguage.GetText(27613), PelviFen.ForceType.String, false, ChangeSelectedForceType));
+                ForceTypes.Add(new ForceTypeModel(ObdeVio.MultiLanguage.GetText(27613), PelviFen.ForceType.MEASUER_FORCE, false, ChangeSelectedForceType));
             }
 
             // The force type stored in the model parameters is preferred. The first entry is used
@@ -686,7 +686,7 @@ namespace MilaRix
 
             // Without force there is no modal method, so the list stays empty and no method is
             // selected.
-            if (forceType == PelviFen.ForceType.None)
+            if (forceType == PelviFen.ForceType.NOMEASURE_FORCE)
             {
                 OnPropertyChanged("ModalMethods");
                 return;
@@ -812,7 +812,7 @@ namespace MilaRix
         void ResetTreeNodeModel()
         {
             var forceType = PelviFen.ModelService.ST.ModelParam.MeasureForceType;
-            // When no method is selected, for example under ForceType.None, the tree is built as
+            // When no method is selected, for example under ForceType.NOMEASURE_FORCE, the tree is built as
             // for MISO.
             PelviFen.ModalMethod method = PelviFen.ModalMethod.MISO;
             if (SelectedModalMethod != null)
@@ -860,9 +860,10 @@ namespace MilaRix
                 var selectedFilters = Filters.Where(r => r.IsSelected);
                 filters = selectedFilters.Select(r => r.TypeName).ToList();
 
-                // This expects both a force type and a modal method to be selected whenever a tree
-                // root exists.
-                var treeNodeModel = m_DataService.FilterSignalTree(SelectedForceType.ForceType, SelectedModalMethod.Method, SignalTreeRoot, filters);
+                // Without a force hammer no method is selected; the tree is filtered as for MISO,
+                // as ResetTreeNodeModel builds it.
+                var method = SelectedModalMethod != null ? SelectedModalMethod.Method : PelviFen.ModalMethod.MISO;
+                var treeNodeModel = m_DataService.FilterSignalTree(SelectedForceType.ForceType, method, SignalTreeRoot, filters);
 
                 SignalTree = new ObservableCollection<TreeNodeModel>() { treeNodeModel };
             }
@@ -1009,7 +1010,7 @@ namespace MilaRix
                 {
                     // With force, validation runs only once a method is selected. Without force,
                     // it runs with no method.
-                    if (SelectedForceType.ForceType == PelviFen.ForceType.String)
+                    if (SelectedForceType.ForceType == PelviFen.ForceType.MEASUER_FORCE)
                     {
                         if (SelectedModalMethod != null)
                         {

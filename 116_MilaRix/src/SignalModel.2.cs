@@ -18,7 +18,7 @@ namespace MilaRix
         {
             ISignalsValidate validateObj = null;
 
-            if (forceType == PelviFen.ForceType.String)
+            if (forceType == PelviFen.ForceType.MEASUER_FORCE)
             {
                 switch (method)
                 {

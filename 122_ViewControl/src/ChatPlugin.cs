@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using DCSoft.Drawing;
-using DCSoft.Printing;
 using System.Xml;
 using System.Windows.Forms;
 

@@ -15,7 +15,6 @@ using JalneTec.Wpf3D.Controls;
 using JalneTec.Wpf3D.Core;
 using FenbeVel;
 using ObdeVio;
-using FenbeVel.Theme;
 
 namespace ViewControl
 {
@@ -662,9 +661,9 @@ namespace ViewControl
             {
                 TestPoint tp = new TestPoint();
                 tp.TestNo = s.TestNumber;
-                tp.Coordinate = ExtFun.ToInt(s.Coordinate.Key);
+                tp.Coordinate = ObdeVio.ExtFun.ToInt(s.Coordinate.Key);
                 var kv = s.Direction;
-                switch (ExtFun.ToInt(kv.Key))
+                switch (ObdeVio.ExtFun.ToInt(kv.Key))
                 {
                     case 0:
                         tp.XDir = 1;
@@ -807,25 +806,25 @@ namespace ViewControl
                 if (signal.IsRealTime())
                 {
                     if (mpType == 0)
-                        signal.ReadSerialDataFromBuffer(signal.GetBufferIntantIndex(), signal.GetSerialBufferEndPos() - 1, 1, out  acc_x_float, out acc_y_float); 
+                        signal.ReadSerialDataFromBuffer(signal.GetBufferIntantIndex(), signal.GetSerialBufferEndPos() - 1, 1, ref  acc_x_float, ref acc_y_float); 
                     else
-                        signal.ReadBlockDataFromBuffer(signal.GetBufferMaxBlockIndex(), 0, 1, out  acc_x_float, out acc_y_float);
+                        signal.ReadBlockDataFromBuffer(signal.GetBufferMaxBlockIndex(), 0, 1, ref  acc_x_float, ref acc_y_float);
                 }
                 else
                 {
                     if (mpType == 0)
                     {
                         int index = (int)((double)intantIndex);
-                        if (!signal.ReadSerialDataFromFile(index, (long)(dataPoint * signal.GetSampleFreq()), 1, out  acc_x_float,
-                            out acc_y_float))
+                        if (signal.ReadSerialDataFromFile(index, (long)(dataPoint * signal.GetSampleFreq()), 1, ref  acc_x_float,
+                            ref acc_y_float) <= 0)
                             return odsValue;
                     }
                     else
                     {
                         var index = signal.GetBlockDataIndex(intantIndex, dataPoint);
                         var start = intantIndex % signal.GetAnalysisBlockSize();
-                        if (!signal.ReadBlockDataFromFile(index, start, 1, out  acc_x_float,
-                            out acc_y_float))
+                        if (signal.ReadBlockDataFromFile(index, start, 1, ref  acc_x_float,
+                            ref acc_y_float) <= 0)
                             return odsValue;
                     }
                 }

@@ -1,6 +1,4 @@
 using System.Linq;
-using FrameCommon;
-using InstanceManage;
 using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace ViewControl

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DCSoft.Drawing;
-using DCSoft.Printing;
 
-using ColorTech;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace ViewControl
@@ -85,7 +81,7 @@ namespace ViewControl
                 ContextMenuStrip popupMenu;
                 popupMenu = new System.Windows.Forms.ContextMenuStrip();
                 m_ViewPopMenu = popupMenu;
-                SetMenuForExport((int)MainWindowInterface.LOGAREATOBMP, MultiLanguage.GetText(10505).ToString(), ToBmpInWord);
+                SetMenuForExport((int)MainWindowInterface.LOGAREATOBMP, "10505", ToBmpInWord);
             }
         }
 

@@ -7,9 +7,6 @@ using System.Windows.Shapes;
 using JalneTec.Wpf3D.Controls;
 using JalneTec.Wpf3D.Core;
 using System.Windows.Media.Media3D;
-using JalneTec.Wpf3D.Tests.Properties;
-using DHAlgorithm;
-using ColorTech;
 using ObdeVio;
 using System.Windows.Threading;
 

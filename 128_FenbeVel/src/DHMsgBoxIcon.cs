@@ -20,5 +20,6 @@ namespace FenbeVel
         MSGDIALOG_ICON_ERROR = Error,
         MSGDIALOG_ICON_QUESTION = Question,
         Exclamation = Warning,
+        YesNo = Question,
     }
 }

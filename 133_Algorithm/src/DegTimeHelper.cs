@@ -1,5 +1,4 @@
 using Algorithm;
-using DataInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,7 +90,7 @@ namespace Algorithm
                 float[] xArray = null;
                 List<float[]> yMutilArray = null;
 
-                int nRecv = bufSignal.ReadStatDataFromBuffer(0, (float)startTime, (float)endTime, ref yArray, ref xArray, ref yMutilArray);
+                int nRecv = bufSignal.ReadStatDataFromBuffer(0, (float)startTime, (float)endTime, out yArray, out xArray, out yMutilArray);
                 if (nRecv == 0)
                 {
                     return false;

@@ -8,6 +8,7 @@ namespace Algorithm
     public enum OrderDealStep
     {
         DealCanSpeed = 0,
+        DealRennelia = DealCanSpeed,    // OrderGroup's name of the speed step
         DealPhase = 1,
         DealTimeSignal = 2,
         DealFinish = 3,
@@ -19,6 +20,8 @@ namespace Algorithm
         Both = 1,
         CanSpeed = 2,
         Time = 3,
+        CanAnalysis = CanSpeed,         // TimeHelper's names of the two modes
+        TimeAnalysis = Time,
     }
 
     /// <summary>
@@ -29,7 +32,15 @@ namespace Algorithm
         None = 0,
         Down = 1,
         Up = 2,
-        UpAndDown = 3
+        UpAndDown = 3,
+        // AnalysisMultiOrder's names: its panels' speed-change pictures, and the turn directions of PhasePanelEx
+        // listed in the same order (chosen: forward as Up, reverse as Down, both as UpAndDown)
+        CALSPEED_UP = Up,
+        CALSPEED_DOWN = Down,
+        CALSPEED_UPDOWN = UpAndDown,
+        FrontTurn = Up,
+        ReverseTurn = Down,
+        BidirectionalTurn = UpAndDown,
     }
 
 }

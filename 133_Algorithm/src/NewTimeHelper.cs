@@ -89,7 +89,7 @@ namespace Algorithm
                 if (bufSignal.AssicateSignal == null)
                 {
                     List<float[]> yArrays = new List<float[]>();
-                    m_BlockProcess.GetBlockData(bufSignal, ref yArrays);
+                    m_BlockProcess.GetBlockData(bufSignal, out yArrays);
 
                     if (yArrays.Count > 0)
                     {

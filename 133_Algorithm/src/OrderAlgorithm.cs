@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
-using DHAlgorithm;
-using DHAlgorithm.Model;
 using ObdeVio;
 
 namespace Algorithm
@@ -11,7 +9,7 @@ namespace Algorithm
     /// <summary>
     /// 需要阶次使用的算法
     /// </summary>
-    public class OrderAlgorithm : DHAlgorithm.DHAlgorithm
+    public class OrderAlgorithm : DHAlgorithm
     {
         #region 变量
 
@@ -484,7 +482,7 @@ namespace Algorithm
         /// <param name="strDirectory">保存目录</param>
         /// <param name="bNew">是否新创建</param>
         /// <returns>克隆的算法</returns>
-        public override DHAlgorithm.DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
+        public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             OrderAlgorithm result = (OrderAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
 
@@ -555,7 +553,7 @@ namespace Algorithm
             PrepareAlgModule(false, true);
         }
 
-        public override void ReplaceSourceSignalAfterCloneOtherRun(List<string> sourceserials, List<Signal> signals, ObdeVio.ILookupSignal look, Analysis_Interface.ITimeAnalysisQuery sourceTimeAnalysis, Analysis_Interface.ITimeAnalysisQuery desTimeAnalysis)
+        public override void ReplaceSourceSignalAfterCloneOtherRun(List<string> sourceserials, List<Signal> signals, ILookupSignal look, ITimeAnalysisQuery sourceTimeAnalysis, ITimeAnalysisQuery desTimeAnalysis)
         {
             base.ReplaceSourceSignalAfterCloneOtherRun(sourceserials, signals, look, sourceTimeAnalysis, desTimeAnalysis);
         }
@@ -563,7 +561,7 @@ namespace Algorithm
 
         #region 信号数据改变处理
 
-        protected override void signal_EventSignalSerialChanged(object sender, DHAlgorithm.SignalInfoChangeEventArgs e)
+        protected override void signal_EventSignalSerialChanged(object sender, SignalInfoChangeEventArgs e)
         {
             string strSignalSerial = e.strData;
             Signal sourceSignal = e.datachangesignal;
@@ -739,7 +737,7 @@ namespace Algorithm
         /// </summary>
         /// <param name="sender">发送对象</param>
         /// <param name="e">参数</param>
-        protected override void signal_CoordinateChanged(object sender, ObdeVio.SignalEventArgs e)
+        protected override void signal_CoordinateChanged(object sender, SignalEventArgs e)
         {
             Signal sourceSignal = GetSerialSourceSignal();
             if (e.datachangesignal != sourceSignal)

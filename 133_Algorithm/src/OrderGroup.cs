@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using ObdeVio;
-using DHAlgorithm;
 using System.ComponentModel;
 
 namespace Algorithm
@@ -150,7 +149,7 @@ namespace Algorithm
                 if (IsUseCanValue != value)
                 {
                     m_OrderParam.IsUseVirtualRenneliaValue = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetIsCanValue(value); 
@@ -176,7 +175,7 @@ namespace Algorithm
                 if (UseCanValue != value)
                 {
                     m_OrderParam.CanValue = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetCanValue(value);
@@ -195,7 +194,7 @@ namespace Algorithm
                 if (CanSpeedStatus != value)
                 {
                     m_OrderParam.CanSpeedStatus = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetCanSpeedStatus(value);
@@ -215,7 +214,7 @@ namespace Algorithm
                 if (CanSpeedSpan != value)
                 {
                     m_OrderParam.CanSpeedSpan = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetCanSpeedSpan(value);
@@ -236,7 +235,7 @@ namespace Algorithm
                 {
                     m_OrderParam.CanUpLimit = value;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetCanUpLimit(value);
@@ -256,7 +255,7 @@ namespace Algorithm
                 {
                     m_OrderParam.CanDownLimit = value;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetCanDownLimit(value);
@@ -276,7 +275,7 @@ namespace Algorithm
                 {
                     m_OrderParam.IsCanAnalysis = value;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetIsCanAnalysis(value);
@@ -296,7 +295,7 @@ namespace Algorithm
                 {
                     m_OrderParam.IsTimeAnalysis = value;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetIsTimeAnalysis(value);
@@ -316,7 +315,7 @@ namespace Algorithm
                 {
                     m_OrderParam.OrderUpLimit = value;
                     ResetParam(); 
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetOrderUpLimit(value);
@@ -336,7 +335,7 @@ namespace Algorithm
                 {
                     m_OrderParam.OrderResolution = value;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetOrderResolution(value);
@@ -356,7 +355,7 @@ namespace Algorithm
                 {
                     m_OrderParam.TimeSpan = value;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetTimeSpan(value);
@@ -399,7 +398,7 @@ namespace Algorithm
                     m_OrderParam.CanUpLimit = m_OrderParam.SpeedNormal + m_OrderParam.SpeedFluctuant;
                     m_OrderParam.CanDownLimit = m_OrderParam.SpeedLow;
                     ResetParam(); 
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetSpeedNormal(value);
@@ -423,7 +422,7 @@ namespace Algorithm
                     m_OrderParam.CanUpLimit = m_OrderParam.SpeedNormal + m_OrderParam.SpeedFluctuant;
                     m_OrderParam.CanDownLimit = m_OrderParam.SpeedLow;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetSpeedFluctuant(value);
@@ -445,7 +444,7 @@ namespace Algorithm
                     m_OrderParam.SpeedLow = value;
                     m_OrderParam.CanDownLimit = m_OrderParam.SpeedLow;
                     ResetParam();
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetSpeedLow(value);
@@ -464,7 +463,7 @@ namespace Algorithm
                 if (AnalysisBlocksize != value)
                 {
                     m_OrderParam.AnalysisBlockSize = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetAnalysisBlockSize(value);
@@ -480,7 +479,7 @@ namespace Algorithm
                 if (GeZhi != value)
                 {
                     m_OrderParam.GeZhi = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetGeZhi(value);
@@ -496,7 +495,7 @@ namespace Algorithm
                 if (WinType != value)
                 {
                     m_OrderParam.m_WindowParam.m_nWinType = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetWindowType(value);
@@ -512,7 +511,7 @@ namespace Algorithm
                 if (SpectrumType != value)
                 {
                     m_OrderParam.SpectrumType = value;
-                    List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
+                    List<DHAlgorithm> ListInfo = m_Algorithms.Where(info => info is OrderAlgorithm).ToList();
                     foreach (OrderAlgorithm info in ListInfo)
                     {
                         info.SetSpectrumType(value);
@@ -532,7 +531,7 @@ namespace Algorithm
         /// </summary>
         public void SetPhaseSignal(Signal signal)
         {
-            List<DHAlgorithm.DHAlgorithm> ListInfo = m_Algorithms.Where(info =>info is OrderAlgorithm).ToList();
+            List<DHAlgorithm> ListInfo = m_Algorithms.Where(info =>info is OrderAlgorithm).ToList();
             DealSignalEvent(m_PhaseSignal, false);
             m_PhaseSignal = signal;
             ResetParam();
@@ -551,7 +550,7 @@ namespace Algorithm
         public void SetSelectSignal(Signal signal)
         {
             string str = signal.GetSerialNumber();
-            DHAlgorithm.DHAlgorithm algbase = FindAlgBaseSourceSignal(signal);
+            DHAlgorithm algbase = FindAlgBaseSourceSignal(signal);
             if (algbase != null)
             {
                 // Removed from the list before deletion, so no later pass over m_Algorithms can
@@ -577,7 +576,7 @@ namespace Algorithm
         /// </summary>
         public void DelAlg(Signal signal)
         {
-            DHAlgorithm.DHAlgorithm algbase = FindAlgBaseSourceSignal(signal);
+            DHAlgorithm algbase = FindAlgBaseSourceSignal(signal);
             if (algbase != null)
             {
                 m_Algorithms.Remove(algbase);
@@ -715,7 +714,7 @@ namespace Algorithm
             channel = Signal.FindSignal(50, m_OrderParam.PhaseSignal, iFind, sourceTimeAnalysis, desTimeAnalysis);
             SetPhaseSignal(channel);
         }
-        public override DHAlgorithm.DHAlgorithm CreateDHAlgorithm(int t)
+        public override DHAlgorithm CreateDHAlgorithm(int t)
         {
             if (t == OrderDefine.AlgorithmType)
             {

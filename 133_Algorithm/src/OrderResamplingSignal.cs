@@ -431,7 +431,7 @@ namespace Algorithm
             float time = GetTime(blockIndex);
             // Reads a 1 ms window starting at the block time to pick up the estimate for that
             // block. Statistic values are ignored.
-            find.ReadStatDataFromBuffer(find.GetBufferIntantIndex(), time, time + 0.001f, ref X, ref Y, ref estVal);
+            find.ReadStatDataFromBuffer(find.GetBufferIntantIndex(), time, time + 0.001f, out X, out Y, out estVal);
             if (estVal == null || estVal.Count == 0)
             {
                 // 未找到数据

@@ -206,7 +206,7 @@ namespace Algorithm
             int uplimit = signalAttri.OrderUpLimit;
             int OrderCycleCount = signalAttri.OrderCycleCount;
             fcomplex[] result = null;
-            int nRetCount = this.m_DataOperator.ReadBlockData(nBlockIndex, ref result, 0);
+            int nRetCount = this.m_DataOperator.ReadBlockData(nBlockIndex, out result, 0);
             if (nRetCount == 0)
             {
                 if (lstYData == null) lstYData = new float[0];

@@ -1,4 +1,3 @@
-using Elvinex.Application.Algorithm;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -199,7 +198,7 @@ namespace Algorithm
                 OrderAlgorithm alg = m_Algorithm[nSignalIndex];
                 Signal bufSignal = m_Signals[nSignalIndex];
                 List<float[]> yArrays = new List<float[]>();
-                m_BlockProcess.GetBlockData(bufSignal, ref yArrays);
+                m_BlockProcess.GetBlockData(bufSignal, out yArrays);
 
                 if (yArrays.Count > 0)
                 {

@@ -49,7 +49,7 @@ namespace ViewControl
         {
             m_HardChannel = null;
             //获取CAN硬件通道
-            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN);
+            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN_CHANNEL_STYLE);
             // With no online CAN channel the grid is never bound and m_HardChannel stays null.
             if (listHardChannels == null || listHardChannels.Count == 0)
             {
@@ -167,7 +167,7 @@ namespace ViewControl
             // way.
             m_MachineId = int.Parse(strTag.Split(',')[0]);
             m_ChnId = int.Parse(strTag.Split(',')[1]);
-            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN);
+            List<HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN_CHANNEL_STYLE);
             foreach (HardChannel info in listHardChannels)
             {
                 // If no online channel matches, m_HardChannel keeps its previous value.

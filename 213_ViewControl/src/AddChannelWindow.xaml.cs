@@ -150,7 +150,7 @@ namespace ViewControl
             List<WPFIOSignalParam> listWpfIOSingal = new List<WPFIOSignalParam>();
             // Only online IO hardware channels are listed, so signals on offline hardware never
             // appear.
-            List<Channel.HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.IO);
+            List<Channel.HardChannel> listHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.IO_CHANNEL_STYLE);
             foreach (Channel.HardChannel hardChannel in listHardChannels)
             {
                 List<Signal> listSignal = m_AnalysisTime.GetSignalsBaseHardChannel(hardChannel);

@@ -2,8 +2,6 @@ using System;
 using AnalysisInterface;
 using Algorithm;
 using Common;
-using DataMap;
-using AnalysisCommon;
 using System.Timers;
 namespace ViewControl
 {

@@ -230,8 +230,8 @@ namespace ViewControl
         {
             List<WPFIOSignalParam> items = new List<WPFIOSignalParam>();
 
-            OnLineGroupChannelManage OnLineGroupChannelManage = m_MainController.GetOnLineGroupChannelManage();
-            List<HardChannel> listIOHardChannel = OnLineGroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.IO);
+            GroupChannelManage OnLineGroupChannelManage = m_MainController.GetOnLineGroupChannelManage();
+            List<HardChannel> listIOHardChannel = OnLineGroupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.IO_CHANNEL_STYLE);
             foreach (HardChannel hardChannel in listIOHardChannel)
             {
                 List<Signal> listValueSignal = m_AnalysisTime.GetSignalsBaseHardChannel(hardChannel);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Common;
-using DataForm;
 using Channel;
 using Algorithm;
 

@@ -1,7 +1,5 @@
 using Algorithm;
 using Common;
-using DataForm;
-using Syn.Common.HardInterface;
 using System;
 using System.Diagnostics;
 

@@ -99,8 +99,7 @@ namespace ViewControl
             // inside SaveInOneFileCsv.
             if (File.Exists(fileName))
             {
-                if (FenbeVel.DHMsgBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(4064), fileName), FenbeVel.DHMsgBoxIcon.MsgBoxIconQuestion, null, false,
-                                            FenbeVel.DHMsgBoxButton.MsgBoxBtnYes | FenbeVel.DHMsgBoxButton.MsgBoxBtnNo) == true)
+                if (FenbeVel.DHMsgBox.ShowDialog(string.Format(ObdeVio.MultiLanguage.GetText(4064), fileName), FenbeVel.DHMsgBoxIcon.Question, true, null) == true)
                 {
                     // Opens the file with whatever program the shell associates with its
                     // extension.
@@ -309,7 +308,7 @@ namespace ViewControl
                 // RS485 signals are matched by name alone; other signals must also match the
                 // channel ID as text, so the same signal name on different channels stays
                 // distinct.
-                if (item.m_Signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_RS485)
+                if (item.m_Signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_RS422)
                 {
                     if (item.m_Signal.GetName() == singalname)
                     {
@@ -342,7 +341,7 @@ namespace ViewControl
             {
                 // Only digital signals qualify; the first match in acquisition, CAN, RS485 order
                 // wins.
-                if (item.m_Signal.GetName() == singalname && item.m_Signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_DIGITAL)
+                if (item.m_Signal.GetName() == singalname && item.m_Signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
                 {
                     result = item;
                     break;
@@ -360,7 +359,7 @@ namespace ViewControl
 
             //采集卡通道
 
-            var listHardChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle((CHANNEL_STYLE)CHANNEL_STYLE.SPEED);//采集卡
+            var listHardChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle((CHANNEL_STYLE)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);//采集卡
 
 
             foreach (HardChannel item in listHardChannel)
@@ -377,7 +376,7 @@ namespace ViewControl
                 }
             }
 
-            var ListCanCard = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN);
+            var ListCanCard = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN_CHANNEL_STYLE);
             foreach (var item in ListCanCard)
             {
                 var ListSignal = m_AnalysisTime.GetSignalsBaseHardChannel(item);
@@ -392,7 +391,7 @@ namespace ViewControl
                 }
             }
 
-            var ListRS423Card = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS485);
+            var ListRS423Card = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
             foreach (var item in ListRS423Card)
             {
                 var ListSignal = m_AnalysisTime.GetSignalsBaseHardChannel(item);
@@ -418,7 +417,7 @@ namespace ViewControl
         {
             var result = new HardwareInfo();
 
-            var ListCanCard = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN);
+            var ListCanCard = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN_CHANNEL_STYLE);
             foreach (var item in ListCanCard)
             {
                 // Names are built 1-based: machine 0, channel 1 gives "CAN1-2".
@@ -454,7 +453,7 @@ namespace ViewControl
         public static HardChannel GetRS485HardChannel(string name)
         {
             HardChannel result = null;
-            var ListRS423Card = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.SPEED);
+            var ListRS423Card = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);
             if (ListRS423Card.Count > 0)
             {
                 foreach (var item in ListRS423Card)

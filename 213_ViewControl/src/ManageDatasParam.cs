@@ -1,6 +1,5 @@
 using Channel;
 using Common;
-using DataForm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -47,7 +46,7 @@ namespace ViewControl
         /// </summary>
         public ManageDatasParam()
         {
-            m_ObsWPFWorkFlowParam = new ObservableCollection<DataForm.WPFWorkFlowParam>();            
+            m_ObsWPFWorkFlowParam = new ObservableCollection<WPFWorkFlowParam>();            
             m_WPFAutoFaultStopParam = new WPFAutoFaultStopParam();
         }
 
@@ -106,7 +105,7 @@ namespace ViewControl
         /// <param name="m_ObsWPFRS485BaseParam"></param>
         private void CreatRS485(ObservableCollection<WPFRS485BaseParam> m_ObsWPFRS485BaseParam)
         {
-            List<HardChannel> listHChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS485);
+            List<HardChannel> listHChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
             // With no online RS485 channels the list is left as it is.
             if(listHChannel==null||listHChannel.Count==0)
             {
@@ -179,7 +178,7 @@ namespace ViewControl
         {
             // Keeps every step's RS485 lists in step with the online channels, using the first
             // step's list as the record of which channels are already configured.
-            List<HardChannel> listHChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS485);
+            List<HardChannel> listHChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
             if (listHChannel == null || listHChannel.Count == 0||m_ObsWPFWorkFlowParam.Count<1)
             {
                 return;

@@ -1,11 +1,7 @@
 using Algorithm;
-using AnalysisTime;
 using Channel;
 using Common;
-using DataForm;
 using Display;
-using HardWare;
-using Syn.Common.HardInterface;
 using System;
 using System.Diagnostics;
 

@@ -1,8 +1,6 @@
 using System.Collections.ObjectModel;
-using DllInterface.DataCommByRS485;
 using System.ComponentModel;
 using System.Collections.Generic;
-using HardChannel;
 
 namespace ViewControl
 {

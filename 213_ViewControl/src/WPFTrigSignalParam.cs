@@ -88,7 +88,7 @@ namespace ViewControl
         void SetValueStr()
         {
             // For a switching signal any value other than 0 is shown as high level, e.g. 1 or 0.5.
-            if(SelectSignal.GetSignalType()==(int)SignalType.Signal_Switching)
+            if(SelectSignal.GetSignalType()==(int)SignalType.SIGNAL_IO)
             {
                 if (m_WPFValue == 0)
                 {
@@ -225,7 +225,7 @@ namespace ViewControl
             else
             {
                 this.SelectSignal = ExportAndImportFile.GetSelectSignalFromParam(lststr[3], lststr[4]).m_Signal;
-                if (SelectSignal.GetSignalType() == (int)SignalType.Signal_Switching)
+                if (SelectSignal.GetSignalType() == (int)SignalType.SIGNAL_IO)
                 {
                     WPFSelectValueVisible = Visibility.Visible;
                 }

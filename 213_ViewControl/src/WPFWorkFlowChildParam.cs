@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using HardChannel;
-using DllInterface.DataCommByRS485;
 using System.ComponentModel;
 
 namespace ViewControl

@@ -2,11 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using HardChannel;
-using DllInterface.DataCommByRS485;
 using System.ComponentModel;
 using System;
-using CommonWorkFlow;
 
 namespace ViewControl
 {

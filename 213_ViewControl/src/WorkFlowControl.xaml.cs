@@ -2,11 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows;
-using ViewControlInterface;
 using Display;
 using Algorithm;
 using Common;
-using HardChannel;
 
 namespace ViewControl
 {

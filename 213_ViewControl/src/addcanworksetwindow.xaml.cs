@@ -57,8 +57,8 @@ namespace ViewControl
         public void InitUI()
         {
             m_HardChannel = null;
-            GroupChannel groupchannel = m_MainController.GetOnLineGroupChannelManage();
-            List<HardChannel> allCANChl = groupchannel.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_CAN);
+            GroupChannelManage groupchannel = m_MainController.GetOnLineGroupChannelManage();
+            List<HardChannel> allCANChl = groupchannel.GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN_CHANNEL_STYLE);
             // With no CAN channel online, the grid is never bound and m_HardChannel stays null.
             if (allCANChl == null || allCANChl.Count == 0)
             {
@@ -190,8 +190,8 @@ namespace ViewControl
             m_MachineId = int.Parse(tagvalue.Split(',')[0]);
             m_ChnId = int.Parse(tagvalue.Split(',')[1]);
 
-            GroupChannel groupchannel = m_MainController.GetOnLineGroupChannelManage();
-            List<HardChannel> allCANChl = groupchannel.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_CAN);
+            GroupChannelManage groupchannel = m_MainController.GetOnLineGroupChannelManage();
+            List<HardChannel> allCANChl = groupchannel.GetChannelBaseChannelStyle(CHANNEL_STYLE.CAN_CHANNEL_STYLE);
             // If no online channel matches, m_HardChannel keeps its previous value.
             foreach (HardChannel hdCh in allCANChl)
             {
@@ -370,11 +370,5 @@ namespace ViewControl
         {
             this.Close();
         }
-    }
-
-    internal class HardChannelEx
-    {
-        public HardChannel channel;
-        public bool IsSameMachine;
     }
 }

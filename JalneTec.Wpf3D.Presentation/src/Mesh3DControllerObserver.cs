@@ -140,6 +140,20 @@ namespace JalneTec.Wpf3D.Presentation
             IsControllerChanged = false;
         }
 
+        /// <summary>
+        /// 动画结束时回到默认显示：不画等值色、不显示颜色轴
+        /// </summary>
+        public void ReturnDefaults()
+        {
+            IsInContour = false;
+            IsColorAxisVisible = false;
+        }
+
+        public int GetMeshCount()
+        {
+            return Meshes.Count;
+        }
+
         public void LoadMesh(string fileName)
         {
             Load(fileName);

@@ -30,9 +30,9 @@ namespace Algorithm
         /// Only algType 0 is handled. Any other value returns null, so callers must check the
         /// result.
         /// </summary>
-        public override DHInterface.DHAlgorithm CreateDHAlgorithm(int algType)
+        public override DHAlgorithm CreateDHAlgorithm(int algType)
         {
-            DHInterface.DHAlgorithm dhAlgorithm = null;
+            DHAlgorithm dhAlgorithm = null;
             switch (algType)
             {
                 case 0: dhAlgorithm = this.CreateHammerAlogrithm(); break;

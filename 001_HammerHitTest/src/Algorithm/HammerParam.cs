@@ -1,6 +1,3 @@
-using DHAlgorithm;
-using DHAnlaysis;
-using DHDataOperation;
 using System.Xml;
 
 namespace Algorithm

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using AnalysisInterface;
 using Algorithm;
 using System.Windows.Controls;
-using SDFParam;
 using System.Windows.Media;
 using System.Windows.Forms;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Xml;
-using AnalysisInterface;
+using HammerHitTest;
 
-namespace HammerHitTest
+namespace Algorithm
 {
     public class _AnalysisPlugin : PluginInterface
     {

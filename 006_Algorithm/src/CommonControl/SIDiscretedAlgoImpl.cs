@@ -495,7 +495,7 @@ namespace CommonControl
                 {
                     // One correction value per center frequency, depending on the octave type and
                     // weighting.
-                    cValue[i] = ZalneBex.AcousticsConst.GetCValue(
+                    cValue[i] = AcousticsConst.GetCValue(
                         paramters.OctaveParameters.m_OctaveType,
                         xData[i],
                         paramters.OctaveParameters.m_WeightType);
@@ -574,7 +574,7 @@ namespace CommonControl
             double[] resultValues = null;
             // F1 uses only the first measured and first background channel; an empty channel set
             // throws here because the arrays are null.
-            bool isSucess = ZalneBex.AcousticsFunc.CalcF1(aSignalData[0], bSignalData[0],
+            bool isSucess = AcousticsFunc.CalcF1(aSignalData[0], bSignalData[0],
                 paramters.BasicSoundParameters.m_fltBaseSoundStreng,
                 paramters.OctaveParameters.m_OctaveType,
                 paramters.Distance, sampleFreq, out resultValues);
@@ -597,7 +597,7 @@ namespace CommonControl
         private float[] CalF2(SPWGroupParameters paramters, float sampleFreq, float[][] aSignalData, float[][] bSignalData)
         {
             double[] resultValues = null;
-            bool isSucess = ZalneBex.AcousticsFunc.CalcF2(aSignalData, bSignalData,
+            bool isSucess = AcousticsFunc.CalcF2(aSignalData, bSignalData,
                 paramters.InputItemsCount, paramters.AnlysisBlockSize, sampleFreq,
                 paramters.BasicSoundParameters.m_fltBaseSoundPress,
                 paramters.BasicSoundParameters.m_fltBaseSoundStreng,
@@ -623,7 +623,7 @@ namespace CommonControl
         private float[] CalF3(SPWGroupParameters paramters, float sampleFreq, float[][] aSignalData, float[][] bSignalData)
         {
             double[] resultValues = null;
-            bool isSucess = ZalneBex.AcousticsFunc.CalcF3(aSignalData, bSignalData,
+            bool isSucess = AcousticsFunc.CalcF3(aSignalData, bSignalData,
                 paramters.InputItemsCount, paramters.AnlysisBlockSize, sampleFreq,
                 paramters.BasicSoundParameters.m_fltBaseSoundPress, 
                 paramters.BasicSoundParameters.m_fltBaseSoundStreng,
@@ -649,7 +649,7 @@ namespace CommonControl
         private float[] CalF4(SPWGroupParameters paramters, float sampleFreq, float[][] aSignalData, float[][] bSignalData)
         {
             double[] resultValues = null;
-            bool isSucess = ZalneBex.AcousticsFunc.CalcF4(
+            bool isSucess = AcousticsFunc.CalcF4(
                 aSignalData, bSignalData,
                 paramters.InputItemsCount, paramters.AnlysisBlockSize,
                 paramters.Distance, 
@@ -752,7 +752,7 @@ namespace CommonControl
             // Results are reduced to the configured center-frequency range starting at m_StartPos,
             // so every output has m_CenterFreqNum values.
             float[] groupData = new float[paramters.OctaveParameters.m_CenterFreqNum];
-            ZalneBex.AcousticsConst.GetOctaveYValue(sourceData,
+            AcousticsConst.GetOctaveYValue(sourceData,
                 (int)paramters.OctaveParameters.m_OctaveType,
                 paramters.OctaveParameters.m_StartPos,
                 paramters.OctaveParameters.m_CenterFreqNum,

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
-using Acoustics.Shared.ObjectFile;
-using DHESSystem.ObjectFile;
-using Acoustics.Shared;
 
 namespace Algorithm.LanguageDefinition
 {
@@ -94,9 +91,9 @@ namespace Algorithm.LanguageDefinition
         #region 字段定义
 
         //声信号
-        private DHESSystem.ObjectFile.Signal _SelectSoundSignal; 
+        private Signal _SelectSoundSignal; 
         //噪声信号
-        private DHESSystem.ObjectFile.Signal _SelectNoiseSignal;
+        private Signal _SelectNoiseSignal;
 
         #endregion 字段定义
     }

@@ -1,13 +1,10 @@
 using System;
-using DH.Windows.Forms.DataGridViewEventHandlers.DataGridViewFormulaFunction;
 using DORVAREN.Demarcate;
 using ObdeVio;
 using Algorithm;
 using System.Windows.Forms;
-using DORVAREN.Device.MV2000.HardChannel;
 using System.Threading;
 using System.Linq;
-using DORVAREN.AppContext;
 
 namespace DORVAREN.Demarcate.AntiFilter
 {

@@ -2,7 +2,6 @@ using System;
 using Channel;
 using ObdeVio;
 using Algorithm;
-using DORVAREN.Demarcate.Data;
 using System.Threading;
 
 namespace DORVAREN.Demarcate.AntiFilter

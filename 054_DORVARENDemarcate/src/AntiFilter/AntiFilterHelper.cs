@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-using DORVAREN.Demarcate.Instrument;
 using ObdeVio;
+using DORVAREN.Demarcate.StrainNonlinear;
 
 namespace DORVAREN.Demarcate.AntiFilter
 {
@@ -360,9 +360,9 @@ namespace DORVAREN.Demarcate.AntiFilter
                         foreach (AntiFilterRangeValue rv in mr.Standards)
                         {
                             string outFreq = string.Empty;
-                            if (rv.RangeType == AntiFilterRangeType.BalanceRange)
+                            if (rv.RangeType == RangeValueType.UserDefine)
                             {
-                                // Balance range values are frequencies in Hz; 1500 is shown as
+                                // User-defined range values are frequencies in Hz; 1500 is shown as
                                 // "1.5K" and 800 as "800".
                                 if (rv.InputValue < 1000f)
                                 {

@@ -1,6 +1,4 @@
-using DH.Commons.Language;
-using DORVAREN.DBRefactor;
-using DORVAREN.AppAPI.Stat;
+using ObdeVio;
 
 namespace DORVAREN.Demarcate.AntiFilter
 {

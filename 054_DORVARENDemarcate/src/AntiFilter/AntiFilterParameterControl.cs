@@ -4,10 +4,8 @@ using System.Windows.Forms;
 
 
 using DORVAREN.Demarcate;
-using DH.Commons.Language;
 using Channel;
-using DORVAREN.DBRefactor;
-using DORVAREN.AppAPI.Stat;
+using ObdeVio;
 
 namespace DORVAREN.Demarcate.AntiFilter
 {
@@ -272,7 +270,7 @@ namespace DORVAREN.Demarcate.AntiFilter
         /// <summary>
         /// 采样频率改变事件
         /// </summary>
-        public event EventHandler<SelectedSampleFrequenceChangedEventArgs> SampleFrequenceChanged;
+        public event EventHandler<StrainNonlinear.SelectedSampleFrequenceChangedEventArgs> SampleFrequenceChanged;
 
         private void OnCombox_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -282,7 +280,7 @@ namespace DORVAREN.Demarcate.AntiFilter
             // Tag array by selected index.
             if (sender.Equals(cbSampleFreq) && SampleFrequenceChanged != null)
             {
-                SelectedSampleFrequenceChangedEventArgs ee = new SelectedSampleFrequenceChangedEventArgs();
+                StrainNonlinear.SelectedSampleFrequenceChangedEventArgs ee = new StrainNonlinear.SelectedSampleFrequenceChangedEventArgs();
                 float[] sampFreqs = cbSampleFreq.Tag as float[];
                 ee.SampleFrequence = sampFreqs[cbSampleFreq.SelectedIndex];
                 SampleFrequenceChanged(this, ee);

@@ -57,7 +57,7 @@ namespace DORVAREN.Demarcate.AntiFilter
         /// <returns>true 通过 false 未通过</returns>
         public bool Validate()
         {
-            string msg = m_RangeType == RangeValueType.Frequency ? ObdeVio.MultiLanguage.GetText(35473) : ObdeVio.MultiLanguage.GetText(35474);
+            string msg = m_RangeType == RangeValueType.UserDefine ? ObdeVio.MultiLanguage.GetText(35473) : ObdeVio.MultiLanguage.GetText(35474);
             m_Grid.EndEdit();
 
             for (int i = 0; i < m_Grid.Rows.Count; i++)
@@ -191,7 +191,7 @@ namespace DORVAREN.Demarcate.AntiFilter
             m_Grid.Columns.Clear();
             System.Windows.Forms.DataGridViewTextBoxColumn tb1Column = new System.Windows.Forms.DataGridViewTextBoxColumn();
             tb1Column.Name = "colInputFreq";
-            tb1Column.HeaderText = m_RangeType == RangeValueType.Frequency ? ObdeVio.MultiLanguage.GetText(35479) : ObdeVio.MultiLanguage.GetText(35480);
+            tb1Column.HeaderText = m_RangeType == RangeValueType.UserDefine ? ObdeVio.MultiLanguage.GetText(35479) : ObdeVio.MultiLanguage.GetText(35480);
             m_Grid.Columns.Add(tb1Column);
 
             System.Windows.Forms.DataGridViewTextBoxColumn tb0Column = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -222,7 +222,7 @@ namespace DORVAREN.Demarcate.AntiFilter
                     {
                         if (f.RangeType == m_RangeType)
                         {
-                            frequency = m_RangeType != RangeValueType.Frequency ? string.Format("{0:F6}", f.InputValue) : f.InputValue.ToString(); //频率，如果是截至频率，小数点6位数
+                            frequency = m_RangeType != RangeValueType.UserDefine ? string.Format("{0:F6}", f.InputValue) : f.InputValue.ToString(); //频率，如果是截至频率，小数点6位数
                             // A limit equal to the float extreme is the unbounded marker and is
                             // shown as an empty cell, so ReadRanges maps it back.
                             lowerPrecision = Math.Abs(f.LowerPrecision - float.MinValue) > 0.00001 ? f.LowerPrecision.ToString() : null; //误差限 大于 -float.MaxValue

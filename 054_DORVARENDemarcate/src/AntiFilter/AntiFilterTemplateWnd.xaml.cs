@@ -1,11 +1,10 @@
-using DH;
-using DH.DataStruct.SED;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using DH;
 
 namespace DORVAREN.Demarcate.AntiFilter
 {
@@ -150,7 +149,7 @@ namespace DORVAREN.Demarcate.AntiFilter
                 {
                     foreach (AntiFilterRangeValue value in sensiti.Standards)
                     {
-                        if (value.RangeType == RangeValueType.RAVT_SELF)
+                        if (value.RangeType == RangeValueType.UserDefine)
                         {
                             xAcceers.Add(sensiti);
                         }

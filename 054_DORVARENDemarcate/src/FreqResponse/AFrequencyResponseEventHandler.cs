@@ -6,12 +6,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Algorithm;
 using Channel;
-using DH.Logging;
 
 namespace DORVAREN.Demarcate.FreqResponse
 {
-    using Demarcate;
-    using Demarcate.Wizards;
 
     /// <summary>
     /// 频率响应标定算法基类

@@ -1,6 +1,6 @@
 using System.Linq;
-using Xml = System.Xml;
 using DH.Xml;
+using Xml = System.Xml;
 namespace DORVAREN.Demarcate.FreqResponse
 {
     /// <summary>

@@ -76,9 +76,9 @@ namespace DORVAREN.Demarcate.FreqResponse
 
 
             List<Channel.MEASURE_TYPE> lstMeasure = new List<MEASURE_TYPE>();
-            lstMeasure.Add(MEASURE_TYPE.STRAIN_UE);
+            lstMeasure.Add(MEASURE_TYPE.MEASURE_TYPE_STRAINMETER);
             lstMeasure.Add(MEASURE_TYPE.OUTSIDE_VOLTAGE);
-            lstMeasure.Add(MEASURE_TYPE.COMP_CURRENT);
+            lstMeasure.Add(MEASURE_TYPE.MEASURE_TYPE_CURRENT);
             lstMeasure.Add(MEASURE_TYPE.GENERAL_CHARGE);
             List<Channel.HardChannel> lstHardChannel = DemarcateEnv.Instance.UsefullChannels(lstMeasure);
             // With no channel of these measure types, the input mode, range and filter combos stay
@@ -162,7 +162,7 @@ namespace DORVAREN.Demarcate.FreqResponse
             // combo.
             m_LowerFreqParameter.SampleFrequency = DemarcateEnv.Instance.HardWare.GetSampleFreq();
             // Always saved as strain, whatever the measure type combo shows.
-            m_LowerFreqParameter.MeasureType = (int)MEASURE_TYPE.STRAIN_UE;
+            m_LowerFreqParameter.MeasureType = (int)MEASURE_TYPE.MEASURE_TYPE_STRAINMETER;
             m_LowerFreqParameter.ScopeRange = this.cbFullScope.Text;
             m_LowerFreqParameter.InputMode = this.cbInputMode.Text;
             m_LowerFreqParameter.AntiFilter = this.cbAntiFilter.Text;

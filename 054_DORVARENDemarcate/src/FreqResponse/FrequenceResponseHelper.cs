@@ -142,7 +142,7 @@ namespace DORVAREN.Demarcate.FreqResponse {
             this.m_eventHandler.Precision = this.m_eventHandler.GridDisplayer.Precision = this.Precision;
             this.m_eventHandler.DataStorageFolder = this.DataStorageFolder;
             this.m_eventHandler.SelectedChannel = this.m_eventHandler.GridDisplayer.SelectedChannel = this.SelectedChannel;
-            this.m_eventHandler.StrainSourceMeasureType = ObdeVio.StrainSourceMeasureType.Voltage;
+            this.m_eventHandler.StrainSourceMeasureType = StrainSourceMeasureType.Voltage;
             base.DoDemarcate();
         }
 

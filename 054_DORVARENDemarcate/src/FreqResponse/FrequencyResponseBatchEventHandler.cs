@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Algorithm;
 using ObdeVio;
-using DORVAREN.Demarcate.ElectricSubStuff;
 
 namespace DORVAREN.Demarcate.FreqResponse
 {

@@ -5,12 +5,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Algorithm;
 using Channel;
-using DH.Logging;
 
 namespace DORVAREN.Demarcate.FreqResponse
 {
-    using Demarcate;
-    using Demarcate.Wizards;
 
     /// <summary>
     /// 单通道频响
@@ -185,9 +182,9 @@ namespace DORVAREN.Demarcate.FreqResponse
         {
             if (CurrentDemarcateItem.Opsonic)
             {
-                // 1 for the LowerFrequence scope, otherwise 2. Only the channel being measured is
+                // 1 for the ShuCai scope, otherwise 2. Only the channel being measured is
                 // switched.
-                int showParamId = DemarcateScope == DemarcateScope.LowerFrequence ? 1 : 2;
+                int showParamId = DemarcateScope == DemarcateScope.ShuCai ? 1 : 2;
                 List<Channel_Key> selectedChannels = new List<Channel_Key>();
                 selectedChannels.Add(SelectedChannel[m_completedChnCount]);
                 DemarcateEnv.Instance.HardWare.SelectAutoCheckType(true, showParamId, selectedChannels);

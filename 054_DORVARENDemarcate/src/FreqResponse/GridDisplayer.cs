@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Channel;
 using ObdeVio;
-using DORVAREN.Demarcate.Data;
 using Algorithm;
 namespace DORVAREN.Demarcate.FreqResponse
 {

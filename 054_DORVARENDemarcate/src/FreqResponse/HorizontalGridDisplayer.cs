@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Channel;
 using ObdeVio;
-using DORVAREN.Demarcate.Data;
 using Algorithm;
 using System.Drawing;
 namespace DORVAREN.Demarcate.FreqResponse
@@ -175,7 +174,7 @@ namespace DORVAREN.Demarcate.FreqResponse
                 // Frequency text is upper-cased before parsing so that mixed-case units parse the
                 // same way.
                 frequence = frequence.ToUpper();
-                int standard = DemarcateEnv.Instance.FromFreqString(frequence);
+                int standard = (int)DemarcateEnv.Instance.FromFreqString(frequence);
 
                 if (standard == DemarcatingStandard && scope.Equals(DemarcatingScope))
                 {
@@ -222,7 +221,7 @@ namespace DORVAREN.Demarcate.FreqResponse
                 string scope = (string)row.Cells[COLUMN_FREQUENCE_UPPER].Value;
                 string frequence =(string)row.Cells[COLUMN_FREQUENCE_INPUT].Value;
                 frequence = frequence.ToUpper();
-                int standard = DemarcateEnv.Instance.FromFreqString(frequence);
+                int standard = (int)DemarcateEnv.Instance.FromFreqString(frequence);
                 if (standard == DemarcatingStandard && scope.Equals(DemarcatingScope))
                 {
                     FreqResponseExtendParameter param = DemarcateTemplate.ExtendParameter as FreqResponseExtendParameter;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Channel;
 using ObdeVio;
-using DORVAREN.Demarcate.Data;
 using Algorithm;
 namespace DORVAREN.Demarcate.FreqResponse
 {
@@ -126,7 +125,7 @@ namespace DORVAREN.Demarcate.FreqResponse
             {
                 string scope = (string)DataGrid.Rows[i].Cells[0].Value;
                 string frequence =(string) DataGrid.Rows[i].Cells[1].Value;
-                int standard = DemarcateEnv.Instance.FromFreqString(frequence);
+                int standard = (int)DemarcateEnv.Instance.FromFreqString(frequence);
                 
                 if (scope.Equals(DemarcatingScope) && standard == DemarcatingStandard)
                 {
@@ -172,7 +171,7 @@ namespace DORVAREN.Demarcate.FreqResponse
             {
                 string scope = (string)DataGrid.Rows[i].Cells[0].Value;
                 string frequence = (string)DataGrid.Rows[i].Cells[1].Value;
-                int standard = DemarcateEnv.Instance.FromFreqString(frequence);
+                int standard = (int)DemarcateEnv.Instance.FromFreqString(frequence);
                 if (scope.Equals(DemarcatingScope) && standard == DemarcatingStandard)
                 {
                     // The reference is this signal's first stored value, so the first frequency of

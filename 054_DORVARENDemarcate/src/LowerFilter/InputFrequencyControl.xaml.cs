@@ -4,9 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using DH;
+using DH.Windows.Forms;
 
-using LORDELIX;
-using LORDELIX.Windows.Forms;
 
 namespace DORVAREN.Demarcate.LowerFilter
 {
@@ -28,7 +28,7 @@ namespace DORVAREN.Demarcate.LowerFilter
         /// </summary>
         const int COLUMN_UPPER = 2;
 
-        private LORDELIX.Windows.Forms.RowMergedGrid _gridView;
+        private DH.Windows.Forms.RowMergedGrid _gridView;
         /// <summary>
         /// A value of -1 means nothing has been bound. A positive value set by BindPrecisions
         /// overrides the hardware's current sample rate when the control loads.
@@ -43,7 +43,7 @@ namespace DORVAREN.Demarcate.LowerFilter
         {
             InitializeComponent();
 
-            this._gridView = new LORDELIX.Windows.Forms.RowMergedGrid();
+            this._gridView = new DH.Windows.Forms.RowMergedGrid();
             this._gridView.AllowUserToAddRows = _gridView.AllowUserToDeleteRows =
                 _gridView.AllowUserToOrderColumns = _gridView.AllowUserToResizeColumns = _gridView.AllowUserToResizeRows =
                 _gridView.RowHeadersVisible = false;
@@ -308,11 +308,11 @@ namespace DORVAREN.Demarcate.LowerFilter
                 precision.Upper = float.MaxValue;
                 if (lower != null)
                 {
-                    precision.Lower = LORDELIX.StringExtension.ToSingle(lower.ToString(), 0.0f);
+                    precision.Lower = DH.StringExtension.ToSingle(lower.ToString(), 0.0f);
                 }
                 if (upper != null)
                 {
-                    precision.Upper = LORDELIX.StringExtension.ToSingle(upper.ToString(), 0.0f);
+                    precision.Upper = DH.StringExtension.ToSingle(upper.ToString(), 0.0f);
                 }
 
                 precisions.Add(precision);

@@ -64,7 +64,7 @@ namespace DORVAREN.Demarcate.LowerFilter
                 m_decmarcateStatus =
                     new LowerFilterStatus(Template[m_upperFreqIndex]);
                 StopSample();
-                DemarcateEnv.Instance.SysMainController.ShowTip(DORVAREN.ObdeVio.MultiLanguage.GetText(35448), false);
+                DemarcateEnv.Instance.SysMainController.ShowTip(ObdeVio.MultiLanguage.GetText(35448), false);
                 DemarcateEnv.Instance.HardWare.AllChnBalance();
                 DemarcateEnv.Instance.HardWare.AllChnClearZero(false);
                 DemarcateEnv.Instance.SysMainController.HideTip();

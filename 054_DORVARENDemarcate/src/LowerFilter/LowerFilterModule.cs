@@ -3,55 +3,12 @@ using System.Collections.Generic;
 using System.Xml;
 
 using Channel;
-using DAQ.DataCache;
-using DH.Xml;
 using System.Windows.Forms;
 using DORVAREN.Demarcate.LowerFilter;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.LowerFilter
 {
-    /// <summary>
-    /// 通道参数
-    /// </summary>
-    public class LowerFilterParameter : ADemarcateDeviceParameter
-    { 
-        /// <summary>
-        /// 测量模式
-        /// </summary>
-        public int MeasureType = 0;
-        /// <summary>
-        /// 输入方式
-        /// </summary>
-        public string InputMode = ""; 
-        /// <summary>
-        /// 抗混滤波
-        /// </summary>
-        public string AntiFilter = "";        
-        /// <summary>
-        /// 灵敏度
-        /// </summary>
-        public string Coffie = "";
-        /// <summary>
-        /// 量程
-        /// </summary>
-        public string Scope = "";
-        /// <summary>
-        /// 滤波器类型
-        /// </summary>
-        public string FilterType = "";
-
-        #region 测量设置
-        /// <summary>
-        /// 采样频率
-        /// </summary>
-        public float SampleFrequency = -1;
-        /// <summary>
-        /// 采集模式 0表示初始状
-        /// </summary>
-        public int SampleMode = 0;
-
-        #endregion
-    }
 
     /// <summary>
     /// 通道精度扩展参数,精度内容格式如下：

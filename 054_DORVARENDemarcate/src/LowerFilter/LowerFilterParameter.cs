@@ -1,6 +1,6 @@
-using LORDELIX.Xml;
 using System.Xml;
 using OfficeReport.Excel;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.LowerFilter
 {

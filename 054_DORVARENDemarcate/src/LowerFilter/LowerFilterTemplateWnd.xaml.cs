@@ -6,9 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Controls;
 using DH;
-using DORVAREN.Global;
-using DORVAREN.AppAPI;
-using DORVAREN.Model;
 
 namespace DORVAREN.Demarcate.LowerFilter
 {

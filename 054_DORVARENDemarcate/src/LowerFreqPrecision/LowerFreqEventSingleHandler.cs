@@ -1,10 +1,5 @@
 using System;
 using System.Linq;
-using DORVAREN.AppAPI;
-using DORVAREN.Model;
-using DH.Log;
-using DORVAREN.Global;
-using Demarcate;
 using Algorithm;
 
 namespace DORVAREN.Demarcate.LowerFreqPrecision

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using DORVAREN.AppAPI;
-using DORVAREN.Model;
-using DH.Log;
-using DORVAREN.Global;
-using Demarcate;
 using Algorithm;
 
 namespace DORVAREN.Demarcate.LowerFreqPrecision

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Windows = System.Windows;
 using DH.Xml;
 using DH;
+using Windows = System.Windows;
 
 namespace DORVAREN.Demarcate.LowerFreqPrecision
 {

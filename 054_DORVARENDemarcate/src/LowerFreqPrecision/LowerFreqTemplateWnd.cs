@@ -6,10 +6,9 @@ using System.Windows.Controls;
 using System.Diagnostics;
 
 using System.Windows.Forms;
+using DH;
 using MessageBox = System.Windows.MessageBox;
 
-using DH;
-using DH.Precision.SensorCalibration;
 
 namespace DORVAREN.Demarcate.LowerFreqPrecision
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DORVAREN.Demarcate;
-using DH.Log;
 using ObdeVio;
 
 namespace ParamSetup
@@ -140,15 +139,15 @@ namespace ParamSetup
             Channel.BRIDGE_TYPE nBridgeType = Channel.StrainParam.GetBridgeType(bridgeType);
             switch (nBridgeType)
             {
-                case Channel.BRIDGE_TYPE.BRIDGE_QUARTERARM1:
+                case Channel.BRIDGE_TYPE.BRIDGE_QUARTER_TYPE:
                     showInfo += MultiLanguage.GetText(35310);
                     break;
 
-                case Channel.BRIDGE_TYPE.BRIDGE_HALFARM2:
+                case Channel.BRIDGE_TYPE.BRIDGE_HALF_TYPE:
                     showInfo += MultiLanguage.GetText(35309);
                     break;
 
-                case Channel.BRIDGE_TYPE.BRIDGE_FULLARM:
+                case Channel.BRIDGE_TYPE.BRIDGE_FULL_TYPE:
                     showInfo += MultiLanguage.GetText(35308);
                     break;
             }

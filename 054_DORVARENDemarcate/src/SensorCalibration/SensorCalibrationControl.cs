@@ -6,8 +6,8 @@ using System.Xml;
 using Algorithm;
 using Channel;
 using Display;
+using ObdeVio;
 
-using DORVAREN.ObdeVio;
 
 namespace DORVAREN.Demarcate.SensorCalibration
 {

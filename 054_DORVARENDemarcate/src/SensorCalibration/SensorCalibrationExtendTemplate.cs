@@ -1,8 +1,8 @@
+using DH.Xml;
 namespace DORVAREN.Demarcate.SensorCalibration
 {
     using System.Collections.Generic;
     using System.Xml;
-    using DH.Xml;
 
     /// <summary>
     /// 对于模板扩展信息内容的记录

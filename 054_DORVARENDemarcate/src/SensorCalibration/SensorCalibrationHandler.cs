@@ -8,12 +8,10 @@ using System.Windows.Threading;
 using System.Drawing;
 
 using ObdeVio;
-using Config;
 using Algorithm;
 using CommonInterface;
 using Channel;
 using ParamCommonControl;
-using GlobalDefs;
 
 using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
 

@@ -7,9 +7,9 @@ using System.Xml;
 using Algorithm;
 using Channel;
 using CommonInterface;
-using DH.Xml;
 using DORVAREN.Demarcate;
 using ObdeVio;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.SensorCalibration
 {

@@ -4,9 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using ObdeVio;
-using DH;
 using Channel;
-using DHCore.Calculater.Constants;
+using DH;
 
 namespace DORVAREN.Demarcate.SensorCalibration
 {

@@ -7,7 +7,6 @@ using System.Xml;
 using ObdeVio;
 using Channel;
 using Algorithm;
-using DHDialog;
 
 
 namespace DORVAREN.Demarcate.SensorCalibrationTest

@@ -6,11 +6,6 @@ using System.Xml.Serialization;
 using System.Drawing;
 using ParamCommonControl;
 using Channel;
-using DORVAREN.Parameter;
-using Dongtag;
-using DORVAREN.HardWare;
-using DORVAREN.AppCode;
-using DORVAREN.Central;
 
 namespace DORVAREN.Demarcate.SensorCalibrationTest
 {

@@ -5,9 +5,7 @@ using Algorithm;
 using Channel;
 using System.Windows.Forms;
 using ObdeVio;
-using DHCore.Hardware;
 using static DORVAREN.Demarcate.ADemarcateEventHandler;
-using Seldavik.Controls.Grid;
 
 namespace DORVAREN.Demarcate.SensorCalibrationTest
 {
@@ -188,7 +186,7 @@ namespace DORVAREN.Demarcate.SensorCalibrationTest
 
         public override void DoDemarcate()
         {
-            if (SignalSourceHelper.GetSignalSourceType() == DHSignalSource.SignalSourceType.Unknown)
+            if (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Unknown)
             {
                 this.CurrentItem.Mode = DemarcateMode.Manual;
             }

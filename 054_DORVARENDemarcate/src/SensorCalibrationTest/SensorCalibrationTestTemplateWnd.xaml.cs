@@ -5,9 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 using System.IO;
-using DH;
-using ObdeVio.Algorithm;
 using DORVAREN.Demarcate.SensorCalibrationTest;
+using DH;
 
 namespace DORVAREN.Demarcate.SensorCalibrationTest
 {

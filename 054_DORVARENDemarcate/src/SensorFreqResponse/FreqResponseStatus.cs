@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DORVAREN.Demarcate.PhaseFreqFeature;
 
 namespace DORVAREN.Demarcate.SensorFreqResponse
 {

@@ -1,4 +1,4 @@
-using LORDELIX.Xml;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.SensorFreqResponse
 {

@@ -6,8 +6,8 @@ using DORVAREN.Demarcate.Sensor.Model;
 using System.Xml;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DH;
 using ObdeVio;
+using DH;
 
 namespace DORVAREN.Demarcate.SensorFreqResponse
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DORVAREN.Algorithm;
+using Algorithm;
 
 namespace DORVAREN.Demarcate.SensorValue
 {

@@ -73,7 +73,7 @@
         // call finds no row.
         if (Template != null && Template.Count > 0)
         {
-          List<Range> ranges = DemarcateEnv.Instance.UsefullChannels();
+          List<Channel.HardChannel> ranges = DemarcateEnv.Instance.UsefullChannels();
           int count = this.DataGrid.Rows.Count;
           string str;
           float value;

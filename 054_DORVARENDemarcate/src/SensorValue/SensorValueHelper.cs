@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Algorithm;
-using ObdeVio.Common;
 using Channel;
 
 namespace DORVAREN.Demarcate.SensorValue
@@ -58,7 +57,7 @@ namespace DORVAREN.Demarcate.SensorValue
         public override void DoDemarcate()
         {
             // An unknown signal source forces manual mode.
-            if (this.SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Unknown)
+            if (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Unknown)
             {
                 this.CurrentItem.Mode = DemarcateMode.Manual;
             }

@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using DH;
-using DH.Xml;
 using ObdeVio;
 using System.Collections.Generic;
+using DH.Xml;
+using DH;
 
 namespace DORVAREN.Demarcate.SensorValue
 {

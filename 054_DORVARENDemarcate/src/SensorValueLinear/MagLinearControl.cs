@@ -401,7 +401,7 @@ namespace DORVAREN.Demarcate.SensorValueLinear
                 {
                     if (channelGroup != null)
                     {
-                        List<HardChannel> hardChannels = channelGroup.GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_WIDE);
+                        List<HardChannel> hardChannels = channelGroup.GetChannelBaseChannelStyle(CHANNEL_STYLE.CS_UNKNOW);
                         if (hardChannels != null && hardChannels.Count != 0)
                         {
                             foreach (HardChannel cur_hardChannel in hardChannels)

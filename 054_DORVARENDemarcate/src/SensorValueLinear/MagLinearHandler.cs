@@ -5,8 +5,6 @@ using ParamCommonControl;
 using System.Windows.Forms;
 using Algorithm;
 using ObdeVio;
-using DH.Log;
-using DORVAREN.AppInterface;
 
 namespace DORVAREN.Demarcate.SensorValueLinear
 {

@@ -1,13 +1,10 @@
-using DORVAREN.AppAPI.UnitModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Windows = System.Windows;
 using Forms = System.Windows.Forms;
-using Microsoft.Win32;
 using Channel;
 using Algorithm;
-using DORVAREN.Demarcate.SensorLinear;
 
 namespace DORVAREN.Demarcate.SensorValueLinear
 {

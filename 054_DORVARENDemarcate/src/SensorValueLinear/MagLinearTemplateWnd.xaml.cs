@@ -7,9 +7,9 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using DORVAREN.Demarcate.Sensor.Model;
 using System.Collections.ObjectModel;
+using DH;
+using DH.Windows.Forms;
 
-using LORDELIX;
-using LORDELIX.Windows.Forms;
 
 namespace DORVAREN.Demarcate.SensorValueLinear
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORVAREN.Demarcate.DataEntity;
 using Channel;
 namespace DORVAREN.Demarcate.StrainBalanceScope
 {
@@ -241,7 +240,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
                 return;
 
 
-            DataEntity.MeasureValueBuffer buffer = m_DataBuffer[serialNumber];
+            MeasureValueBuffer buffer = m_DataBuffer[serialNumber];
             // When the batch is full, drop the buffer so the next channel starts empty, grade the
             // averaged reading, and allow the state to advance.
             if (buffer.MeasureCount >= this.CurrentDemarcateItem.AverageBatch)

@@ -3,6 +3,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
     using DORVAREN.Demarcate;
     using System.Runtime.CompilerServices;
     using System.Xml;
+    using DH.Xml;
 
     /// <summary>
     /// Defaults are 2 error decimals, 0 result decimals, 50 averaged samples and a 1000 ms delay.

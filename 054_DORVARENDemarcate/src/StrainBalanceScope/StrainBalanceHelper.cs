@@ -296,11 +296,11 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             // whole run.
             StrainParam info = SelectChannels[0].m_MeasureInfo as StrainParam;
             BRIDGE_TYPE brideType = info.GetBridgeType();
-            if (brideType == BRIDGE_TYPE.FULL)
+            if (brideType == BRIDGE_TYPE.BRIDGE_FULL_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveFull;
             }
-            else if (brideType == BRIDGE_TYPE.HALF)
+            else if (brideType == BRIDGE_TYPE.BRIDGE_HALF_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveHalf;
             }

@@ -7,10 +7,9 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Forms;
 using ObdeVio;
-using DH;
 using Channel;
-using DHCore.Calculater.Constants;
 using System.Diagnostics;
+using DH;
 using MessageBox = System.Windows.MessageBox;
 
 namespace DORVAREN.Demarcate.StrainBalanceScope

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using DemarcateLib;
 using System.Xml;
 using Channel;
 
@@ -751,7 +750,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             {
                 #region 桥路引线
                 List<HardChannel> lstUsefull = DemarcateEnv.Instance.UsefullChannels();
-                string sOldValue = DemarcateEnv.Instance.GetParamValue(lstUsefull[0], Channel.HardChannel.ChannelParameterIds.ChannelParameterId.Lead);
+                string sOldValue = DemarcateEnv.Instance.GetParamValue(lstUsefull[0], (int)Channel.HardChannel.ChannelParameterIds.ChannelParameterId.Lead);
                 // The lead value is skipped when it already matches the hardware. This lets Enter
                 // followed by leaving the box apply the value only once.
                 if (sOldValue == txtLead.Text)
@@ -768,7 +767,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             #region 发出事件
             // The display range choices are read after SetupHardWare, so they reflect the bridge
             // type or lead just applied.
-            List<string> lstScope = DemarcateEnv.Instance.GetParamSelectValue(lstUseful2[0],Channel.HardChannel.ChannelParameterIds.ChannelParameterId.ShowScope);
+            List<string> lstScope = DemarcateEnv.Instance.GetParamSelectValue(lstUseful2[0], (int)Channel.HardChannel.ChannelParameterIds.ChannelParameterId.ShowScope);
             ScopeChangedEventArgs eExt = new ScopeChangedEventArgs();
             eExt.ListScope = lstScope;
             m_SelectedScopeChanged(this,eExt);

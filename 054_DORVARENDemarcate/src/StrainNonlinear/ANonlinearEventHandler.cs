@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Algorithm;
 using Channel;
-using DORVAREN.Demarcate.StrainNonlinear.BLL;
-using DORVAREN.Demarcate.StrainNonlinear.Context;
-using DORVAREN.Demarcate.StrainNonlinear.Model;
 using ObdeVio;
 
 namespace DORVAREN.Demarcate.StrainNonlinear

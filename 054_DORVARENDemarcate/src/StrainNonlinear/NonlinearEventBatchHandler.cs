@@ -1,11 +1,9 @@
 using System.Windows.Forms;
 
 using Algorithm;
-using DH.Log;
 using DisplayCommon;
 using ObdeVio;
 using ParamCommonControl;
-using DORVAREN.AppInterface;
 
 
 namespace DORVAREN.Demarcate.StrainNonlinear

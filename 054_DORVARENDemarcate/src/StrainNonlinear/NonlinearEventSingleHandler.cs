@@ -4,8 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Algorithm;
 using Channel;
-using DORVAREN.Demarcate.StrainNonlinear.BLL;
-using DORVAREN.Demarcate.StrainNonlinear.Model;
 using ObdeVio;
 
 namespace DORVAREN.Demarcate.StrainNonlinear
@@ -220,7 +218,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             {
                 m_DataBuffer.Remove(serialNumber);
                 float measureValue = buffer.AverageValue;
-                if (this.StrainSourceBridgeType == DORVAREN.Demarcate.StrainSourceBridgeType.Full || this.StrainSourceBridgeType == DORVAREN.Demarcate.StrainSourceBridgeType.NegativeFull)
+                if (this.StrainSourceBridgeType == DORVAREN.Demarcate.StrainSourceBridgeType.PositiveFull || this.StrainSourceBridgeType == DORVAREN.Demarcate.StrainSourceBridgeType.NegativeFull)
                 {
                     // Full-bridge readings are scaled by 4; for example, an average of 250 becomes
                     // 1000.

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Algorithm;
-using DemarcateLib;
-using DH;
-using DH.Xml;
 using ObdeVio;
-using ObdeVioCommunication;
-using Import.DemarcateData;
-using Import.GlobalForwardInterface;
 using OfficeReport.Excel;
 using ParamCommonControl;
 using Channel;
+using DH.Xml;
+using DH;
 
 //应变非线性
 namespace DORVAREN.Demarcate.StrainNonlinear
@@ -262,7 +258,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                 float measureValue = buffer.AverageValue;
                 // A full-bridge source gives four times the single-gauge output, so the reading is
                 // scaled up to match. For example, an average of 250 becomes 1000.
-                if (StrainSourceBridgeType == StrainSourceBridgeType.Full
+                if (StrainSourceBridgeType == StrainSourceBridgeType.PositiveFull
                     || StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull)
                 {
                     measureValue *= 4;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Channel;
-using DemarcateHelper;
-using DemarcateLib.Export;
-using DHAlgorithm;
 using ObdeVio;
 
 namespace DORVAREN.Demarcate.StrainNonlinear
@@ -198,11 +195,11 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             StrainParam para = usefulChannels[0].m_MeasureInfo as StrainParam;
             if (para == null) return;
             BRIDGE_TYPE bridgeType = para.GetBridgeType();
-            if (bridgeType == BRIDGE_TYPE.BT_FULL_BRIDGE)
+            if (bridgeType == BRIDGE_TYPE.BRIDGE_FULL_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveFull;
             }
-            else if (bridgeType == BRIDGE_TYPE.BT_HALF_BRIDGE)
+            else if (bridgeType == BRIDGE_TYPE.BRIDGE_HALF_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveHalf;
             }

@@ -1,7 +1,7 @@
 using System.Xml;
-using LORDELIX.Xml;
 using OfficeReport.Excel;
 using ObdeVio;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.StrainNonlinear
 {

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
-using DH.StringExtension;
-using DH.Xml.XmlNodeExtension;
+using DH;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.StrainNonlinear
 {

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using Channel;
-using DH.DataAcquisition.HardManage;
-using DH.Xml;
 using OfficeReport.Excel;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.StrainValue
 {

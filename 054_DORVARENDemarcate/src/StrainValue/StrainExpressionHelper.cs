@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DH.Windows.Forms;
 using System.Windows.Forms;
 using System.Xml;
-using DH.IO;
 using System.Windows.Documents;
 using ObdeVio;
 using OfficeReport.Excel;
 using ParamSetup;
+using DH.Windows.Forms;
+using DH.IO;
 using HorizontalAlignment = OfficeReport.Excel.HorizontalAlignment;
 
 namespace DORVAREN.Demarcate.StrainValue

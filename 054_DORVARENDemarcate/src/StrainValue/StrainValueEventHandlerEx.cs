@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DORVAREN.Demarcate.StrainValue;
 using System.Threading;
-using SourceOperate.Waveform;
 using System.Diagnostics;
 using Algorithm;
 
@@ -207,7 +206,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 // Full-bridge sources produce four times the signal of a quarter bridge, so the
                 // measurement range is set to a quarter of the nominal value; for example, range
                 // 8000 becomes 2000. SaveMeasureValue multiplies the reading by 4 again.
-                if ((StrainSourceBridgeType == StrainSourceBridgeType.Full) ||
+                if ((StrainSourceBridgeType == StrainSourceBridgeType.PositiveFull) ||
                         (StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull))
                     scope = m_decmarcateStatus.Scope / 4;
 
@@ -351,7 +350,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 //放大为正常的测量值<标准值1mv/v>
                 int machineid, chlid;
                 DemarcateEnv.Instance.GetDefaultInstrumentInfo(out machineid, out chlid);
-                if (StrainSourceBridgeType == StrainSourceBridgeType.Full
+                if (StrainSourceBridgeType == StrainSourceBridgeType.PositiveFull
                     || StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull)
                 {
                     // The factor-4 scale-up that undoes the quarter range set for full bridges is

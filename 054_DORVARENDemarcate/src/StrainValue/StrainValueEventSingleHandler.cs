@@ -139,7 +139,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 // Full bridges are switched to a quarter of the range; the averaged reading is
                 // multiplied by 4 again in SaveMeasureValue.
                 if ((StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull) ||
-                    (StrainSourceBridgeType == StrainSourceBridgeType.Full))
+                    (StrainSourceBridgeType == StrainSourceBridgeType.PositiveFull))
                 {
                     scope = m_decmarcateStatus.Scope / 4;
                 }
@@ -265,7 +265,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 Int32 nMachineId, nTargetId;
                 DemarcateEnv.Instance.GetDefaultInstrumentInfo(out nMachineId, out nTargetId);
                 Single avgValue = mvb.AverageValue;
-                if ((StrainSourceBridgeType == StrainSourceBridgeType.Full) ||
+                if ((StrainSourceBridgeType == StrainSourceBridgeType.PositiveFull) ||
                     (StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull))
                 {
                     // Undoes the quarter range set for full bridges, except on the instrument

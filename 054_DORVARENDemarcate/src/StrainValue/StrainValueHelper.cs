@@ -7,10 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml;
 using Channel;
-using Dongle;
-using DORVAREN.Commons;
-using DORVAREN.Commons.API;
-using DORVAREN.Commons.Controls;
 using ObdeVio;
 using WinFormClient = System.Windows.Forms;
 namespace DORVAREN.Demarcate.StrainValue
@@ -45,7 +41,7 @@ namespace DORVAREN.Demarcate.StrainValue
         private StrainValueExtendTemplate _extendTemplate;
         private string m_sTemplateName = String.Empty;
         
-        private StrainValueParameterControl m_ParameterCtrl = new StrainValueParameterControl();
+        private StrainBalanceScope.StrainBalanceScopeControl m_ParameterCtrl = new StrainBalanceScope.StrainBalanceScopeControl();
         private StrainValueReviseCoffieHelper m_coffieHelper = new StrainValueReviseCoffieHelper();
 
         public StrainValueHelper()
@@ -241,7 +237,7 @@ namespace DORVAREN.Demarcate.StrainValue
             {
                 m_strainHandler = new StrainValueEventBatchHandler();
             }
-            else if (type == SignalSourceType.Internal && DemarcateEnv.Instance.GetIsUseMatchChn())
+            else if (type == SignalSourceType.Inside && DemarcateEnv.Instance.GetIsUseMatchChn())
             {
                 m_strainHandler = new StrainValueEvent43018Handler();
             }
@@ -431,11 +427,11 @@ namespace DORVAREN.Demarcate.StrainValue
             {
                 StrainParam strainParam = listMachineChn[0].m_MeasureInfo as StrainParam;
                 BRIDGE_TYPE type = strainParam.GetBridgeType();
-                if (type == BRIDGE_TYPE.BRIDGE_FULL)
+                if (type == BRIDGE_TYPE.BRIDGE_FULL_TYPE)
                 {
                     m_strainHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveFull;
                 }
-                else if (type == BRIDGE_TYPE.BRIDGE_HALF)
+                else if (type == BRIDGE_TYPE.BRIDGE_HALF_TYPE)
                 {
                     m_strainHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveHalf;
                 }
@@ -526,7 +522,7 @@ namespace DORVAREN.Demarcate.StrainValue
             }
         }
 
-        public void OnSelectedScopeChanged(object sender, StrainValueParameterControl.ScopeChangedEventArgs args)
+        public void OnSelectedScopeChanged(object sender, StrainBalanceScope.StrainBalanceScopeControl.ScopeChangedEventArgs args)
         {
             int nMachine, nInstrumentTypeID;
             DemarcateEnv.Instance.GetDefaultInstrumentInfo(out nMachine, out nInstrumentTypeID);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Channel;
 using System.Windows.Forms;
-using Controller.Items;
 using ObdeVio;
 using Algorithm;
 

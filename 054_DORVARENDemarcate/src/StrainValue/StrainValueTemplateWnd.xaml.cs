@@ -1,6 +1,3 @@
-using DH;
-using DH.Channel;
-using DH.IO;
 using ObdeVio;
 using System;
 using System.Collections.Generic;
@@ -10,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using System.Windows.Input;
+using DH;
+using DH.IO;
 using MessageBox = System.Windows.MessageBox;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 
@@ -242,7 +241,7 @@ namespace DORVAREN.Demarcate.StrainValue
             {
                 m_sTemplateName = txtTemplateName.Text;
             }
-            _mode = ckManual.IsChecked.HasValue && ckManual.IsChecked.Value ? DemarcateMode.Manual : DemarcateMode.Normal;
+            _mode = ckManual.IsChecked.HasValue && ckManual.IsChecked.Value ? DemarcateMode.Manual : DemarcateMode.Auto;
             this.DialogResult = true;
             this.Close();
         }
@@ -279,7 +278,7 @@ namespace DORVAREN.Demarcate.StrainValue
             this.ckShowStandardDiff.IsChecked = _extendTemplate.StandardDiffEnabled;
             this.ckManual.IsChecked = _mode == DemarcateMode.Manual;
             // 获取需要加载的量程
-            List<DH.Channel.HardChannel> usefulChannels = demarcateEnv.UsefullChannels();
+            List<Channel.HardChannel> usefulChannels = demarcateEnv.UsefullChannels();
             // With no usable channel the grid gets no columns, and ResizeColumnWidth is never
             // reached.
             if (usefulChannels.Count < 1)
@@ -289,7 +288,7 @@ namespace DORVAREN.Demarcate.StrainValue
             List<string> scopeValue = demarcateEnv.GetParamSelectValue(usefulChannels[0], 104);   //量程列表
             // For a full bridge, each listed range is multiplied by 4 before display. Example:
             // 1000 is shown as 4000.
-            if (usefulChannels[0].MeasureType == DisplayCommon.EMeasureType.Bridge)
+            if (usefulChannels[0].MeasureType == eMeasureType.eMT_STRAIN)
             {
                 string bridgeType = DemarcateEnv.Instance.HardWare.GetParamValue(usefulChannels[0], 28);
                 if (bridgeType == DemarcateEnv.BridgeFull)
@@ -509,7 +508,7 @@ namespace DORVAREN.Demarcate.StrainValue
         /// </summary>
         private int GetScopeIndex(int scope)
         {
-            List<DH.Channel.HardChannel> usefulChannels = DemarcateEnv.Instance.UsefullChannels();
+            List<Channel.HardChannel> usefulChannels = DemarcateEnv.Instance.UsefullChannels();
             List<string> scopeValue = DemarcateEnv.Instance.GetParamSelectValue(usefulChannels[0], 104);
 
             for (int i = 0; i < scopeValue.Count; i++)

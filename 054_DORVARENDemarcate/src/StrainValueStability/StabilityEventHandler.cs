@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
 using Algorithm;
-using LORDELIX;
 using ObdeVio;
 using System.Collections.Generic;
+using DH;
 
 namespace DORVAREN.Demarcate.StrainValueStability
 {
@@ -151,7 +151,7 @@ namespace DORVAREN.Demarcate.StrainValueStability
                 float m_measureValue = buffer.AverageValue;
                 // These two bridge types read a quarter of the full value, so the result is
                 // multiplied by 4.
-                if (StrainSourceBridgeType == StrainSourceBridgeType.Pull || StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull)
+                if (StrainSourceBridgeType == StrainSourceBridgeType.PositiveFull || StrainSourceBridgeType == StrainSourceBridgeType.NegativeFull)
                     m_measureValue *= 4;
                 this.FillGrid(signal, m_measureValue);
             }

@@ -259,11 +259,11 @@ namespace DORVAREN.Demarcate.StrainValueStability
             BRIDGE_TYPE brideType = info.GetBridgeType();
             // Any bridge type other than full or half falls through to the quarter-bridge source
             // setting.
-            if (brideType == BRIDGE_TYPE.FULL)
+            if (brideType == BRIDGE_TYPE.BRIDGE_FULL_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveFull;
             }
-            else if (brideType == BRIDGE_TYPE.HALF)
+            else if (brideType == BRIDGE_TYPE.BRIDGE_HALF_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveHalf;
             }
@@ -354,7 +354,7 @@ namespace DORVAREN.Demarcate.StrainValueStability
         }
 
 
-        protected override void SaveGridData(OfficeReport.DemarcateExport excelFile, string sheetName, int nRowIndex)
+        protected override void SaveGridData(DemarcateExport excelFile, string sheetName, int nRowIndex)
         {
             base.SaveGridData(excelFile, sheetName, nRowIndex);
 

@@ -4,15 +4,13 @@ using System.Windows.Forms.Integration;
 using System.Xml;
 
 using Algorithm;
-using DH;
-using DH.Xml;
-using DORVAREN.Algorithm;
 using ObdeVio;
-using ObdeVioCommunication;
-using Import.DemarcateData;
 using OfficeReport.Excel;
 using ParamCommonControl;
 using Channel;
+using Algorithm;
+using DH.Xml;
+using DH;
 
 
 //零值稳定度捡定

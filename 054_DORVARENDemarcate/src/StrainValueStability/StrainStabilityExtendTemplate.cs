@@ -1,6 +1,6 @@
 using System.Xml;
-
 using DH.Xml;
+
 
 namespace DORVAREN.Demarcate.StrainValueStability
 {

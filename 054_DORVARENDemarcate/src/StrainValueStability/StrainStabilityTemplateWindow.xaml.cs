@@ -1,6 +1,6 @@
+using DH;
 namespace DORVAREN.Demarcate.StrainValueStability
 {
-    using DH;
     using DORVAREN.Demarcate;
     using System.Windows;
     using System.Windows.Controls;

@@ -4,17 +4,10 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using DORVAREN.Demarcate;
 using OfficeReport.Excel;
-using DH.GlobalResource;
-using OfficeReport;
-using DORVAREN.UnitMgr;
 using Channel;
-using DORVAREN.Service.ZeroAndBalancing.Common;
-using DH.IO;
-using DH.Windows.Forms;
-using DORVAREN.Base.BaseForm;
-using DORVAREN.Service;
-using DORVAREN.Service.Global;
 using Algorithm;
+using DH.Windows.Forms;
+using DH.IO;
 using HorizontalAlignment = OfficeReport.Excel.HorizontalAlignment;
 
 namespace DORVAREN.Demarcate.StrainZero

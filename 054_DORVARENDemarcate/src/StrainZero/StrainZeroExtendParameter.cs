@@ -1,5 +1,5 @@
 using System.Xml;
-using LORDELIX.Xml;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.StrainZero
 {

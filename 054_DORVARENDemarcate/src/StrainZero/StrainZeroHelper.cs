@@ -280,11 +280,11 @@ namespace DORVAREN.Demarcate.StrainZero
             BRIDGE_TYPE bridgeType = param.GetBridgeType();
             // Full and half bridges map directly; every other bridge type is treated as a positive
             // quarter bridge.
-            if (bridgeType == BRIDGE_TYPE.BRIDGE_TYPE_FULL)
+            if (bridgeType == BRIDGE_TYPE.BRIDGE_FULL_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveFull;
             }
-            else if (bridgeType == BRIDGE_TYPE.BRIDGE_TYPE_HALF)
+            else if (bridgeType == BRIDGE_TYPE.BRIDGE_HALF_TYPE)
             {
                 m_eventHandler.StrainSourceBridgeType = StrainSourceBridgeType.PositiveHalf;
             }

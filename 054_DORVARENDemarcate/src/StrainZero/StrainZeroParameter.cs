@@ -1,8 +1,8 @@
 using System;
 using System.Xml;
-using LORDELIX.Xml;
 using ObdeVio;
 using OfficeReport.Excel;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.StrainZero
 {

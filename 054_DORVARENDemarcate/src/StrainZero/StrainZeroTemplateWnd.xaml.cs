@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 
-using LORDELIX;
 using ObdeVio;
 using System.Collections.Generic;
+using DH;
 
 namespace DORVAREN.Demarcate.StrainZero
 {

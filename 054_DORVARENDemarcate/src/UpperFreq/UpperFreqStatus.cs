@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Channel;
-using DH.Commons.Language;
-using DORVAREN.AppAPI.Zero;
+using ObdeVio;
 
 namespace DORVAREN.Demarcate.UpperFreq
 {

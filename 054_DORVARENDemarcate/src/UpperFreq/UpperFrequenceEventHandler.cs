@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using DH.Forms.Helper;
 using System.IO;
 using System;
 using System.Windows.Forms;
-using API;
-using DORVAREN.UpperClient.Demarcate.Properties;
-using DORVAREN.Demarcate.VolatageStat;
 using DORVAREN.Demarcate;
 
 namespace DORVAREN.Demarcate.UpperFreq
@@ -615,7 +611,7 @@ namespace DORVAREN.Demarcate.UpperFreq
     {
         #region IDemarcateEventHandler 成员
 
-        public override void OnSignalDataChanged(object sender, DORVAREN.Algorithm.DataChangedEventArgs e)
+        public override void OnSignalDataChanged(object sender, Algorithm.DataChangedEventArgs e)
         {
             if (!IsLegalSignal(e.datachangesignal))
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Algorithm;
-using DH.Log;
 using DisplayCommon;
 using ObdeVio;
 using ParamCommonControl;

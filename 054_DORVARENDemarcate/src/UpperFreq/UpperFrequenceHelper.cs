@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORVAREN.Demarcate.Common;
 using System.Windows.Forms;
 using Channel;
-using DORVAREN.Algorithm;
 using System.Windows;
+using Algorithm;
+using DORVAREN.Demarcate;
 
 namespace DORVAREN.Demarcate.UpperFreq
 {
@@ -39,7 +39,7 @@ namespace DORVAREN.Demarcate.UpperFreq
 
 
         private UpperFrequenceEventHandler m_eventHandler = null;
-        private List<Demarcate.Common.MeasureRange<string, int>> m_Template = null; 
+        private List<MeasureRange<string, int>> m_Template = null; 
         private string m_sTemplateName = string.Empty;
         private UpperFreqTemplateExtendParameter m_extendParameter = null;
         /// <summary>
@@ -51,10 +51,10 @@ namespace DORVAREN.Demarcate.UpperFreq
 	    {
             // Keeps m_selectedFrequence in step with the parameter control so DoDemarcate passes
             // the latest choice.
-            m_paramCtrl.SampleFrequenceChanged += new EventHandler<SelectedSampleFrequenceChangedEventArgs>(OnSampleFrequenceChanged);
+            m_paramCtrl.SampleFrequenceChanged += new EventHandler<StrainNonlinear.SelectedSampleFrequenceChangedEventArgs>(OnSampleFrequenceChanged);
 	    }
 
-        private void OnSampleFrequenceChanged(object sender, SelectedSampleFrequenceChangedEventArgs e)
+        private void OnSampleFrequenceChanged(object sender, StrainNonlinear.SelectedSampleFrequenceChangedEventArgs e)
         {
             m_selectedFrequence = (float)e.SampleFrequence;
         }

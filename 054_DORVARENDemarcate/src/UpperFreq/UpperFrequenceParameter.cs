@@ -2,9 +2,9 @@ using System.Xml;
 
 using OfficeReport.Excel;
 using Channel;
-
-using DH;
 using DH.Xml;
+using DH;
+
 
 namespace DORVAREN.Demarcate.UpperFreq
 {

@@ -194,7 +194,7 @@ namespace DORVAREN.Demarcate.UpperFreq
             {
                 if (SampleFrequenceChanged != null)
                 {
-                    SelectedSampleFrequenceChangedEventArgs se = new SelectedSampleFrequenceChangedEventArgs();
+                    StrainNonlinear.SelectedSampleFrequenceChangedEventArgs se = new StrainNonlinear.SelectedSampleFrequenceChangedEventArgs();
                     float[] sampleFreqs = cbSampleFreq.Tag as float[];
                     se.SampleFrequence = sampleFreqs[cbSampleFreq.SelectedIndex];
                     SampleFrequenceChanged(this, se);
@@ -202,7 +202,7 @@ namespace DORVAREN.Demarcate.UpperFreq
             }
         }
 
-        public event EventHandler<SelectedSampleFrequenceChangedEventArgs> SampleFrequenceChanged;
+        public event EventHandler<StrainNonlinear.SelectedSampleFrequenceChangedEventArgs> SampleFrequenceChanged;
         #endregion
 
     }

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DH;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
+using DH;
 using MessageBox = System.Windows.MessageBox;
 using TextBox = System.Windows.Controls.TextBox;
 

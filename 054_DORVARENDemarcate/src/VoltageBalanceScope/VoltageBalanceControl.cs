@@ -38,7 +38,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
 		private System.Windows.Forms.ComboBox cbSampleFreq;
 		private System.Windows.Forms.Label label1;
 
-		private VoltageBalanceParameter m_VoltageBalanceParameter;
+		private LowerFreqPrecision.LowerFreqParameter m_VoltageBalanceParameter;
 
 		#region 构造
 
@@ -250,7 +250,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
 
 			if (m_VoltageBalanceParameter == null)
 			{
-				m_VoltageBalanceParameter = new VoltageBalanceParameter();
+				m_VoltageBalanceParameter = new LowerFreqPrecision.LowerFreqParameter();
 			}
 			// Read back from the hardware, so the saved rate is the one actually in effect rather
 			// than the list entry.
@@ -280,7 +280,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
 			XmlNode parameterNode = DecmarcateParameterHelper.ReadParameter(instrumentId, DecmarcateItemName);
 			if (parameterNode != null)
 			{
-				m_VoltageBalanceParameter = new VoltageBalanceParameter();
+				m_VoltageBalanceParameter = new LowerFreqPrecision.LowerFreqParameter();
 				m_VoltageBalanceParameter.FromXmlNode(parameterNode);
 			}
 		}

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Algorithm;
-using Collector;
 using System.IO;
-using Lorverel.Mathematics;
 using System.Drawing;
 using DH;
 
@@ -159,8 +157,8 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
             string key = signal.GetSerialNumber(); //该话单下的序号
             DataBuffer dataBuffer = signal.GetDataBuffer();
             int chnInstantDataLen = dataBuffer.GetInstantIndex();
-            int chnDataEndPos = dataBuffer.GetSerialEndPos(); //当前点
-            int chnDataStartPos = dataBuffer.GetSerialStartDataPos(); //该话单有数据的第一个点（绝对位置）
+            long chnDataEndPos = dataBuffer.GetSerialEndPos(); //当前点
+            long chnDataStartPos = dataBuffer.GetSerialStartDataPos(); //该话单有数据的第一个点（绝对位置）
             long lastDataPos = 0;
             if (m_DataPos.ContainsKey(key))
             {

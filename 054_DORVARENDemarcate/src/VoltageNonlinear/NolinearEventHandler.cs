@@ -4,7 +4,6 @@ using System.Linq;
 using Algorithm;
 using DORVAREN.Demarcate;
 using ObdeVio;
-using ObdeVio.Windows.Forms;
 
 namespace DORVAREN.Demarcate.VoltageNonlinear
 {
@@ -88,12 +87,12 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
 				// needs at least one selected channel.
 				if (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Agilent)
 				{
-					ChannelLib.Channel.Channel_Key channelKey = SelectedChannel[0];
+					Channel.Channel_Key channelKey = SelectedChannel[0];
 					SwitchSource(channelKey.m_nMachineID, channelKey.m_nMacChnID, 0);
 				}
 				else if (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Inside)
 				{
-                    ChannelLib.Channel.Channel_Key channelKey = SelectedChannel[0];
+                    Channel.Channel_Key channelKey = SelectedChannel[0];
                     SwitchSource(channelKey.m_nMachineID, channelKey.m_nMacChnID, 0);
 				}
 				else

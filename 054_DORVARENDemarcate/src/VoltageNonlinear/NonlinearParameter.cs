@@ -1,6 +1,6 @@
+using DH.Xml;
 namespace DORVAREN.Demarcate.VoltageNonlinear
 {
-using DH.Xml;
 using OfficeReport.Excel;
 using System.Drawing;
 using System.Xml;

@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using DHLabEquipCtrLib;
 using DORVAREN.Demarcate.StrainNonlinear;
+using DHLabEquipCtrLib;
 
 namespace DORVAREN.Demarcate.VoltageNonlinear
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Algorithm;
-using ChannelLib;
-using DH.Windows.Forms;
 using DORVAREN.Demarcate;
-using ObdeVio.Windows.Forms;
 using ObdeVio;
+using DH.Windows.Forms;
 
 namespace DORVAREN.Demarcate.VoltageNonlinear
 {
@@ -248,6 +246,47 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
 			}
 
 			return buffer;
+		}
+
+		/// <summary>
+		/// The nonlinear errors of the pass (positive or negative) that the current standard ends: for
+		/// each non-zero standard measured, the zero-corrected reading less the straight line through the
+		/// zero and full-standard readings (PrepareAbstractValues), as a fraction of the full-standard
+		/// result. Empty until the current standard is the pass's full standard.
+		/// </summary>
+		protected Dictionary<int, float> CalcNonlinearErrors(Signal signal, float measureValue)
+		{
+			Dictionary<int, float> errors = new Dictionary<int, float>();
+			string serial = signal.GetSerialNumber();
+			if (m_decmarcateStatus == null || m_maxStandard == 0 || Math.Abs(DemarcatingStandard) != m_maxStandard
+				|| !m_zeroResult.ContainsKey(serial) || !m_measureBuffer.ContainsKey(serial))
+			{
+				return errors;
+			}
+			Dictionary<int, float> line = PrepareAbstractValues(signal, measureValue);
+			float full = line[DemarcatingStandard];
+			Dictionary<int, float> measured = m_measureBuffer[serial];
+			foreach (int standard in m_Standards)
+			{
+				int srd = m_decmarcateStatus.IsNegative ? -standard : standard;
+				if (srd == 0 || !measured.ContainsKey(srd) || !line.ContainsKey(srd))
+				{
+					continue;
+				}
+				float reading = (float)(Math.Round(measured[srd], ResultPrecision) - Math.Round(m_zeroResult[serial], ResultPrecision));
+				errors[srd] = full == 0 ? 0f : (reading - line[srd]) / full;
+			}
+			return errors;
+		}
+
+		/// <summary>
+		/// Shows a nonlinear error (a fraction) in percent with ErrorPrecision decimals, red when it
+		/// exceeds Precision (a fraction, as the voltage value error compares it).
+		/// </summary>
+		protected void ShowError(DataGridViewCell cell, float err)
+		{
+			cell.Value = Math.Round(err * 100, ErrorPrecision).ToString();
+			cell.Style.ForeColor = Math.Abs(err) > Precision ? Color.Red : Color.Black;
 		}
 	}
 }

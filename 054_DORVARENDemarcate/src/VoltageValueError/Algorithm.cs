@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using DH;
 using System.Collections.Generic;
+using DH;
 
 namespace DORVAREN.Demarcate.VoltageValueError
 {
@@ -174,7 +174,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 if (CurrentDemarcateItem.Opsonic)
                 {
                     // Auto-check type is 1 for a full-range calibration and 2 otherwise.
-                    int autoMode = DemarcateScope == DemarcateScopeEnum.Full ? 1 : 2;
+                    int autoMode = DemarcateScope == DemarcateScope.ShuCai ? 1 : 2;
                     DemarcateEnv.Instance.HardWare.SelectAutoCheckType(true, autoMode, SelectedChannel);
                     if (DemarcateEnv.ShowPromptMessage) MessageBox.Show(ObdeVio.MultiLanguage.GetText(35638) + autoMode);
                 }

@@ -1,7 +1,5 @@
-using LORDELIX.Xml;
 using System.Xml;
-using DHCBTFileAccess;
-using DORVAREN.Demarcate.IxmeRa;
+using DH.Xml;
 namespace DORVAREN.Demarcate.VoltageValueError {
 	/// <summary>
 	/// 单电压

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-using DORVAREN.Demarcate.Instrument;
 using ObdeVio;
+using DORVAREN.Demarcate.StrainNonlinear;
 
 namespace DORVAREN.Demarcate.VoltageValueError
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using DORVAREN.Demarcate;
 using System.Xml;
-using DH.Xml;
 using ObdeVio;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.VoltageValueError
 {

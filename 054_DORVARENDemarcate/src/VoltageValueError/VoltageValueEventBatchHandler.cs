@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using DH;
 using System.Collections.Generic;
+using DH;
 
 namespace DORVAREN.Demarcate.VoltageValueError
 {
@@ -158,7 +158,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 System.Threading.Thread.Sleep(500);
                 if (CurrentDemarcateItem.Opsonic)
                 {
-                    int autoMode = DemarcateScope == DemarcateScopeEnum.Full ? 1 : 2; 
+                    int autoMode = DemarcateScope == DemarcateScope.ShuCai ? 1 : 2; 
                     DemarcateEnv.Instance.HardWare.SelectAutoCheckType(true, autoMode, SelectedChannel);
                     if (DemarcateEnv.ShowPromptMessage) MessageBox.Show(ObdeVio.MultiLanguage.GetText(35500) + autoMode);
                 }

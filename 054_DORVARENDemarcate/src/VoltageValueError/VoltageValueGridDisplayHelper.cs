@@ -4,13 +4,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
-using ChannelLib;
 using DORVAREN.Demarcate;
-using ObdeVio.Windows.Forms;
 using ObdeVio;
+using OfficeReport.Excel;
 using DH.Windows.Forms;
 using DH.Xml;
-using OfficeReport.Excel;
 using Trace = System.Diagnostics.Trace;
 
 namespace DORVAREN.Demarcate.VoltageValueError

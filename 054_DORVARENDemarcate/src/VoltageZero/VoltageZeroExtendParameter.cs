@@ -1,8 +1,6 @@
-using LORDELIX.Xml;
 using System.Xml;
-using LORDELIX.Global;
-using DHCBTFileAccess;
 using ObdeVio;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.VoltageZero {
 	/// <summary>

@@ -39,7 +39,7 @@ namespace DORVAREN.Demarcate.VoltageZero
 
         private string m_sTemplateName = string.Empty;
         private VoltageZeroEventHandler m_eventHandler;
-        private VoltageZeroParameterControl m_paramCtrl = new VoltageZeroParameterControl();
+        private StrainZero.StrainZeroParameterControl m_paramCtrl = new StrainZero.StrainZeroParameterControl();
 
         /// <summary>
         /// 2 selects the static list and any other value the dynamic list; this is used only when
@@ -75,7 +75,7 @@ namespace DORVAREN.Demarcate.VoltageZero
         #endregion
 
         #region Event handler
-        void OnSelectedContinuousChanged(object sender, SelectedZeroContinuousChangedEventArgs e)
+        void OnSelectedContinuousChanged(object sender, StrainZero.SelectedZeroContinuousChangedEventArgs e)
         {
             m_zeroExcursionContinuous = e.Continuous;
             InitializeGrid();

@@ -1,7 +1,7 @@
 using System;
-using DH.Xml;
 using System.Xml;
 using ObdeVio;
+using DH.Xml;
 
 namespace DORVAREN.Demarcate.VoltageZero
 {

@@ -27,7 +27,7 @@ namespace Algorithm
 
         public override int GetOverlap()
         {
-            FFTAttri attri = (FFTAttri)GetSignalAttri();
+            FFTAttri attri = (FFTAttri)GetAttri();
             return attri.m_FFTAlgParam.m_nOverlap;
         }
 
@@ -142,13 +142,14 @@ namespace Algorithm
             // block.
             if (nType == (int)Algorithm.DataType.TYPE_COMPLEX)
             {
-                nCount = this.m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, (int)Algorithm.DataType.TYPE_COMPLEX,0);
+                // two floats (re, im) per complex value
+                nCount = this.m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 2, 0);
             }
             else
             {
                 //数据在SharedMem中，从OtherAgent中读出
                 fcomplex[] srcBuf = null;
-                int nCopyCount = this.m_DataOperator.ReadBlockData(nBlockIndex, ref srcBuf, 0);
+                int nCopyCount = this.m_DataOperator.ReadBlockData(nBlockIndex, out srcBuf, 0);
                 // On no data both arrays are left non-null so callers can read Length without a
                 // null check.
                 if (nCopyCount == 0)

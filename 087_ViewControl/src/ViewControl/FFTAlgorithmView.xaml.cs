@@ -247,7 +247,7 @@ namespace ViewControl
 
         private void SetDeltaHeader()
         {
-            df.Text = ExtFun.ToStringEx(fftControl.GetDelta(), this.nr_XDotLen.Value, "f");
+            df.Text = ObdeVio.ExtFun.ToStringEx(fftControl.GetDelta(), this.nr_XDotLen.Value, "f");
         }
 
         private void ReloadParam()
@@ -714,7 +714,7 @@ namespace ViewControl
             if (((ComboBox)e.Source).SelectedIndex > 0)
             {
                 temp = temp.Substring(0, temp.Length - 2);
-                value = ExtFun.ToFloat(temp);
+                value = ObdeVio.ExtFun.ToFloat(temp);
             }
             if (this.GetViewSyncCheckBox().IsChecked.Value)
             {

@@ -5,9 +5,7 @@ using System.Windows;
 using Algorithm;
 using ObdeVio;
 using GalnoDor;
-using HardChannel;
 using MSOffice;
-using MSOffice.Demarcate;
 
 namespace Algorithm
 {

@@ -2,9 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DH.CustomControls;
-using DHVM;
 using FenbeVel;
-using MAGlobal=ModalAnalysis.Global;
 namespace ModalAnalysis.Views
 {
     /// <summary>

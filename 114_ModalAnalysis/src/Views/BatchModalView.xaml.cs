@@ -9,7 +9,6 @@ using FenbeVel;
 using ObdeVio;
 using Project;
 using MainController;
-using DHWpfControl;
 
 namespace ModalAnalysis.Views
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using Algorithm;
 using ZalneBex;
 using ObdeVio;
-using MAGlobal = ModalAnalysis.Global;
 using QUANOFEN;
 
 namespace ModalAnalysis.Views

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using Display;
 using Algorithm;
 using ObdeVio;
-using DHCustomControls;
 using ZalneBex;
-using CustomerInterface;
 
 namespace ModalAnalysis.Views
 {

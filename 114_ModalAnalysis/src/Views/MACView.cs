@@ -13,7 +13,6 @@ using ZalneBex;
 using ObdeVio;
 using FenbeVel;
 using Microsoft.Win32;
-using View3DControls;
 using Transform3D = System.Windows.Media.Media3D.Transform3D;
 
 namespace ModalAnalysis.Views

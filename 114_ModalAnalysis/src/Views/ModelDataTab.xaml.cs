@@ -4,8 +4,6 @@ using DH.CustomControls;
 using System.Windows.Controls;
 using Display;
 using ObdeVio;
-using DHAlgorithm;
-using DHData;
 using FenbeVel;
 using ZalneBex;
 using MainController;

@@ -1,5 +1,4 @@
 using Algorithm;
-using DHWpfControls;
 using Display;
 using System;
 using System.Collections;
@@ -12,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using M = Project.Model;
 
 namespace ModalAnalysis.Views
 {

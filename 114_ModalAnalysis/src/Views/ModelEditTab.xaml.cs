@@ -1,5 +1,4 @@
 using ObdeVio;
-using Prj;
 using System.Windows;
 using System.Windows.Controls;
 

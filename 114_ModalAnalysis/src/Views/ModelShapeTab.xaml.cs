@@ -9,7 +9,7 @@ namespace ModalAnalysis.Views
     /// <summary>
     /// ModelShapeTab.xaml 的交互逻辑
     /// </summary>
-    public partial class ModelShapeTab : LORDELIX.CustomControls.RibbonTabItem, IModelAnalysisTab
+    public partial class ModelShapeTab : DH.CustomControls.RibbonTabItem, IModelAnalysisTab
     {
         #region Ctor
 
@@ -96,7 +96,7 @@ namespace ModalAnalysis.Views
             get { return true; }
         }
 
-        public void BeforeSelectionChanged(RoutedEventArgs e, LORDELIX.CustomControls.RibbonTabItem selection)
+        public void BeforeSelectionChanged(RoutedEventArgs e, DH.CustomControls.RibbonTabItem selection)
         {
         }
 

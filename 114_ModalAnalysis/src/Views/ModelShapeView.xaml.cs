@@ -10,7 +10,6 @@ using System.IO;
 using DHMedia;
 using ZalneBex;
 using FenbeVel;
-using MGlobal = MAGlobal.ST;
 using ObdeVio;
 using System.Linq;
 
@@ -45,10 +44,10 @@ namespace ModalAnalysis.Views
             m_ShapeManager.LoadParamFilesHandler = LoadFileInfos;
             m_ShapeManager.SelectedSourceParamsChanged += ShapeManager_SelectedSourceParamsChanged;
             m_ShapeManager.SelectedTargetParamsChanged += ShapeManager_SelectedTargetParamsChanged;
-            m_ShapeManager.ModalFiles = new ObservableCollection<ModelFile>(MGlobal.ModelFiles);
+            m_ShapeManager.ModalFiles = new ObservableCollection<ModelFile>(MAGlobal.ST.ModelFiles);
             // A null result means no project path or no parameter folder, and the lists are then
             // left unset.
-            IEnumerable<ModelParamFileInfo> files = LoadParamFiles(MGlobal.ProjectPath);
+            IEnumerable<ModelParamFileInfo> files = LoadParamFiles(MAGlobal.ST.ProjectPath);
 
             if (files != null)
             {
@@ -89,7 +88,7 @@ namespace ModalAnalysis.Views
                 return null;
 
             List<ModelParamFileInfo> files = new List<ModelParamFileInfo>();
-            IEnumerable<BaseFileInfo> result = MGlobal.GetFiles(containingfolderpath, MGlobal.MPExt);
+            IEnumerable<BaseFileInfo> result = MAGlobal.ST.GetFiles(containingfolderpath, MAGlobal.ST.MPExt);
 
             if (result != null)
             {

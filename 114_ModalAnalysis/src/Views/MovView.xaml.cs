@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ZalneBex;
 using ObdeVio;
-using ObdeVio.BaseStorageDataModule;
 using FenbeVel;
 using System.IO;
 

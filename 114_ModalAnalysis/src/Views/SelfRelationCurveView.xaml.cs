@@ -5,11 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using ObdeVio;
-using DisplayFacade;
 using QUANOFEN;
-using DisplayTool;
 using System.Windows.Media.Media3D;
-using Visual3D;
 
 namespace ModalAnalysis.Views
 {

@@ -7,11 +7,9 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using Algorithm;
-using MdaAlgo;
 
 using QUANOFEN;
 using ObdeVio;
-using DisplayInterface;
 using DH.CustomControls;
 using AnalysisInterface;
 using CommonInterface;

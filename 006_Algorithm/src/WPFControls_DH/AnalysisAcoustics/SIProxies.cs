@@ -8,7 +8,6 @@ namespace WPFControls_DH.AnalysisAcoustics
 
     using ObdeVio;
 
-    using UserManagement_DH;
     using System.Windows;
     using System.Collections.Specialized;
 

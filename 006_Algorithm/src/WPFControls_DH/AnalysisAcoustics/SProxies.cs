@@ -2,8 +2,6 @@ namespace WPFControls_DH.AnalysisAcoustics
 {
     using System;
     using System.Collections.Generic;
-    using UserManagement_DH;
-    using ObdeVio.TreeView;
     using ObdeVio;
     using System.Collections.ObjectModel;
     using Algorithm;

@@ -3,7 +3,6 @@ using System.Xml;
 using ObdeVio;
 using System.Windows.Forms;
 using System.Web;
-using DHCore;
 
 namespace DORVAREN.Demarcate.Sensor.Model
 {

@@ -1,5 +1,4 @@
 using Algorithm;
-using DataExportInterface;
 using ObdeVio;
 using FenbeVel;
 using ExportDataPlugin;
@@ -150,7 +149,7 @@ namespace ExportDatas.Source.DataExport
         {
             if (m_UseSelParam.m_SaveSignal == null || m_UseSelParam.m_SaveSignal.Count == 0)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4020, FenbeVel.DHMsgBoxIcon.DHICON_WARNING);
+                FenbeVel.WpfUtil.WinMsgBox(4020, FenbeVel.DHMsgBoxIcon.Warning);
                 return false;
             }
             // The list is shared, not copied: m_Signals refers to the caller's list.
@@ -424,7 +423,7 @@ namespace ExportDatas.Source.DataExport
                         (exportparam.OutputType == ((int)FileSaveType.TYPE_EXCEL)) ||
                         (exportparam.OutputType == ((int)FileSaveType.TYPE_DOT)))
                     {
-                        WpfUtil.WinMsgBox(string.Format(ObdeVio.MultiLanguage.GetText(4024), m_FileName), DHMsgBoxIcon.DHICON_INFORM);
+                        WpfUtil.WinMsgBox(string.Format(ObdeVio.MultiLanguage.GetText(4024), m_FileName), DHMsgBoxIcon.Information);
                     }
                     else
                     {
@@ -436,13 +435,13 @@ namespace ExportDatas.Source.DataExport
                         }
                         else if ((exportparam.OutputType == ((int)FileSaveType.TYPE_MAT)) &&
                             (exportparam.IsSaveInOneFile == true) &&
-                            (useselparam.m_SaveSignal[0].GetSignalType() == (int)SignalType.ST_SIVECAN))
+                            (useselparam.m_SaveSignal[0].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_CAN))
                         {
 
                         }
                         else
                         {
-                            if (true == WpfUtil.WinMsgBox(string.Format(ObdeVio.MultiLanguage.GetText(4064), m_FileName), DHMsgBoxIcon.DHICON_QUESTION))
+                            if (true == WpfUtil.WinMsgBox(string.Format(ObdeVio.MultiLanguage.GetText(4064), m_FileName), DHMsgBoxIcon.Question))
                             {
                                 // The shell opens m_FileName with its associated program. For a
                                 // split export this is the folder.
@@ -454,19 +453,19 @@ namespace ExportDatas.Source.DataExport
             }
             else if (result == DATA_EXPORT_FAILED)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4025, FenbeVel.DHMsgBoxIcon.DHICON_ERROR);
+                FenbeVel.WpfUtil.WinMsgBox(4025, FenbeVel.DHMsgBoxIcon.Error);
             }
             else if (result == DATA_EXPORT_NULL)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4023, FenbeVel.DHMsgBoxIcon.DHICON_WARNING);
+                FenbeVel.WpfUtil.WinMsgBox(4023, FenbeVel.DHMsgBoxIcon.Warning);
             }
             else if (result == DATA_EXPORT_MEMORY_OUT)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4028, FenbeVel.DHMsgBoxIcon.DHICON_WARNING);
+                FenbeVel.WpfUtil.WinMsgBox(4028, FenbeVel.DHMsgBoxIcon.Warning);
             }
             else if (result == DATA_EXPORT_TOO_BIG)
             {
-                FenbeVel.WpfUtil.WinMsgBox(4110, FenbeVel.DHMsgBoxIcon.DHICON_WARNING);
+                FenbeVel.WpfUtil.WinMsgBox(4110, FenbeVel.DHMsgBoxIcon.Warning);
             }
         }
     }

@@ -1,6 +1,5 @@
 using Algorithm;
 using CommonReport;
-using DataExportInterface;
 using ObdeVio;
 using FenbeVel;
 using ExportDataPlugin;

@@ -36,7 +36,7 @@ namespace ExportDatas.Source.ReadData
             // Speed data arrives as interleaved pairs, and each output point is sqrt(a²+b²).
             // Example: the pair (3, 4) becomes 5. If the length is not exactly twice the count,
             // the output stays all zeros.
-            if (signal.GetDataBuffer().GetSerialType() == (int)SERIALTYPE.SPEED)//速度
+            if (signal.GetDataBuffer().GetSerialType() == DataBuffer.COMPLEX_SERIAL_TYPE)//速度
             {
                 float[] speedData = new float[readDataCount];
                 if (readDataCount * 2 == realReadFloat_YValue.Length)
@@ -49,7 +49,7 @@ namespace ExportDatas.Source.ReadData
                 realReadFloat_YValue = speedData;
                 speedData = null;
             }
-            else if (signal.GetSignalType() == (int)SIGNALTYPE.COUNT)//计数 需要过滤数据
+            else if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS)//计数 需要过滤数据
             {
                 List<float> lstXTmp = new List<float>();
                 List<float> lstYTmp = new List<float>();
@@ -95,7 +95,7 @@ namespace ExportDatas.Source.ReadData
             pYData = Array.ConvertAll<float, double>(realReadFloat_YValue, delegate(float C) { return C; });
             pXData = Array.ConvertAll<float, double>(realReadFloat_XValue, delegate(float C) { return C; });
             //速度型：裸流正余弦两路信号，输出速度值
-            if (signal.GetDataBuffer().GetSerialType() == (int)SERIALTYPE.SPEED)//速度
+            if (signal.GetDataBuffer().GetSerialType() == DataBuffer.COMPLEX_SERIAL_TYPE)//速度
             {
                 double[] speedData = new double[readDataCount];
                 if (readDataCount * 2 == pYData.Length)
@@ -108,8 +108,8 @@ namespace ExportDatas.Source.ReadData
                 pYData = speedData;
                 speedData = null;
             }
-            else if (signal.GetSignalType() == (int)SIGNALTYPE.SSPCTRUM
-                || signal.GetSignalType() == (int)SIGNALTYPE.SSPSECTRUM)
+            else if (signal.GetSignalType() == SIGNALTYPE.FFTSIGNALTYPE
+                || signal.GetSignalType() == SIGNALTYPE.ZOOMFFTTYPE)
             {
                 object isComplex;
                 // Complex spectra are replaced by their magnitudes. If the magnitude calculation

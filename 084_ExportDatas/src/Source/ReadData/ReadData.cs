@@ -38,7 +38,7 @@ namespace ExportDatas.Source.ReadData
             // every two input values.
             data = new float[pdata.Length / 2];
 
-            if (signal.GetSignalType() == (int)SIGNALTYPE.SSPCTRUM)
+            if (signal.GetSignalType() == SIGNALTYPE.FFTSIGNALTYPE)
             {
                 ComplexRealMag realMag = new ComplexRealMag();
                 object spectrumTypeValue;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using ObdeVio;
 using Algorithm;
-using Algorithm.FastPlay.Stat;
 
 namespace ExportDatas.Source.ReadData
 {
@@ -41,7 +40,7 @@ namespace ExportDatas.Source.ReadData
         /// </summary>
         protected long ReadRealTimeData(Algorithm.Signal signal, int nInstanceIndex, Int64 nStartPos, Int64 datacount, out double[] pYData, out double[] pXData)
         {
-            List<DATAPOS> valueTime;
+            List<float[]> valueTime;
             float[] dataBuffer = null;
             float[] timeSripe = null;
             double dEnd = (nStartPos + datacount) / signal.GetSampleFreq();
@@ -50,8 +49,8 @@ namespace ExportDatas.Source.ReadData
                 nInstanceIndex,
                 (float)dStart,
                 (float)dEnd,
-                ref dataBuffer,
-                ref timeSripe,
+                out dataBuffer,
+                out timeSripe,
                 out valueTime);
             valueTime = null;
 

@@ -1,0 +1,53 @@
+using System.Globalization;
+using System.Xml;
+
+namespace Algorithm
+{
+    /// <summary>
+    /// 语言清晰度分析的参数(窗、平均方式、频率范围、声场类型)，随组与算法保存、克隆
+    /// </summary>
+    public class LanguageDefinitionParam
+    {
+        public WIN_TYPE m_WinType = WIN_TYPE.WIN_TYPE_HANNING;
+        public AVERAGE_TYPE m_AverageType = AVERAGE_TYPE.AVERAGE_MODE_LINEAR;
+        public float m_StartFreq = 200;
+        public float m_EndFreq = 6300;
+        public int m_SoundFieldType;
+
+        public LanguageDefinitionParam Clone()
+        {
+            return (LanguageDefinitionParam)MemberwiseClone();
+        }
+
+        public void LoadParam(XmlNode node)
+        {
+            int value;
+            XmlNode n = node.SelectSingleNode("WinType");
+            if (n != null && int.TryParse(n.InnerText, out value)) m_WinType = (WIN_TYPE)value;
+            n = node.SelectSingleNode("AverageType");
+            if (n != null && int.TryParse(n.InnerText, out value)) m_AverageType = (AVERAGE_TYPE)value;
+            n = node.SelectSingleNode("StartFreq");
+            if (n != null) float.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_StartFreq);
+            n = node.SelectSingleNode("EndFreq");
+            if (n != null) float.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_EndFreq);
+            n = node.SelectSingleNode("SoundFieldType");
+            if (n != null) int.TryParse(n.InnerText, out m_SoundFieldType);
+        }
+
+        public void SaveParam(XmlElement node)
+        {
+            Append(node, "WinType", ((int)m_WinType).ToString());
+            Append(node, "AverageType", ((int)m_AverageType).ToString());
+            Append(node, "StartFreq", m_StartFreq.ToString(CultureInfo.InvariantCulture));
+            Append(node, "EndFreq", m_EndFreq.ToString(CultureInfo.InvariantCulture));
+            Append(node, "SoundFieldType", m_SoundFieldType.ToString());
+        }
+
+        private static void Append(XmlElement node, string name, string text)
+        {
+            XmlElement e = node.OwnerDocument.CreateElement(name);
+            e.InnerText = text;
+            node.AppendChild(e);
+        }
+    }
+}

@@ -1,0 +1,130 @@
+extern alias WorkFlowChat;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Algorithm;
+using ObdeVio;
+using ViewControl;
+using Xunit;
+using WF = WorkFlowChat::ViewControl;
+
+namespace Tests.WorkFlowChatTests
+{
+    /// <summary>
+    /// The alarms a work-flow step watches while it runs (OneOperateWorkFlow arms AlarmOperate for
+    /// the step's run phase), fed with a live statistic channel made here. Levels: 0 none, 1 warning,
+    /// 2 alarm (which drives the automatic stop outputs over the device, not reached here).
+    /// </summary>
+    public class WorkFlowAlarmTests
+    {
+        static Signal StatSignal(string name)
+        {
+            Signal signal = new Signal();
+            DataBuffer buffer = new DataBuffer(DataBuffer.STAT_DATA);
+            buffer.SetStatBufferSize(16);
+            signal.SetDataBuffer(buffer);
+            signal.GetAttri().m_IsRealTime = true;
+            signal.GetAttri().SetSignalName(name);
+            return signal;
+        }
+
+        // arms one alarm on the signal as a step does, returns the levels it reports per reading
+        static List<int> Levels(string alarmType, double start, double limen1, double limen2, params float[] readings)
+        {
+            Signal signal = StatSignal("T1");
+            WF.WPFAlarmSetParam set = new WF.WPFAlarmSetParam();
+            WF.WPFAlarmParam alarm = new WF.WPFAlarmParam();
+            alarm.SelectSignal = signal;
+            alarm.AlarmTypeName = alarmType;
+            alarm.StartValue = start;
+            alarm.AlarmLimen1 = limen1;
+            alarm.AlarmLimen2 = limen2;
+            set.m_ObsWPFAlarmParam.Add(alarm);
+
+            WF.AlarmOperate operate = new WF.AlarmOperate();
+            List<int> levels = new List<int>();
+            operate.GetAlarmLevelEvent += level => levels.Add(level);
+            operate.SetAlarmOperate(null, set, null);
+            for (int i = 0; i < readings.Length; i++)
+            {
+                signal.GetDataBuffer().AddStatData(0, i, readings[i], 0.5 * (i + 1));
+                signal.FireDataChangedEvent(true);
+            }
+            operate.Dispose();
+            return levels;
+        }
+
+        [Fact]
+        public void OverValueAlarm_WarnsFromItsFirstThresholdAboveTheStartValueAndNotBelow()
+        {
+            // 超值报警 at 100: warning from 10 % above it, alarm from 50 %
+            List<int> levels = Levels(WF.STR_PARAM_DEFINE.STR_UP_ALRAM, 100, 10, 50, 95f, 105f, 109f, 111f, 140f);
+            Assert.Equal(new List<int> { 0, 0, 0, 1, 1 }, levels);
+        }
+
+        [Fact]
+        public void LowValueAlarm_WarnsBelowTheStartValueOnly_AndAZeroStartValueNeverAlarms()
+        {
+            Assert.Equal(new List<int> { 0, 0, 1 }, Levels(WF.STR_PARAM_DEFINE.STR_LOW_ALARM, 100, 10, 50, 150f, 95f, 85f));
+            Assert.Equal(new List<int> { 0, 0 }, Levels(WF.STR_PARAM_DEFINE.STR_UP_ALRAM, 0, 10, 50, 1000f, 5000f));
+        }
+
+        [Fact]
+        public void DisposedAlarm_NoLongerWatchesItsSignal()
+        {
+            Signal signal = StatSignal("T1");
+            WF.WPFAlarmSetParam set = new WF.WPFAlarmSetParam();
+            set.m_ObsWPFAlarmParam.Add(new WF.WPFAlarmParam() { SelectSignal = signal, AlarmTypeName = WF.STR_PARAM_DEFINE.STR_UP_ALRAM, StartValue = 100, AlarmLimen1 = 10, AlarmLimen2 = 50 });
+            WF.AlarmOperate operate = new WF.AlarmOperate();
+            int raised = 0;
+            operate.GetAlarmLevelEvent += level => raised++;
+            operate.SetAlarmOperate(null, set, null);
+            operate.Dispose();
+
+            signal.GetDataBuffer().AddStatData(0, 0, 120f, 0.5);
+            signal.FireDataChangedEvent(true);
+            Assert.Equal(0, raised);
+        }
+
+        [Fact]
+        public void StepTimes_AreRaisedToTheConfiguredMinimumInTheirOwnUnit()
+        {
+            // a key the settings file lacks reads as the 2 s floor
+            Assert.Equal(2f / 60, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", WF.STR_PARAM_DEFINE.STR_TIMEUNIT_MIN, 0.01f), 5);
+            Assert.Equal(3f, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", WF.STR_PARAM_DEFINE.STR_TIMEUNIT_MIN, 3f));
+            Assert.Equal(2f, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", WF.STR_PARAM_DEFINE.STR_TIMEUNIT_SEC, 1f));
+            Assert.Equal(1f, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", "h", 1f));
+        }
+    }
+
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so this runs with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
+    public class WorkFlowPluginTests
+    {
+        [Fact]
+        public void ShippedPluginList_LeadsTheManagerToTheWorkFlowChartsPlugIn()
+        {
+            const string key = "900AC1DE-3BEA-402C-B7C0-344010764A41";
+            string dir = Path.Combine(Path.GetTempPath(), "wfimports" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Imports", "plugin.xml"), dir + "plugin.xml");
+            Type t = typeof(WF.ChatPlugIn);
+            File.Copy(t.Assembly.Location, dir + Path.GetFileName(t.Assembly.Location));
+
+            string old = Utility.ImportsDir;
+            Utility.ImportsDir = dir;
+            try
+            {
+                PluginInfo info = new ChatPluginManage().GetPluginInfo(key);
+                Assert.Equal(new Guid(key), info.Key);
+                Assert.Equal("/WorkFlowChat;Component/Source/Images/WorkFlowChat.png", info.Icon);
+            }
+            finally
+            {
+                Utility.ImportsDir = old;
+            }
+        }
+    }
+}
