@@ -20,6 +20,7 @@ namespace Algorithm
     /// <summary>
     /// 总声统计信号的文件头
     /// </summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
     public class SoundTotalStatHeader : SignalHeader
     {
     }

@@ -397,7 +397,7 @@ namespace LORDELIX.UserControls
                 DHMsgBox.Show(1021);
                 return;
             }
-            if (DHMsgBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(142), file.FileInfo.Name), DHMsgBoxIcon.Query))
+            if (DHMsgBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(142), file.FileInfo.Name), DHMsgBoxIcon.Question))
             {
                 try
                 {

@@ -455,7 +455,7 @@ namespace LORDELIX.UserControls
                 XmlElement tempNode = doc.CreateElement("ChatManage");
                 ConvertLayoutToNode(tempNode);
                 nodeCommon.AppendChild(tempNode);
-                m_MainController.GetIProject().SaveProjectLayOut(doc);
+                m_MainController.GetIProject().SaveProjectLayOut(doc, m_MainController.GetIProject().GetActiveIRun());
                 doc = null;
                 nodeCommon = null;
             }
@@ -982,9 +982,9 @@ namespace LORDELIX.UserControls
         {
             if (item == null) return;
             // Position and size are each scaled and then rounded to whole pixels.
-            item.Left = (int)ExtFun.Round(kx * item.Left, 0);
-            item.Top = (int)ExtFun.Round(ky * item.Top, 0);
-            item.Size = new Size((int)ExtFun.Round(kx * item.Width, 0), (int)ExtFun.Round(ky * item.Height, 0));
+            item.Left = (int)ObdeVio.ExtFun.Round(kx * item.Left, 0);
+            item.Top = (int)ObdeVio.ExtFun.Round(ky * item.Top, 0);
+            item.Size = new Size((int)ObdeVio.ExtFun.Round(kx * item.Width, 0), (int)ObdeVio.ExtFun.Round(ky * item.Height, 0));
             return;
         }
     }

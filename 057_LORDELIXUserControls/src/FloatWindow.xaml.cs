@@ -14,7 +14,6 @@ namespace LORDELIX.UserControls {
     /// </summary>
     public partial class FloatWindow : System.Windows.Window {
         public FloatWindow() {
-            cODqAeKgOpwjjR7PkTK(this);
             InitializeComponent();
         }
         private void FloatWindow_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {

@@ -202,7 +202,7 @@ namespace LORDELIX.UserControls
             set
             {
                 m_BaseControl = value;
-                m_TreeViewController.m_curViewValue = value;
+                m_TreeViewController.CurViewValue = value;
                 ReLoadParam();
             }
         }
@@ -542,7 +542,7 @@ namespace LORDELIX.UserControls
                 if (drawControl == null)
                     continue;
 
-                ExtFun.SendCmd(drawControl, 138, null, null);
+                ViewControl.ExtFun.SendCmd(drawControl, 138, null, null);
 
             }
         }
@@ -732,7 +732,7 @@ namespace LORDELIX.UserControls
             // is created.
             if (m_SplitContainerLayout.Controls.Count >= 32)
             {
-                WpfUtil.WinMsgBox(284, DHMsgBoxIcon.Tip);
+                WpfUtil.WinMsgBox(284, DHMsgBoxIcon.Information);
                 return null;
             }
 
@@ -977,7 +977,7 @@ namespace LORDELIX.UserControls
             {
                 // Command 109 is sent with 0 for this one project serial number and 2 for every
                 // other project.
-                ExtFun.SendCmd(baseControl.GetChat(), 109,
+                ViewControl.ExtFun.SendCmd(baseControl.GetChat(), 109,
                     (projectSerialNo.Equals("37318100-98F6-4A6B-B9D2-1DA68C9395E3") ? 0 : 2), null);
             }
         }

@@ -145,7 +145,7 @@ namespace LORDELIX.UserControls
         /// </summary>
         private void RefreshKeepSampleStatus()
         {
-            cbKeepSample.Visibility = m_IMainController.IsAllowKeepSample() ? Visibility.Visible : Visibility.Collapsed;
+            cbKeepSample.Visibility = m_IMainController.GetIProject().IsAllowKeepSample() ? Visibility.Visible : Visibility.Collapsed;
             cbKeepSample.IsChecked = m_IMainController.GetSystemParam().IsAllowContinueSample;
         }
 

@@ -1118,9 +1118,9 @@ namespace LORDELIX.UserControls
             // m_bLoad stays false only when no panel is processed; any panel reaching the X-axis
             // query sets it to true, because SelectNodes returns an empty list rather than null.
             m_bLoad = false;
-            // The analysis add-in list decides which panels can appear in the report; panels with
-            // no matching add-in, or with a DEFAULT or ELEMENT show type, are removed.
-            List<AddinStruct> AddinStructs = ObdeVio.Utility.InitAddinStructs(ObdeVio.AuthQuery.CfgOption.Analysis);
+            // The chart add-in list decides which panels can appear in the report; panels with
+            // no matching add-in, or with a None or Analysis (analysis-only) show type, are removed.
+            List<AddinStruct> AddinStructs = ObdeVio.Utility.InitAddinStructs(ObdeVio.AuthQuery.CfgOption.ChatManage);
             // Panels are collected here and removed after the loop, because removing children from
             // e while iterating its live XmlNodeList would skip nodes.
             List<XmlNode> removeNodeList = new List<XmlNode>();
@@ -1139,7 +1139,7 @@ namespace LORDELIX.UserControls
                     continue;
                 }
                 // Only the first add-in with a matching key is checked.
-                if (EnableAddinStructs[0].ShowType == MenuShowType.DEFAULT || EnableAddinStructs[0].ShowType == MenuShowType.ELEMENT)
+                if (EnableAddinStructs[0].ShowType == MenuShowType.None || EnableAddinStructs[0].ShowType == MenuShowType.Analysis)
                 {
                     removeNodeList.Add(groupChat);
                     continue;

@@ -21,7 +21,7 @@ namespace LORDELIX.UserControls
        
         public event Action<string, List<string>, List<float[]>> EventGetPanelLayout;
         public Control m_SplitContainerLayout;
-        protected Dictionary<string, XmlElement> m_Diclayout;
+        protected Dictionary<string, XmlElement> m_Diclayout = new Dictionary<string, XmlElement>();
         protected XmlElement m_LastPanelLayout;
         protected string m_LayoutName;
 

@@ -138,7 +138,7 @@ public  void SPMeterWeighting(AcousticsSP sp, double[] SPNBS, OCTAVE_TYPE nBandT
             int nBandNum;
             switch (nBandType)
             {
-                case OCTAVE_TYPE.TYPE_NONE_OCTAVE:
+                case OCTAVE_TYPE.TYPE_ONE_OCTAVE:
                     nBandNum = 11;
                     Lp = new double[nBandNum];
                     // Three indices walk together here. i is the spectral line, j is the lower
@@ -451,7 +451,7 @@ public static void SPMeterWeighting(double[] SPNBS, int nfft, float fs, WIN_TYPE
             int nBandNum;
             switch (nBandType)
             {
-                case OCTAVE_TYPE.TYPE_NONE_OCTAVE:
+                case OCTAVE_TYPE.TYPE_ONE_OCTAVE:
                     nBandNum = 11;
                     Lp = new double[nBandNum];
                     // The walk over lines and band edges matches the instance overload.
@@ -911,7 +911,7 @@ public static void SPMeterWeighting(double[] SPNBS, int nfft, float fs, WIN_TYPE
             int nBandNum;
             switch (nBandType)
             {
-                case OCTAVE_TYPE.TYPE_NONE_OCTAVE:
+                case OCTAVE_TYPE.TYPE_ONE_OCTAVE:
                     nBandNum = 11;
                     Lp = new double[nBandNum];
                     // This uses the same three-index walk: skip lines below the lower edge, add

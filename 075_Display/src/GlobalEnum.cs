@@ -139,6 +139,7 @@ namespace Display
         A_COEF = SCALE_TYPE_AUTO,          //自动刻度(035 动平衡)
         EMD = SCALE_TYPE_AUTO,             //FFT线的Y轴(087；088 FFTAgent同处为SCALE_TYPE_AUTO)
         SCALE_DB = (int)AXIS_X_TYPE.AXIS_XTYPE_LOG, //087由X轴类型查询(QUERY_ID.OPERATE_QUERY_XTYPE)读到的对数轴(同088)
+        SCALE_LINER = SCALE_TYPE_AUTO, LINE_SCALE = SCALE_TYPE_AUTO, E_XSCALE_DATA = SCALE_TYPE_AUTO, //随数据自动刻度(114 模态分析所用的名称，同115处的SCALE_TYPE_AUTO)
     }
 
     /// <summary>
@@ -276,6 +277,7 @@ namespace Display
         CAL_TYPE_Y_VAR,                     //方差
         SIGNAL_CAL_MEAN = CAL_TYPE_Y_MAGNITUDE, //阶次信号取均值(159 记录仪所用的名称；查询17答0)
         SIGNAL_CAL_RMS = CAL_TYPE_Y_REAL,       //阶次信号取有效值(159 记录仪所用的名称；查询17答1，非0按常规线画)
+        SCT_CAL_2FFT = CAL_TYPE_Y_MAGNITUDE, SCT_CAL_REFFT = CAL_TYPE_Y_REAL, SCT_CAL_IMFFT = CAL_TYPE_Y_IMAGINARY, //114 模态分析所用的名称
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+extern alias ExperimentChat;
 using Algorithm;
 using System;
 using System.Collections.Generic;
@@ -286,7 +287,7 @@ namespace ViewControl
             // The dialog works on a copy of the list, and the bound collection is refilled only
             // after the dialog closes.
             List<string> lstString = this.m_LoadExperimentParam.m_SampleStatus.ToList();
-            SampleStatusMgrWindow sampleStatusMgr = new SampleStatusMgrWindow();
+            ExperimentChat::ViewControl.SampleStatusMgrWindow sampleStatusMgr = new ExperimentChat::ViewControl.SampleStatusMgrWindow();
             sampleStatusMgr.SetParam(lstString);
             sampleStatusMgr.Owner = Application.Current.MainWindow;
             sampleStatusMgr.ShowDialog();

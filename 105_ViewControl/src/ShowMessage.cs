@@ -12,11 +12,5 @@ namespace ViewControl
         {
             MessageBox.Show(ObdeVio.MultiLanguage.GetText(id), ObdeVio.MultiLanguage.GetText((int)MultiLanguageRes.CMN_RecAndDisp), MessageBoxButtons.OK, icon);
         }
-
-        // 直接给出文字(样本状态窗 SampleStatusMgrWindow 所用)
-        public static void WinMsgBox(string str, MessageBoxIcon icon = MessageBoxIcon.Exclamation)
-        {
-            MessageBox.Show(str, ObdeVio.MultiLanguage.GetText((int)MultiLanguageRes.CMN_RecAndDisp), MessageBoxButtons.OK, icon);
-        }
     }
 }

@@ -362,7 +362,7 @@ namespace ModalAnalysis
             // and name, compared without case; declining adds nothing.
             if (!selectedSiglal.All(F => Tunnels.FirstOrDefault(R => string.Compare(R.Path, F.TargetSignal.GetFilePath(), true) == 0 && string.Compare(R.Name, F.SignalName, true) == 0) == null))
             {
-                if (!DHMsgBox.ShowDialog(19031, DHMsgBoxIcon.Warning).Value)
+                if (!DHMsgBox.ShowDialog(19031, DHMsgBoxIcon.Warning, true).Value)
                 {
                     return;
                 }

@@ -20,6 +20,11 @@ namespace ModalAnalysis
         /// <summary>
         /// 选择数据
         /// </summary>
-        SelectData
+        SelectData,
+        // the magnitude chart of a frequency-response pair with (ShowMagnitude) and without (ShowData) peak selection,
+        // and a chart whose menu holds only the axis submenu (ShowFunction)
+        ShowMagnitude,
+        ShowData,
+        ShowFunction
     }
 }

@@ -66,7 +66,7 @@ namespace ModalAnalysis
                 }
                 catch (System.Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Failed\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Failed\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
 
                 }
             };
@@ -96,13 +96,13 @@ namespace ModalAnalysis
                 }
                 catch (IOException ex)
                 {
-                    DHMsgBox.ShowDialog(19037, DHMsgBoxIcon.Error);
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Delete Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    DHMsgBox.ShowDialog(19037, DHMsgBoxIcon.Error, false);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Delete Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
                 catch (System.Exception ex)
                 {
-                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error);
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Delete Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error, false);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Delete Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
             };
             DeleteFileCommand = new RelayCmd(DeleteFileCommand_ExecuteAction);
@@ -133,7 +133,7 @@ namespace ModalAnalysis
                 }
                 catch (System.Exception ex)
                 {
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Load Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Load Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
 
             };
@@ -147,7 +147,7 @@ namespace ModalAnalysis
                 // and ValidateError holds the flag that the validators may have set on the file.
                 if (!ValidateSelectedFile())
                 {
-                    DHMsgBox.ShowDialog(19484, DHMsgBoxIcon.Error);
+                    DHMsgBox.ShowDialog(19484, DHMsgBoxIcon.Error, false);
                     return;
                 }
                 if (SelectedDetailFile.ValidateError)
@@ -189,13 +189,13 @@ namespace ModalAnalysis
                 }
                 catch (IOException ex)
                 {
-                    DHMsgBox.ShowDialog(19037, DHMsgBoxIcon.Error);
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    DHMsgBox.ShowDialog(19037, DHMsgBoxIcon.Error, false);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
                 catch (System.Exception ex)
                 {
-                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error);
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error, false);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
 
             };
@@ -207,7 +207,7 @@ namespace ModalAnalysis
                     return;
                 if (!ValidateSelectedFile())
                 {
-                    DHMsgBox.ShowDialog(19484, DHMsgBoxIcon.Error);
+                    DHMsgBox.ShowDialog(19484, DHMsgBoxIcon.Error, false);
                     return;
                 }
                 if (SelectedDetailFile.ValidateError)
@@ -241,13 +241,13 @@ namespace ModalAnalysis
                 }
                 catch (IOException ex)
                 {
-                    DHMsgBox.ShowDialog(19037, DHMsgBoxIcon.Error);
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    DHMsgBox.ShowDialog(19037, DHMsgBoxIcon.Error, false);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
                 catch (System.Exception ex)
                 {
-                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error);
-                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                    DHMsgBox.ShowDialog(19038, DHMsgBoxIcon.Error, false);
+                    ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                 }
 
             };
@@ -640,7 +640,7 @@ namespace ModalAnalysis
             }
             catch (Exception ex)
             {
-                ObdeVio.Utility.WriteLog(string.Format("DataFiles Get Failed\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warning);
+                ObdeVio.Utility.WriteLog(string.Format("DataFiles Get Failed\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
             }
         }
 

@@ -6,6 +6,8 @@ namespace ModalAnalysis
     internal enum DrawType
     {
         SelectFreq,
+        // the selected-frequency cursor line under the name EFDDControl uses
+        DrawVerLine = SelectFreq,
         HelpLine,
         Grid
     }

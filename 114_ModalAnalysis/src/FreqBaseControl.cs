@@ -366,7 +366,7 @@ namespace ModalAnalysis
             // the chosen magnitude, real or imaginary mode.
             if (ControlPur == ControlPurpose.ShowPhase)
             {
-                ExtFun.SendCmd(m_Chat, (int)MODULE_INVOKE.MV_SET_YAXIS_COORD_TYPE, (int)SCALE_TYPE.E_YSCALE_PERCENT, null);
+                ExtFun.SendCmd(m_Chat, (int)MODULE_INVOKE.MV_SET_YAXIS_COORD_TYPE, (int)SIGNAL_CAL_TYPE.CAL_TYPE_Y_PHASE, null);
             }
             else
             {
@@ -433,7 +433,7 @@ namespace ModalAnalysis
         {
             ControlHelper.SetSelectPoint(sender as ToolStripMenuItem);
             ToolStripMenuItem menu_Item = (ToolStripMenuItem)sender;
-            CURSOR_TYPE cursorTye = CURSOR_TYPE.CURSOR_TYPE_NA;
+            CURSOR_TYPE cursorTye = CURSOR_TYPE.CURSOR_TYPE_NONE;
             if (menu_Item.CheckState == CheckState.Checked)
             {
                 // Unchecked means CURSOR_TYPE_NA.

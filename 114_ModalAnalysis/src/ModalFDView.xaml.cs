@@ -90,7 +90,7 @@ namespace ModalAnalysis
 		{
 			if (ModelData.ST.PeakInfo == null)
 			{
-				DHMsgBox.ShowDialog(19510, DHMsgBoxIcon.Error);
+				DHMsgBox.ShowDialog(19510, DHMsgBoxIcon.Error, false);
 				return;
 			}
 			//重新获取选中的数据
@@ -292,7 +292,7 @@ namespace ModalAnalysis
 			bool success = desData != default(DestinationData);
 			if (!success)
 			{
-				DHMsgBox.ShowDialog(19511, DHMsgBoxIcon.Error);
+				DHMsgBox.ShowDialog(19511, DHMsgBoxIcon.Error, false);
 			}
 			return success;
 		}

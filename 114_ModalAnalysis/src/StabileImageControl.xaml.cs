@@ -566,7 +566,7 @@ namespace ModalAnalysis
                     nToa[0] = ModelData.ST.SourceOutputData[key] == null ? -1 : ModelData.ST.SourceOutputData[key].Length / nToa[1];
                     if (nToa[0] <= 0)
                     {
-                        DHMsgBox.ShowDialog(4852, DHMsgBoxIcon.Warning);
+                        DHMsgBox.ShowDialog(4852, DHMsgBoxIcon.Warning, false);
                         break;
                     }
                     if (ModelData.ST.ModelST.SelectedRecognizeMethod.Method == ModalID.OPPolyLSCF)//有阻尼
@@ -761,7 +761,7 @@ namespace ModalAnalysis
             ModelParamFileInfo newParam = this.Identify(isOverwrite, fn, out modalTable);
             if (newParam == null)
             {
-                DHMsgBox.ShowDialog(19043, DHMsgBoxIcon.Warning);
+                DHMsgBox.ShowDialog(19043, DHMsgBoxIcon.Warning, false);
                 return;
             }
             if (newParam.FitData == null)
@@ -1206,7 +1206,7 @@ namespace ModalAnalysis
         {
             if (isChanged)
             {
-                if (DHMsgBox.ShowDialog(4856, DHMsgBoxIcon.Ask) == true)
+                if (DHMsgBox.ShowDialog(4856, DHMsgBoxIcon.Question, true) == true)
                 {
                     this.btnParamSave_Click(null, null);
                 }

@@ -5,7 +5,6 @@ using System.Windows;
 using OfficeReport.Excel;
 using OfficeReport.Excel.Writers;
 using Algorithm;
-using OfficeReport.Excel.Template;
 namespace MilaRix
 {
     class ExcelExport

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using Algorithm;
 using ObdeVio;
 using ExportData;
-using ExportData.Interface;
 
 namespace MilaRix
 {

@@ -1,13 +1,11 @@
 using Algorithm;
 using ObdeVio;
 using ExportData;
-using ExportDataInterface;
 using FormatConvertion;
 using FormatConvertion.VALROLOR;
 using ViewControl;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using Msxdhg;
 using PreviewControl;
 using Common;
 using AnalysisInterface;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Algorithm;
 using System.IO;
-using BaseModule;
 
 namespace MilaRix
 {

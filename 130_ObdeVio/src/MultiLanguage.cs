@@ -142,5 +142,48 @@ namespace ObdeVio
             string result = GetText(source + "\\" + text);
             return result != "" ? result : text;
         }
+
+        /// <summary>
+        /// 共用实例：MultiLanguage._In.Translate(控件)
+        /// </summary>
+        public static readonly MultiLanguage _In = new MultiLanguage();
+
+        /// <summary>
+        /// 自定义翻译字符串：控件及其子项(Content、Child、Children、Items)中为字符串的 Title/Content/Header
+        /// 换成 GetText("程序集\命名空间\类", 原文)，类为传入的控件；没有译文时留原文
+        /// </summary>
+        public void Translate(object control)
+        {
+            System.Type type = control.GetType();
+            Translate(control, type.Assembly.GetName().Name + "\\" + type.Namespace + "\\" + type.Name);
+        }
+
+        private void Translate(object item, string source)
+        {
+            if (item == null)
+                return;
+            foreach (System.Reflection.PropertyInfo p in item.GetType().GetProperties())
+            {
+                if (p.GetIndexParameters().Length != 0 || (p.Name != "Title" && p.Name != "Content" && p.Name != "Header"
+                    && p.Name != "Child" && p.Name != "Children" && p.Name != "Items"))
+                    continue;
+                object value = p.GetValue(item, null);
+                string text = value as string;
+                if (text != null)
+                {
+                    if (p.CanWrite && p.Name != "Child")
+                        p.SetValue(item, GetText(source, text), null);
+                }
+                else if (value is System.Collections.IEnumerable)
+                {
+                    foreach (object child in (System.Collections.IEnumerable)value)
+                        Translate(child, source);
+                }
+                else if (p.Name != "Title" && p.Name != "Header")
+                {
+                    Translate(value, source);
+                }
+            }
+        }
     }
 }

@@ -13,9 +13,20 @@ namespace DH.CustomControls
     {
         public ObservableCollection<RibbonGroupBox> Groups { get; } = new ObservableCollection<RibbonGroupBox>();
 
+        /// <summary>
+        /// 分组的滚动容器（选项卡的内容）
+        /// </summary>
+        public ScrollViewer GroupsContainer { get; }
+
         public RibbonTabItem()
         {
-            Content = new ItemsControl { ItemsSource = Groups, ItemsPanel = RibbonGroupBox.HorizontalPanel };
+            GroupsContainer = new ScrollViewer
+            {
+                HorizontalScrollBarVisibility = ScrollBarVisibility.Auto,
+                VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
+                Content = new ItemsControl { ItemsSource = Groups, ItemsPanel = RibbonGroupBox.HorizontalPanel }
+            };
+            Content = GroupsContainer;
         }
     }
 }

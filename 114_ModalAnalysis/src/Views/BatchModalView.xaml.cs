@@ -120,7 +120,7 @@ namespace ModalAnalysis.Views
             catch (Exception ex)
             {
                 // Failures are logged and not rethrown, so the batch moves on to the next file.
-                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Exception);
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
         }
 

@@ -8,6 +8,7 @@ using Algorithm;
 using ZalneBex;
 using ObdeVio;
 using QUANOFEN;
+using DHVM = ModalAnalysis;
 
 namespace ModalAnalysis.Views
 {

@@ -167,7 +167,7 @@ namespace ModalAnalysis.Views
             if (path != null)
             {
                 ModelParamFile.Write(path, paramfile);
-                DHMsgBox.Show(7002, DHMsgBoxIcon.INFORMATION);
+                DHMsgBox.Show(7002, DHMsgBoxIcon.Information);
             }
         }
 

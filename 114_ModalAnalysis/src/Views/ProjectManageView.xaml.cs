@@ -111,7 +111,7 @@ namespace ModalAnalysis.Views
                 // with another project's files.
                 if (Directory.Exists(path))
                 {
-                    DHMsgBox.Show(4854, DHMsgBoxIcon.ErrorOK);
+                    DHMsgBox.Show(4854, DHMsgBoxIcon.Error);
                     return;
                 }
                 Directory.CreateDirectory(path);

@@ -159,6 +159,16 @@ namespace Algorithm
         public const int YBData_Type_F0 = 6;
         public const int YBData_Type_A = 7;
         public const int YBData_Type_B = 8;
+
+        // the chart commands of ModalAnalysis's EFDDControl: the numbers of their synonyms in Display.OPERATE_ID/QUERY_ID
+        // (as ModalControl's CHAT_CMD); DISP_BPOINT has none and takes the unused 98 (chosen; the chart answers false)
+        public const int DISP_CLEARALL = 170;        // OPERATE_DEL_ALLLINE
+        public const int DISP_ADDLINE = 3;           // OPERATE_ADD_LINE, wParam: AddLineInfo
+        public const int DISP_CURSORSET = 109;       // OPERATE_CURSORTYPE_CHANGE
+        public const int DISP_LINEXSCALE = 112;      // OPERATE_XSCALE_CHANGE
+        public const int DISP_LINEYSCALE = 111;      // OPERATE_SCALE_CHANGE
+        public const int DISP_BPOINT = 98;
+        public const int QUERY_GETDATABYDATA = 37;   // QUERY_ID.OPERATE_QUERY_PELS: values -> screen points
     }
 
 }

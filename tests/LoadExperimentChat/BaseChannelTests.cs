@@ -1,0 +1,100 @@
+extern alias LoadExperimentChat;
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using Algorithm;
+using Xunit;
+using LE = LoadExperimentChat::ViewControl;
+
+namespace Tests.LoadExperimentChatTests
+{
+    public class BaseChannelTests
+    {
+        static Signal Source()
+        {
+            Signal signal = new Signal();
+            signal.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
+            signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+            signal.Reset();
+            signal.SetSampleFreq(100f);
+            signal.SetUnit("kN");
+            signal.ChangeSignalName("Load");
+            return signal;
+        }
+
+        static LE.SignalValue Value(float value, float seconds)
+        {
+            return new LE.SignalValue { Value = value, m_BackUpValue = value, m_XValue = seconds, SampleStatus = "S", GetValueTime = "t" };
+        }
+
+        [Fact]
+        public void RealTimeCellShowsTheNewestPointRoundedToThreeDecimals()
+        {
+            Signal signal = Source();
+            LE.BaseChannel channel = new LE.BaseChannel(signal, LE.NameType.ChannelName);
+            Assert.Equal("Load", channel.DisplayName);
+            Assert.Equal("kN", channel.ChannelUnit);
+
+            signal.SaveSerialDataToBuffer(0, 0, 3, new float[] { 1f, 2f, 3.14159f }, 0, true);
+            signal.FireDataChangedEvent(true);
+
+            Assert.Equal(3.142f, channel.RealTimeValue.Value, 4);
+        }
+
+        [Fact]
+        public void RegressionReplacesTheValuesAndUndoRestoresTheMeasuredOnes()
+        {
+            LE.BaseChannel channel = new LE.BaseChannel(Source(), LE.NameType.ChannelName);
+            channel.SignalValues.Add(Value(1f, 0f));
+            channel.SignalValues.Add(Value(5f, 1f));
+
+            channel.LineRegress(2f, 10f);
+            Assert.Equal(10f, channel.SignalValues[0].Value);
+            Assert.Equal(12f, channel.SignalValues[1].Value);
+            Assert.True(channel.GetLineRegressInfo().m_IsRegress);
+
+            channel.HuiGuiCheXiao();
+            Assert.Equal(1f, channel.SignalValues[0].Value);
+            Assert.Equal(5f, channel.SignalValues[1].Value);
+            Assert.False(channel.GetLineRegressInfo().m_IsRegress);
+            Assert.Equal(2f, channel.GetLineRegressInfo().m_Slop);
+        }
+
+        [Fact]
+        public void TakenValuesComeBackFromTheLayoutInOrder()
+        {
+            LE.BaseChannel channel = new LE.BaseChannel(Source(), LE.NameType.ChannelName);
+            channel.SignalValues.Add(Value(1.5f, 0.5f));
+            channel.SignalValues.Add(new LE.SignalValue { Value = 2.25f, m_DataPos = 300, m_IsAve = true, m_AveCount = 10, SampleStatus = "B", GetValueTime = "12:00" });
+
+            XmlDocument doc = new XmlDocument();
+            XmlElement values = doc.CreateElement("Values");
+            doc.AppendChild(values);
+            channel.SaveGetValueLayOut(values);
+
+            List<LE.SignalValue> loaded = LE.BaseChannel.LoadGetValueLayOut(values);
+            Assert.Equal(2, loaded.Count);
+            Assert.Equal(1.5f, loaded[0].Value);
+            Assert.Equal(0.5f, loaded[0].m_XValue);
+            Assert.False(loaded[0].m_IsAve);
+            Assert.Equal(2.25f, loaded[1].Value);
+            Assert.Equal(300, loaded[1].m_DataPos);
+            Assert.True(loaded[1].m_IsAve);
+            Assert.Equal(10, loaded[1].m_AveCount);
+            Assert.Equal("B", loaded[1].SampleStatus);
+            Assert.Equal("12:00", loaded[1].GetValueTime);
+
+            Assert.Empty(LE.BaseChannel.LoadGetValueLayOut(doc.CreateElement("Values")));
+        }
+
+        [Fact]
+        public void RegressionInfosMatchBySerialAndStressFlag()
+        {
+            LE.LineRegressInfo a = new LE.LineRegressInfo { m_SignalSerial = "1", m_IsYingLi = true };
+            Assert.True(LE.LineRegressInfo.IsSameLineRegressInfo(a, new LE.LineRegressInfo { m_SignalSerial = "1", m_IsYingLi = true, m_Slop = 3 }));
+            Assert.False(LE.LineRegressInfo.IsSameLineRegressInfo(a, new LE.LineRegressInfo { m_SignalSerial = "1", m_IsYingLi = false }));
+            Assert.False(LE.LineRegressInfo.IsSameLineRegressInfo(a, new LE.LineRegressInfo { m_SignalSerial = "1" }));
+            Assert.False(LE.LineRegressInfo.IsSameLineRegressInfo(a, new LE.LineRegressInfo { m_SignalSerial = "2", m_IsYingLi = true }));
+        }
+    }
+}
