@@ -297,7 +297,7 @@ namespace ModalAnalysis
             {
                 //偏移到时域数据的起始位置
                 long offsetStartIndex = t.StartIndex;
-                if (t.SignalType == ZalneBex.SignalType.Order)
+                if (t.SignalType == (int)SignalType.Order)
                 {
                     //根据信号类型计算数据头开始的起始位置，每个字节偏移此数字，然后计算朝前读取的文件位置
                     int blockLength = (int)(t.BlockSize / 2.56 + 1);
@@ -457,12 +457,12 @@ namespace ModalAnalysis
             // Realtime signals are read from the in-memory buffer and stored signals from their
             // file. The branches differ only in the source.
             bool isRealTime = signal.IsRealTime();
-            if (signal.GetDataType() == (ZalneBex.RANDOMDATA)DisplaySignalType.ORDERDATA)
+            if (signal.GetDataType() == (int)DisplaySignalType.ORDERDATA)
             {
                 //如果为实时数据，则没有xData数据
                 int size = signal.GetAnalysisBlockSize();
                 //获取阶次谱xData的长度
-                if (signal.GetSignalType() == (ZalneBex.SignalType)SignalType.Order)
+                if (signal.GetSignalType() == (int)SignalType.Order)
                 {
                     size = (int)(size / 2.56f) + 1;
                 }
@@ -497,7 +497,7 @@ namespace ModalAnalysis
                     currYData = null;
                 }
             }
-            else if (signal.GetDataType() == (ZalneBex.RANDOMDATA)DisplaySignalType.TIMEDATA)
+            else if (signal.GetDataType() == (int)DisplaySignalType.TIMEDATA)
             {
 
                 //如果为实时数据，则没有xData数据

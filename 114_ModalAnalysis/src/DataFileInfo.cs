@@ -228,7 +228,7 @@ namespace ModalAnalysis
                 return;
             }
             int blockSize = tunnels[0].BlockSize;
-            if (tunnels[0].SignalType == ZalneBex.SignalType.Order)
+            if (tunnels[0].SignalType == (int)SignalType.Order)
             {
                 blockSize = (int)(blockSize / 2.56f) + 1;
             }

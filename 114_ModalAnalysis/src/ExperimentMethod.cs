@@ -81,7 +81,7 @@ namespace ModalAnalysis
             set
             {
                 // Setting Method writes the name field directly, so no Name change notification is
-                // raised; Both leaves the name null.
+                // raised; OMA leaves the name null.
                 method = value;
 
                 switch (value)
@@ -92,7 +92,7 @@ namespace ModalAnalysis
                     case ModalMethod.RandomExcitation:
                         name = MultiLanguage.GetText(19017);
                         break;
-                    case ModalMethod.Both:
+                    case ModalMethod.OMA:
                         name = null;
                         break;
                     default:
@@ -171,12 +171,12 @@ namespace ModalAnalysis
         #region Private Functions
         /// <summary>
         /// The base constructor calls this before any subclass field initializer body runs, so
-        /// Method is still its default here unless an override sets it first; only ModalMethod.Both
+        /// Method is still its default here unless an override sets it first; only ModalMethod.OMA
         /// gets the operational algorithm list.
         /// </summary>
         protected virtual void Initialization()
         {
-            if (Method == ModalMethod.Both)
+            if (Method == ModalMethod.OMA)
             {
                 defaultMethod = new AutoCrossSpectrum();
                 recognizeMethods.Add(defaultMethod);

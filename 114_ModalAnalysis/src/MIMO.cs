@@ -10,7 +10,7 @@ namespace ModalAnalysis
     {
         protected override void Initialization()
         {
-            this.Method = ModalMethod.Mimo;
+            this.Method = ModalMethod.MIMO;
             base.Initialization();
         }
 

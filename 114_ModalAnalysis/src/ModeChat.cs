@@ -98,7 +98,7 @@ namespace ModalAnalysis
 
             newChat.SetCreateModule(create);
 
-            Command cmd = new Command((int)OP.CHAT_CALREFRAME);
+            Command cmd = new Command(OPERATE_ID.OPERATE_VIEW_RESIZE);
             cmd.m_wParam = rect;
             newChat.ReceiveOperateID(cmd);
 

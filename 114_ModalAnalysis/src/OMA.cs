@@ -21,7 +21,7 @@ namespace ModalAnalysis
         /// </summary>
         protected override void Initialization()
         {
-            Method = ModalMethod.Both;
+            Method = ModalMethod.OMA;
             base.Initialization();
         }
         #endregion Protected Functions

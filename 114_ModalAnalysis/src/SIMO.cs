@@ -12,7 +12,7 @@ namespace ModalAnalysis
     {
         protected override void Initialization()
         {
-            Method = ZalneBex.ModalMethod.OutPut;
+            Method = ZalneBex.ModalMethod.SIMO;
 
             base.Initialization();
 

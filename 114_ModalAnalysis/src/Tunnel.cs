@@ -444,8 +444,8 @@ namespace ModalAnalysis
                     // count of 1000, for drawing.
                     if (this.Data.Length > 100000)
                     {
-                        result.GetJumpData().SetJumpCount(1000);
-                        var jumpData = result.GetJumpData().PickJumpData(0, this.Data.Length, this.Data, 0, this.SampleFreq);
+                        result.GetJumpData().SetJumpCount(1000, false, this.Data.Length);
+                        var jumpData = result.GetJumpData().PickJumpData(0, 0, this.Data.Length, this.Data, 0, this.SampleFreq);
                         result.SaveJumpDataToBuffer(result.ValidationJumpData(jumpData));
                     }
                     else

@@ -390,9 +390,9 @@ namespace MilaRix
                         ExtFun.SendCmd(m_RecorderChart.GetChat(), CMD_TYPE.AddLine, lineInfo);
                     }
                 }
-                ExtFun.SendCmd(m_RecorderChart.GetChat(), CMD_TYPE.CursorType, CURSOR_TYPE.Vertical);
+                ExtFun.SendCmd(m_RecorderChart.GetChat(), CMD_TYPE.CursorType, CURSOR_TYPE.CURSOR_TYPE_SINGLE);
                 ExtFun.SendCmd(m_RecorderChart.GetChat(), CMD_TYPE.IsLockCursor, false);
-                ExtFun.SendCmd(m_RecorderChart.GetChat(), CMD_TYPE.CalXType, CAL_TYPE_X.Default);
+                ExtFun.SendCmd(m_RecorderChart.GetChat(), CMD_TYPE.CalXType, CAL_TYPE_X.CAL_TYPE_X_NONE);
 
                 //设置表格视图曲线
                 foreach (SignalItem item in lstSelectSignalItem)

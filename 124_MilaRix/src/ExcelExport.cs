@@ -520,7 +520,7 @@ namespace MilaRix
                         m_Excel.Close();
                 }
                 catch (Exception) { }
-                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Execption);
+                ObdeVio.Utility.WriteLog(e.Message + e.StackTrace, ObdeVio.Utility.LogLevel.Error);
             }
 
             return retVal;
@@ -559,7 +559,7 @@ namespace MilaRix
             int xIntervalDigital = Algorithm.Signal.GetXDigitalCount(signals[0]);
             long startTime = signals[0].GetStartSampleTime(m_InstantIndex);
             string sTimeFormat = GetTimeFormatString(xIntervalDigital);
-            long sampleFeq = signals[0].GetSampleFreq();
+            long sampleFeq = (long)signals[0].GetSampleFreq();
             for (int i = 0; i < dataCount; i++)
             {
                 // Each sample fills one column: the storage time goes in rowIndex, the
@@ -623,7 +623,7 @@ namespace MilaRix
 
             int YValueDigits = GetDigitalCount();
             int xIntervalDigital = Algorithm.Signal.GetXDigitalCount(signals[0]);
-            short signalType = signals[0].GetSignalType();
+            short signalType = (short)signals[0].GetSignalType();
             long startTime = signals[0].GetStartSampleTime(m_InstantIndex);
             for (int i = 0; i < dataCount; i++)
             {

@@ -7,6 +7,7 @@ namespace MilaRix
   using ObdeVio;
   using Algorithm;
   using ViewControl;
+  using ExtFun = ObdeVio.ExtFun;
   /// <summary>
   /// Holds the export settings and persists them under an "ExportParam" root in MDExportParam.xml.
   /// Only OutputType and CreateExportDir raise change notifications; the other properties change
@@ -274,6 +275,16 @@ namespace MilaRix
     {
       get { return m_ValuesCount; }
       set { m_ValuesCount = value; }
+    }
+
+    /// <summary>
+    /// 输出文件类型(OutputType的值，同DataExportWindow：0 Excel, 1 ASCII, 2 CSV)
+    /// </summary>
+    public enum ExportType
+    {
+      DataFile_Execl = 0,
+      DataFile_ASCII = 1,
+      DataFile_CSV = 2
     }
 
     public enum SeparatorType

@@ -6,6 +6,7 @@ using ExportData;
 using System.Diagnostics;
 using ObdeVio;
 using ViewControl;
+using ExtFun = ObdeVio.ExtFun;
 
 
 namespace MilaRix
@@ -43,7 +44,7 @@ namespace MilaRix
         public void SetParam( string _FileName, List<Signal> lstSignal, MDExportParam _ExportParam, bool IsCsvExport)
         {
             m_MDExportParam = _ExportParam;
-            if (m_MDExportParam.ASCIISeparatorType == MDExportParam.SeparatorType.Separator_Tab)           //分割符为制表符
+            if (m_MDExportParam.ASCIISeparatorType == MDExportParam.SeparatorType.Separator_TAB)           //分割符为制表符
             {
                 m_Fmt = "{0}\t";
                 m_Separator = "\t";

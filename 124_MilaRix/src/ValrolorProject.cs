@@ -1,8 +1,6 @@
 using Algorithm;
 using ObdeVio;
 using ExportData;
-using FormatConvertion;
-using FormatConvertion.VALROLOR;
 using ViewControl;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;

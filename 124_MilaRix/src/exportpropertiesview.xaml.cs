@@ -94,7 +94,7 @@ namespace MilaRix
             cbSeparator.Items.Add("Tab");
             cbSeparator.Items.Add(",");
             cbSeparator.Items.Add(";");
-            if (m_ExportParam.ASCIISeparatorType == MDExportParam.SeparatorType.Separator_Tab)
+            if (m_ExportParam.ASCIISeparatorType == MDExportParam.SeparatorType.Separator_TAB)
             {
                 cbSeparator.Text = "Tab";
             }

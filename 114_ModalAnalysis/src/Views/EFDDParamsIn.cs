@@ -12,6 +12,7 @@ using DHVM = ModalAnalysis;
 
 namespace ModalAnalysis.Views
 {
+    using EFDD = Algorithm.EFDD; // the native EFDD routines (DHMath), not the recognize method ModalAnalysis.EFDD
     /// <summary>
     /// Holds the measured channels, spectrum settings and outputs for one data file, plus the
     /// selected frequency nodes and the mode shapes derived from them. Changing any spectrum
@@ -312,7 +313,7 @@ namespace ModalAnalysis.Views
         {
             if (!t.IsDataLoaded)
             {
-                DHMedia.DataFile.LoadData(dataFile.Path, t);
+                DHVM.DataFile.LoadData(dataFile.Path, t);
             }
 
             Signal ret = t.ToSignal();

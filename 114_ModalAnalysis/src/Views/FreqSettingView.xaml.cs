@@ -163,7 +163,7 @@ namespace ModalAnalysis.Views
             string path = null;
             // The save dialog starts in the same project subfolder that the validation tab lists
             // files from.
-            WpfUtil.SaveFile(4814, Path.Combine(MAGlobal.ST.ProjectPath, MultiLanguage.GetText(4438)), out path);
+            WpfUtil.SaveFile(4814, Path.Combine(MAGlobal.ST.ProjectPath, MultiLanguage.GetText(4438)), ref path);
             if (path != null)
             {
                 ModelParamFile.Write(path, paramfile);

@@ -165,7 +165,7 @@ namespace ModalAnalysis.Views
             }
 
             double max = 0d;
-            ExtFun.GetMax(Msf, ref max);
+            ExtFun.GetMax(Msf, out max);
             // A zero maximum would make every bar height 0 / 0 in ShowHistogram, so an all-zero
             // matrix is treated as invalid input.
             if (max == 0)

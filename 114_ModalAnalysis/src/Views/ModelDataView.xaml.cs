@@ -228,7 +228,7 @@ namespace ModalAnalysis.Views
             stkpModels.Children.Clear();
             if (MAGlobal.ST.ModelFiles != null)
             {
-                MADataFile model = null;
+                Border model = null;
                 foreach (var v in MAGlobal.ST.ModelFiles)
                 {
                     model = MAGlobal.ST.LoadModel(v.Path);

@@ -118,7 +118,7 @@ namespace ModalAnalysis.Views
                 var mesh3DController = editPanel.EventsBinder.GetMesh3DController();
                 try
                 {
-                    mesh3DController.CreateNewFileCommand.Execute(null);
+                    mesh3DController.NewFileCommand.Execute(null);
                 }
                 catch
                 {
