@@ -182,7 +182,7 @@ namespace ModalAnalysis
 				{
 					if (ModelData.ST.ModelST.SelectedRecognizeMethod.Method == ModalID.PeakFD || ModelData.ST.ModelST.SelectedRecognizeMethod.Method == ModalID.NyquistFD)
 					{
-						ModelParamFileInfo paramFile = ModelParamFileExtension.CalOtherInfo(currentFile,!success, fileName);
+						ModelParamFileInfo paramFile = CalOtherInfo(!success, fileName);
 						if (!success && paramFile != null)
 						{
 							ControlHelper.CombinData(paramFile, modelParam);
@@ -196,7 +196,7 @@ namespace ModalAnalysis
 					}
 					else
 					{
-						ModelParamFileInfo paramFile=  ModelParamFileExtension.CalOtherInfoPP(CurrentFile,!success, fileName);
+						ModelParamFileInfo paramFile=  CalOtherInfo(!success, fileName);
 						if (!success && paramFile != null)
 						{
 							ControlHelper.CombinData(paramFile, modelParam);

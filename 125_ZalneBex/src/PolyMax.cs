@@ -24,6 +24,26 @@ namespace ZalneBex
         /// 环境激励
         /// </summary>
         OMA,
+        /// <summary>
+        /// 正弦扫频激励（实验方法名称取文本 19018）
+        /// </summary>
+        SineSweep,
+        /// <summary>
+        /// 随机激励（实验方法名称取文本 19017）
+        /// </summary>
+        RandomExcitation,
+        /// <summary>
+        /// 按测试组合的方法：数据键由“输入|部件”组成
+        /// </summary>
+        TestMethod,
+        /// <summary>
+        /// 无界面自动分析生成的工作模态（OMA）数据文件所用的方法
+        /// </summary>
+        PRUP,
+        /// <summary>
+        /// 复模态方法：PolyLSCF 视图不显示 CMIF 曲线
+        /// </summary>
+        ComplexMod,
     }
     /// <summary>
     /// PolyMax辨识算法的参数结果

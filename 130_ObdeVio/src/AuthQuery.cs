@@ -688,7 +688,12 @@ namespace ObdeVio
             //消息框标题（按钮名称）
             BtnName,
             //软件名称（消息框标题）
-            SoftName
+            SoftName,
+            //以下为 ModalAnalysis 视图读作标题文字的授权项（节点名即成员名）
+            General,
+            SoftInfo,
+            Title,
+            客户信息
         }
 
         #endregion

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 using Algorithm;
 using Channel;
 using DHHardWare;
 using LorveRa;
+using MainController;
 using Xunit;
 
 namespace Tests.HardWareUserTests
@@ -18,18 +20,6 @@ namespace Tests.HardWareUserTests
             signal.GetAttri().SetSignalName(serial);
             signal.SaveSerialDataToBuffer(0, 0, 4, new float[] { start, start + 1, start + 2, start + 3 }, 0, null, 0, true);
             return signal;
-        }
-
-        class Lookup : ILookupSignal
-        {
-            public List<Signal> m_lstSignal = new List<Signal>();
-            public Signal FindSignal(string serial) { return m_lstSignal.Find(s => s.GetSerialNumber() == serial); }
-            public Signal FindSignal(int type, string serial) { return FindSignal(serial); }
-            public void FindSignal(List<int> ids, ref List<Signal> outSignals, bool isIncludePrjSignal = true, bool isFindInside = false)
-            {
-                foreach (int id in ids)
-                    if (id < m_lstSignal.Count) outSignals.Add(m_lstSignal[id]);
-            }
         }
 
         [Fact]
@@ -60,18 +50,37 @@ namespace Tests.HardWareUserTests
             Assert.Single(device.m_lstOutBlock);
         }
 
+        // Three live time channels of one instrument, the middle one not in use, held as the
+        // program holds them: time group and algorithms in an analysis of the main controller's
+        // AnalysisManage, which its DHOnLineController queries. AnalysisTime has WPF members Mono
+        // cannot load; the group sits in AnalysisMTS, whose signal lookup is the same Analysis code.
         [Fact]
         public void StandardOutputSelectsServerChannelsAndSendsPerType()
         {
             RenbeToDevice device = new RenbeToDevice();
-            Lookup lookup = new Lookup();
-            lookup.m_lstSignal.Add(TimeSignal("s0", 0));
-            lookup.m_lstSignal.Add(TimeSignal("s1", 10));
-            lookup.m_lstSignal.Add(TimeSignal("s2", 20));
+            ChannelGroup hard = new ChannelGroup { IP = "127.0.0.1", GroupID = 1 };
+            hard.ChangeLink(true);
+            TimeGroup timeGroup = new TimeGroup();
+            timeGroup.SetOnLineStatus(true);
+            timeGroup.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            timeGroup.InitialGroup();
+            for (int i = 1; i <= 3; i++)
+                hard.AddChannel(new HardChannel { m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = i, m_nMacChnID = i,
+                    m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, m_bChanUsedFlag = i != 2, m_bOnLineFlag = true });
+            timeGroup.InitHardGroup(hard);
+            List<TimeSignal> signals = new List<TimeSignal>();
+            foreach (HardChannel channel in hard.GetAllChannel())
+                signals.Add(timeGroup.CreateTimeAlgorithm(channel.m_nMachineID, channel.m_nChannelID, channel.m_TeamID)
+                    .LinkSourceSignal(hard, channel, "s" + signals.Count));
+            timeGroup.PrepareSample(new Sample_Info { m_IsSampling = true });
+            AnalysisMTS analysis = new AnalysisMTS();
+            analysis.AddGroup(timeGroup);
+            AnalysisManage manage = new AnalysisManage(false, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            manage.AddExistAnalysis(analysis);
             RealTimeDataOutput output = new RealTimeDataOutput();
             output.m_HardWareControl = device;
-            output.m_OnlineQuery = lookup;
-            output.SetSupportSignalID("0, 2,x");
+            output.m_OnlineQuery = new DHOnLineController { m_AnalysisManage = manage };
+            output.SetSupportSignalID("1,x");
 
             List<Signal> can = output.GetCanOutSignal(0);
             Assert.Equal(new[] { "s0", "s2" }, can.ConvertAll(s => s.GetSerialNumber()));
@@ -84,14 +93,15 @@ namespace Tests.HardWareUserTests
 
             output.SetStoreStatus(1);
             Assert.True(device.m_DicOutChnXML.ContainsKey(0));
-            output.GetOutputSignal(0)[0].FireDataChangedEvent(true);
+            signals[2].SaveSerialDataToBuffer(0, 0, 4, new float[] { 20, 21, 22, 23 }, 0, null, 0, true);
+            signals[2].FireDataChangedEvent(true);
             Assert.Single(device.m_lstOutBlock);
             Assert.Equal(0, device.m_lstOutBlock[0].nType);
             Assert.Equal(new float[] { 20, 21, 22, 23 }, device.m_lstOutBlock[0].data);
 
             output.SetEndStoreStatus(1);
             output.ResetReadFromFileStatus();
-            output.GetOutputSignal(0)[0].FireDataChangedEvent(true);
+            signals[2].FireDataChangedEvent(true);
             Assert.Single(device.m_lstOutBlock);
         }
     }
