@@ -105,14 +105,8 @@ namespace Algorithm
     /// </summary>
     public class LanguageDefinitionEditView : UserControl
     {
-        public LanguageDefinitionGroup Group { get; private set; }
-
-        public ILookupSignal LookupSignal { get; private set; }
-
         public void SetParam(LanguageDefinitionGroup group, ILookupSignal lookupSignal)
         {
-            Group = group;
-            LookupSignal = lookupSignal;
             DataContext = group;
         }
     }

@@ -17,7 +17,10 @@ namespace Algorithm
             m_Param = param;
         }
 
-        private void Init(Signal signal1, Signal signal2)
+        /// <summary>
+        /// 两传声器之间的传递函数 H12
+        /// </summary>
+        public void InitH12(Signal signal1, Signal signal2)
         {
             List<Signal> sources = new List<Signal>();
             if (signal1 != null) sources.Add(signal1);
@@ -26,19 +29,11 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 两传声器之间的传递函数 H12
-        /// </summary>
-        public void InitH12(Signal signal1, Signal signal2)
-        {
-            Init(signal1, signal2);
-        }
-
-        /// <summary>
         /// 按组的传递函数类型(m_TransType)计算
         /// </summary>
         public void InitHvHelper(Signal signal1, Signal signal2)
         {
-            Init(signal1, signal2);
+            InitH12(signal1, signal2);
         }
 
         /// <summary>
@@ -70,18 +65,14 @@ namespace Algorithm
             m_HvHelper.DealHVData(m_Param.m_AfterSignal1, m_Param.m_AfterSignal2, ref h2);
 
             int count = Math.Min(h1.Length, h2.Length) / 2;
+            fcomplex[] c1 = ComplexMag.GetComplex(h1, h1.Length / 2);
+            fcomplex[] c2 = ComplexMag.GetComplex(h2, h2.Length / 2);
             hcYdata = new fcomplex[count];
             hcFre = new float[count];
             float df = m_Param.m_PreSignal1.GetSampleFreq() / m_Param.m_AnalysisBlockSize;
             for (int i = 0; i < count; i++)
             {
-                // 复数乘积的主平方根
-                double re = (double)h1[2 * i] * h2[2 * i] - (double)h1[2 * i + 1] * h2[2 * i + 1];
-                double im = (double)h1[2 * i] * h2[2 * i + 1] + (double)h1[2 * i + 1] * h2[2 * i];
-                double mag = Math.Sqrt(Math.Sqrt(re * re + im * im));
-                double phase = Math.Atan2(im, re) / 2;
-                hcYdata[i].re = (float)(mag * Math.Cos(phase));
-                hcYdata[i].im = (float)(mag * Math.Sin(phase));
+                hcYdata[i] = ComplexCal.Sqrt(ComplexCal.Multiply(c1[i], c2[i]));
                 hcFre[i] = i * df;
             }
         }

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Xml;
+using ObdeVio;
 
 namespace Algorithm
 {
@@ -36,18 +37,11 @@ namespace Algorithm
 
         public void SaveParam(XmlElement node)
         {
-            Append(node, "WinType", ((int)m_WinType).ToString());
-            Append(node, "AverageType", ((int)m_AverageType).ToString());
-            Append(node, "StartFreq", m_StartFreq.ToString(CultureInfo.InvariantCulture));
-            Append(node, "EndFreq", m_EndFreq.ToString(CultureInfo.InvariantCulture));
-            Append(node, "SoundFieldType", m_SoundFieldType.ToString());
-        }
-
-        private static void Append(XmlElement node, string name, string text)
-        {
-            XmlElement e = node.OwnerDocument.CreateElement(name);
-            e.InnerText = text;
-            node.AppendChild(e);
+            node.AddChild("WinType", ((int)m_WinType).ToString());
+            node.AddChild("AverageType", ((int)m_AverageType).ToString());
+            node.AddChild("StartFreq", m_StartFreq.ToString(CultureInfo.InvariantCulture));
+            node.AddChild("EndFreq", m_EndFreq.ToString(CultureInfo.InvariantCulture));
+            node.AddChild("SoundFieldType", m_SoundFieldType.ToString());
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
+using ObdeVio;
 
 namespace Algorithm
 {
@@ -84,22 +85,15 @@ namespace Algorithm
             bool[] flags = Flags;
             for (int i = 0; i < flagNames.Length; i++)
             {
-                Append(node, flagNames[i], flags[i].ToString());
+                node.AddChild(flagNames[i], flags[i].ToString());
             }
-            Append(node, "AverageType", ((int)AverageType).ToString());
-            Append(node, "BaseSoundPress", m_fltBaseSoundPress.ToString(CultureInfo.InvariantCulture));
-            Append(node, "NoiseType", NoiseType.ToString());
-            Append(node, "SoundFieldType", SoundFieldType.ToString());
-            Append(node, "EnviroPressure", EnviroPressure.ToString(CultureInfo.InvariantCulture));
-            Append(node, "EnviroTemperature", EnviroTemperature.ToString(CultureInfo.InvariantCulture));
-            Append(node, "Humidity", Humidity.ToString(CultureInfo.InvariantCulture));
-        }
-
-        private static void Append(XmlElement node, string name, string text)
-        {
-            XmlElement e = node.OwnerDocument.CreateElement(name);
-            e.InnerText = text;
-            node.AppendChild(e);
+            node.AddChild("AverageType", ((int)AverageType).ToString());
+            node.AddChild("BaseSoundPress", m_fltBaseSoundPress.ToString(CultureInfo.InvariantCulture));
+            node.AddChild("NoiseType", NoiseType.ToString());
+            node.AddChild("SoundFieldType", SoundFieldType.ToString());
+            node.AddChild("EnviroPressure", EnviroPressure.ToString(CultureInfo.InvariantCulture));
+            node.AddChild("EnviroTemperature", EnviroTemperature.ToString(CultureInfo.InvariantCulture));
+            node.AddChild("Humidity", Humidity.ToString(CultureInfo.InvariantCulture));
         }
 
         public SEGroupParameters Clone()

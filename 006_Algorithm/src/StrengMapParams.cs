@@ -29,11 +29,6 @@ namespace Algorithm
         {
             return CurrentSignal == null ? 0 : (CurrentSignal.GetSerialNumber() ?? string.Empty).GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return DisplayName;
-        }
     }
 
     /// <summary>

@@ -14,16 +14,12 @@ namespace Algorithm
         /// </summary>
         public static int ToInt(this string value)
         {
-            int nValue = 0;
-            int.TryParse(value, out nValue);
-            return nValue;
+            return ObdeVio.ExtFun.ToInt(value);
         }
 
         public static void AddChild(XmlElement node, string name, object value)
         {
-            XmlElement child = node.OwnerDocument.CreateElement(name);
-            child.InnerText = value == null ? "" : value.ToString();
-            node.AppendChild(child);
+            ObdeVio.ExtFun.AddChild(node, name, value);
         }
 
         /// <summary>

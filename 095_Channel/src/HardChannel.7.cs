@@ -5,7 +5,7 @@ namespace Channel
     /// </summary>
     public partial class HardChannel
     {
-        //通道带二级放大器(二级调理)：由设备配置置位，标定范围为二级调理时选用
+        //通道带二级放大器(二级调理)：标定范围为二级调理时选用；树中无处置位，恒为 false
         public bool m_bExistSecondAmp;
 
         //校零采集时的放大器通道类型：设备未给出另外的标定类型时即通道自身的类型(ChannelType)，不必切换

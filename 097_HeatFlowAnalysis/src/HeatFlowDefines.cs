@@ -1,5 +1,6 @@
-// Command, query, group, algorithm, signal-type and text numbers that the heat-flow views send and no file
-// records; every number here is chosen (commands and queries 9701-9731, text ids 62682-62686) and marked so.
+// Command, query, group, algorithm, signal-type and text numbers that the heat-flow views send. The group, algorithm
+// and signal types are AnalysisMath's and AnalysisInterface's; the others no file records: they are chosen
+// (commands and queries 9701-9729, text ids 62682-62686) and marked so.
 namespace HeatFlowAnalysis
 {
     /// <summary>热流视图向图表发的查询/命令号(选定，无文件记载)</summary>
@@ -49,26 +50,26 @@ namespace HeatFlowAnalysis
         public const int GET_CURSOR_INFO = 9729; // chosen: no file records it
     }
 
-    /// <summary>热流分析的算法组与算法号(选定，无文件记载)</summary>
+    /// <summary>热流分析的算法组与算法号：AnalysisMath 的 GROUP_TYPE.HEATFLOW_GROUP 与 ALGORITHM_TYPE.HEATFLOW_ALGORITHM</summary>
     static class GROUPTYPE
     {
-        public const int ALGORITHM_GROUP = 9730;
+        public const int ALGORITHM_GROUP = 16;
     }
 
     static class ALGORITHMID
     {
-        public const int ALGORITHMID_HeatFlow = 9731;
+        public const int ALGORITHMID_HeatFlow = 16;
     }
 
-    /// <summary>热流信号与二次仪表信号的类型号(选定，无文件记载)</summary>
+    /// <summary>热流信号与二次仪表(外部通道)信号的类型号，同 CursorInfoManage 所比较的 58 与 74</summary>
     static class IMAGESIGNALTYPE
     {
-        public const int Heat = 935;
+        public const int Heat = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_HEATFLOW;
     }
 
     static class HeatFlowSignalType
     {
-        public const int SEC2AMP = 936;
+        public const int SEC2AMP = Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_OUTDATA;
     }
 
     /// <summary>表格列头的文本ID(选定，无文件记载)</summary>

@@ -16,10 +16,10 @@ namespace MilaRix
         public const string ValrolorFolderName = NodeDefine.ValrolorNodeName;
         public const string ValrolorHandFolderName = NodeDefine.HandNodeName;
         public const string FastFolderName = NodeDefine.FastDataNodeName;
-        // chosen for the join: no file records the suffixes
+        // chosen for the join: no file records the data/time suffixes
         public const string FileSuffix = ".dat";
         public const string TimeFileSuffix = ".time";
-        public const string RunSuffix = ".dhprj";
+        public const string RunSuffix = "." + ProjectRunParam.RUN_SUFFIX;
         public const int TimeFileHeadSize = 64;
         private const int ReadBlockCount = 8192;
 
@@ -43,11 +43,6 @@ namespace MilaRix
         public abstract void CraeteDataFileHeader(List<Signal> lstSignal, ref PercentItem wpfPercent);
         public abstract void AddSignalData(bool isExist, Signal signal, string filePath, long dataOffset);
         public abstract void CreateTimeFile(List<TimeValue> lstTimeValue, ref PercentItem wpfPercent);
-
-        public string DataPath
-        {
-            get { return m_DataPath; }
-        }
 
         public void SetIsCancle(bool isCancle)
         {

@@ -107,10 +107,7 @@ namespace MilaRix
 
         private void File_ShowTipEvent(PercentItem percentItem)
         {
-            if (m_ShowTip != null)
-            {
-                m_ShowTip();
-            }
+            ShowTip();
         }
 
         /// <summary>

@@ -4,25 +4,14 @@ using System.Windows.Controls;
 namespace FenbeVel
 {
     /// <summary>
-    /// A menu strip that scrolls sideways when its items are wider than the space it is given.
+    /// A menu strip that scrolls sideways when its content is wider than the space it is given.
     /// </summary>
     public class ScrollMenu : ScrollViewer
     {
-        private readonly Menu menu = new Menu();
-
         public ScrollMenu()
         {
             HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
             VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
-            Content = menu;
-        }
-
-        /// <summary>
-        /// The menu's items.
-        /// </summary>
-        public ItemCollection Items
-        {
-            get { return menu.Items; }
         }
     }
 }

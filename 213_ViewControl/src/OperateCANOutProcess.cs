@@ -11,18 +11,12 @@ namespace ViewControl
     /// </summary>
     public class OperateCANOutProcess : CANOutProcess
     {
-        private IMainController m_MainController;
-        private WPFCANWorkSetParam m_WPFCANWorkSetParam;
-        private int m_StepID;
-        private int m_CANType;
-
+        /// <summary>
+        /// The cyclic send needs none of the step's context: it packs the signals Start hands it.
+        /// </summary>
         /// <param name="canType">0 a step's CAN, 1 the alarm CAN, 2 the automatic stop CAN</param>
         public void SetAllParam(IMainController mainController, WPFCANWorkSetParam wpfCANWorkSetParam, int stepID, int canType)
         {
-            m_MainController = mainController;
-            m_WPFCANWorkSetParam = wpfCANWorkSetParam;
-            m_StepID = stepID;
-            m_CANType = canType;
         }
 
         public void Start(List<Signal> lst, WorkFlowCANMessageParam canMsgParam, Channel_Key channelkey)

@@ -20,7 +20,6 @@ namespace ViewControl
 
         private int _Id;
         private string _chnName = "";
-        private string _chnUnit = "";
         private chnDataFormat _dataformat;
         private chnDataType _datatype;
         private int _startIndex;
@@ -50,7 +49,6 @@ namespace ViewControl
             switch (type)
             {
                 case ChannelParamType.Channel_Name: p.m_cName = ChnName; break;
-                case ChannelParamType.Channel_Unit: p.m_cUnit = ChnUnit; break;
                 case ChannelParamType.Channel_StartPos: p.SetStartPos(StartIndex); break;
                 case ChannelParamType.Channel_Length: p.SetLength(DataLength); break;
                 case ChannelParamType.Channel_Factor: p.m_fFactor = Coefficient; break;
@@ -81,7 +79,6 @@ namespace ViewControl
 
         public int ID { get { return _Id; } set { _Id = value; OnPropertyChanged("ID"); } }
         public string ChnName { get { return _chnName; } set { _chnName = value; OnPropertyChanged("ChnName"); } }
-        public string ChnUnit { get { return _chnUnit; } set { _chnUnit = value; OnPropertyChanged("ChnUnit"); } }
         public chnDataFormat Dataformat { get { return _dataformat; } set { _dataformat = value; OnPropertyChanged("Dataformat"); } }
         public chnDataType DataType { get { return _datatype; } set { _datatype = value; OnPropertyChanged("DataType"); } }
         public int StartIndex { get { return _startIndex; } set { _startIndex = value; OnPropertyChanged("StartIndex"); } }
@@ -122,7 +119,6 @@ namespace ViewControl
             result.m_CANSignalParam = SignalParam;
             result.ID = id;
             result.ChnName = string.IsNullOrEmpty(SignalParam.m_cName) ? Name : SignalParam.m_cName;
-            result.ChnUnit = SignalParam.m_cUnit;
             result.StartIndex = SignalParam.m_nStartPos;
             result.DataLength = SignalParam.m_nLength;
             result.Coefficient = SignalParam.m_fFactor;
@@ -253,25 +249,34 @@ namespace ViewControl
     }
 
     /// <summary>
-    /// A channel as the CAN window's channel list shows it.
+    /// A channel as the CAN window's channel list shows it; the window copies an edited name,
+    /// coefficient or offset into its row, so those notify the grid.
     /// </summary>
-    public class WPFShowChannel
+    public class WPFShowChannel : INotifyPropertyChanged
     {
+        private string _Name;
+        private float _Coefficient;
+        private float _Offset;
         public WPFShowChannel(WPFChannel channel)
         {
-            ID = channel.ID;
-            Brush = channel.ForeBrush;
+            ForeBrush = channel.ForeBrush;
             Name = channel.ChnName;
-            Unit = channel.ChnUnit;
             Coefficient = channel.Coefficient;
             Offset = channel.Offset;
         }
-        public int ID { get; set; }
-        public Brush Brush { get; set; }
-        public string Name { get; set; }
-        public string Unit { get; set; }
-        public float Coefficient { get; set; }
-        public float Offset { get; set; }
+        public Brush ForeBrush { get; set; }
+        public string Name { get { return _Name; } set { _Name = value; OnPropertyChanged("Name"); } }
+        public float Coefficient { get { return _Coefficient; } set { _Coefficient = value; OnPropertyChanged("Coefficient"); } }
+        public float Offset { get { return _Offset; } set { _Offset = value; OnPropertyChanged("Offset"); } }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        private void OnPropertyChanged(string name)
+        {
+            if (PropertyChanged != null)
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(name));
+            }
+        }
     }
 
     /// <summary>

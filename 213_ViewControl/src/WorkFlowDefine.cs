@@ -15,7 +15,6 @@ namespace ViewControl
         ChildStep,
         Fault,
         IO,
-        RS,
         RS485,
         ReStep,
         SingleStart,

@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using HelixToolkit.Wpf;
 using JalneTec.Wpf3D.Core;
 using JalneTec.Wpf3D.Controls;
 using JalneTec.Wpf3D.Domain;
@@ -142,16 +141,8 @@ namespace DHModel3D
 
         private void AddViewport(ViewType type, int row, int column)
         {
-            HelixViewport3D helix = new HelixViewport3D();
-            Grid cell = new Grid();
-            cell.Children.Add(helix);
-            cell.Children.Add(new TextBlock { Text = type.ToString(), Margin = new Thickness(4), IsHitTestVisible = false });
-            ObserverViewport3D observer = new ObserverViewport3D { Content = cell };
-            viewBinder.AddViewport(new MeshViewport3D { ViewType = type, HelixViewport = helix, Viewport = helix.Viewport, ObserverViewport = observer });
-            Border border = new Border { BorderBrush = System.Windows.Media.Brushes.Gray, BorderThickness = new Thickness(0.5), Child = observer };
-            Grid.SetRow(border, row);
-            Grid.SetColumn(border, column);
-            viewGrid.Children.Add(border);
+            TextBlock label;
+            MeshObserverView.AddViewport(viewGrid, viewBinder, type, row, column, out label);
         }
     }
 }

@@ -142,18 +142,27 @@ namespace DHModel3D
 
         private void AddViewport(ViewType type, int row, int column)
         {
-            HelixViewport3D helix = new HelixViewport3D();
-            TextBlock label = new TextBlock { Text = type.ToString(), Margin = new Thickness(4), IsHitTestVisible = false };
+            TextBlock label;
+            cells[type] = AddViewport(viewGrid, viewBinder, type, row, column, out label);
             labels.Add(label);
+        }
+
+        /// <summary>
+        /// 一个视口加边框放入 grid 的(row, column)格并交给 binder；label 为其上的视图名称。编辑视图(MeshEditorView)也用它
+        /// </summary>
+        internal static Border AddViewport(Grid grid, ObserverViewBinder binder, ViewType type, int row, int column, out TextBlock label)
+        {
+            HelixViewport3D helix = new HelixViewport3D();
+            label = new TextBlock { Text = type.ToString(), Margin = new Thickness(4), IsHitTestVisible = false };
             // 视口与其上的覆盖层(Grid)放在 ObserverViewport3D 中，事件管理器从它取鼠标事件
             Grid cell = new Grid();
             cell.Children.Add(helix);
             cell.Children.Add(label);
             ObserverViewport3D observer = new ObserverViewport3D { Content = cell };
-            viewBinder.AddViewport(new MeshViewport3D { ViewType = type, HelixViewport = helix, Viewport = helix.Viewport, ObserverViewport = observer });
+            binder.AddViewport(new MeshViewport3D { ViewType = type, HelixViewport = helix, Viewport = helix.Viewport, ObserverViewport = observer });
             Border border = new Border { BorderBrush = Brushes.Gray, BorderThickness = new Thickness(0.5), Child = observer };
-            AddToGrid(viewGrid, border, row, column, 1);
-            cells[type] = border;
+            AddToGrid(grid, border, row, column, 1);
+            return border;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Tests.DigitalChatTests
     public class NewGetDigitalSignalValueTests
     {
         // a live time signal at 100 Hz: 50 samples, 0.1 s windows of 10
-        static Signal LiveSignal(float[] data)
+        internal static Signal LiveSignal(float[] data)
         {
             Signal signal = new Signal();
             signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));

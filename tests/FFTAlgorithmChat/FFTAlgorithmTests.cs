@@ -1,10 +1,10 @@
 extern alias AnalysisMath;
 extern alias FFTAlgorithmChat;
-using System;
 using System.Collections.Generic;
 using Algorithm;
 using ViewControl;
 using Xunit;
+using static Tests.FFTChatTests.FFTControlTests;
 using FA = FFTAlgorithmChat::ViewControl;
 using FAAlg = FFTAlgorithmChat::Algorithm;
 using AM = AnalysisMath::Algorithm;
@@ -24,14 +24,6 @@ namespace Tests.FFTAlgorithmChatTests
             source.SetSampleFreq(Fs);
             source.SetUnit("V");
             return source;
-        }
-
-        static float[] Tone(float freq, float amplitude)
-        {
-            float[] data = new float[N];
-            for (int i = 0; i < N; i++)
-                data[i] = amplitude * (float)Math.Sin(2 * Math.PI * freq * i / Fs);
-            return data;
         }
 
         // one block as the acquisition side hands it on (CalRealData), then computed (CalRealDataEx)

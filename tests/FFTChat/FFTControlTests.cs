@@ -37,7 +37,7 @@ namespace Tests.FFTChatTests
             return typeof(VC.FFTControl).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
         }
 
-        static float[] Tone(float freq, float amplitude, float offset = 0)
+        internal static float[] Tone(float freq, float amplitude, float offset = 0)
         {
             float[] data = new float[N];
             for (int i = 0; i < N; i++)

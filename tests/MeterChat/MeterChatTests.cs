@@ -3,6 +3,7 @@ using System;
 using Algorithm;
 using Display;
 using Xunit;
+using static Tests.DigitalChatTests.NewGetDigitalSignalValueTests;
 using NewGetMeterSignalValue = MeterChat::ViewControl.NewGetMeterSignalValue;
 using StatType = MeterChat::ViewControl.StatType;
 
@@ -10,17 +11,6 @@ namespace Tests.MeterChatTests
 {
     public class MeterChatTests
     {
-        // a live time signal at 100 Hz; the meter's 0.1 s window is 10 samples
-        static Signal LiveSignal(float[] data)
-        {
-            Signal signal = new Signal();
-            signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
-            signal.SetSampleFreq(100);
-            signal.Reset();
-            signal.SaveSerialDataToBuffer(0, 0, data.Length, data, 0, null, 0, true);
-            return signal;
-        }
-
         // the gauge's value source, as NewMeterChatView.AddController sets it up
         static NewGetMeterSignalValue Gauge(Signal signal, StatType statType)
         {

@@ -2,13 +2,12 @@ extern alias ScatterChat;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Algorithm;
 using Display;
 using Xunit;
+using static Tests.XYRecorderChatTests.XYRecorderTests;
 using ScatterControl = ScatterChat::ViewControl.ScatterControl;
 using ScatterPlugin = ScatterChat::ViewControl.ChatPlugin;
 using DrawLine_ScatterIncrease = ScatterChat::ViewControl.DrawLine_ScatterIncrease;
@@ -23,29 +22,6 @@ namespace Tests.ScatterChatTests
     /// </summary>
     public class ScatterChatTests
     {
-        /// <summary>The host's signal lookup (MainControl, a WPF host): the signals by serial number.</summary>
-        class Signals : IFindSignal
-        {
-            public readonly List<Signal> All = new List<Signal>();
-            public Signal FindSignal(string runSerialNumber, int signalType, string signalSerialNumber)
-            {
-                return All.Find(s => s.GetSerialNumber() == signalSerialNumber);
-            }
-            public void FindTermSignal(string runSerialNumber, List<int> lstSignalID, ref List<Signal> lstSignal, bool isIncludePrjSignal = true, bool isFindInside = false)
-            {
-            }
-        }
-
-        static void Set(object o, string field, object value)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(o, value); return; }
-            }
-            throw new MissingFieldException(field);
-        }
-
         static ScatterControl Scatter(Panel panel, Signals signals, int pairType, params string[] serials)
         {
             BaseChat chat = (BaseChat)new ScatterPlugin().CreateScatterChat(panel.Handle, new Rectangle(0, 0, 300, 200));
@@ -61,36 +37,13 @@ namespace Tests.ScatterChatTests
             ctl.m_SignalPairType = pairType;
             foreach (string serial in serials)
             {
-                Signal s = new Signal();
-                s.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+                Signal s = Tests.DisplayFacadeTests.DisplayFacadeTests.TimeSignal();
                 s.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
-                s.SetSampleFreq(100f);
-                s.SetSampleMode(0, false);
-                s.SetMaxScreenSize(1001);
-                s.SetMaxMinCoordValue(5, -5);
                 s.SetSerialNumber(serial);
                 signals.All.Add(s);
             }
             ctl.GetSelectSignal();
             return ctl;
-        }
-
-        // a pick as the host makes it (ViewUtil): the change, then the selection read back
-        static void Pick(ScatterControl ctl, Signals signals, params string[] serials)
-        {
-            foreach (string serial in serials)
-            {
-                ctl.ChangeSelectLine(new SignalInfo(signals.FindSignal("run", 1, serial)) { RunSerialNumber = "run" });
-                ctl.GetSelectSignal();
-            }
-        }
-
-        // the chart's curves as "X-Y" serial number pairs
-        static string[] Curves(ScatterControl ctl)
-        {
-            return ((BaseChat)ctl.GetChat()).GetAllLineController()
-                .Select(l => l.GetOriginDataCondition().m_XAxisDataCondition.m_strSerialNumber + "-" + l.GetOriginDataCondition().m_YAxisDataCondition.m_strSerialNumber)
-                .ToArray();
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace Tests.XYRecorderChatTests
     public class XYRecorderTests
     {
         /// <summary>The host's signal lookup (MainControl, a WPF host): the signals by serial number.</summary>
-        class Signals : IFindSignal
+        internal class Signals : IFindSignal
         {
             public readonly List<Signal> All = new List<Signal>();
             public Signal FindSignal(string runSerialNumber, int signalType, string signalSerialNumber)
@@ -40,7 +40,7 @@ namespace Tests.XYRecorderChatTests
             }
         }
 
-        static void Set(object o, string field, object value)
+        internal static void Set(object o, string field, object value)
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
@@ -78,7 +78,7 @@ namespace Tests.XYRecorderChatTests
         }
 
         // a pick as the host makes it (ViewUtil): the change, then the selection read back
-        static void Pick(XYRecorderControl ctl, Signals signals, params string[] serials)
+        internal static void Pick(BaseControl ctl, Signals signals, params string[] serials)
         {
             foreach (string serial in serials)
             {
@@ -88,7 +88,7 @@ namespace Tests.XYRecorderChatTests
         }
 
         // the chart's curves as "X-Y" serial number pairs
-        static string[] Curves(XYRecorderControl ctl)
+        internal static string[] Curves(BaseControl ctl)
         {
             return ((BaseChat)ctl.GetChat()).GetAllLineController()
                 .Select(l => l.GetOriginDataCondition().m_XAxisDataCondition.m_strSerialNumber + "-" + l.GetOriginDataCondition().m_YAxisDataCondition.m_strSerialNumber)

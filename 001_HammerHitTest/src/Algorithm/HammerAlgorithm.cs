@@ -45,15 +45,6 @@ namespace Algorithm
             return m_DesSignals;
         }
 
-        public override List<Signal> LinkSignal(params Signal[] sourceSignal)
-        {
-            if (sourceSignal == null || sourceSignal.Length < 4)
-            {
-                return null;
-            }
-            return LinkSourceSignal(sourceSignal[0], sourceSignal[1], sourceSignal[2], sourceSignal[3]);
-        }
-
         protected Signal CreateHammerSignal(Signal sourceSignal)
         {
             Signal signal = new Signal();

@@ -16,13 +16,11 @@ namespace DH.Windows.Forms
                 Text = text;
                 Left = left;
                 Right = right;
-                Level = level;
             }
 
             public string Text { get; set; }
             public int Left { get; set; }
             public int Right { get; set; }
-            public int Level { get; set; }
         }
 
         private readonly Dictionary<int, SpanInfo> m_spanRows = new Dictionary<int, SpanInfo>();

@@ -65,12 +65,6 @@ namespace DH.Xml
             return bool.TryParse(ReadString(node, name, null), out value) ? value : defaultValue;
         }
 
-        public static T ReadEnum<T>(this XmlNode node, string name, T defaultValue) where T : struct
-        {
-            T value;
-            return Enum.TryParse(ReadString(node, name, null), true, out value) ? value : defaultValue;
-        }
-
         /// <summary>
         /// False (value set to the default) where the text names no member of T.
         /// </summary>

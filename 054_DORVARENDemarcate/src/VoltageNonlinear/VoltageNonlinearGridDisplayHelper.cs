@@ -249,19 +249,23 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
 		}
 
 		/// <summary>
-		/// The nonlinear errors of the pass (positive or negative) that the current standard ends: for
-		/// each non-zero standard measured, the zero-corrected reading less the straight line through the
-		/// zero and full-standard readings (PrepareAbstractValues), as a fraction of the full-standard
-		/// result. Empty until the current standard is the pass's full standard.
+		/// The largest nonlinear error of each channel (by serial number), shown in the grid's error cells.
 		/// </summary>
-		protected Dictionary<int, float> CalcNonlinearErrors(Signal signal, float measureValue)
+		protected readonly Dictionary<string, float> m_maxError = new Dictionary<string, float>();
+
+		/// <summary>
+		/// Keeps in m_maxError the largest nonlinear error of the pass (positive or negative) that the current
+		/// standard ends: for each non-zero standard measured, the zero-corrected reading less the straight line
+		/// through the zero and full-standard readings (PrepareAbstractValues), as a fraction of the
+		/// full-standard result. Nothing until the current standard is the pass's full standard.
+		/// </summary>
+		protected void UpdateMaxError(Signal signal, float measureValue)
 		{
-			Dictionary<int, float> errors = new Dictionary<int, float>();
 			string serial = signal.GetSerialNumber();
 			if (m_decmarcateStatus == null || m_maxStandard == 0 || Math.Abs(DemarcatingStandard) != m_maxStandard
 				|| !m_zeroResult.ContainsKey(serial) || !m_measureBuffer.ContainsKey(serial))
 			{
-				return errors;
+				return;
 			}
 			Dictionary<int, float> line = PrepareAbstractValues(signal, measureValue);
 			float full = line[DemarcatingStandard];
@@ -274,9 +278,25 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
 					continue;
 				}
 				float reading = (float)(Math.Round(measured[srd], ResultPrecision) - Math.Round(m_zeroResult[serial], ResultPrecision));
-				errors[srd] = full == 0 ? 0f : (reading - line[srd]) / full;
+				float err = full == 0 ? 0f : (reading - line[srd]) / full;
+				if (!m_maxError.ContainsKey(serial) || Math.Abs(err) > Math.Abs(m_maxError[serial]))
+				{
+					m_maxError[serial] = err;
+				}
 			}
-			return errors;
+		}
+
+		public override void ClearGrid()
+		{
+			m_maxError.Clear();
+			for (int i = 0; i < DataGrid.Rows.Count; i++)
+			{
+				for (int j = 1; j < DataGrid.Columns.Count; j++)
+				{
+					DataGrid.Rows[i].Cells[j].Value = String.Empty;
+					DataGrid.Rows[i].Cells[j].Style.ForeColor = Color.Black;
+				}
+			}
 		}
 
 		/// <summary>

@@ -4,7 +4,6 @@
 // nonlinear error in percent (red above Precision); its caption has the chosen text id 62697.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using Algorithm;
 using ObdeVio;
 
@@ -13,7 +12,6 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
     sealed class VoltageNonlinearHorizontalGridDisplayHelper : VoltageNonlinearGridDisplayHelper
     {
         private readonly Dictionary<string, int> m_signalRowIndex = new Dictionary<string, int>();
-        private readonly Dictionary<string, float> m_maxError = new Dictionary<string, float>();
         private readonly List<int> m_columnStandards = new List<int>();
 
         public override void InitializeGrid()
@@ -80,29 +78,10 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
                     break;
                 }
             }
-            foreach (float err in CalcNonlinearErrors(signal, measureValue).Values)
-            {
-                if (!m_maxError.ContainsKey(serial) || Math.Abs(err) > Math.Abs(m_maxError[serial]))
-                {
-                    m_maxError[serial] = err;
-                }
-            }
+            UpdateMaxError(signal, measureValue);
             if (m_maxError.ContainsKey(serial))
             {
                 ShowError(DataGrid.Rows[rowIndex].Cells[DataGrid.Columns.Count - 1], m_maxError[serial]);
-            }
-        }
-
-        public override void ClearGrid()
-        {
-            m_maxError.Clear();
-            for (int i = 0; i < DataGrid.Rows.Count; i++)
-            {
-                for (int j = 1; j < DataGrid.Columns.Count; j++)
-                {
-                    DataGrid.Rows[i].Cells[j].Value = String.Empty;
-                    DataGrid.Rows[i].Cells[j].Style.ForeColor = Color.Black;
-                }
             }
         }
     }

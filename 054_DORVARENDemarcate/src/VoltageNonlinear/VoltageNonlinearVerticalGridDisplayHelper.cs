@@ -5,7 +5,6 @@
 // ("Nonlinear error (%)"), no file recording it.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using Algorithm;
 using ObdeVio;
 
@@ -14,7 +13,6 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
     sealed class VoltageNonlinearVerticalGridDisplayHelper : VoltageNonlinearGridDisplayHelper
     {
         private readonly Dictionary<string, int> m_signalColIndex = new Dictionary<string, int>();
-        private readonly Dictionary<string, float> m_maxError = new Dictionary<string, float>();
 
         public override void InitializeGrid()
         {
@@ -78,29 +76,10 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
                     break;
                 }
             }
-            foreach (float err in CalcNonlinearErrors(signal, measureValue).Values)
-            {
-                if (!m_maxError.ContainsKey(serial) || Math.Abs(err) > Math.Abs(m_maxError[serial]))
-                {
-                    m_maxError[serial] = err;
-                }
-            }
+            UpdateMaxError(signal, measureValue);
             if (m_maxError.ContainsKey(serial))
             {
                 ShowError(DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[colIndex], m_maxError[serial]);
-            }
-        }
-
-        public override void ClearGrid()
-        {
-            m_maxError.Clear();
-            for (int i = 0; i < DataGrid.Rows.Count; i++)
-            {
-                for (int j = 1; j < DataGrid.Columns.Count; j++)
-                {
-                    DataGrid.Rows[i].Cells[j].Value = String.Empty;
-                    DataGrid.Rows[i].Cells[j].Style.ForeColor = Color.Black;
-                }
             }
         }
     }

@@ -10,7 +10,7 @@ namespace ModalAnalysis.Views
     /// <summary>
     /// Sets the parameters of the unattended modal analysis (FFTParametersForUILess): spectrum
     /// settings, algorithm, and the base frequencies with their search bands, comma separated.
-    /// Text ids 62700-62709 are chosen (no file records them).
+    /// Text ids 62700-62707 and 62709 are chosen (no file records them).
     /// </summary>
     public partial class AutoModalParamWindow : Window
     {
@@ -26,7 +26,7 @@ namespace ModalAnalysis.Views
             tbBaseFreqs.Text = MultiLanguage.GetText(62705);
             tbErrorFreqs.Text = MultiLanguage.GetText(62706);
             btnOK.Content = MultiLanguage.GetText(62707);
-            btnCancel.Content = MultiLanguage.GetText(62708);
+            btnCancel.Content = MultiLanguage.GetText(93);
 
             cbFFTSize.ItemsSource = p.AvaliableFFTSizes;
             cbFFTSize.SelectedItem = p.FFTSize;

@@ -1,5 +1,5 @@
 // Written for ModalAnalysis: the axis lines of the MAC view. No part holds this 3D line visual; it draws each pair
-// of Points as one straight segment, a thin square prism of Thickness width.
+// of Points as one straight segment, a thin black square prism 0.1 wide.
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
@@ -9,8 +9,7 @@ namespace ModalAnalysis.Views
     public class ScreenSpaceLines3D : ModelVisual3D
     {
         private readonly Point3DCollection points = new Point3DCollection();
-        private Color color = Colors.Black;
-        private double thickness = 0.1;
+        private const double thickness = 0.1;
 
         public ScreenSpaceLines3D()
         {
@@ -23,18 +22,6 @@ namespace ModalAnalysis.Views
             get { return points; }
         }
 
-        public Color Color
-        {
-            get { return color; }
-            set { color = value; Rebuild(); }
-        }
-
-        public double Thickness
-        {
-            get { return thickness; }
-            set { thickness = value; Rebuild(); }
-        }
-
         private void Rebuild()
         {
             MeshGeometry3D mesh = new MeshGeometry3D();
@@ -42,7 +29,7 @@ namespace ModalAnalysis.Views
             {
                 AddSegment(mesh, points[i], points[i + 1]);
             }
-            Content = new GeometryModel3D(mesh, new DiffuseMaterial(new SolidColorBrush(color)));
+            Content = new GeometryModel3D(mesh, new DiffuseMaterial(new SolidColorBrush(Colors.Black)));
         }
 
         private void AddSegment(MeshGeometry3D mesh, Point3D a, Point3D b)

@@ -1,5 +1,5 @@
 // Written for ModalAnalysis: the axis labels of the MAC view. No part holds this 3D text visual; it draws Text on a
-// rectangle centred at Position, written along TextDirection with UpDirection as its up side.
+// rectangle centred at Position, written along TextDirection with Y as its up side.
 using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
@@ -18,17 +18,8 @@ namespace ModalAnalysis.Views
         public static readonly DependencyProperty TextDirectionProperty = DependencyProperty.Register(
             "TextDirection", typeof(Vector3D), typeof(TextVisual3D), new UIPropertyMetadata(new Vector3D(1, 0, 0), OnChanged));
 
-        public static readonly DependencyProperty UpDirectionProperty = DependencyProperty.Register(
-            "UpDirection", typeof(Vector3D), typeof(TextVisual3D), new UIPropertyMetadata(new Vector3D(0, 1, 0), OnChanged));
-
         public static readonly DependencyProperty IsDoubleSidedProperty = DependencyProperty.Register(
             "IsDoubleSided", typeof(bool), typeof(TextVisual3D), new UIPropertyMetadata(false, OnChanged));
-
-        public static readonly DependencyProperty HeightProperty = DependencyProperty.Register(
-            "Height", typeof(double), typeof(TextVisual3D), new UIPropertyMetadata(1.0, OnChanged));
-
-        public static readonly DependencyProperty ForegroundProperty = DependencyProperty.Register(
-            "Foreground", typeof(Brush), typeof(TextVisual3D), new UIPropertyMetadata(Brushes.Black, OnChanged));
 
         public string Text
         {
@@ -48,29 +39,10 @@ namespace ModalAnalysis.Views
             set { SetValue(TextDirectionProperty, value); }
         }
 
-        public Vector3D UpDirection
-        {
-            get { return (Vector3D)GetValue(UpDirectionProperty); }
-            set { SetValue(UpDirectionProperty, value); }
-        }
-
         public bool IsDoubleSided
         {
             get { return (bool)GetValue(IsDoubleSidedProperty); }
             set { SetValue(IsDoubleSidedProperty, value); }
-        }
-
-        /// <summary>Height of the text in model units.</summary>
-        public double Height
-        {
-            get { return (double)GetValue(HeightProperty); }
-            set { SetValue(HeightProperty, value); }
-        }
-
-        public Brush Foreground
-        {
-            get { return (Brush)GetValue(ForegroundProperty); }
-            set { SetValue(ForegroundProperty, value); }
         }
 
         private static void OnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -80,14 +52,14 @@ namespace ModalAnalysis.Views
 
         private void UpdateModel()
         {
-            if (string.IsNullOrEmpty(Text) || TextDirection.Length == 0 || UpDirection.Length == 0)
+            if (string.IsNullOrEmpty(Text) || TextDirection.Length == 0)
             {
                 Content = null;
                 return;
             }
             FormattedText ft = new FormattedText(Text, CultureInfo.InvariantCulture, FlowDirection.LeftToRight,
-                new Typeface("Arial"), 12, Foreground);
-            double h = Height;
+                new Typeface("Arial"), 12, Brushes.Black);
+            double h = 1.0;
             double w = ft.Height > 0 ? h * ft.Width / ft.Height : h;
 
             DrawingVisual dv = new DrawingVisual();
@@ -100,8 +72,7 @@ namespace ModalAnalysis.Views
 
             Vector3D dx = TextDirection;
             dx.Normalize();
-            Vector3D dy = UpDirection;
-            dy.Normalize();
+            Vector3D dy = new Vector3D(0, 1, 0);
             dx *= w / 2;
             dy *= h / 2;
             Point3D p = Position;
