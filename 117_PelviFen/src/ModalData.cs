@@ -516,6 +516,7 @@ namespace PelviFen
                 }
 
                 ModalBlockSignal modalSignal = new ModalBlockSignal();
+                modalSignal.InitMemoryBufferCount();
                 modalSignal.SetHeader(signal.GetHeader().Clone());
                 modalSignal.SetAttri(signal.GetAttri().Clone());
                 modalSignal.InitSignal();

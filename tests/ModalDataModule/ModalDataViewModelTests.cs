@@ -7,8 +7,10 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using Algorithm;
+using MilaRix;
 using PelviFen;
 using Xunit;
+using ZalneBex;
 using MR = ModalDataModule::MilaRix;
 
 namespace Tests.ModalDataModuleTests
@@ -164,6 +166,54 @@ namespace Tests.ModalDataModuleTests
             Assert.Single(vm.Signals);
             Assert.False(vm.IsValidateFailed);
             Assert.True(ModelService.ST.ModalData.GetCurSelModalData(ForceType.NOMEASURE_FORCE).Data.IsValid);
+        }
+        // Recorded FRFs (the FRF step's transfer signals, reading their block of complex lines from their own
+        // file) put into the modal data file of the measured-force method keep every line, real and imaginary,
+        // through saving and reopening, and the peak fit of the reopened lines finds the modes.
+        [Fact]
+        public void RecordedFRFsKeepAllTheirLinesInTheModalDataFileAndTheFitFindsTheModes()
+        {
+            const int lines = 2001, block = 5120;      // 0 .. 200 Hz in 0.1 Hz lines: 2000 * 2.56 points at 512 Hz
+            ModalResourceData rd = Tests.ModalIDMeasure.PeakFDTests.Resource(lines);
+            ModelService.ST.ModelParam.MeasureForceType = ForceType.MEASUER_FORCE;
+            ModalData file = ModelService.ST.ModalData.CreateDefaultModalData(ForceType.MEASUER_FORCE);
+            for (int c = 0; c < 2; c++)
+            {
+                float[] block2 = new float[2 * block];
+                for (int i = 0; i < lines; i++)
+                {
+                    block2[2 * i] = (float)rd.FRFre[c * lines + i];
+                    block2[2 * i + 1] = (float)rd.FRFim[c * lines + i];
+                }
+                TransferSignal frf = new TransferSignal();
+                frf.SetSampleFreq(512f);
+                frf.SetAnalysisBlockSize(block);
+                SourceDataOperator op = new SourceDataOperator();
+                op.SetFileHeadSize(4096);
+                op.SetParam(new CDataCollect(), 4 * block * 2, 1, 512f);
+                Assert.True(op.OpenFile(ProjectHost.Dir + "H" + c + Path.GetRandomFileName(), true));
+                op.SaveBlockData(0, block2, block2.Length);
+                frf.SetDataOperator(op);
+                Assert.NotNull(file.AddSignal(frf));
+            }
+            Assert.True(file.SaveToFile());
+            Assert.True(file.Load());
+
+            for (int c = 0; c < 2; c++)
+            {
+                float[] y, x;
+                Assert.Equal(lines, ModalDataInfo.ReadBlockSignalData(file.Data.Signals[c], 0, lines, out y, out x));
+                for (int i = 0; i < lines; i++)
+                {
+                    Assert.Equal((float)rd.FRFre[c * lines + i], y[2 * i]);
+                    Assert.Equal((float)rd.FRFim[c * lines + i], y[2 * i + 1]);
+                    rd.FRFre[c * lines + i] = y[2 * i];
+                    rd.FRFim[c * lines + i] = y[2 * i + 1];
+                }
+            }
+            DestinationData result = new PeakFD { ResourceData = rd }.CalData();
+            Assert.Equal(50.0, result.Freq[0], 1);
+            Assert.Equal(120.0, result.Freq[1], 1);
         }
     }
 }

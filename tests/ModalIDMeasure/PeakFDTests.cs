@@ -11,7 +11,7 @@ namespace Tests.ModalIDMeasure
         const int Lines = 2001;   // 0 .. 200 Hz
 
         // FRFs of two points on a structure with modes at 50 Hz (2 % damping) and 120 Hz (1 %)
-        static ModalResourceData Resource(int lines)
+        internal static ModalResourceData Resource(int lines)
         {
             double[] fn = { 50, 120 }, zeta = { 0.02, 0.01 };
             double[][] shape = { new[] { 1.0, 0.6 }, new[] { 0.5, -1.0 } };
