@@ -207,37 +207,45 @@ namespace Algorithm
 
         public override bool GetParamValue(string strParamName, object param, out object Value)
         {
+            return GetParamValue(GetFFTAttri(), strParamName, out Value);
+        }
+
+        /// <summary>
+        /// FFT信号与平均FFT信号共用的谱参数
+        /// </summary>
+        internal static bool GetParamValue(FFTAttri fa, string strParamName, out object Value)
+        {
             bool bflag = false;
             switch (strParamName)
             {
                 case "AverageType":
                     bflag = true;
-                    Value = GetFFTAttri().m_FFTAlgParam.m_nAverageType;
+                    Value = fa.m_FFTAlgParam.m_nAverageType;
                     break;
                 case "SpectrumType":
                     bflag = true;
-                    Value = GetFFTAttri().m_FFTAlgParam.m_nSpectrumType;
+                    Value = fa.m_FFTAlgParam.m_nSpectrumType;
                     break;
                 case "Type":
                     bflag = true;
-                    Value = GetFFTAttri().m_nType;
+                    Value = fa.m_nType;
                     break;
                 case "FFTWeightType":
                     bflag = true;
                     // Weighting applies only to the amplitude type. Other types report 0.
-                    Value = (GetFFTAttri().m_nType == 0) ? (object)GetFFTAttri().m_FFTAlgParam.m_nFFTWeight : 0;
+                    Value = (fa.m_nType == 0) ? (object)fa.m_FFTAlgParam.m_nFFTWeight : 0;
                     break;
                 case "WinType":
                     bflag = true;
-                    Value = (int)GetFFTAttri().m_FFTAlgParam.m_WindowParam.m_nWinType;
+                    Value = (int)fa.m_FFTAlgParam.m_WindowParam.m_nWinType;
                     break;
                 case "GeZhi":
                     bflag = true;
-                    Value = GetFFTAttri().m_FFTAlgParam.m_fltGeZhi;
+                    Value = fa.m_FFTAlgParam.m_fltGeZhi;
                     break;
                 case "IsComplex":
                     bflag = true;
-                    Value = (GetFFTAttri().m_nType == 5);
+                    Value = (fa.m_nType == 5);
                     break;
                 default:
                     Value = null;

@@ -183,9 +183,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetAveCountSignalAveCount(FFTAlgorithm alg)
         {
-            // Assumes the first target signal is an FFTAveCountSignal; any other non-null signal
-            // type makes signal2 null and the call on it throws.
-            Signal target = (Signal)alg.m_DesSignals[0];
+            Signal target = alg.GetFftAveCountSignal();
             if (target != null)
             {
                 FFTAveCountSignal signal2 = target as FFTAveCountSignal;

@@ -37,6 +37,25 @@ namespace Algorithm
 
         private float[] fltComplex;
 
+        public FFTAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.FFT_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            dictColor = new Dictionary<int, int>();
+            m_CplxAverage = new ComplexAverage();
+            m_ZoomFFTCplxAverage = new ComplexAverage();
+            m_FFT = new FFT();
+            m_AddWindow = new AddWindow();
+            m_averagefftwrap = new OverlapBlockData();
+            m_zoomfftwrap = new OverlapBlockData();
+            m_ZoomFFTDataOperator = new SourceDataOperator();
+            m_aSpec = new fcomplex[0];
+            m_aSpecZoomFFT = new fcomplex[0];
+            m_FileName = Guid.NewGuid().ToString();
+            m_ZoomFFTFileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".fft";
+        }
+
         #region 对外属性接口函数
 
         /// <summary>

@@ -63,5 +63,26 @@ namespace Algorithm
         {
             SetUnit(unit);
         }
+
+        public override int GetMaxScreenSize()
+        {
+            // 谱线数同平均FFT信号：1024点的块显示401条谱线
+            return (int)(m_SignalAttri.m_AnalysisBlockSize / 2.56f) + 1;
+        }
+
+        public override string GetXUnit()
+        {
+            return "Hz";
+        }
+
+        public override long CalXData(long iStart, long nCount, ref float[] lstXData)
+        {
+            return ZalneBex.AlgoUtil.CalXData(m_SignalAttri, iStart, nCount, ref lstXData, null);
+        }
+
+        public override bool GetParamValue(string strParamName, object param, out object Value)
+        {
+            return AverageFFTSignal.GetParamValue(GetFFTAttri(), strParamName, out Value);
+        }
     }
 }
