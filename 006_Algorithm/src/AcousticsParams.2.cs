@@ -622,11 +622,11 @@ namespace Algorithm
         /// </summary>
         public static void CalStartPosAndFreqNum(OctaveAlgParam octparam, bool bChangeLow = false)
         {
-            Octave.GetOctaveFreqNumAndStartPos((short)octparam.m_OctaveType,
+            AcousticsConst.GetOctaveFreqNumAndStartPos((short)octparam.m_OctaveType,
                 ref octparam.m_WeightType, ref octparam.m_OctaveHighIndex,
-                ref octparam.m_OctaveLowIndex, out octparam.m_StartPos,
-                out octparam.m_CenterFreqNum, out octparam.m_StartFreq,
-                out octparam.m_EndFreq, bChangeLow);
+                ref octparam.m_OctaveLowIndex, ref octparam.m_StartPos,
+                ref octparam.m_CenterFreqNum, ref octparam.m_StartFreq,
+                ref octparam.m_EndFreq, bChangeLow);
         }
     }
 }

@@ -132,8 +132,8 @@ namespace Algorithm
         protected SoundPressAlgParam m_PressAlgParam = new SoundPressAlgParam();//声压算法参数
 
         /// <summary>
-        /// Starts as one-third octave, and the start position and frequency count are computed
-        /// right away so the octave params are consistent before any setter runs.
+        /// Starts as one-third octave without averaging, and the start position and frequency
+        /// count are computed right away so the octave params are consistent before any setter runs.
         /// </summary>
         public SoundPressGroup()
         { 
@@ -141,6 +141,7 @@ namespace Algorithm
             m_GroupName = "SoundPressure";
 
             m_OctAlgParam.m_OctaveType = OCTAVE_TYPE.ONE_THREE;
+            m_OctAlgParam.m_AverageType = AVERAGE_TYPE.F_NONE;
             AcousticsParams.CalStartPosAndFreqNum(m_OctAlgParam, false);
         }
 

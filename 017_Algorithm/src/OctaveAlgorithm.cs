@@ -46,6 +46,25 @@ namespace Algorithm
         /// between store this older value.
         /// </summary>
         private float tenvalue;
+
+        public OctaveAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.OCTAVE_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_AlgParam = new OctaveAlgParam();
+            m_Octave = new Octave();
+            m_FFT = new FFT();
+            m_AddWindow = new AddWindow();
+            m_CplxAverage = new ComplexAverage();
+            m_averagefftwrap = new OverlapBlockData();
+            m_Specs = new fcomplex[0];
+            m_FileSuffix = ".octave";
+            m_OcctaveStatSuffix = ".octavestat";
+            m_FileName = Guid.NewGuid().ToString();
+            m_OctaveStatDataOperator = new SourceDataOperator();
+            m_OctaveStatDataOperator.SetFileHeadSize(4096);
+        }
+
         public override bool InitAlgorithm()
         {
             return base.InitAlgorithm();

@@ -26,5 +26,16 @@ namespace Algorithm
         {
             return (OctaveHeader)m_Header;
         }
+
+        /// <summary>
+        /// 横坐标为属性中倍频程参数的各频带中心频率(声学频带表),末位为总值标记
+        /// </summary>
+        public override long CalXData(long start, long count, ref float[] lstXData)
+        {
+            OctaveAlgParam param = GetOctaveAttri().m_AlgParam;
+            lstXData = new float[count];
+            AcousticsConst.GetOctaveXValue((int)param.m_OctaveType, param.m_StartPos, (int)count, lstXData);
+            return count;
+        }
     }
 }

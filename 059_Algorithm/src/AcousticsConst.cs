@@ -133,6 +133,34 @@ namespace Algorithm
         }
 
         /// <summary>
+        /// 在本类的频带表上检查低、高频带序号(越界取两端,交叉时按bChangeLow放宽高端或低端),
+        /// 求起始位置、频带数(含末位总值)与起止中心频率;无此倍频程类型时不改动
+        /// </summary>
+        public static void GetOctaveFreqNumAndStartPos(short octaveType, ref WEIGHT_TYPE weighttype, ref int nHighIndex, ref int nLowIndex,
+            ref int nStartPos, ref int nFreqNum, ref float fltLowFreq, ref float fltHighFreq, bool bChangeLow)
+        {
+            double[] freqs = GetBandFreqs(octaveType);
+            int nMaxIndex = freqs.Length - 1;
+            if (nMaxIndex < 1)
+                return;
+            if (nLowIndex < 0 || nLowIndex >= nMaxIndex)
+                nLowIndex = 0;
+            if (nHighIndex <= 0 || nHighIndex > nMaxIndex)
+                nHighIndex = nMaxIndex;
+            if (nLowIndex >= nHighIndex)
+            {
+                if (bChangeLow)
+                    nHighIndex = nMaxIndex;
+                else
+                    nLowIndex = 0;
+            }
+            nStartPos = nLowIndex;
+            nFreqNum = nHighIndex - nLowIndex + 2;
+            fltLowFreq = (float)freqs[nLowIndex];
+            fltHighFreq = (float)freqs[nHighIndex];
+        }
+
+        /// <summary>
         /// 获取横坐标数据:nStartPos起的 nFreqCount-1 个中心频率,末位为总值标记
         /// </summary>
         public static void GetOctaveXValue(int octaveType, int nStartPos, int nFreqCount, float[] data)

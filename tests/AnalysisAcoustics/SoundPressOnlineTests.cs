@@ -1,0 +1,42 @@
+extern alias AnalysisAcoustics;
+using System;
+using Algorithm;
+using Tests.AnalysisManageTests;
+using Tests.AnalysisMathTests;
+using Xunit;
+using AcousticsPlugin = AnalysisAcoustics::Algorithm._AnalysisPlugin;
+using SoundPressGroup = AnalysisAcoustics::Algorithm.SoundPressGroup;
+
+namespace Tests.AnalysisAcousticsTests
+{
+    [Collection("FuntionLib.Funtion")]
+    public class SoundPressOnlineTests
+    {
+        // The acoustics analysis from the plug-in class the shipped list names (its copy in Imports/ would load as a second
+        // assembly here). A new sound-pressure group set to 1/1 octave with A weighting takes the microphone as its page
+        // does (SPGroupEdit): 70.97 dB at 250 Hz less 8.6 dB(A), 90.97 dB(A) at 1 kHz and overall.
+        [Fact]
+        public void TwoTonesGiveTheirAWeightedOctaveAndOverallLevels()
+        {
+            OnlineMicrophone mic = new OnlineMicrophone(12800f);
+            Analysis acoustics = mic.Join(new AcousticsPlugin().GetAnalysis(mic.Manage.m_AnalysisPluginManage.m_CfgNode));
+            SoundPressGroup group = (SoundPressGroup)acoustics.CreateGroup(3);
+            group.OctaveType = OCTAVE_TYPE.TYPE_ONE_OCTAVE;
+            group.WeightType = WEIGHT_TYPE.WEIGHT_TYPE_A;
+            DHAlgorithm alg = group.CreateDHAlgorithm(0);
+            alg.LinkSignal(new Signal[] { mic.Signal });
+            mic.Start();
+            mic.Feed(OctaveOnlineTests.TwoTones(0, 8192));
+            mic.Feed(OctaveOnlineTests.TwoTones(8192, 8192));
+
+            float[] y = null, x = null;
+            Signal bands = alg.DesSignals[0];
+            bands.ReadBlockDataFromBuffer(bands.GetBufferMaxBlockIndex(), 0, 100, ref y, ref x);
+            Assert.InRange(y[Array.IndexOf(x, 250f)], 62.2, 62.5);
+            Assert.InRange(y[Array.IndexOf(x, 1000f)], 90.8, 91.1);
+            STATDATA[] overall;
+            alg.DesSignals[1].ReadStatDataFromBuffer(0, 0, 100, out overall);
+            Assert.InRange(overall[0].statValue, 90.85, 91.1);
+        }
+    }
+}
