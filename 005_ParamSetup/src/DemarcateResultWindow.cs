@@ -16,7 +16,7 @@ namespace ParamSetup
     /// </summary>
     public class DemarcateResultWindow : BaseInfoWindow
     {
-        // 文本编号 62770-62775 为本窗口新定，language.xml 未收
+        // 文本编号 62770-62775 为本窗口新定
         private const int TEXT_TITLE = 62770;           //标校系数
         private const int TEXT_FORMULA = 62771;         //标校公式
         private const int TEXT_USE = 62772;             //使用

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using Channel;
+using ObdeVio;
 using Xunit;
 
 namespace Tests.AnalogSetupTests
@@ -26,7 +28,8 @@ namespace Tests.AnalogSetupTests
         }
 
         // Without the screw flag only verified channels get a section: one in use is written with
-        // its formula and a tick, one not in use with a cross and no time; an unverified one is left out.
+        // its formula and a tick, one not in use with a cross and no time; an unverified one is left
+        // out but counted as uncalibrated in the summary.
         [Fact]
         public void TheCoefficientFileHoldsEachVerifiedChannelsFormula()
         {
@@ -51,6 +54,14 @@ namespace Tests.AnalogSetupTests
                 Assert.Equal("×", ini.ReadString("1-2", "status", null));
                 Assert.Null(ini.ReadString("1-2", "time", null));
                 Assert.Null(ini.ReadString("1-3", "y", null));
+                // the summary section and its keys are named: all, analog, calibrated, uncalibrated
+                string summary = MultiLanguage.GetText(1376);
+                Assert.DoesNotContain("[]", File.ReadAllText(file));
+                Assert.Equal(new[] { 3, 3, 1, 2 }, new[] { 1377, 1378, 1379, 1380 }.Select(id => ini.ReadInt(summary, MultiLanguage.GetText(id), -1)));
+
+                // the text file heads each channel's formula with a named line
+                manage.SaveCalibrateValue(file, false);
+                Assert.Matches(@"^\D+1-1$", File.ReadAllLines(file)[0]);
             }
             finally
             {

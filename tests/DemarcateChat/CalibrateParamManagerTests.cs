@@ -140,6 +140,57 @@ namespace Tests.DemarcateChatTests
             Assert.False(channel.m_CalibrateParam.m_bCalibrate);
         }
 
+        // Two channels read at 0..40 in steps of 10: u = 0.5 + 0.25P mV, and u = -1 + 0.125P mV with a
+        // scatter that leaves its line unchanged. The value table holds a reference row and a reading
+        // row per point and fills the reference rows (DemarcateValue.Init); the points are read into
+        // the reading rows (DemarcateHeader.GetDemarcatItem); the fit takes the reading rows as
+        // measured and the others as reference (DemarcateHeader.btnCalClick).
+        [Fact]
+        public void ReferenceAndReadingRows_GiveEachChannelItsLine()
+        {
+            float[][] u = { new[] { 0.5f, 3f, 5.5f, 8f, 10.5f }, new[] { -0.95f, 0.15f, 1.5f, 2.85f, 3.95f } };
+            List<WPFDemarcateParam> rows = new List<WPFDemarcateParam>();
+            for (int i = 1; i <= 5; i++)
+                foreach (string ss in new[] { WPFDemarcateParam.StandardValue, WPFDemarcateParam.ShiZhi })
+                {
+                    WPFDemarcateParam tx = new WPFDemarcateParam { PointIndex = i, BuChangeOrShiZhi = ss, fltResult = new float?[2] };
+                    if (ss == WPFDemarcateParam.StandardValue)
+                        tx.fltResult[0] = tx.fltResult[1] = 10f * (i - 1);
+                    rows.Add(tx);
+                }
+            List<WPFDemarcateParam> reading = rows.FindAll(s => s.BuChangeOrShiZhi == WPFDemarcateParam.ShiZhi);
+            Assert.Equal(5, reading.Count);
+            for (int n = 0; n < 5; n++)
+                reading[n].fltResult = new float?[] { u[0][n], u[1][n] };
+
+            List<CalResult> results = new List<CalResult>();
+            float[] nonLinear = { 0f, 0.02f };
+            for (int c = 0; c < 2; c++)
+            {
+                HardChannel channel;
+                TimeSignal signal = Sensor(out channel);
+                m_Manager.BackUp(signal, channel);
+                List<float> meas = new List<float>(), std = new List<float>();
+                foreach (WPFDemarcateParam item in rows)
+                    (item.BuChangeOrShiZhi == WPFDemarcateParam.ShiZhi ? meas : std).Add(item.fltResult[c] ?? 0);
+                Calibration calibration = new Calibration();
+                calibration.SetParam(0, 1);
+                calibration.CalCalibrationInfo(0, 1, meas.Count, meas.ToArray(), std.ToArray());
+                Assert.Equal(nonLinear[c], calibration.m_fltnonLinear, 4);
+                m_Manager.SetDemarcateCoief(signal, new[] { calibration.m_fCoefficient[0], calibration.m_fCoefficient[1] });
+                results.Add(new CalResult { m_Signal = signal, UserResult = true, UseBCoief = true, fltB = calibration.m_fCoefficient[0], fltK = calibration.m_fCoefficient[1] });
+            }
+            m_Manager.UseOrNotUseDemarcateResult(results);
+
+            // the channels are given P = 4u - 2 and P = 8u + 8
+            List<IMethodCallMessage> modify = m_Hardware.Calls("ModifyParam");
+            Assert.Equal(2, modify.Count);
+            Assert.Equal(-2f, ((CalibrateParam)modify[0].Args[1]).GetValue(0), 3);
+            Assert.Equal(38f, ((CalibrateParam)modify[0].Args[1]).GetValue(10), 3);
+            Assert.Equal(8f, ((CalibrateParam)modify[1].Args[1]).GetValue(0), 3);
+            Assert.Equal(48f, ((CalibrateParam)modify[1].Args[1]).GetValue(5), 3);
+        }
+
         // Without the offset (B) coefficient the line passes through the origin.
         [Fact]
         public void ResultWithoutOffset_PassesThroughZero()
