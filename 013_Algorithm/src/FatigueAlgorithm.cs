@@ -1486,8 +1486,7 @@ namespace Algorithm
             CopyAutoScaleToSignal();
 
             //3,雨流值计算
-            int ChannelIndex = 0;               //暂时固定管道
-            int blockIndex = DesSignals[0].GetCurrentIndexBaseBlockIndex(nInstatntIndex, ChannelIndex);
+            int blockIndex = DesSignals[0].GetCurrentIndexBaseBlockIndex(nInstatntIndex, m_OverlapBlockData.GetStartBlockIndex());
 
             float minMage;
             float maxMage;
@@ -1618,7 +1617,7 @@ namespace Algorithm
                 if (tatSignal != null)
                 {
                     // 重新分配size内存大小
-                    float[] xData = new float[mageBins + 1];
+                    float[] xData = new float[size];
                     (tatSignal as FatigueRainFlowSignal).GetXData(minMage, maxMage, mageBins, 0, xData.Length, xData);
                     tatSignal.SaveBlockDataToBuffer(blockIndex, size, countData, xData, false, false);                    
 

@@ -12,12 +12,12 @@ namespace Algorithm
     }
 
     /// <summary>
-    /// RainFlowParam.m_RainFlowType: 0 range-mean (two-dimensional) counting, 1 value (one-dimensional).
+    /// RainFlowParam.m_RainFlowType: 0 one-dimensional (range and mean histograms), 1 two-dimensional (matrix).
     /// </summary>
     public enum RainFlowTypeEnum
     {
-        TWoDimensional = 0,
-        OneDimensional = 1,
+        TWoDimensional = 1,
+        OneDimensional = 0,
     }
 
     /// <summary>

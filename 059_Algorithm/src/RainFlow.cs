@@ -217,8 +217,7 @@ namespace Algorithm
             int nRangeBin = m_MagBinCount;
             int nAveBin = m_AveBinCount;                    
             float delta,range,ave;
-            // Unlike the one-dimensional bins, these are closed below and open above. A value
-            // equal to the maximum is never counted.
+            // Bins are closed below and open above, the top bin closed at the maximum as well.
             delta = (m_fltRangeMax - m_fltRangeMin) / nRangeBin;
             float[] rangeTable = new float[nRangeBin + 1];
             for (int i = 0; i <= nRangeBin; i++)
@@ -237,12 +236,12 @@ namespace Algorithm
                 for (int j = 0; j < nRangeBin; j++)
                 {
                     range = fltStrainRange[i];
-                    if (range >= rangeTable[j] && range < rangeTable[j + 1])
+                    if (range >= rangeTable[j] && (range < rangeTable[j + 1] || j == nRangeBin - 1 && range <= m_fltRangeMax))
                     {
                         for (int k = 0; k < nAveBin; k++)
                         {
                             ave = fltStrainAve[i];
-                            if (ave >= aveTable[k] && ave < aveTable[k + 1])
+                            if (ave >= aveTable[k] && (ave < aveTable[k + 1] || k == nAveBin - 1 && ave <= m_fltAveMax))
                             {
                                 // nStatNum must already be sized by PrepareCal to
                                 // [m_MagBinCount][m_AveBinCount], and counts add up across calls.

@@ -25,8 +25,8 @@ static void push(Counter *c, float x)
 {
     float *s = c->st;
     if (c->m >= 1 && x == s[c->m - 1]) return;
-    if (c->m >= 2 && (s[c->m - 1] - s[c->m - 2]) * (x - s[c->m - 1]) > 0) { s[c->m - 1] = x; return; }
-    if (!g_rainflow && c->m >= 2) {        /* the range before the last reversal is final */
+    if (c->m >= 2 && (s[c->m - 1] - s[c->m - 2]) * (x - s[c->m - 1]) > 0) c->m--;   /* x extends the last point */
+    else if (!g_rainflow && c->m >= 2) {        /* the range before the last reversal is final */
         put(c, s[c->m - 2], s[c->m - 1]);
         s[0] = s[c->m - 1]; c->m = 1;
     }

@@ -20,7 +20,7 @@ namespace Tests.AnalysisRainFlowTests
             group.m_AlgorithmQuery = new DHQuery();
             group.SetDir(dir);
             RainFlowAlgorithm alg = (RainFlowAlgorithm)group.CreateDHAlgorithm(0);
-            alg.m_AlgParam.m_RainFlowType = 1;   // one-dimensional (value) counting
+            alg.m_AlgParam.m_RainFlowType = 0;   // one-dimensional (range and mean histograms)
             Signal load = new Signal();
             load.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
             load.ChangeSignalName("load");
