@@ -18,7 +18,7 @@ namespace Algorithm
     {
         protected Analysis analysis;
         protected ILookupSignal lookupSignal;
-        private string showField;
+        private string showField = "Name";
         private List<int> sourceSignalTypes;
         private List<int> canSignalTypes;
         private Dictionary<string, SpeedStatus> speedDic;
@@ -27,7 +27,34 @@ namespace Algorithm
         private bool isChecked;
         private OrderGroup orderGroup;
         private List<SChannel> sourceChannel;
-        private string imgFullPath;
+        private string imgFullPath = @"/AnalysisOrder;Component/Source/Images/{0}.PNG";
+
+        public PhasePanel()
+        {
+            InitializeComponent();
+
+            cmbCanvChannel.DisplayMemberPath = showField;
+            sourceSignalTypes = new List<int> { SIGNAL_TYPE.SIGNAL_TYPE_TIME, SIGNAL_TYPE.SIGNAL_TYPE_VIR_TIME };
+            canSignalTypes = new List<int> { (int)SignalType.CanvSignal };
+            speedDic = new Dictionary<string, SpeedStatus>();
+            speedDic.Add(MultiLanguage.GetText(6111), SpeedStatus.Up);
+            speedDic.Add(MultiLanguage.GetText(6112), SpeedStatus.Down);
+            speedDic.Add(MultiLanguage.GetText(6113), SpeedStatus.UpAndDown);
+
+            // 阶次上限1X~128X，分辨率0.0625X~1X(值为每阶的谱线数)
+            orderUpLimit = new Dictionary<string, int>();
+            for (int n = 1; n <= 128; n *= 2)
+                orderUpLimit.Add(n + "X", n);
+            orderRate = new Dictionary<string, int>();
+            for (int n = 16; n >= 1; n /= 2)
+                orderRate.Add((1.0 / n).ToString(System.Globalization.CultureInfo.InvariantCulture) + "X", n);
+
+            this.txtOnOff.Text = MultiLanguage.GetText(5022);
+            this.txtColor.Text = MultiLanguage.GetText(5023);
+            this.txtChannelName.Text = MultiLanguage.GetText(5024);
+            this.txtValue.Text = MultiLanguage.GetText(5025);
+            this.txtSetup.Text = MultiLanguage.GetText(5026);
+        }
 
         public UserControl GetUserControl()
         {

@@ -53,6 +53,8 @@ namespace Algorithm
             m_MacCellID = (byte)channel.m_nCellID;
             m_IsAssicate = channel.m_bAssicateInstrument;
             m_nChannelStyle = channel.m_nChannelStyle;
+            m_nInstrumentType = (ushort)channel.m_nInstrumentType;
+            m_nInterfaceType = (byte)channel.m_nInterfaceType;
             m_nDataType = nDataType;
         }
 

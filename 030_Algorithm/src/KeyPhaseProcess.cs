@@ -5,7 +5,8 @@ namespace Algorithm
 {
     /// <summary>
     /// 转速（键相）处理：从单轮通道的数据中找键相脉冲（上升沿），由相邻两个脉冲的间隔求转速（r/min），
-    /// 以脉冲时刻为X存到各键相信号；连续转速解析时由转速值按块求均值存入
+    /// 以脉冲时刻为X存到各键相信号；连续转速解析时由转速值按块求均值存入。
+    /// 键相信号的连续缓冲另存脉冲序列：每个脉冲（一转）处为1，其余为0
     /// </summary>
     public class KeyPhaseProcess
     {
@@ -43,6 +44,14 @@ namespace Algorithm
             m_nSaveIndex++;
         }
 
+        private void SavePulse(int nInstantIndex, long nDataPos, float[] pulse)
+        {
+            foreach (KeyPhaseSignal signal in m_KeySignals)
+            {
+                signal.SaveSerialDataToBuffer(nInstantIndex, nDataPos, pulse.Length, pulse);
+            }
+        }
+
         /// <summary>
         /// 按块内最大最小值的60%/40%做带回差的门限找上升沿；nDataPos为data[nOffset]的绝对位置
         /// </summary>
@@ -58,8 +67,10 @@ namespace Algorithm
                 fltMax = Math.Max(fltMax, data[i]);
                 fltMin = Math.Min(fltMin, data[i]);
             }
+            float[] pulse = new float[nCount];
             if (fltMax - fltMin <= float.Epsilon)
             {
+                SavePulse(nInstantIndex, nDataPos, pulse);
                 return;
             }
             float fltHigh = fltMin + (fltMax - fltMin) * 0.6f;
@@ -71,6 +82,7 @@ namespace Algorithm
                 if (!m_bHigh && value >= fltHigh)
                 {
                     m_bHigh = true;
+                    pulse[i] = 1;
                     long nPos = nDataPos + i;
                     if (m_nLastEdgePos >= 0 && nPos > m_nLastEdgePos && dbFreq > 0)
                     {
@@ -84,6 +96,7 @@ namespace Algorithm
                     m_bHigh = false;
                 }
             }
+            SavePulse(nInstantIndex, nDataPos, pulse);
         }
 
         /// <summary>
@@ -105,6 +118,14 @@ namespace Algorithm
             {
                 ProcessStoreData.PickRenneliaValue(info.nSaveType, nHardwareFreq, info.nChannelCount, nChannel, nCount, info.buffer, nBuffOffset, speed, 0);
             }
+            // 周期计数只在一个周期结束的点上不为0，这些点即脉冲
+            float[] pulse = new float[nCount];
+            ProcessStoreData.PickPulseValue(info.nSaveType, info.nChannelCount, nChannel, nCount, info.buffer, nBuffOffset, pulse, 0);
+            for (int i = 0; i < nCount; i++)
+            {
+                pulse[i] = pulse[i] > 0 ? 1 : 0;
+            }
+            SavePulse(info.nInstantIndex, nDataPos, pulse);
             double dbSum = 0;
             foreach (float value in speed)
             {

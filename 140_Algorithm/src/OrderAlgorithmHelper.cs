@@ -5,10 +5,10 @@ namespace Algorithm
 {
     public class OrderAlgorithmHelper
     {
-        internal OrderResultParam resultParam;
+        internal OrderResultParam resultParam = new OrderResultParam();
         public OrderAlgorithmParam algorithParam;
         public ProcessData processData;
-        public OverlapBlockData blockData;
+        public OverlapBlockData blockData = new OverlapBlockData();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ResetParam(bool isOnline, float sampleFreq)
