@@ -14,6 +14,12 @@ namespace Algorithm
         /// </summary>
         public AESaveSetParam m_AESaveSetParam;
 
+        public AESaveSetGroup()
+        {
+            m_GroupType = 38;
+            m_AESaveSetParam = new AESaveSetParam();
+        }
+
         /// <summary>
         /// 鍒涘缓鍗曚釜绠楁硶
         /// </summary>

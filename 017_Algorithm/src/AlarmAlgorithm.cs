@@ -24,6 +24,18 @@ namespace Algorithm
 
         //上一个数据值
         private DataValue m_DataValue;
+        public AlarmAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.ALARM_ALGORITHM;
+            m_ExistSignalTypes.Add((int)DHFlag.siAlarm);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".alarm";
+            m_PosFileName = Guid.NewGuid().ToString();
+            m_PosFileSuffix = ".pos";
+            m_PosOperator = new SourceDataOperator();
+            m_PosOperator.SetFileHeadSize(4096);
+            m_DataValue = new DataValue();
+        }
         /// <summary>
         /// 克隆
         /// </summary>

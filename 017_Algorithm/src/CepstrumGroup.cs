@@ -13,6 +13,12 @@ namespace Algorithm
     {
         //倒谱算法参数
         public CepstrumAlgParam m_algParam;
+
+        public CepstrumGroup()
+        {
+            m_GroupType = 11;
+            m_algParam = new CepstrumAlgParam();
+        }
         //倒谱算法参数（公共的）
         public static CepstrumAlgParam m_StaticParam;
         /// <summary>

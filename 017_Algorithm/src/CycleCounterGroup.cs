@@ -6,6 +6,12 @@ namespace Algorithm
     {
         private CycleCounterAlgParam m_CycleCounterParam;
 
+        public CycleCounterGroup()
+        {
+            m_GroupType = 25;
+            m_CycleCounterParam = new CycleCounterAlgParam();
+        }
+
         public CycleCounterAlgorithm CreateCycleCounterAlgorithm()
         {
             CycleCounterAlgorithm pCycleCountAlg = null;

@@ -7,6 +7,12 @@ namespace Algorithm
     {
         public FallFilterAlgParam m_AlgParam;
 
+        public FallFilterGroup()
+        {
+            m_GroupType = 49;
+            m_AlgParam = new FallFilterAlgParam();
+        }
+
         public static FallFilterAlgParam m_StaticParam = new FallFilterAlgParam();
 
         public NotchFilter m_FilterUser = null;

@@ -25,6 +25,15 @@ namespace Algorithm
 
         private KKFFT m_KKFFT;
 
+        public FourierAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.FOURIER_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".fourier";
+            m_KKFFT = new KKFFT();
+        }
+
         public FourierParam m_FourierParam = new FourierParam();
 
         public override void LoadDHAlgorithm(XmlNode node, string strDirectory, bool bNew, bool bOnLine)

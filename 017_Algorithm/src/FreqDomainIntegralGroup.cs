@@ -12,6 +12,12 @@ namespace Algorithm
 
         #region member
         public FreqDomainIntegralParam m_FreqDomainIntegralParam;
+
+        public FreqDomainIntegralGroup()
+        {
+            m_GroupType = 37;
+            m_FreqDomainIntegralParam = new FreqDomainIntegralParam();
+        }
         static public FreqDomainIntegralParam m_StaticFreqDomainInteParam;
         #endregion
 

@@ -22,6 +22,13 @@ namespace Algorithm
         /// Static, so clearing it in PrepareSample affects every instance of this algorithm.
         /// </summary>
         private static bool Abort_Deal = false;
+        public ImpersonateAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.IMPERSONATE_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".imp";
+        }
         public override void DelAllFile()
         {
             if (m_DataOperator != null)

@@ -24,6 +24,16 @@ namespace Algorithm
         public IntergralAlgParam m_IntergralAlgParam;
         private string m_IntegralName;
         private float[] m_lstTmpData;
+        public IntegralAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.INTEGRAL_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".intm";
+            m_IntergralAlgParam = new IntergralAlgParam();
+            m_aFilter = new IntegralDiffFilter();
+            m_aFilter2 = new IntegralDiffFilter();
+        }
 
         /// <summary>
         /// 初始化算法

@@ -11,6 +11,11 @@ namespace Algorithm
     {
         public OverLimitParam m_OverLimitParam = new OverLimitParam();
 
+        public OverLimitGroup()
+        {
+            m_GroupType = 28;
+        }
+
         public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             if (type == (int)_CheckItemEnum.ciCheckOver)

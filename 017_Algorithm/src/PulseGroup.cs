@@ -10,6 +10,12 @@ namespace Algorithm
     public class PulseGroup : Group
     {
         private PulseParam m_PulseParam;
+
+        public PulseGroup()
+        {
+            m_GroupType = 27;
+            m_PulseParam = new PulseParam();
+        }
         /// <summary>
         /// Only the pulse algorithm type is supported; any other type returns null.
         /// </summary>

@@ -16,6 +16,12 @@ namespace Algorithm
 
         internal RainFlowParam m_AlgParam = null;
 
+        public RainFlowGroup()
+        {
+            m_GroupType = 7;
+            m_AlgParam = new RainFlowParam();
+        }
+
         #region 算法数据操作
 
         public override Group Clone(Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)

@@ -53,6 +53,15 @@ namespace Algorithm
         /// </summary>
         private int m_nCalInstantIndex = -1;        
 
+        public ReSampleAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.RESAMPLE_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".resample";
+            m_Resample = new ResampleEx();
+        }
+
 		#endregion
 
         #region 克隆函数

@@ -17,6 +17,11 @@ namespace Algorithm
         public RemainStressParam m_Param = new RemainStressParam();
         public RemainStressOption m_Option = new RemainStressOption();
 
+        public RemainStressGroup()
+        {
+            m_GroupType = 21;
+        }
+
         public static RemainStressParam m_StaticParam = new RemainStressParam();        //静态的参数，为数学计算时计算参数
         public static RemainStressOption m_StatcOption = new RemainStressOption();	    //静态的选项，窗口修改时保留值，为数学计算时计算参数
 

@@ -18,6 +18,14 @@ namespace Algorithm
         private float[] m_TempData = new float[0];
         private const int Rate = 60;
 
+        public ShaftPowerAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.SHAFTPOWER_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".ShaftPower";
+        }
+
         #region 实现基类方法
 
         /// <summary>

@@ -12,6 +12,11 @@ namespace Algorithm
 
         private Signal m_TrigSignal = null;
 
+        public ShearWaveSpeedGroup()
+        {
+            m_GroupType = 45;
+        }
+
         //设置存贮类型
         public  void SetStoreType(int nStoreType)
 		{

@@ -8,7 +8,7 @@ namespace Algorithm
     /// </summary>
     class SlidingFilter : BaseFilter
     {
-        List<float> m_lstBuffer;
+        List<float> m_lstBuffer = new List<float>();
         float[] m_Data;
 
         public override void SetParam(int smoothCount, bool delmaxmin, bool delmax, bool delmin)

@@ -7,6 +7,12 @@ namespace Algorithm
     {
         public SmoothFilterParam m_SmoothParam;
 
+        public SmoothFilterGroup()
+        {
+            m_GroupType = 39;
+            m_SmoothParam = new SmoothFilterParam();
+        }
+
         public SmoothFilterAlgorithm CreateSmoothAlgorithm()
         {
             SmoothFilterAlgorithm info = new SmoothFilterAlgorithm();

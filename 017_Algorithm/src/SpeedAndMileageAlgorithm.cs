@@ -28,6 +28,18 @@ namespace Algorithm
         protected SourceDataOperator m_MileageDataOperator = null;
 
         public List<SpeedAndMileageParam> LstParam = null;
+
+        public SpeedAndMileageAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.SPEEDANDMILEAGE_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_MileageFileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".speedmile";
+            m_MileageDataOperator = new SourceDataOperator();
+            m_MileageDataOperator.SetFileHeadSize(4096);
+            LstParam = new List<SpeedAndMileageParam>();
+        }
         #endregion
 
         #region 源信号

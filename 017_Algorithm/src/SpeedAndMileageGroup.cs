@@ -9,6 +9,11 @@ namespace Algorithm
     {
         public SpeedAndMileageParam m_SpeedAndMileageParam = new SpeedAndMileageParam ();
 
+        public SpeedAndMileageGroup()
+        {
+            m_GroupType = 40;
+        }
+
         public override DHAlgorithm CreateDHAlgorithm(int t)
         {
 

@@ -15,6 +15,12 @@ namespace Algorithm
         public int m_bools;
         public int m_nBlockSize;
         public StatAlgParam m_StatParam;
+
+        public StatGroup()
+        {
+            m_GroupType = 9;
+            m_StatParam = new StatAlgParam();
+        }
         /// <summary>
         /// Static, so it is shared by every StatGroup, unlike m_StatParam, which each group has its
         /// own of.

@@ -26,6 +26,22 @@ namespace Algorithm
         StatusLineSignalDeal[] m_lstSourceSignalDeal = null;
 
         fcomplex[] m_aSpec = null;
+
+        public StatusLineAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.STATUSLINE_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".statusline";
+            m_FFTAlgParam = new FFTAlgParam();
+            m_FFT = new FFT();
+            m_AddWindow = new AddWindow();
+            m_lstSourceSignalDeal = new StatusLineSignalDeal[InputSignalCount];
+            for (int i = 0; i < InputSignalCount; i++)
+            {
+                m_lstSourceSignalDeal[i] = new StatusLineSignalDeal();
+            }
+        }
         #region 创建信号
 
         public override Signal CreateSignal(int _type)

@@ -7,6 +7,12 @@ namespace Algorithm
     {
         private StatusLineParam m_Param;
 
+        public StatusLineGroup()
+        {
+            m_GroupType = 26;
+            m_Param = new StatusLineParam();
+        }
+
         /// <summary>
         /// 获得分析块大小
         /// </summary>

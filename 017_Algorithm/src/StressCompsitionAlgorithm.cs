@@ -31,6 +31,14 @@ namespace Algorithm
 
         int m_nDealCount = 0;//统计数据点计数
 
+        public StressCompsitionAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.STRESSCOM_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".stresscom";
+        }
+
         #region "设置参数"
         /// <summary>
         /// 联动计算函数，当两个源信号联动时，该函数负责产生一级信号和二级信号

@@ -38,6 +38,20 @@ namespace Algorithm
         public static int[] SupportSignalType;
         //保存统计数据的文件名后缀
         private string m_StatFileSuffix = "";
+        public ThreeDirectionAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.THREEDIRECTION_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".threedir";
+            m_lstSourceSignalDeal = new SignalDeal[InputSignalCount];
+            for (int i = 0; i < InputSignalCount; i++)
+            {
+                m_lstSourceSignalDeal[i] = new SignalDeal();
+            }
+            m_CompositionValues = new float[5];
+            m_GroupCount++;
+        }
         #endregion
         public override Signal CreateSignal(int _type)
         {

@@ -13,6 +13,13 @@ namespace Algorithm
         private ThreeDirectionParam m_Param;                     //算法参数
         private ThreeDirectionOption m_Option;
 
+        public ThreeDirectionGroup()
+        {
+            m_GroupType = 24;
+            m_Param = new ThreeDirectionParam();
+            m_Option = new ThreeDirectionOption();
+        }
+
         //三分量方向判断分析块大小
         public int GetAnalysisBlockSize()
         {

@@ -38,6 +38,20 @@ namespace Algorithm
         /// </summary>
         private YBDataSignalDeal[] m_lstSourceSignalDeal;
 
+        public YBDataAlgorithm()
+        {
+            m_AlgorithmType = ALGORITHM_TYPE.YBDATA_ALGORITHM;
+            m_ExistSignalTypes.AddRange(SupportSignalType);
+            m_FileName = Guid.NewGuid().ToString();
+            m_FileSuffix = ".ybdata";
+            m_lstSourceSignalDeal = new YBDataSignalDeal[InputSignalCount];
+            for (int i = 0; i < InputSignalCount; i++)
+            {
+                m_lstSourceSignalDeal[i] = new YBDataSignalDeal();
+            }
+            m_GroupCount++;
+        }
+
         public override bool InitAlgorithm()
         {
             return base.InitAlgorithm();

@@ -36,7 +36,7 @@ namespace Algorithm
 		/// <summary>
 		/// 时间参数
 		/// </summary>
-		public OverlapBlockData m_BlockData = null;//time param
+		public OverlapBlockData m_BlockData = new OverlapBlockData();//time param
 		/// <summary>
 		/// 缓存的统计信息
 		/// </summary>

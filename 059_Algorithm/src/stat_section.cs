@@ -12,9 +12,9 @@ namespace Algorithm
 
 		private int m_AnalysisSize;
 
-		public System.Collections.Generic.List<float[]> m_lsoutdata;
+		public System.Collections.Generic.List<float[]> m_lsoutdata = new System.Collections.Generic.List<float[]>();
 
-		public System.Collections.Generic.List<long> lsStartPos;
+		public System.Collections.Generic.List<long> lsStartPos = new System.Collections.Generic.List<long>();
 
 		public int DataOutCount;
 

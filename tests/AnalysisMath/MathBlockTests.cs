@@ -1,0 +1,144 @@
+extern alias AnalysisMath;
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Algorithm;
+using Xunit;
+
+namespace Tests.AnalysisMathTests
+{
+    public class MathBlockTests
+    {
+        static readonly System.Reflection.Assembly Asm = typeof(AnalysisMath::Algorithm.FilterGroup).Assembly;
+        static readonly string Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        // What AnalysisMath.CreateGroup makes (the analysis itself has WPF members Mono cannot
+        // load): the block's group with the analysis's query, initialised, in its folder.
+        static Group NewGroup(string name, bool online = false)
+        {
+            Group group = (Group)Activator.CreateInstance(Asm.GetType("Algorithm." + name), true);
+            group.m_AlgorithmQuery = new DHQuery();
+            group.SetOnLineStatus(online);
+            group.InitialGroup();
+            group.SetDir(Dir);
+            return group;
+        }
+
+        static Signal Channel(Func<int, double> wave, int n = 1000, float fs = 1000f)
+        {
+            float[] data = Enumerable.Range(0, n).Select(i => (float)wave(i)).ToArray();
+            Signal source = new Signal();
+            source.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+            source.Reset();
+            source.SetValid(0);
+            source.SetSampleFreq(fs);
+            source.SaveSerialDataToBuffer(0, 0, n, data, 0, null, 0, true);
+            return source;
+        }
+
+        static float[] Read(Signal signal, int n)
+        {
+            float[] y = null, x = null;
+            Assert.Equal(n, signal.ReadSerialDataFromBuffer(0, 0, n, ref y, ref x, false));
+            return y;
+        }
+
+        // A block's step created as its window creates it (CreateDHAlgorithm with the block's
+        // type); the saved project reopened gets the group back by the type it saved
+        // (Analysis.LoadAnalysis) and each step by its AlgType (Group.LoadGroup).
+        [Theory]
+        [InlineData("AlarmGroup", 30)]
+        [InlineData("FourierGroup", 23)]
+        [InlineData("ImpersonateGroup", 15)]
+        [InlineData("IntegralGroup", 1)]
+        [InlineData("ShaftPowerGroup", 19)]
+        [InlineData("SpeedAndMileageGroup", 40)]
+        [InlineData("StatusLineGroup", 26)]
+        [InlineData("StressCompsitionGroup", 22)]
+        [InlineData("ThreeDirectionGroup", 24)]
+        [InlineData("YBDataGroup", 35)]
+        [InlineData("AESaveSetGroup", 38)]
+        [InlineData("CepstrumGroup", 11)]
+        [InlineData("CycleCounterGroup", 25)]
+        [InlineData("FallFilterGroup", 49)]
+        [InlineData("FreqDomainIntegralGroup", 37)]
+        [InlineData("OverLimitGroup", 28)]
+        [InlineData("PulseGroup", 27)]
+        [InlineData("RainFlowGroup", 7)]
+        [InlineData("RemainStressGroup", 21)]
+        [InlineData("ShearWaveSpeedGroup", 45)]
+        [InlineData("SmoothFilterGroup", 39)]
+        [InlineData("StatGroup", 9)]
+        public void EachBlockCreatesItsStepAndGetsItBackFromTheSavedProject(string name, int type)
+        {
+            Group group = NewGroup(name);
+            Assert.NotNull(group.CreateDHAlgorithm(type));
+            XmlElement node = new XmlDocument().CreateElement("Group");
+            group.SaveGroup(node);
+            Assert.Equal(type.ToString(), node.GetAttribute("GroupType"));
+
+            Group loaded = NewGroup(name);
+            loaded.LoadGroup(node, Dir, false, false);
+            Assert.Equal(type, loaded.Algorithms.Single().GetAlgorithmType());
+        }
+
+        // Integral of a 10 Hz cosine of 1 m/s² (the filters pass 10 Hz): a sine of amplitude
+        // 1/(2π·10) = 0.0159.
+        [Fact]
+        public void IntegralOfACosineIsTheSineOverOmega()
+        {
+            Signal source = Channel(i => Math.Cos(2 * Math.PI * 10 * i / 1000.0));
+            DHAlgorithm alg = NewGroup("IntegralGroup").CreateDHAlgorithm(1);
+            alg.LinkSignal(source);
+            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
+            float[] y = Read(alg.DesSignals[0], 1000);
+            Assert.InRange(y.Skip(500).Max(), 0.0150, 0.0168);
+        }
+
+        // 1000 Hz resampled to 500 Hz: half the samples, on a sine of the same amplitude.
+        [Fact]
+        public void ResamplingHalvesTheRateAndKeepsTheWave()
+        {
+            Signal source = Channel(i => Math.Sin(2 * Math.PI * 5 * i / 1000.0));
+            Group group = NewGroup("ReSampleGroup");
+            ((AnalysisMath::Algorithm.ReSampleGroup)group).SetReSampleFreq(500f);
+            DHAlgorithm alg = ((AnalysisMath::Algorithm.ReSampleGroup)group).CreateReSampleAlgorithm();
+            alg.LinkSignal(source);
+            alg.CalRange(0, 0, 1, 0);
+            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
+            float[] y = Read(alg.DesSignals[0], 500);
+            Assert.Equal(500f, alg.DesSignals[0].GetSampleFreq());
+            Assert.Equal(1.0, y.Skip(100).Take(300).Max(), 1);
+            Assert.Equal(-1.0, y.Skip(100).Take(300).Min(), 1);
+        }
+
+        // A sine of amplitude 2 against an alarm level of 1: one rising crossing above 1 and one
+        // falling below -1 in each of its 2 periods.
+        [Fact]
+        public void AlarmMarksEachCrossingOfTheLevel()
+        {
+            Signal source = Channel(i => 2 * Math.Sin(2 * Math.PI * 2 * i / 1000.0));
+            AnalysisMath::Algorithm.AlarmAlgorithm alg = (AnalysisMath::Algorithm.AlarmAlgorithm)NewGroup("AlarmGroup").CreateDHAlgorithm(30);
+            alg.LinkSignal(source);
+            alg.SetAlaramValue(1f);
+            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
+            Assert.Equal(4, alg.DesSignals[0].GetAllStatData().Count);
+        }
+
+        // A live 5-point moving average of a ramp lags it by 2 samples once its window is full.
+        [Fact]
+        public void LiveSmoothingAveragesTheLastPoints()
+        {
+            Signal source = Channel(i => i, 100);
+            Group group = NewGroup("SmoothFilterGroup", true);
+            ((AnalysisMath::Algorithm.SmoothFilterGroup)group).SetSmoothPoint(5);
+            DHAlgorithm alg = group.CreateDHAlgorithm(39);
+            alg.LinkSignal(source);
+            group.PrepareSample(new Sample_Info { m_IsSampling = true });
+            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
+            float[] y = Read(alg.DesSignals[0], 100);
+            Assert.Equal(48f, y[50], 3);
+        }
+    }
+}
