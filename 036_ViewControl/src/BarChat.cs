@@ -34,7 +34,7 @@ namespace ViewControl
         private double m_dMaxCoordValue;//最大坐标
 
         private string[] m_ScaleString;//刻度字符串
-        private Font m_Font;
+        private Font m_Font = new Font("Microsoft YaHei", 9, System.Drawing.FontStyle.Regular);
 
         private SolidBrush m_Brush;//画刷
         private RectangleF m_BackGround;//背景矩形
@@ -51,11 +51,11 @@ namespace ViewControl
         private Graphics g;
 
         private Matrix tf;
-        private Matrix mx;
-        private SolidBrush brushEmptyTop;
+        private Matrix mx = new Matrix();
+        private SolidBrush brushEmptyTop = new SolidBrush(Color.FromArgb(100, 100, 100));
 
         private Pen backgroundPen;
-        private Pen goldPen;
+        private Pen goldPen = new Pen(Color.Gold, 2);
 
         private Display.StyleParamter m_ColorStyle;//样式
 

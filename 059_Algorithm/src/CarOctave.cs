@@ -18,6 +18,30 @@ namespace Algorithm
         private float[] m_wxyz;  //总的三轴加权系数
         private OctaveRMSCal[] m_ai;  //三轴
 
+        public CarOctave()
+        {
+            // The 23 one-third-octave bands of ISO 2631-1, 0.5 Hz to 80 Hz (the default weight
+            // tables' bands), with band edges a twentieth of a decade either side of the exact
+            // centres 10^(n/10).
+            m_Freq = new float[] { 0.5f, 0.63f, 0.8f, 1f, 1.25f, 1.6f, 2f, 2.5f, 3.15f, 4f, 5f, 6.3f, 8f, 10f, 12.5f, 16f, 20f, 25f, 31.5f, 40f, 50f, 63f, 80f };
+            m_nOctaveNum = m_Freq.Length;
+            m_FreqStart = new float[m_nOctaveNum];
+            m_FreqEnd = new float[m_nOctaveNum];
+            for (int i = 0; i < m_nOctaveNum; i++)
+            {
+                m_FreqStart[i] = (float)Math.Pow(10, (i - 3.5) / 10);
+                m_FreqEnd[i] = (float)Math.Pow(10, (i - 2.5) / 10);
+            }
+            m_weight = new float[9][];
+            m_wxyz = new float[9];
+            m_ai = new OctaveRMSCal[9];
+            for (int i = 0; i < 9; i++)
+            {
+                m_weight[i] = new float[m_nOctaveNum];
+                m_ai[i] = new OctaveRMSCal();
+            }
+        }
+
         /// <summary>
         /// 重置各项参数
         /// </summary>

@@ -3,7 +3,7 @@ namespace Algorithm
 {
     public class ComplexAveMag : ComplexMag
     {
-        private ComplexAverage m_ComplexAverage;
+        private ComplexAverage m_ComplexAverage = new ComplexAverage();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float[] CalMag(fcomplex[] fcData, float freq, int blockSize, AVERAGE_TYPE m_nAverageType, int m_nSpectrumType, int m_nWinType)

@@ -3,7 +3,7 @@ namespace Algorithm
 {
     public class ComplexRealMag : ComplexMag
     {
-        private FFT m_FFT;
+        private FFT m_FFT = new FFT();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float[] CalMag(fcomplex[] fcData, float freq, int blockSize, int m_nSpectrumType, int m_nWinType)

@@ -12,8 +12,8 @@ namespace Algorithm
         private WIN_TYPE m_wintype;     // 窗函数类型 Window type
         private double m_rsp;           // 准则声压 Sound Pressure in Standard
         private double m_T0;            // 评价时间 Time about evaluate
-        private float[] m_pLave;        // 各频带平均值 Spectral line average value
-        private float[] m_ptmp;         // 临时变量区 Temporary area
+        private float[] m_pLave = new float[11];        // 各频带平均值 Spectral line average value
+        private float[] m_ptmp = new float[11];         // 临时变量区 Temporary area
         private float[] m_pSPNBS;       // 临时变量区 Temporary area
         private double[] m_pf;          // 频率轴 Frequency axis
 

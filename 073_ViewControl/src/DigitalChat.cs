@@ -30,7 +30,7 @@ namespace ViewControl
         private SolidBrush m_Brush;
         private SolidBrush stringBrush;
         private SolidBrush m_TimeBrush;
-        private SolidBrush m_DarkBrush;
+        private SolidBrush m_DarkBrush = new SolidBrush(Color.FromArgb(100, Color.Black));
         private SolidBrush titleBrush;
         private Rectangle m_BackGround;
         private StyleParamter m_ColorStyle;

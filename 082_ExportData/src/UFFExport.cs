@@ -16,7 +16,7 @@ namespace ExportData
         /// the chunk count, so for 1001 samples and a value of 500 there are 1001/500 + 1 = 3
         /// chunks.
         /// </summary>
-        private long MAXEXPORTCOUNT;
+        private long MAXEXPORTCOUNT = 6291456;
 
         #region 保存数据文件
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -39,8 +39,8 @@ namespace ExportData
         string runSN;
         string fn;
         string caption;
-        string guid;
-        string temp;
+        string guid = Guid.NewGuid().ToString();
+        string temp = Path.GetTempPath();
         string bdPath;
         string excaption;
 

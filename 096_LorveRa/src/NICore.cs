@@ -11,7 +11,7 @@ namespace LorveRa
     public class NICore : INIControl, I29BaseControl
     {
         public IHardWareCtrl m_HardWareCtrl;
-        private HardwareSampleInfo m_HardwareSampleInfo;
+        private HardwareSampleInfo m_HardwareSampleInfo = new HardwareSampleInfo();
 
         /// <summary>
         /// 获取NI外扫参数

@@ -8,8 +8,8 @@ namespace LorveRa
     public class PFICore : Common.IPFIControl, Common.I29BaseControl
     {
         public Common.IHardWareCtrl m_HardWareCtrl;
-        private Channel.GroupChannel28000 m_GroupChannel28000;
-        private Channel.GroupParamList28000 m_ChannelParamList28000;//暂时的临时实例
+        private Channel.GroupChannel28000 m_GroupChannel28000 = new Channel.GroupChannel28000();
+        private Channel.GroupParamList28000 m_ChannelParamList28000 = new Channel.GroupParamList28000();//暂时的临时实例
 
         #region PFI接口实现
         public Channel.GroupChannel28000 GetGroupChannel()

@@ -43,6 +43,12 @@ namespace MainController
         /// </summary>
         private Stopwatch m_watch;
 
+        public TaskCenter()
+        {
+            m_Chats = new System.Collections.Generic.List<Algorithm.IChat>();
+            m_watch = new Stopwatch();
+        }
+
         /// <summary>
         /// 重新计算平衡时调用
         /// </summary>

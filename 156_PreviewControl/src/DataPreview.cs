@@ -14,6 +14,14 @@ namespace PreviewControl
 {
     public partial class DataPreview : ViewControl.CommonControl, IDataPreview
     {
+        public DataPreview()
+        {
+            InitializeComponent();
+            m_Backtimer = new System.Windows.Forms.Timer();
+            m_Backtimer.Tick += new EventHandler(m_Backtimer_Tick);
+            DataPanel.Resize += new EventHandler(EventOnDataPanelResize);
+        }
+
         #region Consts
         /// <summary>
         /// These are trigger modes stored in m_CurType. TRIGGER_DEFAULT is the state

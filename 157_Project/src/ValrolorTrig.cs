@@ -16,8 +16,8 @@ namespace Project
         /// DealSampleDataCount call.
         /// </summary>
         long m_nKnownSaveStatusDataCount = 0;
-        Dictionary<int, PickSaveData> m_DicGroup;
-        Dictionary<int, PickSaveData> m_DicOutDatagroup;
+        Dictionary<int, PickSaveData> m_DicGroup = new Dictionary<int, PickSaveData>();
+        Dictionary<int, PickSaveData> m_DicOutDatagroup = new Dictionary<int, PickSaveData>();
 
         /// <summary>
         /// Builds one PickSaveData per channel group. It returns false without touching the buffers

@@ -1,9 +1,14 @@
 extern alias AnalysisShake;
+using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
+using Algorithm;
 using Xunit;
 using ShakeGroup = AnalysisShake::Algorithm.ShakeGroup;
 using ShakeAlgParam = AnalysisShake::Algorithm.ShakeAlgParam;
+using ShakeInfo = AnalysisShake::Algorithm.ShakeInfo;
+using SignalChannel = AnalysisShake::Algorithm.SignalChannel;
 
 namespace Tests.AnalysisShakeTests
 {
@@ -49,6 +54,40 @@ namespace Tests.AnalysisShakeTests
             Assert.Equal(2048, loaded.GetAnalysisBlockSize());
             Assert.Equal(0.25f, loaded.GetShakeInfo(4).m_fltWeight);
             Assert.True(group.IsSameParamGroup(loaded));
+        }
+
+        // Nine accelerometer channels of 1 m/s² at 4 Hz (1024 Hz), linked as the shake view links
+        // them: each channel's one-third-octave spectrum (ISO 2631-1's 23 bands, 0.5 Hz to
+        // 80 Hz) has the tone in its 4 Hz band, and nothing in the 16 Hz band.
+        [Fact]
+        public void EachChannelsBandSpectrumHoldsTheToneInItsBand()
+        {
+            ShakeGroup group = new ShakeGroup();
+            group.m_AlgorithmQuery = new DHQuery();
+            group.InitParam();
+            group.InitialGroup();
+            group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            var alg = group.CreateShakeAlgorithm();
+            Signal[] channels = Enumerable.Range(0, 9).Select(c =>
+            {
+                float[] data = Enumerable.Range(0, 2048).Select(i => (float)Math.Sin(2 * Math.PI * 4 * i / 1024.0)).ToArray();
+                Signal signal = new Signal();
+                signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+                signal.Reset();
+                signal.SetValid(0);
+                signal.SetSampleFreq(1024f);
+                signal.SaveSerialDataToBuffer(0, 0, data.Length, data, 0, null, 0, true);
+                return signal;
+            }).ToArray();
+            alg.LinkSourceSignal(channels.Select((s, i) => new ShakeInfo(group, group.GetShakeInfo(i)) { Channel = new SignalChannel { TargetSignal = s } }).ToList());
+            alg.UpdateDataSource(null, new DataChangedEventArgs(channels[0]));
+
+            float[] y = null, x = null;
+            Signal octave = alg.DesSignals[0];
+            octave.ReadBlockDataFromBuffer(octave.GetBufferMaxBlockIndex(), 0, 24, ref y, ref x);
+            Assert.Equal(4f, x[9]);
+            Assert.Equal(9, Array.IndexOf(y, y.Take(23).Max()));
+            Assert.True(y[9] > 0.7 && y[15] < 0.01);
         }
     }
 }
