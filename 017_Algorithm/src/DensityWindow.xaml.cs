@@ -15,6 +15,11 @@ namespace Algorithm
     /// </summary>
     public partial class DensityWindow : Window, IDisposable, IMath
     {
+        public DensityWindow()
+        {
+            InitializeComponent();
+        }
+
         // 成分子声道输出名
         List<string> ls_OutName;
 

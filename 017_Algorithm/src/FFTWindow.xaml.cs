@@ -14,6 +14,11 @@ namespace Algorithm
     /// </summary>
     public partial class FFTWindow : Window, IMath, IDisposable
     {
+        public FFTWindow()
+        {
+            InitializeComponent();
+        }
+
         public delegate void GroupOperate(FFTGroup fftgroup);
         public GroupOperate GroupCallBack = null;
         public int m_colorValue;                            //当前信号的颜色    

@@ -18,6 +18,14 @@ namespace Algorithm
     /// </summary>
     public partial class IntegralView : UserControl,Algorithm.IMath
     {
+        public IntegralView()
+        {
+            m_lstAllSignal = new List<Signal>();
+            m_Items = new ObservableCollection<Algorithm.Integral.WpfIntegralAlgorithm>();
+            InitializeComponent();
+            m_ChannelDataGrid.ItemsSource = m_Items;
+        }
+
         #region 变量定义
         /// <summary>
         /// 当前使用控件的组

@@ -16,6 +16,11 @@ namespace Algorithm
     /// </summary>
     public partial class PulseWindow : Window, IDisposable, IMath
     {
+        public PulseWindow()
+        {
+            InitializeComponent();
+        }
+
         private PulseGroup m_Group = null;
         private ILookupSignal ilookupSignal = null;
         private Signal curDesSignal = null;

@@ -12,6 +12,11 @@ namespace Algorithm
     /// </summary>
     public partial class SmoothFilterWindow : Window, IDisposable, IMath
     {
+        public SmoothFilterWindow()
+        {
+            InitializeComponent();
+        }
+
         //本对话框算法组，本对话框内算法的参数都是暂时性的，只有按确认时才赋值到真正算法组算法上。
         SmoothFilterGroup m_SmoothFilterGroup;
 

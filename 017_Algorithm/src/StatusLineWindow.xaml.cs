@@ -17,6 +17,11 @@ namespace Algorithm
     /// </summary>
     public partial class StatusLineWindow : Window, IMath,IDisposable
     {
+        public StatusLineWindow()
+        {
+            InitializeComponent();
+        }
+
         private StatusLineGroup m_Group;
         private ILookupSignal m_LookupSignal;
         private StatusLineSignalSelect m_SignalSelect;

@@ -19,6 +19,17 @@ namespace Algorithm
     /// </summary>
     public partial class StressCompositionWindow : Window, IMath, IDisposable
     {
+        public StressCompositionWindow()
+        {
+            m_AllSignal = new List<Signal>();
+            m_LeftSignals = new ObservableCollection<WpfSignal>();
+            m_RightSignals = new ObservableCollection<WpfSignal>();
+            InitializeComponent();
+            lbSourceItems.ItemsSource = m_LeftSignals;
+            lbTargetItems.ItemsSource = m_RightSignals;
+            this.MouseLeftButtonDown += new MouseButtonEventHandler(EditChannal_MouseLeftButtonDown);
+        }
+
         /// <summary>
         /// Index into m_DesSignalSOfCurrentRight of the output signal shown in the name, detail,
         /// colour and chart area. Setting it also enables the previous and next buttons, so both

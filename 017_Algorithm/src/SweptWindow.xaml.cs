@@ -13,6 +13,11 @@ namespace Algorithm
     /// </summary>
     public partial class SweptWindow : Window, IDisposable, IMath
     {
+        public SweptWindow()
+        {
+            InitializeComponent();
+        }
+
         private ILookupSignal m_ilookupSignal;
         private SweptGroup _group;
         private SweptAlgParam m_CloneParam;

@@ -19,6 +19,11 @@ namespace Algorithm
   /// </summary>
   public partial class CepstrumWindow : Window, IDisposable, IMath
   {
+    public CepstrumWindow()
+    {
+      InitializeComponent();
+    }
+
     int SignalIndex = 0;
     CepstrumGroup m_CepstrumGroup = null;
 

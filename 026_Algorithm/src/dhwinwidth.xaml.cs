@@ -13,5 +13,12 @@ namespace Algorithm
     /// </summary>
     public partial class DHWinWidth : Window, INotifyPropertyChanged
     {
+        public DHWinWidth()
+        {
+            InitializeComponent();
+            obj = new object();
+            commmonControler = new LineControler();
+            expControler = new LineControler();
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace ViewControl
     {
         private Display.Chat chat;
         private ParamControlUtil pcUtil;
-        private Display.QueryCommand qCmd;
+        private Display.QueryCommand qCmd = new Display.QueryCommand(58);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public BarView()

@@ -16,6 +16,14 @@ namespace ParamSetup
     /// </summary>
     public partial class ChnGrid : UserControl, INotifyPropertyChanged
     {
+        public ChnGrid()
+        {
+            InitializeComponent();
+            Channels = new ObservableCollection<WPFChannel>();
+            Messages = new List<WPFMessage>();
+            datagrid.ItemsSource = Channels;
+        }
+
         private HardChannel m_HardChannel;
         private IHardWareCtrl m_HardWareCtrl;
         private IMainController m_MainController;

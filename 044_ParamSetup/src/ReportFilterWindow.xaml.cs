@@ -10,6 +10,17 @@ namespace ParamSetup
     /// </summary>
     public partial class ReportFilterWindow : FenbeVel.DHWindow
     {
+        public ReportFilterWindow()
+        {
+            InitializeComponent();
+            m_Dic = new Dictionary<TextBox, TextBlock>
+            {
+                { txtAcr0, tbAcr0 }, { txtAcr1, tbAcr1 }, { txtAcr2, tbAcr2 }, { txtAcr3, tbAcr3 },
+                { txtAMR0, tbAMR0 }, { txtAMR1, tbAMR1 }, { txtAMR2, tbAMR2 }, { txtAMR3, tbAMR3 },
+                { txtId0, tbId0 }, { txtId1, tbId1 }, { txtId2, tbId2 }, { txtId3, tbId3 }
+            };
+        }
+
 
         #region 成员变量
 

@@ -41,7 +41,7 @@ namespace ParamSetup
 
         Signal BackupSignal;
         private XmlElement xmlElement;
-        private GridLength AutoLength;
+        private GridLength AutoLength = GridLength.Auto;
         /// <summary>
         /// The field is static, so the "allow reset while measuring" choice is shared by every
         /// instance of this window and lasts across openings.

@@ -11,6 +11,12 @@ namespace ExportDataPlugin
     /// </summary>
     public partial class BMPView : UserControl, IDisposable
     {
+        public BMPView()
+        {
+            InitializeComponent();
+            WinFormPanel.Resize += new EventHandler(WinFormPanel_Resize);
+        }
+
         #region Member Variables
         private ViewControl.CommonControl m_baseControl;
         private bool m_bDispose;        

@@ -9,6 +9,11 @@ namespace ViewControl
 {
     public partial class MaterialView : UserControl, IParamControl
     {
+        public MaterialView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Handler signature for ButtonEvent; the pair carries the chosen trial type and its
         /// display text.

@@ -205,6 +205,14 @@ namespace FenbeVel
         }
 
         ObservableCollection<object> cachedSelectedItems;
+
+        public MultiComboBox()
+        {
+            cachedSelectedItems = new ObservableCollection<object>();
+            cachedSelectedItems.CollectionChanged += cachedSelectedItems_CollectionChanged;
+            SelectedItems = new List<object>();
+            SelectedIndexes = new List<int>();
+        }
         /// <summary>
         /// 加载时将绑定到选定的项
         /// </summary>

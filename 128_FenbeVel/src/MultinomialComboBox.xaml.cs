@@ -14,7 +14,7 @@ namespace FenbeVel
         /// <summary>
         /// Ticks are tracked in click order here, separately from each item's IsChecked flag.
         /// </summary>
-        private List<CheckItem> _selectedItems;
+        private List<CheckItem> _selectedItems = new List<CheckItem>();
         public int MinSelectCount { get; set; }
 
         /// <summary>

@@ -35,12 +35,12 @@ namespace ViewControl
         /// Frequency lists, one per octave type. InitOctave indexes it with the octave type value,
         /// so entry 0 feeds the 1/1 lists and entry 1 feeds the 1/3 lists.
         /// </summary>
-        List<double[]> data;
+        List<double[]> data = new List<double[]>();
         /// <summary>
         /// Overlap percentages in drop-down order. cmbx_Overlap_SelectionChanged maps the selected
         /// index into this array.
         /// </summary>
-        int[] Overlap ;
+        int[] Overlap = new int[] { 0, 25, 50, 75 };
         /// <summary>
         /// Kept in a field so the delegate passed to BeginInvoke stays referenced until it runs.
         /// </summary>
@@ -49,6 +49,11 @@ namespace ViewControl
         public OctaveView()
         {
             InitializeComponent();
+            data.Add(ConstOctaveDefine.m_dbShowOctaveCenterFreq);
+            data.Add(ConstOctaveDefine.m_dbThirdShowOctaveCenterFreq);
+            data.Add(ConstOctaveDefine.m_dbSixthShowOctaveCenterFreq);
+            data.Add(ConstOctaveDefine.m_dbTwelfthShowOctaveCenterFreq);
+            data.Add(ConstOctaveDefine.m_dbTwentyFourthShowOctaveFreq);
         }
 
         #region 用户操作

@@ -13,6 +13,16 @@ namespace PreviewControl
     /// </summary>
     public partial class DHDataPreview : System.Windows.Controls.UserControl, IDisposable
     {
+        public DHDataPreview()
+        {
+            InitializeComponent();
+            previewControl = new _PreviewControl();
+            dataPreview = previewControl.GetDataPreview();
+            dataPreview._dataupdate += new DataPreview.DataUpdate(SetArea);
+            dataPreview.Dock = DockStyle.Fill;
+            m_toppanel.Controls.Add(dataPreview);
+        }
+
         /// <summary>
         /// 预览图形控件
         /// </summary>

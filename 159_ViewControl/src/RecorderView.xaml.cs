@@ -10,6 +10,11 @@ namespace ViewControl
     [ComVisible(false)]
     public partial class RecorderView : UserControl, IParamControl
     {
+        public RecorderView()
+        {
+            InitializeComponent();
+        }
+
         private Chat chat;
         private ParamControlUtil pcUtil;
         private Dictionary<int, string> dict;

@@ -12,6 +12,11 @@ namespace ParamSetup
     /// </summary>
     public partial class ChannelItem : UserControl, IHide
     {
+        public ChannelItem()
+        {
+            InitializeComponent();
+        }
+
         private bool isEdit = false;
 
         private Action<object> hideAllHandler;

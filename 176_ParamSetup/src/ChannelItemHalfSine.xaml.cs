@@ -11,6 +11,11 @@ namespace ParamSetup
     /// </summary>
     public partial class ChannelItemHalfSine : UserControl, IHide
     {
+        public ChannelItemHalfSine()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Set when a field is clicked into edit mode and cleared after a successful commit; while
         /// it is false, a commit also hides the text box.

@@ -6,6 +6,11 @@ namespace ParamSetup
 {
     public partial class DHSlider : UserControl
     {
+        public DHSlider()
+        {
+            InitializeComponent();
+        }
+
 
         /// <summary>
         /// Defaults 0 and 10 (below) match the inner Slider's own defaults, so no callback is

@@ -24,6 +24,17 @@ namespace ParamSetup
     public partial class SignalSourceView : System.Windows.Controls.UserControl, IChat, IParamSetup,
         INotifyPropertyChanged
     {
+        public SignalSourceView()
+        {
+            Channels = new ObservableCollection<SignalSourceParam>();
+            ShowChannels = new ObservableCollection<SignalSourceParam>();
+            m_SignalSourceHelper = new SignalSourceHelper();
+            lstIHide = new List<IHide>();
+            InitializeComponent();
+            this.DataContext = this;
+            this.Loaded += new RoutedEventHandler(SignalSourceView_Loaded);
+        }
+
         private IHardWareCtrl m_HardWareCtrl;
         private IMainController m_MainController;
         private IProcessChatEvent m_ProcessChatEvent;

@@ -19,6 +19,14 @@ namespace ParamSetup
     /// </summary>
     public partial class VideoBrowser : UserControl, IChat, IParamSetup, INotifyPropertyChanged
     {
+        public VideoBrowser()
+        {
+            Channels = new ObservableCollection<WPFChannel>();
+            InitializeComponent();
+            this.DataContext = this;
+            this.Loaded += new RoutedEventHandler(VideoBrowser_Loaded);
+        }
+
         public static ContextMenu NullContextMenu;
 
         /// <summary>

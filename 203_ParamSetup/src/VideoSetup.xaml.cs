@@ -22,6 +22,13 @@ namespace ParamSetup
     /// </summary>
     public partial class VideoSetup : Window, IDisposable
     {
+        public VideoSetup()
+        {
+            InitializeComponent();
+            this.Unloaded += new RoutedEventHandler(VideoSetup_Unloaded);
+            this.MouseLeftButtonDown += new MouseButtonEventHandler(VideoSetup_MouseLeftButtonDown);
+        }
+
         private WPFChannel selectedChannel;
         private IDHCamera selectedVideoSource;
         private int lastcbbRateSelectedIndex;

@@ -9,6 +9,13 @@ namespace Algorithm.YBData
 {
     public partial class YBDataSignalSelect : UserControl
     {
+        public YBDataSignalSelect()
+        {
+            InitializeComponent();
+            WpfYBDataSignals = new ObservableCollection<WpfYBDataSignal>();
+            m_SignalItemsControl.ItemsSource = WpfYBDataSignals;
+        }
+
         //信道数据
         private ObservableCollection<WpfYBDataSignal> WpfYBDataSignals;
 

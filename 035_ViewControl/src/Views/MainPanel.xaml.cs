@@ -22,6 +22,14 @@ namespace ViewControl.Views
 	/// </summary>
 	public partial class MainPanel : UserControl, IDisposable
 	{
+        public MainPanel()
+        {
+            InitializeComponent();
+            balanceData = new BalanceData();
+            this.Loaded += new RoutedEventHandler(MainPanel_Loaded);
+            this.PreviewKeyDown += new KeyEventHandler(MainPanel_PreviewKeyDown);
+        }
+
         #region Data member
         /// <summary>
         /// A TextBlock whose Tag equals this value keeps its own Foreground when ResetForeground
