@@ -52,6 +52,7 @@ namespace Tests.AnalysisMathTests
         [InlineData("FourierGroup", 23)]
         [InlineData("ImpersonateGroup", 15)]
         [InlineData("IntegralGroup", 1)]
+        [InlineData("ReSampleGroup", 20)]
         [InlineData("ShaftPowerGroup", 19)]
         [InlineData("SpeedAndMileageGroup", 40)]
         [InlineData("StatusLineGroup", 26)]
