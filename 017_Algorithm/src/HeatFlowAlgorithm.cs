@@ -559,9 +559,7 @@ namespace Algorithm
 
         void SaveAndFireBuffer(int nInstantIndex, int nPos, int nCount, float[] tmp)
         {
-            // X values are calculated into the block before it is saved. Listeners are notified
-            // only after the save, so they see the new data.
-            m_DesSignals[0].CalXData(nPos, nCount, ref tmp);
+            // Listeners are notified only after the save, so they see the new data.
             m_DesSignals[0].SaveSerialDataToBuffer(nInstantIndex, nPos, nCount, tmp, 0, false);
             m_DesSignals[0].FireDataChangedEvent(false);
         }

@@ -20,7 +20,7 @@ namespace Tests.StaticChatTests
     public class StaticRecordTests
     {
         /// <summary>The stored (recorded) data of a channel, as the run's file gives it.</summary>
-        class StoredSignal : Signal
+        internal class StoredSignal : Signal
         {
             public float[] Data;
             public override long ReadSerialDataFromFile(int instantIndex, long start, long count, ref float[] lstYData, ref float[] lstXData, bool isNeedX = false)
