@@ -637,7 +637,7 @@ namespace Algorithm
                 case "IntegralType":
                     {
                         bRe = true;
-                        Value = (int)GetTimeAttri().m_nIntegralType;
+                        Value = GetTimeAttri().m_nIntegralType;
                     }
                     break;
 
