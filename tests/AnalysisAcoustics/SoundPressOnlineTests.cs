@@ -18,13 +18,13 @@ namespace Tests.AnalysisAcousticsTests
         [Fact]
         public void TwoTonesGiveTheirAWeightedOctaveAndOverallLevels()
         {
-            OnlineMicrophone mic = new OnlineMicrophone(12800f);
+            OnlineChannels mic = OnlineChannels.Microphone(12800f);
             Analysis acoustics = mic.Join(new AcousticsPlugin().GetAnalysis(mic.Manage.m_AnalysisPluginManage.m_CfgNode));
             SoundPressGroup group = (SoundPressGroup)acoustics.CreateGroup(3);
             group.OctaveType = OCTAVE_TYPE.TYPE_ONE_OCTAVE;
             group.WeightType = WEIGHT_TYPE.WEIGHT_TYPE_A;
             DHAlgorithm alg = group.CreateDHAlgorithm(0);
-            alg.LinkSignal(new Signal[] { mic.Signal });
+            alg.LinkSignal(new Signal[] { mic.Signals[0] });
             mic.Start();
             mic.Feed(OctaveOnlineTests.TwoTones(0, 8192));
             mic.Feed(OctaveOnlineTests.TwoTones(8192, 8192));

@@ -29,10 +29,10 @@ namespace Tests.AnalysisMathTests
         [Fact]
         public void TwoTonesGiveTheirRmsInThe250HzAnd1kHzOctaves()
         {
-            OnlineMicrophone mic = new OnlineMicrophone(12800f);
-            OctaveGroup group = mic.Add(new OctaveGroup());
+            OnlineChannels mic = OnlineChannels.Microphone(12800f);
+            OctaveGroup group = mic.MathAnalysis.Create<OctaveGroup>();
             OctaveAlgorithm alg = (OctaveAlgorithm)group.CreateDHAlgorithm(5);
-            alg.LinkSignal(new Signal[] { mic.Signal });
+            alg.LinkSignal(new Signal[] { mic.Signals[0] });
             mic.Start();
             mic.Feed(TwoTones(0, 8192));
             mic.Feed(TwoTones(8192, 8192));

@@ -1,14 +1,17 @@
 using System.Collections.Generic;
-using System.IO;
 using Algorithm;
 using Channel;
 using DHHardWare;
 using LorveRa;
-using MainController;
+using Tests.AnalysisManageTests;
 using Xunit;
 
 namespace Tests.HardWareUserTests
 {
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so these run with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
     public class RealTimeOutputTests
     {
         static Signal TimeSignal(string serial, float start)
@@ -50,36 +53,20 @@ namespace Tests.HardWareUserTests
             Assert.Single(device.m_lstOutBlock);
         }
 
-        // Three live time channels of one instrument, the middle one not in use, held as the
-        // program holds them: time group and algorithms in an analysis of the main controller's
-        // AnalysisManage, which its DHOnLineController queries. AnalysisTime has WPF members Mono
-        // cannot load; the group sits in AnalysisMTS, whose signal lookup is the same Analysis code.
+        // Three live time channels of one instrument, the middle one not in use, held as the program holds them:
+        // time group and algorithms in AnalysisTime of the main controller's online AnalysisManage, which its
+        // DHOnLineController queries.
         [Fact]
         public void StandardOutputSelectsServerChannelsAndSendsPerType()
         {
             RenbeToDevice device = new RenbeToDevice();
-            ChannelGroup hard = new ChannelGroup { IP = "127.0.0.1", GroupID = 1 };
-            hard.ChangeLink(true);
-            TimeGroup timeGroup = new TimeGroup();
-            timeGroup.SetOnLineStatus(true);
-            timeGroup.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-            timeGroup.InitialGroup();
-            for (int i = 1; i <= 3; i++)
-                hard.AddChannel(new HardChannel { m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = i, m_nMacChnID = i,
-                    m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, m_bChanUsedFlag = i != 2, m_bOnLineFlag = true });
-            timeGroup.InitHardGroup(hard);
-            List<TimeSignal> signals = new List<TimeSignal>();
-            foreach (HardChannel channel in hard.GetAllChannel())
-                signals.Add(timeGroup.CreateTimeAlgorithm(channel.m_nMachineID, channel.m_nChannelID, channel.m_TeamID)
-                    .LinkSourceSignal(hard, channel, "s" + signals.Count));
-            timeGroup.PrepareSample(new Sample_Info { m_IsSampling = true });
-            AnalysisMTS analysis = new AnalysisMTS();
-            analysis.AddGroup(timeGroup);
-            AnalysisManage manage = new AnalysisManage(false, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-            manage.AddExistAnalysis(analysis);
+            ChannelGroup hard = OnlineChannels.AnalogGroup(1000, 3);
+            hard.GetAllChannel()[1].m_bChanUsedFlag = false;
+            OnlineChannels channels = new OnlineChannels(hard, "s0", "s1", "s2");
+            channels.Start();
             RealTimeDataOutput output = new RealTimeDataOutput();
             output.m_HardWareControl = device;
-            output.m_OnlineQuery = new DHOnLineController { m_AnalysisManage = manage };
+            output.m_OnlineQuery = channels.Manage.m_OnlineSignalQuery;
             output.SetSupportSignalID("1,x");
 
             List<Signal> can = output.GetCanOutSignal(0);
@@ -93,15 +80,15 @@ namespace Tests.HardWareUserTests
 
             output.SetStoreStatus(1);
             Assert.True(device.m_DicOutChnXML.ContainsKey(0));
-            signals[2].SaveSerialDataToBuffer(0, 0, 4, new float[] { 20, 21, 22, 23 }, 0, null, 0, true);
-            signals[2].FireDataChangedEvent(true);
+            channels.Signals[2].SaveSerialDataToBuffer(0, 0, 4, new float[] { 20, 21, 22, 23 }, 0, null, 0, true);
+            channels.Signals[2].FireDataChangedEvent(true);
             Assert.Single(device.m_lstOutBlock);
             Assert.Equal(0, device.m_lstOutBlock[0].nType);
             Assert.Equal(new float[] { 20, 21, 22, 23 }, device.m_lstOutBlock[0].data);
 
             output.SetEndStoreStatus(1);
             output.ResetReadFromFileStatus();
-            signals[2].FireDataChangedEvent(true);
+            channels.Signals[2].FireDataChangedEvent(true);
             Assert.Single(device.m_lstOutBlock);
         }
     }
