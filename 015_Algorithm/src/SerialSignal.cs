@@ -116,12 +116,37 @@ namespace Algorithm
             return nActualCount;
         }
 
+        /// <summary>
+        /// 本信号在存盘数据中的序号：单一结果的文件为0，几个结果同存一个文件的(如YBHSignal)取结果的数据类型
+        /// </summary>
+        public virtual int GetSaveDataIndex()
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// 存盘的序列(第GetSaveDataIndex列)读回，同各存盘序列信号(IntegralSignal、FallFilterSignal等)
+        /// </summary>
+        public override long ReadSerialDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPOS, ref double[] lstYData, ref double[] lstXData, bool bNeedX)
+        {
+            if (m_SignalAttri.m_IsRealTime)
+                return base.ReadSerialDataFromFileEx(nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
+            return GetSerialDataFromFile(GetSaveDataIndex(), nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
+        }
+
+        public override long ReadSerialDataFromFile(int nInstantIndex, long iStart, long iCount, ref float[] lstYData, ref float[] lstXData, bool bNeedX)
+        {
+            if (m_SignalAttri.m_IsRealTime)
+                return base.ReadSerialDataFromFile(nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+            return GetSerialDataFromFile(GetSaveDataIndex(), nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+        }
+
         public override long ReadJumpDataFromFile(int nInstantIndex, long startPos, long dataCount, out JUMPDATA[] data)
         {
             if (m_SignalAttri.m_IsRealTime)
                 return base.ReadJumpDataFromFile(nInstantIndex, startPos, dataCount, out data);
-            // Non-real-time jump data is always read from data index 0.
-            return ReadJumpOriginData(0, nInstantIndex, startPos, dataCount, out data);
+            // Non-real-time jump data is read from the signal's own data index.
+            return ReadJumpOriginData(GetSaveDataIndex(), nInstantIndex, startPos, dataCount, out data);
         }
     }
 }

@@ -22,6 +22,18 @@ namespace Algorithm
             return (AESaveSetAttri)m_SignalAttri;
         }
 
+        /// <summary>
+        /// 存盘的第nBlockIndex次触发的块读回，同存盘块信号(EnvelopeWaveSignal)
+        /// </summary>
+        public override int ReadBlockDataFromFile(int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)
+        {
+            if (m_SignalAttri.m_IsRealTime)
+                return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
+            nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 1, 0);
+            CalXData(iStart, nCount, ref lstXData);
+            return nCount;
+        }
+
         private SourceDataOperator m_PosOperator;
 
         /// <summary>

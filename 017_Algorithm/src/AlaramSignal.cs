@@ -1,30 +1,15 @@
 namespace Algorithm
 {
     /// <summary>
-    /// 报警信号
+    /// 报警信号：每次报警一条记录、另存位置，同 PulseShaftPowerSignal 的统计数据，读法同它
     /// </summary>
-    public class AlaramSignal : Signal
+    class AlaramSignal : PulseShaftPowerSignal
     {
         public AlaramSignal()
         {
-            m_SignalAttri = new SignalAttri();
-            m_Header = new SignalHeader();
-            m_DataBuffer = new DataBuffer(1);
             m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_ALARM;
             // 文件头的类型取自属性，两者一致
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
-            m_SignalAttri.m_IsInside = false;
-            m_SignalAttri.m_IsStoreData = true;
-        }
-
-        private SourceDataOperator m_PosOperator;
-
-        /// <summary>
-        /// 设置读取数据位置所用的数据操作对象
-        /// </summary>
-        public void SetPosOperator(SourceDataOperator oper)
-        {
-            m_PosOperator = oper;
         }
     }
 }

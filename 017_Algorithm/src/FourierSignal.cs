@@ -21,5 +21,17 @@ namespace Algorithm
         {
             return (FourierAttri)m_SignalAttri;
         }
+
+        /// <summary>
+        /// 存盘的块读回，同包络波形等存盘块信号(EnvelopeWaveSignal)
+        /// </summary>
+        public override int ReadBlockDataFromFile(int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)
+        {
+            if (m_SignalAttri.m_IsRealTime)
+                return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
+            nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 1, 0);
+            CalXData(iStart, nCount, ref lstXData);
+            return nCount;
+        }
     }
 }

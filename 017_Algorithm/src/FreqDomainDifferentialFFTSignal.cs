@@ -1,9 +1,9 @@
 namespace Algorithm
 {
     /// <summary>
-    /// 频域微分信号(频谱结果)
+    /// 频域微分信号(频谱结果)：负阶次的频域积分的谱，谱线与横轴同频域积分的频谱
     /// </summary>
-    public class FreqDomainDifferentialFFTSignal : Signal
+    class FreqDomainDifferentialFFTSignal : FreqDomainIntegralFFTSignal
     {
         public FreqDomainDifferentialFFTSignal()
         {

@@ -1,9 +1,9 @@
 namespace Algorithm
 {
     /// <summary>
-    /// 频域微分信号(时域结果)
+    /// 频域微分信号(时域结果)：算法以负阶次的频域积分(CalIntergral)求得，读法同频域积分的时域块
     /// </summary>
-    public class FreqDomainDifferentialSignal : SerialSignal
+    class FreqDomainDifferentialSignal : FreqDomainIntegralSignal
     {
         public FreqDomainDifferentialSignal()
         {

@@ -1,9 +1,9 @@
 namespace Algorithm
 {
     /// <summary>
-    /// 频域积分信号(时域结果)
+    /// 频域积分信号(时域结果)：积分后的谱做逆FFT所得的时域块，同傅里叶信号
     /// </summary>
-    public class FreqDomainIntegralSignal : SerialSignal
+    class FreqDomainIntegralSignal : FourierSignal
     {
         public FreqDomainIntegralSignal()
         {

@@ -96,7 +96,8 @@ namespace Algorithm
         // the byte size of one stored value (the algorithm stores floats)
         public static class DataType { public const int DHEnumTypeShort = sizeof(float); }
     }
-    public static class ByteType { public const int BT_DOUBLE = sizeof(double); }
+    // the byte size of one stored value: the shaft-power algorithm stores its float results under this name
+    public static class ByteType { public const int BT_DOUBLE = sizeof(float); }
     public static class SourceDataType { public const int DataTypeFloat = sizeof(float); }
 
     // signal status codes (SignalAttri.SIGNAL_STATUS_*) set on an algorithm's results

@@ -9,7 +9,7 @@ namespace Algorithm
         {
             m_SignalAttri = new SpeedAndMileageAttri();
             m_Header = new SpeedAndMileageHeader();
-            m_DataBuffer = new DataBuffer(1);
+            m_DataBuffer = new DataBuffer(0);
             m_SignalAttri.m_SignalType = nSignalType;
             // 文件头的类型取自属性，两者一致
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;

@@ -37,6 +37,14 @@ namespace Algorithm
             m_PosOperator = oper;
         }
 
+        /// <summary>
+        /// 本信号在统计数据文件中的序号：每条记录只存一个值时为0
+        /// </summary>
+        public virtual int GetSaveDataIndex()
+        {
+            return 0;
+        }
+
         public override long ReadStatDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPos, out List<float[]> lstYData,
                                             out List<float[]> lstXData, out List<List<float[]>> lstZData)
         {
@@ -87,7 +95,7 @@ namespace Algorithm
                 // Statistics are read from the stored index of the first selected pulse, one
                 // record per pulse, so the stored records are assumed to run parallel to the pulse
                 // list.
-                AlgoUtil.ReadStatDataFromFile(m_DataOperator, 0, bofpos.m_RealIndex, lstPosition.Count, out lstYData, out lstzdata);
+                AlgoUtil.ReadStatDataFromFile(m_DataOperator, GetSaveDataIndex(), bofpos.m_RealIndex, lstPosition.Count, out lstYData, out lstzdata);
             }
 
             if (lstYData == null)

@@ -9,7 +9,7 @@ namespace Algorithm
         {
             m_SignalAttri = new SignalAttri();
             m_Header = new SignalHeader();
-            m_DataBuffer = new DataBuffer(1);
+            m_DataBuffer = new DataBuffer(0);
             m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_PULSE;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = false;

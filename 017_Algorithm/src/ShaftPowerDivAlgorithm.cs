@@ -621,7 +621,7 @@ namespace Algorithm
                     // Converts the statistic time in seconds to a sample count. Example: 0.5 s at
                     // 1000 Hz gives 500. The cast truncates toward zero.
                     time = (long)(fSCountTemp * this.GetSampleFreq());
-                    saveAlg.m_PosOperator.SaveStaticData(instantIndex, time, BitConverter.GetBytes(time), 0, BitConverter.GetBytes(time).Length);
+                    saveAlg.m_PosOperator.SaveStaticData(instantIndex, time, BitConverter.GetBytes((float)time), 0, sizeof(float));
                 }
             }
 

@@ -1,30 +1,15 @@
 namespace Algorithm
 {
     /// <summary>
-    /// 轴功率(分段)信号
+    /// 轴功率(分段)信号：同脉冲法轴功率信号 PulseShaftPowerSignal 每个统计点一条记录、另存位置，读法同它
     /// </summary>
-    public class ShaftPowerDivSignal : Signal
+    class ShaftPowerDivSignal : PulseShaftPowerSignal
     {
         public ShaftPowerDivSignal()
         {
-            m_SignalAttri = new SignalAttri();
-            m_Header = new SignalHeader();
-            m_DataBuffer = new DataBuffer(1);
             m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER_DIV;
             // 文件头的类型取自属性，两者一致
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
-            m_SignalAttri.m_IsInside = false;
-            m_SignalAttri.m_IsStoreData = true;
-        }
-
-        private SourceDataOperator m_PosOperator;
-
-        /// <summary>
-        /// 设置读取数据位置所用的数据操作对象
-        /// </summary>
-        public void SetPosOperator(SourceDataOperator oper)
-        {
-            m_PosOperator = oper;
         }
     }
 }

@@ -1,15 +1,13 @@
 namespace Algorithm
 {
     /// <summary>
-    /// 剪切波速信号
+    /// 剪切波速信号：每次触发一条记录(Vs、Vv两值)、另存位置，同 PulseShaftPowerSignal 的统计数据，读法同它
     /// </summary>
-    public class ShearWaveSpeedSignal : Signal
+    class ShearWaveSpeedSignal : PulseShaftPowerSignal
     {
         public ShearWaveSpeedSignal()
         {
             m_SignalAttri = new ShearWaveSpeedAttri();
-            m_Header = new SignalHeader();
-            m_DataBuffer = new DataBuffer(1);
             m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_SHEARWAVESPEED;
             // 文件头的类型取自属性，两者一致
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
@@ -22,14 +20,10 @@ namespace Algorithm
             return (ShearWaveSpeedAttri)m_SignalAttri;
         }
 
-        private SourceDataOperator m_PosOperator;
-
-        /// <summary>
-        /// 设置读取数据位置所用的数据操作对象
-        /// </summary>
-        public void SetPosOperator(SourceDataOperator oper)
+        // 记录中Vs在前、Vv在后，序号即数据类型
+        public override int GetSaveDataIndex()
         {
-            m_PosOperator = oper;
+            return GetShearWaveSpeedAttri().m_nDataType;
         }
     }
 }

@@ -24,12 +24,15 @@ namespace Algorithm
         private int m_nOverlap;
         private float m_fltInterval;
         private int m_nBlockIndex;
+        // 块起点间隔大于已到的数据时，下一块起点前还要跳过的点数
+        private int m_nSkip;
 
         public void Reset()
         {
             m_ProcessData.Reset();
             m_Pending.Clear();
             m_nBlockIndex = 0;
+            m_nSkip = 0;
         }
 
         /// <summary>
@@ -56,7 +59,12 @@ namespace Algorithm
                 foreach (DATAPOS pos in lstPos)
                     count += (int)pos.nPerDataCount;
                 for (int i = 0; i < count; i++)
-                    m_Pending.Add(data[i]);
+                {
+                    if (m_nSkip > 0)
+                        m_nSkip--;
+                    else
+                        m_Pending.Add(data[i]);
+                }
                 m_ProcessData.SetPosCount(instantIndex, last.nTotalDataPos + last.nPerDataCount);
             }
 
@@ -72,7 +80,11 @@ namespace Algorithm
                 block.Data.AddRange(m_Pending.GetRange(0, blockSize));
                 blocks.Add(block);
                 if (step > m_Pending.Count)
+                {
+                    m_nSkip = step - m_Pending.Count;
+                    m_Pending.Clear();
                     break;
+                }
                 m_Pending.RemoveRange(0, step);
             }
             return blocks;

@@ -14,6 +14,10 @@ namespace Algorithm
     public class SweepFreqVSignal : Signal
     {
         private fcomplex[] m_Data;
+        /// <summary>
+        /// 本信号在扫频数据文件中的序号(同 SweepFreqAlgorithm.SaveDataToFile)
+        /// </summary>
+        protected int m_nDataIndex = 3;
         public SweepFreqVSignal()
             : base()
         {
@@ -119,7 +123,7 @@ namespace Algorithm
             // Return value is not used here.
             GetSampleFreq();
             byte[] buff = null;
-            int nRetCount = m_DataOperator.ReadBlockData(nBlockIndex, out buff, 3);
+            int nRetCount = m_DataOperator.ReadBlockData(nBlockIndex, out buff, m_nDataIndex);
             // A stored block is blockSize frequencies followed by blockSize values, both 4-byte
             // floats, so anything but 8 * blockSize bytes is rejected.
             if (nRetCount == 0 || buff.Length != nBlockSize * 4 * 2)

@@ -35,7 +35,7 @@ namespace Algorithm
             return "s";
         }
 
-        public int GetStatType()
+        public virtual int GetStatType()
         {
             return GetThreeDirectionStatAttri().m_StatType;
         }
