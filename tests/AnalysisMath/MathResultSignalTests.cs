@@ -13,7 +13,7 @@ namespace Tests.AnalysisMathTests
 {
     /// <summary>
     /// The math analysis' results read back from the live channel as a chart reads each kind: a time series, a
-    /// block of lags, a statistic. The groups stand alone (AnalysisMath has WPF members Mono cannot load).
+    /// block of lags, a statistic. The groups are made in AnalysisMath's stand-in (AnalysisMath has WPF members Mono cannot load).
     /// </summary>
     [Collection("FuntionLib.Funtion")]
     public class MathResultSignalTests
@@ -28,13 +28,13 @@ namespace Tests.AnalysisMathTests
         [Fact]
         public void TorqueOfAStrainChannelIsATimeSeriesOfTheStrainTimesTheShaftFactor()
         {
-            OnlineMicrophone mic = new OnlineMicrophone(1024f);
-            TorqueGroup group = mic.Add(new TorqueGroup());
+            OnlineChannels mic = OnlineChannels.Microphone(1024f);
+            TorqueGroup group = mic.MathAnalysis.Create<TorqueGroup>();
             group.SetOutsideDia(50);
             group.SetElasticity(200);
             group.SetPosion(0.3f);
             DHAlgorithm alg = group.CreateDHAlgorithm(18);
-            alg.LinkSignal(mic.Signal);
+            alg.LinkSignal(mic.Signals[0]);
             mic.Start();
             float[] strain = Sine(10, 8, 1024, 1024);
             mic.Feed(strain);
@@ -50,9 +50,9 @@ namespace Tests.AnalysisMathTests
         [Fact]
         public void AutoCorrelationOfAChannelPeaksAtLagZeroOfItsLagAxis()
         {
-            OnlineMicrophone mic = new OnlineMicrophone(1024f);
-            DHAlgorithm alg = mic.Add(new CorrelationGroup()).CreateDHAlgorithm(10);
-            alg.LinkSignal(mic.Signal, mic.Signal);
+            OnlineChannels mic = OnlineChannels.Microphone(1024f);
+            DHAlgorithm alg = mic.MathAnalysis.Create<CorrelationGroup>().CreateDHAlgorithm(10);
+            alg.LinkSignal(mic.Signals[0], mic.Signals[0]);
             mic.Start();
             mic.Feed(Sine(1, 50, 1024, 2048));
 
@@ -68,9 +68,9 @@ namespace Tests.AnalysisMathTests
         [Fact]
         public void OctaveMaximumIsAStatisticAtTheEndOfEachBlock()
         {
-            OnlineMicrophone mic = new OnlineMicrophone(12800f);
-            OctaveAlgorithm alg = (OctaveAlgorithm)mic.Add(new OctaveGroup()).CreateDHAlgorithm(5);
-            alg.LinkSignal(new Signal[] { mic.Signal });
+            OnlineChannels mic = OnlineChannels.Microphone(12800f);
+            OctaveAlgorithm alg = (OctaveAlgorithm)mic.MathAnalysis.Create<OctaveGroup>().CreateDHAlgorithm(5);
+            alg.LinkSignal(new Signal[] { mic.Signals[0] });
             alg.SetMaxValue(true);
             mic.Start();
             mic.Feed(OctaveOnlineTests.TwoTones(0, 8192));
