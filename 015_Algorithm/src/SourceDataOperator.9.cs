@@ -28,10 +28,16 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 按文件中实际存在的数据段分段读统计型数据
+        /// 一段统计型数据的读法（信号的ReadStatDataFromFile）
         /// </summary>
-        public long ReadStatDataFromFileEx(int instantIndex, long start, long count, out List<DATAPOS> lstPos, out List<float[]> lstYData, out List<float[]> lstXData, out List<List<float[]>> lstZData)
+        public delegate long StatReader(int instantIndex, long start, long count, out float[] lstYData, out float[] lstXData, out List<float[]> lstZData);
+
+        /// <summary>
+        /// 按文件中实际存在的数据段分段读统计型数据，每段用read读（缺省按本文件的统计值读）
+        /// </summary>
+        public long ReadStatDataFromFileEx(int instantIndex, long start, long count, out List<DATAPOS> lstPos, out List<float[]> lstYData, out List<float[]> lstXData, out List<List<float[]>> lstZData, StatReader read = null)
         {
+            read = read ?? ReadStatDataFromFile;
             lstYData = new List<float[]>();
             lstXData = new List<float[]>();
             lstZData = new List<List<float[]>>();
@@ -44,7 +50,7 @@ namespace Algorithm
             {
                 float[] yData, xData;
                 List<float[]> zData;
-                readCount += ReadStatDataFromFile(instantIndex, pos.nTotalDataPos, pos.nPerDataCount, out yData, out xData, out zData);
+                readCount += read(instantIndex, pos.nTotalDataPos, pos.nPerDataCount, out yData, out xData, out zData);
                 lstYData.Add(yData);
                 lstXData.Add(xData);
                 lstZData.Add(zData);

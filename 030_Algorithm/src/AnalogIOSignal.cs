@@ -11,5 +11,10 @@ namespace Algorithm
             m_SignalAttri.m_SignalType = SignalConst.CST_Signal_AnalogIO;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
         }
+
+        public override long ReadSerialDataFromFile(int nInstantIndex, long iStart, long iCount, ref float[] lstYData, ref float[] lstXData, bool bNeedX)
+        {
+            return ReadByteSerialFromFile(GetDataIndex(), nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+        }
     }
 }

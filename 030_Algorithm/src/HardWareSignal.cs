@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 namespace Algorithm
 {
     /// <summary>
@@ -202,6 +203,60 @@ namespace Algorithm
                 lstYData[i] = cal(BitConverter.ToSingle(aData, i * nRecordLen + 8 + nIndex * 4));
             }
             return nCount;
+        }
+
+        /// <summary>
+        /// 开关量信号回放时从文件读：多路交错、每点一个字节(0/1)的文件中第nDataIndex路，X为位置换算的秒数
+        /// </summary>
+        protected long ReadByteSerialFromFile(int nDataIndex, int nInstantIndex, long iStart, long iCount, ref float[] lstYData, ref float[] lstXData, bool bNeedX)
+        {
+            if (m_SignalAttri.m_IsRealTime || m_DataOperator == null)
+            {
+                return base.ReadSerialDataFromFile(nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+            }
+            byte[] aData = null;
+            int nCount = m_DataOperator.ReadSerialData(nDataIndex, nInstantIndex, iStart, iCount, ref aData, 0);
+            DataBuffer.InitialBufferInfo(nCount, ref lstYData, 0, ref lstXData, 0, bNeedX);
+            for (int i = 0; i < nCount; i++)
+            {
+                lstYData[i] = aData[i];
+            }
+            if (bNeedX)
+            {
+                CalXData(iStart, nCount, ref lstXData);
+            }
+            return nCount;
+        }
+
+        /// <summary>
+        /// 回放时分段读时域数据：没有自己分段读法的信号，ReadSerialDataFromFile读到的数据为一段
+        /// </summary>
+        public override long ReadSerialDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPOS, ref double[] lstYData, ref double[] lstXData, bool bNeedX)
+        {
+            if (m_SignalAttri.m_IsRealTime)
+            {
+                return base.ReadSerialDataFromFileEx(nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
+            }
+            long nCount = ReadSerialDataFromFile(nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+            lstPOS = new List<DATAPOS>();
+            if (nCount > 0)
+            {
+                lstPOS.Add(new DATAPOS { nTotalDataPos = iStart, nPerDataCount = nCount });
+            }
+            return nCount;
+        }
+
+        /// <summary>
+        /// 回放时按文件中实际存在的数据段，每段用本信号的ReadStatDataFromFile读（静态记录由信号解出本信号的值和时间）
+        /// </summary>
+        public override long ReadStatDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPos,
+            out List<float[]> lstYData, out List<float[]> lstXData, out List<List<float[]>> lstZData)
+        {
+            if (m_SignalAttri.m_IsRealTime || m_DataOperator == null)
+            {
+                return base.ReadStatDataFromFileEx(nInstantIndex, iStart, iCount, out lstPos, out lstYData, out lstXData, out lstZData);
+            }
+            return m_DataOperator.ReadStatDataFromFileEx(nInstantIndex, iStart, iCount, out lstPos, out lstYData, out lstXData, out lstZData, ReadStatDataFromFile);
         }
 
         public override bool GetParamValue(string paramName, object param, out object value)

@@ -21,6 +21,14 @@ namespace Algorithm
             return "s";
         }
 
+        /// <summary>
+        /// 组文件中按通道号存放，每点一个字节（与组的PickOwnData所取相同）
+        /// </summary>
+        public override long ReadSerialDataFromFile(int nInstantIndex, long iStart, long iCount, ref float[] lstYData, ref float[] lstXData, bool bNeedX)
+        {
+            return ReadByteSerialFromFile(GetHardChnAttri().m_nChnID, nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+        }
+
         public override void UpdateSignalAttri(HardChannel channel, ChannelGroup group, bool bUpdate = true)
         {
             base.UpdateSignalAttri(channel, group, bUpdate);

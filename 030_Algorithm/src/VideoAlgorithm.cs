@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Channel;
 
 namespace Algorithm
@@ -30,9 +31,17 @@ namespace Algorithm
             return (VideoSignal)LinkChannelSignal(groupchannel, channel, strSerialNumber);
         }
 
+        /// <summary>
+        /// 视频图按信号的文件路径（GetFilePath）读录像：信号记下本算法的第一个录像文件
+        /// </summary>
         public void SaveVideoData(int nFileIndex, long nDataPos, byte[] buffer, int nBytesCount)
         {
             SaveAudioData(nFileIndex, nDataPos, buffer, nBytesCount);
+            object paths;
+            if (m_DesSignals.Count > 0 && GetFileParam("FilePaths", out paths))
+            {
+                m_DesSignals[0].GetAttri().m_Path = ((List<string>)paths)[0];
+            }
         }
     }
 }

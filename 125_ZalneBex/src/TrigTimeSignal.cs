@@ -36,6 +36,20 @@ namespace ZalneBex
             return (attri.m_nStoreType == 0) ? attri.m_nOverlap : 0;
         }
 
+        /// <summary>
+        /// 离线时从触发块文件读，X为块内时间（与存入缓冲时相同）
+        /// </summary>
+        public override int ReadBlockDataFromFile(int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)
+        {
+            if (m_SignalAttri.m_IsRealTime || m_DataOperator == null)
+            {
+                return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
+            }
+            nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 1, 0);
+            CalXData(iStart, nCount, ref lstXData);
+            return nCount;
+        }
+
         public void SetWindowType(WIN_TYPE type)
         {
             GetTrigTimeAttri().m_WindowParam.m_nWinType = type;
