@@ -121,6 +121,17 @@ namespace Algorithm
         public int m_InstantSize;
 
         protected bool m_bChangeList;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SampleDataCollect()
+        {
+            m_lock = new object();
+            m_lstInvalidRange = new List<InvalidDataPos>();
+            m_lstTimeIndex = new List<TimeIndex>();
+            m_lstStoreInfo = new List<SUPERADD_SAMPLEPOS>();
+            m_DicMacInstantInfo = new Dictionary<int, InstantInfo>();
+        }
+
         /// <summary>
         /// 无数据区域是否被忽略
         /// </summary>

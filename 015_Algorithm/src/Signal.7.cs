@@ -118,7 +118,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual Signal Clone(PassParam passParam)
         {
-            Signal signal = new Signal();
+            Signal signal = (Signal)Activator.CreateInstance(this.GetType());
             if (passParam != null)
             {
                 // This links this signal to the new clone, not the clone back to this signal.

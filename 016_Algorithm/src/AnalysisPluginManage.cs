@@ -27,11 +27,11 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 插件列表中的所有方法类型(插件Key)
+        /// 时域方法(内置)与插件列表中的所有方法类型(插件Key)
         /// </summary>
         public List<string> AnalysisTypes
         {
-            get { return m_AddinStructs.Select(S => S.Key).ToList(); }
+            get { return new[] { "437EBEBE-DD9B-4F54-96AC-752878ED376B" }.Concat(m_AddinStructs.Select(S => S.Key)).ToList(); }
         }
 
         /// <summary>

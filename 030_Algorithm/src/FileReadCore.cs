@@ -20,6 +20,12 @@ namespace Algorithm
         /// 按文件中实际存在的数据段读，每段一个数组
         /// </summary>
         public abstract long ReadSerialData_Section_Proxy(int nIndex, int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPOS, out List<double[]> lstData);
+
+        protected double[] ToDouble(byte[] bytes, long nCount)
+        {
+            return ProcessStoreData.PickDataTodouble(m_TimeSignal.GetInstrumentType(), m_TimeSignal.GetTimeAttri().m_nDataType,
+                1, 0, (int)nCount, bytes, 0);
+        }
     }
 
     /// <summary>
@@ -34,7 +40,10 @@ namespace Algorithm
                 data = new double[0];
                 return 0;
             }
-            return m_DataOperator.ReadSerialData((long)nIndex, nInstantIndex, iStart, iCount, ref data, 0);
+            byte[] bytes = null;
+            int nRead = m_DataOperator.ReadSerialData(nIndex, nInstantIndex, iStart, iCount, ref bytes, 0);
+            data = nRead > 0 ? ToDouble(bytes, nRead) : new double[0];
+            return nRead;
         }
 
         public override long ReadSerialData_Section_Proxy(int nIndex, int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPOS, out List<double[]> lstData)
@@ -49,8 +58,8 @@ namespace Algorithm
             List<DATAPOS> lstRead = new List<DATAPOS>();
             foreach (DATAPOS pos in lstPOS)
             {
-                double[] data = null;
-                long nRead = m_DataOperator.ReadSerialData((long)nIndex, nInstantIndex, pos.nTotalDataPos, pos.nPerDataCount, ref data, 0);
+                byte[] bytes = null;
+                long nRead = m_DataOperator.ReadSerialData(nIndex, nInstantIndex, pos.nTotalDataPos, pos.nPerDataCount, ref bytes, 0);
                 if (nRead <= 0)
                 {
                     continue;
@@ -58,7 +67,7 @@ namespace Algorithm
                 DATAPOS readPos = pos;
                 readPos.nPerDataCount = nRead;
                 lstRead.Add(readPos);
-                lstData.Add(data);
+                lstData.Add(ToDouble(bytes, nRead));
                 nTotal += nRead;
             }
             lstPOS = lstRead;
@@ -71,12 +80,6 @@ namespace Algorithm
     /// </summary>
     public class FileReadCore_MultiJumpChn : FileReadCore
     {
-        private double[] ToDouble(byte[] bytes, long nCount)
-        {
-            return ProcessStoreData.PickDataTodouble(m_TimeSignal.GetInstrumentType(), m_TimeSignal.GetTimeAttri().m_nDataType,
-                1, 0, (int)nCount, bytes, 0);
-        }
-
         public override long ReadSerialData_Proxy(int nIndex, int nInstantIndex, long iStart, long iCount, ref double[] data)
         {
             byte[] bytes = null;

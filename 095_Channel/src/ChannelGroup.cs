@@ -367,7 +367,7 @@ namespace Channel
 
         public int GetSaveBytes()
         {
-            return GetOneDataBytes();
+            return GetInstrumentDataSize(m_nInstrumentType);
         }
         #endregion
 

@@ -22,7 +22,7 @@ namespace Project
         public void SaveProjectLayOut(XmlDocument doc, IRun iRun)
         {
             // Layout is written only while IsOpenProject() holds, i.e. while m_ProjectName is
-            // empty; when it is not empty the call silently does nothing.
+            // set; when it is empty the call silently does nothing.
             if (!this.IsOpenProject())
                 return ;
             if (iRun!=null)
@@ -109,9 +109,9 @@ namespace Project
         /// <returns>true:项目;false:运行文件</returns>
         public bool IsOpenProject()
         {
-            // True exactly when m_ProjectName is empty; IsOpen, ChangeProjectPath and
+            // True exactly when m_ProjectName is set; IsOpen, ChangeProjectPath and
             // SaveProjectLayOut all depend on this test, so changing it changes all three.
-            if (this.m_ProjectName == "")
+            if (this.m_ProjectName != "")
             {
                 return true;
             }

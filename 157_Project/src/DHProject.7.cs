@@ -133,12 +133,12 @@ namespace Project
 			}
 			bPrjExist = false;
 			Run tempRun = new Run();
+			tempRun.SetRunPath(strRunPath);
+			InitRunAfterOpen(tempRun);
 			if (!tempRun.OpenRun(strRunPath))
 			{
 				return null;
 			}
-			InitRunAfterOpen(tempRun);
-			tempRun.SetRunPath(strRunPath);
 			tempRun.ReplaceSouceSignal(tempRun);
             tempRun.Init();
 			return tempRun;
@@ -228,13 +228,12 @@ namespace Project
 			}
 			Run oldActiveRun = GetActiveRun();
 			Run newRun = new Run();
+			newRun.SetRunPath(strRunPath);
+			InitRunAfterOpen(newRun);
 			if (!newRun.OpenRun(strRunPath))
 			{
 				return false;
 			}
-
-			InitRunAfterOpen(newRun);
-			newRun.SetRunPath(strRunPath);
 
 			// Serial numbers must be unique in the project; a duplicate is closed again before
 			// reporting the error.

@@ -29,9 +29,9 @@ namespace Tests.PlaneChannelChatTests
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             CDataCollect collect = new CDataCollect();
             SourceDataOperator op = new SourceDataOperator();
-            op.SetParam(collect, sizeof(double), 1, Freq);
+            op.SetParam(collect, sizeof(float), 1, Freq);
             Assert.True(op.OpenFile(path, true));
-            op.SaveSerialData(0, 0, data.Length, data);
+            op.SaveSerialData(0, 0, data.Length, data.Select(d => (float)d).ToArray());
             collect.SetTotalDataCount(Freq, data.Length);
             TimeSignal signal = new TimeSignal();
             signal.GetAttri().m_IsRealTime = false;

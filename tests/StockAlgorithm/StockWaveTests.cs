@@ -57,12 +57,12 @@ namespace Tests.StockAlgorithmTests
             // 1000 Hz, half-sine 100 ms: lead-in 0.57 * 100 = 57 samples, trigger at 0.5 * 100 = 50.
             // The recorded channel is a data file written here and read back by a time signal,
             // to which the stock source hands its file reads as the program links them.
-            double[] data = new double[1000];
-            for (int i = 300; i < 1000; i++) data[i] = 60.0;
+            float[] data = new float[1000];
+            for (int i = 300; i < 1000; i++) data[i] = 60f;
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             CDataCollect collect = new CDataCollect();
             SourceDataOperator op = new SourceDataOperator();
-            op.SetParam(collect, sizeof(double), 1, 1000f);
+            op.SetParam(collect, sizeof(float), 1, 1000f);
             Assert.True(op.OpenFile(path, true));
             op.SaveSerialData(0, 0, data.Length, data);
             collect.SetTotalDataCount(1000f, data.Length);
