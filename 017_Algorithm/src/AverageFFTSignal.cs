@@ -137,65 +137,70 @@ namespace Algorithm
             {
                 return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
             }
+            return ReadBlockDataFromFile(this, m_DataOperator, nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
+        }
+
+        /// <summary>
+        /// 存盘的FFT块(FFT信号同用)：文件中每块存复数谱，按信号的类型取幅值、实部、虚部或相位
+        /// </summary>
+        internal static int ReadBlockDataFromFile(Signal signal, SourceDataOperator dataOperator, int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)
+        {
+            FFTAlgParam param = ((FFTAttri)signal.GetAttri()).m_FFTAlgParam;
+
+            int nAverageBlockSize = signal.GetAnalysisBlockSize();
+            int nType = ((FFTAttri)signal.GetAttri()).m_nType;
+
+            //如果计算类型是实部虚部都计算的话，那么不用要补
+            if (nType == 5)
+            {
+                nCount = dataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 2, 0);
+            }
             else
             {
-                FFTAlgParam param = GetFFTAttri().m_FFTAlgParam;
-
-                int nAverageBlockSize = GetAnalysisBlockSize();
-                int nType = GetFFTAttri().m_nType;
-
-                //如果计算类型是实部虚部都计算的话，那么不用要补
-                if (nType == 5)
+                fcomplex[] lstComplexData = null;
+                // When no complex data is read, empty arrays replace null outputs so callers
+                // can still use them, and zero points are reported.
+                if (dataOperator.ReadBlockData(nBlockIndex, out lstComplexData, 0) == 0)
                 {
-                    nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 2, 0);
-                }
-                else
-                {
-                    fcomplex[] lstComplexData = null;
-                    // When no complex data is read, empty arrays replace null outputs so callers
-                    // can still use them, and zero points are reported.
-                    if (m_DataOperator.ReadBlockData(nBlockIndex, out lstComplexData, 0) == 0)
-                    {
-                        if (lstYData == null)
-                            lstYData = new float[0];
-                        if (lstXData == null)
-                            lstXData = new float[0];
-                        return 0;
-                    }
-
-                    float fsamplefreq = GetSampleFreq();
-                    float[] lstTempData = new float[nAverageBlockSize];
-                    ComplexAverage compaverage = new ComplexAverage();
-                    compaverage.SetExpValue(param.m_expValue);
-                    compaverage.SetAttribute(nAverageBlockSize, param.m_nAverageType, param.m_nAverageCount);
-                    compaverage.SetPrepResult(lstComplexData, nAverageBlockSize, nBlockIndex);
-
-                    // Types 1 to 3 return raw averaged values. Only the amplitude (type 0) is
-                    // further converted by spectrum type and window type.
-                    switch (nType)
-                    {
-                        case 0:
-                            compaverage.GetAmp(lstTempData);
-                            Spectrum.CalSpectrum(param.m_nSpectrumType, lstTempData, nAverageBlockSize, 0, fsamplefreq, (int)param.m_WindowParam.m_nWinType);
-                            break;
-                        case 1: compaverage.GetReal(lstTempData); break;
-                        case 2: compaverage.GetImg(lstTempData); break;
-                        case 3: compaverage.GetPhase(lstTempData); break;
-                    }
-                    compaverage = null;
-
-                    // The output array is reused when it is large enough. The copy expects iStart
-                    // + nCount to fit within the analysis block size.
-                    if (lstYData == null || lstYData.Length < nCount)
-                        lstYData = new float[nCount];
-                    Array.Copy(lstTempData, iStart, lstYData, 0, nCount);
-
-                    lstTempData = null;
-                    lstComplexData = null;
+                    if (lstYData == null)
+                        lstYData = new float[0];
+                    if (lstXData == null)
+                        lstXData = new float[0];
+                    return 0;
                 }
 
-                CalXData(iStart, nCount, ref lstXData);
+                float fsamplefreq = signal.GetSampleFreq();
+                float[] lstTempData = new float[nAverageBlockSize];
+                ComplexAverage compaverage = new ComplexAverage();
+                compaverage.SetExpValue(param.m_expValue);
+                compaverage.SetAttribute(nAverageBlockSize, param.m_nAverageType, param.m_nAverageCount);
+                compaverage.SetPrepResult(lstComplexData, nAverageBlockSize, nBlockIndex);
+
+                // Types 1 to 3 return raw averaged values. Only the amplitude (type 0) is
+                // further converted by spectrum type and window type.
+                switch (nType)
+                {
+                    case 0:
+                        compaverage.GetAmp(lstTempData);
+                        Spectrum.CalSpectrum(param.m_nSpectrumType, lstTempData, nAverageBlockSize, 0, fsamplefreq, (int)param.m_WindowParam.m_nWinType);
+                        break;
+                    case 1: compaverage.GetReal(lstTempData); break;
+                    case 2: compaverage.GetImg(lstTempData); break;
+                    case 3: compaverage.GetPhase(lstTempData); break;
+                }
+                compaverage = null;
+
+                // The output array is reused when it is large enough. The copy expects iStart
+                // + nCount to fit within the analysis block size.
+                if (lstYData == null || lstYData.Length < nCount)
+                    lstYData = new float[nCount];
+                Array.Copy(lstTempData, iStart, lstYData, 0, nCount);
+
+                lstTempData = null;
+                lstComplexData = null;
             }
+
+            signal.CalXData(iStart, nCount, ref lstXData);
 
             return nCount;
         }

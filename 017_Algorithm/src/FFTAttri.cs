@@ -3,12 +3,13 @@ namespace Algorithm
     /// <summary>
     /// FFT信号属性
     /// </summary>
-    public class FFTAttri : SignalAttri
+    public class FFTAttri : ResultTypeAttri
     {
         /// <summary>FFT算法参数</summary>
         public FFTAlgParam m_FFTAlgParam = new FFTAlgParam();
         /// <summary>频谱结果类型</summary>
         public int m_nType;
+        protected override int ResultType { get { return m_nType; } set { m_nType = value; } }
 
         public override SignalAttri Clone()
         {

@@ -80,6 +80,14 @@ namespace Algorithm
             return ZalneBex.AlgoUtil.CalXData(m_SignalAttri, iStart, nCount, ref lstXData, null);
         }
 
+        public override int ReadBlockDataFromFile(int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)
+        {
+            // 存盘的块同平均FFT信号：FFT算法每块存复数谱
+            if (m_SignalAttri.m_IsRealTime)
+                return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
+            return AverageFFTSignal.ReadBlockDataFromFile(this, m_DataOperator, nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
+        }
+
         public override bool GetParamValue(string strParamName, object param, out object Value)
         {
             return AverageFFTSignal.GetParamValue(GetFFTAttri(), strParamName, out Value);

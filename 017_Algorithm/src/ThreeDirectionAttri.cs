@@ -3,12 +3,13 @@ namespace Algorithm
     /// <summary>
     /// 三向信号属性
     /// </summary>
-    public class ThreeDirectionAttri : SignalAttri
+    public class ThreeDirectionAttri : ResultTypeAttri
     {
         /// <summary>三向算法参数</summary>
         public ThreeDirectionParam m_Param = new ThreeDirectionParam();
         /// <summary>统计类型</summary>
         public int m_StatType;
+        protected override int ResultType { get { return m_StatType; } set { m_StatType = value; } }
 
         public override SignalAttri Clone()
         {

@@ -3,12 +3,13 @@ namespace Algorithm
     /// <summary>
     /// 应变花信号属性
     /// </summary>
-    public class YBHAttri : SignalAttri
+    public class YBHAttri : ResultTypeAttri
     {
         /// <summary>应变花算法参数</summary>
         public YBHAlgParam m_YBHParam = new YBHAlgParam();
         /// <summary>数据类型(ENDataType)</summary>
         public int m_nDataType;
+        protected override int ResultType { get { return m_nDataType; } set { m_nDataType = value; } }
 
         /// <summary>
         /// 应变花结果数据类型(m_nDataType 的取值)。编号树中无处记载，按 YBHAlgorithm.GetSortIndex

@@ -84,6 +84,36 @@ namespace Tests.AnalysisMathTests
             Assert.Equal(type, loaded.Algorithms.Single().GetAlgorithmType());
         }
 
+        // A stored run's FFT (1024-point Hanning blocks) of 2·sin 2π·50t at 1024 Hz, its real part beside its
+        // amplitude; the run saved and reopened as Group.LoadGroup reopens it, each spectrum read back from the
+        // .fft file as the chart reads a block it no longer holds.
+        [Fact]
+        public void StoredFFTSpectraAreReadBackFromTheirFileWhenTheRunIsReopened()
+        {
+            Signal source = Channel(i => 2 * Math.Sin(2 * Math.PI * 50 * i / 1024.0), 4096, 1024f);
+            Group group = NewGroup("FFTGroup");
+            ((AnalysisMath::Algorithm.FFTGroup)group).SetCalReal(true);
+            DHAlgorithm alg = group.CreateDHAlgorithm(4);
+            alg.LinkSignal(source);
+            alg.PrepareSample(new Sample_Info { m_IsSaveData = true, m_NumberOfBytesToMap = 0x100000 });
+            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
+            alg.StopSample();
+            XmlElement node = new XmlDocument().CreateElement("Group");
+            group.SaveGroup(node);
+            group.CloseGroup();
+
+            Group reopened = NewGroup("FFTGroup");
+            reopened.LoadGroup(node, Dir, false, false);
+            // the algorithm's outputs: the real part, then the amplitude; a sine's line is all imaginary
+            float[] amp = null, real = null, x = null;
+            DHAlgorithm stored = reopened.Algorithms.Single();
+            Assert.Equal(401, stored.DesSignals[1].ReadBlockDataFromFile(3, 0, 401, ref amp, ref x));
+            Assert.Equal(50f, x[50]);
+            Assert.InRange(amp[50], 1.999f, 2.004f);
+            Assert.Equal(401, stored.DesSignals[0].ReadBlockDataFromFile(3, 0, 401, ref real, ref x));
+            Assert.InRange(real[50], -0.001f, 0.001f);
+        }
+
         // Integral of a 10 Hz cosine of 1 m/s² (the filters pass 10 Hz): a sine of amplitude
         // 1/(2π·10) = 0.0159.
         [Fact]
