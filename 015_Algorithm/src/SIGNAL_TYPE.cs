@@ -217,7 +217,8 @@ namespace Algorithm
         public const int SIGNAL_TYPE_FREQDOMAINDIFFAL_FFT = 209;              //频域微分 = FFT + 原信号 + 微分
 		public const int SIGNAL_TYPE_FALL_FILTER = 210;                      //  跌落工况——滤波
         // the same codes under the names AnalysisMath's FFT and statistics read
-        public const int SIGNAL_TYPE_TIME_SERIAL = SIGNAL_TYPE_TIME;
+        // (the statistics' time series is the speed signal its window offers, not a channel: its changes are not counted)
+        public const int SIGNAL_TYPE_TIME_SERIAL = SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE;
         public const int SIG_TYPE_FFT = SIGNAL_TYPE_FFT;
         public const int SIG_TYPE_AVE_FFT = SIGNAL_TYPE_FFT_AVE;
         public const int SIG_TYPE_FFT_AVE_COUNT = SIGNAL_TYPE_FFTAVECOUNT;

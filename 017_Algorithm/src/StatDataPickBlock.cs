@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Algorithm
 {
@@ -13,26 +14,23 @@ namespace Algorithm
     }
 
     /// <summary>
-    /// 统计取块：把源信号新到的数据按统计时长切成块(相邻块按重叠度重叠)；
-    /// 间隔时间大于0时，每块起点相隔该间隔时间(秒)
+    /// 统计取块：把统计源信号新到的统计值按其时刻切成块，块k取时刻在(k·步长, k·步长+统计时长]内的值，
+    /// 步长按重叠度取统计时长的(100-重叠度)%；间隔时间大于0时，每块起点相隔该间隔时间(秒)
     /// </summary>
     public class StatDataPickBlock
     {
-        private ProcessData m_ProcessData = new ProcessData();
-        private List<float> m_Pending = new List<float>();
+        private MultiStatProcessData m_ProcessData = new MultiStatProcessData();
+        private List<STATDATA> m_Pending = new List<STATDATA>();
         private double m_dbSecond = 1;
         private int m_nOverlap;
         private float m_fltInterval;
         private int m_nBlockIndex;
-        // 块起点间隔大于已到的数据时，下一块起点前还要跳过的点数
-        private int m_nSkip;
 
         public void Reset()
         {
             m_ProcessData.Reset();
             m_Pending.Clear();
             m_nBlockIndex = 0;
-            m_nSkip = 0;
         }
 
         /// <summary>
@@ -46,46 +44,30 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 取出源信号新数据凑成的完整统计块；没有完整块时返回空表
+        /// 取出统计源信号新到的值凑成的完整统计块(块末之后的值已到)；没有完整块时返回空表
         /// </summary>
         public List<statData> GetProcessData(Signal sourceSignal)
         {
             List<statData> blocks = new List<statData>();
-            float[] data = null;
-            if (m_ProcessData.GetProcessData(sourceSignal, ref data, 0, out int instantIndex, out List<DATAPOS> lstPos, out bool isContinue))
+            List<List<STATDATA>> stats;
+            m_ProcessData.SetSourceSignal(new List<Signal> { sourceSignal });
+            if (m_ProcessData.ProcessData(out stats))
             {
-                DATAPOS last = lstPos[lstPos.Count - 1];
-                int count = 0;
-                foreach (DATAPOS pos in lstPos)
-                    count += (int)pos.nPerDataCount;
-                for (int i = 0; i < count; i++)
-                {
-                    if (m_nSkip > 0)
-                        m_nSkip--;
-                    else
-                        m_Pending.Add(data[i]);
-                }
-                m_ProcessData.SetPosCount(instantIndex, last.nTotalDataPos + last.nPerDataCount);
+                STATDATA last = stats[0][stats[0].Count - 1];
+                m_Pending.AddRange(stats[0]);
+                m_ProcessData.SetPosCount(last.instantIndex, last.nSaveIndex);
             }
 
-            float sampleFreq = sourceSignal.GetSampleFreq();
-            int blockSize = Math.Max(1, (int)(m_dbSecond * sampleFreq));
-            int step = m_fltInterval > 0
-                ? Math.Max(1, (int)(m_fltInterval * sampleFreq))
-                : Math.Max(1, blockSize * (100 - m_nOverlap) / 100);
-            while (m_Pending.Count >= blockSize)
+            double step = m_fltInterval > 0 ? m_fltInterval : m_dbSecond * (100 - m_nOverlap) / 100;
+            while (step > 0 && m_Pending.Count > 0 && m_Pending[m_Pending.Count - 1].time >= m_nBlockIndex * step + m_dbSecond)
             {
+                double blockStart = m_nBlockIndex * step;
                 statData block = new statData();
                 block.BlockIndex = m_nBlockIndex++;
-                block.Data.AddRange(m_Pending.GetRange(0, blockSize));
-                blocks.Add(block);
-                if (step > m_Pending.Count)
-                {
-                    m_nSkip = step - m_Pending.Count;
-                    m_Pending.Clear();
-                    break;
-                }
-                m_Pending.RemoveRange(0, step);
+                block.Data.AddRange(m_Pending.Where(d => d.time > blockStart && d.time <= blockStart + m_dbSecond).Select(d => d.statValue));
+                if (block.Data.Count > 0)
+                    blocks.Add(block);
+                m_Pending.RemoveAll(d => d.time <= m_nBlockIndex * step);
             }
             return blocks;
         }

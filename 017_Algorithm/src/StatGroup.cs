@@ -19,7 +19,10 @@ namespace Algorithm
         public StatGroup()
         {
             m_GroupType = 9;
-            m_StatParam = new StatAlgParam();
+            // 有共用参数时新组取其副本；缺省统计项与块长同统计算法(最大、最小、平均、有效值，1024点)
+            m_StatParam = m_StaticParam != null ? m_StaticParam.Clone() : new StatAlgParam();
+            m_bools = 263;
+            m_nBlockSize = 1024;
         }
         /// <summary>
         /// Static, so it is shared by every StatGroup, unlike m_StatParam, which each group has its

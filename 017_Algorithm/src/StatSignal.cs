@@ -12,6 +12,17 @@ namespace Algorithm
 		private long m_StartPos;
 		//采集数量
 		private long m_DataCount;
+
+		public StatSignal()
+		{
+			m_DataBuffer = new DataBuffer(2);
+			m_SignalAttri = new StatAttri();
+			m_Header = new StatHeader();
+			m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_STAT;
+			m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+			m_SignalAttri.m_IsInside = false;
+			m_SignalAttri.m_IsStoreData = true;
+		}
   
 		/// <summary>
 		/// Only calculation types 0 and 2 use the statistics overlap percentage; other types fall

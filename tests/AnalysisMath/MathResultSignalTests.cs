@@ -7,6 +7,7 @@ using Xunit;
 using CorrelationGroup = AnalysisMath::Algorithm.CorrelationGroup;
 using OctaveAlgorithm = AnalysisMath::Algorithm.OctaveAlgorithm;
 using OctaveGroup = AnalysisMath::Algorithm.OctaveGroup;
+using StatGroup = AnalysisMath::Algorithm.StatGroup;
 using TorqueGroup = AnalysisMath::Algorithm.TorqueGroup;
 
 namespace Tests.AnalysisMathTests
@@ -85,6 +86,56 @@ namespace Tests.AnalysisMathTests
             Assert.Equal(2, max.ReadStatDataFromBuffer(0, 0, 10, out stats));
             Assert.Equal(new[] { 0.64, 1.28 }, stats.Select(s => Math.Round(s.time, 2)));
             Assert.InRange(stats[1].statValue, y[y.Length - 2] * 0.999f, y[y.Length - 2] * 1.001f);
+        }
+
+        // StatisticWindow.cb_Checked: a statistics step (type 9) linked to the ticked signal, no speed signal; the
+        // group's time then follows its block size.
+        static DHAlgorithm Tick(StatGroup group, Signal signal)
+        {
+            DHAlgorithm alg = group.CreateDHAlgorithm(9);
+            alg.LinkSignal(signal, null);
+            group.SetSecond(group.GetAnalysisBlockSize() / group.GetSampleFreq());
+            return alg;
+        }
+
+        // The statistics page as it opens (maximum, minimum, rms and mean of 1024-point blocks): a sine of amplitude 2
+        // gives each block's maximum 2 and rms √2, at the block's end. Its outputs come in LinkSignal's order.
+        [Fact]
+        public void StatisticsOfAChannelAreEachBlocksMaximumAndRmsAtItsEnd()
+        {
+            OnlineChannels mic = OnlineChannels.Microphone(1024f);
+            DHAlgorithm alg = Tick(mic.MathAnalysis.Create<StatGroup>(), mic.Signals[0]);
+            mic.Start();
+            mic.Feed(Sine(2, 50, 1024, 3072));
+
+            STATDATA[] max, rms;
+            Assert.Equal(3, alg.DesSignals[0].ReadStatDataFromBuffer(0, 0, 10, out max));
+            Assert.Equal(3, alg.DesSignals[2].ReadStatDataFromBuffer(0, 0, 10, out rms));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, max.Select(s => s.time));
+            Assert.All(max, s => Assert.Equal(2f, s.statValue, 3));
+            Assert.All(rms, s => Assert.Equal(Math.Sqrt(2), s.statValue, 3));
+        }
+
+        // Sections (2 s every 4 s) over the per-second maxima of a sine growing by 1 each second: the sections
+        // (0,2] and (4,6] hold the maxima 1, 2 and 5, 6; their maxima 2 and 6 stand at each interval's end.
+        [Fact]
+        public void SectionsOfAStatisticTakeItsValuesOfEachSectionOnceAnInterval()
+        {
+            OnlineChannels mic = OnlineChannels.Microphone(1024f);
+            DHAlgorithm perSecond = Tick(mic.MathAnalysis.Create<StatGroup>(), mic.Signals[0]);
+            StatGroup group = mic.MathAnalysis.Create<StatGroup>();
+            group.SetCalType(1);
+            group.SetAnalysisBlockSize(2048);
+            group.SetInterval(4);
+            DHAlgorithm alg = Tick(group, perSecond.DesSignals[0]);
+            mic.Start();
+            for (int second = 1; second <= 8; second++)
+                mic.Feed(Sine(second, 50, 1024, 1024));
+
+            STATDATA[] max;
+            Assert.Equal(2, alg.DesSignals[0].ReadStatDataFromBuffer(0, 0, 10, out max));
+            Assert.Equal(new[] { 4.0, 8.0 }, max.Select(s => s.time));
+            Assert.Equal(new[] { 2f, 6f }, max.Select(s => s.statValue));
         }
     }
 }
