@@ -19,6 +19,7 @@ namespace Algorithm
             obj = new object();
             commmonControler = new LineControler();
             expControler = new LineControler();
+            this.Closed += new System.EventHandler(DHWinWidth_Closed);
         }
     }
 }

@@ -17,6 +17,12 @@ namespace LORDELIX.UserControls
         /// </summary>
         OverViewEventArgs overViewEventArgs;
 
+        public LayoutView()
+        {
+            InitializeComponent();
+            overViewEventArgs = new OverViewEventArgs();
+        }
+
         private void cbIcon_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Null when nothing is selected or the selected item is not an Image, and that null is

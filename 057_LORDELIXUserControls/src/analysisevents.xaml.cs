@@ -10,6 +10,11 @@ namespace LORDELIX.UserControls
 	/// </summary>
 	public partial class AnalysisEvents : UserControl, IDisposable
 	{
+		public AnalysisEvents()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Empty body. The control holds nothing that needs releasing here.
 		/// </summary>
