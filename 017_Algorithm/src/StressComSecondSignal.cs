@@ -11,6 +11,16 @@ namespace Algorithm
     /// </summary>
     public class StressComSecondSignal : Signal
     {
+        public StressComSecondSignal()
+        {
+            m_SignalAttri = new StresComSecondAttri();
+            m_Header = new StresComHeader();
+            m_SignalAttri.m_SignalType = 99;
+            m_Header.m_SignalType = m_SignalAttri.m_SignalType;
+            m_DataBuffer = new DataBuffer(2);
+            m_SignalAttri.m_IsInside = false;
+            m_SignalAttri.m_IsStoreData = true;
+        }
 
         /// <summary>
         /// 取得通道信号的X轴单位

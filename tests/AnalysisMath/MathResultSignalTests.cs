@@ -19,7 +19,7 @@ namespace Tests.AnalysisMathTests
     [Collection("FuntionLib.Funtion")]
     public class MathResultSignalTests
     {
-        static float[] Sine(float amplitude, float freq, float sampleFreq, int count)
+        internal static float[] Sine(float amplitude, float freq, float sampleFreq, int count)
         {
             return Enumerable.Range(0, count).Select(i => (float)(amplitude * Math.Sin(2 * Math.PI * freq * i / sampleFreq))).ToArray();
         }
