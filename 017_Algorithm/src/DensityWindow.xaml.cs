@@ -18,6 +18,8 @@ namespace Algorithm
         public DensityWindow()
         {
             InitializeComponent();
+            this.MouseLeftButtonDown += new MouseButtonEventHandler(EditChannal_MouseLeftButtonDown);
+            ValidateBinding();
         }
 
         // 成分子声道输出名
@@ -394,7 +396,6 @@ namespace Algorithm
             mathLeftView.Dispose();
             dhPreview.Dispose();
 
-            // Detaching is harmless even if this handler was never attached.
             this.MouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(EditChannal_MouseLeftButtonDown);
 
             if (m_CurSignal != null)

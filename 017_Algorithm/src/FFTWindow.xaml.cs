@@ -17,6 +17,8 @@ namespace Algorithm
         public FFTWindow()
         {
             InitializeComponent();
+            this.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(EditChannal_MouseLeftButtonDown);
+            ValidBinding();
         }
 
         public delegate void GroupOperate(FFTGroup fftgroup);
@@ -177,8 +179,6 @@ namespace Algorithm
             this.nbStartFreq.ValueChanged -= new RoutedEventHandler(nbStartFreq_ValueChanged);
             this.nbEndFreq.ValueChanged -= new RoutedEventHandler(nbEndFreq_ValueChanged);
             this.nbZoomIn.ValueChanged -= new RoutedEventHandler(nbZoomIn_ValueChanged);
-            // The title-drag handler removed above is never attached in the code shown, and
-            // removing it has no effect when it is not attached.
             this.cmbFFTWeight.SelectionChanged -= new SelectionChangedEventHandler(cmbFFTWeight_SelectionChanged);
         }
 

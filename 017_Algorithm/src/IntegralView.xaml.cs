@@ -24,6 +24,9 @@ namespace Algorithm
             m_Items = new ObservableCollection<Algorithm.Integral.WpfIntegralAlgorithm>();
             InitializeComponent();
             m_ChannelDataGrid.ItemsSource = m_Items;
+            unitHeader.ClickItem += Unit_ClickItem;
+            rankcountHeader.ClickItem += RankCount_ClickItem;
+            smoothHeader.ClickItem += smoothHeader_ClickItem;
         }
 
         #region 变量定义

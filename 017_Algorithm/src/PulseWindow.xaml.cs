@@ -19,6 +19,7 @@ namespace Algorithm
         public PulseWindow()
         {
             InitializeComponent();
+            this.MouseLeftButtonDown += new MouseButtonEventHandler(FallWindow_MouseLeftButtonDown);
         }
 
         private PulseGroup m_Group = null;

@@ -15,6 +15,7 @@ namespace Algorithm
         public SmoothFilterWindow()
         {
             InitializeComponent();
+            this.MouseLeftButtonDown += new MouseButtonEventHandler(FallWindow_MouseLeftButtonDown);
         }
 
         //本对话框算法组，本对话框内算法的参数都是暂时性的，只有按确认时才赋值到真正算法组算法上。

@@ -20,6 +20,7 @@ namespace Algorithm
         public StatusLineWindow()
         {
             InitializeComponent();
+            Init();
         }
 
         private StatusLineGroup m_Group;

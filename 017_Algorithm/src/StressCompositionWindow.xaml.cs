@@ -24,6 +24,7 @@ namespace Algorithm
             m_AllSignal = new List<Signal>();
             m_LeftSignals = new ObservableCollection<WpfSignal>();
             m_RightSignals = new ObservableCollection<WpfSignal>();
+            isFirst = true;
             InitializeComponent();
             lbSourceItems.ItemsSource = m_LeftSignals;
             lbTargetItems.ItemsSource = m_RightSignals;
@@ -79,8 +80,7 @@ namespace Algorithm
             InitInputOutPutSignals();
             SetDefaultSelectItem();
             // isFirst is cleared before the rebuild. SetDefaultSelectItem, called earlier in Init,
-            // sees false and attaches the handlers itself, and AddEvent at the end then attaches
-            // them again.
+            // saw it set and left the handlers to AddEvent at the end.
             isFirst = false;
             InitDesSignalOfCurrentRight();
             InitLeftView();

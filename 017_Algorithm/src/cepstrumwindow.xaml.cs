@@ -22,6 +22,9 @@ namespace Algorithm
     public CepstrumWindow()
     {
       InitializeComponent();
+      this.MouseLeftButtonDown += this.FallWindow_MouseLeftButtonDown;
+      mathLeftView.btnpre.Click += btnpre_Click;
+      mathLeftView.btnback.Click += btnback_Click;
     }
 
     int SignalIndex = 0;
