@@ -16,8 +16,8 @@ namespace Algorithm
         public SweptWindow()
         {
             InitializeComponent();
-            _directions = new List<string> { "Ascending", "Descending", "Fast measurement" };
-            _sweptTypes = new List<string> { ObdeVio.MultiLanguage.GetText(1661), ObdeVio.MultiLanguage.GetText(1662) };
+            _directions = new List<string>(ObdeVio.MultiLanguage.GetText(5354).Split(';'));
+            _sweptTypes = new List<string>(ObdeVio.MultiLanguage.GetText(5353).Split(';'));
             _spectrumLines_LINE_TYPE = new int[] { 100, 200, 400, 1000, 2000, 5000, 10000 };
             _spectrumLines_LOG_TYPE = new int[] { 10, 20, 50, 100, 200 };
         }
