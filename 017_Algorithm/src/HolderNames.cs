@@ -123,7 +123,7 @@ namespace Algorithm
     public static class enumProcStatus { public const int STATUS_OFFLINE_PARSE = SignalAttri.SIGNAL_STATUS_OFFLINE; }
 
     // the SRS results' signal types, each named case setting the flag of its own result,
-    // and the response quantity (SRSParam.m_CalType: the window lists acceleration, then displacement)
+    // and the response quantity (SRSParam.m_CalType as SrsDataHelper.GetSrsData turns it: acceleration, pseudo-velocity, displacement)
     public static class SRS_TYPE
     {
         public const int SRS_PSRS = SIGNAL_TYPE.SIGNAL_TYPE_SRS_MAX;
@@ -132,8 +132,8 @@ namespace Algorithm
         public const int SRS_RSR = SIGNAL_TYPE.SIGNAL_TYPE_SRS_MAIN;
         public const int SRS_PSR = SIGNAL_TYPE.SIGNAL_TYPE_SRS_REMAIN;
         public const int SRS_G = 0;
-        public const int SRS_MOVE = 1;
-        public const int SRS_SPEED = 2;
+        public const int SRS_MOVE = 2;
+        public const int SRS_SPEED = 1;
     }
     // the order of a (frequency-domain) differential: once or twice, as CreateGroup("2_1"/"43_1", ...) sets it
     public static class E_DifferentialType

@@ -88,7 +88,7 @@ namespace Algorithm
             m_pNSR = false;
             m_pPSR = false;
             m_pRSR = false;
-            m_WindowParam = new WindowParam();
+            m_WindowParam = new WindowParam { m_nWinType = WIN_TYPE.WIN_TYPE_RECTANGLE };
         }
 
         /// <summary>
