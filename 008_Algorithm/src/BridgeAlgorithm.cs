@@ -164,7 +164,7 @@ namespace Algorithm
                         double[] tmptime = null;
                         onceReadDataCount = bridgeSignalInfo.Signal.ReadSerialDataFromBuffer(machineid,
                                 dataPos.nTotalDataPos, dataPos.nPerDataCount,
-                                ref tmpdata, ref tmptime);
+                                ref tmpdata, ref tmptime, true);
                         if (j == 0)
                         {
                             beforeRealCount = onceReadDataCount;

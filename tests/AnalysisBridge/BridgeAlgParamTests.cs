@@ -1,13 +1,27 @@
 extern alias AnalysisBridge;
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Algorithm;
 using ObdeVio;
+using Tests.AnalysisManageTests;
 using Xunit;
+using BridgeAlgorithm = AnalysisBridge::Algorithm.BridgeAlgorithm;
 using BridgeAlgParam = AnalysisBridge::Algorithm.BridgeAlgParam;
+using BridgeGroup = AnalysisBridge::Algorithm.BridgeGroup;
+using BridgePlugin = AnalysisBridge::Algorithm._AnalysisPlugin;
+using SendUDPData = AnalysisBridge::Algorithm.SendUDPData;
 
 namespace Tests.AnalysisBridgeTests
 {
+    [Collection("FuntionLib.Funtion")]
     public class BridgeAlgParamTests
     {
         static Signal Chn(int machine, int chn)
@@ -35,6 +49,68 @@ namespace Tests.AnalysisBridgeTests
             Assert.Equal(9000, param.TargetPort);
             Assert.Equal(new[] { a, b }, param.GetAllSignal());
             Assert.Equal(new[] { 102, 201 }, param.GetAllOutputSignalinfo().ConvertAll(i => i.SensorID));
+        }
+
+        // Two channels of the online AnalysisManage (64 Hz, 2 × 16 samples) go out through the group of the analysis from
+        // the plug-in class the shipped list names (its copy in Imports/ would load as a second assembly here), started
+        // as the panel's OK does (BridgePanel.btnOK_Click), to a listener on loopback: every reading arrives with its
+        // sensor, its value and its time, 15.625 ms apart.
+        [Fact]
+        public void OnlineReadingsArePostedWithTheirValuesAndTimes()
+        {
+            OnlineChannels chans = new OnlineChannels(64f, "a", "b");
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            HttpListener server = new HttpListener();
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            // the channels are numbered from 1: OutChannel1 and 2 (indexes 1 and 2) are theirs
+            File.WriteAllText(Path.Combine(Utility.CfgDir, "MapBridge.ini"),
+                "[System]\r\nTargetHostIp=127.0.0.1\r\nTargetPort=" + port + "\r\n" +
+                "[MachineInfo]\r\nMachineCount=1\r\nMachine0=" + chans.Signals[0].GetMachineID() + "\r\n" +
+                "[OutMachine0]\r\nChannelCount=3\r\nOutChannel1=101\r\nOutChannel2=102\r\n" +
+                "[OutputSignalPack]\r\nPackDefine0=1,2\r\n");
+            Analysis bridge = chans.Join(new BridgePlugin().GetAnalysis(chans.Manage.m_AnalysisPluginManage.m_CfgNode));
+            BridgeGroup group = (BridgeGroup)bridge.CreateGroup(0);
+            group.ReadDataFromFile(chans.Signals.ConvertAll(s => (Signal)s));
+            group.CancelUDP();
+            group.InitPackage();
+            group.UpdateGroup();
+            // the sender's thread start holds a WPF MessageBox, which Mono cannot load: all is prepared before it, and
+            // its send loop runs here as that thread would
+            try { chans.Start(); }
+            catch (FileNotFoundException) { }
+            SendUDPData sender = ((BridgeAlgorithm)group.Algorithms[0]).m_SendUDPData;
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(SendUDPData).GetField("m_bThreadStop", flags).SetValue(sender, false);
+            new Thread(() => typeof(SendUDPData).GetMethod("SendRealTimeData", flags).Invoke(sender, null)) { IsBackground = true }.Start();
+            for (int n = 0; n < 32; n += 16)
+                chans.Feed(Enumerable.Range(n, 16).SelectMany(i => new[] { 0.5f * i, 10f - i }).ToArray());
+
+            List<string[]> readings = new List<string[]>();
+            while (readings.Count < 64)
+            {
+                Task<HttpListenerContext> post = server.GetContextAsync();
+                Assert.True(post.Wait(5000));
+                using (StreamReader body = new StreamReader(post.Result.Request.InputStream))
+                    readings.AddRange(body.ReadToEnd().Substring("username=".Length).Split('@').Select(r => r.Split(',')));
+                post.Result.Response.Close();
+            }
+            group.CancelUDP();
+            server.Stop();
+
+            Func<string[], double> ms = r => DateTime.ParseExact(r[1], "yyyyMMddHHmmssfff", CultureInfo.InvariantCulture).Ticks / 1e4;
+            string[][] a = readings.Where(r => r[0] == "101").ToArray(), b = readings.Where(r => r[0] == "102").ToArray();
+            Assert.Equal(32, a.Length);
+            for (int i = 0; i < 32; i++)
+            {
+                Assert.Equal(0.5 * i, double.Parse(a[i][2]));
+                Assert.Equal(10 - i, double.Parse(b[i][2]));
+                Assert.Equal(a[i][1], b[i][1]);
+                Assert.InRange(ms(a[i]) - ms(a[0]), i * 15.625 - 1, i * 15.625 + 1);
+            }
         }
     }
 }
