@@ -13,11 +13,7 @@ using Algorithm;
 using ObdeVio;
 using Tests.AnalysisManageTests;
 using Xunit;
-using BridgeAlgorithm = AnalysisBridge::Algorithm.BridgeAlgorithm;
 using BridgeAlgParam = AnalysisBridge::Algorithm.BridgeAlgParam;
-using BridgeGroup = AnalysisBridge::Algorithm.BridgeGroup;
-using BridgePlugin = AnalysisBridge::Algorithm._AnalysisPlugin;
-using SendUDPData = AnalysisBridge::Algorithm.SendUDPData;
 
 namespace Tests.AnalysisBridgeTests
 {
@@ -51,13 +47,14 @@ namespace Tests.AnalysisBridgeTests
             Assert.Equal(new[] { 102, 201 }, param.GetAllOutputSignalinfo().ConvertAll(i => i.SensorID));
         }
 
-        // Two channels of the online AnalysisManage (64 Hz, 2 × 16 samples) go out through the group of the analysis from
-        // the plug-in class the shipped list names (its copy in Imports/ would load as a second assembly here), started
+        // Two channels of the online AnalysisManage (64 Hz, 2 × 16 samples) go out through the group of the listed
+        // plug-in's analysis, started
         // as the panel's OK does (BridgePanel.btnOK_Click), to a listener on loopback: every reading arrives with its
         // sensor, its value and its time, 15.625 ms apart.
         [Fact]
         public void OnlineReadingsArePostedWithTheirValuesAndTimes()
         {
+            File.Copy(Path.Combine(Utility.BaseDir, "AnalysisBridge.dll"), OnlineChannels.TestImportsDir + "AnalysisBridge.dll", true);
             OnlineChannels chans = new OnlineChannels(64f, "a", "b");
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -72,8 +69,9 @@ namespace Tests.AnalysisBridgeTests
                 "[MachineInfo]\r\nMachineCount=1\r\nMachine0=" + chans.Signals[0].GetMachineID() + "\r\n" +
                 "[OutMachine0]\r\nChannelCount=3\r\nOutChannel1=101\r\nOutChannel2=102\r\n" +
                 "[OutputSignalPack]\r\nPackDefine0=1,2\r\n");
-            Analysis bridge = chans.Join(new BridgePlugin().GetAnalysis(chans.Manage.m_AnalysisPluginManage.m_CfgNode));
-            BridgeGroup group = (BridgeGroup)bridge.CreateGroup(0);
+            Analysis bridge = chans.JoinPlugin("6E494663-1894-4DC9-B090-0051D76DE31E");
+            // the listed plug-in loads as its own copy of the types this test names: its group is reached by name
+            dynamic group = bridge.CreateGroup(0);
             group.ReadDataFromFile(chans.Signals.ConvertAll(s => (Signal)s));
             group.CancelUDP();
             group.InitPackage();
@@ -82,10 +80,10 @@ namespace Tests.AnalysisBridgeTests
             // its send loop runs here as that thread would
             try { chans.Start(); }
             catch (FileNotFoundException) { }
-            SendUDPData sender = ((BridgeAlgorithm)group.Algorithms[0]).m_SendUDPData;
+            object sender = group.Algorithms[0].m_SendUDPData;
             BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            typeof(SendUDPData).GetField("m_bThreadStop", flags).SetValue(sender, false);
-            new Thread(() => typeof(SendUDPData).GetMethod("SendRealTimeData", flags).Invoke(sender, null)) { IsBackground = true }.Start();
+            sender.GetType().GetField("m_bThreadStop", flags).SetValue(sender, false);
+            new Thread(() => sender.GetType().GetMethod("SendRealTimeData", flags).Invoke(sender, null)) { IsBackground = true }.Start();
             for (int n = 0; n < 32; n += 16)
                 chans.Feed(Enumerable.Range(n, 16).SelectMany(i => new[] { 0.5f * i, 10f - i }).ToArray());
 
