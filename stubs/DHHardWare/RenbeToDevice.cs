@@ -6,7 +6,8 @@
 // manages, the output port that receives the announced output channels and the data blocks
 // sent to them, and what HardWareUser's Init and start hand it: the client serial number, demo
 // status, camera list, store type and the channel groups (the GroupChannelManage xml it is sent
-// and hands back). It is connected to its machine once initialised; no other client controls it.
+// and hands back), and the channels' zero values (none set). It is connected to its machine once
+// initialised; no other client controls it.
 using System.Collections.Generic;
 using AxDHHardWareLib;
 
@@ -122,6 +123,14 @@ namespace DHHardWare
         {
             xml = string.Join(",", m_lstManagedMachine);
             bMultiHardWareManage = m_lstManagedMachine.Count > 1 ? 1 : 0;
+        }
+
+        /// <summary>
+        /// 设备保存的通道零点值：没有设过零点，不返回通道
+        /// </summary>
+        public override void GetAllChannelZeroValue(out string strBalanceData)
+        {
+            strBalanceData = "";
         }
 
         public class OutBlock
