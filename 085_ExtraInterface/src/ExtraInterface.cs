@@ -83,17 +83,61 @@ namespace ExtraInterface
         }
 
         /// <summary>
-        /// Builds one buffer per distinct machine/channel pair; a later signal with a pair already
-        /// seen is ignored, so the first signal's sample rate decides the wrap size.
+        /// 有配置文件时读入通道、采集机的编号并连接 DauCom
+        /// </summary>
+        public static void Connect()
+        {
+            if (m_da != null || !File.Exists(ConfigFilePath))
+                return;
+            LoadXmlInfo();
+            m_da = new DauAuto();
+            dauConnect(InstanceName);
+        }
+
+        /// <summary>
+        /// 通道的新数据装入其一秒的缓冲，每满一秒以配置文件中的通道编号发出
+        /// </summary>
+        private static void Signal_EventDataChanged(object sender, DataChangedEventArgs e)
+        {
+            Signal signal = e.datachangesignal;
+            DataInfoDeal dataInfo = GetDataInfoDeal(signal);
+            float[] data = null;
+            int instantIndex;
+            List<DATAPOS> lstPos;
+            bool isContinue;
+            if (dataInfo == null || !dataInfo.m_ProcessData.GetProcessData(signal, ref data, 0, out instantIndex, out lstPos, out isContinue))
+                return;
+            dataInfo.m_ProcessData.SetPosCount(instantIndex, lstPos[lstPos.Count - 1].nTotalDataPos + lstPos[lstPos.Count - 1].nPerDataCount);
+            int offset = 0;
+            foreach (DATAPOS pos in lstPos)
+            {
+                if (dataInfo.m_BlockData.FillData(pos.nTotalDataPos, data, pos.nPerDataCount, offset) > 0)
+                {
+                    float[] block = dataInfo.m_BlockData.GetProcessBlockData()[0];
+                    string t0 = DateTime.FromBinary(signal.GetStartSampleTime(instantIndex)).AddSeconds(dataInfo.m_BlockData.GetStartBlockIndex()).ToString("yyyy-MM-dd HH:mm:ss.fff");
+                    sendData(GetChannelIdInfo(dataInfo.MachineId, dataInfo.ChannelId), signal.GetUnit(), t0, (1 / signal.GetSampleFreq()).ToString(), block.Length, string.Join(",", block));
+                }
+                offset += (int)pos.nPerDataCount;
+            }
+        }
+
+        /// <summary>
+        /// Builds one buffer per distinct machine/channel pair while connected, fed as its signal's data
+        /// change; a later signal with a pair already seen is ignored, so the first signal's sample rate
+        /// decides the wrap size.
         /// </summary>
         public static void InitDataInfoDeal(List<Signal> lstSignal)
         {
             m_LstDataInfoDeal.Clear();
+            if (!m_IsConnect)
+                return;
             foreach (Signal signal in lstSignal)
             {
+                signal.EventDataChanged -= Signal_EventDataChanged;
                 bool isExist = IsExistDataInfoDeal(signal.GetMachineID(), signal.GetMacChnID());
                 if (!isExist)
                 {
+                    signal.EventDataChanged += Signal_EventDataChanged;
                     DataInfoDeal dataInfo = new DataInfoDeal();
                     dataInfo.m_ProcessData = new ProcessData();
                     dataInfo.MachineId = signal.GetMachineID();

@@ -226,6 +226,7 @@ namespace LorveRa
                     int errorCode;
                     m_HardWareControl.SetStoreType(hwRebackMode, out errorCode);
                 }
+                ExtraInterface.ExtraInterface.InitDataInfoDeal(m_OnLineAnalysisTime.GetAllDesSignals());
                 int nStartResult;
                 m_HardWareControl.StartSample(startparam.m_strRunName, m_nInstantIndex, startparam.m_nBlockSize, out nStartResult);
                 // The hardware reports success as the value 1; any other result makes this method

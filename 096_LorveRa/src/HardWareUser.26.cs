@@ -54,6 +54,7 @@ namespace LorveRa
         private void InitInterface()
         {
             ExtraInterface.ExtraInterface.HardWareCtl = this;
+            ExtraInterface.ExtraInterface.Connect();
         }
 
         /// <summary>
