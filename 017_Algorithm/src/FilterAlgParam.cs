@@ -44,15 +44,16 @@ namespace Algorithm
 
         public FilterAlgParam()
         {
-            // 缺省值：树中无处记载，按各调用处的用法选定
+            // 缺省值：四个边频取 FilterUser.Init 的缺省(设计要求四者都大于0，低通高通也不例外)，
+            // 其余树中无处记载，按各调用处的用法选定
             m_nDesignType = 0;
             m_nFilterMode = 0;
             m_nFilterType = 0;
             m_nRank = 4;
-            m_fltPassUpFreq = 0;
-            m_fltPassLowFreq = 0;
-            m_fltBandUpFreq = 0;
-            m_fltBandLowFreq = 0;
+            m_fltPassUpFreq = 200;
+            m_fltPassLowFreq = 100;
+            m_fltBandUpFreq = 160;
+            m_fltBandLowFreq = 140;
             m_fltApass = 1;
             m_fltAstop = 40;
         }

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace Algorithm
 {
     /// <summary>
-    /// IIR(无限脉冲)滤波参数面板：滤波方式、类型、阶数、通带频率、通带波纹和阻带衰减，
+    /// IIR(无限脉冲)滤波参数面板：滤波方式、类型、阶数、四个边频、通带波纹和阻带衰减，
     /// 改动直接写入滤波组并发出 updata 通知
     /// </summary>
     public partial class IIR : UserControl, IFilterUserControl, IDisposable
@@ -39,6 +39,8 @@ namespace Algorithm
                 cmbFilterType.SelectedIndex = type;
             nbRank.Value = m_filterGroup.GetRank();
             nbPassDown.Value = m_filterGroup.GetPssLowFreq();
+            nbBandDown.Value = m_filterGroup.GetBandLowFreq();
+            nbBandUp.Value = m_filterGroup.GetBandUpFreq();
             nbPassUp.Value = m_filterGroup.GetPssUpFreq();
             nbAPass.Value = m_filterGroup.GetAPass();
             nbAStop.Value = m_filterGroup.GetAstop();
@@ -68,6 +70,8 @@ namespace Algorithm
             cmbFilterType.SelectionChanged += cmbFilterType_SelectionChanged;
             nbRank.ValueChanged += nbRank_ValueChanged;
             nbPassDown.ValueChanged += nbPassDown_ValueChanged;
+            nbBandDown.ValueChanged += nbBand_ValueChanged;
+            nbBandUp.ValueChanged += nbBand_ValueChanged;
             nbPassUp.ValueChanged += nbPassUp_ValueChanged;
             nbAPass.ValueChanged += nbAPass_ValueChanged;
             nbAStop.ValueChanged += nbAStop_ValueChanged;
@@ -79,17 +83,22 @@ namespace Algorithm
             cmbFilterType.SelectionChanged -= cmbFilterType_SelectionChanged;
             nbRank.ValueChanged -= nbRank_ValueChanged;
             nbPassDown.ValueChanged -= nbPassDown_ValueChanged;
+            nbBandDown.ValueChanged -= nbBand_ValueChanged;
+            nbBandUp.ValueChanged -= nbBand_ValueChanged;
             nbPassUp.ValueChanged -= nbPassUp_ValueChanged;
             nbAPass.ValueChanged -= nbAPass_ValueChanged;
             nbAStop.ValueChanged -= nbAStop_ValueChanged;
         }
 
         /// <summary>
-        /// 低通、高通只有一个截止频率；带通、带阻还有上限频率
+        /// 低通、高通只用两个边频；带通、带阻四个都用
         /// </summary>
         private void ShowFilterMode(int mode)
         {
             Visibility upper = mode >= 2 ? Visibility.Visible : Visibility.Hidden;
+            txt3.Visibility = upper;
+            nbBandUp.Visibility = upper;
+            txthz3.Visibility = upper;
             txt2.Visibility = upper;
             nbPassUp.Visibility = upper;
             txthz.Visibility = upper;
@@ -117,6 +126,13 @@ namespace Algorithm
         private void nbPassDown_ValueChanged(object sender, RoutedEventArgs e)
         {
             m_filterGroup.SetPssLowFreq((float)nbPassDown.Value);
+            Update();
+        }
+
+        private void nbBand_ValueChanged(object sender, RoutedEventArgs e)
+        {
+            m_filterGroup.SetBandLowFreq((float)nbBandDown.Value);
+            m_filterGroup.SetBandUpFreq((float)nbBandUp.Value);
             Update();
         }
 

@@ -114,19 +114,6 @@ namespace Tests.AnalysisMathTests
             Assert.InRange(real[50], -0.001f, 0.001f);
         }
 
-        // Integral of a 10 Hz cosine of 1 m/s² (the filters pass 10 Hz): a sine of amplitude
-        // 1/(2π·10) = 0.0159.
-        [Fact]
-        public void IntegralOfACosineIsTheSineOverOmega()
-        {
-            Signal source = Channel(i => Math.Cos(2 * Math.PI * 10 * i / 1000.0));
-            DHAlgorithm alg = NewGroup("IntegralGroup").CreateDHAlgorithm(1);
-            alg.LinkSignal(source);
-            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
-            float[] y = Read(alg.DesSignals[0], 1000);
-            Assert.InRange(y.Skip(500).Max(), 0.0150, 0.0168);
-        }
-
         // 1000 Hz resampled to 500 Hz: half the samples, on a sine of the same amplitude.
         [Fact]
         public void ResamplingHalvesTheRateAndKeepsTheWave()
@@ -142,19 +129,6 @@ namespace Tests.AnalysisMathTests
             Assert.Equal(500f, alg.DesSignals[0].GetSampleFreq());
             Assert.Equal(1.0, y.Skip(100).Take(300).Max(), 1);
             Assert.Equal(-1.0, y.Skip(100).Take(300).Min(), 1);
-        }
-
-        // A sine of amplitude 2 against an alarm level of 1: one rising crossing above 1 and one
-        // falling below -1 in each of its 2 periods.
-        [Fact]
-        public void AlarmMarksEachCrossingOfTheLevel()
-        {
-            Signal source = Channel(i => 2 * Math.Sin(2 * Math.PI * 2 * i / 1000.0));
-            AnalysisMath::Algorithm.AlarmAlgorithm alg = (AnalysisMath::Algorithm.AlarmAlgorithm)NewGroup("AlarmGroup").CreateDHAlgorithm(30);
-            alg.LinkSignal(source);
-            alg.SetAlaramValue(1f);
-            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
-            Assert.Equal(4, alg.DesSignals[0].GetAllStatData().Count);
         }
 
         // A live 5-point moving average of a ramp lags it by 2 samples once its window is full.

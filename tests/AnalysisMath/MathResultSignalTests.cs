@@ -4,7 +4,10 @@ using System.Linq;
 using Algorithm;
 using Tests.AnalysisManageTests;
 using Xunit;
+using AlarmAlgorithm = AnalysisMath::Algorithm.AlarmAlgorithm;
+using AlarmGroup = AnalysisMath::Algorithm.AlarmGroup;
 using CorrelationGroup = AnalysisMath::Algorithm.CorrelationGroup;
+using IntegralGroup = AnalysisMath::Algorithm.IntegralGroup;
 using OctaveAlgorithm = AnalysisMath::Algorithm.OctaveAlgorithm;
 using OctaveGroup = AnalysisMath::Algorithm.OctaveGroup;
 using StatGroup = AnalysisMath::Algorithm.StatGroup;
@@ -22,6 +25,47 @@ namespace Tests.AnalysisMathTests
         internal static float[] Sine(float amplitude, float freq, float sampleFreq, int count)
         {
             return Enumerable.Range(0, count).Select(i => (float)(amplitude * Math.Sin(2 * Math.PI * freq * i / sampleFreq))).ToArray();
+        }
+
+        // Acceleration 1·sin 2π·10t m/s² at 1000 Hz integrated once or twice, as AnalysisMath.CreateGroup makes "1_1"
+        // and "1_2", IntegralWindow.Signal_Checked links the channel and its smoothing box (the 0.3 Hz high pass that
+        // takes out the drift) is ticked: settled after 15 s, the velocity's amplitude 1/(2π·10) = 15.915 mm/s and the
+        // displacement's 1/(2π·10)² = 0.2533 mm.
+        [Theory]
+        [InlineData(1, 0.015915)]
+        [InlineData(2, 0.0002533)]
+        public void IntegralOfAnAccelerationSineIsItsVelocityOrDisplacement(int type, double amplitude)
+        {
+            OnlineChannels channels = new OnlineChannels(1000f, "acc");
+            IntegralGroup group = channels.MathAnalysis.Create<IntegralGroup>();
+            group.SetIntegralType(type);
+            DHAlgorithm alg = group.CreateDHAlgorithm(1);
+            alg.LinkSignal(new Signal[] { channels.Signals[0] });
+            group.SetIsSmooth(true);
+            channels.Start();
+            channels.Feed(Sine(1, 10, 1000, 15000));
+
+            float[] y = null, x = null;
+            Assert.Equal(15000, alg.DesSignals[0].ReadSerialDataFromBuffer(0, 0, 15000, ref y, ref x, false));
+            Assert.Equal(amplitude, FilterAlgorithmTests.Amplitude(y, 10), amplitude * 0.002);
+        }
+
+        // 10·sin 2π·0.25t at 100 Hz, its channel chosen in AlarmWindow (CreateAlarmAlgorithm, LinkSignal) and the
+        // level 8 typed in (SetAlaramValue): the first samples past ±8 at 0.6, 2.6, 4.6 and 6.6 s, ±8.0902.
+        [Fact]
+        public void AlarmMarksTheFirstSamplePastTheLevelEachWay()
+        {
+            OnlineChannels channels = new OnlineChannels(100f, "channel");
+            AlarmAlgorithm alg = channels.MathAnalysis.Create<AlarmGroup>().CreateAlarmAlgorithm();
+            alg.LinkSignal(new Signal[] { channels.Signals[0] });
+            alg.SetAlaramValue(8);
+            channels.Start();
+            channels.Feed(Sine(10, 0.25f, 100, 800));
+
+            STATDATA[] alarms;
+            Assert.Equal(4, alg.DesSignals[0].ReadStatDataFromBuffer(0, 0, 10, out alarms));
+            Assert.Equal(new[] { 0.6, 2.6, 4.6, 6.6 }, alarms.Select(a => Math.Round(a.time, 3)));
+            Assert.Equal(new[] { 8.0902, -8.0902, 8.0902, -8.0902 }, alarms.Select(a => Math.Round(a.statValue, 4)));
         }
 
         // A shaft of 50 mm, E 200 GPa, Poisson 0.3 as the torque page sets them: each µε of shear strain gives
