@@ -90,12 +90,12 @@ namespace Algorithm
             base.SaveAlgorithm(node);
         }
         /// <summary>
-        /// Types above 2 expect "min;max" with min less than max, e.g. "-5;5"; types 1 and 2 expect
-        /// one threshold. Bad input leaves the current limits unchanged.
+        /// Types above 2 expect "min,max" as the panel writes it, with min less than max, e.g.
+        /// "-5,5"; types 1 and 2 expect one threshold. Bad input leaves the current limits unchanged.
         /// </summary>
         void GetAlarmVal(String strAllInfo)
         {
-            string[] alldata = strAllInfo.Split(new char[] { ';' });
+            string[] alldata = strAllInfo.Split(new char[] { ',' });
             int nAlarmType = alarmInfo.GetAlarmTypeVal();
             if (nAlarmType > 2)
             {

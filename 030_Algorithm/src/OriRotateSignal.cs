@@ -79,6 +79,29 @@ namespace Algorithm
             base.UpdateSignalAttri(channel, group, bUpdate);
             UpdateHardSignalAttri(GetRenneliaAttri(), (HardwareChnHeader)m_Header, channel, group, bUpdate,
                 (int)DHSignalType.SignalType_Rennelia, channel.IsExtraRotateChn());
+            RenneliaChnParam param = channel.m_MeasureInfo as RenneliaChnParam;
+            if (param != null)
+            {
+                GetRenneliaAttri().m_fltDiameter = param.m_fltDiameter;
+                GetRenneliaAttri().m_fltTrigValue = param.m_fltTrigValue;
+            }
+        }
+
+        /// <summary>
+        /// 转速通道的直径(毫米)和启动触发值，如速度里程由转速换算车速
+        /// </summary>
+        public override bool GetParamValue(string paramName, object param, out object value)
+        {
+            switch (paramName)
+            {
+                case QueryParamName.ROTATE_METER:
+                    value = GetRenneliaAttri().m_fltDiameter;
+                    return true;
+                case QueryParamName.ROTATE_TRIGVALUE:
+                    value = GetRenneliaAttri().m_fltTrigValue;
+                    return true;
+            }
+            return base.GetParamValue(paramName, param, out value);
         }
 
         /// <summary>

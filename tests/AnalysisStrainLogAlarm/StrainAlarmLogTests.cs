@@ -21,14 +21,21 @@ namespace Tests.AnalysisStrainLogAlarmTests
             return alg;
         }
 
+        // The panel's row for an outside-window alarm of -8..8 holds the limits as it writes them back,
+        // "-8,8" (MainPanel.GetWpfSignalAlarmInfo); saved and reopened, the channel alarms outside -8..8 again.
         [Fact]
         public void SavedAlarmsGiveAThresholdOrAWindow()
         {
             Assert.Equal(400f, Load(WpfSignal.HIGH_ALARM_TYPE_STR, "400").YuZhi);
-            StrainAlarmLogAlgorithm window = Load(WpfSignal.WINDOWOUT_ALARM_TYPE_STR, "-5;5");
-            Assert.Equal(-5f, window.LowLimite);
-            Assert.Equal(5f, window.UpLimite);
-            Assert.Equal(WpfSignal.WINDOWOUT_ALARM_TYPE_STR, window.GetWpfSignal().AlarmType);
+            StrainAlarmLogAlgorithm alg = new StrainAlarmLogAlgorithm();
+            alg.SetWpfSignal(new WpfSignal(alg) { AlarmType = WpfSignal.WINDOWOUT_ALARM_TYPE_STR, AlarmInfo = "-8,8" });
+            XmlElement node = new XmlDocument().CreateElement("Algorithm");
+            alg.SaveAlgorithm(node);
+            StrainAlarmLogAlgorithm window = new StrainAlarmLogAlgorithm();
+            window.LoadDHAlgorithm(node, Path.GetTempPath(), false, false);
+            Assert.Equal(-8f, window.LowLimite);
+            Assert.Equal(8f, window.UpLimite);
+            Assert.Equal(WpfSignal.WINDOWOUT_ALARM_TYPE, window.GetWpfSignal().GetAlarmTypeVal());
         }
 
         // A window whose low limit is not below its high limit, or a threshold given as a window,
@@ -36,10 +43,10 @@ namespace Tests.AnalysisStrainLogAlarmTests
         [Fact]
         public void AReversedWindowOrAWindowForAThresholdIsIgnored()
         {
-            StrainAlarmLogAlgorithm reversed = Load(WpfSignal.WINDOWIN_ALARM_TYPE_STR, "5;-5");
+            StrainAlarmLogAlgorithm reversed = Load(WpfSignal.WINDOWIN_ALARM_TYPE_STR, "8,-8");
             Assert.Equal(0f, reversed.LowLimite);
             Assert.Equal(1f, reversed.UpLimite);
-            Assert.Equal(0f, Load(WpfSignal.LOW_ALARM_TYPE_STR, "1;2").YuZhi);
+            Assert.Equal(0f, Load(WpfSignal.LOW_ALARM_TYPE_STR, "1,2").YuZhi);
         }
     }
 }
