@@ -830,7 +830,7 @@ namespace Algorithm
                             float[] soundP = null;
                             float[] finalP = null;
                             //计算动态声学量
-                            AcousticsFunc.CalcLoudAndSharp(floats, floats.Length, 70f, GetSampleFreq(), 0, ref ld,
+                            AcousticsFunc.CalcLoudAndSharp(floats, floats.Length, (float)(20 * Math.Log10(1e6 / GroupParameters.m_fltBaseSoundPress)), GetSampleFreq(), 0, ref ld,
                                 ref sp, out specficLD,
                                 out soundP, out finalP);
                             seFunc.Calc(floats);
