@@ -1,10 +1,8 @@
-extern alias AnalysisAcoustics;
 using System;
 using System.Linq;
 using Algorithm;
 using Tests.AnalysisManageTests;
 using Xunit;
-using AcousticsPlugin = AnalysisAcoustics::Algorithm._AnalysisPlugin;
 
 namespace Tests.AnalysisAcousticsTests
 {
@@ -17,7 +15,7 @@ namespace Tests.AnalysisAcousticsTests
         public void A1kHzToneAt40dBIsOneSone()
         {
             OnlineChannels mic = OnlineChannels.Microphone(12800f);
-            Analysis acoustics = mic.Join(new AcousticsPlugin().GetAnalysis(mic.Manage.m_AnalysisPluginManage.m_CfgNode));
+            Analysis acoustics = mic.JoinPlugin("4735A532-3D51-4356-9EBA-BEB2F7A13611");
             DHAlgorithm alg = acoustics.CreateGroup(5).CreateDHAlgorithm(3);
             alg.LinkSignal(new Signal[] { mic.Signals[0] });
             mic.Start();

@@ -1,26 +1,23 @@
-extern alias AnalysisAcoustics;
 using System;
 using Algorithm;
 using Tests.AnalysisManageTests;
 using Tests.AnalysisMathTests;
 using Xunit;
-using AcousticsPlugin = AnalysisAcoustics::Algorithm._AnalysisPlugin;
-using SoundPressGroup = AnalysisAcoustics::Algorithm.SoundPressGroup;
 
 namespace Tests.AnalysisAcousticsTests
 {
     [Collection("FuntionLib.Funtion")]
     public class SoundPressOnlineTests
     {
-        // The acoustics analysis from the plug-in class the shipped list names (its copy in Imports/ would load as a second
-        // assembly here). A new sound-pressure group set to 1/1 octave with A weighting takes the microphone as its page
+        // The acoustics analysis of the shipped list, its group reached by name (the plug-in loads as its own copy of the
+        // types this test names). A new sound-pressure group set to 1/1 octave with A weighting takes the microphone as its page
         // does (SPGroupEdit): 70.97 dB at 250 Hz less 8.6 dB(A), 90.97 dB(A) at 1 kHz and overall.
         [Fact]
         public void TwoTonesGiveTheirAWeightedOctaveAndOverallLevels()
         {
             OnlineChannels mic = OnlineChannels.Microphone(12800f);
-            Analysis acoustics = mic.Join(new AcousticsPlugin().GetAnalysis(mic.Manage.m_AnalysisPluginManage.m_CfgNode));
-            SoundPressGroup group = (SoundPressGroup)acoustics.CreateGroup(3);
+            Analysis acoustics = mic.JoinPlugin("4735A532-3D51-4356-9EBA-BEB2F7A13611");
+            dynamic group = acoustics.CreateGroup(3);
             group.OctaveType = OCTAVE_TYPE.TYPE_ONE_OCTAVE;
             group.WeightType = WEIGHT_TYPE.WEIGHT_TYPE_A;
             DHAlgorithm alg = group.CreateDHAlgorithm(0);

@@ -54,7 +54,6 @@ namespace Tests.AnalysisBridgeTests
         [Fact]
         public void OnlineReadingsArePostedWithTheirValuesAndTimes()
         {
-            File.Copy(Path.Combine(Utility.BaseDir, "AnalysisBridge.dll"), OnlineChannels.TestImportsDir + "AnalysisBridge.dll", true);
             OnlineChannels chans = new OnlineChannels(64f, "a", "b");
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
