@@ -182,12 +182,11 @@ namespace Algorithm
 
         /// <summary>
         /// 5928W的周期测量通道：只在周期结束的点给出计数，其余点计数为0，
-        /// 这些点沿用上一个转速(包的第一个点之前没有转速时为0)
+        /// 这些点沿用上一个转速(fltLast：调用者跨包保存的上一个转速，采样开始时为0)
         /// </summary>
-        public static void PickRenneliaValue5928W(int nSaveType, long nHardwareFreq, int nChannelCount, int nChannel, int nCount, byte[] buffer, int nOffset, float[] lstData, int nDesOffset)
+        public static void PickRenneliaValue5928W(int nSaveType, long nHardwareFreq, int nChannelCount, int nChannel, int nCount, byte[] buffer, int nOffset, float[] lstData, int nDesOffset, ref float fltLast)
         {
             int nBytes = GetSaveTypeBytes(nSaveType);
-            float fltLast = 0;
             for (int i = 0; i < nCount; i++)
             {
                 float fltValue = PeriodToRennelia(nHardwareFreq, ReadRawValue(nSaveType, buffer, nOffset + (i * nChannelCount + nChannel) * nBytes));

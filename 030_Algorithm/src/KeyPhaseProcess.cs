@@ -20,6 +20,7 @@ namespace Algorithm
         private int m_nSaveIndex;
         private long m_nLastEdgePos;        //上一个脉冲的位置，-1为还没有
         private bool m_bHigh;               //当前是否在高电平
+        private float m_fltLastRennelia;    //5928W上一个转速，跨包沿用
 
         /// <summary>
         /// 采样开始前重置脉冲检测的状态
@@ -33,6 +34,7 @@ namespace Algorithm
             m_nSaveIndex = 0;
             m_nLastEdgePos = -1;
             m_bHigh = false;
+            m_fltLastRennelia = 0;
         }
 
         private void SaveSpeed(int nInstantIndex, double dbTime, float fltSpeed)
@@ -112,7 +114,7 @@ namespace Algorithm
             long nHardwareFreq = DHHardwareAlgorithm.GetRenneliaTestFreq(m_nInstrumentType, m_nInterfaceType);
             if (m_nInstrumentType == (int)Channel.INSTRUMENT_TYPE.INSTRUMENT_TYPE_5928W)
             {
-                ProcessStoreData.PickRenneliaValue5928W(info.nSaveType, nHardwareFreq, info.nChannelCount, nChannel, nCount, info.buffer, nBuffOffset, speed, 0);
+                ProcessStoreData.PickRenneliaValue5928W(info.nSaveType, nHardwareFreq, info.nChannelCount, nChannel, nCount, info.buffer, nBuffOffset, speed, 0, ref m_fltLastRennelia);
             }
             else
             {

@@ -7,6 +7,8 @@ namespace Algorithm
     /// </summary>
     public class PickDataCore_SerialRennelia : PickDataCore 
     {
+        private float m_fltLastRennelia;    //5928W上一个转速，跨包沿用
+
         /// <summary>
         /// 处理采集得到的数据
         /// </summary>
@@ -33,7 +35,7 @@ namespace Algorithm
                 // The 5928W takes its own picker; every other instrument shares
                 // PickRenneliaValue.
                 ProcessStoreData.PickRenneliaValue5928W(info.nSaveType, nHardwareFreq, info.nChannelCount, nchannel, nBufferCount,
-                info.buffer, nBuffOffset, lstvalidbuffer, nvalidoffset);
+                info.buffer, nBuffOffset, lstvalidbuffer, nvalidoffset, ref m_fltLastRennelia);
             }
             else
             {

@@ -213,8 +213,9 @@ namespace Channel
 
         public const string XML_MEASUREINFO = "MeasureInfo";
 
-        //通道类型对应的测量参数：CAN通道带报文(CANChnParam)，RS422/RS485通道带串口设置(RS422Param)
-        public static MeasureInfo CreateMeasureInfo(int nChannelStyle)
+        //通道类型对应的测量参数：CAN通道带报文(CANChnParam)，RS422/RS485通道带串口设置(RS422Param)，
+        //转速通道(IsRotateChn：转速通道类型或转速测量)带转速参数(RenneliaChnParam)
+        public static MeasureInfo CreateMeasureInfo(int nChannelStyle, int nMeasureType)
         {
             switch ((CHANNEL_STYLE)nChannelStyle)
             {
@@ -223,8 +224,10 @@ namespace Channel
                     return new CANChnParam();
                 case CHANNEL_STYLE.RS422_CHANNEL_STYLE:
                     return new RS422Param();
+                case CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE:
+                    return new RenneliaChnParam();
             }
-            return null;
+            return nMeasureType == (int)MEASURE_TYPE.MEASURE_TYPE_ROTATE_SPEED ? new RenneliaChnParam() : null;
         }
 
         public void Load(XmlNode node)
@@ -280,7 +283,7 @@ namespace Channel
                 }
             }
             //测量参数按通道类型建立后再读入
-            MeasureInfo info = CreateMeasureInfo(m_nChannelStyle);
+            MeasureInfo info = CreateMeasureInfo(m_nChannelStyle, m_nMeasureType);
             if (info != null && info.GetType() != m_MeasureInfo.GetType())
                 m_MeasureInfo = info;
             if (measureNode != null)

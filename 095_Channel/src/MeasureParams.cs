@@ -108,6 +108,34 @@ namespace Channel
         {
             return true;
         }
+
+        //传感器类型、频率、每转脉冲数、触发(开关、触发值)和直径
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "SensorType", m_nSensorType.ToString());
+            CalibrateParam.AddChild(node, "Freq", m_nFreq.ToString());
+            CalibrateParam.AddChild(node, "Pulse", m_nPulse.ToString());
+            CalibrateParam.AddChild(node, "UseTrig", m_bUseTrig.ToString());
+            CalibrateParam.AddChild(node, "TrigValue", m_fltTrigValue.ToString("R"));
+            CalibrateParam.AddChild(node, "Diameter", m_fltDiameter.ToString("R"));
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "SensorType": int.TryParse(strValue, out m_nSensorType); break;
+                    case "Freq": int.TryParse(strValue, out m_nFreq); break;
+                    case "Pulse": int.TryParse(strValue, out m_nPulse); break;
+                    case "UseTrig": bool.TryParse(strValue, out m_bUseTrig); break;
+                    case "TrigValue": float.TryParse(strValue, out m_fltTrigValue); break;
+                    case "Diameter": float.TryParse(strValue, out m_fltDiameter); break;
+                }
+            }
+        }
     }
 
     /// <summary>

@@ -76,8 +76,9 @@ namespace Tests.AnalysisInterfaceTests
             BitConverter.GetBytes(786432).CopyTo(buffer, 0);
             BitConverter.GetBytes(393216).CopyTo(buffer, 8);
             float[] rpm = new float[3], rpm5928W = new float[3];
+            float last = 0;
             ProcessStoreData.PickRenneliaValue(0, 3932160000L, 1, 0, 3, buffer, 0, rpm, 0);
-            ProcessStoreData.PickRenneliaValue5928W(0, 3932160000L, 1, 0, 3, buffer, 0, rpm5928W, 0);
+            ProcessStoreData.PickRenneliaValue5928W(0, 3932160000L, 1, 0, 3, buffer, 0, rpm5928W, 0, ref last);
             Assert.Equal(new float[] { 3000, 0, 6000 }, rpm);
             Assert.Equal(new float[] { 3000, 3000, 6000 }, rpm5928W);
         }

@@ -20,8 +20,8 @@ namespace Tests.AnalysisMathTests
             const int Fs = 1000, Instrument = (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5928W, Interface = 2;
             ChannelGroup hard = OnlineChannels.AnalogGroup(Fs, 1, Instrument, Interface);
             HardChannel tacho = hard.GetAllChannel()[0];
-            tacho.MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_ROTATE_SPEED;
-            tacho.m_MeasureInfo = new RenneliaChnParam { m_fltDiameter = 800 };
+            // the device's reply for the channel (HardWareUser.GetChannelInfo): rotation speed (7), a wheel of 800 mm
+            Assert.True(tacho.ParseXML("<Channel><MeasureType>7</MeasureType><MeasureInfo><Diameter>800</Diameter></MeasureInfo></Channel>"));
             OnlineChannels channels = new OnlineChannels(hard, "tacho");
             channels.Signals[0].GetTimeAttri().m_IsInside = true; // the tacho's time signal is inside (CreateRtotateChnSignal)
             OriRotateSignal speed = channels.AddHardwareGroup<RenneliaGroup>().CreateRenneliaAlgorithm(0, tacho.m_nChannelID)
@@ -40,13 +40,12 @@ namespace Tests.AnalysisMathTests
             for (int s = 0; s < 10; s++)
                 channels.Feed(block);
 
-            // in the tenth second: 90.48 km/h, and 0.5 s of it 0.012566 km on the mileage carried from the first
+            // 90.48 km/h from the first revolution's end on, at a packet's start too; after 10 s, 9.9 s of it: 0.2488 km
             float[] kmh = null, km = null, x = null;
             Assert.Equal(10 * Fs, alg.DesSignals[0].ReadSerialDataFromBuffer(0, 0, 10 * Fs, ref kmh, ref x, false));
             alg.DesSignals[1].ReadSerialDataFromBuffer(0, 0, 10 * Fs, ref km, ref x, false);
-            Assert.Equal(90.478, kmh[9500], 3);
-            Assert.Equal(0.012566, km[9750] - km[9250], 5);
-            Assert.InRange(km[9250], 0.2, 0.25);
+            Assert.Equal(90.478, kmh[9000], 3);
+            Assert.Equal(0.249, km[10 * Fs - 1], 3);
         }
     }
 }
