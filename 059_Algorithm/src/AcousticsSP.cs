@@ -801,6 +801,7 @@ public static void SPMeterWeighting(double[] SPNBS, int nfft, float fs, WIN_TYPE
                         m_pAvetmp[i] += (amp[i] * amp[i] - m_pAvetmp[i]) / m_nAvetimes;
                     }
                     break;
+                case AVERAGE_TYPE.AVERAGE_MODE_EXPONENT:
                 case AVERAGE_TYPE.AVERAGE_MODE_TIMING:
                     for (int i = 0; i < nHalf; i++)
                     {
