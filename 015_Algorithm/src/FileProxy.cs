@@ -395,21 +395,21 @@ namespace Algorithm
             try
             {
                 if (bCreate == true)
-                    m_File = new FileStream(m_strFilePath, FileMode.Create);
+                    m_File = new FileStream(m_strFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                 else
                 {
-                    // If the file cannot be opened for reading as existing data, it is recreated
-                    // empty; any exception on open, not only a missing file, ends in truncation.
+                    // An existing file is opened shared, as another handle (a live writer, a second
+                    // reader) may hold it; only a missing file is created, an existing one never emptied.
                     try
                     {
-                        m_File = new FileStream(m_strFilePath, FileMode.Open);
+                        m_File = new FileStream(m_strFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
                         // Extension files are looked up only for an existing main file, never for
                         // one just created.
                         OpenExtraFile(filePath);
                     }
                     catch (Exception)
                     {
-                        m_File = new FileStream(m_strFilePath, FileMode.Create);
+                        m_File = new FileStream(m_strFilePath, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite);
                     }
                 }
             }
@@ -469,16 +469,16 @@ namespace Algorithm
                 try
                 {
                     if (bCreate == true)
-                        m_JumpFile = new FileStream(m_strJumpFilePath, FileMode.Create);
+                        m_JumpFile = new FileStream(m_strJumpFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                     else
                     {
                         try
                         {
-                            m_JumpFile = new FileStream(m_strJumpFilePath, FileMode.Open);
+                            m_JumpFile = new FileStream(m_strJumpFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
                         }
                         catch (Exception)
                         {
-                            m_JumpFile = new FileStream(m_strJumpFilePath, FileMode.Create);
+                            m_JumpFile = new FileStream(m_strJumpFilePath, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite);
                         }
                     }
                 }
@@ -496,17 +496,17 @@ namespace Algorithm
             try
             {
                 if (bCreate == true)
-                    m_File = new FileStream(m_strFilePath, FileMode.Create);
+                    m_File = new FileStream(m_strFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                 else
                 {
                     try
                     {
-                        m_File = new FileStream(m_strFilePath, FileMode.Open);
+                        m_File = new FileStream(m_strFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
                         OpenExtraFile(m_strFilePath);
                     }
                     catch (Exception)
                     {
-                        m_File = new FileStream(m_strFilePath, FileMode.Create);
+                        m_File = new FileStream(m_strFilePath, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite);
                     }
                 }
             }
@@ -559,7 +559,7 @@ namespace Algorithm
                     isExtraFileFind = regex.IsMatch(extraFilePath, 0);
                     if(isExtraFileFind == true)
                     {
-                        FileStream tmpDataFile = new FileStream(extraFilePath,FileMode.Open);
+                        FileStream tmpDataFile = new FileStream(extraFilePath,FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
                         this.m_lstExtraFile.Add(tmpDataFile);
                     }
                 }

@@ -114,23 +114,30 @@ namespace Tests.ProjectTests
                 Assert.True(run.SaveRun(false));
                 run.CloseRun();
 
-                // opened in a fresh project as DHProject.AddRun does
-                Run opened = new Run();
-                opened.SetRunPath(runPath);
-                opened.SetAnalysisManage(CreateAnalysisManage(false, opened.RunDir, opened.m_SampleDataCollect, opened.m_EventCollect));
-                Assert.True(opened.OpenRun(runPath));
-                TimeGroup read = (TimeGroup)opened.GetAnalysisManage().FindAnalysis(TimeType).Groups[0];
-                // Run.Init → CheckTotalDataCount: the count of the time group's file (AnalysisTime.CheckTotalDataCount)
-                float freq;
-                long count;
-                Assert.True(read.GetMaxDataCountBaseFile(out freq, out count));
-                opened.m_SampleDataCollect.SetTotalDataCount(freq, count);
-                for (int c = 0; c < 2; c++)
+                // opened in a fresh project as DHProject.AddRun does, then again while the first holds
+                // its files, as DHProject.IprojectNewRun opens the stored run named as the newest one
+                Run[] opened = { new Run(), new Run() };
+                foreach (Run r in opened)
                 {
-                    float[] y = null, x = null;
-                    Assert.Equal(4 * n, ((TimeAlgorithm)read.Algorithms[c]).GetDesTimeSignal().ReadSerialDataFromFile(0, 0, 4 * n, ref y, ref x, true));
-                    Assert.Equal(values[c], y);
-                    Assert.Equal(0.5f, x[n]);
+                    r.SetRunPath(runPath);
+                    r.SetAnalysisManage(CreateAnalysisManage(false, r.RunDir, r.m_SampleDataCollect, r.m_EventCollect));
+                    Assert.True(r.OpenRun(runPath));
+                }
+                foreach (Run r in opened)
+                {
+                    TimeGroup read = (TimeGroup)r.GetAnalysisManage().FindAnalysis(TimeType).Groups[0];
+                    // Run.Init → CheckTotalDataCount: the count of the time group's file (AnalysisTime.CheckTotalDataCount)
+                    float freq;
+                    long count;
+                    Assert.True(read.GetMaxDataCountBaseFile(out freq, out count));
+                    r.m_SampleDataCollect.SetTotalDataCount(freq, count);
+                    for (int c = 0; c < 2; c++)
+                    {
+                        float[] y = null, x = null;
+                        Assert.Equal(4 * n, ((TimeAlgorithm)read.Algorithms[c]).GetDesTimeSignal().ReadSerialDataFromFile(0, 0, 4 * n, ref y, ref x, true));
+                        Assert.Equal(values[c], y);
+                        Assert.Equal(0.5f, x[n]);
+                    }
                 }
             }
             finally
