@@ -214,7 +214,8 @@ namespace Channel
         public const string XML_MEASUREINFO = "MeasureInfo";
 
         //通道类型对应的测量参数：CAN通道带报文(CANChnParam)，RS422/RS485通道带串口设置(RS422Param)，
-        //转速通道(IsRotateChn：转速通道类型或转速测量)带转速参数(RenneliaChnParam)
+        //转速通道(IsRotateChn：转速通道类型或转速测量)带转速参数(RenneliaChnParam)；
+        //其他通道按测量类型：应变(IsStrainMeter)、热电阻、脉冲计数(IsPulseCounter)、压力各带其参数
         public static MeasureInfo CreateMeasureInfo(int nChannelStyle, int nMeasureType)
         {
             switch ((CHANNEL_STYLE)nChannelStyle)
@@ -227,7 +228,25 @@ namespace Channel
                 case CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE:
                     return new RenneliaChnParam();
             }
-            return nMeasureType == (int)MEASURE_TYPE.MEASURE_TYPE_ROTATE_SPEED ? new RenneliaChnParam() : null;
+            switch ((MEASURE_TYPE)nMeasureType)
+            {
+                case MEASURE_TYPE.MEASURE_TYPE_ROTATE_SPEED:
+                    return new RenneliaChnParam();
+                case MEASURE_TYPE.MEASURE_TYPE_STRAINMETER:
+                case MEASURE_TYPE.MEASURE_TWIST_STRAIN:
+                case MEASURE_TYPE.MEASURE_TYPE_STRAIN:
+                    return new StrainParam();
+                case MEASURE_TYPE.MEASURE_TYPE_TEMPERATURE_PT:
+                    return new PtTemperatureChnParam();
+                case MEASURE_TYPE.MEASURE_PULSE_COUNTER:
+                case MEASURE_TYPE.MEASURE_TYPE_COUNTER_EX:
+                    return new PulseCounterChnParam();
+                case MEASURE_TYPE.MEASURE_PRESSURE_TEST:
+                case MEASURE_TYPE.MEASURE_TYPE_PRESS:
+                case MEASURE_TYPE.MEASURE_PRESSURE_IEPE:
+                    return new PressChnParam();
+            }
+            return null;
         }
 
         public void Load(XmlNode node)

@@ -88,6 +88,36 @@ namespace Channel
         {
             return nSignalType - Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S;
         }
+
+        //传感器类型、频率、每转脉冲数、扩展、定时、位置系数和零值
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "SensorType", m_nSensorType.ToString());
+            CalibrateParam.AddChild(node, "Freq", m_nFreq.ToString());
+            CalibrateParam.AddChild(node, "Pulse", m_nPulse.ToString());
+            CalibrateParam.AddChild(node, "Extra", m_bExtra.ToString());
+            CalibrateParam.AddChild(node, "TimerLoad", m_nTimerLoad.ToString());
+            CalibrateParam.AddChild(node, "PosCoef", m_fltPosCoef.ToString("R"));
+            CalibrateParam.AddChild(node, "ZeroValue", m_fltZeroValue.ToString("R"));
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "SensorType": int.TryParse(strValue, out m_nSensorType); break;
+                    case "Freq": int.TryParse(strValue, out m_nFreq); break;
+                    case "Pulse": int.TryParse(strValue, out m_nPulse); break;
+                    case "Extra": bool.TryParse(strValue, out m_bExtra); break;
+                    case "TimerLoad": int.TryParse(strValue, out m_nTimerLoad); break;
+                    case "PosCoef": float.TryParse(strValue, out m_fltPosCoef); break;
+                    case "ZeroValue": float.TryParse(strValue, out m_fltZeroValue); break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -172,6 +202,28 @@ namespace Channel
         {
             return nPtType == 1 ? 1000f : 100f;
         }
+
+        //热电阻类型、接线方式和导线电阻
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "PtType", m_nPtType.ToString());
+            CalibrateParam.AddChild(node, "LinkType", m_nLinkType.ToString());
+            CalibrateParam.AddChild(node, "RLead", m_fltRLead.ToString("R"));
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "PtType": int.TryParse(strValue, out m_nPtType); break;
+                    case "LinkType": int.TryParse(strValue, out m_nLinkType); break;
+                    case "RLead": float.TryParse(strValue, out m_fltRLead); break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -193,6 +245,30 @@ namespace Channel
         public float m_fltSlope = 1;
         public float m_fltIntercept;
         public bool m_bShowMV;
+
+        //传感器类型、斜率、截距和显示mV
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "SensorType", m_nSensorType.ToString());
+            CalibrateParam.AddChild(node, "Slope", m_fltSlope.ToString("R"));
+            CalibrateParam.AddChild(node, "Intercept", m_fltIntercept.ToString("R"));
+            CalibrateParam.AddChild(node, "ShowMV", m_bShowMV.ToString());
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "SensorType": int.TryParse(strValue, out m_nSensorType); break;
+                    case "Slope": float.TryParse(strValue, out m_fltSlope); break;
+                    case "Intercept": float.TryParse(strValue, out m_fltIntercept); break;
+                    case "ShowMV": bool.TryParse(strValue, out m_bShowMV); break;
+                }
+            }
+        }
     }
 
     /// <summary>

@@ -9,21 +9,23 @@ namespace Tests.AnalysisTimeTests
     [Collection("FuntionLib.Funtion")]
     public class TimeGroupStrainTests
     {
-        // A quarter-bridge strain channel with its time group, algorithm and signal, and the first packet of bridge
-        // readings of a live run.
+        // A quarter-bridge strain channel as the device's reply loads it, with its time group, algorithm and signal, and
+        // the first packet of bridge readings of a live run.
         [Fact]
         public void TheFirstBlockOfBridgeReadingsBecomesTheStrainSignal()
         {
             ChannelGroup group = OnlineChannels.AnalogGroup(200, 1);
             HardChannel channel = group.GetAllChannel()[0];
-            channel.MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_STRAINMETER;
-            // 1/4 bridge (type 7: 350 ohm completion), 350 ohm gauge, factor 2, 2 V, readings in mV
-            channel.m_MeasureInfo = new StrainParam { m_nBridgeType = 7, m_fltRStrain = 350, m_fltSenseCoief = 2 };
+            // the device's reply for the channel (HardWareUser.GetChannelInfo): strain (2), 1/4 bridge (type 7: 350 ohm
+            // completion), 350 ohm gauge, factor 2.5; 2 V, readings in mV
+            Assert.True(channel.ParseXML("<Channel><MeasureType>2</MeasureType><MeasureInfo><BridgeType>7</BridgeType>"
+                + "<RStrain>350</RStrain><SenseCoief>2.5</SenseCoief></MeasureInfo></Channel>"));
             channel.m_AmplifierInfo.m_fltBridgeVoltageValue = 2000;
             OnlineChannels strain = new OnlineChannels(group, "strain");
             strain.Start();
 
-            // 5 s of a 1 Hz output; 0.49975 mV at 2 V is 500 microstrain (the bridge reads it negated)
+            // 5 s of a 1 Hz output; 0.49975 mV at 2 V is a 0.35 ohm change, 400 microstrain at factor 2.5 (the bridge
+            // reads it negated)
             const int n = 1000;
             float[] block = new float[n];
             for (int i = 0; i < n; i++)
@@ -34,8 +36,8 @@ namespace Tests.AnalysisTimeTests
 
             float[] y = null, x = null;
             Assert.Equal(n, strain.Signals[0].ReadSerialDataFromBuffer(0, 0, n, ref y, ref x, false));
-            Assert.Equal(500f, y[50], 2);
-            Assert.Equal(500f, y[250], 2);
+            Assert.Equal(400f, y[50], 2);
+            Assert.Equal(400f, y[250], 2);
         }
     }
 }
