@@ -215,7 +215,7 @@ namespace Channel
 
         //通道类型对应的测量参数：CAN通道带报文(CANChnParam)，RS422/RS485通道带串口设置(RS422Param)，
         //转速通道(IsRotateChn：转速通道类型或转速测量)带转速参数(RenneliaChnParam)；
-        //其他通道按测量类型：应变(IsStrainMeter)、热电阻、脉冲计数(IsPulseCounter)、压力各带其参数
+        //其他通道按测量类型：应变(IsStrainMeter)、热电阻、热电偶、热流、静态转速、静态热电阻、脉冲计数(IsPulseCounter)、压力各带其参数
         public static MeasureInfo CreateMeasureInfo(int nChannelStyle, int nMeasureType)
         {
             switch ((CHANNEL_STYLE)nChannelStyle)
@@ -238,6 +238,14 @@ namespace Channel
                     return new StrainParam();
                 case MEASURE_TYPE.MEASURE_TYPE_TEMPERATURE_PT:
                     return new PtTemperatureChnParam();
+                case MEASURE_TYPE.MEASURE_TYPE_TEMPERATURE_THERMO:
+                    return new ThermoTemperatureChnParam();
+                case MEASURE_TYPE.MEASURE_HEAT_FLOW:
+                    return new ResistanceHeatChnParam();
+                case MEASURE_TYPE.MEASURE_TYPE_STATIC_SPEED:
+                    return new AnalogStaticRenneliaMeasure();
+                case MEASURE_TYPE.MEASURE_TYPE_STATIC_PT:
+                    return new AnalogStaticPTMeasure();
                 case MEASURE_TYPE.MEASURE_PULSE_COUNTER:
                 case MEASURE_TYPE.MEASURE_TYPE_COUNTER_EX:
                     return new PulseCounterChnParam();

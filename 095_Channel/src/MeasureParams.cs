@@ -181,6 +181,34 @@ namespace Channel
         {
             return true;
         }
+
+        //热电偶类型、冷端温度和冷端补偿通道
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "ThermoType", m_nThermoType.ToString());
+            CalibrateParam.AddChild(node, "CoolTemperature", m_fltCoolTemperature.ToString("R"));
+            CalibrateParam.AddChild(node, "RepairMachineIP", m_strRepairMachineIP);
+            CalibrateParam.AddChild(node, "RepairChannelGroupID", m_nRepairChannelGroupID.ToString());
+            CalibrateParam.AddChild(node, "RepairChannelID", m_nRepairChannelID.ToString());
+            CalibrateParam.AddChild(node, "RepairCellID", m_nRepairCellID.ToString());
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "ThermoType": int.TryParse(strValue, out m_nThermoType); break;
+                    case "CoolTemperature": float.TryParse(strValue, out m_fltCoolTemperature); break;
+                    case "RepairMachineIP": m_strRepairMachineIP = strValue; break;
+                    case "RepairChannelGroupID": int.TryParse(strValue, out m_nRepairChannelGroupID); break;
+                    case "RepairChannelID": int.TryParse(strValue, out m_nRepairChannelID); break;
+                    case "RepairCellID": int.TryParse(strValue, out m_nRepairCellID); break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -235,6 +263,30 @@ namespace Channel
         public float m_fltInitalResistance;
         public float m_fltRLead;
         public bool m_bShowMV;
+
+        //初始电压、初始电阻、导线电阻和显示mV
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "InitalVlt", m_fltInitalVlt.ToString("R"));
+            CalibrateParam.AddChild(node, "InitalResistance", m_fltInitalResistance.ToString("R"));
+            CalibrateParam.AddChild(node, "RLead", m_fltRLead.ToString("R"));
+            CalibrateParam.AddChild(node, "ShowMV", m_bShowMV.ToString());
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "InitalVlt": float.TryParse(strValue, out m_fltInitalVlt); break;
+                    case "InitalResistance": float.TryParse(strValue, out m_fltInitalResistance); break;
+                    case "RLead": float.TryParse(strValue, out m_fltRLead); break;
+                    case "ShowMV": bool.TryParse(strValue, out m_bShowMV); break;
+                }
+            }
+        }
     }
 
     /// <summary>
