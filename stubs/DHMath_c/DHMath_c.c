@@ -604,25 +604,61 @@ float PmodalGetSweepIndicator(int n, const float *force, int nResp, const float 
 
 /* ---- P-modal state (121 DrataZo): Init keeps the modal model; the tuning sweep scores each frequency step with
  * the indicator above and keeps its response shape (per response: |X/F|, phase in degrees, Re, Im at the force
- * line); GetFreqPlan hands back the best-scoring steps. Init comes first, as DradaVia says. The complex-power
- * identification (SetSweepParam4Identi, CalcComplexPower, GetComplexPower), the exciter planning (GetExciterPlan,
- * RecalForceRatio) and the fault diagnosis DiagResult are the maker's methods and outgrow their callers: those
- * entries report failure (FALSE), which ends the identification sweep and which DrataZo logs. */
-typedef struct { int nExc, nResp, nModal, nSweep, nData, done; float *freq, *ind, *shape; } PModal;
+ * line); GetFreqPlan hands back the best-scoring steps. Init comes first, as DradaVia says; it keeps the modal model
+ * (real shapes nModal x nResp, mode after mode, frequencies in Hz, damping ratios) that GetExciterPlan plans the exciters
+ * on. The complex-power identification (SetSweepParam4Identi, CalcComplexPower, GetComplexPower), the force ratios
+ * recalculated from measured responses (RecalForceRatio) and the fault diagnosis DiagResult are the maker's methods
+ * and outgrow their callers: those entries report failure (FALSE), which ends the identification sweep and which
+ * DrataZo logs. */
+typedef struct { int nExc, nResp, nModal, nMain, nSweep, nData, done; float *freq, *ind, *shape, *mShape, *mFreq, *mDamp; } PModal;
 
 void *pmodal_new(void) { return calloc(1, sizeof(PModal)); }
 
 static void pmodal_clear(PModal *p) { free(p->freq); free(p->ind); free(p->shape); p->freq = p->ind = p->shape = NULL; p->done = 0; }
 
-void pmodal_delete(void *h) { if (h) { pmodal_clear(h); free(h); } }
+static void pmodal_clear_model(PModal *p) { free(p->mShape); free(p->mFreq); free(p->mDamp); p->mShape = p->mFreq = p->mDamp = NULL; }
+
+void pmodal_delete(void *h) { if (h) { pmodal_clear(h); pmodal_clear_model(h); free(h); } }
+
+static float *copy_floats(const float *x, int n)
+{
+    float *c = malloc(sizeof(float) * n);
+    memcpy(c, x, sizeof(float) * n);
+    return c;
+}
 
 int pmodal_Init(void *h, int nExc, int nResp, int nModal, int mainPos, const float *shape, const float *freq, const float *damp)
 {
     PModal *p = h;
-    if (!p || nExc <= 0 || nResp <= 0 || nModal <= 0 || mainPos < 0 || mainPos >= nModal || !shape || !freq || !damp) return 0;
+    if (!p || nExc <= 0 || nResp < nExc || nModal <= 0 || mainPos < 0 || mainPos >= nModal || !shape || !freq || !damp) return 0;
     pmodal_clear(p);
-    p->nExc = nExc; p->nResp = nResp; p->nModal = nModal;
+    pmodal_clear_model(p);
+    p->nExc = nExc; p->nResp = nResp; p->nModal = nModal; p->nMain = mainPos;
+    p->mShape = copy_floats(shape, nModal * nResp); p->mFreq = copy_floats(freq, nModal); p->mDamp = copy_floats(damp, nModal);
     return 1;
+}
+
+/* One exciter plan on the model: forces at the response positions pos, their ratios the main mode's shape there scaled
+ * to the largest; its purity is the mode indicator of the model's responses at the main mode's frequency, each mode
+ * answering 1 / (fr^2 - f^2 + 2j zeta fr f) to the forces it sees (0 when the main mode has a node at every exciter). */
+static float plan_purity(const PModal *p, const int *pos, float *ratio)
+{
+    const float *mainShape = p->mShape + (size_t)p->nMain * p->nResp;
+    double f = p->mFreq[p->nMain], max = 0, num = 0, den = 0;
+    double complex x, q;
+    int e, m, r;
+    for (e = 0; e < p->nExc; e++) if (fabs(mainShape[pos[e]]) > max) max = fabs(mainShape[pos[e]]);
+    for (e = 0; e < p->nExc; e++) ratio[e] = max > 0 ? (float)(mainShape[pos[e]] / max) : 0;
+    if (max <= 0) return 0;
+    for (r = 0; r < p->nResp; r++) {
+        for (x = 0, m = 0; m < p->nModal; m++) {
+            double fr = p->mFreq[m];
+            for (q = 0, e = 0; e < p->nExc; e++) q += p->mShape[(size_t)m * p->nResp + pos[e]] * ratio[e];
+            x += p->mShape[(size_t)m * p->nResp + r] * q / (fr * fr - f * f + 2 * I * p->mDamp[m] * fr * f);
+        }
+        num += fabs(creal(x)) * cabs(x); den += cabs(x) * cabs(x);
+    }
+    return den > 0 ? (float)(1 - num / den) : 0;
 }
 
 int pmodal_SetSweepParam4Tune(void *h, int nSweep, int nData)
@@ -680,7 +716,39 @@ int pmodal_CalcComplexPower(void *h, float freq, const float *ratio, const float
 
 int pmodal_GetComplexPower(void *h, float *freq, float *damp) { return 0; }
 
-int pmodal_GetExciterPlan(void *h, int nPlan, int *arrangement, float *ratio, float *purity) { return 0; }
+/* Of all choices of nExc exciter positions among the nResp responses, the nPlan purest (the earlier choice first when
+ * equal): per plan its nExc positions (0-based) and force ratios, and its purity. FALSE without a model, or when there
+ * are fewer choices than nPlan. */
+int pmodal_GetExciterPlan(void *h, int nPlan, int *arrangement, float *ratio, float *purity)
+{
+    PModal *p = h;
+    int *pos, i, j, n = 0;
+    float *r, u;
+    if (!p || !p->mShape || nPlan <= 0 || !arrangement || !ratio || !purity) return 0;
+    pos = malloc(sizeof(int) * p->nExc); r = calloc(p->nExc, sizeof(float));
+    for (i = 0; i < p->nExc; i++) pos[i] = i;
+    for (;;) {
+        u = plan_purity(p, pos, r);
+        for (i = 0; i < n && purity[i] >= u; i++) ;
+        if (i < nPlan) {
+            if (n < nPlan) n++;
+            for (j = n - 1; j > i; j--) {
+                purity[j] = purity[j - 1];
+                memcpy(arrangement + (size_t)j * p->nExc, arrangement + (size_t)(j - 1) * p->nExc, sizeof(int) * p->nExc);
+                memcpy(ratio + (size_t)j * p->nExc, ratio + (size_t)(j - 1) * p->nExc, sizeof(float) * p->nExc);
+            }
+            purity[i] = u;
+            memcpy(arrangement + (size_t)i * p->nExc, pos, sizeof(int) * p->nExc);
+            memcpy(ratio + (size_t)i * p->nExc, r, sizeof(float) * p->nExc);
+        }
+        /* the next choice in lexicographic order */
+        for (i = p->nExc - 1; i >= 0 && pos[i] == p->nResp - p->nExc + i; i--) ;
+        if (i < 0) break;
+        for (pos[i]++, j = i + 1; j < p->nExc; j++) pos[j] = pos[j - 1] + 1;
+    }
+    free(pos); free(r);
+    return n == nPlan;
+}
 
 int pmodal_RecalForceRatio(void *h, const float *mainForce, const int *arrangement, const float *resp, float *ratio) { return 0; }
 
