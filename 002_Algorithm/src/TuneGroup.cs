@@ -397,6 +397,8 @@ namespace Algorithm
                 {
                     if (menuName != "TuneAnalysisModuleAnalysis")
                     {
+                        // The excitation set-up the window and the sweep read is chosen first.
+                        new SpiritWindow(this.m_Project).ShowDialog();
                         m_TuneParam.CenterFreq = ModalSystemMgr.Instance.SpiritModuleMgr.GetMainFreq();
                         this.m_Window = new TuneInfoWindow();
                         // This assumes the group already has at least one algorithm. A non-tune
