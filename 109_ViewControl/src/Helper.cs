@@ -58,9 +58,8 @@ namespace ViewControl
                             resultSStress = 6 * denominator * trial.Length * convertRatio / (trial.Width * convertRatio * Math.Pow(trial.Length * convertRatio, 3) - trial.HollowWidth * convertRatio * Math.Pow(trial.HollowLength * convertRatio, 3));
                             break;
                         case SectionTypes.HollowCircle:
-                            // HollowDiameter is raised to the fourth power and scaled by 10^-12,
-                            // which is (mm to m)^4, with no division by the outer diameter.
-                            resultSStress = 32 * denominator / (Math.PI * Math.Pow(trial.Diameter * convertRatio, 3) * (1 - Math.Pow(trial.HollowDiameter, 4) * Math.Pow(10, -12)));
+                            // The hole takes (d/D)^4 off the solid bar's section modulus.
+                            resultSStress = 32 * denominator / (Math.PI * Math.Pow(trial.Diameter * convertRatio, 3) * (1 - Math.Pow(trial.HollowDiameter / trial.Diameter, 4)));
                             break;
                         default:
                             break;

@@ -40,6 +40,23 @@ namespace Tests.MaterialChatTests
             Assert.Equal(32 * 100.0 / (Math.PI * 1e-6) * 1e-6, new Helper().CalStress(trial, 1000f), 0);
         }
 
+        // Calculate (btnCal_Click -> ReLoadLine -> UpdateResult) on a bending trial of a hollow circle (section box
+        // index 2), D 10 mm, d 8 mm, span 100 mm: 1001 samples of 0-1000 µε at 0.1 N/µε, each point's stress by CalStress
+        // of the rounded load, the greatest the maximum stress: 32·100 N·0.1 m / (π·0.01³ m³·(1 - 0.8⁴)) = 172.526 MPa.
+        [Fact]
+        public void CalStress_BendOnHollowCircle_TakesTheHole()
+        {
+            TrialInfo trial = Trial(TrialType.Bend, (SectionTypes)2);
+            trial.Diameter = 10;
+            trial.HollowDiameter = 8;
+            trial.SpanValue = 100;
+            Helper helper = new Helper();
+            float maxStress = 0;
+            for (int i = 0; i <= 1000; i++)
+                maxStress = Math.Max(maxStress, Math.Abs(helper.CalStress(trial, ObdeVio.ExtFun.Round(0.1f * i, 3))));
+            Assert.Equal(172.526, maxStress, 3);
+        }
+
         [Fact]
         public void CalResultValue_BSB_IsRatioOfBothChannelsWithoutSign()
         {
