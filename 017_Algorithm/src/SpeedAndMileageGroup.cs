@@ -11,6 +11,7 @@ namespace Algorithm
 
         public SpeedAndMileageGroup()
         {
+            m_GroupName = "SpeedAndMileage";
             m_GroupType = 40;
         }
 

@@ -14,15 +14,16 @@ namespace Tests.AnalysisMathTests
     [Collection("FuntionLib.Funtion")]
     public class SpeedAndMileageTests
     {
-        [Fact]
-        public void AWheelOf800mmAt600RpmGivesItsSpeedAndMileage()
+        const int Fs = 1000, Instrument = (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5928W, Interface = 2;
+
+        /// <summary>The block on the wheel's tacho, made in the online math analysis.</summary>
+        internal static DHAlgorithm SpeedAndMileageBlock(out OnlineChannels channels)
         {
-            const int Fs = 1000, Instrument = (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5928W, Interface = 2;
             ChannelGroup hard = OnlineChannels.AnalogGroup(Fs, 1, Instrument, Interface);
             HardChannel tacho = hard.GetAllChannel()[0];
             // the device's reply for the channel (HardWareUser.GetChannelInfo): rotation speed (7), a wheel of 800 mm
             Assert.True(tacho.ParseXML("<Channel><MeasureType>7</MeasureType><MeasureInfo><Diameter>800</Diameter></MeasureInfo></Channel>"));
-            OnlineChannels channels = new OnlineChannels(hard, "tacho");
+            channels = new OnlineChannels(hard, "tacho");
             channels.Signals[0].GetTimeAttri().m_IsInside = true; // the tacho's time signal is inside (CreateRtotateChnSignal)
             OriRotateSignal speed = channels.AddHardwareGroup<RenneliaGroup>().CreateRenneliaAlgorithm(0, tacho.m_nChannelID)
                 .LinkSourceSignal(channels.Signals[0], hard, tacho, "tacho_Rennelia");
@@ -30,6 +31,14 @@ namespace Tests.AnalysisMathTests
             DHAlgorithm alg = group.CreateSpeedAndMileageAlgorithm();
             alg.LinkSignal(speed);
             group.UpdateGroup();
+            return alg;
+        }
+
+        [Fact]
+        public void AWheelOf800mmAt600RpmGivesItsSpeedAndMileage()
+        {
+            OnlineChannels channels;
+            DHAlgorithm alg = SpeedAndMileageBlock(out channels);
             channels.Start();
 
             uint[] counts = new uint[Fs];
