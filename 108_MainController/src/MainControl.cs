@@ -163,7 +163,10 @@ namespace MainController
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Analysis GetOnlineAnalysis(string strType)
         {
-            return m_OnLineController.m_AnalysisManage.FindAnalysis(strType);
+            // A group's serial number (AnalysisCfg.xml) finds the analysis that lists that group.
+            IAnalysisManage manage = m_OnLineController.m_AnalysisManage;
+            AnalysisInfo owner = manage.GetAnalysisInfo().Find(I => manage.FindAnalysis(I.MethodType).m_AlgorithmQuery.GetGroupInfo().Exists(G => G.m_strSerialNumber == strType));
+            return manage.FindAnalysis(owner == null ? strType : owner.MethodType);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public AnalysisPluginManage GetPluginManage()

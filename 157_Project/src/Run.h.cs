@@ -567,7 +567,9 @@ namespace Project
         public Algorithm.Analysis GetAnalysis(string type)
         {
             if (m_AnalysisManage == null) return null;
-            return (Algorithm.Analysis)m_AnalysisManage.FindAnalysis(type);
+            // A group's serial number (AnalysisCfg.xml) finds the analysis that lists that group.
+            AnalysisInfo owner = m_AnalysisManage.GetAnalysisInfo().Find(I => m_AnalysisManage.FindAnalysis(I.MethodType).m_AlgorithmQuery.GetGroupInfo().Exists(G => G.m_strSerialNumber == type));
+            return (Algorithm.Analysis)m_AnalysisManage.FindAnalysis(owner == null ? type : owner.MethodType);
         }
 
         public bool IsModify()
