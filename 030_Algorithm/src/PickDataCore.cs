@@ -9,18 +9,11 @@ namespace Algorithm
         protected KeyPhaseProcess m_PhaseProcess;   //转速（键相）处理，非转速通道为null
 
         /// <summary>
-        /// 频率、脉冲计数通道用各自的取数类；转速通道新解析方式（bSerialRennelia）用连续转速取数，
-        /// 其它转速通道用转速取数；其余用通用取数
+        /// 转速通道（含测转速的脉冲计数通道）新解析方式（bSerialRennelia）用连续转速取数，其它转速通道用转速取数；
+        /// 频率、脉冲计数通道按测量类型用各自的取数类；其余用通用取数
         /// </summary>
         public static PickDataCore CreatePickCore(TimeSignal signal, KeyPhaseProcess process, bool bSerialRennelia)
         {
-            switch (signal.GetMeasureType())
-            {
-                case (int)EM_AD_TYPE.AD_TYPE_SERIAL_FREQ:
-                    return new PickDataCore_Freq();
-                case (int)EM_AD_TYPE.AD_TYPE_SERIAL_PulseCnt:
-                    return new PickDataCore_Pulse();
-            }
             if (signal.GetTimeAttri().IsRotateRennelia())
             {
                 if (bSerialRennelia)
@@ -28,6 +21,13 @@ namespace Algorithm
                     return new PickDataCore_SerialRennelia();
                 }
                 return new PickDataCore_Rennelia();
+            }
+            switch (signal.GetMeasureType())
+            {
+                case (int)Channel.MEASURE_TYPE.MEASURE_TYPE_FREQ:
+                    return new PickDataCore_Freq();
+                case (int)Channel.MEASURE_TYPE.MEASURE_PULSE_COUNTER:
+                    return new PickDataCore_Pulse();
             }
             return new PickDataCore_Common();
         }

@@ -72,9 +72,12 @@ namespace Tests.AnalysisManageTests
         public OnlineChannels(ChannelGroup hard, params string[] serials)
         {
             AnalysisPluginManage plugins = InImports(() => new AnalysisPluginManage());
+            // the online collect asks the online groups (MainControl: m_OnlineDataCollect.m_GroupManage)
+            GroupChannelManage groups = new GroupChannelManage();
+            groups.GetAllChannelGroup().Add(hard);
             Manage = new AnalysisManage(true, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()))
             {
-                m_SampleDataCollect = new SampleDataCollect_Online(), m_EventCollect = new EventCollect(),
+                m_SampleDataCollect = new SampleDataCollect_Online { m_GroupManage = groups }, m_EventCollect = new EventCollect(),
                 m_AnalysisPluginManage = plugins, m_lstAnalysisType = plugins.AnalysisTypes,
                 m_Query = new AnalysisQuery(), m_lstUnit = IniCfgQuery.m_lstUnit,
             };
