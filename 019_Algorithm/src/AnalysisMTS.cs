@@ -1303,6 +1303,7 @@ namespace Algorithm
             }
             //试样采样格式有问题就不加
             List<OneSampleData> lstData = new List<OneSampleData>();
+            List<int> lstIndex = new List<int>();//each kept reading's raw index
             for (int i = 0; i < nPerChnCount; i++)
             {
                 CMTSSampleStatus sampleStatus;
@@ -1315,6 +1316,7 @@ namespace Algorithm
                 onedata.m_SampleStatus = sampleStatus;
                 onedata.m_MTSStatus = mtsstatus;
                 lstData.Add(onedata);
+                lstIndex.Add(i);
             }
             xmlSampleinfo = null;
             xmlsampleMTS = null;
@@ -1328,16 +1330,17 @@ namespace Algorithm
             // before this run.
             long savepos = bufferpos + tmpCount + m_KeepCount;//包括了保留的数据个数
             //存电压文件 只要无筛选的状态ID ，无论数据是否是无状态，统一保存为“”空状态
-            this.SaveSampleDataToFile(savepos, nPerChnCount, sampledata);
+            for (int i = 0; i < lstData.Count; i++)
+                this.SaveSampleDataToFile(savepos + i, 1, sampledata + lstIndex[i] * RealChncount * 4);
             this.SaveDataToFile(savepos, lstData);
             if (this.m_Condition.m_CollectDataMode != 0)//存储
             {
                 //计算数据 有状态且不存储的数据，不计算数据，赋值“”
                 float* pDHData = (float*)sampledata.ToPointer();
-                for (int i = 0; i < nPerChnCount; i++)
+                for (int i = 0; i < lstData.Count; i++)
                 {
                     float[] tmpData;
-                    CalDHData(false, pDHData, i * RealChncount, out tmpData);
+                    CalDHData(false, pDHData, lstIndex[i] * RealChncount, out tmpData);
                     lstData[i].m_DHData = tmpData;
                 }
             }
