@@ -299,6 +299,14 @@ namespace Algorithm
                         rtn = true;
                         break;
                     }
+                case "ORDER_STARTCANV":
+                    Value = (int)this.GetOrderSignalAttri().StartCanSpeed;
+                    rtn = true;
+                    break;
+                case "ORDER_ENDCANV":
+                    Value = (int)this.GetOrderSignalAttri().EndCanSpeed;
+                    rtn = true;
+                    break;
                 case "Type":
                     Value = 0;
                     rtn = true;
