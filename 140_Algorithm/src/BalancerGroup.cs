@@ -242,8 +242,9 @@ namespace Algorithm
         public OrderAlgorithm CreateDHAlgorithm()
         {
             OrderAlgorithm algorithm = new OrderAlgorithm();
-            // The algorithm is initialised and registered in the group before the caller sets its
-            // parameters and signals.
+            // The algorithm gets a copy of the group settings before it is initialised and
+            // registered in the group; the caller then sets its channels and signals.
+            algorithm.OrderParam = orderParam.Clone();
             base.InitialAlgorithm(algorithm);
             base.AddAlgorithm(algorithm);
             return algorithm;

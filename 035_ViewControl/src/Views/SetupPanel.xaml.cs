@@ -114,7 +114,7 @@ namespace ViewControl.Views
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
             RadioButton rb = sender as RadioButton;
-            BalanceLevel bl = rb.DataContext as BalanceLevel;
+            ViewControl.BalanceLevel bl = rb.DataContext as ViewControl.BalanceLevel;
             if (bl == null)
             {
                 this.ppLevel.IsOpen = false;
@@ -133,7 +133,7 @@ namespace ViewControl.Views
             // Hovering checks the button, which moves the radio-group highlight without changing
             // the stored level.
             rb.IsChecked = true;
-            BalanceLevel bl = rb.DataContext as BalanceLevel;
+            ViewControl.BalanceLevel bl = rb.DataContext as ViewControl.BalanceLevel;
             if (bl != null)
                 this.txtLevelRemark.Text = bl.Remark;
         }
@@ -141,8 +141,8 @@ namespace ViewControl.Views
         private void ppLevel_Opened(object sender, EventArgs e)
         {
             var items =
-            this.icLevels.ItemsSource as List<BalanceLevel>;
-            BalanceLevel selectedlBl = this.cbLevel.DataContext as BalanceLevel;
+            this.icLevels.ItemsSource as List<ViewControl.BalanceLevel>;
+            ViewControl.BalanceLevel selectedlBl = this.cbLevel.DataContext as ViewControl.BalanceLevel;
             if (items != null && selectedlBl != null)
             {
                 // Hover previews may have moved IsSelected. Each time the popup opens, the flags
@@ -336,7 +336,7 @@ namespace ViewControl.Views
             this.icLevels.ItemsSource = levelMsgs;
             // A stored level that is not in the list falls back to the first entry, and that
             // entry's level is written back to the setup.
-            BalanceLevel bl = levelMsgs.Find(F => F.Level == balanceData.FirstSetup.BalanceLevel);
+            ViewControl.BalanceLevel bl = levelMsgs.Find(F => F.Level == balanceData.FirstSetup.BalanceLevel);
             if (bl == null)
             {
                 bl = levelMsgs[0];
@@ -352,9 +352,9 @@ namespace ViewControl.Views
         /// 获得动平衡百分数面板信息
         /// </summary>
         /// <returns>动平衡百分数面板信息链表</returns>
-        private List<BalanceLevel> GetLevelInfos()
+        private List<ViewControl.BalanceLevel> GetLevelInfos()
         {
-            List<BalanceLevel> levels = new List<BalanceLevel>();
+            List<ViewControl.BalanceLevel> levels = new List<ViewControl.BalanceLevel>();
             // Eleven consecutive text ids are read. Each one is an optional "label,remark" entry.
             for (int i = 0; i < 11; i++)
             {
@@ -367,7 +367,7 @@ namespace ViewControl.Views
                     // when earlier entries were skipped.
                     if (contents.Length != 2)
                         continue;
-                    BalanceLevel bl = new BalanceLevel();
+                    ViewControl.BalanceLevel bl = new ViewControl.BalanceLevel();
                     bl.Label = contents[0];
                     bl.Remark = contents[1];
                     bl.Index = i;
