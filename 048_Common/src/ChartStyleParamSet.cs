@@ -82,6 +82,7 @@ namespace Common
             m_ChartStyle = new StyleParamter();
             styleType = UserChartStyleTypeFileName;
             GetStyleType();
+            InitStyle(style, true);
         }
 
         //获取用户此时所用风格类型，默认为 White
