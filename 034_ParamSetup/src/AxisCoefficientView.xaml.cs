@@ -905,8 +905,8 @@ namespace ParamSetup
                 m_ShaftingParam.m_vecChnInfo.Add(key);
             }
             m_ShaftingParam.m_nPropellerBlade = (int)m_BladeParam.PropellerBlade;
-            // The direction index comes from BlandDirectionTypeNum, which is set only when the
-            // mouse leaves the combo box. If the mouse never leaves it, the value is not updated.
+            // The direction index comes from BlandDirectionTypeNum, which follows the shown
+            // direction, whether the user picked it or RefreshParam loaded it.
             m_ShaftingParam.m_nBladeDirection = (int)m_BladeParam.BlandDirectionTypeNum;
 
             String strCfg = m_ShaftingParam.Save();

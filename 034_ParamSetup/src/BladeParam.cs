@@ -20,7 +20,8 @@ namespace ParamSetup
         List<string> _conBladeDirectionList;
 
         /// <summary>
-        /// Auto-property with no change notification.
+        /// Auto-property with no change notification. It follows BladeDirection: the index of the
+        /// shown text in BladeDirectionList.
         /// </summary>
         public int BlandDirectionTypeNum { get; set; }
 
@@ -48,6 +49,7 @@ namespace ParamSetup
                 if (_conBladeDirection != value)
                 {
                     _conBladeDirection = value;
+                    BlandDirectionTypeNum = _conBladeDirectionList.IndexOf(value);
                     OnPropertyChanged("BladeDirection");
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Xml;
 using Channel;
 using ObdeVio;
@@ -178,9 +179,10 @@ namespace ParamSetup
         public SHAFT_TYPE ShaftType;
 
         /// <summary>
-        /// 转速阈值方式的序号，对应 RenneliaThresholdTypeList
+        /// 转速阈值方式的序号，对应 RenneliaThresholdTypeList；与显示的 RenneliaThresholdType 互相跟随
         /// </summary>
-        public int selectType;
+        int _selectType;
+        public int selectType { get { return _selectType; } set { _selectType = value; _renneliaThresholdType = RenneliaThresholdTypeList.ElementAtOrDefault(value); OnPropertyChanged("RenneliaThresholdType"); } }
 
         string _TxShaftType;
         public string TxShaftType { get { return _TxShaftType; } set { _TxShaftType = value; OnPropertyChanged("TxShaftType"); } }
@@ -215,7 +217,7 @@ namespace ParamSetup
         public List<string> RenneliaThresholdTypeList { get; set; }
 
         string _renneliaThresholdType;
-        public string RenneliaThresholdType { get { return _renneliaThresholdType; } set { _renneliaThresholdType = value; OnPropertyChanged("RenneliaThresholdType"); } }
+        public string RenneliaThresholdType { get { return _renneliaThresholdType; } set { _renneliaThresholdType = value; _selectType = RenneliaThresholdTypeList.IndexOf(value); OnPropertyChanged("RenneliaThresholdType"); } }
 
         public event PropertyChangedEventHandler PropertyChanged;
         void OnPropertyChanged(string name)

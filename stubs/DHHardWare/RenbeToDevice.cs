@@ -5,8 +5,9 @@
 // (SetOutDataSourceStatusEx), the Valrolor I/O protocol, grouping (SetUseTeam), the machines it
 // manages, the output port that receives the announced output channels and the data blocks
 // sent to them, and what HardWareUser's Init and start hand it: the client serial number, demo
-// status, camera list, store type and the channel groups (the GroupChannelManage xml it is sent
-// and hands back), and the channels' zero values (none set). It is connected to its machine once
+// status, camera list, store type, the channel groups (the GroupChannelManage xml it is sent
+// and hands back) and the shafting settings (the ShaftingParam xml, likewise), and the channels'
+// zero values (none set). It is connected to its machine once
 // initialised; no other client controls it.
 using System.Collections.Generic;
 using AxDHHardWareLib;
@@ -42,6 +43,7 @@ namespace DHHardWare
         public int m_nStoreType;
         private bool m_bInit;
         private string m_strGroupChannelXML = "<GroupChannelManage />";
+        private string m_strShaftingXML = "";
 
         public override void SetClientSN(string strSerialNumber)
         {
@@ -107,6 +109,21 @@ namespace DHHardWare
         public override void GetAllGroupChannel(out string strGroupChannelXML)
         {
             strGroupChannelXML = m_strGroupChannelXML;
+        }
+
+        /// <summary>
+        /// 轴系设置（ShaftingParam 的 xml）：下发后原样取回
+        /// </summary>
+        public override void SetShaftingParam(string strChnXML, out int returnValue)
+        {
+            m_strShaftingXML = strChnXML ?? "";
+            returnValue = 1;
+        }
+
+        public override void GetShaftingParam(out string strChnXML, out int returnValue)
+        {
+            strChnXML = m_strShaftingXML;
+            returnValue = 1;
         }
 
         public override void SetUseTeam(int bUseTeam)

@@ -1,6 +1,10 @@
 extern alias AxisCoefficientSetup;
+using System.Collections.Generic;
 using Channel;
+using DHHardWare;
 using Xunit;
+using BladeParam = AxisCoefficientSetup::ParamSetup.BladeParam;
+using SaveConditionParam = AxisCoefficientSetup::ParamSetup.SaveConditionParam;
 using ShaftingParam = AxisCoefficientSetup::ParamSetup.ShaftingParam;
 
 namespace Tests.AxisCoefficientSetupTests
@@ -44,6 +48,40 @@ namespace Tests.AxisCoefficientSetupTests
             Assert.Equal(1.25, back.m_fltValue);
             Assert.Equal(-1, back.m_fltValue2);
             Assert.Equal("pump 2 radial", back.m_strInfo);
+        }
+
+        // The main shaft's threshold type and the blade direction as the page's combo boxes set them (their texts),
+        // downloaded as ModifyParam takes them, kept by the device and shown again by RefreshParam on a page opened
+        // anew (InitSaveCondition and InitTab show the first entries): the type shows "relative" and the direction a
+        // second download would send is counter-clockwise.
+        [Fact]
+        public void ThresholdTypeAndBladeDirectionComeBackFromTheDevice()
+        {
+            List<string> types = new List<string> { "绝对量", "相对量", "绝对量与相对量", "绝对量或相对量" };
+            List<string> directions = new List<string> { "顺时针", "逆时针" };
+            SaveConditionParam condition = new SaveConditionParam { RenneliaThresholdTypeList = types, RenneliaThresholdType = types[0] };
+            BladeParam blade = new BladeParam { BladeDirectionList = directions, BladeDirection = directions[0] };
+            condition.RenneliaThresholdType = types[1];
+            blade.BladeDirection = directions[1];
+            ShaftingParam param = new ShaftingParam();
+            param.Load("");
+            param.m_Spindle.m_nRenneliaThresholdType = condition.selectType;
+            param.m_nBladeDirection = blade.BlandDirectionTypeNum;
+
+            RenbeToDevice device = new RenbeToDevice();
+            int nRet;
+            string xml;
+            device.SetShaftingParam(param.Save(), out nRet);
+            device.GetShaftingParam(out xml, out nRet);
+            ShaftingParam loaded = new ShaftingParam();
+            loaded.Load(xml);
+            condition = new SaveConditionParam { RenneliaThresholdTypeList = types, RenneliaThresholdType = types[0] };
+            blade = new BladeParam { BladeDirectionList = directions, BladeDirection = directions[0] };
+            condition.selectType = loaded.m_Spindle.m_nRenneliaThresholdType;
+            blade.BladeDirection = directions[loaded.m_nBladeDirection];
+
+            Assert.Equal("相对量", condition.RenneliaThresholdType);
+            Assert.Equal(1, blade.BlandDirectionTypeNum);
         }
     }
 }
