@@ -289,6 +289,38 @@ namespace Channel
         {
             return MemberwiseClone();
         }
+
+        //报警条件写入、读出xml节点(IO开出的报警条件和PWM通道的报警列表)
+        public void Save(XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "ChannelID", m_nChannelID.ToString());
+            CalibrateParam.AddChild(node, "SignalType", m_nSignalType.ToString());
+            CalibrateParam.AddChild(node, "SignalSerial", m_SignalSerial);
+            CalibrateParam.AddChild(node, "TriggerLevel", m_fltTriggerLevel.ToString("R"));
+            CalibrateParam.AddChild(node, "RefUpValue", m_fltRefUpValue.ToString("R"));
+            CalibrateParam.AddChild(node, "RefLowValue", m_fltRefLowValue.ToString("R"));
+            CalibrateParam.AddChild(node, "AlarmValue", m_fltAlarmValue.ToString("R"));
+            CalibrateParam.AddChild(node, "AvgDataCount", m_nAvgDataCount.ToString());
+        }
+
+        public void Load(XmlNode node)
+        {
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "ChannelID": Int32.TryParse(strValue, out m_nChannelID); break;
+                    case "SignalType": Int32.TryParse(strValue, out m_nSignalType); break;
+                    case "SignalSerial": m_SignalSerial = strValue; break;
+                    case "TriggerLevel": Single.TryParse(strValue, out m_fltTriggerLevel); break;
+                    case "RefUpValue": Single.TryParse(strValue, out m_fltRefUpValue); break;
+                    case "RefLowValue": Single.TryParse(strValue, out m_fltRefLowValue); break;
+                    case "AlarmValue": Single.TryParse(strValue, out m_fltAlarmValue); break;
+                    case "AvgDataCount": Int32.TryParse(strValue, out m_nAvgDataCount); break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -335,6 +367,52 @@ namespace Channel
             param.m_lstAlarmInfo = Array.ConvertAll(m_lstAlarmInfo, a => a == null ? null : (IOChnAlarmInfo)a.MemberwiseCloneInfo());
             return param;
         }
+
+        //开出设置和它的ALARM_COUNT个报警条件
+        public void Save(XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "Used", m_bUsed.ToString());
+            CalibrateParam.AddChild(node, "Trigger", m_bTrigger.ToString());
+            CalibrateParam.AddChild(node, "TriggerPolarity", m_nTriggerPolarity.ToString());
+            CalibrateParam.AddChild(node, "TriggerDealType", m_nTriggerDealType.ToString());
+            CalibrateParam.AddChild(node, "OutIndex", m_nOutIndex.ToString());
+            CalibrateParam.AddChild(node, "DataType", m_nDataType.ToString());
+            CalibrateParam.AddChild(node, "TrigMode", m_nTrigMode.ToString());
+            CalibrateParam.AddChild(node, "KeepTime", m_fltKeepTime.ToString("R"));
+            CalibrateParam.AddChild(node, "TrigOutOne", m_bTrigOutOne.ToString());
+            CalibrateParam.AddChild(node, "DWCtrlStatus", m_DWCtrlStatus.ToString());
+            CalibrateParam.AddChild(node, "AlarmRespone", m_bAlarmRespone.ToString());
+            foreach (IOChnAlarmInfo info in m_lstAlarmInfo)
+            {
+                XmlElement alarm = node.OwnerDocument.CreateElement("Alarm");
+                info.Save(alarm);
+                node.AppendChild(alarm);
+            }
+        }
+
+        public void Load(XmlNode node)
+        {
+            int nAlarm = 0;
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "Used": Boolean.TryParse(strValue, out m_bUsed); break;
+                    case "Trigger": Boolean.TryParse(strValue, out m_bTrigger); break;
+                    case "TriggerPolarity": Int32.TryParse(strValue, out m_nTriggerPolarity); break;
+                    case "TriggerDealType": Int32.TryParse(strValue, out m_nTriggerDealType); break;
+                    case "OutIndex": Int32.TryParse(strValue, out m_nOutIndex); break;
+                    case "DataType": Int32.TryParse(strValue, out m_nDataType); break;
+                    case "TrigMode": Int32.TryParse(strValue, out m_nTrigMode); break;
+                    case "KeepTime": Single.TryParse(strValue, out m_fltKeepTime); break;
+                    case "TrigOutOne": Boolean.TryParse(strValue, out m_bTrigOutOne); break;
+                    case "DWCtrlStatus": Boolean.TryParse(strValue, out m_DWCtrlStatus); break;
+                    case "AlarmRespone": Boolean.TryParse(strValue, out m_bAlarmRespone); break;
+                    case "Alarm": m_lstAlarmInfo[nAlarm++].Load(child); break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -364,6 +442,40 @@ namespace Channel
             IOChnParam param = (IOChnParam)MemberwiseClone();
             param.m_TrigParam = new List<OutTrigParam>(m_TrigParam);
             return param;
+        }
+
+        //IO位数、方向、仪器控制开出和各路开出设置
+        public override void Save(XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "IOCount", m_nIOCount.ToString());
+            CalibrateParam.AddChild(node, "IODirection", m_nIODirection.ToString());
+            CalibrateParam.AddChild(node, "IOOutTrigByMac", m_nIOOutTrigByMac.ToString());
+            foreach (OutTrigParam trig in m_TrigParam)
+            {
+                XmlElement ele = node.OwnerDocument.CreateElement("TrigParam");
+                trig.Save(ele);
+                node.AppendChild(ele);
+            }
+        }
+
+        public override void Load(XmlNode node)
+        {
+            m_TrigParam = new List<OutTrigParam>();
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "IOCount": Int32.TryParse(strValue, out m_nIOCount); break;
+                    case "IODirection": Int32.TryParse(strValue, out m_nIODirection); break;
+                    case "IOOutTrigByMac": Int32.TryParse(strValue, out m_nIOOutTrigByMac); break;
+                    case "TrigParam":
+                        OutTrigParam trig = new OutTrigParam();
+                        trig.Load(child);
+                        m_TrigParam.Add(trig);
+                        break;
+                }
+            }
         }
     }
 }

@@ -35,6 +35,57 @@ namespace Channel
                 default: m_WaveForm = null; break;
             }
         }
+
+        //信号源页读的波形参数：版本、波形类型、幅值、频率、相位、周期、占空、上升下降时间，扫频速率，自定义波形的通道与系数
+        public override void Save(XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "AnalogSignalChnVersion", m_nAnalogSignalChnVersion.ToString());
+            CalibrateParam.AddChild(node, "WaveFormType", m_nWaveFormType.ToString());
+            CalibrateParam.AddChild(node, "Level", m_fltLevel.ToString("R"));
+            CalibrateParam.AddChild(node, "Freq1", m_fltFreq1.ToString("R"));
+            CalibrateParam.AddChild(node, "Freq2", m_fltFreq2.ToString("R"));
+            CalibrateParam.AddChild(node, "Phase", m_fltPhase.ToString("R"));
+            CalibrateParam.AddChild(node, "Cycle", m_fltCycle.ToString("R"));
+            CalibrateParam.AddChild(node, "Scale", m_fltScale.ToString("R"));
+            CalibrateParam.AddChild(node, "UpTime", m_fltUpTime.ToString("R"));
+            CalibrateParam.AddChild(node, "DownTime", m_fltDownTime.ToString("R"));
+            SaoWaveForm sao = m_WaveForm as SaoWaveForm;
+            if (sao != null)
+                CalibrateParam.AddChild(node, "SweptRate", sao.m_fltValue.ToString("R"));
+            CustomWaveForm custom = m_WaveForm as CustomWaveForm;
+            if (custom != null)
+            {
+                CalibrateParam.AddChild(node, "CustomChnId", custom.m_nChnId.ToString());
+                CalibrateParam.AddChild(node, "CustomA", custom.m_fltAValue.ToString("R"));
+                CalibrateParam.AddChild(node, "CustomB", custom.m_fltBValue.ToString("R"));
+            }
+        }
+
+        //波形类型在附加参数之前，读入时先按类型建立附加参数
+        public override void Load(XmlNode node)
+        {
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "AnalogSignalChnVersion": Int32.TryParse(strValue, out m_nAnalogSignalChnVersion); break;
+                    case "WaveFormType": SetWaveFormType(ExtFun.ToInt(strValue)); break;
+                    case "Level": Single.TryParse(strValue, out m_fltLevel); break;
+                    case "Freq1": Single.TryParse(strValue, out m_fltFreq1); break;
+                    case "Freq2": Single.TryParse(strValue, out m_fltFreq2); break;
+                    case "Phase": Single.TryParse(strValue, out m_fltPhase); break;
+                    case "Cycle": Single.TryParse(strValue, out m_fltCycle); break;
+                    case "Scale": Single.TryParse(strValue, out m_fltScale); break;
+                    case "UpTime": Single.TryParse(strValue, out m_fltUpTime); break;
+                    case "DownTime": Single.TryParse(strValue, out m_fltDownTime); break;
+                    case "SweptRate": Single.TryParse(strValue, out ((SaoWaveForm)m_WaveForm).m_fltValue); break;
+                    case "CustomChnId": Int32.TryParse(strValue, out ((CustomWaveForm)m_WaveForm).m_nChnId); break;
+                    case "CustomA": Single.TryParse(strValue, out ((CustomWaveForm)m_WaveForm).m_fltAValue); break;
+                    case "CustomB": Single.TryParse(strValue, out ((CustomWaveForm)m_WaveForm).m_fltBValue); break;
+                }
+            }
+        }
     }
 
     /// <summary>

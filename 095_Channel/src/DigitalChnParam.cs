@@ -8,5 +8,25 @@ namespace Channel
         public string m_strName = "";
         public string m_strUnit = "";
         public string m_strDetail = "";
+
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "Name", m_strName);
+            CalibrateParam.AddChild(node, "Unit", m_strUnit);
+            CalibrateParam.AddChild(node, "Detail", m_strDetail);
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                switch (child.Name)
+                {
+                    case "Name": m_strName = child.InnerText; break;
+                    case "Unit": m_strUnit = child.InnerText; break;
+                    case "Detail": m_strDetail = child.InnerText; break;
+                }
+            }
+        }
     }
 }

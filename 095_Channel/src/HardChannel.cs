@@ -214,8 +214,9 @@ namespace Channel
         public const string XML_MEASUREINFO = "MeasureInfo";
 
         //通道类型对应的测量参数：CAN通道带报文(CANChnParam)，RS422/RS485通道带串口设置(RS422Param)，
-        //转速通道(IsRotateChn：转速通道类型或转速测量)带转速参数(RenneliaChnParam)；
-        //其他通道按测量类型：应变(IsStrainMeter)、热电阻、热电偶、热流、静态转速、静态热电阻、脉冲计数(IsPulseCounter)、压力各带其参数
+        //转速通道(IsRotateChn：转速通道类型或转速测量)带转速参数(RenneliaChnParam)，IO、视频、1553、PWM、数字通道各带其参数；
+        //其他通道按测量类型：应变(IsStrainMeter)、热电阻、热电偶、热流、静态转速、静态热电阻、脉冲计数(IsPulseCounter)、压力、
+        //信号源(IsSignalSource)、IO(IsAnalogIOChannel)、激光距离、数据输出(IsDHCOutDataChn、IsValrolorDataChn、NI输出)各带其参数
         public static MeasureInfo CreateMeasureInfo(int nChannelStyle, int nMeasureType)
         {
             switch ((CHANNEL_STYLE)nChannelStyle)
@@ -227,6 +228,16 @@ namespace Channel
                     return new RS422Param();
                 case CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE:
                     return new RenneliaChnParam();
+                case CHANNEL_STYLE.IO_CHANNEL_STYLE:
+                    return new IOChnParam();
+                case CHANNEL_STYLE.VIDEO_CHANNEL_STYLE:
+                    return new VideoChnParam();
+                case CHANNEL_STYLE.PCI1553_CHANNEL_STYLE:
+                    return new PCI1553ChnParam();
+                case CHANNEL_STYLE.PWM_CHANNEL_STYLE:
+                    return new PWMChnParam();
+                case CHANNEL_STYLE.DIGITAL_CHANNEL_STYLE:
+                    return new DigitalChnParam();
             }
             switch ((MEASURE_TYPE)nMeasureType)
             {
@@ -253,6 +264,21 @@ namespace Channel
                 case MEASURE_TYPE.MEASURE_TYPE_PRESS:
                 case MEASURE_TYPE.MEASURE_PRESSURE_IEPE:
                     return new PressChnParam();
+                case MEASURE_TYPE.MEASURE_TYPE_SIGNAL:
+                    return new WaveChanParam();
+                case MEASURE_TYPE.MEASURE_TYPE_IO:
+                    return new IOChnParam();
+                case MEASURE_TYPE.MEASURE_TYPE_LASERDISTANCE:
+                    return new DistanceChnParam();
+                case MEASURE_TYPE.MEASUER_TYPE_DHCOUT:
+                case MEASURE_TYPE.MEASUER_TYPE_MOOGOUT:
+                case MEASURE_TYPE.MEASURE_TYPE_OUT_VLT:
+                case MEASURE_TYPE.MEASURE_TYPE_OUT_PRESSURE_TEST:
+                case MEASURE_TYPE.MEASURE_TYPE_OUT_HEAT_FLOW:
+                case MEASURE_TYPE.MEASURE_TYPE_OUT_TEMP_HEAT:
+                case MEASURE_TYPE.MEASURE_TYPE_OUT_PE:
+                case MEASURE_TYPE.MEASURE_TYPE_OUT_IEPE:
+                    return new OutMeasureChnParam();
             }
             return null;
         }

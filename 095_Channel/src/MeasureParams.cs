@@ -39,6 +39,58 @@ namespace Channel
             return false;
         }
 
+        //转换标志、绑定的键相通道和各子信号(名称、单位、说明、颜色、使用)，派生类写完各自的参数后调用
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "SwitchRenneliaToTorque", m_IsSwitchRenneliaToTorque.ToString());
+            CalibrateParam.AddChild(node, "SwitchPulseToRennelia", m_IsSwitchPulseToRennelia.ToString());
+            CalibrateParam.AddChild(node, "BindKeyID", m_nBindKeyID.ToString());
+            CalibrateParam.AddChild(node, "BindKeyCellID", m_nBindKeyCellID.ToString());
+            for (int i = 0; m_ChnParams != null && i < m_ChnParams.Length; i++)
+            {
+                System.Xml.XmlElement split = node.OwnerDocument.CreateElement("Split");
+                CalibrateParam.AddChild(split, "Name", m_ChnParams[i].m_Name);
+                CalibrateParam.AddChild(split, "Unit", m_ChnParams[i].m_Unit);
+                CalibrateParam.AddChild(split, "Detail", m_ChnParams[i].m_Detail);
+                CalibrateParam.AddChild(split, "Color", m_ChnParams[i].m_Color.ToString());
+                CalibrateParam.AddChild(split, "Used", m_ChnParams[i].m_Used.ToString());
+                node.AppendChild(split);
+            }
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            List<SignalBaseParam> lstSplit = new List<SignalBaseParam>();
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                switch (child.Name)
+                {
+                    case "SwitchRenneliaToTorque": bool.TryParse(child.InnerText, out m_IsSwitchRenneliaToTorque); break;
+                    case "SwitchPulseToRennelia": bool.TryParse(child.InnerText, out m_IsSwitchPulseToRennelia); break;
+                    case "BindKeyID": int.TryParse(child.InnerText, out m_nBindKeyID); break;
+                    case "BindKeyCellID": int.TryParse(child.InnerText, out m_nBindKeyCellID); break;
+                    case "Split":
+                        {
+                            SignalBaseParam split = new SignalBaseParam();
+                            foreach (System.Xml.XmlNode item in child.ChildNodes)
+                            {
+                                switch (item.Name)
+                                {
+                                    case "Name": split.m_Name = item.InnerText; break;
+                                    case "Unit": split.m_Unit = item.InnerText; break;
+                                    case "Detail": split.m_Detail = item.InnerText; break;
+                                    case "Color": int.TryParse(item.InnerText, out split.m_Color); break;
+                                    case "Used": bool.TryParse(item.InnerText, out split.m_Used); break;
+                                }
+                            }
+                            lstSplit.Add(split);
+                        }
+                        break;
+                }
+            }
+            m_ChnParams = lstSplit.ToArray();
+        }
+
         public override MeasureInfo Clone()
         {
             SignalBaseParam param = (SignalBaseParam)MemberwiseClone();
@@ -89,7 +141,7 @@ namespace Channel
             return nSignalType - Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S;
         }
 
-        //传感器类型、频率、每转脉冲数、扩展、定时、位置系数和零值
+        //传感器类型、频率、每转脉冲数、扩展、定时、位置系数和零值，及转换标志、键相通道和子信号
         public override void Save(System.Xml.XmlElement node)
         {
             CalibrateParam.AddChild(node, "SensorType", m_nSensorType.ToString());
@@ -99,6 +151,7 @@ namespace Channel
             CalibrateParam.AddChild(node, "TimerLoad", m_nTimerLoad.ToString());
             CalibrateParam.AddChild(node, "PosCoef", m_fltPosCoef.ToString("R"));
             CalibrateParam.AddChild(node, "ZeroValue", m_fltZeroValue.ToString("R"));
+            base.Save(node);
         }
 
         public override void Load(System.Xml.XmlNode node)
@@ -117,6 +170,7 @@ namespace Channel
                     case "ZeroValue": float.TryParse(strValue, out m_fltZeroValue); break;
                 }
             }
+            base.Load(node);
         }
     }
 
@@ -139,7 +193,7 @@ namespace Channel
             return true;
         }
 
-        //传感器类型、频率、每转脉冲数、触发(开关、触发值)和直径
+        //传感器类型、频率、每转脉冲数、触发(开关、触发值)和直径，及转换标志、键相通道和子信号
         public override void Save(System.Xml.XmlElement node)
         {
             CalibrateParam.AddChild(node, "SensorType", m_nSensorType.ToString());
@@ -148,6 +202,7 @@ namespace Channel
             CalibrateParam.AddChild(node, "UseTrig", m_bUseTrig.ToString());
             CalibrateParam.AddChild(node, "TrigValue", m_fltTrigValue.ToString("R"));
             CalibrateParam.AddChild(node, "Diameter", m_fltDiameter.ToString("R"));
+            base.Save(node);
         }
 
         public override void Load(System.Xml.XmlNode node)
@@ -165,6 +220,7 @@ namespace Channel
                     case "Diameter": float.TryParse(strValue, out m_fltDiameter); break;
                 }
             }
+            base.Load(node);
         }
     }
 
@@ -335,6 +391,42 @@ namespace Channel
         public float m_fltRLead;
         public float m_fltSlope = 1;
         public float m_fltIntercept;
+
+        //输出信号的名称、说明、传感器类型，前后级增益、初始电压电阻、导线电阻、斜率和截距
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "Name", m_Name);
+            CalibrateParam.AddChild(node, "Detail", m_Detail);
+            CalibrateParam.AddChild(node, "SensorType", m_nSensorType.ToString());
+            CalibrateParam.AddChild(node, "PrefixPlus", m_fltPrefixPlus.ToString("R"));
+            CalibrateParam.AddChild(node, "PostPuls", m_fltPostPuls.ToString("R"));
+            CalibrateParam.AddChild(node, "InitalVlt", m_fltInitalVlt.ToString("R"));
+            CalibrateParam.AddChild(node, "InitalResistance", m_fltInitalResistance.ToString("R"));
+            CalibrateParam.AddChild(node, "RLead", m_fltRLead.ToString("R"));
+            CalibrateParam.AddChild(node, "Slope", m_fltSlope.ToString("R"));
+            CalibrateParam.AddChild(node, "Intercept", m_fltIntercept.ToString("R"));
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "Name": m_Name = strValue; break;
+                    case "Detail": m_Detail = strValue; break;
+                    case "SensorType": int.TryParse(strValue, out m_nSensorType); break;
+                    case "PrefixPlus": float.TryParse(strValue, out m_fltPrefixPlus); break;
+                    case "PostPuls": float.TryParse(strValue, out m_fltPostPuls); break;
+                    case "InitalVlt": float.TryParse(strValue, out m_fltInitalVlt); break;
+                    case "InitalResistance": float.TryParse(strValue, out m_fltInitalResistance); break;
+                    case "RLead": float.TryParse(strValue, out m_fltRLead); break;
+                    case "Slope": float.TryParse(strValue, out m_fltSlope); break;
+                    case "Intercept": float.TryParse(strValue, out m_fltIntercept); break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -357,45 +449,20 @@ namespace Channel
         {
             CalibrateParam.AddChild(node, "BaudRate", m_BaudRate.ToString());
             CalibrateParam.AddChild(node, "VerfyStatus", m_VerfyStatus.ToString());
-            for (int i = 0; i < GetSplitCount(); i++)
-            {
-                System.Xml.XmlElement split = node.OwnerDocument.CreateElement("Split");
-                CalibrateParam.AddChild(split, "Name", m_ChnParams[i].m_Name);
-                CalibrateParam.AddChild(split, "Unit", m_ChnParams[i].m_Unit);
-                CalibrateParam.AddChild(split, "Detail", m_ChnParams[i].m_Detail);
-                CalibrateParam.AddChild(split, "Used", m_ChnParams[i].m_Used.ToString());
-                node.AppendChild(split);
-            }
+            base.Save(node);
         }
 
         public override void Load(System.Xml.XmlNode node)
         {
-            List<SignalBaseParam> lstSplit = new List<SignalBaseParam>();
             foreach (System.Xml.XmlNode child in node.ChildNodes)
             {
                 switch (child.Name)
                 {
                     case "BaudRate": int.TryParse(child.InnerText, out m_BaudRate); break;
                     case "VerfyStatus": int.TryParse(child.InnerText, out m_VerfyStatus); break;
-                    case "Split":
-                        {
-                            SignalBaseParam split = new SignalBaseParam();
-                            foreach (System.Xml.XmlNode item in child.ChildNodes)
-                            {
-                                switch (item.Name)
-                                {
-                                    case "Name": split.m_Name = item.InnerText; break;
-                                    case "Unit": split.m_Unit = item.InnerText; break;
-                                    case "Detail": split.m_Detail = item.InnerText; break;
-                                    case "Used": bool.TryParse(item.InnerText, out split.m_Used); break;
-                                }
-                            }
-                            lstSplit.Add(split);
-                        }
-                        break;
                 }
             }
-            m_ChnParams = lstSplit.ToArray();
+            base.Load(node);
         }
     }
 
@@ -405,6 +472,18 @@ namespace Channel
     public class VideoChnParam : SignalBaseParam
     {
         public int m_nType;                     //视频测量方式
+
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "Type", m_nType.ToString());
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            System.Xml.XmlNode type = node.SelectSingleNode("Type");
+            if (type != null)
+                int.TryParse(type.InnerText, out m_nType);
+        }
     }
 
     /// <summary>
@@ -414,6 +493,35 @@ namespace Channel
     {
         public bool m_bAlarmRespone;
         public List<IOChnAlarmInfo> m_lstAlarmInfo = new List<IOChnAlarmInfo>();
+
+        //告警响应和各报警条件
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "AlarmRespone", m_bAlarmRespone.ToString());
+            foreach (IOChnAlarmInfo info in m_lstAlarmInfo)
+            {
+                System.Xml.XmlElement alarm = node.OwnerDocument.CreateElement("Alarm");
+                info.Save(alarm);
+                node.AppendChild(alarm);
+            }
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            m_lstAlarmInfo = new List<IOChnAlarmInfo>();
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                switch (child.Name)
+                {
+                    case "AlarmRespone": bool.TryParse(child.InnerText, out m_bAlarmRespone); break;
+                    case "Alarm":
+                        IOChnAlarmInfo info = new IOChnAlarmInfo();
+                        info.Load(child);
+                        m_lstAlarmInfo.Add(info);
+                        break;
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -428,6 +536,63 @@ namespace Channel
         public int m_nSelCount;
         public bool[] m_bSel = new bool[MAX_TABLE_COUNT];
         public BCTable[] m_Table = System.Array.ConvertAll(new int[MAX_TABLE_COUNT], i => new BCTable());     //BC消息表
+
+        //总线模式、选中的终端地址和前m_nTableCount条BC消息
+        public override void Save(System.Xml.XmlElement node)
+        {
+            CalibrateParam.AddChild(node, "BusMode", m_nBusMode.ToString());
+            CalibrateParam.AddChild(node, "TableCount", m_nTableCount.ToString());
+            CalibrateParam.AddChild(node, "SelCount", m_nSelCount.ToString());
+            for (int i = 0; i < MAX_TABLE_COUNT; i++)
+            {
+                if (m_bSel[i])
+                    CalibrateParam.AddChild(node, "Sel", i.ToString());
+            }
+            for (int i = 0; i < m_nTableCount; i++)
+            {
+                System.Xml.XmlElement table = node.OwnerDocument.CreateElement("Table");
+                CalibrateParam.AddChild(table, "SelA", m_Table[i].m_bSelA.ToString());
+                CalibrateParam.AddChild(table, "SendAddress", m_Table[i].m_nSendAddress.ToString());
+                CalibrateParam.AddChild(table, "SendSubAddress", m_Table[i].m_nSendSubAddress.ToString());
+                CalibrateParam.AddChild(table, "ReceiveAddress", m_Table[i].m_nReceiveAddress.ToString());
+                CalibrateParam.AddChild(table, "ReceiveSubAddress", m_Table[i].m_nReceiveSubAddress.ToString());
+                CalibrateParam.AddChild(table, "CycTime", m_Table[i].m_nCycTime.ToString());
+                CalibrateParam.AddChild(table, "DataCount", m_Table[i].m_nDataCount.ToString());
+                node.AppendChild(table);
+            }
+        }
+
+        public override void Load(System.Xml.XmlNode node)
+        {
+            int nTable = 0;
+            foreach (System.Xml.XmlNode child in node.ChildNodes)
+            {
+                string strValue = child.InnerText;
+                switch (child.Name)
+                {
+                    case "BusMode": int.TryParse(strValue, out m_nBusMode); break;
+                    case "TableCount": int.TryParse(strValue, out m_nTableCount); break;
+                    case "SelCount": int.TryParse(strValue, out m_nSelCount); break;
+                    case "Sel": m_bSel[ObdeVio.ExtFun.ToInt(strValue)] = true; break;
+                    case "Table":
+                        BCTable table = m_Table[nTable++];
+                        foreach (System.Xml.XmlNode item in child.ChildNodes)
+                        {
+                            switch (item.Name)
+                            {
+                                case "SelA": int.TryParse(item.InnerText, out table.m_bSelA); break;
+                                case "SendAddress": int.TryParse(item.InnerText, out table.m_nSendAddress); break;
+                                case "SendSubAddress": int.TryParse(item.InnerText, out table.m_nSendSubAddress); break;
+                                case "ReceiveAddress": int.TryParse(item.InnerText, out table.m_nReceiveAddress); break;
+                                case "ReceiveSubAddress": int.TryParse(item.InnerText, out table.m_nReceiveSubAddress); break;
+                                case "CycTime": int.TryParse(item.InnerText, out table.m_nCycTime); break;
+                                case "DataCount": int.TryParse(item.InnerText, out table.m_nDataCount); break;
+                            }
+                        }
+                        break;
+                }
+            }
+        }
     }
 
     /// <summary>
