@@ -9,6 +9,13 @@ namespace ViewControl
     /// </summary>
     class NewDigitalChat : BaseDrawChat
     {
+        public NewDigitalChat()
+            : base()
+        {
+            m_BaseGetSignalValue = new NewGetDigitalSignalValue();
+            m_BaseDrawGraph = new NewDrawDigitalGraph();
+        }
+
         public NewDrawDigitalGraph GetNewDrawDigitalGraph()
         {
             return m_BaseDrawGraph as NewDrawDigitalGraph;
