@@ -1,7 +1,9 @@
 extern alias MeterChat;
 using System;
+using System.Linq;
 using Algorithm;
 using Display;
+using ObdeVio;
 using Xunit;
 using static Tests.DigitalChatTests.NewGetDigitalSignalValueTests;
 using NewGetMeterSignalValue = MeterChat::ViewControl.NewGetMeterSignalValue;
@@ -63,6 +65,15 @@ namespace Tests.MeterChatTests
 
             signal.SaveSerialDataToBuffer(0, 55, 5, Samples(5, 7f), 0, null, 0, true);
             Assert.Equal(7.0, Read(gauge), 5);
+        }
+
+        [Fact]
+        public void StatisticList_OffersEachStatisticAtTheIndexTheGaugeTakesItBy()
+        {
+            // MeterView lists this text split at commas (StatDataType.SetDataType) and sends the picked index (405)
+            string[] list = MultiLanguage.GetText(3452).Split(',');
+            Assert.Equal(new[] { (int)StatType.INSTANT, (int)StatType.AVE, (int)StatType.MAX, (int)StatType.MIN },
+                new[] { "Instant", "Mean", "Max", "Min" }.Select(s => Array.IndexOf(list, s)));
         }
 
         [Theory]
