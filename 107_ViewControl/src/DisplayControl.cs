@@ -377,8 +377,8 @@ namespace ViewControl
             {
                 displayValue = dValue1.ToString();
             }
-            // SetValue reports whether the value should be alarm-checked; the draw objects are
-            // meant to return true only when the new text differs from the previous one, so an
+            // SetValue reports whether the value should be alarm-checked; the draw objects
+            // return true only when the new text differs from the previous one, so an
             // unchanged reading does not raise the alarm again.
             Boolean isCalcRectAlarm = m_BaseDraw.SetValue(displayValue);
 

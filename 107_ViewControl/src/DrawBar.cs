@@ -239,7 +239,8 @@ namespace ViewControl
             //　数值转换
             double dValue = ObdeVio.ExtFun.ToDouble(str);
             //　报警标志
-            bool alarm = AlarmModel.GetIsAlarm(dValue);
+            bool alarm = AlarmModel.GetIsAlarm(dValue) && str != m_BackUpValue;
+            m_BackUpValue = str;
             //　获得画刷
             m_Brush = AlarmModel.GetBrush(dValue);
             //　处理超范围值

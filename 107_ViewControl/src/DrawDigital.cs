@@ -115,8 +115,8 @@ namespace ViewControl
         } 
 
         /// <summary>
-        /// Returns true only when a numeric value is in alarm; non-numeric text never raises an
-        /// alarm and uses the normal-value brush.
+        /// Returns true only when a numeric value is in alarm and differs from the previous one;
+        /// non-numeric text never raises an alarm and uses the normal-value brush.
         /// </summary>
         public override bool SetValue(string str)
         {
@@ -126,7 +126,8 @@ namespace ViewControl
                 ChangeDigitalCount(); 
                 double value = ObdeVio.ExtFun.ToDouble(str);
 
-                bool isAlarm = AlarmModel.GetIsAlarm(value);
+                bool isAlarm = AlarmModel.GetIsAlarm(value) && str != m_BackUpValue;
+                m_BackUpValue = str;
                 // The brush picked here is both the segment colour and the plain-text colour,
                 // which is how the readout changes colour on alarm.
                 m_DataBrush = AlarmModel.GetBrush(value); 

@@ -174,7 +174,8 @@ namespace ViewControl
                 m_dMinValue = m_dValue;
             }
 
-            bool bAlarm = AlarmModel.GetIsAlarm(m_dValue);
+            bool bAlarm = AlarmModel.GetIsAlarm(m_dValue) && str != m_BackUpValue;
+            m_BackUpValue = str;
 
             m_Brush = AlarmModel.GetBrush(m_dValue);
             return bAlarm;
