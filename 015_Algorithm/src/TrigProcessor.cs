@@ -212,9 +212,9 @@ namespace Algorithm
                 }
                 else
                 {
-                    // Copies the pre-trigger samples already in the signal buffer; on failure the
-                    // state has been reset and the trigger is dropped.
-                    if (!FillSourceData(instantIndex, delayPos, m_DelayCount))
+                    // Copies the pre-trigger samples already in the signal buffer (none with no
+                    // delay); on failure the state has been reset and the trigger is dropped.
+                    if (m_DelayCount > 0 && !FillSourceData(instantIndex, delayPos, m_DelayCount))
                     {
                         return;
                     }
@@ -314,14 +314,17 @@ namespace Algorithm
                 return false;
             }
 
-            m_TrigSignalInfo.m_CycleBuffer.WriteData(curBlockOffset, trigData, 0);
+            // The range starts at instantOffset in the signal's ring; its wrapped part follows from index 0.
+            m_TrigSignalInfo.m_CycleBuffer.WriteData(curBlockOffset, trigData, instantOffset);
+            m_TrigSignalInfo.m_CycleBuffer.WriteData(readCount, trigData, 0);
 
             float[] accelerData = null;
             for (int i = 0; i < m_SourceInfo.Count; i++)
             {
                 if (m_SourceInfo[i].m_Signal.GetBufferPointer(instantIndex, totalDataPos, needCount, out accelerData, out instantOffset, out curBlockOffset, out readCount))
                 {
-                    m_SourceInfo[i].m_CycleBuffer.WriteData(curBlockOffset, accelerData, 0);
+                    m_SourceInfo[i].m_CycleBuffer.WriteData(curBlockOffset, accelerData, instantOffset);
+                    m_SourceInfo[i].m_CycleBuffer.WriteData(readCount, accelerData, 0);
                 }
                 else
                 {
