@@ -636,8 +636,8 @@ namespace ViewControl
             info.fSampleArea0 = (float)(Math.PI * Math.Pow(this.ExperimentSpeciment.Diameter / 1000 / 2, 2));
             info.fSampleThickness = (float)(this.ExperimentSpeciment.Length / 1000);
 
-            // Bar values are the plain mean of striker, incident and transmission bar.
-            double D = (this.Bullet.Diameter + this.IncidenceStick.Diameter + this.TransmissionStick.Diameter) / 3;
+            // Diameter is the mean of the two bars (the panel sets only theirs); modulus and density of all three.
+            double D = (this.IncidenceStick.Diameter + this.TransmissionStick.Diameter) / 2;
             double E = (this.Bullet.Modulus + this.IncidenceStick.Modulus + this.TransmissionStick.Modulus) / 3;
             double rho = (this.Bullet.Density + this.IncidenceStick.Density + this.TransmissionStick.Density) / 3;
 
