@@ -50,13 +50,13 @@ namespace Algorithm
         TypeVoltage = 911,
         TypeOscillogram = 912,
         TypePV = 913,
-        // 霍普金森杆(098)所选的应变片/加速度/后处理信号，树中无处记载，取选定值
-        ST_BAR_SG1 = 922,
-        ST_BAR_SG2 = 923,
-        ST_BAR_SG3 = 924,
-        ST_BAR_SG4 = 925,
-        ST_BAR_ACCUP = 926,
-        ST_POST_PROCESS = 927,
+        // 霍普金森杆(098)所选的应变片/加速度/后处理信号：杆上所记录的通道，取时域信号之值
+        ST_BAR_SG1 = SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+        ST_BAR_SG2 = SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+        ST_BAR_SG3 = SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+        ST_BAR_SG4 = SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+        ST_BAR_ACCUP = SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+        ST_POST_PROCESS = SIGNAL_TYPE.SIGNAL_TYPE_TIME,
         // 声学分析(006)的信号：评价量与统计量取 SIGNAL_TYPE 中同义的编号；吸声系数的五种结果树中无处记载，取选定值
         SOUND_EVALUATE_MEASURE = SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMEASURE, SoundEvaluateMeasure = SIGNAL_TYPE.SIGNAL_TYPE_SOUNDMEASURE,
         SOUND_EVALUATE_ACUITY = SIGNAL_TYPE.SIGNAL_TYPE_ACUITY, SoundEvaluateAcuity = SIGNAL_TYPE.SIGNAL_TYPE_ACUITY,
