@@ -2,7 +2,7 @@ namespace Algorithm
 {
     /// <summary>
     /// Numeric codes for signal kinds, held as plain int constants so they can be stored, compared
-    /// and used as switch labels. The numbering has gaps (19, 41 to 44, 67 to 69 and others are
+    /// and used as switch labels. The numbering has gaps (19, 41 to 44, 66 to 69 and others are
     /// unused), and some names lack the SIGNAL_TYPE_ prefix or differ by one letter. Values must
     /// stay fixed once saved or exchanged, so add new kinds at unused numbers instead of
     /// renumbering.
@@ -94,7 +94,7 @@ namespace Algorithm
         public const int SIGNAL_TYPE_TORQUE = 63;//扭矩信号标志
         public const int SIGNAL_TYPE_SHAFTPOWER = 64;//轴功率信号标志
         public const int SIGNAL_TYPE_DIGITAL = 65;
-        public const int SIGNAL_TYPE_EXTRAIO = 66;                          //额外IO信号(值树中没有记载，取未用的66)
+        public const int SIGNAL_TYPE_EXTRAIO = SIGNAL_TYPE_IO;              //额外IO信号：所生成的即开关量信号(IOBaseSignal)
         public const int SIGNAL_TYPE_RAILWAY_RUN = 70;//铁路运转实时值
         public const int SIGNAL_TYPE_OUTDATA = 74;                          //输出
         public const int SIGNAL_TYPE_APS = 75;                              //APS信号

@@ -130,11 +130,27 @@ namespace Tests.AnalysisManageTests
         }
 
         /// <summary>Sampling starts: each analysis is prepared as AnalysisManage.PrepareSample prepares them
-        /// (which first asks Windows for the file-mapping partition size).</summary>
-        public void Start()
+        /// (which first asks Windows for the file-mapping partition size), given the instrument's IO writer as
+        /// MainControl hands it.</summary>
+        public void Start(IWriteIO writeIO = null)
         {
             foreach (Analysis analysis in analyses)
-                analysis.PrepareSample(new Sample_Info { m_IsSampling = true });
+                analysis.PrepareSample(new Sample_Info { m_IsSampling = true, m_WriteIO = writeIO });
+        }
+
+        /// <summary>The host's signal lookup (MainControl.FindSignal): an online signal by its type and serial number.</summary>
+        public IFindSignal Host { get { return new OnlineLookup { Online = Manage.m_OnlineSignalQuery }; } }
+
+        class OnlineLookup : IFindSignal
+        {
+            public ILookupSignal Online;
+            public Signal FindSignal(string runSerialNumber, int signalType, string signalSerialNumber)
+            {
+                return Online.FindSignal(signalType, signalSerialNumber);
+            }
+            public void FindTermSignal(string runSerialNumber, List<int> lstSignalID, ref List<Signal> lstSignal, bool isIncludePrjSignal = true, bool isFindInside = false)
+            {
+            }
         }
 
         /// <summary>One block of readings, the channels' values interleaved, as a message 5 block.</summary>
