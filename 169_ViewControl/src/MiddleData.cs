@@ -17,7 +17,7 @@ namespace ViewControl
     {
         protected List<SignalInfo> m_lstSignalInfo;
         public int m_SignalPairType;
-        public int m_nDataCount;
+        public int m_nDataCount = 64;
         public double m_dbLastTime;
         private string m_DeltaX;
         private string m_DeltaY;

@@ -22,7 +22,7 @@ namespace ViewControl
         protected String[] m_curSelectBlock = null;
 
         public int m_SignalPairType = (int)PairType.PT_INVALIDATE;
-        public int m_nDataCount = 0;
+        public int m_nDataCount = 64;
         public double m_dbLastTime = 0;
 
 

@@ -1,10 +1,17 @@
 extern alias SeaRouteXYRecorderChat;
+using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
 using Algorithm;
 using Display;
 using SeaRouteXYRecorderChat::ViewControl;
+using Tests.AnalysisManageTests;
 using Xunit;
+using static Tests.XYRecorderChatTests.XYRecorderTests;
 
 namespace Tests.SeaRouteXYRecorderChatTests
 {
@@ -47,6 +54,60 @@ namespace Tests.SeaRouteXYRecorderChatTests
             SeaRouteXYRecorderChat::ViewControl.SeaRouteXYRecorderChat loaded = new SeaRouteXYRecorderChat::ViewControl.SeaRouteXYRecorderChat();
             loaded.LoadLayOut(node);
             Assert.Equal(45, loaded.GetSeaRouteXYRecorderParam().m_BaseAngle);
+        }
+    }
+
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so this runs with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
+    public class SeaRouteOnlineTests
+    {
+        [Fact]
+        public void ANewRouteShowsTheLatestPositions_AndTheCursorsOffsetFromTheReferenceLine()
+        {
+            // three live channels from AnalysisTime, described as the route takes them: longitude 3..7, latitude 1..5
+            OnlineChannels channels = new OnlineChannels(100, "lon", "lat", "head");
+            string[] details = { "经度", "纬度", "艏向角" };
+            for (int i = 0; i < 3; i++)
+                channels.Signals[i].SetSignalDetail(details[i]);
+            channels.Start();
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                // ChatPlugIn.GetBaseControl: the chart and the control, given the lists and result panel its constructor
+                // makes after BaseControl's (which stops under Mono), the chart's query command and the host's lookup
+                SeaRouteXYRecorderChat::ViewControl.SeaRouteXYRecorderChat chat = new SeaRouteXYRecorderChat::ViewControl.SeaRouteXYRecorderChat();
+                new DisplayFacade().InitXYChat(chat, panel.Handle, new Rectangle(0, 0, 300, 200));
+                SeaRouteXYRecorderControl ctl = Constructed<SeaRouteXYRecorderControl>();
+                chat.m_Parent = ctl;
+                chat.m_nMaxLineCount = 32;
+                Set(ctl, "m_CalSignal", new List<Signal>());
+                Set(ctl, "resultControl", Activator.CreateInstance(typeof(SeaRouteXYRecorderControl).GetField("resultControl", BindingFlags.Instance | BindingFlags.NonPublic).FieldType));
+                Set(ctl, "m_QueyCmd", new QueryCommand(0));
+                Set(ctl, "m_Chat", chat);
+                Set(ctl, "m_SignalQuery", channels.Host);
+                // a reference line at 45° from north through the origin
+                chat.GetSeaRouteXYRecorderParam().m_BaseAngle = 45;
+                chat.GetSeaRouteXYRecorderParam().m_ReferenceLine.Points.Add(new DbPOS { x = 0, y = 0 });
+                chat.GetSeaRouteXYRecorderParam().m_ReferenceLine.Points.Add(new DbPOS { x = 10, y = 10 });
+                ctl.SetSignalInfosAndParam(chat.GetListSignalInfo(), chat.GetSeaRouteXYRecorderParam());
+                PickOnline(ctl, channels.Signals);
+
+                channels.Feed(new float[] { 3, 1, 45, 4, 2, 45, 5, 3, 45, 6, 4, 45, 7, 5, 45 });
+                LineCoordData route = Redrawn(chat);
+                Assert.Equal(new float[] { 3, 4, 5, 6, 7 }, route.m_aXLineCoordData);
+                Assert.Equal(new float[] { 1, 2, 3, 4, 5 }, route.m_aYLineCoordData);
+
+                // a single cursor on the first position: the chart tells the control, which shows the offsets
+                Command cursorType = new Command(OPERATE_ID.OPERATE_CURSORTYPE_CHANGE);
+                cursorType.m_wParam = CURSOR_TYPE.CURSOR_TYPE_SINGLE;
+                chat.ReceiveOperateID(cursorType);
+                ((CURSOR)chat.GetAllLineController().Single().GetCursor()).SetCursorPos(0, 0);
+                Redrawn(chat);
+                Func<string, object> shown = f => typeof(SeaRouteXYRecorderControl).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ctl);
+                Assert.Equal("2.00000", shown("m_DeltaX"));
+                Assert.Equal("-2.00000", shown("m_DeltaY"));
+            }
         }
     }
 }

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using Algorithm;
 using Display;
 using ObdeVio;
+using Tests.AnalysisManageTests;
 using ViewControl;
 using Xunit;
 using XYRecorderControl = XYRecorderChat::ViewControl.XYRecorderControl;
@@ -75,6 +76,43 @@ namespace Tests.XYRecorderChatTests
             }
             ctl.GetSelectSignal();
             return ctl;
+        }
+
+        /// <summary>
+        /// The control as its constructor leaves it under Mono: its own fields are set first, then BaseControl's
+        /// constructor stops on the WPF object (OperateControlSize's window) Mono cannot load.
+        /// </summary>
+        internal static T Constructed<T>() where T : BaseControl
+        {
+            return Constructed<T>(typeof(T));
+        }
+
+        internal static T Constructed<T>(Type type) where T : BaseControl
+        {
+            T ctl = (T)FormatterServices.GetUninitializedObject(type);
+            TargetInvocationException stop = Assert.Throws<TargetInvocationException>(() => type.GetConstructor(Type.EmptyTypes).Invoke(ctl, null));
+            Assert.IsType<TypeLoadException>(stop.InnerException);
+            return ctl;
+        }
+
+        // the online signals picked as the host picks them (ViewUtil): each change, then the selection read back
+        internal static void PickOnline(BaseControl ctl, IEnumerable<Signal> signals)
+        {
+            ctl.GetSelectSignal();
+            foreach (Signal signal in signals)
+            {
+                ctl.ChangeSelectLine(new SignalInfo(signal) { RunSerialNumber = "OnLineRunSerialNumber" });
+                ctl.GetSelectSignal();
+            }
+        }
+
+        // the chart redrawn with what its lines' signals hold, as the host's refresh timer has it
+        internal static LineCoordData Redrawn(BaseChat chat)
+        {
+            chat.m_bRefresChat = true;
+            chat.m_bProcessSampleData = true;
+            chat.RefreshChat();
+            return chat.GetAllLineController().Single().GetLineCoordData();
         }
 
         // a pick as the host makes it (ViewUtil): the change, then the selection read back
@@ -236,6 +274,32 @@ namespace Tests.XYRecorderChatTests
     [Collection("FuntionLib.Funtion")]
     public class XYRecorderPluginTests
     {
+        [Fact]
+        public void ANewRecordersOnlineCurve_ShowsTheLatestSamples()
+        {
+            // two live channels from AnalysisTime: X = 0..4, Y = 2X + 1
+            OnlineChannels channels = new OnlineChannels(100, "X", "Y");
+            channels.Start();
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                // ChatPlugin.GetBaseControl: the XY chart, the control with it, the host's lookup and the chart's pair type
+                XYChat chat = (XYChat)new DisplayFacade().CreateXYChat(panel.Handle, new Rectangle(0, 0, 300, 200));
+                chat.m_Parent = panel;
+                chat.m_nMaxLineCount = 32;
+                XYRecorderControl ctl = XYRecorderTests.Constructed<XYRecorderControl>();
+                XYRecorderTests.Set(ctl, "m_Chat", chat);
+                XYRecorderTests.Set(ctl, "m_SignalQuery", channels.Host);
+                ctl.SetSignalInfos(chat.GetListSignalInfo(), chat.GetListSignalInfoBlock());
+                ctl.m_SignalPairType = chat.GetMiddleData().m_XYPairType;
+                XYRecorderTests.PickOnline(ctl, channels.Signals);
+
+                channels.Feed(new float[] { 0, 1, 1, 3, 2, 5, 3, 7, 4, 9 });
+                LineCoordData curve = XYRecorderTests.Redrawn(chat);
+                Assert.Equal(new float[] { 0, 1, 2, 3, 4 }, curve.m_aXLineCoordData);
+                Assert.Equal(new float[] { 1, 3, 5, 7, 9 }, curve.m_aYLineCoordData);
+            }
+        }
+
         [Fact]
         public void ShippedPluginList_FindsTheRecorderUnderTheKeyItCarries()
         {
