@@ -23,13 +23,19 @@ namespace Algorithm
 
         /// <summary>
         /// ORDER_RESOLUTION is the lines per order (OrderCycleCount): the order table (ZalneBex.OrderHelper)
-        /// reads it to take the first order's pair from a Bode point.
+        /// reads it to take the first order's pair from a Bode point. ORDER_UPLIMIT is the orders computed
+        /// (OrderUpLimit): with the resolution it gives the charts the length of a Bode point.
         /// </summary>
         public override bool GetParamValue(string strParamName, object param, out object Value)
         {
             if (strParamName == "ORDER_RESOLUTION")
             {
                 Value = (m_SignalAttri as OrderSignalAttri).OrderCycleCount;
+                return true;
+            }
+            if (strParamName == "ORDER_UPLIMIT")
+            {
+                Value = (m_SignalAttri as OrderSignalAttri).OrderUpLimit;
                 return true;
             }
             return base.GetParamValue(strParamName, param, out Value);

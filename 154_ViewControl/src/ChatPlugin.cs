@@ -14,6 +14,7 @@ namespace ViewControl
         {
             this.ChatNameID = PolarDefine.CHAT_NAMEID;
             this.ChatGUID = PolarDefine.CHAT_GUID;
+            this.ChatShortName = "Polar";
         }
 
         /// <summary>

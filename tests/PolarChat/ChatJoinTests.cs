@@ -1,10 +1,20 @@
+extern alias PolarChat;
+extern alias OrderAlgorithm;
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Algorithm;
+using Display;
 using ObdeVio;
+using Tests.AnalysisManageTests;
 using ViewControl;
 using Xunit;
+using static Tests.XYRecorderChatTests.XYRecorderTests;
+using OrderGroup = OrderAlgorithm::Algorithm.OrderGroup;
+using PolarPlugin = PolarChat::ViewControl.ChatPlugin;
 
 namespace Tests.PolarChatTests
 {
@@ -44,6 +54,66 @@ namespace Tests.PolarChatTests
             finally
             {
                 Utility.ImportsDir = old;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Utility.ImportsDir is shared state, so this runs with the other tests that set it.
+    /// </summary>
+    [Collection("FuntionLib.Funtion")]
+    public class BodePolarTests
+    {
+        [Fact]
+        public void TheChartIsOfferedTheOrderAnalysissBodeSignal_AndDrawsItsFirstOrder()
+        {
+            // the online order analysis of the shipped plug-in list, its group set up as its panel does (8 orders at
+            // 4 lines an order) for a live channel, as in the run-up test
+            File.Copy(Path.Combine(Utility.BaseDir, "AnalysisOrder.dll"), OnlineChannels.TestImportsDir + "AnalysisOrder.dll", true);
+            OnlineChannels channels = new OnlineChannels(10240, "vib");
+            OrderGroup group = (OrderGroup)channels.JoinPlugin("FC95877B-5D5A-4635-B503-2433DBACEA29").CreateGroup(14);
+            group.OrderResolution = 4;
+            group.OrderUpLimit = 8;
+            group.SetSelectSignal(channels.Signals[0]);
+            channels.Start();
+
+            // the tree: the online signals of the types the chart settings give the chart
+            string cfg = Path.Combine(OnlineChannels.TestImportsDir, "config", MultiLanguage.LanguageType, "ChatCfg.xml");
+            int[] types = ViewControlParam.GetChatInputSignalID(Utility.NewXmlDoc(cfg), new PolarPlugin().ChatShortName);
+            List<Signal> listed = new List<Signal>();
+            channels.Manage.m_OnlineSignalQuery.FindSignal(types.ToList(), ref listed, true, false);
+            Signal bode = Assert.Single(listed);
+            Assert.Equal(SIGNAL_TYPE.SIGNAL_TYPE_BODE, bode.GetSignalType());
+
+            // five Bode points as OrderAlgorithm.SaveDataToSignal stores them, one a 2560-sample block: 32 lines of
+            // (re, im), order 1 (line 4) = 3 + 4i, then the four totals
+            for (int i = 0; i < 5; i++)
+            {
+                float[] point = new float[132];
+                point[8] = 3;
+                point[9] = 4;
+                bode.SaveStatDataToBuffer(0, 0, 1000 + 100 * i, 0.25 * (i + 1), point, false);
+            }
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                // ChatPlugin.GetBaseControl: the polar chart, the control with it (given the query command and the
+                // host's lookup, as BaseControl's constructor and InitBaseControl would), then the Bode signal picked
+                BaseChat chat = (BaseChat)new DisplayFacade().CreatePolarChat(panel.Handle, new Rectangle(0, 0, 300, 200));
+                BaseControl ctl = Constructed<BaseControl>(typeof(PolarPlugin).Assembly.GetType("ViewControl.PolarControl"));
+                chat.m_Parent = ctl;
+                chat.m_nMaxLineCount = 32;
+                Set(ctl, "m_QueyCmd", new QueryCommand(0));
+                Set(ctl, "m_Chat", chat);
+                Set(ctl, "m_SignalQuery", channels.Host);
+                PickOnline(ctl, listed);
+                // the parameter view's refresh (PolarView.ReceiveOperate): its first unit, points, and first span, 64
+                chat.ReceiveOperateID(new Command(OPERATE_ID.OPERATE_POLAR_SCREENTIME) { m_wParam = MultiLanguage.GetText(3303), m_lParam = 64 });
+
+                // five points of amplitude 5 (|3 + 4i|) at the phase the chart gives 3 + 4i, with the points' speeds
+                LineCoordData curve = chat.GetAllLineController().Single().GetLineCoordData();
+                Assert.Equal(new[] { -3.0, -3, -3, -3, -3 }, curve.m_aXLineCoordData.Select(x => Math.Round(x, 4)));
+                Assert.Equal(new[] { 4.0, 4, 4, 4, 4 }, curve.m_aYLineCoordData.Select(y => Math.Round(y, 4)));
+                Assert.Equal(new float[] { 1000, 1100, 1200, 1300, 1400 }, curve.m_aZLineCoordData);
             }
         }
     }
