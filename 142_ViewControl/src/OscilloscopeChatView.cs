@@ -151,8 +151,7 @@ namespace ViewControl
                 return;
             UnRegisterSignal(signal);
             signals.Remove(signal);
-            // prePoses is not shortened here, so its entries after index no longer match the
-            // signal at that position.
+            prePoses.RemoveAt(index);
             dss.RemoveAt(index);
             MainPanel view = (this.m_Parent as OscilloscopeControl).MainControl;
 
