@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Algorithm;
+using ObdeVio;
 using Xunit;
 using CommonDefine = PlaneChannelChat::ViewControl.CommonDefine;
 using PlaneChannelParam = PlaneChannelChat::ViewControl.PlaneChannelParam;
@@ -117,6 +118,58 @@ namespace Tests.PlaneChannelChatTests
             Close();
             Assert.False(table.IsValid());
             Assert.Null(table.m_lstStatData.Find(F => F.m_smallProjectIdx == 1));
+        }
+
+        // mainpanel.AddRemark as the start and end buttons make it: "category+item+start/end" at the first channel's
+        // sample count, under the chosen item
+        static void Mark(EventCollect run, PlaneChannelParam param, int textId, long pos)
+        {
+            run.AddEvent(new SampleEvent { m_nEventType = 4, m_nEventPos = pos, m_SurveyIndex = param.m_SmallProjectIdx,
+                m_strEvent = param.GetBigProjectName() + "+" + param.GetSmallProjectName() + "+" + MultiLanguage.GetText(textId) });
+        }
+
+        // mainpanel.RefreshAllData (a WPF window's method): for each category and item, the marks holding its
+        // "category+item" name, their last end and the last start before it
+        static void RefreshAllData(EventCollect run, PlaneChannelParam param)
+        {
+            string start = "+" + MultiLanguage.GetText(51459), end = "+" + MultiLanguage.GetText(51460);
+            for (int i = 0; i < CommonDefine.AllBigProject.Count; i++)
+                for (int j = 0; j < 8; j++)
+                {
+                    string name = CommonDefine.AllBigProject[i].Text + "+" + CommonDefine.GetSmallProjectInfo(i)[j].Text;
+                    List<SampleEvent> marks = run.GetSampleEvent().FindAll(e => e.m_strEvent.Contains(name) && e.m_SurveyIndex == j);
+                    if (marks.Count < 2)
+                        continue;
+                    SampleEvent last = marks.FindLast(e => e.m_strEvent.Contains(end));
+                    name = last.m_strEvent.Replace(end, "");
+                    param.DealOneData(marks.FindLast(e => e.m_strEvent.Contains(start) && e.m_nEventPos < last.m_nEventPos && e.m_strEvent.Contains(name)), last, i, j);
+                }
+        }
+
+        [Fact]
+        public void ARunsMarks_FillOnlyTheMarkedItemOfTheMarkedCategory()
+        {
+            // the first table's four recorded channels (coil 1 X, Y, coil 2 X, Y), as PrepareSample finds them
+            double[][] amplitudes = { new[] { 3.0, 3.0 }, new[] { 4.0, 4.0 }, new[] { 6.0, 6.0 }, new[] { 8.0, 8.0 } };
+            List<Signal> channels = amplitudes.Select((a, i) => { TimeSignal s = Channel(Seconds(a)); s.SetMacAndChnID(0, i, 0, i, 0); return (Signal)s; }).ToList();
+            PlaneChannelParam param = new PlaneChannelParam();
+            param.PrepareSample(channels);
+
+            // the first category's item 0 marked over its first second, item 1 over half a second
+            EventCollect run = new EventCollect();
+            Mark(run, param, 51459, 0);
+            Mark(run, param, 51460, 3);
+            param.m_SmallProjectIdx = 1;
+            Mark(run, param, 51459, 4);
+            Mark(run, param, 51460, 5);
+            RefreshAllData(run, param);
+            Close();
+
+            TableParam table = param.m_lstTableParam[0];
+            Assert.Equal(new[] { 3f, 4f, 5f, 6f, 8f, 10f }, new[] { table.Left_1X_0, table.Left_1Y_0, table.Left_1SUM_0, table.Left_2X_0, table.Left_2Y_0, table.Left_2SUM_0 });
+            Assert.Equal(0f, table.Left_1X_1);
+            Assert.Equal(0f, table.Right_1X_0);
+            Assert.Equal(0f, table.Double_1X_0);
         }
 
         [Fact]
