@@ -45,7 +45,7 @@ namespace Algorithm
         TypeReference = 906,
         TypeRef = 907,
         TypeImpedance = 908,
-        TypeTempreature = 909,
+        TypeTempreature = SIGNAL_TYPE.SIGNAL_TYPE_TIME,                 //温度：所记录的温度通道即时域信号
         TypeSonar = 910,
         TypeVoltage = 911,
         TypeOscillogram = 912,

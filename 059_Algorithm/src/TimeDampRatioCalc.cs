@@ -53,19 +53,11 @@ namespace Algorithm
                 //20131028,取合适的数据长度
                 pResults[i] = SetProjectData_Once(pData, nTempDataCount, fSampleFreq,
                      out pUpBaoLuo, out pDnBaoLuo, ref fDampRatio, ref fLogSlope);
-                // Any failing trial aborts the whole search. Only the envelopes from that trial
-                // are zeroed, and their length is that trial's length, not nDataCount.
+                // A failing trial (e.g. a length holding under two periods) is skipped; the
+                // other lengths still compete.
                 if (pResults[i] < 0)
                 {
-                    fDampRatio = 0;
-                    fLogSlope = 0;
-                    for (int j = 0; j < pUpBaoLuo.Length; j++)
-                    {
-                        pUpBaoLuo[j] = 0;
-                        pDnBaoLuo[j] = 0;
-                    }
-
-                    return -1;
+                    continue;
                 }
 
                 // A strict comparison keeps the longer length on a tie. If every score is 1e6 or

@@ -142,9 +142,9 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetParam(StockWaveParam stockParam)
         {
-            if (stockWaveParam == null)
+            if (stockParam == null)
             {
-                this.stockWaveParam = new StockWaveParam();
+                stockParam = new StockWaveParam();
             }
             // The parameters are cloned both here and into the output signal's attributes, so
             // later changes to the caller's object do not reach either copy.

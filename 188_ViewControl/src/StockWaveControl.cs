@@ -29,6 +29,16 @@ namespace ViewControl
             Controls.Add(stockParamControl);
         }
 
+        /// <summary>
+        /// The parameter panel takes the chart's style and its changes.
+        /// </summary>
+        public override void SetChat(Chat chat)
+        {
+            base.SetChat(chat);
+            chat.EventSetProjectInfoWindowStyle += new Action<StyleParamter>(stockParamControl.SetStyle);
+            stockParamControl.SetStyle(chat.GetSytleParam());
+        }
+
         public override void SetIsDrawTitle(bool isDrawTitle)
         {
             base.SetIsDrawTitle(isDrawTitle);

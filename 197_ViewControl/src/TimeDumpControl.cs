@@ -29,13 +29,15 @@ namespace ViewControl
 
         /// <summary>
         /// The chart reports each line it adds or drops as an output signal; those are the signals
-        /// whose damping ratio is calculated.
+        /// whose damping ratio is calculated. The result panel takes the chart's style and its changes.
         /// </summary>
         public override void SetChat(Chat chat)
         {
             base.SetChat(chat);
             chat.EventAddOutSignal += new EventHandler<SignalEventArgs>(AddSignal);
             chat.EventDelOutSignal += new EventHandler<SignalEventArgs>(DelSignal);
+            chat.EventSetProjectInfoWindowStyle += new Action<StyleParamter>(resultControl.SetStyle);
+            resultControl.SetStyle(chat.GetSytleParam());
         }
 
         public override void SetIsDrawTitle(bool isDrawTitle)

@@ -1,7 +1,8 @@
 /* Replacement for DensityCalibration.dll, the curve fits behind 004 AmpGlobal.cs (the amplitude/density
  * calibration chart): a polynomial of degree nOrder through the points (XValue, Yvalue), evaluated at the nCount
  * abscissae pX into pY. nSelected is the chart's selected channel count; its channels pair up (row i with row
- * i + nSelected/2, sharing one position), so XValue and Yvalue hold nSelected/2 points. MinNorm is the
+ * i + nSelected/2, sharing one position), so XValue and Yvalue hold nSelected/2 points. pX comes normalised as
+ * the chart hands it, x * (nSelected / 4) / max(XValue), nSelected / 4 being m / 2. MinNorm is the
  * least-squares fit (LAPACK dgels); Chebyshev is the best uniform (minimax) fit on the points, by the Remez
  * single-point exchange, each reference solved with LAPACK dgesv.
  * x is scaled to [-1, 1] over the points for conditioning. */
@@ -13,13 +14,13 @@ extern void dgels_(const char *, const int *, const int *, const int *, double *
                    const int *, double *, const int *, int *);
 extern void dgesv_(const int *, const int *, double *, const int *, int *, double *, const int *, int *);
 
-static double g_c, g_r;
+static double g_c, g_r, g_hi;
 static void scale(const double *x, int m)
 {
     double lo = x[0], hi = x[0];
     int i;
     for (i = 1; i < m; i++) { if (x[i] < lo) lo = x[i]; if (x[i] > hi) hi = x[i]; }
-    g_c = (lo + hi) / 2; g_r = hi > lo ? (hi - lo) / 2 : 1;
+    g_c = (lo + hi) / 2; g_r = hi > lo ? (hi - lo) / 2 : 1; g_hi = hi;
 }
 
 static double poly(const double *a, int n, double x)
@@ -58,7 +59,7 @@ static void minnorm(const double *x, const double *y, int m, int n, const double
     a = malloc(sizeof(double) * (n + 1));
     scale(x, m);
     lsq(x, y, m, n, a);
-    for (i = 0; i < cnt; i++) py[i] = poly(a, n, px[i]);
+    for (i = 0; i < cnt; i++) py[i] = poly(a, n, px[i] * g_hi / (m / 2));
     free(a);
 }
 
@@ -101,6 +102,6 @@ void Chebyshev(const double *x, const double *y, int nSelected, int n, const dou
             ref[k - 1] = best;
         } else ref[e[best] * e[ref[pos - 1]] > 0 ? pos - 1 : pos] = best;
     }
-    for (i = 0; i < cnt; i++) py[i] = poly(a, n, px[i]);
+    for (i = 0; i < cnt; i++) py[i] = poly(a, n, px[i] * g_hi / (m / 2));
     free(idx); free(ref); free(piv); free(a); free(M); free(e);
 }
