@@ -977,6 +977,11 @@ namespace ViewControl
             int nHeight;
             int nWidth;
             Size size;
+            // CommonControl's InitializeComponent raises Resize before this control's own are made.
+            if (splitContainer1 == null)
+            {
+                return;
+            }
             rcControl = GetChartRect();
             // Leaves a 30 px margin right and below the split container. A size that is zero or
             // negative is not applied.

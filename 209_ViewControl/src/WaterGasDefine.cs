@@ -19,10 +19,10 @@ namespace ViewControl
     }
 
     /// <summary>
-    /// 参数配置对话框向视图的查询号：取视图的参数模型，取QUERY_ID与QuerySetType之后未用的号
+    /// 参数配置对话框向视图的查询号：取视图的参数模型，即参数面板(WaterGasView.ReloadParam)所发的84(同210的WaterPressChat)
     /// </summary>
     public enum AnalysisQueryID
     {
-        PARAMCONFIG = 143,
+        PARAMCONFIG = 84,
     }
 }
