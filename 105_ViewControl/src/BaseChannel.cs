@@ -414,7 +414,7 @@ namespace ViewControl
             for (int i = 0; i < SignalValues.Count; i++)
             {
                 SignalValue signalValue = SignalValues[i];
-                signalValue.Value = i * slope + intercept;
+                signalValue.Value = signalValue.m_XValue * slope + intercept;
             }
 
             m_LineRegressInfo.m_IsRegress = true;

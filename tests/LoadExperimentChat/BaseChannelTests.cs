@@ -1,8 +1,11 @@
 extern alias LoadExperimentChat;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using Algorithm;
+using Channel;
+using Tests.AnalysisTimeTests;
 using Xunit;
 using LE = LoadExperimentChat::ViewControl;
 
@@ -58,6 +61,36 @@ namespace Tests.LoadExperimentChatTests
             Assert.Equal(5f, channel.SignalValues[1].Value);
             Assert.False(channel.GetLineRegressInfo().m_IsRegress);
             Assert.Equal(2f, channel.GetLineRegressInfo().m_Slop);
+        }
+
+        // Readings of a stored load channel (10 + 4t at 100 Hz, stored as AnalysisTime.SaveAnalogRebackData stores it)
+        // taken at 0.5, 1.5 and 2 s as MainPanel.AddValue takes them, then "Linear regression" as
+        // LineRegressWindow.Regress applies the fit.
+        [Fact]
+        public void RegressionOfReadingsTakenAtTheirTimes_GivesTheLineAtEachReadingsTime()
+        {
+            StoredRun run = new StoredRun(100, (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, null);
+            run.Channel.m_fltADtoMVCoef = 1;
+            TimeGroup group;
+            TimeSignal load = run.AddTimeSignal(out group);
+            group.PrepareSample(new Sample_Info { m_IsSampling = true });
+            float[] samples = Enumerable.Range(0, 201).Select(i => 10f + 4f * i / 100f).ToArray();
+            byte[] block = new byte[samples.Length * sizeof(float)];
+            Buffer.BlockCopy(samples, 0, block, 0, block.Length);
+            group.SaveAnalogData(0, 0, 0, samples.Length, block, 0);
+            run.Collect.SetTotalDataCount(100, samples.Length);
+            group.StopSample();
+
+            LE.BaseChannel channel = new LE.BaseChannel(load, LE.NameType.ChannelName);
+            foreach (long pos in new long[] { 50, 150, 200 })
+                channel.AddValue(pos, "S", "t");
+            Assert.Equal(new[] { 12f, 16f, 18f }, channel.SignalValues.Select(v => v.Value));
+
+            channel.LineRegress(channel.SignalValues.ToList());
+            Assert.Equal(4f, channel.GetLineRegressInfo().m_Slop, 3);
+            Assert.Equal(10f, channel.GetLineRegressInfo().m_Intercept, 3);
+            Assert.Equal(new[] { 12f, 16f, 18f }, channel.SignalValues.Select(v => (float)Math.Round(v.Value, 3)));
+            group.CloseAllFile();
         }
 
         [Fact]
