@@ -36,6 +36,10 @@ namespace ViewControl
             OverloadChat chat = new OverloadChat(baseControl.Handle);
             ((OverloadControl)baseControl).OverLoadSizeChange += chat.OverLoadSizeChange;
             InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);
+            // the chart checks the online time signals (type 1) against their full scale
+            List<Signal> lsSignal = new List<Signal>();
+            GetOnlineSignalQuery().FindSignal(new List<int> { 1 }, ref lsSignal, true, false);
+            chat.SetParam(m_MainController, null, lsSignal);
         }
 
     }

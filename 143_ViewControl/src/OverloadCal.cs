@@ -27,8 +27,8 @@ namespace ViewControl
             if (lsSignal == null)
                 return;
 
-            // Rebuilds the table on each call, so every status goes back to Normal. Time channels
-            // get entries too; CalSignal skips them later.
+            // Rebuilds the table on each call, so every status goes back to Normal. Every signal
+            // gets an entry; CalSignal checks only the time-serial ones, which carry a full scale.
             dCellInfo = new SignalCalInfo[lsSignal.Count];
 
             for (int i = 0; i < lsSignal.Count; i++)//对时间通道之外的通道做处理
@@ -54,7 +54,7 @@ namespace ViewControl
             if (dCellInfo == null || dCellInfo.Length == 0)
                 return;
 
-            if (signal.IsTimeSerial())//做一波形判断时间波形则直接返回
+            if (!signal.IsTimeSerial())//只判断时间波形，其他波形直接返回
                 return;
 
             string sSerial = signal.GetSerialNumber();
@@ -91,7 +91,7 @@ namespace ViewControl
             // Reads only the newest block: at most 1000 samples ending at the buffer end. With
             // 2500 samples it starts at 1500 and reads 1000; with 300 it starts at 0 and reads all
             // 300.
-            long iReadnumber = signal.ReadSerialDataFromBuffer(0, samplesCount - iDegree, iDegree, ref xValues, ref yValues, false);
+            long iReadnumber = signal.ReadSerialDataFromBuffer(0, samplesCount - iDegree, iDegree, ref yValues, ref xValues, false);
 
             // When nothing is read, the channel keeps its earlier status.
             if (iReadnumber == 0)

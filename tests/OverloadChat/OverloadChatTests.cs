@@ -1,13 +1,55 @@
 extern alias OverloadChat;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Algorithm;
+using Channel;
 using Display;
+using Tests.AnalysisManageTests;
 using Xunit;
 using OC = OverloadChat::ViewControl;
 
 namespace Tests.OverloadChatTests
 {
+    [Collection("FuntionLib.Funtion")]
     public class OverloadChatTests
     {
+        [Fact]
+        public void LiveChannelsNearAndPastTheirFullScale_AreMarkedAttentionAndOverload()
+        {
+            // three live channels of full scale 10, their newest peaks 5, 9.5 and -12
+            ChannelGroup hard = OnlineChannels.AnalogGroup(100, 3);
+            foreach (HardChannel channel in hard.GetAllChannel())
+                channel.m_fltFullValue = 10;
+            OnlineChannels online = new OnlineChannels(hard, "AI1-01", "AI1-02", "AI1-03");
+            using (Panel panel = new Panel { Width = 1010, Height = 100 })
+            {
+                // the chart as ChatPlugin.GetBaseControl makes it and hands it the online time signals; SetParam's
+                // steps (its cast to MainControl cannot load under Mono): the check's table and each data event
+                OC.OverloadChat chat = new OC.OverloadChat(panel.Handle);
+                List<Signal> signals = new List<Signal>();
+                online.Manage.m_OnlineSignalQuery.FindSignal(new List<int> { 1 }, ref signals, true, false);
+                OC.OverloadCal cal = new OC.OverloadCal();
+                cal.InitSignalInfo(signals);
+                typeof(OC.OverloadChat).GetField("overloadCal", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chat, cal);
+                foreach (Signal signal in signals)
+                    signal.EventDataChanged += chat.UpdateDataSource;
+                online.Start();
+                online.Feed(new float[] { 1, 2, -3, 5, 9.5f, -12, 4, 9, -11 });
+
+                using (Bitmap bmp = new Bitmap(1010, 100))
+                using (Graphics g = Graphics.FromImage(bmp))
+                {
+                    chat.DrawAllLine(g);
+                    // 100-pixel columns from x = 5, the status row under the name row
+                    Assert.Equal(Color.Green.ToArgb(), bmp.GetPixel(55, 35).ToArgb());
+                    Assert.Equal(Color.Yellow.ToArgb(), bmp.GetPixel(155, 35).ToArgb());
+                    Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(255, 35).ToArgb());
+                }
+            }
+        }
+
         [Fact]
         public void EachChannelsStatusCell_IsPaintedInItsAlarmColour()
         {
