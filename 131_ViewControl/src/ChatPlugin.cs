@@ -30,8 +30,10 @@ namespace ViewControl
             MultiBarChat multiChat = new MultiBarChat(param);
 
             // The base control is initialised before SetParam and InitParam, which rely on that
-            // setup.
+            // setup. SetParam lays the board out, which measures with the style's fonts: the chart
+            // gets the program's chart style first.
             InitBaseControl(baseControl, paramControl, multiChat, projectParam, node, isProjectChat);
+            multiChat.SetStyleParam(m_MainController.GetChartStyle().GetStyle());
             multiChat.SetParam(m_MainController.GetOnlineQuery());
             multiBarCtrl.InitParam();
         }
