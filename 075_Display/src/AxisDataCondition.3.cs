@@ -321,6 +321,8 @@ namespace Display
 
             // 源数据信息.
             m_ChatSignal = signal;
+            m_nSourceSignalType = signal.GetSignalType();
+            m_strSourceSignalSerialNumber = signal.GetSerialNumber();
 
             // A null secSignal keeps any second signal set earlier; it is not cleared.
             if (null != secSignal)

@@ -1,17 +1,96 @@
 extern alias XYPackageChat;
+using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
 using System.Xml;
+using Algorithm;
+using Channel;
+using Display;
+using Tests.AnalysisTimeTests;
+using ViewControl;
 using XYPackageChat::ViewControl;
 using Xunit;
+using static Tests.XYRecorderChatTests.XYRecorderTests;
 
 namespace Tests.XYPackageChatTests
 {
     public class XYPackageTests
     {
+        /// <summary>The data preview of analysis mode (a WPF control): its time area.</summary>
+        internal class Preview : IDataPreview
+        {
+            public PreviewInfo Area = new PreviewInfo();
+            public void SetTimeArea(PreviewInfo info) { Area = info; }
+            public void SetYellowLinePos(double pos) { }
+            public double GetYellowLinePos() { return 0; }
+            public PreviewInfo GetTimeArea() { return Area; }
+            public void GetAllTimeArea(out int instantIndex, out double useBeginTime, out double userEndTime)
+            {
+                instantIndex = Area.InstantIndex; useBeginTime = Area.StartTime; userEndTime = Area.EndTime;
+            }
+        }
+
         // the points of the chart's active line: about y = 2x, (1,3) above the trend and (2,3) below it
         private static readonly float[] X = { 0, 1, 2, 3, 4 };
         private static readonly float[] Y = { 0, 3, 3, 6, 8 };
+
+        // Two channels of a stored run at 10 Hz (the points below, stored as AnalysisTime.SaveAnalogRebackData stores
+        // them) picked on the chart in analysis mode over the preview's first 0.5 s, then the fit and envelopes as
+        // its paint computes them. The control derives from 206's BaseControl (a WPF object in its constructor): it is
+        // taken without running its constructor and given what the host hands it, as the XY recorder's tests do.
+        [Fact]
+        public void CurveOfAStoredRun_HasItsPoints_AndGivesTheFitAndEnvelopes()
+        {
+            StoredRun run = new StoredRun(10, (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, null);
+            run.Channel.m_fltADtoMVCoef = 1;
+            HardChannel second = new HardChannel { m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = 1, m_nMacChnID = 1,
+                m_bChanUsedFlag = true, m_bOnLineFlag = true, m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, m_fltADtoMVCoef = 1 };
+            run.Hard.AddChannel(second);
+            TimeGroup group = run.Add(new TimeGroup());
+            group.InitHardGroup(run.Hard);
+            Signals signals = new Signals();
+            foreach (HardChannel channel in run.Hard.GetAllChannel())
+                signals.All.Add(group.CreateTimeAlgorithm(channel.m_nMachineID, channel.m_nChannelID, channel.m_TeamID)
+                    .LinkSourceSignal(run.Hard, channel, "run"));
+            group.PrepareSample(new Sample_Info { m_IsSampling = true });
+            float[] frames = new float[2 * X.Length];
+            for (int i = 0; i < X.Length; i++) { frames[2 * i] = X[i]; frames[2 * i + 1] = Y[i]; }
+            byte[] block = new byte[frames.Length * sizeof(float)];
+            Buffer.BlockCopy(frames, 0, block, 0, block.Length);
+            group.SaveAnalogData(0, 0, 0, X.Length, block, 0);
+            run.Collect.SetTotalDataCount(10, X.Length);
+            group.StopSample();
+
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                XYChat chat = (XYChat)new DisplayFacade().CreateXYChat(panel.Handle, new Rectangle(0, 0, 300, 200));
+                chat.m_Parent = panel;
+                Type type = typeof(PackageDataMgr).Assembly.GetType("ViewControl.XYPackageControl");
+                BaseControl ctl = (BaseControl)FormatterServices.GetUninitializedObject(type);
+                Set(ctl, "m_Chat", chat);
+                Set(ctl, "m_SignalQuery", signals);
+                Set(ctl, "m_DataPreView", new Preview { Area = new PreviewInfo { StartTime = 0, EndTime = 0.5 } });
+                Set(ctl, "m_IsAnalysis", true);
+                PackageDataMgr mgr = new PackageDataMgr();
+                Set(ctl, "m_PackageDataMgr", mgr);
+                type.GetMethod("SetSignalInfos").Invoke(ctl, new object[] { chat.GetListSignalInfo(), chat.GetListSignalInfoBlock() });
+                ctl.GetSelectSignal();
+                Pick(ctl, signals, signals.All.Select(s => s.GetSerialNumber()).ToArray());
+
+                BaseLineController line = Assert.Single(chat.GetAllLineController());
+                Assert.Equal(X, line.GetLineCoordData().m_aXLineCoordData);
+                Assert.Equal(Y, line.GetLineCoordData().m_aYLineCoordData);
+                type.GetMethod("CalUpDownAndImperLines", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ctl, new object[] { line });
+                Assert.Equal(1.9f, mgr.m_Impersonate.m_K, 3);
+                Assert.Equal(3f, mgr.m_UpPackage.m_K, 3);
+                Assert.Equal(1.5f, mgr.m_DownPackage.m_K, 3);
+            }
+            group.CloseAllFile();
+        }
 
         [Fact]
         public void FitAndEnvelopesOfThePoints_AreCutAtTheAxisBox()
