@@ -15,7 +15,7 @@ namespace ViewControl
 
     /// <summary>
     /// 散点图控件的查询号，取QUERY_ID中同参数的值(他部分同义的用法：056、099、115、156)；
-    /// 屏幕数据(按时间列的X、Y表)与每信号参数个数两项无处记载其编号，取选定值，XY图不答
+    /// 屏幕数据(按时间列的X、Y表)即XY图的统计数据，每信号参数个数即其统计类型
     /// </summary>
     internal enum DHQUERY_STATUS_COMMAND
     {
@@ -26,8 +26,8 @@ namespace ViewControl
         DH_GET_LINE_YREALTIME = Display.QUERY_ID.OPERATE_QUERT_YVALUEBASEPELSE,         //屏幕Y->数值
         DHQUERY_GET_TIME_ORDER_LINE_POOL_XYD_WIDTH = Display.QUERY_ID.OPERATE_QUERY_XMAXMIN, //X轴范围
         DH_CLEAR_H_LEVELLINE = Display.QUERY_ID.OPERATE_QUERY_ISYEXISTSTABLE,           //是否画级别线(bool)
-        DH_QUERY_SCREEN_DATA = 16801,                   //无文件记载，选定值
-        DH_QUERY_PARTIMETER_COUNT_PERSIGNAL = 16802,    //无文件记载，选定值
+        DH_QUERY_SCREEN_DATA = Display.QUERY_ID.OPERATE_QUERY_XY_STATDATA,             //时段(瞬时号, 起止秒)内当前线按时间的X、Y表
+        DH_QUERY_PARTIMETER_COUNT_PERSIGNAL = Display.QUERY_ID.OPERATE_QUERY_XYSTATTYPE, //统计类型(int)
     }
 
     /// <summary>

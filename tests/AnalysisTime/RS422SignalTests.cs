@@ -15,18 +15,9 @@ namespace Tests.AnalysisTimeTests
         public void ExportReadsTheSplitValueOfEachRecordAtItsTime()
         {
             StoredRun run = new StoredRun(100, 0, new RS422Param { m_ChnParams = new[] { new SignalBaseParam(), new SignalBaseParam() } });
-            RS422Group group = run.Add(new RS422Group());
-            group.InitHardGroup(run.Hard);
-            RS422Algorithm alg = group.CreateRS422Algorithm(0, run.Channel.m_nChannelID);
-            alg.LinkSourceSignal(run.Hard, run.Channel, "");
-            // a record: its position (8 bytes), then the two values
-            byte[] data = new byte[4 * 16];
-            for (int i = 0; i < 4; i++)
-            {
-                BitConverter.GetBytes((long)i * 50).CopyTo(data, i * 16);
-                BitConverter.GetBytes((float)i).CopyTo(data, i * 16 + 8);
-                BitConverter.GetBytes(10f + i).CopyTo(data, i * 16 + 12);
-            }
+            RS422Group group;
+            RS422Algorithm alg = run.AddRS422(out group);
+            byte[] data = StoredRun.RS422Records(50, new[] { 0f, 10f }, new[] { 1f, 11f }, new[] { 2f, 12f }, new[] { 3f, 13f });
             group.SaveRS422Data(run.Channel.m_nChannelID, 0, 0, 4, data, data.Length);
 
             List<DATAPOS> pos;

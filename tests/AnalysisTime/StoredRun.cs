@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Algorithm;
 using Channel;
@@ -31,6 +32,30 @@ namespace Tests.AnalysisTimeTests
             group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
             group.InitialGroup();
             return group;
+        }
+
+        /// <summary>The channel's RS422 group and algorithm as AnalysisTime.CreateRS422Signal makes them.</summary>
+        public RS422Algorithm AddRS422(out RS422Group group)
+        {
+            group = Add(new RS422Group());
+            group.InitHardGroup(Hard);
+            RS422Algorithm alg = group.CreateRS422Algorithm(0, Channel.m_nChannelID);
+            alg.LinkSourceSignal(Hard, Channel, "");
+            return alg;
+        }
+
+        /// <summary>RS422 records as Sensor.SaveMachineData hands them on: each its position (8 bytes), then its values.</summary>
+        public static byte[] RS422Records(long positionStep, params float[][] records)
+        {
+            int size = 8 + 4 * records[0].Length;
+            byte[] data = new byte[records.Length * size];
+            for (int i = 0; i < records.Length; i++)
+            {
+                BitConverter.GetBytes(i * positionStep).CopyTo(data, i * size);
+                for (int v = 0; v < records[i].Length; v++)
+                    BitConverter.GetBytes(records[i][v]).CopyTo(data, i * size + 8 + 4 * v);
+            }
+            return data;
         }
 
         /// <summary>The channel's time group, algorithm and signal as AnalysisTime.CreateAnalogChnSignal makes them.</summary>

@@ -2,12 +2,17 @@ extern alias ScatterChat;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Algorithm;
+using Channel;
 using Display;
+using Tests.AnalysisTimeTests;
 using Xunit;
 using static Tests.XYRecorderChatTests.XYRecorderTests;
+using Preview = Tests.XYPackageChatTests.XYPackageTests.Preview;
 using ScatterControl = ScatterChat::ViewControl.ScatterControl;
 using ScatterPlugin = ScatterChat::ViewControl.ChatPlugin;
 using DrawLine_ScatterIncrease = ScatterChat::ViewControl.DrawLine_ScatterIncrease;
@@ -117,6 +122,41 @@ namespace Tests.ScatterChatTests
                 Pick(ctl, signals, "y");
                 Assert.Equal(new[] { "x-y" }, Curves(ctl));
             }
+        }
+
+        // Three values of a stored RS422 channel recorded every 0.5 s (x = -2..2, y1 = 2x + 1, y2 = x²), picked on the
+        // chart in analysis mode over the preview's 0..2.5 s, then "highlight maximum" from its menu.
+        [Fact]
+        public void ScreenDataOfTheActiveCurve_GivesItsTimesAndValues_AndTheMaximumIsHighlighted()
+        {
+            StoredRun run = new StoredRun(100, 0, new RS422Param { m_ChnParams = new[] { new SignalBaseParam(), new SignalBaseParam(), new SignalBaseParam() } });
+            RS422Group group;
+            RS422Algorithm alg = run.AddRS422(out group);
+            byte[] data = StoredRun.RS422Records(50, Enumerable.Range(-2, 5).Select(x => new float[] { x, 2 * x + 1, x * x }).ToArray());
+            group.SaveRS422Data(run.Channel.m_nChannelID, 0, 0, 5, data, data.Length);
+
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                signals.All.AddRange(alg.DesSignals);
+                ScatterControl ctl = Scatter(panel, signals, 0);
+                Set(ctl, "m_DataPreView", new Preview { Area = new PreviewInfo { StartTime = 0, EndTime = 2.5 } });
+                Set(ctl, "m_IsAnalysis", true);
+                Set(ctl, "m_MaxPoint", new ScatterChat::ViewControl.WpfPoint());
+                Pick(ctl, signals, alg.DesSignals.Select(s => s.GetSerialNumber()).ToArray());
+                Assert.Equal(2, Curves(ctl).Length);
+
+                // the active curve, x against y1
+                Dictionary<float[], float[]> xData, yData;
+                Assert.True(ctl.GetScreenData(out xData, out yData));
+                Assert.Equal(new[] { 0f, 0.5f, 1f, 1.5f, 2f }, xData.Keys.Single());
+                Assert.Equal(new[] { -2f, -1f, 0f, 1f, 2f }, xData.Values.Single());
+                Assert.Equal(new[] { -3f, -1f, 1f, 3f, 5f }, yData.Values.Single());
+                typeof(ScatterControl).GetMethod("MaxValueMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(ctl, new object[] { new ToolStripMenuItem { Tag = "" }, EventArgs.Empty });
+                Assert.Equal(4, ctl.m_MaxPoint.DataIndex);
+            }
+            group.CloseAllFile();
         }
 
         [Fact]
