@@ -31,7 +31,7 @@ namespace ViewControl
             // gets an entry; CalSignal checks only the time-serial ones, which carry a full scale.
             dCellInfo = new SignalCalInfo[lsSignal.Count];
 
-            for (int i = 0; i < lsSignal.Count; i++)//对时间通道之外的通道做处理
+            for (int i = 0; i < lsSignal.Count; i++)//每个通道建一项，CalSignal只判断其中的时间通道
             {
                 SignalCalInfo cell = new SignalCalInfo();
 
