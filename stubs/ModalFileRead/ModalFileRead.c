@@ -79,7 +79,7 @@ static void entity(const char *type, const char *layer, P3 *pt, int flags, int *
 {
     int i;
     if (!strcmp(type, "POINT")) node(pt[0]);
-    else if (!strcmp(type, "LINE")) line(node(pt[0]), node(pt[1]), layer);
+    else if (!strcmp(type, "LINE")) { int a = node(pt[0]); line(a, node(pt[1]), layer); }
     else if (!strcmp(type, "3DFACE")) {
         if (g_nplane == g_cplane) g_plane = realloc(g_plane, sizeof *g_plane * (g_cplane = g_cplane * 2 + 16));
         for (i = 0; i < 4; i++) g_plane[g_nplane][i] = node(pt[i]);
