@@ -30,7 +30,7 @@ namespace Algorithm
         OrderBodeSignal = SIGNAL_TYPE.SIGNAL_TYPE_BODE,                 //bode图
         CanvSignal = SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE, //阶次分析的转速信号
         PhaseSignal = SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE,        //阶次分析的键相信号
-        ResampleSignal = 914,                                           //阶次重采样信号，树中无处记载，取选定值
+        ResampleSignal = SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME,        //阶次重采样(全周期)信号：轨迹图(148)、阶次图(141)以38找它
         ST_Load = 915,                                                  //静态状态图(185)的工况信号，树中无处记载，取选定值
         Hybird = 916,                                                   //以目标信号代之的混合信号(185)，树中无处记载，取选定值
         // 交流特性图(003)分组所列的录波装置信号，树中无处记载，取选定值
