@@ -771,6 +771,18 @@ namespace ViewControl
                 return m_signal;
             }
         }
+
+        // GetSignals每次都给出新对象：以所指信号相等，面板下拉框才认得已选(含布局读入)的X、Y
+        public override bool Equals(object obj)
+        {
+            SignalViewModel other = obj as SignalViewModel;
+            return other != null && other.m_signal == m_signal;
+        }
+
+        public override int GetHashCode()
+        {
+            return m_signal.GetHashCode();
+        }
     }
 
     public class SectionData3D: ISectionData3D
