@@ -387,9 +387,10 @@ namespace Algorithm
         private fcomplex GetOrderData(int blockIndex, int startIndex)//blockIndex，想要读第几行
         {
             fcomplex res = new fcomplex();
-            if (m_ParentAlgo != null && m_ParentAlgo.IsExistSignalType((int)SignalType.OrderSpectrumSignal))
+            // 阶次日志：bode信号每块一点(时间为块的位置)，其线为各谱线的re、im
+            if (m_ParentAlgo != null && m_ParentAlgo.IsExistSignalType((int)SignalType.OrderBodeSignal))
             {
-                Signal sig = m_ParentAlgo.DesSignals.Find(F => F.GetSignalType() == (int)SignalType.OrderSpectrumSignal);
+                Signal sig = m_ParentAlgo.DesSignals.Find(F => F.GetSignalType() == (int)SignalType.OrderBodeSignal);
                 if (sig != null)
                 {
                     float[] resAmp = null, resPhase = null;//接收参数
