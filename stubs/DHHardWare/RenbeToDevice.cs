@@ -8,7 +8,10 @@
 // status, camera list, store type, the channel groups (the GroupChannelManage xml it is sent
 // and hands back) and the shafting settings (the ShaftingParam xml, likewise), and the channels'
 // zero values (none set). It is connected to its machine once
-// initialised; no other client controls it.
+// initialised; no other client controls it. Its signal source keeps the manual-control flag
+// (SetSignalSourceHandle), whether it is started, and the channel parameters it is sent
+// (ModifyChannelsParam); each start plays the level (44), frequency (45) and phase (46) sent to
+// the channels that were sent a frequency.
 using System.Collections.Generic;
 using AxDHHardWareLib;
 
@@ -174,6 +177,74 @@ namespace DHHardWare
         public override void IsSampling(out int returnValue)
         {
             returnValue = m_bSampling ? 1 : 0;
+        }
+
+        private int m_bSignalSourceHandle;
+        private bool m_bSignalSourceStart;
+
+        /// <summary>
+        /// 下发的通道参数（通道 xml → 参数号 → 值）
+        /// </summary>
+        public readonly Dictionary<string, Dictionary<int, string>> m_DicChnParam = new Dictionary<string, Dictionary<int, string>>();
+
+        /// <summary>
+        /// 信号源每次启动时播放的通道及其幅值、频率、相位
+        /// </summary>
+        public readonly List<PlayedSource> m_lstPlayedSource = new List<PlayedSource>();
+
+        public class PlayedSource
+        {
+            public string strChnXML;
+            public float fltLevel;
+            public float fltFreq;
+            public float fltPhase;
+        }
+
+        public override void ModifyChannelsParam(string strXML, int showParamID, string strParamValue, out string assicatechn)
+        {
+            if (!m_DicChnParam.ContainsKey(strXML))
+                m_DicChnParam[strXML] = new Dictionary<int, string>();
+            m_DicChnParam[strXML][showParamID] = strParamValue;
+            assicatechn = "";
+        }
+
+        public override void IsSignalSourceHandle(out int returnValue)
+        {
+            returnValue = m_bSignalSourceHandle;
+        }
+
+        public override void SetSignalSourceHandle(int bHandle)
+        {
+            m_bSignalSourceHandle = bHandle;
+        }
+
+        public override void IsSignalSourceStart(out int returnValue)
+        {
+            returnValue = m_bSignalSourceStart ? 1 : 0;
+        }
+
+        public override void StartSignalSource()
+        {
+            m_bSignalSourceStart = true;
+            foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicChnParam)
+            {
+                if (!chn.Value.ContainsKey(45))
+                    continue;
+                m_lstPlayedSource.Add(new PlayedSource { strChnXML = chn.Key, fltLevel = SourceParam(chn.Value, 44),
+                    fltFreq = SourceParam(chn.Value, 45), fltPhase = SourceParam(chn.Value, 46) });
+            }
+        }
+
+        public override void StopSignalSource()
+        {
+            m_bSignalSourceStart = false;
+        }
+
+        private static float SourceParam(Dictionary<int, string> param, int nParamID)
+        {
+            string value;
+            float fltValue;
+            return param.TryGetValue(nParamID, out value) && float.TryParse(value, out fltValue) ? fltValue : 0;
         }
 
         public override void SetValrolorIOProtocol(string dAStoLCS, string lCStoDAS, out int returnValue)
