@@ -10,7 +10,10 @@ namespace ViewControl
     {
         private void SetRainFlow_AcstMatrixValue(ThreeDChat chat, int idx, float[][] xyData, float[] zData)
         {
-            int xCnt = xyData[0].Length;
+            // The coordinate arrays hold bin edges, one more than the cells: a 2 x 2 matrix has
+            // three edges on each axis.
+            int xCnt = xyData[0].Length - 1;
+            int yCnt = xyData[1].Length - 1;
             //不同阶次之间矩阵个数
             int ordExt;
 
@@ -25,9 +28,9 @@ namespace ViewControl
 
             chat.AllFreqs = xData.ToList();
 
-            ((BRARENIA.I3DView)chat.CurrentChart).XDataCount = yData.Length;
+            ((BRARENIA.I3DView)chat.CurrentChart).XDataCount = yCnt;
             chat.SelectSignalType = 51;
-            for (int j = 0; j < yData.Length; j++)
+            for (int j = 0; j < yCnt; j++)
             {
                 // zData is row-major: line j starts at j * xCnt. For example, with xCnt 100, line
                 // 3 reads zData[300..399].
@@ -39,11 +42,11 @@ namespace ViewControl
                 chat.SetXIndex(nnn);
                 chat.SetXIndex(nnn, yData[j]);
 
-                for (int k = 0; k < xData.Length; k++)
+                for (int k = 0; k < xCnt; k++)
                 {
-                    // Positions at or past the last element of zData give 0, so a short matrix
-                    // pads the end of the chart line with zeros and is never read out of range.
-                    if (zData.Length - 1 <= ordExt + k)
+                    // Positions past the end of zData give 0, so a short matrix pads the end of
+                    // the chart line with zeros and is never read out of range.
+                    if (zData.Length <= ordExt + k)
                     {
                         tmp[k] = 0;
                     }
@@ -55,7 +58,7 @@ namespace ViewControl
                 }
                 // Only the last two lines ask for a redraw, so the chart is not repainted once per
                 // line.
-                chat.SetValue(tmp, yData[j], (j >= yData.Length - 2));
+                chat.SetValue(tmp, yData[j], (j >= yCnt - 2));
             }
         }
 
@@ -68,7 +71,7 @@ namespace ViewControl
                 return;
             }
 
-            int blockIndex = signal.GetDataIndex();
+            int blockIndex = signal.GetBufferMaxBlockIndex();
 
             int rowCount = GetParamValue( signal,
                 "SoundMapRowCount");
@@ -209,7 +212,7 @@ namespace ViewControl
                     }
                     else
                     {
-                        int blockIndex = signal.GetDataIndex();
+                        int blockIndex = signal.GetBufferMaxBlockIndex();
 
                         float[] yData = null;
                         float[] xData = null;
