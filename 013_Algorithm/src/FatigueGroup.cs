@@ -67,10 +67,12 @@ namespace Algorithm
         public override DHAlgorithm CreateDHAlgorithm(int algType)
         {
             DHAlgorithm retAlgorithm = null;
-            // Only type 0 is supported. Any other type returns null.
+            // Only FATIGUE_ALGORITHM (and 0, the type of earlier archives) is supported. Any other
+            // type returns null.
             switch (algType)
             {
                 case 0:
+                case MathDefine.FATIGUE_ALGORITHM:
                     {
                         retAlgorithm = CreateFatigueAlogrithm();
                     }

@@ -9,7 +9,7 @@ namespace Algorithm
                 //组类型
             public const int FATIGUE_GROUP = 0;
 				//算法类型
-			    public const int FATIGUE_ALGORITHM = 0;
+			    public const int FATIGUE_ALGORITHM = (int)AnalysisType.RainFlow;   // the rain-flow type the 3D chart tests
                     //疲劳分析方法
                     public const int GENERAL_TYPE = 0;
                     /// <summary>

@@ -21,10 +21,11 @@ namespace Algorithm
         public const int EM_FREQ_DOMAIN_INTEGRAL_ALGORITHM = 37;
         public const int EnumDensity = 6;
         public const int FreqDomainDifferentialAlgorithm = 43;
-        // AnalysisRainFlow's (023) algorithm code: the type its RainFlowGroup.CreateDHAlgorithm builds
-        public const int RainFlow = 0;
+        // AnalysisRainFlow's (023) algorithm code: the rain-flow type the 3D chart tests on its signals
+        // (its RainFlowGroup.CreateDHAlgorithm builds it, and type 0 of earlier archives)
+        public const int RainFlow = (int)AnalysisType.RainFlow;
         // AnalysisAcoustics' (006) codes: SEGroup.CreateDHAlgorithm builds type 3; SoundMatrixGroup takes any
         public const int SOUNDQUALITY = 3;
-        public const int AT_SoundMatrix = 0; // chosen: no file records it
+        public const int AT_SoundMatrix = (int)AnalysisType.AcstMatrix; // the matrix type the 3D chart tests
     }
 }

@@ -135,10 +135,12 @@ namespace Algorithm
         /// <returns></returns>
         public override DHAlgorithm CreateDHAlgorithm(int iType)
         {
-            // Only type 0 creates an algorithm; any other type gives null.
+            // Only AlgorithmType.RainFlow (and 0, the type of earlier archives) creates an algorithm;
+            // any other type gives null.
             switch (iType)
             {
                 case 0:
+                case AlgorithmType.RainFlow:
                     return this.CreateRainFlowAlgorithm();
             }
 
