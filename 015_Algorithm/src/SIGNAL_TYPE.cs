@@ -121,7 +121,7 @@ namespace Algorithm
         public const int SIGNAL_TYPE_ENVIRON_COIEF_K2 = 114;					//环境修正系数K2
         public const int SIGNAL_TYPE_SOUNDPOWER_F = 115;						//A计权声功率及能量平均声功率级指标 
         public const int SIGNAL_TYPE_LANGUAGEDEFINITION = 116;					//语言清晰度
-        public const int SIGNAL_SOUNDSTRENGTHMAP = 117;                        //第三类声强图(ThirdStrengthMapSignal)；树中无记载，选定值
+        public const int SIGNAL_SOUNDSTRENGTHMAP = SIGNAL_TYPE_THREEDIMSOUNDSTRONG;   //第三类声强图(ThirdStrengthMapSignal)：三维图与表格按111读它
         // 声学分析(006)文件所用的名称
         public const int SIGNAL_SOUNDOCT = SIGNAL_TYPE_OCTAVE_SOUND, 倍频程信号 = SIGNAL_TYPE_OCTAVE_SOUND;
         public const int 声压声级信号 = SIGNAL_TYPE_SOUNDPRESS_STAT, SIGNAL_SOUNDSTAT = SIGNAL_TYPE_SOUNDSTRENG_STAT;
