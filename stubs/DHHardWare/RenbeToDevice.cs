@@ -85,6 +85,11 @@ namespace DHHardWare
             returnValue = 0;
         }
 
+        public override void IsClientNeedDeal(out int bDeal)
+        {
+            bDeal = 0;
+        }
+
         /// <summary>
         /// 没有平面触发条件（MTS）
         /// </summary>
