@@ -68,7 +68,7 @@ namespace Algorithm
         {
             if (m_FileMgr.GetFileName(nFileIndex) == "")
             {
-                string strName = m_FileName + "_" + nFileIndex.ToString() + m_FileSuffixMedia;
+                string strName = m_FileName + (nFileIndex == 0 ? "" : "_" + nFileIndex.ToString()) + m_FileSuffixMedia;
                 float fltFreq = GetHardSampleFreq();
                 m_FileMgr.AddFileParam(nFileIndex, strName, fltFreq > 0 ? nDataPos / fltFreq : 0, m_AlgDir);
                 m_FileMgr.CreateFile(nFileIndex);
