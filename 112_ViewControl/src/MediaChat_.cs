@@ -196,9 +196,9 @@ namespace ViewControl
                     {
                         // Frame within this file: elapsed share of the file's duration times its
                         // frame count. Example: 10 s file with 250 frames, position 4 s past its
-                        // start gives (4/10)*250 = 100. Adding the frame counts of all earlier
-                        // files then turns it into a global index across the list.
-                        Int64 selectedFrameCount = (Int64)((currentTime - startTime) / timeLength * m_lstMedia[z].Length);
+                        // start gives (4/10)*250 = 100; the file's end gives its last frame. Adding
+                        // the frame counts of all earlier files then turns it into a global index.
+                        Int64 selectedFrameCount = Math.Min((Int64)((currentTime - startTime) / timeLength * m_lstMedia[z].Length), m_lstMedia[z].Length - 1);
 
                         for (Int32 i = 0; i < z; i++)
                         {
@@ -387,10 +387,9 @@ namespace ViewControl
             foreach (IMedia media in m_lstMedia)
             {
                 // Walks the cumulative frame offsets to find the file that holds the global index
-                // and passes the index local to that file. The upper bound is inclusive, so an
-                // index equal to a file's end boundary is sent to that file as its length instead
-                // of to the next file as 0.
-                if (frameIndex >= i && frameIndex <= i + media.Length)
+                // and passes the index local to that file; an index equal to a file's end boundary
+                // is the next file's frame 0.
+                if (frameIndex >= i && frameIndex < i + media.Length)
                 {
                     System.Drawing.Bitmap bmp = (System.Drawing.Bitmap)media.GetFrame(frameIndex - i);
                     return bmp;
