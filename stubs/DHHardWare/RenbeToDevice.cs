@@ -8,8 +8,16 @@
 // status, camera list, store type, the channel groups (the GroupChannelManage xml it is sent
 // and hands back) and the shafting settings (the ShaftingParam xml, likewise), and the channels'
 // zero values (none set). It is connected to its machine once
-// initialised; no other client controls it.
+// initialised; no other client controls it. A video channel (one the video page has sent a frame size,
+// ModifyParam 92 "width*height", and rate, 93) records while sampling: its camera sees a test pattern, each
+// frame a plain grey of the frame's number (mod 256). When sampling stops the device sends each video channel's
+// recording, one uncompressed AVI file (file index 0, from sample position 0), as a type 1 block of the channel,
+// before it reports the stop.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using AxDHHardWareLib;
 
 namespace DHHardWare
@@ -162,13 +170,102 @@ namespace DHHardWare
         public override void StartSample(string strRunName, int nInstantIndex, int nBlockSize, out int returnValue)
         {
             m_bSampling = true;
+            m_SampleStart = DateTime.Now;
             returnValue = 1;
         }
 
         public override void StopSample(out int returnValue)
         {
+            if (m_bSampling)
+                SendVideo(DateTime.Now - m_SampleStart);
             returnValue = m_bSampling ? 1 : 0;
             m_bSampling = false;
+        }
+
+        private DateTime m_SampleStart;
+
+        /// <summary>
+        /// 单个通道的参数（组、IP、类型、通道、单元 → 参数号 → 值）
+        /// </summary>
+        private readonly Dictionary<string, Dictionary<int, string>> m_DicChnParam = new Dictionary<string, Dictionary<int, string>>();
+
+        public override void ModifyNotAssicateChnParam(int channelGroupID, string strMachineIP, int channelStyle, int channelID, int cellID, int showParamID, string strParamValue, out int result)
+        {
+            string key = string.Join("|", channelGroupID, strMachineIP, channelStyle, channelID, cellID);
+            if (!m_DicChnParam.ContainsKey(key))
+                m_DicChnParam[key] = new Dictionary<int, string>();
+            m_DicChnParam[key][showParamID] = strParamValue ?? "";
+            result = 1;
+        }
+
+        /// <summary>
+        /// 每个视频通道（设过 92 帧大小的通道）把本次采样的录像作为一个文件发出：帧率取 93（没有设时 12）
+        /// </summary>
+        private void SendVideo(TimeSpan sampled)
+        {
+            foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicChnParam)
+            {
+                string size, rate;
+                if (!chn.Value.TryGetValue(92, out size))
+                    continue;
+                string[] key = chn.Key.Split('|');
+                string[] wh = size.Split('*');
+                int fps = chn.Value.TryGetValue(93, out rate) ? int.Parse(rate) : 12;
+                byte[] avi = Avi(int.Parse(wh[0]), int.Parse(wh[1]), fps, Math.Max(1, (int)(sampled.TotalSeconds * fps)));
+                GCHandle pin = GCHandle.Alloc(avi, GCHandleType.Pinned);
+                try
+                {
+                    new AxRenbeToEventMulticaster(this).SampleDataChange64((long)sampled.TotalMilliseconds, "", 1, int.Parse(key[0]), int.Parse(key[2]),
+                        int.Parse(key[3]), 0, 0, avi.Length, avi.Length, 0, pin.AddrOfPinnedObject().ToInt64());
+                }
+                finally
+                {
+                    pin.Free();
+                }
+            }
+        }
+
+        /// <summary>
+        /// RIFF AVI：一路 24 位无压缩 DIB 视频（hdrl、movi 每帧一个 00db 块、idx1）
+        /// </summary>
+        private static byte[] Avi(int width, int height, int fps, int frames)
+        {
+            int stride = (width * 3 + 3) & ~3, image = stride * height;
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            Action<string> tag = t => w.Write(Encoding.ASCII.GetBytes(t));
+            tag("RIFF"); w.Write(0); tag("AVI ");
+            tag("LIST"); w.Write(4 + 64 + 12 + 64 + 48); tag("hdrl");
+            tag("avih"); w.Write(56);
+            foreach (int v in new[] { 1000000 / fps, image * fps, 0, 0x10, frames, 0, 1, image, width, height, 0, 0, 0, 0 })
+                w.Write(v);
+            tag("LIST"); w.Write(4 + 64 + 48); tag("strl");
+            tag("strh"); w.Write(56); tag("vids"); tag("DIB ");
+            foreach (int v in new[] { 0, 0, 0, 1, fps, 0, frames, image, -1, 0 })
+                w.Write(v);
+            foreach (short v in new short[] { 0, 0, (short)width, (short)height })
+                w.Write(v);
+            tag("strf"); w.Write(40);
+            w.Write(40); w.Write(width); w.Write(height); w.Write((short)1); w.Write((short)24);
+            foreach (int v in new[] { 0, image, 0, 0, 0, 0 })
+                w.Write(v);
+            tag("LIST"); w.Write(4 + frames * (8 + image)); tag("movi");
+            byte[] frame = new byte[image];
+            for (int k = 0; k < frames; k++)
+            {
+                for (int i = 0; i < image; i++)
+                    frame[i] = (byte)k;
+                tag("00db"); w.Write(image); w.Write(frame);
+            }
+            tag("idx1"); w.Write(16 * frames);
+            for (int k = 0; k < frames; k++)
+            {
+                tag("00db"); w.Write(0x10); w.Write(4 + k * (8 + image)); w.Write(image);
+            }
+            w.Flush();
+            ms.Position = 4;
+            w.Write((int)ms.Length - 8);
+            return ms.ToArray();
         }
 
         public override void IsSampling(out int returnValue)
