@@ -8,8 +8,8 @@ namespace Tests.MediaChatTests
 {
     /// <summary>
     /// With proportional display on, the video chart (MediaChatView) draws each stream's frame
-    /// letterboxed in the stream's slice of the panel. The streams themselves need avifil32, which
-    /// is absent here, so the fit that DrawAllLine asks for is run on its own.
+    /// letterboxed in the stream's slice of the panel; the fit that DrawAllLine asks for is run on
+    /// its own.
     /// </summary>
     public class ProportionalFitTests
     {
