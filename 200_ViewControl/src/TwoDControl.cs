@@ -57,7 +57,7 @@ namespace ViewControl
             if (bIsTrackingSignal)
             {
                 ///已经显示的曲线，删除
-                nCmd = OPERATE_ID.OPERATE_DELETE_LINE;
+                nCmd = OPERATE_ID.OPERATE_DELETE_LINE_EX;
                 pParam = signainfo;
             }
             else
@@ -764,7 +764,7 @@ namespace ViewControl
             {
                 foreach (SignalInfo item in lstFind)
                 {
-                    ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DELETE_LINE, item, null);
+                    ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DELETE_LINE_EX, item, null);
                 }
             }
         }
