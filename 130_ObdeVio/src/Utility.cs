@@ -702,7 +702,8 @@ namespace ObdeVio
         /// </summary>
         public static float CalPhaseToRadian(float real, float vir)
         {
-            return (float)(Math.Atan2(-vir, real) + Math.PI);
+            double radian = Math.Atan2(-vir, real);
+            return (float)(radian < 0 ? radian + 2 * Math.PI : radian);
         }
 
         /// <summary>

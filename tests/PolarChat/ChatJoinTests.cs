@@ -109,10 +109,10 @@ namespace Tests.PolarChatTests
                 // the parameter view's refresh (PolarView.ReceiveOperate): its first unit, points, and first span, 64
                 chat.ReceiveOperateID(new Command(OPERATE_ID.OPERATE_POLAR_SCREENTIME) { m_wParam = MultiLanguage.GetText(3303), m_lParam = 64 });
 
-                // five points of amplitude 5 (|3 + 4i|) at the phase the chart gives 3 + 4i, with the points' speeds
+                // five points of amplitude 5 (|3 + 4i|) at the phase the program gives 3 + 4i (306.87°, Utility.CalPhaseToAngle), with the points' speeds
                 LineCoordData curve = chat.GetAllLineController().Single().GetLineCoordData();
-                Assert.Equal(new[] { -3.0, -3, -3, -3, -3 }, curve.m_aXLineCoordData.Select(x => Math.Round(x, 4)));
-                Assert.Equal(new[] { 4.0, 4, 4, 4, 4 }, curve.m_aYLineCoordData.Select(y => Math.Round(y, 4)));
+                Assert.Equal(new[] { 3.0, 3, 3, 3, 3 }, curve.m_aXLineCoordData.Select(x => Math.Round(x, 4)));
+                Assert.Equal(new[] { -4.0, -4, -4, -4, -4 }, curve.m_aYLineCoordData.Select(y => Math.Round(y, 4)));
                 Assert.Equal(new float[] { 1000, 1100, 1200, 1300, 1400 }, curve.m_aZLineCoordData);
             }
         }
