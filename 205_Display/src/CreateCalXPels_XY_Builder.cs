@@ -8,9 +8,9 @@ namespace Display
             Condition pCon = singleline.GetCondition();
 
             CalXPels pCalXPels = null;
-            // Every X type except NYQUIST gets CalXPels_XY_NYQUIST_LOG; only NYQUIST gets the
-            // plain Nyquist calculator.
-            if (pCon.m_nXType != AXIS_X_TYPE.AXIS_XTYPE_NYQUIST)
+            // Only a log X axis gets CalXPels_XY_NYQUIST_LOG; every other type gets the linear
+            // Nyquist calculator.
+            if (pCon.m_nXType == AXIS_X_TYPE.AXIS_XTYPE_LOG)
             {
                 // 判断 线性还是 log
                 CalXPels_XY_NYQUIST_LOG pLogPels = new CalXPels_XY_NYQUIST_LOG();

@@ -114,6 +114,13 @@ namespace Tests.PolarChatTests
                 Assert.Equal(new[] { 3.0, 3, 3, 3, 3 }, curve.m_aXLineCoordData.Select(x => Math.Round(x, 4)));
                 Assert.Equal(new[] { -4.0, -4, -4, -4, -4 }, curve.m_aYLineCoordData.Select(y => Math.Round(y, 4)));
                 Assert.Equal(new float[] { 1000, 1100, 1200, 1300, 1400 }, curve.m_aZLineCoordData);
+                // on screen, about the dial's centre (0° right, 90° up; the scale is ±4 both ways): 3/4 of its half-width
+                // right and its half-height down
+                SingleLineArea dial = chat.GetAllLineController().Single().GetLineArea();
+                int cx = (dial.GetFGraphLeft() + dial.GetFGraphRight()) / 2, rx = (dial.GetFGraphRight() - dial.GetFGraphLeft()) / 2;
+                int cy = (dial.GetFGraphTop() + dial.GetFGraphBottom()) / 2, ry = (dial.GetFGraphBottom() - dial.GetFGraphTop()) / 2;
+                Assert.All(chat.GetAllLineController().Single().GetPelsPosition().m_aLinePelsData,
+                    p => { Assert.InRange(p.X - cx, 3 * rx / 4 - 1, 3 * rx / 4 + 1); Assert.InRange(p.Y - cy, ry - 1, ry + 1); });
             }
         }
     }
