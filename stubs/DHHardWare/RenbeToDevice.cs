@@ -196,14 +196,14 @@ namespace DHHardWare
         /// <summary>
         /// 单个通道的参数（组、IP、类型、通道、单元 → 参数号 → 值）
         /// </summary>
-        private readonly Dictionary<string, Dictionary<int, string>> m_DicChnParam = new Dictionary<string, Dictionary<int, string>>();
+        private readonly Dictionary<string, Dictionary<int, string>> m_DicNotAssicateChnParam = new Dictionary<string, Dictionary<int, string>>();
 
         public override void ModifyNotAssicateChnParam(int channelGroupID, string strMachineIP, int channelStyle, int channelID, int cellID, int showParamID, string strParamValue, out int result)
         {
             string key = string.Join("|", channelGroupID, strMachineIP, channelStyle, channelID, cellID);
-            if (!m_DicChnParam.ContainsKey(key))
-                m_DicChnParam[key] = new Dictionary<int, string>();
-            m_DicChnParam[key][showParamID] = strParamValue ?? "";
+            if (!m_DicNotAssicateChnParam.ContainsKey(key))
+                m_DicNotAssicateChnParam[key] = new Dictionary<int, string>();
+            m_DicNotAssicateChnParam[key][showParamID] = strParamValue ?? "";
             result = 1;
         }
 
@@ -212,7 +212,7 @@ namespace DHHardWare
         /// </summary>
         private void SendVideo(TimeSpan sampled)
         {
-            foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicChnParam)
+            foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicNotAssicateChnParam)
             {
                 string size, rate;
                 if (!chn.Value.TryGetValue(92, out size))
@@ -288,7 +288,7 @@ namespace DHHardWare
         /// <summary>
         /// 下发的通道参数（通道 xml → 参数号 → 值）
         /// </summary>
-        public readonly Dictionary<string, Dictionary<int, string>> m_DicChnParam = new Dictionary<string, Dictionary<int, string>>();
+        private readonly Dictionary<string, Dictionary<int, string>> m_DicChnParam = new Dictionary<string, Dictionary<int, string>>();
 
         /// <summary>
         /// 信号源每次启动时播放的通道及其幅值、频率、相位
