@@ -25,14 +25,15 @@ namespace Tests.AnalysisOrderTests
         const int Fs = 10240, Packet = 1024;
         const int Instrument = (int)INSTRUMENT_TYPE.INSTRUMENT_TYPE_5928W, Interface = 2;
 
-        [Fact]
-        public void NearTopSpeedTheFirstAndSecondOrdersHaveTheirAmplitudes()
+        // The order group of a tacho and the given probes, set up as its panel does, fed a run-up of the given
+        // seconds; each probe samples a function of the shaft angle θ.
+        internal static OrderGroup RunUp(double seconds, out OnlineChannels channels, params Func<double, double>[] probes)
         {
             File.Copy(Path.Combine(Utility.BaseDir, "AnalysisOrder.dll"), OnlineChannels.TestImportsDir + "AnalysisOrder.dll", true);
-            ChannelGroup hard = OnlineChannels.AnalogGroup(Fs, 2, Instrument, Interface);
+            ChannelGroup hard = OnlineChannels.AnalogGroup(Fs, 1 + probes.Length, Instrument, Interface);
             HardChannel tacho = hard.GetAllChannel()[0];
             tacho.MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_ROTATE_SPEED;
-            OnlineChannels channels = new OnlineChannels(hard, "tacho", "vib");
+            channels = new OnlineChannels(hard, new[] { "tacho" }.Concat(probes.Select((p, j) => "vib" + j)).ToArray());
             Analysis analysis = channels.JoinPlugin(OrderKey);
             // CreateRtotateChnSignal: the tacho's time signal (inside) and key phase, then its speed
             TimeSignal tachoTime = channels.Signals[0];
@@ -41,7 +42,7 @@ namespace Tests.AnalysisOrderTests
             OriRotateSignal speed = channels.AddHardwareGroup<RenneliaGroup>().CreateRenneliaAlgorithm(0, tacho.m_nChannelID)
                 .LinkSourceSignal(tachoTime, hard, tacho, "tacho_Rennelia");
             // PhasePanel: btnCreate_Click → InitOrderGroup with the panel's speed defaults, 8 orders at 4 lines an
-            // order, then ticking the vibration channel
+            // order, then ticking the probe channels
             OrderGroup group = (OrderGroup)analysis.CreateGroup(14);
             group.SetCanChannel(speed);
             group.SetPhaseSignal(phase);
@@ -52,16 +53,17 @@ namespace Tests.AnalysisOrderTests
             group.CanSpeedSpan = 20;
             group.CanUpLimit = 3000;
             group.CanDownLimit = 100;
-            group.SetSelectSignal(channels.Signals[1]);
+            for (int j = 1; j <= probes.Length; j++)
+                group.SetSelectSignal(channels.Signals[j]);
             channels.Start();
 
             // the shaft turns 10 t + 2 t² revolutions; the period count of revolution k stands where it ends
             Func<int, double> end = k => (-10 + Math.Sqrt(100 + 8.0 * k)) / 4;
             double clock = DHHardwareAlgorithm.GetRenneliaTestFreq(Instrument, Interface) / 100.0;
-            int rev = 1;
-            for (long pos = 0; pos < 10 * Fs; pos += Packet)
+            int rev = 1, stride = 4 * (1 + probes.Length);
+            for (long pos = 0; pos < seconds * Fs; pos += Packet)
             {
-                byte[] block = new byte[Packet * 8];
+                byte[] block = new byte[Packet * stride];
                 for (int i = 0; i < Packet; i++)
                 {
                     double t = (pos + i) / (double)Fs, theta = 2 * Math.PI * (10 * t + 2 * t * t);
@@ -71,11 +73,20 @@ namespace Tests.AnalysisOrderTests
                         count = (uint)Math.Round((end(rev) - end(rev - 1)) * clock);
                         rev++;
                     }
-                    BitConverter.GetBytes(count).CopyTo(block, i * 8);
-                    BitConverter.GetBytes((float)(Math.Sin(theta) + 0.5 * Math.Sin(2 * theta))).CopyTo(block, i * 8 + 4);
+                    BitConverter.GetBytes(count).CopyTo(block, i * stride);
+                    for (int j = 0; j < probes.Length; j++)
+                        BitConverter.GetBytes((float)probes[j](theta)).CopyTo(block, i * stride + 4 * (j + 1));
                 }
                 channels.Feed(block);
             }
+            return group;
+        }
+
+        [Fact]
+        public void NearTopSpeedTheFirstAndSecondOrdersHaveTheirAmplitudes()
+        {
+            OnlineChannels channels;
+            OrderGroup group = RunUp(10, out channels, theta => Math.Sin(theta) + 0.5 * Math.Sin(2 * theta));
 
             // the last Bode point and its order spectrum: 4 lines an order, held as (re, im) pairs
             DHAlgorithm alg = group.Algorithms.Single();
