@@ -765,6 +765,13 @@ namespace MilaRix
         {
             control = m_MeasureViewForm;
             m_MeasureViewForm.SetPointEditButtonVisible(IsExistModelChatPlugin());
+            // The online tuning sweep drives the signal source through the main controller: its algorithms get it
+            // before sampling starts here and before the menu switch opens their window (TuneGroup.SwitchMenu).
+            Analysis tune = m_MainController.GetOnlineAnalysisTime().m_AnalysisManage.FindAnalysis("F9F4F116-3B81-418B-8AB4-A32689BE5DD0");
+            if (tune != null)
+                foreach (Group group in tune.Groups)
+                    foreach (DHAlgorithm alg in group.Algorithms)
+                        alg.SetParamValue("", m_MainController);
 
             string strCmdID = menu.Menu.CmdID;
 

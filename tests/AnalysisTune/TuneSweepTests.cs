@@ -88,8 +88,9 @@ namespace Tests.AnalysisTuneTests
             // the sweep is set up (5 steps of 256 points), then the first step is shown in the window
             Assert.Throws<TypeLoadException>(() => alg.InitSignalItem());
 
-            // the hardware control over the device, as the algorithm is handed the main controller; the exciter's row
-            // is a signal-source channel, which gets its level, frequency and phase as HardWareUser.ModifyParam sends them
+            // the hardware control over the device; MeasureModule.OnShowMenu (a WPF module) hands the main controller
+            // to the online tuning analysis's algorithms as below. The exciter's row is a signal-source channel, which
+            // gets its level, frequency and phase as HardWareUser.ModifyParam sends them
             RenbeToDevice device = new RenbeToDevice();
             HardWareUser hardWare = (HardWareUser)FormatterServices.GetUninitializedObject(typeof(HardWareUser));
             typeof(HardWareUser).GetField("m_HardWareControl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hardWare, device);
