@@ -21,8 +21,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Text;
+using System.Drawing;
+using System.Drawing.Imaging;
 using AxDHHardWareLib;
+using DHMedia;
 
 namespace DHHardWare
 {
@@ -200,10 +202,7 @@ namespace DHHardWare
 
         public override void ModifyNotAssicateChnParam(int channelGroupID, string strMachineIP, int channelStyle, int channelID, int cellID, int showParamID, string strParamValue, out int result)
         {
-            string key = string.Join("|", channelGroupID, strMachineIP, channelStyle, channelID, cellID);
-            if (!m_DicNotAssicateChnParam.ContainsKey(key))
-                m_DicNotAssicateChnParam[key] = new Dictionary<int, string>();
-            m_DicNotAssicateChnParam[key][showParamID] = strParamValue ?? "";
+            KeepParam(m_DicNotAssicateChnParam, string.Join("|", channelGroupID, strMachineIP, channelStyle, channelID, cellID), showParamID, strParamValue ?? "");
             result = 1;
         }
 
@@ -235,46 +234,25 @@ namespace DHHardWare
         }
 
         /// <summary>
-        /// RIFF AVI：一路 24 位无压缩 DIB 视频（hdrl、movi 每帧一个 00db 块、idx1）
+        /// 录像写成无压缩 AVI 文件（DHMedia.AviWriter）后取其字节
         /// </summary>
         private static byte[] Avi(int width, int height, int fps, int frames)
         {
-            int stride = (width * 3 + 3) & ~3, image = stride * height;
-            MemoryStream ms = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(ms);
-            Action<string> tag = t => w.Write(Encoding.ASCII.GetBytes(t));
-            tag("RIFF"); w.Write(0); tag("AVI ");
-            tag("LIST"); w.Write(4 + 64 + 12 + 64 + 48); tag("hdrl");
-            tag("avih"); w.Write(56);
-            foreach (int v in new[] { 1000000 / fps, image * fps, 0, 0x10, frames, 0, 1, image, width, height, 0, 0, 0, 0 })
-                w.Write(v);
-            tag("LIST"); w.Write(4 + 64 + 48); tag("strl");
-            tag("strh"); w.Write(56); tag("vids"); tag("DIB ");
-            foreach (int v in new[] { 0, 0, 0, 1, fps, 0, frames, image, -1, 0 })
-                w.Write(v);
-            foreach (short v in new short[] { 0, 0, (short)width, (short)height })
-                w.Write(v);
-            tag("strf"); w.Write(40);
-            w.Write(40); w.Write(width); w.Write(height); w.Write((short)1); w.Write((short)24);
-            foreach (int v in new[] { 0, image, 0, 0, 0, 0 })
-                w.Write(v);
-            tag("LIST"); w.Write(4 + frames * (8 + image)); tag("movi");
-            byte[] frame = new byte[image];
-            for (int k = 0; k < frames; k++)
+            string file = Path.GetTempFileName();
+            using (AviWriter writer = new AviWriter { FrameRate = fps })
+            using (Bitmap frame = new Bitmap(width, height, PixelFormat.Format24bppRgb))
+            using (Graphics g = Graphics.FromImage(frame))
             {
-                for (int i = 0; i < image; i++)
-                    frame[i] = (byte)k;
-                tag("00db"); w.Write(image); w.Write(frame);
+                writer.Open(file, width, height);
+                for (int k = 0; k < frames; k++)
+                {
+                    g.Clear(Color.FromArgb(k % 256, k % 256, k % 256));
+                    writer.AddFrame(frame);
+                }
             }
-            tag("idx1"); w.Write(16 * frames);
-            for (int k = 0; k < frames; k++)
-            {
-                tag("00db"); w.Write(0x10); w.Write(4 + k * (8 + image)); w.Write(image);
-            }
-            w.Flush();
-            ms.Position = 4;
-            w.Write((int)ms.Length - 8);
-            return ms.ToArray();
+            byte[] avi = File.ReadAllBytes(file);
+            File.Delete(file);
+            return avi;
         }
 
         public override void IsSampling(out int returnValue)
@@ -305,9 +283,7 @@ namespace DHHardWare
 
         public override void ModifyChannelsParam(string strXML, int showParamID, string strParamValue, out string assicatechn)
         {
-            if (!m_DicChnParam.ContainsKey(strXML))
-                m_DicChnParam[strXML] = new Dictionary<int, string>();
-            m_DicChnParam[strXML][showParamID] = strParamValue;
+            KeepParam(m_DicChnParam, strXML, showParamID, strParamValue);
             assicatechn = "";
         }
 
@@ -341,6 +317,13 @@ namespace DHHardWare
         public override void StopSignalSource()
         {
             m_bSignalSourceStart = false;
+        }
+
+        private static void KeepParam(Dictionary<string, Dictionary<int, string>> dic, string key, int nParamID, string strValue)
+        {
+            if (!dic.ContainsKey(key))
+                dic[key] = new Dictionary<int, string>();
+            dic[key][nParamID] = strValue;
         }
 
         private static float SourceParam(Dictionary<int, string> param, int nParamID)
