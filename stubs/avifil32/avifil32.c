@@ -58,7 +58,7 @@ struct AviFile {
 
 typedef struct StreamRef { Stream *s; struct StreamRef *source; int refs; } StreamRef;   /* what the caller holds */
 
-typedef struct { Stream *s; unsigned char *buf; int width, height, srcStride, stride; } GetFrame;
+typedef struct { Stream *s; unsigned char *buf; int width, height, stride; } GetFrame;
 
 static void utf16(const uint16_t *s, char *out, int cap)
 {
@@ -339,7 +339,7 @@ int AVIStreamStart(StreamRef *r) { return r ? r->s->info.start : -1; }
 
 int AVIStreamLength(StreamRef *r) { return r ? r->s->count : -1; }
 
-/* frames come out as 24-bit DIBs; the stream must hold uncompressed 24- or 32-bit frames */
+/* frames come out as 24-bit DIBs; the stream must hold uncompressed 24-bit frames */
 GetFrame *AVIStreamGetFrameOpen(StreamRef *r, const BitmapInfoHeader *wanted)
 {
     Stream *s;
@@ -350,16 +350,15 @@ GetFrame *AVIStreamGetFrameOpen(StreamRef *r, const BitmapInfoHeader *wanted)
     s = r->s;
     fmt = (const BitmapInfoHeader *)s->format;
     if (!fmt || s->formatSize < (int)sizeof(BitmapInfoHeader) || fmt->compression != 0
-        || (fmt->bitCount != 24 && fmt->bitCount != 32)) return NULL;
+        || fmt->bitCount != 24) return NULL;
     if (wanted && (wanted->bitCount != 24 || (wanted->compression != 0)
         || (wanted->width && wanted->width != fmt->width) || (wanted->height && abs(wanted->height) != abs(fmt->height))))
         return NULL;
     if (!(g = calloc(1, sizeof *g))) return NULL;
     height = abs(fmt->height);
     g->s = s; g->width = fmt->width; g->height = height;
-    g->srcStride = (fmt->width * (fmt->bitCount / 8) + 3) & ~3;
     g->stride = (fmt->width * 3 + 3) & ~3;
-    if (!(g->buf = malloc(sizeof(BitmapInfoHeader) + (size_t)g->stride * height + g->srcStride))) { free(g); return NULL; }
+    if (!(g->buf = malloc(sizeof(BitmapInfoHeader) + (size_t)g->stride * height))) { free(g); return NULL; }
     s->file->refs++;
     return g;
 }
@@ -369,26 +368,18 @@ void *AVIStreamGetFrame(GetFrame *g, int position)
     Stream *s;
     const BitmapInfoHeader *fmt;
     BitmapInfoHeader *bih;
-    unsigned char *bits, *row;
-    int k, y, x, bpp;
+    int k;
     if (!g) return NULL;
     s = g->s;
     fmt = (const BitmapInfoHeader *)s->format;
     k = position - s->info.start;
-    if (k < 0 || k >= s->count || s->size[k] < g->srcStride * g->height) return NULL;
+    if (k < 0 || k >= s->count || s->size[k] < g->stride * g->height) return NULL;
     bih = (BitmapInfoHeader *)g->buf;
     memset(bih, 0, sizeof *bih);
     bih->size = sizeof *bih; bih->width = g->width; bih->height = fmt->height;
     bih->planes = 1; bih->bitCount = 24; bih->sizeImage = g->stride * g->height;
-    bits = g->buf + sizeof *bih;
-    row = bits + (size_t)g->stride * g->height;
-    bpp = fmt->bitCount / 8;
     fseek(s->file->f, s->offset[k], SEEK_SET);
-    for (y = 0; y < g->height; y++) {
-        if (fread(bpp == 3 ? bits + (size_t)y * g->stride : row, 1, g->srcStride, s->file->f) != (size_t)g->srcStride) return NULL;
-        if (bpp == 4)
-            for (x = 0; x < g->width; x++) memcpy(bits + (size_t)y * g->stride + 3 * x, row + 4 * x, 3);
-    }
+    if (fread(g->buf + sizeof *bih, 1, bih->sizeImage, s->file->f) != (size_t)bih->sizeImage) return NULL;
     return g->buf;
 }
 
