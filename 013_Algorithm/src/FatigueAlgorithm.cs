@@ -1600,16 +1600,17 @@ namespace Algorithm
             }
             else
             {
-                // The two-dimensional grid is flattened row by row from nStatNum. This assumes the
-                // rows total exactly mageBins × aveBins, because Array.Copy throws on overflow.
+                // The two-dimensional grid nStatNum[range][mean] is flattened mean row by mean row,
+                // mageBins values a row, as the chart reads it.
                 size = mageBins * aveBins;
 
                 float[] countData = new float[size];
                 int count = 0;
                 foreach (int[] buffer in rainFlow.nStatNum)
                 {
-                    Array.Copy(buffer, 0, countData, count, buffer.Length);
-                    count += buffer.Length;
+                    for (int k = 0; k < buffer.Length; k++)
+                        countData[k * mageBins + count] = buffer[k];
+                    count++;
                 }
 
                 // 二维回情况下X轴处理

@@ -699,17 +699,16 @@ namespace Algorithm
             {
                 #region 雨流数值
 
-                // The matrix is flattened row by row from nStatNum. This assumes the rows add up
-                // to mageBins × aveBins. The X axis covers only the range edges, mageBins + 1
-                // values.
+                // The matrix nStatNum[range][mean] is flattened mean row by mean row, mageBins
+                // values a row, as the chart reads it. The X axis covers only the range edges,
+                // mageBins + 1 values.
                 int dataCount = mageBins * aveBins;  //雨流结果数量
                 float[] rainFlowResultArray = new float[dataCount];
-                int left = 0;
                 int[][] nStatNum = rainFlow.nStatNum;
                 for (int i = 0; i < nStatNum.Length; i++)
                 {
-                    Array.Copy(nStatNum[i], 0, rainFlowResultArray, left, nStatNum[i].Length);
-                    left += nStatNum[i].Length;
+                    for (int k = 0; k < nStatNum[i].Length; k++)
+                        rainFlowResultArray[k * mageBins + i] = nStatNum[i][k];
                 }
 
                 Signal rainFlowSignal = GetSignal(SignalType.SIGNAL_RAIN_FLOW);

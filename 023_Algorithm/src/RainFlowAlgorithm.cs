@@ -729,16 +729,17 @@ namespace Algorithm
             }
             else
             {
-                // Row-major flattening of nStatNum; with 10 range bins and 8 mean bins that is 80
-                // values, and the rows must add up to exactly that or Array.Copy throws.
+                // nStatNum[range][mean] is flattened mean row by mean row, as the chart reads it: with
+                // 10 range bins and 8 mean bins that is 8 rows of 10 values.
                 dataLength = mageBins * aveBins;
 
                 float[] rainFlowData = new float[dataLength];
                 int nCount = 0;
                 foreach (int[] itePeak in rainFlow.nStatNum)
                 {
-                    Array.Copy(itePeak, 0, rainFlowData, nCount, itePeak.Length);
-                    nCount += itePeak.Length;
+                    for (int k = 0; k < itePeak.Length; k++)
+                        rainFlowData[k * mageBins + nCount] = itePeak[k];
+                    nCount++;
                 }
 
                 Signal rainFlowSignal = GetSignal(SignalFactory.ST_RAIN_FLOW);

@@ -59,6 +59,8 @@ namespace Tests.AnalysisFatigueTests
                 Assert.Equal(means[c], Read(algs[c], SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN));
                 Assert.Equal(31f, Read(algs[c], SIGNALTYPE.FATIGUERAINFLOW).Sum());
             }
+            // B's matrix, a line of range bins per mean bin as the 3D chart reads it: its top mean bin holds the 16 small cycles
+            Assert.Equal(new float[] { 0, 0, 16, 0, 0, 0, 0, 0 }, Read(algs[1], SIGNALTYPE.FATIGUERAINFLOW).Skip(56));
         }
     }
 }

@@ -145,5 +145,22 @@ namespace Tests.AnalysisMathTests
             float[] y = Read(alg.DesSignals[0], 100);
             Assert.Equal(48f, y[50], 3);
         }
+
+        // A stored run's two-dimensional rain-flow count, set up as its RainFlowWindow sets it, of the turns of
+        // AnalysisRainFlow's test: stored a line of range bins per mean bin, as the 3D chart reads it.
+        [Fact]
+        public void TwoDimensionalRainFlowIsStoredALinePerMeanBin()
+        {
+            Signal source = Channel(i => AnalysisRainFlowTests.RainFlowGroupTests.Turns(i), 1024);
+            Group group = NewGroup("RainFlowGroup");
+            AnalysisRainFlowTests.RainFlowGroupTests.SetTwoDimensional(group);
+            DHAlgorithm alg = group.CreateDHAlgorithm(7);
+            alg.LinkSignal(source);
+            alg.PrepareSample(new Sample_Info { m_IsSaveData = true, m_NumberOfBytesToMap = 0x100000 });
+            alg.UpdateDataSource(null, new DataChangedEventArgs(source));
+            float[] y = null, x = null;
+            alg.DesSignals.Single().ReadBlockDataFromFile(0, 0, 6, ref y, ref x);
+            Assert.Equal(new float[] { 1, 1, 0, 3, 1, 1 }, y);
+        }
     }
 }
