@@ -1325,8 +1325,8 @@ namespace ExportData
             float[] counts = null;
 
             int nSampleCount = signal.GetMaxScreenSize();
-            // Reads the counts as one flat array. times is indexed row-major as (rangeBin ×
-            // binsPerRow + meanBin).
+            // Reads the counts as one flat array. times is indexed row-major as (meanBin ×
+            // rangeBins + rangeBin).
             signal.ReadBlockDataFromFile(0, 0, nSampleCount, ref times, ref counts);
             if (times == null || counts == null)
             {
@@ -1376,7 +1376,7 @@ namespace ExportData
                         AddExcelCell(rowIndex, j, temp[1][k - 1].ToString() + "~" + temp[1][k].ToString(), ref row);
                         j++;
 
-                        AddExcelCell(rowIndex, j, times[(i - 1) * (temp[0].Length - 1) + k - 1].ToString(), ref row);
+                        AddExcelCell(rowIndex, j, times[(k - 1) * (temp[0].Length - 1) + i - 1].ToString(), ref row);
                         j++;
                     }
 

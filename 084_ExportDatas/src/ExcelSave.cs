@@ -1494,10 +1494,10 @@ namespace ExportDatas
                     {
                         AddExcelCell(rowIndex, i, coordData[1][k - 1].ToString() + "~" + coordData[1][k].ToString(), ref excelRow);
                         i++;
-                        // DownLimitYs is read as a flattened matrix, with (coordData[0].Length -
-                        // 1) entries per row. Example: 5 X-edges give 4 entries per row, and row
-                        // j=2, k=1 reads index 4.
-                        AddExcelCell(rowIndex, i, DownLimitYs[((j - 1) * (coordData[0].Length - 1)) + k - 1].ToString(), ref excelRow);
+                        // DownLimitYs is read as a flattened matrix of mean rows, with
+                        // (coordData[0].Length - 1) entries per row. Example: 5 X-edges give 4
+                        // entries per row, and range j=1, mean k=2 reads index 4.
+                        AddExcelCell(rowIndex, i, DownLimitYs[((k - 1) * (coordData[0].Length - 1)) + j - 1].ToString(), ref excelRow);
                         i++;
                     }
                     rowIndex++;
