@@ -62,18 +62,23 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 保存一块数据：第一次收到某序号时在算法目录新建文件，开始时间为数据位置换算的秒数
+        /// 保存一块数据到保存数据的算法（在线为关联的运行算法）：第一次收到某序号时在该算法目录新建文件，
+        /// 开始时间为数据位置换算的秒数；返回该算法，没有则返回null
         /// </summary>
-        public void SaveAudioData(int nFileIndex, long nDataPos, byte[] buffer, int nBytesCount)
+        public AudioAlgorithm SaveAudioData(int nFileIndex, long nDataPos, byte[] buffer, int nBytesCount)
         {
-            if (m_FileMgr.GetFileName(nFileIndex) == "")
+            AudioAlgorithm alg = GetSaveDataAlgorithm(true) as AudioAlgorithm;
+            if (alg == null)
+                return null;
+            if (alg.m_FileMgr.GetFileName(nFileIndex) == "")
             {
-                string strName = m_FileName + (nFileIndex == 0 ? "" : "_" + nFileIndex.ToString()) + m_FileSuffixMedia;
+                string strName = alg.m_FileName + (nFileIndex == 0 ? "" : "_" + nFileIndex.ToString()) + m_FileSuffixMedia;
                 float fltFreq = GetHardSampleFreq();
-                m_FileMgr.AddFileParam(nFileIndex, strName, fltFreq > 0 ? nDataPos / fltFreq : 0, m_AlgDir);
-                m_FileMgr.CreateFile(nFileIndex);
+                alg.m_FileMgr.AddFileParam(nFileIndex, strName, fltFreq > 0 ? nDataPos / fltFreq : 0, alg.m_AlgDir);
+                alg.m_FileMgr.CreateFile(nFileIndex);
             }
-            m_FileMgr.Write(buffer, nBytesCount, nFileIndex);
+            alg.m_FileMgr.Write(buffer, nBytesCount, nFileIndex);
+            return alg;
         }
 
         /// <summary>

@@ -32,15 +32,15 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// 视频图按信号的文件路径（GetFilePath）读录像：信号记下本算法的第一个录像文件
+        /// 视频图按信号的文件路径（GetFilePath）读录像：保存数据的算法的信号记下该算法的第一个录像文件
         /// </summary>
         public void SaveVideoData(int nFileIndex, long nDataPos, byte[] buffer, int nBytesCount)
         {
-            SaveAudioData(nFileIndex, nDataPos, buffer, nBytesCount);
+            AudioAlgorithm alg = SaveAudioData(nFileIndex, nDataPos, buffer, nBytesCount);
             object paths;
-            if (m_DesSignals.Count > 0 && GetFileParam("FilePaths", out paths))
+            if (alg != null && alg.DesSignals.Count > 0 && alg.GetFileParam("FilePaths", out paths))
             {
-                m_DesSignals[0].GetAttri().m_Path = ((List<string>)paths)[0];
+                alg.DesSignals[0].GetAttri().m_Path = ((List<string>)paths)[0];
             }
         }
     }
