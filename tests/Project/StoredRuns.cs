@@ -22,14 +22,14 @@ namespace Tests.ProjectTests
 
         // AnalysisTime cannot be loaded under Mono (its base's WPF member breaks its type), nor can
         // DHProject, Sensor and HardWareUser, which hold it. This stands in for it with its file name
-        // and its time group creation (AnalysisTime.CreateGroup<TimeGroup>).
+        // and its time and video group creation (AnalysisTime.CreateGroup<TimeGroup>, <VideoGroup> for type 7).
         class TimeAnalysis : Analysis
         {
             public TimeAnalysis() { m_AnalysisMethodType = TimeType; }
             public override string GetFileName() { return "AnalysisTime"; }
             public override Group CreateGroup(int groupType)
             {
-                TimeGroup group = new TimeGroup();
+                Group group = groupType == 7 ? (Group)new VideoGroup() : new TimeGroup();
                 InitGroup(group);
                 AddGroup(group);
                 return group;
@@ -70,15 +70,35 @@ namespace Tests.ProjectTests
         /// </summary>
         public string Store(ChannelGroup hard, int perChn, params byte[][] blocks)
         {
+            TimeGroup group = null;
+            // MainControl.Init: the time analysis's group, as CreateAnalogChnSignal makes it
+            return Record(hard, time =>
+            {
+                group = (TimeGroup)time.CreateGroup(0);
+                group.InitHardGroup(hard);
+                foreach (HardChannel channel in hard.GetAllChannel())
+                    group.CreateTimeAlgorithm(channel.m_nMachineID, channel.m_nChannelID, channel.m_TeamID).LinkSourceSignal(hard, channel, "s" + channel.m_nChannelID);
+            }, () =>
+            {
+                // the blocks stored as AnalysisTime.SaveAnalogRebackData stores them
+                for (int b = 0; b < blocks.Length; b++)
+                    group.SaveAnalogData(0, 0, b * perChn, perChn, blocks[b], 0);
+            }).RunPath;
+        }
+
+        /// <summary>
+        /// The run R1 of the group's channels recorded as the program records one: the online time analysis given
+        /// its groups by <paramref name="groups"/>, the run made from it and linked to it, <paramref name="feed"/>
+        /// handing the online groups their data, then sampling stopped and the run saved and closed.
+        /// </summary>
+        public Run Record(ChannelGroup hard, Action<Analysis> groups, Action feed)
+        {
             string runPath = Dir + "\\R1\\R1.dhprj";
-            // MainControl.Init: the channels and the time analysis's group, as CreateAnalogChnSignal makes it
+            // MainControl.Init: the channels and the time analysis's groups
             GroupChannelManage channels = new GroupChannelManage();
             channels.GetAllChannelGroup().Add(hard);
             AnalysisManage online = CreateAnalysisManage(true, Dir + "\\OnLine\\", new SampleDataCollect_Online { m_GroupManage = channels }, new EventCollect());
-            TimeGroup group = (TimeGroup)online.FindAnalysis(TimeType).CreateGroup(0);
-            group.InitHardGroup(hard);
-            foreach (HardChannel channel in hard.GetAllChannel())
-                group.CreateTimeAlgorithm(channel.m_nMachineID, channel.m_nChannelID, channel.m_TeamID).LinkSourceSignal(hard, channel, "s" + channel.m_nChannelID);
+            groups(online.FindAnalysis(TimeType));
 
             // DHProject.NewRun
             Run run = new Run();
@@ -90,17 +110,14 @@ namespace Tests.ProjectTests
             // size, then prepares each analysis)
             online.FindAnalysis(TimeType).PrepareSample(new Sample_Info { m_IsSampling = true, m_Dir = run.RunDir });
             run.PrePareSample(null, null, false, false, 0);
-
-            // the blocks stored as AnalysisTime.SaveAnalogRebackData stores them
-            for (int b = 0; b < blocks.Length; b++)
-                group.SaveAnalogData(0, 0, b * perChn, perChn, blocks[b], 0);
+            feed();
 
             // MainControl.StopSample, then the program closes
             online.StopSample();
             run.StopSample();
             Assert.True(run.SaveRun(false));
             run.CloseRun();
-            return runPath;
+            return run;
         }
 
         /// <summary>The stored run opened in a fresh project as DHProject.AddRun does.</summary>
