@@ -5,11 +5,12 @@
 // (SetOutDataSourceStatusEx), the Valrolor I/O protocol, grouping (SetUseTeam), the machines it
 // manages, the output port that receives the announced output channels and the data blocks
 // sent to them, and what HardWareUser's Init and start hand it: the client serial number, demo
-// status, camera list, store type, the channel groups (the GroupChannelManage xml it is sent
-// and hands back) and the shafting settings (the ShaftingParam xml, likewise), and the channels'
+// status, camera list, store type, the channel groups (kept as the program's own GroupChannelManage
+// and handed back as its xml; RenbeToDevice.2.cs keeps their channels and their parameters) and the
+// shafting settings (the ShaftingParam xml it is sent and hands back), and the channels'
 // zero values (none set). It is connected to its machine once
 // initialised; no other client controls it. Its signal source keeps the manual-control flag
-// (SetSignalSourceHandle), whether it is started, and the channel parameters it is sent
+// (SetSignalSourceHandle), whether it is started, and the parameters each channel is sent
 // (ModifyChannelsParam); each start plays the level (44), frequency (45) and phase (46) sent to
 // the channels that were sent a frequency.
 // A video channel (one the video page has sent a frame size,
@@ -28,7 +29,7 @@ using DHMedia;
 
 namespace DHHardWare
 {
-    public class RenbeToDevice : AxRenbeTo
+    public partial class RenbeToDevice : AxRenbeTo
     {
         private bool m_bSampling;
         private string m_strDAStoLCS = "";
@@ -56,7 +57,6 @@ namespace DHHardWare
         public string m_strCameraXML = "";
         public int m_nStoreType;
         private bool m_bInit;
-        private string m_strGroupChannelXML = "<GroupChannelManage />";
         private string m_strShaftingXML = "";
 
         public override void SetClientSN(string strSerialNumber)
@@ -117,17 +117,16 @@ namespace DHHardWare
         }
 
         /// <summary>
-        /// 通道组设置（GroupChannelManage 的 xml）：下发后原样取回
+        /// 通道组设置（GroupChannelManage 的 xml）：载入设备保存的通道组，取回时为其 xml
         /// </summary>
         public override void SetAllGroupChannel(string strChannelXML, out int returnValue)
         {
-            m_strGroupChannelXML = strChannelXML ?? "";
-            returnValue = 1;
+            returnValue = m_GroupChannelManage.LoadAndCreateChannelGroup(strChannelXML, false, false) ? 1 : 0;
         }
 
         public override void GetAllGroupChannel(out string strGroupChannelXML)
         {
-            strGroupChannelXML = m_strGroupChannelXML;
+            strGroupChannelXML = m_GroupChannelManage.ConvertAllChannelGroupToXML();
         }
 
         /// <summary>
@@ -202,7 +201,7 @@ namespace DHHardWare
 
         public override void ModifyNotAssicateChnParam(int channelGroupID, string strMachineIP, int channelStyle, int channelID, int cellID, int showParamID, string strParamValue, out int result)
         {
-            KeepParam(m_DicNotAssicateChnParam, string.Join("|", channelGroupID, strMachineIP, channelStyle, channelID, cellID), showParamID, strParamValue ?? "");
+            ChangeChannelParam(m_GroupChannelManage.GetNotAssicateChannel, m_DicNotAssicateChnParam, Key(channelGroupID, strMachineIP, channelStyle, channelID, cellID), showParamID, strParamValue);
             result = 1;
         }
 
@@ -264,7 +263,7 @@ namespace DHHardWare
         private bool m_bSignalSourceStart;
 
         /// <summary>
-        /// 下发的通道参数（通道 xml → 参数号 → 值）
+        /// 每个通道下发的参数（组、IP、类型、通道、单元 → 参数号 → 值）
         /// </summary>
         private readonly Dictionary<string, Dictionary<int, string>> m_DicChnParam = new Dictionary<string, Dictionary<int, string>>();
 
@@ -275,7 +274,7 @@ namespace DHHardWare
 
         public class PlayedSource
         {
-            public string strChnXML;
+            public string strChnKey;
             public float fltLevel;
             public float fltFreq;
             public float fltPhase;
@@ -283,7 +282,7 @@ namespace DHHardWare
 
         public override void ModifyChannelsParam(string strXML, int showParamID, string strParamValue, out string assicatechn)
         {
-            KeepParam(m_DicChnParam, strXML, showParamID, strParamValue);
+            ChangeChannelsParam(m_GroupChannelManage.GetChannel, m_DicChnParam, strXML, showParamID, strParamValue);
             assicatechn = "";
         }
 
@@ -309,7 +308,7 @@ namespace DHHardWare
             {
                 if (!chn.Value.ContainsKey(45))
                     continue;
-                m_lstPlayedSource.Add(new PlayedSource { strChnXML = chn.Key, fltLevel = SourceParam(chn.Value, 44),
+                m_lstPlayedSource.Add(new PlayedSource { strChnKey = chn.Key, fltLevel = SourceParam(chn.Value, 44),
                     fltFreq = SourceParam(chn.Value, 45), fltPhase = SourceParam(chn.Value, 46) });
             }
         }
