@@ -46,7 +46,7 @@ namespace Tests.AnalysisManageTests
         public static ChannelGroup AnalogGroup(float sampleFreq, int count, int instrumentType = 0, int interfaceType = 0)
         {
             ChannelGroup hard = new ChannelGroup();
-            hard.Load(ExtFun.ToXmlDoc("<G><MachineIP>127.0.0.1</MachineIP><GroupID>1</GroupID><InterfaceType>" + interfaceType
+            hard.Load(ExtFun.ToXmlDoc("<G><MachineIP>127.0.0.1</MachineIP><GroupChannelID>1</GroupChannelID><InterfaceType>" + interfaceType
                 + "</InterfaceType><InstrumentType>" + instrumentType + "</InstrumentType></G>").DocumentElement);
             hard.GetSampleParam().SetSampleFreq(sampleFreq);
             hard.ChangeLink(true);

@@ -7,15 +7,16 @@ using System.Numerics;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization;
 using Algorithm;
 using Channel;
 using Common;
 using DHHardWare;
 using LorveRa;
+using MainController;
 using MilaRix;
 using PelviFen;
 using Tests.AnalysisManageTests;
+using Tests.HardWareUserTests;
 using Xunit;
 using TuneAlgorithm = AnalysisTune::Algorithm.TuneAlgorithm;
 using TuneParam = AnalysisTune::Algorithm.TuneParam;
@@ -90,23 +91,22 @@ namespace Tests.AnalysisTuneTests
 
             // the hardware control over the device; MeasureModule.OnShowMenu (a WPF module) hands the main controller
             // to the online tuning analysis's algorithms as below. The exciter's row is a signal-source channel, which
-            // gets its level, frequency and phase as HardWareUser.ModifyParam sends them
+            // gets its level, frequency and phase through HardWareUser.ModifyParam, as the row's helper
+            // (SignalSourceHelper.ModifyParamByPropertyName) sends them
             RenbeToDevice device = new RenbeToDevice();
-            HardWareUser hardWare = (HardWareUser)FormatterServices.GetUninitializedObject(typeof(HardWareUser));
-            typeof(HardWareUser).GetField("m_HardWareControl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hardWare, device);
+            HardWareUser hardWare = OnlineHardWare.Create(device, ((SampleDataCollect_Online)chans.Manage.m_SampleDataCollect).m_GroupManage);
             alg.SetParamValue("", new Controller(hardWare).GetTransparentProxy());
-            string source = Channel_Key.ConvertToXML(new List<Channel_Key> { new Channel_Key(new HardChannel {
-                m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = 4, MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_SIGNAL }) });
+            Channel_Key source = new Channel_Key(new HardChannel {
+                m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = 4, MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_SIGNAL });
             float ratio = main.Ratio / ModalSystemMgr.Instance.SpiritModuleMgr.GetMainRatio();
             List<float> scores = new List<float>();
             foreach (float f in (List<float>)typeof(TuneAlgorithm).GetField("m_lstFreq", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(alg))
             {
                 // SwitchSignalSource: the source stopped, the row's values sent, the source started
-                string assicate;
                 hardWare.StopSignalSource();
-                device.ModifyChannelsParam(source, 44, Math.Abs(0.5f * ratio).ToString(), out assicate);
-                device.ModifyChannelsParam(source, 45, f.ToString(), out assicate);
-                device.ModifyChannelsParam(source, 46, (ratio > 0 ? 0f : 180f).ToString(), out assicate);
+                hardWare.ModifyParam(source, 44, Math.Abs(0.5f * ratio).ToString(), true, true);
+                hardWare.ModifyParam(source, 45, f.ToString(), true, true);
+                hardWare.ModifyParam(source, 46, (ratio > 0 ? 0f : 180f).ToString(), true, true);
                 hardWare.StartSignalSource();
                 // sampling with storing starts after the first step's switch (PrepareSample): the source is handed
                 // to the program, already playing
