@@ -28,7 +28,7 @@ using DHMedia;
 
 namespace DHHardWare
 {
-    public class RenbeToDevice : AxRenbeTo
+    public partial class RenbeToDevice : AxRenbeTo
     {
         private bool m_bSampling;
         private string m_strDAStoLCS = "";

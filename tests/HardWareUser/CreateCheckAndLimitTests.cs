@@ -10,7 +10,7 @@ namespace Tests.HardWareUserTests
     public class CreateCheckAndLimitTests
     {
         // Main controller whose every bool query (IsUseGroupAllowInstantSample) gives the set answer.
-        class Controller : RealProxy
+        internal class Controller : RealProxy
         {
             bool m_bAnswer;
             public Controller(bool bAnswer) : base(typeof(IMainController)) { m_bAnswer = bAnswer; }
