@@ -1,7 +1,8 @@
 // Part of the stand-in for the acquisition device (RenbeToDevice, see RenbeToDevice.cs): its sampling.
 // It keeps the sample parameters it is sent (SetSampleParam, per team SetTeamSampleParam, and the output
-// data sources' SetOutDataSampleParam), each handed back as sent, the continue count and start time
-// (SetContinueTestCount) and the synchronous-transfer, with-other-machine and block read-back flags.
+// data sources' SetOutDataSampleParam), each handed back as sent and the first two set on the groups it
+// holds, the continue count and start time (SetContinueTestCount) and the synchronous-transfer,
+// with-other-machine and block read-back flags.
 // It is ready to sample once initialised, reports its machine sampling while it samples, and samples
 // continuously at any rate: no rate list, no continuous or read-back limit, and no rate of a channel's
 // own. It has none of the optional features the program asks about while setting the rate and
@@ -9,6 +10,7 @@
 // block read-back, balance download, the high-store rule, board sample times, rectify coefficients, a
 // GPS clock and Valrolor data counts.
 using System.Collections.Generic;
+using Channel;
 
 namespace DHHardWare
 {
@@ -43,11 +45,14 @@ namespace DHHardWare
         }
 
         /// <summary>
-        /// 采样参数（SampleParam 的 xml）：下发后原样取回，没有下发过时取回失败
+        /// 采样参数（SampleParam 的 xml）：下发后原样取回，并设到保存的通道组；没有下发过时取回失败
         /// </summary>
         public override void SetSampleParam(string strSampleParam, out int returnValue)
         {
             m_strSampleParamXML = strSampleParam ?? "";
+            SampleParam param = new SampleParam();
+            if (param.LoadXML(m_strSampleParamXML))
+                m_GroupChannelManage.UpdateSampleParam(param);
             returnValue = 1;
         }
 
@@ -60,6 +65,9 @@ namespace DHHardWare
         public override void SetTeamSampleParam(int nTeamID, string strSampleParam, out int returnValue)
         {
             m_DicTeamSampleParamXML[nTeamID] = strSampleParam ?? "";
+            SampleParam param = new SampleParam();
+            if (param.LoadXML(m_DicTeamSampleParamXML[nTeamID]))
+                m_GroupChannelManage.UpdateTeamSampleParam(nTeamID, param);
             returnValue = 1;
         }
 
@@ -126,11 +134,6 @@ namespace DHHardWare
         public override void GetSampleFreqList(int nSampleMode, out string strFreqList)
         {
             strFreqList = "";
-        }
-
-        public override void IsSupportChnMultiFreq(out int bSupport)
-        {
-            bSupport = 0;
         }
 
         /// <summary>

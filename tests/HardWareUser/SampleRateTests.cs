@@ -1,6 +1,4 @@
 using System;
-using System.Reflection;
-using System.Runtime.Serialization;
 using Channel;
 using Common;
 using DHHardWare;
@@ -13,19 +11,14 @@ namespace Tests.HardWareUserTests
     public class SampleRateTests
     {
         /// <summary>
-        /// HardWareUser as its constructor and Init leave it (the constructor opens a WPF tip window, which Mono cannot
-        /// load): over the initialised device, with the online groups and the main controller MainControl hands it, the
-        /// control type MainControl.ReadCfg gives it with the shipped HardWareCfg.ini (1) and its instant-size limit.
-        /// The main controller (MainControl, a WPF host) answers as with that file: no snapshot, no high/low sampling.
+        /// HardWareUser as MainControl and its Init leave it (OnlineHardWare), with the main controller MainControl hands
+        /// it and its instant-size limit. The main controller (MainControl, a WPF host) answers as with the shipped
+        /// HardWareCfg.ini: no snapshot, no high/low sampling.
         /// </summary>
         static HardWareUser Online(RenbeToDevice device, GroupChannelManage groups)
         {
-            HardWareUser hardWare = (HardWareUser)FormatterServices.GetUninitializedObject(typeof(HardWareUser));
-            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            typeof(HardWareUser).GetField("m_HardWareControl", flags).SetValue(hardWare, device);
-            typeof(HardWareUser).GetField("m_OnlineGroupChannelManage", flags).SetValue(hardWare, groups);
+            HardWareUser hardWare = OnlineHardWare.Create(device, groups);
             hardWare.m_MainController = (IMainController)new CreateCheckAndLimitTests.Controller(false).GetTransparentProxy();
-            hardWare.m_CSControlType = 1;
             hardWare.m_nMaxInstantSize = 10485760;
             return hardWare;
         }
@@ -43,6 +36,9 @@ namespace Tests.HardWareUserTests
             GroupChannelManage groups = new GroupChannelManage();
             groups.GetAllChannelGroup().Add(OnlineChannels.AnalogGroup(1000, 2));
             HardWareUser hardWare = Online(device, groups);
+            // the start's first step (MainControl: HardWareUser.IsPrepareSample) lets it go on
+            string showText;
+            Assert.True(hardWare.IsPrepareSample(out showText));
 
             NullReferenceException stop = Assert.Throws<NullReferenceException>(() => hardWare.ChangeSampleFreq(2560));
             Assert.Equal("ReGetSampleParam", stop.TargetSite.Name);
@@ -54,6 +50,11 @@ namespace Tests.HardWareUserTests
             SampleParam held = new SampleParam();
             Assert.True(held.LoadXML(xml));
             Assert.Equal(2560f, held.GetSampleFreq());
+            // and the groups it hands back when the channels are read again (GetAllGroupChannelInfo)
+            device.GetAllGroupChannel(out xml);
+            GroupChannelManage reread = new GroupChannelManage();
+            Assert.True(reread.LoadAndCreateChannelGroup(xml, false, false));
+            Assert.Equal(2560f, reread.GetAllChannelGroup()[0].GetSampleParam().GetSampleFreq());
         }
     }
 }
