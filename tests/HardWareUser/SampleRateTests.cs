@@ -10,19 +10,6 @@ namespace Tests.HardWareUserTests
 {
     public class SampleRateTests
     {
-        /// <summary>
-        /// HardWareUser as MainControl and its Init leave it (OnlineHardWare), with the main controller MainControl hands
-        /// it and its instant-size limit. The main controller (MainControl, a WPF host) answers as with the shipped
-        /// HardWareCfg.ini: no snapshot, no high/low sampling.
-        /// </summary>
-        static HardWareUser Online(RenbeToDevice device, GroupChannelManage groups)
-        {
-            HardWareUser hardWare = OnlineHardWare.Create(device, groups);
-            hardWare.m_MainController = (IMainController)new CreateCheckAndLimitTests.Controller(false).GetTransparentProxy();
-            hardWare.m_nMaxInstantSize = 10485760;
-            return hardWare;
-        }
-
         // The rate chosen on the setup page (AnalogSetupHelper.ModifySampleFreq → ChangeSampleFreq): checked against
         // the device's limits, sent, then read back from the device into the online groups. The read-back goes on to
         // refresh the online time analysis's signals; Init takes that analysis (AnalysisTime) from the analysis
@@ -35,7 +22,11 @@ namespace Tests.HardWareUserTests
             device.Init("", "", out nRet);
             GroupChannelManage groups = new GroupChannelManage();
             groups.GetAllChannelGroup().Add(OnlineChannels.AnalogGroup(1000, 2));
-            HardWareUser hardWare = Online(device, groups);
+            // HardWareUser as MainControl and its Init leave it, with the main controller (a WPF host, answering as with
+            // the shipped HardWareCfg.ini: no snapshot, no high/low sampling) and the instant-size limit it is handed
+            HardWareUser hardWare = OnlineHardWare.Create(device, groups);
+            hardWare.m_MainController = (IMainController)new CreateCheckAndLimitTests.Controller(false).GetTransparentProxy();
+            hardWare.m_nMaxInstantSize = 10485760;
             // the start's first step (MainControl: HardWareUser.IsPrepareSample) lets it go on
             string showText;
             Assert.True(hardWare.IsPrepareSample(out showText));
