@@ -1,13 +1,17 @@
 // Part of the device stand-in RenbeToDevice (RenbeToDevice.cs): the channels of the groups it is sent. It keeps
 // the groups as the program's own GroupChannelManage (SetAllGroupChannel) and changes a parameter of a channel it
 // holds with the channel's own HardChannel.ModifyParam (ModifyChannelsParam for linked channels,
-// ModifyNotAssicateChnParam for the others, and the used flags), keeping each value it is sent. It hands a channel
+// ModifyNotAssicateChnParam for the others, and the used flags), keeping each value it is sent; a signal source's
+// level (44), frequency (45) and phase (46) it sets on the held channel's waveform (WaveChanParam). It hands a channel
 // back as HardChannel.ConvertToXML (GetChannel, GetNotAssicateChannel, GetOutDataChannel) and takes a channel sent
-// whole (SetChannel, SetOutChannel). A parameter's value is the channel's own, or else the last value sent for it
-// ("" if none); a choice list is that one value. The parameters it shows are those a channel holds itself. It has
-// none of the features the program asks about (EID, sensor coefficient editing, TEDS sensors, custom A, lead
-// resistance test, balance, per-channel sample rates, changing the first channel and the channel count, changing
-// the level while the source plays, a new signal source), and no client to send channels to.
+// whole (SetChannel, SetOutChannel). A parameter's value is the channel's own, or else the last value sent for it,
+// or else its camera's current one (frame size 92 "width*height", rate 93, compression 94: 640*480 at 12 frames a
+// second, uncompressed "DIB "), or "". A choice list is the camera's offered sizes, rates or compression (it records
+// uncompressed frames only), or else that one value. The parameters it shows are those a channel holds itself. It
+// supports editing its channels' sensor coefficients, and has none of the other features the program asks about
+// (EID, TEDS sensors, custom A, lead resistance test, balance, per-channel sample rates, changing the first channel
+// and the channel count, changing the level while the source plays, a new signal source), and no client to send
+// channels to.
 using System.Collections.Generic;
 using System.Xml;
 using Channel;
@@ -35,6 +39,23 @@ namespace DHHardWare
             ParamShowDefine.SHOW_CHANNEL_ANTIFILTER, ParamShowDefine.SHOW_TRIGGER_USE, ParamShowDefine.SHOW_TRIGGER_VALUE,
             ParamShowDefine.SHOW_TRIGGER_MODE };
 
+        /// <summary>
+        /// 摄像头的当前值（没有下发时）：帧大小、帧率、压缩格式（录像不压缩，DIB）
+        /// </summary>
+        private static readonly Dictionary<int, string> s_CameraValue = new Dictionary<int, string>
+        {
+            { ParamShowDefine.SHOW_VIDEO_RECT, "640*480" }, { ParamShowDefine.SHOW_VIDEO_FRAME, "12" }, { ParamShowDefine.SHOW_VIDEO_COMPRESS, "DIB " },
+        };
+
+        /// <summary>
+        /// 摄像头可选的帧大小、帧率、压缩格式（以 | 分隔）
+        /// </summary>
+        private static readonly Dictionary<int, string> s_CameraSelect = new Dictionary<int, string>
+        {
+            { ParamShowDefine.SHOW_VIDEO_RECT, "160*120|320*240|640*480" }, { ParamShowDefine.SHOW_VIDEO_FRAME, "5|10|12|15|25" },
+            { ParamShowDefine.SHOW_VIDEO_COMPRESS, "DIB " },
+        };
+
         private static Channel_Key Key(int channelGroupID, string strMachineIP, int channelStyle, int channelID, int cellID)
         {
             return new Channel_Key { m_nChannelGroupID = channelGroupID, m_strIP = strMachineIP, m_nChannelStyle = channelStyle,
@@ -57,14 +78,32 @@ namespace DHHardWare
         }
 
         /// <summary>
-        /// 修改保存的通道的参数（HardChannel.ModifyParam，随后重算换算系数），并记下下发的值
+        /// 修改保存的通道的参数（HardChannel.ModifyParam，随后重算换算系数；信号源的幅值、频率、相位设在其波形上），并记下下发的值
         /// </summary>
         private static void ChangeChannelParam(FindChannel find, Dictionary<string, Dictionary<int, string>> dicParam, Channel_Key key, int nParamID, string strValue)
         {
             HardChannel channel = Find(find, key);
             if (channel != null)
+            {
                 channel.ModifyParam(nParamID, strValue, true);
+                SetWave(channel.m_MeasureInfo as WaveChanParam, nParamID, strValue);
+            }
             KeepParam(dicParam, KeyText(key), nParamID, strValue ?? "");
+        }
+
+        /// <summary>
+        /// 信号源通道的波形：幅值(44)、频率(45)、相位(46)
+        /// </summary>
+        private static void SetWave(WaveChanParam wave, int nParamID, string strValue)
+        {
+            if (wave == null)
+                return;
+            switch (nParamID)
+            {
+                case ParamShowDefine.SHOW_GENERATOR_LEVEL: float.TryParse(strValue, out wave.m_fltLevel); break;
+                case ParamShowDefine.SHOW_GENERATOR_START_FREQ: float.TryParse(strValue, out wave.m_fltFreq1); break;
+                case ParamShowDefine.SHOW_GENERATOR_PHASE: float.TryParse(strValue, out wave.m_fltPhase); break;
+            }
         }
 
         /// <summary>
@@ -79,7 +118,7 @@ namespace DHHardWare
         }
 
         /// <summary>
-        /// 参数值：通道自身保存的值，否则为最后下发的值（没有下发时为空）
+        /// 参数值：通道自身保存的值，否则为最后下发的值
         /// </summary>
         private static string ParamValue(FindChannel find, Dictionary<string, Dictionary<int, string>> dicParam, Channel_Key key, int nParamID)
         {
@@ -88,7 +127,28 @@ namespace DHHardWare
             if (channel != null && channel.GetParamValue(nParamID, ref strValue))
                 return strValue;
             Dictionary<int, string> param;
-            return dicParam.TryGetValue(KeyText(key), out param) && param.TryGetValue(nParamID, out strValue) ? strValue : "";
+            dicParam.TryGetValue(KeyText(key), out param);
+            return SentValue(param, nParamID);
+        }
+
+        /// <summary>
+        /// 下发的参数值；没有下发时为摄像头的当前值，其余为空
+        /// </summary>
+        private static string SentValue(Dictionary<int, string> param, int nParamID)
+        {
+            string strValue;
+            if (param != null && param.TryGetValue(nParamID, out strValue))
+                return strValue;
+            return s_CameraValue.TryGetValue(nParamID, out strValue) ? strValue : "";
+        }
+
+        /// <summary>
+        /// 选择值（以 | 分隔）：摄像头可选的值，其余为设备保存的那一个值（没有时为空）
+        /// </summary>
+        private static string SelectValue(int nParamID, string strValue)
+        {
+            string strSelect;
+            return s_CameraSelect.TryGetValue(nParamID, out strSelect) ? strSelect : strValue;
         }
 
         /// <summary>
@@ -169,17 +229,16 @@ namespace DHHardWare
             strParamValue = ParamValue(m_GroupChannelManage.GetNotAssicateChannel, m_DicNotAssicateChnParam, Key(channelGroupID, strMachineIP, channelStyle, channelID, cellID), paramShowID);
         }
 
-        /// <summary>
-        /// 选择值（以 | 分隔）：设备保存的那一个值，没有时为空
-        /// </summary>
         public override void GetParamSelectValue(int groupChannelID, string strMachineIP, int channelStyle, int channelID, int cellID, int showParamID, out string strSelectValue)
         {
             GetParamValue(groupChannelID, strMachineIP, channelStyle, channelID, cellID, showParamID, out strSelectValue);
+            strSelectValue = SelectValue(showParamID, strSelectValue);
         }
 
         public override void GetNotAssicateChnParamSelectValue(int groupChannelID, string strMachineIP, int channelStyle, int channelID, int cellID, int showParamID, out string strSelectValue)
         {
             GetNotAssicateChnParamValue(groupChannelID, strMachineIP, channelStyle, channelID, cellID, showParamID, out strSelectValue);
+            strSelectValue = SelectValue(showParamID, strSelectValue);
         }
 
         public override void GetShowParamInfo(int nInstrumentType, int nInterfaceType, int nMeasureType, out string strXMLShowParamInfo)
@@ -216,9 +275,12 @@ namespace DHHardWare
             bSupport = 0;
         }
 
+        /// <summary>
+        /// 支持修改各通道的传感器系数（标定所需）
+        /// </summary>
         public override void IsSupportEditSensorCoief(int nInstrumentType, out int returnValue)
         {
-            returnValue = 0;
+            returnValue = 1;
         }
 
         public override void IsSupportReadTedsSensor(out int returnValue)

@@ -206,18 +206,18 @@ namespace DHHardWare
         }
 
         /// <summary>
-        /// 每个视频通道（设过 92 帧大小的通道）把本次采样的录像作为一个文件发出：帧率取 93（没有设时 12）
+        /// 每个视频通道（设过 92 帧大小的通道）把本次采样的录像作为一个文件发出：帧率取 93（没有设时为摄像头的当前帧率）
         /// </summary>
         private void SendVideo(TimeSpan sampled)
         {
             foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicNotAssicateChnParam)
             {
-                string size, rate;
+                string size;
                 if (!chn.Value.TryGetValue(92, out size))
                     continue;
                 string[] key = chn.Key.Split('|');
                 string[] wh = size.Split('*');
-                int fps = chn.Value.TryGetValue(93, out rate) ? int.Parse(rate) : 12;
+                int fps = int.Parse(SentValue(chn.Value, 93));
                 byte[] avi = Avi(int.Parse(wh[0]), int.Parse(wh[1]), fps, Math.Max(1, (int)(sampled.TotalSeconds * fps)));
                 GCHandle pin = GCHandle.Alloc(avi, GCHandleType.Pinned);
                 try
