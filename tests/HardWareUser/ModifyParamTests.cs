@@ -39,8 +39,9 @@ namespace Tests.HardWareUserTests
                 hardWare.GetParamValue(channels[0], ParamShowDefine.SHOW_CHANNEL_SENSECOEF) });
         }
 
-        // A camera channel (not linked to an instrument) given its frame size and rate as the video page's lists set
-        // them (VideoSetup.SetChannel), then the lists bound again as BindRate and BindFrame read them.
+        // A camera channel (not linked to an instrument) read as the video page reads it (VideoBrowser's row, BindRate,
+        // BindFrame, BindCompress): its current frame size, rate and compression and the lists it offers; then a size
+        // and rate picked from the lists (VideoSetup.SetChannel) become current.
         [Fact]
         public void TheVideoPagesFrameSizeAndRateComeBack()
         {
@@ -53,12 +54,36 @@ namespace Tests.HardWareUserTests
             online.GetAllNotAssicateChnGroup().Add(cameras);
             HardWareUser hardWare = OnlineHardWare.Create(new RenbeToDevice(), online);
 
-            ModifyParam(hardWare, camera, 92, "64*48", false);
+            Assert.Equal(new[] { "640*480", "12", "DIB " }, new[] { hardWare.GetParamValue(camera, 92), hardWare.GetParamValue(camera, 93), hardWare.GetParamValue(camera, 94) });
+            Assert.Equal(new[] { "160*120", "320*240", "640*480" }, hardWare.GetParamSelectValue(camera, 92));
+            Assert.Equal(new[] { "5", "10", "12", "15", "25" }, hardWare.GetParamSelectValue(camera, 93));
+            Assert.Equal(new[] { "DIB " }, hardWare.GetParamSelectValue(camera, 94));
+
+            ModifyParam(hardWare, camera, 92, "320*240", false);
             ModifyParam(hardWare, camera, 93, "10", false);
 
-            Assert.Equal(new[] { "64*48" }, hardWare.GetParamSelectValue(camera, 92));
-            Assert.Equal("64*48", hardWare.GetParamValue(camera, 92));
-            Assert.Equal(new[] { "10" }, hardWare.GetParamSelectValue(camera, 93));
+            Assert.Equal(new[] { "320*240", "10" }, new[] { hardWare.GetParamValue(camera, 92), hardWare.GetParamValue(camera, 93) });
+            Assert.Equal(new[] { "160*120", "320*240", "640*480" }, hardWare.GetParamSelectValue(camera, 92));
+        }
+
+        // A signal source's level and frequency changed from its page (SignalSourceHelper.ModifyParam), then the channel as
+        // HardWareUser reads it back from the device (UpdateChn, GetChannelInfo) before handing it on.
+        [Fact]
+        public void ASignalSourcesLevelAndFrequencyComeBackAsSet()
+        {
+            GroupChannelManage online = new GroupChannelManage();
+            online.GetAllChannelGroup().Add(OnlineChannels.AnalogGroup(1000, 1));
+            HardChannel source = online.GetAllChannelGroup()[0].GetAllChannel()[0];
+            source.m_nChannelStyle = (int)CHANNEL_STYLE.SIGNAL_SOURCE;
+            source.MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_SIGNAL;
+            source.m_MeasureInfo = new WaveChanParam { m_fltLevel = 2.5f, m_fltFreq1 = 1000 };
+            HardWareUser hardWare = OnlineHardWare.Create(new RenbeToDevice(), online);
+
+            ModifyParam(hardWare, source, ParamShowDefine.SHOW_GENERATOR_LEVEL, "1.25", true);
+            ModifyParam(hardWare, source, ParamShowDefine.SHOW_GENERATOR_START_FREQ, "2000", true);
+
+            WaveChanParam wave = Assert.IsType<WaveChanParam>(source.m_MeasureInfo);
+            Assert.Equal(new[] { 1.25f, 2000 }, new[] { wave.m_fltLevel, wave.m_fltFreq1 });
         }
     }
 }
