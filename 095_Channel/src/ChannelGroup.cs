@@ -27,6 +27,7 @@ namespace Channel
         private const string XML_SERVERIP = "ServerIP";
         private const string XML_CLIENTSN = "ClientSN";
         private const string XML_ASSICATE = "AssicateInstrument";
+        private const string XML_LINK = "Link";         //仪器连接状态；节点名树中无记载，选定
         private const string XML_NEEDREBACK = "NeedRebackData";
         private const string XML_DATATYPE = "DataType";
         private const string XML_GROUPCHANNEL = "GroupChannel";
@@ -449,6 +450,7 @@ namespace Channel
             CalibrateParam.AddChild(node, XML_SERVERIP, m_strServerIP);
             CalibrateParam.AddChild(node, XML_CLIENTSN, m_strClientSN);
             CalibrateParam.AddChild(node, XML_ASSICATE, m_bAssicateInstrument.ToString());
+            CalibrateParam.AddChild(node, XML_LINK, m_bLink.ToString());
             CalibrateParam.AddChild(node, XML_NEEDREBACK, m_bNeedRebackData.ToString());
             CalibrateParam.AddChild(node, XML_DATATYPE, m_nDataType.ToString());
             XmlElement ele = node.OwnerDocument.CreateElement(SampleParam.SAMPLEPARAM);
@@ -481,6 +483,7 @@ namespace Channel
                     case XML_SERVERIP: m_strServerIP = strValue; break;
                     case XML_CLIENTSN: m_strClientSN = strValue; break;
                     case XML_ASSICATE: Boolean.TryParse(strValue, out m_bAssicateInstrument); break;
+                    case XML_LINK: Boolean.TryParse(strValue, out m_bLink); break;
                     case XML_NEEDREBACK: Boolean.TryParse(strValue, out m_bNeedRebackData); break;
                     case XML_DATATYPE: Int32.TryParse(strValue, out m_nDataType); break;
                     case SampleParam.SAMPLEPARAM: m_SampleParam.Load(child); break;
