@@ -8,8 +8,9 @@
 // status, camera list, store type, the channel groups (kept as the program's own GroupChannelManage
 // and handed back as its xml; RenbeToDevice.2.cs keeps their channels and their parameters) and the
 // shafting settings (the ShaftingParam xml it is sent and hands back), and the channels'
-// zero values (none set). It is connected to its machine once
-// initialised; no other client controls it. Its signal source keeps the manual-control flag
+// zero values (none set). It is connected to its machine, the one its instrument groups are on, once
+// initialised, and hands those groups back linked then (unlinked before); no other client controls
+// it. Its signal source keeps the manual-control flag
 // (SetSignalSourceHandle), whether it is started, and the parameters each channel is sent
 // (ModifyChannelsParam); each start plays the level (44), frequency (45) and phase (46) sent to
 // the channels that were sent a frequency.
@@ -25,6 +26,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Imaging;
 using AxDHHardWareLib;
+using Channel;
 using DHMedia;
 
 namespace DHHardWare
@@ -124,8 +126,13 @@ namespace DHHardWare
             returnValue = m_GroupChannelManage.LoadAndCreateChannelGroup(strChannelXML, false, false) ? 1 : 0;
         }
 
+        /// <summary>
+        /// 取回通道组：保存的仪器通道组在其采集机上，初始化后（与采集机相连）为已连接
+        /// </summary>
         public override void GetAllGroupChannel(out string strGroupChannelXML)
         {
+            foreach (ChannelGroup group in m_GroupChannelManage.GetAllChannelGroup())
+                group.ChangeLink(m_bInit);
             strGroupChannelXML = m_GroupChannelManage.ConvertAllChannelGroupToXML();
         }
 
