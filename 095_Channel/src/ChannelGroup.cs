@@ -27,7 +27,7 @@ namespace Channel
         private const string XML_SERVERIP = "ServerIP";
         private const string XML_CLIENTSN = "ClientSN";
         private const string XML_ASSICATE = "AssicateInstrument";
-        private const string XML_LINK = "Link";         //仪器连接状态；节点名树中无记载，选定
+        private const string XML_LINK = "Link";         //仪器连接状态
         private const string XML_NEEDREBACK = "NeedRebackData";
         private const string XML_DATATYPE = "DataType";
         private const string XML_GROUPCHANNEL = "GroupChannel";
