@@ -60,12 +60,12 @@ namespace Tests.HardWareUserTests
         public void APFIGainSetOnAChannelComesBackInTheChannelList()
         {
             IPFIControl pfi = WithNIAndPFI(new RenbeToDevice(), new GroupChannelManage()).GetPFIControl();
-            NullReferenceException stop = Assert.Throws<NullReferenceException>(() => pfi.SetStatus(true, "192.168.0.20", 4000));
+            NullReferenceException stop = Assert.Throws<NullReferenceException>(() => pfi.SetStatus(true, "127.0.0.1", 4000));
             Assert.Equal("LoadOutDataSourceInfo", stop.TargetSite.Name);
             string ip;
             int port;
             Assert.True(pfi.GetStatus(out ip, out port));
-            Assert.Equal("192.168.0.20:4000", ip + ":" + port);
+            Assert.Equal("127.0.0.1:4000", ip + ":" + port);
             ChannelInfo28000 chn = Assert.Single(pfi.GetGroupChannel().m_lstChn.FindAll(F => F.m_nCardType == 1 && F.m_nMeasureType == 0));
 
             int result;
