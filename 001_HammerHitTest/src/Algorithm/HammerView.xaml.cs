@@ -179,6 +179,7 @@ namespace Algorithm
             lineCounts.Add(100);
             lineCounts.Add(200);
             lineCounts.Add(400);
+            lineCounts.Add(800);
             lineCounts.Add(1600);
             lineCounts.Add(3200);
             lineCounts.Add(6400);
@@ -314,7 +315,11 @@ namespace Algorithm
             {
                 txtAverageTime.Text = "0";
             }
-            m_HammerGroup.SetAverageCount(int.Parse(txtAverageTime.Text));
+            int averageCount;
+            if (int.TryParse(txtAverageTime.Text, out averageCount))
+            {
+                m_HammerGroup.SetAverageCount(averageCount);
+            }
         }
 
         /// <summary>
