@@ -74,6 +74,10 @@ namespace HammerHitTest
 
                 }
             }
+            this.comboX.Items.Refresh();
+            this.comboY.Items.Refresh();
+            this.comboZ.Items.Refresh();
+            this.comboP.Items.Refresh();
             SetFirstCheckedAsSelect();
             AddEvent();
         }
@@ -310,8 +314,7 @@ namespace HammerHitTest
             }
             else
             {
-                nColor = System.Drawing.Color.Black.ToArgb();
-                brushObject = System.Windows.Media.Brushes.Black;
+                return;
             }
             desSignal.SetColor(nColor);
             this.ColorBlock.Background = brushObject;
