@@ -399,7 +399,7 @@ namespace Algorithm
                     {
                         // The excitation set-up the window and the sweep read is chosen first.
                         new SpiritWindow(this.m_Project).ShowDialog();
-                        m_TuneParam.CenterFreq = ModalSystemMgr.Instance.SpiritModuleMgr.GetMainFreq();
+                        this.SetCenterFreq(ModalSystemMgr.Instance.SpiritModuleMgr.GetMainFreq());
                         this.m_Window = new TuneInfoWindow();
                         // This assumes the group already has at least one algorithm. A non-tune
                         // first algorithm leaves the window created but not shown.
