@@ -185,6 +185,7 @@ namespace Algorithm
                 tmpNewSignalSourceParam.WPFExtraSignalItems = m_lstExtraSignal;
                 m_lstNewSignalSourceParam.Add(tmpNewSignalSourceParam);
             }
+            dgSignalSource.ItemsSource = null;
             dgSignalSource.ItemsSource = m_lstNewSignalSourceParam;
         }
 
