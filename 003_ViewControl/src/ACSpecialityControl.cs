@@ -121,6 +121,10 @@ namespace ViewControl
 
             // Handlers are removed before the global is disposed so disposed charts are not called
             // back.
+            if (m_Project != null)
+            {
+                m_Project.ActiveRunChanged -= new EventHandler<EventActiveRunArgs>(m_Project_ActiveRunChanged);
+            }
             m_Global.Dispose();
             base.CloseChat();
         }
