@@ -18,6 +18,8 @@ namespace ViewControl
         // 刷新数据用的定时器
         private System.Timers.Timer m_Timer;
         private bool m_bIsExport;
+        // Held while CalData or the result export runs, so they never overlap.
+        private readonly object m_CalLock = new object();
 
         public MainPanel()
         {
@@ -292,7 +294,10 @@ namespace ViewControl
                 }
             }
 
-            m_Amp.CalData();
+            lock (m_CalLock)
+            {
+                m_Amp.CalData();
+            }
 
             // After CalData the preview lines are reselected, and the scale and render are reset
             // so the new curves are shown.
@@ -335,10 +340,13 @@ namespace ViewControl
 
             // The flag is reset right after DoExportRes returns. DoExportRes catches its own
             // exceptions.
-            m_bIsExport = true;
-            DoExportRes(Utility.CheckFilePath(
-                saveFile.FilterIndex, saveFile.Filter,saveFile.FileName));
-            m_bIsExport = false;
+            lock (m_CalLock)
+            {
+                m_bIsExport = true;
+                DoExportRes(Utility.CheckFilePath(
+                    saveFile.FilterIndex, saveFile.Filter,saveFile.FileName));
+                m_bIsExport = false;
+            }
         }
 
         void btnExit_Click(object sender, RoutedEventArgs e)
@@ -378,7 +386,17 @@ namespace ViewControl
                 }
             }
             
-            m_Amp.CalData();
+            if (System.Threading.Monitor.TryEnter(m_CalLock))
+            {
+                try
+                {
+                    m_Amp.CalData();
+                }
+                finally
+                {
+                    System.Threading.Monitor.Exit(m_CalLock);
+                }
+            }
         }
 
         #endregion
