@@ -261,6 +261,10 @@ namespace ParamSetup
         {
             var mgr = GetCommonColumnMgr();
             grid1.ColumnDefinitions.Clear();
+            foreach (var oldHeader in grid1.Children.OfType<DataGridColumnHeader>().ToList())
+            {
+                grid1.Children.Remove(oldHeader);
+            }
             var lstColumn = mgr.GetUseColumn();
             if (lstColumn.Count == 0)
             {
