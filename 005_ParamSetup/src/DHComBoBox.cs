@@ -37,7 +37,7 @@ namespace ParamSetup
             else
             {
                 // 解决直接输入参数值选择的问题
-                this.TempValue = precontent;
+                this.TempValue = this.Text;
             }
 
 
