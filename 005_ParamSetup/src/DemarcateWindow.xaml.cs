@@ -112,7 +112,7 @@ namespace ParamSetup
         /// Backing field for DemarcateInfoes. It is replaced (not mutated) whenever the grid must
         /// refresh, so code reading it must not cache the collection.
         /// </summary>
-        ObservableCollection<DemarcateInfo> _DemarcateInfoes;
+        ObservableCollection<DemarcateInfo> _DemarcateInfoes = new ObservableCollection<DemarcateInfo>();
         /// <summary>
         /// 标定值列表
         /// </summary>
@@ -575,7 +575,7 @@ namespace ParamSetup
                 }
                 else
                 {
-                    SetDemarcating();
+                    return SetDemarcating();
                 }
             }
             else
@@ -587,7 +587,7 @@ namespace ParamSetup
                 }
                 else
                 {
-                    SetDemarcating();
+                    return SetDemarcating();
                 }
             }
             //第一个标定值
@@ -1089,14 +1089,15 @@ namespace ParamSetup
             // Values are pushed to the channel before the handlers are detached, so the last edits
             // reach it.
             SetCalbirateProcessValue();
-            UnRegisterPropertyChanged();
-            Dispose();
             // Unless IsClose is set, the close is cancelled and the window is only hidden.
             if (!IsClose)
             {
                 e.Cancel = true;
                 Hide();
+                return;
             }
+            UnRegisterPropertyChanged();
+            Dispose();
         }
 
         /// <summary>
