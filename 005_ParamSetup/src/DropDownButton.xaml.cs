@@ -51,8 +51,8 @@ namespace ParamSetup
             m_HeaderItem = new WpfDropDownItem();
             tbHeader.DataContext = m_HeaderItem;
             m_Items = new List<WpfDropDownItem>();
-            // m_Items is a plain List, so the popup does not see later changes by itself; the
-            // template is only regenerated when the popup is reopened.
+            // m_Items is a plain List, so the popup does not see later changes by itself; SetItems
+            // refreshes the items view after changing it.
             ItemsSetUp.ItemsSource = m_Items;
         }
 
@@ -84,6 +84,7 @@ namespace ParamSetup
             // The arrow stays hidden for an empty dictionary, and the header keeps whatever it
             // showed before.
             m_Items.Clear();
+            ItemsSetUp.Items.Refresh();
             m_Label.Visibility = System.Windows.Visibility.Collapsed;
             if (lstHeader.Count == 0)
             {
@@ -105,6 +106,8 @@ namespace ParamSetup
                     m_HeaderItem.SetInfo(item);
                 }
             }
+
+            ItemsSetUp.Items.Refresh();
 
             // The arrow only appears when there is a real choice, which takes two or more items.
             m_Label.Visibility = m_Items.Count > 1 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
