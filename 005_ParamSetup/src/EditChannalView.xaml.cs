@@ -841,10 +841,10 @@ namespace ParamSetup
                     TextAlignment = TextAlignment.Right
                 };
                 txtParam.SetValue(Grid.ColumnProperty, 0);
-                // The row index is i, the position in Params, not a count of rows shown. Skipped
-                // parameters leave their row number unused, while only one RowDefinition is added
-                // per shown row.
-                txtParam.SetValue(Grid.RowProperty, i);
+                // The row index is the count of rows shown, so skipped parameters take no row.
+                // One RowDefinition is added per shown row.
+                int row = grid.RowDefinitions.Count - 1;
+                txtParam.SetValue(Grid.RowProperty, row);
                 grid.Children.Add(txtParam);
 
                
@@ -869,7 +869,7 @@ namespace ParamSetup
                         txt.KeyDown += new KeyEventHandler(tb_KeyDown);
                         txt.LostFocus += new RoutedEventHandler(tb_LostFocus);
                         txt.SetValue(Grid.ColumnProperty, 1);
-                        txt.SetValue(Grid.RowProperty, i);
+                        txt.SetValue(Grid.RowProperty, row);
                         grid.Children.Add(txt);
                         element = txt;
                         //处理压发比特殊情况
@@ -890,7 +890,7 @@ namespace ParamSetup
                         cmb = new DHComBoBox() { Margin = new Thickness(2, 0, 0, 0) };
                         lstshowdata = InitComboBox(cmb, param);
                         cmb.SetValue(Grid.ColumnProperty, 1);
-                        cmb.SetValue(Grid.RowProperty, i);
+                        cmb.SetValue(Grid.RowProperty, row);
                         grid.Children.Add(cmb);
                         element = cmb;
                         //如果当前控件没有需要显示的数据，则不显示该控件
@@ -904,12 +904,12 @@ namespace ParamSetup
                 tbUnit = null;
                 if (param.ShowParamID == 5)
                 {
-                    tbUnit = AddUnitTextBlock(channel.RandUnit, grid, i);
+                    tbUnit = AddUnitTextBlock(channel.RandUnit, grid, row);
                 }
                 else if (param.ShowParamID == 30 ||
                          param.ShowParamID == 216)
                 {
-                    tbUnit = AddUnitTextBlock("Ω", grid, i);
+                    tbUnit = AddUnitTextBlock("Ω", grid, row);
                 }
 
                 // element stays null for ShowType values other than 0 and 1. This assignment
