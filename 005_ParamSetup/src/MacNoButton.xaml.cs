@@ -106,8 +106,11 @@ namespace ParamSetup
             {
                 //将折叠视图隐藏，不让下拉
                 IsDropVisible = Visibility.Collapsed;
+                spMacNo.Children.Clear();
+                this.checkBoxCount = 0;
                 return;
             }
+            IsDropVisible = Visibility.Visible;
             if (LstWPFChannel != null && LstWPFChannel.Count > 0)
             {
                 // IPs are shown only if every channel has one, so the labels follow one format
