@@ -516,9 +516,10 @@ namespace ParamSetup
         public void SaveMeasure(bool isShow = true)
         {
             // Nothing is written while any category row has no quantity or any extended quantity
-            // has no default unit. The user only gets the warning box, and IsAlreadySave has
-            // already been set by the caller.
-            if (isContainNullOrEmpty()) return;
+            // has no default unit. The user only gets the warning box, and IsAlreadySave is
+            // cleared so the changes still count as unsaved.
+            if (isContainNullOrEmpty()) { IsAlreadySave = false; return; }
+            IsAlreadySave = true;
             XmlDocument doc = new XmlDocument();
             doc.Load(Path.Combine(Utility.CfgDir, MultiLanguage.LanguageType, "QueryInfo.xml"));
             XmlElement root = doc.DocumentElement;
@@ -659,7 +660,8 @@ namespace ParamSetup
         private void MeasureWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Closing goes ahead without a prompt when nothing has changed. Yes saves without the
-            // success box. No cancels the close. A null result, such as Cancel or dismissing the
+            // success box and keeps the window open if nothing could be written. No cancels the
+            // close. A null result, such as Cancel or dismissing the
             // box, closes without saving.
             if (IsAlreadySave) return;
             bool? result = DHMsgBox.ShowDialog(ObdeVio.MultiLanguage.GetText(7218), //是否保存	
@@ -667,6 +669,7 @@ namespace ParamSetup
             if (result == true)
             {
                 SaveMeasure(false);
+                if (!IsAlreadySave) e.Cancel = true;
             }
             else if (result == false)
             {
