@@ -96,8 +96,8 @@ namespace ParamSetup
             bd.SnapsToDevicePixels = true;
             bd.BorderBrush = Brushes.Black;
 
-            // A load failure is swallowed: the empty Border is still returned and m_Mesh may stay
-            // null or stale, which InitDataGrid then treats as "no points".
+            // A load failure is shown to the user: the empty Border is still returned and m_Mesh is
+            // set to null, which InitDataGrid then treats as "no points".
             try
             {
 
@@ -119,8 +119,10 @@ namespace ParamSetup
                 binder.ManagerCaller.DetectorMeshAndVertex();
 
             }
-            catch
+            catch (Exception ex)
             {
+                m_Mesh = null;
+                MessageBox.Show(ex.Message);
             }
             finally
             {
