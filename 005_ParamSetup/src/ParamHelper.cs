@@ -574,10 +574,10 @@ namespace ParamSetup
         public static List<string> GetItems(this HardChannel hardChannel, IHardWareCtrl hardWareCtrl, int paramId, List<ParamGroupChannelMgr> lstMgr)
         {
             // Without a manager list, or without a group for this parameter or channel, the
-            // hardware is queried directly.
+            // options are fetched for this channel alone.
             if (lstMgr == null)
             {
-                return hardWareCtrl.GetParamSelectValue(hardChannel, paramId);
+                return GetSelectItems(hardWareCtrl, paramId, hardChannel);
             }
 
             ParamGroupChannelMgr foundMgr = null;
@@ -593,7 +593,7 @@ namespace ParamSetup
 
             if (foundMgr == null)
             {
-                return hardWareCtrl.GetParamSelectValue(hardChannel, paramId);
+                return GetSelectItems(hardWareCtrl, paramId, hardChannel);
             }
 
             ParamGroupChannel foundGroup = null;
@@ -611,7 +611,7 @@ namespace ParamSetup
 
             if (foundGroup == null)
             {
-                return hardWareCtrl.GetParamSelectValue(hardChannel, paramId);
+                return GetSelectItems(hardWareCtrl, paramId, hardChannel);
             }
 
             // Returns the group's shared list, not a copy, so changing it changes the options of
