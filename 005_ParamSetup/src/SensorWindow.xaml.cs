@@ -189,7 +189,6 @@ namespace ParamSetup
             }
             _currentMI = sender as MenuItem;
 
-            IsAlreadySave = true;
             this.SaveSensor();
             (sender as MenuItem).IsChecked = false;
         }
@@ -674,6 +673,7 @@ namespace ParamSetup
             rootElt.AppendChild(sensorsElt);
             doc.AppendChild(rootElt);
             doc.Save(ObdeVio.ValteRio.SensorFilePath);
+            IsAlreadySave = true;
             if (isShow)
             {
                 FenbeVel.DHMsgBox.Show(7002, FenbeVel.DHMsgBoxIcon.Info);
@@ -936,6 +936,8 @@ namespace ParamSetup
             }
             catch
             {
+                // Reload the stored catalogue so a partial read is not saved over it.
+                Init();
                 return;
             }
             finally
