@@ -333,7 +333,7 @@ namespace Algorithm
             {
                 case OCTAVE_TYPE.F_1d1:
                     {
-                        str = AcousticsParams.octaveTypes[2];
+                        str = AcousticsParams.octaveTypes.Length > 2 ? AcousticsParams.octaveTypes[2] : null;
                         break;
                     }
                 case OCTAVE_TYPE.F_1d1_3:
@@ -407,7 +407,7 @@ namespace Algorithm
                     }
                 case OCTAVE_TYPE.F_1d12:
                     {
-                        str = AcousticsParams.octaveTypesForSI[2];
+                        str = AcousticsParams.octaveTypesForSI.Length > 2 ? AcousticsParams.octaveTypesForSI[2] : null;
                         break;
                     }
             }
