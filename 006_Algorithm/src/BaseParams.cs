@@ -502,7 +502,7 @@ namespace Algorithm
         /// <summary>
         /// Copies the values into the given object, or into a new BaseParams if it is null. A
         /// subclass that passes null gets a plain BaseParams, not its own type. The copy goes
-        /// through the setters, so the target raises change notifications. TestDistance and the
+        /// through the setters, so the target raises change notifications. The
         /// frequency lists are not copied.
         /// </summary>
         public virtual BaseParams Clone(BaseParams baseParam)
@@ -522,6 +522,7 @@ namespace Algorithm
             baseParam.EnvironmentPressure = this.EnvironmentPressure;
             baseParam.EnvironmentTemperature = this.EnvironmentTemperature;
             baseParam.FaceDistance = this.FaceDistance;
+            baseParam.TestDistance = this.TestDistance;
             baseParam.Overlap = this.Overlap;
             baseParam.StartFreq = this.StartFreq;
             baseParam.WeighingType = this.WeighingType;
