@@ -54,8 +54,8 @@ namespace Algorithm
                     // signal is assigned twice.
                     currentSignal.EventDataChanged -= UpdataSource;
                     currentSignal.EventDataChanged += UpdataSource;
-                    // Re-running InitChannel on every assignment adds the mouse handlers again, so
-                    // each click fires once per assignment made.
+                    // InitChannel removes the mouse handlers before adding them, so each click
+                    // fires once however many assignments are made.
                     this.InitChannel();
                 }
             }
@@ -77,10 +77,13 @@ namespace Algorithm
         private void InitChannel()
         {
             this.tbSignalName.Text = currentSignal.GetName();
+            this.rectColor.MouseLeftButtonDown -= new MouseButtonEventHandler(rectColor_MouseLeftButtonDown);
             this.rectColor.MouseLeftButtonDown += new MouseButtonEventHandler(rectColor_MouseLeftButtonDown);
             this.rectColor.Fill = ElriTix.GetColorBrush(currentSignal.GetColor());
             this.txtSave.Text = MultiLanguage.GetText(ShowSave);
+            this.txtSave.MouseLeftButtonDown -= new MouseButtonEventHandler(rectSave_MouseLeftButtonDown);
             this.txtSave.MouseLeftButtonDown += new MouseButtonEventHandler(rectSave_MouseLeftButtonDown);
+            this.rectSave.MouseLeftButtonDown -= new MouseButtonEventHandler(rectSave_MouseLeftButtonDown);
             this.rectSave.MouseLeftButtonDown += new MouseButtonEventHandler(rectSave_MouseLeftButtonDown);
             // Saving shows as on only when the signal both stores data and is switched on; a
             // stored but switched-off signal shows grey.
