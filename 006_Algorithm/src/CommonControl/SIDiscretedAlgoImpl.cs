@@ -467,6 +467,11 @@ namespace CommonControl
             // 获得处理数据源
             float[][] aSignalData = ReadData(aWantedArray, minCount); // SA
             float[][] bSignalData = ReadData(bWantedArray, minCount); // SB
+            if (aSignalData == null || bSignalData == null)
+            {
+                msg = MultiLanguage.GetText(8212);
+                return false;
+            }
 
             // 计算LW（声功率级）
             float[] lw = CalLW(paramters, sampleFreq, aSignalData, bSignalData);
@@ -572,8 +577,8 @@ namespace CommonControl
         private float[] CalF1(SPWGroupParameters paramters, float sampleFreq, float[][] aSignalData, float[][] bSignalData)
         {
             double[] resultValues = null;
-            // F1 uses only the first measured and first background channel; an empty channel set
-            // throws here because the arrays are null.
+            // F1 uses only the first measured and first background channel; DealData ensures
+            // neither channel set is empty before calling this.
             bool isSucess = AcousticsFunc.CalcF1(aSignalData[0], bSignalData[0],
                 paramters.BasicSoundParameters.m_fltBaseSoundStreng,
                 paramters.OctaveParameters.m_OctaveType,
