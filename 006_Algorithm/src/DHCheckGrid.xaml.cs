@@ -132,12 +132,14 @@ namespace Algorithm
             }
             else if (changeValue < 0)
             {
-                // Shrinking only disables the trailing definitions and removes nothing. For
-                // example, going from 5 to 3 disables indices 5 and 4.
+                // Shrinking removes the trailing definitions and the elements placed in them. For
+                // example, going from 5 to 3 removes indices 5 and 4.
                 for (int i = 0; i < Math.Abs(changeValue); i++)
                 {
-                    grdChannelInfo.RowDefinitions[rowCount - i].IsEnabled = false;
+                    grdChannelInfo.RowDefinitions.RemoveAt(rowCount - i);
                 }
+                foreach (UIElement child in grdChannelInfo.Children.OfType<UIElement>().Where(x => Grid.GetRow(x) > tempRowCount).ToList())
+                    grdChannelInfo.Children.Remove(child);
             }
 
             // This runs after any row change, whereas BuildColumn fills content only when columns
@@ -178,8 +180,10 @@ namespace Algorithm
             {
                 for (int i = 0; i < Math.Abs(changeValue); i++)
                 {
-                    grdChannelInfo.ColumnDefinitions[columnCount - i].IsEnabled = false;
+                    grdChannelInfo.ColumnDefinitions.RemoveAt(columnCount - i);
                 }
+                foreach (UIElement child in grdChannelInfo.Children.OfType<UIElement>().Where(x => Grid.GetColumn(x) > tempColumnCount).ToList())
+                    grdChannelInfo.Children.Remove(child);
             }
         }
 
@@ -197,7 +201,7 @@ namespace Algorithm
                     int rIndex = iRow - 1;
                     int cIndex = iColumn - 1;
 
-                    object objUI = grdChannelInfo.FindName(string.Format("R_{0}_{1}", rIndex, cIndex));
+                    object objUI = grdChannelInfo.Children.OfType<RadioButton>().FirstOrDefault(x => x.Name == string.Format("R_{0}_{1}", rIndex, cIndex));
                     if (objUI != null)
                         continue;
 
