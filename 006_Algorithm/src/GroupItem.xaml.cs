@@ -39,8 +39,10 @@ namespace Algorithm
         /// <param name="e"></param>
         private void OutputItems_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            // Handlers are added on every Loaded, so a control loaded again raises the toggle more
-            // than once per click.
+            // Handlers are detached before being added, so a control loaded again raises the toggle
+            // once per click.
+            rectAllSave.MouseDown -= new MouseButtonEventHandler(OpenOrShut_MouseDown);
+            txtSwitch.MouseDown -= new MouseButtonEventHandler(OpenOrShut_MouseDown);
             rectAllSave.MouseDown += new MouseButtonEventHandler(OpenOrShut_MouseDown);
             txtSwitch.MouseDown += new MouseButtonEventHandler(OpenOrShut_MouseDown);
         }
@@ -116,12 +118,14 @@ namespace Algorithm
             set
             {
                 // Old rows are cleared only when signals were shown before; RemoveItem also nulls
-                // groupItem, which the CurrentGroup setter has already assigned.
+                // groupItem, so the group the CurrentGroup setter has already assigned is kept.
                 if (displaySignals != null && displaySignals.Length > 0)
                 {
-                    // RemoveItem resets groupItem to null, so the group set just before is lost
+                    // RemoveItem resets groupItem to null, so the group set just before is restored
                     // when signals are replaced.
+                    OutputGroup currentGroup = groupItem;
                     RemoveItem();
+                    groupItem = currentGroup;
                 }
                 displaySignals = value;
                 AddItem();
