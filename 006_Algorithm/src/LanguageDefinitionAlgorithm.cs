@@ -284,7 +284,7 @@ namespace Algorithm
                     float[] nData = noiseDataBlocks[index];
                     // Time stamp of the block's end, in seconds: block index 3 at 48000 Hz with a
                     // 48000-sample block gives (1+3)*48000/48000 = 4 s.
-                    float blockTime = (1 + nStartBlockIndex) * nBlockSize / fSampleFreq;
+                    float blockTime = (1L + nStartBlockIndex) * nBlockSize / fSampleFreq;
                     float fDataSA = m_Alg.CalResult(sData, nData);
                     int iCurrentIndex = 0;
                     // 从数据池获取数据的时标，计算得应该保存的数据索引 
