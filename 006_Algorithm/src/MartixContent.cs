@@ -276,13 +276,16 @@ namespace Algorithm
         {
             MartixContent param = new MartixContent();
 
+            param.OctaveType = OctaveType;
             base.Clone(param);
 
             param.CoordSystem = CoordSystem;
             param.InputCount = InputCount;
             for (int i = 0; i < InputCount; ++i)
             {
+                param.UnRegisterEvent(param.ChannelInfoList[i]);
                 param.ChannelInfoList[i].Algorithm = algo;
+                param.RegisterEvent(param.ChannelInfoList[i]);
                 param.ChannelInfoList[i].ChannaleSerial = channelInfoList[i].ChannaleSerial;
                 param.ChannelInfoList[i].Index = channelInfoList[i].Index;
                 param.ChannelInfoList[i].TestDescription = channelInfoList[i].TestDescription;
@@ -365,9 +368,9 @@ namespace Algorithm
                 case "InputSignal":
                     if (dhCanvas != null)
                     {
-                        // Assumes the new InputSignal is not null; clearing a signal while a
-                        // canvas is attached throws here.
-                        dhCanvas.SetChannelInfo(channel.Index.ToString(), channel.XCoordValue, channel.YCoordValue, channel.InputSignal.GetColor());
+                        // A channel whose signal is cleared is drawn in gray.
+                        dhCanvas.SetChannelInfo(channel.Index.ToString(), channel.XCoordValue, channel.YCoordValue,
+                            channel.InputSignal == null ? Color.Gray.ToArgb() : channel.InputSignal.GetColor());
                     }
                     LinkSouceSignals();
                     break;
@@ -477,7 +480,7 @@ namespace Algorithm
                         inputCount = ExtFun.ToInt(node.InnerText);
                         break;
                     case octaveTypeStr:
-                        octaveType = ExtFun.ToEnum<OCTAVE_TYPE>(node.InnerText);
+                        OctaveType = ExtFun.ToEnum<OCTAVE_TYPE>(node.InnerText);
                         break;
                     default:
                         break;
