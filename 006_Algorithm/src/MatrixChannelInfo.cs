@@ -203,7 +203,16 @@ namespace Algorithm
             // otherwise the channel loads with no bound signal.
             if (MartixProxy.lookupSignal != null)
             {
-                InputSignal = MartixProxy.lookupSignal.FindSignal(SignalType, channelSerial);
+                Signal found = MartixProxy.lookupSignal.FindSignal(SignalType, channelSerial);
+                if (found != null)
+                {
+                    InputSignal = found;
+                }
+                else if (inputSignal != null)
+                {
+                    inputSignal = null;
+                    OnPropertyChanged("InputSignal");
+                }
             }
         }
         #endregion
