@@ -461,8 +461,14 @@ namespace Algorithm
             {
                 Signal[] sigArray = inputFaceMicPressSignal[valueIndex];
                 Signal[] sigNoiseArray = inputFaceBackNoiseSignal[valueIndex];
+                // Per surface, lstWData holds one Lwi series per scan followed by the combined
+                // series. This gives scan count + 1 entries, matching the signals set up in
+                // InitOutputSignals.
+                List<double[]> currentlstWdata = new List<double[]>();
+                lstWData.Add(currentlstWdata);
+
                 // A surface whose signal and noise counts differ is skipped. Its slot in the
-                // returned arrays stays null, and no lstWData entry is added for it.
+                // returned arrays stays null, and its lstWData entry stays empty.
                 if (null == sigArray || null == sigNoiseArray || sigArray.Length == 0 || sigArray.Length != sigNoiseArray.Length)
                 {
                     continue;
@@ -480,11 +486,6 @@ namespace Algorithm
                 double[][] Lwi = new double[valueCount][];               
                 double[] Lbaver = null;
                 bool[][] pbi = new bool[valueCount][];
-                // Per surface, lstWData holds one Lwi series per scan followed by the combined
-                // series. This gives scan count + 1 entries, matching the signals set up in
-                // InitOutputSignals.
-                List<double[]> currentlstWdata = new List<double[]>();
-                lstWData.Add(currentlstWdata);
 
                 for (int faceSignaleIndex = 0; faceSignaleIndex < valueCount; faceSignaleIndex++)
                 {
@@ -562,6 +563,8 @@ namespace Algorithm
             SPWHelper.DealSoundPowerData(destination[2] as SoundPowerOctSignal, 0, 0, value, files[1], paramters);
 
             // save lwi//
+            List<int> countList = SPWHelper.GetScanCount(paramters);
+            int surfaceStart = 3;
             for (int j = 0; j < lstlstWData.Count; j++)
             {
                 List<double[]> surfaceData = lstlstWData[j];
@@ -569,13 +572,14 @@ namespace Algorithm
                 {
                     double[] data = surfaceData[k];
                     AcousticsConst.GetOctaveYValue(data, (int)paramters.OctaveParameters.m_OctaveType, paramters.OctaveParameters.m_StartPos, paramters.OctaveParameters.m_CenterFreqNum, value);
-                    // The raw data is converted to float and saved as it is. The octave mapping
-                    // written into value on the line before is not what gets saved here.
-                    float[] v = ObdeVio.ExtFun.ToSingle(data);
-                    // 3 + 3*j + k matches the destination layout only when each surface has
-                    // exactly 2 scans, giving 3 entries per surface.
-                    SPWHelper.DealSoundPowerData(destination[3 + 3 * j + k] as SoundPowerFJudgeSignal, 0, 0, v, files[j + 2], paramters);
+                    // The octave mapping written into value on the line before is what gets saved.
+                    float[] v = value;
+                    // The combined series (last in surfaceData) goes to the surface's summary
+                    // signal; the scans follow it in the destination layout.
+                    int destIndex = (k == surfaceData.Count - 1) ? surfaceStart : surfaceStart + 1 + k;
+                    SPWHelper.DealSoundPowerData(destination[destIndex] as SoundPowerFJudgeSignal, 0, 0, v, files[j + 2], paramters);
                 }
+                surfaceStart += countList[j] + 1;
             }
 
             #region 绘图数据准备
