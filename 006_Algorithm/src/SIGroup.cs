@@ -1,4 +1,5 @@
 using System.Windows.Threading;
+using System.Globalization;
 using CommonInterface;
 using System.Xml;
 using System.Windows;
@@ -58,7 +59,10 @@ namespace Algorithm
             xmlNode = node.SelectSingleNode(XML_SIGROUP_MICROPHONEDISTANCE);
             if (xmlNode != null)
             {
-                float.TryParse(xmlNode.InnerText, out m_MicrophoneDistance);
+                if (!float.TryParse(xmlNode.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out m_MicrophoneDistance))
+                {
+                    float.TryParse(xmlNode.InnerText.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_MicrophoneDistance);
+                }
             }
         }
 
@@ -81,9 +85,9 @@ namespace Algorithm
             node.AppendChild(xmlIsPlusOnly);
 
             XmlElement xmlMicrophoneDistance = node.OwnerDocument.CreateElement(XML_SIGROUP_MICROPHONEDISTANCE);
-            // The number is written with the current culture, and LoadParameters parses it the
-            // same way. A file moved between decimal-comma and decimal-point locales can therefore
-            // misread the spacing.
+            // The number is written with the current culture, as the other parameters are.
+            // LoadParameters reads a decimal comma or a decimal point, so a file moved between
+            // decimal-comma and decimal-point locales reads the same spacing.
             xmlMicrophoneDistance.InnerText = m_MicrophoneDistance.ToString();
             node.AppendChild(xmlMicrophoneDistance);
         }
