@@ -695,7 +695,7 @@ namespace Algorithm
             else
             {
                 // Matches by signal name, not by reference, and deletes every matching model
-                // algorithm. The edit entries stay in AlgoInstances.
+                // algorithm together with its edit entry.
                 for (int index = 0; index < AlgoInstances.Count; index++)
                 {
                     SPAlgorithmEdit e = AlgoInstances[index];
@@ -705,6 +705,9 @@ namespace Algorithm
                     {
                         // 删除本分组中的DHAlgorithm的实例
                         group.DeleteAlgorithm(e.Algo);
+                        e.Release();
+                        AlgoInstances.RemoveAt(index);
+                        index--;
                     }
                 }
 
