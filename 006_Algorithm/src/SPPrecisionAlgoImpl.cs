@@ -224,7 +224,7 @@ namespace Algorithm
             }
             else
             {
-                AcousticsFunc.SPPrecisionCalcLpSurface(lpdatas, (int)source.Count, groupCount, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex, out lw, ref Norm_SPi, ref sumSPi2A);
+                AcousticsFunc.SPPrecisionCalcLpSurface(lpdatas, (int)parameters.InputItemsCount, groupCount, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex, out lw, ref Norm_SPi, ref sumSPi2A);
             }
 
             AcousticsConst.GetOctaveYValue(lw, (int)parameters.OctaveParameters.m_OctaveType, parameters.OctaveParameters.m_StartPos, parameters.OctaveParameters.m_CenterFreqNum, fData);
