@@ -352,7 +352,7 @@ namespace Algorithm
                     0, typeData, files[0], parameters);
             }
             // 背景噪声
-            if (parameters.IsOutPutBackgroundNoise)
+            if (parameters.IsOutPutBackgroundNoise && octaveMk1Tmp != null)
             {
                 // These lookups depend on InitOutputSignals having created the signal. It always
                 // does, even when the output is hidden.
