@@ -170,9 +170,9 @@ namespace Algorithm
 
             OctaveAttri _Attri = _signal.GetOctaveAttri();
             _Attri.m_AlgParam = parameters.OctaveParameters.Clone();
-            // The band count is forced to 11 in the header, whatever the parameters say. Execute,
-            // however, sizes its data from the parameters.
-            _Attri.m_AlgParam.m_CenterFreqNum = 11;
+            // The band count in the header follows the parameters, as Execute sizes its data from
+            // the parameters.
+            _Attri.m_AlgParam.m_CenterFreqNum = parameters.OctaveParameters.m_CenterFreqNum;
             OctaveHeader _Header = _signal.GetOctaveHeader();
             _Header.UpdateHeader(_Attri);
             _signal.SetAnalysisBlockSize(1024);
