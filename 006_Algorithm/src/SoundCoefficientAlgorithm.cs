@@ -264,7 +264,7 @@ namespace Algorithm
             CalStartPosAndFreqNum(false);
             SetSignalInside(m_Param.m_OctaveType);
 
-            if (SourceSignals.Count > 0)
+            if (SourceSignals.Count >= InputSignalCount)
             {
                 m_Param.m_NowSignal1 = this.SourceSignals[0];
                 m_Param.m_NowSignal2 = this.SourceSignals[1];
@@ -907,7 +907,7 @@ namespace Algorithm
                 r = ComplexCal.Multiply(r, expPos);
                
                 pAlpha[i] = 1 - (float)(Math.Pow(r.re, 2) + Math.Pow(r.im, 2));
-                pZs[i] = ComplexCal.Multiply(ComplexCal.Add(expLl, r), ComplexCal.Minus(expLl, r));
+                pZs[i] = ComplexCal.Div(ComplexCal.Add(expLl, r), ComplexCal.Minus(expLl, r));
                 pZs[i] = ComplexCal.Multiply(pZs[i], p * c);
                 // Gs is 1 / Zs line by line, so it is only as finite as Zs is non-zero.
                 pGs[i] = ComplexCal.Div(expLl, pZs[i]);
