@@ -261,7 +261,7 @@ namespace Algorithm
                     {
                         //根据信号类型查出所以是方法的输入类型的信号
 
-                        m_lookupSignal.FindSignal(signalTypes, ref AllSignal, true, false);
+                        lookupSignal.FindSignal(signalTypes, ref AllSignal, true, false);
                         //将信号分为通道，显示
                         foreach (Signal q in AllSignal)
                         {
@@ -1155,8 +1155,10 @@ namespace Algorithm
             sr.Dispose();
             if (!falg)
                 return;
-            // The arrays are sized from the current block size, not from the block size read from
-            // the file. That value is only applied to the combo box after the arrays are built.
+            // The block size read from the file is applied to the combo box first. Its handler
+            // sets the group's block size and clears old calibration data, so the arrays below
+            // are sized from the file's block size.
+            cbbAnalysisBlockSize.SelectedValue = ScreenSize;
             float[] hcFre = new float[m_Group.GetAnalysisBlockSize()];
             fcomplex[] hcYdata = new fcomplex[m_Group.GetAnalysisBlockSize()];
             // Bin 0 is left at its default, matching the export that starts at index 1. The loop
@@ -1168,9 +1170,6 @@ namespace Algorithm
                 hcYdata[i] = lstYdata[i - 1];
             }
             m_Group.SetHcInfo(hcYdata, hcFre);
-            // Selecting the block size fires cbbAnalysisBlockSize_SelectionChanged whenever the
-            // value actually changes, and that handler clears the calibration data just stored.
-            cbbAnalysisBlockSize.SelectedValue = ScreenSize;
             MessageBox.Show(ObdeVio.MultiLanguage.GetText((int)LanguageManager.COLOR_SCORE_INPUT_SUCESS));
         }
     }
