@@ -283,8 +283,8 @@ namespace Algorithm
 			// Each grid point is one float of 4 bytes. For example, a 20 x 30 grid has 600 points
 			// and 2400 bytes.
 			int sampleBlockSize = 4 * count;
-			// Reconfigures only when the byte size differs, so a repeated call changes nothing.
-			if (rows >= 0 && cols >= 0 && m_DataOperator.GetDataByteSize() != sampleBlockSize)
+			// Reconfigures only when the byte size or the geometry differs, so a repeated call changes nothing.
+			if (rows >= 0 && cols >= 0 && (m_DataOperator.GetDataByteSize() != sampleBlockSize || GeometryChanged(rows, cols)))
 			{
 				SoundMatrixSignal martixSignal = DesSignals[0] as SoundMatrixSignal;
 				martixSignal.RowCount = rows;
@@ -293,6 +293,12 @@ namespace Algorithm
 				martixSignal.AreaWidth = (float)algoContent.DetectiveWidth;
 				m_DataOperator.SetParam(m_SampleDataCollect, sampleBlockSize, martixSignal.GetSampleBlockSize(), GetSampleFreq(), 1, 0);
 			}
+		}
+		private bool GeometryChanged(int rows, int cols)
+		{
+			SoundMatrixSignal martixSignal = DesSignals[0] as SoundMatrixSignal;
+			return martixSignal.RowCount != rows || martixSignal.ColumnCount != cols
+				|| martixSignal.AreaHeight != (float)algoContent.DetectiveHeight || martixSignal.AreaWidth != (float)algoContent.DetectiveWidth;
 		}
 		void ReadFileHeader(Signal signal, SourceDataOperator fileOperator)
 		{
