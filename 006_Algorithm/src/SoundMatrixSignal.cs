@@ -151,7 +151,7 @@ namespace Algorithm
             // The start index wraps into the cell range.
             iStart = iStart % nSum;
             lstYData = new float[nSum];
-            Buffer.BlockCopy(byteMin, iStart * 4, lstYData, 0, nSum * 4);
+            Buffer.BlockCopy(byteMin, iStart * 4, lstYData, 0, (nSum - iStart) * 4);
             int num = 0;
             lstXData = new float[nSum];
             for (int i = 0; i < this.RowCount; i++)
