@@ -542,7 +542,7 @@ namespace Algorithm
             statsignal.GetXData(nBlockIndex, 1, ref xData);
             int nIndex = statsignal.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
             statsignal.SaveStatDataToBuffer(nInstantIndex, nIndex, fltStat, xData[0], null, false);
-            if (IsStore())
+            if (statsignal.IsStoreData())
             {
                 // xData is reused as the write buffer, replacing its x value with the level, since
                 // the buffered copy already took xData[0].
