@@ -67,16 +67,21 @@ namespace Algorithm
 
 		public bool Equals(SoundRunChannel other)
 		{
-			// A channel with a null name or signal is never equal to anything, not even itself.
-			if (other == null || displayName == null || currentSignal == null)
+			// A channel is never equal to null; a null name or signal only matches a null one.
+			if (other == null)
 				return false;
-			return displayName.Equals(other.displayName) && currentSignal.Equals(other.currentSignal);
+			if (ReferenceEquals(this, other))
+				return true;
+			return object.Equals(displayName, other.displayName) && object.Equals(currentSignal, other.currentSignal);
 		}
 
 		public override int GetHashCode()
 		{
-			// The hash comes from the object reference, not from the fields that Equals compares.
-			return base.GetHashCode();
+			// The hash comes from the same fields that Equals compares.
+			unchecked
+			{
+				return ((displayName != null ? displayName.GetHashCode() : 0) * 397) ^ (currentSignal != null ? currentSignal.GetHashCode() : 0);
+			}
 		}
 
 		#endregion
