@@ -53,9 +53,9 @@ namespace Algorithm
 				if (dataContent != value)
 				{
 					dataContent = value;
-					// Passing a null event argument means AlgoPropertyChanged skips the header
-					// refresh here; only real property change events rewrite the result header.
-					AlgoPropertyChanged(null, null);
+					// A non-null parameter object rewrites the result header with its grid size
+					// and distance.
+					AlgoPropertyChanged(null, value != null ? new PropertyChangedEventArgs("DataContent") : null);
 				}
 			}
 		}
@@ -428,12 +428,14 @@ namespace Algorithm
 						if (serial.Equals(dataContent.ChannelInfoList[i].FirstSignalSerial))
 						{
 							dataContent.ChannelInfoList[i].FirstSignal = null;
+							dataContent.ChannelInfoList[i].IsCompleted = false;
 							DeleteSourceSignal(e.datachangesignal);
 							break;
 						}
 						else if (serial.Equals(dataContent.ChannelInfoList[i].SecondSignalSerial))
 						{
 							dataContent.ChannelInfoList[i].SecondSignal = null;
+							dataContent.ChannelInfoList[i].IsCompleted = false;
 							DeleteSourceSignal(e.datachangesignal);
 							break;
 						}
