@@ -343,7 +343,7 @@ namespace Algorithm
                 }
                 if (currentItem.SecondSignal == null || (currentItem.SecondSignal.CurrentSignal == null && StrengMapParams.InputSignals.Count > 0))
                 {
-                    currentItem.SecondSignal = StrengMapParams.InputSignals[0];
+                    currentItem.SecondSignal = StrengMapParams.InputSignals.FirstOrDefault(s => !Equals(s, currentItem.FirstSignal));
                 }
                 currentItem.IsCompleted = currentItem.SecondSignal != null && currentItem.FirstSignal != null;
             }
