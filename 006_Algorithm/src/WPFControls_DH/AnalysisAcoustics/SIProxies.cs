@@ -829,6 +829,7 @@ namespace WPFControls_DH.AnalysisAcoustics
                 {
                     this.sourceA = value;
                     OnPropertyChanged("SourceA");
+                    OnPropertyChanged("SourceADisplayName");
 
                     if (this.sourceA != null && this.sourceB != null)
                     {
@@ -855,6 +856,7 @@ namespace WPFControls_DH.AnalysisAcoustics
                 {
                     this.sourceB = value;
                     OnPropertyChanged("SourceB");
+                    OnPropertyChanged("SourceBDisplayName");
 
                     if (this.sourceA != null && this.sourceB != null)
                     {
