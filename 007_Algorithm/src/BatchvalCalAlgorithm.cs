@@ -867,6 +867,12 @@ namespace Algorithm
                 return false;
             }
 
+            if (orgalg.m_AlgParam.m_dDeltaTime != m_AlgParam.m_dDeltaTime ||
+                orgalg.m_AlgParam.m_strUnit != m_AlgParam.m_strUnit)
+            {
+                return false;
+            }
+
             return true;
         }
 
