@@ -55,11 +55,37 @@ namespace Algorithm
                 || m_dAlarmValue != param.m_dAlarmValue
                 || m_nOutTypeValue != param.m_nOutTypeValue
                 || m_dOutKeepTime != param.m_dOutKeepTime
-                || m_dDeltaTime != param.m_dDeltaTime)
+                || m_dDeltaTime != param.m_dDeltaTime
+                || !IsSameSelChn(param.m_lstSelChn))
             {
                 return false;
             }
 
+            return true;
+        }
+
+        private bool IsSameSelChn(Dictionary<int, List<int>> other)
+        {
+            if (m_lstSelChn.Count != other.Count)
+            {
+                return false;
+            }
+
+            foreach (var item in m_lstSelChn)
+            {
+                List<int> lst;
+                if (!other.TryGetValue(item.Key, out lst) || lst.Count != item.Value.Count)
+                {
+                    return false;
+                }
+                for (int i = 0; i < lst.Count; i++)
+                {
+                    if (lst[i] != item.Value[i])
+                    {
+                        return false;
+                    }
+                }
+            }
             return true;
         }
 
