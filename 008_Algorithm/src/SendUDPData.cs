@@ -22,6 +22,10 @@ namespace Algorithm
         /// Starts true so no thread runs until PrepareSample.
         /// </summary>
         private bool m_bThreadStop = true;
+        /// <summary>
+        /// Raised for every new thread, so a thread that was given up on ends its loop.
+        /// </summary>
+        private int m_nThreadGeneration = 0;
         private BridgeAlgParam m_Param;
         List<PackUDPData> m_lstPackUDPData = new List<PackUDPData>();
         List<PackUDPData> m_lstSendData = new List<PackUDPData>();
@@ -46,6 +50,7 @@ namespace Algorithm
                 m_bThreadStop = false;
                 if (m_SendThread == null)
                 {
+                    m_nThreadGeneration++;
                     m_SendThread = new Thread(SendRealTimeData);
                     m_SendThread.IsBackground = true;
                     m_SendThread.Start();
@@ -63,7 +68,8 @@ namespace Algorithm
         /// </summary>
         private void SendRealTimeData()
         {
-            while (!m_bThreadStop)
+            int nGeneration = m_nThreadGeneration;
+            while (!m_bThreadStop && nGeneration == m_nThreadGeneration)
             {
                 try
                 {
@@ -91,7 +97,7 @@ namespace Algorithm
                 }
             }
             // Clearing this field tells StopSendThread that the thread has ended.
-            m_SendThread = null;
+            Interlocked.CompareExchange(ref m_SendThread, null, Thread.CurrentThread);
         }
 
         private void CheckPackUDPData()
