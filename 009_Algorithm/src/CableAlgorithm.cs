@@ -1223,9 +1223,9 @@ namespace Algorithm
             }
             Signal sigFreq = GetSignal(0);
             Signal sigCable = GetSignal(1);
-            // The header is written only when both frequency and tension are stored, while the
-            // file itself is opened when either one is.
-            if (IsCableStore(0) == false || IsCableStore(1) == false)
+            // The header is written when either frequency or tension is stored, the same rule
+            // under which the file itself is opened.
+            if (IsCableStore(0) == false && IsCableStore(1) == false)
             {
                 return;
             }
@@ -1265,7 +1265,7 @@ namespace Algorithm
 
             Signal DesSignalAv = GetSignal(0);
             Signal DesSignalType = GetSignal(1);
-            if (IsCableStore(0) == false || IsCableStore(1) == false)
+            if (IsCableStore(0) == false && IsCableStore(1) == false)
             {
                 return;
             }
