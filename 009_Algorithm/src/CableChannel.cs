@@ -162,12 +162,10 @@ namespace Algorithm
             }
             set
             {
-                // The notification below uses the name "RandUnit", not "DataUnit", so a binding to
-                // DataUnit gets no update from it.
                 if (_dataUnit != value)
                 {
                     _dataUnit = value;
-                    OnPropertyChanged("RandUnit");
+                    OnPropertyChanged("DataUnit");
                 }
             }
         }
