@@ -145,8 +145,17 @@ namespace Algorithm
             // into it.
             this.Unloaded += new RoutedEventHandler((c, e) =>
                 {
-                    Signal signal = txtFFTSave.Tag as Signal;
-                    signal.EventDataChanged -= new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
+                    foreach (CableChannel cha in _channels)
+                        (cha.Target as Signal).EventDataChanged -= new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
+                });
+            this.Loaded += new RoutedEventHandler((c, e) =>
+                {
+                    foreach (CableChannel cha in _channels)
+                    {
+                        Signal s = cha.Target as Signal;
+                        s.EventDataChanged -= new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
+                        s.EventDataChanged += new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
+                    }
                 });
             #endregion
         }
@@ -335,7 +344,7 @@ namespace Algorithm
             #region 画线
             // The data event can arrive off the UI thread, so the path and text updates are
             // marshalled to the Dispatcher.
-            this.Dispatcher.Invoke(new Action(() =>
+            this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 PathSegmentCollection list = new PathSegmentCollection();
 
@@ -358,7 +367,7 @@ namespace Algorithm
                     }
                 }
 
-                Point finalPoint = new Point(offsets[maxCount] / maxOffset * 400, (maxValue - values[maxCount]) / maxValue * 40);
+                Point finalPoint = new Point(offsets[maxCount - 1] / maxOffset * 400, (maxValue - values[maxCount - 1]) / maxValue * 40);
                 list.Add(new LineSegment { Point = finalPoint });
 
                 PathGeometry pgFFT = new PathGeometry();
