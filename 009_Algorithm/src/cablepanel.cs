@@ -632,6 +632,11 @@ namespace Algorithm
                     return;
                 }
                 info.Channel = ch;
+                if (ch != null)
+                {
+                    _channelSelecteds.Add(ch);
+                    SetLink(info);
+                }
             });
         }
 
