@@ -227,6 +227,7 @@ namespace Algorithm
             catch (System.Exception ex)
             {
                 Utility.WriteLog("插入数据采集表异常:" + ex.Message, Utility.LogLevel.Debug);
+                throw;
             }
         }
 
