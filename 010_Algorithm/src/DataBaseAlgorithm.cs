@@ -100,7 +100,7 @@ namespace Algorithm
         }
 
         private long m_SendTotalDataCount = 0;
-        private bool IsSending = false;
+        private volatile bool IsSending = false;
 
         private Thread m_Thread;
         public override void PrepareSample(Sample_Info sampleinfo)
@@ -160,6 +160,10 @@ namespace Algorithm
         public override void StopSample()
         {
             IsSending = false;
+            if (m_Thread != null)
+            {
+                m_Thread.Join();
+            }
             // Cleared so a late data update after stop does not open another run record.
             m_IsFirstStart = false;
             //currenttable在线停止判断
@@ -219,15 +223,23 @@ namespace Algorithm
                 int Singlepos = 0;
                 // lstPos is the hand-off to the writer thread, which sets it back to null once it
                 // has written those positions.
-                lstPos = m_ProcessData.GetSyncPos(m_SourceSignals, out Singlepos, out end);
-                if (lstPos.Count == 0)
+                lock (m_lock)
                 {
-                    return;
+                    if (!m_IsEndUpdates)
+                    {
+                        return;
+                    }
+                    lstPos = m_ProcessData.GetSyncPos(m_SourceSignals, out Singlepos, out end);
+                    if (lstPos.Count == 0)
+                    {
+                        return;
+                    }
+                    m_IsEndUpdates = false;
+                    // The read position advances past the last block taken, to its start plus its
+                    // length, so the same samples are not returned again.
+                    long pos = lstPos[lstPos.Count - 1].nTotalDataPos + lstPos[lstPos.Count - 1].nPerDataCount;
+                    m_ProcessData.SetPosCount(0, pos);
                 }
-                // The read position advances past the last block taken, to its start plus its
-                // length, so the same samples are not returned again.
-                long pos = lstPos[lstPos.Count - 1].nTotalDataPos + lstPos[lstPos.Count - 1].nPerDataCount;
-                m_ProcessData.SetPosCount(0, pos);
             }
             catch
             {
@@ -244,11 +256,14 @@ namespace Algorithm
             {
                 // Cleared at the start of each pass so UpdateDataSource leaves lstPos alone until
                 // this pass has finished.
-                m_IsEndUpdates = false;
-                if (lstPos == null || lstPos.Count == 0)
+                lock (m_lock)
                 {
-                    m_IsEndUpdates = true;
-                    continue;
+                    m_IsEndUpdates = false;
+                    if (lstPos == null || lstPos.Count == 0)
+                    {
+                        m_IsEndUpdates = true;
+                        continue;
+                    }
                 }
 
                 DataTable dt=DBOperate.GetTableSchema();
@@ -312,12 +327,22 @@ namespace Algorithm
                 // the rows built so far.
                 if (dt.Rows.Count > 0)
                 {
-                    DBOperate.InsertValues(dt);
+                    try
+                    {
+                        DBOperate.InsertValues(dt);
+                    }
+                    catch (Exception e)
+                    {
+                        Utility.WriteLog("Catch:" + e.Message, Utility.LogLevel.Error);
+                    }
                     dt.Rows.Clear();
                 }
                 dt.Clear();
-                lstPos = null;
-                m_IsEndUpdates = true;
+                lock (m_lock)
+                {
+                    lstPos = null;
+                    m_IsEndUpdates = true;
+                }
             }
         }
 
