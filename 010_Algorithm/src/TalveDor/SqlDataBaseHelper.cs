@@ -42,8 +42,8 @@ namespace TalveDor
         private static readonly object m_lock = new object();
 
         /// <summary>
-        /// One command and connection are shared by every caller, so command text and parameters of
-        /// concurrent calls can mix before the lock.
+        /// One command and connection are shared by every caller, so each call holds the lock while
+        /// it sets, runs and closes them.
         /// </summary>
         private SqlCommand m_Cmd;
         private string m_DataBaseCfg;
@@ -107,8 +107,10 @@ namespace TalveDor
         /// <returns></returns>
         public int ExecuteNonQuery(string strSql,params SqlParameter[] objs)
         {
-            // CommandText and Parameters are set outside the lock, so another thread can overwrite
+            // CommandText and Parameters are set inside the lock, so another thread cannot overwrite
             // them before this call runs.
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             m_Cmd.CommandText = strSql;
             try
@@ -140,6 +142,7 @@ namespace TalveDor
                 // pool.
                 m_Cmd.Connection.Close();
             }
+            }
         }
 
         /// <summary>
@@ -151,12 +154,15 @@ namespace TalveDor
         public DataSet ExecuteDataSet(string strSql,params SqlParameter[] objs)
         {
             DataSet ds = null;
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             m_Cmd.CommandText = strSql;
             try
             {
-                // Parameters are not cleared here, unlike ExecuteNonQuery, so leftovers from an
-                // earlier call stay on the shared command.
+                // Cleared first because the command is reused, so leftovers from an earlier call
+                // do not stay on the shared command.
+                m_Cmd.Parameters.Clear();
                 foreach (var obj in objs)
                 {
                     m_Cmd.Parameters.Add(obj);
@@ -180,6 +186,7 @@ namespace TalveDor
             {
                 m_Cmd.Connection.Close();
             }
+            }
             return ds;
         }
 
@@ -192,6 +199,8 @@ namespace TalveDor
         public object ExecuteScalar(string strSql,params SqlParameter[] objs)
         {
             object result = null;
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             m_Cmd.CommandText = strSql;
             try
@@ -200,6 +209,7 @@ namespace TalveDor
                 {
                     m_Cmd.Connection.Open();
                 }
+                m_Cmd.Parameters.Clear();
                 foreach (var obj in objs)
                 {
                     m_Cmd.Parameters.Add(obj);
@@ -216,6 +226,7 @@ namespace TalveDor
             finally
             {
                 m_Cmd.Connection.Close();
+            }
             }
             return result;
         }
@@ -243,7 +254,7 @@ namespace TalveDor
                         m_Cmd.Connection.Open();
                     }
                     // The null test comes after dt.Rows was already read above, so a null table
-                    // throws there and is logged below.
+                    // throws there and is logged and rethrown below.
                     if (dt != null && dt.Rows.Count != 0)
                     {
                         bulkCopy.WriteToServer(dt);
@@ -252,8 +263,9 @@ namespace TalveDor
             }
             catch (System.Exception ex)
             {
-                // Failures are logged and not rethrown, so callers cannot detect a lost batch.
+                // Failures are logged and rethrown, so callers can detect a lost batch.
                 Utility.WriteLog("批量数据提交失败！" + ex.Message, Utility.LogLevel.Debug);
+                throw;
             }
             finally
             {
