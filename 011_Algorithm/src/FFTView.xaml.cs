@@ -146,9 +146,9 @@ namespace Algorithm
             {
                 return;
             }
-            // Passes the selected item's number straight to SetAnalysisBlockSize, without the
-            // 100/256 scaling used when displaying it in InitUI.
-            int nBlockSize = (comBoLineCount.SelectedItem.ToString()).ToInt();
+            // Converts the selected line count back to a block size, reversing the 100/256
+            // scaling used when displaying it in InitUI.
+            int nBlockSize = (comBoLineCount.SelectedItem.ToString()).ToInt() * 256 / 100;
             m_FFTGroup.SetAnalysisBlockSize(nBlockSize);
         }
 
