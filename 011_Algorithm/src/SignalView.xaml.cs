@@ -371,9 +371,8 @@ namespace Algorithm
                         cd.Color = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
                     }
 
-                    // If the dialog is cancelled the signal is still written: curColor stays
-                    // Black, so SetColor receives Black's ARGB value and the swatch turns black,
-                    // and the old colour is not kept.
+                    // If the dialog is cancelled nothing is written, so the signal and the
+                    // swatch keep the old colour.
                     System.Drawing.Color curColor = System.Drawing.Color.Black;
                     if (cd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
@@ -382,7 +381,7 @@ namespace Algorithm
                     }
                     else
                     {
-                        brush = Brushes.Black;
+                        return;
                     }
 
                     // ToArgb packs the colour as 0xAARRGGBB, for example opaque red becomes
