@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 
 namespace Algorithm
 {
@@ -46,8 +47,8 @@ namespace Algorithm
             //Poision
             XmlElement itemNode;
             itemNode = node.OwnerDocument.CreateElement(POSION);
-            // Values are written with the current culture's number format, and TryParse reads them
-            // back the same way.
+            // Values are written with the current culture's number format; loading reads them with
+            // either a dot or a comma as the decimal separator.
             itemNode.InnerText = m_Posion.ToString();
             node.AppendChild(itemNode);
 
@@ -87,19 +88,23 @@ namespace Algorithm
                 case POSION:
                     // A failed parse still overwrites the field with 0 through the out argument,
                     // so a malformed value loads as zero rather than keeping the default.
-                    float.TryParse(strValue, out m_Posion);
+                    if (!float.TryParse(strValue, NumberStyles.Float, CultureInfo.CurrentCulture, out m_Posion))
+                        float.TryParse(strValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_Posion);
                     break;
 
                 case ELASTICITY:
-                    float.TryParse(strValue, out m_Elasticity);
+                    if (!float.TryParse(strValue, NumberStyles.Float, CultureInfo.CurrentCulture, out m_Elasticity))
+                        float.TryParse(strValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_Elasticity);
                     break;
 
                 case OUTSIDEDIA:
-                    float.TryParse(strValue, out m_OutsideDia);
+                    if (!float.TryParse(strValue, NumberStyles.Float, CultureInfo.CurrentCulture, out m_OutsideDia))
+                        float.TryParse(strValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_OutsideDia);
                     break;
 
                 case INSIDEDIA:
-                    float.TryParse(strValue, out m_InsideDia);
+                    if (!float.TryParse(strValue, NumberStyles.Float, CultureInfo.CurrentCulture, out m_InsideDia))
+                        float.TryParse(strValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_InsideDia);
                     break;
        
 
