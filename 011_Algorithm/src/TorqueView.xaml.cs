@@ -159,7 +159,7 @@ namespace Algorithm
             if ( dStrToFloat >= m_Group.GetOutsideDia() )
                 return;
 
-            if ( dStrToFloat <= 0 )
+            if ( dStrToFloat < 0 )
                 return;
 
             m_Group.SetInsideDia( dStrToFloat );
