@@ -189,7 +189,7 @@ namespace Algorithm
 		{
 			// Parameters are read before the base group loads. A missing node keeps the current
 			// values.
-			XmlNode additionNode = node.SelectSingleNode("ShakeAlgParams");
+			XmlNode additionNode = node.SelectSingleNode("AlgParams");
 			if (null != additionNode)
 			{
 				m_Param.ReadAlgParam(additionNode);
@@ -265,7 +265,7 @@ namespace Algorithm
 			if (null == pg)
 				return false;
 
-			if (pg.m_Param.IsSameParam(m_Param))
+			if (!pg.m_Param.IsSameParam(m_Param))
 				return false;
 
 			return true;
