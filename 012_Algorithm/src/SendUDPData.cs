@@ -177,9 +177,15 @@ namespace Algorithm
         {
             try
             {
+                // A thread that is still stopping is waited for, so only one send thread runs.
+                Thread oldThread = m_SendThread;
+                if (oldThread != null && this.m_bThreadStop)
+                {
+                    oldThread.Join();
+                }
                 sendRealTimeEndIP = new IPEndPoint(IPAddress.Parse(param.TargetHostIp), param.TargetPort);
-                // The socket is created only once and reused after a restart. A SendHostIp of "0"
-                // binds to any free local port.
+                // The socket is created when none is open; the send thread closes it on exit. A
+                // SendHostIp of "0" binds to any free local port.
                 if (udpcSend == null)
                 {
                     if (param.SendHostIp != "0")
@@ -264,13 +270,14 @@ namespace Algorithm
                     Utility.WriteLog(e.Message + e.StackTrace, Utility.LogLevel.Fatal);
                 }
             }
-            // Clearing this lets StopSendThread's wait end; the socket is closed here once the
-            // loop exits.
-            m_SendThread = null;
+            // The socket is closed here once the loop exits; clearing the reference afterwards
+            // lets StopSendThread's wait end.
             if (udpcSend != null)
             {
                 udpcSend.Close();
+                udpcSend = null;
             }
+            m_SendThread = null;
         }
 
         private void CheckPackUDPData()
@@ -358,8 +365,8 @@ namespace Algorithm
         /// </summary>
         public void StopSendThread()
         {
-            // Waits up to about 2 s (20 × 100 ms) for the thread to exit, then gives up and
-            // forgets it.
+            // Waits up to about 2 s (20 × 100 ms) for the thread to exit, then gives up; the
+            // thread clears its reference itself when it exits.
             this.m_bIsSaveFile = false;
             this.m_bThreadStop = true;
             int count = 0;
@@ -369,7 +376,6 @@ namespace Algorithm
                 count++;
                 if (count > 20)
                 {
-                    m_SendThread = null;
                     break;
                 }
             }
