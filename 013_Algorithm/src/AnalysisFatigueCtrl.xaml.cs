@@ -307,10 +307,9 @@ namespace Algorithm
                             if (groupAlgName == YBH_GROUP || groupAlgName == ANALOG_GROUP || groupAlgName == FILTER_GROUP)
                             {
                                 // A matching group with no algorithms, or with no algorithm
-                                // producing output signals, stops the scan of this analysis's
-                                // remaining groups, not just the skip of this one.
-                                if (analysis.Groups[j].Algorithms.Count == 0) break;
-                                if (!analysis.Groups[j].Algorithms.Exists(t => t.DesSignals.Count > 0)) break;
+                                // producing output signals, is skipped and the scan goes on.
+                                if (analysis.Groups[j].Algorithms.Count == 0) continue;
+                                if (!analysis.Groups[j].Algorithms.Exists(t => t.DesSignals.Count > 0)) continue;
                                 group1.Add(analysis.Groups[j]);
                             }
                         }
@@ -364,8 +363,8 @@ namespace Algorithm
                             int sum = 0;
                             foreach (var group2 in group1)
                             {
-                                // IsSameGroup can delete algorithms from list[i], so only the
-                                // algorithms that match across runs remain on the reference group.
+                                // IsSameGroup matches when at least one algorithm of list[i] has
+                                // a counterpart in group2; neither group is modified.
                                 if (IsSameGroup(list[i], (Group)group2))
                                 {
                                     minlist.Add((Group)group2);
@@ -420,28 +419,27 @@ namespace Algorithm
                     //遍历分组列表，如果组内数钟该信号的信息都一致，则添加
                     for (var y = 0; y < grouplistGroup.Count; y++)
                     {
-                        // The first group of each cluster sets the channel order. Its signals at
-                        // the same algorithm and signal index in the other groups are taken as the
-                        // same channel from other runs.
+                        // The first group of each cluster sets the channel order. The signals at
+                        // the same index of the matching algorithm in the other groups are taken
+                        // as the same channel from other runs; an algorithm that some group lacks
+                        // gives no channel.
                         var filGroup = grouplistGroup[y].FirstOrDefault();
                         if (filGroup == null) return;
                         for (int x = 0; x < filGroup.Algorithms.Count; x++)
                         {
-                            for (int i = 0; i < filGroup.Algorithms[x].DesSignals.Count; i++)
+                            var alg = filGroup.Algorithms[x];
+                            var sameAlgs = grouplistGroup[y].Skip(1).Select(g => g.Algorithms.Find(t => alg.IsSameParam(t))).ToList();
+                            if (sameAlgs.Contains(null)) continue;
+                            for (int i = 0; i < alg.DesSignals.Count; i++)
                             {
-                                var signal = filGroup.Algorithms[x].DesSignals[i];
+                                var signal = alg.DesSignals[i];
                                 if (signal.IsSignalStatusON() && !signal.IsInside())
                                 {
                                     var listSignal = new List<Signal>();
                                     listSignal.Add(signal);
-                                    for (int j = 1; j < grouplistGroup[y].Count; j++)
+                                    foreach (var sameAlg in sameAlgs)
                                     {
-                                        // Only the algorithm index is bounds-checked; the signal
-                                        // index i is assumed to exist in the matching algorithm.
-                                        if (x < grouplistGroup[y][j].Algorithms.Count)
-                                        {
-                                            listSignal.Add(grouplistGroup[y][j].Algorithms[x].DesSignals[i]);
-                                        }
+                                        listSignal.Add(sameAlg.DesSignals[i]);
                                     }
                                     signalList.Add(listSignal);
                                 }
@@ -479,6 +477,7 @@ namespace Algorithm
             {
                 return false;
             }
+            var matched = 0;
             for (var x = 0; x < group1.Algorithms.Count; x++)
             {
                 var sum = 0;
@@ -489,14 +488,13 @@ namespace Algorithm
                         sum++;
                     }
                 }
-                //算法不一致，删除，并判断剩余算法
-                if (sum == group2.Algorithms.Count)
+                //算法一致，计数
+                if (sum < group2.Algorithms.Count)
                 {
-                    group1.Algorithms.RemoveAt(x);
-                    x--;
+                    matched++;
                 }
             }
-            if (group1.Algorithms.Count == 0) return false;
+            if (matched == 0) return false;
             return true;
         }
         /// <summary>
