@@ -1642,6 +1642,7 @@ namespace Algorithm
                 m_LeftData = new float[yData.Length];
             }
 
+            Array.Clear(m_fltStrainRange, 0, m_fltStrainRange.Length);
             int validLength = 0;
             RainFlow.CalcDHRainFlow(yData.Length, yData,
                 true, m_fltStrainRange, m_fltStrainAve, ref validLength, m_LeftData);
