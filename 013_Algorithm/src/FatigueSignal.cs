@@ -498,7 +498,7 @@ namespace Algorithm
             float[] buffers = new float[nCount * 2];
             lstYData = new float[nCount];
             lstXData = new float[nCount];
-            Buffer.BlockCopy(buffer, iStart * 4, buffers, 0, (int)fileSize);
+            Buffer.BlockCopy(buffer, 0, buffers, 0, buffers.Length * 4);
             // Even indices are X values and odd indices are Y values of the same point.
             for (int i = 0; i < buffers.Length; i++)
             {
