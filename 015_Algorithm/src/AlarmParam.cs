@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 namespace Algorithm
@@ -78,8 +79,8 @@ namespace Algorithm
             if (m_Level1 != 1)
             {
                 element = node.OwnerDocument.CreateElement(XML_LEVEL1);
-                // ToString uses the current culture, and Load parses with the current culture too,
-                // so a file may not read back the same under another locale.
+                // Levels are written with the current culture; Load reads a decimal comma or a
+                // decimal point, so a file reads back the same under another locale.
                 element.InnerText = m_Level1.ToString();
                 node.AppendChild(element);
             }
@@ -108,10 +109,12 @@ namespace Algorithm
                     byte.TryParse(nodeValue, out m_AlarmType);
                     break;
                 case XML_LEVEL1:
-                    float.TryParse(nodeValue, out m_Level1);
+                    if (!float.TryParse(nodeValue, NumberStyles.Float, CultureInfo.CurrentCulture, out m_Level1))
+                        float.TryParse(nodeValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_Level1);
                     break;
                 case XML_LEVEL2:
-                    float.TryParse(nodeValue, out m_Level2);
+                    if (!float.TryParse(nodeValue, NumberStyles.Float, CultureInfo.CurrentCulture, out m_Level2))
+                        float.TryParse(nodeValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_Level2);
                     break;
             }
             return true;
