@@ -182,8 +182,10 @@ namespace Algorithm
                 int nFirstGetBytes = (int)(startbytespos % m_SaveBytes);
                 if (nFirstGetBytes != 0)
                 {
+                    nFirstGetBytes = m_SaveBytes - nFirstGetBytes;
                     offset += nFirstGetBytes;
                     databytesCount -= nFirstGetBytes;
+                    m_TotalbyteDataCount += nFirstGetBytes;
                 }
             }
 
@@ -191,9 +193,9 @@ namespace Algorithm
                 m_ChnData[i].Reset(databytesCount);
 
             bIsFirtst = true;
-            // This keeps the byte count before the cached record is completed. The tail copy below
+            // This keeps the end position of the data before the cached record is completed. The tail copy below
             // is measured from it.
-            nStartPos = databytesCount;
+            nStartPos = offset + databytesCount;
             if (m_UsedBufferSize > 0)
             {
                 //有缓存数据
@@ -264,6 +266,7 @@ namespace Algorithm
             bool bFound = false;
             long nSpentCount = 0;
             long nCyclePos = 0;
+            int nChnPos = 0;
             // One step of the cycle holds a record for each channel whose rate divides the step
             // index, in ascending-rate order. This scan counts records up to the unaligned start
             // to find the step where reading resumes.
@@ -277,6 +280,7 @@ namespace Algorithm
                     if (nSpentCount == nDisCount)
                     {
                         nCyclePos = nI;
+                        nChnPos = n;
                         bFound = true;
                         break;
                     }
@@ -290,7 +294,7 @@ namespace Algorithm
             int nPickGroup = 0;
             while (dataCount > 0)
             {
-                for (int n = 0; n < m_ValidChnCount; n++)
+                for (int n = nChnPos; n < m_ValidChnCount && dataCount > 0; n++)
                 {
                     if (nCyclePos % m_ValidChnSampleRates[n] != 0)
                         continue;
@@ -303,6 +307,7 @@ namespace Algorithm
                     dataCount--;
                 }
 
+                nChnPos = 0;
                 nCyclePos++;
                 // The step index wraps, so reading goes on across cycle boundaries.
                 if (nCyclePos == m_CyclePeriod)
