@@ -235,11 +235,11 @@ namespace Algorithm
                 return 0;
             }
 
-            // A single position entry covers the whole contiguous block. It records the requested
-            // count, which can be larger than the count read when the read stops short.
+            // A single position entry covers the whole contiguous block. It records the count
+            // actually read, which can be smaller than the requested count when the read stops short.
             DATAPOS pos = new DATAPOS();
             pos.nTotalDataPos = startPos;
-            pos.nPerDataCount = dataCount;
+            pos.nPerDataCount = nDataCount;
             lstPos.Add(pos);
 
             DataBuffer.InitialBufferInfo(nDataCount, ref lstYData, 0, ref lstXData, 0, isNeedX);
@@ -344,7 +344,7 @@ namespace Algorithm
 
             DATAPOS pos = new DATAPOS();
             pos.nTotalDataPos = startPos;
-            pos.nPerDataCount = dataCount;
+            pos.nPerDataCount = nDataCount;
             lstPos.Add(pos);
 
             return nDataCount;
