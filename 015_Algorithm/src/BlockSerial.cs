@@ -32,6 +32,11 @@ namespace Algorithm
         #region public void SetSerialType(int type)
         public void SetSerialType(int type)
         {
+            if (type != m_nSerialType)
+            {
+                Reset();
+            }
+
             m_nSerialType = type;
         }
         #endregion
