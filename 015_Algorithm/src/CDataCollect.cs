@@ -127,7 +127,7 @@ namespace Algorithm
             return new List<DATAPOS>{
                 new DATAPOS{
                     nTotalDataPos = 0,
-                    nPerDataCount = (int)m_nTotalDataCount
+                    nPerDataCount = m_nTotalDataCount
                 }
             };
         }
