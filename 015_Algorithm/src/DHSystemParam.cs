@@ -372,9 +372,11 @@ namespace Algorithm
         public DHSystemParam Clone()
         {
             // MemberwiseClone copies the references to m_Cameras and m_EIDCustomParamIDs, so the
-            // copy and the original share those two lists. Changing a list through one shows up in
-            // the other, while the int, bool and string fields are independent.
+            // copy gets its own two lists holding the same entries. The camera objects in them are
+            // still shared, while the int, bool and string fields are independent.
             DHSystemParam param = (DHSystemParam)this.MemberwiseClone();
+            param.m_Cameras = new List<Camera_SaveInfo>(m_Cameras);
+            param.m_EIDCustomParamIDs = new List<int>(m_EIDCustomParamIDs);
             return param;
         }
 
