@@ -155,7 +155,7 @@ namespace Algorithm
                 // Only the leading offset elements survive the grow; everything from offset onward
                 // comes back zeroed, so callers must rewrite the data region after this call.
                 // BlockCopy counts bytes, hence offset * 4 for float: offset 3 copies 12 bytes.
-                Buffer.BlockCopy(datas, 0, tempBuffer, 0, offset * 4);
+                Buffer.BlockCopy(datas, 0, tempBuffer, 0, Math.Min(datas.Length, offset) * 4);
                 datas = tempBuffer;
             }
         }
@@ -176,7 +176,7 @@ namespace Algorithm
                 double[] tempBuffer = new double[count + offset];
                 // Same rule as the float version, but with 8 bytes per double: offset 3 copies 24
                 // bytes. Elements past offset are zeroed, not kept.
-                Buffer.BlockCopy(datas, 0, tempBuffer, 0, offset * 8);
+                Buffer.BlockCopy(datas, 0, tempBuffer, 0, Math.Min(datas.Length, offset) * 8);
                 datas = tempBuffer;
             }
         }
@@ -436,11 +436,11 @@ namespace Algorithm
             }
 
             // Sizes the float X array for nRead items past xdataOffset. The loop then writes from
-            // index 0 through the temporary double array.
+            // xdataOffset onward through the temporary double array.
             CheckBuffer(nRead, ref lstXData, xdataOffset);
             for (int i = 0; i < nRead; i++)
             {
-                lstXData[i] = (float)lstXData1[i];
+                lstXData[xdataOffset + i] = (float)lstXData1[xdataOffset + i];
             }
 
             return nRead;
