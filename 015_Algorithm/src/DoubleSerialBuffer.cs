@@ -58,6 +58,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddMachineData(long totalDataPos, int perDataCount, double[] pData, int offset)
         {
+            if (totalDataPos < GetDataEndPos()) Reset();
             m_CycleBuffer.WriteData(perDataCount, pData, offset);
             AddDataPos(totalDataPos, perDataCount);
         }
@@ -82,6 +83,7 @@ namespace Algorithm
         {
             // Writes only a count with no sample values, yet positions are recorded the same way
             // as for real data.
+            if (totalDataPos < GetDataEndPos()) Reset();
             m_CycleBuffer.WriteData(perDataCount);
             AddDataPos(totalDataPos, perDataCount);
         }
