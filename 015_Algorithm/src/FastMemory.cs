@@ -52,7 +52,13 @@ namespace Algorithm
             }
             set
             {
-                this.m_JumpViewSize = value;
+                // 视图大小按分区大小对齐
+                this.m_JumpViewSize = value / IMapFactory.m_Partitionsize * IMapFactory.m_Partitionsize;
+
+                if (this.m_JumpViewSize < IMapFactory.m_Partitionsize)
+                {
+                    this.m_JumpViewSize = IMapFactory.m_Partitionsize;
+                }
             }
         }
 
