@@ -206,9 +206,9 @@ namespace Algorithm
             while (i < m_lstExtraFile.Count)
             {
                 tmpFile = m_lstExtraFile[i];
-                // The lower bound is strict, so a position exactly at the start of an extension
-                // file (nSeekPos == nLength) matches no file and falls through to -1.
-                if (nSeekPos > nLength && nSeekPos < nLength + tmpFile.Length)
+                // The lower bound is inclusive, so a position exactly at the start of an extension
+                // file (nSeekPos == nLength) belongs to that file.
+                if (nSeekPos >= nLength && nSeekPos < nLength + tmpFile.Length)
                 {
                     return i;
                 }
@@ -235,6 +235,7 @@ namespace Algorithm
             int nLenRead = 0;
             int nLenToRead = 0;
             byte[] tmpData = null;
+            Int64 nFileOffset = 0;
 
             //无扩展文件或数据未超出主文件时，直接调用底层读取函数
             if (m_lstExtraFile.Count == 0 || nSeekPos + nReadByteSize <= m_File.Length)
@@ -255,11 +256,16 @@ namespace Algorithm
                 //开始初始化为扩展文件
                 nIndex = 0;
             }
+            else
+            {
+                nFileOffset = nSeekPos - m_File.Length;
+                for (int i = 0; i < nIndex; i++)
+                    nFileOffset -= m_lstExtraFile[i].Length;
+            }
 
             nLenToRead = nReadByteSize - nLenRead;
-            // Each extension file is read from its start, so this only yields contiguous data when
-            // the range begins in the main file; a range starting inside an extension file still
-            // reads from offset 0 of that file.
+            // The first extension file read starts at nFileOffset and each later one is read from
+            // its start, so the data stays contiguous.
             for (int nFileId = nIndex; nFileId < this.m_lstExtraFile.Count; nFileId++)
             {
                 if (nLenToRead <= 0)
@@ -267,24 +273,25 @@ namespace Algorithm
 
                 FileStream tmpFile = m_lstExtraFile[nFileId];
                 int nRead;
-                // Reads at most what is still needed, or the whole extension file when it is
+                // Reads at most what is still needed, or the rest of the extension file when it is
                 // shorter; each file's length is cast to int, so one extension file must stay
                 // below 2 GB.
-                if (nLenToRead < tmpFile.Length)
+                if (nLenToRead < tmpFile.Length - nFileOffset)
                 {
                     tmpData = new byte[nLenToRead];
-                    tmpFile.Seek(0, SeekOrigin.Begin);
+                    tmpFile.Seek(nFileOffset, SeekOrigin.Begin);
                     nRead = tmpFile.Read(tmpData, 0, nLenToRead);
                 }
                 else
                 {
-                    tmpData = new byte[tmpFile.Length];
-                    tmpFile.Seek(0, SeekOrigin.Begin);
-                    nRead = tmpFile.Read(tmpData, 0, (int)tmpFile.Length);
+                    tmpData = new byte[tmpFile.Length - nFileOffset];
+                    tmpFile.Seek(nFileOffset, SeekOrigin.Begin);
+                    nRead = tmpFile.Read(tmpData, 0, (int)(tmpFile.Length - nFileOffset));
                 }
                 Buffer.BlockCopy(tmpData, 0, aData, nDataOffset + nLenRead, nRead);
                 nLenRead += nRead;
                 nLenToRead -= nRead;
+                nFileOffset = 0;
             }
             // The total may be less than nReadByteSize when the files run out.
             return nLenRead;
@@ -386,6 +393,7 @@ namespace Algorithm
                 this.m_File.Close();
                 this.m_File = null;
             }
+            DelExtraFile();
             if (m_JumpFile != null)
             {
                 this.m_JumpFile.Close();
@@ -549,7 +557,7 @@ namespace Algorithm
                 // Extension files are named base(digit).tm; they are added in the order
                 // Directory.GetFiles returns them, and that order sets how ReadAllData chains the
                 // data.
-                string pattern = @"\\[" + mainFileName + @"]\(\d\)[" + postFix + @"]";
+                string pattern = @"\\" + Regex.Escape(mainFileName) + @"\(\d\)" + Regex.Escape(postFix);
                 string extraFilePath="";
                 bool isExtraFileFind = false;
                 Regex regex = new Regex(pattern);
