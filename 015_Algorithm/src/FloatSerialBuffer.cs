@@ -71,11 +71,18 @@ namespace Algorithm
         /// <param name="offset"></param>
         public void AddMachineData(long totalDataPos, int perDataCount, float[] pData, int offset)
         {
-            // Data is written to the ring buffer before the position list is updated, and that
-            // write happens outside m_lock.
-            m_CycleBuffer.WriteData(perDataCount, pData, offset);
+            // Data is written to the ring buffer before the position list is updated, both
+            // under m_lock; data that jumps back clears the buffer before the write.
+            lock (m_lock)
+            {
+                if (totalDataPos < GetDataEndPos(false))
+                {
+                    Reset();
+                }
+                m_CycleBuffer.WriteData(perDataCount, pData, offset);
 
-            AddDataPos(totalDataPos, perDataCount);
+                AddDataPos(totalDataPos, perDataCount);
+            }
         }
 
         /// <summary>
@@ -106,9 +113,16 @@ namespace Algorithm
         {
             // Reserves space for perDataCount samples without content, so positions and
             // ring-buffer offsets stay aligned.
-            m_CycleBuffer.WriteData(perDataCount);
+            lock (m_lock)
+            {
+                if (totalDataPos < GetDataEndPos(false))
+                {
+                    Reset();
+                }
+                m_CycleBuffer.WriteData(perDataCount);
 
-            AddDataPos(totalDataPos, perDataCount);
+                AddDataPos(totalDataPos, perDataCount);
+            }
 
         }
 
@@ -541,20 +555,23 @@ namespace Algorithm
         {
             int offset, size;
 
-            if (!GetBufferOffset(readPos, out offset, out size))
-            {//找不到数据包的位置
-                Trace.WriteLine("CMachineData::GetBuffer Error \n");
-                return 0;
-            }
+            lock (m_lock)
+            {
+                if (!GetBufferOffset(readPos, out offset, out size))
+                {//找不到数据包的位置
+                    Trace.WriteLine("CMachineData::GetBuffer Error \n");
+                    return 0;
+                }
 
-            // A read is cut at the end of the range holding readPos. The caller must check the
-            // return value and read again from the next position.
-            if (size < dataCount)
-            {//读请求的数据超过了一个数据包的大小，用户应该注意size值的大小
-                dataCount = size;
-            }
+                // A read is cut at the end of the range holding readPos. The caller must check the
+                // return value and read again from the next position.
+                if (size < dataCount)
+                {//读请求的数据超过了一个数据包的大小，用户应该注意size值的大小
+                    dataCount = size;
+                }
 
-            return m_CycleBuffer.ReadData(offset, (int)dataCount, buffer, bufferOffset);
+                return m_CycleBuffer.ReadData(offset, (int)dataCount, buffer, bufferOffset);
+            }
         }
 
         /// <summary>
@@ -569,21 +586,26 @@ namespace Algorithm
         {           
             int offset, size;
 
-            if( !GetBufferOffset(readPos, out offset,out size))
-            {//找不到数据包的位置
-                Trace.WriteLine("CMachineData::GetBuffer Error \n");
-                return 0;
-            }
+            float[] pData;
+            long nret;
+            lock (m_lock)
+            {
+                if( !GetBufferOffset(readPos, out offset,out size))
+                {//找不到数据包的位置
+                    Trace.WriteLine("CMachineData::GetBuffer Error \n");
+                    return 0;
+                }
 
-            if ( size < dataCount)
-            {//读请求的数据超过了一个数据包的大小，用户应该注意size值的大小
-                dataCount = size;
-            }
+                if ( size < dataCount)
+                {//读请求的数据超过了一个数据包的大小，用户应该注意size值的大小
+                    dataCount = size;
+                }
 
-            // A temporary float buffer is read and then widened. buffer must have room for
-            // dataCount items starting at bufferOffset.
-            float[] pData = new float[dataCount];
-            long nret = m_CycleBuffer.ReadData(offset, (int)dataCount, pData, 0);
+                // A temporary float buffer is read and then widened. buffer must have room for
+                // dataCount items starting at bufferOffset.
+                pData = new float[dataCount];
+                nret = m_CycleBuffer.ReadData(offset, (int)dataCount, pData, 0);
+            }
             for(int i = 0;i < dataCount;i++)
             {
                 buffer[i + bufferOffset] = (double)pData[i];
