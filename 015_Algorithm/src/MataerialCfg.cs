@@ -93,7 +93,7 @@ namespace Algorithm
                 // MaterialID attribute through ToString, so the stored text must match int
                 // formatting, e.g. "7", not "07".
                 material.m_nID = ExtFun.ToInt((String)element.Attribute("MaterialID").Value);
-                material.m_IsInside = ExtFun.ToInt((String)element.Attribute("IsInside").Value);
+                material.m_IsInside = String.IsNullOrEmpty((String)element.Attribute("IsInside")) ? material.m_IsInside : ExtFun.ToInt((String)element.Attribute("IsInside").Value);
                 material.m_dbResistDraw = ExtFun.ToDouble((String)(element.Attribute("ResistDraw").Value));
                 m_lstMaterialInfo.Add(material);
             }
