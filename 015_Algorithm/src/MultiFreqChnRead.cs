@@ -54,6 +54,7 @@ namespace Algorithm
             // 96.
             long length;
             m_File.GetFileSize(out length);
+            length -= m_FileHeaderSize;
 
             long _uMinCyleEnd = length / (GetValidCountInCyclePeroid() * dataByteSize) * (GetValidCountInCyclePeroid() * dataByteSize);
             //当起始位置超过文件读取的范围
