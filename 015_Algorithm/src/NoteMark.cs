@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Media.Effects;
 using System.Xml.Linq;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 
 using ObdeVio;
@@ -78,9 +79,9 @@ namespace Algorithm
             // One builder is reused for every pair, so it must be cleared before each value. Each
             // entry is written as comma-separated parts, for example "12.5,7".
             info.Length = 0;
-            info.Append(m_dpCoordValue.x.ToString());
+            info.Append(m_dpCoordValue.x.ToString(CultureInfo.InvariantCulture));
             info.Append(",");
-            info.Append(m_dpCoordValue.y.ToString());
+            info.Append(m_dpCoordValue.y.ToString(CultureInfo.InvariantCulture));
             ObdeVio.ExtFun.AddChild(node, NOTEDPVALUE, info.ToString());
 
             info.Length = 0;
@@ -90,25 +91,25 @@ namespace Algorithm
             ObdeVio.ExtFun.AddChild(node, NOTEIPPELS, info.ToString());
 
             info.Length = 0;
-            info.Append(m_dpRelative.x.ToString());
+            info.Append(m_dpRelative.x.ToString(CultureInfo.InvariantCulture));
             info.Append(",");
-            info.Append(m_dpRelative.y.ToString());
+            info.Append(m_dpRelative.y.ToString(CultureInfo.InvariantCulture));
             ObdeVio.ExtFun.AddChild(node, NOTEDPRELATIVE, info.ToString());
 
             info.Length = 0;
-            info.Append(m_bSize.Width.ToString());
+            info.Append(m_bSize.Width.ToString(CultureInfo.InvariantCulture));
             info.Append(",");
-            info.Append(m_bSize.Height.ToString());
+            info.Append(m_bSize.Height.ToString(CultureInfo.InvariantCulture));
             ObdeVio.ExtFun.AddChild(node, NOTESIZE, info.ToString());
 
             info.Length = 0;
-            info.Append(m_NoteArea.X.ToString());
+            info.Append(m_NoteArea.X.ToString(CultureInfo.InvariantCulture));
             info.Append(",");
-            info.Append(m_NoteArea.Y.ToString());
+            info.Append(m_NoteArea.Y.ToString(CultureInfo.InvariantCulture));
             info.Append(",");
-            info.Append(m_NoteArea.Width.ToString());
+            info.Append(m_NoteArea.Width.ToString(CultureInfo.InvariantCulture));
             info.Append(",");
-            info.Append(m_NoteArea.Height.ToString());
+            info.Append(m_NoteArea.Height.ToString(CultureInfo.InvariantCulture));
             ObdeVio.ExtFun.AddChild(node, NOTEAREA, info.ToString());
             ObdeVio.ExtFun.AddChild(node, BLOCATION, m_bLocation);
         }
@@ -144,11 +145,11 @@ namespace Algorithm
                     switch (i)
                     {
                         case 0:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_dpCoordValue.x = Value;
                             break;
                         case 1:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_dpCoordValue.y = Value;
                             break;
                     }
@@ -189,11 +190,11 @@ namespace Algorithm
                     switch (i)
                     {
                         case 0:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_dpRelative.x = Value;
                             break;
                         case 1:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_dpRelative.y = Value;
                             break;
                     }
@@ -211,11 +212,11 @@ namespace Algorithm
                     {
                         case 0:
                             // The parsed double is narrowed to float to match SizeF.
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_bSize.Width = (float)Value;
                             break;
                         case 1:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_bSize.Height = (float)Value;
                             break;
                     }
@@ -234,19 +235,19 @@ namespace Algorithm
                     switch (i)
                     {
                         case 0:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_NoteArea.X = (float)Value;
                             break;
                         case 1:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_NoteArea.Y = (float)Value;
                             break;
                         case 2:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_NoteArea.Width = (float)Value;
                             break;
                         case 3:
-                            if (double.TryParse(strlist[i], out Value))
+                            if (double.TryParse(strlist[i], NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
                                 m_NoteArea.Height = (float)Value;
                             break;
                     }
