@@ -25,6 +25,7 @@ namespace Algorithm
             IntPtr structPtr = Marshal.AllocHGlobal(size);  // 分配内存空间  
             try                                               // 转换.　  
             {
+                Marshal.Copy(new byte[size], 0, structPtr, size);   // 清零内存
                 Marshal.Copy(bytes, offset, structPtr, count);      // 复制信息　  
                 obj = Marshal.PtrToStructure(structPtr, type);  // 转换结构　  
             }
