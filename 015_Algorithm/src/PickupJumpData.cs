@@ -219,9 +219,9 @@ namespace Algorithm
 				{
 					i++;
 				}
-				// The count is estimated from the whole units of time between the last timestamp
+				// The count is estimated from the whole window lengths between the last timestamp
 				// and the current window end.
-				i += (int)(num2 - m_OnceJumpData.Time);
+				i += (int)((num2 - m_OnceJumpData.Time) / timeOffset);
 				if (i < 0)
 				{
 					Trace.WriteLine("PickJumpData Error");
