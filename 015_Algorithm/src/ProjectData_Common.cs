@@ -181,11 +181,15 @@ namespace Algorithm
 		{
 			// Orders spans by position; touching spans (one ends where the next starts) count as
 			// earlier. Overlapping spans compare equal, so List.Sort gives them no defined order.
-			if (startEnd1.m_EndTime <= startEnd2.m_StartTime)
+			if (startEnd1.m_StartTime == startEnd2.m_StartTime && startEnd1.m_EndTime == startEnd2.m_EndTime)
+			{
+				return 0;
+			}
+			else if (startEnd1.m_EndTime <= startEnd2.m_StartTime)
 			{
 				return -1;
 			}
-			else if (startEnd1.m_StartTime > startEnd2.m_EndTime)
+			else if (startEnd1.m_StartTime >= startEnd2.m_EndTime)
 			{
 				return 1;
 			}
