@@ -942,14 +942,13 @@ namespace Algorithm
 
             // 用户上一次选择的工程项目路径
             xmlNew = node.OwnerDocument.CreateElement(Xml_UserSelectProjectPath);
-            // ToString on a null string throws a NullReferenceException, so this path must be set
-            // before Save is called. The same applies to the cursor path below.
-            xmlNew.InnerText = this.m_UserSelectProjectPath.ToString();
+            // An unset path is written as an empty element. The same applies to the cursor path below.
+            xmlNew.InnerText = this.m_UserSelectProjectPath;
             node.AppendChild(xmlNew);
 
             // 游标数据保存路径
             xmlNew = node.OwnerDocument.CreateElement(Xml_CursorDataSavePath);
-            xmlNew.InnerText = this.m_CursorDataSavePath.ToString();
+            xmlNew.InnerText = this.m_CursorDataSavePath;
             node.AppendChild(xmlNew);
         }
 
