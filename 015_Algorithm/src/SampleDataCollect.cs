@@ -748,9 +748,8 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static long CalInvalidRangeCount(List<InvalidDataPos> lstInfo, long nCheckPos)
         {
-            // A list with a single gap always returns 0. At least two entries are needed before
-            // the binary search runs.
-            if (lstInfo.Count <= 1)
+            // An empty list returns 0. Otherwise the binary search runs.
+            if (lstInfo.Count == 0)
             {
                 return 0;
             }
@@ -1048,7 +1047,7 @@ namespace Algorithm
 
             //先生成无数据区域集合
             List<DATAPOS> lstData;
-            GetInvalidRangeInfo(fltSourceSampleFreq, (long)(dbStart * fltSourceSampleFreq), (long)(dbEnd * fltSourceSampleFreq), out lstData);
+            GetInvalidRangeInfo(fltSourceSampleFreq, (long)(dbStart * fltSourceSampleFreq), (long)(dbEnd * fltSourceSampleFreq) - (long)(dbStart * fltSourceSampleFreq), out lstData);
 
             long nStart = (long)(dbStart * fltSourceSampleFreq);
             long nStopData = (long)Math.Ceiling(fltSourceSampleFreq * dbEnd);
@@ -1490,6 +1489,7 @@ namespace Algorithm
                     Start_End tmpTmpData = lstTmp[i];
                     tmpTmpData.m_StartTime = tmpTmpData.m_StartTime - nDelTime;
                     tmpTmpData.m_EndTime = tmpTmpData.m_EndTime - nDelTime;
+                    lstTmp[i] = tmpTmpData;
                 }
             }
             if (tmpPosList != null && tmpPosList.Count > 0)
@@ -1558,7 +1558,7 @@ namespace Algorithm
             InvalidDataPos tmpPos;
 
             List<DATAPOS> lstData;
-            GetInvalidRangeInfo(fltSampleFreq, nStart, nEnd, out lstData);
+            GetInvalidRangeInfo(fltSampleFreq, nStart, nEnd - nStart, out lstData);
 
             for (i = 0; i < lstData.Count; i++)
             {
@@ -1960,7 +1960,7 @@ namespace Algorithm
                     else
                     {
                         // Here the gap straddles Pos, so only the part before Pos is taken off.
-                        nPos -= lstData[i].nTotalDataPos + lstData[i].nPerDataCount - Pos;
+                        nPos -= Pos - lstData[i].nTotalDataPos;
                     }
                 }
                 return nPos;
@@ -1986,7 +1986,7 @@ namespace Algorithm
                 }
                 if (tmpData.nTotalDataPos + tmpData.nPerDataCount > Pos)
                 {
-                    nPos -= tmpData.nTotalDataPos + tmpData.nPerDataCount - Pos;
+                    nPos -= Pos - tmpData.nTotalDataPos;
                     continue;
                 }
                 nPos -= tmpData.nPerDataCount;
