@@ -22,16 +22,10 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetModalParam(Algorithm.ModalParam modalParam)
         {
-            // Live signals keep modal parameters in the attributes and stored signals keep them in
-            // the header. Only one copy changes here, while SetMeasureNo writes to both.
-            if (IsRealTime())
-            {
-                this.m_SignalAttri.m_ModalParam = modalParam;
-            }
-            else
-            {
-                this.m_Header.m_ModalParam = modalParam;
-            }
+            // Both copies are written, like SetMeasureNo, so the getters, which read the
+            // attributes, return the new parameters whatever the signal's mode.
+            this.m_SignalAttri.m_ModalParam = modalParam;
+            this.m_Header.m_ModalParam = modalParam;
             FireModalParamChanged();
         }
 
