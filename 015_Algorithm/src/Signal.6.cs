@@ -318,11 +318,11 @@ namespace Algorithm
             }
             else
             {
-                // This loop runs from start up to count and writes lstXData[i] directly, unlike
-                // the time branch, which writes from slot zero.
-                for (long i = start; i < count; i++)
+                // This loop writes count index values from slot zero, labelling sample start + i
+                // as start + i + 1, like the time branch.
+                for (long i = 0; i < count; i++)
                 {
-                    lstXData[i] = i + 1;
+                    lstXData[i] = start + i + 1;
                 }
             }
             return count;
