@@ -150,7 +150,7 @@ namespace Algorithm
             int sampleCount = 0;
             FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             stream.Seek(1024, SeekOrigin.Begin);
-            long length = stream.Length - 1024;
+            long length = Math.Max(0L, stream.Length - 1024);
 
             int nOneDataBytes = 8;
             int nBlockLength = nOneDataBytes * 1024;
