@@ -373,9 +373,8 @@ namespace Algorithm
                 catch (Exception exception)
                 {
                     WriteLog(exception.Message + exception.StackTrace, LogLevel.Error);
-                    // A failed write is only logged, and it returns the same next index as a
-                    // successful one.
-                    return (blockIndex + 1);
+                    // A failed write is logged and returns 0, like the other failures.
+                    return 0L;
                 }
             }
             return (blockIndex + 1);
