@@ -80,15 +80,16 @@ namespace Algorithm
                 //插入时间,并写统计数据,更新nindex以后的时间
                 for (int j = nPosFind; j < lstPos.Count; j++)
                 {
-                    // The read uses the previous slot's index and real index, and the write uses
-                    // the current slot's, so the value read is the one being displaced by the
-                    // write that follows.
-                    ReadStaticData(find.m_InstantIndex, find.m_RealIndex, 1, out tempData);
+                    // The read and the write both use the current slot, so the value read is the
+                    // one being displaced by the write that follows.
                     find = lstPos[j];
-                    WriteStaticData(find.m_RealIndex, find.m_InstantIndex, pos, buffer, bytesCount);
-                    // The displaced payload and position become the pending record for the next
-                    // slot.
-                    buffer = tempData;
+                    ReadStaticData(find.m_InstantIndex, find.m_RealIndex, 1, out tempData);
+                    WriteStaticData(find.m_RealIndex, instantIndex, pos, buffer, bytesCount);
+                    // The displaced payload, read after its 8-byte tag, and its position become the
+                    // pending record for the next slot.
+                    buffer = new byte[bytesCount];
+                    Buffer.BlockCopy(tempData, 8, buffer, 0, bytesCount);
+                    instantIndex = find.m_InstantIndex;
                     pos = find.m_Pos;
                 }
 
