@@ -274,7 +274,7 @@ namespace Algorithm
                         Buffer.BlockCopy(m_JumpOneData, 0, m_JumpTmp, 0, 4 * 2);
                         // The file position is the point's start plus 8 bytes for each slot before
                         // this channel.
-                        m_FileProxy.ReadData(JumpCountToByte(jumpData[i].nIndex) + SingleJumpShareCountToByte(offsetIndex), m_JumpTmp, 0, m_JumpTmp.Length);
+                        m_FileProxy.WriteData(JumpCountToByte(jumpData[i].nIndex) + SingleJumpShareCountToByte(offsetIndex), m_JumpTmp, 0, m_JumpTmp.Length);
 
                     }
                     // The return value is the index after the last entry. An empty array throws
@@ -566,8 +566,12 @@ namespace Algorithm
                     high = middle - 1;
                     continue;
                 }
-                // Reading middle+1 at or past the stored data fails in GetDataByPos, which ends
-                // the search with false.
+                // The last sample has no following sample, so only an exact match on it counts
+                // as found.
+                if (middle + 1 >= totalDataCount)
+                {
+                    return timeValue == fristval;
+                }
                 if (!GetDataByPos(middle + 1, out lastVal))
                 {
                     return false;
@@ -652,12 +656,12 @@ namespace Algorithm
                 return 0;
             }
 
-            data = new float[dataByteCount * m_DataByteSize / 4];
+            data = new float[dataByteCount / 4];
 
-            Buffer.BlockCopy(readData, 0, data, 0, m_DataByteSize * dataByteCount);
+            Buffer.BlockCopy(readData, 0, data, 0, data.Length * 4);
 
 
-            return dataByteCount;
+            return dataByteCount / m_DataByteSize;
         }
         /// <summary>
         /// 读取连续采样数据。
@@ -683,13 +687,13 @@ namespace Algorithm
                 return 0;
             }
 
-            data = new double[dataByteCount * m_DataByteSize / 8];
+            data = new double[dataByteCount / 8];
 
 
-            Buffer.BlockCopy(readData, 0, data, 0, m_DataByteSize * dataByteCount);
+            Buffer.BlockCopy(readData, 0, data, 0, data.Length * 8);
 
 
-            return dataByteCount;
+            return dataByteCount / m_DataByteSize;
         }
     }
 }
