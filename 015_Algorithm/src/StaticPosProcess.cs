@@ -150,6 +150,7 @@ namespace Algorithm
             bool bEndMax = false;
             long prevPos = 0;
             long readEnd = 0;
+            long lastBlockEnd = 0;
             int i = 0;
             //先找到开始位置，再找第一个超出结束位置的块
             for (i = 0; i < m_lstDataPos.Count; ++i)
@@ -158,6 +159,7 @@ namespace Algorithm
                 {
                     continue;
                 }
+                lastBlockEnd = m_lstDataPos[i].m_RealIndex;
                 if (bRet)
                 {
                     // After the start is found, entries at or before end are skipped; the first
@@ -201,7 +203,7 @@ namespace Algorithm
                 //当前BlockNumber已没有结束位置，取最后一个
                 if (!bEndMax)
                 {
-                    readEnd = m_lstDataPos[m_lstDataPos.Count - 1].m_RealIndex;
+                    readEnd = lastBlockEnd;
                 }
 
                 // The operator turns each coarse index into an exact read position, looking
