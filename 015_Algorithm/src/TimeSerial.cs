@@ -511,13 +511,13 @@ public class TimeSerial
             {
                 for (int dataIndex = 0; dataIndex < totalDataCount; dataIndex++)
                 {
-                    if (!extData && starttime <= data[dataIndex + offset])
+                    if (!extData && starttime <= data[dataIndex])
                     {
                         startpos = pos.nTotalDataPos + dataCount + dataIndex;
                         extData = true;
                     }
 
-                    if (endtime >= data[dataIndex + offset])
+                    if (endtime >= data[dataIndex])
                     {
                         endpos = pos.nTotalDataPos + dataCount + dataIndex;
                     }
@@ -831,9 +831,8 @@ public class TimeSerial
             DataBuffer.InitialBufferInfo(0, ref lstYData, ydataOffset, ref lstxData, xdataOffset, bNeedX);
             return 0;
         }
-        // This overload always takes its ranges and values from m_DoubleSerialBuffer, whatever
-        // m_nDataType is.
-        m_DoubleSerialBuffer.GetDataList(dataPos, dataCount, out lstPos);
+        // Ranges and values come from the buffer that m_nDataType selects.
+        lstPos = GetDataList(dataPos, dataCount);
         int offset = 0;
 
         Int64 readCount = 0;
@@ -851,8 +850,16 @@ public class TimeSerial
         offset = 0;
         for (int index = 0; index < lstPos.Count; index++)
         {
-            m_DoubleSerialBuffer.GetBuffer(lstPos[index].nTotalDataPos, lstPos[index].nPerDataCount,
-                lstYData, offset + ydataOffset);
+            if (m_nDataType == 0)
+            {
+                m_SerialBuffer.GetBuffer(lstPos[index].nTotalDataPos, lstPos[index].nPerDataCount,
+                    lstYData, offset + ydataOffset);
+            }
+            else
+            {
+                m_DoubleSerialBuffer.GetBuffer(lstPos[index].nTotalDataPos, lstPos[index].nPerDataCount,
+                    lstYData, offset + ydataOffset);
+            }
             if (bNeedX)
             {
                 if (m_bExistXData)
