@@ -48,7 +48,11 @@ namespace Algorithm
                          // Entry pos lies at byte 64 + 8 * pos, e.g. entry 3 at byte 88.
                          this.m_FileTime.Seek(64 + pos * 8, SeekOrigin.Begin);
                          aData = new Byte[8];
-                         m_FileTime.Read(aData, 0, aData.Length);
+                         if (m_FileTime.Read(aData, 0, aData.Length) < aData.Length)
+                         {
+                             time = DateTime.Now;
+                             return false;
+                         }
                          time = DateTime.FromBinary(BitConverter.ToInt64(aData, 0));
                          // File-read times are converted to local time; mode 1 times are not.
                          time = time.ToLocalTime();
