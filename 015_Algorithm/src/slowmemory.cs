@@ -135,8 +135,11 @@ namespace Algorithm
              GetPosSize(ref remainder, ref nSeekPos, ref nSaveByteSize); 
              FileMappingHelper.GetHighLow(nSeekPos, ref h_nSeekHigh, ref l_nSeekLow); 
              source = FileMappingHelper.MapViewOfFile(ptr, h_nSeekHigh, l_nSeekLow, (uint)nSaveByteSize); 
-             // The view is used without checking it against IntPtr.Zero, and true is returned
-             // whatever the copy did.
+             if (source == IntPtr.Zero) 
+             { 
+                 return false; 
+             } 
+             // Once the view is mapped, true is returned whatever the copy did.
              ProcessStoreData.WriteBytesToPointer(aData, nDataOffset, source, remainder, nSaveByteSize - remainder); 
              FileMappingHelper.FlushViewOfFile(source, (uint)nSaveByteSize); 
              FileMappingHelper.UnmapViewOfFile(source); 
@@ -153,6 +156,10 @@ namespace Algorithm
              GetPosSize(ref remainder, ref nSeekPos, ref nSaveByteSize); 
              FileMappingHelper.GetHighLow(nSeekPos, ref h_nSeekHigh, ref l_nSeekLow); 
              dest = FileMappingHelper.MapViewOfFile(ptr, h_nSeekHigh, l_nSeekLow, (uint)nSaveByteSize);
+             if (dest == IntPtr.Zero) 
+             { 
+                 return false; 
+             } 
              ProcessStoreData.WritePointerToPointer(source, nDataOffset, dest, remainder, nSaveByteSize - remainder); 
              FileMappingHelper.FlushViewOfFile(dest, (uint)nSaveByteSize); 
              FileMappingHelper.UnmapViewOfFile(dest); 
