@@ -390,6 +390,8 @@ namespace Algorithm
                 m_AESaveSetParam.Clone();
             out_Algorithm.m_FileSuffix = m_FileSuffix;
             out_Algorithm.m_FileName = m_FileName;
+            out_Algorithm.m_PosFileSuffix = m_PosFileSuffix;
+            out_Algorithm.m_PosFileName = m_PosFileName;
             out_Algorithm.PrepareAlgModule(false, true);
             out_Algorithm.CreateOrOpenFile(directory, isNew);
 
