@@ -385,8 +385,8 @@ namespace Algorithm
                     int blockCount = (int)lstPos[p].nPerDataCount;
                     // Sample 0 of a block has no earlier sample in this buffer. The very first
                     // sample after a reset is always skipped, because nothing is stored before it.
-                    // Sample 0 of any block but the first is always skipped, so no crossing is
-                    // ever reported across a gap between blocks.
+                    // Sample 0 of any block but the first is skipped unless it directly follows
+                    // the stored last value, so no crossing is ever reported across a gap between blocks.
                     for (int s = 0; s < blockCount; s++)
                     {
                         if (s == 0)
@@ -396,7 +396,7 @@ namespace Algorithm
                                 m_IsFirstTime = false;
                                 continue;
                             }
-                            if (p != 0) continue;
+                            if (p != 0 && !(m_DataValue.IsSetPos() && m_DataValue.m_Pos + 1L == blockPos)) continue;
                         }
                         long dataPos = blockPos + s;
                         int index = dataOffset + s;
