@@ -89,12 +89,12 @@ namespace Algorithm
         {
             StringBuilder sb = new StringBuilder();
 
-            // Values are written without escaping, so a name containing '<' or '&' yields XML that
-            // Import cannot load back; Import expects this single-root shape.
+            // Text values are escaped so that Import can load them back; Import expects this
+            // single-root shape.
             sb.Append("<Content>");
-            sb.AppendFormat("<{0}>{1}</{0}>", "ActivityID", this.ActivityID);
-            sb.AppendFormat("<{0}>{1}</{0}>", "ActivityName", this.ActivityName);
-            sb.AppendFormat("<{0}>{1}</{0}>", "MathType", MathType);
+            sb.AppendFormat("<{0}>{1}</{0}>", "ActivityID", System.Security.SecurityElement.Escape(this.ActivityID));
+            sb.AppendFormat("<{0}>{1}</{0}>", "ActivityName", System.Security.SecurityElement.Escape(this.ActivityName));
+            sb.AppendFormat("<{0}>{1}</{0}>", "MathType", System.Security.SecurityElement.Escape(MathType));
             sb.AppendFormat("<{0}>{1}</{0}>", "Left", this.Left);
             sb.AppendFormat("<{0}>{1}</{0}>", "Top", this.Top);
             sb.Append("</Content>");
