@@ -111,8 +111,7 @@ namespace Algorithm
             algorithmActivity.DesingerCanvas = canvas;
 
             m_canvas = canvas;
-            // The handler uses m_canvas, so a connector started from any block goes to the canvas
-            // passed to the latest CreateActivity call.
+            // The handler uses the canvas of the block the connector is started from.
             inputOutputConnectorStrategy.PositionSelected += new Action<Activity, Position>(StartCorrectConnector);
             activity = algorithmActivity;
             canvas.AddActivity(activity);
@@ -180,7 +179,8 @@ namespace Algorithm
             Point point = activity.GetPoint(p);
             // The mouse is captured so the new arrow follows the pointer until it is released on a
             // target.
-            Connector connector = (Connector)m_canvas.CoreService.OnCreateConnector(connectorFactory, new ConnectorEndpoint(activity, p), point);
+            DesignerCanvas canvas = (DesignerCanvas)((AlgorithmActivity)activity).DesingerCanvas;
+            Connector connector = (Connector)canvas.CoreService.OnCreateConnector(connectorFactory, new ConnectorEndpoint(activity, p), point);
             connector.CaptureMouse();
         }
 
