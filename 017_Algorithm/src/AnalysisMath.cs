@@ -821,32 +821,38 @@ namespace Algorithm
                 Group.AppendChild(signalTime);
                 _Node.AppendChild(Group);
             }
-            // FFT writes two Param children in a fixed order: the selection first, then the
+            // FFT writes up to two Param children in a fixed order: the selection first, then the
             // algorithm settings. LoadGroupParam reads them back by position, nodes[0] and then
             // nodes[1].
-            if (FFTGroup.m_StaticSelParam != null || FFTGroup.m_StaticAlgParam != null)
+            if (FFTGroup.m_StaticSelParam != null)
             {
                 XmlElement Group = _Doc.CreateElement("Group");
                 Group.SetAttribute(XML_GROUPTYPE, 4.ToString());
                 XmlElement parameter = _Doc.CreateElement(XML_PARAM);
                 FFTGroup.m_StaticSelParam.Save(parameter);
                 Group.AppendChild(parameter);
-                XmlElement parameter1 = _Doc.CreateElement(XML_PARAM);
-                FFTGroup.m_StaticAlgParam.SaveAlgParam(parameter1);
-                Group.AppendChild(parameter1);
+                if (FFTGroup.m_StaticAlgParam != null)
+                {
+                    XmlElement parameter1 = _Doc.CreateElement(XML_PARAM);
+                    FFTGroup.m_StaticAlgParam.SaveAlgParam(parameter1);
+                    Group.AppendChild(parameter1);
+                }
                 _Node.AppendChild(Group);
             }
             // HP uses the same two-child layout as FFT.
-            if (HPGroup.m_StaticSelParam != null || HPGroup.m_StaticAlgParam != null)
+            if (HPGroup.m_StaticSelParam != null)
             {
                 XmlElement Group = _Doc.CreateElement("Group");
                 Group.SetAttribute(XML_GROUPTYPE, 32.ToString());
                 XmlElement parameter = _Doc.CreateElement(XML_PARAM);
                 HPGroup.m_StaticSelParam.Save(parameter);
                 Group.AppendChild(parameter);
-                XmlElement parameter1 = _Doc.CreateElement(XML_PARAM);
-                HPGroup.m_StaticAlgParam.SaveAlgParam(parameter1);
-                Group.AppendChild(parameter1);
+                if (HPGroup.m_StaticAlgParam != null)
+                {
+                    XmlElement parameter1 = _Doc.CreateElement(XML_PARAM);
+                    HPGroup.m_StaticAlgParam.SaveAlgParam(parameter1);
+                    Group.AppendChild(parameter1);
+                }
                 _Node.AppendChild(Group);
             }
             if (ImpersonateGroup.m_StaticParam != null)
