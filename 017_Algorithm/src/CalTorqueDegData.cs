@@ -37,8 +37,8 @@ namespace Algorithm
             {
                 return false;
             }
-            // Only timeTorque is cleared, so new grid times are appended after whatever the caller
-            // left in time.
+            // Both outputs are cleared, so the grid times and torque values stay paired.
+            time.Clear();
             timeTorque.Clear();
             double ave_torque = 0, time_position = startTime, y0 = degSpeed.First(), x0 = timeValue[0], y1 = degSpeed[0], i, t;
             int index = 0;
