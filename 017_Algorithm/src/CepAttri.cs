@@ -34,7 +34,7 @@ namespace Algorithm
             // unchanged.
             if (ChildNode != null)
             {
-                m_WindowParam.Load(node);
+                m_WindowParam.Load(ChildNode);
             }
 
             base.LoadSignalAttri(node);
