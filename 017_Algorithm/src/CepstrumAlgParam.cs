@@ -121,7 +121,7 @@ namespace Algorithm
             // m_WindowParam keeps its current values.
             XmlNode elem = node.SelectSingleNode("WindowParam");
             if (elem != null)
-                m_WindowParam.Load(node);
+                m_WindowParam.Load(elem);
         }
 
         #endregion
