@@ -871,12 +871,12 @@ namespace Algorithm
             node.GetValue(XML_DUPNAME, ref m_strDupFileName);
             node.GetValue(XML_IDUPNAME, ref m_strIDupFileName);
 
-            // This only checks for the CepstrumAlgParam child. The parameters themselves are read
-            // from node, matching how ReadAlgParamEx is given node.
+            // The parameters are read from the CepstrumAlgParam child, where SaveAlgorithm
+            // writes them.
             XmlNode algparamele = node.SelectSingleNode("CepstrumAlgParam");
             if (algparamele != null)
             {
-                m_algParam.ReadAlgParamEx(node);
+                m_algParam.ReadAlgParamEx(algparamele);
             }
             base.LoadDHAlgorithm(node, strDirectory, bNew, bOnLine);
         }
