@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 
 
 namespace Algorithm
@@ -41,8 +42,8 @@ namespace Algorithm
 
               element = (XmlElement)node.OwnerDocument.CreateElement(XML_VALVEVALUE); 
               node.AppendChild(element);
-              // The value is written with the current culture's number format, which LoadAlgParam
-              // reads back with the same culture.
+              // The value is written with the current culture's number format; LoadAlgParam reads
+              // either a decimal comma or a decimal point.
               element.InnerText = m_fltValveValue.ToString();
 
 
@@ -58,7 +59,10 @@ namespace Algorithm
               {
                   // If parsing fails, TryParse sets the value to 0 rather than keeping the
                   // previous one.
-                  float.TryParse(xmlnode.InnerText, out m_fltValveValue);
+                  if (!float.TryParse(xmlnode.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out m_fltValveValue))
+                  {
+                      float.TryParse(xmlnode.InnerText.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_fltValveValue);
+                  }
               }
               return;
         }
