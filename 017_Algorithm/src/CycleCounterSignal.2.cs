@@ -79,7 +79,7 @@ namespace Algorithm
             lstPos = new List<DATAPOS>();
             // The start and count are stored as given in these fields, and this entry is replaced
             // if the base reader is used.
-            lstPos.Add(new DATAPOS(){nPerDataCount = iStart, nTotalDataPos = iCount});
+            lstPos.Add(new DATAPOS(){nPerDataCount = iCount, nTotalDataPos = iStart});
             lstYData = new List<float[]>();
             lstXData = new List<float[]>();
 
