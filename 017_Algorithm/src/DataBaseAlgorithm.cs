@@ -441,8 +441,9 @@ namespace Algorithm
         private void StartCleanDB(object sender, ElapsedEventArgs es)
         {
             // The row count to keep is one day of samples. At the default 1024 Hz this is 86400 *
-            // 1024 = 88,473,600. The int product stays in range only while freq is at most 24855.
-            SignalDbHelper.CleanBridgeTable(m_strEquipToTblHeaderName, 24 * 60 * 60 * freq);
+            // 1024 = 88,473,600. The product is computed as long and capped at int.MaxValue.
+            long keepCount = 24L * 60 * 60 * freq;
+            SignalDbHelper.CleanBridgeTable(m_strEquipToTblHeaderName, (int)Math.Min(keepCount, int.MaxValue));
         }
 
         /// <summary>
