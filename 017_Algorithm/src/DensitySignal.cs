@@ -120,7 +120,7 @@ namespace Algorithm
       }
       // Overwrites the value at index nBins - iStart with fltMax exactly, so accumulated rounding
       // of i * tick never leaves the top edge short of the upper limit.
-      if ((nBins - iStart) < nCount)
+      if (iStart <= nBins && (nBins - iStart) < nCount)
       {
         pXData[nBins - iStart] = fltMax;
       }
