@@ -181,14 +181,14 @@ namespace Algorithm
             m_IsConsiderLink = isConsiderLink;
             m_ilookupSignal = _ilookupSignal;
             m_DensityGroup = _DensityGroup as DensityGroup;
-            // The copy taken at open is later compared with the live parameters in IsNeedSet. This
-            // runs before the null check below, so a group that is not a DensityGroup throws here
-            // rather than closing the window.
-            m_CloneParam = (DensityAlgParam)m_DensityGroup.m_AlgParam.Clone();
+            // The copy taken at open is later compared with the live parameters in IsNeedSet. A
+            // group that is not a DensityGroup leaves no copy and closes the window below.
+            m_CloneParam = m_DensityGroup != null ? (DensityAlgParam)m_DensityGroup.m_AlgParam.Clone() : null;
 
-            if (_DensityGroup != null && _ilookupSignal != null)
+            if (m_DensityGroup != null && _ilookupSignal != null)
             {
                 InitLoad();
+                DelEvent();
                 AddEvent();
                 InitChat();
             }
