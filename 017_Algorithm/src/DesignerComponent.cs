@@ -137,6 +137,7 @@ namespace Algorithm
         void DesignerComponent_Loaded(object sender, RoutedEventArgs e)
         {
             SyncLinkFromContent();
+            m_loadXml = null;
             if (m_designer != null)
             {
                 m_designer.Init();
@@ -159,7 +160,7 @@ namespace Algorithm
                 return;
             SyncLinkFromContent();
             // Cleared only after a successful replay here; when loading was deferred, the pending
-            // XML stays set and is applied again on each later Loaded event.
+            // XML is applied once by the next Loaded event and then cleared.
             m_loadXml = null;
         }
 
