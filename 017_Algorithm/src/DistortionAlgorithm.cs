@@ -869,9 +869,9 @@ namespace Algorithm
                 GetNeedData(yData, out yTemp);
                 yValue = GetYData(yTemp);
                 yData = null;
-                // The x value comes from the newest buffer index, not from nBlockIndex. Every
-                // block processed in one call therefore gets the same x.
-                xValue = GetXData(nMaxBufBlockIndex);
+                // The x value comes from nBlockIndex, so every block processed in one call gets
+                // its own x.
+                xValue = GetXData(nBlockIndex);
                 SaveData(0, nBlockIndex, yValue, xValue);
             }
             // The next call resumes after the newest block seen, even if some blocks were skipped
