@@ -257,7 +257,7 @@ namespace Algorithm
                             // IndexOutOfRangeException.
                             if ((funStr[i] == ')'))
                             {
-                                if (i - (allIndex + funName.Length + 1) <= 0)
+                                if (!IsRightParam)
                                     break;
                                 // Parameters are counted as commas plus one when the parentheses
                                 // are not empty. For example, "(a, b, c)" gives 2 commas plus 1,
