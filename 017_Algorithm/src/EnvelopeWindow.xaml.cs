@@ -196,7 +196,7 @@ namespace Algorithm
             // at least 2560 Hz. Only the first selected signal is checked, so one warning stands
             // for the whole selection. An empty selection clears the text before this line is
             // reached.
-            float freqwidth = (float)(float.Parse(cmbFreqWidth.SelectedItem.ToString()) * 2.56);
+            float freqwidth = (float)((cmbFreqWidth.SelectedItem != null ? float.Parse(cmbFreqWidth.SelectedItem.ToString()) : m_EnvelopeGroup.m_Param.m_FreqWidth) * 2.56);
             if (fs < freqwidth)
             {
                 txtInfo.Text = (string)(MultiLanguage.GetText(39010));
