@@ -166,7 +166,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void ChangeGetCoordStatus(Signal signal, bool bAutoGetScale)
         {
-            if (!this.Equals(signal))
+            if (!DesSignals.Contains(signal))
             {
                 return;
             }
