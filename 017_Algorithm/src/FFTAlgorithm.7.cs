@@ -73,7 +73,8 @@ namespace Algorithm
                 // filled.
                 blockDataValid = CalTorqueDegData.ProcessDegCycData(fValue.Select(v => (double)v).ToList(), fDegerreCenter.ToList(), ExtractDataInterval,
                     degStartTime, GetNum * nAnalysisFFTBlockSize, ref caflagVec, ref degVec);
-                Console.WriteLine(string.Format("FirstTime:{0},LastTime:{1}", caflagVec.First(), caflagVec.Last()));
+                if (caflagVec.Count > 0)
+                    Console.WriteLine(string.Format("FirstTime:{0},LastTime:{1}", caflagVec.First(), caflagVec.Last()));
             }
             else if (sourceSiganl.GetSignalType()
                 == SignalType.DHS_ALGORITHM_TIME_FFT_AMPLITUDE_ANGLE)
