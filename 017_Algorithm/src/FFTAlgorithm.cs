@@ -78,7 +78,7 @@ namespace Algorithm
         {
             int i;
             FFTAttri pFFTAttri;
-            if (bCalAverage != m_FFTSel.m_bAverage)
+            if (bCalAverage != m_FFTSel.m_bAverage && m_SourceSignals.Count > 0)
             {
                 // Colors must be captured before DeleteAllDesSignal below, since after it
                 // DesSignals no longer holds the old results.
@@ -96,8 +96,8 @@ namespace Algorithm
                 DeleteAllDesSignal();
                 if (bCalAverage)
                 {
-                    // Requires at least one source signal; m_SourceSignals[0] throws when the list
-                    // is empty, unlike SetZoomFFT, which returns early in that case.
+                    // Requires at least one source signal; the rebuild is skipped above when the
+                    // list is empty.
                     AddAveFFTSignal(m_SourceSignals[0]);
                     AddFFTAveCountSignal(m_SourceSignals[0]);
                 }
