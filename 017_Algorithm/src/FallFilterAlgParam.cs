@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Algorithm
@@ -100,7 +101,7 @@ namespace Algorithm
                 d = new double[fs.Length];
             for (int i = 0; i < fs.Length; i++)
             {
-                double.TryParse(fs[i], out d[i]);
+                double.TryParse(fs[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d[i]);
             }
         }
 
@@ -114,7 +115,7 @@ namespace Algorithm
             string s = "";
             for (int i = 0; i < d.Length; i++)
             {
-                s += d[i] + ",";
+                s += d[i].ToString(CultureInfo.InvariantCulture) + ",";
             }
             if (d.Length > 0)
                 s = s.Substring(0, s.Length - 1);
