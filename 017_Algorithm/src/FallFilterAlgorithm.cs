@@ -278,6 +278,10 @@ namespace Algorithm
 
                         int nOffset = 0;
 
+                        // The whole buffer is filtered once; each position entry then takes its
+                        // own block starting at the running offset.
+                        m_FilterUser.Filter(lstBuffer);
+
                         while (nIndex < lstPos.Count)
                         {
                             nStoreDataPos = lstPos[nIndex].nTotalDataPos;
@@ -285,12 +289,10 @@ namespace Algorithm
                             nDataCount = (int)lstPos[nIndex].nPerDataCount;
                             nTotalDataPos = nStoreDataPos + nDataCount;
 
-                            // The whole buffer is filtered once per position entry, and each entry
-                            // starts at offset 0. With more than one entry, the same buffer is
-                            // filtered again and saved again for each entry.
-                            m_FilterUser.Filter(lstBuffer);
+                            float[] blockBuffer = new float[nDataCount];
+                            Array.Copy(lstBuffer, nOffset, blockBuffer, 0, nDataCount);
 
-                            desSignal.SaveSerialDataToBuffer(nInstantIndex, nStoreDataPos, nDataCount, lstBuffer, 0, false);
+                            desSignal.SaveSerialDataToBuffer(nInstantIndex, nStoreDataPos, nDataCount, blockBuffer, 0, false);
 
                             // Without storage the saved position is simply the end of this block.
                             // With storage it is whatever the data operator reports.
@@ -298,7 +300,7 @@ namespace Algorithm
 
                             if (desSignal.IsStoreData())
                             {
-                                nSavedDataPos = SaveData(nInstantIndex, nStoreDataPos, nDataCount, lstBuffer);
+                                nSavedDataPos = SaveData(nInstantIndex, nStoreDataPos, nDataCount, blockBuffer);
                             }
 
                             if (m_IsOnLineStatus)
@@ -306,7 +308,7 @@ namespace Algorithm
                                 SetCount(nSavedDataPos);
                             }
 
-                            DealJumpData(desSignal, nInstantIndex, nStoreDataPos, nDataCount, lstBuffer);
+                            DealJumpData(desSignal, nInstantIndex, nStoreDataPos, nDataCount, blockBuffer);
                             nOffset += nDataCount;
 
                             nIndex++;
