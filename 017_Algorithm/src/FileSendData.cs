@@ -32,8 +32,9 @@ namespace Algorithm
                 // together so both lists stay index-aligned.
                 if (m_SendData.Count >= MaxCount)
                 {
+                    int pending = m_DataTime.Count - m_SendData.Count;
                     m_SendData.RemoveAt(0);
-                    m_DataTime.RemoveAt(0);
+                    m_DataTime.RemoveAt(pending > 0 ? pending : 0);
                 }
                 m_SendData.Add(data);
                 m_DataTime.Add(time);
