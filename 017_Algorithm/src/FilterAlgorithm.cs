@@ -495,7 +495,7 @@ namespace Algorithm
 			else
 			{
 				int nBlockSize = signal.GetSampleBlockSize();
-				double dbBlockRatio = signal.GetSampleFreq() / nBlockSize;
+				double dbBlockRatio = (double)nBlockSize / signal.GetSampleFreq();
 				// When the range is one block long (block size divided by sample rate, within
 				// 1e-05 s), the whole block is read from its start instead of from the computed
 				// position.
@@ -769,6 +769,7 @@ namespace Algorithm
 			ExtFun.AddChild(node, "FileName", m_FileName);
 			XmlElement algnode = node.OwnerDocument.CreateElement("FilterAlgParam");
 			m_AlgParam.SaveGroupEx(algnode);
+			node.AppendChild(algnode);
 			
 			base.SaveAlgorithm(node);
 		}
