@@ -279,10 +279,9 @@ namespace Algorithm
                     float fltBeginTime = (iShowBlockCount) * GetAnalysisBlockSize() / fltSampFreq;
                     float fltEndTime = (iShowBlockCount + 1) * GetAnalysisBlockSize() / fltSampFreq;
 
-                    // The end time is added to the running value of dt, not to the start time, so
-                    // after the first block each timestamp also includes the offsets of the
-                    // earlier blocks in the loop.
-                    dt = dt.AddSeconds(fltEndTime);
+                    // The end time is added to the sampling start time, so each block's timestamp
+                    // marks the end of that block.
+                    dt = DateTime.FromBinary(lstTemp[0].GetStartSampleTime(nCount)).AddSeconds(fltEndTime);
                     System.Diagnostics.Trace.WriteLine(dt.ToString());
                     #region 统计量
                     if (processSignal != null)
@@ -393,10 +392,8 @@ namespace Algorithm
                         }
 
                         Array.ConstrainedCopy(Temp, istartIndex, fltData, 0, count);
-                        // The total level is worked out over the whole spectrum from index 0 to
-                        // the last one. The band-limited copy in fltData does not feed this
-                        // result.
-                        float fltValue = m_CalTotalVal.Cal(0, Temp.Length - 1, Temp, true, 1e-6, 1d);
+                        // The total level is worked out over the band-limited copy in fltData.
+                        float fltValue = m_CalTotalVal.Cal(0, count - 1, fltData, true, 1e-6, 1d);
                         arrCharValue[nStableIndex] = fltValue;
                         System.Diagnostics.Trace.WriteLine(fltValue);
                     }
