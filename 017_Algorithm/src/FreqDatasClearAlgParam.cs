@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 namespace Algorithm
 {/// <summary>
@@ -54,7 +55,7 @@ namespace Algorithm
             string strDatas="";
             for(int i =0;i<m_ListFreqData.Count;i++)
             {
-                strDatas += m_ListFreqData[i].ToString();
+                strDatas += m_ListFreqData[i].ToString(CultureInfo.InvariantCulture);
                 if(i!=m_ListFreqData.Count-1)
                     strDatas+=",";
             }
@@ -77,14 +78,14 @@ namespace Algorithm
                 // The old list is emptied only when the node exists, so a file without
                 // ListFreqDatas keeps the current values.
                 m_ListFreqData.Clear();
-                string[] pList=childElem.InnerText.Split(',');
+                string[] pList=childElem.InnerText.Length == 0 ? new string[0] : childElem.InnerText.Split(',');
                 for(int i =0;i<pList.Length;i++)
                 {
                     float data;
                     // An entry that does not parse is still added as 0, so the list length always
-                    // matches the number of comma-separated pieces; an empty text yields one 0
-                    // entry.
-                    float.TryParse(pList[i],out data);
+                    // matches the number of comma-separated pieces; an empty text yields an empty
+                    // list.
+                    float.TryParse(pList[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out data);
                     m_ListFreqData.Add(data);
                 }
             }
