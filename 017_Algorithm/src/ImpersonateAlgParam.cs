@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 namespace Algorithm
 {
@@ -30,9 +31,16 @@ namespace Algorithm
         }
         public bool IsSameParam(ImpersonateAlgParam param)
         {
-            if (m_nRankCount != param.m_nRankCount)
+            if (m_nRankCount != param.m_nRankCount || m_nInstantIndex != param.m_nInstantIndex
+                || m_dbStart != param.m_dbStart || m_dbEnd != param.m_dbEnd
+                || m_fltCoief.Length != param.m_fltCoief.Length)
             {
                 return false;
+            }
+            for (int k = 0; k < m_fltCoief.Length; k++)
+            {
+                if (m_fltCoief[k] != param.m_fltCoief[k])
+                    return false;
             }
             return true;
         }
@@ -60,7 +68,7 @@ namespace Algorithm
             // the defaults, which gives 20 values.
             for (i = 0; i < m_fltCoief.Length; i++)
             {
-                str += m_fltCoief[i];
+                str += m_fltCoief[i].ToString(CultureInfo.InvariantCulture);
                 if (i == m_fltCoief.Length - 1)
                     break;
                 str += ",";
@@ -110,7 +118,7 @@ namespace Algorithm
                     {
                         // A value that fails to parse is written as 0 because TryParse sets its
                         // out argument on failure.
-                        float.TryParse(strs[i], out m_fltCoief[i]);
+                        float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out m_fltCoief[i]);
                     }
                     break;
             }
