@@ -129,8 +129,8 @@ namespace Algorithm
         public override void CalRange(int nInstatntIndex, double start, double end, double dbPos)
         {
             m_AlgParam.m_nInstantIndex = nInstatntIndex;
-            m_AlgParam.m_dbEnd = start;
-            m_AlgParam.m_dbStart = end;
+            m_AlgParam.m_dbStart = start;
+            m_AlgParam.m_dbEnd = end;
             base.CalRange(nInstatntIndex, start, end, dbPos);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
