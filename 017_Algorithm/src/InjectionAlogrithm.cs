@@ -176,6 +176,7 @@ namespace Algorithm {
             if (del == null) return;
             DelDesSignal(del.m_PenYouSignal);
             DelDesSignal(del.m_PYAverageValueSignal);
+            m_ListPenYouAlgParamDeal.Remove(del);
             DeleteSourceSignal(signal);
         }
 
@@ -218,7 +219,10 @@ namespace Algorithm {
         /// </summary>
         public override void StopSample() {
             InjectionAlogrithm clone = GetSaveDataAlgorithm(false) as InjectionAlogrithm;
-            if (clone == null) return;
+            if (clone == null) {
+                base.StopSample();
+                return;
+            }
             clone.SaveFileHeader(1);
             clone.m_DataOperator.ModifyFileLength();
             foreach (InjectionAlgParamDeal del in clone.m_ListPenYouAlgParamDeal) {
@@ -299,9 +303,9 @@ namespace Algorithm {
             if (m_IsOnLineStatus) return;
             foreach (InjectionAlgParamDeal del in m_ListPenYouAlgParamDeal) {
                 Signal sourceSingal = del.m_PenYouSignal;
-                // The return, not continue, ends the header read for all remaining sources as soon
-                // as one curve signal is not stored.
-                if (!sourceSingal.IsStoreData()) return;
+                // A source whose curve signal is not stored is skipped, and the remaining sources
+                // are still read.
+                if (!sourceSingal.IsStoreData()) continue;
                 byte[] headerBuffer, headBuffer;
                 FileHeadInfo fileHeadInfo = new FileHeadInfo();
                 int iHeaderSize = Marshal.SizeOf(typeof(FileHeadInfo));
@@ -346,9 +350,9 @@ namespace Algorithm {
             if (DesSignals.Count == 0) return;
             foreach (InjectionAlgParamDeal del in m_ListPenYouAlgParamDeal) {
                 Signal pengYouSignal = del.m_PenYouSignal;
-                // Same early return as in ReadFileHeader. The average file receives the curve
-                // signal's header as well.
-                if (!pengYouSignal.IsStoreData()) return;
+                // Same skip as in ReadFileHeader. The average file receives the average signal's
+                // own header.
+                if (!pengYouSignal.IsStoreData()) continue;
                 byte[] arryBuffer;
                 byte[] headBuffer;
                 FileHeadInfo fileHeadInfo = new FileHeadInfo();
@@ -360,6 +364,10 @@ namespace Algorithm {
                 headBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(pengYouSignal.GetHeader());
                 del.m_ResultDatasOperator.WriteHeadData(arryBuffer.Length, headBuffer, 0, headBuffer.Length);
 
+                fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(del.m_PYAverageValueSignal.GetHeaderType()),
+                    bCorectSaveFlag);
+                arryBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+                headBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(del.m_PYAverageValueSignal.GetHeader());
                 del.m_AverageValueDataOperator.WriteHeadData(0, arryBuffer, 0, arryBuffer.Length);
                 del.m_AverageValueDataOperator.WriteHeadData(arryBuffer.Length, headBuffer, 0, headBuffer.Length);
             }
@@ -508,10 +516,11 @@ namespace Algorithm {
                         if (!bResult)
                             return;
                         m_bIsCalKeyPhase = true;
-                        // Remembers the absolute sample position of the last block so that the
+                        // Remembers the absolute sample position of the first block so that the
                         // index i within m_lstKeyData can be turned into an absolute time.
-                        m_totalKeyPos = mDataPosList[mDataPosList.Count - 1].nTotalDataPos;
-                        long lastPos = m_totalKeyPos + mDataPosList[mDataPosList.Count - 1].nPerDataCount;
+                        m_totalKeyPos = mDataPosList[0].nTotalDataPos;
+                        long lastPos = mDataPosList[mDataPosList.Count - 1].nTotalDataPos +
+                                       mDataPosList[mDataPosList.Count - 1].nPerDataCount;
                         m_ProcessData.SetPosCount(startPos, lastPos);
                     }
                 }
@@ -589,6 +598,7 @@ namespace Algorithm {
                 }
             }
             catch {
+                m_bIsDelCurKeyEnd = true;
             }
         }
 
@@ -676,7 +686,7 @@ namespace Algorithm {
                 // The index j advances by at most one source sample per target point. If the
                 // target times skip past several source samples at once, the pair it uses lags
                 // behind the target time and CalLine extrapolates instead of interpolating.
-                if (ctimeValue[i] > scrTimeValue[j]) {
+                if (j < scrTimeValue.Length - 1 && ctimeValue[i] > scrTimeValue[j]) {
                     t1 = scrTimeValue[j];
                     j++;
                 }
