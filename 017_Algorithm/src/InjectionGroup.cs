@@ -149,8 +149,8 @@ namespace Algorithm
         public void ChangeInputSignal(Signal oldSignal, Signal newSignal)
         {
             InjectionAlogrithm alg = GetInjectionAlgorithm();
-            // A null new signal changes nothing; with no algorithm yet, one is only created and
-            // the signal is not linked.
+            // A null new signal changes nothing; with no algorithm yet, one is created and the
+            // signal is linked to it.
             if (newSignal == null)
             {
                 return;
@@ -161,7 +161,7 @@ namespace Algorithm
             }
             else
             {
-                CreatePenYouAlgorithm();
+                CreatePenYouAlgorithm().LinkInputSignal(oldSignal, newSignal);
             }
         }     
 
