@@ -6,10 +6,10 @@ using System.Windows.Markup;
 namespace Algorithm.Integral
 {
     /// <summary>
-    /// Raises PropertyChanged but does not declare INotifyPropertyChanged, so WPF binding will not
+    /// Raises PropertyChanged and declares INotifyPropertyChanged, so WPF binding will
     /// subscribe to the event through the interface.
     /// </summary>
-    class WpfSignal 
+    class WpfSignal : INotifyPropertyChanged
     {
         private string _SignalName;
 
