@@ -118,7 +118,13 @@ namespace Algorithm
                 // bin's phase; with q = 2 these are u-1..u+1.
                 for (int j = 1; j <= 2 * q - 1; j++)
                 {
-                    double scale = (d1 + j * d) / CalComplexAbs(fdata[u - q + j]);
+                    double mag = CalComplexAbs(fdata[u - q + j]);
+                    if (mag == 0)
+                    {
+                        fdata[u - q + j].re = (float)(d1 + j * d);
+                        continue;
+                    }
+                    double scale = (d1 + j * d) / mag;
                     fdata[u - q + j].re = (float)(fdata[u - q + j].re * scale);
                     fdata[u - q + j].im = (float)(fdata[u - q + j].im * scale);
                 }
