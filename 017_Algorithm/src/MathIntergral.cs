@@ -66,8 +66,8 @@ namespace Algorithm
                 {
                     Z[i].re = 0.0f;
                     Z[i].im = 0.0f;
-                    Z[nDataCount - i - 1].re = 0.0f;
-                    Z[nDataCount - i - 1].im = 0.0f;
+                    Z[(nDataCount - i) % nDataCount].re = 0.0f;
+                    Z[(nDataCount - i) % nDataCount].im = 0.0f;
                 }
             }
             else if (nDifferentialTime < 0)
@@ -78,8 +78,8 @@ namespace Algorithm
                 {
                     Z[i].re = 0.0f;
                     Z[i].im = 0.0f;
-                    Z[nDataCount - i - 1].re = 0.0f;
-                    Z[nDataCount - i - 1].im = 0.0f;
+                    Z[(nDataCount - i) % nDataCount].re = 0.0f;
+                    Z[(nDataCount - i) % nDataCount].im = 0.0f;
                 }
             }
 
