@@ -787,13 +787,17 @@ namespace Algorithm
 
         private void txtUnit_LostFocus(object sender, RoutedEventArgs e)
         {
-            // Committing an empty unit box clears the unit, and in all-signals mode it clears it
-            // on every result signal.
+            // Committing an empty unit box clears the unit. In all-signals mode it clears it on
+            // every result signal, unless their units differ and the box was simply left empty.
             string unitStr = (string)txtUnit.Text ;
 
             if (m_bCkAllSignalChecked && group != null)
             {
                 var all = group.GetAllDesSignals();
+                if (string.IsNullOrEmpty(unitStr) && all.Count > 0 && all.Exists(F => (string)F.GetUnit() != (string)all[0].GetUnit()))
+                {
+                    return;
+                }
                 all.ForEach(F =>
                 {
                     ChangeUnit(F, unitStr);
