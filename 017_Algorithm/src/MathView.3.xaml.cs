@@ -101,13 +101,13 @@ namespace Algorithm
             GroupMessage outPut = ListCollectionView.CurrentItem as GroupMessage;
             int iIndex = Groups.IndexOf(outPut);
             // Only moves when the item is not already last. If there is no current item, IndexOf
-            // returns -1, which also passes this check, so callers must keep a current row
-            // selected.
-            if (iIndex < Groups.Count - 1)
+            // returns -1 and nothing happens.
+            if (iIndex >= 0 && iIndex < Groups.Count - 1)
             {
                 // Groups and the analysis's Groups are kept in the same order, so iIndex is valid
                 // in both. For example, moving index 2 in a list of 5 removes it and reinserts it
                 // at 3 in each list.
+                ListCollectionView.CommitEdit();
                 ListCollectionView.RemoveAt(iIndex);
                 Groups.Insert(iIndex + 1, outPut);
                 // Reselects the moved row so the next up or down click acts on the same group.
