@@ -701,7 +701,8 @@ namespace Algorithm
             {
                 case (int)SIGNALTYPE.OCTAVESTAT:
                     {
-                        _s = this.CreateOctaveStatSignal(null, 0);
+                        int nDataType = (this.m_AlgParam.m_bMaxValue && this.GetStatSignalByStatType(0) == null) ? 0 : 1;
+                        _s = this.CreateOctaveStatSignal(null, nDataType);
                         break;
                     }
                 case (int)SIGNALTYPE.OCTAVE:
@@ -857,9 +858,16 @@ namespace Algorithm
                     }
                     else
                     {
-                        // Turning saving off deletes only the main data file, even when a
-                        // statistics signal is selected.
-                        this.m_DataOperator.DelFile();
+                        // Turning saving off deletes the data file that belongs to the selected
+                        // signal.
+                        if (this.DesSignals[i].GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT)
+                        {
+                            this.m_OctaveStatDataOperator.DelFile();
+                        }
+                        else
+                        {
+                            this.m_DataOperator.DelFile();
+                        }
                     }
                 }
             }
@@ -903,6 +911,10 @@ namespace Algorithm
             if (m_DataOperator != null)
             {
                 m_DataOperator.CloseFile();
+            }
+            if (m_OctaveStatDataOperator != null)
+            {
+                m_OctaveStatDataOperator.CloseFile();
             }
         }
 
