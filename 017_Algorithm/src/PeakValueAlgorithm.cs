@@ -754,10 +754,10 @@ namespace Algorithm
                             {
                                 case (int)SignalTypeList.PeakValueFFT:
                                     m_DataFFTOperator.DelFile();
-                                    m_PosOperator.DelFile();
                                     break;
                                 case (int)SignalTypeList.PeakValueStat:
                                     m_DataStatOperator.DelFile();
+                                    m_PosOperator.DelFile();
                                     break;
                                 default:
                                     break;
