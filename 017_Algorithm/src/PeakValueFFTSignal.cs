@@ -170,6 +170,11 @@ namespace Algorithm
             Spectrum.CalSpectrum(algParam.m_nSpectrumType, lstAmplitude, nBlockSize, 0, interval, (int)algParam.m_WindowParam.m_nWinType);
             fft = null;
 
+            // Fold the start and trim the count to the block, as CalXData does.
+            iStart %= nBlockSize;
+            if (iStart + nCount > nBlockSize)
+                nCount = nBlockSize - iStart;
+
             // 输入数据为空或长度不足，重新构建lstYData，并进行赋值。
             if (lstYData == null || lstYData.Length < nCount)
                 lstYData = new float[nCount];
