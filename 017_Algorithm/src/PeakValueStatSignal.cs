@@ -104,9 +104,9 @@ namespace Algorithm
             }
             int iBlockSize = GetStatSignalBlockSize();
             long iPos = iStart / iBlockSize;
-            long iReadCount = iCount / iBlockSize;
+            long iReadCount = (iStart + iCount) / iBlockSize - iPos;
             // Rounding up depends on where the range ends, not on iCount alone. With block 40,
-            // start 30 and count 50: 50/40 = 1 and 80%40 = 0, so 1 block is read.
+            // start 30 and count 50: 80/40 - 0 = 2 and 80%40 = 0, so 2 blocks are read.
             if ((iStart + iCount) % iBlockSize != 0)
             {
                 iReadCount++;
@@ -164,7 +164,7 @@ namespace Algorithm
 		public override long GetReadStatDataCount(int instantIndex, long start, long count)
 		{
 			int iSize = this.GetStatSignalBlockSize();
-			long iLen = (long)(count / iSize);
+			long iLen = (long)((start + count) / iSize - start / iSize);
 			// Same block-count rule as ReadStatDataFromFile, so the count reported here matches
 			// what a read returns.
 			if((start + count) % iSize != 0)
@@ -218,12 +218,12 @@ namespace Algorithm
 		{
 			int iBlockSize = GetStatSignalBlockSize();
 			long start = iStart / iBlockSize;
-			long readCount = iCount / iBlockSize;
+			long readCount = (iStart + iCount) / iBlockSize - start;
 			if((iStart + iCount) % iBlockSize != 0)
 			{
 				readCount++;
 			}
-			lstXData = GetXData(start, readCount);
+			lstXData = GetXData(iStart, iCount);
 			return lstXData.Length;
 		}
 
