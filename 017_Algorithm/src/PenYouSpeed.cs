@@ -36,8 +36,8 @@ namespace Algorithm
             {
                 return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
             }
-            // X values depend only on the sample count, so they are rebuilt from the count the
-            // reader actually returned, not the count requested.
+            // X values depend only on the start offset and sample count, so they are rebuilt from
+            // the count the reader actually returned, not the count requested.
             CalXData(iStart, nCount, ref lstXData);
             return nCount;
         }
@@ -59,7 +59,7 @@ namespace Algorithm
             {
                 // The start angle is read from the attribute on every pass, and this throws if the
                 // attribute is not a PenYouAttri.
-                lstXData[i] = i * step + GetPenYouAttri().m_PenYouParam.m_StartAngle;
+                lstXData[i] = (iStart + i) * step + GetPenYouAttri().m_PenYouParam.m_StartAngle;
             }
 
             return nCount;
@@ -150,7 +150,7 @@ namespace Algorithm
 
     public class PenYouAttri : SignalAttri
     {
-        public PenYouParam m_PenYouParam;
+        public PenYouParam m_PenYouParam = new PenYouParam();
         public override void SaveSignalAttri(XmlElement node)
         {
              m_PenYouParam.SaveAlgParam(node);
