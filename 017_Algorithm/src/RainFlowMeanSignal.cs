@@ -446,7 +446,7 @@ namespace Algorithm
             RainFlowAttri attri = this.GetRainFlowAttri();
 
             //如果不是自动缩放，则从设置的参数中获取数据
-            if (!attri.m_RainStreamParam.MageAutoScale)
+            if (!attri.m_RainStreamParam.AveAutoScale)
             {
                 // With manual scaling, the user's mean range is used as the axis limits.
                 fltMin = attri.m_RainStreamParam.AveMinValue;
@@ -548,9 +548,9 @@ namespace Algorithm
                 return;
             }
 
-            // The spacing here is the range divided by the number of points, not by the number of
-            // bins. For example, 0 to 100 with 5 points gives 20.
-            fltInterval = (fltMax - fltMin) / (nCount);
+            // The spacing here is the range divided by the number of bins, as in the float
+            // overload. For example, 0 to 100 with 5 bins gives 20.
+            fltInterval = (fltMax - fltMin) / (nBins);
 
             for (i = 0; i < nCount; i++)
             {
