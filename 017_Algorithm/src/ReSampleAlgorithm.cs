@@ -827,7 +827,8 @@ namespace Algorithm
             if (isSameFreq)
             {
                 lenResample = nPerReadCount;
-                lstResample = sourceData;
+                lstResample = new float[nPerReadCount];
+                Array.Copy(sourceData, nSourceOffset, lstResample, 0, nPerReadCount);
 
                 hasData = true;
             }
@@ -838,7 +839,7 @@ namespace Algorithm
 
             if (hasData)
             {
-                reSampleSignal.SaveSerialDataToBuffer(nInstantIndex, nSavePos, lstResample.Length, lstResample,0,false);
+                reSampleSignal.SaveSerialDataToBuffer(nInstantIndex, nSavePos, lenResample, lstResample,0,false);
 
                 SaveData(nInstantIndex, nSavePos, lenResample, lstResample);
 
@@ -875,12 +876,12 @@ namespace Algorithm
 
             for (int i = 0; i < nPerChnCount; i++)
             {
-                temp[i] = data[i];
+                temp[i] = data[nOffset + i];
             }
             double[] buffer_Sameple;
 
             //判断是否重采完成。
-            if ((buffer_Sameple = m_Resample.Cal(temp, nPerChnCount, nOffset)) == null || buffer_Sameple.Length == 0)
+            if ((buffer_Sameple = m_Resample.Cal(temp, nPerChnCount, 0)) == null || buffer_Sameple.Length == 0)
             {
                 lstResample = new float[0];
                 return false;
