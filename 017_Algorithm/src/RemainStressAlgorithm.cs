@@ -471,9 +471,10 @@ namespace Algorithm
 
                     long nFirstSize = 0;
                     bool isSaveData = true;
-                    for (int j = 0; j < SourceSignals.Count; j++)
+                    List<Signal> orderedSignals = m_dicIndexSignal.OrderBy(kv => kv.Key).Select(kv => kv.Value).ToList();
+                    for (int j = 0; j < orderedSignals.Count; j++)
                     {
-                        Signal sourceSignal = SourceSignals[j];
+                        Signal sourceSignal = orderedSignals[j];
 
                         float[] tmpBuffer = null;
                         float[] tmpBuffer2 = null;
@@ -685,8 +686,8 @@ namespace Algorithm
                 result.E = (float)m_Param.m_Elasticity;
                 result.S0 = m_Param.m_PlasticStrain;
                 // Channels are mapped by their position in the array: the first is the 0° gauge,
-                // the second 45° and the third 90°. This follows the order of SourceSignals, not
-                // the dictionary keys.
+                // the second 45° and the third 90°. This follows the order of the dictionary keys,
+                // not SourceSignals.
                 result.E0 = data0[i];
                 result.E45 = data1[i];
                 result.E90 = data2[i];
