@@ -90,6 +90,7 @@ namespace Algorithm
 				|| !SignalAttri.IsValueEqual(m_A,param.m_A) 
 				|| !SignalAttri.IsValueEqual(m_B,param.m_B) 
 				|| m_bModify != param.m_bModify 
+				|| m_bCoiefKnown != param.m_bCoiefKnown
 				|| !SignalAttri.IsValueEqual(m_CoorX, param.m_CoorX) 
 				|| !SignalAttri.IsValueEqual(m_CoorY, param.m_CoorY))	// 作用点坐标的设置项
 			{
