@@ -163,10 +163,11 @@ namespace Algorithm
             ObdeVio.ExtFun.AddChild(node, XML_RSRNAME, m_strRSRFileName);
             ObdeVio.ExtFun.AddChild(node, XML_RSRSUFFIX, m_strRSRFileSuffix);
 
-            // Note that xmlParam is not appended to node in this method.
+            // Note that xmlParam is appended to node in this method.
             XmlElement xmlParam = (XmlElement)node.OwnerDocument.CreateElement("SRSParam");
 
             m_AlgParam.SaveGroupEx(xmlParam);
+            node.AppendChild(xmlParam);
 
             base.SaveAlgorithm(node);
         }
