@@ -1,5 +1,6 @@
 using TalveDor;
 using System.Xml;
+using System.Globalization;
 
 namespace Algorithm
 {
@@ -22,8 +23,8 @@ namespace Algorithm
             XmlElement subNode;
 
             subNode = (XmlElement)node.OwnerDocument.CreateElement(XML_FREQVALUE);
-            // Written with the current culture's number format, so a file saved under a
-            // comma-decimal culture may not parse elsewhere.
+            // Written with the current culture's number format; the load reads a decimal comma or
+            // a decimal point, so the file parses the same under any culture.
             subNode.InnerText = m_fltFreqValue.ToString();
             node.AppendChild(subNode);
 
@@ -38,7 +39,8 @@ namespace Algorithm
             if (subNode != null)
             {
                 // A missing element leaves the value unchanged; unparsable text sets it to 0.
-                float.TryParse(subNode.InnerText, out m_fltFreqValue);
+                if (!float.TryParse(subNode.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out m_fltFreqValue))
+                    float.TryParse(subNode.InnerText.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out m_fltFreqValue);
             }
 
             base.LoadSignalAttri(node);
