@@ -59,7 +59,7 @@ namespace Algorithm
 		    m_TrigAlgParam.m_nTrigType = nTrigType;
 			foreach(ShearWaveSpeedAlgorithm a in Algorithms)
 			{
-				a.SetStoreType(nTrigType);
+				a.SetTrigType(nTrigType);
 			}
 		}
 
