@@ -595,9 +595,9 @@ namespace Algorithm
                             }
 
                             // For blocks after the first one in a call, the first sample is
-                            // skipped. The stored last value is only reliable for the first block,
-                            // since it is overwritten at the end of each block.
-                            if (i != 0)
+                            // compared with the stored last value, which is overwritten at the end
+                            // of each block with that block's last sample.
+                            if (i != 0 && !m_DataValue.IsSetTimeSerialPos())
                             {
                                 continue;
                             }
