@@ -142,6 +142,7 @@ namespace DORVAREN.Demarcate
         {
             CommonColumnMgr mgr = GetCommonColumnMgr();
             grid1.ColumnDefinitions.Clear();
+            grid1.Children.Clear();
 
             List<CommonColumn> lst = mgr.GetUseColumn();
 
