@@ -74,6 +74,24 @@ namespace Tests.AnalogSetupTests
             });
         }
 
+        // A channel that no option group holds, as when no managers are built, is still offered the
+        // ranges of its own measure type from the measure table.
+        [Fact]
+        public void AChannelOutsideTheOptionGroupsIsOfferedTheRangesOfItsMeasureType()
+        {
+            WithMeasureTable(() =>
+            {
+                HardChannel strain = Channel(2, 0), voltage = Channel(4, 1);
+                List<ParamGroupChannelMgr> mgrs = new List<ParamGroupChannelMgr>
+                {
+                    new ParamGroupChannelMgr(METERAGE, ParamHelper.GetFilterParamList(new List<HardChannel> { strain }, null, METERAGE))
+                };
+
+                Assert.Equal(new List<string> { "Acc", "Vel" }, ParamHelper.GetItems(strain, null, METERAGE, null));
+                Assert.Equal(new List<string> { "Vel", "Disp" }, ParamHelper.GetItems(voltage, null, METERAGE, mgrs));
+            });
+        }
+
         // Editing several channels at once offers only the ranges every one of them allows.
         [Fact]
         public void SeveralChannelsAreOfferedOnlyTheRangesTheyShare()
