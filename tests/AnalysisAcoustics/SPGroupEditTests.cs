@@ -1,0 +1,66 @@
+extern alias AnalysisAcoustics;
+using System.Collections.Generic;
+using System.IO;
+using Algorithm;
+using Xunit;
+using AcousticsAnalysis = AnalysisAcoustics::Algorithm.AnalysisAcoustics;
+using PressureDataProxy = AnalysisAcoustics::Algorithm.PressureDataProxy;
+using SoundPressGroup = AnalysisAcoustics::Algorithm.SoundPressGroup;
+using SPGroupEdit = AnalysisAcoustics::Algorithm.SPGroupEdit;
+
+namespace Tests.AnalysisAcousticsTests
+{
+    public class SPGroupEditTests
+    {
+        // The host's lookup as the sound-pressure page asks it (PressureDataProxy): it finds one microphone.
+        class OneMicrophone : ILookupSignal
+        {
+            public Signal Mic;
+            public Signal FindSignal(string signalSerialNumber) { return null; }
+            public Signal FindSignal(int signalType, string signalSerialNumber) { return null; }
+            public void FindSignal(List<int> signalIDs, ref List<Signal> outSignals, bool isIncludePrjSignal = true, bool isFindInside = false)
+            {
+                outSignals.Add(Mic);
+            }
+        }
+
+        // The page of a new sound-pressure group, offering one microphone "mic".
+        static SPGroupEdit Page(SoundPressGroup group)
+        {
+            Signal mic = new Signal();
+            mic.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+            mic.SetSampleFreq(10240f);
+            mic.ChangeSignalName("mic");
+            new PressureDataProxy(new AcousticsAnalysis(), new OneMicrophone { Mic = mic });
+            group.m_AlgorithmQuery = new DHQuery();
+            group.InitialGroup();
+            group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            return new SPGroupEdit(group);
+        }
+
+        // Checking the microphone makes its algorithm and its channel entry; unchecking it deletes both.
+        [Fact]
+        public void UncheckingTheMicrophoneDeletesItsAlgorithmAndItsEntry()
+        {
+            SoundPressGroup group = new SoundPressGroup();
+            SPGroupEdit page = Page(group);
+            page.SignalItems[0].IsChecked = true;
+            Assert.Single(group.Algorithms);
+            Assert.Single(page.AlgoInstances);
+
+            page.SignalItems[0].IsChecked = false;
+            Assert.Empty(group.Algorithms);
+            Assert.Empty(page.AlgoInstances);
+        }
+
+        // A group on a line spectrum (no octave bands) has no octave name to show.
+        [Fact]
+        public void ALineSpectrumGroupShowsNoOctaveName()
+        {
+            SoundPressGroup group = new SoundPressGroup();
+            SPGroupEdit page = Page(group);
+            group.OctaveType = OCTAVE_TYPE.OCTAVE_INVALID;
+            Assert.Null(page.OctaveType);
+        }
+    }
+}
