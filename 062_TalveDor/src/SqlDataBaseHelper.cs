@@ -85,6 +85,8 @@ namespace TalveDor
 
         public int ExecuteNonQuery(string strSql, params SqlParameter[] objs)
         {
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             //执行Sql语句的方法 
             m_Cmd.CommandText = strSql;
@@ -118,6 +120,7 @@ namespace TalveDor
             }
 
             return changedRow;
+            }
         }
 
         /// <summary>
@@ -127,6 +130,8 @@ namespace TalveDor
         public static Boolean IsNeedSaveOrNot = true;
         public int ExecuteDataBaseQuery(string strSql, params SqlParameter[] objs)
         {
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             //执行Sql语句的方法 
             m_Cmd.CommandText = strSql;
@@ -162,10 +167,13 @@ namespace TalveDor
             }
 
             return changedRow;
+            }
         }
 
         public DataSet ExecuteDataSet(string strSql, params SqlParameter[] objs)
         {
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             //执行Sql语句的方法 
             m_Cmd.CommandText = strSql;
@@ -199,10 +207,13 @@ namespace TalveDor
                 m_Cmd.Connection.Close();
             }
             return returnData;
+            }
         }
 
         public Object ExecuteScalar(string strSql, params SqlParameter[] objs)
         {
+            lock (m_lock)
+            {
             m_Cmd.CommandType = CommandType.Text;
             //执行Sql语句的方法 
             m_Cmd.CommandText = strSql;
@@ -236,6 +247,7 @@ namespace TalveDor
             }
 
             return returnData;
+            }
         }
     }
 }
