@@ -75,5 +75,16 @@ namespace Tests.AnalysisBatchvalCalTests
             for (int i = 50; i < 100; i++)
                 Assert.Equal((ch[i] / rf[i]) / (ch[i - 50] / rf[i - 50]), y[i], 4);
         }
+
+        [Fact]
+        public void AnotherTimeDifferenceOnTheSameChannelsIsNotTheSameSetting()
+        {
+            Signal channel = TimeSignal("CH1", 3), reference = TimeSignal("REF", 4);
+            BatchvalCalAlgorithm alg = Link(0.5, channel, reference);
+
+            Assert.True(alg.IsSameParam(Link(0.5, channel, reference)));
+            // the results depend on the time difference, so they must be calculated again
+            Assert.False(alg.IsSameParam(Link(1.0, channel, reference)));
+        }
     }
 }
