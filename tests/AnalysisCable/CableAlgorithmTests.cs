@@ -1,6 +1,7 @@
 extern alias AnalysisCable;
 using System;
 using System.IO;
+using System.Reflection;
 using Algorithm;
 using ObdeVio;
 using Xunit;
@@ -60,6 +61,42 @@ namespace Tests.AnalysisCableTests
             // a taut string: T = 4 m L^2 f^2
             float tension = 4 * 50f * 20f * 20f * fn * fn;
             Assert.InRange(force.GetLastStatBufferValue(), tension * 0.999f, tension * 1.001f);
+        }
+
+        [Fact]
+        public void StoringOnlyTheFrequencyStillWritesTheStatisticsFileHeader()
+        {
+            new CommonIniFile(ValteRio.HardWareCfgPath).WriteString("SystemParameter", "IsCreateCableSignal", "1");
+
+            AnalysisCableModule analysis = new AnalysisCableModule();
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            analysis.SetDir(dir);
+            CableGroup group = (CableGroup)analysis.CreateGroup(0);
+            CableAlgorithm alg = group.CreateCableAlgorithm();
+            alg.SetOnLineStatus(false);
+
+            Signal source = new Signal();
+            source.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_TIME);
+            source.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
+            source.Reset();
+            source.SetValid(0);
+            source.SetSampleFreq(1024f, 1);
+            CableAlgParam param = new CableAlgParam();
+            param.m_strCableName = "C1";
+            alg.LinkSourceSignal(source, param);
+
+            // the frequency is stored, the tension is not
+            alg.DesSignals.Find(s => s is CableSignal && ((CableSignal)s).GetCableAttri().m_nDataType == 0).SetStoreData(true);
+            alg.DesSignals.Find(s => s is CableSignal && ((CableSignal)s).GetCableAttri().m_nDataType == 1).SetStoreData(false);
+            alg.ChangeSaveFileStatus(null, true);
+
+            SourceDataOperator stat = (SourceDataOperator)typeof(CableAlgorithm)
+                .GetField("m_StatOperator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(alg);
+            byte[] head = new byte[System.Runtime.InteropServices.Marshal.SizeOf(typeof(FileHeadInfo))];
+            Assert.Equal(head.Length, stat.ReadHeadData(head, 0, head.Length));
+            FileHeadInfo info = (FileHeadInfo)ObjectBytesMutualConvert.BytesToObject(head, 0, head.Length, typeof(FileHeadInfo));
+            Assert.True(info.GetSignalHeaderSize() > 0);
         }
     }
 }
