@@ -335,10 +335,10 @@ namespace Algorithm
                     GetCurrentMageAveValue(out fltMinMage, out fltMaxMage, out fltMinAve, out fltMaxAve);
 
                     // X holds nCount+1 values, one more than Y, because they are bin edges: each
-                    // count lies between two edges. Note that these edges run along the magnitude
-                    // axis and start at iStart, not at the row start.
+                    // count lies between two edges. The edges run along the magnitude axis and
+                    // follow the magnitude column of each cell from iStart on.
                     lstXData = new float[nCount + 1];
-                    GetXData(fltMinMage, fltMaxMage, rainStreamParam.m_nMagBins, iStart, nCount + 1, lstXData);
+                    GetCellEdges(fltMinMage, fltMaxMage, nMagBin, nMagBin, iStart, nCount, false, lstXData);
                     return nCount;
                 }
             }
@@ -394,9 +394,9 @@ namespace Algorithm
             float fltMaxAve = oAtrri.m_RainStreamParam.AveMaxValue;
            
             // Unlike the 2D reader, this uses the fixed min/max settings even when auto-scaling is
-            // on. Both axes are computed from the same flat iStart.
-            GetXData(fltMinAve, fltMaxAve, oAtrri.m_RainStreamParam.m_nAveBins, iStart, nCount + 1, lstYData);
-            GetXData(fltMinMage, fltMaxMage, oAtrri.m_RainStreamParam.m_nMagBins, iStart, nCount + 1, lstXData);
+            // on. Y follows the mean row and X the magnitude column of each cell.
+            GetCellEdges(fltMinAve, fltMaxAve, nAveBin, nMagBin, iStart, nCount, true, lstYData);
+            GetCellEdges(fltMinMage, fltMaxMage, nMagBin, nMagBin, iStart, nCount, false, lstXData);
 
             return nCount;
         }
@@ -432,6 +432,37 @@ namespace Algorithm
             for (int i = 0; i < nCount; i++)
             {
                 pXData[i] = (float)(fltMin + (i + iStart) * dltRes);
+            }
+        }
+
+        /// <summary>
+        /// Fills nCount + 1 edges for the cells from iStart of the matrix stored nRowLength cells
+        /// a mean row: the lower edge of each cell's column (or row when bByRow), then the upper
+        /// edge of the last cell.
+        /// </summary>
+        private void GetCellEdges(float fltMin, float fltMax, int nBins, int nRowLength, int iStart, int nCount, bool bByRow, float[] pData)
+        {
+            if (nBins <= 0 || nRowLength <= 0 || Math.Abs(fltMin - fltMax) < 1e-10)
+            {
+                return;
+            }
+            if (fltMax < fltMin)
+            {
+                float fltTemp = fltMin;
+                fltMin = fltMax;
+                fltMax = fltTemp;
+            }
+            double dltRes = (fltMax - fltMin) / nBins;
+            for (int i = 0; i <= nCount; i++)
+            {
+                bool bUpper = (i == nCount && nCount > 0);
+                int k = bUpper ? iStart + i - 1 : iStart + i;
+                int bin = bByRow ? k / nRowLength : k % nRowLength;
+                if (bUpper)
+                {
+                    bin++;
+                }
+                pData[i] = (float)(fltMin + bin * dltRes);
             }
         }
 
