@@ -56,5 +56,28 @@ namespace Tests.AnalysisFatigueTests
             // less the one year already worked
             Assert.Equal(years - 1, Value(alg, SIGNALTYPE.FATIGUELASTWORKYEAR), 6);
         }
+
+        // A shorter record with smaller cycles after a longer one: the range axis comes from its own cycles only.
+        [Fact]
+        public void AShorterRecordAfterALongerOneSetsTheRangeAxisFromItsOwnCycles()
+        {
+            Signal source = new Signal();
+            source.SetSampleFreq(100);
+            FatigueAlgorithm alg = Link(source);
+
+            // 1000 cycles between 0 and 800 MPa, then 10 between 0 and 100 MPa
+            float[] longer = new float[2001];
+            for (int i = 0; i < longer.Length; i++)
+                longer[i] = i % 2 == 0 ? 0 : 800;
+            alg.CaculateRain(longer);
+            float[] shorter = new float[21];
+            for (int i = 0; i < shorter.Length; i++)
+                shorter[i] = i % 2 == 0 ? 0 : 100;
+            alg.CaculateRain(shorter);
+
+            // the largest range, 100, rounded up to a whole number of the 8 range bins
+            Assert.Equal(8, alg.m_AlgParam.m_RangeNum);
+            Assert.Equal(104, alg.m_AlgParam.m_MaxMag);
+        }
     }
 }
