@@ -75,5 +75,27 @@ namespace Tests.AnalysisInterfaceTests
             Assert.False(buffer.GetSerialTrigData(0, 4, trig, out pos, out value));
             Assert.Equal(5, pos);
         }
+
+        [Fact]
+        public void CheckBufferGrowsAnArrayShorterThanTheOffset()
+        {
+            float[] data = new float[0];
+            DataBuffer.CheckBuffer(4, ref data, 2);
+            Assert.Equal(6, data.Length);
+        }
+
+        [Fact]
+        public void BlocksAddedAfterSwitchingToComplexReadBackWhole()
+        {
+            DataBuffer buffer = new DataBuffer(DataBuffer.BLOCK_DATA);
+            buffer.SetBlockBufferSize(1);
+            buffer.AddBlockData(0, 2, new[] { 1f, 2f }, new[] { 0f, 1f });
+            buffer.SetBufferDataType(1);
+            buffer.AddBlockData(1, 2, new[] { 1f, 2f, 3f, 4f }, new[] { 0f, 1f });
+
+            float[] y = null, x = null;
+            Assert.Equal(2, buffer.GetBlockData(1, 0, 2, ref y, ref x));
+            Assert.Equal(new[] { 1f, 2f, 3f, 4f }, y);
+        }
     }
 }
