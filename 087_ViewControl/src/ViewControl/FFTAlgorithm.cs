@@ -71,7 +71,7 @@ namespace ViewControl
         /// </summary>
         public void SetCalAverage(bool bCalAverage)
         {
-            if (bCalAverage != m_FFTSel.m_bAverage)
+            if (bCalAverage != m_FFTSel.m_bAverage && m_SourceSignals.Count > 0)
             {
                 //记录
                 for (int i = 0; i < DesSignals.Count; i++)
@@ -86,8 +86,8 @@ namespace ViewControl
                 DeleteAllDesSignal();
                 if (bCalAverage)
                 {
-                    // Needs at least one source signal; with none linked, indexing
-                    // m_SourceSignals[0] throws.
+                    // Needs at least one source signal; the rebuild is skipped above when none
+                    // is linked.
                     AddAveFFTSignal(m_SourceSignals[0]);
                 }
                 else
