@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using Algorithm;
 using Tests.AnalysisManageTests;
 using Xunit;
+using AverageFFTSignal = AnalysisMath::Algorithm.AverageFFTSignal;
+using FFTAlgorithm = AnalysisMath::Algorithm.FFTAlgorithm;
 using FFTGroup = AnalysisMath::Algorithm.FFTGroup;
 
 namespace Tests.AnalysisMathTests
@@ -61,6 +63,19 @@ namespace Tests.AnalysisMathTests
             bands.DesSignals[0].ReadStatDataFromBuffer(0, 0, 100, out alarms);
             Assert.Equal(4, alarms.Length);
             Assert.All(alarms, a => Assert.InRange(a.statValue, 1.99f, 2.01f));
+        }
+
+        // FFTWindow's averaging box ticked (FFTGroup.SetCalAverage) while the group's step has no channel yet: the
+        // choice is kept, and the channel linked then gets the averaged spectrum.
+        [Fact]
+        public void AveragingTickedBeforeAChannelIsLinkedIsKeptForIt()
+        {
+            OnlineChannels channels = new OnlineChannels(1024, "channel");
+            FFTGroup group = channels.MathAnalysis.Create<FFTGroup>();
+            FFTAlgorithm alg = group.CreateFFTAlogrithm();
+            group.SetCalAverage(true);
+            alg.LinkSignal(channels.Signals[0]);
+            Assert.Contains(alg.DesSignals, s => s is AverageFFTSignal);
         }
     }
 }
