@@ -114,6 +114,19 @@ namespace Tests.AnalysisMathTests
             Assert.InRange(real[50], -0.001f, 0.001f);
         }
 
+        // A density block (its 100 bins and two more slots) read from its last slot, as ReadBlockDataFromFile hands
+        // its start to CalXData: that slot's x comes back with the edge after it, as for any part of a block.
+        [Fact]
+        public void ADensityBlockReadFromItsLastSlotGetsItsXValue()
+        {
+            Signal source = Channel(i => Math.Sin(2 * Math.PI * 5 * i / 1000.0));
+            DHAlgorithm alg = NewGroup("DensityGroup").CreateDHAlgorithm(6);
+            alg.LinkSignal(source);
+            float[] x = null;
+            Signal density = alg.DesSignals.OfType<AnalysisMath::Algorithm.DensitySignal>().First();
+            Assert.Equal(2, density.CalXData(101, 1, ref x));
+        }
+
         // 1000 Hz resampled to 500 Hz: half the samples, on a sine of the same amplitude.
         [Fact]
         public void ResamplingHalvesTheRateAndKeepsTheWave()
