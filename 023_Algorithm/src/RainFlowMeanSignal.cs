@@ -332,9 +332,9 @@ namespace Algorithm
         private void GetMinMaxAve(out float fltMin, out float fltMax)
         {
             RainFlowAttri pAvgStreamAttri = GetRainFlowAttri();
-            // The choice between the auto range and the manual mean range depends on the magnitude
-            // auto-scale flag, not on AveAutoScale.
-            if (pAvgStreamAttri.m_RainStreamParam.MageAutoScale)
+            // The choice between the auto range and the manual mean range depends on the mean
+            // auto-scale flag.
+            if (pAvgStreamAttri.m_RainStreamParam.AveAutoScale)
             {
                 fltMin = pAvgStreamAttri.m_AutoScaleHelper.m_MinAve;
                 fltMax = pAvgStreamAttri.m_AutoScaleHelper.m_MaxAve;
