@@ -159,6 +159,21 @@ namespace Tests.AnalysisMathTests
             Assert.Equal(48f, y[50], 3);
         }
 
+        // An SRS step with the damping its window sets (0.02) saved with the project; its step reopened as
+        // Group.LoadGroup reopens it, in a group still on the default damping.
+        [Fact]
+        public void SrsStepGetsItsSettingsBackFromTheSavedProject()
+        {
+            Group group = NewGroup("SRSGroup");
+            ((AnalysisMath::Algorithm.SRSGroup)group).SetSrsParam(AnalysisMath::Algorithm.CgSrsParam.DampRatio, 0.02f);
+            XmlElement node = new XmlDocument().CreateElement("Algorithm");
+            ((AnalysisMath::Algorithm.SRSGroup)group).CreateSrsAlgorithm().SaveAlgorithm(node);
+
+            var loaded = ((AnalysisMath::Algorithm.SRSGroup)NewGroup("SRSGroup")).CreateSrsAlgorithm();
+            loaded.LoadDHAlgorithm(node, Dir, false, false);
+            Assert.Equal(0.02f, loaded.m_AlgParam.DampRatio);
+        }
+
         // A stored run's two-dimensional rain-flow count, set up as its RainFlowWindow sets it, of the turns of
         // AnalysisRainFlow's test: stored a line of range bins per mean bin, as the 3D chart reads it.
         [Fact]
