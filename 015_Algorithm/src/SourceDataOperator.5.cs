@@ -59,9 +59,7 @@ namespace Algorithm
                 catch (Exception ex)
                 {
                     WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
-                    // Returns the next block number, so sequential saves can pass the result
-                    // straight back in.
-                    return blockIndex + 1;
+                    return 0;
                 }
 
             }
@@ -108,7 +106,7 @@ namespace Algorithm
                 catch (Exception ex)
                 {
                     WriteLog(ex.Message + ex.StackTrace, LogLevel.Error);
-                    return blockIndex + 1;
+                    return 0;
                 }
             }
             finally
