@@ -38,5 +38,14 @@ namespace Tests.AnalysisInterfaceTests
             b.SetSignalType(1);
             Assert.Equal(-1, Signal.SortSignal(a, b));
         }
+
+        [Fact]
+        public void StoredSignalReturnsTheModalParametersSetOnIt()
+        {
+            Signal signal = new Signal();
+            signal.SetModalParam(new ModalParam { MeaNodeID = 7, Direction = 2 });
+            Assert.Equal(7, signal.GetModalParam().MeaNodeID);
+            Assert.Equal(2, signal.GetDirection());
+        }
     }
 }
