@@ -138,9 +138,9 @@ namespace Algorithm
 			{
 				return false;
 			}
-			// The parameter sets themselves are not compared, so any two SimulateSpeedGroups that
-			// pass the base check count as sharing settings.
-			return true;
+			// Two SimulateSpeedGroups that pass the base check share settings only when their key
+			// values match.
+			return this.m_Param.m_KeyValue == simulateSpeedGroup.m_Param.m_KeyValue;
 		}
 		/// <summary>Get a base value
 
