@@ -554,6 +554,7 @@ namespace Algorithm
             if (this.IsSampleSaveData&&sampleinfo.m_IsSampling)
             {
                 LstParam.Clear();
+                m_CurrentIndex = 0;
                 SaveListParam();
             }
         }
@@ -628,28 +629,30 @@ namespace Algorithm
                 for (int i = 0; i < lst.Count; ++i)
                 {
                     long lDataPos = lst[i].nTotalDataPos;
-                    // Every block is sized from its own start up to the common end position, and
+                    // Every block is sized from its own count, cut at the common end position, and
                     // nDataOffset moves the read position on by the same amount.
-                    int nSaveSize = (int)(totalCount - lDataPos);
+                    int nSaveSize = (int)Math.Min(lst[i].nPerDataCount, totalCount - lDataPos);
                     if (!m_IsOnLineStatus)
                     {
                         GetCurrentBlockParam(lDataPos, totalCount);
                     }
-                    float[] speed = CalVelocity(m_Diameter, values, nSaveSize);
+                    float[] blockValues = new float[nSaveSize];
+                    Array.Copy(values, nDataOffset, blockValues, 0, nSaveSize);
+                    float[] speed = CalVelocity(m_Diameter, blockValues, nSaveSize);
                     SaveSignalData(GetSpeedSignal(), nSignalIndex, lDataPos,
-                      nSaveSize, nDataOffset, speed);
+                      nSaveSize, 0, speed);
 
                     //计算里程后存储
                     float[] resultspeed = new float[values.Length];
 
                     // The sample interval is 1 / sample frequency. The mileage base carries on
                     // between calls through m_mileagebasedata.
-                    CalMileage(m_mileagebasedata, m_Diameter, values, 1/
+                    CalMileage(m_mileagebasedata, m_Diameter, blockValues, 1/
                         (sourceSignal.GetSampleFreq()), m_SpeedAndMileageParam.m_Mode,
                         ref resultspeed,nSaveSize);
 
                     SaveSignalData(GetMileageSignal(),  nSignalIndex, lDataPos,
-                    nSaveSize, nDataOffset, resultspeed);
+                    nSaveSize, 0, resultspeed);
                     nDataOffset += nSaveSize;
                 }
 
@@ -1015,7 +1018,7 @@ namespace Algorithm
             {
                 if (pos >= LstParam[i].m_BlockIndex)
                 {
-                    if (endpos < LstParam[i + 1].m_BlockIndex)
+                    if (endpos <= LstParam[i + 1].m_BlockIndex)
                     {
                         m_SpeedAndMileageParam.m_Mode = LstParam[i].m_Mode;
                         if (LstParam[i].m_MileageBase != m_SpeedAndMileageParam.m_MileageBase)
@@ -1049,7 +1052,7 @@ namespace Algorithm
 
             for (int i = 0; i < this.LstParam.Count - 1; i++)
             {
-                if (startpos <= LstParam[i].m_BlockIndex)
+                if (startpos < LstParam[i].m_BlockIndex)
                 {
                     continue;
                 }
