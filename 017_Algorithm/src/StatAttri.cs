@@ -26,7 +26,7 @@ namespace Algorithm
 			statNode = node.SelectSingleNode("StatAlgParam");
 			if (statNode != null)
 			{
-				m_StatAlgParam.ReadAlgParamEx(node);
+				m_StatAlgParam.ReadAlgParamEx(statNode);
 			}
 
 			base.LoadSignalAttri(node);
