@@ -602,7 +602,7 @@ namespace Algorithm
         {
             // Index 0 is the "None" entry, which clears the speed signal and allows a frequency
             // range again; a real speed signal disables and unchecks the frequency range.
-            if (cbRenneliaSignal.SelectedIndex < -1)
+            if (cbRenneliaSignal.SelectedIndex < 0)
             {
                 return;
             }
@@ -1095,7 +1095,7 @@ namespace Algorithm
                         {
                             cb.Visibility = System.Windows.Visibility.Collapsed;
                             cb.IsChecked = false;
-                            break;
+                            continue;
                         }
 
                         continue;
