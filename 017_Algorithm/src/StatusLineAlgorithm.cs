@@ -244,6 +244,18 @@ namespace Algorithm
 
 
 
+        private int GetDirectionIndex(StatusLineDirectionEnum dir)
+        {
+            for (int i = 0; i < m_lstSourceSignalDeal.Length; i++)
+            {
+                if (m_lstSourceSignalDeal[i].m_Direction == dir)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
         private int GetAnalysisBlockSize()
         {
             return m_Param.m_AnalysisBlockSize;
@@ -844,12 +856,15 @@ namespace Algorithm
                 // block, so all channels must keep their overlap buffers in step.
                 int nStartBlockIndex = m_lstSourceSignalDeal[0].m_BlockData.GetStartBlockIndex();
 
+                int nIdxX = GetDirectionIndex(StatusLineDirectionEnum.X);
+                int nIdxY = GetDirectionIndex(StatusLineDirectionEnum.Y);
+                int nIdxZ = GetDirectionIndex(StatusLineDirectionEnum.Z);
+                int nIdxF = GetDirectionIndex(StatusLineDirectionEnum.F);
+
                 for (int j = 0; j < readCount; j++)
                 {
-                    // The buffer index follows the order of m_lstSourceSignalDeal, not the
-                    // direction enum, so the formula below assumes slots 0 to 2 hold X, Y, Z and
-                    // slot 3 holds F. That holds only when LinkSourceSignal was given the
-                    // directions in that order.
+                    // The buffer index follows the order of m_lstSourceSignalDeal. The formula
+                    // below picks the X, Y, Z and F slots by their linked direction.
                     float[][] buffer = new float[m_lstSourceSignalDeal.Length][];
 
                     for (int i = 0; i < m_lstSourceSignalDeal.Length; i++)
@@ -880,13 +895,13 @@ namespace Algorithm
 
                     for (int n = 0; n < nBlockSize; n++)
                     {
-                        // Per point, the spectral magnitudes of the first three linked channels
-                        // are squared and summed, then the square root is divided by the fourth
+                        // Per point, the spectral magnitudes of the X, Y and Z channels
+                        // are squared and summed, then the square root is divided by the F
                         // channel's value at the same bin. Example: X=3, Y=4, Z=0, F=2 gives
                         // sqrt(25)/2 = 2.5. A zero force bin yields infinity or NaN, which is
                         // passed on unchanged.
-                        float orgdata = buffer[0][n] * buffer[0][n] + buffer[1][n] * buffer[1][n] + buffer[2][n] * buffer[2][n];
-                        double source = System.Math.Sqrt(orgdata) / buffer[3][n];
+                        float orgdata = buffer[nIdxX][n] * buffer[nIdxX][n] + buffer[nIdxY][n] * buffer[nIdxY][n] + buffer[nIdxZ][n] * buffer[nIdxZ][n];
+                        double source = System.Math.Sqrt(orgdata) / buffer[nIdxF][n];
                         orgData_1[n] = ExtFun.ToFloat(source.ToString());
                     }
 
