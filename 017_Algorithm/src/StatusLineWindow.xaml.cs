@@ -330,7 +330,7 @@ namespace Algorithm
         }
         private void comgezhi_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (comwin.SelectedItem == null)
+            if (comgezhi.SelectedItem == null)
                 return;
 
             (m_Group.GetStatusLineParam() as StatusLineParam).Gezhi = comgezhi.SelectedItem.ToString();
