@@ -144,7 +144,7 @@ namespace Algorithm
             // current values stay.
             subNode = node.SelectSingleNode(StressComAlgParam.XML_STRESSCOMPARAM);
             if (subNode != null)
-                m_StatAlgParam.ReadAlgParamEx(node);
+                m_StatAlgParam.ReadAlgParamEx(subNode);
 
             base.LoadSignalAttri(node);
         }
