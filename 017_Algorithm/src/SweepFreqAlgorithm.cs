@@ -616,7 +616,7 @@ namespace Algorithm
             Signal signal = DesSignals[0];
             //存储文件头信息
             FileHeadInfo fileHead = new FileHeadInfo();
-            if (!signal.IsStoreData())
+            if (!this.IsStore())
             {
                 return;
             }
