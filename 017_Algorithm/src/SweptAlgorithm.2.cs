@@ -151,9 +151,9 @@ namespace Algorithm
                 if (strsourceserial == "")
                 {
                     Signal pSignal = look.FindSignal(k.Key);
-                    // pSignal is used without a null check here, so k.Key must name a signal that
-                    // look can find.
-                    bool bIsTimeSignal = sourceTimeAnalysis.IsTimeAnalysisSignal(pSignal.GetSignalType());
+                    // A key that look cannot find leaves the source unresolved, so the entry is
+                    // dropped.
+                    bool bIsTimeSignal = pSignal != null && sourceTimeAnalysis.IsTimeAnalysisSignal(pSignal.GetSignalType());
                     if (bIsTimeSignal == true)
                     {
                         pSignal = Signal.FindSignal(pSignal.GetSignalType(), k.Key, look, sourceTimeAnalysis, desTimeAnalysis);
