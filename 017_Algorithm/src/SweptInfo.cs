@@ -293,7 +293,7 @@ namespace Algorithm
                     OnPropertyChanged("IsCanAuto");
                     if (isInitEnd)
                     {
-                        m_SweptGroup.ChangeAutoStop(value);
+                        m_SweptGroup.ChangeAutoStop(_autoStop);
                     }
                 }
             }
