@@ -192,9 +192,11 @@ namespace Algorithm
             }
 
 			// Called directly because the handler is not attached yet. It sets the units and the
-			// spectral-line list for the bound sweep type. It also resets the line count to its
-			// default.
+			// spectral-line list for the bound sweep type. The stored line count is put back
+			// afterwards.
+			int storedSpectrumLines = _currentInfo.SpectrumLines;
 			this.cmbTypes_SelectionChanged(null, null);
+			this.cmbSpectrumLines.SelectedItem = storedSpectrumLines;
 
 			//扫描方式和类型
             ChangeDiscerningMethod();
@@ -329,6 +331,10 @@ namespace Algorithm
         private void cmbColas_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Signal uperSignal = cmbColas.SelectedItem as Signal;
+            if (uperSignal == null)
+            {
+                return;
+            }
             // With no algorithm yet, the first rennelia selection creates one. Later selections swap
             // the previous rennelia for the new one.
             SweptAlgorithm alg = (SweptAlgorithm)_group.GetSweptAlgorithm();
