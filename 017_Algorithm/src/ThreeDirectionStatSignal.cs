@@ -58,7 +58,7 @@ namespace Algorithm
             // Sample positions are turned into block indices, because the stored statistics hold
             // one value per analysis block.
             long iNewStart = iStart / iBlockSize;
-            long iNewEnd = iCount / iBlockSize;
+            long iNewEnd = (iStart + iCount) / iBlockSize;
 
             // A remainder means the last block is partial, so it still counts as one more block.
             // With block size 100, start 0 and count 250, the end goes from 2 to 3.
@@ -90,7 +90,7 @@ namespace Algorithm
                     break; 
             }
 
-            iCount = AlgoUtil.ReadStatDataFromFile(m_DataOperator, type, iNewStart, iNewEnd, out lstYData, out lstzdata);
+            iCount = AlgoUtil.ReadStatDataFromFile(m_DataOperator, type, iNewStart, iNewEnd - iNewStart, out lstYData, out lstzdata);
 
             lstXData = null;
             CalXData(iNewStart, iCount, ref lstXData);
@@ -131,7 +131,7 @@ namespace Algorithm
             int iBlockSize = m_SignalAttri.m_AnalysisBlockSize;
 
             long iNewStart = start / iBlockSize;
-            long iNewEnd = count / iBlockSize;
+            long iNewEnd = (start + count) / iBlockSize;
 
             if ((start + count) % iBlockSize != 0)
             {
@@ -140,7 +140,7 @@ namespace Algorithm
 
             // This uses the same rounding as ReadStatDataFromFile, so the reported count matches
             // the number of blocks read.
-            return iNewEnd;
+            return iNewEnd - iNewStart;
         }
     }
 }
