@@ -237,7 +237,7 @@ namespace Algorithm
                     Buffer.BlockCopy(aData, i * iunitsize + 8, temp, 0, 4);
                     lstXData[i] = BitConverter.ToSingle(temp, 0);
 
-                    Buffer.BlockCopy(aData ,i * iunitsize + 4 + 4, temp, 0, 4);
+                    Buffer.BlockCopy(aData ,i * iunitsize + 8 + 4, temp, 0, 4);
                     lstYData[i] = BitConverter.ToSingle(temp, 0);
                 }
             }
@@ -248,7 +248,7 @@ namespace Algorithm
                     Buffer.BlockCopy(aData, i * iunitsize + 8, temp, 0, 4);
                     lstXData[i] = BitConverter.ToSingle(temp, 0);
 
-                    Buffer.BlockCopy(aData, i * iunitsize + 4 + 4, temp, 0, 4);
+                    Buffer.BlockCopy(aData, i * iunitsize + 8 + 4, temp, 0, 4);
                     lstYData[i] = BitConverter.ToSingle(temp, 0);
                 }
             }
