@@ -94,9 +94,9 @@ namespace Algorithm
                 if (_pck != value)
                 {
                     _pck = value;
-                    // The notification name "pck" differs in case from the property Pck, so
-                    // bindings to Pck do not see this change.
-                    OnPropertyChanged("pck");
+                    // The notification name matches the property Pck, so
+                    // bindings to Pck see this change.
+                    OnPropertyChanged("Pck");
                     if (Alg == null || IsInit == true) return;
 
                     Alg.PCK = _pck;
