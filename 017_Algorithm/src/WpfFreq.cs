@@ -22,9 +22,9 @@ namespace Algorithm
             {
                 // Compared with the stored zero-based value; an unchanged value raises no
                 // notification.
-                if (_Index != value)
+                if (_Index != value - 1)
                 {
-                    _Index = value;
+                    _Index = value - 1;
                     OnPropertyChanged("Index");
                 }
             }
