@@ -170,6 +170,8 @@ namespace Algorithm.YBH
             RemoveEvent();
             SignalHelper.FillSourceSignal(m_YBHGroup, m_ilookupSignal, 0, m_IsConsiderLink, ref m_lstAllSignal);
             m_Items.Clear();
+            m_lstSelect.Clear();
+            m_SelectIndex = 0;
 
             List<string> ls = new List<string>();
             if (m_YBHGroup.Algorithms != null && m_YBHGroup.Algorithms.Count > 0)
