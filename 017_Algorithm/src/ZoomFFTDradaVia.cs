@@ -105,9 +105,8 @@ namespace Algorithm
             {
                 aImag[a] = m_aplxData[a].im;
                 
-                // Unlike the other routines, this negates the input's own upper bin n-a rather
-                // than copying bin a, so the upper half depends on m_aplxData holding all n bins.
-                aImag[m_nDataCount - a] = -m_aplxData[m_nDataCount - a].im;
+                // Upper half gets the negated value of bin a, matching conjugate symmetry.
+                aImag[m_nDataCount - a] = -aImag[a];
                 
             }
             if (m_nDataCount % 2 == 0)
