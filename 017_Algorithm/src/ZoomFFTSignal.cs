@@ -282,9 +282,11 @@ namespace Algorithm
                 return (0);
 
             fftParam = this.GetFFTAttri().m_FFTAlgParam;
-            // count is checked for zero above, so this division cannot fail for that reason.
-            datalen = (int)(this.GetZoomFFTDataLen() / count);
-            zoomStep = (fftParam.m_ZoomFFTEndFreq/datalen - fftParam.m_ZoomFFTStartFreq) / (count - 1);
+            // The step spans the whole zoom band over the full zoom data length.
+            datalen = this.GetZoomFFTDataLen();
+            zoomStep = 0f;
+            if (datalen > 1)
+                zoomStep = (float)(fftParam.m_ZoomFFTEndFreq - fftParam.m_ZoomFFTStartFreq) / (datalen - 1);
 
             // An existing array is reused when it is long enough; values past count are left as
             // they were.
@@ -293,7 +295,7 @@ namespace Algorithm
 
             for (i = 0; i < count; i++)
             {
-                lstXData[i] = fftParam.m_ZoomFFTStartFreq + zoomStep * i;
+                lstXData[i] = fftParam.m_ZoomFFTStartFreq + zoomStep * (iStart + i);
             }
 
             return (count);
