@@ -112,6 +112,9 @@ namespace Algorithm
       SignalValidation validation = new SignalValidation(m_CepstrumGroup);
       validation.m_GetDesSignal = new GetDesSignal(GetDesSignal);
       mathLeftView.InitSignals(m_CepstrumGroup, m_ilookupSignal, validation, m_IsConsiderLink, ItemTypeEnum.CheckBox, true);
+      mathLeftView.SignalClick -= new RoutedEventHandler(ListBoxItem_Click);
+      mathLeftView.SignalUnchecked -= new RoutedEventHandler(Signal_UnChecked);
+      mathLeftView.SignalChecked -= new RoutedEventHandler(Signal_Checked);
       mathLeftView.SignalClick += new RoutedEventHandler(ListBoxItem_Click);
       mathLeftView.SignalUnchecked += new RoutedEventHandler(Signal_UnChecked);
       mathLeftView.SignalChecked += new RoutedEventHandler(Signal_Checked);
