@@ -260,8 +260,8 @@ namespace Algorithm
                     blockCount = (int)OutPutBufferPos[i].nPerDataCount;
                     blockEnd = blockPos + blockCount;
                     //数据块不在处理范围之内时退出
-                    if (blockEnd < startPos) return;
-                    if (blockPos > cCheckCount) return;
+                    if (blockEnd < startPos) continue;
+                    if (blockPos > cCheckCount) break;
 
                     readVal = null;
                     dblVal = null;
