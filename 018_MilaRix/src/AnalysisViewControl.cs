@@ -272,9 +272,9 @@ namespace MilaRix
         {
             if (m_AnalysisParam.IsComplete==false)
             {
-                // The instance index is not compared here, so a range inside the old bounds on
-                // another instance also counts as complete.
-                if (startTime>= m_AnalysisParam.PreStartTime && endTime<=m_AnalysisParam.PreEndTime)
+                // The instance index is compared as well, so a range inside the old bounds on
+                // another instance does not count as complete.
+                if (nInstantIndex == m_AnalysisParam.PreCalInstantIndex && startTime>= m_AnalysisParam.PreStartTime && endTime<=m_AnalysisParam.PreEndTime)
                 {
                     m_AnalysisParam.IsComplete = true;
                     m_AnalysisParam.HandCalButtonText =  ObdeVio.MultiLanguage.GetText(1004);
