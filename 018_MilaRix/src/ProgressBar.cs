@@ -40,6 +40,7 @@ namespace MilaRix
         private static IncreaseEventHandler onIncrease = null;
         private static ResetEventHandler onReset = null;
         private static DismissEventHandler onDismiss = null;
+        private static readonly ManualResetEvent m_WindowReady = new ManualResetEvent(false);
 
 
         /// <summary>
@@ -56,12 +57,17 @@ namespace MilaRix
             onIncrease = new IncreaseEventHandler(m_pbWin.Increase);
             onDismiss = new DismissEventHandler(m_pbWin.Dismiss);
             onReset = new ResetEventHandler(m_pbWin.Reset);
+            m_WindowReady.Set();
 
             // ShowDialog blocks this thread until the window is dismissed; the window is cleared
             // only after that.
             m_pbWin.ShowDialog();
             
+            onIncrease = null;
+            onDismiss = null;
+            onReset = null;
             m_pbWin = null;
+            System.Windows.Threading.Dispatcher.CurrentDispatcher.InvokeShutdown();
         }
 
         /// <summary>
@@ -81,38 +87,42 @@ namespace MilaRix
             // alive.
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
+            m_WindowReady.Reset();
             thread.Start();
+            m_WindowReady.WaitOne();
             
             ResetProcessBar();
-            // The short sleep gives the dialog thread time to build the window and assign the
-            // delegates; until then the display and close calls do nothing, because the delegates
-            // are still null.
+            // The dialog thread has built the window and assigned the delegates before the wait
+            // above returns; the short sleep gives the window time to show.
             Thread.Sleep(100);
         }
 
         public static void DisplayProcessBar(int step, string msg)
         {
-            if (onIncrease != null)
+            var handler = onIncrease;
+            if (handler != null)
             {
-                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(onIncrease, step, msg);
+                ((DispatcherObject)handler.Target).Dispatcher.Invoke(handler, step, msg);
             }
         }
 
         public static void ResetProcessBar()
         {
-            if (onReset != null)
+            var handler = onReset;
+            if (handler != null)
             {
-                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(onReset);
+                ((DispatcherObject)handler.Target).Dispatcher.Invoke(handler);
             }
         }
 
         public static void CloseProcessBar()
         {
-            if (onDismiss != null)
+            var handler = onDismiss;
+            if (handler != null)
             {
                 // The short pause before closing lets the last progress update show.
                 Thread.Sleep(55);
-                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(onDismiss);
+                ((DispatcherObject)handler.Target).Dispatcher.Invoke(handler);
             }
         }
 
