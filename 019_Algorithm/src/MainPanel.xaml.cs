@@ -361,7 +361,7 @@ namespace Algorithm
 
 
             ckDelMinMax.IsEnabled = false;
-            nbTimes.IsEnabled = true;
+            nbTimes.IsEnabled = !m_IsAnalysis;
             cbMTSSIGID.IsEnabled = false;
             cbTrigChannel.IsEnabled = false;
 
@@ -377,7 +377,7 @@ namespace Algorithm
             if (cbDataAverageType.SelectedIndex == 1)
             {
                 ckDelMinMax.Visibility = System.Windows.Visibility.Visible;
-                ckDelMinMax.IsEnabled = true;
+                ckDelMinMax.IsEnabled = !m_IsAnalysis;
                 txAverageCount.Visibility = System.Windows.Visibility.Visible;
                 nbAverageCounts.Visibility = System.Windows.Visibility.Visible;
             }
@@ -414,9 +414,9 @@ namespace Algorithm
                 // The status combo is enabled only when the simple status option is stored as on.
                 if (m_PlaneTrigCondition.m_UseMTSSampleStatus)
                 {
-                    cbMTSSIGID.IsEnabled = true;
+                    cbMTSSIGID.IsEnabled = !m_IsAnalysis;
                 }
-                cbTrigChannel.IsEnabled = true;
+                cbTrigChannel.IsEnabled = !m_IsAnalysis;
 
             }
         }
