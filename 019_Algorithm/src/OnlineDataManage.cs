@@ -109,7 +109,7 @@ namespace Algorithm
                     index = m_StartIndex;
                 int startPos = (int)(index - m_StartIndex);
                 if (count + startPos > m_lstSampleData.Count)
-                    count = m_lstSampleData.Count - startPos;
+                    count = Math.Max(0, m_lstSampleData.Count - startPos);
                 lstsamplestatus = new CMTSSampleStatus[count];
                 if (bCalStrainStress)
                     sourcedata = new float[count * 2];

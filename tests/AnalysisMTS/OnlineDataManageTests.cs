@@ -46,6 +46,19 @@ namespace Tests.AnalysisMTSTests
         }
 
         [Fact]
+        public void AChannelReadFromAPositionPastTheBufferGivesNoData()
+        {
+            OnlineDataManage buffer = new OnlineDataManage();
+            buffer.AddData(new List<OneSampleData> { Sample(4), Sample(5) });
+            buffer.Reset();
+            CMTSSampleStatus[] status;
+            float[] data;
+            // 读取者保存的位置在清空之前
+            Assert.Equal(2, buffer.GetData(false, 1, 2, 10, out status, out data));
+            Assert.Empty(data);
+        }
+
+        [Fact]
         public void TheTimeOfAPositionIsThatOfTheSampleBeforeIt()
         {
             OnlineDataManage buffer = new OnlineDataManage();
