@@ -29,6 +29,7 @@ namespace Algorithm
             };
             Unloaded += (e, aa) =>
             {
+                btnSetting.Click -= new RoutedEventHandler(btnSetting_Click);
                 rectAllSave.MouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(rectAllSave_MouseLeftButtonDown);
                 txtSwitch.MouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(rectAllSave_MouseLeftButtonDown);
             };
