@@ -321,9 +321,9 @@ namespace Algorithm
                 //D20170331-转速信号类型为转速时采集卡通道和角度域转速通道无法并存
                 if (sc.Signal.GetSignalType() == (int)SignalType.SIGNAL_DEGSPEED)
                 {
-                    for (int i = 1; i < sourceChannel.Count; i++)
+                    for (int i = 0; i < sourceChannel.Count; i++)
                     {
-                        if (sourceChannel[i].Signal.GetSignalType() != (int)SignalType.SIGNAL_DEGSPEED)
+                        if (sourceChannel[i].Signal != null && sourceChannel[i].Signal.GetSignalType() != (int)SignalType.SIGNAL_DEGSPEED)
                         {
                             orderProxy.CurrentGroup.DelAlg(sourceChannel[i].Signal);
                             sourceChannel[i].IsChecked = false;
@@ -332,9 +332,9 @@ namespace Algorithm
                 }
                 else
                 {
-                    for (int i = 1; i < sourceChannel.Count; i++)
+                    for (int i = 0; i < sourceChannel.Count; i++)
                     {
-                        if (sourceChannel[i].Signal.GetSignalType() == (int)SignalType.SIGNAL_DEGSPEED)
+                        if (sourceChannel[i].Signal != null && sourceChannel[i].Signal.GetSignalType() == (int)SignalType.SIGNAL_DEGSPEED)
                         {
                             orderProxy.CurrentGroup.DelAlg(sourceChannel[i].Signal);
                             sourceChannel[i].IsChecked = false;
@@ -561,7 +561,7 @@ namespace Algorithm
         /// </summary>
         private void SetFFTInfo()
         {
-            if (sourceChannel.Count > 1 && orderProxy.CurrentGroup != null)
+            if (sourceChannel.Count > 1 && orderProxy.CurrentGroup != null && orderProxy.CurrentGroup.CanUpLimit != 0)
             {
                 // The operations run left to right in int arithmetic, so the division truncates
                 // before the multiplication.
@@ -595,6 +595,9 @@ namespace Algorithm
         private void m_comgezhi_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (orderProxy.CurrentGroup == null)
+                return;
+
+            if (m_comgezhi.SelectedIndex < 0)
                 return;
 
             float value;
@@ -643,7 +646,8 @@ namespace Algorithm
 
         /// <summary>
         /// NumericBox values arrive as double. A value whose text is not a whole number leaves
-        /// iText at 0, and that 0 is what gets stored.
+        /// iText at 0, and that 0 is what gets stored, except for the time span, which keeps the
+        /// double value.
         /// </summary>
         private void TextChange(NumericBox textBox)
         {
@@ -655,7 +659,7 @@ namespace Algorithm
             // afterwards.
             if (textBox.Name == nbTimeSpan.Name)
             {
-                ValiTimeSetup(iText);
+                ValiTimeSetup((float)dText);
             }
 
             // Speed limits are checked against the other stored limit before the new value is
@@ -687,7 +691,7 @@ namespace Algorithm
                     orderProxy.CurrentGroup.CanUpLimit = iText;
                     break;
                 case "nbTimeSpan":
-                    orderProxy.CurrentGroup.TimeSpan = iText;
+                    orderProxy.CurrentGroup.TimeSpan = (float)dText;
                     ShowTip();
                     break;
                 case "nbCanvValue":
@@ -738,6 +742,13 @@ namespace Algorithm
                     cmbOrderRate.IsEnabled = false;
                     chkUseCanvValue.IsEnabled = false;
                     chkTime.IsEnabled = false;
+                }
+                else
+                {
+                    cmbOrderUpLimit.IsEnabled = true;
+                    cmbOrderRate.IsEnabled = true;
+                    chkUseCanvValue.IsEnabled = true;
+                    chkTime.IsEnabled = true;
                 }
                 FenbeVel.CtrlExtFun.BindData<List<SChannel>>(this.cmbCanvChannel, this.GetChannels(canSignalTypes), this.showField, "Key", this.orderProxy.CurrentGroup.GetCanChannel());
                 // A group without a stored rennelia channel defaults to the first one.
