@@ -544,10 +544,11 @@ namespace Algorithm
 
         private void TextChange(FenbeVel.NumericBox textBox)
         {
-            // Non-numeric or empty input, or input outside int range, yields 0. A 0 skips
-            // validation but is still written to the group below.
-            int value = 0;
-            int.TryParse(textBox.Value.ToString(), out value);
+            // Non-numeric or empty input yields 0. Integer fields keep the whole part of the
+            // number. A 0 skips validation but is still written to the group below.
+            double number = 0;
+            double.TryParse(textBox.Value.ToString(), out number);
+            int value = (int)number;
             // For the three speed fields, the new value is checked together with the group's other
             // two stored speeds. If the check fails, the value is not stored. nbStopSpeed is
             // stored even when its check fails.
@@ -578,7 +579,7 @@ namespace Algorithm
                     orderProxy.CurrentGroup.CanSpeedSpan = value;
                     break;
                 case "nbTimeSpan":
-                    orderProxy.CurrentGroup.TimeSpan = value;
+                    orderProxy.CurrentGroup.TimeSpan = (float)number;
                     break;
                 // No control with this name is declared in the XAML, so this case never matches
                 // here.
