@@ -265,17 +265,17 @@ namespace Algorithm
 
                 Signal sigTimeData = GetTimeSignal(orderAlg);
 
-                float transFactor = GetTransFactor(sigTimeData);
-                float full = GetFullRand(sigTimeData);
+                float transFactor = sigTimeData != null ? GetTransFactor(sigTimeData) : 0;
+                float full = sigTimeData != null ? GetFullRand(sigTimeData) : 0;
 
                 Signal sigResample = GetReSampleSignal(orderAlg);
 
-                int resultBlockIndex = sigResample.GetBufferMaxBlockIndex();
+                int resultBlockIndex = sigResample != null ? sigResample.GetBufferMaxBlockIndex() : 0;
                 // Only the first algorithm supplies the rennelia value, so one MachineHeader precedes
                 // all columns.
                 if (i == 0)
                 {
-                    float fltCurRennelia = OrderHelper.GetFullCycleRenneliaValue(sigResample, resultBlockIndex);
+                    float fltCurRennelia = sigResample != null ? OrderHelper.GetFullCycleRenneliaValue(sigResample, resultBlockIndex) : 0;
                     dataHeader.m_RenneliaValue = (int)fltCurRennelia;
                     dataHeader.m_PointDataCount = pointCountPerColumn;
                     byte[] byteDataHeader = ObjectBytesMutualConvert.ObjectToBytes(dataHeader);
@@ -284,23 +284,24 @@ namespace Algorithm
 
                 float[] farrValue = null;
                 float[] farrRennelia = null;
-                long dataLengthResults = sigResample.ReadBlockDataFromBuffer(resultBlockIndex, 0, pointCountPerColumn, ref farrValue, ref farrRennelia);
+                long dataLengthResults = sigResample != null ? sigResample.ReadBlockDataFromBuffer(resultBlockIndex, 0, pointCountPerColumn, ref farrValue, ref farrRennelia) : 0;
 
                 short[] arrInt16BufferResult = null;
                 // When nothing is read, a zero-filled column of the full declared size is written.
-                // A partial read writes only dataLengthResults samples, which can make the column
-                // shorter than the header length assumes.
+                // A partial read fills the first dataLengthResults samples and leaves the rest zero,
+                // so the column always has the size the header length assumes.
                 if (dataLengthResults == 0)
                     arrInt16BufferResult = new short[pointCountPerColumn];
                 else
                 {
-                    arrInt16BufferResult = new short[dataLengthResults];
-                    for (int j = 0; j < dataLengthResults; j++)
+                    arrInt16BufferResult = new short[pointCountPerColumn];
+                    for (int j = 0; j < dataLengthResults && j < pointCountPerColumn; j++)
                     {
                         // Scales the physical value to a fraction of full range times 32768. For
-                        // example, value 2.5, factor 1 and full 5 give 16384. The short cast wraps
-                        // any result outside the Int16 range.
-                        arrInt16BufferResult[j] = (short)(farrValue[j] * transFactor * 32768.0f / full);
+                        // example, value 2.5, factor 1 and full 5 give 16384. Results outside the
+                        // Int16 range are clamped, and a zero full range gives 0.
+                        float scaled = full != 0 ? farrValue[j] * transFactor * 32768.0f / full : 0;
+                        arrInt16BufferResult[j] = (short)Math.Max(-32768.0f, Math.Min(32767.0f, scaled));
                     }
                 }
 
