@@ -221,6 +221,8 @@ namespace Algorithm
                     // -1, max 1 and height 50, a value of 0 gives (2 - 1) / 2 * 50 = 25. X scales
                     // offsets so maxOffset reaches the right edge.
                     float vertical = (maxValue - minValue);
+                    if (vertical == 0)
+                        vertical = 1;
                     var p1 = new Point(dataOffsets[0] / maxOffset * width, (vertical - (dataValues[0] - minValue)) / vertical * height);
                     segment.Add(new LineSegment { Point = p1 }); 
                     
@@ -246,7 +248,7 @@ namespace Algorithm
 
                     //绘制图形
                     var pg = new PathGeometry();
-                    pg.Figures.Add(new PathFigure { Segments = segment });
+                    pg.Figures.Add(new PathFigure { StartPoint = ((LineSegment)segment[0]).Point, Segments = segment });
                     this.pathView.Data = pg;
                 }));
             }
