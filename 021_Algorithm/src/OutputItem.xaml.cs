@@ -34,6 +34,7 @@ namespace Algorithm
             {
                 rectAllSave.MouseLeftButtonDown -= rectAllSave_MouseLeftButtonDown;
                 txtSwitch.MouseLeftButtonDown -= rectAllSave_MouseLeftButtonDown;
+                btnSetting.Click -= btnSetting_Click;
             };
         }
         void btnSetting_Click(object sender, RoutedEventArgs e)
