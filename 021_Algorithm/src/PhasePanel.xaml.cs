@@ -120,6 +120,7 @@ namespace Algorithm
             CtrlExtFun.SetControlEnable(false, btnDelete, btnOutput);
             CtrlExtFun.SetControlVisible(false, rectOutput, gridOutPut);
             CtrlExtFun.SetControlVisible(true, rectInit);
+            stkpContainer.Children.Clear();
             // Unchecking every row, including "all", before the group is deleted keeps the list
             // from showing channels that belonged to the removed group.
             for (int i = 0; i < sourceChannel.Count; i++)
@@ -379,10 +380,9 @@ namespace Algorithm
                 Signal = null
             });
             CtrlExtFun.BindData<List<SChannel>>(listInputChannel, sourceChannel, string.Empty, null, null);
-            // isChecked is set as a side effect of GetChannels above, so the channel list must be
-            // built before this test. It is true only when an existing group already has an
-            // algorithm on one of the inputs.
-            if (isChecked && orderGroup != null)
+            // An existing group shows its stored values, whether or not it has an algorithm on
+            // one of the inputs yet.
+            if (orderGroup != null)
             {
                 CtrlExtFun.BindData<List<SChannel>>(cmbCanvChannel, GetChannels(canSignalTypes), "Name", "Key", orderGroup.GetCanChannel());
                 if (cmbCanvChannel.SelectedIndex == -1 && cmbCanvChannel.Items.Count > 0)
@@ -522,8 +522,8 @@ namespace Algorithm
                 Checked(chkTime, null);
             else
                 Unchecked(chkTime, null);
-            // nbCanvValue is not replayed here, so UseCanValue is written only when that box
-            // changes later.
+            // nbCanvValue is replayed too, so UseCanValue takes the value the box shows.
+            ValueChanged(nbCanvValue, null);
             ValueChanged(nbTimeSpan, null);
             ValueChanged(nbRevSpeedSpan, null);
             // The upper limit is replayed before the lower one. Each is validated against the
