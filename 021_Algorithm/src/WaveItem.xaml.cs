@@ -57,9 +57,9 @@ namespace Algorithm {
 
         private void rectSave_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // txtSave.IsHyphenationEnabled holds the current store flag, so each click flips
-            // whatever SetStoreColor last wrote there.
-            SetStoreStatus(!this.txtSave.IsHyphenationEnabled);
+            // The signal holds the current store flag, so each click flips the signal's own
+            // store flag.
+            SetStoreStatus(!currentSignal.IsStoreData());
         }
 
         public void UpdataSource(object sender, DataChangedEventArgs e)
@@ -198,15 +198,19 @@ namespace Algorithm {
             float maxOffset = temp1.Max();
             // Geometry is built on the control's dispatcher thread because it touches pathView.
             this.Dispatcher.Invoke(new Action(() => {
-                // Size is measured once, on the first draw with a nonzero size; the 6 and 2 match
-                // pathView's 3,1,3,1 margin.
-                if (this.width == 0 || this.height == 0)
+                // Size is measured again whenever it has changed since the last draw; the 6 and 2
+                // match pathView's 3,1,3,1 margin.
+                if (this.width != pathView.ActualWidth - 6 || this.height != pathView.ActualHeight - 2)
                 {
                     this.width = pathView.ActualWidth - 6;
                     this.height = pathView.ActualHeight - 2;
                 }
                 PathSegmentCollection pathSegmentCollection = new PathSegmentCollection();
                 float lenValue = maxValue - minValue;
+                if (lenValue == 0)
+                {
+                    lenValue = 1;
+                }
                 // X scales offset by width over maxOffset, and Y puts the highest value at the
                 // top: with offset 50, maxOffset 100 and width 200, x is 100; with min 0, max 10
                 // and value 10, y is 0.
