@@ -229,10 +229,18 @@ namespace Algorithm
             else if (oldCount < count)
             {
                 // New groups are appended at the end, so existing rosettes keep their settings;
-                // for example going from 3 to 5 adds two default groups.
+                // for example going from 3 to 5 adds two groups that take the shared parameters.
                 for (int i = 0; i < count - oldCount; i++)
                 {
                     WpfPCB wpfPCB = CreateDefaultWpfPCB();
+                    if (oldCount > 0)
+                    {
+                        PcbGroup srcGroup = m_lstPCB[0].m_PcbGroup;
+                        wpfPCB.m_PcbGroup.SetElasticity(srcGroup.GetElasticity());
+                        wpfPCB.m_PcbGroup.SetPosition(srcGroup.GetPosition());
+                        wpfPCB.m_PcbGroup.SetRankCount(srcGroup.GetRankCount());
+                        wpfPCB.m_PcbGroup.SetUpFreq(srcGroup.GetUpFreq());
+                    }
                     m_lstPCB.Add(wpfPCB);
                 }
             }
