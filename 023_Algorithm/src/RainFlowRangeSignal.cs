@@ -498,7 +498,7 @@ namespace Algorithm
                 fltMax = tmp;
             }
             double fltDelta = (fltMax - fltMin) / nBins; // 间隔
-            for (Int32 i = 0; i < nBins; i++)
+            for (Int32 i = 0; i < nCount; i++)
             {
                 pXData[i] = (float)(fltMin + (i + iStart) * fltDelta);
             }
