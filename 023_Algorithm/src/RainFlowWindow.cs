@@ -382,19 +382,21 @@ namespace Algorithm
 
         private void tbFilePathName_LostFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(this.tbFilePathName.Text))
+            if (!string.IsNullOrEmpty(this.tbFilePathName.Text) && this.tbFilePathName.Text != m_RainStreamGroup.m_FilePath)
             {                
+                m_RainStreamGroup.m_FilePath = this.tbFilePathName.Text;
                 CreatInputChannel(this.tbFilePathName.Text);
             }
         }
 
         private void tbFilePathName_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && !string.IsNullOrEmpty(this.tbFilePathName.Text))
             {
-                // Enter reloads the folder the same way leaving the box does. Each reload rebuilds
+                // Enter reloads the folder even when the path is unchanged. Each reload rebuilds
                 // the channel list and drops all ticked channels and their algorithms.
-                tbFilePathName_LostFocus(sender, e);
+                m_RainStreamGroup.m_FilePath = this.tbFilePathName.Text;
+                CreatInputChannel(this.tbFilePathName.Text);
             }
         }
 
