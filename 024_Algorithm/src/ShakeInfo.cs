@@ -74,9 +74,11 @@ namespace Algorithm
                     OnPropertyChanged("ShakeType");
 
                     ShakeParam.m_nShakeType = shakeType;
-                    // The weight type follows the shake type, but the backing weightType field and
-                    // its notification are not updated here.
-                    ShakeParam.m_WeightType = shakeType;
+                    // The weight type follows the shake type, together with its backing field and
+                    // its notification.
+                    weightType = shakeType;
+                    ShakeParam.m_WeightType = weightType;
+                    OnPropertyChanged("WeightType");
                     
                     //重置权重值
                     Group.ChangeShakeType(ShakeID, shakeType);
