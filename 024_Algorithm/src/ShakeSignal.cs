@@ -41,7 +41,7 @@ namespace Algorithm
             // 2048, count 3000 gives start block 2 and 2 whole blocks, plus one because 5048 is
             // not a multiple of 1024, so 3 blocks.
             long iStart1 = iStart / analysisBlockSize;
-            long iCount1 = iCount / analysisBlockSize;
+            long iCount1 = (iStart + iCount) / analysisBlockSize - iStart1;
             // A range that ends partway into a block still needs that block's value, so one more
             // is read; a zero block size would throw here.
             if ((iStart + iCount) % analysisBlockSize != 0)
@@ -68,7 +68,7 @@ namespace Algorithm
             //source analysisBlockSize
             int analysisBlockSize = m_SignalAttri.m_AnalysisBlockSize;
             long iStart1 = start / analysisBlockSize;
-            long iCount1 = count / analysisBlockSize;
+            long iCount1 = (start + count) / analysisBlockSize - iStart1;
             if ((start + count) % analysisBlockSize != 0)
             {
                 iCount1++;
@@ -136,7 +136,7 @@ namespace Algorithm
             //source analysisBlockSize
             int analysisBlockSize = m_SignalAttri.m_AnalysisBlockSize;
             long iStart1 = iStart / analysisBlockSize;
-            long iCount1 = iCount / analysisBlockSize;
+            long iCount1 = (iStart + iCount) / analysisBlockSize - iStart1;
             // A trailing partial block counts as one more block, as in the comprehensive signal.
             if ((iStart + iCount) % analysisBlockSize != 0)
             {
@@ -177,7 +177,7 @@ namespace Algorithm
             //source analysisBlockSize
             int analysisBlockSize = m_SignalAttri.m_AnalysisBlockSize;
             long iStart1 = start / analysisBlockSize;
-            long iCount1 = count / analysisBlockSize;
+            long iCount1 = (start + count) / analysisBlockSize - iStart1;
             if ((start + count) % analysisBlockSize != 0)
             {
                 iCount1++;
