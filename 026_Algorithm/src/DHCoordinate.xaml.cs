@@ -82,7 +82,7 @@ namespace Algorithm
         private static string GetFloat(DependencyPropertyChangedEventArgs e)
         {
             double aa;
-            if (Double.TryParse(e.NewValue.ToString(), out aa))
+            if (Double.TryParse(Convert.ToString(e.NewValue), out aa))
             {
                 return ExtFun.ToString(aa, 4, "f");
             }
