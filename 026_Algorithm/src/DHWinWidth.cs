@@ -821,7 +821,7 @@ namespace Algorithm
             dataBluePos = GetCursorDataPos(ref curBluePos);
 
             windowParam.m_fltStartWinWidth = (float)(dataRedPos < dataBluePos ? dataRedPos : dataBluePos) / blockSize;
-            windowParam.m_fltEndWinWidth = 1 - windowParam.m_fltStartWinWidth;
+            windowParam.m_fltEndWinWidth = (float)(dataBluePos > dataRedPos ? dataBluePos : dataRedPos) / blockSize;
             nbWidthValue.Value = (double)100;
         }
         #endregion
