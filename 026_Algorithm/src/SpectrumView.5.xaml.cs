@@ -97,8 +97,11 @@ namespace Algorithm
         {
             SpectrumSignal tempOutputSignal = null;
             // Starts at the grid's current SelectedIndex and takes the first signal at or after it
-            // whose IsSelected is false; if SelectedIndex is -1 the indexer is read at -1 before
-            // any signal is checked.
+            // whose IsSelected is false; if SelectedIndex is -1 nothing is changed.
+            if (datagridOutput.SelectedIndex < 0)
+            {
+                return;
+            }
             for (int i = datagridOutput.SelectedIndex; i < _Analyser.SpectrumGroupList[_Analyser.SelfIndex].InputOutputSignalList.OutputSignalList.Count; i++)
             {
                 if (!_Analyser.SpectrumGroupList[_Analyser.SelfIndex].InputOutputSignalList.OutputSignalList[i].IsSelected)
@@ -131,7 +134,11 @@ namespace Algorithm
         {
             SpectrumSignal tempSignal = null;
             // Same search as btnIncreaseOutput_Click, on the input grid; a SelectedIndex of -1
-            // reads the indexer at -1 before any signal is checked.
+            // changes nothing.
+            if (datagridInput.SelectedIndex < 0)
+            {
+                return;
+            }
             for (int i = datagridInput.SelectedIndex; i < _Analyser.SpectrumGroupList[_Analyser.SelfIndex].InputOutputSignalList.InputSignalList.Count; i++)
             {
                 if (!_Analyser.SpectrumGroupList[_Analyser.SelfIndex].InputOutputSignalList.InputSignalList[i].IsSelected)
@@ -342,8 +349,11 @@ namespace Algorithm
                 return;
             }
 
-            // AddedItems[0] is read without a count check, so a change that adds nothing throws
-            // here.
+            // A change that adds nothing is skipped.
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             string panelName = (string)e.AddedItems[0];
             string lastName = e.RemovedItems.Count == 0 ? "" : (string)e.RemovedItems[0];
 
@@ -364,6 +374,10 @@ namespace Algorithm
                 return;
             }
 
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             string panelName = (string)e.AddedItems[0];
             string lastName = e.RemovedItems.Count == 0 ? "" : (string)e.RemovedItems[0];
 
