@@ -55,9 +55,11 @@ namespace Algorithm
         /// <returns></returns>
         public StrainSignalDeal Clone()
         {
-            // Shallow copy: the clone shares m_BlockData and m_Data with the original, so both
-            // feed and trim the same buffers.
+            // The clone gets its own m_BlockData and m_Data, so each instance feeds and trims its
+            // own buffers.
             StrainSignalDeal Clone = (StrainSignalDeal)this.MemberwiseClone();
+            Clone.m_BlockData = new OverlapBlockData();
+            Clone.m_Data = new List<float>(this.m_Data);
             return Clone;
         }
     }
@@ -134,10 +136,14 @@ namespace Algorithm
             dhalg.PrepareAlgModule(false, true);
             dhalg.CreateOrOpenFile(strDirectory, bNew);
 
-            dhalg.m_lstSourceSignalDeal = new StrainSignalDeal[m_lstSourceSignalDeal.Length];
-            for (int i = 0; i < m_lstSourceSignalDeal.Length; i++)
+            if (m_lstSourceSignalDeal != null)
             {
-                dhalg.m_lstSourceSignalDeal[i] = m_lstSourceSignalDeal[i].Clone();
+                dhalg.m_lstSourceSignalDeal = new StrainSignalDeal[m_lstSourceSignalDeal.Length];
+                for (int i = 0; i < m_lstSourceSignalDeal.Length; i++)
+                {
+                    dhalg.m_lstSourceSignalDeal[i] = m_lstSourceSignalDeal[i].Clone();
+                }
+                dhalg.ResetOverlapBlockData();
             }
 
             return dhalg;
@@ -151,9 +157,9 @@ namespace Algorithm
                 return;
             }
 
-            // Goes through the float's string form, so a rate times 0.5 that is not whole (for
-            // example 25 Hz giving 12.5) throws FormatException here.
-            int blockSize = int.Parse((this.m_lstSourceSignalDeal[0].m_SourceSignal.GetSampleFreq() * SEND_TIME).ToString());
+            // Truncated to whole samples, so a rate times 0.5 that is not whole (for example 25 Hz
+            // giving 12.5) yields 12.
+            int blockSize = (int)(this.m_lstSourceSignalDeal[0].m_SourceSignal.GetSampleFreq() * SEND_TIME);
             foreach (StrainSignalDeal sd in this.m_lstSourceSignalDeal)
             {
                 sd.m_Data.Clear();
