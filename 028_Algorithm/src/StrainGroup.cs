@@ -171,9 +171,19 @@ namespace Algorithm
         {
             Group group = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             StrainGroup strainGroup = group as StrainGroup;
-            // The clone shares this parameter object, so a change made through either group shows
-            // in both.
-            strainGroup.m_Param = m_Param;
+            // The clone gets its own copy of the parameters, shared with the clone's algorithms.
+            XmlElement nodeAlgParams = new XmlDocument().CreateElement("ShakeAlgParams");
+            m_Param.SaveAlgParam(nodeAlgParams);
+            strainGroup.m_Param = new StrainAlgParam();
+            strainGroup.m_Param.ReadAlgParam(nodeAlgParams.FirstChild);
+            foreach (var alg in strainGroup.Algorithms)
+            {
+                StrainAlgorithm strainAlg = alg as StrainAlgorithm;
+                if (strainAlg != null)
+                {
+                    strainAlg.m_Param = strainGroup.m_Param;
+                }
+            }
             return strainGroup;
         }
 
