@@ -522,7 +522,11 @@ namespace Algorithm
         private void ComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
              ComboBox cb = sender as ComboBox;
-             WpfSignal wpfsignal = cb.DataContext as WpfSignal;
+             WpfSignal wpfsignal = cb == null ? null : cb.DataContext as WpfSignal;
+             if (wpfsignal == null)
+             {
+                 return;
+             }
              // Changing the type re-checks the current text under the new type's rules, e.g. "80"
              // becomes "0,1" when a window type is picked.
              bool isValid = this.isValid(wpfsignal, wpfsignal.AlarmInfo);
