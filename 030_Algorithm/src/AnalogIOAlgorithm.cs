@@ -426,9 +426,12 @@ namespace Algorithm
                                         {
                                             signal.SetSignalDetail(nodeTag.InnerText);
                                         }
-                                        // The scale nodes are not null-checked here, unlike the
-                                        // tag and auto-scale nodes.
-                                        signal.ChangeMaxMinValue(nodeMaxScaleValue.InnerText.ToFloat(), nodeMinScaleValue.InnerText.ToFloat());
+                                        // The scale is changed only when both scale nodes are
+                                        // present, like the tag and auto-scale nodes.
+                                        if (nodeMaxScaleValue != null && nodeMinScaleValue != null)
+                                        {
+                                            signal.ChangeMaxMinValue(nodeMaxScaleValue.InnerText.ToFloat(), nodeMinScaleValue.InnerText.ToFloat());
+                                        }
                                         if (nodeAutoGetScale != null)
                                         {
                                             signal.SetAutoGetScale(nodeAutoGetScale.InnerText.ToBool());
