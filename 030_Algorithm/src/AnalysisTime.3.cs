@@ -104,13 +104,16 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// Adds a GPS channel. Unlike the other creators, no existing group is looked up here, so
-        /// CreateGroup is called every time. Calling this twice for the same channel group goes
-        /// through CreateGroup twice.
+        /// Adds a GPS channel. An existing GPS group is reused, and one is created only when none
+        /// is found.
         /// </summary>
         private void CreateGPSChnSignal(Channel.ChannelGroup groupchannel, HardChannel hardchannel)
         {
-            GPSGroup gpsGroupAlg = CreateGroup<GPSGroup>(groupchannel);
+            GPSGroup gpsGroupAlg = FindGroup<GPSGroup>(groupchannel, (int)DataConvert.DHAlgorithmType.GPS);
+            if (null == gpsGroupAlg)
+            {
+                gpsGroupAlg = CreateGroup<GPSGroup>(groupchannel);
+            }
             GPSAlgorithm gpsAlgo = gpsGroupAlg.CreateGPSAlgorithm(hardchannel.m_nMachineID);
             // The GPS channel carries six sub-signals. Each one gets the hardware serial number
             // with a 1-based suffix. For example, a base serial "S" gives "S1" through "S6".
