@@ -616,6 +616,10 @@ namespace Algorithm
                         {
                             int nGID = group.GetChannelGroupID();
                             List<Channel.HardChannel> hardLst = group.GetAllChannel();
+                            if (!m_bRepairChnUseOtherMacChn && !GroupChannelManage.IsSameGroup(nGID, group.GetMachineIP(), channel.m_nChannelGroupID, channel.m_strMachineIP))
+                            {
+                                continue;
+                            }
                             foreach (var hardChannel in hardLst)
                             {
                                 if (hardChannel == channel)
