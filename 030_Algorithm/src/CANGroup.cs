@@ -195,14 +195,14 @@ namespace Algorithm
             fileheadinfo.SetSignalHeaderSize(1, Marshal.SizeOf(typeof(CANHeader)), bCorectSaveFlag);
             byte[] fileHeadBuffers = ObjectBytesMutualConvert.ObjectToBytes(fileheadinfo);
 
-            // Writes go through m_DataOperator, not the dataOperator argument, so the target is
-            // always this group's own file.
-            m_DataOperator.WriteHeadData(0, fileHeadBuffers, 0, fileHeadBuffers.Length);
+            // Writes go through the dataOperator argument, so the target is the file that operator
+            // has open.
+            dataOperator.WriteHeadData(0, fileHeadBuffers, 0, fileHeadBuffers.Length);
 
             byte[] signalHeaderBuffers = ObjectBytesMutualConvert.ObjectToBytes(header);
             // The signal header starts right after the FileHeadInfo bytes; ReadFileHeader reads it
             // back from GetHeadInfoSize().
-            m_DataOperator.WriteHeadData(fileHeadBuffers.Length, signalHeaderBuffers, 0, signalHeaderBuffers.Length);
+            dataOperator.WriteHeadData(fileHeadBuffers.Length, signalHeaderBuffers, 0, signalHeaderBuffers.Length);
         }
 
         private void ReadFileHeader()
@@ -540,7 +540,7 @@ namespace Algorithm
             m_bCheckPos = false;
             m_nPos = 0;
             CANGroup Maingroup = GetSaveDataGroup(true) as CANGroup;
-            if (bKeepSample)
+            if (bKeepSample && Maingroup != null)
             {
                 m_bCheckPos = Maingroup.m_DataIndexProcess.GetMaxPos(Maingroup.m_DataOperator, out m_nPos);
             }
@@ -717,7 +717,12 @@ namespace Algorithm
             // The temporary file gets a header with flag 1 before any data is written after it.
             WriteFileHeader(desOperator, 1, m_Header);
            
-            WriteData(desOperator, fltSampleFreq, dbStart, dbEnd, eventstring);
+            if (!WriteData(desOperator, fltSampleFreq, dbStart, dbEnd, eventstring))
+            {
+                desOperator.CloseFile();
+                File.Delete(strTempFile);
+                return false;
+            }
             // Both files are closed before the copy so that neither handle blocks the overwrite.
             m_DataOperator.CloseFile();
             desOperator.CloseFile();
