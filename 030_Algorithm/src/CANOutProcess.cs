@@ -123,6 +123,11 @@ namespace Algorithm
 
         public void ReleaseBuffer()
         {
+            // Waits for a running send to finish before the buffer is freed.
+            while (Interlocked.CompareExchange(ref m_LockValue, 1, 0) != 0)
+            {
+                Thread.Sleep(1);
+            }
             //释放CAN结构体空间
             if (m_CANPoint != IntPtr.Zero)
             {
@@ -130,6 +135,7 @@ namespace Algorithm
             }
             // Reset to zero so a second call does not free the same memory twice.
             m_CANPoint = IntPtr.Zero;
+            Interlocked.Exchange(ref m_LockValue, 0);
         }
 
         /// <summary>
@@ -149,7 +155,9 @@ namespace Algorithm
             // this cycle instead of waiting.
             if (Interlocked.CompareExchange(ref m_LockValue, 1, 0) == (int)ExFunction.SycnLock.unLocked)
             {
-                if (m_lstSignal.Count > 0)
+                try
+                {
+                if (m_lstSignal.Count > 0 && m_CANPoint != IntPtr.Zero)
                 {
                     // One value per signal, in list order. It is matched by index to
                     // m_SignalParam, so both lists must have the same order and at least as many
@@ -184,8 +192,8 @@ namespace Algorithm
                                 long nOutSerialPts = m_lstSignal[j].ReadSerialDataFromBuffer((int)SignalBuff.SIGNAL_OUTPUT_BUFFER, nStartPos, nBytesCount, ref TimeVal, ref LineVal, false);
                                 if (nOutSerialPts > 0)
                                 {
-                                  if(null != TimeVal && TimeVal.Length >0)
-                                    fValue = TimeVal[0];
+                                  if(null != TimeVal && TimeVal.Length >= nOutSerialPts)
+                                    fValue = TimeVal[nOutSerialPts - 1];
                                 }
                             }
                         }
@@ -193,8 +201,12 @@ namespace Algorithm
                     }
                     SendCanDataByCycle(fltCanData, m_CanMsgParam, m_ChannelKey);                
                 }
+                }
+                finally
+                {
                 // Releases the lock only if it is still held, so the next tick can send.
                 Interlocked.CompareExchange(ref m_LockValue, (int)ExFunction.SycnLock.unLocked, (int)ExFunction.SycnLock.Locked);
+                }
             }
             watch.Stop();
             Console.WriteLine("SendDataTime " + watch.ElapsedMilliseconds.ToString() + " ID: " + m_ChannelKey.m_nChannelGroupID + " chnID: " + m_ChannelKey.m_nChannelID);
