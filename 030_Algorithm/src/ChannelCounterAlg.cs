@@ -668,9 +668,9 @@ namespace Algorithm
 
             bool bFind = false;
             int Ch1 = 0;
-            // The bound is nCount - len, not nCount - len + 1, so a frame starting exactly at the
-            // last possible slot is never matched.
-            for (int i = 0; i < nCount - len; i++) //对i形成控制，为了能快速的找到有效数据，同时在一个数据块中避免重复查找。
+            // The scan runs while i <= nCount - len, so a frame starting exactly at the last
+            // possible slot is still matched.
+            for (int i = 0; i <= nCount - len; i++) //对i形成控制，为了能快速的找到有效数据，同时在一个数据块中避免重复查找。
             {
                 Ch1 = (int)pBuffer[i + nOffset]; //找出通道0,如果通道0数据符合条件，就是有效数据，然后继续找出其他通道的数据。首先找出CH1，CH2,CH3,CH4 符合调理要求的数据。
                 // A frame starts where four consecutive values carry tags 0x00, 0x20, 0x40, 0x60
@@ -968,11 +968,11 @@ namespace Algorithm
                     PulseCounter1.Add(pulsCounter1);
                     PulseCounter2.Add(pulsCounter2);
 
-                    // Advances 16 and the loop's k++ adds one more, so the next search starts 17
-                    // words after the header and the recorded position is one past the frame's
-                    // end.
-                    k += 16;  //此处k跳出,继续检查余下的数据。			
-                    calpos.Add(k);
+                    // Advances 15 and the loop's k++ adds one more, so the next search starts 16
+                    // words after the header; the recorded position is one past the frame's end,
+                    // where the next read of the source starts.
+                    k += 15;  //此处k跳出,继续检查余下的数据。			
+                    calpos.Add(k + 1);
                 }
             }
 
