@@ -1374,8 +1374,8 @@ namespace Algorithm
                 m_NeedSerialData = IsNeedSerialData();
                 string filterdata = m_Query.GetDataValue("RenneliaFilter");
                 int downsign = 0;
-                // m_Downsampling is only ever set to true here, so it stays on for later runs once
-                // it has been set.
+                // m_Downsampling follows the filter setting of the current run.
+                m_Downsampling = false;
                 if (int.TryParse(filterdata, out downsign) && downsign == 1)
                 {
                     m_Downsampling = true;
