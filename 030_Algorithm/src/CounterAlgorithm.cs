@@ -51,8 +51,8 @@ namespace Algorithm
         /// <summary>
         /// Gives each counter signal of data type 2 its rank among signals of the same type,
         /// ordered by (channel ID + 1) * (cell ID + 1). Example: channel 0 cell 1 gives 2, channel
-        /// 2 cell 0 gives 3, so they get ranks 0 and 1 of 2. Two signals with equal products match
-        /// the same ID, and the first one in list order takes every such rank.
+        /// 2 cell 0 gives 3, so they get ranks 0 and 1 of 2. Signals with equal products take
+        /// their ranks in list order.
         /// </summary>
         protected void InitSignalNumberDataIndex()
         {
@@ -91,6 +91,7 @@ namespace Algorithm
                     lstMachineCell.Add(nID);
                 }
                 lstMachineCell.Sort();
+                HashSet<CounterSignal> assigned = new HashSet<CounterSignal>();
                 for (int i = 0; i < lstMachineCell.Count; i++)
                 {
                     int nID = lstMachineCell[i];
@@ -103,8 +104,9 @@ namespace Algorithm
 
                         // Signals of other data types are skipped here and keep whatever number
                         // index they had.
-                        if (nID == nMacCellID * nChnID && counter.GetDataType() == 2)
+                        if (nID == nMacCellID * nChnID && counter.GetDataType() == 2 && !assigned.Contains(counter))
                         {
+                            assigned.Add(counter);
                             counter.SetNumberIndex(i, nTotal);
                             break;
                         }
@@ -521,8 +523,9 @@ namespace Algorithm
             if (tlma != null)
             {
                 tlma.m_DataOperator.OpenFastSaveData(sampleinfo.m_NumberOfBytesToMap);
-                // Only a kept sample reads the last stored position; otherwise m_bCheckPos keeps
-                // its previous value.
+                // Only a kept sample reads the last stored position; otherwise m_bCheckPos is
+                // cleared.
+                m_bCheckPos = false;
                 if (sampleinfo.m_IsKeepSample)
                 {
                     m_bCheckPos = tlma.m_DataIndexProcess.GetMaxPos(tlma.m_DataOperator, out m_nPos);
