@@ -310,7 +310,7 @@ namespace Algorithm
                 // Each sample holds three ints in the order direction, displacement, velocity; the
                 // signal type chooses which one is taken.
                 buffer = new int[lstPos[i].nPerDataCount * 3];
-                ParseData(lstPos[i].nPerDataCount * 3, lstData[i], ref tmpBuffer, ref buffer, offSet);
+                ParseData(lstPos[i].nPerDataCount * 3, lstData[i], ref tmpBuffer, ref buffer, 0);
                 int no = -1;
                 if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION)
                 {
@@ -326,14 +326,14 @@ namespace Algorithm
                     no = 2;
                 }
 
-                tmp = new float[lstYData.Length];
-                for (int k = 0; k < total; k++)
+                tmp = new float[lstPos[i].nPerDataCount];
+                for (int k = 0; k < lstPos[i].nPerDataCount; k++)
                 {
                     tmp[k] = buffer[3 * k + no];
                 }
                 //计算函数
                 CalData(tmp);
-                lstYData = ObdeVio.ExtFun.ToDouble(tmp);
+                Array.Copy(ObdeVio.ExtFun.ToDouble(tmp), 0, lstYData, offSet, tmp.Length);
 
                 buffer = null;
                 tmp = null;
@@ -437,6 +437,10 @@ namespace Algorithm
             else if (GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER)
             {
                 no = 2;
+            }
+            if (lstYData == null || lstYData.Length < total)
+            {
+                lstYData = new float[total];
             }
             for (int i = 0; i < total; ++i)
             {
