@@ -394,11 +394,13 @@ namespace Algorithm
                                         {
                                             signal.SetUnit(xmlnodeUnit.InnerText);
                                         }
-                                        // The max and min scale elements are not null-checked,
-                                        // unlike the other optional ones.
-                                        signal.ChangeMaxMinValue(
-                                            ExtFun.ToFloat(xmlnodeMaxScaleValue.InnerText),
-                                            ExtFun.ToFloat(xmlnodeMinScaleValue.InnerText));
+                                        // The max and min scale values are applied only when both elements are present.
+                                        if (xmlnodeMaxScaleValue != null && xmlnodeMinScaleValue != null)
+                                        {
+                                            signal.ChangeMaxMinValue(
+                                                ExtFun.ToFloat(xmlnodeMaxScaleValue.InnerText),
+                                                ExtFun.ToFloat(xmlnodeMinScaleValue.InnerText));
+                                        }
                                         if (xmlnodeAutoGetScale != null)
                                         {
                                             signal.SetAutoGetScale(ExtFun.ToBool(xmlnodeAutoGetScale.InnerText));
