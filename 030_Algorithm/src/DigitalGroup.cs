@@ -777,10 +777,10 @@ namespace Algorithm
 
                 long nEnd = se.GetEndPos(fltSampleFreq);
                 List<DATAPOS> lstData = null;
+                long nDelCount = 0;
                 if (index == 0)
                 {
                     m_DataOperator.GetExistDatSection(0, 0, nStart, out lstData);
-                    lstDelCount.Add(0);
                 }
                 else
                 {
@@ -794,14 +794,15 @@ namespace Algorithm
                     {
                         m_DataOperator.GetExistDatSection(0, nEnd1, nStart - nEnd1, out lstData);
                         //前面的删除，当前开始点要相应前移
-                        lstDelCount.Add(Start_End.GetDelCount(lstStartEnd, index, fltSampleFreq));
+                        nDelCount = Start_End.GetDelCount(lstStartEnd, index, fltSampleFreq);
                     }
                 }
-                // An empty first section still pushed a 0 shift, so the lists can then differ in
-                // length and the copy below is skipped.
+                // A shift entry is added only together with a non-empty section, so the two lists
+                // keep the same length.
                 if (lstData != null && lstData.Count > 0)
                 {
                     lstLstDataSction.Add(lstData);
+                    lstDelCount.Add(nDelCount);
                 }
             }
 
