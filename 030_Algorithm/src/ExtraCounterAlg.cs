@@ -138,7 +138,7 @@ namespace Algorithm
                         Buffer.BlockCopy(m_lststaticbuffer[m].data, nDataIndex * nIstHeadSize, byTmp, 0, nIstHeadSize);
                         PulsData data = (PulsData)ObjectBytesMutualConvert.BytesToObject(byTmp, 0, byTmp.Length, typeof(PulsData));
                         fltData = signal.GetCounterValue(data);
-                        signal.SaveStatDataToBuffer(m_lststaticbuffer[m].nBlockIndex, m_SaveIndex, fltData, fltPos, null, false);
+                        signal.SaveStatDataToBuffer(m_lststaticbuffer[m].nBlockIndex, m_SaveIndex + m, fltData, fltPos, null, false);
                     }
                 }
             }
@@ -241,7 +241,12 @@ namespace Algorithm
             dataOperator.OpenFile(Path.GetDirectoryName(strTemp), Path.GetFileNameWithoutExtension(strTemp), m_FileSuffix, true, false, true);
             WriteFileHeader(dataOperator, 1);
 
-            WriteData(dataOperator, fltSampleFreq, dbStart, dbEnd, eventstring);
+            if (!WriteData(dataOperator, fltSampleFreq, dbStart, dbEnd, eventstring))
+            {
+                dataOperator.CloseFile();
+                File.Delete(strTemp);
+                return false;
+            }
 
             // Both files must be closed before the copy, or the target would still be held open.
             m_DataOperator.CloseFile();
