@@ -160,7 +160,12 @@ namespace Algorithm
                 m_FileSuffix, true, IsNeedJumpFile(), true);
             WriteFileHeader(dataOperator, 1);
 
-            DeleteData(dataOperator, fltSampleFreq, dbStart, dbEnd, eventstring);
+            if (!DeleteData(dataOperator, fltSampleFreq, dbStart, dbEnd, eventstring))
+            {
+                dataOperator.CloseFile();
+                File.Delete(strTempFile);
+                return false;
+            }
             m_DataOperator.CloseFile();
             dataOperator.CloseFile();
 
@@ -217,7 +222,7 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// sameAlg is not null-checked here, unlike the delete and resample paths.
+        /// sameAlg is null-checked here, as in the delete and resample paths.
         /// </summary>
         public bool Intercept(float fltSampleFreq, int nInstantIndex, double dbStart, double dbEnd, bool bInner, Action<string> eventstring)
         {
@@ -230,6 +235,10 @@ namespace Algorithm
             }
 
             ExtraRenneliaAlg sameAlg = m_AssicateAlgorithm as ExtraRenneliaAlg;
+            if (sameAlg == null)
+            {
+                return false;
+            }
             SourceDataOperator sameOperator = sameAlg.m_DataOperator;
 
             int nRawCount = m_DataOperator.GetDataByteSize();// 一次读取的号数
