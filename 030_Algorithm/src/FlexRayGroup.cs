@@ -163,6 +163,10 @@ namespace Algorithm
 
                 m_DataOperator.ReadHeadData(RstSignalFileHeaderSize, headInfo.GetHeadInfoSize(), RstSignalFileHeaderSize.Length);
                 HardwareChnHeader header = (HardwareChnHeader)ObjectBytesMutualConvert.BytesToObject(RstSignalFileHeaderSize, 0, RstSignalFileHeaderSize.Length, typeof(HardwareChnHeader));
+                if (header != null)
+                {
+                    m_Header = header;
+                }
             }
         }
 
