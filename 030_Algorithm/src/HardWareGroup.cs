@@ -213,9 +213,9 @@ namespace Algorithm
             }
             if(this.m_nChannelGroupID == nOldChannelGroupID && strIP == this.m_strMachineIP)
             {
-                // The group keeps its own IP and only its ID changes, while the algorithms also
-                // take strNewIP.
+                // The group and its algorithms take both the new ID and strNewIP.
                 this.m_nChannelGroupID = nNewChannelGroupID;
+                this.m_strMachineIP = strNewIP;
 
                 for (int i = 0; i < m_Algorithms.Count; i++)
                 {
