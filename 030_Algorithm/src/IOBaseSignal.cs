@@ -146,6 +146,7 @@ namespace Algorithm
                 // In grating mode this relies on m_HardChannel, which only UpdateIOChAttri sets;
                 // calling SetBindSignal before UpdateIOChAttri leaves it null.
                 SetIOAlarmInfo(lstSignal);
+                m_SourceSignals.Clear();
                 if (m_lstIOAlarmChannel.Count > 0)
                 {
                     foreach (IOAlarmChannel Ex in m_lstIOAlarmChannel)
@@ -538,6 +539,7 @@ namespace Algorithm
         {
             // The output byte is rebuilt from every output sibling's last value, because the
             // hardware write takes all bits of the cell at once.
+            SetNewIOData(0);
             List<Signal> lstSignal = m_ParentAlgo.DesSignals;
             int nWriteBuffer = 0;
             foreach (Signal TempSignal in lstSignal)
@@ -552,7 +554,7 @@ namespace Algorithm
                     if (ioSignal.GetIOAttri().m_nDataIndex == GetDataIndex())
                     {
                         // This channel's own bit is forced to 0 whatever its stored value is. Its
-                        // stored value itself is not changed.
+                        // stored value is also set to 0, so sibling writes keep it low.
                         nValue = 0;//光栅报警置低位
                     }
                     // Each output adds bit 0 of its value at its data index. For example, values 1
