@@ -85,6 +85,7 @@ namespace Algorithm
             // Old handlers are detached before SetIOAlarmInfo clears the list. Doing it afterwards
             // would lose track of the previously bound signals.
             RemoveBindSignal();
+            m_SourceSignals.Clear();
             SetIOAlarmInfo(lstSignal);
             if (m_lstIOAlarmChannel.Count > 0)
             {
@@ -93,7 +94,10 @@ namespace Algorithm
                   if (channel.m_Signal != null)
                   {
                        channel.m_Signal.EventDataChanged += signal_EventDataChanged;
-                       m_SourceSignals.Add(channel.m_Signal);
+                       if (!m_SourceSignals.Contains(channel.m_Signal))
+                       {
+                           m_SourceSignals.Add(channel.m_Signal);
+                       }
                    }
                    // Each block buffer is reset so no data from an earlier binding is carried
                    // over.
