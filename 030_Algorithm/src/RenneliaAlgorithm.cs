@@ -139,6 +139,7 @@ namespace Algorithm
             }
 
             lstNumber.Sort();
+            List<OriRotateSignal> lstAssigned = new List<OriRotateSignal>();
 
             for (int i = 0; i < lstNumber.Count; i++)
             {
@@ -150,8 +151,9 @@ namespace Algorithm
                     int nCellID = signal.GetRenneliaAttri().m_MacCellID + 1;
 
                     int nIndex = nCellID * nChannelID;
-                    if (nChannelIndex == nIndex)
+                    if (nChannelIndex == nIndex && !lstAssigned.Contains(signal))
                     {
+                        lstAssigned.Add(signal);
                         signal.SetNumberIndex(i, nSignalCount);
                         break;
                     }
@@ -437,8 +439,8 @@ namespace Algorithm
             m_nPos = 0;
 
             RenneliaAlgorithm sameRenneliaAlg = GetSaveDataAlgorithm() as RenneliaAlgorithm;
-            // Unlike PrepareSample, sameRenneliaAlg is not checked for null here.
-            if (bKeepSample && (sameRenneliaAlg.DesSignals.Count > 0))
+            // As in PrepareSample, sameRenneliaAlg is checked for null here.
+            if (bKeepSample && (null != sameRenneliaAlg) && (sameRenneliaAlg.DesSignals.Count > 0))
             {
                 if (sameRenneliaAlg.DesSignals[0].IsContinueSampleMode())
                 {
