@@ -1106,7 +1106,7 @@ namespace Algorithm
                             if (m_RepairSignal != null)
                             {
                                 nRepairType = m_RepairSignal.GetMeasureType();
-                                if (nRepairType == (int)MEASURETYPE.MEA_AMP)
+                                if (nRepairType == (int)MEASURETYPE.MEA_AMP && lstRepairChnData != null)
                                 {
                                     // An amplitude repair channel is rescaled in place with that
                                     // signal's own slope and intercept before it is passed on. The
