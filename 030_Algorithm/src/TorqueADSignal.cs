@@ -119,9 +119,9 @@ namespace Algorithm
             }
 
             this.SetMeasureType((int)channel.MeasureType, measuretype);
-            // signalparam is dereferenced here without the null check used above. A signal is used
+            // A missing parameter entry leaves the signal unused. A signal is used
             // only if its parameter entry is enabled and the group is linked.
-            if (signalparam.m_Used && groupchannel.IsLink())
+            if (signalparam != null && signalparam.m_Used && groupchannel.IsLink())
             {
                 this.SetSignalUse(true);
             }
