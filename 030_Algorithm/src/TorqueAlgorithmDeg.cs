@@ -211,6 +211,7 @@ namespace Algorithm
             }
             // Saved so that the next batch starts its integration where this one stopped.
             m_LastKeyTime = timeValue.Last();
+            m_LastDegSValue = degSpeed.Last();
             return true;
         }
 
