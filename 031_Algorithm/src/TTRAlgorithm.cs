@@ -633,7 +633,8 @@ namespace Algorithm
             //填充数据至共轭对称数据
             for (int i = fTransferValues.Length - 1; i > (fTransferValues.Length - 1) / 2; i--)
             {
-                fTransferValues[i] = fTransferValues[fTransferValues.Length - i];
+                fTransferValues[i].re = fTransferValues[fTransferValues.Length - i].re;
+                fTransferValues[i].im = -fTransferValues[fTransferValues.Length - i].im;
             }
 
 
