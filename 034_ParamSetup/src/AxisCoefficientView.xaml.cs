@@ -722,9 +722,14 @@ namespace ParamSetup
                 }
 
                 SignalParam.StaticDistance = ComputeStaticDis(pData);
-                // This indexes Channels by channel ID, not by list position, so it relies on
-                // channel IDs matching positions in Channels.
-                Channels[SignalParam.m_ChannelValueKey.m_nChannelID].m_ChannelValueKey.m_fltValue = SignalParam.StaticDistance;
+                // The matching channel in Channels is found by its channel ID.
+                foreach (WPFParam chn in Channels)
+                {
+                    if (chn.m_HardChannel.m_nChannelID == SignalParam.m_ChannelValueKey.m_nChannelID)
+                    {
+                        chn.m_ChannelValueKey.m_fltValue = SignalParam.StaticDistance;
+                    }
+                }
             }
 
         }
