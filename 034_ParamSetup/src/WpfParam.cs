@@ -123,7 +123,7 @@ namespace ParamSetup
                 if (_meterage != value)
                 {
                     _meterage = value;
-                    OnPropertyChanged("Measure");
+                    OnPropertyChanged("Meterage");
                 }
             }
         }
