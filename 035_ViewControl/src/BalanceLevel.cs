@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -23,9 +24,11 @@ namespace ViewControl
             {
                 label = value;
                 // Throws on a null or empty label. If the remainder does not parse, TryParse sets
-                // level to 0, so an earlier Level value is lost. Parsing uses the current culture,
-                // so "G2,5" parses only where the comma is the decimal separator.
-                float.TryParse(label.Substring(1), out level);
+                // level to 0, so an earlier Level value is lost. Parsing tries the invariant culture
+                // first and then the current culture, so "G2,5" parses only where the comma is the
+                // decimal separator.
+                if (!float.TryParse(label.Substring(1), NumberStyles.Float, CultureInfo.InvariantCulture, out level))
+                    float.TryParse(label.Substring(1), out level);
             }
         }
         /// <summary>
