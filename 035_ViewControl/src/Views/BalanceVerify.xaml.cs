@@ -184,7 +184,7 @@ namespace ViewControl.Views
 
             // Handlers are detached by signal index in the same 0/1 order used by Measure, so
             // plane 1 uses SignalFirst and plane 2 uses SignalSecond.
-            for (int i = 0; i < balanceData.FirstSetup.BalanceCount; i++)
+            for (int i = 0; group != null && i < balanceData.FirstSetup.BalanceCount; i++)
             {
                 Algorithm.Signal sig = (Algorithm.Signal)group.GetBodeSignal(balanceData.AlgName, i);
 
