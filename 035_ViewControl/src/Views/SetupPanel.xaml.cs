@@ -300,12 +300,10 @@ namespace ViewControl.Views
             if (this.cbbCanSpeed.ItemsSource == null)
             {
                 var canSpeedSignals = BalanceHelper.GetCanSpeedSignal(queryControl);
-                if (canSpeedSignals == null)
-                    return;
                 this.cbbCanSpeed.ItemsSource = canSpeedSignals;
                 // The first speed signal becomes the default, so Validate can pass without the
                 // user choosing one.
-                if (canSpeedSignals.Count > 0)
+                if (canSpeedSignals != null && canSpeedSignals.Count > 0)
                     this.balanceData.FirstSetup.CanSpeedSignal = canSpeedSignals[0];
             }
 
@@ -322,10 +320,10 @@ namespace ViewControl.Views
             }
             else
             {
-                // Each combo excludes the signal that seeds the other. Index 1 is excluded from
+                // Each combo excludes the signal that seeds the other. Index 1, when present, is excluded from
                 // the first-plane combo and index 0 from the second, so the two combos start on
                 // different signals.
-                BindCombox(this.cbbFirstSurface, serialSignal[1]);
+                BindCombox(this.cbbFirstSurface, serialSignal.Count > 1 ? serialSignal[1] : null);
                 BindCombox(this.cbbTowSurface, serialSignal[0]);
                 this.balanceData.FirstSetup.TimeSerialSignal1 = this.cbbFirstSurface.SelectedIndex < 0 ? null :
                     this.cbbFirstSurface.Items[this.cbbFirstSurface.SelectedIndex] as Signal;
