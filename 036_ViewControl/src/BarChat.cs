@@ -428,7 +428,7 @@ namespace ViewControl
                     }
                     else
                     {
-                        m_fValidHeight = (float)(m_LineRect.Height * (0 - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
+                        m_fValidHeight = (float)(m_LineRect.Height * (Math.Min(0, m_dMaxCoordValue) - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
                         m_fValidBottom = (float)(m_LineRect.Height * (m_dValue - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
                     }
                     break;
