@@ -202,8 +202,10 @@ namespace ViewControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void nb_MaxMinValue_ValueChanged(object sender, RoutedEventArgs e)
         {
-            // Both boxes share this handler, so a change to either bound resends the whole range.
-            SetMaxMinCoordValue();
+            // Both boxes share this handler, so a change to either bound resends the whole range
+            // while custom coordinates are enabled.
+            if (cbCoord.IsChecked == true)
+                SetMaxMinCoordValue();
         }
     }
 }
