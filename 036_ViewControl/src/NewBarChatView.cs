@@ -652,6 +652,7 @@ namespace ViewControl
                 Controller.GetCurrentValue();
                 Controller.DrawChat(dataGrahpic);
             }
+            dataGrahpic.Dispose();
             g.DrawImage(m_BaseDrawScrollBar.GetDataBitmap(), GetDrawRect(new PointF(0, 0)), GetDrawRect(m_BaseDrawScrollBar.GetBitmapStartPos()), GraphicsUnit.Pixel);
 
             m_BaseDrawScrollBar.Draw(g, m_IsForWord);
