@@ -271,10 +271,10 @@ namespace ViewControl
                 m_dMinValue = dMaxCoordValue;
             }
             m_dValue = (double)dTempVal;
-            // The minimum marker is taken from the unclamped second value, while the comparison
-            // two lines below uses the clamped one. CalHeight clamps the marker height back into
+            // The minimum marker is taken from the clamped second value, the same one the
+            // comparison below uses. CalHeight clamps the marker height back into
             // range when it computes it.
-            m_CurrentObjValue2 = (double)value2;
+            m_CurrentObjValue2 = (double)dTempVal2;
             if (m_dValue > m_dMaxValue)
             {
                 m_dMaxValue = m_dValue;
