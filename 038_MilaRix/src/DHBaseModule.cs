@@ -195,7 +195,7 @@ namespace MilaRix
         /// <summary>
         /// Selects the menu's tab and then runs the named button. The current module runs it if it
         /// can; otherwise the registered other module runs it. FindDealModule returns null when no
-        /// module can handle the menu, and the module.IsCanDeal call below would then throw.
+        /// module can handle the menu, and the other module lookup is then used.
         /// </summary>
         public void ShowMenuAndButton(string menuID, string toolButton)
         {
@@ -217,7 +217,11 @@ namespace MilaRix
             }
             // 效果
             DHControlInfo childControl = showInfo.GetChildControlInfo(toolButton);
-            if (module.IsCanDeal(childControl))
+            if (childControl == null)
+            {
+                return;
+            }
+            if (module != null && module.IsCanDeal(childControl))
             {
                 module.ProcessToolButton(childControl);
                 return;
@@ -1286,8 +1290,11 @@ namespace MilaRix
                         // 此MenuItem交由子Module处理
                         isAdd2OtherDeal = false;
                         DHNode node = GetDHNode(info.Menu.CmdID);
-                        // GetDHNode returns null for an unknown id, and this dereference would
-                        // then throw. The outer catch would end parsing of every later menu.
+                        // GetDHNode returns null for an unknown id, and such a menu is skipped.
+                        if (node == null)
+                        {
+                            continue;
+                        }
                         if (dicNode.ContainsKey(node.ModuleType))
                         {
                             dicNode[node.ModuleType].Add(m_MenuNodes[i]);
