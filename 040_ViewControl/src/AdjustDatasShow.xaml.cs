@@ -234,8 +234,14 @@ namespace ViewControl
             {
                 return;
             }
-            // Only the belt index changes here. m_SelectJieCiIndex and m_StrMeasPointsInfo stay on
-            // the previous joint until a row is picked in dataGridUp.
+            // When the belt changes, the joint selection is cleared until a row is picked in
+            // dataGridUp.
+            if (m_SelectBaoDaiIndex != cbBaoDaiNum.SelectedIndex)
+            {
+                m_SelectJieCiIndex = -1;
+                m_StrMeasPointsInfo = null;
+                m_ObsWPFYBTestValue.Clear();
+            }
             m_SelectBaoDaiIndex = cbBaoDaiNum.SelectedIndex;
             SelectShowInfo(cbBaoDaiNum.SelectedIndex);
         }
