@@ -329,10 +329,7 @@ namespace ViewControl
         {
             // When GetCurrentStatus is false, the load-level history is dropped, so each table
             // holds only the newest reading; when true, every call adds one more load level.
-            if (!m_ControlsManage.GetCurrentStatus())
-            {
-                m_ListTableParam.Clear();
-            }
+            m_ListTableParam.Clear();
             int BaoDaiCount = 0;
             // If the testing info no longer matches the channel map in length, the info is rebuilt
             // and nothing is drawn this time.
