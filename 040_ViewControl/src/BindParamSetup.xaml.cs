@@ -120,7 +120,12 @@ namespace ViewControl
 
         private void cbUnit_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            m_StruBindBeltCalibrateSetting.cUnit = (cbUnit.SelectedItem as ComboBoxItem).Content.ToString();
+            string strUnit = (cbUnit.SelectedItem as ComboBoxItem).Content.ToString();
+            if (m_StruBindBeltCalibrateSetting.cUnit != strUnit)
+            {
+                m_StruBindBeltCalibrateSetting.cUnit = strUnit;
+                m_IsParamChange = true;
+            }
         }
 
         private void nbPerTestPoints_ValueChanged(object sender, RoutedEventArgs e)
@@ -247,7 +252,7 @@ namespace ViewControl
             // Every field is copied again from the controls. Channel and load edits made in the
             // grid cells live only on the row objects, so they are copied back in row order.
             m_StruBindBeltCalibrateSetting.nBindBeltNumber = cbAllTestNum.SelectedIndex + 1;
-            m_StruBindBeltCalibrateSetting.nMeasPointsCount = (int)nbPerTestPoints.Value;
+            m_StruBindBeltCalibrateSetting.nMeasPointsCount = m_ObsWPFBindBeltTestParam.Count;
             m_StruBindBeltCalibrateSetting.nCalibrationClass = (int)nbAddLevelss.Value;
             m_StruBindBeltCalibrateSetting.nCalibrationChanMap.Clear();
             foreach (WPFAdjustPoint item in m_ObsWPFBindBeltTestParam)
