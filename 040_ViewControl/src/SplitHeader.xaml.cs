@@ -32,8 +32,8 @@ namespace ViewControl
         {
             SplitHeader sh = d as SplitHeader;
             // The registered default is the empty string. If null is set, e.NewValue is null, and
-            // ToString throws here.
-            sh.tbTop.Text = e.NewValue.ToString();
+            // it is shown as the empty string.
+            sh.tbTop.Text = (e.NewValue ?? "").ToString();
         }
 
         //底行左边内容
@@ -48,13 +48,13 @@ namespace ViewControl
             DependencyProperty.Register("BottomContentL", typeof(string), typeof(SplitHeader), new FrameworkPropertyMetadata("", BottomLContentChangedEvent));
 
         /// <summary>
-        /// The handler mirrors BottomContentL into the bottom-left cell. A null value fails in the
-        /// same way as TopContent.
+        /// The handler mirrors BottomContentL into the bottom-left cell. A null value is shown as
+        /// the empty string, as for TopContent.
         /// </summary>
         private static void BottomLContentChangedEvent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SplitHeader sh = d as SplitHeader;
-            sh.tbBottomL.Text = e.NewValue.ToString();
+            sh.tbBottomL.Text = (e.NewValue ?? "").ToString();
         }
 
 
@@ -70,13 +70,13 @@ namespace ViewControl
             DependencyProperty.Register("BottomContentR", typeof(string), typeof(SplitHeader), new FrameworkPropertyMetadata("", BottomRContentChangedEvent));
 
         /// <summary>
-        /// The handler mirrors BottomContentR into the bottom-right cell. A null value fails in the
-        /// same way as TopContent.
+        /// The handler mirrors BottomContentR into the bottom-right cell. A null value is shown as
+        /// the empty string, as for TopContent.
         /// </summary>
         private static void BottomRContentChangedEvent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SplitHeader sh = d as SplitHeader;
-            sh.tbBottomR.Text = e.NewValue.ToString();
+            sh.tbBottomR.Text = (e.NewValue ?? "").ToString();
         }
 
     }
