@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 using System.Windows;
 using static ObdeVio.Utility;
 using static ObdeVio.ExtFun;
@@ -180,13 +181,13 @@ namespace ViewControl
 
 
             // Values are joined with commas, so {1.5, 2, 3} becomes "1.5,2,3" and an empty list
-            // becomes an empty string. ToString uses the current culture, and under a
-            // comma-decimal culture "1,5" reloads as two values.
+            // becomes an empty string. Values are written with the invariant culture, so the
+            // decimal separator is always a dot and never clashes with the comma delimiter.
             pNode = node.OwnerDocument.CreateElement(XML_STRAINMEASVALUE);
             string strTmp = "";
             for (int i = 0; i < fltStrainMeasValue.Count;i++)
             {
-                strTmp += fltStrainMeasValue[i].ToString();
+                strTmp += fltStrainMeasValue[i].ToString(CultureInfo.InvariantCulture);
                 if (i != (fltStrainMeasValue.Count - 1))
                 {
                     strTmp +=",";
@@ -228,7 +229,7 @@ namespace ViewControl
                 // reloads as an empty list and the count can shrink against what was saved.
                 foreach (string node1 in strTmp.Split(','))
                 {
-                    if (float.TryParse(node1, out fltTmp))
+                    if (float.TryParse(node1, NumberStyles.Float, CultureInfo.InvariantCulture, out fltTmp))
                     {
                         this.fltStrainMeasValue.Add(fltTmp);
                     }
