@@ -56,7 +56,10 @@ namespace MilaRix
         void AddEvent()
         {
             previewControl.EventAreaChange += new _PreviewControl.AreaChange(AreaChange);
-            m_RecorderChart.EventSelectLineChanged += new Func<bool,List<Algorithm.Signal>>(m_TreeViewController.EventSelectedLineChanged);
+            if (m_RecorderChart != null)
+            {
+                m_RecorderChart.EventSelectLineChanged += new Func<bool,List<Algorithm.Signal>>(m_TreeViewController.EventSelectedLineChanged);
+            }
             HFGlobal.m_IHardWareCtrl.EventParamChanged += m_IHardWareCtrl_EventParamChanged;
         }
 
@@ -83,13 +86,17 @@ namespace MilaRix
 
         private void  InitUI()
         {
+            CommonControl oldChart = m_RecorderChart;
             AddRecorderChart();
             SetTreeViewControllerParam();
             if (HFGlobal.m_ProcessChatEvent != null)
             {
                 // The old chart is announced as removed before the new one is announced as added,
                 // so listeners end up holding only one registration for it.
-                HFGlobal.m_ProcessChatEvent.processChatDelEvent(this, new Algorithm.ChatChangeEventArgs(m_RecorderChart));
+                if (oldChart != null)
+                {
+                    HFGlobal.m_ProcessChatEvent.processChatDelEvent(this, new Algorithm.ChatChangeEventArgs(oldChart));
+                }
                 HFGlobal.m_ProcessChatEvent.processChatAddEvent(this, new Algorithm.ChatChangeEventArgs(m_RecorderChart));
             }
         }
