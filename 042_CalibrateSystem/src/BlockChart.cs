@@ -96,7 +96,7 @@ namespace CalibrateSystem
             Display.QueryCommand cmd = new Display.QueryCommand(47);
             // Query 47 returns the chart's current position in m_wParam. If the query fails or
             // nothing is plotted yet, the cursor is left alone.
-            if(!m_Chart.GetChat().Query(cmd) || XData.Length == 0)
+            if(!m_Chart.GetChat().Query(cmd) || XData == null || XData.Length == 0)
             {
                 return;
             }
