@@ -410,9 +410,8 @@ namespace CalibrateSystem
                     case CoiefType.Line:
                         {
                             // Linear spacing: count 3 from 5 to 20000 gives 5, 10002.5 and 20000.
-                            // A count of 1 divides by zero, which gives NaN or infinity for the
-                            // float result.
-                            freq = m_StartFreq + i * (m_EndFreq - m_StartFreq) / (count - 1);
+                            // A count of 1 gives the start frequency.
+                            freq = count > 1 ? m_StartFreq + i * (m_EndFreq - m_StartFreq) / (count - 1) : m_StartFreq;
                             break;
                         }
                     case CoiefType.Octave:
