@@ -55,9 +55,8 @@ namespace CalibrateSystem
             // it never runs and filePath stays empty.
             FenbeVel.WpfUtil.SaveFile(4059, ValteRio.DesktopDirectory, (string fp) => { filePath = fp; }, 4066, false);
             if (string.IsNullOrEmpty(filePath)) return;
-            this.Save(filePath, sensor, sensorSelectMgr, resultData, direction);
-            // The prompt is shown even when Save returned false, because its result is not
-            // checked.
+            if (!this.Save(filePath, sensor, sensorSelectMgr, resultData, direction)) return;
+            // The prompt is shown only when Save returned true.
             if (FenbeVel.WpfUtil.WinMsgBox( string.Format(MultiLanguage.GetText(4064), filePath), FenbeVel.DHMsgBoxIcon.Question))
             {
                 Process.Start(filePath);
