@@ -92,6 +92,7 @@ namespace CalibrateSystem
             // MemberwiseClone would share the list, so each entry is replaced with its own copy
             // below; the clone must not reuse this object's FreqInfo instances.
             DirectionInfo dInfo = MemberwiseClone() as DirectionInfo;
+            dInfo.m_lstFreqInfo = new List<FreqInfo>(m_lstFreqInfo);
             for (int i = 0; i < dInfo.m_lstFreqInfo.Count; i++)
             {
                 dInfo.m_lstFreqInfo[i] = m_lstFreqInfo[i].Clone();
