@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using ObdeVio;
 
@@ -336,7 +337,7 @@ namespace CalibrateSystem
             // and an empty list gives "".
             for (int i = 0; i < m_StandardSourceData.Count; i++)
             {
-                strContext += m_StandardSourceData[i];
+                strContext += m_StandardSourceData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_StandardSourceData.Count - 1)
                 {
                     strContext += ",";
@@ -348,7 +349,7 @@ namespace CalibrateSystem
             strContext = "";
             for (int i = 0; i < m_StandardMageData.Count; i++)
             {
-                strContext += m_StandardMageData[i];
+                strContext += m_StandardMageData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_StandardMageData.Count - 1)
                 {
                     strContext += ",";
@@ -360,7 +361,7 @@ namespace CalibrateSystem
             strContext = "";
             for (int i = 0; i < m_StandardAveData.Count; i++)
             {
-                strContext += m_StandardAveData[i];
+                strContext += m_StandardAveData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_StandardAveData.Count - 1)
                 {
                     strContext += ",";
@@ -372,7 +373,7 @@ namespace CalibrateSystem
             strContext = "";
             for (int i = 0; i < m_CalibrateSourceData.Count; i++)
             {
-                strContext += m_CalibrateSourceData[i];
+                strContext += m_CalibrateSourceData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibrateSourceData.Count - 1)
                 {
                     strContext += ",";
@@ -384,7 +385,7 @@ namespace CalibrateSystem
             strContext = "";
             for (int i = 0; i < m_CalibrateMageData.Count; i++)
             {
-                strContext += m_CalibrateMageData[i];
+                strContext += m_CalibrateMageData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibrateMageData.Count - 1)
                 {
                     strContext += ",";
@@ -396,7 +397,7 @@ namespace CalibrateSystem
             strContext = "";
             for (int i = 0; i < m_CalibrateAveData.Count; i++)
             {
-                strContext += m_CalibrateAveData[i];
+                strContext += m_CalibrateAveData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibrateAveData.Count - 1)
                 {
                     strContext += ",";
@@ -408,7 +409,7 @@ namespace CalibrateSystem
             strContext = "";
             for (int i = 0; i < m_CalibratePlusData.Count; i++)
             {
-                strContext += m_CalibratePlusData[i];
+                strContext += m_CalibratePlusData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibratePlusData.Count - 1)
                 {
                     strContext += ",";
@@ -461,7 +462,7 @@ namespace CalibrateSystem
                     // Tokens that fail to parse are dropped without error. The loaded list can
                     // then be shorter than what was saved, and index alignment across series is
                     // lost.
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                     {
                         m_StandardSourceData.Add(result);
                     }
@@ -479,7 +480,7 @@ namespace CalibrateSystem
                 foreach (String str in nums)
                 {
                     float result = 0;
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                     {
                         m_StandardMageData.Add(result);
                     }
@@ -497,7 +498,7 @@ namespace CalibrateSystem
                 foreach (String str in nums)
                 {
                     float result = 0;
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                     {
                         m_StandardAveData.Add(result);
                     }
@@ -514,7 +515,7 @@ namespace CalibrateSystem
                 foreach (String str in nums)
                 {
                     float result = 0;
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                     {
                         m_CalibrateSourceData.Add(result);
                     }
@@ -532,7 +533,7 @@ namespace CalibrateSystem
                 foreach (String str in nums)
                 {
                     float result = 0;
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                         m_CalibrateMageData.Add(result);
                 }
             }
@@ -548,7 +549,7 @@ namespace CalibrateSystem
                 foreach (String str in nums)
                 {
                     float result = 0;
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                     {
                         m_CalibrateAveData.Add(result);
                     }
@@ -567,7 +568,7 @@ namespace CalibrateSystem
                 foreach (String str in nums)
                 {
                     float result = 0;
-                    if (float.TryParse(str, out result))
+                    if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                         m_CalibratePlusData.Add(result);
                 }
             }
