@@ -198,9 +198,9 @@ namespace CalibrateSystem
             StringBuilder str = new StringBuilder();
             for (int i = 0; i < lst.Count; i++)
             {
-                // Values are written with the current culture's float format. A culture that uses
-                // ',' as the decimal sign would clash with the ',' separator.
-                str.Append(lst[i]);
+                // Values are written with the invariant culture's float format, so the decimal
+                // sign never clashes with the ',' separator.
+                str.Append(lst[i].ToString(System.Globalization.CultureInfo.InvariantCulture));
                 if (i != lst.Count - 1)
                 {
                     str.Append(",");
@@ -230,7 +230,10 @@ namespace CalibrateSystem
             string[] datas = s.Split(',');
             for (int i = 0; i < datas.Length; i++)
             {
-                lst.Add(datas[i].ToFloat());
+                // Read with the invariant culture that SaveData writes with.
+                float value;
+                float.TryParse(datas[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+                lst.Add(value);
             }
         }
     }
