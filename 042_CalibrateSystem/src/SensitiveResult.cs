@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 //灵敏度矫准结果类
@@ -350,9 +351,9 @@ namespace CalibrateSystem
             string strText = "";
             for (int i = 0; i < m_StandardSourceData.Count; i++)
             {
-                // Values are formatted with the current culture, so under a culture that uses a
-                // comma as decimal separator the numbers would mix with the list separator.
-                strText += m_StandardSourceData[i];
+                // Values are formatted with the invariant culture, so the decimal separator never
+                // mixes with the list separator.
+                strText += m_StandardSourceData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_StandardSourceData.Count - 1)
                     strText += ",";
             }
@@ -361,7 +362,7 @@ namespace CalibrateSystem
             strText = "";
             for (int i = 0; i < m_StandardMageData.Count; i++)
             {
-                strText += m_StandardMageData[i];
+                strText += m_StandardMageData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_StandardMageData.Count - 1)
                     strText += ",";
             }
@@ -370,7 +371,7 @@ namespace CalibrateSystem
             strText = "";
             for (int i = 0; i < m_StandardPhaseData.Count; i++)
             {
-                strText += m_StandardPhaseData[i];
+                strText += m_StandardPhaseData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_StandardPhaseData.Count - 1)
                     strText += ",";
             }
@@ -379,7 +380,7 @@ namespace CalibrateSystem
             strText = "";
             for (int i = 0; i < m_CalibrateSourceData.Count; i++)
             {
-                strText += m_CalibrateSourceData[i];
+                strText += m_CalibrateSourceData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibrateSourceData.Count - 1)
                     strText += ",";
             }
@@ -388,7 +389,7 @@ namespace CalibrateSystem
             strText = "";
             for (int i = 0; i < m_CalibrateMageData.Count; i++)
             {
-                strText += m_CalibrateMageData[i];
+                strText += m_CalibrateMageData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibrateMageData.Count - 1)
                     strText += ",";
             }
@@ -397,7 +398,7 @@ namespace CalibrateSystem
             strText = "";
             for (int i = 0; i < m_CalibratePhaseData.Count; i++)
             {
-                strText += m_CalibratePhaseData[i];
+                strText += m_CalibratePhaseData[i].ToString(CultureInfo.InvariantCulture);
                 if (i != m_CalibratePhaseData.Count - 1)
                     strText += ",";
             }
@@ -436,7 +437,7 @@ namespace CalibrateSystem
                     float val = 0;
                     // Pieces that fail to parse are dropped silently, so the loaded list can be
                     // shorter than the one saved and positions can shift.
-                    if (float.TryParse(str, out val))
+                    if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                         m_StandardSourceData.Add(val);
                 }
             }
@@ -450,7 +451,7 @@ namespace CalibrateSystem
                 foreach (string str in strs)
                 {
                     float val = 0;
-                    if (float.TryParse(str, out val))
+                    if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                         m_StandardMageData.Add(val);
                 }
             }
@@ -464,7 +465,7 @@ namespace CalibrateSystem
                 foreach (string str in strs)
                 {
                     float val = 0;
-                    if (float.TryParse(str, out val))
+                    if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                         m_StandardPhaseData.Add(val);
                 }
             }
@@ -478,7 +479,7 @@ namespace CalibrateSystem
                 foreach (string str in strs)
                 {
                     float val = 0;
-                    if (float.TryParse(str, out val))
+                    if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                         m_CalibrateSourceData.Add(val);
                 }
             }
@@ -492,7 +493,7 @@ namespace CalibrateSystem
                 foreach (string str in strs)
                 {
                     float val = 0;
-                    if (float.TryParse(str, out val))
+                    if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                         m_CalibrateMageData.Add(val);
                 }
             }
@@ -506,7 +507,7 @@ namespace CalibrateSystem
                 foreach (string str in strs)
                 {
                     float val = 0;
-                    if (float.TryParse(str, out val))
+                    if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                         m_CalibratePhaseData.Add(val);
                 }
             }
