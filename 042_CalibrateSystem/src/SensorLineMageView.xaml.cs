@@ -92,9 +92,10 @@ namespace CalibrateSystem
 
         private void txtLmpMageCount_LostFocus(object sender, RoutedEventArgs e)
         {
-            // Goes through the text of the double, so a fractional value makes int.Parse throw.
+            // Goes through the text of the double, so a fractional value does not parse and counts as zero.
             // Zero or negative counts are ignored and the table is left as it is.
-            int iCount = int.Parse(txtLmpMageCount.Value.ToString());
+            int iCount;
+            int.TryParse(txtLmpMageCount.Value.ToString(), out iCount);
             if (iCount > 0)
             {
                 m_SensorType.GetLineMage().SetMageCount(iCount);
