@@ -111,9 +111,12 @@ namespace CalibrateSystem
         {
             string searchStr = this.txtSearch.Text;
             List<Sensor> lstSensor = m_SensorMgr.SearchSensor(searchStr);
-            // An empty result leaves the previous rows shown, so a search with no match does not
-            // clear the grid.
-            if (lstSensor != null && lstSensor.Count > 0)
+            // An empty result clears the grid, so a search with no match shows no rows.
+            if (lstSensor == null)
+            {
+                lstSensor = new List<Sensor>();
+            }
+            if (lstSensor != null)
             {
                 m_Sensors = lstSensor;
                 this.ResetLstSensorParam(m_Sensors);
