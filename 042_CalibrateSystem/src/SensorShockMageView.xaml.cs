@@ -87,8 +87,9 @@ namespace CalibrateSystem
 
         private void txtLmpMageCount_LostFocus(object sender, RoutedEventArgs e)
         {
-            // A fractional value makes int.Parse throw. Counts of zero or below are ignored.
-            int iCount = int.Parse(txtLmpMageCount.Value.ToString());
+            // A fractional value is not a valid count. Counts of zero or below are ignored.
+            int iCount;
+            int.TryParse(txtLmpMageCount.Value.ToString(), out iCount);
             if (iCount > 0)
             {
                 m_SensorType.GetShockMage().SetMageCount(iCount);
