@@ -910,7 +910,7 @@ namespace CalibrateSystem
 
         /// <summary>
         /// Fields are read one by one through ExtFun.GetValue into the existing values. The unit
-        /// lists are not rebuilt, so they reflect the sensor type from before loading.
+        /// lists are rebuilt from the loaded sensor type and output type.
         /// </summary>
         protected virtual void LoadSensorBase(XmlNode sensorParamNode)
         {
@@ -918,6 +918,8 @@ namespace CalibrateSystem
             ExtFun.GetValue(sensorParamNode, Xml_Model, ref m_Model);
             ExtFun.GetValue(sensorParamNode, Xml_SensorType, ref m_SensorType);
             ExtFun.GetValue(sensorParamNode, Xml_OutPutType, ref m_OutPutType);
+            GetSensitiveUnitListAndDefaultValue(m_SensorType, m_OutPutType, ref m_lstSensitiveUnit, out m_SensitiveUnit);
+            GetRandUnitListAndDefaultValue(m_SensorType, ref m_lstRandUnit, out m_RandUnit);
             ExtFun.GetValue(sensorParamNode, Xml_Direction, ref m_Direction);
             ExtFun.GetValue(sensorParamNode, Xml_RefFreq, ref m_RefFreq);
             ExtFun.GetValue(sensorParamNode, Xml_StandardSensitivity, ref m_StandardSensitivity);
