@@ -138,10 +138,9 @@ namespace CalibrateSystem
         {
             string searckStr = txtSearch.Text;
             var lstSearchSensors = this.m_SensorTypeMgr.SearchSensor(searckStr);
-            // An empty search result leaves the previous list shown instead of clearing the grid.
-            if (lstSearchSensors != null && lstSearchSensors.Count > 0)
+            // An empty search result clears the grid.
             {
-                this.m_SensorTypes = lstSearchSensors;
+                this.m_SensorTypes = lstSearchSensors ?? new List<SensorType>();
                 this.ResetLstSensorTypeParam(this.m_SensorTypes);
             }
             // The LostFocus handler is detached after each search and only re-added on GotFocus,
