@@ -107,9 +107,25 @@ namespace CalibrateSystem
             {
                 err += MultiLanguage.GetText(38021) + ";";//灵敏度数据不能为空!;
             }
+            foreach (StandardSensorSensitivityData sEntity in this.m_WpfSensitivityData.SensitivityDataList)
+            {
+                if (sEntity.Freq <= 0.0f || sEntity.Sensitivity <= 0.0f)
+                {
+                    err += MultiLanguage.GetText(38021) + ";";
+                    break;
+                }
+            }
             if (this.m_WpfPhaseData.PhaseDataList.Count == 0)
             {
                 err += MultiLanguage.GetText(38022) + ";";//相位数据不能为空!;
+            }
+            foreach (StandardSensorPhaseData pEntity in this.m_WpfPhaseData.PhaseDataList)
+            {
+                if (pEntity.Freq <= 0.0f)
+                {
+                    err += MultiLanguage.GetText(38022) + ";";
+                    break;
+                }
             }
             return err;
         }
