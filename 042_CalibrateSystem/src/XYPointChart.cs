@@ -92,13 +92,18 @@ namespace CalibrateSystem
                 }
                 
                 // The Y span is padded by half of itself on each side: 2..6 becomes 0..8. Equal Y
-                // values are left with a zero span.
+                // values are widened by 10 on each side, as for X.
                 double fValue = fYMaxvalue - fYMinValue;
                 if (fValue > 0)
                 {
                     double fInterval = fValue / 2;
                     fYMaxvalue = fYMaxvalue + fInterval;
                     fYMinValue = fYMinValue - fInterval;
+                }
+                else
+                {
+                    fYMaxvalue += 10;
+                    fYMinValue -= 10;
                 }
             }
             
