@@ -38,11 +38,11 @@ namespace CampbellChatControl
                 double value = cs.TransZData(cs.WinRectangle.Height, cs.Ymax, cs.Ymin, cs.CycleMultiple);//数据值域
                 foreach (CampbellXYZData d in ListOrderData)
                 {
-                    // A record with missing arrays stops drawing of all remaining records, not
-                    // just this one.
+                    // A record with missing arrays is skipped; the remaining records are still
+                    // drawn.
                     if (d.ZData == null || d.YData == null)
                     {
-                        return;
+                        continue;
                     }
                     for (int i = 0; i < d.ZData.Length; i++)
                     {
