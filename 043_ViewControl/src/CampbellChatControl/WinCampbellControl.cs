@@ -435,14 +435,15 @@ namespace CampbellChatControl
         /// </summary>
         public String YAxisTitle
         {
-            // The getter returns the stored field, which the setter never updates. The new text
-            // only reaches the chart style.
+            // The getter returns the stored field, which the setter updates along with the chart
+            // style.
             get
             {
                 return ytitle;
             }
             set
             {
+                ytitle = value;
                 WindChartStyle.YLabel = value;
                 Invalidate();
             }
@@ -458,6 +459,7 @@ namespace CampbellChatControl
             }
             set
             {
+                xtitle = value;
                 WindChartStyle.XLabel = value;
                 Invalidate();
             }
