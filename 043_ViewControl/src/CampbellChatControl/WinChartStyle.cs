@@ -401,8 +401,8 @@ namespace CampbellChatControl
             rightOffset = sfYMINDelta.Width+70;
             topOffset = sfYMINDelta.Height;
             bottomOffset = sfYMINDelta.Height *2+2;//控件底边和框底边之间的空间，用来显示x轴英文标签
-            int winW = (int)(WinControl.Width  - rightOffset-leftOffset);
-            int winH = (int)(WinControl.Height  - bottomOffset-topOffset);
+            int winW = Math.Max(1, (int)(WinControl.Width  - rightOffset-leftOffset));
+            int winH = Math.Max(1, (int)(WinControl.Height  - bottomOffset-topOffset));
             // The plot frame must be computed before any NormalizePoint call, because every
             // data-to-pixel mapping reads WinRectangle.
             WinRectangle = new Rectangle((int)leftOffset, (int)topOffset, winW, winH);
@@ -460,9 +460,9 @@ namespace CampbellChatControl
             // The loop steps by ManualOrderRate, so a zero or negative rate never ends.
             for (float i = 0; i < this.UpOrder; i+=ManualOrderRate)//垂直方向
             {
-                // Every order line starts at Xmin on the 1X frequency, which equals Ymin, so all
-                // lines fan out from the lower left corner.
-                PointF pt = new PointF(Xmin, (i + 1) * Xmin / 60);//阶次1对应的y值，* Xmin  /60
+                // Every order line starts at Xmin on its own order frequency, i * Xmin / 60, so
+                // each line lies on y = i * x / 60.
+                PointF pt = new PointF(Xmin, i * Xmin / 60);//阶次1对应的y值，* Xmin  /60
                 PointF st = NormalizePoint(pt);
                 if (i > 0)
                 {
