@@ -505,11 +505,10 @@ namespace ViewControl
 
             // The per-step stride into the spectrum is the resolution divided by the steps per
             // order.
-            ComplexToDouble(data, fResolutionW / interval, ManualOrderUpLimit, ref tbCircleData.ZData);
-            // The oldest column is dropped once the list reaches the cap, so the list acts as a
-            // sliding window. Because the check uses ==, a list already above a newly lowered cap
-            // keeps growing.
-            if (lstCampbellData.Count == MaxListDataCount)
+            ComplexToDouble(data, interval == 0 ? 0 : fResolutionW / interval, ManualOrderUpLimit, ref tbCircleData.ZData);
+            // The oldest columns are dropped once the list reaches the cap, so the list acts as a
+            // sliding window. A list already above a newly lowered cap is trimmed back to it.
+            while (lstCampbellData.Count > 0 && lstCampbellData.Count >= MaxListDataCount)
             {
                 lstCampbellData.RemoveAt(0);
             }
@@ -596,8 +595,8 @@ namespace ViewControl
             {
                 int interval = (int)(1f / ManualOrderRate);
                 refdata = new Single[manualOrderLimit * interval];
-                // The loop stops one short, so the last element stays at its default of 0.
-                for (int i = 0; i < manualOrderLimit * interval - 1; i++)
+                // Every step is computed, including the last.
+                for (int i = 0; i < manualOrderLimit * interval; i++)
                 {
                     if (2 * (i + 1) * cyclecount < data.Length)
                     {
