@@ -119,11 +119,14 @@ namespace ViewControl
 
         /// <summary>
         /// Removing a delegate that was never added does nothing, so this is safe to call before
-        /// the first AddEvent. It does require chat to be set.
+        /// the first AddEvent. If chat is not set, only the control handlers are removed.
         /// </summary>
         private void DeleteEvents()
         {
-            chat.ManualRateEvent -= new Action(chat_ManualRateEvent);
+            if (chat != null)
+            {
+                chat.ManualRateEvent -= new Action(chat_ManualRateEvent);
+            }
             txtSpeedUp.ValueChanged -= txtSpeedUp_ValueChanged;
             txtLowSpeed.ValueChanged -= txtLowSpeed_ValueChanged;
             cbbOrderUp.SelectionChanged -= cbbOrderUp_SelectionChanged;
