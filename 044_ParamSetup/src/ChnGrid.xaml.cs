@@ -95,8 +95,9 @@ namespace ParamSetup
         /// <param name="message"></param>
         public void AddMessage(WPFMessage message)
         {
-            // Only extends the displayed channels; the message is not added to Messages, so format
-            // switching and the rebuild after editing skip it.
+            // Extends the displayed channels and records the message in Messages, so format
+            // switching and the rebuild after editing include it.
+            Messages.Add(message);
             foreach (var channel in message.LstChannel)
             {
                 Channels.Add(channel);
@@ -144,8 +145,8 @@ namespace ParamSetup
                     {
                         foreach (WPFChannel channel in Message.LstChannel)
                         {
-                            // Only channels of the messages given to SetParam are converted;
-                            // channels added later through AddMessage keep their current format.
+                            // Channels of every message in Messages are converted, including
+                            // those added later through AddMessage.
                             channel.ShowID = channel.HexId;
                         }
                     }
