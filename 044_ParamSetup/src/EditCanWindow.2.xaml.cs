@@ -216,9 +216,9 @@ namespace ParamSetup
             }
 
             int num;
-            // The text is read as hex into an int. Digits above 7FFFFFFF either fail here or give
-            // a negative number.
-            if (string.IsNullOrEmpty(text) || !int.TryParse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out num))
+            // The box is filled with the decimal ID in either display mode, so the text is read
+            // as decimal. Values above 2147483647 fail here.
+            if (string.IsNullOrEmpty(text) || !int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out num))
             {
                 MessageBox.Show(MultiLanguage.GetText(21700));
                 return;
