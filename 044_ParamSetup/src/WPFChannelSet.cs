@@ -23,7 +23,7 @@ namespace ParamSetup
             set
             {
                 _val = value;
-                OnPropertyChanged("val");
+                OnPropertyChanged("Value");
             }
         }
 
@@ -43,7 +43,7 @@ namespace ParamSetup
             set
             {
                 _Posion = value;
-                OnPropertyChanged("ColumnCount");
+                OnPropertyChanged("Posion");
             }
         }
 
