@@ -355,8 +355,8 @@ namespace ParamSetup
                     }
 
                     // Only transmit messages get a candidate list from the online query for signal
-                    // types 1 and 2. The query runs once for each signal.
-                    if (!message.IsRx)
+                    // types 1 and 2. The query runs once for each created channel.
+                    if (!message.IsRx && channel != null)
                     {
                         lstType = new List<int>(){ 1, 2 };
                         lstSignal = new List<Signal>();
