@@ -306,6 +306,11 @@ namespace ParamSetup
             // below.
             this.btnAddTxMsg.IsEnabled = false;
 
+            if (!_IsCanModifyParam)
+            {
+                return;
+            }
+
             // In mode 1, read by GetMode from the hardware config, Tx messages can never be added.
             if (GetMode() == 1)
             {
@@ -495,7 +500,10 @@ namespace ParamSetup
                     _IsCanModifyParam = value;
 
                     this.btnAddRxMsg.IsEnabled = value;
-                    this.btnAddTxMsg.IsEnabled = value;
+                    if (value && m_HardChannel != null)
+                        SetBtnAddTxMsgStatus();
+                    else
+                        this.btnAddTxMsg.IsEnabled = false;
                     this.btnMinusMsg.IsEnabled = value;
                     this.btnImport.IsEnabled = value;
                     this.btnFilter.IsEnabled = value;
