@@ -38,6 +38,7 @@ namespace MilaRix
 
         List<ParamCommonControl.WPFChannelInfo> ListWPFChannelInfo;
         List<HardChannel> lstHardChannel;
+        private int balanceColumnIndex = -1;
 
         private string _TestDetails;
         public string TestDetails
@@ -155,9 +156,17 @@ namespace MilaRix
             //1.检查是否存在平衡通道，否则移除“通道平衡校正”列     
             if (!HardChannel.IsExistBalanceChannel(lstHardChannel) || !IsSupportBalanceReresultDisplay())
             {
-                // Nothing puts the column back, so it stays removed when a later run choice does
-                // have balance channels.
+                // The column's position is kept, so it can be put back when a later run choice
+                // does have balance channels.
+                if (gvChnInfo.Columns.Contains(gvcBalanceResult))
+                {
+                    balanceColumnIndex = gvChnInfo.Columns.IndexOf(gvcBalanceResult);
+                }
                 gvChnInfo.Columns.Remove(gvcBalanceResult);
+            }
+            else if (balanceColumnIndex >= 0 && !gvChnInfo.Columns.Contains(gvcBalanceResult))
+            {
+                gvChnInfo.Columns.Insert(Math.Min(balanceColumnIndex, gvChnInfo.Columns.Count), gvcBalanceResult);
             }
             //2.默认选中第一个
             if(lvChnInfo.Items.Count > 0)
@@ -217,7 +226,7 @@ namespace MilaRix
                         }
                     }             
                 }
-                if (hasNoeid)
+                if (hasNoeid && i == iProject.GetRunInfo().Count - 1)
                 {
                     gvChnInfo.Columns.Remove(EidFlag);
                 }
