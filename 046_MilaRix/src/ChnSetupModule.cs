@@ -588,6 +588,7 @@ namespace MilaRix
                     }
 
                     ParamSetup.IParamSetup iParamSetup = m_lstBuffer[i].ParamSetup;
+                    this.m_LastParamSetup = iParamSetup;
                     // The flag is cleared before InitUI, so a view that was flagged while hidden
                     // is rebuilt only once when it is shown.
                     if (m_lstBuffer[i].IsNeedRefresh)
