@@ -71,8 +71,8 @@ namespace ViewControl
 
         public void ResetParam()
         {
-            // Each reload calls AddEvents again, so handlers are attached once more per reset
-            // unless DeleteEvents ran first.
+            // Each reload detaches the handlers before attaching them again, so a reset leaves
+            // exactly one copy attached.
             ReloadParam();
         }
 
@@ -200,6 +200,7 @@ namespace ViewControl
         /// </summary>
         private void ReloadParam()
         {
+            DeleteEvents();
             AddEvents();
         }
 
