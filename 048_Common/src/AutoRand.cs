@@ -72,7 +72,9 @@ namespace Common
             }
             // The saved coefficient types are applied again here. They were read before the first
             // pass forced every channel to 0.
-            SetAutoRand(mainController, lstHardChannel, item, m_lstCoiefType);
+            List<HardChannel> analogChannels = GetAnalogChannels(mainController);
+            List<string> lstAllRand = analogChannels.Select(c => { int k = lstHardChannel.IndexOf(c); return (k < 0) ? "" : item[k]; }).ToList<string>();
+            SetAutoRand(mainController, analogChannels, lstAllRand, m_lstCoiefType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -157,7 +159,7 @@ namespace Common
             float num = 0f;
             // A 10% margin is added, so an amplitude of 2.0 needs a range of at least 2.2. Of the
             // ranges that parse and reach the target, the smallest wins. If none qualifies, num
-            // stays 0 and "0" is returned.
+            // stays 0 and an empty string is returned, so the current range is kept.
             float num2 = (float) (refValue * 1.1);
             foreach (string str in lstRand)
             {
@@ -169,7 +171,7 @@ namespace Common
                     num = num3;
                 }
             }
-            return num.ToString();
+            return (num == 0f) ? "" : num.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -352,11 +354,16 @@ namespace Common
                     item.m_lstSignal.Add(signalBaseHardChannel);
                 }
             }
-            // If no channel has an online signal, the window is hidden and CompletedEvent is not
-            // raised, because the timer never starts.
+            // If no channel has an online signal, the saved coefficient types are restored, the
+            // window is hidden and CompletedEvent is raised, because the timer never starts.
             if (item.m_lstSignal.Count == 0)
             {
+                SetAutoRand(mainController, lstHardChannel, lstHardChannel.Select(c => "").ToList<string>(), m_lstCoiefType);
                 HideWatiWindow();
+                if (CompletedEvent != null)
+                {
+                    CompletedEvent();
+                }
             }
             else
             {
