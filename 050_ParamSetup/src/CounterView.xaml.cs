@@ -309,17 +309,20 @@ namespace ParamSetup
                     m_MainController.ShowTip(ObdeVio.MultiLanguage.GetText(21829), false);
                     m_MainController.StopSample(false);
                     // A sensor type change stops sampling, writes parameter 207 with the mapped
-                    // type, rebuilds every row and restarts sampling. Any exception is swallowed,
-                    // and the tip is always hidden in finally.
+                    // type, rebuilds every row and restarts sampling. Any exception is shown to the
+                    // user, and the tip is always hidden and sampling restarted in finally.
                     m_HardWareCtrl.ModifyParam(chData.m_HardChannel as HardChannel, 207, ParamSetupCommon.SensorTypeHelper.GetSensorType(chData.SensorType).ToString(), true, true);
                     m_MainController.ShowTip(ObdeVio.MultiLanguage.GetText(21830), false);
                     InitChannel();
-                    m_MainController.ScopSample();
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
                 finally
                 {
                     m_MainController.HideTip();
+                    m_MainController.ScopSample();
                 }
             }
         }
