@@ -539,7 +539,7 @@ namespace ParamSetup
                 }
                 // The view's handler is detached while the edit dialog is modal. The dialog
                 // attaches and detaches it through RegisterEvent and UnRegisterEvent, and it is
-                // reattached once ShowDialog returns.
+                // reattached to the channel shown last once ShowDialog returns.
                 RemovePropertyChangedEvent(chData);
                 EditCounterWindow editWin=new EditCounterWindow();
                 editWin.RegisterEvent += new Action<WPFPluse>(edit_RegisterEvent);
@@ -552,7 +552,7 @@ namespace ParamSetup
                 editWin.Owner = Application.Current.MainWindow;
 
                 editWin.ShowDialog();
-                AddPropertyChangedEvent(chData);
+                AddPropertyChangedEvent(editWin.channel);
             }
         }
         List<WPFPluse> GetChannels(SensorTypeEnum sensorTypeEnum)

@@ -693,15 +693,15 @@ namespace ParamSetup
 
         private void btnRight_Click(object sender, RoutedEventArgs e)
         {
-            // Both the register and unregister calls act on the channel being left, because
-            // channel changes only inside Move.
+            // The register call acts on the channel being left and the unregister call on the
+            // channel being moved to, because channel changes only inside Move.
             AddPropertyChangeEvent(channel);
             this.ListCollectionView.MoveCurrentToNext();
             SetLeftRightButtonEnable();
             // CurrentItem is read after the move. The cast yields null if the item is not a
             // WPFPluse.
             WPFPluse ch = this.ListCollectionView.CurrentItem as WPFPluse;
-            RemovePropertyChangeEvent(channel);
+            RemovePropertyChangeEvent(ch);
             Move(ch);
         }
 
@@ -711,7 +711,7 @@ namespace ParamSetup
             ListCollectionView.MoveCurrentToPrevious();
             SetLeftRightButtonEnable();
             WPFPluse ch = this.ListCollectionView.CurrentItem as WPFPluse;
-            RemovePropertyChangeEvent(channel);
+            RemovePropertyChangeEvent(ch);
             Move(ch);
         }
 
