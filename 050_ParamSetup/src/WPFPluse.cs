@@ -424,9 +424,10 @@ namespace ParamSetup
             // refused, since it would not be below the old maximum.
             MaxValue = (float)Signal.GetMaxCoordValue();
             // If the new range lies entirely below the old one, this MinValue is accepted but
-            // MaxValue, set just before it, was refused for not exceeding the old minimum; the
-            // range then keeps the old maximum.
+            // MaxValue, set just before it, was refused for not exceeding the old minimum; it is
+            // therefore set once more after MinValue.
             MinValue = (float)Signal.GetMinCoordValue();
+            MaxValue = (float)Signal.GetMaxCoordValue();
             SignalDetail = Signal.GetSignalDetail();
             DataUnit = Signal.GetUnit();
             ChannelName = Signal.GetName();
