@@ -78,6 +78,11 @@ namespace ViewControl
         }
         private void RemoveLine()
         {
+            if (IsManualValue && m_SignalItem.IsExistSignal())
+            {
+                m_SignalItem.m_Signal.SetParamValue("SetManualIOVAlue", false);
+            }
+            IsManualValue = false;
             m_SignalItem.Reset();
         }
         //注册ReceiveOperateID命令
@@ -121,7 +126,7 @@ namespace ViewControl
                         // yield null.
                         IOBaseSignal signal = cmd.m_wParam as IOBaseSignal;
                         //只有选中为输出端时，才能真正得选中
-                        if (signal.IsOutSignal() == true)
+                        if (signal != null && signal.IsOutSignal() == true)
                         {
                             b = true;
                             string strRunSerial = cmd.m_lParam as string;
