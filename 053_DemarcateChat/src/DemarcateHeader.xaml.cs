@@ -680,7 +680,7 @@ namespace DemarcateChat
         {
             WPFDemarcateParam param=null;
             GetDemarcatItem();
-            if (DemarcateInfoes != null && DemarcateInfoes.Count >= 0)
+            if (DemarcateInfoes != null && DemarcateInfoes.Count > 0)
             {
                 SetDemarcating();
                 DemarcateInfoes[Demarcating].DemarcateState = DemarcateState.Demarcating;
@@ -822,6 +822,8 @@ namespace DemarcateChat
                 SetSampleStatus();
             }
             ReSetParam();
+            Demarcating = 0;
+            Demarcated = 0;
             RefreshFucTypeRank();
             m_UIStatus = UIStatus.SetParam;
          
