@@ -203,13 +203,13 @@ namespace DemarcateChat
         {
             //解除原始列表中信号的编号改变事件
             List<WPFChannel> lstWPFChannel_origion = this.GetOrigionChns();
-            // Handlers are removed from the old signals first; a signal kept in the new list is
-            // left without a handler unless Init attaches it again.
+            // Handlers are removed from the old signals first; a channel kept in the new list
+            // keeps its handler.
             if (lstWPFChannel_origion != null && lstWPFChannel_origion.Count > 0)
             {
                 foreach (WPFChannel temp in lstWPFChannel_origion)
                 {
-                    if (temp != null)
+                    if (temp != null && (lstWPFChannel == null || !lstWPFChannel.Contains(temp)))
                     {
                         Signal oSignal = temp.Signal;
                         if (oSignal != null)
