@@ -330,11 +330,12 @@ namespace DORVAREN.Demarcate
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine("Save Excel Exception:" + ex.Message);
+                throw;
             }
             finally
             {
                 // The workbook is written even when formatting failed partway; the exception is
-                // only traced.
+                // traced and then passed on to the caller.
                 excelFile.Save();
             }
 
@@ -356,6 +357,7 @@ namespace DORVAREN.Demarcate
             string fileName0 = System.IO.Path.Combine(ObdeVio.Utility.CfgDir, "tmp" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xlsx");
             System.IO.File.Copy(fileName, fileName0);
             System.IO.File.Delete(fileName);
+            bool bRestore = false;
 
             try
             {
@@ -395,11 +397,16 @@ namespace DORVAREN.Demarcate
             catch (Exception ex)
             {
                 ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace);
-                return;
+                bRestore = true;
+                throw;
             }
             finally
             {
                 MSExcel.Dispose();
+                if (bRestore)
+                {
+                    System.IO.File.Copy(fileName0, fileName, true);
+                }
             }
             System.IO.File.Delete(fileName0);
         }
@@ -544,10 +551,10 @@ namespace DORVAREN.Demarcate
                             else
                             {
                                 excelFile.SetValue(nRowIndex + 1, nColStart + nIgnoreColCount, m_Grid.Columns[j].HeaderText);
+                                // This counter advances only for visible columns, so header text
+                                // stays inside the shrunken merged title.
+                                nIgnoreColCount++;
                             }
-                            // This counter also advances for hidden columns, so header text keeps
-                            // the grid offset inside the span while the merged title shrinks.
-                            nIgnoreColCount++;
                         }
 
                         int nCurMerColEnd = nColCount1 + nColStart;
