@@ -295,9 +295,8 @@ namespace DORVAREN.Demarcate
         public bool PrepareSample(bool bKeepSample, long nLastSaveCount, bool bScopeSample = true)
         {
 
-            // Returns the scope flag unchanged, so the sample is prepared only when scope sampling
-            // is requested.
-            return bScopeSample;
+            // Accepts the request whatever the scope flag, so the sample is always prepared.
+            return true;
         }
 
         public bool PrepareSample(Algorithm.Sample_Info sampleinfo)
