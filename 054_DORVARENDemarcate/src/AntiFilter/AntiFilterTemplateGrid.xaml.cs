@@ -145,11 +145,11 @@ namespace DORVAREN.Demarcate.AntiFilter
                 if (lowValue == null)
                     range.LowerPrecision = float.MinValue;
                 else
-                    range.LowerPrecision = Convert.ToSingle(lowValue);
+                    range.LowerPrecision = lowValue.ToString().ToSingle(0f);
                 if (highValue == null)
                     range.UpperPrecision = float.MaxValue;
                 else
-                    range.UpperPrecision = Convert.ToSingle(highValue);
+                    range.UpperPrecision = highValue.ToString().ToSingle(0f);
 
                 measureRange.Standards.Add(range);
                 lstMeasureRanges.Add(measureRange);
