@@ -42,6 +42,7 @@
         {
           return;
         }
+        DisposeBatteryThread();
         m_lstBatteryModel.Clear();
         spView.Children.Clear();
         foreach (int port in ports)
@@ -127,7 +128,7 @@
               case SignalSourceType.ChnSignal:
               case SignalSourceType.Inside:
                 {
-                  this.Dispatcher.Invoke(new Action(() => control.Visibility = Visibility.Collapsed));
+                  this.Dispatcher.Invoke(new Action(() => m_lstBatteryModel.ForEach(c => c.Visibility = Visibility.Collapsed)));
                 }
                 return;
               default:
