@@ -44,8 +44,8 @@ namespace DORVAREN.Demarcate
             List<string> selectedItems = new List<string>();
             for (int i = 0; i < this.lsbItems.Items.Count; i++)
             {
-                // Only realized rows have containers; a null container is skipped, so only
-                // generated rows are read.
+                // Only realized rows have containers; for a row without a container the
+                // item's IsSelected value is read instead.
                 ListBoxItem container = this.lsbItems.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
                 if (container != null)
                 {
@@ -55,6 +55,14 @@ namespace DORVAREN.Demarcate
                     CheckBox element = (tree as StackPanel).Children[0] as CheckBox;
                     DemarcateItem item = container.DataContext as DemarcateItem;
                     if (item != null && element.IsChecked != null && element.IsChecked.Value)
+                    {
+                        selectedItems.Add(item.Name);
+                    }
+                }
+                else
+                {
+                    DemarcateItem item = this.lsbItems.Items[i] as DemarcateItem;
+                    if (item != null && item.IsSelected)
                     {
                         selectedItems.Add(item.Name);
                     }
