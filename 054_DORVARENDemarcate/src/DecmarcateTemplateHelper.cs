@@ -4,6 +4,7 @@ namespace DORVAREN.Demarcate
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Reflection;
     using System.Xml;
@@ -253,8 +254,8 @@ namespace DORVAREN.Demarcate
                         CalibParam param = new CalibParam();
                         // The first number is the frequency and the second the amplitude, matching
                         // the order Save writes.
-                        param.Amp = Single.Parse(item.Split(',')[1]);
-                        param.Freq = Single.Parse(item.Split(',')[0]);
+                        param.Amp = Single.Parse(item.Split(',')[1], CultureInfo.InvariantCulture);
+                        param.Freq = Single.Parse(item.Split(',')[0], CultureInfo.InvariantCulture);
                         measureRange.SensorStandards.Add(param);
                     }
                     rtnList.Add(measureRange);
@@ -430,13 +431,15 @@ namespace DORVAREN.Demarcate
 
             // All old range elements are removed first, so saving replaces the ranges instead of
             // adding to them.
-            foreach (XmlNode childNode in templateNode.SelectNodes("Bound"))
+            XmlNodeList oldBounds = templateNode.SelectNodes("Bound");
+            for (int j = oldBounds.Count - 1; j >= 0; j--)
             {
-                templateNode.RemoveChild(childNode);
+                templateNode.RemoveChild(oldBounds[j]);
             }
-            foreach (XmlNode childNode in templateNode.SelectNodes("SensorBound"))
+            XmlNodeList oldSensorBounds = templateNode.SelectNodes("SensorBound");
+            for (int j = oldSensorBounds.Count - 1; j >= 0; j--)
             {
-                templateNode.RemoveChild(childNode);
+                templateNode.RemoveChild(oldSensorBounds[j]);
             }
             for (int i = 0; i < template.Ranges.Count; i++)
             {
@@ -472,7 +475,7 @@ namespace DORVAREN.Demarcate
                 {
                     // Written as freq,amp pairs joined by ';', for example "10,1.5;20,2", the
                     // format ReadTemplate parses.
-                    sensorStandard += param.Freq + "," + param.Amp + ";";
+                    sensorStandard += param.Freq.ToString(CultureInfo.InvariantCulture) + "," + param.Amp.ToString(CultureInfo.InvariantCulture) + ";";
                 }
                 if (sensorStandard.Length > 0)
                 {
