@@ -111,6 +111,7 @@ namespace DORVAREN.Demarcate {
 
 			btnPause.Visibility = Visibility.Visible;
 			btnPause.Content = ObdeVio.MultiLanguage.GetText(35352);
+			btnPause.Tag = false;
 			btnStart.Visibility = Visibility.Hidden;
 			btnStop.IsEnabled = true;
 			btnSave.IsEnabled = false;
