@@ -322,7 +322,12 @@ namespace DORVAREN.Demarcate
             // StartNum. For example, report_3.xlsx becomes report_4.xlsx.
             while (File.Exists(dir))
             {
-                dir = dir.Substring(0, dir.LastIndexOf('_'));
+                int cut = dir.LastIndexOf('_');
+                if (cut <= dir.LastIndexOf('\\'))
+                {
+                    cut = dir.Length - ".xlsx".Length;
+                }
+                dir = dir.Substring(0, cut);
                 dir = dir + "_" + fileOption.StartNum++ + ".xlsx";
             }
 
