@@ -364,6 +364,8 @@ namespace DORVAREN.Demarcate
                 //创建节点
                 node = doc.CreateElement("Item");
                 itemsNode.AppendChild(node);
+                node.WriteValue("Handler", item.ClassName + "," + item.AssemblyName);
+                node.WriteValue("SignalSource", string.Join("|", item.SignalSource.Select(s => s.ToString()).ToArray()));
             }
             node.WriteValue("Name", item.Name);
             node.WriteValue("Description", item.Description);
