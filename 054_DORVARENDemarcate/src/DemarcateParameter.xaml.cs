@@ -39,6 +39,8 @@ namespace DORVAREN.Demarcate
             set { SetValue(PrecisionProperty, value); }
         }
 
+        private bool m_inPrecisionChanged = false;
+
         /// <summary>
         /// Runs after every change of Precision, including changes made by the binding from
         /// txtPrecision. When an item is selected the new value is scaled by that item's
@@ -47,10 +49,19 @@ namespace DORVAREN.Demarcate
         private static void PrecisionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) 
         {
             DemarcateParameter dPara = d as DemarcateParameter;
-            dPara.Precision = Convert.ToSingle(e.NewValue);
-            if (dPara.DemarcateItem != null) 
+            if (dPara.m_inPrecisionChanged) return;
+            dPara.m_inPrecisionChanged = true;
+            try
             {
-                dPara.Precision *= dPara.DemarcateItem.Coefficient;
+                dPara.Precision = Convert.ToSingle(e.NewValue);
+                if (dPara.DemarcateItem != null) 
+                {
+                    dPara.Precision *= dPara.DemarcateItem.Coefficient;
+                }
+            }
+            finally
+            {
+                dPara.m_inPrecisionChanged = false;
             }
         }
 
