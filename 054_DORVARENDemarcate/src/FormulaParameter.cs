@@ -23,7 +23,8 @@ namespace DORVAREN.Demarcate {
 		protected FormulaParameter(FormulaParameter parameter) {
 			this._mName = parameter.Name.Clone() as String;
 			this._mValue = parameter.ParameterValue;
-			this.Description = parameter.Description.Clone() as String;
+			this._mIsNaN = parameter.IsNaN;
+			this.Description = parameter.Description == null ? null : parameter.Description.Clone() as String;
 		}
 
 		public string Name {
