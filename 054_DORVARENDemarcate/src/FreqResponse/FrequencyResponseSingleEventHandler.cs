@@ -96,6 +96,7 @@ namespace DORVAREN.Demarcate.FreqResponse
             {
                 needSwitchDemarcateMode = true;
                 m_upperFreqIndex = 0;
+                m_completedChnCount = 0;
                 m_switchInputFreq = true;
                 m_demarcateStatus = new FreqResponseStatus(DemarcateTemplate.Ranges[m_upperFreqIndex]);
                 DemarcateEnv.Instance.SysMainController.StopSample(false);
@@ -123,6 +124,10 @@ namespace DORVAREN.Demarcate.FreqResponse
                 needSwitchDemarcateMode = true;
                 m_upperFreqIndex++;
                 m_demarcateStatus = new FreqResponseStatus(DemarcateTemplate.Ranges[m_upperFreqIndex]);
+                m_completedChnCount = 0;
+                StopSample();
+                SwitchDemarcateMode();
+                StartSample();
             }
 
             if(needSwitchDemarcateMode)
