@@ -31,11 +31,12 @@ namespace DORVAREN.Demarcate
 				if (tb.Text.Length > 0)
 				{
 					// Each segment is held to at most 255, so 300 becomes 255.
-					if (Convert.ToInt32(tb.Text) > 255)
+					int segment;
+					if (!int.TryParse(tb.Text, out segment) || segment > 255)
 					{
 						tb.Text = "255";
 					}
-					else if (Convert.ToInt32(tb.Text) < 0)
+					else if (segment < 0)
 					{
 						tb.Text = "0";
 					}
@@ -50,7 +51,7 @@ namespace DORVAREN.Demarcate
 			StringBuilder SB = new StringBuilder();
 			foreach (char var in str)
 			{
-				if (char.IsNumber(var))
+				if (var >= '0' && var <= '9')
 				{
 					SB.Append(var);
 				}
