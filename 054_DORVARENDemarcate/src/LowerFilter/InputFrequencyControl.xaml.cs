@@ -85,7 +85,7 @@ namespace DORVAREN.Demarcate.LowerFilter
             // Makes the row count follow the text. New rows are appended empty and extra rows are
             // removed from the end. Unparsable text counts as 0 and clears all rows.
             int curRow = _gridView.Rows.Count;
-            int expectRows = StringExtension.ToInt32(txtInputFrequencyCount.Text, 0);
+            int expectRows = Math.Max(0, StringExtension.ToInt32(txtInputFrequencyCount.Text, 0));
             if (curRow == expectRows)
             {
                 return;
@@ -95,7 +95,7 @@ namespace DORVAREN.Demarcate.LowerFilter
             {
                 for (int i = 0; i < expectRows - curRow; ++i)
                 {
-                    _gridView.Rows.Add(new object[] { string.Empty, string.Empty, string.Empty });
+                    _gridView.Rows.Add(new object[] { null, null, null });
                 }
             }
             else
