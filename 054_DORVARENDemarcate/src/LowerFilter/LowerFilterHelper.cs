@@ -199,7 +199,7 @@ namespace DORVAREN.Demarcate.LowerFilter
             }//end if
             // Every row gets the same nVoltage, so the input voltage column is merged across the
             // whole grid.
-            DataGrid.AddMergeColumn(COL_INPUT_VOLTAGE, 0, DataGrid.Rows.Count);
+            DataGrid.AddMergeColumn(COL_INPUT_VOLTAGE, 0, DataGrid.Rows.Count - 1);
             DataGrid.ResizeColumn();
         }
 
