@@ -132,6 +132,7 @@ namespace DORVAREN.Demarcate.LowerFreqPrecision
             m_completedChnCount = 0;
             // Setting -1 makes the next data event repeat the start-up balance and zero step.
             m_currentFreqIndex = -1;
+            m_switchInputFreq = true;
             DemarcatingStandardValue = 0;
         }
     }
