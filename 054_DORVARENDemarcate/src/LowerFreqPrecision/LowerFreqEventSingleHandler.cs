@@ -133,6 +133,7 @@ namespace DORVAREN.Demarcate.LowerFreqPrecision
         {
             base.Reset();
             ResetSignalDataBuffer();
+            m_currentChnIndex = -1;
         }
 
         /// <summary>
@@ -144,6 +145,7 @@ namespace DORVAREN.Demarcate.LowerFreqPrecision
             m_firstValue.Clear();
             m_completedChnCount = 0;
             m_currentFreqIndex = -1;
+            m_currentChnIndex = -1;
         }
         #endregion
     }
