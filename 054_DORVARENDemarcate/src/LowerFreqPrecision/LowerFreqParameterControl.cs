@@ -154,7 +154,7 @@ namespace DORVAREN.Demarcate.LowerFreqPrecision
 
             //采样频率
             float[] sampleFreqs = cbSampleFreq.Tag as float[];
-            if (sampleFreqs.Length > 0)
+            if (sampleFreqs.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 // SelectedIndex indexes the list that Initialize stored in Tag.
                 float sampleFreq = sampleFreqs[cbSampleFreq.SelectedIndex];
