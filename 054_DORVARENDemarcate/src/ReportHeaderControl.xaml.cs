@@ -16,6 +16,7 @@ namespace DORVAREN.Demarcate
     {
         private string m_fileName = string.Empty;
         private ReportComment m_Comment = new ReportComment();
+        private bool m_loading = false;
         /// <summary>
         /// Binds the grid to m_Comment and forwards its changes as this control's PropertyChanged.
         /// The header file is stored in the user's Templates folder.
@@ -170,13 +171,13 @@ namespace DORVAREN.Demarcate
         public void LoadReportHead()
         {
             IniFile IniFile = IniFile.CreateInstance(m_fileName);
+            m_loading = true;
 
             // Loading writes the text boxes, and their bindings carry the values into m_Comment.
             txtTargetModel.Text = IniFile.GetIniKeyValue("Target", "Model");
             txtTargetCode.Text = IniFile.GetIniKeyValue("Target", "Code");
-            // Setting a precision box raises txtPrecision_TextChanged. When the text is non-empty,
-            // that handler rewrites the file while the fields below still hold their earlier
-            // values.
+            // Setting a precision box raises txtPrecision_TextChanged, which does not save while
+            // loading.
             txtTargetPrecision.Text = IniFile.GetIniKeyValue("Target", "Precision");
             txtAbsTargetPrecision.Text = IniFile.GetIniKeyValue("Target", "AbsPrecision");
 
@@ -188,6 +189,7 @@ namespace DORVAREN.Demarcate
             txtTemperature.Text = IniFile.GetIniKeyValue("Common", "Temperature");
             txtHumidity.Text = IniFile.GetIniKeyValue("Common", "Humidity");
             txtOperator.Text = IniFile.GetIniKeyValue("Common", "Operator");
+            m_loading = false;
 
             // 特殊项的填写=============
             SetSignalTypeName();
@@ -334,7 +336,7 @@ namespace DORVAREN.Demarcate
             // Every non-empty keystroke in either precision box rewrites the whole file. Empty
             // text is not saved, so clearing a box leaves the earlier value in the file until the
             // next non-empty precision edit.
-            if (!string.IsNullOrEmpty(text))
+            if (!m_loading && !string.IsNullOrEmpty(text))
             {
                 SaveReportHead();
             }
