@@ -45,8 +45,12 @@ namespace DORVAREN.Demarcate.Sensor.Converter
         /// <returns>返回 output 中的值，并将其从源转换为目标类型</returns>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // This returns the parameter whatever value arrives.
-            return parameter;
+            // This returns the parameter only when the button becomes checked.
+            if (value is bool && (bool)value)
+            {
+                return parameter;
+            }
+            return Binding.DoNothing;
         }
     }
 }
