@@ -4,6 +4,7 @@ using System.Linq;
 using ObdeVio;
 using System.Xml;
 using System.Collections.ObjectModel;
+using System.Globalization;
 
 namespace DORVAREN.Demarcate.Sensor.Model
 {
@@ -307,8 +308,8 @@ namespace DORVAREN.Demarcate.Sensor.Model
             foreach (var a in CalibrationFreqList)
             {
                 // Each entry is written as "freq,amp,isUse;". SetValue reads the same three fields
-                // back. Numbers use current-culture formatting, and Load parses them the same way.
-                finalResult += a.Freq + "," + a.Amplitude + "," + a.IsUse + ";";
+                // back. Numbers use invariant-culture formatting, and Load parses them the same way.
+                finalResult += a.Freq.ToString(CultureInfo.InvariantCulture) + "," + a.Amplitude.ToString(CultureInfo.InvariantCulture) + "," + a.IsUse + ";";
             }
             calibrationfreqlist.InnerText = finalResult;            
             node.AppendChild(calibrationfreqlist);
@@ -359,9 +360,9 @@ namespace DORVAREN.Demarcate.Sensor.Model
                     this.AmplitudeUnit = strValue;
                     break;
                 case XML_CALIBRATIONFREQLIST:
-                    // This replaces the field without notification, so a view bound to the old
-                    // collection keeps showing it. Reading stops at the first empty entry.
-                    calibrationFreqList = new ObservableCollection<CalibrationFreq>();
+                    // This replaces the collection through the property, so a bound view is
+                    // notified. Reading stops at the first empty entry.
+                    CalibrationFreqList = new ObservableCollection<CalibrationFreq>();
                     int id = 1;
                     string[] calicationFreq = strValue.Split(';').ToArray();
                     for (int count = 0; count < calicationFreq.Length; count++)
@@ -371,8 +372,8 @@ namespace DORVAREN.Demarcate.Sensor.Model
                             break;
                         CalibrationFreq instance = new CalibrationFreq();
                         instance.Id = id;
-                        instance.Freq = float.Parse(freq.Split(',')[0]);
-                        instance.Amplitude = float.Parse(freq.Split(',')[1]);
+                        instance.Freq = float.Parse(freq.Split(',')[0], CultureInfo.InvariantCulture);
+                        instance.Amplitude = float.Parse(freq.Split(',')[1], CultureInfo.InvariantCulture);
                         instance.IsUse = int.Parse(freq.Split(',')[2]);
                         calibrationFreqList.Add(instance);
                         id++;
