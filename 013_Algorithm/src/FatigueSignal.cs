@@ -259,8 +259,8 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// This overload writes nBins values from index 0 whatever nCount is, so pXData must hold
-        /// at least nBins entries. Values pass through float before being stored.
+        /// This overload writes nCount values from index 0, as the float overload does. Values
+        /// pass through float before being stored.
         /// </summary>
         public void GetXData(float fltMin, float fltMax, int nBins, int iStart, int nCount, double[] pXData)
         {
@@ -274,7 +274,7 @@ namespace Algorithm
                     fltMax = temp;
                 }
                 double interval = (fltMax - fltMin) / nBins;     // 每个柱之间的间隔
-                for (int i = 0; i < nBins; i++)
+                for (int i = 0; i < nCount; i++)
                 {
                     pXData[i] = (float)(fltMin + ((i + iStart) * interval));      // 构造显示横坐标数据
                 }
