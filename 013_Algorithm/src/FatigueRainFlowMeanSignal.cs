@@ -261,8 +261,7 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// Unlike the float overload this fills nBins values and ignores nCount, so pXData needs at
-        /// least nBins entries.
+        /// Like the float overload this fills nCount values.
         /// </summary>
         public void GetXData(float fltMin, float fltMax, int nBins, int iStart, int nCount, double[] pXData)
         {
@@ -279,7 +278,7 @@ namespace Algorithm
             }
 
             double dbx = (fltMax - fltMin) / nBins;
-            for (int i = 0; i < nBins; i++)
+            for (int i = 0; i < nCount; i++)
             {
                 pXData[i] = (float)(fltMin + (i + iStart) * dbx);
             }
