@@ -215,7 +215,7 @@ namespace PreviewControl
         private static void OnDescribeChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HorizontalMeasure hm = (HorizontalMeasure)d;
-            hm.tbDescribe.Text = e.NewValue.ToString();
+            hm.tbDescribe.Text = Convert.ToString(e.NewValue);
         }
         #endregion
     }
