@@ -37,7 +37,7 @@ namespace FenbeVel
             // The semicolon split keeps empty entries, so "A;;B" gives three sub-labels and a
             // trailing ';' adds an empty last one. The callback runs only when RamusStr changes,
             // so the default "RamusStr" is never split.
-            oGUnionHeader.Ramus = e.NewValue.ToString().Split(new char[] { ';' });
+            oGUnionHeader.Ramus = Convert.ToString(e.NewValue).Split(new char[] { ';' });
         }
         
         static DGUnionHeader()
