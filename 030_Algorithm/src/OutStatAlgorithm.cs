@@ -206,7 +206,12 @@ namespace Algorithm
 
             long nStart = (long)(fltSampleFreq * dbStart);
             long nEnd = (long)Math.Ceiling(fltSampleFreq * dbEnd);
-            ProcessAllRecord(delegate(int nRead, byte[] buffer) { ProcessWriteData(tempOperator, nStart, nEnd, nRead, buffer); });
+            if (!ProcessAllRecord(delegate(int nRead, byte[] buffer) { ProcessWriteData(tempOperator, nStart, nEnd, nRead, buffer); }))
+            {
+                tempOperator.CloseFile();
+                File.Delete(strTempFile);
+                return false;
+            }
 
             m_DataOperator.CloseFile();
             tempOperator.CloseFile();
