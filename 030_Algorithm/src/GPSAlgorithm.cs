@@ -790,9 +790,12 @@ namespace Algorithm
                                         {
                                             sg.SetSignalDetail(tagNode.InnerText);
                                         }
-                                        // MaxScaleValue and MinScaleValue are read without a null
-                                        // check, unlike the optional Tag and AutoGetScale nodes.
-                                        sg.ChangeMaxMinValue(ExtFun.ToFloat(maxValueNode.InnerText), ExtFun.ToFloat(minValueNode.InnerText));
+                                        // The scale is changed only when both scale nodes are
+                                        // present, like the optional Tag and AutoGetScale nodes.
+                                        if (maxValueNode != null && minValueNode != null)
+                                        {
+                                            sg.ChangeMaxMinValue(ExtFun.ToFloat(maxValueNode.InnerText), ExtFun.ToFloat(minValueNode.InnerText));
+                                        }
                                         if (auotogetscale != null)
                                         {
                                             sg.SetAutoGetScale(ExtFun.ToBool(auotogetscale.InnerText));
