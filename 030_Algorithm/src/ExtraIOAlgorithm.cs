@@ -420,7 +420,10 @@ namespace Algorithm
                                         {
                                             pSignal.SetSignalDetail(nodeDetail.InnerText);
                                         }
-                                        pSignal.ChangeMaxMinValue(ObdeVio.ExtFun.ToFloat(nodeMaxScaleValue.InnerText), ObdeVio.ExtFun.ToFloat(nodeMinScaleValue.InnerText));
+                                        if (nodeMaxScaleValue != null && nodeMinScaleValue != null)
+                                        {
+                                            pSignal.ChangeMaxMinValue(ObdeVio.ExtFun.ToFloat(nodeMaxScaleValue.InnerText), ObdeVio.ExtFun.ToFloat(nodeMinScaleValue.InnerText));
+                                        }
                                         if (nodeAutoGetScale != null)
                                         {
                                             pSignal.SetAutoGetScale(ObdeVio.ExtFun.ToBool(nodeAutoGetScale.InnerText));
