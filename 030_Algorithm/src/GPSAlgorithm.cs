@@ -514,7 +514,12 @@ namespace Algorithm
             dataOperator.OpenFile(Path.GetDirectoryName(DirectoryPath), Path.GetFileNameWithoutExtension(DirectoryPath), m_FileSuffix, true, false, true);
             this.WriteFileHeader(dataOperator,1);
             //写入文件
-            this.WriteData(dataOperator, fltSampleFreq, dbStart, dbEnd, eventstring);
+            if (!this.WriteData(dataOperator, fltSampleFreq, dbStart, dbEnd, eventstring))
+            {
+                dataOperator.CloseFile();
+                File.Delete(DirectoryPath);
+                return false;
+            }
 
             //关闭文件
             m_DataOperator.CloseFile();
