@@ -867,7 +867,7 @@ namespace Algorithm
             m_bCheckPos = false;
             m_nPos = 0;
             GPSAlgorithm ggps = GetSaveDataAlgorithm(true) as GPSAlgorithm;
-           if (bKeepSample && ggps.DesSignals.Count > 0 && ggps.DesSignals[0].IsContinueSampleMode())
+           if (bKeepSample && ggps != null && ggps.DesSignals.Count > 0 && ggps.DesSignals[0].IsContinueSampleMode())
            {
                m_bCheckPos = ggps.m_DataIndexProcess.GetMaxPos(ggps.m_DataOperator, out m_nPos);
            }
