@@ -273,7 +273,7 @@ namespace Algorithm
             base.PrePareRebackData(bKeepSample);
             m_bCheckPos = false; m_nPos = 0;
             FlexRayGroup BaseGroup = this.GetSaveDataGroup(true) as FlexRayGroup; 
-            if (bKeepSample)
+            if (bKeepSample && BaseGroup != null)
             {
                 m_bCheckPos = BaseGroup.m_DataIndexProcess.GetMaxPos(BaseGroup.m_DataOperator, out m_nPos);
             }
