@@ -56,5 +56,37 @@ namespace Tests.AnalysisTimeTests
             Assert.Equal(new[] { 1200f, 1800f }, new[] { y[0], y[19] });
             Assert.Equal(10, Array.FindAll(y, v => v == 1200f).Length);
         }
+
+        // The pulse channel's packets hold the common 16-word frame back to back, each 1200: the counter takes every
+        // frame, 64 in the block of 1024 points, each one past its frame's end.
+        [Fact]
+        public void BackToBackCounterFramesAreEachTaken()
+        {
+            const int Fs = 1024;
+            ChannelGroup hard = OnlineChannels.AnalogGroup(Fs, 1);
+            HardChannel pulse = hard.GetAllChannel()[0];
+            Assert.True(pulse.ParseXML("<Channel><MeasureType>17</MeasureType></Channel>"));
+            OnlineChannels channels = new OnlineChannels(hard, "pulse");
+            channels.Signals[0].GetTimeAttri().m_IsInside = true;
+            ChannelCounterAlg counter = channels.AddHardwareGroup<PulseCounterGroup>().CreateCounterAlgorithm(0, pulse.m_nChannelID);
+            counter.LinkSourceSignal(channels.Signals[0], hard, pulse, new List<string> { "pulse0", "pulse1", "pulse2" });
+            channels.Start();
+
+            uint[] words = new uint[Fs];
+            for (int i = 0; i < Fs; i++)
+            {
+                int word = i % 16;
+                words[i] = (ushort)~(word < 4 ? ((1200u >> (8 * word)) & 0xff) << 8 : 0);
+            }
+            byte[] block = new byte[words.Length * 4];
+            Buffer.BlockCopy(words, 0, block, 0, block.Length);
+            channels.Feed(block);
+
+            float[] y, x;
+            List<float[]> z;
+            Assert.Equal(64, counter.DesSignals[1].ReadStatDataFromBuffer(0, 0f, 2f, out y, out x, out z));
+            Assert.All(y, v => Assert.Equal(1200f, v));
+            Assert.Equal(32f / Fs, x[1], 5);
+        }
     }
 }
