@@ -581,8 +581,8 @@ namespace ViewControl
                 case 0:
                     // For statistic 0 the bar grows from zero. A positive value spans from max(0,
                     // min) up to the value. A value at or below zero spans from the value up to
-                    // zero, with the "height" holding the zero line and the "bottom" holding the
-                    // value.
+                    // min(0, max), with the "height" holding that line and the "bottom" holding
+                    // the value.
                     if (m_dValue > 0)
                     {
                         m_fValidHeight = (float)(m_LineRect.Height * ((m_dValue - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue)));
@@ -590,7 +590,7 @@ namespace ViewControl
                     }
                     else
                     {
-                        m_fValidHeight = (float)(m_LineRect.Height * ((0 - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue)));
+                        m_fValidHeight = (float)(m_LineRect.Height * ((Math.Min(0, m_dMaxCoordValue) - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue)));
                         m_fValidBottom = (float)(m_LineRect.Height * ((m_dValue - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue)));
                     }
                     break;
