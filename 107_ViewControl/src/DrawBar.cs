@@ -386,7 +386,7 @@ namespace ViewControl
         private void CalHeight()
         {
             // The bar runs between zero and the value, or from the scale minimum when the minimum
-            // is above zero. For example, with a scale of -50..50 on 200 px, the value 25 gives a
+            // is above zero, or to the scale maximum when the maximum is below zero. For example, with a scale of -50..50 on 200 px, the value 25 gives a
             // bar from 100 to 150 px. The value -25 gives a bar from 50 to 100 px.
             if (m_dValue > 0)
             {
@@ -395,7 +395,7 @@ namespace ViewControl
             }
             else
             {
-                m_fValidWidth = (float)(m_LineRect.Width * (0 - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
+                m_fValidWidth = (float)(m_LineRect.Width * (Math.Min(0, m_dMaxCoordValue) - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
                 m_fValidRight = (float)(m_LineRect.Width * (m_dValue - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
             }
 
