@@ -425,6 +425,7 @@ namespace ViewControl
                 line.GetCurrentValue();
                 line.DrawChat(drawG);
             } 
+            drawG.Dispose();
 
             g.DrawImage(m_BaseDrawScrollBar.GetDataBitmap(), GetDrawRect(new PointF(0f, 0f)), GetDrawRect(m_BaseDrawScrollBar.GetBitmapStartPos()), GraphicsUnit.Pixel);
             m_BaseDrawScrollBar.Draw(g,m_IsForWord);
