@@ -646,6 +646,7 @@ namespace ViewControl
             {
                 chatController.DrawChat(graphics);
             }
+            graphics.Dispose();
 
             //绘制图形
             g.DrawImage(m_BaseDrawScrollBar.GetDataBitmap(), GetDrawRect(new PointF(0, 0)), GetDrawRect(m_BaseDrawScrollBar.GetBitmapStartPos()), GraphicsUnit.Pixel);
