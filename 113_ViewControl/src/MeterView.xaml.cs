@@ -123,7 +123,9 @@ namespace ViewControl
 
         private void nb_MaxMinValue_ValueChanged(Object sender, RoutedEventArgs e)
         {
-            SetMaxMinCoordValue();
+            // The range is resent only while custom coordinates are enabled.
+            if (cbCoord.IsChecked == true)
+                SetMaxMinCoordValue();
         }
 
         //设置仪表的坐标最大、最小值（要先判断控件中的数值的合理性，不合理的不能设置）
