@@ -198,6 +198,10 @@ namespace ViewControl
             {
                 m_DragLength = m_MaxLength;
             }
+            if (m_DragLength < 0)
+            {
+                m_DragLength = 0;
+            }
             m_ScrollRect =  new RectangleF(m_MiddleRect.X + m_DragLength, m_MiddleRect.Y, scrollBarWidth, m_MiddleRect.Height);
 
          }
