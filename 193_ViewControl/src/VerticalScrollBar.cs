@@ -210,6 +210,10 @@ namespace ViewControl
 			{
 				this.m_DragLength = this.m_MaxLength;
 			}
+			if (this.m_DragLength < 0f)
+			{
+				this.m_DragLength = 0f;
+			}
 			this.m_ScrollRect = new RectangleF(this.m_MiddleRect.X, this.m_MiddleRect.Y + this.m_DragLength, this.m_MiddleRect.Width, num3);
 		}
 
