@@ -21,12 +21,12 @@ namespace ViewControl
 
         /// <summary>
         /// The callback runs only on an actual value change, so the default empty string is never
-        /// pushed; e.NewValue.ToString() throws if null is assigned.
+        /// pushed; a null value is shown as the empty string.
         /// </summary>
         private static void TopContentChangedEvent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SplitHeader dp = d as SplitHeader;
-            dp.tbTop.Text = e.NewValue.ToString();
+            dp.tbTop.Text = (e.NewValue ?? "").ToString();
         }
 
         // Using a DependencyProperty as the backing store for BottomContent.  This enables animation, styling, binding, etc...
@@ -43,12 +43,12 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// Assigning null throws here for the same reason as TopContent.
+        /// A null value is shown as the empty string, as for TopContent.
         /// </summary>
         private static void BottomContentChangedEvent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SplitHeader dp = d as SplitHeader;
-            dp.tbBottom.Text = e.NewValue.ToString();
+            dp.tbBottom.Text = (e.NewValue ?? "").ToString();
         }
 
         public SplitHeader()
