@@ -37,9 +37,9 @@ namespace ViewControl
         private static void TopContentChangedEvent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SplitHeader splitHeader = d as SplitHeader;
-            // The property is typed string, so the value is converted to text; setting it to null
-            // would throw here.
-            splitHeader.tbTop.Text = e.NewValue.ToString();
+            // The property is typed string, so the value is converted to text; null is shown as
+            // the empty string.
+            splitHeader.tbTop.Text = (e.NewValue ?? "").ToString();
         }
 
 
@@ -67,7 +67,7 @@ namespace ViewControl
         private static void BottomContentChangedEvent(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             SplitHeader splitHeader = d as SplitHeader;
-            splitHeader.tbBottom.Text = e.NewValue.ToString();
+            splitHeader.tbBottom.Text = (e.NewValue ?? "").ToString();
         }
     }
 }
