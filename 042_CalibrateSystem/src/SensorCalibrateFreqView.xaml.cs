@@ -116,7 +116,9 @@ namespace CalibrateSystem
         {
             // Valid counts are 1 to 24; anything else shows a warning and the count is reset to
             // the number of items that exist.
-            int value = int.Parse(this.txtCfpFreqNum.Value.ToString());
+            // A fractional value does not parse and counts as zero, so it gets the warning too.
+            int value;
+            int.TryParse(this.txtCfpFreqNum.Value.ToString(), out value);
             if (value <= 0 || value > 24)
             {
                 FenbeVel.WpfUtil.WinMsgBox(37953, FenbeVel.DHMsgBoxIcon.Warning);
