@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using CalibrateSystem;
 using Xunit;
 
@@ -78,6 +80,48 @@ namespace Tests.CalibrateSystemTests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void RecordSavedUnderACommaDecimalCulture_KeepsItsSampleLists()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            string path = Path.Combine(Path.GetTempPath(), "cal" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                List<float> samples = new List<float> { 1.5f, -0.25f, 2.75f };
+                CalibrateResult record = new CalibrateResultMgr().CreateCalibrateResult("Acme", "A100", "S124");
+                record.GetXResult().GetSensitiveResult().FillStandardSourceData(samples);
+                FreqRespondResultItem item = new FreqRespondResultItem();
+                item.SetFreq(Freq);
+                item.FillCalibrateSourceData(samples);
+                record.GetXResult().GetFreqRespondResult().GetCalibrateFreqResult().Add(item);
+                record.GetXResult().GetResonanceFreqResult().FillCalibratePlusData(samples);
+                record.SaveLayOut(path);
+
+                CalibrateResult read = new CalibrateResult();
+                read.LoadLayOut(path);
+                Assert.Equal(samples, read.GetXResult().GetSensitiveResult().GetStandardSourceData());
+                Assert.Equal(samples, read.GetXResult().GetFreqRespondResult().GetCalibrateFreqResult()[0].GetCalibrateSourceData());
+                Assert.Equal(samples, read.GetXResult().GetXieZhenData());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void SensorCopyEditedInTheParameterWindow_LeavesTheSensorAlone()
+        {
+            // the window edits a copy, so closing it without saving keeps the sensor as it was
+            Sensor sensor = new Sensor();
+            Sensor copy = sensor.Clone();
+            copy.GetDirectionXInfo().GetFreq(0).SetStartFreq(50f);
+            Assert.Equal(5f, sensor.GetDirectionXInfo().GetFreq(0).GetStartFreq());
+            Assert.Equal(50f, copy.GetDirectionXInfo().GetFreq(0).GetStartFreq());
         }
 
         [Fact]
