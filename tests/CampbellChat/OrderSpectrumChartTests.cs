@@ -61,6 +61,13 @@ namespace Tests.CampbellChatTests
             Assert.All(columns, c => Assert.Equal(1200f, c.XData));
             Assert.Equal(Enumerable.Range(1, 8).Select(k => 20f * k), columns[3].YData);
             Assert.Equal(new[] { 1, 0.5, 0.25, 0.8, 0.1, 0.3, 0.6, 0 }, columns[3].ZData.Select(z => Math.Round(z, 2)));
+
+            // the order limit lowered to 4 in the view (SetManualUpOrderLimit): a new column ends on order 4
+            chat.ManualOrderUpLimit = 4;
+            chat.ResetChatData();
+            channels.Feed(Enumerable.Range(4 * 1024, 1024).Select(n => (float)Enumerable.Range(0, 7)
+                .Sum(k => amps[k] * Math.Cos(2 * Math.PI * 20 * (k + 1) * n / 5120))).ToArray());
+            Assert.Equal(new[] { 1, 0.5, 0.25, 0.8 }, chat.CurrentChart.DataCollection.ListOrderData.Single().ZData.Select(z => Math.Round(z, 2)));
         }
     }
 }
