@@ -437,13 +437,12 @@ namespace ViewControl
 
         /// <summary>
         /// The ID is typed in hex, for example "1A" is 26. The early return compares the text with
-        /// the decimal ID, so it only matches when the two forms are written the same, such as
-        /// single digits.
+        /// the hex ID the box was filled with, so an unchanged box saves nothing.
         /// </summary>
         private void tbID_LostFocus(object sender, RoutedEventArgs e)
         {
             string strID = tbMessageID.Text;
-            if (strID == m_WPFMessage.ID.ToString())
+            if (strID == m_WPFMessage.HexaId)
             {
                 return;
             }
