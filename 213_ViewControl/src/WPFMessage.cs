@@ -287,14 +287,13 @@ namespace ViewControl
                         tempmsg.LstChannel.Add(tempchn);
                     }
                     //只有Tx报文时才需要加载CAN时间计算值
-                    if (tempmsg.IsRx==false)//如果报文是发送
+                    if (tempmsg.IsRx==false && tempchn != null)//如果报文是发送
                     {
                         List<int> lstType = new List<int>();
                         List<Signal> lstSignal = new List<Signal>();
                         lstType.Add(32);//CAN时间计算值
                        _baseInfo.m_MainController.GetOnlineQuery().FindSignal(lstType, ref lstSignal, true, false);
 
-                       // tempchn can be null here when CreateWPFChannel rejected the signal.
                        tempchn.AllTimeSignal=lstSignal;
                     }
                  
