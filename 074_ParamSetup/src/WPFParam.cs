@@ -596,9 +596,11 @@ namespace ParamSetup
             // The maximum must be assigned before the minimum because each setter checks against
             // the other. For example, going from 0..10 to 20..30, max 30 passes (0 < 30) and then
             // min 20 passes (20 < 30). Setting the minimum first would drop 20, since it is not
-            // below 10.
+            // below 10. Going to a range below the old one, the first maximum is refused, so it is
+            // set once more after the minimum.
             MaxValue = (float)Signal.GetMaxCoordValue();//最大值
             MinValue = (float)Signal.GetMinCoordValue();//最小值
+            MaxValue = (float)Signal.GetMaxCoordValue();
 
 
             // 硬件信号量获取开入开出参数
