@@ -460,8 +460,8 @@ namespace ParamSetup
         private void btnRight_Click(object sender, RoutedEventArgs e)
         {
 
-            // channel still holds the channel being left when both calls run, because it changes
-            // only inside Move.
+            // channel still holds the channel being left when AddPropertyChangeEvent runs,
+            // because it changes only inside Move; the handler comes off the channel moved to.
             AddPropertyChangeEvent(channel);
             ListCollectionView.MoveCurrentToNext();
 
@@ -471,7 +471,7 @@ namespace ParamSetup
             // The disabled buttons at the ends keep this item non-null. SetChannel dereferences it
             // straight away.
             WPFParam wPFChannel = ListCollectionView.CurrentItem as WPFParam;
-            RemovePropertyChangeEvent(channel);
+            RemovePropertyChangeEvent(wPFChannel);
             Move(wPFChannel);
 
 
@@ -488,7 +488,7 @@ namespace ParamSetup
             ListCollectionView.MoveCurrentToPrevious();
             SetLeftRightButtonEnable();
             WPFParam wPFChannel = ListCollectionView.CurrentItem as WPFParam;
-            RemovePropertyChangeEvent(channel);
+            RemovePropertyChangeEvent(wPFChannel);
             Move(wPFChannel);
         }
 

@@ -565,7 +565,8 @@ namespace ParamSetup
             SetLeftRightButtonEnable();
             WPFParam ch = ListCollectionView.CurrentItem as WPFParam;
             // channel still refers to the channel being left here; it changes only inside Move.
-            RemovePropertyChangeEvent(channel);
+            // The view's handler goes back onto it and comes off the channel moved to.
+            RemovePropertyChangeEvent(ch);
             Move(ch);
         }
 
@@ -575,7 +576,7 @@ namespace ParamSetup
             ListCollectionView.MoveCurrentToPrevious();
             SetLeftRightButtonEnable();
             WPFParam ch = ListCollectionView.CurrentItem as WPFParam;
-            RemovePropertyChangeEvent(channel);
+            RemovePropertyChangeEvent(ch);
             Move(ch);
         }
 

@@ -474,6 +474,7 @@ namespace ParamSetup
                 editWnd.SetChannel(chn, m_MainController, m_HardWareCtrl, cv);
                 editWnd.Owner = Application.Current.MainWindow;
                 editWnd.ShowDialog();
+                chn = editWnd.channel;
             }
             else
             {
@@ -495,9 +496,11 @@ namespace ParamSetup
                 editWnd.SetChannel(chn, m_MainController, m_HardWareCtrl, cv);
                 editWnd.Owner = Application.Current.MainWindow;
                 editWnd.ShowDialog();
+                chn = editWnd.channel;
             }
 
-            // Reattached after the modal dialog closes, on both branches.
+            // Reattached after the modal dialog closes, on both branches, to the channel shown
+            // last; the dialog has given the others back their handler.
             chn.PropertyChanged += ch_PropertyChanged;
         }
 
