@@ -175,9 +175,7 @@ namespace ParamSetup
             this.ListCollectionView.MoveCurrentToNext();
             this.SetLeftRightButtonEnable();
             WPFParam wPFChannel = this.ListCollectionView.CurrentItem as WPFParam;
-            // this.channel still names the old channel here, because it changes only when Move
-            // calls SetChannel.
-            RemovePropertyChangeEvent(this.channel);
+            RemovePropertyChangeEvent(wPFChannel);
             this.Move(wPFChannel);
         }
         private void btnLeft_Click(object sender, RoutedEventArgs e)
@@ -186,7 +184,7 @@ namespace ParamSetup
             this.ListCollectionView.MoveCurrentToPrevious();
             this.SetLeftRightButtonEnable();
             WPFParam wPFChannel = this.ListCollectionView.CurrentItem as WPFParam;
-            RemovePropertyChangeEvent(this.channel);
+            RemovePropertyChangeEvent(wPFChannel);
             this.Move(wPFChannel);
         }
 

@@ -185,9 +185,8 @@ namespace ParamSetup
             win.Owner = Application.Current.MainWindow;
             win.ShowDialog();
             // ShowDialog blocks until the editor closes, so this restores the handler on the
-            // channel first clicked. If the user stepped to another channel, that channel has had
-            // its handler removed and this one regains its handler a second time.
-            chn.PropertyChanged += new PropertyChangedEventHandler(ch_PropertyChanged);
+            // channel shown last; the editor has given the channels it left their handler back.
+            win.channel.PropertyChanged += new PropertyChangedEventHandler(ch_PropertyChanged);
         }
 
         #region IChat 成员
