@@ -124,5 +124,38 @@ namespace Tests.CtlBtnChatTests
             // an input bit is refused
             Assert.False(chat.ReceiveOperateID(new Command(OPERATE_ID.OPERATE_ADD_LINE) { m_wParam = listed[0], m_lParam = "OnLineRunSerialNumber" }));
         }
+
+        [Fact]
+        public void AButtonHeldWhileItsSignalIsDeleted_SwitchesTheOutputBackOff()
+        {
+            // the same port as above, its output bit 2 given to the button
+            ChannelGroup hard = OnlineChannels.AnalogGroup(1000, 1);
+            HardChannel port = hard.GetAllChannel()[0];
+            port.m_nChannelStyle = (int)CHANNEL_STYLE.IO_CHANNEL_STYLE;
+            port.MeasureType = (ushort)MEASURE_TYPE.MEASURE_TYPE_IO;
+            port.m_MeasureInfo = new IOChnParam { m_nIOCount = 4, m_nIODirection = 0xC,
+                m_TrigParam = { new OutTrigParam { m_nOutIndex = 2, m_bUsed = true }, new OutTrigParam { m_nOutIndex = 3, m_bUsed = true } } };
+            OnlineChannels channels = new OnlineChannels(hard);
+            channels.AddHardwareGroup<IOGroup>().CreateExtraIOAlgorithm(port.m_nMachineID, port.m_nChannelID)
+                .LinkSourceSignal(hard, port, new List<string> { "in0", "in1", "out2", "out3" });
+            Instrument instrument = new Instrument();
+            channels.Start(instrument);
+            Chat chat = (Chat)Activator.CreateInstance(typeof(CtlBtnPlugin).Assembly.GetType("ViewControl.CtlBtnChat"));
+            string cfg = Path.Combine(OnlineChannels.TestImportsDir, "config", MultiLanguage.LanguageType, "ChatCfg.xml");
+            int[] types = ViewControlParam.GetChatInputSignalID(Utility.NewXmlDoc(cfg), new CtlBtnPlugin().ChatShortName);
+            List<Signal> listed = new List<Signal>();
+            channels.Manage.m_OnlineSignalQuery.FindSignal(types.ToList(), ref listed, true, false);
+            Signal out2 = listed.Single(s => s.GetSerialNumber() == "out2");
+            Assert.True(chat.ReceiveOperateID(new Command(OPERATE_ID.OPERATE_ADD_LINE) { m_wParam = out2, m_lParam = "OnLineRunSerialNumber" }));
+
+            // held past the timer, the bit is set; the signal is taken off the chart before the release, which clears it
+            chat.LButtonDown(Point.Empty, IntPtr.Zero);
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 800)
+                Application.DoEvents();
+            Assert.True(chat.ReceiveOperateID(new Command(OPERATE_ID.OPERATE_DELETE_LINE) { m_wParam = out2 }));
+            chat.LButtonUp(Point.Empty, IntPtr.Zero);
+            Assert.Equal(new[] { 4, 0 }, instrument.Written);
+        }
     }
 }
