@@ -167,7 +167,7 @@ namespace DORVAREN.Demarcate.AntiFilter
         /// <param name="e"></param>
         private void OnInputFrequencyCountChanged(object sender, RoutedEventArgs e)
         {
-            int cnt = cbStandardCount.Text.ToInt32(1);
+            int cnt = Math.Max(0, cbStandardCount.Text.ToInt32(1));
             if (cnt < m_Grid.Rows.Count) //删除多余行
             {
                 for (int i = 0, c = m_Grid.Rows.Count - cnt; i < c; i++)
