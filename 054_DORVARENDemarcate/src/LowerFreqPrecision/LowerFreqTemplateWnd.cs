@@ -278,7 +278,7 @@ namespace DORVAREN.Demarcate.LowerFreqPrecision
         {
             // Empty or unparsable text counts as 1 row, so an empty template still shows one row
             // once the box is cleared.
-            int nCount = cbStandardCount.Text.ToInt32(1);
+            int nCount = Math.Max(0, cbStandardCount.Text.ToInt32(1));
             Trace.WriteLine("标准值数量：" + nCount.ToString());
             if (nCount == m_Grid.Rows.Count)
             {
