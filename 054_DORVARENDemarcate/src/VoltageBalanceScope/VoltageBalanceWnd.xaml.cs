@@ -197,7 +197,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
         }
         private void OnStandardCountChanged(object sender, RoutedEventArgs e)
         {
-            int nCount = DH.StringExtension.ToInt32(cbStandardCount.Text, 1);
+            int nCount = Math.Max(0, DH.StringExtension.ToInt32(cbStandardCount.Text, 1));
             if (nCount == m_Grid.Rows.Count)
             {
                 return;
