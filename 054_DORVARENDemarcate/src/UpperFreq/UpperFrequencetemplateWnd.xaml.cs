@@ -394,7 +394,7 @@ namespace DORVAREN.Demarcate.UpperFreq
         /// </summary>
         private void OnStandardCountChanged(object sender, RoutedEventArgs e)
         {
-            int nStandardCount = this.cbStandardCount.Text.ToInt32(1);
+            int nStandardCount = Math.Max(0, this.cbStandardCount.Text.ToInt32(1));
             // Columns.Count - 2 is the current number of standard columns, because of the fixed
             // checkbox and range-name columns.
             if (nStandardCount == this.m_Grid.Columns.Count - 2)
