@@ -430,7 +430,7 @@ namespace DORVAREN.Demarcate.StrainValue
 
         private void OnStandardCountChanged(object sender, RoutedEventArgs e)
         {
-            int targetCount = cbStandardCount.Text.ToInt32(1);
+            int targetCount = Math.Max(0, cbStandardCount.Text.ToInt32(1));
             System.Diagnostics.Trace.WriteLine("标准值数量：" + targetCount.ToString());
             // The first two columns are fixed, so the current standard count is the column count
             // minus 2.
