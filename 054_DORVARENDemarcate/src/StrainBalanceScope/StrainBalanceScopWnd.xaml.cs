@@ -315,7 +315,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
         {
             // Unparseable text counts as 1, so clearing the box shrinks the grid to one standard
             // column.
-            int nCount = this.cbStandardCount.Text.ToInt32(1);
+            int nCount = Math.Max(0, this.cbStandardCount.Text.ToInt32(1));
             Trace.WriteLine("输入应变值数量：" + nCount.ToString());
 
             if (nCount == this.m_Grid.Columns.Count - 2)
