@@ -507,7 +507,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
 
         private void OnStandardCountChanged(object sender, RoutedEventArgs e)
         {
-            int standardCount = StringExtension.ToInt32(cbStandardCount.Text, 1);
+            int standardCount = Math.Max(0, StringExtension.ToInt32(cbStandardCount.Text, 1));
             // Two fixed columns (selection and range) precede the standard columns. Unparsable
             // text counts as 1.
             if (standardCount == m_Grid.Columns.Count - 2)
