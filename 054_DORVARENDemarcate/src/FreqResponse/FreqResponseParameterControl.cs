@@ -125,9 +125,9 @@ namespace DORVAREN.Demarcate.FreqResponse
 
             //采样频率
             float[] lstSampleFreq = cbSampleFreq.Tag as float[];
-            if (lstSampleFreq.Length > 0)
+            if (lstSampleFreq.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
-                // Relies on Initialize having stored the list in Tag and on a rate being selected.
+                // Relies on Initialize having stored the list in Tag.
                 float fFreq = lstSampleFreq[cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(fFreq);
             }
