@@ -120,7 +120,7 @@ namespace DORVAREN.Demarcate.UpperFreq
             float[] sampleFreqs = cbSampleFreq.Tag as float[];
             // Sampling was stopped before the frequency and parameters change; SetupHardWare then
             // applies them to the selected channels.
-            if (sampleFreqs.Length > 0)
+            if (sampleFreqs.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 float curFreq = sampleFreqs[cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(curFreq);
