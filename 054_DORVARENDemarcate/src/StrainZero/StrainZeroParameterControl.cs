@@ -39,7 +39,7 @@ namespace DORVAREN.Demarcate.StrainZero
             DemarcateEnv.Instance.SysMainController.StopSample(false);
             float[] sampleFreqList = cbSampleFreq.Tag as float[];
 
-            if (sampleFreqList != null && sampleFreqList.Length > 0)
+            if (sampleFreqList != null && sampleFreqList.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 // The Tag array is in the same order as the items added in Initialize, so the
                 // selected index picks the matching frequency.
