@@ -43,7 +43,7 @@ namespace DORVAREN.Demarcate.StrainValueStability
             // Tag holds the frequency array built in Initialize in the same order as Items, so
             // SelectedIndex maps directly to a frequency.
             float[] fs0 = (float[])cbSampleFreq.Tag;
-            if (fs0.Length > 0)
+            if (fs0.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 float fNewSampleFreq = fs0[cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(fNewSampleFreq);
