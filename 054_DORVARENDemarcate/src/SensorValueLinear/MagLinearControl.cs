@@ -57,8 +57,8 @@ namespace DORVAREN.Demarcate.SensorValueLinear
 
             float[] rates = cbSampleFreq.Tag as float[];
             float rate;
-            // With an empty rate list, the hardware sample rate is left unchanged.
-            if (rates.Length > 0)
+            // With an empty rate list or no selection, the hardware sample rate is left unchanged.
+            if (rates.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 rate = rates[cbSampleFreq.SelectedIndex];
                 ChangeSampleFreq(rate);
