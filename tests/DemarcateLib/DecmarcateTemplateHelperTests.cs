@@ -105,6 +105,33 @@ namespace Tests.DemarcateLibTests
             Assert.Null(helper.Read(1, "StrainValue").Ranges);
             Assert.Null(helper.Read(2, "VoltageValue").Ranges);
         }
+
+        [Fact]
+        public void SensorPointsSavedUnderADecimalCommaCultureAreReadBack()
+        {
+            // The sensor frequency response template, as FreqResponseHelper reads and writes it, on a
+            // machine whose numbers are written with a decimal comma.
+            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                DecmarcateTemplateHelper<float, int> helper = new DecmarcateTemplateHelper<float, int>();
+                helper.ScopeConverter = Convert.ToSingle;
+                helper.StandardConverter = Convert.ToInt32;
+                MeasureRange<float, int> range = new MeasureRange<float, int> { Scope = 1f };
+                range.SensorStandards.Add(new CalibParam { Freq = 10.5f, Amp = 1.25f });
+                range.SensorStandards.Add(new CalibParam { Freq = 160f, Amp = 2f });
+                helper.SaveTemplate(1, "SensorFreqResponse", "sensor", false, new List<MeasureRange<float, int>> { range });
+
+                List<CalibParam> read = Assert.Single(helper.Read(1, "SensorFreqResponse").Ranges).SensorStandards;
+                Assert.Equal(new[] { 10.5f, 160f }, read.ConvertAll(p => p.Freq));
+                Assert.Equal(new[] { 1.25f, 2f }, read.ConvertAll(p => p.Amp));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = old;
+            }
+        }
     }
 
     // The error of a calibrated point may be given by a formula per item (DemarcateFormula); the
