@@ -56,9 +56,8 @@ namespace Algorithm
         #region 保存数据
         private void rectSave_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // IsHyphenationEnabled holds the shown Store state and is written only by
-            // SetStoreColor. The toggle flips what is displayed, not the signal's own flag.
-            SetStoreStatus(!txtSave.IsHyphenationEnabled);
+            // The toggle flips the signal's own store flag, not what is displayed.
+            SetStoreStatus(!currentSignal.IsStoreData());
         }
         #endregion
 
@@ -113,9 +112,7 @@ namespace Algorithm
         internal void SetStoreStatus(bool isStore)
         {
             currentSignal.SetStoreData(isStore);
-            // The signal always gets isStore, but the button lights only for status 0 or 1. For
-            // example, with status 2 a click stores true while the button stays grey, so the next
-            // click sends true again.
+            // The signal always gets isStore, but the button lights only for status 0 or 1.
             SetStoreColor(SignalStatus == 0 || SignalStatus == 1 ? isStore : false);
         }
         private void SetStoreColor(bool isStore)
@@ -207,9 +204,9 @@ namespace Algorithm
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    // Measured once on the first draw. The 6 and 2 match the path's 3,1,3,1
-                    // margin. Later resizes do not rescale the trace.
-                    if (width == 0 || height == 0)
+                    // Measured again whenever the size has changed since the last draw. The 6 and 2
+                    // match the path's 3,1,3,1 margin.
+                    if (width != this.pathView.ActualWidth - 6 || height != this.pathView.ActualHeight - 2)
                     {
                         width = this.pathView.ActualWidth - 6;
                         height = this.pathView.ActualHeight - 2;
