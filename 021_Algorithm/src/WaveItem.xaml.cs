@@ -233,6 +233,7 @@ namespace Algorithm {
                 PathGeometry pathGeometry = new PathGeometry();
                 pathGeometry.Figures.Add(new PathFigure
                 {
+                    StartPoint = ((LineSegment)pathSegmentCollection[0]).Point,
                     Segments = pathSegmentCollection
                 });
                 pathView.Data = pathGeometry;
