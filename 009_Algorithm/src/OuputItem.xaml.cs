@@ -339,6 +339,8 @@ namespace Algorithm
             Array.Copy(values, fVal, maxCount);
             Array.Copy(offsets, fOffset, maxCount);
             float maxValue = fVal.Max();
+            if (maxValue == 0)
+                maxValue = 1;
             float maxOffset = fOffset.Max();
 
             #region 画线
@@ -371,7 +373,7 @@ namespace Algorithm
                 list.Add(new LineSegment { Point = finalPoint });
 
                 PathGeometry pgFFT = new PathGeometry();
-                pgFFT.Figures.Add(new PathFigure { Segments = list });
+                pgFFT.Figures.Add(new PathFigure { StartPoint = ((LineSegment)list[0]).Point, Segments = list });
                 Path path = pathView;
                 path.Data = pgFFT;
 
