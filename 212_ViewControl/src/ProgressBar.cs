@@ -18,6 +18,7 @@ namespace ViewControl
         private static ResetEventHandler onReset;
         private static DismissEventHandler onDismiss;
         private static IncreaseEventHandler onIncrease;
+        private static readonly ManualResetEvent m_WindowReady = new ManualResetEvent(false);
         private delegate void IncreaseEventHandler(int value, string title);
         private delegate void ResetEventHandler();
 
@@ -32,6 +33,7 @@ namespace ViewControl
             onIncrease = new IncreaseEventHandler(m_pbWin.Increase);
             onDismiss = new DismissEventHandler(m_pbWin.Dismiss);
             onReset = new ResetEventHandler(m_pbWin.Reset);
+            m_WindowReady.Set();
             m_pbWin.ShowDialog();
             m_pbWin = null;
         }
@@ -48,9 +50,12 @@ namespace ViewControl
             // alive.
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
+            m_WindowReady.Reset();
             th.Start();
+            m_WindowReady.WaitOne();
             ResetProcessBar();
-            // Gives the new thread time to create the window before callers update it.
+            // The new thread has created the window before the wait above returns; the sleep
+            // gives the window time to show.
             Thread.Sleep(100);
         }
 
