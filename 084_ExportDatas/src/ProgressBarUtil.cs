@@ -19,6 +19,7 @@ namespace ExportDatas
         private static ResetEventHandler onReset;
         private static DismissEventHandler onDismiss;
         private static IncreaseEventHandler onIncrease;
+        private static readonly ManualResetEvent m_WindowReady = new ManualResetEvent(false);
         private delegate void DismissEventHandler();
         private delegate void IncreaseEventHandler(int value, string title);
         private delegate void ResetEventHandler();
@@ -33,6 +34,7 @@ namespace ExportDatas
             onIncrease = new IncreaseEventHandler(m_pbWin.Increase);
             onDismiss = new DismissEventHandler(m_pbWin.Dismiss);
             onReset = new ResetEventHandler(m_pbWin.Reset);
+            m_WindowReady.Set();
             m_pbWin.ShowDialog();
             m_pbWin = null;
         }
@@ -48,10 +50,12 @@ namespace ExportDatas
             Thread th1 = new Thread(new ThreadStart(ThreadFunc));
             th1.SetApartmentState(ApartmentState.STA);
             th1.IsBackground = true;
+            m_WindowReady.Reset();
             th1.Start();
+            m_WindowReady.WaitOne();
             ResetProcessBar();
-            // Gives the new thread a short time to create the window and set the delegates. Before
-            // then, Display and Reset do nothing.
+            // The new thread has created the window and set the delegates before the wait above
+            // returns; the sleep gives the window time to show.
             Thread.Sleep(100);
         }
 
