@@ -54,6 +54,7 @@ namespace ExportData
         private ResetEventHandler onReset;
         private DismissEventHandler onDismiss;
         private IncreaseEventHandler onIncrease;
+        private readonly ManualResetEvent m_WindowReady = new ManualResetEvent(false);
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -65,6 +66,7 @@ namespace ExportData
             onReset = new ResetEventHandler(m_pbWin.Reset);
             onDismiss = new DismissEventHandler(m_pbWin.Dismiss);
             onIncrease = new IncreaseEventHandler(m_pbWin.Increase);
+            m_WindowReady.Set();
 
             m_pbWin.ShowDialog();
 
@@ -88,11 +90,12 @@ namespace ExportData
             Thread thread = new Thread(new ThreadStart(ThreadFunc));
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
+            m_WindowReady.Reset();
             thread.Start();
+            m_WindowReady.WaitOne();
             ResetProcessBar();
-            // The window and its delegates are created on the other thread. This short wait gives
-            // it time to assign onReset, onDismiss and onIncrease. Until then the progress calls
-            // find null delegates and do nothing.
+            // The window and its delegates are created on the other thread before the wait above
+            // returns; this short sleep gives the window time to show.
             Thread.Sleep(100);
         }
         
