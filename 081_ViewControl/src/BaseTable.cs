@@ -600,6 +600,7 @@ namespace ViewControl
         private ResetEventHandler onReset = null;
         private DismissEventHandler onDismiss = null;
         private IncreaseEventHandler onIncrease = null;
+        private readonly ManualResetEvent m_WindowReady = new ManualResetEvent(false);
 
 
         private void ThreadFunc()
@@ -610,6 +611,7 @@ namespace ViewControl
             onIncrease = new IncreaseEventHandler(m_pbWin.Increase);
             onDismiss = new DismissEventHandler(m_pbWin.Dismiss);
             onReset = new ResetEventHandler(m_pbWin.Reset);
+            m_WindowReady.Set();
 
             // ShowDialog blocks this thread until the window is dismissed, and the reference is
             // cleared after it closes.
@@ -629,10 +631,12 @@ namespace ViewControl
             Thread t = new Thread(new ThreadStart(ThreadFunc));
             t.SetApartmentState(ApartmentState.STA);
             t.IsBackground = true;
+            m_WindowReady.Reset();
             t.Start();
+            m_WindowReady.WaitOne();
 
-            // Called before the window thread has set onReset, so this may only clear the cancel
-            // flag. The 100 ms sleep gives the window time to appear.
+            // The window thread has set onReset before the wait above returns. The 100 ms sleep
+            // gives the window time to appear.
             ResetProcessBar();
             System.Threading.Thread.Sleep(100);
         }
