@@ -584,9 +584,10 @@ namespace ViewControl
             Thread thread = new Thread(new ThreadStart(ThreadFunc));
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
+            m_WindowReady.Reset();
             thread.Start();
-            // The handler fields are set on the new thread. If ThreadFunc has not run yet, they
-            // are still null and this reset and early progress calls do nothing.
+            // The handler fields are set on the new thread before the wait returns.
+            m_WindowReady.WaitOne();
             ResetProcessBar();
             Thread.Sleep(100);
         }
@@ -595,6 +596,7 @@ namespace ViewControl
         private ResetEventHandler onReset;
         private DismissEventHandler onDismiss;
         private IncreaseEventHandler onIncrease;
+        private readonly ManualResetEvent m_WindowReady = new ManualResetEvent(false);
 
         private void pbWin_CanelExport()
         {
@@ -613,6 +615,7 @@ namespace ViewControl
             onIncrease = new IncreaseEventHandler(m_pbWin.Increase);
             onDismiss = new DismissEventHandler(m_pbWin.Dismiss);
             onReset = new ResetEventHandler(m_pbWin.Reset);
+            m_WindowReady.Set();
 
             m_pbWin.ShowDialog();
             m_pbWin = null;
