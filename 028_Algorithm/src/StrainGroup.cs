@@ -172,10 +172,7 @@ namespace Algorithm
             Group group = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             StrainGroup strainGroup = group as StrainGroup;
             // The clone gets its own copy of the parameters, shared with the clone's algorithms.
-            XmlElement nodeAlgParams = new XmlDocument().CreateElement("ShakeAlgParams");
-            m_Param.SaveAlgParam(nodeAlgParams);
-            strainGroup.m_Param = new StrainAlgParam();
-            strainGroup.m_Param.ReadAlgParam(nodeAlgParams.FirstChild);
+            strainGroup.m_Param = m_Param.Clone();
             foreach (var alg in strainGroup.Algorithms)
             {
                 StrainAlgorithm strainAlg = alg as StrainAlgorithm;

@@ -112,15 +112,8 @@ namespace CalibrateSystem
             string searchStr = this.txtSearch.Text;
             List<Sensor> lstSensor = m_SensorMgr.SearchSensor(searchStr);
             // An empty result clears the grid, so a search with no match shows no rows.
-            if (lstSensor == null)
-            {
-                lstSensor = new List<Sensor>();
-            }
-            if (lstSensor != null)
-            {
-                m_Sensors = lstSensor;
-                this.ResetLstSensorParam(m_Sensors);
-            }
+            m_Sensors = lstSensor ?? new List<Sensor>();
+            this.ResetLstSensorParam(m_Sensors);
             // The LostFocus handler is detached after each search and attached again on GotFocus,
             // so each focus cycle fires at most one search on leave.
             RemoveTxtSearchEvent();

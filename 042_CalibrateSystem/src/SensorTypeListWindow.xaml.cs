@@ -139,10 +139,8 @@ namespace CalibrateSystem
             string searckStr = txtSearch.Text;
             var lstSearchSensors = this.m_SensorTypeMgr.SearchSensor(searckStr);
             // An empty search result clears the grid.
-            {
-                this.m_SensorTypes = lstSearchSensors ?? new List<SensorType>();
-                this.ResetLstSensorTypeParam(this.m_SensorTypes);
-            }
+            this.m_SensorTypes = lstSearchSensors ?? new List<SensorType>();
+            this.ResetLstSensorTypeParam(this.m_SensorTypes);
             // The LostFocus handler is detached after each search and only re-added on GotFocus,
             // so leaving the box searches once.
             RemoveTxtSearchEvent();
