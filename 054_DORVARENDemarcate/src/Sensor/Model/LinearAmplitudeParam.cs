@@ -164,7 +164,7 @@ namespace DORVAREN.Demarcate.Sensor.Model
             // list stays empty.
             for (int i = 0; i < pointnum; i++)
             {
-                float phase_accel = i * MaxG / (pointnum - 1);
+                float phase_accel = pointnum > 1 ? i * MaxG / (pointnum - 1) : MaxG;
                 AmplitudeParam param = new AmplitudeParam() { G = phase_accel, M = 9.8f * phase_accel };
                 linearAmplitudeList.Add(param);
             }
