@@ -26,10 +26,11 @@ namespace DORVAREN.Demarcate.Sensor
         public const string XML_SHOCKAMPLITUDEPARAM = "ShockAmplitudeParam";
 
         /// <summary>
-        /// This can be replaced by a filtered subset during search. Delete and Save then act on
+        /// This can be replaced by a filtered subset during search. Delete then acts on
         /// whatever list is shown at the time.
         /// </summary>
         private List<MainSensorParam> Sensors;
+        private List<MainSensorParam> m_AllSensors;
         private ListCollectionView listCollectionView;
         private MainSensorParam m_SelectedSensor;
         private List<MainSensorParam> m_SelectedSensors = new List<MainSensorParam>();
@@ -47,6 +48,7 @@ namespace DORVAREN.Demarcate.Sensor
         public void Init()
         {
             Sensors = GetSensorsFromXml();
+            m_AllSensors = Sensors;
             this.listCollectionView = new ListCollectionView(Sensors);
             this.datagrid.ItemsSource = listCollectionView;
             this.datagrid.SelectedItem = null;
@@ -114,20 +116,23 @@ namespace DORVAREN.Demarcate.Sensor
 
             if (!WpfUtil.WinMsgBox(37956)) return;
             for (int i = 0; i < m_SelectedSensors.Count; i++)
+            {
                 this.Sensors.Remove(m_SelectedSensors[i]);
+                this.m_AllSensors.Remove(m_SelectedSensors[i]);
+            }
             this.SaveSensorsToXML();
             this.Init();
         }
 
         /// <summary>
-        /// Rewrites the whole file from Sensors. ShockAmplitudeParam is never written, and while a
-        /// search filter is active, sensors not in the current view are dropped from the file.
+        /// Rewrites the whole file from the full sensor list, even while a search filter is
+        /// active. ShockAmplitudeParam is never written.
         /// </summary>
         private void SaveSensorsToXML()
         {
             XmlDocument doc = new XmlDocument();
             XmlElement root = doc.CreateElement("Sensors");
-            foreach (MainSensorParam item in this.Sensors)
+            foreach (MainSensorParam item in this.m_AllSensors)
             {
                 XmlElement sensorEle = root.OwnerDocument.CreateElement("Sensor");
                 XmlAttribute attr = doc.CreateAttribute("SensorId");
@@ -225,6 +230,7 @@ namespace DORVAREN.Demarcate.Sensor
             else
             {
                 this.Sensors = this.GetSensorsFromXml();
+                this.m_AllSensors = this.Sensors;
             }
             this.listCollectionView = new ListCollectionView(this.Sensors);
             this.datagrid.ItemsSource = listCollectionView;
