@@ -329,7 +329,10 @@ namespace DORVAREN.Demarcate.SensorCalibration
                             return;
                         }
 
-                        m_bIsCheckDirection = true;
+                        if (i > 0)
+                        {
+                            m_bIsCheckDirection = true;
+                        }
                         m_CalStatinfo.CalStat(0, data2.Length - 1, data2); //检测时域特征
                         lstResult.Add(m_CalStatinfo.m_fltValueVir);
                     }
@@ -575,7 +578,11 @@ namespace DORVAREN.Demarcate.SensorCalibration
             int iRow = -1;
             for (int i = 0; i < DataGrid.Rows.Count; ++i)
             {
-                SensorCalibrationParam param = (SensorCalibrationParam)DataGrid.Rows[i].Tag;
+                SensorCalibrationParam param = DataGrid.Rows[i].Tag as SensorCalibrationParam;
+                if (param == null)   // Header
+                {
+                    continue;
+                }
                 if (param.Freq == m_CurrentDemarcateItem.Freq && param.Coief == m_CurrentDemarcateItem.Coief
                     && param.IsLiner == m_CurrentDemarcateItem.IsLiner)
                 {
@@ -631,8 +638,11 @@ namespace DORVAREN.Demarcate.SensorCalibration
                 CalibrationResult calibResult = GetBaseCalibrationResult();
                 if (calibResult == null)
                 {
-                    m_baseSensi = 0;
-                    m_baseRealCoief = 0;
+                    if (m_FirstDemarcate)
+                    {
+                        m_baseSensi = 0;
+                        m_baseRealCoief = 0;
+                    }
                 }
                 else
                 {
@@ -643,8 +653,8 @@ namespace DORVAREN.Demarcate.SensorCalibration
 
 
             // The first point of a fresh run becomes the base whose deviation is 0, unless
-            // UseLastData loads the base from the saved results.
-            if (m_FirstDemarcate && !ExtendParameter.UseLastData)
+            // UseLastData loads a base from the saved results.
+            if (m_FirstDemarcate && (!ExtendParameter.UseLastData || m_baseSensi == 0))
             {
                dataRow.Cells[5].Value = 0;
                m_baseSensi = sensi;
