@@ -342,7 +342,7 @@ namespace DORVAREN.Demarcate.SensorCalibration
                 DataGrid.AddMergeColumn(1, 0, vIndex - 1);
 
                 {
-                    DataGrid.AddMergeColumn(0, vIndex, DataGrid.Rows.Count);
+                    DataGrid.AddMergeColumn(0, vIndex, DataGrid.Rows.Count - 1);
                 }
 
             }
