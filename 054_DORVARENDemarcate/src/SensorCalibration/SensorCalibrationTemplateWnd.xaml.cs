@@ -515,12 +515,17 @@ namespace DORVAREN.Demarcate.SensorCalibration
         }
 
         /// <summary>
-        /// int.Parse throws on text that is not a number.
+        /// Text that is not a number is reset to the last committed value.
         /// </summary>
         private void tbMaxVoltage_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox tb = sender as TextBox;
-            int nMaxVoltage = int.Parse(tb.Text.ToString());
+            int nMaxVoltage;
+            if (!int.TryParse(tb.Text.ToString(), out nMaxVoltage))
+            {
+                tb.Text = m_MaxVoltage.ToString();
+                return;
+            }
             //大于10000V，则值还原
             if (nMaxVoltage > 10000)
             {
