@@ -208,8 +208,8 @@ namespace DORVAREN.Demarcate
 
         /// <summary>
         /// Fills the export template with stored results and saves it under the new name. The
-        /// finally block always shows the completion message and archives the result file, even
-        /// when opening, filling or saving fails.
+        /// finally block shows the completion message and archives the result file, also when
+        /// opening fails, but not when filling or saving throws.
         /// </summary>
         public static void ExportCalibration(string newfileName)
         {
@@ -226,6 +226,7 @@ namespace DORVAREN.Demarcate
 
             DemarcateEnv.Instance.SysMainController.ShowTip(ObdeVio.MultiLanguage.GetText(35362), false);
             string filename = DemarcateCfgFile.ExportTemplate;
+            bool exportFailed = false;
 
             try
             {
@@ -246,6 +247,7 @@ namespace DORVAREN.Demarcate
             catch (System.Exception ex)
             {
                 Trace.WriteLine("Save Excel Exception:" + ex.Message);
+                exportFailed = true;
                 return;
             }
             finally
@@ -254,7 +256,10 @@ namespace DORVAREN.Demarcate
                 MSOffice.MSExcel.Dispose();
 
                 DemarcateEnv.Instance.SysMainController.HideTip();
-                MessageBox.Show(ObdeVio.MultiLanguage.GetText(50352));
+                if (!exportFailed)
+                {
+                    MessageBox.Show(ObdeVio.MultiLanguage.GetText(50352));
+                }
 
                 string bak_dir = ObdeVio.Utility.ImportsDir;
                 bak_dir = bak_dir.Replace("/", "\\");
@@ -268,8 +273,11 @@ namespace DORVAREN.Demarcate
                 // 14:37 on 5 March it is "0305023.xml". Two exports with the same name make
                 // File.Copy throw, because overwrite is false, and the result file is then kept.
                 bak_dir = bak_dir + "demarcate\\" + System.DateTime.Now.ToString("MMddhhm") + ".xml";
-                File.Copy(DemarcateCfgFile.CalibrationResult, bak_dir, false);
-                File.Delete(DemarcateCfgFile.CalibrationResult);
+                if (!exportFailed)
+                {
+                    File.Copy(DemarcateCfgFile.CalibrationResult, bak_dir, false);
+                    File.Delete(DemarcateCfgFile.CalibrationResult);
+                }
             }
         }
 
