@@ -121,6 +121,7 @@ namespace DORVAREN.Demarcate.SensorCalibrationTest
             }
             ModifyParameter(cbBridgeVoltage.Text, ParamName.PLTY_BRGV, list);
             ModifyParameter(cbAntiFilter, ParamName.PSmp_HighPass,list);
+            ModifyParameter(cbInputType, ParamName.PSmp_InPutType, list);
             DemarcateEnv.Instance.HardWare.SetupHardWare(this.SelectedChannel);
             base.OnParameterDownloaded(this, EventArgs.Empty);
 
