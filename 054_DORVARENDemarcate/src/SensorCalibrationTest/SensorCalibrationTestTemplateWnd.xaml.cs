@@ -224,9 +224,9 @@ namespace DORVAREN.Demarcate.SensorCalibrationTest
         private void tbMaxVoltage_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox txtBox = sender as TextBox;
-            // int.Parse throws on empty or non-numeric text.
-            int maxVoltage = int.Parse(txtBox.Text.ToString());
-            if (maxVoltage > 10000)
+            // Empty or non-numeric text is rejected like an out-of-range value.
+            int maxVoltage;
+            if (!int.TryParse(txtBox.Text.ToString(), out maxVoltage) || maxVoltage > 10000)
             {
                 MessageBox.Show(ObdeVio.MultiLanguage.GetText(35740));
                 // Reverts to the last submitted value, not to what was typed before.
