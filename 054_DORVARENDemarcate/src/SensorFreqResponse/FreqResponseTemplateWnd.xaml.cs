@@ -322,13 +322,15 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
             foreach (var sensor in sensors)
             {
                 // When several sensors share the id, the last match wins; with no match
-                // m_CurrentSensor stays unset and the following line fails.
+                // m_CurrentSensor stays unset and the frequency list is left empty.
                 if (sensor.SensorId == calibrateSensor)
                 {
                     m_CurrentSensor = sensor;
                 }
             }
-            m_CalibrationFreqList = m_CurrentSensor.CalibrationFreqParam.GetUsedFreqList();
+            m_CalibrationFreqList = m_CurrentSensor != null
+                ? m_CurrentSensor.CalibrationFreqParam.GetUsedFreqList()
+                : new ObservableCollection<CalibrationFreq>();
             calibrationGrid.ItemsSource = m_CalibrationFreqList;
         }
 
