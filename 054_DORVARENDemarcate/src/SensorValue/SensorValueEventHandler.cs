@@ -213,6 +213,8 @@ namespace DORVAREN.Demarcate.SensorValue
             else if (m_fixedIndex < Template.Count - 1 && m_decmarcateStatus.Completed && m_switchStandard)
             {
                 m_fixedIndex++;
+                m_inputVoltage = ExtendParameter.BaseVoltage;
+                m_prepIndex = -1;
                 bChanged = true;
             }
 
@@ -363,8 +365,9 @@ namespace DORVAREN.Demarcate.SensorValue
 
                 case 1: //valid
 
-                    // Applies the voltage rescaled by ProcessCalibrationFlow and moves to the next
-                    // fraction step.
+                    // Applies the voltage rescaled by ProcessCalibrationFlow, capped at MaxVoltage,
+                    // and moves to the next fraction step.
+                    m_inputVoltage = Math.Min(m_inputVoltage, ExtendParameter.MaxVoltage);
                     SwitchSignalSource(m_currentFixed, m_inputVoltage); //切换(按比例调整)
                     m_prepIndex++;
 
