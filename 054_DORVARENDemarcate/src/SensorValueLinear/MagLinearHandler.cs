@@ -278,7 +278,7 @@ namespace DORVAREN.Demarcate.SensorValueLinear
             // 10 periods at 160 Hz gives 6. Anything under one period truncates to 0.
             int nMeasureCount = (int)(m_fltSampleFrequency * ExtendParameter.RefPeriodicity / m_currentFreq);
             MeasureValueBuffer measureBuffer = m_DataBuffer[(signal.GetSerialNumber())];
-            if (measureBuffer.MeasureCount < nMeasureCount)
+            if (nMeasureCount <= 0 || measureBuffer.MeasureCount < nMeasureCount)
             {
                 return;
             }
