@@ -344,8 +344,8 @@ namespace DORVAREN.Demarcate.SensorValueLinear
         ObservableCollection<AmplitudeParam> m_LinearAmplitudeList = null;//电压编辑
         /// <summary>
         /// Picks the sensor whose SensorId matches the item's calibrate sensor. If several match,
-        /// the last one wins. If none match, m_CurrentSensor stays null and the next statement
-        /// throws.
+        /// the last one wins. If none match, m_CurrentSensor stays null and the amplitude list is
+        /// empty.
         /// </summary>
         public void SetParam(DemarcateItem _item)
         {
@@ -363,7 +363,7 @@ namespace DORVAREN.Demarcate.SensorValueLinear
             }
 
             //线位相电压信息
-            this.m_LinearAmplitudeList = this.m_CurrentSensor.LinearAmplitudeParam.LinearAmplitudeList;
+            this.m_LinearAmplitudeList = this.m_CurrentSensor != null ? this.m_CurrentSensor.LinearAmplitudeParam.LinearAmplitudeList : new ObservableCollection<AmplitudeParam>();
             // The grid is bound to the sensor's own collection, so edits in the grid change that
             // sensor's list directly.
             this.dataGrid.ItemsSource = m_LinearAmplitudeList;
