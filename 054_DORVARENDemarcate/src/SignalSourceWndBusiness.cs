@@ -310,7 +310,12 @@ namespace DORVAREN.Demarcate
 
                 // 获取数字表通讯端口可以有COM和以太网两种方式连接
 
-                int nAgilent = (int)TransIPAddress(AnglientIpAddressTextBox.Text.Trim());
+                long lngAgilent = TransIPAddress(AnglientIpAddressTextBox.Text.Trim());
+                if (lngAgilent < 0)
+                {
+                    return false;
+                }
+                int nAgilent = (int)lngAgilent;
                 // -1 stays when the multimeter is not used.
                 int nMute = -1;
 
@@ -324,7 +329,12 @@ namespace DORVAREN.Demarcate
                                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             return false;
                         }
-                        nMute = (int)TransIPAddress(MutePortTextBox.Text.Trim());
+                        long lngMute = TransIPAddress(MutePortTextBox.Text.Trim());
+                        if (lngMute < 0)
+                        {
+                            return false;
+                        }
+                        nMute = (int)lngMute;
                     }
                     else
                     {
@@ -335,7 +345,7 @@ namespace DORVAREN.Demarcate
                             return false;
                         }
 
-                        if (MutePortCombobox.SelectedIndex == MutePortCombobox.SelectedIndex)
+                        if (lstStrPorts.Contains(MutePortCombobox.Items[MutePortCombobox.SelectedIndex].ToString()))
                         {
                             MessageBox.Show(MultiLanguage.GetText(35446),
                                 MultiLanguage.GetText(35348), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -412,7 +422,12 @@ namespace DORVAREN.Demarcate
                         return false;
                     }
 
-                    nMutePort = (int) this.TransIPAddress(MutePortTextBox.Text.Trim());
+                    long lngMute = this.TransIPAddress(MutePortTextBox.Text.Trim());
+                    if (lngMute < 0)
+                    {
+                        return false;
+                    }
+                    nMutePort = (int) lngMute;
                 }
                 else
                 {
