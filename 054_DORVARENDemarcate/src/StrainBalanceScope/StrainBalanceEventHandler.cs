@@ -187,7 +187,9 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
 
                 m_switchStandard = true;
             }
-            if (m_switchStandard)
+            if (m_switchStandard && (m_currentChnIndex >= this.SelectedChannel.Count ||
+                (this.SelectedChannel[m_currentChnIndex].m_nMachineID == e.datachangesignal.GetMachineID() &&
+                 this.SelectedChannel[m_currentChnIndex].m_nMacChnID == e.datachangesignal.GetMacChnID())))
             {
                 DemarcatingStandardValue = m_decmarcateStatus.ReadStandard();
 
