@@ -624,7 +624,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
                 foreach (string key in dictBridgeType.Keys)
                 {
                     selectedIndex2++;
-                    if (key.Equals(m_StrainBalanceParameter.BridgeType))
+                    if (IsSavedBridgeType(key, m_StrainBalanceParameter.BridgeType))
                     {
                         break;
                     }//if
@@ -699,6 +699,17 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
         }
         #endregion
         /// <summary>
+        /// Tells whether a bridge type key matches the bridge type value saved in the template.
+        /// </summary>
+        private static bool IsSavedBridgeType(string key, string savedType)
+        {
+            if (key == savedType) return true;
+            if (savedType == DemarcateEnv.BridgeQuarter) return key == DemarcateEnv.StringBridgeQuarter;
+            if (savedType == DemarcateEnv.BridgeHalf) return key == DemarcateEnv.StringBridgeHalf;
+            if (savedType == DemarcateEnv.BridgeFull) return key != DemarcateEnv.StringBridgeQuarter && key != DemarcateEnv.StringBridgeHalf;
+            return false;
+        }
+        /// <summary>
         /// 从模板文件中读取通道配置信息
         /// </summary>
         private void ReadParameterFromTemplate()
@@ -755,6 +766,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
                 // followed by leaving the box apply the value only once.
                 if (sOldValue == txtLead.Text)
                 {
+                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
                     return;
                 }
                 ModifyParameter(txtLead, Channel.HardChannel.ChannelParameterIds.ChannelParameterId.Lead, lstShowParam);
