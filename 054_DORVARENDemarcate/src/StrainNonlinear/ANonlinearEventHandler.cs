@@ -244,9 +244,9 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                         DataGrid.Rows[rowIndex].Cells[errorDataIndex].Value = string.Format("{0:F" + ErrorPrecision + "}", nonError * 100);
 
                         int checkDataIndex = this.m_decmarcateStatus.IsNegative ? 10 : 5;
-                        // The signed ratio is compared with Precision, not its magnitude; the
+                        // The magnitude of the ratio is compared with Precision; the
                         // shown value is this ratio times 100.
-                        if (nonError <= Precision)
+                        if (System.Math.Abs(nonError) <= Precision)
                         {
                             DataGrid.Rows[rowIndex].Cells[checkDataIndex].Value = MultiLanguage.GetText(35311);   //标定通过
                             DataGrid.Rows[rowIndex].Cells[checkDataIndex].Style.ForeColor = System.Drawing.Color.Black;
