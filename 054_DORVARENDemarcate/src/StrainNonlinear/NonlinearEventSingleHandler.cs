@@ -80,9 +80,10 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                 this.m_decmarcateStatus = new NonlinearDecmarcateStatus(Standards);
             }
 
-            // Signals from other channels are ignored. Only the channel id is compared here;
-            // SaveMeasureValue also checks the machine id.
-            if (SelectedChannel[m_currentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
+            // Signals from other channels are ignored. The machine id and the channel id are
+            // compared here; SaveMeasureValue also checks the machine id.
+            if (SelectedChannel[m_currentChnIndex].m_nMachineID != e.datachangesignal.GetMachineID()
+                || SelectedChannel[m_currentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
             {
                 return;
             }
