@@ -451,7 +451,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                                 DataGrid.Rows[i].Cells[column2].Value
                                     = string.Format("{0:F" + ErrorPrecision + "}", relativeError * 100);                                
                                 int column3 = m_decmarcateStatus.IsNegative ? 10 : 5;
-                                if (relativeError <= Precision)
+                                if (Math.Abs(relativeError) <= Precision)
                                 {
                                     DataGrid.Rows[i].Cells[column3].Value = MultiLanguage.GetText(35311);
                                     DataGrid.Rows[i].Cells[column3].Style.ForeColor = System.Drawing.Color.Black;
