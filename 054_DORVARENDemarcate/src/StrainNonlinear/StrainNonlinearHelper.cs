@@ -64,7 +64,10 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             }
             // The handler must receive the new scope before the grid is rebuilt, because rows are
             // derived from the same standards.
-            m_eventHandler.SelectedScope = m_selectedScope;
+            if (m_eventHandler != null)
+            {
+                m_eventHandler.SelectedScope = m_selectedScope;
+            }
             InitializeGrid();
             DemarcateEnv.Instance.SysMainController.HideTip();
         }
@@ -248,6 +251,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                 m_eventHandler = new NonlinearEventSingleHandler();
             }
             m_eventHandler.CurrentDemarcateItem = CurrentItem;
+            m_eventHandler.SelectedScope = m_selectedScope;
             m_eventHandler.Demarcated += OnHandlerDemarcated;
             m_eventHandler.DataGrid = DataGrid;
             var helper = new DecmarcateTemplateHelper<int, int>
