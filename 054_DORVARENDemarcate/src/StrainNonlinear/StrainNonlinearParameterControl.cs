@@ -256,7 +256,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             // 采样频率
             float[] arrFloat = cbSampleFreq.Tag as float[];
             float fValue;
-            if (arrFloat.Length > 0)
+            if (arrFloat.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 fValue = arrFloat[cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(fValue);
@@ -308,6 +308,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             ModifyParameter(cbAntiFilter, DORVARENHardwareParameter.ANALOG_LOW_PASS_FILTER, listValue);
 
             TextBox m_txt = new TextBox();
+            m_txt.Text = cbScope.Text;
             // 全桥时量程 / 4 后下载
             if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeFull)
             {
@@ -452,7 +453,13 @@ namespace DORVAREN.Demarcate.StrainNonlinear
 
             if (sender.Equals(cbBridgeType))
             {
-                if (cbBridgeType.SelectedItem.ToString().Contains(DemarcateEnv.StringBridgeQuarter))
+                Dictionary<string, DemarcateBridgeType> types = cbBridgeType.Tag as Dictionary<string, DemarcateBridgeType>;
+                string selected = cbBridgeType.SelectedItem as string;
+                if (types != null && selected != null && types.ContainsKey(selected))
+                {
+                    ModifyParameter(types[selected].InnerName, DORVARENHardwareParameter.BRIDGE_MODE, shows);
+                }
+                else if (cbBridgeType.SelectedItem.ToString().Contains(DemarcateEnv.StringBridgeQuarter))
                 {
                     ModifyParameter(DemarcateEnv.BridgeQuarter, DORVARENHardwareParameter.BRIDGE_MODE, shows);
                 }
@@ -472,11 +479,15 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                 List<Channel.HardChannel> listChannels = DemarcateEnv.Instance.UsefullChannels();
                 if (listChannels.Count < 1)
                 {
+                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
+                    DemarcateEnv.Instance.SysMainController.HideTip();
                     return;
                 }
                 string lead = DemarcateEnv.Instance.GetParamValue(listChannels[0], DORVARENHardwareParameter.BRIDGE_LEAD_RESISTANCE);
                 if (lead == txtLead.Text)
                 {
+                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
+                    DemarcateEnv.Instance.SysMainController.HideTip();
                     return;
                 }
 
