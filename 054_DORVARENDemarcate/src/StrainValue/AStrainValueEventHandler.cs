@@ -319,6 +319,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     {
                         error -= zero;
                     }
+                    var absError = error;
                     //标准值手动调整范围 && 勾选了勾选该参数
                     if (ExtendTemplate.MaxStandardValError)
                     {
@@ -333,12 +334,11 @@ namespace DORVAREN.Demarcate.StrainValue
                         error /= DemarcatingStandardValue;
                     }
 
-                    // The error here has already been turned into a ratio, yet at or below
-                    // Critical it is still compared with the absolute rule, e.g. 3 against a
-                    // ratio.
+                    // At or below Critical, the difference before it became a ratio is compared
+                    // with the absolute rule.
                     if (Math.Abs(DemarcatingStandardValue) <= _extendTemplate.Critical)
                     {
-                        bResult = Math.Abs(error) <= _extendTemplate.LessThanCriticalRule;
+                        bResult = Math.Abs(absError) <= _extendTemplate.LessThanCriticalRule;
                     }
                     else
                     {
@@ -418,7 +418,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     {
                         errorRank = f/standard;
                         //这里别只取绝对量，需要区分大小
-                        bResult = Math.Abs(errorRank - Precision) <= 0.00001;
+                        bResult = Math.Abs(errorRank) - Precision <= 0.00001;
                         DataGrid.Rows[rowIndex].Cells[cellErrorIndex].Value = string.Format(errorPrecision, errorRank * 100);
                         DataGrid.Rows[rowIndex].Cells[cellResultIndex].Value = bResult ? ObdeVio.MultiLanguage.GetText(35311) : ObdeVio.MultiLanguage.GetText(35312);
                         DataGrid.Rows[rowIndex].Cells[cellResultIndex].Style.ForeColor = DataGrid.Rows[rowIndex].Cells[cellErrorIndex].Style.ForeColor =
