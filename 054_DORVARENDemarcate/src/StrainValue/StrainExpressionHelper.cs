@@ -21,8 +21,8 @@ namespace DORVAREN.Demarcate.StrainValue
     class StrainExpressionHelper
     {        
         /// <summary>
-        /// Set only by ExportDH3820 from the template loop count. ReadXmlItems and the table
-        /// writers read it, so ExportDH3820 must set it before calling them.
+        /// Set by Export and ExportDH3820 from the template loop count. ReadXmlItems and the table
+        /// writers read it, so it must be set before calling them.
         /// </summary>
         private int m_LoopCount = 0;
         private string Model;
@@ -418,6 +418,7 @@ namespace DORVAREN.Demarcate.StrainValue
             List<StrainExpressionItem> list = new List<StrainExpressionItem>();
             if (this._extendTemplate.LoopCount > 1)
             {
+                this.m_LoopCount = this._extendTemplate.LoopCount;
                 List<DemarcateInfo> infoItems = this.ReadXmlItems();
                 List<DemarcateInfo> gridItems = this.GetDataGridItems();
                 list = this.GetExpressionItems(infoItems, gridItems);
