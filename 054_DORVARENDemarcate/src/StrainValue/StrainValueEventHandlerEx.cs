@@ -479,6 +479,7 @@ namespace DORVAREN.Demarcate.StrainValue
         
         int _completedBatch = 0;//批测试次数
         int m_completedChnCount = 0;
+        private List<string> m_completedSignals = new List<string>();
 
         public override void OnSignalDataChanged(object sender, DataChangedEventArgs e)
         {
@@ -519,6 +520,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     {
                         OnDemarcated(EventArgs.Empty);
                         Reset();
+                        _completedBatch = 0;
                         return;
                     }
                 }
@@ -527,6 +529,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 MeasureRange<StrainRangeValue, int> range = Template[m_scopeIndex];
                 m_decmarcateStatus = new StrainValueDecmarcateStatus(range, ExtendTemplate.AllowReverse);
                 m_completedChnCount = 0;
+                m_completedSignals.Clear();
                 SwitchChannelMeasureScope(m_decmarcateStatus.Scope);
 
                 //切换标准值之前 需要零平衡一次
@@ -549,6 +552,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 MarkDecmarcating(machineId, channelId);
                 SwitchStrainSourceValue(machineId, channelId, DemarcatingStandardValue);
                 m_completedChnCount = 0;
+                m_completedSignals.Clear();
             }
             #endregion
 
@@ -630,7 +634,9 @@ namespace DORVAREN.Demarcate.StrainValue
                     FillGrid(e, buffer.AverageValue, dbDHValue);
                     // Counts this signal as done for the current standard; the counter is compared
                     // to m_selectedSignals.Count.
-                    m_completedChnCount++;
+                    if (!m_completedSignals.Contains(serNum))
+                        m_completedSignals.Add(serNum);
+                    m_completedChnCount = m_completedSignals.Count;
                 }
                 
             #endregion            
