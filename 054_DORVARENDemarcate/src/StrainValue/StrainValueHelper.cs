@@ -281,6 +281,14 @@ namespace DORVAREN.Demarcate.StrainValue
                 m_strainHandler.AbsPrecision = AbsPrecision;
             }
 
+            InitializeGridRows();
+        }
+
+        /// <summary>
+        /// Rebuilds the grid columns and one row per channel and standard of m_Template.
+        /// </summary>
+        private void InitializeGridRows()
+        {
             InitializeGrid();
             List<Channel.HardChannel> listChannel = DemarcateEnv.Instance.UsefullChannels();
             // The grid's default label is "CH" plus the channel id. It is replaced by the signal
@@ -552,7 +560,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 m_strainHandler.CurrentDemarcateItem = CurrentItem;
                 m_strainHandler.DataGrid = DataGrid;
                 m_strainHandler.Precision = Precision;
-                InitializeGrid();
+                InitializeGridRows();
             }
             // The tip is hidden on every path, including when no template was updated.
             DemarcateEnv.Instance.SysMainController.HideTip();
