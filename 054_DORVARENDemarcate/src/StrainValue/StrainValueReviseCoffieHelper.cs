@@ -136,6 +136,10 @@ namespace DORVAREN.Demarcate.StrainValue
                         if (checkBoxVal.IndexOf("√") != -1)
                         {
                             Channel_Key_Value readValue = row.Cells[column].Tag as Channel_Key_Value;
+                            if (null == readValue)
+                            {
+                                continue;
+                            }
                             try
                             {
                                 // Text that does not convert to a number is written as factor 1.
@@ -266,7 +270,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     }
                 }
 
-                if (y.Count >= 0 && x.Count == y.Count)
+                if (y.Count > 0 && x.Count == y.Count)
                 { 
                     //拟合方式确定测量数据 
                     Polynomial polynomial = new Polynomial(1, x.ToArray(), y.ToArray(), x.Count);
@@ -304,6 +308,10 @@ namespace DORVAREN.Demarcate.StrainValue
                 string checkBoxVal = grid.Rows[row].Cells[0].Value as string;
                 if (checkBoxVal.StartsWith("√"))
                 {
+                    if (string.IsNullOrEmpty(Convert.ToString(grid.Rows[row].Cells[1].Value)))
+                    {
+                        continue;
+                    }
                     float val = Convert.ToSingle( grid.Rows[row].Cells[1].Value);
                     Channel_Key_Value readValue = grid.Rows[row].Cells[1].Tag as Channel_Key_Value;
                     if (null == readValue)
