@@ -188,13 +188,12 @@ namespace DORVAREN.Demarcate.StrainValueStability
             if (m_currentStandard == m_maxScope)
             {
                 row.Cells[1].Value = DateTime.Now.ToString("HH:mm:ss");
-                // The value is rounded to an integer before formatting, so the precision only adds
-                // zeros after the decimal point.
-                row.Cells[2].Value = string.Format("{0:F" + ResultPrecision + "}",Convert.ToInt32(measureValue));
+                // The value is formatted with the configured number of decimal places.
+                row.Cells[2].Value = string.Format("{0:F" + ResultPrecision + "}",measureValue);
             }
             else
             {
-                row.Cells[3].Value = string.Format("{0:F" + ResultPrecision + "}",Convert.ToInt32(measureValue));
+                row.Cells[3].Value = string.Format("{0:F" + ResultPrecision + "}",measureValue);
 
                 // Both readings are taken back from the formatted text so the difference matches
                 // what is displayed.
@@ -214,6 +213,8 @@ namespace DORVAREN.Demarcate.StrainValueStability
                 }
                 else
                 {
+                    DataGridViewRow baseRow = DataGrid.Rows[m_completedChnCount * m_StabilityIntervals.Count];
+                    m_fistBatchDiff = Convert.ToSingle((string)baseRow.Cells[2].Value) - Convert.ToSingle((string)baseRow.Cells[3].Value);
                     // Relative drift in percent; for example, a baseline of 1000 and a difference
                     // of 1002 give 0.2. A zero baseline gives infinity or NaN.
                     float errorValue = (diffValue - m_fistBatchDiff) / m_fistBatchDiff * 100;
