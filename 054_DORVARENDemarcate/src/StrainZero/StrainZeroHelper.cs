@@ -354,7 +354,16 @@ namespace DORVAREN.Demarcate.StrainZero
                 StrainZeroExpressionHelper sezaProvider = new StrainZeroExpressionHelper();
 
                 StrainZeroParameter param = this.m_paramCtrl.Parameter as StrainZeroParameter;
-                sezaProvider.SetParam(this.DataGrid, param.IsSTExport,this.m_template.Ranges);
+                List<MeasureRange<int, int>> ranges = this.m_template != null ? this.m_template.Ranges : null;
+                if (ranges == null)
+                {
+                    ranges = new List<MeasureRange<int, int>>();
+                    MeasureRange<int, int> mr = new MeasureRange<int, int>();
+                    mr.Scope = 0;
+                    mr.Standards = new List<int>(this.ExcursionIntervals);
+                    ranges.Add(mr);
+                }
+                sezaProvider.SetParam(this.DataGrid, param.IsSTExport, ranges);
                 sezaProvider.Export(excelFile, sheetName, nRowIndex);
             }
             else
