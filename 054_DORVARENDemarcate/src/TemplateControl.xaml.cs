@@ -319,6 +319,7 @@ namespace DORVAREN.Demarcate
             {
                 return;
             }
+            m_demarcateTemplate.DemarcateScope = m_eScope;
             m_demarcateTemplate.SelectedChannel = m_selectedChannel;
             m_demarcateTemplate.InitializeTemplate();
         }
