@@ -22,6 +22,19 @@ namespace DORVAREN.Demarcate.UpperFreq
             m_upperFreqIndex = -1;
 
             m_firstValue.Clear();
+            m_smoothBuffer.Clear();
+            m_closeBuffer.Clear();
+            m_blockBuffer.Clear();
+        }
+
+        /// <summary>
+        /// A run starts (and ends) with a reset, so the next run begins at template step 0 with
+        /// no first values or statistics left from the previous one.
+        /// </summary>
+        public override void Reset()
+        {
+            base.Reset();
+            ClearDataBuffer();
         }
 
         private float m_SampleFreq = 1000;
