@@ -225,7 +225,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
 			DemarcateEnv.Instance.SysMainController.StopSample(false);
 			// 采样频率
 			float[] sampleFreqList = this.cbSampleFreq.Tag as float[];
-			if (sampleFreqList.Length>0)
+			if (sampleFreqList.Length>0 && this.cbSampleFreq.SelectedIndex >= 0)
 			{
 				float sampleFreq =sampleFreqList[this.cbSampleFreq.SelectedIndex];
 				DemarcateEnv.Instance.HardWare.ChangeSampleFreq(sampleFreq);
