@@ -110,21 +110,21 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
             this.ResetSignalBuffer(e.datachangesignal);
 
             //---如果是第最后一次通道，并且状态结束，才表示完成
-            if (m_currentChnIndex >= SelectedChannel.Count - 1 && m_decmarcateStatus != null && m_decmarcateStatus.Completed)
+            // The last standard counts only once its measurement has been graded.
+            if (m_currentChnIndex >= SelectedChannel.Count - 1 && m_decmarcateStatus != null && m_decmarcateStatus.Completed && m_switchStandard)
             {
                 this.OnDemarcated(EventArgs.Empty);
                 Reset();
                 return;
             }
 
-            //---设置为满值
-            this.SwitchChannelMeasureScope(m_fullValue);
-
             // When the status is rebuilt on a switch, the channel index moves forward; the flag
             // stays true so the first standard is read straight away.
-            if (m_switchStandard)
+            if (m_decmarcateStatus == null || m_decmarcateStatus.Completed && m_switchStandard)
             {
                 m_currentChnIndex++;
+                //---设置为满值
+                this.SwitchChannelMeasureScope(m_fullValue);
                 this.m_decmarcateStatus = new VoltageBalanceStatus(this.Template);
                 this.m_switchStandard = true;//标定变化
             }
@@ -181,9 +181,6 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
                 return;
             }
 
-            // Any data received marks that the next event should move on.
-            m_switchStandard = true;//---变化
-
             if (m_DataBuffer.ContainsKey(key) == false)
             {
                 m_DataBuffer.Add(key, new MeasureValueBuffer() { MeasureCount = 0, AverageValue = 0, MeasureValues = new List<float>() });
@@ -221,6 +218,8 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
 
                 this.FillGrid(signal, sum);
                 m_DataBuffer.Remove(key);
+                // A graded measurement marks that the next event should move on.
+                m_switchStandard = true;//---变化
             }
         }
 
