@@ -202,9 +202,9 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
             m_eventHandler.FullValue = m_ParameterCtrl.FullScope;
             m_eventHandler.SampleFrequence = m_ParameterCtrl.Parameter.SampleFrequency;
             List<float> target = new List<float>();
-            // m_Template must have been loaded by InitializeTemplate. The target holds each
-            // standard once, as stored, while the grid holds plus/minus pairs.
-            foreach (MeasureRange<int, float> item in m_Template)
+            // m_Template is loaded by InitializeTemplate and is null when no template is saved.
+            // The target holds each standard once, as stored, while the grid holds plus/minus pairs.
+            foreach (MeasureRange<int, float> item in m_Template ?? new List<MeasureRange<int, float>>())
             {
                 target.AddRange(item.Standards);
             }
