@@ -56,8 +56,8 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
             else 
             {
                 // For zero, the sign comes from the next entry; zero pairs with itself, so the
-                // second zero counts as negative. A trailing zero would index past the list.
-                m_negative = m_Standards[1] > 0 ? false : true;
+                // second zero counts as negative. A trailing zero counts as negative.
+                m_negative = m_Standards.Count > 1 && m_Standards[1] > 0 ? false : true;
             }
             m_Standards.RemoveAt(0);
 
