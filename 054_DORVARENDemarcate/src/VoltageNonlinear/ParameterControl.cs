@@ -122,7 +122,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
             DemarcateEnv.Instance.SysMainController.StopSample(false);
             float[] supportedFreqs = cbSampleFreq.Tag as float[];
             
-            if (supportedFreqs.Length > 0)
+            if (supportedFreqs.Length > 0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 float sampleFrequency = supportedFreqs[cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(sampleFrequency);
