@@ -98,13 +98,13 @@ namespace DORVAREN.Demarcate.VoltageValueError
             List<float> measurevalues = dataBuffer.MeasureValues;
             double val = 0;
             int i, pos;
-            // Sums squared deviations over the last AverageBatch samples but divides by the whole
-            // buffer count, then rounds to 3 decimals.
+            // Sums squared deviations over the last AverageBatch samples and divides by that same
+            // count, then rounds to 3 decimals.
             for (i = measurevalues.Count - CurrentDemarcateItem.AverageBatch, pos = (int)measurevalues.Count - 1; pos >= i; pos--)
             {
                 val += (measurevalues[pos] - dataBuffer.AverageValue) * (measurevalues[pos] - dataBuffer.AverageValue);
             }
-            double result = Math.Sqrt(val / measurevalues.Count);
+            double result = Math.Sqrt(val / CurrentDemarcateItem.AverageBatch);
             return Math.Round(result, 3);
         }
         protected override string ReadTestName()
