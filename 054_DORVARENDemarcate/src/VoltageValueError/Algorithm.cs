@@ -326,7 +326,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                                 if (IsNegative) index += Template[i].Standards.Count;
                                 // Rebuilds the list when it is missing or too short. Existing
                                 // revised values are kept once the list is long enough.
-                                if (Template[i].RevisoryStandards == null || Template[i].RevisoryStandards.Count < Template[i].Standards.Count)
+                                if (Template[i].RevisoryStandards == null || Template[i].RevisoryStandards.Count < 2 * Template[i].Standards.Count)
                                 {
                                     Template[i].RevisoryStandards = new List<float>();
                                     Template[i].RevisoryStandards.AddRange(Template[i].Standards);
