@@ -56,8 +56,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
         public override void DoDemarcate()
         {
             // When a previous batch exists and the user chose the batch count, asks before
-            // continuing; answering No only clears the user choice, and calibration goes ahead
-            // either way.
+            // continuing; answering No clears the user choice and returns without calibrating.
             if (m_eventHandler.CompletedBatchCount > 0
                 && m_eventHandler.GridHelper.IsUserSelected)
             {
@@ -69,6 +68,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 if (rt == MessageBoxResult.No)
                 {
                     m_eventHandler.GridHelper.IsUserSelected = false;
+                    return;
                 }
 
             }
