@@ -67,7 +67,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             // Initialize in the same order as the combo items, so SelectedIndex maps straight to a
             // frequency in Hz.
             float[] arrSampleFreq = this.cbSampleFreq.Tag as float[];
-            if (arrSampleFreq.Length > 0)
+            if (arrSampleFreq.Length > 0 && this.cbSampleFreq.SelectedIndex >= 0)
             {
                 float raFreq = arrSampleFreq[this.cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(raFreq);
