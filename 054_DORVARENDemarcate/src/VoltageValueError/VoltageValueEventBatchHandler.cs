@@ -17,6 +17,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
         /// </summary>
         private int m_scopeIndex = -1;
         private int m_completedChnCount;
+        private bool m_scopeSetupPending;
 
         /// <summary>
         /// After a finished batch with a user-picked cell, this stops without the base reset,
@@ -62,7 +63,8 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Inside || SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Agilent);
             // A new range starts when all standards are used and all channels have reported, or
             // when the status is null.
-            if (m_decmarcateStatus == null || m_decmarcateStatus.Completed && m_completedChnCount == m_selectedSignals.Count)
+            if (m_decmarcateStatus == null || m_scopeSetupPending && Status == DemarcateStatusEnum.Running ||
+                m_decmarcateStatus.Completed && m_completedChnCount == m_selectedSignals.Count)
             {
                 if (m_scopeIndex >= Template.Count - 1)
                 {
@@ -86,7 +88,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                     }
                 }
 
-                if (CurrentDemarcateItem.Mode == DemarcateMode.Manual && m_scopeIndex >= 0)
+                if (CurrentDemarcateItem.Mode == DemarcateMode.Manual && m_scopeIndex >= 0 && !m_scopeSetupPending)
                 {
                     Pause();
                     OnDemarcatePaused();
@@ -113,7 +115,13 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 SwitchChannelMeasureScope(m_decmarcateStatus.Scope);
 
                 // A paused run keeps its new range but is not set up until it is running again.
-                if (Status != DemarcateStatusEnum.Running) return;
+                if (Status != DemarcateStatusEnum.Running)
+                {
+                    m_scopeIndex--;
+                    m_scopeSetupPending = true;
+                    return;
+                }
+                m_scopeSetupPending = false;
                 // Sampling stops while the source is switched and the channels are balanced, and
                 // resumes at the end of this block.
                 StopSample();
@@ -233,7 +241,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                             // Rebuilds the revision list when it is missing or shorter than the
                             // standards, and otherwise keeps earlier values.
                             if (Template[i].RevisoryStandards == null ||
-                                    Template[i].RevisoryStandards.Count < Template[i].Standards.Count)
+                                    Template[i].RevisoryStandards.Count < Template[i].Standards.Count * 2)
                             {
                                 Template[i].RevisoryStandards = new List<float>();
                                 Template[i].RevisoryStandards.AddRange(Template[i].Standards);
@@ -310,6 +318,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             base.ClearDataBuffer();
             m_scopeIndex = -1;
             m_decmarcateStatus = null;
+            m_scopeSetupPending = false;
         }
 
         /// <summary>
