@@ -146,9 +146,43 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 fineStandardIndex -= StandardCount / 2;
             }
 
+            // Zero standards are not given rows when the zero point is hidden, so the ones that
+            // come before the current position are taken off the offset.
+            if (!ShowZero && Template != null)
+            {
+                fineStandardIndex -= CountSkippedZeroStandards(fineStandardIndex);
+            }
+
             // The offset is not checked against the row count here; FillGrid rejects an index past
             // the last row, but MarkDecmarcating compares it only for equality.
             return rtnRowIndex + fineStandardIndex;
+        }
+
+        /// <summary>
+        /// Counts the zero standards of the current range that come before the given position in
+        /// the row sequence (standards up, then back down when reversed calibration is off).
+        /// </summary>
+        private int CountSkippedZeroStandards(int position)
+        {
+            int skipped = 0;
+            for (int i = 0; i < Template.Count; i++)
+            {
+                if (Template[i].Scope != DemarcatingScope)
+                {
+                    continue;
+                }
+                int n = Template[i].Standards.Count;
+                for (int k = 0; k < position; k++)
+                {
+                    int s = k < n ? k : 2 * n - 2 - k;
+                    if (s >= 0 && s < n && Math.Abs(Template[i].Standards[s]) <= 0.00001)
+                    {
+                        skipped++;
+                    }
+                }
+                break;
+            }
+            return skipped;
         }
 
 
@@ -458,6 +492,10 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 for (int i = nIndex - 1; i > -1; i--)
                 {
                     string mulString = (string)DataGrid.Rows[i].Cells[nStandardColIndex].Value;
+                    if (mulString == null)
+                    {
+                        break;
+                    }
                     int leftIndex = mulString.IndexOf("(");
                     //有万用表存在
                     if (leftIndex >= 0)
