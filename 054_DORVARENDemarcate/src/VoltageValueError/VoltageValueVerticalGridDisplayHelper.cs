@@ -178,6 +178,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             // The grid is rebuilt from scratch, so earlier merges and span headers are discarded
             // first.
             DataGrid.DictorySpanRows.Clear();
+            m_signalColIndex.Clear();
             DataGrid.Columns.Clear();
             DataGrid.Columns.Add(CreateTextBoxColumn("ColScope", MultiLanguage.GetText(35664)));
             DataGrid.Columns.Add(CreateTextBoxColumn("ColStardard1", MultiLanguage.GetText(35665)));
