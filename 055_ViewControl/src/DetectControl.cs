@@ -1312,7 +1312,11 @@ namespace ViewControl
             // that this does not set m_bUserChange, call ChangeJudgeValue again, or call InitTable
             // again from inside itself.
             DelEvent();
-            txtPanDing.Text = m_AirParam.m_fltJumpValue.ToString();
+            double dbShown;
+            if (!double.TryParse(txtPanDing.Text, out dbShown) || dbShown != m_AirParam.m_fltJumpValue)
+            {
+                txtPanDing.Text = m_AirParam.m_fltJumpValue.ToString();
+            }
             // The condition index must be in 0..2 and the trial index in 0..4, or SelectedIndex
             // throws. status and times give the number of items.
             comboGongKuang.SelectedIndex = m_AirParam.m_nWorkType;
