@@ -213,7 +213,7 @@ namespace ViewControl
             {
               strValue = dataGridValue.Columns[i].HeaderText;
               // Column 1 holds the row headers, so record columns start at 2.
-              MSOffice.MSExcel.SetCellValue(row, i + 2, strValue);
+              MSOffice.MSExcel.SetCellValue(row, dataGridValue.Columns[i].DisplayIndex + 2, strValue);
             }
             row++;
             //创建记录值
