@@ -218,7 +218,10 @@ namespace ViewControl.Views
             this.borderView.Child = m_ParamSetting;
             // Parameter setup is stored as function ID 0; the data-view function is kept in
             // m_nPreDataViewFuncID so ShowDataView can tell a return from a real change.
-            m_nPreDataViewFuncID = m_DetectManage.AirParam.DetectFuncID;
+            if (m_DetectManage.AirParam.DetectFuncID != 0)
+            {
+                m_nPreDataViewFuncID = m_DetectManage.AirParam.DetectFuncID;
+            }
             m_DetectManage.AirParam.DetectFuncID = 0;//清空，通知其他的比如工具栏等
             if (EventFuncIDChanged != null)
             {
