@@ -270,6 +270,7 @@ namespace LORDELIX.UserControls
             lvFiles.SelectionChanged -= new SelectionChangedEventHandler(lvFiles_SelectionChanged);
             files.RemoveAt(index);
             files.Insert(index, selectedFile);
+            SelectedFile = selectedFile;
             lvFiles.SelectionChanged += new SelectionChangedEventHandler(lvFiles_SelectionChanged);
 
             rd.Tag = selectedFile;
@@ -539,7 +540,7 @@ namespace LORDELIX.UserControls
                 {
                     foreach (RadioButton rd in wpFiles.Children)
                     {
-                        if (rd.Content.Equals(SelectRadioButton.Content))
+                        if (SelectRadioButton != null && rd.Content.Equals(SelectRadioButton.Content))
                         {
                             index = wpFiles.Children.IndexOf(rd);
                             break;
