@@ -443,6 +443,8 @@ namespace LORDELIX.UserControls
                 }
                 wpFiles.Children.RemoveAt(index);
                 SelectRadioButton = null;
+                SelectedFile = null;
+                EnableButton(false, Names);
                 if (files.Count > 0)
                 {
                     files.RemoveAt(index);
