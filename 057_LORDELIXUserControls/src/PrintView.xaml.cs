@@ -149,6 +149,8 @@ namespace LORDELIX.UserControls
         /// <param name="e"></param>
         protected void PreviewPanelSizeChange(object sender, EventArgs e)
         {
+            if (panelPrint.Width <= 0 || panelPrint.Height <= 0)
+                return;
             GetPrintImage(panelPrint.Width, panelPrint.Height);
             panelPrint.BackgroundImage = m_PrinImage;
         }
