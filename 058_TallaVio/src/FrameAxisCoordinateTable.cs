@@ -24,6 +24,8 @@ namespace TallaVio
 
         private D3Chart currentChart;
 
+        private readonly List<BillboardTextVisual3D> labels = new List<BillboardTextVisual3D>();
+
         public override void Update()
         {
             TraceLog.Trace("正在更新坐标网格......");
@@ -37,8 +39,7 @@ namespace TallaVio
                 CombineXZSurface();
                 currentChart = Chart;
             }
-            // Labels are added on every update, and unlike ForceUpdate nothing is cleared first,
-            // so each call adds another set of label children.
+            // Labels are rebuilt on every update; CombineTexts removes the previous set first.
             CombineTexts();
             TraceLog.Trace("更新坐标网格数据成功。");
         }
@@ -126,6 +127,9 @@ namespace TallaVio
 
         private void CombineTexts()
         {
+            foreach (BillboardTextVisual3D old in labels)
+                this.Children.Remove(old);
+            labels.Clear();
             CombineXTexts();
             CombineYTexts();
             CombineZTexts();
@@ -165,13 +169,13 @@ namespace TallaVio
         {
             Dictionary<Point3D, String> result = new Dictionary<Point3D, String>();
             double unit = DrawingUnit;
-            // A length that is not a multiple of 50 leaves a fractional count; the loop still runs
-            // up to the first integer at or above count, so the last label can fall short of the
+            // A length that is not a multiple of 50 leaves a fractional count; the loop runs
+            // up to the last integer at or below count, so the last label can fall short of the
             // end.
             double count = length / unit;
             double mweight = (m_max - m_min) / count;
             // A zero length gives count 0 and a single label at m_min.
-            for (int i = 0; i < count + 1; i++)
+            for (int i = 0; i <= count; i++)
             {
                 String text = String.Format("{0:N3}", (m_min + i * mweight));
                 Point3D point = adjust(unit * i);
@@ -193,6 +197,7 @@ namespace TallaVio
                 tv.Padding = new Thickness(3);
                 tv.Text = dictionary[point];
                 this.Children.Add(tv);
+                labels.Add(tv);
             }
         }
 
