@@ -69,6 +69,8 @@ namespace TallaVio
 
         protected List<BillboardTextVisual3D> zTexts;
 
+        private readonly List<Visual3D> outlines = new List<Visual3D>();
+
         /// <summary>
         /// 刷新
         /// </summary>
@@ -81,9 +83,8 @@ namespace TallaVio
             // 缓存每个值发生了变化，则重绘图形。
             if (cachedOrigin != this.Origin || currentChart == null || this.cachedSize != this.Size || this.Chart != null && this.currentChart != this.Chart)
             {
-                // Adds new outline visuals to Children without removing earlier ones. ForceUpdate
-                // clears Children first.
-                CombineSurfaces();
+                // Removes the outline visuals added earlier before adding new ones.
+                RebuildSurfaces();
                 currentChart = Chart;
             }
 
@@ -97,6 +98,21 @@ namespace TallaVio
                 this.cachedOrigin = this.Origin;
                 this.cachedSize = this.Size;
                 this.cachedRange = this.Range;
+            }
+        }
+
+        private void RebuildSurfaces()
+        {
+            foreach (var outline in outlines)
+            {
+                this.Children.Remove(outline);
+            }
+            outlines.Clear();
+            int start = this.Children.Count;
+            CombineSurfaces();
+            for (int i = start; i < this.Children.Count; i++)
+            {
+                outlines.Add(this.Children[i]);
             }
         }
 
@@ -246,11 +262,19 @@ namespace TallaVio
         }
 
         /// <summary>
-        /// The first call creates one billboard per key. Later calls only rewrite the text by index
-        /// in the dictionary's key order, so positions are never moved here.
+        /// The first call creates one billboard per key. Later calls rewrite the text and position
+        /// by index in the dictionary's key order, recreating the billboards if the count changed.
         /// </summary>
         private void AddTexts(Dictionary<Point3D, string> dictionary, Brush b, ref List<BillboardTextVisual3D> texts)
         {
+            if (texts != null && texts.Count != dictionary.Count)
+            {
+                foreach (var old in texts)
+                {
+                    textVisual.Children.Remove(old);
+                }
+                texts = null;
+            }
             if (texts == null)
             {
                 texts = new List<BillboardTextVisual3D>();
@@ -271,6 +295,7 @@ namespace TallaVio
                 var arr = dictionary.Keys.ToArray();
                 for (int i = 0; i < arr.Length; i++)
                 {
+                    texts[i].Position = arr[i];
                     texts[i].Text = dictionary[arr[i]];
                 }
             }
@@ -279,11 +304,15 @@ namespace TallaVio
         public override void ForceUpdate()
         {
             TraceLog.Trace("正在更新坐标网格......");
-            // Clearing Children drops the outlines but keeps the textVisual and label list fields.
-            // CombineTexts then reuses the detached billboards without re-adding textVisual.
+            // Clearing Children drops the outlines and the textVisual, so the label fields are reset
+            // and CombineTexts builds them again.
             this.Children.Clear();
+            this.textVisual = null;
+            this.xTexts = null;
+            this.yTexts = null;
+            this.zTexts = null;
             base.Update();
-            CombineSurfaces();
+            RebuildSurfaces();
             currentChart = Chart;
             CombineTexts();
             this.cachedOrigin = this.Origin;
