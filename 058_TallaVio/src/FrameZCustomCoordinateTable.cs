@@ -70,7 +70,7 @@ namespace TallaVio
             if (cachedOrigin != this.Origin 
                 || currentChart == null 
                 || this.cachedSize != this.Size
-                || (this.Chart != null && this.currentChart != this.Chart) || this.cachedZParts != this.Chart.DataSeriesCollection.Count)
+                || (this.Chart != null && this.currentChart != this.Chart) || (this.Chart != null && this.cachedZParts != this.Chart.DataSeriesCollection.Count))
             {
                 // Everything is rebuilt from scratch. Nulling the fields makes CombineTexts create
                 // a fresh textVisual and billboards, because the old ones were just removed.
@@ -87,10 +87,10 @@ namespace TallaVio
                 || this.cachedOrigin != this.Origin
                 || this.currentChart == null
                 || this.cachedSize != this.Size
-                || (this.Chart != null && this.currentChart != this.Chart) || this.cachedZParts != this.Chart.DataSeriesCollection.Count)
+                || (this.Chart != null && this.currentChart != this.Chart) || (this.Chart != null && this.cachedZParts != this.Chart.DataSeriesCollection.Count))
             {
                 // 解决：一开始添加一个Series和几个Series差异无法区分。
-                if (this.cachedZParts != this.Chart.DataSeriesCollection.Count)
+                if (this.Chart != null && this.cachedZParts != this.Chart.DataSeriesCollection.Count)
                 {
                     if (zTexts != null)
                     {
@@ -106,7 +106,10 @@ namespace TallaVio
                 CombineTexts();
                 // Record the series count only after labels exist, so the next Update sees no
                 // change.
-                this.cachedZParts = this.Chart.DataSeriesCollection.Count;
+                if (this.Chart != null)
+                {
+                    this.cachedZParts = this.Chart.DataSeriesCollection.Count;
+                }
                 this.cachedOrigin = this.Origin;
                 this.cachedSize = this.Size;
                 this.cachedRange = this.Range;
@@ -262,7 +265,7 @@ namespace TallaVio
             var parts = DrawingUnit;
             var partsLength = length / parts;
             var unit = (m_max - m_min) / partsLength;
-            for (int i = 0; i < partsLength + 1; i++)
+            for (int i = 0; i <= partsLength; i++)
             {
                 var text = string.Format("{0:N3}", m_min + i * unit);
                 var point = adjust(parts * i);
