@@ -25,7 +25,7 @@ namespace TallaVio
         {
             TraceLog.Trace("正在加载SingleCursor插件......");
             base.Update();
-            if (currentChart == null || (Chart != null && currentChart != Chart))
+            if (Chart != null && currentChart != Chart)
             {
                 UpdatePlugin();
                 currentChart = Chart;
