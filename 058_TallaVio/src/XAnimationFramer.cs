@@ -84,7 +84,8 @@ namespace TallaVio
         {
             // Only the latest geometry is kept; if a second call arrives before the data thread
             // picks up the first, the first is lost.
-            currentGetGeometry = geometry;
+            currentGetGeometry = geometry != null && geometry.CanFreeze
+                ? (GeometryModel3D)geometry.GetAsFrozen() : geometry;
             //初始化数据缓存线程。
             if (dataThread == null)
             {
@@ -156,13 +157,14 @@ namespace TallaVio
         {
             while (true)
             {
+                GeometryModel3D taken = currentGetGeometry;
                 try
                 {
-                    if (currentGetGeometry != null)
+                    if (taken != null)
                     {
                         lock (lockData)
                         {
-                            dataGeometrylist.Add(currentGetGeometry);
+                            dataGeometrylist.Add(taken);
                         }
                         // Example: frameLength 10 with frameCount 5 gives frameSpace 2.
                         frameSpace = frameLength / frameCount ;
@@ -176,7 +178,7 @@ namespace TallaVio
                 {
                     // Cleared in finally so the same geometry is queued only once, even if adding
                     // it throws.
-                    currentGetGeometry = null;
+                    Interlocked.CompareExchange(ref currentGetGeometry, null, taken);
                 }
             }
         }
@@ -222,9 +224,8 @@ namespace TallaVio
             {
                 try
                 {
-                    // The loop ends once no data geometry is queued, and the thread is not
-                    // restarted because animationThread stays non-null.
-                    if (dataGeometrylist.Count == 0) break;
+                    // The loop waits while no data geometry is queued.
+                    if (dataGeometrylist.Count == 0) { Thread.Sleep(1); continue; }
                     if (currentSetGeometry == null) currentSetGeometry = dataGeometrylist[0];
                     // After frameCount frames from one geometry, move to the next queued geometry
                     // and drop the finished one.
@@ -283,10 +284,10 @@ namespace TallaVio
                         {
                             for (int i = meshGeo.Positions.Count - 1; i > maxIndex; i--)
                             {
-                                int sum = i % columns;
-                                meshGeo.Positions[i + sum] = meshGeo.Positions[minIndex + sum];
+                                meshGeo.Positions[i] = meshGeo.Positions[maxIndex];
                             }
                         }
+                        if (currentGet.CanFreeze) currentGet.Freeze();
                         //标记模型已形成。
                         lock (lockAnimation)
                         {
