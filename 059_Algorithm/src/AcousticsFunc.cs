@@ -2291,7 +2291,7 @@ namespace Algorithm
             LSize = length;
             for (nTemp1 = offset; nTemp1 < offset + LSize - 1; nTemp1++)
             {
-                for (nTemp2 = nTemp1 + 1; nTemp2 < LSize; nTemp2++)
+                for (nTemp2 = nTemp1 + 1; nTemp2 < offset + LSize; nTemp2++)
                 {
                     if (Lp[nTemp1] < Lp[nTemp2])
                     {
@@ -2301,16 +2301,16 @@ namespace Algorithm
                     }
                 }
             }
-            // The percentile indices are taken from the start of the array, not from offset.
-            nTemp1 = (int)(LSize * 0.05);
+            // The percentile indices are taken relative to offset.
+            nTemp1 = offset + (int)(LSize * 0.05);
             sq.L5 = Lp[nTemp1];
-            nTemp1 = (int)(LSize * 0.1);
+            nTemp1 = offset + (int)(LSize * 0.1);
             sq.L10 = Lp[nTemp1];
-            nTemp1 = (int)(LSize * 0.5);
+            nTemp1 = offset + (int)(LSize * 0.5);
             sq.L50 = Lp[nTemp1];
-            nTemp1 = (int)(LSize * 0.9);
+            nTemp1 = offset + (int)(LSize * 0.9);
             sq.L90 = Lp[nTemp1];
-            nTemp1 = (int)(LSize * 0.95);
+            nTemp1 = offset + (int)(LSize * 0.95);
             sq.L95 = Lp[nTemp1];
             nTemp1 = (int)(LSize * RandPercent);
             if (nTemp1 < 0)
@@ -2321,7 +2321,7 @@ namespace Algorithm
             {
                 nTemp1 = LSize - 1;
             }
-            sq.Lr = Lp[nTemp1];
+            sq.Lr = Lp[offset + nTemp1];
             // Traffic noise index: TNI = L90 + 4(L10 - L90) - 30. Example: L10 = 70 and L90 = 60
             // give 60 + 40 - 30 = 70.
             sq.TNI = sq.L90 + 4 * (sq.L10 - sq.L90) - 30;
