@@ -859,6 +859,8 @@ public static void SPMeterWeighting(double[] SPNBS, int nfft, float fs, WIN_TYPE
                 nStart++;
             if (nStart < 0)
                 nStart = 0;
+            if (nStart >= nHalf)
+                nStart = nHalf - 1;
             // A reversed range is swapped rather than rejected, so both limits are still included
             // in the sum.
             if (nStart > nEnd)
