@@ -140,7 +140,7 @@ namespace Algorithm
             {
                 v += Math.Pow(data[i] - mean, 2);
             }
-            return v;
+            return v / data.Length;
         }
     }
 }
