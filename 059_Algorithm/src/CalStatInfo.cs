@@ -221,8 +221,8 @@ namespace Algorithm
 			{
 				m_fltValueVir = 1e-20f;
 			}
-			// Uses the RMS, not the guarded deviation, so an all-zero segment divides by zero.
-			m_fltValueCrest = (float)((m_fltValueMax - m_fltValueMin) / m_fltValueVir1 / 2f);
+			// Uses the RMS, not the guarded deviation; a zero RMS is floored at the same small limit.
+			m_fltValueCrest = (float)((m_fltValueMax - m_fltValueMin) / Math.Max(m_fltValueVir1, 1e-20f) / 2f);
 		}
 		// 波形因子 脉冲因子
 		void CalValueFormPlus(long nStart, long nEnd, float[] data)
@@ -497,7 +497,7 @@ namespace Algorithm
 			{
 				DataTotal1 += data[i] * data[i];
 			}
-			for (i = Pos - n6; i <= Pos + n6 && i < nEnd; i++)
+			for (i = Pos - (n6 - nStart); i <= Pos + (n6 - nStart) && i < nEnd; i++)
 			{
 				DataTotal2 += data[i] * data[i];
 			}
@@ -518,8 +518,8 @@ namespace Algorithm
 					m4 = 1 - m4;
 				}
 				// Search window is m6 (4) bins either side of the folded position; near nStart
-				// nFrom can fall below nStart, so the data must hold samples there.
-				long nFrom = (long)Math.Round(m4 * Count) - m6 + nStart;
+				// nFrom can fall below nStart, but never below the first sample of the data.
+				long nFrom = Math.Max((long)Math.Round(m4 * Count) - m6 + nStart, 0);
 				long nTo = (long)Math.Round(m4 * Count) + m6 + nStart;
 				double dblPeak = data[nFrom];
 				long nPeak = (long)Math.Round(m4 * Count) + nStart;
@@ -532,7 +532,7 @@ namespace Algorithm
 					}
 				}
 				pHarmonic[m5 - 1] = 0;
-				for (long j = nPeak - 1; j <= nPeak + 1 && j < nEnd; j++)
+				for (long j = Math.Max(nPeak - 1, 0); j <= nPeak + 1 && j < nEnd; j++)
 				{
 					pHarmonic[m5 - 1] += data[j] * data[j];
 				}
