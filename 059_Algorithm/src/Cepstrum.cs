@@ -439,12 +439,12 @@ namespace Algorithm
             int nIndex;
             int nIndMax;
 
-            nIndMax = (int)Math.Ceiling((double)((nSize + 1) / (double)2.0));
+            nIndMax = (int)Math.Floor((double)((nSize + 1) / (double)2.0));
 
             for (nIndex = 0; nIndex < nSize; nIndex++)
             {
-                // Adds the ramp back. The divisor here is Ceiling((nSize+1)/2), while DHUnwrap
-                // divides by Floor((nSize+1)/2). For N = 1024 these are 513 and 512.
+                // Adds the ramp back. The divisor here is Floor((nSize+1)/2), the same one that
+                // DHUnwrap divides by. For N = 1024 this is 512.
                 pfltImag[nIndex] += (float)(nTime * nIndex * Math.PI / nIndMax);
             }
         }
