@@ -271,12 +271,12 @@ namespace Algorithm
                     if (m_expValue == 0)
                         m_expValue = 2;
 
-                    // Always converts input to amplitude and phase, whatever m_bAmpPha says, so
-                    // the buffers are read as amp/phase only when m_bAmpPha is true.
+                    // Converts input to amplitude and phase when m_bAmpPha is true; otherwise
+                    // real and imaginary parts are smoothed directly.
                     for (i = 0; i < m_nDataCount; i++)
                     {
-                        tpValReal = Math.Sqrt(aCompData[i].re * aCompData[i].re + aCompData[i].im * aCompData[i].im);
-                        tpVal = Math.Atan2(aCompData[i].im, aCompData[i].re);
+                        tpValReal = m_bAmpPha ? Math.Sqrt(aCompData[i].re * aCompData[i].re + aCompData[i].im * aCompData[i].im) : aCompData[i].re;
+                        tpVal = m_bAmpPha ? Math.Atan2(aCompData[i].im, aCompData[i].re) : aCompData[i].im;
                         m_aReAverageData[i] += (float)((tpValReal - m_aReAverageData[i]) / m_expValue);
                         // Phase is smoothed directly in radians with no wrap handling, so values
                         // near ±π average across the jump.
@@ -295,15 +295,15 @@ namespace Algorithm
                     for (i = 0; i < m_nDataCount; i++)
                     {
                         tpValReal = Math.Sqrt(aCompData[i].re * aCompData[i].re + aCompData[i].im * aCompData[i].im);
-                        // Compares magnitudes computed from the stored values read as real and
-                        // imaginary parts. The new frame replaces the stored one per bin only when
+                        // Compares magnitudes taken from the stored values in their current
+                        // format. The new frame replaces the stored one per bin only when
                         // it is strictly larger.
-                        tpValOld = Math.Sqrt(m_aReAverageData[i] * m_aReAverageData[i] + m_aImAverageData[i] * m_aImAverageData[i]);
+                        tpValOld = m_bAmpPha ? m_aReAverageData[i] : Math.Sqrt(m_aReAverageData[i] * m_aReAverageData[i] + m_aImAverageData[i] * m_aImAverageData[i]);
 
                         if (tpValReal > tpValOld)
                         {
-                            m_aReAverageData[i] = aCompData[i].re;
-                            m_aImAverageData[i] = aCompData[i].im;
+                            m_aReAverageData[i] = m_bAmpPha ? (float)tpValReal : aCompData[i].re;
+                            m_aImAverageData[i] = m_bAmpPha ? (float)Math.Atan2(aCompData[i].im, aCompData[i].re) : aCompData[i].im;
                         }
                     }
 
