@@ -121,8 +121,8 @@ namespace Algorithm
 
 	// Option 1 divides each lag by its overlap fraction; corr[m] divides by (n-m)/m, which is 1.
 	if (option == 1) {
-	for (j = 0; j < m; j++)
-		corr[j] /= (float)(j + 1) / m;
+	for (j = 1; j < m; j++)
+		corr[j] /= (float)j / m;
 	for (j = m; j < n; j++)
 		corr[j] /= (float)(n - j) / m;
 	}
