@@ -180,7 +180,7 @@ namespace Algorithm
                 // Forms response times the conjugate of the reference: (a+jb)(c-jd) gives re =
                 // ac+bd and im = bc-ad.
                 m_pdatatmp[i].re = m_pfftnorefreal[i] * m_pfftrefreal[i] + m_pfftnorefimag[i] * m_pfftrefimag[i];
-                m_pdatatmp[i].im = -m_pfftnorefimag[i] * m_pfftrefreal[i] + m_pfftnorefreal[i] * m_pfftrefimag[i];
+                m_pdatatmp[i].im = m_pfftnorefimag[i] * m_pfftrefreal[i] - m_pfftnorefreal[i] * m_pfftrefimag[i];
                 m_pdatatmp[i].im = m_pdatatmp[i].im / m_fcoef;
                 m_pdatatmp[i].re = m_pdatatmp[i].re / m_fcoef;
             }
