@@ -51,12 +51,16 @@ namespace Algorithm
         // </summary>
         public void PrePareNeedCalInfo(int nBins)
         {
-            // A new buffer is created only when the bin count changes, so counts from an earlier
-            // call with the same nBins are kept and added to.
+            // A new buffer is created only when the bin count changes; otherwise the existing
+            // buffer is cleared before counting.
             if (null == m_pfloatResult || m_nBins != nBins)
             {
                 m_nBins = nBins;
                 m_pfloatResult = new float[nBins];
+            }
+            else
+            {
+                Array.Clear(m_pfloatResult, 0, m_pfloatResult.Length);
             }
         }
         // <summary>
@@ -75,12 +79,11 @@ namespace Algorithm
             float min = 0;
             PrePareNeedCalInfo(nBins);
             CommonFunc.GetMaxMin(aData, aData.Length, ref max, ref min);
-            // Bin width; when every value is equal it is zero and the division below gives NaN or
-            // infinity.
+            // Bin width; when every value is equal it is zero and all samples go to the first bin.
             double dDx = Math.Abs((max - min) / nBins);
             for (nID = 0; nID < nCount; nID++)
             {
-                int nInx = (int)((aData[nID] - min) / dDx); // 分组索引位置
+                int nInx = dDx > 0 ? (int)((aData[nID] - min) / dDx) : 0; // 分组索引位置
                 // Values equal to max give an index of nBins and are counted in the last bin.
                 if (nInx < 0 || nInx > nBins)
                 {
