@@ -493,11 +493,6 @@ namespace  Algorithm
 			{
 				nStage = 1;
 			}
-			m_nOrder = nStage * nFactor;
-			m_nLength = m_nOrder + 1;
-			m_nSection = nStage;		/*处理尾部数据所需*/
-			m_nCountPerSection = nFactor;	/*处理尾部数据所需*/
-
 			/** 截止频率须小于采样率 **/
 			if ((m_nBand == 1 && m_dFs <= m_df1) || (m_nBand == 2 && m_dFs <= m_df2))
 			{
@@ -507,12 +502,16 @@ namespace  Algorithm
 			}
 			// Beyond 20 the overall order is rejected; with nFactor 4 this allows at most 5
 			// stages.
-			if (m_nOrder > 20)
+			if (nStage * nFactor > 20)
 			{
 				m_StrError = 31051;
 				m_bStability = false;
 				return;
 			}
+			m_nOrder = nStage * nFactor;
+			m_nLength = m_nOrder + 1;
+			m_nSection = nStage;		/*处理尾部数据所需*/
+			m_nCountPerSection = nFactor;	/*处理尾部数据所需*/
 
 			pNum = new double[5];
 			pDenum = new double[5];
@@ -559,6 +558,7 @@ namespace  Algorithm
 			// Clearing the delay state forces the next block to start from zero state sized to the
 			// new order.
 			m_pFilterTemp = null;
+			m_bFirstInput1 = true;
 		}
 
         /// <summary>
