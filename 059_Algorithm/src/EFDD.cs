@@ -93,6 +93,7 @@ namespace Algorithm
                     if (bfind)
                     {
                         nStartPos = i;
+                        nEndPos = nPeakDamp - 1;
                         bfind = false;
                     }
                 }
