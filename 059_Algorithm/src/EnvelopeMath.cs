@@ -194,14 +194,14 @@ namespace Algorithm
             for (i = 0; i < fltWaveData.Length; i++)
             {
                 smpFilterData = 0;
-                // Each output sample sums h[j] times the input at i+h.Length-1-j, stopping at the
-                // first index past the end, so the last h.Length-1 outputs sum fewer taps.
+                // Each output sample sums h[j] times the input at i+h.Length-1-j, skipping
+                // indices past the end, so the last h.Length-1 outputs sum fewer taps.
                 int ii = i + h.Length - 1;
                 for (j = 0; j < h.Length; j++)
                 {
                     int iii = ii - j;
                     if (iii < 0 || iii >= fltWaveData.Length)
-                        break;
+                        continue;
                     smpFilterData += h[j] * fltWaveData[ii - j];
                 }
                 fltFilteredData[i] = smpFilterData;
