@@ -135,9 +135,8 @@ namespace Algorithm
                 }
                 m_pFreq[j] = tempFre * j;
                 m_pAmple[j] = Math.Sqrt(Math.Pow(tempResReal[j], 2.0) + Math.Pow(tempResImag[j], 2.0));
-                // Atan of a ratio confines the phase to (-pi/2, pi/2) and loses the quadrant, and
-                // a zero real part gives +/-pi/2 or NaN.
-                m_pPhase[j] = Math.Atan(tempResImag[j] / tempResReal[j]);
+                // Atan2 keeps the quadrant, so the phase lies in (-pi, pi].
+                m_pPhase[j] = Math.Atan2(tempResImag[j], tempResReal[j]);
             }
 
             // Magnitudes are scaled so the peak is 0 dB; a zero magnitude becomes negative
