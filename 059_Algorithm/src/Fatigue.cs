@@ -2333,8 +2333,8 @@ namespace Algorithm
             // empirical exponents.
             sigmaf = 0.632f * E * (float)(Math.Pow((sigmab / E), 0.832));
             epsilonf = 0.0196f * (float)Math.Pow((sigmab / E), -0.53);
-            // K is derived from the ratio σf/εf raised to 0.2.
-            K = (float)Math.Pow((sigmaf / epsilonf), 0.2);
+            // K is σf divided by εf raised to 0.2.
+            K = sigmaf / (float)Math.Pow(epsilonf, 0.2);
         }
 
         /// <summary>
