@@ -316,6 +316,8 @@ namespace Algorithm
                 }
             }
 
+            j = m_pFilterTemp.Length;
+
             dbOutData = 0.0f;
 
             // The state array is a shift register of the newest j inputs; element 0 is the current
