@@ -406,10 +406,10 @@ namespace Algorithm
             for (i = 0; i < count - 1; i++)
             {
                 // Each segment is linearly interpolated between its two points on line indices,
-                // ending exactly at the next point's value.
+                // ending at the next point's value unless that point lies past the last line.
                 float upslop = (pup[i + 1] - pup[i]) / (poff[i + 1] - poff[i]);
                 float dnslop = (pdn[i + 1] - pdn[i]) / (poff[i + 1] - poff[i]);
-                for (j = poff[i] + 1; j <= poff[i + 1]; j++)
+                for (j = poff[i] + 1; j <= poff[i + 1] && j < length; j++)
                 {
                     pUpline[j] = pup[i] + upslop * (j - poff[i]);
                     pDnline[j] = pdn[i] + dnslop * (j - poff[i]);
