@@ -111,16 +111,16 @@ namespace Algorithm
             {
                 // Uses MetalVolt.Length rather than n, so the decimated grid covers the whole
                 // array.
-                nScalePoint = (MetalVolt.Length - 1) / nScale;
-                if (nScalePoint <= 0)
+                nScalePoint = (MetalVolt.Length - 1) / nScale + 1;
+                if (nScalePoint <= 1)
                 {
                     NotifyComplete();
                     return false;
                 }
                 m_nDealCount = 0;
-                // Samples left past the last full block; e.g. Length 1005, factor 10 gives 100
+                // Samples left past the last full block; e.g. Length 1005, factor 10 gives 101
                 // points and a tail of 4.
-                nTempCount = MetalVolt.Length - nScalePoint * nScale - 1;
+                nTempCount = MetalVolt.Length - (nScalePoint - 1) * nScale - 1;
                 index = nScale / SampleFrequency;
                 dif_metal = new double[nScalePoint];
                 U = new double[nScalePoint];
