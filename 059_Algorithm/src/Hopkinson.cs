@@ -51,8 +51,8 @@ namespace Algorithm
             fAverage = 0;
             for (i = 0; i < nDataNum; i++)
             {
-                // T - I + R is the force-balance error at each sample. Equal waves give 0.
-                pfRerr[i] = (Single)(pTdata[i] - pIdata[i] + pRdata[i]);
+                // T - I - R is the force-balance error at each sample. Balanced waves give 0.
+                pfRerr[i] = (Single)(pTdata[i] - pIdata[i] - pRdata[i]);
                 fAverage += pfRerr[i];
             }
 
