@@ -603,7 +603,7 @@ namespace Algorithm
             // The right slope uses segments from xcenter through high inclusive, each reading
             // point i+1. For example, num=10 and xcenter=4 give high=5, so segments 4-5 and 5-6
             // are averaged with divisor 2.
-            int high = (int)((num - 1 - xcenter) / 3f) + xcenter;
+            int high = Math.Min((int)((num - 1 - xcenter) / 3f) + xcenter, num - 2);
             for (int i = xcenter; i <= high; ++i)
             {
                 double ddy = y[i + 1] - y[i];
