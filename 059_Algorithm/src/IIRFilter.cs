@@ -88,15 +88,15 @@ namespace Algorithm
 			freqrespone(m_pDenominator, m_pNumerator, m_nfreqPoints, ref hreal, ref himag, nKection, nKection);
 			for (i = 0; i < m_nfreqPoints; i++)
 			{
-			// Treats a near-zero real part as phase 0 to avoid dividing by it. Atan returns values
-			// in -pi/2..pi/2.
-			if (Math.Abs(hreal[i]) < 1.0e-40)
+			// Treats a near-zero response as phase 0. Atan2 returns values
+			// in -pi..pi.
+			if (Math.Abs(hreal[i]) < 1.0e-40 && Math.Abs(himag[i]) < 1.0e-40)
 			{
 			m_pPhase[i] = 0.0;
 			}
 			else
 			{
-			m_pPhase[i] = Math.Atan(himag[i] / hreal[i]);
+			m_pPhase[i] = Math.Atan2(himag[i], hreal[i]);
 			}
 			}
 			
