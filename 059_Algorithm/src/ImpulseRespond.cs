@@ -42,12 +42,17 @@ namespace Algorithm
             {
                 // Dividing by n here scales the inverse FFT; the mirrored second half makes the
                 // spectrum conjugate-symmetric, so the result is real. For odd n the middle bin is
-                // never written.
+                // set to zero after the loop.
                 m_aReal[i] = aH[i].re / n;
                 m_aImg[i] = aH[i].im / n;
 
                 m_aReal[n - i - 1] = m_aReal[i];
                 m_aImg[n - i - 1] = -m_aImg[i];
+            }
+            if (n % 2 == 1)
+            {
+                m_aReal[nc] = 0;
+                m_aImg[nc] = 0;
             }
 
             // Works in place on the scratch buffers, which are reused between calls.
