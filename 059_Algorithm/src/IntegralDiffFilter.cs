@@ -205,8 +205,8 @@ namespace Algorithm
 					{
 						if (m_bFirstInput1 && i == 0)
 						{
-							// The delay line is sized to m_nOrder only here, on the first filtered
-							// sample; CalCoef and Reset set it to null so the next first call
+							// The delay line is sized to m_nOrder here, on the first filtered
+							// sample, and in CalCoef; Reset sets it to null so the next first call
 							// builds a new one.
 							InitPreInputValue(0);
 							m_bFirstInput1 = false;
@@ -313,10 +313,10 @@ namespace Algorithm
 					}
 				}
 				m_bFirstDiff = false;
+				return 1;
 			}
-			// This loop also runs right after the first-block branch, so the first block is
-			// differenced and filtered twice. Its state is carried across blocks, two samples
-			// behind.
+			// This loop runs only for blocks after the first. Its state is carried across blocks,
+			// two samples behind.
 			for (i = 0; i < nDataCount; i++)
 			{
 				m_nBefInputDiff3 = pDataInput[i + nInputOffset];
@@ -584,7 +584,7 @@ namespace Algorithm
 
 			IIRconv(d, dDen);   //把各节系数合成为滤波器系数
 			GetFreqrespone(m_nOrder);
-			m_pFilterTemp = null;
+			m_pFilterTemp = new double[m_nOrder];
 		}
 		protected void bwtf(int ln, int k, int n, double[] d, double[] c)
 		{
