@@ -127,9 +127,9 @@ namespace Algorithm
             //凯塞窗
             for (i = 0; i < m_order; i++)
             {
-                // Evaluates the window at positions 2i/N-1, which run from -1 up to just under 1,
-                // so the last tap does not match the first.
-                double tmpx = m_dalpha * (Math.Sqrt(1 - Math.Pow(((2.0 * i) / m_order - 1), 2)));
+                // Evaluates the window at positions 2i/(N-1)-1, which run from -1 to 1,
+                // so the last tap matches the first.
+                double tmpx = m_dalpha * (Math.Sqrt(1 - Math.Pow(((2.0 * i) / (m_order - 1) - 1), 2)));
                 pWindow[i] = BesselFuction(tmpx) / Ib0;
             }
             // This low-pass prototype is overwritten by GetH for every band type from 1 to 4.
@@ -154,6 +154,7 @@ namespace Algorithm
                 pH[i] = pH[i] * pWindow[i] * 0x4000;
             }
             m_pCoeffic = pH;
+            m_pAmple = null;
             nOrder = m_order;
             return m_pCoeffic;
         }
@@ -237,7 +238,7 @@ namespace Algorithm
         protected double[] freqresponse(double[] x, int n)
         {
             int N;
-            // The first result is cached and is returned for every later call, even after a new
+            // The first result is cached and is returned for every later call until a new
             // design.
             if (m_pAmple != null)
             {
