@@ -32,8 +32,8 @@ namespace Algorithm
         };
 
         /// <summary>
-        /// Band edges in the same units as CenterFreq. SPMeterWeighting reads them in pairs: band i
-        /// collects spectrum lines from entry 2i up to, but not including, entry 2i+1.
+        /// Band edges in the same units as CenterFreq. SPMeterWeighting reads them in sequence: band i
+        /// collects spectrum lines from entry i up to, but not including, entry i+1.
         /// </summary>
         private static readonly float[] CenterFreqLimit = new float[] {
             0.25f,
@@ -217,7 +217,7 @@ namespace Algorithm
                 result1 = result1 + Math.Pow(soundData[i], 2);
             }
 
-            result1 = Math.Sqrt(result1 / length);
+            result1 = 20 * Math.Log10(Math.Sqrt(result1 / length) / (RSP * 1e-06));
 
             return (float)result1;
         }
@@ -457,7 +457,7 @@ namespace Algorithm
 
             // Lines below the current lower edge are skipped. Lines inside the band are
             // accumulated. The first line at or above the upper edge stores the band sum and moves
-            // on to the next pair of edges without advancing pos.
+            // on to the next band's edges without advancing pos.
             while (pos < halfSampleCount && upper < CenterFreqLimit.Length)
             {
                 if (k[pos] < CenterFreqLimit[lower])
@@ -471,10 +471,10 @@ namespace Algorithm
                 }
                 else if (k[pos] >= CenterFreqLimit[upper])
                 {
-                    Lp[lower / 2] = x;
+                    Lp[lower] = x;
                     x = 0;
-                    lower += 2;
-                    upper += 2;
+                    lower += 1;
+                    upper += 1;
                 }
             }
 
@@ -482,10 +482,10 @@ namespace Algorithm
             // remaining band slots are set to 0.
             if (pos >= halfSampleCount && lower < CenterFreqLimit.Length)
             {
-                Lp[lower / 2] = x;
-                for (; upper < CenterFreqLimit.Length; upper++)
+                Lp[lower] = x;
+                for (; upper < Lp.Length; upper++)
                 {
-                    Lp[upper / 2] = 0;
+                    Lp[upper] = 0;
                 }
             }
 
@@ -507,7 +507,7 @@ namespace Algorithm
             {
                 // Bands above the usable bandwidth are zeroed. Bands with a negative level are
                 // also zeroed.
-                if (Lp[i] < 0 || i > upFreqIndex / 2)
+                if (Lp[i] < 0 || i > upFreqIndex)
                 {
                     Lp[i] = 0;
                 }
