@@ -537,16 +537,19 @@ namespace Algorithm
                 }
 
                 // The impulse response is built from the half spectrum by mirroring with
-                // conjugates so the inverse FFT is real. The mirror index is nfft-j-1, so with
-                // nfft=256, j=0 maps to 255. Bins from m_nhalfspec up to the mirrored range keep
+                // conjugates so the inverse FFT is real. The mirror index is nfft-j for j>0, so with
+                // nfft=256, j=1 maps to 255. Bins from m_nhalfspec up to the mirrored range keep
                 // whatever m_pHvtmp held from the previous input.
                 for (i = 0; i < m_nIn; i++)
                 {
                     for (j = 0; j < m_nhalfspec; j++)
                     {
                         m_pHvtmp[j] = Hv[i][n][j];
-                        m_pHvtmp[m_nfft - j - 1].re = m_pHvtmp[j].re;
-                        m_pHvtmp[m_nfft - j - 1].im = -m_pHvtmp[j].im;
+                        if (j > 0)
+                        {
+                            m_pHvtmp[m_nfft - j].re = m_pHvtmp[j].re;
+                            m_pHvtmp[m_nfft - j].im = -m_pHvtmp[j].im;
+                        }
                     }
                     m_kkfft.kkifft(m_nfft, m_pHvtmp);
                     m_kkfft.GetReal(pImpulse[i][n]);
