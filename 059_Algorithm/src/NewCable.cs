@@ -89,6 +89,10 @@ namespace Algorithm
             }
 
             //计算基频率对应点
+            m_nMaxPos = -1;
+            m_nbefpos = 32768;
+            m_nbefbefpos = 32768;
+            m_nCycleNum = 20;
             int pos = this.GetBasePos(pPower, MAX_POINTCOUNT);
             // Line spacing in Hz. Example: 100 Hz analysis frequency over 101 points gives about
             // 0.99 Hz per line.
@@ -287,7 +291,7 @@ namespace Algorithm
                 // possible. Example: nInsertCount 256 with nmulti 32 gives 4, so nmulti becomes 1.
                 if (nInsertCount / (2 * nmulti) < 128)
                 {
-                    nmulti = nInsertCount / 128 / 2;
+                    nmulti = Math.Max(1, nInsertCount / 128 / 2);
                 }
 
                 fltfactor = new float[nInsertCount]; //谱峰计算时的中间参数
@@ -380,7 +384,7 @@ namespace Algorithm
 
             // Compares this result with the previous one. If the new position jumps by more than
             // 1.5 times, the earlier value is kept; otherwise it recurses with a wider window.
-            // m_nCycleNum limits these recursions across the object's lifetime and is never reset.
+            // m_nCycleNum limits these recursions and is reset for each analysed signal.
             if (nmulti > 2 && m_nCycleNum > 0)
             {
                 m_nbefbefpos = m_nbefpos;
@@ -516,6 +520,7 @@ namespace Algorithm
             //计算x,y交叉相关,做ifft ,得到相关序列xf
             plan = KKFFT.fftw_create_plan(N, 1, 0);
             KKFFT.fftw_one(plan, ref xold[0], ref xf[0]);
+            KKFFT.fftw_destroy_plan(plan);
 
             if (n < 0)
             {
