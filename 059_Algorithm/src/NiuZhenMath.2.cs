@@ -294,6 +294,7 @@ namespace Algorithm
             // Partial revolutions are dropped. At least two whole revolutions are needed for the
             // speed arrays to be formed.
             int nRound = n / Tooth_num;
+            if (nRound < 2) return -1;
             double[] fRoundTime = new double[nRound];
             for (i = 0; i < nRound; i++)
             {
