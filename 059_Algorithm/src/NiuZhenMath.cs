@@ -10,7 +10,7 @@ namespace Algorithm
         /// revolution between two key pulses is normalised to 2π, then each tooth's share is
         /// averaged over the revolutions. The caller must size angle_tooth_ave to Tooth_num. It is
         /// left untouched when the inputs are null, empty or of unequal length, or when fewer than
-        /// two key or tooth crossings are found.
+        /// four key or two tooth crossings are found.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Constant_speed(float[] x_key, float[] x_tooth, int Tooth_num, float Zeroline, ref float[] angle_tooth_ave)
@@ -49,9 +49,9 @@ namespace Algorithm
                         }
                     }
                 }
-                // Two key crossings bound one revolution. Fewer give nothing to normalise, so the
-                // output is left as it was.
-                if (nKeyCount <= 1) return;
+                // Two key crossings bound one revolution, and at least two kept revolutions are
+                // needed. Fewer give nothing to normalise, so the output is left as it was.
+                if (nKeyCount <= 3) return;
                 int[] Signal_change = new int[nFlagNum];
                 int nToothCount = 0;
                 for (j = 0; j < nFlagNum - 1; j++)
@@ -323,6 +323,7 @@ namespace Algorithm
             }
             // Fewer than two whole revolutions make nRound - 1 zero or negative. In that case this
             // array and those built from it cannot be formed.
+            if (nRound < 2) return -1;
             float[] fRoundSpeed = new float[nRound - 1];
             for (i = 0; i < nRound - 1; i++)
             {

@@ -92,9 +92,9 @@ namespace ViewControl
             {
                 float[] keyPhaseData = m_KeyPhaseData.ReadData();
                 float[] wheelData = m_WheelData.ReadData();
-                NiuZhenMath.Torsion_angle(m_Header.m_SampleFreq, keyPhaseData, wheelData, m_Header.m_WheelCount, m_Result.m_WheelSpaceData,
+                ret = NiuZhenMath.Torsion_angle(m_Header.m_SampleFreq, keyPhaseData, wheelData, m_Header.m_WheelCount, m_Result.m_WheelSpaceData,
                     m_Header.m_ZeroValue, out m_Result.m_XData, out m_Result.m_JiaoSudu, out m_Result.m_JiaoWeiYi, out m_Result.m_JiaoJiaSudu, 
-                    out m_Result.m_InstantZhuanSu, out m_Result.m_NiuJiao);
+                    out m_Result.m_InstantZhuanSu, out m_Result.m_NiuJiao) >= 0;
                 NiuZhenMath.TorsionFFT(m_Result.m_XData, m_Result.m_NiuJiao, m_Header.m_AnalysisBlockSize, ref m_Result.m_FFTXData, ref m_Result.m_JiaoSuduFFT);
             }
             catch (Exception ex)
