@@ -241,7 +241,7 @@ namespace Algorithm
                 double realValue = xv2[i] * xv[i] + yv2[i] * yv[i];
                 double imagValue = xv2[i] * yv[i] - yv2[i] * xv[i];
                 // abs value
-                absH.Add(20 * Math.Log(Math.Sqrt(realValue * realValue + imagValue * imagValue) / yv2Value));
+                absH.Add(20 * Math.Log10(Math.Sqrt(realValue * realValue + imagValue * imagValue) / yv2Value));
 
                 // phase value
                 phsH.Add(Math.Atan2(imagValue, realValue));
