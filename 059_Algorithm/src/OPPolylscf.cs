@@ -46,8 +46,9 @@ namespace Algorithm
 
             //初始化各变量
             int nNoverlap = (int)(doverlap * nFFT);
+            if (nNoverlap >= nFFT) return null;
             // Number of frames that fit in the shorter input; e.g. nLen 4096, nFFT 1024, overlap
-            // 0.5 gives (4096-512)/512 = 7. An overlap of exactly 1 makes the divisor zero.
+            // 0.5 gives (4096-512)/512 = 7. An overlap that leaves no frame step returns null above.
             int numAveg = (nLen - nNoverlap) / (nFFT - nNoverlap);
 
             ComplexAverage fltCrossAverage = new ComplexAverage();
