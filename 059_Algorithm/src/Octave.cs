@@ -347,9 +347,9 @@ namespace Algorithm
             nCount = m_nFreqCount - 2;
             m_dbCoef = new double[nCount];
             for (i = 0; i < nCount; i++)
-                m_dbCoef[i] = 1;
+                m_dbCoef[i] = 0;
 
-            // Coefficients default to 1. Weight types without a table here, including combined and
+            // Coefficients default to 0 dB. Weight types without a table here, including combined and
             // every non-1/3 finer octave, keep that default.
             switch (m_nOctaveType)
             {
@@ -415,7 +415,7 @@ namespace Algorithm
                             return;
                         case WEIGHT_TYPE.WEIGHT_TYPE_BASEFREQ_D:
                             // This table is used only when the band count equals its length.
-                            // Otherwise every coefficient stays at its default of 1.
+                            // Otherwise every coefficient stays at its default of 0 dB.
                             if (nCount == ConstOctaveDefine.m_dbWeightWD.Length)
                             {
                                 for (i = 0; i < nCount; i++)
@@ -680,7 +680,7 @@ namespace Algorithm
                         // A line between this band's upper edge and the next band's lower edge is
                         // split between the two bands. Each gets half its power, so the line is
                         // counted once in the total.
-                        if (i < nCount - 1 && fltAnalysisFreq <= fltHighBand[i] && fltAnalysisFreq >= fltLowBand[i + 1])
+                        if (i < nCount - 1 && fltAnalysisFreq >= fltHighBand[i] && fltAnalysisFreq <= fltLowBand[i + 1])
                         {
                             // Squared amplitude divided by the window band coefficient gives power
                             // per line. The extra /2 is the half share of a boundary line.
