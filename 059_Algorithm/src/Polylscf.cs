@@ -1029,9 +1029,9 @@ namespace Algorithm
             {
                 for (j = 0; j < ncols; j++)
                 {
-                    // The read-back stride here is nrows even though V is ncols×ncols. It only
-                    // matches column-major storage when nrows equals ncols.
-                    Vmatrix[i][j] = temp2[j * nrows + i];
+                    // The read-back stride here is ncols, since V is ncols×ncols in column-major
+                    // storage.
+                    Vmatrix[i][j] = temp2[j * ncols + i];
                 }
             }
         }
