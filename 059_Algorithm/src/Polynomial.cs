@@ -122,8 +122,8 @@ namespace Algorithm
 
         public static Polynomial operator * (Polynomial left, Polynomial right)
         {
-            // Degrees add. The result must stay below MAXRANK, because coefficients are stored in
-            // a fixed array of MAXRANK entries, indices 0 to 19.
+            // Degrees add. The result must not exceed MAXRANK, because coefficients are stored in
+            // a fixed array of MAXRANK + 1 entries, indices 0 to 20.
             int num = left.m_ranks + right.m_ranks;
             Polynomial mul = new Polynomial(num);
             for (int i = 0; i <= left.m_ranks; i++)
@@ -149,8 +149,8 @@ namespace Algorithm
         public Polynomial(int ranks, float[] x = null, float[] y = null, int num = 0)
         {
             m_ranks = ranks;
-            // Fixed capacity regardless of ranks, so ranks must be at most MAXRANK - 1.
-            m_coefficient = new double[MAXRANK];
+            // Fixed capacity regardless of ranks, so ranks must be at most MAXRANK.
+            m_coefficient = new double[MAXRANK + 1];
             m_x = x;
             m_y = y;
             m_datanum = num;
@@ -158,7 +158,7 @@ namespace Algorithm
             beta = 0;
             m_q = 0;
             m_d = 0;
-            Array.Clear(m_coefficient, 0, MAXRANK);
+            Array.Clear(m_coefficient, 0, MAXRANK + 1);
 
         }
 
@@ -168,8 +168,8 @@ namespace Algorithm
         public Polynomial()
         {
             m_ranks = 0;
-            m_coefficient = new double[MAXRANK];
-            Array.Clear(m_coefficient, 0, MAXRANK);
+            m_coefficient = new double[MAXRANK + 1];
+            Array.Clear(m_coefficient, 0, MAXRANK + 1);
             alpha = 0;
             beta = 0;
             m_q = 0;
