@@ -34,7 +34,7 @@ namespace Algorithm
         {
             if (m_LastAverageData != null && m_aReAverageData != null)
             {
-                if (m_LastAverageData.Length == m_aReAverageData.Length)
+                if (m_LastAverageData.Length == m_aReAverageData.Length && m_nAverageCountFinsihed > 0)
                 {
                     // Byte count is 4 per float, so 10 points copy 40 bytes.
                     Buffer.BlockCopy(m_LastAverageData, 0, m_aReAverageData, 0, 4 * m_nDataCount);
