@@ -261,7 +261,7 @@ namespace Algorithm
             double angle2 = 90 - (RSResult.Angle + DeltMax * 180 / Math.PI);
             RSResult.Angle = (float)dAngle;
 
-            float l = RSData.A - RSData.B * (float)CalcCos(2 * angle1 * Math.PI / 180);
+            float l = RSData.A - RSData.B * (float)CalcCos(2 * dAngle * Math.PI / 180);
             float m = RSData.A + RSData.B * (float)CalcCos(2 * angle2 * Math.PI / 180);
             float n = RSData.A - RSData.B * (float)Math.Cos(2 * angle2 * Math.PI / 180);
             float k = RSData.A + RSData.B * (float)CalcCos(2 * dAngle * Math.PI / 180);
