@@ -30,6 +30,7 @@ namespace Algorithm
             m_ncum = 0;
             m_nBufferNum = 0;
             m_nBOOLOneBlock = true;
+            m_nremain = 0;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Release()
@@ -48,15 +49,15 @@ namespace Algorithm
         {
             int m_nTotalSumple = GetMaxCommonDivisor(sourceFreq, resampleFreq);
 
-            int m_nChouDian = (int)(resampleFreq / m_nTotalSumple);
+            int m_nChouDian = (int)(sourceFreq / m_nTotalSumple);
             int m_nChaZhi = (int)(resampleFreq / m_nTotalSumple);
 
-            if (m_nChouDian > 1000)
+            if (m_nChouDian > dataCount)
             {
                 return false;
             }
 
-            if (m_nChaZhi > dataCount)
+            if (m_nChaZhi > 1000)
             {
                 return false;
             }
