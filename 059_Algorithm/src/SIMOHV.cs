@@ -156,9 +156,10 @@ namespace Algorithm
                 for (k = 0; k < nout; k++)
                 {
                     m_pCpsdNorefAuto[k] = new CrossSpecForMIMO();
-                    // Response and cross estimators are given the response window as their first
-                    // window type and the reference window as their second.
-                    m_pCpsdNorefAuto[k].SetParams(nfft, m_SampleFreq, m_nnorefWintype, m_nAvetype, m_nrefWintype, m_fPara1, m_fPara2, m_fltExp);
+                    // Response estimators use the response window for both inputs; cross estimators
+                    // are given the response window as their first window type and the reference
+                    // window as their second.
+                    m_pCpsdNorefAuto[k].SetParams(nfft, m_SampleFreq, m_nnorefWintype, m_nAvetype, m_nnorefWintype, m_fPara1, m_fPara2, m_fltExp);
                     m_pCpsdNorefAuto[k].AllocateBuffer();
                 }
                 m_pCpsdCross = new CrossSpecForMIMO[nout];
@@ -295,12 +296,12 @@ namespace Algorithm
                     m_pHvtmp[k] = Hv[i][k];
                 }
                 // The upper half of the buffer is filled with conjugates of the lower half so that
-                // the inverse FFT gives a real sequence. The mirror index is nfft-k-1, not nfft-k,
-                // so with nfft = 256 line 1 lands at 254.
-                for (k = 0; k < m_nhalfspec; k++)
+                // the inverse FFT gives a real sequence. The mirror index is nfft-k,
+                // so with nfft = 256 line 1 lands at 255.
+                for (k = 1; k < m_nhalfspec; k++)
                 {
-                    m_pHvtmp[m_nfft - k - 1].re = m_pHvtmp[k].re;
-                    m_pHvtmp[m_nfft - k - 1].im = -m_pHvtmp[k].im;
+                    m_pHvtmp[m_nfft - k].re = m_pHvtmp[k].re;
+                    m_pHvtmp[m_nfft - k].im = -m_pHvtmp[k].im;
                 }
                 m_kkfft.kkifft(m_nfft, m_pHvtmp);
                 m_kkfft.GetReal(pImpulse[i]);
