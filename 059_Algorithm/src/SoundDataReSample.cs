@@ -165,9 +165,12 @@ namespace Algorithm
             int nDataCount = 0;
             float[] fReData = null;
 
-            // The filter runs, and changes the caller's array, before the frequency check, even
-            // when the rate is 1.
-            this.filter(m_pFilterCoef, fData, fData.Length, m_nFilterLen);
+            // The filter runs on a copy of the caller's array, and only when the rates differ.
+            if (m_fSampleFreq != m_fReSampleFreq)
+            {
+                fData = (float[])fData.Clone();
+                this.filter(m_pFilterCoef, fData, fData.Length, m_nFilterLen);
+            }
 
             // When the target rate is higher than the source rate, no branch fills fReData and
             // null is returned.
