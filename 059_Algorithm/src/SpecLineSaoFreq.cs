@@ -1502,7 +1502,7 @@ namespace Algorithm
                 }
                 nNum++;
             }
-            fltMean /= nCount;
+            fltMean /= nNum;
 
             nNum = 0;
             for (int k = nEndPos - 1; k >= 0 && nNum < nCount; k--)
@@ -1521,7 +1521,7 @@ namespace Algorithm
             {
                 // Mean absolute deviation times pi/2. For a pure sine this equals its peak
                 // amplitude.
-                aveValue = (float)(fltAbsSum / nCount * Math.PI / 2d);
+                aveValue = (float)(fltAbsSum / nNum * Math.PI / 2d);
             }
             if (m_isCalRms)
             {
@@ -1533,7 +1533,7 @@ namespace Algorithm
                     nNum++;
                 }
                 // RMS times sqrt(2). For a pure sine this equals its peak amplitude.
-                rmsValue = (float)Math.Sqrt(fltSquareSum / nCount * 2f);
+                rmsValue = (float)Math.Sqrt(fltSquareSum / nNum * 2f);
             }
             if (m_isCalFilter)
             {
