@@ -174,8 +174,8 @@ namespace Algorithm
                 b1 = (float)(2 * Math.Exp(-dampTerm) * (Math.Sin(phase) / phase - Math.Cos(phase)));
                 b2 = (float)(Math.Exp(-dampTerm) * (Math.Exp(-dampTerm) - Math.Sin(phase) / phase));
 
-                // If no response reaches +1e-6, maxPos keeps this sentinel value of -1e20 and it
-                // is written to PSR.
+                // If no response reaches +1e-6, maxPos keeps this sentinel value of -1e20 until it
+                // is reset to zero below.
                 maxAbs = -1E+20f;
                 maxNeg = 1E+20f;
                 maxPos = maxAbs;
@@ -204,6 +204,8 @@ namespace Algorithm
                 // stays at its start of 1e20, and this resets it to zero.
                 if (maxNeg >= 1E-06f)
                     maxNeg = 0.0f;
+                if (maxPos <= -1E-06f)
+                    maxPos = 0.0f;
                 m_pMSR[freqIndex] = maxAbs;
 
                 // The free decay after the record runs for 1.2 periods of the natural frequency.
