@@ -49,7 +49,7 @@ namespace Algorithm
         {
             // Smoothing is skipped entirely, leaving the data unchanged, when the coefficient
             // count does not match the window length.
-            if (m_FilterCoief.Length != m_SmoothCount)
+            if (m_FilterCoief == null || m_FilterCoief.Length != m_SmoothCount)
             {
                 return;
             }
