@@ -93,9 +93,11 @@ namespace Algorithm
 
                 // Dropping the oldest entry keeps the buffer at m_BeforeCount once the next value
                 // is added.
-                m_lstBuffer.RemoveAt(0);
+                if (m_lstBuffer.Count > 0)
+                    m_lstBuffer.RemoveAt(0);
             }
-            m_lstBuffer.Add(y);
+            if (m_BeforeCount > 0)
+                m_lstBuffer.Add(y);
 
             return y;
         }
