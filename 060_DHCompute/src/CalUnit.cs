@@ -165,7 +165,7 @@ namespace DHCompute
                                 sbSource.Append(strSym);
                                 if (isop)
                                 {
-                                    if (i + 1 < ea.m_expressstore.DataCount && ea.m_expressstore.GetValue(i + 1) == ")")
+                                    if (strSym == ")" && nParenthesis > 0)
                                     {
                                         nParenthesis--;
                                     }
@@ -196,6 +196,17 @@ namespace DHCompute
                         j = ("S" + m_SignalIndex[strSym]).Length;
                     }
                     int len = sbSource.Length - j;
+                    if (strSym == ")")
+                    {
+                        // A bracketed base starts at its matching "(", with any function name before it.
+                        int depth = 0;
+                        for (len = sbSource.Length - 1; len > 0; len--)
+                        {
+                            if (sbSource[len] == ')') depth++;
+                            else if (sbSource[len] == '(' && --depth == 0) break;
+                        }
+                        while (len > 0 && (char.IsLetterOrDigit(sbSource[len - 1]) || sbSource[len - 1] == '_' || sbSource[len - 1] == '.')) len--;
+                    }
                     sbSource.Insert(len, "Math.Pow(");
                 }
             }
