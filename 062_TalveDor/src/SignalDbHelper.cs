@@ -147,16 +147,24 @@ namespace TalveDor
 
             try
             {
-                // Skips the insert when this channel already has a row at the same millisecond
-                // timestamp, so repeating a call with the same start time keeps the first value.
+                // Updates instead of inserting when this channel already has a row at the same millisecond
+                // timestamp, so repeating a call with the same start time keeps the latest value.
                 string sQuery = " if not exists (select * from HT_AlarmMaxData where ChlId = " + nID + " and CAlTime='" + dtTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "')";
                 sQuery += " insert into HT_AlarmMaxData(ChlId,CAlVal,CAlTime) values(" + 
                     " " + 
                     nID + "," + 
                     fltVal + ",'" + 
                     dtTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "')";
+                sQuery += " else update HT_AlarmMaxData set CAlVal = @CAlVal where ChlId = @ChlId and CAlTime = @CAlTime";
 
-                SqlDataBaseHelper.Current.ExecuteNonQuery(sQuery);
+                SqlParameter[] oParams = new SqlParameter[]
+                {
+                    new SqlParameter("@CAlVal", fltVal),
+                    new SqlParameter("@ChlId", nID),
+                    new SqlParameter("@CAlTime", dtTime.ToString("yyyy-MM-dd HH:mm:ss.fff"))
+                };
+
+                SqlDataBaseHelper.Current.ExecuteNonQuery(sQuery, oParams);
             }
             catch (Exception ex)
             {
