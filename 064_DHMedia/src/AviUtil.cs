@@ -95,8 +95,10 @@ namespace DHMedia
                 encoder.Save(stream);
                 // A GDI+ Bitmap loaded from a stream needs that stream open, so the frame is added
                 // inside the using block.
-                Bitmap bmp = new Bitmap(stream);
-                writer.AddFrame(bmp);
+                using (Bitmap bmp = new Bitmap(stream))
+                {
+                    writer.AddFrame(bmp);
+                }
 
                 if (writer.Position > maxFramesCopy)
                 {
