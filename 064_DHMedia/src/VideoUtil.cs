@@ -48,6 +48,11 @@ namespace DHMedia
             }
             catch
             {
+                if (writer != null)
+                {
+                    writer.Dispose();
+                    writer = null;
+                }
                 return false;
             }
         }
