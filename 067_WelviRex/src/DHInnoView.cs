@@ -641,7 +641,7 @@ namespace WelviRex
                 msgHandle = NetClient.ClientMessageOpen(serverName, ip, username, password, port);
 
                 // Opt 8 reads the settings; a return of 0 means failure. In that case the finally
-                // block runs, but msgHandle stays open.
+                // block runs and closes msgHandle.
                 int nRecCmd = NetClient.ClientMessageOpt(msgHandle, 8, 0, param, extParam, pRusult);
 
                 if (nRecCmd == 0)
@@ -682,6 +682,7 @@ namespace WelviRex
                         nRecCmd = NetClient.ClientMessageOpt(msgHandle, 9, 0, IntPtr.Zero, extParam, IntPtr.Zero);
 
                         NetClient.ClientMessageClose(msgHandle);
+                        msgHandle = IntPtr.Zero;
 
                         if (isNewEncodeType)
                         {
@@ -705,6 +706,10 @@ namespace WelviRex
             }
             finally
             {
+                if (msgHandle != IntPtr.Zero)
+                {
+                    NetClient.ClientMessageClose(msgHandle);
+                }
                 Marshal.FreeHGlobal(param);
                 Marshal.FreeHGlobal(extParam);
                 Marshal.FreeHGlobal(pRusult);
