@@ -292,10 +292,12 @@ namespace WelviRex
                 List<IDHCamera> temp = new List<IDHCamera>();
 
                 // Cameras are gathered in a separate list and copied into devices only after every
-                // library has loaded. An exception from any library therefore leaves devices empty
-                // rather than partly filled.
+                // library has been searched. A library that throws or returns no array is skipped,
+                // and the other libraries are still searched.
                 foreach (string file in dirs)
                 {
+                    try
+                    {
                     // 设备文件名
                     string deviceFile = Path.GetFileNameWithoutExtension(file);
                     // 设备类型名
@@ -313,7 +315,13 @@ namespace WelviRex
                             null, instance, new object[] { FrameRate, FrameSize.Width, FrameSize.Height })
                             as IDHCamera[];
 
-                        temp.AddRange(foundDevices);
+                        if (foundDevices != null)
+                            temp.AddRange(foundDevices);
+                    }
+                    }
+                    catch
+                    {
+                        // This library failed; the remaining libraries are still searched.
                     }
                 }
 
