@@ -3,6 +3,7 @@ namespace JalneTec.Wpf3D.Core
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Globalization;
     using System.Windows.Media.Media3D;
     using System.Windows.Media;
     using JalneTec.Wpf3D.Domain;
@@ -68,15 +69,15 @@ namespace JalneTec.Wpf3D.Core
                     return false;
 
                 double x = 0.0;
-                if (!Double.TryParse(strPnt[1], out x))
+                if (!Double.TryParse(strPnt[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x))
                     return false;
 
                 double y = 0.0;
-                if (!Double.TryParse(strPnt[2], out y))
+                if (!Double.TryParse(strPnt[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y))
                     return false;
 
                 double z = 0.0;
-                if (!Double.TryParse(strPnt[3], out z))
+                if (!Double.TryParse(strPnt[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out z))
                     return false;
 
                 // The id written in the file is parsed but discarded. Points are renumbered 1..n

@@ -915,7 +915,7 @@ namespace MSOffice
                         {
                             while (dr.Read())
                             {
-                                result.Add(string.Format("{0} {1} {2} {3}",
+                                result.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2} {3}",
                                     dr.GetValue(0), dr.GetValue(1), dr.GetValue(2), dr.GetValue(3)));
                             }
                         }
