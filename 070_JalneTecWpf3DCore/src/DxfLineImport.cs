@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.IO;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
@@ -46,12 +47,12 @@ namespace JalneTec.Wpf3D.Core
                             {
                                 // double.Parse throws on malformed text. The exception leaves
                                 // Import, so GetMeshes fails too.
-                                if (groupCode.Equals("10")) { dxfLine.start[0] = double.Parse(groupValue); }
-                                else if (groupCode.Equals("20")) { dxfLine.start[1] = double.Parse(groupValue); }
-                                else if (groupCode.Equals("30")) { dxfLine.start[2] = double.Parse(groupValue); }
-                                else if (groupCode.Equals("11")) { dxfLine.end[0] = double.Parse(groupValue); }
-                                else if (groupCode.Equals("21")) { dxfLine.end[1] = double.Parse(groupValue); }
-                                else if (groupCode.Equals("31")) { dxfLine.end[2] = double.Parse(groupValue); }
+                                if (groupCode.Equals("10")) { dxfLine.start[0] = double.Parse(groupValue, CultureInfo.InvariantCulture); }
+                                else if (groupCode.Equals("20")) { dxfLine.start[1] = double.Parse(groupValue, CultureInfo.InvariantCulture); }
+                                else if (groupCode.Equals("30")) { dxfLine.start[2] = double.Parse(groupValue, CultureInfo.InvariantCulture); }
+                                else if (groupCode.Equals("11")) { dxfLine.end[0] = double.Parse(groupValue, CultureInfo.InvariantCulture); }
+                                else if (groupCode.Equals("21")) { dxfLine.end[1] = double.Parse(groupValue, CultureInfo.InvariantCulture); }
+                                else if (groupCode.Equals("31")) { dxfLine.end[2] = double.Parse(groupValue, CultureInfo.InvariantCulture); }
                                 // A line is stored once all six coordinates are set. Clearing
                                 // dxfLine drops further pairs until the next LINE.
                                 if (dxfLine.IsValid)
