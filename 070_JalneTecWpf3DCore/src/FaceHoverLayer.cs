@@ -113,7 +113,7 @@ namespace JalneTec.Wpf3D.Core
 
         public Face3D GetFaceByVertex(int vertexIndex1, int vertexIndex2, int vertexIndex3)
         {
-            return faceTask.GetFaceByVertex(vertexIndex1, vertexIndex2, vertexIndex3);
+            return task.GetFaceByVertex(vertexIndex1, vertexIndex2, vertexIndex3);
         }
 
         public void ClearVisuals()
