@@ -175,9 +175,9 @@ namespace JalneTec.Wpf3D.Core
                     if (visuals.ContainsKey(k.Key))
                     {
                         visuals.Remove(k.Key);
-                        // The removed visual is added to visualList here, not removed from it, so
-                        // visualList can hold visuals that no viewport shows.
-                        visualList.Add(k.Value);
+                        // The removed visual is also taken out of visualList, so the task no
+                        // longer updates it.
+                        visualList.Remove(k.Value);
                     }
                 }
                 //添加新视图中没有的Viewport3D
