@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Media.Media3D;
@@ -383,39 +384,38 @@ namespace JalneTec.Wpf3D.Core
             string[] split = entity.Data.Split(new char[] { ',', ';' });
 
             double x1 = 0;
-            // double.TryParse uses the current culture, so a file with '.' decimals may fail to
-            // parse where the culture uses a decimal comma.
-            if (!double.TryParse(split[1], out x1))
+            // Coordinates are parsed with the invariant culture, so '.' is always the decimal mark.
+            if (!double.TryParse(split[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x1))
             {
                 throw new InvalidDataException();
             }
 
             double y1 = 0;
-            if (!double.TryParse(split[2], out y1))
+            if (!double.TryParse(split[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y1))
             {
                 throw new InvalidDataException();
             }
 
             double z1 = 0;
-            if (!double.TryParse(split[3], out z1))
+            if (!double.TryParse(split[3], NumberStyles.Float, CultureInfo.InvariantCulture, out z1))
             {
                 throw new InvalidDataException();
             }
 
             double x2 = 0;
-            if (!double.TryParse(split[4], out x2))
+            if (!double.TryParse(split[4], NumberStyles.Float, CultureInfo.InvariantCulture, out x2))
             {
                 throw new InvalidDataException();
             }
 
             double y2 = 0;
-            if (!double.TryParse(split[5], out y2))
+            if (!double.TryParse(split[5], NumberStyles.Float, CultureInfo.InvariantCulture, out y2))
             {
                 throw new InvalidDataException();
             }
 
             double z2 = 0;
-            if (!double.TryParse(split[6], out z2))
+            if (!double.TryParse(split[6], NumberStyles.Float, CultureInfo.InvariantCulture, out z2))
             {
                 throw new InvalidDataException();
             }
@@ -436,24 +436,23 @@ namespace JalneTec.Wpf3D.Core
                 throw new InvalidDataException();
             }
 
-            // Only ',' is a separator here, so a point record with exactly three coordinates
-            // leaves ';' on Z and its parse fails.
-            string[] split = entity.Data.Split(new char[] { ',' });
+            // Splitting on ';' as well as ',' keeps the terminator off Z when it is the last field.
+            string[] split = entity.Data.Split(new char[] { ',', ';' });
 
             double x1 = 0;
-            if (!double.TryParse(split[1], out x1))
+            if (!double.TryParse(split[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x1))
             {
                 throw new InvalidDataException();
             }
 
             double y1 = 0;
-            if (!double.TryParse(split[2], out y1))
+            if (!double.TryParse(split[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y1))
             {
                 throw new InvalidDataException();
             }
 
             double z1 = 0;
-            if (!double.TryParse(split[3], out z1))
+            if (!double.TryParse(split[3], NumberStyles.Float, CultureInfo.InvariantCulture, out z1))
             {
                 throw new InvalidDataException();
             }
