@@ -181,6 +181,7 @@ namespace JalneTec.Wpf3D.Core
         public void Dispose()
         {
             ClearSelectedLines();
+            ClearVisuals();
         }
         /// <summary>
         /// 取消选线
