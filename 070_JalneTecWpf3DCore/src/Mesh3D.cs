@@ -691,7 +691,7 @@ namespace JalneTec.Wpf3D.Core
             foreach (var p in positions)
             {
                 VertexAxis3D va = null;
-                Point3D newPoint = default(Point3D);
+                Point3D newPoint = p.point3D;
                 if (vertexAxisDict.ContainsKey(p.Id))
                 {
                     va = vertexAxisDict[p.Id];
@@ -772,6 +772,8 @@ namespace JalneTec.Wpf3D.Core
         }
         public override void UnselectMesh()
         {
+            if (this.MeshDomain != null)
+                this.MeshDomain.IsActive = false;
 
             vertexlayer.UnselectedMesh();
             linelayer.UnselectedMesh();
