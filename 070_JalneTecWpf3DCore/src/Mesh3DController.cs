@@ -1743,6 +1743,7 @@ namespace JalneTec.Wpf3D.Core
         {
             // Contour and arrows are set before BeginAnimation, so the mesh animates with the
             // current options.
+            UnShowIndicated();
             foreach (MeshElement mesh in dict.Keys)
             {
                 List<Position3D> ps = dict[mesh];
@@ -2368,7 +2369,7 @@ namespace JalneTec.Wpf3D.Core
         {
             // Builds one anonymous mesh from each mesh's source domain to show the rest shape
             // under the animation.
-            staticMeshes.Clear();
+            HiddenStaticModel();
             if (Meshes != null)
                 foreach (MeshElement m in Meshes)
                 {
@@ -2418,9 +2419,7 @@ namespace JalneTec.Wpf3D.Core
 
         public void ShowIndicated(MeshElement mesh, IEnumerable<Position3D> ps)
         {
-            // Clears every arrow in all viewports before drawing the arrows for this mesh.
-            UnShowIndicated();
-
+            // Draws the arrows for this mesh; arrows already drawn for other meshes are kept.
             if (mesh == null || mesh.MeshDomain == null || ps == null)
                 return;
 
