@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Xml;
 using JalneTec.Wpf3D.Domain;
 
@@ -66,9 +67,9 @@ namespace JalneTec.Wpf3D.Core
             meshNode.AppendChild(nameNode);
 
             XmlNode centerNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.Mesh3D.Center, null );
-            // Numbers use the current culture's ToString, so in a culture with a decimal comma,
-            // 1.5 is written as "1,5" and splits wrongly against the comma separator on read.
-            centerNode.InnerText = meshDomain.Center.X + "," + meshDomain.Center.Y +"," + meshDomain.Center.Z;
+            // Numbers are written with the invariant culture, so the decimal point never clashes
+            // with the comma separator on read.
+            centerNode.InnerText = meshDomain.Center.X.ToString(CultureInfo.InvariantCulture) + "," + meshDomain.Center.Y.ToString(CultureInfo.InvariantCulture) +"," + meshDomain.Center.Z.ToString(CultureInfo.InvariantCulture);
             meshNode.AppendChild(centerNode);
 
             XmlNode coordinateNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.Mesh3D.CoordinateSystem, null );
@@ -357,15 +358,15 @@ namespace JalneTec.Wpf3D.Core
                     vertexNode.AppendChild(idNode);
 
                     XmlNode thetaXNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.VertexAxisLayer.ThetaX, null );
-                    thetaXNode.InnerText = item.ThetaX.ToString();
+                    thetaXNode.InnerText = item.ThetaX.ToString(CultureInfo.InvariantCulture);
                     vertexNode.AppendChild(thetaXNode);
 
                     XmlNode thetaYNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.VertexAxisLayer.ThetaY, null );
-                    thetaYNode.InnerText = item.ThetaY.ToString();
+                    thetaYNode.InnerText = item.ThetaY.ToString(CultureInfo.InvariantCulture);
                     vertexNode.AppendChild(thetaYNode);
 
                     XmlNode thetaZNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.VertexAxisLayer.ThetaZ, null );
-                    thetaZNode.InnerText = item.ThetaZ.ToString();
+                    thetaZNode.InnerText = item.ThetaZ.ToString(CultureInfo.InvariantCulture);
                     vertexNode.AppendChild(thetaZNode);
                 }
             }
@@ -394,7 +395,7 @@ namespace JalneTec.Wpf3D.Core
                 positionNode.AppendChild( idNode );
                 
                 XmlNode pointNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.Position3D.Point3D, null );
-                pointNode.InnerText = item.Point3D.X + "," + item.Point3D.Y + "," + item.Point3D.Z;
+                pointNode.InnerText = item.Point3D.X.ToString(CultureInfo.InvariantCulture) + "," + item.Point3D.Y.ToString(CultureInfo.InvariantCulture) + "," + item.Point3D.Z.ToString(CultureInfo.InvariantCulture);
                 positionNode.AppendChild( pointNode );
             }
             return positionsNode;
