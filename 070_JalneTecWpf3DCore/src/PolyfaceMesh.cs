@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace JalneTec.Wpf3D.Core
@@ -70,19 +71,19 @@ namespace JalneTec.Wpf3D.Core
             // If current pair is 10, meaning we are reading x
             if (10 == this.host.CurrentCode && double.IsNaN(X))
             {
-                // TryParse uses the current culture, so the accepted decimal separator follows the
-                // machine's settings.
-                if (double.TryParse(host.CurrentValue, out txtValue)) { X = txtValue; return true; }
+                // TryParse uses the invariant culture, so the period is always the decimal separator
+                // whatever the machine's settings.
+                if (double.TryParse(host.CurrentValue, NumberStyles.Float, CultureInfo.InvariantCulture, out txtValue)) { X = txtValue; return true; }
                 else { Console.WriteLine("ERROR: PARSE TXT TO DOUBLE FAILED!"); return false; }
             }
             else if (20 == this.host.CurrentCode && double.IsNaN(Y))
             {
-                if (double.TryParse(host.CurrentValue, out txtValue)) { Y = txtValue; return true; }
+                if (double.TryParse(host.CurrentValue, NumberStyles.Float, CultureInfo.InvariantCulture, out txtValue)) { Y = txtValue; return true; }
                 else { Console.WriteLine("ERROR: PARSE TXT TO DOUBLE FAILED!"); return false; }
             }
             else if (30 == this.host.CurrentCode && double.IsNaN(Z))
             {
-                if (double.TryParse(host.CurrentValue, out txtValue)) { this.Z = txtValue; return true; }
+                if (double.TryParse(host.CurrentValue, NumberStyles.Float, CultureInfo.InvariantCulture, out txtValue)) { this.Z = txtValue; return true; }
                 else { Console.WriteLine("ERROR: PARSE TXT TO DOUBLE FAILED!"); return false; }
             }
             return false;
