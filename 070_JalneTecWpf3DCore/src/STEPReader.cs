@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 using System.Windows.Media.Media3D;
 namespace JalneTec.Wpf3D.Core
 {
@@ -310,7 +311,7 @@ namespace JalneTec.Wpf3D.Core
 
             int vectorID = GetID(lineEntity.Parameters[2].Trim());
             STEPEntity vectorEntity = entites[vectorID];
-            double vectorMagnitude = System.Convert.ToDouble(vectorEntity.Parameters[2]);
+            double vectorMagnitude = System.Convert.ToDouble(vectorEntity.Parameters[2], CultureInfo.InvariantCulture);
             int directionID = GetID(vectorEntity.Parameters[1].Trim());
             STEPEntity directionEntity = entites[directionID];
             Vector3D vectorDirection = GetVector3D(directionEntity.Parameters[1].Trim());
@@ -351,17 +352,17 @@ namespace JalneTec.Wpf3D.Core
             // throws IndexOutOfRangeException.
             string[] ps = paramText.Substring(1, paramText.Length - 2).Split(new char[] { ',' });
             double x = 0.0d;
-            if (!double.TryParse(ps[0].Trim(), out x))
+            if (!double.TryParse(ps[0].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x))
             {
                 throw new InvalidDataException();
             }
             double y = 0.0d;
-            if (!double.TryParse(ps[1].Trim(), out y))
+            if (!double.TryParse(ps[1].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y))
             {
                 throw new InvalidDataException();
             }
             double z = 0.0d;
-            if (ps.Length >= 3 && !double.TryParse(ps[2].Trim(), out z))
+            if (ps.Length >= 3 && !double.TryParse(ps[2].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out z))
             {
                 throw new InvalidDataException();
             }
@@ -376,20 +377,20 @@ namespace JalneTec.Wpf3D.Core
         private Vector3D GetVector3D(string paramText)
         {
             // Parts are not trimmed here. double.TryParse with its default styles accepts leading
-            // and trailing white space, and it uses the current culture.
+            // and trailing white space, and the invariant culture is used.
             string[] ps = paramText.Substring(1, paramText.Length - 2).Split(new char[] { ',' });
             double x = 0.0d;
-            if (!double.TryParse(ps[0], out x))
+            if (!double.TryParse(ps[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x))
             {
                 throw new InvalidDataException();
             }
             double y = 0.0d;
-            if (!double.TryParse(ps[1], out y))
+            if (!double.TryParse(ps[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y))
             {
                 throw new InvalidDataException();
             }
             double z = 0.0d;
-            if (ps.Length >= 3 && !double.TryParse(ps[2], out z))
+            if (ps.Length >= 3 && !double.TryParse(ps[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out z))
             {
                 throw new InvalidDataException();
             }
