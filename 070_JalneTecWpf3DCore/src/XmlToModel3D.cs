@@ -73,10 +73,9 @@ namespace JalneTec.Wpf3D.Core
                         // The center is stored as "x,y,z". Fewer than three parts throws, and
                         // extra parts are ignored.
                         string[] xyz = n.InnerText.Split(new char[] { ',' });
-                        // double.Parse uses the current culture, so a file written with '.'
-                        // decimals can fail or misread under a culture that uses ',' as the
-                        // decimal separator.
-                        Point3D center = new Point3D { X = double.Parse(xyz[0]), Y = double.Parse(xyz[1]), Z = double.Parse(xyz[2]) };
+                        // The parts are parsed with the invariant culture, so '.' is the decimal
+                        // separator whatever the current culture is.
+                        Point3D center = new Point3D { X = double.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), Y = double.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture), Z = double.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture) };
                         meshDomain.Center = center;
                     }
                     else if (n.Name.Equals(Model3DFileLabels.Mesh3D.CoordinateSystem))
@@ -158,7 +157,7 @@ namespace JalneTec.Wpf3D.Core
                             else if (n.Name.Equals(Model3DFileLabels.Position3D.Point3D))
                             {
                                 string[] xyz = n.InnerText.Split(new char[] { ',' });
-                                Point3D point3D = new Point3D { X = double.Parse(xyz[0]), Y = double.Parse(xyz[1]), Z = double.Parse(xyz[2]) };
+                                Point3D point3D = new Point3D { X = double.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), Y = double.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture), Z = double.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture) };
                                 position.point3D = point3D;
                             }
                         }
@@ -350,15 +349,15 @@ namespace JalneTec.Wpf3D.Core
                                         }
                                         else if (n2.Name.Equals(Model3DFileLabels.VertexAxisLayer.ThetaX))
                                         {
-                                            vertexAxis.thetaX = System.Convert.ToDouble(n2.InnerText);
+                                            vertexAxis.thetaX = System.Convert.ToDouble(n2.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                         else if (n2.Name.Equals(Model3DFileLabels.VertexAxisLayer.ThetaY))
                                         {
-                                            vertexAxis.thetaY = System.Convert.ToDouble(n2.InnerText);
+                                            vertexAxis.thetaY = System.Convert.ToDouble(n2.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                         else if (n2.Name.Equals(Model3DFileLabels.VertexAxisLayer.ThetaZ))
                                         {
-                                            vertexAxis.thetaZ = System.Convert.ToDouble(n2.InnerText);
+                                            vertexAxis.thetaZ = System.Convert.ToDouble(n2.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                     }
                                 }
