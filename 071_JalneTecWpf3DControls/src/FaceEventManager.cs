@@ -240,9 +240,8 @@ namespace JalneTec.Wpf3D.Controls
                 if (p.HasValue)
                 {
                     Point3D pos = p.Value;
-                    // The guard checks UpdateJoinLine but the call goes to UpdateJoinFace, so the
-                    // call can still be made when UpdateJoinFace is unset.
-                    if (viewportManager != null && viewportManager.UpdateJoinLine != null)
+                    // The call is made only when UpdateJoinFace is set.
+                    if (viewportManager != null && viewportManager.UpdateJoinFace != null)
                     {
                         var arg = new JoinVertexEventArgs();
                         arg.Position = pos;
