@@ -23,10 +23,13 @@ namespace JalneTec.Wpf3D.Controls
                     // Removing before adding keeps exactly one subscription per viewport even if
                     // AddHandlers runs more than once.
                     viewport.ObserverViewport.PreviewMouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonDown);
-                    // Only mouse-down is attached here, so vp_PreviewMouseMove and
-                    // vp_PreviewMouseLeftButtonUp never run unless something else subscribes them;
-                    // RemoveHandlers still detaches all three.
+                    viewport.ObserverViewport.PreviewMouseMove -= new System.Windows.Input.MouseEventHandler(vp_PreviewMouseMove);
+                    viewport.ObserverViewport.PreviewMouseLeftButtonUp -= new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonUp);
+                    // Mouse-down, move and button-up are all attached here; RemoveHandlers
+                    // detaches all three.
                     viewport.ObserverViewport.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonDown);
+                    viewport.ObserverViewport.PreviewMouseMove += new System.Windows.Input.MouseEventHandler(vp_PreviewMouseMove);
+                    viewport.ObserverViewport.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonUp);
                 }
             }
         }
