@@ -217,6 +217,10 @@ namespace JalneTec.Wpf3D.Domain
                     // Goes through TriangleIndice1, so PropertyStateChanged fires with the node's
                     // id before the display index is stored.
                     this.TriangleIndice1 = nodeIndex.Id;
+                    if (this.triangleIndices != null && this.triangleIndices.Count == 3)
+                    {
+                        this.triangleIndices[0] = nodeIndex.Id;
+                    }
                     this.nodeIndex1 = value;
 
 
@@ -246,6 +250,10 @@ namespace JalneTec.Wpf3D.Domain
                         return;
                     }
                     this.TriangleIndice2 = nodeIndex.Id;
+                    if (this.triangleIndices != null && this.triangleIndices.Count == 3)
+                    {
+                        this.triangleIndices[1] = nodeIndex.Id;
+                    }
                     this.nodeIndex2 = value;
 
                     this.OnPropertyChanged("NodeIndex2");
@@ -274,6 +282,10 @@ namespace JalneTec.Wpf3D.Domain
                         return;
                     }
                     this.TriangleIndice3 = nodeIndex.Id;
+                    if (this.triangleIndices != null && this.triangleIndices.Count == 3)
+                    {
+                        this.triangleIndices[2] = nodeIndex.Id;
+                    }
                     this.nodeIndex3 = value;
                     this.OnPropertyChanged("NodeIndex3");
                 }
