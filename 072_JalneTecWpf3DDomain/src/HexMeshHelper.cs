@@ -529,13 +529,13 @@ namespace JalneTec.Wpf3D.Domain
                     tc.Add(bottomRightIndex + i + 1);
                     tc.Add(bottomRightIndex + i);
                 }
-                // Rows - 2 is used as the last right inner offset here, while the loops use
-                // Radials - 3; both agree only when Rows equals Radials - 1.
-                tc.Add(topRightInnerIndex + Rows - 2);
+                // Radials - 3 is the last right inner offset on the first row, as in the loops
+                // above.
+                tc.Add(topRightInnerIndex + Radials - 3);
                 tc.Add(topLeftIndex);
                 tc.Add(topLeftIndex + 1);
 
-                tc.Add(topRightInnerIndex + Rows - 2);
+                tc.Add(topRightInnerIndex + Radials - 3);
                 tc.Add(topLeftIndex + 1);
                 tc.Add(topLeftInnerIndex + (Columns - 2) * (Radials - 3));
 
@@ -555,7 +555,7 @@ namespace JalneTec.Wpf3D.Domain
 
                 tc.Add(topLeftInnerIndex + (Columns - 2) * (Radials - 2) - 1);
                 tc.Add(topLeftIndex + Columns - 1);
-                tc.Add(bottomRightIndex + Rows - 2);
+                tc.Add(bottomRightIndex + Radials - 3);
             }
             else if (Radials == 2)
             {
