@@ -198,12 +198,13 @@ namespace JalneTec.Wpf3D.Domain
         /// </summary>
         void InitializationNodeIndexes()
         {
-            // The lookup is by id, so each id in lineVertexes must exist in the node list;
-            // otherwise reading .NodeIndex on null throws.
+            // The lookup is by id; an id missing from the node list leaves that number null.
             if (parentMeshDomain != null && lineVertexes != null && lineVertexes.Count == 2 && parentMeshDomain.NodeIndex.NodeIndexes.Count > 0)
             {
-                nodeIndex1 = parentMeshDomain.NodeIndex.NodeIndexes.FirstOrDefault(F => F.Id == lineVertexes[0]).NodeIndex;
-                nodeIndex2 = parentMeshDomain.NodeIndex.NodeIndexes.FirstOrDefault(F => F.Id == lineVertexes[1]).NodeIndex;
+                NodeIndex3D n1 = parentMeshDomain.NodeIndex.NodeIndexes.FirstOrDefault(F => F.Id == lineVertexes[0]);
+                NodeIndex3D n2 = parentMeshDomain.NodeIndex.NodeIndexes.FirstOrDefault(F => F.Id == lineVertexes[1]);
+                nodeIndex1 = n1 == null ? null : n1.NodeIndex;
+                nodeIndex2 = n2 == null ? null : n2.NodeIndex;
                 OnPropertyChanged("NodeIndex1");
                 OnPropertyChanged("NodeIndex2");
             }
