@@ -134,9 +134,9 @@ namespace JalneTec.Wpf3D.Domain
             set
             {
                 this.vertexAxis = value;
-                if (this.vertex != null)
+                if (this.vertexAxis != null)
                 {
-                    this.vertex.MeshDomain = this;
+                    this.vertexAxis.MeshDomain = this;
                 }
             }
         }
