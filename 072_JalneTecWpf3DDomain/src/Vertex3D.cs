@@ -387,9 +387,10 @@ namespace JalneTec.Wpf3D.Domain
             {
                 return false;
             }
-            // Two lines are equal when every vertex of x is found in y, so the vertex order does
-            // not matter.
-            return x.LineVertexes.All(F => s.LineVertexes.Contains(F));
+            // Two lines are equal when every vertex of x is found in y and every vertex of y is
+            // found in x, so the vertex order does not matter.
+            return x.LineVertexes.All(F => s.LineVertexes.Contains(F))
+                && s.LineVertexes.All(F => x.LineVertexes.Contains(F));
         }
 
         public int GetHashCode(Line3D obj)
