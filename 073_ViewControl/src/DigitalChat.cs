@@ -409,6 +409,8 @@ namespace ViewControl
                 float startX = (m_BackGround.Width - size.Width) / 2;
                 float startY = (m_BackGround.Height - size.Height) / 2;
                 g.DrawString(m_sDigitalString, f, m_Brush, m_BackGround.X + startX, m_BackGround.Y + startY);
+                if (f != m_ColorStyle.FontTitle)
+                    f.Dispose();
                 return;
             }
 
@@ -465,9 +467,13 @@ namespace ViewControl
 
                 while (IsRightFont(g, newFont, drawString, rect, topBottomMin, leftRightMin))
                 {
-                    newFont = new Font(newFont.FontFamily, newFont.Size + 1);
+                    Font nextFont = new Font(newFont.FontFamily, newFont.Size + 1);
+                    newFont.Dispose();
+                    newFont = nextFont;
                 }
-                return new Font(newFont.FontFamily, newFont.Size - 1);
+                Font resultFont = new Font(newFont.FontFamily, newFont.Size - 1);
+                newFont.Dispose();
+                return resultFont;
             }
             else
             {
