@@ -84,7 +84,7 @@ namespace ParamSetup
         public float LowLimit
         {
             get { return _DownLimit; }
-            set { _DownLimit = value; OnPropertyChanged("DownLimit"); }
+            set { _DownLimit = value; OnPropertyChanged("LowLimit"); }
         }
         public float UpLimit
         {
