@@ -139,9 +139,9 @@ namespace Display
 
             // Notes held by the linked signal take precedence over notes saved in this node, so
             // the saved "NotMarks" section is read only when no signal is attached.
-            if (ChatSignal != null)
+            if (m_ChatSignal != null)
             {
-                lstNote = ChatSignal.GetNoteMark();
+                lstNote = m_ChatSignal.GetNoteMark();
             }
             else
             {
