@@ -247,7 +247,10 @@ namespace Display
 
             long nStart = iStart;
             if (nStart < m_FileStartPos)
+            {
+                nReadCount -= (int)(m_FileStartPos - iStart);
                 nStart = m_FileStartPos;
+            }
 
             // Samples stored from the clamped start to the end of the file range; this can be zero
             // or negative when the window begins past the stored data.
