@@ -299,9 +299,9 @@ namespace Display
 
             if (bRealtimeExist)
             {
-                // An appended note goes to index 0 of the signal's list, not the end, so the two
-                // lists no longer share indexes after this path.
-                m_ChatSignal.InsertNoteMark(0, note);
+                // An appended note goes to the end of the signal's list, so the two lists keep
+                // sharing indexes.
+                m_ChatSignal.InsertNoteMark(m_lstNote.Count - 1, note);
             }
         }
 
