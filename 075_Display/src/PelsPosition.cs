@@ -675,12 +675,13 @@ namespace Display
             // greater than data.Length, or this goes negative.
             int nNewDataCount = data.Length - nSourceOffset; // 剪掉offset后信号的长度
             Point[] newAllPels;
-            // When there is no buffer yet, or the new points alone fill the window, the caller's
-            // array is stored as given: the same array object, including any points before
-            // nSourceOffset. The in-place shift further down then writes into that same array.
+            // When there is no buffer yet, or the new points alone fill the window, the newest
+            // points from nSourceOffset on, up to nMaxPelsCount of them, are copied into a new array.
             if (m_aLinePelsData == null || m_aLinePelsData.Length == 0 || nNewDataCount >= nMaxPelsCount)
             {
-                m_aLinePelsData = data;
+                int nCopyCount = Math.Min(nNewDataCount, nMaxPelsCount);
+                m_aLinePelsData = new Point[nCopyCount];
+                Array.Copy(data, data.Length - nCopyCount, m_aLinePelsData, 0, nCopyCount);
                 return;
             }
 
@@ -699,14 +700,14 @@ namespace Display
             else if (m_aLinePelsData.Length > nMaxPelsCount)
             {
                 // The buffer is longer than the window, for example after nMaxPelsCount has
-                // shrunk. A new array of exactly nMaxPelsCount is built. It takes nLeftLength old
-                // points starting at index nNewDataCount, then the new points. For example, with
-                // old 120, max 100 and new 10, old[10..99] goes to 0..89 and new goes to 90..99.
+                // shrunk. A new array of exactly nMaxPelsCount is built. It takes the newest
+                // nLeftLength old points, then the new points. For example, with
+                // old 120, max 100 and new 10, old[30..119] goes to 0..89 and new goes to 90..99.
                 newAllPels = new Point[nMaxPelsCount];
                 // 可能中间step改变 导致m_nMaxPelsCount变小
                 int nLeftLength = nMaxPelsCount - nNewDataCount;
                 // 把旧的复制到新数组中去
-                Array.Copy(m_aLinePelsData, nNewDataCount, newAllPels, 0, nLeftLength);
+                Array.Copy(m_aLinePelsData, m_aLinePelsData.Length - nLeftLength, newAllPels, 0, nLeftLength);
                 // 复制数据把新数
                 Array.Copy(data, nSourceOffset, newAllPels, nLeftLength, nNewDataCount);
                 m_aLinePelsData = newAllPels;
