@@ -60,12 +60,11 @@ namespace Display
 
         public Chat CreateNoZoomBtnCommonChat(IntPtr hWnd, Rectangle rect)
         {
-            // The cast cannot yield null here, since CreateCommonChat always builds a CommonChat.
-            CommonChat chat = CreateCommonChat(hWnd, rect) as CommonChat;
-            // The flag is cleared only after the chart has already processed its initial
-            // Command(0), so that first command still runs with the zoom-button setting it had
-            // before this line.
+            CommonChat chat = new CommonChat();
+            // The flag is cleared before the chart processes its initial Command(0), so that
+            // first command already runs without zoom buttons.
             chat.GetMiddleData().m_bHaveZoomInOutBtn = false;
+            InitCommonChat(chat, hWnd, rect);
             return chat;
         }
 
