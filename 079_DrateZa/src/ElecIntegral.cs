@@ -31,9 +31,8 @@ namespace DrateZa
 
             if (pDataInput != null && pDataInput.Length > 0)
             {
-                // The loop covers the whole array, not only the nDataCount values starting at
-                // nInputOffset.
-                for (int i = 0; i < pDataInput.Length; i++)
+                // The loop covers only the nDataCount values starting at nInputOffset.
+                for (int i = nInputOffset; i < nInputOffset + nDataCount && i < pDataInput.Length; i++)
                 {
                     pDataInput[i] += m_InitValue;
                 }
