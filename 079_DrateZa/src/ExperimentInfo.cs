@@ -204,7 +204,8 @@ namespace DrateZa
                 }
                 else
                 {
-                    SegmentInfo newInfo = new SegmentInfo();
+                    SegmentInfo newInfo = info.Clone();
+                    newInfo.PartInfos.Clear();
                     for (int j = 0; j < info.PartInfos.Count; j++)
                     {
                         PartInfo partInfo = info.PartInfos[j];
@@ -220,8 +221,7 @@ namespace DrateZa
                             long needCount = serialDataCount - totalCount;
                             if (needCount > 0)
                             {
-                                PartInfo newPartInfo = new PartInfo();
-                                newPartInfo.SampleFreq = partInfo.SampleFreq;
+                                PartInfo newPartInfo = partInfo.Clone();
                                 newPartInfo.SerialDataCount = needCount;
                                 newInfo.PartInfos.Add(newPartInfo);
                                 totalCount += needCount;
