@@ -189,9 +189,9 @@ namespace DrateZa
                         //只有一个数据段
                         var partInfo = lstParticipateInfo[0];
                         found = partInfo;
-                        // Unlike the per-part algorithm overload, a single part snaps to its end
-                        // time here, not its first time.
-                        queryTime = partInfo.GetEndTime(algorithmInfo.GetAnalysisBlockSize(partInfo.Index));
+                        // As in the per-part algorithm overload, a single part snaps to its first
+                        // time.
+                        queryTime = partInfo.GetFirstTime(algorithmInfo.GetAnalysisBlockSize(partInfo.Index));
                     }
                 }
                 else//多个数据段
