@@ -155,17 +155,21 @@ namespace DrateZa
 
                     if (isSucceeded)
                     {
-                        long totalDataPos = lstDataPos[0].nTotalDataPos;
-                        long nPerDataCount = lstDataPos[0].nPerDataCount;
-
-                        // Only the first contiguous segment is copied, so when the window wraps
-                        // the rest of m_Buffer keeps older contents.
-                        m_SerialBuffer.GetBuffer(totalDataPos, nPerDataCount, m_Buffer, 0);
+                        // Every contiguous segment is copied in order, so a wrapped window is
+                        // read whole.
+                        int copiedCount = 0;
+                        foreach (Algorithm.DATAPOS dataPos in lstDataPos)
+                        {
+                            long totalDataPos = dataPos.nTotalDataPos;
+                            long nPerDataCount = dataPos.nPerDataCount;
+                            m_SerialBuffer.GetBuffer(totalDataPos, nPerDataCount, m_Buffer, copiedCount);
+                            copiedCount += (int)nPerDataCount;
+                        }
 
                         float minValue = 0;
                         float maxValue = 1;
 
-                        for (int j = 0; j < m_Buffer.Length; j++)
+                        for (int j = 0; j < copiedCount; j++)
                         {
                             float value = m_Buffer[j];
                             if (j == 0)
