@@ -306,9 +306,12 @@ namespace DrateZa
             {
                 fake.m_lstStartValue.Add(m_lstStartValue[i]);
                 fake.m_lstEndValue.Add(m_lstEndValue[i]);
-                // Indexes the model list with the segment index. This assumes there is at least
-                // one model per segment.
-                fake.m_lstModel.Add(m_lstModel[i]);
+                // Indexes the model list with the segment index. The model list is never longer
+                // than the segment list, so every remaining model is copied.
+                if (m_lstModel.Count > i)
+                {
+                    fake.m_lstModel.Add(m_lstModel[i]);
+                }
                 fake.m_lstGroupIndex.Add(m_lstGroupIndex[i]);
                 if (m_lstTotalDataCount.Count > i)
                 {
