@@ -89,7 +89,7 @@ namespace DORVAREN.Demarcate.Sensor
         {
             SensorTypeParamWindow windows = new SensorTypeParamWindow();
             MainSensorParam sensor = new MainSensorParam();
-            windows.Setparam(sensor, true, this.Sensors);
+            windows.Setparam(sensor, true, this.m_AllSensors);
             windows.Owner = this;
             windows.ShowDialog();
             this.Init();
@@ -162,7 +162,7 @@ namespace DORVAREN.Demarcate.Sensor
         {
             SensorTypeParamWindow windows = new SensorTypeParamWindow();
             MainSensorParam temp = new MainSensorParam();
-            windows.Setparam(this.m_SelectedSensor, false, this.Sensors);
+            windows.Setparam(this.m_SelectedSensor, false, this.m_AllSensors);
             windows.Owner = this;
             windows.ShowDialog();
             this.Init();
