@@ -115,9 +115,10 @@ namespace DORVAREN.Demarcate.SensorCalibration
             }
             ModifyParameter(cbBridgeVoltage.Text, (int)DemarcatingParameterType.DT_BRIDGE_VOLTAGE, defaultShowParams);
             ModifyParameter(cbAntiFilter, (int)DemarcatingParameterType.DT_FILTER_BANDWIDTH, defaultShowParams);
+            ModifyParameter(cbInputType, (int)DemarcatingParameterType.DT_INPUT_METHOD, defaultShowParams);
 
-            // The bridge, voltage and filter changes above only take effect on the device once
-            // SetupHardWare runs, so it must follow every ModifyParameter call.
+            // The bridge, voltage, filter and input type changes above only take effect on the
+            // device once SetupHardWare runs, so it must follow every ModifyParameter call.
             DemarcateEnv.Instance.HardWare.SetupHardWare(SelectedChannel);
             OnParameterDownloaded(this, EventArgs.Empty);
             // A failed restart is reported, but the settings are still saved below.
