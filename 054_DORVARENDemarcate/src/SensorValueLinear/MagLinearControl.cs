@@ -232,7 +232,7 @@ namespace DORVAREN.Demarcate.SensorValueLinear
                 int index = 0;
                 foreach (Channel_Key key in SelectedSignal)
                 {
-                    if (key.m_nMacChnID == _mDemarcateItem.StandardChannel)
+                    if (key.m_nChannelID == _mDemarcateItem.StandardChannel)
                     {
                         item.Channel = key;
                         break;
@@ -263,7 +263,7 @@ namespace DORVAREN.Demarcate.SensorValueLinear
                 int index = 0;
                 foreach (Channel_Key key in SelectedSignal)
                 {
-                    if (key.m_nMacChnID == _mDemarcateItem.CalibrateChannel)
+                    if (key.m_nChannelID == _mDemarcateItem.CalibrateChannel)
                     {
                         item.Channel = key;
                         break;
@@ -646,12 +646,13 @@ namespace DORVAREN.Demarcate.SensorValueLinear
             for (int index = calibRangeList.Count - 1; index >= 0; index--)
             {
                 // Walks the list from the end and, at the first entry above the limit, takes the
-                // entry just before it. At index 0 it takes that entry. For example, with [1, 10,
-                // 100] and a limit of 5, 100 is hit first, so 10 is set. If no entry exceeds the
-                // limit, the range is left as it was.
+                // entry just before it when that one is also above the limit, otherwise the entry
+                // itself. For example, with [1, 10, 100] and a limit of 5, 100 is hit first, so 10
+                // is set; with a limit of 50, 100 is set. If no entry exceeds the limit, the range
+                // is left as it was.
                 if (float.Parse(calibRangeList[index]) > calibMaxrangeValue)
                 {
-                    if (index > 0)
+                    if (index > 0 && float.Parse(calibRangeList[index - 1]) > calibMaxrangeValue)
                     {
                         hardWareCtrl.ModifyParam(calibratechannel, (int)HardChannel.HARD_CH_TYPE.ENUM_CH_RANGE, calibRangeList[index - 1], true, true);
                         break;
