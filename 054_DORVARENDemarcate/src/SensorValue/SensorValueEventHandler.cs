@@ -311,7 +311,7 @@ namespace DORVAREN.Demarcate.SensorValue
             MeasureValueBuffer i_DataBuffer = m_DataBuffer[sn];
             // Only the triggering channel is checked for length; the other selected channels are
             // read with the same window.
-            if (i_DataBuffer.MeasureCount < interceptCount)
+            if (interceptCount <= 0 || i_DataBuffer.MeasureCount < interceptCount)
                 return;
 
             var measureValue = new List<float>();
