@@ -372,7 +372,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
             //采样周期
             int batch = (int)(m_fltSampleFrequency * ExtendParameter.RefPeriodicity / m_currentFixed);
             MeasureValueBuffer buffer = m_DataBuffer[serNum];
-            if (buffer.MeasureCount >= batch)
+            if (batch > 0 && buffer.MeasureCount >= batch)
             {
                 List<float> lstRMS = new List<float>();
                 foreach (Signal s in signals)
