@@ -156,7 +156,7 @@ namespace DORVAREN.Demarcate.Sensor.Model
             // values 0, 5, 10 and M values 0, 49, 98.
             for (int i = 0; i < pointnum; i++)
             {
-                float phase_accel = i * MaxG / (pointnum - 1);
+                float phase_accel = pointnum > 1 ? i * MaxG / (pointnum - 1) : MaxG;
                 AmplitudeParam param = new AmplitudeParam() { G = phase_accel, M = 9.8f * phase_accel };
                 shockAmplitudeList.Add(param);
             }
