@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using DORVAREN.Demarcate.Sensor.Model;
+using Xunit;
+
+namespace Tests.DemarcateLibTests
+{
+    // A sensor type as the sensor parameter window edits it (MainSensorParam): a new one starts from
+    // the calibration frequencies and linear amplitudes of the sensor settings file under
+    // Imports/demarcate (DemarcateCfgFile.DemarcateSensorCfg), and the window's Create button spaces
+    // the chosen number of linear points evenly up to the largest acceleration. The path holds '\',
+    // which File.Exists does not map, so a link named with it points at the file.
+    [Collection("FuntionLib.Funtion")]
+    public class SensorParamTests : IDisposable
+    {
+        private readonly string m_oldDir = Environment.CurrentDirectory;
+        private readonly string m_oldImports = ObdeVio.Utility.ImportsDir;
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "sensor_" + Guid.NewGuid().ToString("N"));
+
+        public SensorParamTests()
+        {
+            ObdeVio.Utility.ImportsDir = "imports";
+            Directory.CreateDirectory(Path.Combine(m_dir, "imports", "demarcate"));
+            string file = "imports/demarcate/DemarcateSensorCfg.xml";
+            File.WriteAllText(Path.Combine(m_dir, file),
+                "<Sensors><Freq>10,1;160,1;</Freq><Linear>1,2,5</Linear></Sensors>");
+            using (Process ln = Process.Start(new ProcessStartInfo("ln", "-sf '" + Path.Combine(m_dir, file) + "' '" + file.Replace('/', '\\') + "'")
+                { WorkingDirectory = m_dir, UseShellExecute = false }))
+            {
+                ln.WaitForExit();
+            }
+            Environment.CurrentDirectory = m_dir;
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = m_oldDir;
+            ObdeVio.Utility.ImportsDir = m_oldImports;
+            Directory.Delete(m_dir, true);
+        }
+
+        [Fact]
+        public void ASingleCreatedLinearPointTakesTheLargestAcceleration()
+        {
+            MainSensorParam sensor = new MainSensorParam();
+            Assert.Equal(3, sensor.LinearAmplitudeParam.AmplitudeNum);
+
+            sensor.LinearAmplitudeParam.AmplitudeNum = 1;
+            sensor.LinearAmplitudeParam.MaxG = 20f;
+            sensor.LinearAmplitudeParam.CreateLinearAmplitude();
+
+            AmplitudeParam point = Assert.Single(sensor.LinearAmplitudeParam.LinearAmplitudeList);
+            Assert.Equal(1, point.Id);
+            Assert.Equal(20f, point.G);
+            Assert.Equal(196f, point.M, 3);
+        }
+    }
+}
