@@ -275,15 +275,10 @@ namespace DORVAREN.Demarcate.StrainValueStability
             }
             
             BindCombobox(cbScope, listChan[0], 104);    //量程
-            if (m_StrainValueParameter != null && !string.IsNullOrEmpty(m_StrainValueParameter.Scope))
-            {
-                cbScope.Text = m_StrainValueParameter.Scope;
-            }
 
             // For a full bridge each range item is multiplied by 4, e.g. "500" becomes "2000".
-            // This runs after the saved range text was matched at 645, so that match is made
-            // against the unscaled list. Items must be integer strings, or Convert.ToInt32 throws
-            // a FormatException.
+            // The saved range text is matched after this, against the scaled list. Items must be
+            // integer strings, or Convert.ToInt32 throws a FormatException.
             string bridgeType = DemarcateEnv.Instance.HardWare.GetParamValue(listChan[0], 28);
             if (bridgeType == DemarcateEnv.BridgeFull)//如果是全桥
             {
@@ -293,6 +288,11 @@ namespace DORVAREN.Demarcate.StrainValueStability
                 }
 
             }            
+
+            if (m_StrainValueParameter != null && !string.IsNullOrEmpty(m_StrainValueParameter.Scope))
+            {
+                cbScope.Text = m_StrainValueParameter.Scope;
+            }
 
             if (m_StrainValueParameter != null && !string.IsNullOrEmpty(m_StrainValueParameter.Coffie))
             {
@@ -371,11 +371,11 @@ namespace DORVAREN.Demarcate.StrainValueStability
                 }
                 else if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeHalf)
                 {
-                    ModifyParameter(DemarcateEnv.BridgeFull, 28, showList);
+                    ModifyParameter(DemarcateEnv.BridgeHalf, 28, showList);
                 }
                 else
                 {
-                    ModifyParameter(DemarcateEnv.BridgeQuarter, 28, showList);
+                    ModifyParameter(DemarcateEnv.BridgeFull, 28, showList);
                 }
             }
             else if (sender.Equals(txtLead))  //引线电阻异常，会自动默认为0.3，就会导致在valuebox_1 keydown里调用引起死循环,因此需检查，当前值与之前是否相等
@@ -383,11 +383,13 @@ namespace DORVAREN.Demarcate.StrainValueStability
                 List<HardChannel> channels = DemarcateEnv.Instance.UsefullChannels();
                 if (channels.Count < 1)
                 {
+                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
                     return;
                 }
                 string text = DemarcateEnv.Instance.GetParamValue(channels[0], 30);
                 if (text == txtLead.Text)
                 {
+                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
                     return;
                 }
                 ModifyParameter(txtLead, 30, showList);
