@@ -93,6 +93,10 @@ namespace DORVAREN.Demarcate.StrainZero
                 int instance = Convert.ToInt32(cbScope.Text) / 4;
                 tb.Text = instance.ToString();
             }
+            else
+            {
+                tb.Text = cbScope.Text;
+            }
             ModifyParameter(tb, 104, showParams);
             #endregion
 
