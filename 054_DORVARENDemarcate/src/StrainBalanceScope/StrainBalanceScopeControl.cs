@@ -743,7 +743,13 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             //设置桥路制式,只需要设置第一个参数
             if (sender.Equals(cbBridgeType))
             {
-                if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeQuarter)
+                Dictionary<string, DemarcateBridgeType> dictInfo = cbBridgeType.Tag as Dictionary<string, DemarcateBridgeType>;
+                string selected = cbBridgeType.SelectedItem as string;
+                if (dictInfo != null && selected != null && dictInfo.ContainsKey(selected))
+                {
+                    ModifyParameter(dictInfo[selected].InnerName, Channel.HardChannel.ChannelParameterIds.ChannelParameterId.BridgeType, lstShowParam);
+                }
+                else if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeQuarter)
                 {
                     ModifyParameter(DemarcateEnv.BridgeQuarter, Channel.HardChannel.ChannelParameterIds.ChannelParameterId.BridgeType, lstShowParam);
                 }

@@ -365,7 +365,13 @@ namespace DORVAREN.Demarcate.StrainValueStability
             //桥路
             if (sender.Equals(cbBridgeType) )
             {
-                if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeQuarter)
+                Dictionary<string, DemarcateBridgeType> dict = cbBridgeType.Tag as Dictionary<string, DemarcateBridgeType>;
+                string sel = cbBridgeType.SelectedItem as string;
+                if (dict != null && sel != null && dict.ContainsKey(sel))
+                {
+                    ModifyParameter(dict[sel].InnerName, 28, showList);
+                }
+                else if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeQuarter)
                 {
                     ModifyParameter(DemarcateEnv.BridgeQuarter, 28, showList);
                 }
