@@ -125,7 +125,8 @@ namespace DORVAREN.Demarcate.StrainValue
             }
             // Signals from other channels are ignored; only the channel at the current index
             // drives progress.
-            if (SelectedChannel[m_currentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
+            if (SelectedChannel[m_currentChnIndex].m_nMachineID != e.datachangesignal.GetMachineID()
+                || SelectedChannel[m_currentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
             {
                 return;
             }
@@ -162,7 +163,8 @@ namespace DORVAREN.Demarcate.StrainValue
             }
             // The index may have just moved, so the incoming signal must be checked again against
             // the new channel.
-            if (SelectedChannel[m_currentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
+            if (SelectedChannel[m_currentChnIndex].m_nMachineID != e.datachangesignal.GetMachineID()
+                || SelectedChannel[m_currentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
             {
                 return;
             }
