@@ -411,10 +411,10 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             DemarcateEnv.Instance.SysMainController.StopSample(false);
 
             // Tag holds the array stored by Initialize, in the same order as the items, so
-            // SelectedIndex indexes straight into it. With an empty array the sample rate is left
-            // unchanged.
+            // SelectedIndex indexes straight into it. With an empty array or no selection the sample
+            // rate is left unchanged.
             float[] avaliableSampleFreqs = cbSampleFreq.Tag as float[];
-            if(avaliableSampleFreqs.Length>0)
+            if(avaliableSampleFreqs.Length>0 && cbSampleFreq.SelectedIndex >= 0)
             {
                 float sampleFreq = avaliableSampleFreqs[cbSampleFreq.SelectedIndex];
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(sampleFreq);//设置采集频率
