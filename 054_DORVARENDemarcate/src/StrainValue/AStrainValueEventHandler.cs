@@ -33,14 +33,14 @@ namespace DORVAREN.Demarcate.StrainValue
         {
             var listMeasureValue = dataBuffer.MeasureValues;
             double vir = 0;
-            // Only the last AverageBatch samples are summed, but the division below is by the
-            // total count, so older samples in the buffer shrink the result. If AverageBatch is
-            // larger than the count, start goes negative and the index would go below zero.
+            // Only the last AverageBatch samples are summed, and the division below is by that
+            // same count. If AverageBatch is larger than the count, start goes negative and the
+            // index would go below zero.
             for (int start=listMeasureValue.Count-CurrentDemarcateItem.AverageBatch, i=listMeasureValue.Count-1; i >= start; i--)
             {
                 vir += (listMeasureValue[i] - dataBuffer.AverageValue)*(listMeasureValue[i] - dataBuffer.AverageValue);
             }
-            double y = Math.Sqrt(vir/listMeasureValue.Count);
+            double y = Math.Sqrt(vir/CurrentDemarcateItem.AverageBatch);
             // Example: with deviations of 1 and -1 over two samples, vir is 2, the square root of
             // 2/2 is 1, and the result is 1.000.
             return Math.Round(y, 3);
