@@ -525,11 +525,6 @@ namespace Algorithm
 				nLowOrder = 1;
 			}
 
-			m_nOrder = nLowOrder * nSecOrder;
-			m_nLength = m_nOrder + 1;      //系数个数
-			m_nSection = nLowOrder;           //节数
-			m_nCountPerSection = nSecOrder;   //每节点数
-
 			//截止频率须小于采样频率
 			if ((m_nBand == 1 && m_dFs <= m_df1) || (m_nBand == 2 && m_dFs <= m_df2))
 			{
@@ -537,12 +532,16 @@ namespace Algorithm
 				m_bStability = false;
 				return;
 			}
-			if (m_nOrder > 20)
+			if (nLowOrder * nSecOrder > 20)
 			{
 				m_StrError = 31051;
 				m_bStability = false;
 				return;
 			}
+			m_nOrder = nLowOrder * nSecOrder;
+			m_nLength = m_nOrder + 1;      //系数个数
+			m_nSection = nLowOrder;           //节数
+			m_nCountPerSection = nSecOrder;   //每节点数
 
 			double[] dIIRA, dIIRD;
 			dIIRA = new double[5];
