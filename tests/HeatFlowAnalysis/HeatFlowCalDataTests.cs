@@ -94,5 +94,32 @@ namespace Tests.HeatFlowAnalysisTests
             Assert.Equal(0.121801, infos[0].m_CalResult.GetLastResult(), 6);
             Assert.Equal(0.096384, infos[1].m_CalResult.GetLastResult(), 6);
         }
+
+        [Fact]
+        public void ThinFilmRamp_ResampledByEight_GivesItsHeatFluxUpToTheLastSample()
+        {
+            HeatFlowGroup group = new HeatFlowGroup { m_AlgorithmQuery = new DHQuery(), m_Query = new MainController.AnalysisQuery() };
+            group.SetCollect(new SampleDataCollect(), null);
+            group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            group.InitialGroup();
+            ChannelCursorInfo info = Channel(group, "HF1", 1, 64, 256, new MeasureTempChanInfo { SensorPCK = 1800, Coief = 0.0025f, InitPressure = 1000, InitResis = 100 });
+            // the resample rate set on the calculation window: 897 samples decimated by 8
+            info.SetResampleFreq(Fs / 8);
+            float freq;
+            info.m_HeatAlg.PrepareSample(new Sample_Info { m_IsKeepSample = false, m_IsSaveData = true, m_NumberOfBytesToMap = 0x100000 });
+            if (info.GetResampleFreq(out freq))
+                info.m_HeatAlg.SetParamValue("ReSample", freq);
+            CursorData data = info.GetCursorData();
+            info.m_HeatAlg.CalRange(data.InstantIndex, (data.ScreenStartPos + data.Left) / Fs, (data.ScreenStartPos + data.Right) / Fs, 0.0);
+            info.m_HeatAlg.StopSample();
+            float[] y = null, x = null;
+            Assert.Equal(897, info.m_HeatSignal.ReadSerialDataFromFile(0, 0, 897, ref y, ref x, false));
+
+            // the last grid point (sample 896) and the samples before it are heat flux, not the raw volts
+            double flux = 2 * 1800 / Math.Sqrt(Math.PI) / 0.0025 * 64 * Math.Sqrt(640 / Fs) * 1e-7;
+            Assert.Equal(flux, y[896], 5);
+            Assert.Equal(2 * 1800 / Math.Sqrt(Math.PI) / 0.0025 * 64 * Math.Sqrt(632 / Fs) * 1e-7, y[888], 5);
+            Assert.True(y[892] > y[888] && y[892] < y[896]);
+        }
     }
 }
