@@ -27,6 +27,23 @@ namespace Tests.ViewFunctionTests
         }
 
         [Fact]
+        public void TimeStatisticsOfASilentLine_GiveACrestFactorOfZero()
+        {
+            LineCoordData line = new LineCoordData();
+            line.m_aYLineCoordData = new float[] { 0, 0, 0, 0 };
+            line.m_bDataCount = true;
+            line.m_nDataCount = 4;
+            line.m_dbDelta = 1;
+            CalTimeStatInfo stat = new CalTimeStatInfo();
+            stat.m_LineCoordData = line;
+            stat.m_Information = new Information();
+            stat.m_PelsPosition = new PelsPosition();
+            stat.m_Condition = new Condition();
+            stat.GetStatInfo();
+            Assert.Equal(0, stat.m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_CREST]);
+        }
+
+        [Fact]
         public void AutoRangePadsTheDataTenPercent()
         {
             LineCoordData line = new LineCoordData();
