@@ -7,6 +7,7 @@ using Xunit;
 using AlarmAlgorithm = AnalysisMath::Algorithm.AlarmAlgorithm;
 using AlarmGroup = AnalysisMath::Algorithm.AlarmGroup;
 using CorrelationGroup = AnalysisMath::Algorithm.CorrelationGroup;
+using DifferentialGroup = AnalysisMath::Algorithm.DifferentialGroup;
 using IntegralGroup = AnalysisMath::Algorithm.IntegralGroup;
 using OctaveAlgorithm = AnalysisMath::Algorithm.OctaveAlgorithm;
 using OctaveGroup = AnalysisMath::Algorithm.OctaveGroup;
@@ -48,6 +49,25 @@ namespace Tests.AnalysisMathTests
             float[] y = null, x = null;
             Assert.Equal(15000, alg.DesSignals[0].ReadSerialDataFromBuffer(0, 0, 15000, ref y, ref x, false));
             Assert.Equal(amplitude, FilterAlgorithmTests.Amplitude(y, 10), amplitude * 0.002);
+        }
+
+        // A displacement rising 2 mm/s at 1000 Hz differentiated once, as AnalysisMath.CreateGroup makes "2_1" and
+        // DifferentialWindow links the channel, fed in two blocks: 2 mm/s at every sample, the first block's included.
+        [Fact]
+        public void DifferentialOfARampIsItsSlopeFromTheFirstBlockOn()
+        {
+            OnlineChannels channels = new OnlineChannels(1000f, "disp");
+            DifferentialGroup group = channels.MathAnalysis.Create<DifferentialGroup>();
+            group.SetDifferentialType(1);
+            DHAlgorithm alg = group.CreateDHAlgorithm(2);
+            alg.LinkSignal(new Signal[] { channels.Signals[0] });
+            channels.Start();
+            channels.Feed(Enumerable.Range(0, 500).Select(i => i * 0.002f).ToArray());
+            channels.Feed(Enumerable.Range(500, 500).Select(i => i * 0.002f).ToArray());
+
+            float[] y = null, x = null;
+            Assert.Equal(1000, alg.DesSignals[0].ReadSerialDataFromBuffer(0, 0, 1000, ref y, ref x, false));
+            Assert.All(y, v => Assert.Equal(2.0, v, 2));
         }
 
         // 10·sin 2π·0.25t at 100 Hz, its channel chosen in AlarmWindow (CreateAlarmAlgorithm, LinkSignal) and the
