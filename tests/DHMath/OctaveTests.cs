@@ -35,5 +35,21 @@ namespace Tests.DHMathTests
             Assert.Equal(-19.1, 20 * Math.Log10(o[0]), 1);
             Assert.Equal(Math.Sqrt(2), o[12], 3);  // 线性总值不计权
         }
+
+        [Fact]
+        public void AWeightingOnSixthOctaveHasNoTableAndLeavesTheBandsAsTheyAre()
+        {
+            Octave oct = new Octave();
+            oct.SetWinType(WIN_TYPE.WIN_TYPE_RECTANGLE);
+            // 1/6倍频程 891 Hz ~ 1.12 kHz, 中心 1 kHz 为第60段
+            oct.SetOctaveParam(OCTAVE_TYPE.TYPE_SIXTH_OCTAVE, WEIGHT_TYPE.WEIGHT_TYPE_A, 62, 58);
+            float[] spec = new float[1024];
+            spec[100] = 1;  // 10 Hz/线: 1 kHz
+            float[] o = new float[oct.GetFreqCount()];
+            oct.GetOctaveDataFromFFT(spec, 4000, 10, o);
+            Assert.Equal(7, o.Length);
+            Assert.Equal(1.0, o[2], 3);
+            Assert.Equal(1.0, o[5], 3);  // 计权总值
+        }
     }
 }
