@@ -225,7 +225,7 @@ namespace TallaVio
         /// <summary>
         /// Labels are spaced every DrawingUnit along the axis. For example, length 200 gives 200 /
         /// 50 = 4 segments and a step of (max - min) / 4, producing 5 labels at 0, 50, 100, 150 and
-        /// 200. A length that is not a multiple of 50 gets one extra label past the end.
+        /// 200. A length that is not a multiple of 50 ends with the last whole step, short of the end.
         /// </summary>
         private Dictionary<Point3D, string> CreateTexts(double m_min, double m_max, double length, Func<double, Point3D> adjust)
         {
@@ -233,7 +233,7 @@ namespace TallaVio
             var parts = DrawingUnit;
             var partsLength = length / parts;
             var unit = (m_max - m_min) / partsLength;
-            for (int i = 0; i < partsLength + 1; i++)
+            for (int i = 0; i <= partsLength; i++)
             {
                 var text = string.Format("{0:N3}", m_min + i * unit);
                 var point = adjust(parts * i);
