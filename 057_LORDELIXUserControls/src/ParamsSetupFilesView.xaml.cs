@@ -314,6 +314,7 @@ namespace LORDELIX.UserControls
             // and the list view shows the new name.
             files.RemoveAt(index);
             files.Insert(index, renamedInfo);
+            SelectedFile = renamedInfo;
         }
 
         private void MenuFileType_Click(object sender, RoutedEventArgs e)
