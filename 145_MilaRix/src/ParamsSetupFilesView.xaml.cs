@@ -280,6 +280,7 @@ namespace MilaRix
 
                     dd.RemoveAt(index);
                     dd.Insert(index, agvResultEx);
+                    SelectedFile = agvResultEx;
                 }
                 else
                 {
@@ -470,6 +471,8 @@ namespace MilaRix
                         wpFiles.Children.RemoveAt(index);
                         // Cleared because its tile has just been removed.
                         SelectRadioButton = null;
+                        SelectedFile = null;
+                        EnableButton(false, Names);
                         if (dd.Count > 0)
                             dd.RemoveAt(index);
                     }
