@@ -248,6 +248,7 @@ namespace MilaRix
                     lvFiles.SelectionChanged -= lvFiles_SelectionChanged;
                     ls.RemoveAt(index);
                     ls.Insert(index, info);
+                    this.SelectedFile = info;
                     lvFiles.SelectionChanged += lvFiles_SelectionChanged;
                     rd.Tag = info;
                     this.SelectRadioButton = rd; 
