@@ -41,6 +41,14 @@ namespace Tests.DHComputeTests
         }
 
         [Fact]
+        public void Power_BracketedBaseOrExponent_WithVariables()
+        {
+            Assert.Equal(8f, Calc("'A:1'^(1+'A:1')", 2f));
+            Assert.Equal(9f, Calc("('A:1'+1)^2", 2f));
+            Assert.Equal(4f, Calc("('A:1'^'A:1')", 2f));
+        }
+
+        [Fact]
         public void InfiniteOrNaN_StoredAsZero()
         {
             Assert.Equal(0f, Calc("1/'A:1'", 0f));
