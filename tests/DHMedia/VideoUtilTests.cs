@@ -27,6 +27,23 @@ namespace Tests.DHMediaTests
         }
 
         [Fact]
+        public void CaptureLeavesNoWriterWhenTheCodecIsMissing()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".avi");
+            int maxFrames = 7;
+            AviWriter writer;
+            try
+            {
+                Assert.False(VideoUtil.Capture(true, path, "xvid", 12, 64, 48, out writer, ref maxFrames));
+                Assert.Null(writer);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void SaveFrameDisposesFrameWhenNotWriteable()
         {
             Bitmap bmp = new Bitmap(2, 2);
