@@ -660,6 +660,8 @@ namespace ViewControl
                 float left = (m_BackGround.Width - size.Width) / 2;
                 m_Graphics.DrawString(m_sDigitalString, m_Font, m_ValueBrush,
                     m_BackGround.X + left, m_BackGround.Y + top);
+                if (m_Font != m_ColorStyle.FontTitle)
+                    m_Font.Dispose();
                 return;
             }
 
@@ -733,11 +735,15 @@ namespace ViewControl
             // starting font is not carried over.
             while (isBigFont)
             {
-                newFont = new Font(newFont.FontFamily, newFont.Size + 1);
+                Font nextFont = new Font(newFont.FontFamily, newFont.Size + 1);
+                newFont.Dispose();
+                newFont = nextFont;
                 isBigFont = IsRightFont(g, newFont, drawString, rect, topBottomMin, leftRightMin);
             }
 
-            return new Font(newFont.FontFamily, newFont.Size - 1);
+            Font resultFont = new Font(newFont.FontFamily, newFont.Size - 1);
+            newFont.Dispose();
+            return resultFont;
         }
 
 
