@@ -536,37 +536,36 @@ namespace Display
             if (nDataCount > nTotalDataCount)
             {
                 // The window is already wider than the target width, so the result is cut to
-                // exactly nTotalDataCount points: the first nAddSize old points are dropped and
-                // the next nRearCount are kept. For example, with 1200 old points, a width of 1000
-                // and 100 new ones, old points 100 to 999 fill slots 0 to 899 and the new points
-                // fill 900 to 999. Old points beyond index 999 are discarded.
+                // exactly nTotalDataCount points: the newest nRearCount old points are kept. For
+                // example, with 1200 old points, a width of 1000 and 100 new ones, old points 300
+                // to 1199 fill slots 0 to 899 and the new points fill 900 to 999.
                 nRearCount = nTotalDataCount - nAddSize;
                 aXTempData = new float[nTotalDataCount];
                 aYTempData = new float[nTotalDataCount];
                 aZTempData = new float[nTotalDataCount];
 
-                System.Buffer.BlockCopy(m_aXLineCoordData, nAddSize * sizeof(float),
+                System.Buffer.BlockCopy(m_aXLineCoordData, (nDataCount - nRearCount) * sizeof(float),
                     aXTempData, 0, nRearCount * sizeof(float));
                 System.Buffer.BlockCopy(xdata, 0, aXTempData, nRearCount * sizeof(float), nAddSize * sizeof(float));
                 m_aXLineCoordData = aXTempData;
 
-                System.Buffer.BlockCopy(m_aYLineCoordData, nAddSize * sizeof(float),
+                System.Buffer.BlockCopy(m_aYLineCoordData, (nDataCount - nRearCount) * sizeof(float),
                     aYTempData, 0, nRearCount * sizeof(float));
                 System.Buffer.BlockCopy(ydata, 0, aYTempData, nRearCount * sizeof(float), nAddSize * sizeof(float));
                 m_aYLineCoordData = aYTempData;
 
-                System.Buffer.BlockCopy(m_aZLineCoordData, nAddSize * sizeof(float),
+                System.Buffer.BlockCopy(m_aZLineCoordData, (nDataCount - nRearCount) * sizeof(float),
                     aZTempData, 0, nRearCount * sizeof(float));
                 System.Buffer.BlockCopy(zdata, 0, aZTempData, nRearCount * sizeof(float), nAddSize * sizeof(float));
                 m_aZLineCoordData = aZTempData;
 
                 // Time data is shifted only when new time values are supplied. Otherwise
-                // m_aTimeData keeps its old layout while X, Y and Z move. The copy also assumes
-                // m_aTimeData holds at least nAddSize + nRearCount values.
+                // m_aTimeData keeps its old layout while X, Y and Z move. The copy takes its newest
+                // nRearCount values, so m_aTimeData must hold at least that many.
                 if (aTimeData != null)
                 {
                     aTimeTempData = new float[nTotalDataCount];
-                    System.Buffer.BlockCopy(m_aTimeData, nAddSize * sizeof(float),
+                    System.Buffer.BlockCopy(m_aTimeData, (m_aTimeData.Length - nRearCount) * sizeof(float),
                         aTimeTempData, 0, nRearCount * sizeof(float));
                     System.Buffer.BlockCopy(aTimeData, 0, aTimeTempData, nRearCount * sizeof(float), nAddSize * sizeof(float));
                     m_aTimeData = aTimeTempData;
