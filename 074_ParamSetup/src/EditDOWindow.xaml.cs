@@ -20,8 +20,8 @@ namespace ParamSetup
     public partial class EditDOWindow : Window, INotifyPropertyChanged
     {
         /// <summary>
-        /// Both events are raised only by the left/right buttons, for the channel being left,
-        /// before the dialog moves to the next channel.
+        /// Both events are raised only by the left/right buttons: RegisterEvent for the channel
+        /// being left and UnRegisterEvent for the channel moved to, before the dialog moves.
         /// </summary>
         public event Action<WPFParam> UnRegisterEvent;
         public event Action<WPFParam> RegisterEvent;
