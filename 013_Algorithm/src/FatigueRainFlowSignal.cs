@@ -244,7 +244,7 @@ namespace Algorithm
             // The x edges span only the amplitude range and follow the amplitude column of each
             // cell from iStart on.
             lstXData = new float[nCount + 1];
-            this.GetCellEdges(fCurrentMageMin, fCurrentMageMax, Attri.m_FatigueParam.m_RangeNum, iStart, nCount, false, lstXData);
+            GetCellEdges(fCurrentMageMin, fCurrentMageMax, Attri.m_FatigueParam.m_RangeNum, Attri.m_FatigueParam.m_RangeNum, iStart, nCount, false, lstXData);
             
             return nCount;
         }
@@ -290,8 +290,8 @@ namespace Algorithm
 
             lstXData = new float[nCount + 1];
             lstYData = new float[nCount + 1];
-            this.GetCellEdges(fCurrentMageMin, fCurrentMageMax, Attri.m_FatigueParam.m_RangeNum, iStart, nCount, false, lstXData);
-            this.GetCellEdges(fCurrentAveMin, fCurrentAveMax, Attri.m_FatigueParam.m_RangeNum, iStart, nCount, true, lstYData);
+            GetCellEdges(fCurrentMageMin, fCurrentMageMax, Attri.m_FatigueParam.m_RangeNum, Attri.m_FatigueParam.m_RangeNum, iStart, nCount, false, lstXData);
+            GetCellEdges(fCurrentAveMin, fCurrentAveMax, Attri.m_FatigueParam.m_RangeNum, Attri.m_FatigueParam.m_RangeNum, iStart, nCount, true, lstYData);
 
             return nCount;
         }
@@ -307,38 +307,6 @@ namespace Algorithm
             maxMage = pAutoScaleHelper.m_MaxMage;
             minAve = pAutoScaleHelper.m_MinAve;
             maxAve = pAutoScaleHelper.m_MaxAve;
-        }
-
-        /// <summary>
-        /// Fills nCount + 1 edges for the cells from iStart: the lower edge of each cell's column
-        /// (or row when bByRow), then the upper edge of the last cell.
-        /// </summary>
-        private void GetCellEdges(float fltMin, float fltMax, int nBins, int iStart, int nCount, bool bByRow, float[] pData)
-        {
-            if (nBins <= 0 || Math.Abs(fltMin - fltMax) < 0.0000000001)
-            {
-                return;
-            }
-
-            if (fltMax < fltMin)
-            {
-                float tmp = fltMin;
-                fltMin = fltMax;
-                fltMax = tmp;
-            }
-
-            double dbx = (fltMax - fltMin) / nBins;
-            for (int i = 0; i <= nCount; i++)
-            {
-                bool bUpper = (i == nCount && nCount > 0);
-                int k = bUpper ? iStart + i - 1 : iStart + i;
-                int bin = bByRow ? k / nBins : k % nBins;
-                if (bUpper)
-                {
-                    bin++;
-                }
-                pData[i] = (float)(fltMin + bin * dbx);
-            }
         }
 
         public void GetXData(float fltMin, float fltMax, int nBins, int iStart, int nCount, float[] pXData)

@@ -467,6 +467,37 @@ namespace Algorithm
         }
 
         /// <summary>
+        /// Fills nCount + 1 edges for the cells from iStart of a matrix stored nRowLength cells a
+        /// row: the lower edge of each cell's column (or row when bByRow), then the upper edge of
+        /// the last cell.
+        /// </summary>
+        protected static void GetCellEdges(float fltMin, float fltMax, int nBins, int nRowLength, int iStart, int nCount, bool bByRow, float[] pData)
+        {
+            if (nBins <= 0 || nRowLength <= 0 || Math.Abs(fltMin - fltMax) < 1e-10)
+            {
+                return;
+            }
+            if (fltMax < fltMin)
+            {
+                float fltTemp = fltMin;
+                fltMin = fltMax;
+                fltMax = fltTemp;
+            }
+            double dltRes = (fltMax - fltMin) / nBins;
+            for (int i = 0; i <= nCount; i++)
+            {
+                bool bUpper = (i == nCount && nCount > 0);
+                int k = bUpper ? iStart + i - 1 : iStart + i;
+                int bin = bByRow ? k / nRowLength : k % nRowLength;
+                if (bUpper)
+                {
+                    bin++;
+                }
+                pData[i] = (float)(fltMin + bin * dltRes);
+            }
+        }
+
+        /// <summary>
         /// 根据信号类型，获取所有源信号。
         /// </summary>
         /// <param name="signalTypes"></param>
