@@ -259,22 +259,19 @@ namespace DORVAREN.Demarcate
                 if (!exportFailed)
                 {
                     MessageBox.Show(ObdeVio.MultiLanguage.GetText(50352));
-                }
 
-                string bak_dir = ObdeVio.Utility.ImportsDir;
-                bak_dir = bak_dir.Replace("/", "\\");
-                
-                if (!bak_dir.EndsWith("\\"))
-                {
-                    bak_dir += "\\";
-                }
+                    string bak_dir = ObdeVio.Utility.ImportsDir;
+                    bak_dir = bak_dir.Replace("/", "\\");
+                    
+                    if (!bak_dir.EndsWith("\\"))
+                    {
+                        bak_dir += "\\";
+                    }
 
-                // The archive name uses the month, day, 12-hour hour and one minute digit; for
-                // 14:37 on 5 March it is "0305023.xml". Two exports with the same name make
-                // File.Copy throw, because overwrite is false, and the result file is then kept.
-                bak_dir = bak_dir + "demarcate\\" + System.DateTime.Now.ToString("MMddhhm") + ".xml";
-                if (!exportFailed)
-                {
+                    // The archive name uses the month, day, 12-hour hour and one minute digit; for
+                    // 14:37 on 5 March it is "0305023.xml". Two exports with the same name make
+                    // File.Copy throw, because overwrite is false, and the result file is then kept.
+                    bak_dir = bak_dir + "demarcate\\" + System.DateTime.Now.ToString("MMddhhm") + ".xml";
                     File.Copy(DemarcateCfgFile.CalibrationResult, bak_dir, false);
                     File.Delete(DemarcateCfgFile.CalibrationResult);
                 }

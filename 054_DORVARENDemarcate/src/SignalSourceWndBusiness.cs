@@ -345,14 +345,14 @@ namespace DORVAREN.Demarcate
                             return false;
                         }
 
-                        if (lstStrPorts.Contains(MutePortCombobox.Items[MutePortCombobox.SelectedIndex].ToString()))
+                        string strMute = MutePortCombobox.Items[MutePortCombobox.SelectedIndex].ToString();
+                        if (lstStrPorts.Contains(strMute))
                         {
                             MessageBox.Show(MultiLanguage.GetText(35446),
                                 MultiLanguage.GetText(35348), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             return false;
                         }
 
-                        string strMute = MutePortCombobox.Items[MutePortCombobox.SelectedIndex].ToString();
                         // Stored zero-based, matching how InitForm adds 1 when it shows "COMn".
                         nMute = strMute.Substring(3).ToInt32(0) - 1;
                     }

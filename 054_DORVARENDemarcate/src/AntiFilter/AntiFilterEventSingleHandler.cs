@@ -103,8 +103,8 @@ namespace DORVAREN.Demarcate.AntiFilter
 
             // Only the current channel's data drives the sequence; other channels' callbacks
             // return early.
-            if (_mCurrentChnIndex >= SelectedChannel.Count || SelectedChannel[_mCurrentChnIndex].m_nMachineID != e.datachangesignal.GetMachineID()
-                || SelectedChannel[_mCurrentChnIndex].m_nMacChnID != e.datachangesignal.GetMacChnID())
+            if (_mCurrentChnIndex >= SelectedChannel.Count || SelectedChannel[_mCurrentChnIndex].m_nMachineID != machineId
+                || SelectedChannel[_mCurrentChnIndex].m_nMacChnID != chnId)
             {
                 return;
             }

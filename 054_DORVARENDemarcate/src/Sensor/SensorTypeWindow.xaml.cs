@@ -26,8 +26,8 @@ namespace DORVAREN.Demarcate.Sensor
         public const string XML_SHOCKAMPLITUDEPARAM = "ShockAmplitudeParam";
 
         /// <summary>
-        /// This can be replaced by a filtered subset during search. Delete then acts on
-        /// whatever list is shown at the time.
+        /// This can be replaced by a filtered subset during search. Delete picks rows from it
+        /// and removes them from m_AllSensors.
         /// </summary>
         private List<MainSensorParam> Sensors;
         private List<MainSensorParam> m_AllSensors;
@@ -96,8 +96,8 @@ namespace DORVAREN.Demarcate.Sensor
         }
 
         /// <summary>
-        /// Nothing is removed until the user confirms. Removal is by reference against the shown
-        /// list, and the result is written straight to the file.
+        /// Nothing is removed until the user confirms. Rows picked from the shown list are removed
+        /// by reference from m_AllSensors, and the result is written straight to the file.
         /// </summary>
         private void btnSensorTypeDelete_Click(object sender, RoutedEventArgs e)
         {
@@ -116,10 +116,7 @@ namespace DORVAREN.Demarcate.Sensor
 
             if (!WpfUtil.WinMsgBox(37956)) return;
             for (int i = 0; i < m_SelectedSensors.Count; i++)
-            {
-                this.Sensors.Remove(m_SelectedSensors[i]);
                 this.m_AllSensors.Remove(m_SelectedSensors[i]);
-            }
             this.SaveSensorsToXML();
             this.Init();
         }

@@ -633,18 +633,11 @@ namespace DORVAREN.Demarcate.SensorCalibration
             dataRow.Cells[4].Value = string.Format(format, sensi);
             m_CurrentError = 0;
             //重令启动，读取待用标定数据
+            CalibrationResult calibResult = null;
             if (ExtendParameter.UseLastData)
             {
-                CalibrationResult calibResult = GetBaseCalibrationResult();
-                if (calibResult == null)
-                {
-                    if (m_FirstDemarcate)
-                    {
-                        m_baseSensi = 0;
-                        m_baseRealCoief = 0;
-                    }
-                }
-                else
+                calibResult = GetBaseCalibrationResult();
+                if (calibResult != null)
                 {
                     m_baseSensi = calibResult.Sensi;
                     m_baseRealCoief = calibResult.RealCoief; 
@@ -654,7 +647,7 @@ namespace DORVAREN.Demarcate.SensorCalibration
 
             // The first point of a fresh run becomes the base whose deviation is 0, unless
             // UseLastData loads a base from the saved results.
-            if (m_FirstDemarcate && (!ExtendParameter.UseLastData || m_baseSensi == 0))
+            if (m_FirstDemarcate && (calibResult == null || m_baseSensi == 0))
             {
                dataRow.Cells[5].Value = 0;
                m_baseSensi = sensi;

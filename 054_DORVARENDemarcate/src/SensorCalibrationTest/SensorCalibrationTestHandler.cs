@@ -275,16 +275,16 @@ namespace DORVAREN.Demarcate.SensorCalibrationTest
                     }
                     // When both channels peak at the same sample index (other than 0), the run is
                     // aborted with a message and the source is stopped.
-                    if (m == availableSignals.Count - 1 && m_nCalMax == m_nMax && m_nMax != 0 && !m_bIsCheckDirection)
-                    {
-                        System.Windows.MessageBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(50349)));
-                        SwitchSignalSourceByType(1, 280);   //停止信号源!
-                        OnDemarcated(EventArgs.Empty);
-                        Reset();            //算法清除!
-                        return;
-                    }
                     if (m == availableSignals.Count - 1)
                     {
+                        if (m_nCalMax == m_nMax && m_nMax != 0 && !m_bIsCheckDirection)
+                        {
+                            System.Windows.MessageBox.Show(string.Format(ObdeVio.MultiLanguage.GetText(50349)));
+                            SwitchSignalSourceByType(1, 280);   //停止信号源!
+                            OnDemarcated(EventArgs.Empty);
+                            Reset();            //算法清除!
+                            return;
+                        }
                         m_bIsCheckDirection = true;
                     }
                     // The mean-square value of each channel window is what later feeds the

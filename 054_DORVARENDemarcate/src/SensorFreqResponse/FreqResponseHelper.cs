@@ -391,8 +391,8 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
                 string curVol = m_Template[0].SensorStandards[0].Amp.ToString();
                 int startIndex = 0;
                 // Runs of equal amplitude text are merged. For amplitudes 10, 10, 20: at row 2 the
-                // span 0..1 is merged, and since row 2 is also last, the span 2..2 (the last row)
-                // is added.
+                // span 0..1 is merged, and since row 2 is also last, the one-row span 2..2 is
+                // passed and ignored.
                 for (int i = 0; i < DataGrid.Rows.Count; i++)
                 {
                     string rowStr = DataGrid.Rows[i].Cells[COL_INPUT_MAG].Value.ToString();
@@ -404,7 +404,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
                     }
                     if (i == DataGrid.Rows.Count - 1)
                     {
-                        DataGrid.AddMergeColumn(COL_INPUT_MAG, startIndex, DataGrid.Rows.Count - 1);
+                        DataGrid.AddMergeColumn(COL_INPUT_MAG, startIndex, i);
                     }
                 }
             }

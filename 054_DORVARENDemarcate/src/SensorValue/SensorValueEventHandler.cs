@@ -206,20 +206,19 @@ namespace DORVAREN.Demarcate.SensorValue
             if (m_decmarcateStatus == null)
             {
                 m_fixedIndex = 0;
-                m_inputVoltage = ExtendParameter.BaseVoltage;
 
                 bChanged = true;
             }
             else if (m_fixedIndex < Template.Count - 1 && m_decmarcateStatus.Completed && m_switchStandard)
             {
                 m_fixedIndex++;
-                m_inputVoltage = ExtendParameter.BaseVoltage;
                 m_prepIndex = -1;
                 bChanged = true;
             }
 
             if (bChanged)
             {
+                m_inputVoltage = ExtendParameter.BaseVoltage;
                 MeasureRange<int, float> item = Template[m_fixedIndex];
                 m_decmarcateStatus = new SensorCalibrateStatus(item);
 

@@ -477,14 +477,8 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                 // An unchanged lead value returns before hardware setup, so pressing Enter and
                 // then leaving the box writes the value only once.
                 List<Channel.HardChannel> listChannels = DemarcateEnv.Instance.UsefullChannels();
-                if (listChannels.Count < 1)
-                {
-                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
-                    DemarcateEnv.Instance.SysMainController.HideTip();
-                    return;
-                }
-                string lead = DemarcateEnv.Instance.GetParamValue(listChannels[0], DORVARENHardwareParameter.BRIDGE_LEAD_RESISTANCE);
-                if (lead == txtLead.Text)
+                if (listChannels.Count < 1
+                    || DemarcateEnv.Instance.GetParamValue(listChannels[0], DORVARENHardwareParameter.BRIDGE_LEAD_RESISTANCE) == txtLead.Text)
                 {
                     DemarcateEnv.Instance.SysMainController.ForceScopeSample();
                     DemarcateEnv.Instance.SysMainController.HideTip();

@@ -478,7 +478,6 @@ namespace DORVAREN.Demarcate.StrainValue
         private int m_scopeIndex = -1;
         
         int _completedBatch = 0;//批测试次数
-        int m_completedChnCount = 0;
         private List<string> m_completedSignals = new List<string>();
 
         public override void OnSignalDataChanged(object sender, DataChangedEventArgs e)
@@ -499,7 +498,7 @@ namespace DORVAREN.Demarcate.StrainValue
             //m_scopeIndex = -1可以视做任意量程的末尾
             if (m_decmarcateStatus == null ||
                 (m_decmarcateStatus.Completed &&
-                    m_completedChnCount == m_selectedSignals.Count))
+                    m_completedSignals.Count == m_selectedSignals.Count))
             {
                 // After the last range a batch is counted; either a new batch starts from range
                 // -1, which the increment below makes 0, or the run ends.
@@ -514,7 +513,6 @@ namespace DORVAREN.Demarcate.StrainValue
 
                         ClearGrid();
                         m_scopeIndex = -1;
-                        m_completedChnCount = 0;
                     }
                     else
                     {
@@ -528,7 +526,6 @@ namespace DORVAREN.Demarcate.StrainValue
                 m_scopeIndex++;
                 MeasureRange<StrainRangeValue, int> range = Template[m_scopeIndex];
                 m_decmarcateStatus = new StrainValueDecmarcateStatus(range, ExtendTemplate.AllowReverse);
-                m_completedChnCount = 0;
                 m_completedSignals.Clear();
                 SwitchChannelMeasureScope(m_decmarcateStatus.Scope);
 
@@ -544,14 +541,13 @@ namespace DORVAREN.Demarcate.StrainValue
         
             // The next standard point in the same range is loaded only once every selected signal
             // has recorded the current one.
-            if (m_completedChnCount == m_selectedSignals.Count &&
+            if (m_completedSignals.Count == m_selectedSignals.Count &&
                 !m_decmarcateStatus.Completed)
             {
                 DemarcatingStandardValue = m_decmarcateStatus.ReadStandard();
                 IsNegative = m_decmarcateStatus.IsNegative;
                 MarkDecmarcating(machineId, channelId);
                 SwitchStrainSourceValue(machineId, channelId, DemarcatingStandardValue);
-                m_completedChnCount = 0;
                 m_completedSignals.Clear();
             }
             #endregion
@@ -632,11 +628,10 @@ namespace DORVAREN.Demarcate.StrainValue
 
                     double dbDHValue = CalVir(buffer);
                     FillGrid(e, buffer.AverageValue, dbDHValue);
-                    // Counts this signal as done for the current standard; the counter is compared
-                    // to m_selectedSignals.Count.
+                    // Marks this signal as done for the current standard; the list's count is
+                    // compared to m_selectedSignals.Count.
                     if (!m_completedSignals.Contains(serNum))
                         m_completedSignals.Add(serNum);
-                    m_completedChnCount = m_completedSignals.Count;
                 }
                 
             #endregion            

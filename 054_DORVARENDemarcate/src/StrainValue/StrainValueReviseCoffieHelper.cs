@@ -335,7 +335,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     writeBuf.Add(readValue);
                 }
             }
-            // The device is written only if at least one row was selected.
+            // The device is written only if at least one selected row has a value.
             if (writeBuf.Count > 0)
             {
                 DemarcateEnv.Instance.HardWare.ChangeAcqFullCoief(writeBuf);

@@ -205,19 +205,15 @@ namespace DORVAREN.Demarcate.StrainValueStability
 
                 float diffValue = measureValue1 - measureValue2;
 
-                if (m_intervalIndex == 0)
-                {
-                    // The first interval's difference is the baseline; later intervals are
-                    // measured against it.
-                    m_fistBatchDiff = diffValue;
-                }
-                else
+                // The first interval's difference, read back from the channel's first row, is the
+                // baseline that later intervals are measured against.
+                if (m_intervalIndex != 0)
                 {
                     DataGridViewRow baseRow = DataGrid.Rows[m_completedChnCount * m_StabilityIntervals.Count];
-                    m_fistBatchDiff = Convert.ToSingle((string)baseRow.Cells[2].Value) - Convert.ToSingle((string)baseRow.Cells[3].Value);
+                    float firstBatchDiff = Convert.ToSingle((string)baseRow.Cells[2].Value) - Convert.ToSingle((string)baseRow.Cells[3].Value);
                     // Relative drift in percent; for example, a baseline of 1000 and a difference
                     // of 1002 give 0.2. A zero baseline gives infinity or NaN.
-                    float errorValue = (diffValue - m_fistBatchDiff) / m_fistBatchDiff * 100;
+                    float errorValue = (diffValue - firstBatchDiff) / firstBatchDiff * 100;
                     row.Cells[4].Value = string.Format("{0:F"+ErrorPrecision+"}",errorValue);
 
                     float dPrecision = 0;
@@ -311,10 +307,6 @@ namespace DORVAREN.Demarcate.StrainValueStability
         /// 施加的标准应变值
         /// </summary>
         private int m_currentStandard;
-        /// <summary>
-        /// 第一批次的差值
-        /// </summary>
-        private float m_fistBatchDiff;
 
         private StabilityStatus m_stabilityStatus;
     }

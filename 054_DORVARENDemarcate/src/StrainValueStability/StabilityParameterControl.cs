@@ -387,13 +387,7 @@ namespace DORVAREN.Demarcate.StrainValueStability
             else if (sender.Equals(txtLead))  //引线电阻异常，会自动默认为0.3，就会导致在valuebox_1 keydown里调用引起死循环,因此需检查，当前值与之前是否相等
             {
                 List<HardChannel> channels = DemarcateEnv.Instance.UsefullChannels();
-                if (channels.Count < 1)
-                {
-                    DemarcateEnv.Instance.SysMainController.ForceScopeSample();
-                    return;
-                }
-                string text = DemarcateEnv.Instance.GetParamValue(channels[0], 30);
-                if (text == txtLead.Text)
+                if (channels.Count < 1 || DemarcateEnv.Instance.GetParamValue(channels[0], 30) == txtLead.Text)
                 {
                     DemarcateEnv.Instance.SysMainController.ForceScopeSample();
                     return;
