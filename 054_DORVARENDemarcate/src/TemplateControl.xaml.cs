@@ -192,12 +192,8 @@ namespace DORVAREN.Demarcate
             m_demarcateTemplate = DemarcateItemFactory.CreateDemarcateGrid(item);
             m_demarcateTemplate.Decmarcated += new EventHandler(OnDecmarcateCompleted);
             m_demarcateTemplate.DemarcatePaused += new EventHandler(OnDemarcatePaused);
-            // Scope and channels must be set before InitializeTemplate because the template reads
-            // them while building its grid.
-            m_demarcateTemplate.DemarcateScope = m_eScope;
-
-            m_demarcateTemplate.SelectedChannel = m_selectedChannel;
-            m_demarcateTemplate.InitializeTemplate();
+            // Sets scope and channels before the template builds its grid.
+            InitializeTemplate();
             m_templateName = m_demarcateTemplate.TemplateName;
             ADemarcateParameterControl control = this.parameterControlContainer.Child as ADemarcateParameterControl;
             if (control != null)

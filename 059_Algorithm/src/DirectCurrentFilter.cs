@@ -555,10 +555,9 @@ namespace  Algorithm
 
 			IIRconv(pTemporaryB, pTemporaryA);
 			GetFreqrespone(m_nOrder);
-			// Clearing the delay state forces the next block to start from zero state sized to the
+			// Reset clears the delay state, so the next block starts from zero state sized to the
 			// new order.
-			m_pFilterTemp = null;
-			m_bFirstInput1 = true;
+			Reset();
 		}
 
         /// <summary>

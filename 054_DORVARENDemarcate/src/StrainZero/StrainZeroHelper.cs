@@ -360,7 +360,7 @@ namespace DORVAREN.Demarcate.StrainZero
                     ranges = new List<MeasureRange<int, int>>();
                     MeasureRange<int, int> mr = new MeasureRange<int, int>();
                     mr.Scope = 0;
-                    mr.Standards = new List<int>(this.ExcursionIntervals);
+                    mr.Standards = this.ExcursionIntervals;
                     ranges.Add(mr);
                 }
                 sezaProvider.SetParam(this.DataGrid, param.IsSTExport, ranges);

@@ -81,8 +81,7 @@ namespace DORVAREN.Demarcate.StrainZero
             #endregion
 
             #region 量程修改
-            // This is a detached box used only to carry the range text into ModifyParameter.
-            TextBox tb = new TextBox();
+            string scope = cbScope.Text;
             // 全桥量程除4为基准量程
 
             if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeFull)
@@ -91,13 +90,9 @@ namespace DORVAREN.Demarcate.StrainZero
                 // displayed value is divided back before it is sent. Integer division truncates:
                 // 4000 gives 1000, and 4002 also gives 1000.
                 int instance = Convert.ToInt32(cbScope.Text) / 4;
-                tb.Text = instance.ToString();
+                scope = instance.ToString();
             }
-            else
-            {
-                tb.Text = cbScope.Text;
-            }
-            ModifyParameter(tb, 104, showParams);
+            ModifyParameter(scope, 104, showParams);
             #endregion
 
             ModifyParameter(cbUpperFreqs, 10, showParams);

@@ -61,8 +61,8 @@ namespace DORVAREN.Demarcate.VoltageValueError
 
             bool isBalanceWithSignal = CurrentDemarcateItem.UseAC &&
                 (SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Inside || SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Agilent);
-            // A new range starts when all standards are used and all channels have reported, or
-            // when the status is null.
+            // A new range starts when all standards are used and all channels have reported, when
+            // the status is null, or when a range left pending by a pause can be set up again.
             if (m_decmarcateStatus == null || m_scopeSetupPending && Status == DemarcateStatusEnum.Running ||
                 m_decmarcateStatus.Completed && m_completedChnCount == m_selectedSignals.Count)
             {
@@ -114,7 +114,8 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 m_completedChnCount = 0;
                 SwitchChannelMeasureScope(m_decmarcateStatus.Scope);
 
-                // A paused run keeps its new range but is not set up until it is running again.
+                // A paused run steps the index back and marks the range pending; once running, the
+                // status is rebuilt and the range switched again.
                 if (Status != DemarcateStatusEnum.Running)
                 {
                     m_scopeIndex--;
@@ -238,8 +239,8 @@ namespace DORVAREN.Demarcate.VoltageValueError
                             // Negative standards sit after the positive ones. Their index is
                             // offset by Standards.Count.
                             if (IsNegative) index += Template[i].Standards.Count;
-                            // Rebuilds the revision list when it is missing or shorter than the
-                            // standards, and otherwise keeps earlier values.
+                            // Rebuilds the revision list when it is missing or shorter than twice the
+                            // standards (a positive and a negative slot each), else keeps earlier values.
                             if (Template[i].RevisoryStandards == null ||
                                     Template[i].RevisoryStandards.Count < Template[i].Standards.Count * 2)
                             {
