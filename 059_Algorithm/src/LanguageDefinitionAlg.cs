@@ -479,14 +479,10 @@ namespace Algorithm
             }
 
             // When the spectrum runs out mid-band, the partial sum is still stored, and the
-            // remaining band slots are set to 0.
+            // remaining band slots stay 0.
             if (pos >= halfSampleCount && lower < CenterFreqLimit.Length)
             {
                 Lp[lower] = x;
-                for (; upper < Lp.Length; upper++)
-                {
-                    Lp[upper] = 0;
-                }
             }
 
             SPLWeighting(length, CWeightValue, ndnpos, nuppos, rsp, Lp, ref TotalSPL, ref BandTotalSPL);

@@ -30,12 +30,6 @@ namespace Algorithm
         /// </summary>
         public NewCable()
         {
-	        m_nMaxPos =-1;
-            // 32768 is a starting value for the previous two positions; the first comparison is
-            // made against it.
-            m_nbefpos = 32768;
-            m_nbefbefpos = 32768;
-	        m_nCycleNum = 20;
         }
 
         /// <summary>
@@ -90,6 +84,8 @@ namespace Algorithm
 
             //计算基频率对应点
             m_nMaxPos = -1;
+            // 32768 is a starting value for the previous two positions; the first comparison is
+            // made against it.
             m_nbefpos = 32768;
             m_nbefbefpos = 32768;
             m_nCycleNum = 20;

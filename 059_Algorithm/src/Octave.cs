@@ -346,8 +346,6 @@ namespace Algorithm
 
             nCount = m_nFreqCount - 2;
             m_dbCoef = new double[nCount];
-            for (i = 0; i < nCount; i++)
-                m_dbCoef[i] = 0;
 
             // Coefficients default to 0 dB. Weight types without a table here, including combined and
             // every non-1/3 finer octave, keep that default.

@@ -257,14 +257,14 @@ namespace Algorithm
 
             // Corrected angles are in degrees and converted to radians only inside the cosines.
             double dAngle = RSResult.Angle - Delt * 180 / Math.PI;
-            double angle1 = 45 - (RSResult.Angle + DeltMin * 180 / Math.PI);
             double angle2 = 90 - (RSResult.Angle + DeltMax * 180 / Math.PI);
             RSResult.Angle = (float)dAngle;
 
-            float l = RSData.A - RSData.B * (float)CalcCos(2 * dAngle * Math.PI / 180);
+            float cos2Angle = (float)CalcCos(2 * dAngle * Math.PI / 180);
+            float l = RSData.A - RSData.B * cos2Angle;
             float m = RSData.A + RSData.B * (float)CalcCos(2 * angle2 * Math.PI / 180);
             float n = RSData.A - RSData.B * (float)Math.Cos(2 * angle2 * Math.PI / 180);
-            float k = RSData.A + RSData.B * (float)CalcCos(2 * dAngle * Math.PI / 180);
+            float k = RSData.A + RSData.B * cos2Angle;
             float h = RSData.B + RSData.A;
             float i = RSData.B - RSData.A;
             // Principal stresses come from solving two linear equations by Cramer's rule; td is

@@ -165,21 +165,19 @@ namespace Algorithm
             int nDataCount = 0;
             float[] fReData = null;
 
-            // The filter runs on a copy of the caller's array, and only when the rates differ.
-            if (m_fSampleFreq != m_fReSampleFreq)
-            {
-                fData = (float[])fData.Clone();
-                this.filter(m_pFilterCoef, fData, fData.Length, m_nFilterLen);
-            }
-
-            // When the target rate is higher than the source rate, no branch fills fReData and
-            // null is returned.
             if (m_fSampleFreq == m_fReSampleFreq)
             {
                 // 如果频率相同直接退回
                 return fData;
             }
-            else if (m_fSampleFreq > m_fReSampleFreq)
+
+            // The filter runs on a copy of the caller's array.
+            fData = (float[])fData.Clone();
+            this.filter(m_pFilterCoef, fData, fData.Length, m_nFilterLen);
+
+            // When the target rate is higher than the source rate, no branch fills fReData and
+            // null is returned.
+            if (m_fSampleFreq > m_fReSampleFreq)
             {
                 // 降采样到m_fRate,fRate为大于0的正整数
                 nDataCount = (int)(fData.Length / m_fRate);

@@ -187,7 +187,8 @@ namespace DHCompute
                 // When the next token is "^", "Math.Pow(" is inserted just before the text this
                 // token added, so that only this token becomes the base. For a variable that text
                 // is its "S" name, not the raw token. For example, "A:1^2" becomes
-                // "Math.Pow(S1,2)".
+                // "Math.Pow(S1,2)". After a ")" the whole bracketed group, with any function name
+                // before it, becomes the base.
                 if (i + 1 < ea.m_expressstore.DataCount && ea.m_expressstore.GetValue(i + 1) == "^")
                 {
                     int j = strSym.Length;

@@ -18,8 +18,8 @@ namespace JalneTec.Wpf3D.Core
     {
         protected IFaceTask task;
         /// <summary>
-        /// Builds the highlight geometry; the Task property is used only for vertex lookups in
-        /// HoverFace.
+        /// Builds the highlight geometry; the Task property is used only for vertex lookups
+        /// (HoverFace, GetFaceByVertex).
         /// </summary>
         private IFaceTask faceTask;
         Mesh3DDomain meshDomain = new Mesh3DDomain();

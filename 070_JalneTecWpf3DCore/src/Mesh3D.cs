@@ -698,7 +698,6 @@ namespace JalneTec.Wpf3D.Core
                 }
                 if (va != null)
                 {
-                    newPoint = p.point3D;
                     if (MeshSourceDomain.PositionDict.ContainsKey(p.Id))
                     {
                         var sourcePoint = MeshSourceDomain.PositionDict[p.Id].point3D;

@@ -1761,10 +1761,6 @@ namespace JalneTec.Wpf3D.Core
                 {
                     ShowIndicated(mesh, ps);
                 }
-                else
-                {
-                    UnShowIndicated();
-                }
                 mesh.BeginAnimation(ps);
             }
         }

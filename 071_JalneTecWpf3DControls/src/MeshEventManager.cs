@@ -16,15 +16,13 @@ namespace JalneTec.Wpf3D.Controls
         /// </summary>
         public override void AddHandlers()
         {
+            // Removing before adding keeps exactly one subscription per viewport even if
+            // AddHandlers runs more than once.
+            RemoveHandlers();
             if (viewportManager != null && viewportManager.Viewports != null)
             {
                 foreach (MeshViewport3D viewport in viewportManager.Viewports)
                 {
-                    // Removing before adding keeps exactly one subscription per viewport even if
-                    // AddHandlers runs more than once.
-                    viewport.ObserverViewport.PreviewMouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonDown);
-                    viewport.ObserverViewport.PreviewMouseMove -= new System.Windows.Input.MouseEventHandler(vp_PreviewMouseMove);
-                    viewport.ObserverViewport.PreviewMouseLeftButtonUp -= new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonUp);
                     // Mouse-down, move and button-up are all attached here; RemoveHandlers
                     // detaches all three.
                     viewport.ObserverViewport.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(vp_PreviewMouseLeftButtonDown);

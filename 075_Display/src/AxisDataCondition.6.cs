@@ -271,18 +271,6 @@ namespace Display
         {
             bool bRealtimeExist = (m_ChatSignal != null) ? true : false;
 
-            if (m_lstNote.Count <= 0)
-            {
-                m_lstNote.Add(note);
-                if (bRealtimeExist)
-                {
-                    // Mirrors the insertion into the signal at the same index so both lists stay
-                    // aligned.
-                    m_ChatSignal.InsertNoteMark(0, note);
-                }
-                return;
-            }
-
             for (int i = 0; i < m_lstNote.Count; ++i)
             {
                 if (m_lstNote[i].m_NotePos > note.m_NotePos)

@@ -697,24 +697,10 @@ namespace Display
                 // 复制数据把新数
                 Array.Copy(data, nSourceOffset, m_aLinePelsData, nLeftLength, nNewDataCount);
             }
-            else if (m_aLinePelsData.Length > nMaxPelsCount)
-            {
-                // The buffer is longer than the window, for example after nMaxPelsCount has
-                // shrunk. A new array of exactly nMaxPelsCount is built. It takes the newest
-                // nLeftLength old points, then the new points. For example, with
-                // old 120, max 100 and new 10, old[30..119] goes to 0..89 and new goes to 90..99.
-                newAllPels = new Point[nMaxPelsCount];
-                // 可能中间step改变 导致m_nMaxPelsCount变小
-                int nLeftLength = nMaxPelsCount - nNewDataCount;
-                // 把旧的复制到新数组中去
-                Array.Copy(m_aLinePelsData, m_aLinePelsData.Length - nLeftLength, newAllPels, 0, nLeftLength);
-                // 复制数据把新数
-                Array.Copy(data, nSourceOffset, newAllPels, nLeftLength, nNewDataCount);
-                m_aLinePelsData = newAllPels;
-            }
             else
             {
-                // The buffer is still shorter than the window, so it grows toward nMaxPelsCount.
+                // The buffer is shorter than the window and grows toward nMaxPelsCount, or it is
+                // longer, for example after nMaxPelsCount has shrunk, and is cut down to it.
                 int nOldDataCount = m_aLinePelsData.Length;
 
                 // 头尾相连

@@ -87,7 +87,7 @@ namespace ViewControl
         /// </summary>
         public bool CalResultData()
         {
-            bool ret = true;
+            bool ret;
             try
             {
                 float[] keyPhaseData = m_KeyPhaseData.ReadData();
