@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 using Algorithm;
 using Display;
@@ -367,15 +368,15 @@ namespace ViewControl
 
         /// <summary>
         /// Empty arrays write no element, and a load then treats the missing element as an empty
-        /// array. Values use the current culture's float format, and ConvertToFloat parses with
+        /// array. Values use the invariant culture's float format, and ConvertToFloat parses with
         /// that same culture.
         /// </summary>
         private void SaveData(XmlElement node, string nodeName, float[] fltData)
         {
             StringBuilder builder = new StringBuilder();
-            for (int i = 0; i < fltData.Length; i++)
+            for (int i = 0; fltData != null && i < fltData.Length; i++)
             {
-                builder.Append(fltData[i]);
+                builder.Append(fltData[i].ToString(CultureInfo.InvariantCulture));
                 if (i != fltData.Length - 1)
                 {
                     builder.Append(',');
@@ -399,7 +400,7 @@ namespace ViewControl
             float[] datas = new float[value.Length];
             for (int i = 0; i < value.Length; i++)
             {
-                float.TryParse(value[i], out datas[i]);
+                float.TryParse(value[i], NumberStyles.Float, CultureInfo.InvariantCulture, out datas[i]);
             }
             value = null;
             return datas;
