@@ -23,7 +23,7 @@ namespace ViewControl
         /// Key code that this control reports to listeners as Keys.Delete. Listeners never see the
         /// raw code.
         /// </summary>
-        private const short DeleteCode = 47;
+        private const short DeleteCode = 46;
         protected const string m_StrFormat = "{0}\t";
 
         protected LoadExperimentParam m_LoadParam = null;
