@@ -360,8 +360,8 @@ namespace ViewControl
         }
         #region 保存与加载相关操作
         /// <summary>
-        /// Writes 15 value lines then 46 empty reserved lines; LoadLayOut reads them back by
-        /// position, so both must keep the same order and count.
+        /// Writes 15 value lines then 46 reserved lines, the first holding the timed count and the
+        /// rest empty; LoadLayOut reads them back by position, so both must keep the same order and count.
         /// </summary>
         public void SaveLayOut(StreamWriter sw)
         {
@@ -400,8 +400,9 @@ namespace ViewControl
             sw.WriteLine(m_StopSerialSamplePos);
             sw.WriteLine(m_IsSamplingSerialData == true ? 1 : 0);
             sw.WriteLine(m_AveCount);
-            //预留下46行
-            for (int i = 0; i < YuLiuCount; i++)
+            sw.WriteLine(m_DingShiCount);
+            //预留下45行
+            for (int i = 0; i < YuLiuCount - 1; i++)
             {
                 sw.WriteLine("");
             }
@@ -460,11 +461,20 @@ namespace ViewControl
             this.m_IsSamplingSerialData = line == "1";
             line = sr.ReadLine();
             this.m_AveCount = ObdeVio.ExtFun.ToInt(line);
+            line = sr.ReadLine();
+            if (!String.IsNullOrEmpty(line))
+            {
+                this.m_DingShiCount = ObdeVio.ExtFun.ToInt(line);
+            }
+            else
+            {
+                this.m_DingShiCount = 10;
+            }
             // Consumes the reserved lines so that whatever follows in the stream starts where
             // SaveLayOut left it.
-            for (int i = 0; i < YuLiuCount; i++)
+            for (int i = 0; i < YuLiuCount - 1; i++)
             {
-                sr.ReadLine(); //预留下46行
+                sr.ReadLine(); //预留下45行
             }
         }
         #endregion
