@@ -447,7 +447,8 @@ namespace ViewControl
                     {
                         // The x position is the running record number across all pages, 1-based;
                         // example: with two pages of 100, the first row of page 2 gets 101.
-                        channel.AddStatSignalBuffer(data[j][i].YValue, index + j + 1);
+                        if (data[j].Count > i)
+                            channel.AddStatSignalBuffer(data[j][i].YValue, index + j + 1);
                     }
                 }
                 index += data.Count;
