@@ -17,6 +17,9 @@ namespace ViewControl
         /// </summary>
         private ObservableCollection<WpfSampleStatus> m_SampleStatus;
 
+        // The labels as last passed to SetParam, restored when the window is cancelled.
+        private List<string> m_lstOriginal;
+
         public SampleStatusMgrWindow()
         {
             this.InitializeComponent();
@@ -49,6 +52,7 @@ namespace ViewControl
         /// </summary>
         public void SetParam(List<string> lstSampleStatus)
         {
+            m_lstOriginal = (null == lstSampleStatus) ? null : new List<string>(lstSampleStatus);
             m_SampleStatus.Clear();
 
             if (null == lstSampleStatus || lstSampleStatus.Count == 0)
@@ -255,6 +259,7 @@ namespace ViewControl
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            SetParam(m_lstOriginal);
             this.Close();
         }
 
