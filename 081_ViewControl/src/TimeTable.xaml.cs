@@ -107,20 +107,25 @@ namespace ViewControl
                             continue;
                         }
 
+                        bool isPageSaved;
                         if (m_LoadParam.m_IsVertical)
                         {
-                            SaveVerticalText(lstChannel, lstValues, sw);
+                            isPageSaved = SaveVerticalText(lstChannel, lstValues, sw);
                         }
                         else
                         {
-                            SaveHorizonText(lstChannel, lstValues, sw);
+                            isPageSaved = SaveHorizonText(lstChannel, lstValues, sw);
                         }
                         // Each page's channel data is released once written, so only one page is
                         // held in memory at a time.
                         BaseChannel.ClearData(lstChannel);
+                        if (!isPageSaved)
+                        {
+                            return false;
+                        }
                     }
-                    // Reached only when no exception escaped the loop; a failure inside a page
-                    // writer is swallowed there and does not clear this flag.
+                    // Reached only when no exception escaped the loop and every page writer
+                    // reported success.
                     isSaved = true;
                 }
                 catch
