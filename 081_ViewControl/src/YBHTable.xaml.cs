@@ -133,7 +133,10 @@ namespace ViewControl
                         List<List<BaseChannel>> lstlstChannel = GetGroupChannels(lstChannel);
                         if (m_LoadParam.m_IsVertical)
                         {
-                            SaveVertialText(lstValue, lstlstChannel, sw);
+                            if (!SaveVertialText(lstValue, lstlstChannel, sw))
+                            {
+                                return false;
+                            }
                         }
                         else
                         {
