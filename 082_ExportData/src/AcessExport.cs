@@ -135,7 +135,7 @@ namespace ExportData
                 {
                     int iOpenAccess = 1;
                     // Empty entries only mark channels without data. Dropping them leaves the
-                    // names of the text files written in tmpPath, each named after its table.
+                    // table names, each text file in tmpPath named after its table via CheckFilePath.
                     csvTableNames = csvTableNames.ToList().FindAll(F => !String.Equals(F, ""));
                     csvTableNames.Sort();
                     if (!m_UseSelParam.m_IsAutoExport)
@@ -148,8 +148,8 @@ namespace ExportData
                     {
                         // If an import fails, a new numbered database is created from the same
                         // file name and the table is retried there. Tables imported later go into
-                        // that new file. The retry's result is not checked.
-                        if (!Txt2Access(access, tableName, Path.Combine(tmpPath, tableName + ".txt"), indexTitle))
+                        // that new file. A failed retry marks the export as failed.
+                        if (!Txt2Access(access, tableName, Path.Combine(tmpPath, CheckFilePath(tableName) + ".txt"), indexTitle))
                         {
                             //导入失败时新建数据库继续导入
                             CloseAccess(access);
@@ -158,7 +158,10 @@ namespace ExportData
                             // 3 and so on after the base name. For example, "x.accdb" becomes
                             // "x(<text>1).accdb".
                             access = CreateAccess(iOpenAccess++);
-                            Txt2Access(access, tableName, Path.Combine(tmpPath, tableName + ".txt"), indexTitle);
+                            if (!Txt2Access(access, tableName, Path.Combine(tmpPath, CheckFilePath(tableName) + ".txt"), indexTitle))
+                            {
+                                ret = 1;
+                            }
                         }
 
                         if (!m_UseSelParam.m_IsAutoExport)
@@ -256,14 +259,14 @@ namespace ExportData
                     if (ExportdataNum > 0)
                     {
                         //获得txt文件名
-                        string tempFile1 = Path.Combine(tmpPath, strLogFileName + "_peak.txt");
+                        string tempFile1 = Path.Combine(tmpPath, CheckFilePath(strLogFileName + "_peak") + ".txt");
                         StreamWriter logFile1 = new StreamWriter(tempFile1, false, System.Text.Encoding.UTF8);
                         // The table names use "_Peak" and "_Vally", while the files use lowercase
                         // "_peak" and "_vally". Windows paths ignore case, so the import finds
                         // them anyway.
                         noData.Add(strLogFileName + "_Peak");
                         logFile1.WriteLine(header);
-                        WriteData(logFile1, peakyData, ExportdataNum, yData, null, F);
+                        WriteData(logFile1, peakyData, ExportdataNum, peakPos.Select(p => yData[p]).ToArray(), null, F);
                         CloseStream(logFile1);
                         peakyData = null;
                         peakPos = null;
@@ -279,11 +282,11 @@ namespace ExportData
                     if (ExportdataNum > 0)
                     {
                         //获得txt文件名
-                        string tempFile2 = Path.Combine(tmpPath, strLogFileName + "_vally.txt");
+                        string tempFile2 = Path.Combine(tmpPath, CheckFilePath(strLogFileName + "_vally") + ".txt");
                         StreamWriter logFile2 = new StreamWriter(tempFile2, false, System.Text.Encoding.UTF8);
                         noData.Add(strLogFileName + "_Vally");
                         logFile2.WriteLine(header);
-                        WriteData(logFile2, vallyyData, ExportdataNum, yData, null, F);
+                        WriteData(logFile2, vallyyData, ExportdataNum, vallyPos.Select(p => yData[p]).ToArray(), null, F);
                         CloseStream(logFile2);
                         vallyyData = null;
                         vallyPos = null;
@@ -357,8 +360,10 @@ namespace ExportData
                 File.Delete(fileName);
                 return true;
             }
-            catch
+            catch (Exception e)
             {
+                Utility.WriteLog("Import Access Error" + "\t" + e.Message + "\r\n" + e.StackTrace,
+                    Utility.LogLevel.Error);
             }
 
             return false;
