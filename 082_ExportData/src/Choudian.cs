@@ -31,6 +31,7 @@ namespace ExportData
             m_Average = bAverage;
             m_BufferUseSize = 0;
             m_DesCount = 0;
+            m_AverageData = 0;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int Deal(int nSourceCount, double[] ySourceData, double[] xSourceData)
