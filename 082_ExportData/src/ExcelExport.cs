@@ -186,15 +186,15 @@ namespace ExportData
 
                             List<double[]> lstyData = new List<double[]>();
                             List<double[]> lstyAverageData = new List<double[]>();
-                            // Captured before the loop because lDataStartPos can move forward for
-                            // statistics signals. The time column must use the position from
-                            // before the shift.
+                            // Captured before the loop as the start of this sheet. The time
+                            // column must use the position from before any statistics shift.
                             long lActualDataCount = lDataStartPos;
                             //获取原始数据，并进行处理
                             for (int iN = 0; iN < m_Signals.Count; iN++)
                             {
                                 double[] yData = null;
                                 double[] yAverageData = null;
+                                long lReadStartPos = lDataStartPos;
 
                                 double dEndTime = (lDataStartPos + nPerSheetCount) / m_Signals[iN].GetSampleFreq();
                                 double dStartTime = (lDataStartPos) / m_Signals[iN].GetSampleFreq();
@@ -210,10 +210,8 @@ namespace ExportData
                                         //统计信号的下一个计算点在读取起点之后时，后移读取范围
                                         if (dStartTime < nColPoint / m_Signals[iN].GetSampleFreq())
                                         {
-                                            // This changes lDataStartPos for the signals read
-                                            // after this one in the same sheet as well as for
-                                            // later sheets.
-                                            lDataStartPos = nColPoint;
+                                            // The shift applies to this signal's read only.
+                                            lReadStartPos = nColPoint;
                                             dStartTime = nColPoint / m_Signals[iN].GetSampleFreq();
                                             dEndTime = (nColPoint + nPerSheetCount) / m_Signals[iN].GetSampleFreq();
                                         }
@@ -223,7 +221,7 @@ namespace ExportData
                                 // For statistics signals the second output array holds x
                                 // positions, not averages. The dictionary update below depends on
                                 // that.
-                                long needReadCount = GetExportDataEx(m_Signals[iN], m_InstantIndex, m_YellowLinePos, dStartTime, dEndTime, lDataStartPos, nPerSheetCount, out yData, out yAverageData);
+                                long needReadCount = GetExportDataEx(m_Signals[iN], m_InstantIndex, m_YellowLinePos, dStartTime, dEndTime, lReadStartPos, nPerSheetCount, out yData, out yAverageData);
 
                                 //刷新统计信号记录的的点数
                                 if (dicSColPoint.ContainsKey(m_Signals[iN]) && yAverageData != null && yAverageData.Length > 0)
@@ -290,7 +288,7 @@ namespace ExportData
                             DisplayProcessBar((int)((((float)(i + 0)) / m_Signals.Count) * 100), string.Format(MultiLanguage.GetText(4109), m_Signals[i].GetName()));
 
                             string fileName = string.Format("{0}_{1}{2}", m_Signals[i].GetName(), m_FileDT, ".xlsx");
-                            string fullPath = Path.Combine(m_FileName, fileName);
+                            string fullPath = Path.Combine(m_FileName, CheckFilePath(fileName));
 
                             int counter = 1;
                             //文件格式：通道名称_年月日时分秒_计数(后缀)
@@ -877,7 +875,7 @@ namespace ExportData
                 // GetParamValue("CANCount"), whose frame count replaces the sample count.
                 strParam = strParam + m_InstantIndex;
                 strParam = strParam + ",";
-                strParam = strParam + (long)(signal.GetSampleFreq() + m_StartTime);
+                strParam = strParam + (long)(signal.GetSampleFreq() * m_StartTime);
                 strParam = strParam + ",";
                 strParam = strParam + (lCount - 1);
 
@@ -929,6 +927,7 @@ namespace ExportData
             //横向多文件档块
             long lEndPos = (long)Math.Ceiling(signal.GetSampleFreq() * (m_EndTime - m_StartTime)) + 1;
             long lStartPos = (long)(signal.GetSampleFreq() * m_StartTime);
+            long lFirstPos = lStartPos;
 
             List<Signal> lstSrcSignals = new List<Signal>();
             lstSrcSignals.Add(signal);
@@ -1006,13 +1005,13 @@ namespace ExportData
                 }
                 else
                 {
-                    if (lEndPos - lStartPos > 16382 * nChouDianCount)
+                    if (lEndPos - (lStartPos - lFirstPos) > 16382 * nChouDianCount)
                     {
                         lStart = (16382 * nChouDianCount);
                     }
                     else
                     {
-                        lStart = lEndPos - lStartPos;
+                        lStart = lEndPos - (lStartPos - lFirstPos);
                     }
                 }
 
@@ -2354,16 +2353,19 @@ namespace ExportData
             Choudian choudian = new Choudian();
             choudian.SetChoudianCount(m_ExportParam.ChouDianCount, m_ExportParam.IsOutPutChouDianAve);
 
-            // A sample count from m_StartTime. Later sheets compare it with the absolute
-            // lStartPos.
+            // A sample count from m_StartTime. Later sheets compare it with the count already
+            // read.
             long lEndPos = (long)Math.Ceiling(m_Signals[0].GetSampleFreq() * (m_EndTime - m_StartTime)) + 1;
             long lStartPos = (long)(m_Signals[0].GetSampleFreq() * m_StartTime);
+            long lFirstPos = lStartPos;
 
             //第二步：遍历并保存数据至Sheet
             for (int z = 1; z < nSheetCount - 1; z++)
             {
                 m_Excel.SetSheetIndex(z, null);
                 int lActualAmount = 0;
+                lstDatas.Clear();
+                lstAverageDatas.Clear();
 
                 int nRowValue = 1;
                 int nColValue = 1;
@@ -2394,13 +2396,13 @@ namespace ExportData
                     {
                         //头部保存信息
                         FillHorSignalInfo(ref lstDataRow, ref lstAverageRow, ref TimeRow, ref nRowValue);
-                        if (lEndPos - lStartPos > 16382 * m_ExportParam.ChouDianCount)
+                        if (lEndPos - (lStartPos - lFirstPos) > 16382 * m_ExportParam.ChouDianCount)
                         {
                             lActualAmount = 16382 * m_ExportParam.ChouDianCount;
                         }
                         else
                         {
-                            lActualAmount = (int)(lEndPos - lStartPos);
+                            lActualAmount = (int)(lEndPos - (lStartPos - lFirstPos));
                         }
                     }
                     if (m_ExportParam.IsSaveChannelNumber)
@@ -2431,13 +2433,13 @@ namespace ExportData
                     else
                     {
                         FillVerSignalInfo(ref lstDataRow, ref lstAverageRow, ref TimeRow, ref nRowValue);
-                        if (lEndPos - lStartPos > 16382 * m_ExportParam.ChouDianCount)
+                        if (lEndPos - (lStartPos - lFirstPos) > 16382 * m_ExportParam.ChouDianCount)
                         {
                             lActualAmount = 16382 * m_ExportParam.ChouDianCount;
                         }
                         else
                         {
-                            lActualAmount = (int)(lEndPos - lStartPos);
+                            lActualAmount = (int)(lEndPos - (lStartPos - lFirstPos));
                         }
                     }
                 }
@@ -2479,8 +2481,8 @@ namespace ExportData
 
                 if (m_ExportParam.m_IsHorizionExport)
                 {
-                    // The data lists are never cleared between sheets, so later sheets index the
-                    // first entries added.
+                    // The data lists are cleared at the start of each sheet, so they hold this
+                    // sheet's values only.
                     SaveHorzData(signallist, nTotalCount, 0, dTimes, lstDatas,
                         lstAverageDatas, ref nRowValue, ref nColValue, ref TimeRow, ref lstDataRow, ref lstAverageRow);
                     WriteToExcel(ref TimeRow, ref lstDataRow, ref lstAverageRow);
