@@ -121,10 +121,10 @@ namespace ExportData
         {
             SignalExportInfo info = new SignalExportInfo(signal, m_ExportParam);
 
-            // Sample count and offset use the first signal's rate for every signal. Example: rate
+            // Sample count and offset use this signal's own rate. Example: rate
             // 1000, start 2 s, end 5 s gives Ceiling(3000) + 1 = 3001 samples from offset 2000.
-            long totalSampleCnt = (long)(Math.Ceiling(m_Signals[0].GetSampleFreq() * (m_EndTime - m_StartTime))) + 1;
-            long sampleOffset = (long)(m_Signals[0].GetSampleFreq() * m_StartTime);
+            long totalSampleCnt = (long)(Math.Ceiling(signal.GetSampleFreq() * (m_EndTime - m_StartTime))) + 1;
+            long sampleOffset = (long)(signal.GetSampleFreq() * m_StartTime);
 
             long sampleBase = 0;
             // Example: 2,000,000 samples gives 2 loops. The first reads ROW_MAX_COUNT - 1 =
@@ -233,7 +233,7 @@ namespace ExportData
             }
 
             // Holds the first file written. In combined mode that is the only one.
-            string fname = strFilenames[0];
+            string fname = strFilenames.Count > 0 ? strFilenames[0] : "";
             // Restores the real extension so later moves and conversions target the requested file
             // type.
             m_FileName = m_FileName.Replace(m_FileExt, oldExt);
@@ -278,7 +278,11 @@ namespace ExportData
                             var newfn = Path.Combine(m_FileName, Path.GetFileNameWithoutExtension(fn) + m_FileExt);
                             var fi = new FileInfo(fn);
                             if (fi.Exists)
+                            {
+                                if (File.Exists(newfn))
+                                    File.Delete(newfn);
                                 fi.MoveTo(newfn);
+                            }
                         }
                     }
                     else
@@ -459,8 +463,14 @@ namespace ExportData
 
                 CloseStream(writer);
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
+                if (writer != null)
+                {
+                    writer.Close();
+                    File.Delete(m_FileName);
+                }
             }
 
 
@@ -602,8 +612,11 @@ namespace ExportData
 
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
+                if (writer != null)
+                    writer.Close();
             }
             finally
             {
@@ -829,8 +842,17 @@ namespace ExportData
                     DisplayProcessBar((int)((float)(i + 1) / m_Signals.Count * 100f), MultiLanguage.GetText(51168));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                try
+                {
+                    if (m_Excel != null)
+                        m_Excel.Close();
+                }
+                catch (Exception)
+                {
+                }
+                Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
             finally
             {
