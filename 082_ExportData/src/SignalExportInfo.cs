@@ -13,6 +13,8 @@ namespace ExportData
         public Signal Signal;
         private ExportParam ExportParam;
         private double lastPatchData;
+        private double lastPatchPrev;
+        private double lastPatchPos;
 
         public List<PVData> m_lstPeakList;
 
@@ -46,6 +48,16 @@ namespace ExportData
             // its left neighbour.
             if (lastPatchData != double.MaxValue && ydata.Length >= 2)
             {
+                // Tests the previous chunk's last sample, whose right neighbour is this chunk's
+                // first sample.
+                if (ExportParam.IsSavePeakList && lastPatchPrev <= lastPatchData && ydata[0] < lastPatchData)
+                {
+                    m_lstPeakList.Add(new PVData() { pos = lastPatchPos, data = lastPatchData });
+                }
+                if (ExportParam.IsSaveValleyList && lastPatchPrev >= lastPatchData && ydata[0] > lastPatchData)
+                {
+                    m_lstValleyList.Add(new PVData() { pos = lastPatchPos, data = lastPatchData });
+                }
                 // Ties count on the left only: for 1, 3, 3, 2 the peak is the second 3, not the
                 // first.
                 if (lastPatchData <= ydata[0] && ydata[1] < ydata[0])
@@ -93,6 +105,8 @@ namespace ExportData
             // Carries the last sample read as the left neighbour for the next chunk's first
             // sample.
             lastPatchData = nextData;
+            lastPatchPrev = ydata[readCount - 2];
+            lastPatchPos = xdata[readCount - 1];
         }
 
         public void Dispose()
