@@ -222,6 +222,7 @@ namespace ExportData
 
             double max = 0, min = 0;
             int maxIndex = -1, minIndex = -1;
+            bool isFirstBlock = false;
             // The first non-empty block seeds both max and min with its first sample, so later
             // blocks compare against real data rather than the initial zeros; without it an
             // all-positive signal would keep a minimum of 0.
@@ -229,6 +230,7 @@ namespace ExportData
             {
                 statPosition.MaxValue.Y = statPosition.MinValue.Y = data[0];
                 statPosition.IsInitMaxMin = true;
+                isFirstBlock = true;
             }
 
             // Peak-to-peak needs both extremes, so max and min are tracked whenever it is
@@ -240,7 +242,7 @@ namespace ExportData
                 {
                     // Strict comparison keeps the earliest position when a later block only ties
                     // the current extreme.
-                    if (max > statPosition.MaxValue.Y)
+                    if (isFirstBlock || max > statPosition.MaxValue.Y)
                     {
                         statPosition.MaxValue.Y = max;
                         // When indexes is given, data holds a subset of samples and indexes maps
@@ -260,7 +262,7 @@ namespace ExportData
 
                 if (minIndex > -1)
                 {
-                    if (min < statPosition.MinValue.Y)
+                    if (isFirstBlock || min < statPosition.MinValue.Y)
                     {
 
                         statPosition.MinValue.Y = min;
