@@ -202,8 +202,8 @@ namespace ExportData
                         // The microsecond counter is scaled to three decimals. For example, 250
                         // gives "0.250", and dropping the first character leaves ".250" to append.
                         string str = string.Format("{0:F3}", iMicSecond / 1000.0);
-                        temp = temp + str.Substring(1, str.Length - 1);  //后三位数字就是毫秒数，因为我们的文本格式里面没有毫秒数这个数据，
-                        //只有在写EXCEL表的时候会用到
+                        temp = temp + str.Substring(1, str.Length - 1);  // The last three digits are the milliseconds appended to the time text.
+                        sw.Write(m_Fmt, temp);
                     }
                     else if (m_ExportParam.IsRelativeTime)
                     {
@@ -220,14 +220,10 @@ namespace ExportData
 
                 #region 数据转换，插入最前面
 
-                // Writes the converted value once for every unit of the channel's sample
-                // frequency.
-                for (int i = 0; i < signal.GetSampleFreq(); i++)
-                {
-                    string translateStr = TransforData(signal.GetSignalType(), signal.GetMeasureType(), dataTemp[j], nDigitalCount);
-                    sw.Write(m_Fmt, translateStr);
-                    sw.Write(m_Fmt, "");
-                }
+                // Writes the converted value once for each row.
+                string translateStr = TransforData(signal.GetSignalType(), signal.GetMeasureType(), dataTemp[j], nDigitalCount);
+                sw.Write(m_Fmt, translateStr);
+                sw.Write(m_Fmt, "");
                 #endregion
                 sw.WriteLine();
             }
@@ -295,6 +291,7 @@ namespace ExportData
                     {
                         string str = string.Format("{0:F3}", iMicSecond / 1000.0);
                         temp = temp + str.Substring(1, str.Length - 1);
+                        sw.Write(m_Fmt, temp);
                     }
                     else if (m_ExportParam.IsRelativeTime)
                     {
