@@ -31,8 +31,8 @@ namespace ExportData
                 global::ExportDataPlugin.StatPosition statPosition3 = new global::ExportDataPlugin.StatPosition();
                 KeyValueList statValues = new KeyValueList();
                 // Cancellation between signals removes the whole output directory; cancellation
-                // inside the block loop below returns without deleting and without closing the
-                // open writers.
+                // inside the block loop below first closes the open writers and then does the
+                // same.
                 if (m_IsExportCanceled)
                 {
                     Directory.Delete(m_FileName, true);
@@ -118,6 +118,10 @@ namespace ExportData
                     {
                         if (m_IsExportCanceled)
                         {
+                            CloseStream(streamWriter);
+                            CloseStream(streamWriter2);
+                            CloseStream(streamWriter3);
+                            Directory.Delete(m_FileName, true);
                             return 4;
                         }
                         long sampleCount;
