@@ -197,7 +197,10 @@ namespace ExportData
                         long timeCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos,
                             t0, t1, start, readCount, out srcValues, out temp);
                         if (timeCount == 0 || srcValues.Length == 0)
+                        {
+                            start += readCount;
                             continue;
+                        }
                         count += timeCount;
                         for (int index2 = 0; index2 < srcValues.Length; index2++)
                         {
@@ -260,7 +263,10 @@ namespace ExportData
                         long timeCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos,
                             t0, t1, start, readCount, out srcValues, out temp);
                         if (timeCount == 0 || srcValues.Length == 0)
+                        {
+                            start += readCount;
                             continue;
+                        }
                         count += timeCount;
                         if (exData.IsSavePianDu)
                         {
