@@ -410,7 +410,7 @@ namespace ExportData
                 // E4 gives a mantissa with four decimals and a three-digit exponent, for example
                 // -1.2345E+002. That is 12 characters, and the 13-column field leaves at least one
                 // space between values.
-                str = str + this.FormatSpace(data[nIndex].ToString("E4"), 13);
+                str = str + this.FormatSpace(data[nIndex].ToString("E4", System.Globalization.CultureInfo.InvariantCulture), 13);
                 // Values are written six per line, each right-aligned in 13 columns, so a full
                 // line is 78 characters. For 14 values this gives lines of 6, 6 and 2. The second
                 // branch flushes the last, shorter line.
@@ -637,7 +637,7 @@ namespace ExportData
                 string s2 = "";
                 for (nNodeNo = 0; nNodeNo < data.Length; nNodeNo++)
                 {
-                    s2 = s2 + this.FormatSpace(data[nNodeNo].ToString("E4"), 13);
+                    s2 = s2 + this.FormatSpace(data[nNodeNo].ToString("E4", System.Globalization.CultureInfo.InvariantCulture), 13);
                     if (nNodeNo > 0 && (nNodeNo + 1) % 6 == 0)
                     {
                         streamWriter.WriteLine(s2);
