@@ -81,9 +81,20 @@ namespace ExportData
             // 
             if (m_IsExportCanceled == true)
             {
-                // On cancel, the output path is deleted as a directory together with everything
-                // inside it, so no partly written export is left behind.
-                System.IO.Directory.Delete(m_FileName, true);
+                // On cancel, the shared file is deleted in one-file mode; otherwise the output path
+                // is deleted as a directory together with everything inside it, so no partly
+                // written export is left behind.
+                if (m_ExportParam.IsSaveInOneFile == true)
+                {
+                    if (System.IO.File.Exists(m_FileName))
+                    {
+                        System.IO.File.Delete(m_FileName);
+                    }
+                }
+                else
+                {
+                    System.IO.Directory.Delete(m_FileName, true);
+                }
                 return 4;
             }
 
@@ -526,7 +537,7 @@ namespace ExportData
                 // 数据写入流的数据计数
                 long outputDataCount = GetExportData(F, m_InstantIndex, m_YellowLinePos, m_StartTime + readExportDataOffset / sampleFreq, m_StartTime + (readExportDataOffset + RealCount) / sampleFreq, out dataYY, out dataXX);
 
-                if (readExportDataFrequence == 0)
+                if (outputDataCount == 0 || dataYY == null || dataYY.Length == 0)
                 {
                     break;
                 }
@@ -602,8 +613,8 @@ namespace ExportData
             {
                 VallyUff.CloseStreamWriter();
             }
-            // The offset stays 0 only when no chunk ran, for example on a cancel before the first
-            // chunk. The signal is then counted as having no data.
+            // The offset stays 0 when the first chunk returns no samples, or when no chunk ran (a
+            // cancel before the first chunk). The signal is then counted as having no data.
             if (readExportDataOffset == 0)
             {
                 noData.Add(true);
