@@ -149,6 +149,7 @@ namespace ExportData
 		private int SaveActiveWord(ViewControl.CommonControl comControl)
 		{
 			bool canExport = false;
+			isBigData = false; isWd03 = false; isTXYSW3D = false;
 			if (m_ChatShortName == "Bar" || m_ChatShortName == "Digital" || m_ChatShortName == "Meter" || m_ChatShortName == "Recorder" || m_ChatShortName == "Table"
 				|| m_ChatShortName == "TimeDump" || m_ChatShortName == "TwoD" || m_ChatShortName == "XYRecorder" || m_ChatShortName == "Model")
 			{
@@ -446,8 +447,8 @@ namespace ExportData
 				{
 					caption = string.Format("{0} ({1})", title, s.GetName());
 				}
-				// CheckFilePath is applied here but not to the names passed to Merge below or to
-				// the bmp name, so those names must match what Merge expects.
+				// CheckFilePath is applied here and to the names passed to Merge below, but not to
+				// the bmp name.
 				fn = Path.Combine(temp, guid + CheckFilePath(s.GetName()) + ext);
 				if (isWd03)
 				{
@@ -470,11 +471,11 @@ namespace ExportData
 			{
 				// A single-signal chart was saved once under the first signal's name, so only that
 				// file is merged.
-				MSOffice.MSWord.Merge(m_FileName, new string[] { guid + m_Signals[0].GetName() });
+				MSOffice.MSWord.Merge(m_FileName, new string[] { guid + CheckFilePath(m_Signals[0].GetName()) });
 			}
 			else
 			{
-				MSOffice.MSWord.Merge(m_FileName, m_Signals.Select(F => guid + F.GetName()).ToArray());
+				MSOffice.MSWord.Merge(m_FileName, m_Signals.Select(F => guid + CheckFilePath(F.GetName())).ToArray());
 			}
             return 0;
         }
