@@ -20,6 +20,7 @@ namespace ExportDataPlugin
         #region Member Variables
         private ViewControl.CommonControl m_baseControl;
         private bool m_bDispose;        
+        private ViewControl.CommonControl m_disposeControl;
         #endregion
 
         #region Interface Methods
@@ -31,6 +32,7 @@ namespace ExportDataPlugin
         {
             DrawImage(baseControl);
             this.m_baseControl = baseControl;
+            this.m_disposeControl = baseControl;
             m_bDispose = bDispose;
         }
         #endregion
@@ -39,8 +41,8 @@ namespace ExportDataPlugin
         public void Dispose()
         {
             // The control is disposed here only when the caller passed bDispose.
-            if (m_bDispose && m_baseControl != null)
-                m_baseControl.Dispose();
+            if (m_bDispose && m_disposeControl != null)
+                m_disposeControl.Dispose();
 
             ((System.Windows.Interop.HwndHost)windowsFormsHost).Dispose();
         }
