@@ -138,9 +138,9 @@ namespace ExportDataPlugin
             DataPreview = _DataPreview;
             m_DataPreview = dataPreview;
             m_ExportParam = param;
-            // This line calls GetActiveIRun directly, while the null check below only covers the
-            // cast result.
-            m_IsExistNoDataRange = IProject.GetActiveIRun().GetSampleDataCollect().IsExistInvalidDataRange();
+            // With no active run there is no invalid data range to report.
+            var activeRun = IProject.GetActiveIRun();
+            m_IsExistNoDataRange = activeRun != null && activeRun.GetSampleDataCollect().IsExistInvalidDataRange();
             List<Signal> m_SigQues = new List<Algorithm.Signal>();
             IRun IRun = IProject.GetActiveIRun() as IRun;
             if (IRun != null)
@@ -488,6 +488,8 @@ namespace ExportDataPlugin
             else
             {
                 CyteTroView_EventCursorPosChanged(null, null);
+                // The caller re-attaches the cursor handlers after this method returns.
+                DelCursorEvent();
             }
         }
 
