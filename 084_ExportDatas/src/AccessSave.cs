@@ -144,8 +144,7 @@ namespace ExportDatas
                     int[] peakIndex;
                     double[] peaks = null;
                     bool contain = false;
-                    // Peak rows are written with the first len x values of the signal, not the x
-                    // values at peakIndex.
+                    // Peak rows are written with the x values at peakIndex.
                     len = m_fpv.FindPeak(xData, out peaks, out peakIndex, ref contain);
                     if (len > 0)
                     {
@@ -153,7 +152,7 @@ namespace ExportDatas
                         StreamWriter swPeak = new StreamWriter(pathPeak, false, Encoding.UTF8);
                         noData.Add(name + "_Peak");
                         swPeak.WriteLine(header);
-                        WriteData(swPeak, peaks, len, yData, null, F);
+                        WriteData(swPeak, peaks, len, peakIndex.Select(i => yData[i]).ToArray(), null, F);
                         CloseStream(swPeak);
                         peaks = null;
                         peakIndex = null;
@@ -172,7 +171,7 @@ namespace ExportDatas
                         StreamWriter swVally = new StreamWriter(pathVally, false, Encoding.UTF8);
                         noData.Add(name + "_Vally");
                         swVally.WriteLine(header);
-                        WriteData(swVally, vallys, len, yData, null, F);
+                        WriteData(swVally, vallys, len, vallyIndex.Select(i => yData[i]).ToArray(), null, F);
                         CloseStream(swVally);
                         vallys = null;
                         vallyIndex = null;
