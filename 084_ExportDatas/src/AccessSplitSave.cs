@@ -101,14 +101,18 @@ namespace ExportDatas
                     foreach (string tab in tables)
                     {
                         // A failed import is taken as a full database: the current one is closed,
-                        // a new numbered one is created, and the table is imported there once,
-                        // with that result not checked.
+                        // a new numbered one is created, and the table is imported there once;
+                        // a second failure marks the export as failed.
                         if (!Txt2Access(access, tab, System.IO.Path.Combine(path, tab + ".txt"), key))
                         {
                             CloseAccess(access);
                             access = null;
                             access = CreateAccess(startIdx++);
-                            Txt2Access(access, tab, System.IO.Path.Combine(path, tab + ".txt"), key);
+                            if (!Txt2Access(access, tab, System.IO.Path.Combine(path, tab + ".txt"), key))
+                            {
+                                ObdeVio.Utility.WriteLog("Export Access Error\t" + tab, ObdeVio.Utility.LogLevel.Error);
+                                noData = 1;
+                            }
                         }
                         if (!m_UseSelParam.m_IsAutoExport)
                         {
