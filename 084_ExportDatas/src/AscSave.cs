@@ -293,6 +293,10 @@ namespace ExportDatas
                         }
                         sw.Write(m_Fmt, fText);
                     }
+                    else
+                    {
+                        sw.Write(m_Fmt, "");
+                    }
                 }
                 if (m_ExportParam.IsSaveMaxValue) sw.Write(m_Fmt, MultiLanguage.GetText(626));
                 if (m_ExportParam.IsSaveMinValue) sw.Write(m_Fmt, MultiLanguage.GetText(625));
@@ -906,6 +910,7 @@ namespace ExportDatas
             if (!statPosition.IsInitMaxMin && data != null && data.Length > 0)
             {
                 statPosition.MaxValue.Y = statPosition.MinValue.Y = data[0];
+                statPosition.MaxValue.X = statPosition.MinValue.X = (indexes == null) ? xData[0] : xData[indexes[0]];
                 statPosition.IsInitMaxMin = true;
             }
 
