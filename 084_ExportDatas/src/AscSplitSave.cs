@@ -96,8 +96,11 @@ namespace ExportDatas
                     {
                         if (ProgressBarUtil.m_IsExportCanceled)
                         {
-                            // Cancelling inside the block loop returns without closing this
-                            // channel's streams.
+                            // Cancelling inside the block loop closes this channel's streams
+                            // and returns.
+                            CloseStream(stream);
+                            CloseStream(streamTop);
+                            CloseStream(streamVally);
                             return 4;
                         }
 
