@@ -277,8 +277,9 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                rtn = (int)ExportResult.ER_UnKow;
                 // Close is attempted even after a failure so the file is released. A second
-                // failure on close is ignored, and the method still returns the earlier code.
+                // failure on close is ignored, and the method returns the failure code.
                 try
                 {
                     if (m_Excel != null)
@@ -375,16 +376,16 @@ namespace ExportDatas
                                 ref lastpos, 1048576, out dispValues, out tmeValues);
                             lastPoses[m_Signals[j].GetSerialNumber()] = lastpos;
                             // Ends up holding the read position of the last signal read, and that
-                            // position alone is compared with dataCount.
+                            // position alone is compared with the end of the selection.
                             dataStartPos = lastpos;
 
                             if (retCount == 0 || dispValues.Length == 0)
                             {
                                 yValues.AddRange(new List<double>(new double[0]));
                                 xValues.AddRange(new List<double>(new double[0]));
-                                // The end is flagged once the read position passes dataCount. The
-                                // outer loop then drains whatever is still buffered.
-                                if (dataStartPos > dataCount)
+                                // The end is flagged once the read position passes the end of the
+                                // selection. The outer loop then drains whatever is still buffered.
+                                if (dataStartPos > (long)(m_Signals[0].GetSampleFreq() * m_StartTime) + dataCount)
                                 {
                                     isEnd = true;
                                 }
@@ -393,7 +394,7 @@ namespace ExportDatas
                             {
                                 yValues.AddRange(new List<double>(dispValues));
                                 xValues.AddRange(new List<double>(tmeValues));
-                                if (dataStartPos > dataCount)
+                                if (dataStartPos > (long)(m_Signals[0].GetSampleFreq() * m_StartTime) + dataCount)
                                 {
                                     isEnd = true;
                                 }
@@ -977,9 +978,9 @@ namespace ExportDatas
                     {
                         double[] dispValues = null;
                         double[] tmeValues = null;
-                        // All signals in a group share dataStartPos by reference, so every read
-                        // starts wherever the previous signal's read left it.
-                        long retCount = PickData(signallist[j], m_InstantIndex, m_UseSelParam.m_dbYellowLine, ref dataStartPos, CalCount, out dispValues, out tmeValues);
+                        // Every signal in a group reads from the start position of this block.
+                        long pickPos = yValStPos;
+                        long retCount = PickData(signallist[j], m_InstantIndex, m_UseSelParam.m_dbYellowLine, ref pickPos, CalCount, out dispValues, out tmeValues);
                         if (retCount == 0 || dispValues.Length == 0)
                         {
                             xValuesList.Add(new double[0]);
@@ -991,7 +992,7 @@ namespace ExportDatas
                             yValuesList.Add(tmeValues);
                         }
                     }
-                    // After the group is read, the shared position also moves forward by CalCount.
+                    // After the group is read, the position moves forward by CalCount.
                     dataStartPos += CalCount;             
 
                     int minLen = xValuesList[0].Length;
@@ -1008,6 +1009,7 @@ namespace ExportDatas
                 }
                 iSht++;
             }
+            m_Excel.Close();
             return flushCount;
         }
         protected int SaveAsVertCanXLSX(List<Algorithm.Signal> signals)
