@@ -53,8 +53,8 @@ namespace ExportDatas
             ProgressBarUtil.StartProcessBar();
             int retValue = (int)OperationResult.OK;
 
-            // Each signal is saved on its own. Only the last signal's result is returned, so an
-            // earlier CANCELED or DATA_TOO_BIG is overwritten by later results.
+            // Each signal is saved on its own. The first result that is not OK, such as CANCELED
+            // or DATA_TOO_BIG, stops the loop and is returned.
             for (int i = 0; i < m_Signals.Count; i++)
             {
                 Signal sgn = m_Signals[i];
@@ -94,6 +94,11 @@ namespace ExportDatas
                     {
                         retValue = SaveAsVertXLSX(sgn, len, fns);
                     }
+                }
+
+                if (retValue != (int)OperationResult.OK)
+                {
+                    break;
                 }
             }
 
