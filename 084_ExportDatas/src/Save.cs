@@ -504,7 +504,7 @@ namespace ExportDatas
         {
             long startTime = (long)(signal.GetSampleFreq() * m_StartTime);
             long length = (long)(signal.GetSampleFreq() * (m_EndTime - m_StartTime));
-            dataCount = signal.GetReadStatDataCount(m_InstantIndex, startTime, length);
+            dataCount = signal.GetReadStatDataCount(instantIndex, startTime, length);
         }
         /// <summary>
         /// Reads one chunk. Without ChouDian, the start position moves forward by the requested
