@@ -118,8 +118,11 @@ namespace ExportDatas
                     {
                         if (ProgressBarUtil.m_IsExportCanceled)
                         {
-                            // A cancel inside the block loop returns 4 without closing the writers
-                            // or deleting the folder.
+                            // A cancel inside the block loop closes the writers and returns 4
+                            // without deleting the folder.
+                            CloseStream(swSource);
+                            CloseStream(swPeakSource);
+                            CloseStream(swValleySource);
                             return 4;
                         }
 
@@ -234,8 +237,8 @@ namespace ExportDatas
                         WriteBackStatValue(swValleySource, signal, statPosValley, true);
                     }
 
-                    // The writers are closed only on this path, so an early return or break skips
-                    // the statistics or the closing.
+                    // The statistics are written back only on this path, so an early return skips
+                    // them.
                     CloseStream(swSource);
                     CloseStream(swPeakSource);
                     CloseStream(swValleySource);
