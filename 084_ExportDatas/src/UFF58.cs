@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 namespace ExportDatas
 {
@@ -70,6 +71,7 @@ namespace ExportDatas
 
         private NODEINFO m_ResponseNode;
         private NODEINFO m_ReferenceNode;
+        private bool m_IsRefNodeSet;
         private CDATAINFO m_DataInfo;
         private ADataInfo m_XDataInfo;
         private ADataInfo m_Y1DataInfo;
@@ -170,6 +172,7 @@ namespace ExportDatas
         public void SetRefNodeInfo(int nID, int nDir, String entryName)
         {
             m_ReferenceNode.SetNodeInfo(nID, nDir, entryName);
+            m_IsRefNodeSet = true;
         }
 
         /// <summary>
@@ -254,8 +257,17 @@ namespace ExportDatas
             // The label is left-padded to 10 characters. Longer labels are not cut, so the later
             // columns shift.
             strEntryLabel = String.Format("{0,-10}", strEntryLabel);
-            // The response node fills both the response and the reference columns. The reference
-            // node set by SetRefNodeInfo is never written.
+            // The response node fills the response columns. The reference node set by
+            // SetRefNodeInfo fills the reference columns; until it is set, the response node
+            // fills them too.
+            int nRefID = nID;
+            int nRefDir = nDir;
+            String strRefEntryLabel = strEntryLabel;
+            if (m_IsRefNodeSet)
+            {
+                m_ReferenceNode.GetNodeInfo(ref nRefID, ref nRefDir, ref strRefEntryLabel);
+                strRefEntryLabel = String.Format("{0,-10}", strRefEntryLabel);
+            }
             String szData = String.Format("{0}{1}{2}{3} {4}{5}{6} {7}{8}{9}",
                                           FormatSpace(GetFunctionType().ToString(), 5),
                                           FormatSpace(m_nFunctionID.ToString(), 10),
@@ -264,9 +276,9 @@ namespace ExportDatas
                                           strEntryLabel,
                                           FormatSpace(nID.ToString(), 10),
                                           FormatSpace(nDir.ToString(), 4),
-                                          strEntryLabel,
-                                          FormatSpace(nID.ToString(), 10),
-                                          FormatSpace(nDir.ToString(), 4));
+                                          strRefEntryLabel,
+                                          FormatSpace(nRefID.ToString(), 10),
+                                          FormatSpace(nRefDir.ToString(), 4));
             sr.WriteLine(szData);
 
             int nDataType = m_DataInfo.GetDataType();
@@ -369,7 +381,7 @@ namespace ExportDatas
             szData = "";
             for (Int32 i = 0; i < nDataCount; i++)
             {
-                szData += FormatSpace(data[i].ToString("E4"), 13);
+                szData += FormatSpace(data[i].ToString("E4", CultureInfo.InvariantCulture), 13);
                 // && binds tighter than ||, so the last value always flushes the partial line.
                 if (i > 0 && (i + 1) % 6 == 0 || i == nDataCount - 1)
                 {
@@ -432,6 +444,7 @@ namespace ExportDatas
         {
             m_ResponseNode = new NODEINFO();
             m_ReferenceNode = new NODEINFO();
+            m_IsRefNodeSet = false;
             m_DataInfo = new CDATAINFO();
             m_XDataInfo = new ADataInfo();
             m_Y1DataInfo = new ADataInfo();
