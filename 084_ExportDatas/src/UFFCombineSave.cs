@@ -20,7 +20,7 @@ namespace ExportDatas
 
         /// <summary>
         /// The first channel creates the file and the later channels append to it. Returns 2 when
-        /// no channel produced data and 4 on cancel, after the output directory is deleted.
+        /// no channel produced data and 4 on cancel, after the output file is deleted.
         /// </summary>
         private int SaveToUFF(long dataCount, bool bOutPutSourceData, StrList fns = null)
         {
@@ -44,7 +44,8 @@ namespace ExportDatas
 
                 if (ProgressBarUtil.m_IsExportCanceled)
                 {
-                    Directory.Delete(m_FileName, true);
+                    if (File.Exists(m_FileName))
+                        File.Delete(m_FileName);
                     return 4;
                 }
 
