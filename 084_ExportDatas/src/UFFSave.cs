@@ -119,6 +119,7 @@ namespace ExportDatas
 
             //每次应该写的数据量
             long counts = 0;
+            long readCount = 0;
 
 
             //应该从哪里开始拾据记录数
@@ -183,6 +184,7 @@ namespace ExportDatas
                 double[] y;
                 double[] x;
                 long nGetData = PickData(F, m_InstantIndex, m_UseSelParam.m_dbYellowLine, ref nLastDataPos, nDataCount, out y, out x);
+                readCount += nGetData;
 
                 // outputTimes is never 0, so this break never fires.
                 if (outputTimes == 0)
@@ -227,7 +229,7 @@ namespace ExportDatas
                     PosOfPeakData = null;
                 }
                 // counts adds the requested size, not the size actually read. It is used to work
-                // out the remainder and to detect no data.
+                // out the remainder.
                 counts += nDataCount;
                 ProgressBarUtil.DisplayProcessBar((100 * (i + 1) / outputTimes), F.GetName());
             }
@@ -244,7 +246,7 @@ namespace ExportDatas
                 uff_Vally.CloseStreamWriter();
             }
 
-            if (counts == 0)
+            if (readCount == 0)
             {
                 noData.Add(true);
             }
