@@ -45,7 +45,7 @@ namespace ExportDatas
 
             dlg.ShowDialog();
             // A cancelled name dialog leaves m_FileName empty.
-            if (dlg.ReturnResult)
+            if (dlg.ReturnResult && !string.IsNullOrEmpty(m_FileName))
             {
                 // The name the user gives becomes a subfolder, created when it does not exist yet.
                 m_FileName = System.IO.Path.Combine(m_FileName, dlg.ContentName);
