@@ -301,8 +301,7 @@ namespace ExportDatas
             try
             {
            
-                // Drawing is held off while screenshots are taken and re-enabled only on success;
-                // the finally block does not re-enable it.
+                // Drawing is held off while screenshots are taken; the finally block re-enables it.
                 ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.IS_BIND_QUERY_COMPLETED, false); //统一开始绘图
                 ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.SET_SCREEN_SHOT, SCALE_TYPE.SCALE_TYPE_AUTO);
                 string picFileName = Path.Combine(temp, guid + ".bmp");
@@ -333,7 +332,6 @@ namespace ExportDatas
                 }
                 MSOffice.MSWord.Save(m_FileName);
                 result = (int)ExportMessage.Success;
-                ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.IS_BIND_QUERY_COMPLETED, true); //统一开始绘图
             }
             catch
             {
@@ -350,6 +348,7 @@ namespace ExportDatas
                 chat.SetStyleParam(spCurrent);//恢复当前设置的参数
                 chat.ReSetStyleParam();
                 MiddleData.m_bUseUserColor = isWhite;
+                ExtFun.SendCmd(chat, (int)CHART_METHOD_CMD.IS_BIND_QUERY_COMPLETED, true);
                 sns.ForEach(F => ChangeSelectLine(F));
                 // A failed or partial export deletes the target document rather than leaving a
                 // half-written file.
@@ -387,6 +386,9 @@ namespace ExportDatas
                 WpfUtil.WinMsgBox(4120, DHMsgBoxIcon.Warning);
                 return -1;
             }
+            isBigData = false;
+            isWd03 = false;
+            isTXYSW3D = false;
             // ThreeD never passes the check above, so this path is reached here only for Model, or
             // for TwoD/Recorder when filter index 2 is chosen.
             if (m_ChatShortName == "ThreeD" ||   m_ChatShortName == "Model" || 
@@ -475,13 +477,13 @@ namespace ExportDatas
                 MSOffice.MSWord.Dispose();
                 chat.SetStyleParam(spCurrent);//恢复当前设置的参数
                 // Restoration mirrors the setup: XY/3D/Model charts restore the color flag, others
-                // toggle selected lines back. The else branch runs even when sns is null.
+                // toggle selected lines back when there are any.
                 if (isTXYSW3D)
                 {
                     chat.ReSetStyleParam();
                     MiddleData.m_bUseUserColor = isWhite;
                 }
-                else
+                else if (sns != null)
                 {
                     sns.ForEach(F => { ChangeSelectLine(F); });
                     sns = null;
@@ -576,12 +578,12 @@ namespace ExportDatas
             }
             #endregion
             // The temporary name is the GUID plus the cleaned signal name; Merge later looks the
-            // files up by the GUID plus the raw name.
+            // files up by the same GUID plus cleaned name.
             fn = Path.Combine(temp, guid + CheckFilePath(sn.GetName()) + ext);
 
             if (isWd03)//Word2003
                 {
-                    SaveBmp(caption, Path.Combine(temp, guid + sn.GetName() + ".bmp"), fn);
+                    SaveBmp(caption, Path.Combine(temp, guid + CheckFilePath(sn.GetName()) + ".bmp"), fn);
                 }
                 else//Word2007
                 {
@@ -603,11 +605,11 @@ namespace ExportDatas
             {
                 // XY/3D/Model exports produce a single object, so only the first signal's file is
                 // merged.
-                MSOffice.MSWord.Merge(m_FileName, new string[] { guid + m_Signals[0].GetName() });
+                MSOffice.MSWord.Merge(m_FileName, new string[] { guid + CheckFilePath(m_Signals[0].GetName()) });
             }
             else
             {
-                MSOffice.MSWord.Merge(m_FileName, m_Signals.Select(F => guid + F.GetName()).ToArray());
+                MSOffice.MSWord.Merge(m_FileName, m_Signals.Select(F => guid + CheckFilePath(F.GetName())).ToArray());
             }
             return (int)ExportMessage.Success;
         }
@@ -685,7 +687,7 @@ namespace ExportDatas
                 fn = Path.Combine(temp, guid + CheckFilePath(sn.GetName()) + ext);
                 if (isWd03)//Word2003
                 {
-                    SaveBmp(caption, Path.Combine(temp, guid + sn.GetName() + ".bmp"), fn);
+                    SaveBmp(caption, Path.Combine(temp, guid + CheckFilePath(sn.GetName()) + ".bmp"), fn);
                 }
                 else//Word2007
                 {
@@ -703,11 +705,11 @@ namespace ExportDatas
             }
             if (isTXYSW3D)
             {//合并到目标文件
-                MSOffice.MSWord.Merge(m_FileName, new string[] { guid + m_Signals[0].GetName() });
+                MSOffice.MSWord.Merge(m_FileName, new string[] { guid + CheckFilePath(m_Signals[0].GetName()) });
             }
             else
             {//合并到目标文件
-                MSOffice.MSWord.Merge(m_FileName, m_Signals.Select(F => guid + F.GetName()).ToArray());
+                MSOffice.MSWord.Merge(m_FileName, m_Signals.Select(F => guid + CheckFilePath(F.GetName())).ToArray());
             }
             return (int)ExportMessage.Success;
         }
