@@ -64,6 +64,10 @@ namespace ViewControl
             chatpluginmanage.m_isAnalysisStatus = m_FatigueTestModel.m_IsAnalysis;
             chatpluginmanage.m_MainController = m_MainController;
             chatpluginmanage.GetBaseControl(chatserialnumber, nWidth, nHeight, lstPrjControl, isProjectChat, out baseControl, out paramcontrol);
+            if (baseControl == null)
+            {
+                return;
+            }
             baseControl.GetChat().SetStyleParam(m_MainController.GetChartStyle().GetStyle());
             paramcontrol.SetChat(baseControl.GetChat(), baseControl);
             baseControl.InitControl(false);
