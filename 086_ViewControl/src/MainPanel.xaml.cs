@@ -106,7 +106,7 @@ namespace ViewControl
         /// </summary>
         public void ResetYBHGroup()
         {
-            if (CreateYBHControl(m_FatigueTestModel))
+            if (CreateYBHControl(m_FatigueTestModel) && paramSetupView != null)
             {
                 paramSetupView.SetYBHControl(m_YBHControl);
             }
