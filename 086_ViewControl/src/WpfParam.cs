@@ -175,7 +175,7 @@ namespace ViewControl
     /// <summary>
     /// 选择信号
     /// </summary>
-    public class WpfSignal
+    public class WpfSignal : INotifyPropertyChanged
     {
         private string _SignalName;
 
