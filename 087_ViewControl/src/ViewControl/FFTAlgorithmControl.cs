@@ -1781,9 +1781,9 @@ namespace ViewControl
                     {
                         if (j == (nLoop - 1))
                         {
-                            // When the section is an exact multiple of 10240, this last chunk is
-                            // 0. The check below then skips it.
-                            nPerReadCount = nLeft % 10240;
+                            // The last chunk takes whatever remains after the full chunks before
+                            // it, which is a full 10240 when the section is an exact multiple.
+                            nPerReadCount = nLeft - 10240 * j;
                         }
                         else
                         {
