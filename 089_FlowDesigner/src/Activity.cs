@@ -34,7 +34,7 @@ namespace FlowDesigner
             set 
             { 
                 SetValue(LeftProperty, value);
-                Center = Center + new Vector(value + this.Width / 2, 0);
+                Center = new Point(value + this.Width / 2, Center.Y);
             }
         }
 
@@ -46,7 +46,7 @@ namespace FlowDesigner
             set 
             { 
                 SetValue(TopProperty, value);
-                Center = Center + new Vector(0, value + this.Height / 2);
+                Center = new Point(Center.X, value + this.Height / 2);
             }
         }
 
