@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -153,13 +154,13 @@ namespace FlowDesigner
                 builder.AppendFormat("<{0}>{1}</{0}>", "StartPosition", (int)Start.Position);
                 builder.AppendFormat("<{0}>{1}</{0}>", "StartID", StartActivityID);
             }
-            builder.AppendFormat("<{0}>{1},{2}</{0}>", "StartPoint", StartPoint.X, StartPoint.Y);
+            builder.AppendFormat(CultureInfo.InvariantCulture, "<{0}>{1},{2}</{0}>", "StartPoint", StartPoint.X, StartPoint.Y);
             if (End != null)
             {
                 builder.AppendFormat("<{0}>{1}</{0}>", "EndPosition", (int)End.Position);
                 builder.AppendFormat("<{0}>{1}</{0}>", "EndID", EndActivityID);
             }
-            builder.AppendFormat("<{0}>{1},{2}</{0}>", "EndPoint", this.EndPoint.X, EndPoint.Y);
+            builder.AppendFormat(CultureInfo.InvariantCulture, "<{0}>{1},{2}</{0}>", "EndPoint", this.EndPoint.X, EndPoint.Y);
             builder.Append("</Content>");
             return builder.ToString();
         }
@@ -188,7 +189,7 @@ namespace FlowDesigner
                     case "StartPoint":
                         EnsureStartIsCreated();
                         string[] startString = node.InnerText.Split(',');
-                        this.StartPoint = new Point(Convert.ToDouble(startString[0]), Convert.ToDouble(startString[1]));
+                        this.StartPoint = new Point(Convert.ToDouble(startString[0], CultureInfo.InvariantCulture), Convert.ToDouble(startString[1], CultureInfo.InvariantCulture));
                         break;
                     case "EndPosition":
                         EnsureEndIsCreated();
@@ -201,7 +202,7 @@ namespace FlowDesigner
                     case "EndPoint":
                         EnsureEndIsCreated();
                         string[] endString = node.InnerText.Split(',');
-                        this.EndPoint = new Point(Convert.ToDouble(endString[0]), Convert.ToDouble(endString[1]));
+                        this.EndPoint = new Point(Convert.ToDouble(endString[0], CultureInfo.InvariantCulture), Convert.ToDouble(endString[1], CultureInfo.InvariantCulture));
                         break;
                 }
             }
