@@ -47,13 +47,20 @@ namespace FlowDesigner
         private void Connector_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             // The canvas handlers are attached on each mouse down and removed in PreviewDrop. A
-            // drag that ends without a drop leaves them attached until the next press adds them
-            // again.
+            // drag that ends without a drop leaves them attached until the next press, which
+            // detaches them before adding them again.
+            m_connector.DesingerCanvas.PreviewGiveFeedback -= this.DesingerCanvas_PreviewGiveFeedback;
+            m_connector.DesingerCanvas.PreviewDrop -= this.DesingerCanvas_PreviewDrop;
             m_connector.DesingerCanvas.PreviewGiveFeedback += this.DesingerCanvas_PreviewGiveFeedback;
             m_connector.DesingerCanvas.PreviewDrop += this.DesingerCanvas_PreviewDrop;
             m_tempPreviousPoint = MouseUtil.GetMousePosition();
             // A half-transparent clone follows the mouse while the real connector stays in place
             // until the drop.
+            if (m_adorner != null)
+            {
+                m_connector.DesingerCanvas.Remove(m_adorner);
+            }
+
             m_adorner = m_connector.Clone() as Connector;
             m_adorner.Opacity = 0.5;
             m_connector.DesingerCanvas.Add(m_adorner);
