@@ -20,7 +20,7 @@ namespace FlowDesigner
                 Point middlePoint1 = new Point(startPoint.X+DefaultWidth, startPoint.Y);
                 points.Add(middlePoint1);
                 // When the gap is under 60, the route steps up to 60 above the end's Y: (100,50)
-                // to (120,200) gives (100,50), (130,50), (130,140), (90,140), (120,200). Otherwise
+                // to (120,200) gives (100,50), (130,50), (130,140), (90,140), (90,200), (120,200). Otherwise
                 // there is one vertical leg: (100,50) to (300,120) gives (100,50), (130,50),
                 // (130,120), (300,120).
                 if (startPoint.X + DefaultWidth > endPoint.X - DefaultWidth)
@@ -30,6 +30,9 @@ namespace FlowDesigner
 
                     Point middlePoint3 = new Point(endPoint.X - DefaultWidth, middlePoint2.Y);
                     points.Add(middlePoint3);
+
+                    Point middlePoint4 = new Point(middlePoint3.X, endPoint.Y);
+                    points.Add(middlePoint4);
                 }
                 else
                 {
