@@ -232,7 +232,10 @@ namespace FlowDesigner
             // Clicking a toolbox entry creates an activity straight away; factory is null when the
             // click lands outside an entry with an ActivityFactory context.
             ActivityFactory factory = (e.OriginalSource as FrameworkElement).DataContext as ActivityFactory;
-            canvas.CoreService.OnCreateActivity(factory);
+            if (factory != null)
+            {
+                canvas.CoreService.OnCreateActivity(factory);
+            }
         }
 
         /// <summary>
