@@ -126,8 +126,8 @@ namespace FlowDesigner
         {
             if (m_activity.DesingerCanvas != null)
             {
-                // Feedback and drop handlers are attached for this drag only and detached again in
-                // PreviewDrop.
+                // Feedback and drop handlers are attached for this drag only and detached again
+                // once the drag ends.
                 m_activity.DesingerCanvas.PreviewGiveFeedback += DesingerCanvas_PreviewGiveFeedback;
                 m_activity.DesingerCanvas.PreviewDrop += DesingerCanvas_PreviewDrop;
             }
@@ -139,6 +139,12 @@ namespace FlowDesigner
             DataObject data = new DataObject(this);
 
             DragDrop.DoDragDrop(m_activity, data, DragDropEffects.Move);
+
+            if (m_activity.DesingerCanvas != null)
+            {
+                m_activity.DesingerCanvas.PreviewGiveFeedback -= DesingerCanvas_PreviewGiveFeedback;
+                m_activity.DesingerCanvas.PreviewDrop -= DesingerCanvas_PreviewDrop;
+            }
 
             AdornerLayer.GetAdornerLayer(m_activity).Remove(m_dragAdorner);
             m_dragAdorner = null;
