@@ -37,7 +37,7 @@ namespace FuntionLib
             // The argument is passed as source text, not a file path, because
             // CompileAssemblyFromSource compiles the strings themselves.
             CompilerResults cr = objCodeCompiler.CompileAssemblyFromSource(objCompilerParameters, new string[] { sourceFile });
-            if (cr.Errors.Count > 0)
+            if (cr.Errors.HasErrors)
             {
                 m_errorMessage = FormatErrors(cr.Errors);
                 m_Assembly = null;
@@ -60,7 +60,7 @@ namespace FuntionLib
             objCompilerParameters.TreatWarningsAsErrors = false;
 
             CompilerResults cr = objCodeCompiler.CompileAssemblyFromSource(objCompilerParameters, new string[] { sourceFile });
-            if (cr.Errors.Count > 0)
+            if (cr.Errors.HasErrors)
             {
                 // The caller's collection is replaced only on failure; after a successful compile,
                 // whatever the caller passed in is left as it was.
