@@ -206,8 +206,12 @@ namespace ViewControl
 
             string box = tb.Text;
             // The text must parse as a double in the current culture. Empty or non-numeric text
-            // throws FormatException.
-            double db = Convert.ToDouble(box);
+            // is ignored.
+            double db;
+            if (!double.TryParse(box, out db))
+            {
+                return;
+            }
             m_GongliBiaoControl.SetWheelDiameter(db);
         }
 
