@@ -197,11 +197,16 @@ namespace ParamSetup
             cmbDingWeiType.SelectedIndex = GetDingWeiXiTongSelectIndex(m_HardWareCtrl.GetGPSSystemType());
             cmbDingWeiType.SelectionChanged += new SelectionChangedEventHandler(this.cmbDingWeiType_SelectionChanged);
 
-            // The channel list is rebuilt only on a reload; otherwise the existing rows and their
-            // signal subscriptions are kept.
+            // The channel list is rebuilt only on a reload; otherwise the existing rows are kept
+            // and their signal subscriptions are attached again.
             if (IsReLoad)
             {
                 InitChannel();
+            }
+            else
+            {
+                UnRegisterSignal();
+                RegsiterSignal();
             }
 
             StartSample();
@@ -716,6 +721,7 @@ namespace ParamSetup
             List<MenuItem> groupMenu = new List<MenuItem> { measureTypemenu, macTypeMenu };
             groupMenu.Where(F => F != item).ToList().ForEach(S => S.IsChecked = false);
 
+            ShowChannels = Channels;
             if (Channels.Count == 0 || !item.IsChecked)
                 return;
 
