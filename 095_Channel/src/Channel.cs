@@ -228,6 +228,10 @@ namespace Channel
             xmlNodeEle.InnerText = m_strBalRangeList;
             node.AppendChild(xmlNodeEle);
 
+            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_SUPRANGELIST);
+            xmlNodeEle.InnerText = m_strSupRangeList;
+            node.AppendChild(xmlNodeEle);
+
             xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_CHARGERESETLIST);
             xmlNodeEle.InnerText = m_strChargeResetList;
             node.AppendChild(xmlNodeEle);
