@@ -311,8 +311,8 @@ namespace Channel
         //--------------------------------------------------
         public static void ConvertToFile(string filePath, List<Channel_Key_Value> lstChnKey)
         {
-            // Any failure while building or saving is swallowed, so the caller gets no sign that
-            // the file was not written.
+            // Any failure while building or saving is passed on to the caller, so an unwritten
+            // file is reported.
             try
             {
                 XmlDocument doc = new XmlDocument();
@@ -332,6 +332,7 @@ namespace Channel
             }
             catch
             {
+                throw;
             }
 
         }
