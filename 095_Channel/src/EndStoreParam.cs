@@ -141,17 +141,28 @@ namespace Channel
                 m_InputTrigSignal[i].Save(subnode);
                 node.AppendChild(subnode);
             }
+
+            for (int i = 0; i < m_TeamTimeCondition.Count; i++)
+            {
+                subnode = node.OwnerDocument.CreateElement("GroupTimeCondition");
+                m_TeamTimeCondition[i].Save(subnode);
+                node.AppendChild(subnode);
+            }
         }
         /// <summary> 读取函数 </summary>
         /// <param name="node">XmlNode</param>
         public void Load(XmlNode node)
         {
-            // Only these two lists are emptied before reading. Each GroupTimeCondition element is
-            // appended after the entries already in m_TeamTimeCondition, and the seven made by the
-            // constructor are among them. TimeCondition and TimeSignalCondition are loaded into
+            // These two lists are emptied before reading. When the node holds GroupTimeCondition
+            // elements, m_TeamTimeCondition is emptied as well, so the loaded entries replace the
+            // existing ones in document order. TimeCondition and TimeSignalCondition are loaded into
             // the existing objects in place.
             m_lstSignalTrig.Clear();
             m_InputTrigSignal.Clear();
+            if (node.SelectSingleNode("GroupTimeCondition") != null)
+            {
+                m_TeamTimeCondition.Clear();
+            }
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
                 // Each child is passed by its element name. Names that SetValue does not know are
