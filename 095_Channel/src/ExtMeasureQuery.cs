@@ -22,10 +22,11 @@ namespace Channel
 			// display language.
 			doc.Load(System.IO.Path.Combine(Utility.CfgDir, MultiLanguage.LanguageType, "QueryInfo.xml"));
 			XmlElement root = doc.DocumentElement;
+			m_Unit.Clear();
 			foreach (XmlElement child in root.SelectNodes("UNIT"))
 			{
-				// Adds to the shared m_Unit list without clearing it, so each call appends the
-				// file's units again and duplicates build up.
+				// Adds to the shared m_Unit list, which is cleared first, so each call returns
+				// the file's units once.
 				m_Unit.Add(child.GetAttribute("name"));
 			}
 			return m_Unit;
