@@ -13,8 +13,9 @@ namespace Channel
     public partial class GroupChannelManage
     {
         /// <summary>
-        /// Reloads channels into groups that already exist, matched by machine IP (and group ID for
-        /// the other two kinds). A node with no matching group, or missing its key elements, is
+        /// Reloads channels into groups that already exist, matched through IsSameGroup (group ID
+        /// for a local IP, machine IP otherwise; both for the external-data kind).
+        /// A node with no matching group, or missing its key elements, is
         /// ignored and creates nothing.
         /// </summary>
         protected void LoadValueNotCreate(System.Xml.XmlNode node, String strName, String strValue)
@@ -39,12 +40,12 @@ namespace Channel
                 {
                     return;
                 }
-                // A non-numeric ID leaves nGroupID at 0; this branch then looks the group up by IP
-                // alone, so the ID is not used.
+                // A non-numeric ID leaves nGroupID at 0; the lookup then can match a group whose
+                // ID is 0.
                 Int32.TryParse(xmlNode.InnerText, out nGroupID);
                
                 ChannelGroup chnGroup;
-                if (GetGroupChannel(strIP,out chnGroup))
+                if (GetGroupChannel(nGroupID, strIP, out chnGroup))
                 {
                     chnGroup.LoadReCreateChannel(node);
                     return;
