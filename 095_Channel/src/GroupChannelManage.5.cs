@@ -446,13 +446,26 @@ namespace Channel
         {
             Dictionary<string, List<HardChannel>> dicRetVal = new Dictionary<string, List<HardChannel>>();
 
+            // Keys that share a group id select the same channels, so only the first is kept.
+            List<Channel_Key> lstUniqueKey = new List<Channel_Key>();
+            List<int> lstSeenGroupID = new List<int>();
+            foreach (var key in lstChannelKey)
+            {
+                if (!lstSeenGroupID.Contains(key.m_nChannelGroupID))
+                {
+                    lstSeenGroupID.Add(key.m_nChannelGroupID);
+                    lstUniqueKey.Add(key);
+                }
+            }
+            lstChannelKey = lstUniqueKey;
+
             // Every branch differs only in the channel test. Analog, speed, signal-source, GPS and
             // CAN use predicate methods, and every other style compares the raw style number.
             // Unlinked groups are always skipped.
             if (nChannelStyle == CHANNEL_STYLE.ANALOG_CHANNEL_STYLE)
             {
-                // Each key in the list is handled on its own, so a key given twice adds the same
-                // channels to its bucket twice.
+                // Each distinct group id in the list is handled once, so a key given twice does
+                // not add the same channels to its bucket twice.
                 foreach (var item in lstChannelKey)
                 {
                     // The key is computed from the group id plus one, while the match below
