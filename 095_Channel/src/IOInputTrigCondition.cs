@@ -11,7 +11,7 @@ namespace Channel
 		protected const string XML_TRIGGER_TYPE = "TriggerType";
 		protected const string XML_IOCHN = "IOChn";
 		public int m_IOIndex;
-		public Channel_Key m_IOChn;
+		public Channel_Key m_IOChn = new Channel_Key();
 		public int m_TrigType;
 		/// <summary>
 		/// Values kept in m_TrigType; other numbers are stored and loaded unchanged.
