@@ -2030,7 +2030,7 @@ namespace Channel
         /// <returns></returns>
         public static string GetBridgeNameBT(int nBridgeType)
         {
-            return GetItemString("BridgeTypeBT", nBridgeType);
+            return GetItemString("BridgeTypeM", nBridgeType);
         }
 
         /// <summary>
@@ -2232,7 +2232,9 @@ namespace Channel
         /// <param name="vecParamList"></param>
         public static void GetTriggerValueList(out List<string> vecParamList)
         {
-            GetItemList("TriggerParameter", out vecParamList);
+            vecParamList = new List<string>();
+            for (int i = 0; i < lstTrig.Count; i++)
+                vecParamList.Add(lstTrig[i].m_strName);
         }
 
         public static void GetTriggerModeList(List<string> vecParamList)
@@ -2315,7 +2317,9 @@ namespace Channel
         /// <returns></returns>
         public static void GetUnitList(List<string> vecParamList)
         {
-            vecParamList = new List<string>();
+            if (vecParamList == null)
+                return;
+            vecParamList.Clear();
             if (m_lstUnit != null && m_lstUnit.Count > 0)
             {
                 foreach (string s in m_lstUnit)
@@ -2870,10 +2874,12 @@ namespace Channel
                 return;
 
             List<CSpecialItem> lstSpecialItem = m_DicSpecialItem[key];
+            if (lstSpecialItem == null || lstSpecialItem.Count == 0)
+                return;
+
             bool bExist = false;
             int i = 0, k = 0;
-            // Same selection rule as the other special-item lookups. This overload does not check
-            // for an empty list, so a key present with zero groups would index lstSpecialItem[0].
+            // Same selection rule as the other special-item lookups.
             for (i = 0; i < lstSpecialItem.Count; i++)
             {
                 if (lstSpecialItem[i].m_bDefault)
@@ -2893,7 +2899,11 @@ namespace Channel
                 if (bExist)
                     break;
             }
-            vecParamList = lstSpecialItem[k].m_vecItem;
+            if (vecParamList != null)
+            {
+                vecParamList.Clear();
+                vecParamList.AddRange(lstSpecialItem[k].m_vecItem);
+            }
         }
     }
 }
