@@ -173,8 +173,14 @@ namespace LorveRa
                         {
                             m_OnlineGroupChannelManage.ChangeLinkStatus(keys[i].m_strIP, keys[i].m_nChannelGroupID, true);
                         }
+                        if (keys.Count == 0)
+                        {
+                            FireParamChanged();
+                            FireMacLinkChange();
+                            return;
+                        }
                         string strEvent;
-                        // This branch reads keys[0] without checking the count.
+                        // Only the first key names the event.
                         if (string.IsNullOrEmpty(keys[0].m_strIP))
                             strEvent = string.Format("{0}{1}", keys[0].m_nChannelGroupID + 1, ObdeVio.MultiLanguage.GetText(1128));
                         else
