@@ -52,15 +52,17 @@ namespace LorveRa
                 System.Threading.Thread.Sleep(200);
             }
 
-            // A restart is only decided when sampling ended before every expected sample arrived.
-            if (!bReceiveAll)
+            // A restart is only decided when every expected sample arrived while sampling was active.
+            if (bReceiveAll)
             {
                 // With no instant count configured, every run is followed by a new start.
                 if (nInstantCount == 0)
                 {
                     bNeedStart = true;
                 }
-                else if (m_nInstantIndex - m_nContinueInstantIndex >= nInstantCount)
+                // Instants taken since the series' first start, this one included, are counted
+                // against the instant count; a follow-up start is decided while some remain.
+                else if (m_nInstantIndex + 1 - m_nContinueInstantIndex < nInstantCount)
                 {
                     sampleParam = m_StartSampleParam;
                     bNeedStart = false;
@@ -276,10 +278,12 @@ namespace LorveRa
         public bool StartSample(START_SAMPLE_PARAM startparam, int nInstantIndex)
         {
             bool hr;
-            // Both indexes start equal, so the instant count check in
-            // CheckStopSampleAndInstantSample measures instants taken since this start.
+            // A follow-up start comes with the index CheckStopSampleAndInstantSample advanced to and
+            // keeps the series' start index, so its instant count check measures instants taken
+            // since the series' first start; any other start begins a new series.
+            if (nInstantIndex != m_nInstantIndex)
+                m_nContinueInstantIndex = nInstantIndex;
             m_nInstantIndex = nInstantIndex;
-            m_nContinueInstantIndex = nInstantIndex;
             hr = StartSampleEx(startparam);
             return hr;
         }
