@@ -331,17 +331,17 @@ namespace LorveRa
             stInfo.ShowParamID = 7;
             IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
             stInfo.ShowParamName = name;
-            // Assumes lstInfo already has at least one entry. On an empty list Insert(1, ...)
-            // throws ArgumentOutOfRangeException.
-            lstInfo.Insert(1, stInfo);
+            // Inserted at index 1, or at index 0 when lstInfo is empty.
+            int nInsertIndex = Math.Min(1, lstInfo.Count);
+            lstInfo.Insert(nInsertIndex, stInfo);
 
             stInfo = new ShowParamInfo();
             stInfo.ShowParamID = 80;
             IniCfgQuery.GetParamName(stInfo.ShowParamID, out name);
             stInfo.ShowParamName = name;
-            // Also inserted at index 1, so ID 80 ends up before ID 7. For example, [A, B] becomes
+            // Also inserted at the same index, so ID 80 ends up before ID 7. For example, [A, B] becomes
             // [A, 80, 7, B].
-            lstInfo.Insert(1, stInfo);
+            lstInfo.Insert(nInsertIndex, stInfo);
 
             if (IsSupportChnMultiFreq())
             {
