@@ -422,7 +422,7 @@ namespace LorveRa
                         bGet = (iRead == 1);
                     }
                     int.TryParse(parts[1], out count);
-                    if (int.TryParse(parts[0], out iRead))
+                    if (int.TryParse(parts[2], out iRead))
                     {
                         bReady = (iRead == 1);
                     }
@@ -432,7 +432,7 @@ namespace LorveRa
                         b5953Get = (iRead == 1);
                     }
                     int.TryParse(parts1[1], out n5953count);
-                    if (int.TryParse(parts1[0], out iRead))
+                    if (int.TryParse(parts1[2], out iRead))
                     {
                         b5953Ready = (iRead == 1);
                     }
