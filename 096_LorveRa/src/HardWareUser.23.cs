@@ -50,9 +50,8 @@ namespace LorveRa
 			// The stop flag must be cleared before initialisation, since InitAndStartHardware
 			// returns false at each checkpoint once it is set.
 			m_bStopHardware = false;
-			// The result is ignored: the worker threads below start even when initialisation
-			// fails.
-			InitAndStartHardware();
+			// The worker threads below start only when initialisation succeeds.
+			if (!InitAndStartHardware()) return;
 
             m_refSample = null;
             m_hwSample = null;
@@ -64,8 +63,8 @@ namespace LorveRa
                 }
             }
             catch { }
-            // A new instance is registered as the global hardware control, not this one.
-            ExtraInterface.ExtraInterface.HardWareCtl = new HardWareUser();
+            // This instance is registered as the global hardware control.
+            ExtraInterface.ExtraInterface.HardWareCtl = this;
             System.Threading.Thread thread = new Thread(delegate()
             {
                 try
