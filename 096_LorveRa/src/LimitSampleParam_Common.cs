@@ -33,9 +33,9 @@ namespace LorveRa
 
             if (fltCurrentSampleFreq > fltMaxContinueFreq)
             {
-                // This assignment replaces the list, so any IDs CheckStoreType added above are
-                // dropped from the result. The settings it changed stay changed.
-                lstChangeParamID = SetIntantSampleMode(fltCurrentSampleFreq);
+                // The IDs from the instant mode switch are added to those CheckStoreType
+                // collected above.
+                lstChangeParamID.AddRange(SetIntantSampleMode(fltCurrentSampleFreq));
             }
             else
             {
@@ -52,7 +52,7 @@ namespace LorveRa
                     // data sampling also forces instant mode.
                     if (nRet == 0 || sp.m_bSampleWaveData)
                     {
-                        lstChangeParamID = SetIntantSampleMode(fltCurrentSampleFreq);
+                        lstChangeParamID.AddRange(SetIntantSampleMode(fltCurrentSampleFreq));
                     }
                     else
                     {
@@ -70,7 +70,7 @@ namespace LorveRa
                                 }
                                 else
                                 {
-                                    lstChangeParamID = SetIntantSampleMode(fltCurrentSampleFreq);
+                                    lstChangeParamID.AddRange(SetIntantSampleMode(fltCurrentSampleFreq));
                                 }
                             }
                         }
