@@ -2530,6 +2530,8 @@ namespace HeatFlowAnalysis
             // tree. The tree controller then re-attaches the new one.
             m_BoMoIntegerChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
             m_BoMoNonIntegerTimeChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
+            m_TempeThermoIntegerChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
+            m_TempeThermoNonIntegerTimeChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
             m_PressChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
             m_SerialChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
             m_FFTChart.EventSelectLineChanged -= m_TreeViewController.EventSelectedLineChanged;
@@ -3616,6 +3618,7 @@ namespace HeatFlowAnalysis
         private void DelAllCalResultExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             m_CursorInfoManage.DelAllCalResult();
+            RefreshData();
         }
 
         private void DelAllCalResultCanExecuted(object sender, CanExecuteRoutedEventArgs e)
@@ -4033,7 +4036,7 @@ namespace HeatFlowAnalysis
             {
                 // Rows are filled in the same order as the signal list, and the run name list is
                 // read at the same index. The two lists must therefore stay parallel.
-                GetDoubleCursorData(lstSignal[i], lstRunName[i], mEndStartTime, EndEndTime, isRelativeTime, nInstantIndex, pos4, pos5, nDigCount, ref channelName[i], ref startTime[i], ref endTime[i], ref durationTime[i], ref aveValue[i]);
+                GetDoubleCursorData(lstSignal[i], lstRunName[i], mEndStartTime, EndEndTime, isRelativeTime, nInstantIndex, pos4 + startpos, pos5 + startpos, nDigCount, ref channelName[i], ref startTime[i], ref endTime[i], ref durationTime[i], ref aveValue[i]);
             }
             for (int i = 0; i < num; i++)
             {
@@ -4889,8 +4892,9 @@ namespace HeatFlowAnalysis
                 {
                     lstSigExchanged = lstReturnInfo;
                 }
-                // The chart is cleared and the tree selection is pushed back to it.
+                // The chart is cleared, loaded with the inverted list, and the tree is synced to it.
                 chartControl.DelAllLine();
+                chartControl.ChangeSelectLine(lstSigExchanged, true);
                 //再选中
                 m_TreeViewController.SetSelect(chartControl);
             }
