@@ -100,6 +100,10 @@ namespace HeatFlowAnalysis
         {
             RemoveEvent();
             AddRecorderChart();
+            if (m_RecorderChart == null)
+            {
+                return;
+            }
             ResetDataPreview();
             AddEvent();
         }
