@@ -52,6 +52,10 @@ namespace HeatFlowAnalysis
         {
             RemoveEvent();
             InitUI();
+            if (m_RecorderChart == null)
+            {
+                return;
+            }
             AddEvent();
         }
 
@@ -178,8 +182,8 @@ namespace HeatFlowAnalysis
             //录像
             CreateViewPanel(RecorderDataPreview, "68A2CEEA-53C9-41AF-A4D7-B661A92C8424", null, 300, 300, false,out m_RecorderChart, out parentCtrlParamControl);
             
-            // On failure the method returns early, leaving m_RecorderChart possibly null; AddEvent
-            // called afterwards then dereferences it.
+            // On failure the method returns early, leaving m_RecorderChart possibly null; Init
+            // then skips AddEvent.
             if (m_RecorderChart == null || parentCtrlParamControl == null || !(parentCtrlParamControl is UserControl))
             {
                 return;
