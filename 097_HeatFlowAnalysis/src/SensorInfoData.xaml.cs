@@ -214,7 +214,15 @@ namespace HeatFlowAnalysis
                     else
                     {
                         string missInfo =  string.Format(ObdeVio.MultiLanguage.GetText(18194), pathStr);
-                        DHMsgBox.Show(missInfo, DHMsgBoxIcon.Error);
+                        this.Dispatcher.Invoke(new Action(() =>
+                        {
+                            DoCalculated(2, null);
+                            btnSave.Visibility = Visibility.Collapsed;
+                            btnReset.Visibility = Visibility.Collapsed;
+                            SetIsCanEdit(true);
+                            bkSIs.Clear();
+                            DHMsgBox.Show(missInfo, DHMsgBoxIcon.Error);
+                        }));
                     }
                 });
 
