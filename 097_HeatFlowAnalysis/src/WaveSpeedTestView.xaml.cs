@@ -115,7 +115,7 @@ namespace HeatFlowAnalysis
             }
 
             List<Signal> selectSignal = GetTreeSelectSignals();
-            if (obj.IsChecked && selectSignal == null)
+            if (!obj.IsChecked && (selectSignal == null || selectSignal.Count == 0))
             {
                 //清空画图窗口
                 m_RecorderView.SetSignal(null, null);
