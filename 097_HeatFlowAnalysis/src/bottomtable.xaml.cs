@@ -222,7 +222,7 @@ namespace HeatFlowAnalysis
                 result = true;
             }
             catch{
-                Clipboard.Clear();
+                try { Clipboard.Clear(); } catch { }
             }
             return result;
         }
