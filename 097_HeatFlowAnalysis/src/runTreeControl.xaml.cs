@@ -69,13 +69,14 @@ namespace HeatFlowAnalysis
             List<RunInfo> lsRuninfo = HFGlobal.DHProject.GetRunInfo();
             RunInfo runActive = HFGlobal.DHProject.GetActiveRunInfo();
 
+            RunTreeItems.Clear();
+            SignalTreeItems.Clear();
             if (lsRuninfo == null || lsRuninfo.Count == 0)
             {
+                listBoxSignals.Items.Refresh();
                 return;
             }
 
-            RunTreeItems.Clear();
-            SignalTreeItems.Clear();
             for (int i = 0; i < lsRuninfo.Count; i++)
             {
                 TreeItem tree = new TreeItem();
