@@ -142,10 +142,12 @@ namespace ViewControl.Views
                 catch (Exception e)
                 {
                     Utility.WriteLog(string.Format("hopkinson_OutputReport Error\t{0}\r\n{1}", e.Message, e.StackTrace), Utility.LogLevel.Error);
+                    this.Dispatcher.BeginInvoke(new Action(() => ccLoading.Visibility = System.Windows.Visibility.Collapsed));
+                    return;
                 }
-                // This callback is queued even when SaveTxt or SaveXlsx threw, because the
-                // exception is caught and only logged. The loading overlay is therefore always
-                // hidden, and the user is still offered to open the file.
+                // This callback is queued only when SaveTxt or SaveXlsx finished. If either threw,
+                // the loading overlay is hidden in the catch block and the user is not offered to
+                // open the file.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         ccLoading.Visibility = System.Windows.Visibility.Collapsed;
