@@ -82,9 +82,14 @@ namespace ViewControl.Views
             double t2 = hopkinson.GetT2(t1);
             double t3 = hopkinson.GetT3(t1);
 
-            // Converts the delayed times back to samples relative to the incident chart's offset,
-            // which the other charts are assumed to share.
+            // Converts the delayed times back to samples relative to each chart's own offset.
+            CommonChart.GetCursorData(m_FanSheChart.GetChat(), out nColorIndex, out dLeft1, out dRight2,
+                    out lcursorLMM, out lchatMinXIndex, out lchatMaxIndex,
+                    out lCursorLMMOffset, out lCursorMMOffset, out tempType);
             long lcursorLMM2 = (long)(t2 * hopkinson.SampleFreq) - lcursorLMM;
+            CommonChart.GetCursorData(m_TouSheChart.GetChat(), out nColorIndex, out dLeft1, out dRight2,
+                    out lcursorLMM, out lchatMinXIndex, out lchatMaxIndex,
+                    out lCursorLMMOffset, out lCursorMMOffset, out tempType);
             long lcursorLMM3 = (long)(t3 * hopkinson.SampleFreq) - lcursorLMM;
 
             cursorInfo.nLeft1 = lcursorLMM2;
