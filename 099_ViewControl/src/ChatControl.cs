@@ -251,7 +251,11 @@ namespace ViewControl
                 || cursor.GetCursorType() != CURSOR_TYPE.CURSOR_TYPE_DOUBLE) return;
             DoubleBox input = new DoubleBox(
                 new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y + 35), "0", MultiLanguage.GetText(4633));
+            // The box closes without a DialogResult either way; Value is only written by its OK
+            // path, so NaN left in it means the box was closed without a value.
+            input.Value = double.NaN;
             input.ShowDialog();
+            if (double.IsNaN(input.Value)) { input.Dispose(); return; }
             float inputValue = (float)input.Value;
             input.Dispose();
             input = null;
@@ -781,7 +785,9 @@ namespace ViewControl
             cursor.m_bUserSelect = false;
             cursor.ChangeCursorType(cursorType);
             cursor.SetDefaultCursorPos(start, end, 0, 0);
-            ExtFun.SendCmd(m_Chat, (int)INNER_CMD_TYPE.ADD_DISPLAY_CURSOR_TMP, 1);
+            // The chart takes the cursor type with this command and the positions with 171.
+            ExtFun.SendCmd(m_Chat, (int)INNER_CMD_TYPE.ADD_DISPLAY_CURSOR_TMP, cursorType);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, cursor);
         }
         private Point[] CalPoint(float[] xArray, float[] yArray)
         {
