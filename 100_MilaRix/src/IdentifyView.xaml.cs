@@ -443,6 +443,8 @@ namespace MilaRix
 
         private void InitSignalItem()
         {
+            m_RefSignalItems.Clear();
+            m_ResponseSignalItems.Clear();
             if (m_lstSpiritCfg.Count == 0)
                 return;
             // Only time signals are searched for reference and response signals.
@@ -805,7 +807,8 @@ namespace MilaRix
             }
             // The next frequency is only programmed after the current point has been computed.
             // This keeps m_CurrentFreq matched with the data that was just processed.
-            SwitchSignalSource();
+            if (isSweptEnd)
+                SwitchSignalSource();
         }
 
 
