@@ -24,6 +24,10 @@ namespace ViewControl
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // A checked radio button writes back its own parameter as the new value.
+            if (value is bool && !(bool)value)
+            {
+                return Binding.DoNothing;
+            }
             return parameter;
         }
     }
