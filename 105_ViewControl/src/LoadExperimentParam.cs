@@ -87,9 +87,9 @@ namespace ViewControl
 
         public void LoadLayOut(XmlNode node)
         {
-            // Statuses are looked up under a different element name from the one SaveLayOut writes
+            // Statuses are looked up under the element name that SaveLayOut writes
             // them under.
-            XmlNode status = node.SelectSingleNode(XML_LoadExperimentParam);
+            XmlNode status = node.SelectSingleNode(XML_SampleStatus);
 
             if (status != null)
             {
@@ -97,8 +97,8 @@ namespace ViewControl
 
                 for (int i = 0; i < lstChild.Count; i++)
                 {
-                    string item = "";
-                    lstChild[i].GetValue(XML_STATUS, ref item);
+                    // Each Status element holds its text directly.
+                    string item = lstChild[i].InnerText;
                     // Loaded statuses are appended to the existing list; calling this twice adds
                     // them again.
                     m_SampleStatus.Add(item);
