@@ -59,7 +59,7 @@ namespace ViewControl
 
         /// <summary>
         /// Holds at most one entry per channel match under IsSameLineRegressInfo. HuiGui adds or
-        /// updates entries, HuiGuiCheXiao removes them, and LoadLayOut appends to this list.
+        /// updates entries, HuiGuiCheXiao removes them, and LoadLayOut replaces the list's contents.
         /// </summary>
         private List<LineRegressInfo> m_lstLineRegressInfo;//保存线性回归信息，用于保存布局文件
 
@@ -768,8 +768,8 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// If the path, file or root node is missing, nothing is changed. Saved fits are appended
-        /// to the current list.
+        /// If the path, file or root node is missing, nothing is changed. Saved fits replace the
+        /// current list.
         /// </summary>
         private void LoadLayOut()
         {
@@ -803,6 +803,7 @@ namespace ViewControl
                 m_lstSaveVal = BaseChannel.LoadGetValueLayOut(tmpNode);
             }
 
+            m_lstLineRegressInfo.Clear();
             tmpNode = node.SelectSingleNode("LineRegressInfos");
             if (tmpNode != null)
             {
