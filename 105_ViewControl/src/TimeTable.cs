@@ -184,7 +184,8 @@ namespace ViewControl
         {
             // The table is read from the bound collection. An empty table, or a first channel with
             // no samples, returns false and writes no file.
-            List<BaseChannel> channels = (m_DataGrid.ItemsSource as ObservableCollection<BaseChannel>).ToList();
+            ObservableCollection<BaseChannel> source = m_DataGrid.ItemsSource as ObservableCollection<BaseChannel>;
+            List<BaseChannel> channels = source == null ? null : source.ToList();
             if (channels == null || channels.Count == 0)
             {
                 return false;
