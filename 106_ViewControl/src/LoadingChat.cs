@@ -187,10 +187,10 @@ namespace ViewControl
             LoadingControl loadingC = m_Parent as LoadingControl;
             RemoveSignal(signal);
 
-            if (loadingC != null)
+            if (loadingC != null && loadingC.MainPanel.collectionView != null)
             {
-                // Only loadingC is checked here, so collectionView is expected to exist by the
-                // time any signal is removed.
+                // The collection view may not exist yet if the Collection step was never shown,
+                // so it is checked before use.
                 loadingC.MainPanel.collectionView.m_DataTable.InitUI(m_Loading, m_DataMgr);
             }
 
