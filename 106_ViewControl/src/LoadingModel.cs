@@ -790,7 +790,7 @@ namespace ViewControl
             for (int i = 0; i < workingCol.Count; i++)
             {
                 var signalList = workingCol[i].SignalData;
-                for (int j = 0; j < signalList.Count; j++)
+                for (int j = signalList.Count - 1; j >= 0; j--)
                 {
                     if (signalList[j].ChnId == chnId)
                     {
@@ -800,7 +800,7 @@ namespace ViewControl
             }
 
             List<SignalData> zeroData = this.LoadParamModel.ZeroData;
-            for (int i = 0; i < zeroData.Count; i++)
+            for (int i = zeroData.Count - 1; i >= 0; i--)
             {
                 if (zeroData[i].ChnId == chnId)
                 {
