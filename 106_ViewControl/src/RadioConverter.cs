@@ -6,8 +6,8 @@ namespace ViewControl
 {
     /// <summary>
     /// Returns true when the value's text matches the converter parameter, ignoring case. A null
-    /// value gives false, and the parameter must not be null. ConvertBack returns the parameter
-    /// whatever the value.
+    /// value gives false, and the parameter must not be null. ConvertBack returns the parameter,
+    /// or Binding.DoNothing when the value is false.
     /// </summary>
     public class RadioConverter : IValueConverter
     {
@@ -24,6 +24,8 @@ namespace ViewControl
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
+            if (false.Equals(value))
+                return Binding.DoNothing;
             return parameter;
         }
     }
