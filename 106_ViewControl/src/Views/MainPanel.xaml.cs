@@ -79,6 +79,8 @@ namespace ViewControl.Views
                 {
                     ObdeVio.Utility.WriteLog(string.Format("loading_OutputReport Error\t{0}\r\n{1}", exp.Message,
                         exp.StackTrace));
+                    this.Dispatcher.BeginInvoke(new Action(() => ccLoading.Visibility = Visibility.Collapsed));
+                    return;
                 }
 
                 // Workbook writing runs on a thread-pool thread through the delegate's
@@ -130,6 +132,8 @@ namespace ViewControl.Views
                 {
                     ObdeVio.Utility.WriteLog(string.Format("loading_OutputReport Error\t{0}\r\n{1}", exp.Message,
                         exp.StackTrace));
+                    this.Dispatcher.BeginInvoke(new Action(() => ccLoading.Visibility = Visibility.Collapsed));
+                    return;
                 }
 
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -184,6 +188,8 @@ namespace ViewControl.Views
                 {
                     ObdeVio.Utility.WriteLog(string.Format("loading_OutputReport Error\t{0}\r\n{1}", exp.Message,
                         exp.StackTrace));
+                    this.Dispatcher.BeginInvoke(new Action(() => ccLoading.Visibility = Visibility.Collapsed));
+                    return;
                 }
 
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -365,12 +371,12 @@ namespace ViewControl.Views
             }
             catch (Exception exp)
             {
-               
+                throw;
             }
             finally
             {
                 // Close runs even after a failed Save, so the Excel instance is released.
-                // Exceptions inside the try are swallowed here and never reach the caller's log.
+                // Exceptions inside the try are passed on to the caller, which logs them.
                 MSExcel.Close();
             }
         }
@@ -458,7 +464,7 @@ namespace ViewControl.Views
             }
             catch (Exception exp)
             {
-
+                throw;
             }
             finally
             {
@@ -526,7 +532,7 @@ namespace ViewControl.Views
             }
             catch (Exception exp)
             {
-
+                throw;
             }
             finally
             {
@@ -573,13 +579,25 @@ namespace ViewControl.Views
                 return null;
             }
 
-            for (int i = 3; i < total + 3; i++)
-			{
-                // float.Parse uses the current culture and throws on text that is not a number.
-                data[i-3] = float.Parse(MSExcel.GetCellValue(i, sensor +2));
-			}
-
-            MSExcel.Dispose();
+            try
+            {
+                for (int i = 3; i < total + 3; i++)
+                {
+                    // float.Parse uses the current culture and throws on text that is not a number.
+                    data[i-3] = float.Parse(MSExcel.GetCellValue(i, sensor +2));
+                }
+            }
+            catch (Exception exp)
+            {
+                ObdeVio.Utility.WriteLog(string.Format("GetWorkingData Error\t{0}\r\n{1}", exp.Message,
+                    exp.StackTrace));
+                FenbeVel.WpfUtil.WinMsgBox(32162, FenbeVel.DHMsgBoxIcon.Error);
+                return null;
+            }
+            finally
+            {
+                MSExcel.Dispose();
+            }
 
             return data;
         }
