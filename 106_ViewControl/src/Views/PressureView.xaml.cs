@@ -90,8 +90,9 @@ namespace ViewControl.Views
 
             int nLoad = 0;
             float[] data = GetWorkingData(loading, ref nLoad);
-            // nLoad stays 0 and data is null when the file fails to open, has a bad row count, or
-            // has an empty first cell. In those cases nothing is calculated.
+            // nLoad stays 0 and data is null when the file fails to open, has a bad row count,
+            // has an empty first cell, or has a non-numeric data cell. In those cases nothing is
+            // calculated.
             if (nLoad==0 || data==null)
             {
                 return;
@@ -161,7 +162,13 @@ namespace ViewControl.Views
             // Rows 3 through temp + 2 fill data[0] through data[temp - 1].
             for (int i=3;i<temp+3;i++)
             {
-                data[i - 3] = float.Parse(MSExcel.GetCellValue(i,channel+2));
+                if (!float.TryParse(MSExcel.GetCellValue(i,channel+2), out data[i - 3]))
+                {
+                    WpfUtil.WinMsgBox(32162, DHMsgBoxIcon.Error);
+                    MSExcel.Dispose();
+                    nLoad = 0;
+                    return null;
+                }
             }
             MSExcel.Dispose();
             return data;
