@@ -188,33 +188,33 @@ namespace ViewControl.Views
 
             float meanValue = fSumShouldValue / nStepNums;  //所有测量数据平均值
 
-            // Least-squares slope for equally spaced steps with fDeltP as the spacing. The weights
+            // Least-squares slope for equally spaced steps with the signed fDelt as the spacing. The weights
             // are each step's distance from the centre, divided by their sum of squares times
-            // fDeltP. Even step counts use half-step weights, so 6 steps give 70 / 2 = 35 and 8
+            // fDelt. Even step counts use half-step weights, so 6 steps give 70 / 2 = 35 and 8
             // steps give 168 / 2 = 84.
             float inter = 0;
             if (Params.nStep == 5)
             {
                 inter += 2.0f * data[4] + data[3] - data[1] - 2.0f * data[0];
-                inter /= 10.0f * Params.fDeltP;
+                inter /= 10.0f * fDelt;
             }
             else if (Params.nStep == 6)
             {
                 inter += 5.0f * data[5] + 3.0f * data[4] + 1.0f * data[3];
                 inter -= 1.0f * data[2] + 3.0f * data[1] + 5.0f * data[0];
-                inter /= 35 * Params.fDeltP;
+                inter /= 35 * fDelt;
             }
             else if (Params.nStep == 7)
             {
                 inter += 3.0f * data[6] + 2.0f * data[5] + 1.0f * data[4];
                 inter -= 1.0f * data[2] + 2.0f * data[1] + 3.0f * data[0];
-                inter /= 28 * Params.fDeltP;
+                inter /= 28 * fDelt;
             }
             else if (Params.nStep == 8)
             {
                 inter += 7.0f * data[7] + 5.0f * data[6] + 3.0f * data[5] + 1.0f * data[4];
                 inter -= 1.0f * data[3] + 3.0f * data[2] + 5.0f * data[1] + 7.0f * data[0];
-                inter /= 84 * Params.fDeltP;
+                inter /= 84 * fDelt;
             }
 
             // The intercept makes the fitted line pass through the mean set point and the mean
