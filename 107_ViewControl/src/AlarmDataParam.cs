@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using ObdeVio;
 using System.IO;
+using System.Globalization;
 
 namespace ViewControl
 {
@@ -95,7 +96,7 @@ namespace ViewControl
             var sw = new StreamWriter(m_AlarmFilePath, true);
             // Fields are separated by two spaces; ReadAlarmTableData splits on that exact
             // separator.
-            sw.WriteLine(channelName + "  " + alarmValue + "  " + alarmTime);
+            sw.WriteLine(channelName + "  " + alarmValue.ToString(CultureInfo.InvariantCulture) + "  " + alarmTime);
             sw.Close();
             sw.Dispose();
 
@@ -158,7 +159,9 @@ namespace ViewControl
                         result = result.Replace("  ", ",");
                         string[] temple = result.Split(new char[] { ',' });
                         lstChannelName.Add(temple[0]);
-                        lstAlarmValue.Add(ObdeVio.ExtFun.ToFloat(temple[1]));
+                        float alarmValue;
+                        float.TryParse(temple[1], NumberStyles.Float, CultureInfo.InvariantCulture, out alarmValue);
+                        lstAlarmValue.Add(alarmValue);
                         lstAlarmTime.Add(temple[2]);
                     }
 
