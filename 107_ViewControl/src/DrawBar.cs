@@ -401,8 +401,8 @@ namespace ViewControl
 
             m_fValueWidth = (float)(m_LineRect.Width * (m_dValue - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue));
 
-            m_fMaxWidth = (float)((m_dMaxCoordValue - Math.Min(m_dMaxCoordValue, m_dMaxValue)) / (m_dMaxCoordValue - m_dMinCoordValue) * m_LineRect.Width);
-            m_fMinWidth = (float)((m_dMaxCoordValue - Math.Max(m_dMinCoordValue, m_dMinValue)) / (m_dMaxCoordValue - m_dMinCoordValue) * m_LineRect.Width);
+            m_fMaxWidth = (float)((Math.Min(m_dMaxCoordValue, m_dMaxValue) - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue) * m_LineRect.Width);
+            m_fMinWidth = (float)((Math.Max(m_dMinCoordValue, m_dMinValue) - m_dMinCoordValue) / (m_dMaxCoordValue - m_dMinCoordValue) * m_LineRect.Width);
         }
         #endregion
 
