@@ -223,7 +223,7 @@ namespace ViewControl
 
                 // The font grows one point at a time while the next size still fits, so it ends at
                 // the largest whole size that fits, but never smaller than the header font.
-                while (!IsOverSize(m_Graphics, m_DataString, new Font(drawFont.FontFamily, drawFont.Size + 1), width, height))
+                while (!string.IsNullOrEmpty(m_DataString) && !IsOverSize(m_Graphics, m_DataString, new Font(drawFont.FontFamily, drawFont.Size + 1), width, height))
                     drawFont = new Font (drawFont .FontFamily ,drawFont .Size +1 );
 
                 SizeF dataSize = m_Graphics.MeasureString(m_DataString, drawFont );
