@@ -46,12 +46,13 @@ namespace ViewControl
             DisplayData dataDisplay = FindDispalyData(signal);
             if(dataDisplay != null)
             {
+                RemoveSiganlValue(m_lstSiganlValue[m_lstDisplayData.IndexOf(dataDisplay)]);
                 RemoveDispalyData(dataDisplay);
             }
         }
 
         /// <summary>
-        /// Never returns null. A signal that is not found gets a new display data appended.
+        /// Never returns null. A signal that is not found gets a new display data and value entry appended.
         /// </summary>
         public DisplayData FindDispalyData(Signal signal)
         {
@@ -70,6 +71,7 @@ namespace ViewControl
             if(dataDisplay == null)
             {
                 dataDisplay = AddDisplayData(signal);
+                AddSiganlValue(signal);
             }
 
             return dataDisplay;
@@ -114,8 +116,8 @@ namespace ViewControl
 
         /// <summary>
         /// When no entry holds this exact Signal object, an entry with the same name is treated as
-        /// the same signal. Its items move to a new entry appended at the end, and the old entry is
-        /// removed.
+        /// the same signal. Its items move to a new entry placed at the old entry's position, and the
+        /// old entry is removed.
         /// </summary>
         public SiganlValue GetSiganlValue(Signal signal)
         {
@@ -133,7 +135,13 @@ namespace ViewControl
                         valueAdd.AddValueItem(valueItem.Level, valueItem.Value);
 
                     }
+                    m_lstSiganlValue.Remove(valueAdd);
+                    m_lstSiganlValue.Insert(m_lstSiganlValue.IndexOf(value), valueAdd);
                     RemoveSiganlValue(value);
+                }
+                else
+                {
+                    AddDisplayData(signal);
                 }
                 valueFind = valueAdd;
             }
