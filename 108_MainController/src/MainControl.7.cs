@@ -376,7 +376,7 @@ namespace MainController
 		
 		public void Freeze()
 		{
-			SetAnalysisFrozen(m_Query, false);
+			SetAnalysisFrozen(m_Query, true);
 		}
 		#endregion
 
