@@ -390,7 +390,7 @@ namespace MainController
                         //全部修改失败
                         fail = true;
                         // When every cell failed, only column 0 is printed, followed by ", ".
-                        sb.AppendFormat("{0}, ", m.ChnValues[i][0].Value);
+                        sb.AppendFormat("{0}, ", m.ChnValues[i].Count > 0 ? m.ChnValues[i][0].Value : string.Empty);
                     }
                     else
                     {
