@@ -164,14 +164,12 @@ namespace MainController
                 }
                 else
                 {
-                    // Only the Excel path checks this here, and returning early skips both HideTip
-                    // and the sampling restart below.
-                    if (!IsParamCanDeal())
+                    // Only the Excel path checks this here; when it fails, nothing is loaded and
+                    // HideTip and the sampling restart below still run.
+                    if (IsParamCanDeal())
                     {
-                        return false;
+                        result = LoadParamFromExcel(path);
                     }
-
-                    result = LoadParamFromExcel(path);
                 }
 
                 m_MainConroller.HideTip();
