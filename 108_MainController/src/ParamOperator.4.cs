@@ -125,9 +125,8 @@ namespace MainController
             }
             // The summary is built only when the first imported measure type's first column name
             // is valid and at least one channel was counted. Otherwise an empty string is
-            // returned. Indexing with 0 needs a measure type whose ID is 0, or a
-            // KeyNotFoundException is thrown.
-            if (measureTypeList.Count > 0 && dicImportParam.Count > 0 && dicImportParam[0].ChnNames.Count > 0 && dicImportParam[0].ChnNames[0].IsValid && nTotalCnt > 0)
+            // returned. The first entry is taken in insertion order, whatever its measure type ID.
+            if (measureTypeList.Count > 0 && dicImportParam.Count > 0 && dicImportParam.Values.First().ChnNames.Count > 0 && dicImportParam.Values.First().ChnNames[0].IsValid && nTotalCnt > 0)
             {
                 //排序，按照测量方式由小到大
                 measureTypeList.Sort(new Comparison<ParamChnInfo>(MEASURETYPESORT));
