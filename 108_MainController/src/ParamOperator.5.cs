@@ -289,8 +289,15 @@ namespace MainController
                 m_MainConroller.ShowTip(MultiLanguage.GetText(1306), false);
                 bool bResut = HeatFlowParamHelper.SaveParamInfo(lstPressInfo, lstTempInfo, HeatFlowParamHelper.Get8301Files(sourceFileName));
                 m_MainConroller.HideTip();
-                // The change flag is cleared even when SaveParamInfo returns false.
-                m_IsChannelParamChange = false;
+                // The change flag is cleared only when SaveParamInfo returns true.
+                if (bResut)
+                {
+                    m_IsChannelParamChange = false;
+                }
+                else
+                {
+                    WriteLog("SaveParamInfo returned false", LogLevel.Error);
+                }
                 if (isShowTip)
                 {
                     string message = Sb.ToString();
