@@ -27,8 +27,9 @@ namespace MainController
             List<Channel.Channel_Key_Value> lstChamgeInfo = new List<Channel.Channel_Key_Value>();
             try
             {
-                // Sampling is stopped before any parameter is written. It is restarted only on the
-                // success path near the end, and the catch block does not restart it.
+                // Sampling is stopped before any parameter is written. It is restarted on the
+                // success path near the end and on the early return below, and the catch block
+                // does not restart it.
                 this.m_MainConroller.StopSample(false);
                 // The rejection lists are only reported, so with no pressure or temperature rows
                 // there is nothing to apply. The method returns before any hardware parameter or
@@ -36,6 +37,7 @@ namespace MainController
                 if (sisPressInfo.Count == 0 && sisTempInfo.Count == 0)
                 {
                     message = ObdeVio.MultiLanguage.GetText(1309);
+                    m_MainConroller.ScopSample();
                     return false;
                 }
                 // lstInChannel and lstOutChannel are the lists the matched index refers to. They
@@ -893,7 +895,7 @@ namespace MainController
                 tmpMessage = null;
                 strBuilder = null;
                 // Restarts sampling. This is reached only when nothing has thrown, and the early
-                // return on empty input also skips it.
+                // return on empty input restarts sampling on its own.
                 m_MainConroller.ScopSample();
             }
             catch (Exception ex)
