@@ -20,6 +20,10 @@ namespace MilaRix
         private WPFCommonParam m_WPFCommonParam = null;
 
         private List<Signal> m_ListSignal = new List<Signal>();
+
+        private string m_DefaultTemp2Text = null;
+
+        private string m_DefaultUnitText = null;
         /// <summary>
         /// Fields start null and the edit handlers assume the right one is set, so InitUI must run
         /// before any event is attached.
@@ -27,6 +31,8 @@ namespace MilaRix
         public CommonControl()
         {
             InitializeComponent();
+            m_DefaultTemp2Text = this.tblShowTemp2.Text;
+            m_DefaultUnitText = this.tblShowUnit.Text;
             m_WPFCommonParam = new WPFCommonParam();
             TimeTickLoad();
             this.DataContext = this.m_WPFCommonParam;
@@ -399,8 +405,7 @@ namespace MilaRix
             if (this.m_RS485U8555PParam.m_Mode == 2)
             {
                 this.spParam3.Visibility = System.Windows.Visibility.Collapsed;
-                // Restores the labels for mode 2; mode 1 does not set them back, so they keep
-                // whatever an earlier mode 2 set.
+                // Sets the labels for mode 2; mode 1 sets them back to their initial text.
                 this.tblShowTemp2.Text = "温度2";
                 this.tblShowUnit.Text = "℃";
                 this.spShowTemp2.Visibility = System.Windows.Visibility.Visible;
@@ -414,6 +419,8 @@ namespace MilaRix
             else if (m_RS485U8555PParam.m_Mode == 1)
             {
                 this.spParam2.Visibility = System.Windows.Visibility.Collapsed;
+                this.tblShowTemp2.Text = m_DefaultTemp2Text;
+                this.tblShowUnit.Text = m_DefaultUnitText;
                 this.spShowTemp2.Visibility = System.Windows.Visibility.Visible;
             }
             this.btnStart.IsEnabled = false;
