@@ -81,7 +81,7 @@ namespace MilaRix
             set
             {
                 feedBackStaticLoad = value;
-                this.OnPropertyChanged("feedBackStaticLoad");
+                this.OnPropertyChanged("FeedBackStaticLoad");
             }
         }
 
