@@ -142,14 +142,15 @@ namespace MilaRix
 
         void MainWindow_MacLinkChanged(object sender, EventArgs e)
         {
-            // Reloading must happen on the UI thread. When the event arrives on another thread,
-            // the reload is queued. The checkbox updates below then run on the calling thread.
+            // Reloading and the checkbox updates must happen on the UI thread. When the event
+            // arrives on another thread, the whole handler is queued there.
             if (!CheckAccess())
             {
                 Dispatcher.BeginInvoke((Action)(() =>
                     {
-                        InitAndLoadParam();
+                        MainWindow_MacLinkChanged(sender, e);
                     }));
+                return;
             }
             else
             {
@@ -694,9 +695,9 @@ namespace MilaRix
 
             for(int i=0;i< 12;i++)
             {
-                // A row is written only when both its force and displacement channels are chosen.
-                // Rows missing either stay null and are skipped by SaveDemarcateObject.
-                if(controlParam[i].PowerChannel != null && controlParam[i].DisplacementChannel != null)
+                // Every row is written, so that loading puts each one back in its own grid row.
+                // Channels not chosen are saved as empty text.
+                if(controlParam[i] != null)
                 {
                     DataGridRow row = new DataGridRow();
                     FrameworkElement element = null;
@@ -902,29 +903,34 @@ namespace MilaRix
             if (root.Attributes[Xml_statTime] != null)
             {
                 value = root.Attributes[Xml_statTime].InnerText;        
-                exportParam.StatTime =int.Parse(value);
+                int statValue;
+                int.TryParse(value, out statValue);
+                exportParam.StatTime = statValue;
                 // A stored zero falls back to 5. Any other integer is used as is. Non-numeric text
-                // makes int.Parse throw, and nothing here catches it.
-                if (int.Parse(value)==0)
+                // is treated as zero.
+                if (statValue==0)
                 {
                     exportParam.StatTime = 5;
                 }
                 else
                 {
-                    exportParam.StatTime = int.Parse(value);
+                    exportParam.StatTime = statValue;
                 }
             }
             if (root.Attributes[Xml_alternationTime] != null)
             {
                 value = root.Attributes[Xml_alternationTime].InnerText;
-                // A stored zero falls back to 0.5 h. Otherwise the parsed value is used, in hours.
-                if (float.Parse(value) == 0)
+                // A stored zero or non-numeric text falls back to 0.5 h. Otherwise the parsed
+                // value is used, in hours.
+                float altValue;
+                float.TryParse(value, out altValue);
+                if (altValue == 0)
                 {
                     exportParam.AlternationTime = 0.5f;
                 }
                 else
                 {
-                    exportParam.AlternationTime = float.Parse(value);
+                    exportParam.AlternationTime = altValue;
                 }
             }
             if (root.Attributes[Xml_manipulateMan] != null)
@@ -1073,9 +1079,8 @@ namespace MilaRix
                 return true;
             }
             FrameworkElement element = null;
-            // Saved rows are read back in file order and fill grid rows 1, 2, 3 in turn. Only rows
-            // that had both a force and a displacement channel were written, so a gap in the saved
-            // rows moves later rows up.
+            // Saved rows are read back in file order and fill grid rows 1, 2, 3 in turn. Every
+            // grid row is written on save, so file order matches grid order.
             for (int i = 1; i <=widgetxmlNodeList.Count; i++)
             {
                 XmlNode node = widgetxmlNodeList[i - 1];
