@@ -33,7 +33,6 @@ namespace MilaRix
             this.m_mainController = controller;
             m_ExportHelper = new DemarcateExportExtraHelper(m_ExportParam, controller);
             Init();
-            AddEvent();
         }
 
         /// <summary>
