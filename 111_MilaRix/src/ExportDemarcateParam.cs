@@ -169,7 +169,7 @@ namespace MilaRix
             set
             {
                 controlTitleSet = value;
-                this.OnPropertyChanged("controlTitleSet");
+                this.OnPropertyChanged("ControlTitleSet");
             }
         }
         /// <summary>
