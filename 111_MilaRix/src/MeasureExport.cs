@@ -135,10 +135,10 @@ namespace MilaRix
                 int sampleNum = 1048576 / m_Signals.Count;
                 if (sampleNum < 1024)
                     sampleNum = 1024;
-                // The +1 always adds a block. For example, 300000 rows at 131072 per block gives 3
-                // blocks: 131072, 131072 and 37856. When the rows divide exactly, the last block
-                // would be empty, which is why that case is reset to a full sampleNum below.
-                splitTime = ReadDataLen / sampleNum + 1;
+                // The block count rounds up. For example, 300000 rows at 131072 per block gives 3
+                // blocks: 131072, 131072 and 37856. When the rows divide exactly, no extra block
+                // is added, and the last block is reset to a full sampleNum below.
+                splitTime = (ReadDataLen + sampleNum - 1) / sampleNum;
 
                 int startIndex = 0;
 
@@ -194,9 +194,9 @@ namespace MilaRix
                     SaveVerticalData(swDataFile, data2, xData, null, dataCount, signalNameList.Count, signalInfo, null);
                 }
                 CloseStream(swDataFile);
-                // The text path returns false even after a complete write. Save_Export passes this
+                // The text path returns true after a complete write. Save_Export passes this
                 // value through.
-                return false;
+                return true;
             }
             catch (Exception e)
             {
