@@ -1551,6 +1551,7 @@ namespace MilaRix
                 controller.GetHardWareCtrl().SampleStatusChanged -= new EventHandler<EventArgs>(HardWare_SampleStatusChanged);
                 controller.GetHardWareCtrl().NeedStopSample -= new EventHandler<EventArgs>(HardWare_NeedStopSample);
                 controller.GetHardWareCtrl().MacLinkChanged -= new EventHandler<EventArgs>(HardWare_MacLinkChanged);
+                controller.GetHardWareCtrl().NewMacLink -= new EventHandler<EventArgs>(MainWindow_NewMacLink);
                 controller.GetHardWareCtrl().EventRebackLostDataEnd -= new EventHandler<EventArgs>(MeasureViewControl_EventRebackLostDataEnd);
                 controller.EventInstantSampleEndCal -= new EventHandler<Common.TrigSampleEndEventArgs>(MainControl_EventInstantSampleEndCal);
                 controller.EventInstantSamplePrepareNextSample -= new EventHandler<Common.TrigSampleEndEventArgs>(MainControl_EventInstantSamplePrepareNextSample);
