@@ -396,9 +396,9 @@ namespace MilaRix
             {
                 btnKeep.Visibility = Visibility.Visible;
                 btnCancelKeep.Visibility = Visibility.Collapsed;
-                // Cancelling hold clears IsStart, so Dispose will not stop the timer or send a
-                // stop afterwards.
-                IsStart = false;
+                // Cancelling hold resumes the run, so IsStart stays set and Dispose still stops the
+                // timer and sends a stop afterwards.
+                IsStart = true;
                 btnKeep.IsEnabled = true;
                 btnStay.IsEnabled = true;
                 btnSkip.IsEnabled = true;
