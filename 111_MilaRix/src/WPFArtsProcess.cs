@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace MilaRix
 {
@@ -135,15 +136,14 @@ namespace MilaRix
 
         /// <summary>
         /// Save writes seven comma-separated fields ending with ';'. Load reads the same order
-        /// back, so the caller has to remove the ';' first. Number formats follow the current
-        /// culture, which can affect the comma split: for example, a culture that writes 1,5 adds
-        /// an extra field.
+        /// back, so the caller has to remove the ';' first. Fractional numbers are written and read
+        /// with the invariant culture, so a decimal separator never adds an extra field.
         /// </summary>
         public string Save()
         {
             string str = "";
-            str = StepID.ToString() + "," + Time.ToString() + "," + Temperature.ToString() + "," +
-                ShiDu.ToString() + "," + TSOne.ToString() + "," + TSTwo.ToString() + "," + TSThree.ToString() + ";";
+            str = StepID.ToString() + "," + Time.ToString(CultureInfo.InvariantCulture) + "," + Temperature.ToString(CultureInfo.InvariantCulture) + "," +
+                ShiDu.ToString(CultureInfo.InvariantCulture) + "," + TSOne.ToString() + "," + TSTwo.ToString() + "," + TSThree.ToString() + ";";
             return str;
         }
         /// <summary>
@@ -163,9 +163,9 @@ namespace MilaRix
                 if (strs != null || strs.Length > 0)
                 {
                     int.TryParse(strs[0], out nTemp); StepID = nTemp;
-                    float.TryParse(strs[1], out fTemp); Time = fTemp;
-                    float.TryParse(strs[2], out fTemp); Temperature = fTemp;
-                    float.TryParse(strs[3], out fTemp); ShiDu = fTemp;
+                    float.TryParse(strs[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fTemp); Time = fTemp;
+                    float.TryParse(strs[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fTemp); Temperature = fTemp;
+                    float.TryParse(strs[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fTemp); ShiDu = fTemp;
                     int.TryParse(strs[4], out nTemp); TSOne = nTemp;
                     int.TryParse(strs[5], out nTemp); TSTwo = nTemp;
                     int.TryParse(strs[6], out nTemp); TSThree = nTemp;
