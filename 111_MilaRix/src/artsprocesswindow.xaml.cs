@@ -98,7 +98,7 @@ namespace MilaRix
           
             if (File.Exists(FilePath))
             {
-                StreamReader sr = new StreamReader(FilePath, Encoding.Default);
+                StreamReader sr = new StreamReader(FilePath, Encoding.UTF8);
                 String Content = sr.ReadToEnd();
                 sr.Close();
                 if (Content != null)
