@@ -18,6 +18,7 @@ namespace MilaRix
         private Algorithm.MultiStatProcessData m_StatProcess;
 
         protected float m_fltLastTime;
+        private float m_fltFluxLastTime;
         public ColdWaterEquip()
         {
             InitializeComponent();
@@ -164,7 +165,11 @@ namespace MilaRix
         void m_Signal_EventDataChanged(object sender, Algorithm.DataChangedEventArgs e)
         {
             m_WPFWaterEquip.CurrentTemperature = GetDatas(m_TemperSignal);
+            float fltTemperLastTime = m_fltLastTime;
+            m_fltLastTime = m_fltFluxLastTime;
             m_WPFWaterEquip.CurrentFlux = GetDatas(m_FluxSignal);
+            m_fltFluxLastTime = m_fltLastTime;
+            m_fltLastTime = fltTemperLastTime;
         }
         /// <summary>
         /// Reads from m_fltLastTime up to the buffer's newest time and returns the last sample, or
