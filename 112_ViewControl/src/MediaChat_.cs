@@ -70,9 +70,12 @@ namespace ViewControl
                     // here so the host starts with the camera's current rate before any change
                     // event arrives.
                     camera = Video.FindVideoSource(sourceID);
-                    host.OnOneChartFPSChanged(camera.FrameRate);
+                    if (camera != null)
+                    {
+                        host.OnOneChartFPSChanged(camera.FrameRate);
 
-                    this.camera.FPSChanged += host.OnOneChartFPSChanged;
+                        this.camera.FPSChanged += host.OnOneChartFPSChanged;
+                    }
                 }
 
                 if (camera != null)
