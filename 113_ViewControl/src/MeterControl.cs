@@ -21,6 +21,8 @@ namespace ViewControl
 
     class MeterControl : BaseControl
     {
+        private ToolStripMenuItem m_MeterTypeRootItem;
+
         /// <summary>
         /// Only instances made with isnew = true respond to the mouse wheel.
         /// </summary>
@@ -95,6 +97,7 @@ namespace ViewControl
         private void BuildPopMenuForMeterType()
         {
             ToolStripMenuItem rootItem = new ToolStripMenuItem(MultiLanguage.GetText(10608));
+            m_MeterTypeRootItem = rootItem;
 
             ToolStripMenuItem item1 = new ToolStripMenuItem(MultiLanguage.GetText(10609));
             // Tags hold the METERTYPE value (1 to 4), not the degree count the painter switches
@@ -138,10 +141,8 @@ namespace ViewControl
         {
             ExtFun.QueryCmd(m_Chat,m_QueyCmd,60,null,null);
             int ntype = (int)m_QueyCmd.m_wParam;
-            ContextMenuStrip contextMenu = sender as ContextMenuStrip;
-            // Assumes the first menu item is the meter-type root. This depends on what
-            // base.InitPopMenu adds before it.
-            ToolStripMenuItem item1 = contextMenu.Items[0] as ToolStripMenuItem;
+            // Uses the meter-type root kept when the submenu was built, wherever it sits in the menu.
+            ToolStripMenuItem item1 = m_MeterTypeRootItem;
             foreach(ToolStripMenuItem item in item1.DropDownItems)
             {
                 // Query 60 returns the current type, and only the matching item is checked.
