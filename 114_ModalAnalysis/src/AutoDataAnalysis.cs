@@ -142,7 +142,7 @@ namespace ModalAnalysis
             };
             tunnel.Data = GetData(s);
             // Length is in bytes, four per float sample.
-            tunnel.Length = tunnel.Data.Length * 4;
+            tunnel.Length = tunnel.Data == null ? 0 : tunnel.Data.Length * 4;
             object resVal = null;
             string[] serial = null;
             // Only FRF channels carry excitation and response node numbers, directions and
