@@ -133,7 +133,7 @@ namespace ModalAnalysis
                 intDir = 0;
             else if (dir.Contains("Y") || dir.Contains("Θ"))
                 intDir = 1;
-            else if (dir.Contains("Z") || dir.Contains("φ"))
+            else if (dir.Contains("Z") || dir.Contains("φ") || dir.Contains("Φ"))
                 intDir = 2;
             return intDir;
         }
