@@ -491,11 +491,14 @@ namespace ModalAnalysis
         }
 
         /// <summary>
-        /// Tunnels is not checked for null here, so this throws when no file is selected.
+        /// When no file is selected there is no channel list, so nothing is cleared.
         /// </summary>
         private void ClearTunnels()
         {
-            Tunnels.Clear();
+            if (Tunnels != null)
+            {
+                Tunnels.Clear();
+            }
             if (TunnelCleared != null)
             {
                 TunnelCleared();
