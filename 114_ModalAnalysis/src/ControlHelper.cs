@@ -398,7 +398,7 @@ namespace ModalAnalysis
         #region 通道点设置
         /// <summary>
         /// The Y type is always sent first; the value is then re-read from the chart, and only for
-        /// a positive Y type that differs from dbValue is it sent again with command 147.
+        /// a positive Y type where it differs from dbValue is dbValue sent with command 147.
         /// </summary>
         internal static void SetChatDB(this Chat chat, int yType, double dbValue)
         {
@@ -408,7 +408,7 @@ namespace ModalAnalysis
                 double currentDbValue = GetDBValue(chat);
                 if (yType > 0 && dbValue != currentDbValue)
                 {
-                    ViewControl.ExtFun.SendCmd(chat, 147, currentDbValue, null);
+                    ViewControl.ExtFun.SendCmd(chat, 147, dbValue, null);
                 }
             }
         }
@@ -511,7 +511,8 @@ namespace ModalAnalysis
                 double minValue = data.Min(F => F.im.Validation());
                 // Dividing by 1.3 leaves a margin; a 260-pixel area over data spanning 100 gives a
                 // factor of 2.
-                double chartZoom = Math.Abs(((double)command.m_lParam - (double)command.m_wParam) / (maxValue - minValue)) / 1.30f;
+                double range = maxValue - minValue;
+                double chartZoom = range == 0 ? 1 : Math.Abs(((double)command.m_lParam - (double)command.m_wParam) / range) / 1.30f;
                 for (int i = 0; i < data.Length; i++)
                 {
                     data[i].im *= chartZoom;
@@ -665,7 +666,7 @@ namespace ModalAnalysis
             Signal[] signals = new Signal[tunnels.Count];
             for (int i = 0; i < tunnels.Count; i++)
             {
-                if (xData == null || xData.Count <= i)
+                if (xData == null || xData.Count <= i || yData == null || yData.Count <= i)
                 {
                     // Data already loaded is not read again.
                     if (!tunnels[i].IsDataLoaded)
