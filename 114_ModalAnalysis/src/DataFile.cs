@@ -78,6 +78,7 @@ namespace ModalAnalysis
                         //信号数据
                         foreach (Tunnel tunnel in dataFile.Tunnels)
                         {
+                            data = null;
                             if (tunnel.SingalInfo != null)
                             {
                                 float[] xData, yData;
@@ -103,8 +104,9 @@ namespace ModalAnalysis
                                 data = LoadByteData(tempFileStream, tunnel);
                             }
 
-                            // data is never reset between tunnels. A tunnel whose buffers come
-                            // back null writes the previous tunnel's bytes again.
+                            // data is reset for each tunnel. A tunnel whose buffers come back
+                            // null writes no block and is recorded as empty (StartIndex and
+                            // Length 0).
                             if (data != null)
                             {
                                 fileStream.Write(blockStartBytes, 0, blockStartBytes.Length);
@@ -114,6 +116,11 @@ namespace ModalAnalysis
                                 fileStream.Write(data, 0, data.Length);
                                 tunnel.Length = data.Length;
                                 fileStream.Write(blockEndBytes, 0, blockEndBytes.Length);
+                            }
+                            else
+                            {
+                                tunnel.StartIndex = 0;
+                                tunnel.Length = 0;
                             }
                         }
                     }
