@@ -171,16 +171,25 @@ namespace ModalAnalysis
                     ThreadStart StasksThreadHandle = delegate
                     {
                         // Exceptions thrown inside this thread are not caught by the surrounding
-                        // try; that only covers the sorting and the thread start.
-                        DataFile.Write(SelectedDetailFile.Path, SelectedDetailFile);
-                        // After writing, the file is reloaded from disk through the shared model,
-                        // so SelectedDetailFile becomes a new instance read back from the saved
-                        // file.
-                        ModelData.ST.ModelST.RecognizeModel.DataFile.RecoverSelectedFile();
-                        IsSaving = false;
-                        if (SelectedFileSaved != null)
+                        // try, which only covers the sorting and the thread start, so they are
+                        // caught and logged here.
+                        try
                         {
-                            SelectedFileSaved.Invoke(SelectedDetailFile);
+                            DataFile.Write(SelectedDetailFile.Path, SelectedDetailFile);
+                            // After writing, the file is reloaded from disk through the shared model,
+                            // so SelectedDetailFile becomes a new instance read back from the saved
+                            // file.
+                            ModelData.ST.ModelST.RecognizeModel.DataFile.RecoverSelectedFile();
+                            IsSaving = false;
+                            if (SelectedFileSaved != null)
+                            {
+                                SelectedFileSaved.Invoke(SelectedDetailFile);
+                            }
+                        }
+                        catch (System.Exception ex)
+                        {
+                            IsSaving = false;
+                            ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
                         }
                     };
                     Thread StasksThread = new Thread(StasksThreadHandle);
@@ -226,12 +235,20 @@ namespace ModalAnalysis
                         // and the Files list keep pointing at the old path.
                         Thread StasksThread = new Thread(new ThreadStart(delegate
                         {
-                            DataFile.Write(F, SelectedDetailFile);
-                            if (SelectedFileSaveAsed != null)
+                            try
                             {
-                                SelectedFileSaveAsed.Invoke(SelectedDetailFile);
+                                DataFile.Write(F, SelectedDetailFile);
+                                if (SelectedFileSaveAsed != null)
+                                {
+                                    SelectedFileSaveAsed.Invoke(SelectedDetailFile);
+                                }
+                                IsSaving = false;
                             }
-                            IsSaving = false;
+                            catch (System.Exception ex)
+                            {
+                                IsSaving = false;
+                                ObdeVio.Utility.WriteLog(string.Format("DataFile Save Error\t{0}\r\n{1}", ex.Message, ex.StackTrace), Utility.LogLevel.Warn);
+                            }
                         }));
                         StasksThread.Start();
                     };
