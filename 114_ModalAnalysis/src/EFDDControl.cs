@@ -672,7 +672,7 @@ namespace ModalAnalysis
                         {
                             fontInfo = new Font(fontInfo.FontFamily, fontInfo.Size - i, fontInfo.Style);
                             s = g.MeasureString(tempSelectFreqValue, fontInfo);
-                            if ((this.Width / 2 - 25) < s.Width)
+                            if ((this.Width / 2 - 25) < s.Width && fontInfo.Size - (i + 1) > 0)
                             {
                                 i = i + 1;
                             }
