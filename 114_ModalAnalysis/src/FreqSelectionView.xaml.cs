@@ -53,14 +53,11 @@ namespace ModalAnalysis
             this.yData = y;
             this.sumData = sum;
 
+            this.selectionX.Clear();
             if (selection != null)
             {
                 foreach (int i in selection)
                     this.selectionX.Add(i);
-            }
-            else
-            {
-                this.selectionX.Clear();
             }
 
             selectChart.Init(this.curves, this.xData, this.yData, this.selectionX);
