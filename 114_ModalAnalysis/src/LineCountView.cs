@@ -44,17 +44,31 @@ namespace ModalAnalysis
             });
             // Calculate runs on a thread-pool thread; SetCalResult is the completion callback and
             // still runs off the UI thread.
-            cal.BeginInvoke(new AsyncCallback(this.SetCalResult), null);
+            cal.BeginInvoke(new AsyncCallback(this.SetCalResult), cal);
         }
 
         private void SetCalResult(object o)
         {
+            IAsyncResult ar = (IAsyncResult)o;
+            Exception error = null;
+            try
+            {
+                ((Action)ar.AsyncState).EndInvoke(ar);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
             // Marshals back to the UI thread because DisplayLine and ccLoading touch WPF controls.
             this.Dispatcher.Invoke(new Action(() => 
             {
-                IsCalcuated = true;
+                IsCalcuated = error == null;
                 this.DisplayLine();
                 ccLoading.Visibility = Visibility.Hidden;
+                if (error != null)
+                {
+                    FenbeVel.DHMsgBox.Show(error.Message, FenbeVel.DHMsgBoxIcon.Error);
+                }
             }), null);
         }
 
@@ -154,7 +168,8 @@ namespace ModalAnalysis
                 return null;
 
             List<Tunnel> refOrderTunnels = refTunnels.OrderBy(x => x.BatNo).ToList();
-            // This assumes the reference Data is already loaded; this method does not load it.
+            // Channel data is loaded first so the spectra and rescaling below read the samples.
+            foreach (Tunnel t in tunnels) this.GetTunnelData(t);
             Algorithm.dcomplex[] refTunnel0 = Algorithm.OPPolylscf.CalcHalfSpectrum(refOrderTunnels[0].Data, refOrderTunnels[0].Data, this.SelectedAnalysisPoint);
             for (int i = 1; i < refOrderTunnels.Count; i++)
             {
@@ -313,7 +328,7 @@ namespace ModalAnalysis
                             // The reference's auto-spectrum is the last entry added by Calculate.
                             result[i] = this.CalculatedDataFile.Tunnels[this.CalculatedDataFile.Tunnels.Count - 1].ToSignal();
                         }
-                        else
+                        else if (this.CalculatedDataFile.Tunnels.Count > 0)
                         {
                             result[i] = this.CalculatedDataFile.Tunnels[0].ToSignal();
                         }
