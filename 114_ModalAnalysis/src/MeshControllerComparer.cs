@@ -103,6 +103,7 @@ namespace ModalAnalysis
                 // A newly added controller is pushed to match every current setting of the
                 // comparer.
                 this.SynchControllers();
+                ctrl.MeshController.ViewTypeChanged += MeshController_ViewTypeChanged;
             }
         }
         /// <summary>
@@ -123,8 +124,8 @@ namespace ModalAnalysis
                 ctrl.StopRotateCommand.Execute(null);
                 ctrl.ClearMeshesCommand.Execute(null);
 
-                // This handler is detached here but never attached in this class. The unsubscribe
-                // has no effect unless something else attached it.
+                // This handler is attached in AddController and detached here before the
+                // controller leaves the list.
                 ctrl.MeshController.ViewTypeChanged -= MeshController_ViewTypeChanged;
 
                 this.controllers.Remove(ctrl);
