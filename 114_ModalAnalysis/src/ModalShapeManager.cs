@@ -707,22 +707,23 @@ namespace ModalAnalysis
 		/// </summary>
 		private void SaveParamFile(IEnumerable<ModelParam> ps, ModelParamFileInfo file)
 		{
+			if (file == null)
+			{
+				return;
+			}
 			file.Params.Clear();
 			foreach (var p in ps)
 			{
 				file.Params.Add(p);
 			}
 			ParamFile.ReorganizeFile(file);
-			if (file != null)
+			try
 			{
-				try
-				{
-					ModelParamFile.Write(file.Path, file);
-				}
-				catch
-				{
-					DHMsgBox.Show(19463, DHMsgBoxIcon.Error);
-				}
+				ModelParamFile.Write(file.Path, file);
+			}
+			catch
+			{
+				DHMsgBox.Show(19463, DHMsgBoxIcon.Error);
 			}
 		}
 
@@ -756,7 +757,10 @@ namespace ModalAnalysis
 						deleteParams = SelectedTargetParams;
 					}
 					SourceParams = new ObservableCollection<ModelParam>(DeleteParamFile(deleteParams, SourceParams));
-					TargetParams = new ObservableCollection<ModelParam>(DeleteParamFile(deleteParams, TargetParams));
+					if (TargetParams != null)
+					{
+						TargetParams = new ObservableCollection<ModelParam>(DeleteParamFile(deleteParams, TargetParams));
+					}
 				}
 			}
 		}
