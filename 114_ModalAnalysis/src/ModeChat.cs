@@ -140,6 +140,7 @@ namespace ModalAnalysis
             this.ChangeParamOnActiveLineChange += delegate
             {
                 PeakInfo = null;
+                PeakPos = null;
                 GetPeakInfo();
             };
             this.EventCursorPosChanged += GetPeakInfo;
@@ -175,6 +176,19 @@ namespace ModalAnalysis
                     peakInfo[0] = xOrg.ToArray();
                     peakInfo[1] = yOrg.ToArray();
                     PeakIndexInfo = pIndex.ToArray();
+
+                    // The shared model follows the remaining peaks as GetPeakInfo sets it; with
+                    // none left it is cleared.
+                    if (peakInfo[0].Length > 0)
+                    {
+                        ModelData.ST.OrderCount = Math.Max(peakInfo[0].Length, 3);
+                        ModelData.ST.OrderUplimit = Math.Min(75, peakInfo[0].Length * 6 + 1);
+                        ModelData.ST.PeakInfo = peakInfo[0];
+                    }
+                    else
+                    {
+                        ClearPeakInfo();
+                    }
 
                     m_Parent.Invalidate();
                 }
