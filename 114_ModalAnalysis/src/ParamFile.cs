@@ -82,7 +82,7 @@ namespace ModalAnalysis
             {
                 ret.Y = v;
             }
-            else if (direction == "φ")
+            else if (direction == "φ" || direction == "Φ")
             {
                 ret.Z = v;
             }
