@@ -351,9 +351,9 @@ namespace ModalAnalysis
         /// </summary>
         private void GetCalData()
         {
-            // With no channels nothing is loaded, and xData and yData keep the values from the
-            // last call.
-            if ((null == CurrentDataFile.Tunnels) || (0 == CurrentDataFile.Tunnels.Count))
+            // With no file or no channels nothing is loaded, and xData and yData keep the values
+            // from the last call.
+            if ((null == CurrentDataFile) || (null == CurrentDataFile.Tunnels) || (0 == CurrentDataFile.Tunnels.Count))
             {
                 return;
             }
@@ -383,6 +383,10 @@ namespace ModalAnalysis
         /// </summary>
         private int[] GetParam()
         {
+            if (CurrentDataFile == null)
+            {
+                return null;
+            }
             // The smaller of the two node counts always goes first, so the order of the pair does
             // not depend on how the file stores them.
             int iInputFrfNum = CurrentDataFile.InputTestNodeCount;
