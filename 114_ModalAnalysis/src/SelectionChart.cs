@@ -45,6 +45,10 @@ namespace ModalAnalysis
         {
             count = num;
             x = xData;
+            if (x != null && tempIndex >= x.Length)
+            {
+                tempIndex = 0;
+            }
             y = yData;
             indexSet = selection;
 
