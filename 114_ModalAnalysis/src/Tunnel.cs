@@ -400,7 +400,7 @@ namespace ModalAnalysis
             }
             else if (this.DataType == 0)
             {
-                length = this.Data.Length;
+                length = this.Data == null ? 0 : this.Data.Length;
             }
 
             var result = this.CreateSignal(blockSize, length);
@@ -477,7 +477,7 @@ namespace ModalAnalysis
                 }
                 // Start and end may come in either order; the span counts both ends, e.g. 10 to 14
                 // gives 5 points.
-                var length = Math.Abs((int)(position.EndIndex - position.StartIndex) + 1);
+                var length = Math.Abs((int)(position.EndIndex - position.StartIndex)) + 1;
                 // Assumes the amplitude-phase layout of three arrays of lines, and reads the last
                 // block of each.
                 var end = this.Data.Length / 3 / blockSize;
