@@ -38,19 +38,23 @@ namespace ModalAnalysis.Views
 
         private void ResetData(FileAction action)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(new Action(() => ResetData(action)));
+                return;
+            }
             SelectedDatafileInfo = ModelData.ST.ModelST.RecognizeModel.DataFile.SelectedDetailFile;
             if (SelectedDatafileInfo != null)
             {
                 var rg = SelectedDatafileInfo.ModelRecognizeMethod;
                 if (rg == ModalID.AutoCrossSpectrum || rg == ModalID.PipelineSpectrum)
                 {
-                    // FileChanged may fire on a non-UI thread, so the menu state is changed
-                    // through the Dispatcher.
-                    Dispatcher.Invoke(new Action(() =>
-                    {
-                        UncheckMenusExcept(mbLineAnalysis);
-                        mbLineAnalysis.IsChecked = true;
-                    }));
+                    UncheckMenusExcept(mbLineAnalysis);
+                    mbLineAnalysis.IsChecked = true;
+                    // The content panel is shared by all tabs, so the view is shown again only
+                    // while this tab is the selected one.
+                    if (IsSelected)
+                        DisplayView();
                 }
             }
         }
