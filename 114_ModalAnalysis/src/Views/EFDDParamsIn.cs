@@ -244,10 +244,13 @@ namespace ModalAnalysis.Views
 
                     if (float.IsNaN(this.sampleFreq))
                         this.sampleFreq = signal.GetSampleFreq();
-                    // All channels must share one sample rate. A mismatch aborts loading with the
-                    // partial state left in place.
+                    // All channels must share one sample rate. A mismatch aborts loading, and the
+                    // cleared sample rate makes IsDataLoaded report false.
                     if (this.sampleFreq != signal.GetSampleFreq())
+                    {
+                        this.sampleFreq = float.NaN;
                         return false;
+                    }
 
                     this.signalColors[i] = info.Color;
 
@@ -292,12 +295,16 @@ namespace ModalAnalysis.Views
                     if (info.Data != null && info.Data.Length >= minDataLength)
                         Array.Copy(info.Data, 0, this.allSerialDataSet, i * this.minDataLength, this.minDataLength);
                     else
+                    {
+                        this.sampleFreq = float.NaN;
                         return false;
+                    }
                 }
             }
             catch (Exception ex)
             {
                 ObdeVio.Utility.WriteLog(String.Format("EFDDParamsIn.GetDataFromDevice {0}", ex.ToString()));
+                this.sampleFreq = float.NaN;
                 return false;
             }
             return true;
@@ -532,6 +539,7 @@ namespace ModalAnalysis.Views
                 if(0==errID)
                 {
                     ObdeVio.Utility.WriteLog("EFDDArithmetic.SetInnerParams");
+                    this.pDB = null;
                     return false;
                 }
 
@@ -539,6 +547,7 @@ namespace ModalAnalysis.Views
                 if (0 == errID)
                 {
                     ObdeVio.Utility.WriteLog("EFDDArithmetic.CalcEigVulueCurve");
+                    this.pDB = null;
                     return false;
                 }
                 
@@ -550,6 +559,7 @@ namespace ModalAnalysis.Views
             catch (Exception ex)
             {
                 ObdeVio.Utility.WriteLog(String.Format("EFDDParamsIn.CalcEigValue {0}", ex.ToString()));
+                this.pDB = null;
                 return false;
             }
             finally
@@ -699,6 +709,7 @@ namespace ModalAnalysis.Views
 
                 // 计算操作前，必须把该数组的元素按从小到大排序。
                 Array.Sort(index);
+                var sortedNodes = this.freqSelection.OrderBy(n => n.Index).ToList();
 
                 double[] real = new double[this.freqSelection.Count * this.signalsCountWithoutDuplication];
                 double[] imag = new double[this.freqSelection.Count * this.signalsCountWithoutDuplication];
@@ -725,7 +736,7 @@ namespace ModalAnalysis.Views
                 this.modalParams.Clear();
                 for (int i = 0; i < this.freqSelection.Count; i++)
                 {
-                    var _node = this.freqSelection[i];
+                    var _node = sortedNodes[i];
                     // The same node objects are shared with freqSelection, so an edit in either
                     // list shows in both.
                     _node.ID = i + 1;
@@ -811,13 +822,14 @@ namespace ModalAnalysis.Views
                     }
                 }
 
+                var nodes = this.freqSelection.OrderBy(n => n.Index).ToList();
                 double[] freqs = new double[this.freqSelection.Count];
                 double[] damps = new double[this.freqSelection.Count];
 
                 for (int i = 0; i < this.freqSelection.Count; i++)
                 {
-                    freqs[i] = this.freqSelection[i].Freqency;
-                    damps[i] = this.freqSelection[i].Damp;
+                    freqs[i] = nodes[i].Freqency;
+                    damps[i] = nodes[i].Damp;
                 }
 
                 double[] mov = null;
@@ -830,8 +842,8 @@ namespace ModalAnalysis.Views
                 {
                     ModelParam param = new ModelParam();
                     param.Model = i + 1;
-                    param.Frequency = this.freqSelection[i].Freqency;
-                    param.DampingRatio = this.freqSelection[i].Damp;
+                    param.Frequency = nodes[i].Freqency;
+                    param.DampingRatio = nodes[i].Damp;
 
                     info.Params.Add(param);
                 }
@@ -855,6 +867,7 @@ namespace ModalAnalysis.Views
             catch (Exception ex)
             {
                 ObdeVio.Utility.WriteLog(String.Format("EFDDParamsIn.GetParams {0}", ex.ToString()));
+                info = null;
                 return null;
             }
             return info;
