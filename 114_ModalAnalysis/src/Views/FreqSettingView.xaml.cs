@@ -56,6 +56,23 @@ namespace ModalAnalysis.Views
             // reaches FFTREADY or later.
             if (Proxy == null || Proxy.Status < STATUS.FFTREADY)
                 return;
+            LoadCurvesData();
+
+            // Selecting the first row raises dgMeaserInfo_SelectionChanged, and DrawCurves is then
+            // called directly as well.
+            if (dgMeaserInfo.Items.Count > 0)
+            {
+                dgMeaserInfo.SelectedIndex = 0;
+                DrawCurves();
+            }
+            // The proxy and the chart keep references to each other, set after the curves are
+            // drawn.
+            Proxy.FsChart = fsChart;
+            fsChart.Proxy = Proxy;
+        }
+
+        private void LoadCurvesData()
+        {
             double[] x;
             double[] y;
             double[] sum;
@@ -73,18 +90,6 @@ namespace ModalAnalysis.Views
 
                 yData.Add(py);
             }
-
-            // Selecting the first row raises dgMeaserInfo_SelectionChanged, and DrawCurves is then
-            // called directly as well.
-            if (dgMeaserInfo.Items.Count > 0)
-            {
-                dgMeaserInfo.SelectedIndex = 0;
-                DrawCurves();
-            }
-            // The proxy and the chart keep references to each other, set after the curves are
-            // drawn.
-            Proxy.FsChart = fsChart;
-            fsChart.Proxy = Proxy;
         }
 
         private void Button_Click_DeleteFreqNode(object sender, RoutedEventArgs e)
@@ -118,6 +123,8 @@ namespace ModalAnalysis.Views
         {
             if (Proxy == null || Proxy.Status < STATUS.FFTREADY)
                 return;
+            if (xData == null)
+                LoadCurvesData();
             fsChart.SetHelpData(xData, sumData);
         }
 
@@ -133,6 +140,8 @@ namespace ModalAnalysis.Views
         /// </summary>
         private void DrawCurves()
         {
+            if (xData == null)
+                LoadCurvesData();
             var nolineDatas = new List<float[]>();
             var nodataLists = new List<float[]>();
             var tunnels = new List<Tunnel>();
