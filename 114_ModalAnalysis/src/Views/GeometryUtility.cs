@@ -38,15 +38,15 @@ namespace ModalAnalysis.Views
         }
 
         /// <summary>
-        /// Latitude only sets Y, while X and Z use the longitude alone, and center is not added.
+        /// Latitude sets Y and scales X and Z by its cosine; the result is offset by center.
         /// </summary>
         public static Point3D GetSurfaceLocation(double longitude, double latitude, Point3D center, double radius)
         {
             var result = new Point3D
             {
-                Y = Math.Sin(latitude) * radius,
-                X = Math.Cos(longitude) * radius,
-                Z = -Math.Sin(longitude) * radius
+                Y = center.Y + Math.Sin(latitude) * radius,
+                X = center.X + Math.Cos(latitude) * Math.Cos(longitude) * radius,
+                Z = center.Z - Math.Cos(latitude) * Math.Sin(longitude) * radius
             };
             return result;
         }
