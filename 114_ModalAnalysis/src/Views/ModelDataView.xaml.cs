@@ -68,7 +68,7 @@ namespace ModalAnalysis.Views
 
         private void RecognizeModel_Changed()
         {
-            if (dataContext.IsMeasurePressure)
+            if (dataContext != null && dataContext.IsMeasurePressure)
             {
                 ViewMeasurePressure();
             }
@@ -302,7 +302,7 @@ namespace ModalAnalysis.Views
                 }
                 else
                 {
-                    MAGlobal.ST.CurProject.AddRun(A, true);
+                    MAGlobal.ST.CurProject?.AddRun(A, true);
                 }
             }, 1102);
         }
