@@ -60,9 +60,9 @@ namespace ModalAnalysis.Views
                 // and the views are WPF controls.
                 this.Dispatcher.Invoke((Action)(() =>
                 {
-                    // Cleared so DisplayView does not re-run the check setup that SetCheckItem has
+                    // Set so DisplayView does not re-run the check setup that SetCheckItem has
                     // just done.
-                    IsLoadData = false;
+                    IsLoadData = true;
                     // All cached views are disposed and recreated on demand, so no view keeps data
                     // from the previous file.
                     this.Dispose();
@@ -77,6 +77,10 @@ namespace ModalAnalysis.Views
                         this.MenuButton_Click(this.mbLineCount, null);
                     else
                         this.MenuButton_Click(this.mbModelAlg, null);
+                    // The content panel is shared by all tabs, so the view is shown again only
+                    // while this tab is the selected one.
+                    if (this.IsSelected)
+                        this.DisplayView();
 
                 }));
             }
