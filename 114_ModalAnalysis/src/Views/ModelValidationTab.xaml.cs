@@ -54,16 +54,16 @@ namespace ModalAnalysis.Views
             // Cleared before the early returns, so a project with no path or no data folder shows
             // an empty list rather than files from the previous project.
             paramFiles.Clear();
-            if (MAGlobal.ST.ProjectPath == null)
-                return;
-            String filesDir = Path.Combine(MAGlobal.ST.ProjectPath, DataFileDirectory);
-            if (!Directory.Exists(filesDir))
-                return;
             // All three views are reset before the files are read, so none keeps drawing results
             // from a file that may no longer be listed.
             MacView.Update(null, true);
             MsfView.Update(null, false);
             MovView.Update(null);
+            if (MAGlobal.ST.ProjectPath == null)
+                return;
+            String filesDir = Path.Combine(MAGlobal.ST.ProjectPath, DataFileDirectory);
+            if (!Directory.Exists(filesDir))
+                return;
             var pFileinfos = MAGlobal.ST.GetFiles(filesDir, MAGlobal.ST.MPExt);
             if (pFileinfos != null)
             {
@@ -88,12 +88,19 @@ namespace ModalAnalysis.Views
             if (cbbParamFiles.SelectedItem == null)
                 return;
             ModelParamFileInfo mPara = cbbParamFiles.SelectedItem as ModelParamFileInfo;
-            var para = ModelParamFile.Load(mPara.Path);
-            // Every view is updated even when hidden, so switching views never has to reload the
-            // file.
-            MacView.Update(para, true);
-            MsfView.Update(para, false);
-            MovView.Update(para);
+            try
+            {
+                var para = ModelParamFile.Load(mPara.Path);
+                // Every view is updated even when hidden, so switching views never has to reload the
+                // file.
+                MacView.Update(para, true);
+                MsfView.Update(para, false);
+                MovView.Update(para);
+            }
+            catch (Exception)
+            {
+                return;
+            }
         }
 
         #endregion
