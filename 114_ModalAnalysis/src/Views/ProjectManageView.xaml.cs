@@ -99,8 +99,6 @@ namespace ModalAnalysis.Views
         /// </summary>
         public void NewProject()
         {
-            // Clears the previous project's model list so the model tab starts empty.
-            MAGlobal.ST.ModelFiles.Clear();
             string path = "";
             // The callback receives the full chosen path, which becomes the project folder; the
             // return value is the bare name used for the file.
@@ -115,6 +113,8 @@ namespace ModalAnalysis.Views
                     return;
                 }
                 Directory.CreateDirectory(path);
+                // Clears the previous project's model list so the model tab starts empty.
+                MAGlobal.ST.ModelFiles.Clear();
                 MAGlobal.ST.ProjectPath = path;
                 // The project file is named after its folder. For example, folder "D:\P\Beam"
                 // gives "D:\P\Beam\Beam" plus the project extension from text 1072.
@@ -246,13 +246,16 @@ namespace ModalAnalysis.Views
                 fi.MoveTo(fileName);
                 if (!Directory.Exists(selectedFile.FileInfo.FullName))
                 {
-                    // The open project is told of the new path, and the tile is updated in place
-                    // so that selection and focus are kept.
-                    MAGlobal.ST.CurProject.ChangeProjectPath(fileName);
+                    // The open project, when it is this file, is told of the new path, and the tile
+                    // and list entry are updated in place so that selection and focus are kept.
+                    if (MAGlobal.ST.CurProject.IsOpenProject() && string.Compare(MAGlobal.ST.CurProject.GetProjectPath(), selectedFile.FileInfo.FullName, true) == 0)
+                        MAGlobal.ST.CurProject.ChangeProjectPath(fileName);
                     RadioButton radio = wpProjects.Children[nIndex] as RadioButton;
                     radio.Content = strFileName;
                     DHFileInfo file = new DHFileInfo() { FileInfo = fi };
                     radio.Tag = file;
+                    ObservableCollection<DHFileInfo> col = lvProjects.ItemsSource as ObservableCollection<DHFileInfo>;
+                    col[nIndex] = file;
                     selectedFile = file;
                     selectedRadioButton = radio;
                 }
@@ -278,6 +281,15 @@ namespace ModalAnalysis.Views
             {
                 try
                 {
+                    // The index is read before the file is recycled. It is found by path, because
+                    // the tiles and the list each hold their own DHFileInfo objects.
+                    ObservableCollection<DHFileInfo> col = lvProjects.ItemsSource as ObservableCollection<DHFileInfo>;
+                    int nIndex = col.ToList().FindIndex(F => string.Compare(F.FileInfo.FullName, fileName, true) == 0);
+                    if (nIndex == -1)
+                    {
+                        DHMsgBox.Show(285, DHMsgBoxIcon.Info);
+                        return;
+                    }
                     string rstStr = DeleteAPI.DeleteToRecycled(fileName);
                     // A non-empty result from DeleteToRecycled is shown as an error, but the entry
                     // is still removed from the views.
@@ -285,13 +297,9 @@ namespace ModalAnalysis.Views
                     {
                         DHMsgBox.Show(1138);
                     }
-                    // The index is read before the selection fields are cleared, because GetIndex
-                    // depends on them.
-                    int nIndex = GetIndex();
                     wpProjects.Children.RemoveAt(nIndex);
                     selectedFile = null;
                     selectedRadioButton = null;
-                    ObservableCollection<DHFileInfo> col = lvProjects.ItemsSource as ObservableCollection<DHFileInfo>;
                     col.RemoveAt(nIndex);
                     stkpModels.Children.Clear();
                 }
@@ -382,6 +390,7 @@ namespace ModalAnalysis.Views
                 {
                     RadioButton radio = wpProjects.Children[selectedIndex] as RadioButton;
                     selectedRadioButton = radio;
+                    selectedFile = radio.Tag as DHFileInfo;
                     radio.IsChecked = true;
                     radio.Focus();
                     ShowModels();
