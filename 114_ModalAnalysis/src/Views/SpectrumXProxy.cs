@@ -840,6 +840,7 @@ namespace ModalAnalysis.Views
             catch (Exception ex)
             {
                 ObdeVio.Utility.WriteLog(string.Format("GetParams {0}", ex.ToString()), Utility.LogLevel.Error);
+                info = null;
                 // Any failure in the computation is logged and reported as null instead of being
                 // thrown.
                 return null;
