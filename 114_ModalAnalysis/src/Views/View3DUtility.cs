@@ -168,6 +168,7 @@ namespace ModalAnalysis.Views
             points.Add(new Point3D(10, 10, 0));
             points.Add(new Point3D(0, 10, 0));
             geo.Positions = points;
+            geo.TextureCoordinates = PointCollection.Parse("0,1 1,1 0,0 1,1 1,0 0,0");
             Figure.Geometry = geo;
             Figure.BackMaterial = new DiffuseMaterial(new SolidColorBrush(Colors.Black));
             var Txt = new TextBlock();
