@@ -136,7 +136,7 @@ namespace PelviFen
             }
             // Marks use the cursor 1 colour.
             Pen pen = new Pen(m_Chat.GetSytleParam().ClrCursor1);
-            if (m_SelectFreq != null && m_SelectFreq.Count > 0)
+            if (m_SelectFreq != null && m_SelectFreq.Count > 0 && this.m_XData != null)
             {
                 // Exact float equality matches because marks added on Enter are values copied from
                 // m_XData. A frequency that is not exactly a sample value is never drawn. The cost
