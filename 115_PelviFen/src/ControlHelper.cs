@@ -84,9 +84,9 @@ namespace PelviFen
             bool     isFinded = false;
             List<ToolStripMenuItem> listToDelete = new List<ToolStripMenuItem>();
             // Matches are collected first because removing from menu.Items inside this foreach
-            // would throw. Every item is cast to ToolStripMenuItem, so a separator or other item
-            // type in the menu throws InvalidCastException.
-            foreach (ToolStripMenuItem item in menu.Items)
+            // would throw. Only ToolStripMenuItem entries are considered, so a separator or other
+            // item type in the menu is skipped.
+            foreach (ToolStripMenuItem item in menu.Items.OfType<ToolStripMenuItem>())
             {
                 // The match is exact text equality, and every item with that text is removed, not
                 // only the first.
@@ -157,7 +157,7 @@ namespace PelviFen
             // checked.
             if (item.Checked)
             {
-                foreach (ToolStripMenuItem menuItem in items)
+                foreach (ToolStripMenuItem menuItem in items.OfType<ToolStripMenuItem>())
                 {
                     if (!item.Text.Equals(menuItem.Text))
                     {
@@ -444,7 +444,7 @@ namespace PelviFen
 
                 // Fits the axis span to the data span with a 1.3 margin. Example: an axis span of
                 // 130 and data from 0 to 10 give coeff = 130 / 10 / 1.3, about 10.
-                var coeff = Math.Abs((((double)upLowCmd.m_lParam - (double)upLowCmd.m_wParam) / (max - min))) / 1.3f;
+                var coeff = max == min ? 1 : Math.Abs((((double)upLowCmd.m_lParam - (double)upLowCmd.m_wParam) / (max - min))) / 1.3f;
                 // The caller's array is scaled in place, so calling twice on the same array scales
                 // it twice.
                 for (int i = 0; i < data.Length; i++)
@@ -576,8 +576,8 @@ namespace PelviFen
             {
                 float[] yDatas = null;
                 float[] xDatas = null;
-                // Only the first signal is read, and its y values, not x, supply the two bounds at
-                // the given indices.
+                // Only the first signal is read. ReadBlockSignalData hands back y first and x
+                // second, so yDatas here holds its x values, which supply the two bounds.
                 ModalDataInfo.ReadBlockSignalData(tunnels[0], out xDatas, out yDatas);
                 if (yDatas != null && xStartIndex >= 0 && xEndIndex >= 0 && yDatas.Length > xStartIndex && yDatas.Length > xEndIndex)
                 {
