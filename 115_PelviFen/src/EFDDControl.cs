@@ -585,7 +585,7 @@ namespace PelviFen
                         if (location >= 0 && location < freqList.Count - 1)
                         {
                             tempSelectFreq = freqList[location + 1];
-                            CalSelectFreq(DataPoints[tempSelectFreq][0], true);
+                            CalSelectFreq(DataPoints[tempSelectFreq][0]);
                         }
                     }
                     Invalidate();
@@ -616,7 +616,7 @@ namespace PelviFen
                 // A frequency may be confirmed up to once per source signal. Each extra
                 // confirmation puts a marker on the next signal in DrawFreqPoint. With 3 signals,
                 // the fourth Enter on the same frequency is ignored.
-                if (repeatCount < sourceSignals.Count) // 判断已选择的频率是否重复
+                if (sourceSignals != null && repeatCount < sourceSignals.Count) // 判断已选择的频率是否重复
                 {
                     selectFreq.Add(tempSelectFreq);
                     if (selectFreqEvent != null)
