@@ -133,15 +133,15 @@ namespace MilaRix
         {
             Single[] datay = null;
             Single[] datax = null;
-            // Reads the whole signal on every call and returns a copy of the first length values,
+            // Reads the whole signal on every call and returns a copy of length values starting at offset,
             // or null when fewer are available.
             ModalDataInfo.ReadSerialSignalAllData(m_signal, out datay, out datax, false);
-            if (datay == null || datay.Length < length)
+            if (datay == null || datay.Length < offset + length)
             {
                 return null;
             }
             Single[] data = new Single[length];
-            Array.Copy(datay, data, length);
+            Array.Copy(datay, offset, data, 0, length);
             return data;
         }
 
