@@ -140,7 +140,10 @@ namespace ViewControl
                         }
                         else
                         {
-                            SaveHorizonText(lstValue, lstlstChannel, sw);
+                            if (!SaveHorizonText(lstValue, lstlstChannel, sw))
+                            {
+                                return false;
+                            }
                         }
                         // Drops the page data before the next page is read.
                         BaseChannel.ClearData(lstChannel);
