@@ -504,8 +504,8 @@ namespace ViewControl {
         /// 样本状态设置点击事件
         /// </summary>
         private void btnSampleStatusSet_Click(object sender, RoutedEventArgs e) {
-            // The dialog edits a copy of the status list; the result is written back even when the
-            // dialog is closed without confirming.
+            // The dialog edits a copy of the status list, which is written back after it closes;
+            // its close button first puts back the list it was given.
             List<string> coll = this.m_LoadExperimentParam.SampleStatus.ToList();
             SampleStatusMgrWindow dlg = new SampleStatusMgrWindow();
             dlg.SetParam(coll);
