@@ -341,9 +341,9 @@ namespace ExportData
             this.FormatSpace(nDataType.ToString(), 10),
             this.FormatSpace(n5.ToString(), 10),
             this.FormatSpace(nCount.ToString(), 10),
-            this.FormatSpace(min.ToString("E5"), 13),
-            this.FormatSpace(inc.ToString("E5"), 13),
-            this.FormatSpace(zvalue.ToString("E5"), 13));
+            this.FormatSpace(min.ToString("E5", System.Globalization.CultureInfo.InvariantCulture), 13),
+            this.FormatSpace(inc.ToString("E5", System.Globalization.CultureInfo.InvariantCulture), 13),
+            this.FormatSpace(zvalue.ToString("E5", System.Globalization.CultureInfo.InvariantCulture), 13));
             writer.WriteLine(strLine);
 
             n6 = 0; n7 = 0; n8 = 0; n9 = 0;
@@ -565,9 +565,9 @@ namespace ExportData
             this.FormatSpace(nDataType.ToString(), 10),
             this.FormatSpace(nDataCount.ToString(), 10),
             this.FormatSpace(m_nAbscissaSpacing.ToString(), 10),
-            this.FormatSpace(min.ToString("E5"), 13),
-            this.FormatSpace(inc.ToString("E5"), 13),
-            this.FormatSpace(zvalue.ToString("E5"), 13));
+            this.FormatSpace(min.ToString("E5", System.Globalization.CultureInfo.InvariantCulture), 13),
+            this.FormatSpace(inc.ToString("E5", System.Globalization.CultureInfo.InvariantCulture), 13),
+            this.FormatSpace(zvalue.ToString("E5", System.Globalization.CultureInfo.InvariantCulture), 13));
             streamWriter.WriteLine(strLine);
 
             m_nFunctionType = 0; m_nRecordType = 0; m_nDatacharacteristics = 0; m_nDatatype = 0;
