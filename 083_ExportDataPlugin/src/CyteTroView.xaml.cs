@@ -468,7 +468,6 @@ namespace ExportDataPlugin
                 {
                     SetEndValue(newStart + 0.1);
                 }
-                AddCursorEvent();
                 return;
             }
 
