@@ -270,6 +270,8 @@ namespace ExportData
                     lstTimeData_zxz.Clear();
                     if (m_IsExportCanceled)
                     {
+                        CloseStream(swData);
+                        File.Delete(m_FileName);
                         return 4;
                     }
 
