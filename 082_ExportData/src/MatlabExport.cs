@@ -374,11 +374,18 @@ namespace ExportData
                 }
             }
 
-            // On cancel, everything under m_FileName is deleted recursively, and status 4 is
-            // returned.
+            // On cancel, the shared file is deleted in one-file mode; otherwise everything under
+            // m_FileName is deleted recursively. Status 4 is returned.
             if (m_IsExportCanceled == true)
             {
-                Directory.Delete(m_FileName, true);
+                if (m_ExportParam.IsSaveInOneFile)
+                {
+                    File.Delete(m_FileName);
+                }
+                else
+                {
+                    Directory.Delete(m_FileName, true);
+                }
                 return 4;
             }
 
