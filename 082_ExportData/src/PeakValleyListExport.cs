@@ -156,11 +156,14 @@ namespace ExportData
                 lCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos, sampleOffset / signal.GetSampleFreq(),
                     (sampleOffset + readCount) / signal.GetSampleFreq(), sampleOffset, readCount, out data, out walk);
 
-                // A chunk that returns no samples adds nothing to the peak/valley lists.
-                if (lCount == 0L)
+                // A chunk that returns no samples adds nothing to the peak/valley lists, but the
+                // next chunk still starts after it.
+                if (lCount == 0L || data.Length == 0)
+                {
+                    sampleOffset += readCount;
+                    sampleBase += readCount;
                     continue;
-                if (data.Length == 0)
-                    continue;
+                }
                 info.CalData(walk, data, lCount);
 
                 // Counts are read after each chunk because CalData appends to the same lists
