@@ -1021,14 +1021,14 @@ namespace ExportData
                 double[] yAverageData = null;
 
                 long needReadCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos, dStartTime, dEndTime, lStartPos, lStart, out yData, out yAverageData);
+                lStartPos += lStart;
                 if (needReadCount == 0 || yData.Length == 0)
                 {
-                    // With nothing read, lStartPos does not advance and the sheet keeps only its
-                    // header cells, which are never flushed.
+                    // With nothing read, the sheet keeps only its header cells, which are never
+                    // flushed; the next sheet reads on after the empty chunk.
                     continue;
                 }
 
-                lStartPos += lStart;
                 // Deal returns the number of thinned points and fills m_XDesData, m_YDesData and
                 // m_AverageDesData.
                 int nChoudianValue = choudian.Deal((int)needReadCount, yData, yAverageData);
@@ -1184,13 +1184,13 @@ namespace ExportData
                     dicSColPoint[signal] = xData[xData.Length - 1];
                 }
 
+                lStartPos += lStart;
+                lWriteCount += lStart;
+
                 if (lRet == 0 || yData.Length == 0)
                 {
                     continue;
                 }
-
-                lStartPos += lStart;
-                lWriteCount += lStart;
 
                 List<double[]> lstyData = new List<double[]>();
                 lstyData.Add(yData);
