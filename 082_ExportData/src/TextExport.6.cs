@@ -279,6 +279,10 @@ namespace ExportData
                     }
                     sw.Write(m_Fmt, strUnit);
                 }
+                else
+                {
+                    sw.Write(m_Fmt, "");
+                }
 
                 // Caption columns follow the same flags and order as the values written per
                 // channel below, so the headers stay aligned with the values.
