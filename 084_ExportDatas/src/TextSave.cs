@@ -465,6 +465,8 @@ namespace ExportDatas
 
                     sw.Write(m_Fmt, timeMark);
                 }
+                else
+                    sw.Write(m_Fmt, "");
 
                 #region 保存统计量表头信息
                 if (m_ExportParam.IsSaveMaxValue)
