@@ -130,8 +130,8 @@ namespace ExportDatas
             else
             {
                 string name = F.GetName();
-                // The data file name is passed through CheckFilePath, but the peak and valley
-                // names below are not, and later lookups combine the raw name with ".txt".
+                // The data, peak and valley file names are passed through CheckFilePath, and
+                // later lookups do the same with the table name.
                 string path = Path.Combine(tmpPath, this.CheckFilePath(name) + ".txt");
                 StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
 
@@ -148,7 +148,7 @@ namespace ExportDatas
                     len = m_fpv.FindPeak(xData, out peaks, out peakIndex, ref contain);
                     if (len > 0)
                     {
-                        string pathPeak = Path.Combine(tmpPath, name + "_peak.txt");
+                        string pathPeak = Path.Combine(tmpPath, this.CheckFilePath(name + "_peak") + ".txt");
                         StreamWriter swPeak = new StreamWriter(pathPeak, false, Encoding.UTF8);
                         noData.Add(name + "_Peak");
                         swPeak.WriteLine(header);
@@ -167,7 +167,7 @@ namespace ExportDatas
                     len = m_fpv.FindVally(xData, out vallys, out vallyIndex, ref contain);
                     if (len > 0)
                     {
-                        string pathVally = Path.Combine(tmpPath, name + "_vally.txt");
+                        string pathVally = Path.Combine(tmpPath, this.CheckFilePath(name + "_vally") + ".txt");
                         StreamWriter swVally = new StreamWriter(pathVally, false, Encoding.UTF8);
                         noData.Add(name + "_Vally");
                         swVally.WriteLine(header);

@@ -103,12 +103,12 @@ namespace ExportDatas
                         // A failed import is taken as a full database: the current one is closed,
                         // a new numbered one is created, and the table is imported there once;
                         // a second failure marks the export as failed.
-                        if (!Txt2Access(access, tab, System.IO.Path.Combine(path, tab + ".txt"), key))
+                        if (!Txt2Access(access, tab, System.IO.Path.Combine(path, CheckFilePath(tab) + ".txt"), key))
                         {
                             CloseAccess(access);
                             access = null;
                             access = CreateAccess(startIdx++);
-                            if (!Txt2Access(access, tab, System.IO.Path.Combine(path, tab + ".txt"), key))
+                            if (!Txt2Access(access, tab, System.IO.Path.Combine(path, CheckFilePath(tab) + ".txt"), key))
                             {
                                 ObdeVio.Utility.WriteLog("Export Access Error\t" + tab, ObdeVio.Utility.LogLevel.Error);
                                 noData = 1;
