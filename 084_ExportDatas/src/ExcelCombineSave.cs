@@ -485,6 +485,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                rtn = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
@@ -870,6 +871,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                rtn = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
@@ -1186,6 +1188,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                rtn = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
@@ -1299,6 +1302,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                rtn = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
