@@ -70,6 +70,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                retValue = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
@@ -290,6 +291,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                retValue = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
@@ -365,6 +367,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                retValue = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
@@ -706,6 +709,7 @@ namespace ExportDatas
             }
             catch (Exception ex)
             {
+                retValue = (int)ExportResult.ER_UnKow;
                 try
                 {
                     if (m_Excel != null)
