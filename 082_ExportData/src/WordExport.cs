@@ -447,12 +447,12 @@ namespace ExportData
 				{
 					caption = string.Format("{0} ({1})", title, s.GetName());
 				}
-				// CheckFilePath is applied here and to the names passed to Merge below, but not to
-				// the bmp name.
+				// CheckFilePath is applied here, to the bmp name and to the names passed to Merge
+				// below.
 				fn = Path.Combine(temp, guid + CheckFilePath(s.GetName()) + ext);
 				if (isWd03)
 				{
-					SaveBmp(caption, Path.Combine(temp, guid + s.GetName() + ".bmp"), fn);
+					SaveBmp(caption, Path.Combine(temp, guid + CheckFilePath(s.GetName()) + ".bmp"), fn);
 				}
 				else
 				{
