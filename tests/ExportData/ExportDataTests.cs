@@ -51,14 +51,15 @@ namespace Tests.ExportDataTests
             ExportParam p = new ExportParam { IsSavePeakList = true, IsSaveValleyList = true };
             object info = New("SignalExportInfo", new Signal(), p);
             Call(info, "CalData", new double[] { 0, 1, 2, 3 }, new double[] { 1, 3, 2, 0 }, 4L);
-            // the second chunk's first sample (5) is tested against the first chunk's last (0)
+            // the second chunk's first sample (5) is tested against the first chunk's last (0),
+            // and that last sample against the second chunk's first
             Call(info, "CalData", new double[] { 4, 5, 6 }, new double[] { 5, 4, 6 }, 3L);
 
             IList peaks = Field<IList>(info, "m_lstPeakList");
             IList valleys = Field<IList>(info, "m_lstValleyList");
             Assert.Equal(new[] { 1.0, 4.0 }, new[] { Field<double>(peaks[0], "pos"), Field<double>(peaks[1], "pos") });
-            Assert.Single(valleys);
-            Assert.Equal(5.0, Field<double>(valleys[0], "pos"));
+            Assert.Equal(2, valleys.Count);
+            Assert.Equal(new[] { 3.0, 5.0 }, new[] { Field<double>(valleys[0], "pos"), Field<double>(valleys[1], "pos") });
         }
     }
 }
