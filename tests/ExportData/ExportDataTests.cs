@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Algorithm;
 using Xunit;
 
@@ -60,6 +64,40 @@ namespace Tests.ExportDataTests
             Assert.Equal(new[] { 1.0, 4.0 }, new[] { Field<double>(peaks[0], "pos"), Field<double>(peaks[1], "pos") });
             Assert.Equal(2, valleys.Count);
             Assert.Equal(new[] { 3.0, 5.0 }, new[] { Field<double>(valleys[0], "pos"), Field<double>(valleys[1], "pos") });
+        }
+
+        [Fact]
+        public void Uff58Record_WritesItsNumbersWithAPoint_UnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            string file = Path.Combine(Path.GetTempPath(), "ExportData_" + Guid.NewGuid().ToString("N") + ".uff");
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                // the calls UFFExport makes: header, one block of values, end of record
+                object uff = New("UFF58");
+                Call(uff, "init");
+                Call(uff, "SetFileName", file, false);
+                Call(uff, "SetFunctionType", 1);
+                Call(uff, "SetDataType", 4);
+                Call(uff, "SetDataCount", 2);
+                Call(uff, "SetDataInfo", 1, 0.5f, 0.25, 0f);
+                Call(uff, "SetResNodeInfo", 1, 0, "CH1");
+                Call(uff, "WriteDataHeader", false);
+                uff.GetType().GetMethod("WriteData", new[] { typeof(double[]) }).Invoke(uff, new object[] { new double[] { 1.5, -2.25 } });
+                Call(uff, "CloseStreamWriter");
+
+                string[] lines = File.ReadAllLines(file);
+                char[] space = { ' ' };
+                // line 8 holds data type, count and spacing, then the abscissa minimum, increment and z value
+                Assert.Equal(new[] { "2.50000E-001", "5.00000E-001", "0.00000E+000" }, lines[8].Split(space, StringSplitOptions.RemoveEmptyEntries).Skip(3).ToArray());
+                Assert.Equal(new[] { "1.5000E+000", "-2.2500E+000" }, lines[13].Split(space, StringSplitOptions.RemoveEmptyEntries));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
         }
     }
 }
