@@ -294,9 +294,9 @@ namespace ExportDatas
                                    FormatSpace(nDataType.ToString(), 10),
                                    FormatSpace(nDataCount1.ToString(), 10),
                                    FormatSpace(nSpacingType.ToString(), 10),
-                                   FormatSpace(fMin.ToString("E5"), 13),
-                                   FormatSpace(fStep.ToString("E5"), 13),
-                                   FormatSpace(fZValue.ToString("E5"), 13));
+                                   FormatSpace(fMin.ToString("E5", CultureInfo.InvariantCulture), 13),
+                                   FormatSpace(fStep.ToString("E5", CultureInfo.InvariantCulture), 13),
+                                   FormatSpace(fZValue.ToString("E5", CultureInfo.InvariantCulture), 13));
             sr.WriteLine(szData);
 
             Int32 nAxisDataType = 0;
@@ -472,6 +472,14 @@ namespace ExportDatas
             String strEntryLabel = "NONE";
             m_ResponseNode.GetNodeInfo(ref nID, ref nDir, ref strEntryLabel);
             strEntryLabel = String.Format("{0,-10}", strEntryLabel);
+            int nRefID = nID;
+            int nRefDir = nDir;
+            String strRefEntryLabel = strEntryLabel;
+            if (m_IsRefNodeSet)
+            {
+                m_ReferenceNode.GetNodeInfo(ref nRefID, ref nRefDir, ref strRefEntryLabel);
+                strRefEntryLabel = String.Format("{0,-10}", strRefEntryLabel);
+            }
             String szData = String.Format("{0}{1}{2}{3} {4}{5}{6} {7}{8}{9}",
                                           FormatSpace(GetFunctionType().ToString(), 5),
                                           FormatSpace(m_nFunctionID.ToString(), 10),
@@ -480,9 +488,9 @@ namespace ExportDatas
                                           strEntryLabel,
                                           FormatSpace(nID.ToString(), 10),
                                           FormatSpace(nDir.ToString(), 4),
-                                          strEntryLabel,
-                                          FormatSpace(nID.ToString(), 10),
-                                          FormatSpace(nDir.ToString(), 4));
+                                          strRefEntryLabel,
+                                          FormatSpace(nRefID.ToString(), 10),
+                                          FormatSpace(nRefDir.ToString(), 4));
             streamWriter.WriteLine(szData);
 
             int nDataType = m_DataInfo.GetDataType();
@@ -496,9 +504,9 @@ namespace ExportDatas
                                    FormatSpace(nDataType.ToString(), 10),
                                    FormatSpace(nDataCount1.ToString(), 10),
                                    FormatSpace(nSpacingType.ToString(), 10),
-                                   FormatSpace(fMin.ToString("E5"), 13),
-                                   FormatSpace(fStep.ToString("E5"), 13),
-                                   FormatSpace(fZValue.ToString("E5"), 13));
+                                   FormatSpace(fMin.ToString("E5", CultureInfo.InvariantCulture), 13),
+                                   FormatSpace(fStep.ToString("E5", CultureInfo.InvariantCulture), 13),
+                                   FormatSpace(fZValue.ToString("E5", CultureInfo.InvariantCulture), 13));
             streamWriter.WriteLine(szData);
 
             Int32 nAxisDataType = 0;
@@ -588,7 +596,7 @@ namespace ExportDatas
             String szData = "";
             for (Int32 i = 0; i < data.Length; i++)
             {
-                szData += FormatSpace(data[i].ToString("E4"), 13);
+                szData += FormatSpace(data[i].ToString("E4", CultureInfo.InvariantCulture), 13);
                 if (i > 0 && (i + 1) % 6 == 0 || i == data.Length - 1)
                 {
                     streamWriter.WriteLine(szData);
