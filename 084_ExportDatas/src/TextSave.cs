@@ -249,14 +249,14 @@ namespace ExportDatas
 
             #region 保存属性说明
 
-            if ((m_ExportParam.m_IsSaveMark) && (!m_ExportParam.m_IsHorizionExport))
-                sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(1916));
-
             if (m_ExportParam.IsSaveSampleDate)
                 sw.WriteLine("{0}：{1}", ObdeVio.MultiLanguage.GetText(4033), dt.ToString("yyyy-MM-dd HH:mm:ss"));
 
             if (m_ExportParam.IsSaveSampleFreq)
                 sw.WriteLine("{0}：{1}Hz", ObdeVio.MultiLanguage.GetText(4034), signals[0].GetSampleFreq());
+
+            if ((m_ExportParam.m_IsSaveMark) && (!m_ExportParam.m_IsHorizionExport))
+                sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(1916));
 
             #endregion
             // 横向导出：能轻松实现表头内容(要导出的数据)靠上对齐的形式。
