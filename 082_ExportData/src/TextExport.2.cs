@@ -229,12 +229,12 @@ namespace ExportData
 			DateTime trigTime = DateTime.FromBinary(signal.GetStartSampleTime(nInstantIndex));
 			bool isSaveTime = m_ExportParam.IsSaveTime;
 
-			if (m_ExportParam.m_IsSaveMark && !m_ExportParam.m_IsHorizionExport)
-				sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(1916));
 			if (m_ExportParam.IsSaveSampleDate)
 				sw.WriteLine("{0}：{1}", ObdeVio.MultiLanguage.GetText(4033), trigTime.ToString("yyyy-MM-dd HH:mm:ss"));
 			if (m_ExportParam.IsSaveSampleFreq)
 				sw.WriteLine("{0}：{1}Hz", ObdeVio.MultiLanguage.GetText(4034), signal.GetSampleFreq());
+			if (m_ExportParam.m_IsSaveMark && !m_ExportParam.m_IsHorizionExport)
+				sw.Write(m_Fmt, ObdeVio.MultiLanguage.GetText(1916));
 
 			if (m_ExportParam.IsSaveChannelNumber)
 			{
