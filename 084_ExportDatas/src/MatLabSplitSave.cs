@@ -119,8 +119,8 @@ namespace ExportDatas
                     break;
                 }
                 MatLabStatInfo info = new MatLabStatInfo();
-                // SaveFileType keeps only the last signal's result, so a 3 from an earlier signal
-                // can be overwritten by a later 0.
+                // The first result that is not 0, such as 3 for a signal that is too big, stops
+                // the loop and is returned.
                 SaveFileType = OutputData(signal, 
                     noData,
                     totalStep,
@@ -131,6 +131,11 @@ namespace ExportDatas
                 if (m_UseSelParam.m_IsAutoExport)
                 {
                     AutoExportSignalStatData(signal, info);
+                }
+
+                if (SaveFileType != 0)
+                {
+                    break;
                 }
 
                 #endregion
@@ -222,6 +227,11 @@ namespace ExportDatas
                 if (m_UseSelParam.m_IsAutoExport)
                 {
                     AutoExportSignalStatData(signal, info);
+                }
+
+                if (SaveFileType != 0)
+                {
+                    break;
                 }
 
                 #endregion
@@ -318,6 +328,11 @@ namespace ExportDatas
                 if (m_UseSelParam.m_IsAutoExport)
                 {
                     AutoExportSignalStatData(signal, info);
+                }
+
+                if (SaveFileType != 0)
+                {
+                    break;
                 }
 
                 #endregion
