@@ -308,7 +308,7 @@ namespace ExportDatas.Source.DataExport
                 dlg.Title = ObdeVio.MultiLanguage.GetText(4076);
                 dlg.LabelName = ObdeVio.MultiLanguage.GetText(4071);
                 dlg.ShowDialog();
-                if (dlg.ReturnResult)
+                if (dlg.ReturnResult && !string.IsNullOrEmpty(m_FileName))
                 {
                     // A new subfolder named by the user holds all the split files, and it is
                     // created if missing.
