@@ -238,7 +238,7 @@ namespace ExportData
                 fileNameWin.Title = MultiLanguage.GetText(4076);
                 fileNameWin.LabelName = MultiLanguage.GetText(4071);
                 fileNameWin.ShowDialog();
-                if (fileNameWin.ReturnResult)
+                if (fileNameWin.ReturnResult && !string.IsNullOrEmpty(m_FileName))
                 {
                     // The name entered is used as a subfolder of the chosen folder. Each signal's
                     // file goes inside it, as built by GetFileNameBySignal.
