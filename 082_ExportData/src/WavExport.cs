@@ -45,7 +45,7 @@ namespace ExportData
             fileNameDlg.ShowDialog();
             // If the dialog is cancelled the file name is cleared. That empty name is left for the
             // caller to handle.
-            if (!fileNameDlg.ReturnResult)
+            if (!fileNameDlg.ReturnResult || string.IsNullOrEmpty(m_FileName))
             {
                 m_FileName = "";
             }
