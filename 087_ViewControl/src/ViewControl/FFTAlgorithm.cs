@@ -1241,7 +1241,7 @@ namespace ViewControl
             int nStartInstance = m_CalInfo.InstantIndex;
             try
             {
-                int nBlockBufferSize = m_FFTSel.m_nAnalysisBlockSize;
+                int nBlockBufferSize = GetAnalysisBlockSize();
                 float fSampleFreq = SourceSignals[0].GetSampleFreq();
                 bool bAverage = m_FFTSel.m_bAverage;
                 fcomplex[] specresult = null;
