@@ -58,6 +58,10 @@ namespace ViewControl
             plugInManage.m_isAnalysisStatus = m_StressLoadModel.m_IsAnalysis;
             plugInManage.m_MainController = m_MainController;
             plugInManage.GetBaseControl(chatserialnumber, nWidth, nHeight, lstPrjControl, isProjectChat, out baseControl, out paramcontrol);
+            if (baseControl == null)
+            {
+                return;
+            }
             baseControl.GetChat().SetStyleParam(m_MainController.GetChartStyle().GetStyle());
             paramcontrol.SetChat(baseControl.GetChat(), baseControl);
             baseControl.InitControl(false);
