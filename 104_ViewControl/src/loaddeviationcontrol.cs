@@ -62,6 +62,10 @@ namespace ViewControl
             chatpluginmanage.m_isAnalysisStatus = m_LoadDeviationModel.m_IsAnalysis;
             chatpluginmanage.m_MainController = this.m_MainController;
             chatpluginmanage.GetBaseControl(chatserialnumber, nWidth, nHeight, lstPrjControl, isProjectChat, out baseControl, out paramcontrol);
+            if (baseControl == null)
+            {
+                return;
+            }
 
             baseControl.GetChat().SetStyleParam(this.m_MainController.GetChartStyle().GetStyle());
             paramcontrol.SetChat(((CommonControl)baseControl).GetChat(), baseControl);
