@@ -121,6 +121,10 @@ namespace ViewControl
             mgr.m_isAnalysisStatus = m_IsAnalysis;
             mgr.m_MainController = m_MainController;
             mgr.GetBaseControl(chatserialnumber, nWidth, nHeight, lstPrjControl, isProjectChat, out baseControl, out paramcontrol);
+            if (baseControl == null)
+            {
+                return;
+            }
             // The chart takes the application-wide style before InitControl builds it.
             baseControl.GetChat().SetStyleParam(m_MainController.GetChartStyle().GetStyle());
             baseControl.InitControl(false);
