@@ -7,7 +7,7 @@ namespace ViewControl
     /// <summary>
     /// wpfsignal wpf信号类
     /// </summary>
-    public class WpfSignal
+    public class WpfSignal : INotifyPropertyChanged
     {
         private const int WORD_CLEAR = 5640;
 
