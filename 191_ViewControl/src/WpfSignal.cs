@@ -7,10 +7,10 @@ using ObdeVio;
 namespace ViewControl
 {
     /// <summary>
-    /// Display wrapper around a Signal; it declares PropertyChanged but does not implement
-    /// INotifyPropertyChanged, so WPF bindings will not pick up its events.
+    /// Display wrapper around a Signal; it implements INotifyPropertyChanged, so WPF bindings
+    /// pick up its events.
     /// </summary>
-    public class WpfSignal
+    public class WpfSignal : INotifyPropertyChanged
     {
         private String _SignalName;
         public String SignalName
