@@ -13,7 +13,7 @@ namespace ViewControl
     /// Wraps one recorded Signal along with the currently read block of time (XData) and value
     /// (YData) points. It also keeps the read cursor and the last point of the previous block.
     /// </summary>
-    public class WpfSignal
+    public class WpfSignal : INotifyPropertyChanged
     {
         private const string XML_SignalType = "SignalType";
         private const string XML_MachineID = "MachineId";
