@@ -220,7 +220,7 @@ namespace ViewControl
     /// <summary>
     /// 信号
     /// </summary>
-    public class WpfSignal
+    public class WpfSignal : System.ComponentModel.INotifyPropertyChanged
     {
         #region 属性变更通知
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
