@@ -431,7 +431,7 @@ namespace ViewControl
     /// <summary>
     /// 组合框中包含的信号对象
     /// </summary>
-    class WpfSignal
+    class WpfSignal : INotifyPropertyChanged
     {
         private string _SignalName;
         public string SignalName
