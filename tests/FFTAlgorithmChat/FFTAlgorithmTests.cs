@@ -85,6 +85,30 @@ namespace Tests.FFTAlgorithmChatTests
         }
 
         [Fact]
+        public void LargeFFTAveragesBlocksOfItsOwnLength()
+        {
+            FA.FFTAlgorithm alg = new FA.FFTAlgorithm();
+            // large FFT over 2048 points, twice the default analysis block
+            alg.m_FFTSel.m_bLargeFFT = true;
+            alg.m_FFTSel.m_nValueType = 1;
+            alg.m_FFTSel.m_fltValue = 2 * N;
+            alg.m_FFTSel.m_bAverage = true;
+            alg.m_FFTAlgParam.m_nAverageType = AVERAGE_TYPE.LINE;
+            alg.m_FFTAlgParam.m_nAverageCount = 10;
+            alg.LinkSignal(Source());
+
+            float[] block = new float[2 * N];
+            for (int i = 0; i < block.Length; i++)
+                block[i] = 2f * (float)System.Math.Sin(2 * System.Math.PI * 64f * i / Fs);
+            Feed(alg, block, 0);
+
+            Assert.Equal(2 * N, alg.lstResultData.Length);
+            // 64 Hz lies at bin 128 when 2048 points span 1024 Hz
+            Assert.Equal(2f, alg.lstResultData[128], 2);
+            Assert.Equal(64f, alg.lstXData[128]);
+        }
+
+        [Fact]
         public void UnitFollowsTheSpectrumType()
         {
             FA.FFTAlgorithm alg = new FA.FFTAlgorithm();
