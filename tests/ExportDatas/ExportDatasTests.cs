@@ -131,5 +131,87 @@ namespace Tests.ExportDatasTests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void TextHeader_PutsTheMarkLabelOnTheChannelRow_UnderTheRateLine()
+        {
+            object save = New("TextSplitSave");
+            Type t = save.GetType();
+            BindingFlags f = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            Signal a = TimeSignal(50f, 1, 2);
+            a.GetAttri().SetSignalName("A");
+            ExportParam param = new ExportParam { IsSaveSampleFreq = true, IsSaveChannelNumber = true, IsSaveTime = false, m_IsSaveMark = true };
+            t.GetField("m_ExportParam", f).SetValue(save, param);
+            t.GetField("m_Signals", f).SetValue(save, new System.Collections.Generic.List<Signal> { a });
+            string file = Path.Combine(Path.GetTempPath(), "ExportDatas_" + Guid.NewGuid().ToString("N") + ".txt");
+            try
+            {
+                object[] args = { file, a, 0, false, null };
+                StreamWriter sw = (StreamWriter)t.GetMethod("BuildTextHeader", f).Invoke(save, args);
+                sw.Close();
+                string[] lines = File.ReadAllLines(file);
+                // the rate line stands alone, and the channel row starts with the mark column the data rows have
+                Assert.EndsWith("50Hz", lines[0]);
+                Assert.DoesNotContain("\t", lines[0]);
+                string[] cells = lines[1].Split('\t');
+                Assert.Equal(ObdeVio.MultiLanguage.GetText(1916), cells[0]);
+                Assert.StartsWith("A", cells[1]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void TextStatistics_OfAFallingBlock_PlaceTheMaximumAtItsFirstSample()
+        {
+            // the text export's progress window does not load under Mono, so the block read from the
+            // range 0.2 s to 0.6 s of a falling channel goes straight into the statistics it feeds
+            object save = New("TextSplitSave");
+            Type t = save.GetType();
+            BindingFlags f = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            t.GetField("m_ExportParam", f).SetValue(save, new ExportParam { IsSaveMaxValue = true, IsSaveMinValue = true });
+            ExportDatas.StatPosition stat = new ExportDatas.StatPosition();
+            object[] args = { new double[] { 7, 6, 5, 4, 3 }, new double[] { 0.2, 0.3, 0.4, 0.5, 0.6 }, stat, null };
+            t.GetMethod("SetMaxMin", f).Invoke(save, args);
+            stat = (ExportDatas.StatPosition)args[2];
+            Assert.Equal(7, stat.MaxValue.Y);
+            Assert.Equal(0.2, stat.MaxValue.X);
+            Assert.Equal(0.6, stat.MinValue.X);
+        }
+
+        [Fact]
+        public void UffRecordWrittenInBlocks_KeepsDecimalPoints_UnderACommaCulture()
+        {
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            string file = Path.Combine(Path.GetTempPath(), "ExportDatas_" + Guid.NewGuid().ToString("N") + ".uff");
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                object uff = New("UFF58");
+                Call(uff, "init");
+                Call(uff, "SetFileName", file, false);
+                Call(uff, "SetFunctionType", 1);
+                Call(uff, "SetDataType", 4);
+                Call(uff, "SetDataCount", 3);
+                Call(uff, "SetDataInfo", 1, 0.5f, 0.0, 0f);
+                Call(uff, "SetResNodeInfo", 1, 0, "CH1");
+                Call(uff, "WriteDataHeader", false);
+                Call(uff, "WriteData", new double[] { 1.5, -2.25, 3 });
+                Call(uff, "CloseStreamWriter");
+
+                string[] lines = File.ReadAllLines(file);
+                // line 8 holds the spacing, and the values follow the four axis lines
+                Assert.Equal(0.5, double.Parse(lines[8].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[4], CultureInfo.InvariantCulture));
+                Assert.Equal(new[] { 1.5, -2.25, 3 }, lines[13].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
     }
 }
