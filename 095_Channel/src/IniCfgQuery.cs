@@ -65,8 +65,8 @@ namespace Channel
             if (!File.Exists(strPath))
                 return;
 
-            // Clears the tables so a reload does not mix two files. m_DicParamName and m_lstUnit
-            // are not cleared here, so their entries build up across repeated calls.
+            // Clears the tables so a reload does not mix two files. m_DicParamName is not cleared
+            // here, so its entries build up across repeated calls.
             m_DicInstrumentType.Clear();
             m_DicInterfaceType.Clear();
             m_MeasureInfo.Clear();
@@ -74,6 +74,7 @@ namespace Channel
             m_DicItemValue.Clear();
             lstTrig.Clear();
             m_DicSpecialItem.Clear();
+            m_lstUnit.Clear();
 
             // The load stops here if the Measure root is missing. In that case the tables have
             // already been cleared and stay empty, and m_SecondAmpMeasureType is not rebuilt.
@@ -486,8 +487,8 @@ namespace Channel
                     if (nActive != 1)
                         continue;
 
-                    // The list is appended to, never cleared, so loading twice lists each unit
-                    // twice.
+                    // The list is cleared with the other tables above, so loading twice lists
+                    // each unit once.
                     if (!string.IsNullOrEmpty(nameNode.InnerText))
                         m_lstUnit.Add(BaseChannel.CovertToCorrectUnit(nameNode.InnerText));
                 }
