@@ -21,6 +21,17 @@ namespace Tests.FuntionLibTests
             Assert.Contains("CS0103", ca.m_errorMessage);
         }
 
+        // A formula that compiles with only a warning (an unused local) is a good compile.
+        [Fact]
+        public void CompileMyCode_WarningOnly_KeepsAssembly()
+        {
+            CreateAssembly ca = new CreateAssembly();
+            ca.CompileMyCode("namespace N { public class C { public int F() { int unused; return 42; } } }");
+            Assert.True(ca.m_IsSuccee);
+            object c = ca.m_Assembly.CreateInstance("N.C");
+            Assert.Equal(42, c.GetType().GetMethod("F").Invoke(c, null));
+        }
+
         [Fact]
         public void DefineCode_ErrorLineMinus7_IsUserLine()
         {
