@@ -48,6 +48,37 @@ namespace Tests.HardChannelTests
             Assert.False(group.GetSampleParam().m_bPositive);
         }
 
+        // A group's own stop condition (here team 2's block length) comes back from the soft
+        // parameters' xml, as they are saved with the project and sent to the device.
+        [Fact]
+        public void GroupStopConditionSurvivesTheSoftParamXml()
+        {
+            SoftSampleParam soft = new SoftSampleParam();
+            soft.SetInstantCount(2, (int)TRIGSET.TIME, 1000f, 4096);
+
+            SoftSampleParam read = new SoftSampleParam();
+            read.LoadSoftParamFromXML(soft.SaveSoftParamToXML());
+            Assert.Equal(4096, read.GetInstantCount(2, (int)TRIGSET.TIME, 1000f));
+        }
+
+        // A stop on an IO input, bound to its channel as the IO trigger window binds it, loads
+        // back from the soft parameters' xml.
+        [Fact]
+        public void IOInputStopTriggerSurvivesTheSoftParamXml()
+        {
+            SoftSampleParam soft = new SoftSampleParam();
+            soft.m_StopStoreParam.m_InputTrigSignal.Add(new IOInputTrigCondition { m_IOIndex = 3,
+                m_TrigType = IOInputTrigCondition.INPUT_TRIG_HIGH,
+                m_IOChn = new Channel_Key { m_strIP = "10.0.0.5", m_nChannelGroupID = 1, m_nChannelID = 2 } });
+
+            SoftSampleParam read = new SoftSampleParam();
+            read.LoadSoftParamFromXML(soft.SaveSoftParamToXML());
+            IOInputTrigCondition io = Assert.Single(read.m_StopStoreParam.m_InputTrigSignal);
+            Assert.Equal(3, io.m_IOIndex);
+            Assert.Equal(IOInputTrigCondition.INPUT_TRIG_HIGH, io.m_TrigType);
+            Assert.Equal(2, io.m_IOChn.m_nChannelID);
+        }
+
         [Fact]
         public void PolynomialFormulaListsTheTerms()
         {
