@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Xml;
 using Channel;
 using Xunit;
 
@@ -106,6 +107,33 @@ namespace Tests.HardChannelTests
             Assert.False(GroupChannelManage.IsSameGroup(2, "", 1, "127.0.0.1"));
             Assert.True(GroupChannelManage.IsSameGroup(2, "10.0.0.5", 1, "10.0.0.5"));
             Assert.False(GroupChannelManage.IsSameGroup(1, "10.0.0.6", 1, "10.0.0.5"));
+        }
+
+        // Saved parameters (ParamOperator.SaveParam) reloaded into the groups the program holds
+        // (LoadParam): two groups on the local machine each get their own channels back.
+        [Fact]
+        public void ReloadedParametersGoToTheGroupWithTheirID()
+        {
+            GroupChannelManage saved = new GroupChannelManage();
+            ChannelGroup first = MakeGroup("127.0.0.1", 1, CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
+            ChannelGroup second = MakeGroup("127.0.0.1", 2, CHANNEL_STYLE.ANALOG_CHANNEL_STYLE);
+            first.GetAllChannel()[0].m_cMeaName = "A";
+            second.GetAllChannel()[0].m_cMeaName = "B";
+            saved.GetAllChannelGroup().AddRange(new[] { first, second });
+            XmlDocument doc = new XmlDocument();
+            XmlElement node = doc.CreateElement("GroupChannelManage");
+            saved.Save(node);
+
+            GroupChannelManage online = new GroupChannelManage();
+            online.GetAllChannelGroup().AddRange(new[] { MakeGroup("127.0.0.1", 1, CHANNEL_STYLE.ANALOG_CHANNEL_STYLE),
+                MakeGroup("127.0.0.1", 2, CHANNEL_STYLE.ANALOG_CHANNEL_STYLE) });
+            online.LoadGroupChannel(node);
+
+            ChannelGroup group;
+            Assert.True(online.GetGroupChannel(1, "127.0.0.1", out group));
+            Assert.Equal("A", group.GetAllChannel()[0].m_cMeaName);
+            Assert.True(online.GetGroupChannel(2, "127.0.0.1", out group));
+            Assert.Equal("B", group.GetAllChannel()[0].m_cMeaName);
         }
 
         [Fact]
