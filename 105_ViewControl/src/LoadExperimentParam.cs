@@ -94,13 +94,14 @@ namespace ViewControl
             if (status != null)
             {
                 XmlNodeList lstChild = status.SelectNodes(XML_STATUS);
+                // The saved statuses replace the current ones, so loading the layout again adds no
+                // duplicates.
+                m_SampleStatus.Clear();
 
                 for (int i = 0; i < lstChild.Count; i++)
                 {
                     // Each Status element holds its text directly.
                     string item = lstChild[i].InnerText;
-                    // Loaded statuses are appended to the existing list; calling this twice adds
-                    // them again.
                     m_SampleStatus.Add(item);
                 }
             }
