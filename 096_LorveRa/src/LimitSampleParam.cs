@@ -1092,9 +1092,9 @@ namespace LorveRa
 
             if (fltSampFreq > fltMaxContinueSampleFeq)
             {
-                // The list from SetIntantSampleMode replaces the one built so far, so store type
-                // changes from CheckStoreType are not returned on this path.
-                lstChangeParamID = SetIntantSampleMode(fltSampFreq);
+                // The IDs from the instant mode switch are added to those CheckStoreType
+                // collected above.
+                lstChangeParamID.AddRange(SetIntantSampleMode(fltSampFreq));
             }
             else
             {
@@ -1107,7 +1107,7 @@ namespace LorveRa
                     // even when the rate is under the continuous limit.
                     if (nContinueSample == (int)EnumRealSampleMode.Instant)
                     {
-                        lstChangeParamID = SetIntantSampleMode(fltSampFreq);
+                        lstChangeParamID.AddRange(SetIntantSampleMode(fltSampFreq));
                     }
                     else if (fltSampFreq > fltMaxRebackFeq)
                     {
@@ -1121,7 +1121,7 @@ namespace LorveRa
                             }
                             else
                             {
-                                lstChangeParamID = SetIntantSampleMode(fltSampFreq);
+                                lstChangeParamID.AddRange(SetIntantSampleMode(fltSampFreq));
                             }
                         }
                     }
