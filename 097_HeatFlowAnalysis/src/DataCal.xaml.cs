@@ -4412,7 +4412,7 @@ namespace HeatFlowAnalysis
             }
             catch
             {
-                System.Windows.Clipboard.Clear();
+                try { System.Windows.Clipboard.Clear(); } catch { }
             }
             return success;
         }
@@ -4434,7 +4434,7 @@ namespace HeatFlowAnalysis
             }
             catch
             {
-                System.Windows.Clipboard.Clear();
+                try { System.Windows.Clipboard.Clear(); } catch { }
             }
             return success;
         }
