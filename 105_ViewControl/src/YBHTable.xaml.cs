@@ -100,10 +100,14 @@ namespace ViewControl
         /// </summary>
         public override bool SaveData(string fileName)
         {
-            // Only works when SetDataSource assigned a ListCollectionView; enumerating the view
-            // yields channels in grouped order, so rows with the same DisplayName arrive next to
-            // each other.
+            // Without the ListCollectionView that SetDataSource assigns, false is returned. Enumerating
+            // the view yields channels in grouped order, so rows with the same DisplayName arrive next
+            // to each other.
             ListCollectionView view = m_DataGrid.ItemsSource as ListCollectionView;
+            if (view == null)
+            {
+                return false;
+            }
             List<BaseChannel> lstChannel = new List<BaseChannel>();
             foreach (BaseChannel channel in view)
             {
