@@ -25,11 +25,16 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// The bound source receives the converter parameter.
+        /// The bound source receives the converter parameter when the button is checked; an
+        /// unchecked button leaves the source alone.
         /// </summary>
         public object ConvertBack(object value, Type targetType,
                                    object parameter, System.Globalization.CultureInfo culture)
         {
+            if (value is bool && !(bool)value)
+            {
+                return Binding.DoNothing;
+            }
             return parameter;
         }
     }

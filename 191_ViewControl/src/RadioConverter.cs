@@ -22,11 +22,15 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// Assumes it is only called when the button becomes checked, so the parameter itself is
-        /// the new value.
+        /// A button that becomes checked gives its parameter as the new value; one that becomes
+        /// unchecked leaves the source alone.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value is bool && !(bool)value)
+            {
+                return Binding.DoNothing;
+            }
             return parameter;
         }
     }

@@ -21,10 +21,15 @@ namespace ViewControl
 		}
 
 		/// <summary>
-		/// Returns the parameter even when the button is unchecked.
+		/// Returns the parameter when the button is checked; an unchecked button leaves the source
+		/// alone.
 		/// </summary>
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
+			if (value is bool && !(bool)value)
+			{
+				return Binding.DoNothing;
+			}
 			return parameter;
 		}
 	}
