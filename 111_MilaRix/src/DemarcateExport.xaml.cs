@@ -936,14 +936,18 @@ namespace MilaRix
             if (root.Attributes[Xml_manipulateMan] != null)
             {
                 value = root.Attributes[Xml_manipulateMan].InnerText;
-                // The operator and checker fields are parsed as integers, so non-numeric text
-                // saved from those boxes will throw here.
-                exportParam.ManipulateMan = int.Parse(value);
+                // The operator and checker fields are parsed as integers; non-numeric text saved
+                // from those boxes is read as zero.
+                int manValue;
+                int.TryParse(value, out manValue);
+                exportParam.ManipulateMan = manValue;
             }
             if (root.Attributes[Xml_checkMan] != null)
             {
                 value = root.Attributes[Xml_checkMan].InnerText;
-                exportParam.CheckMan=int.Parse(value);
+                int checkValue;
+                int.TryParse(value, out checkValue);
+                exportParam.CheckMan=checkValue;
             }
 
             if (root.Attributes[Xml_gatherTitleSet] != null)
