@@ -719,8 +719,8 @@ namespace ViewControl
             vm = new float[row - 2][];
             for (int i = 0; i < row - 2; i++)
             {
-                // An empty progress cell aborts the whole load, even if earlier rows were already
-                // read. A non-numeric cell makes float.Parse throw.
+                // An empty or non-numeric progress or channel cell aborts the whole load, even if
+                // earlier rows were already read.
                 if (MSExcel.GetCellValue(i + 3, 2) == "")
                 {
                     WpfUtil.WinMsgBox(32104, DHMsgBoxIcon.Error);
@@ -728,13 +728,20 @@ namespace ViewControl
                     progressData = null;
                     return null;
                 }
-                progressData[i] = float.Parse(MSExcel.GetCellValue(i + 3, 2));
+                bool bNumber = float.TryParse(MSExcel.GetCellValue(i + 3, 2), out progressData[i]);
                 vm[i] = new float[6];
                 // Output column j follows the j-th selection rather than the physical channel
                 // order. This lets the user reorder channels to match the balance coefficients.
                 for(int j = 0; j < VMMap.Count; j++)
                 {
-                    vm[i][j] = float.Parse(MSExcel.GetCellValue(i + 3, VMMap[j] + 2));
+                    bNumber &= float.TryParse(MSExcel.GetCellValue(i + 3, VMMap[j] + 2), out vm[i][j]);
+                }
+                if (!bNumber)
+                {
+                    WpfUtil.WinMsgBox(32104, DHMsgBoxIcon.Error);
+                    num = 0;
+                    progressData = null;
+                    return null;
                 }
             }
 
@@ -760,8 +767,7 @@ namespace ViewControl
             if (row != 7 || col != 29)
             {
                 WpfUtil.WinMsgBox(32105, DHMsgBoxIcon.Error);
-                // The workbook is disposed here and on success. If float.Parse throws partway
-                // through, disposal is skipped.
+                // The workbook is disposed here, on a non-numeric cell and on success.
                 MSOffice.MSExcel.Dispose();
                 return null;
             }
@@ -771,7 +777,12 @@ namespace ViewControl
                 balance[i] = new float[28];
                 for (int j = 0; j < 28; j++)
                 {
-                    balance[i][j] = float.Parse(MSOffice.MSExcel.GetCellValue(i + 2, j + 2));
+                    if (!float.TryParse(MSOffice.MSExcel.GetCellValue(i + 2, j + 2), out balance[i][j]))
+                    {
+                        WpfUtil.WinMsgBox(32105, DHMsgBoxIcon.Error);
+                        MSOffice.MSExcel.Dispose();
+                        return null;
+                    }
                 }
             }
 
