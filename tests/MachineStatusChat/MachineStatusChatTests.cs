@@ -1,6 +1,9 @@
 extern alias MachineStatusChat;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using Xunit;
 using MSC = MachineStatusChat::ViewControl;
@@ -59,6 +62,33 @@ namespace Tests.MachineStatusChatTests
 
             Assert.False(file.FindThresholdItem("Ch2", out found));
             Assert.Null(found.LevelItems);
+        }
+
+        [Fact]
+        public void AlarmRecords_WrittenUnderACommaDecimalCulture_AreReadBackWhole()
+        {
+            // JallaLor appends each alarm to the alarm file (AddAlarmItem) and the alarm window reads pages of it back
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                Directory.CreateDirectory(folder);
+                var alarms = new MSC.AlarmDataParam();
+                alarms.InitAlarmFile(folder);
+                alarms.WriteAllAlarmData("Ch1", 812.5f, "15.01.2026 12:30:00");
+
+                List<string> names, times;
+                List<float> values;
+                alarms.ReadAlarmTableData(1, 1, out names, out values, out times);
+                Assert.Equal(new[] { "Ch1" }, names);
+                Assert.Equal(new[] { 812.5f }, values);
+                Assert.Equal(new[] { "15.01.2026 12:30:00" }, times);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
