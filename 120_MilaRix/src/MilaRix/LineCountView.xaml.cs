@@ -77,7 +77,7 @@ namespace MilaRix
             {
                 calculateDataFile = Calculate();
             };
-            calSignal.BeginInvoke(SetCalResult, null);
+            calSignal.BeginInvoke(SetCalResult, calSignal);
         }
 
         /// <summary>
@@ -86,17 +86,31 @@ namespace MilaRix
         /// </summary>
         private void SetCalResult(object o)
         {
+            IAsyncResult ar = (IAsyncResult)o;
+            Exception error = null;
+            try
+            {
+                ((Action)ar.AsyncState).EndInvoke(ar);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
             SetCoefResult(dataSource, 0);
             this.Dispatcher.Invoke(new Action(() =>
             {
                 // The flag is set on the UI thread just before DisplayLine, so the plot switches
                 // to calculated data only once the result is complete.
-                IsCalcuated = true;
+                IsCalcuated = error == null;
 
                 DisplayLine();
                 Util.CalcuatedDataSource = calculateDataFile;
                 
                 ccLoading.Visibility = Visibility.Hidden;
+                if (error != null)
+                {
+                    FenbeVel.DHMsgBox.Show(error.Message, FenbeVel.DHMsgBoxIcon.Error);
+                }
             }), null);
         }
 
