@@ -134,6 +134,7 @@ namespace MilaRix
                 controllers.Add(ctrl);
 
                 SynchControllers();
+                ctrl.MeshController.ViewTypeChanged += MeshController_ViewTypeChanged;
             }
         }
 
