@@ -839,7 +839,10 @@ namespace MilaRix
                 }
 
                 this.SourceParams = new ObservableCollection<ModalSingleShapeModel>(DeleteParamFile(ps, this.SourceParams));
-                this.TargetParams = new ObservableCollection<ModalSingleShapeModel>(DeleteParamFile(ps, this.TargetParams));
+                if (this.TargetParams != null)
+                {
+                    this.TargetParams = new ObservableCollection<ModalSingleShapeModel>(DeleteParamFile(ps, this.TargetParams));
+                }
             }
         }
 
