@@ -166,6 +166,7 @@ namespace PelviFen
             ChangeParamOnActiveLineChange += (o, a) =>
                 {
                     PeakInfo = null;
+                    PeakPos = null;
                     GetPeakInfo();
                 };
             EventCursorPosChanged += GetPeakInfo;
@@ -205,6 +206,21 @@ namespace PelviFen
                     peakInfo[0] = peakX.ToArray();
                     peakInfo[1] = peakY.ToArray();
                     PeakIndexInfo = peakI.ToArray();
+
+                    // The shared model follows the remaining peaks as CalPeakInfo sets it; with
+                    // none left it is cleared.
+                    if (peakInfo[0].Length > 0)
+                    {
+                        int orderCount = Math.Max(peakInfo[0].Length, 3);
+                        InvokeOrder(orderCount);
+                        ModelService.ST.ModalResourceData.OrderCount = orderCount;
+                        ModelService.ST.ModalResourceData.OrderUpLimit = Math.Min(MaxOrder, peakInfo[0].Length * 6 + 1);
+                        ModelService.ST.ModalResourceData.ChooseFreq = peakInfo[0];
+                    }
+                    else
+                    {
+                        ClearPeakInfo();
+                    }
 
                     m_Parent.Invalidate();
                 }
