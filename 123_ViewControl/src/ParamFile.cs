@@ -102,7 +102,7 @@ namespace ViewControl
             {
                 nd.Y = d;
             }
-            else if (direction == "φ") //z坐标球坐标
+            else if (direction == "φ" || direction == "Φ") //z坐标球坐标
             {
                 nd.Z = d;
             }
