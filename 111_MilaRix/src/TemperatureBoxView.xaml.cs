@@ -120,11 +120,11 @@ namespace MilaRix
             {
                 sb.Append(item.StepID.ToString());
                 sb.Append("|");
-                sb.Append(item.Time.ToString());
+                sb.Append(item.Time.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 sb.Append("|");
-                sb.Append(item.Temperature.ToString());
+                sb.Append(item.Temperature.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 sb.Append("|");
-                sb.Append(item.ShiDu.ToString());
+                sb.Append(item.ShiDu.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 sb.Append("|");
                 sb.Append(item.TSOne.ToString());
                 sb.Append("|");
