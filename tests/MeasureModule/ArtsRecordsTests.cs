@@ -56,6 +56,33 @@ namespace Tests.MeasureModuleTests
             }
         }
 
+        // A culture that writes 12,5 must not split a step's fractional time, temperature or humidity
+        // into extra fields of the record
+        [Fact]
+        public void StepsWithFractionsAreReadBackUnderACommaDecimalCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                WPFArtsShow cure = new WPFArtsShow { ID = 3, ArtsName = "Cure",
+                    m_WPFArtsProcess = new List<WPFArtsProcess> { Step(1, 12.5f, 85.5f, 40.5f, 1) } };
+
+                WPFArtsShow read = new WPFArtsShow();
+                read.Load(cure.Save());
+
+                WPFArtsProcess step = Assert.Single(read.m_WPFArtsProcess);
+                Assert.Equal(12.5f, step.Time);
+                Assert.Equal(85.5f, step.Temperature);
+                Assert.Equal(40.5f, step.ShiDu);
+                Assert.Equal(1, step.TSOne);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         // A record cut short keeps what was read before the cut; a programme without step rows saves as
         // nothing, so an empty programme never reaches the file as a named entry
         [Fact]
