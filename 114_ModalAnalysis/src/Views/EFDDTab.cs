@@ -67,6 +67,13 @@ namespace ModalAnalysis.Views
                        {
                            this.paramsIn.Reset();
                        }
+
+                       // The content panel is shared by all tabs, so the view is shown again only
+                       // while this tab is the selected one.
+                       if (this.IsSelected)
+                       {
+                           this.DisplayView();
+                       }
                    }));
             }
         }
