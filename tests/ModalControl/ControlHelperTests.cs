@@ -32,5 +32,25 @@ namespace Tests.ModalControlTests
             Assert.False(ControlHelper.CheckStatus(log));
             Assert.False(lin.Checked);
         }
+
+        [Fact]
+        public void RemoveMenuItem_AndCheckStatus_PassOverASeparator()
+        {
+            ToolStripMenuItem coord = new ToolStripMenuItem("coord");
+            ToolStripMenuItem lin = new ToolStripMenuItem("lin") { Checked = true };
+            ToolStripMenuItem log = new ToolStripMenuItem("log");
+            coord.DropDownItems.Add(lin);
+            coord.DropDownItems.Add(new ToolStripSeparator());
+            coord.DropDownItems.Add(log);
+            Assert.True(ControlHelper.CheckStatus(log));
+            Assert.False(lin.Checked);
+
+            ContextMenuStrip menu = new ContextMenuStrip();
+            menu.Items.Add(new ToolStripMenuItem("copy"));
+            menu.Items.Add(new ToolStripSeparator());
+            menu.Items.Add(new ToolStripMenuItem("save"));
+            Assert.True(menu.RemoveMenuItem("save", null));
+            Assert.Equal(2, menu.Items.Count);
+        }
     }
 }
