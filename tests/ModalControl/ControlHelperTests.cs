@@ -1,7 +1,9 @@
+using System.Drawing;
 using System.Windows.Forms;
 using Algorithm;
 using PelviFen;
 using Xunit;
+using DF = Tests.DisplayFacadeTests.DisplayFacadeTests;
 
 namespace Tests.ModalControlTests
 {
@@ -51,6 +53,23 @@ namespace Tests.ModalControlTests
             menu.Items.Add(new ToolStripMenuItem("save"));
             Assert.True(menu.RemoveMenuItem("save", null));
             Assert.Equal(2, menu.Items.Count);
+        }
+
+        // A flat curve, whose values are all equal, is drawn as it is rather than stretched to infinity.
+        [Fact]
+        public void GetIPosByAutoYCoord_KeepsAFlatCurve()
+        {
+            using (Panel panel = new Panel { Size = new Size(400, 300) })
+            {
+                ModeChat chat = ModeChat.CreateCommonChat(panel.Handle, new Rectangle(0, 0, 400, 300));
+                chat.m_Parent = panel;
+                Assert.True(DF.AddLine(chat, null, DF.TimeSignal()));
+                dcomplex[] data = ControlHelper.DD2DC(new double[] { 1, 2, 3 }, new double[] { 2, 2, 2 });
+
+                Assert.NotNull(ControlHelper.GetIPosByAutoYCoord(chat, data));
+                Assert.Equal(2, data[1].im);
+                chat.CloseChat();
+            }
         }
     }
 }
