@@ -20,8 +20,6 @@ namespace Algorithm
 
         private AnalysisMath m_MathInstance;
 
-        private DesignerCanvas m_canvas;
-
         static AlgorithmActivityFactory()
         {
             Type _owner = typeof(AlgorithmActivityFactory);
@@ -110,7 +108,6 @@ namespace Algorithm
             algorithmActivity.FactoryID = FactoryID;
             algorithmActivity.DesingerCanvas = canvas;
 
-            m_canvas = canvas;
             // The handler uses the canvas of the block the connector is started from.
             inputOutputConnectorStrategy.PositionSelected += new Action<Activity, Position>(StartCorrectConnector);
             activity = algorithmActivity;
