@@ -21,13 +21,11 @@ namespace Algorithm
         private Analysis m_Analysis = null;
         private List<double[]> ls = new List<double[]>();
 
-        private ILookupSignal m_lookupSignal;
         private IProject project;
         public SoundCoeffientView(AnalysisAcoustics analysis, ILookupSignal lookSignal, IProject project)
         {
             InitializeComponent();
             m_Analysis = analysis;
-            m_lookupSignal = lookSignal;
             this.project = project;
             Init();
         }
