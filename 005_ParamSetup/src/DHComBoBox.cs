@@ -20,27 +20,10 @@ namespace ParamSetup
         /// <param name="e">当前控件选中改变事件参数</param>
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
-            // The text is read before the base call, because the base call replaces Text with the
-            // newly selected item.
-            string precontent = this.Text;
-
             base.OnSelectionChanged(e);
 
-
-            // 如果已经按下，记录选择项内容
-            if (this.IsDropDownOpen)
-            {
-                // While the dropdown is open the user is picking from the list, so the new
-                // selection text is kept.
-                this.TempValue = this.Text;
-            }
-            else
-            {
-                // 解决直接输入参数值选择的问题
-                this.TempValue = this.Text;
-            }
-
-
+            // Whether the item was picked from the open list or typed, the new selection text is kept.
+            this.TempValue = this.Text;
         }
 
         /// <summary>
