@@ -122,14 +122,11 @@ namespace TalveDor
                 {
                     m_Cmd.Parameters.Add(obj);
                 }
-                lock (m_lock)
+                if (m_Cmd.Connection.State == ConnectionState.Closed)
                 {
-                    if (m_Cmd.Connection.State == ConnectionState.Closed)
-                    {
-                        m_Cmd.Connection.Open();
-                    }
-                    return m_Cmd.ExecuteNonQuery();
+                    m_Cmd.Connection.Open();
                 }
+                return m_Cmd.ExecuteNonQuery();
             }
             catch (Exception e)
             {
@@ -167,16 +164,13 @@ namespace TalveDor
                 {
                     m_Cmd.Parameters.Add(obj);
                 }
-                lock (m_lock)
+                if (m_Cmd.Connection.State == ConnectionState.Closed)
                 {
-                    if (m_Cmd.Connection.State == ConnectionState.Closed)
-                    {
-                        m_Cmd.Connection.Open();
-                    }
-                    SqlDataAdapter dataAdapter = new SqlDataAdapter(m_Cmd);
-                    ds = new DataSet();
-                    dataAdapter.Fill(ds);
+                    m_Cmd.Connection.Open();
                 }
+                SqlDataAdapter dataAdapter = new SqlDataAdapter(m_Cmd);
+                ds = new DataSet();
+                dataAdapter.Fill(ds);
             }
             catch (Exception e)
             {
@@ -214,10 +208,7 @@ namespace TalveDor
                 {
                     m_Cmd.Parameters.Add(obj);
                 }
-                lock (m_lock)
-                {
-                    result = m_Cmd.ExecuteScalar();
-                }
+                result = m_Cmd.ExecuteScalar();
             }
             catch (Exception e)
             {
