@@ -250,7 +250,6 @@ namespace ParamSetup
             // one and itself so the item can fire again.
             _currentMI = sender as MenuItem;
 
-            IsAlreadySave = true;
             SaveMeasure();
             (sender as MenuItem).IsChecked = false;
         }
