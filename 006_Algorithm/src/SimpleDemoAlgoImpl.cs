@@ -170,9 +170,8 @@ namespace Algorithm
 
             OctaveAttri _Attri = _signal.GetOctaveAttri();
             _Attri.m_AlgParam = parameters.OctaveParameters.Clone();
-            // The band count in the header follows the parameters, as Execute sizes its data from
-            // the parameters.
-            _Attri.m_AlgParam.m_CenterFreqNum = parameters.OctaveParameters.m_CenterFreqNum;
+            // The cloned parameters keep the band count of the parameters, which Execute also sizes
+            // its data from.
             OctaveHeader _Header = _signal.GetOctaveHeader();
             _Header.UpdateHeader(_Attri);
             _signal.SetAnalysisBlockSize(1024);
