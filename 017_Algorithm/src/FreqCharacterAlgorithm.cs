@@ -261,7 +261,7 @@ namespace Algorithm
                 #endregion
                 System.Diagnostics.Trace.WriteLine(nLastSampleCount);
 
-                DateTime dt = DateTime.FromBinary(lstTemp[0].GetStartSampleTime(nCount));
+                DateTime startTime = DateTime.FromBinary(lstTemp[0].GetStartSampleTime(nCount));
 
                 //设置特征值
                 float[] arrCharValue = new float[13];
@@ -281,7 +281,7 @@ namespace Algorithm
 
                     // The end time is added to the sampling start time, so each block's timestamp
                     // marks the end of that block.
-                    dt = DateTime.FromBinary(lstTemp[0].GetStartSampleTime(nCount)).AddSeconds(fltEndTime);
+                    DateTime dt = startTime.AddSeconds(fltEndTime);
                     System.Diagnostics.Trace.WriteLine(dt.ToString());
                     #region 统计量
                     if (processSignal != null)
