@@ -64,7 +64,7 @@ namespace Algorithm
 
         /// <summary>
         /// Every loop error is logged and the loop carries on; it ends only when m_bThreadStop is
-        /// set.
+        /// set or when a newer thread has been started.
         /// </summary>
         private void SendRealTimeData()
         {

@@ -373,16 +373,12 @@ namespace Algorithm
 
                     // If the dialog is cancelled nothing is written, so the signal and the
                     // swatch keep the old colour.
-                    System.Drawing.Color curColor = System.Drawing.Color.Black;
-                    if (cd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                    {
-                        curColor = cd.Color;
-                        brush = new SolidColorBrush(System.Windows.Media.Color.FromArgb(curColor.A, curColor.R, curColor.G, curColor.B));
-                    }
-                    else
+                    if (cd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                     {
                         return;
                     }
+                    System.Drawing.Color curColor = cd.Color;
+                    brush = new SolidColorBrush(System.Windows.Media.Color.FromArgb(curColor.A, curColor.R, curColor.G, curColor.B));
 
                     // ToArgb packs the colour as 0xAARRGGBB, for example opaque red becomes
                     // 0xFFFF0000, and GetColor is read back the same way in RefreshUI.
