@@ -286,23 +286,17 @@ namespace Algorithm
                 float[] farrRennelia = null;
                 long dataLengthResults = sigResample != null ? sigResample.ReadBlockDataFromBuffer(resultBlockIndex, 0, pointCountPerColumn, ref farrValue, ref farrRennelia) : 0;
 
-                short[] arrInt16BufferResult = null;
                 // When nothing is read, a zero-filled column of the full declared size is written.
                 // A partial read fills the first dataLengthResults samples and leaves the rest zero,
                 // so the column always has the size the header length assumes.
-                if (dataLengthResults == 0)
-                    arrInt16BufferResult = new short[pointCountPerColumn];
-                else
+                short[] arrInt16BufferResult = new short[pointCountPerColumn];
+                for (int j = 0; j < dataLengthResults && j < pointCountPerColumn; j++)
                 {
-                    arrInt16BufferResult = new short[pointCountPerColumn];
-                    for (int j = 0; j < dataLengthResults && j < pointCountPerColumn; j++)
-                    {
-                        // Scales the physical value to a fraction of full range times 32768. For
-                        // example, value 2.5, factor 1 and full 5 give 16384. Results outside the
-                        // Int16 range are clamped, and a zero full range gives 0.
-                        float scaled = full != 0 ? farrValue[j] * transFactor * 32768.0f / full : 0;
-                        arrInt16BufferResult[j] = (short)Math.Max(-32768.0f, Math.Min(32767.0f, scaled));
-                    }
+                    // Scales the physical value to a fraction of full range times 32768. For
+                    // example, value 2.5, factor 1 and full 5 give 16384. Results outside the
+                    // Int16 range are clamped, and a zero full range gives 0.
+                    float scaled = full != 0 ? farrValue[j] * transFactor * 32768.0f / full : 0;
+                    arrInt16BufferResult[j] = (short)Math.Max(-32768.0f, Math.Min(32767.0f, scaled));
                 }
 
                 AddBytesToList(lstByte, this.GetBytes(arrInt16BufferResult));
