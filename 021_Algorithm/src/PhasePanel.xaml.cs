@@ -24,7 +24,6 @@ namespace Algorithm
         private Dictionary<string, SpeedStatus> speedDic;
         private Dictionary<string, int> orderUpLimit;
         private Dictionary<string, int> orderRate;
-        private bool isChecked;
         private OrderGroup orderGroup;
         private List<SChannel> sourceChannel;
         private string imgFullPath = @"/AnalysisOrder;Component/Source/Images/{0}.PNG";
@@ -460,11 +459,6 @@ namespace Algorithm
                           Signal = item,
                           IsChecked = needCheck && orderGroup != null && orderGroup.FindAlgBaseSourceSignal(item) != null,
                       };
-                if (temp.IsChecked)
-                {
-                    // This is only ever set to true, never reset here.
-                    isChecked = temp.IsChecked;
-                }
                 result.Add(temp);
             }
             return result;
