@@ -117,7 +117,6 @@ namespace Algorithm
         }
         private void SetStoreColor(bool isStore)
         {
-            txtSave.IsHyphenationEnabled = isStore;
             if (isStore)
             {
                 txtSave.Foreground = Brushes.White;

@@ -83,21 +83,18 @@ namespace Algorithm {
         }
 
         /// <summary>
-        /// Writes the flag into txtSave.IsHyphenationEnabled as well as the colours, so the toggle
-        /// state and the look always change together.
+        /// Sets the button colours for the store state.
         /// </summary>
         private void SetStoreColor(bool isStore)
         {
             if (isStore)
             {
-                this.txtSave.IsHyphenationEnabled = isStore;
                 this.rectSave.Fill = activeBackBrush;
                 this.txtSave.Foreground = System.Windows.Media.Brushes.White;
             }
             else
             {
                 //非存储
-                this.txtSave.IsHyphenationEnabled = isStore;
                 this.txtSave.Foreground = System.Windows.Media.Brushes.Black;
                 this.rectSave.Fill = System.Windows.Media.Brushes.LightGray;
             }
