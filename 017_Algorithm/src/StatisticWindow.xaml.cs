@@ -1095,7 +1095,6 @@ namespace Algorithm
                         {
                             cb.Visibility = System.Windows.Visibility.Collapsed;
                             cb.IsChecked = false;
-                            continue;
                         }
 
                         continue;
