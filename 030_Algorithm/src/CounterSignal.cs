@@ -438,10 +438,7 @@ namespace Algorithm
             {
                 no = 2;
             }
-            if (lstYData == null || lstYData.Length < total)
-            {
-                lstYData = new float[total];
-            }
+            DataBuffer.CheckBuffer(total, ref lstYData, 0);
             for (int i = 0; i < total; ++i)
             {
                 lstYData[i] = buffer[3 * i + no];
