@@ -327,8 +327,7 @@ namespace ViewControl
 
         public void RefreshUI()
         {
-            // When GetCurrentStatus is false, the load-level history is dropped, so each table
-            // holds only the newest reading; when true, every call adds one more load level.
+            // The export list is rebuilt on every call from the per-strap tables.
             m_ListTableParam.Clear();
             int BaoDaiCount = 0;
             // If the testing info no longer matches the channel map in length, the info is rebuilt
@@ -361,6 +360,9 @@ namespace ViewControl
 
                     }
                     var tableList = m_ListStruBindBeltTestingInfo[i].m_ListTableParam;
+                    // When GetCurrentStatus is false, the load-level history is dropped, so each
+                    // table holds only the newest reading; when true, every call adds one more
+                    // load level.
                     if (!m_ControlsManage.GetCurrentStatus())
                     {
                         tableList.Clear();
