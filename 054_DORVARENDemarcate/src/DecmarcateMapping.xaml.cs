@@ -44,28 +44,10 @@ namespace DORVAREN.Demarcate
             List<string> selectedItems = new List<string>();
             for (int i = 0; i < this.lsbItems.Items.Count; i++)
             {
-                // Only realized rows have containers; for a row without a container the
-                // item's IsSelected value is read instead.
-                ListBoxItem container = this.lsbItems.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
-                if (container != null)
+                DemarcateItem item = this.lsbItems.Items[i] as DemarcateItem;
+                if (item != null && item.IsSelected)
                 {
-                    // Relies on the ItemContainerStyle template in the XAML: child 0 must be a
-                    // StackPanel whose first child is the CheckBox, or these casts fail.
-                    DependencyObject tree = System.Windows.Media.VisualTreeHelper.GetChild(container, 0);
-                    CheckBox element = (tree as StackPanel).Children[0] as CheckBox;
-                    DemarcateItem item = container.DataContext as DemarcateItem;
-                    if (item != null && element.IsChecked != null && element.IsChecked.Value)
-                    {
-                        selectedItems.Add(item.Name);
-                    }
-                }
-                else
-                {
-                    DemarcateItem item = this.lsbItems.Items[i] as DemarcateItem;
-                    if (item != null && item.IsSelected)
-                    {
-                        selectedItems.Add(item.Name);
-                    }
+                    selectedItems.Add(item.Name);
                 }
             }
             // At least one item is required; nothing is saved and the window stays open otherwise.
