@@ -130,11 +130,6 @@ namespace DORVAREN.Demarcate.FreqResponse
                 StartSample();
             }
 
-            if(needSwitchDemarcateMode)
-            {
-                m_completedChnCount = 0;
-            }
-
             if (m_demarcateStatus == null)
             {
                 return;
