@@ -307,15 +307,14 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             // 低通
             ModifyParameter(cbAntiFilter, DORVARENHardwareParameter.ANALOG_LOW_PASS_FILTER, listValue);
 
-            TextBox m_txt = new TextBox();
-            m_txt.Text = cbScope.Text;
+            string scope = cbScope.Text;
             // 全桥时量程 / 4 后下载
             if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeFull)
             {
                 int iTemp = Convert.ToInt32(cbScope.Text) / 4;
-                m_txt.Text = iTemp.ToString();
+                scope = iTemp.ToString();
             }
-            ModifyParameter(m_txt, DORVARENHardwareParameter.SCOPE, listValue);
+            ModifyParameter(scope, DORVARENHardwareParameter.SCOPE, listValue);
             // 引线电阻:不会影响自平衡的量程
             ModifyParameter(txtLead, DORVARENHardwareParameter.BRIDGE_LEAD_RESISTANCE, listValue);
             // 应变片阻值
