@@ -36,10 +36,6 @@ namespace DORVAREN.Demarcate
 					{
 						tb.Text = "255";
 					}
-					else if (segment < 0)
-					{
-						tb.Text = "0";
-					}
 				}
 			}
 			// Reassigning Text moves the caret, so this puts it back at the end.
