@@ -101,13 +101,11 @@ namespace TalveDor
                 {
                     m_Cmd.Parameters.Add(obj);
                 }
-                lock (m_lock) {
-                    if (m_Cmd.Connection.State == ConnectionState.Closed)
-                    {
-                        m_Cmd.Connection.Open();
-                    }
-                    changedRow = m_Cmd.ExecuteNonQuery();
+                if (m_Cmd.Connection.State == ConnectionState.Closed)
+                {
+                    m_Cmd.Connection.Open();
                 }
+                changedRow = m_Cmd.ExecuteNonQuery();
             }
             catch (Exception e)
             {
@@ -144,18 +142,15 @@ namespace TalveDor
                 {
                     m_Cmd.Parameters.Add(obj);
                 }
-                lock (m_lock)
+                // The flag is checked inside the lock, so a statement already running is not
+                // affected by it. The finally block still closes the connection.
+                if (!IsNeedSaveOrNot)
+                    return 0;
+                if (m_Cmd.Connection.State == ConnectionState.Closed)
                 {
-                    // The flag is checked inside the lock, so a statement already running is not
-                    // affected by it. The finally block still closes the connection.
-                    if (!IsNeedSaveOrNot)
-                        return 0;
-                    if (m_Cmd.Connection.State == ConnectionState.Closed)
-                    {
-                        m_Cmd.Connection.Open();
-                    }
-                    changedRow = m_Cmd.ExecuteNonQuery();
+                    m_Cmd.Connection.Open();
                 }
+                changedRow = m_Cmd.ExecuteNonQuery();
             }
             catch (Exception e)
             {
@@ -186,17 +181,15 @@ namespace TalveDor
                 {
                     m_Cmd.Parameters.Add(obj);
                 }
-                lock (m_lock) {
-                    if (m_Cmd.Connection.State == ConnectionState.Closed)
-                    {
-                        m_Cmd.Connection.Open();
-                    }
-                    SqlDataAdapter dap = new SqlDataAdapter(m_Cmd);
-                    returnData = new DataSet();
-                    // Fill adds one table to the new DataSet for each result set the statement
-                    // returns.
-                    dap.Fill(returnData);
+                if (m_Cmd.Connection.State == ConnectionState.Closed)
+                {
+                    m_Cmd.Connection.Open();
                 }
+                SqlDataAdapter dap = new SqlDataAdapter(m_Cmd);
+                returnData = new DataSet();
+                // Fill adds one table to the new DataSet for each result set the statement
+                // returns.
+                dap.Fill(returnData);
             }
             catch (Exception e)
             {
@@ -231,11 +224,9 @@ namespace TalveDor
                     m_Cmd.Parameters.Add(obj);
                 }
 
-                lock (m_lock) {
-                    // Returns the first column of the first row, null when there are no rows, and
-                    // DBNull when that value is null in the database.
-                    returnData = m_Cmd.ExecuteScalar();
-                }
+                // Returns the first column of the first row, null when there are no rows, and
+                // DBNull when that value is null in the database.
+                returnData = m_Cmd.ExecuteScalar();
             }
             catch (Exception e)
             {
