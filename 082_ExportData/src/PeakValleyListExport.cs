@@ -156,14 +156,15 @@ namespace ExportData
                 lCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos, sampleOffset / signal.GetSampleFreq(),
                     (sampleOffset + readCount) / signal.GetSampleFreq(), sampleOffset, readCount, out data, out walk);
 
+                // Both counters move together. sampleOffset is absolute in the recording, and
+                // sampleBase counts samples already read in this range.
+                sampleOffset += readCount;
+                sampleBase += readCount;
+
                 // A chunk that returns no samples adds nothing to the peak/valley lists, but the
                 // next chunk still starts after it.
                 if (lCount == 0L || data.Length == 0)
-                {
-                    sampleOffset += readCount;
-                    sampleBase += readCount;
                     continue;
-                }
                 info.CalData(walk, data, lCount);
 
                 // Counts are read after each chunk because CalData appends to the same lists
@@ -173,11 +174,6 @@ namespace ExportData
 
                 if (info.m_lstValleyList.Count > maxValleyCount)
                     maxValleyCount = info.m_lstValleyList.Count;
-
-                // Both counters move together. sampleOffset is absolute in the recording, and
-                // sampleBase counts samples already read in this range.
-                sampleOffset += readCount;
-                sampleBase += readCount;
             }
             return info;
         }

@@ -196,11 +196,9 @@ namespace ExportData
                         double[] temp = null;
                         long timeCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos,
                             t0, t1, start, readCount, out srcValues, out temp);
+                        start += readCount;
                         if (timeCount == 0 || srcValues.Length == 0)
-                        {
-                            start += readCount;
                             continue;
-                        }
                         count += timeCount;
                         for (int index2 = 0; index2 < srcValues.Length; index2++)
                         {
@@ -217,7 +215,6 @@ namespace ExportData
                         }
                         srcValues = null;
                         temp = null;
-                        start += readCount;
                     }
                     if (count <= 0)
                         count = 1;
@@ -262,11 +259,9 @@ namespace ExportData
                         double[] temp = null;
                         long timeCount = GetExportDataEx(signal, m_InstantIndex, m_YellowLinePos,
                             t0, t1, start, readCount, out srcValues, out temp);
+                        start += readCount;
                         if (timeCount == 0 || srcValues.Length == 0)
-                        {
-                            start += readCount;
                             continue;
-                        }
                         count += timeCount;
                         if (exData.IsSavePianDu)
                         {
@@ -286,7 +281,6 @@ namespace ExportData
                         }
                         srcValues = null;
                         temp = null;
-                        start += readCount;
                     }
                     // count is not clamped here, so if no chunk returned data this divides by
                     // zero.
