@@ -874,7 +874,7 @@ namespace PelviFen
         /// 设置选中的频率
         /// 返回采样频率
         /// </summary>
-        private float CalSelectFreq(Point p, bool IsKeyRight = false)
+        private float CalSelectFreq(Point p)
         {
             if (drawType == DrawType.SelectFreq && DataPoints != null && DataPoints.Count > 0)
             {
@@ -892,26 +892,8 @@ namespace PelviFen
                         float right = Math.Abs(p.X - positions[i + 1][0].X);
                         if (left <= right)
                         {
-                            // For the right-arrow key, when the nearer point is already the
-                            // current frequency, the following key is taken instead.
-                            if (IsKeyRight)
-                            {
-                                if (tempSelectFreq != values[i])
-                                {
-                                    tempSelectFreq = values[i];
-                                    break;
-                                }
-                                else
-                                {
-                                    tempSelectFreq = values[i + 1];
-                                    break;
-                                }
-                            }
-                            else
-                            {
-                                tempSelectFreq = values[i];
-                                break;
-                            }
+                            tempSelectFreq = values[i];
+                            break;
                         }
                         else
                         {
