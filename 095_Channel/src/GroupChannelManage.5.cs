@@ -45,28 +45,6 @@ namespace Channel
         }
         
         /// <summary>
-        /// 获取第一个匹配的设备中的通道为一个数组  2008-09-26
-        /// </summary>
-        /// <param name="strIP">设备IP地址</param>
-        /// <returns>返回 true 查找到 false 没有查找到</returns>
-        public bool GetGroupChannel(string strIP, out ChannelGroup groupchannel)
-        {
-            // Matches on IP alone and returns the first group in list order. The group id and link
-            // state are ignored, and an entry that is null would throw here.
-            for (int i = 0; i < m_lstGroupChannel.Count; i++)
-            {
-                ChannelGroup cg = m_lstGroupChannel[i];
-                if (strIP == cg.IP)
-                {
-                    groupchannel = cg;
-                    return true;
-                }
-            }
-            groupchannel = null;
-            return false;
-        }
-
-        /// <summary>
         /// 
         /// 修改存储器的数值
         /// </summary>
