@@ -313,28 +313,20 @@ namespace Channel
         {
             // Any failure while building or saving is passed on to the caller, so an unwritten
             // file is reported.
-            try
-            {
-                XmlDocument doc = new XmlDocument();
-                XmlElement root = doc.CreateElement("Root");
-                doc.AppendChild(root);
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement("Root");
+            doc.AppendChild(root);
 
-                for (int i = 0; i < lstChnKey.Count; i++)
-                {
-                    XmlElement e = root.OwnerDocument.CreateElement(XML_CHANNELKEY);
-                    lstChnKey[i].Save(e);
-                    root.AppendChild(e);
-                }
-                // The saved root holds one child element per key, in list order, the same layout
-                // ConvertXMLToString reads.
-                doc.Save(filePath);
-                doc = null;
-            }
-            catch
+            for (int i = 0; i < lstChnKey.Count; i++)
             {
-                throw;
+                XmlElement e = root.OwnerDocument.CreateElement(XML_CHANNELKEY);
+                lstChnKey[i].Save(e);
+                root.AppendChild(e);
             }
-
+            // The saved root holds one child element per key, in list order, the same layout
+            // ConvertXMLToString reads.
+            doc.Save(filePath);
+            doc = null;
         }
 
         //--------------------------------------------------
