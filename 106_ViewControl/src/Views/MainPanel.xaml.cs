@@ -369,10 +369,6 @@ namespace ViewControl.Views
                 MSExcel.Save(fileName, false);
 
             }
-            catch (Exception exp)
-            {
-                throw;
-            }
             finally
             {
                 // Close runs even after a failed Save, so the Excel instance is released.
@@ -462,10 +458,6 @@ namespace ViewControl.Views
                 MSExcel.Format();
                 MSExcel.Save(fileName, false);
             }
-            catch (Exception exp)
-            {
-                throw;
-            }
             finally
             {
                 MSExcel.Close();
@@ -529,10 +521,6 @@ namespace ViewControl.Views
 
                 MSExcel.Format();
                 MSExcel.Save(fileName, false);
-            }
-            catch (Exception exp)
-            {
-                throw;
             }
             finally
             {
