@@ -721,13 +721,6 @@ namespace ViewControl
             {
                 // An empty or non-numeric progress or channel cell aborts the whole load, even if
                 // earlier rows were already read.
-                if (MSExcel.GetCellValue(i + 3, 2) == "")
-                {
-                    WpfUtil.WinMsgBox(32104, DHMsgBoxIcon.Error);
-                    num = 0;
-                    progressData = null;
-                    return null;
-                }
                 bool bNumber = float.TryParse(MSExcel.GetCellValue(i + 3, 2), out progressData[i]);
                 vm[i] = new float[6];
                 // Output column j follows the j-th selection rather than the physical channel
