@@ -173,20 +173,17 @@ namespace LorveRa
                         {
                             m_OnlineGroupChannelManage.ChangeLinkStatus(keys[i].m_strIP, keys[i].m_nChannelGroupID, true);
                         }
-                        if (keys.Count == 0)
+                        if (keys.Count > 0)
                         {
-                            FireParamChanged();
-                            FireMacLinkChange();
-                            return;
+                            string strEvent;
+                            // Only the first key names the event.
+                            if (string.IsNullOrEmpty(keys[0].m_strIP))
+                                strEvent = string.Format("{0}{1}", keys[0].m_nChannelGroupID + 1, ObdeVio.MultiLanguage.GetText(1128));
+                            else
+                                strEvent = string.Format("{0}{1}", keys[0].m_strIP, ObdeVio.MultiLanguage.GetText(1183));
+                            if (m_StartSampleParam.m_EventCollect != null)
+                                m_StartSampleParam.m_EventCollect.AddEvent(new SampleEvent() { m_DateTime = DateTime.Now, m_nEventType = 0, m_strEvent = strEvent });
                         }
-                        string strEvent;
-                        // Only the first key names the event.
-                        if (string.IsNullOrEmpty(keys[0].m_strIP))
-                            strEvent = string.Format("{0}{1}", keys[0].m_nChannelGroupID + 1, ObdeVio.MultiLanguage.GetText(1128));
-                        else
-                            strEvent = string.Format("{0}{1}", keys[0].m_strIP, ObdeVio.MultiLanguage.GetText(1183));
-                        if (m_StartSampleParam.m_EventCollect != null)
-                            m_StartSampleParam.m_EventCollect.AddEvent(new SampleEvent() { m_DateTime = DateTime.Now, m_nEventType = 0, m_strEvent = strEvent });
                         // As in case 5, analysis is updated only after all link states in the
                         // batch are set.
                         for (int i = 0; i < keys.Count; i++)
