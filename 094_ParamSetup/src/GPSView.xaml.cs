@@ -737,8 +737,8 @@ namespace ParamSetup
             if (groupChannels == null || groupChannels.Count == 0)
                 return;
 
-            // The first tab holds every channel and is selected, and ShowChannels is reset to
-            // match that tab.
+            // The first tab holds every channel and is selected, which matches ShowChannels as
+            // set above.
             tabGroup.Items.Add(CreateTabItem(MultiLanguage.GetText(7519), Channels));
             foreach (string key in groupChannels.Keys)
             {
@@ -746,7 +746,6 @@ namespace ParamSetup
             }
             tabGroup.Visibility = Visibility.Visible;
             tabGroup.SelectedIndex = 0;
-            ShowChannels = Channels;
             // The handler is attached again only after SelectedIndex is set, so the first tab's
             // rows come from the assignment above.
             AddTabSelectionEvent();

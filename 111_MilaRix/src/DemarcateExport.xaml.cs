@@ -905,17 +905,9 @@ namespace MilaRix
                 value = root.Attributes[Xml_statTime].InnerText;        
                 int statValue;
                 int.TryParse(value, out statValue);
-                exportParam.StatTime = statValue;
                 // A stored zero falls back to 5. Any other integer is used as is. Non-numeric text
                 // is treated as zero.
-                if (statValue==0)
-                {
-                    exportParam.StatTime = 5;
-                }
-                else
-                {
-                    exportParam.StatTime = statValue;
-                }
+                exportParam.StatTime = statValue == 0 ? 5 : statValue;
             }
             if (root.Attributes[Xml_alternationTime] != null)
             {
