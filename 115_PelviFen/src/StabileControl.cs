@@ -447,6 +447,7 @@ namespace PelviFen
             for (int i = 0; stableContent != null && i < stableContent.Length; i++)
             {
                 if (!string.IsNullOrEmpty(stableContent[i].status) && !stableContent[i].status.Equals("--")
+                    && stableContent[i].rectF.Y > top && stableContent[i].rectF.Y < bottom
                     && stableContent[i].rectF.Contains(p))
                 {
                     result = i;
