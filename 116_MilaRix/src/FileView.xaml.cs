@@ -58,8 +58,9 @@ namespace MilaRix
             {
                 return;
             }
-            // Throws if nothing is selected, because SelectedValue would be null.
-            string currentName = cbFiles.SelectedValue.ToString();
+            // SelectedValue is null if nothing is selected.
+            string currentName = cbFiles.SelectedValue?.ToString();
+            isRenaming = false;
             string newRenameName = cbFiles.Text.Trim();
             if (!CheckNameValid(newRenameName))
             {
