@@ -112,9 +112,8 @@ namespace MilaRix
             var model = combox.DataContext as SignalModel;
             if (combox.IsDropDownOpen)
             {
-                // This reads dataGrid.SelectedItems even though the combo box sits in
-                // m_TrfDataGrid.
-                foreach (SignalModel item in this.dataGrid.SelectedItems)
+                // This reads the selection of m_TrfDataGrid, where the combo box sits.
+                foreach (SignalModel item in this.m_TrfDataGrid.SelectedItems)
                 {
                     item.InputCoordinate = model.InputCoordinate;
                 }
