@@ -104,7 +104,7 @@ namespace PelviFen
             catch (Exception ex)
             {
                 Utility.WriteLog(ex.Message + ex.StackTrace);
-                rev = true;
+                rev = false;
             }
 
             // If no file existed at the old path, this creates an empty file at the new path.
