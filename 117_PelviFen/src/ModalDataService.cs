@@ -137,9 +137,8 @@ namespace PelviFen
             {
                 return null;
             }
-            // Uses the configured force type, not the type argument, so the file suffix follows
-            // ModelParam.
-            ModalData data = CreateModalData(ModelParam.MeasureForceType);
+            // Uses the type argument, so the file suffix follows the requested data type.
+            ModalData data = CreateModalData(type);
             data.Name = name;
             data.Load();         
             return data;
@@ -212,7 +211,7 @@ namespace PelviFen
             }
             ModalData data = new ModalData();
             data.Dir = GetModalDataDir();
-            data.Data.Datatype = ModelParam.MeasureForceType;
+            data.Data.Datatype = type;
             //默认是Time Filter,数据文件不仅是保存时的Model，而且是为了计算方便
             data.Data.ModelExperMethod = ModelParam.Method;
             data.Name = GetDefaultFileName(data.Data.Datatype);
@@ -405,9 +404,8 @@ namespace PelviFen
         }
         private void CopyModalDataTo(string srcPath, string targetPath)
         {
-            // The target is deleted first, so if source and target are the same the file is lost
-            // and nothing is copied.
-            if (File.Exists(targetPath))
+            // The target is deleted first, unless source and target are the same file.
+            if (File.Exists(targetPath) && srcPath != targetPath)
             {
                 File.Delete(targetPath);
             }
