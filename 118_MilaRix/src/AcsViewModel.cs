@@ -387,6 +387,12 @@ namespace MilaRix
                 }
             }
 
+            if (Int64.MaxValue == size)
+            {
+                m_actualSingalIndex.Clear();
+                return false;
+            }
+
             if (-1 == refIndex)
             {
                 refIndex = 0;
@@ -399,7 +405,10 @@ namespace MilaRix
                 // Every channel is cut to the shortest length so all spectra share the same frames
                 // and frequency count. Example: lengths 10000 and 8192 both become 8192.
                 float[] obj = new float[size];
-                Array.Copy(rawDataList[i], obj, size);
+                if (rawDataList[i] != null)
+                {
+                    Array.Copy(rawDataList[i], obj, size);
+                }
                 rawDataList[i] = obj;
             }
 
