@@ -763,11 +763,12 @@ namespace MilaRix
             #region 确定频率点序列
             // Picks go to the native routine as line indices in ascending order.
             int[] freq = new int[m_freqSelection.Count];
+            FrequencyNode[] nodes = m_freqSelection.ToArray();
             for (int i = 0; i < m_freqSelection.Count; ++i )
             {
-                freq[i] = m_freqSelection[i].Index;
+                freq[i] = nodes[i].Index;
             }
-            Array.Sort( freq );
+            Array.Sort( freq, nodes );
             #endregion
 
             double[] vecRe = new double[m_freqSelection.Count * m_actualCount];
@@ -793,8 +794,8 @@ namespace MilaRix
             {
                 ModalSingleShape item = new ModalSingleShape();
                 shape[i] = item;
-                item.Frequency = this.FreqSelection[i].StaticFreq;
-                item.DampingRatio = this.FreqSelection[i].Damp;
+                item.Frequency = nodes[i].StaticFreq;
+                item.DampingRatio = nodes[i].Damp;
                 item.MeaShapes = new List<ModalMeaShape>();
                 for (int j = 0; j < m_actualCount; ++j)
                 {
@@ -1234,10 +1235,14 @@ namespace MilaRix
             pPolyYDamp = null;
             
             int successed = EFDD.GetDampData( count, pEstimateXPos, pEstimateDamp, out pPolyXDamp, out pPolyYDamp );
-            // Success is set here only on a result of 1.
+            // Success is true only on a result of 1.
             if (1 == successed)
             {
                 this.Success = true;
+            }
+            else
+            {
+                this.Success = false;
             }
 
             // Listeners are told after every recompute, whatever the damping result.
