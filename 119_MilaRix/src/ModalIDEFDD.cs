@@ -107,7 +107,7 @@ namespace MilaRix
             // The handlers are detached before the views are released and nulled, because the view
             // model's FreqParameterChanged would otherwise keep the views alive and call into
             // them. Both views share one view model, so checking one VM covers both.
-            if (m_correlationView.VM != null)
+            if (m_correlationView != null && m_dampingValidView != null && m_correlationView.VM != null)
             {
                 m_correlationView.VM.FreqParameterChanged -= this.m_correlationView.OnFreqParameterChanged;
                 m_dampingValidView.VM.FreqParameterChanged -= this.m_dampingValidView.OnFreqParameterChanged;
@@ -142,7 +142,7 @@ namespace MilaRix
         {
             // Reselecting the same item keeps the current view model, so FFT results and frequency
             // selections survive; a null item still counts as a change the first time.
-            if (item == m_item) return;// 如果两次选中同一条数据，无需重新加载数据
+            if (item == m_item && m_fftView.DataContext is EFDDViewModel) return;// 如果两次选中同一条数据，无需重新加载数据
             m_item = item;
             ModalData data = PelviFen.ModelService.ST.ModalData.GetCurSelModalData(this.TypeID);
             // With no current data a view model is still built from null signals, so the views
