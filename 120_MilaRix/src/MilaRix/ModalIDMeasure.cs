@@ -255,6 +255,7 @@ namespace MilaRix
             // Views are disposed but their fields are not set to null. Init relies on InitPage
             // replacing or clearing every field.
             Util.OriginalDataSource = null;
+            m_item = null;
             if (this.frfsView != null)
             {
                 this.frfsView.Dispose();
