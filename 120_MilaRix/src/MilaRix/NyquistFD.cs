@@ -68,7 +68,7 @@ namespace MilaRix
                     && this.ResourceData.OrderCount > 0
                     && this.ResourceData.FreqResolution > 0
                     && this.ResourceData.FactCount > 0
-                    && this.ResourceData.StartFreq > 0
+                    && this.ResourceData.StartFreq >= 0
                     && this.ResourceData.FRFre != null && this.ResourceData.FRFre.Length == this.ResourceData.FitNum * this.ResourceData.DataCount
                     && this.ResourceData.FRFim != null && this.ResourceData.FRFim.Length == this.ResourceData.FitNum * this.ResourceData.DataCount;
             }
