@@ -225,13 +225,14 @@ namespace MilaRix
             // The fitted arrays are divided evenly across groups, so each group takes an equal
             // slice starting at i*modeCount.
             int modeCount = desData.FitFRFre.Length / grpModels.Count;
+            int shapeCount = desData.NormVibRe != null ? desData.NormVibRe.Length / grpModels.Count : 0;
 
             for (int i = 0; i < grpModels.Count; i++)
             {
                 dcomplex[] vir = ConvertToComplex(desData.FitFRFre, desData.FitFRFim,
                     i * modeCount, modeCount);
                 dcomplex[] shape = ConvertToComplex(desData.NormVibRe, desData.NormVibIm,
-                    i * modeCount, modeCount);
+                    i * shapeCount, shapeCount);
 
                 CombinVirLine(grpModels[i], vir, sac);
                 CombinShape(shapeResult, grpModels[i],
