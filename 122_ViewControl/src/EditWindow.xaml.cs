@@ -115,9 +115,12 @@ namespace ViewControl
 		private string eventsBinder_SaveAsFile()
 		{
 			string fn = null;
-			// isEdited is cleared even when the dialog is cancelled and fn stays null.
+			// isEdited is cleared only when a name was chosen; a cancelled dialog leaves fn null.
 			FenbeVel.WpfUtil.SaveFile(4403, ObdeVio.ValteRio.Desktop, filename => fn = filename, (int)Disp.ClassDisp.IDS_SAVE_AS_TITLE, false);
-			isEdited = false;
+			if(!string.IsNullOrWhiteSpace(fn))
+			{
+				isEdited = false;
+			}
 			return fn;
 		}
 
