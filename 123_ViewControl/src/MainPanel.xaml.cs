@@ -83,6 +83,7 @@ namespace ViewControl
         {
             ObservableCollection<PelviFen.ModelFile> models = new ObservableCollection<PelviFen.ModelFile>();
             string projectDir = m_IProject.GetProjectDir();
+            if (projectDir == null) return models;
             string paraPath = Path.Combine(projectDir, MultiLanguage.GetText(4438/*Para*/));
             if (Directory.Exists(paraPath))
             {
