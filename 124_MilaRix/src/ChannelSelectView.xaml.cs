@@ -57,6 +57,8 @@ namespace MilaRix
         /// </summary>
         private void FillList()
         {
+            LeftChannelName.Clear();
+            RightChannelName.Clear();
             List<CRunFileManage> lstRunFiles = DataExportWindow.GetExportRunFile(m_CValrolorSignalManage, m_ExportParam);
             if (lstRunFiles.Count == 0)
                 return;
