@@ -420,7 +420,12 @@ namespace MilaRix
                     lstResult.AddRange(SaveTestData(cRunFileManage, totalFileCount, ref currentFileIndex));
                 }
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                m_ExportParam.OutputResult = ex.Message;
+                MessageBox.Show(ex.Message);
+                return;
+            }
             finally
             {
                 m_CValrolorSignalManage.ReleaseSignal();
