@@ -139,8 +139,9 @@ namespace MilaRix
                 m_ExportParam = new MDExportParam();
             }
 
-            // If loading fails, the exception is swallowed and m_ValrolorProject stays assigned
-            // even if it is only partly loaded. The hint is always hidden.
+            // If loading fails, the exception is swallowed and the partly loaded project is
+            // released, so no view is shown and the next menu opening loads it again. The hint is
+            // always hidden.
             if (m_ValrolorProject == null)
             {
                 try
@@ -152,11 +153,20 @@ namespace MilaRix
                 }
                 catch
                 {
+                    if (m_ValrolorProject != null)
+                    {
+                        m_ValrolorProject.Dispose();
+                        m_ValrolorProject = null;
+                    }
                 }
                 finally
                 {
                     m_MainController.HideTip();
                 }
+            }
+            if (m_ValrolorProject == null)
+            {
+                return true;
             }
 
 
@@ -210,7 +220,7 @@ namespace MilaRix
                     // Sizes the overlay to cover the main window before the long-running export
                     // starts.
                     ShowTipHelper.SetWindowSizeAndLocation();
-                    if (m_ValrolorView != null)
+                    if (m_ValrolorView is TreeView)
                     {
                         (m_ValrolorView as TreeView).ClearChartSignals();
                     }
@@ -220,7 +230,7 @@ namespace MilaRix
                     m_ValrolorProject.LoadHeaderFile();
                     m_ValrolorProject.SaveLayOut();
                     m_ValrolorProject.LoadLayOut();
-                    if (m_ValrolorView != null)
+                    if (m_ValrolorView is TreeView)
                     {
                         (m_ValrolorView as TreeView).Refresh();
                     }
