@@ -248,8 +248,8 @@ namespace MilaRix
                 {
                     fs = IValrolorFile.CreateTimeFile(timeFilePath);
                     List<SampleEvent> lstSampleEvent = new List<SampleEvent>(dicOneToMore[surveyIndex]);
-                    // Cancelling here closes a time file that is only partly written; on the next
-                    // run it exists already and is skipped.
+                    // Cancelling here closes and removes a time file that is only partly written,
+                    // so the next run writes it again.
                     while (lstSampleEvent.Count > 0)
                     {
                         if (m_IsCancle)
@@ -266,17 +266,35 @@ namespace MilaRix
                         }
                         else
                         {
+                            // A range starter with no partner ends the file, as in the data count.
+                            if (lstSampleEvent.Count < 2)
+                            {
+                                break;
+                            }
                             SampleEvent nextSample = lstSampleEvent[1];
                             IValrolorFile.WriteAreaTimeData(curSample.m_nEventPos, nextSample.m_nEventPos, fs, lstTimeValue);
                             lstSampleEvent.Remove(curSample);
                             lstSampleEvent.Remove(nextSample);
                         }
                     }
+                    if (m_IsCancle)
+                    {
+                        IValrolorFile.DisposeFileStream(fs);
+                        fs = null;
+                        File.Delete(timeFilePath);
+                        break;
+                    }
                     this.CalPercentAndFireShowTip(wpfPercent);
                 }
                 catch
                 {
-
+                    IValrolorFile.DisposeFileStream(fs);
+                    fs = null;
+                    if (File.Exists(timeFilePath))
+                    {
+                        File.Delete(timeFilePath);
+                    }
+                    throw;
                 }
                 finally
                 {
