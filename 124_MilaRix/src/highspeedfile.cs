@@ -218,6 +218,7 @@ namespace MilaRix
 			}
 			catch
 			{
+				throw;
 			}
 			finally
 			{
@@ -289,6 +290,18 @@ namespace MilaRix
 					}
 					catch
 					{
+						IValrolorFile.DisposeFileStream(fileTimeStream);
+						fileTimeStream = null;
+						try
+						{
+							if (System.IO.File.Exists(strTimeFile))
+							{
+								System.IO.File.Delete(strTimeFile);
+							}
+						}
+						catch
+						{
+						}
 					}
 					finally
 					{
