@@ -2031,6 +2031,10 @@ namespace ZalneBex
                         SignalUnit = SignalUnit.Replace("(", "");
                         SignalUnit = SignalUnit.Replace(")", "");
                         string[] arryUni = SignalUnit.Split('*');
+                        if (arryUni.Length < 2)
+                        {
+                            continue;
+                        }
                         string strRef = arryUni[0], strRepond = arryUni[1];
                         if (((SignalEventArgs)e).datachangesignal.IsModalRef())
                         {
