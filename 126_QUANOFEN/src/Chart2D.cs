@@ -474,7 +474,7 @@ namespace QUANOFEN
                 chartInfo.YDataMax = maxYValue;
                 chartInfo.XMax = maxXValue + Math.Abs((this.XAxisScale - 1) * maxXValue);
                 chartInfo.XMin = minXValue - Math.Abs((this.XAxisScale - 1) * minXValue);
-                chartInfo.YMax = maxYValue + (this.YAxisScale - 1) * maxYValue;
+                chartInfo.YMax = maxYValue + Math.Abs((this.YAxisScale - 1) * maxYValue);
                 chartInfo.YMin = minYValue - Math.Abs(Math.Abs(((this.YAxisScale - 1) * minYValue)));
                 cg.DesireRender();
                 return cg.YMaxAxisWidth;
@@ -554,9 +554,9 @@ namespace QUANOFEN
             // of 1.2, the axis runs from 16 to 120, and a scale of 1 keeps the data range exactly.
             chartInfo.XMax = maxXValue + Math.Abs((this.XAxisScale - 1) * maxXValue);
             chartInfo.XMin = minXValue - Math.Abs((this.XAxisScale - 1) * minXValue);
-            // The upper y bound uses no absolute value, so for a positive maximum of 50 and a
+            // The upper y bound also widens outward, so for a positive maximum of 50 and a
             // scale of 1.1 it becomes 55.
-            chartInfo.YMax = maxYValue + (this.YAxisScale - 1) * maxYValue;
+            chartInfo.YMax = maxYValue + Math.Abs((this.YAxisScale - 1) * maxYValue);
             chartInfo.YMin = minYValue - Math.Abs(Math.Abs(((this.YAxisScale - 1) * minYValue)));
 
             DrawingContext dc = drawingContext;
