@@ -44,8 +44,8 @@ namespace QUANOFEN
             var xMin = datas.Min(F => F.X);
 
             // Bar width in pixels is the average pixel spacing between points, less 2 for a gap. A
-            // single point divides by zero here.
-            var unit = (xMax - xMin) / ((datas.Count - 1) * ChartInfo.XUnit) - 2;
+            // single point has no spacing and is drawn as a narrow bar.
+            var unit = (xMax - xMin) / (Math.Max(datas.Count - 1, 1) * ChartInfo.XUnit) - 2;
             for (int i = 0; i < datas.Count; i++)
             {
                 XY2 point = datas[i];
