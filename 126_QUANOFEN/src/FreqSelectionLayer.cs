@@ -41,7 +41,7 @@ namespace QUANOFEN
         private void OnDeleteClick(object sender, RoutedEventArgs e)
         {
             MenuItem menu = e.Source as MenuItem;
-            if (null == menu) { return; }
+            if (null == menu || null == host) { return; }
 
             // DataContext carries the meaning of the item: a selected index, -1 for "remove all",
             // or -2 for the last item, which matches neither an index UnSelect finds nor -1, so it
