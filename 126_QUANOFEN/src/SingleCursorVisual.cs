@@ -103,8 +103,8 @@ namespace QUANOFEN
             {
                 foreach (DataSeries ds in ChartInfo.DataSeries)
                 {
-                    // Takes the first sample within half a pixel of the cursor line, and this may
-                    // be null when no sample is that close.
+                    // Takes the first sample within half a pixel of the cursor line, and this is
+                    // NaN when no sample is that close.
                     XY2 dp = GetCurrentDataPoint(ds, x);
                     // After a key step, the sample chosen by Move replaces the snapped one and the
                     // cursor jumps to its X. A series with no stored sample gets no arrow.
@@ -114,17 +114,18 @@ namespace QUANOFEN
                         {
                             dp = currentXY2s[ds];
                             RenderWEArrow(dc, ds, dp);
-                            // Setting CurrentXValue to a new value clears currentXY2s, so series
-                            // handled later in this loop find no entry.
-                            CurrentXValue = dp.X;
+                            // The field is set directly so the stored samples of series handled
+                            // later in this loop stay in place.
+                            currentXValue = dp.X;
                             if (Decorator != null)
                                 Decorator.CurrentXValue = dp.X;
 
                         }
                     }
-                    else
+                    else if (!double.IsNaN(dp.X))
                         RenderWEArrow(dc, ds, dp);
 
+                    if (double.IsNaN(dp.X)) continue;
                     var y = dp.Y;
                     // In mouse mode the cursor snaps to the X of each series' sample in turn, so
                     // the last series wins.
@@ -233,8 +234,8 @@ namespace QUANOFEN
         /// <returns></returns>
         private XY2 GetCurrentDataPoint(DataSeries ds, double x)
         {
-            XY2 xy = ds.DataPoints.FirstOrDefault(
-                r => Math.Abs((r.X - ChartInfo.XMin) / ChartInfo.XUnit + ChartInfo.X1 - x) < 0.5);
+            XY2 xy = ds.DataPoints.Where(
+                r => Math.Abs((r.X - ChartInfo.XMin) / ChartInfo.XUnit + ChartInfo.X1 - x) < 0.5).DefaultIfEmpty(new XY2(double.NaN, double.NaN)).First();
             return xy;
         }
 
