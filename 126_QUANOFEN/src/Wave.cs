@@ -233,7 +233,7 @@ namespace QUANOFEN
             //actual num of data to draw
             int numPo = numDrawingPoints / 2;
             //num of steps
-            int numSteps = length / numPo - 1;
+            int numSteps = length / numPo;
             // The arrays hold exactly numDrawingPoints entries, two per block, so numDrawingPoints
             // is taken to be even.
             xJumpData = new float[numDrawingPoints];
@@ -243,8 +243,8 @@ namespace QUANOFEN
             float ay;
             // Each pass i turns one block of numSteps samples, starting at numSteps * i, into two
             // output points: the block's minimum and maximum. With length 10000 and 512 drawing
-            // points there are 256 blocks of 38 samples, so indices 0 to 9727 are scanned and 9728
-            // to 9999 are not.
+            // points there are 256 blocks of 39 samples, and the last block also takes the
+            // remaining samples up to index 9999.
             for (i = 0; i < numPo; i++)
             {
                 //initialize
@@ -253,10 +253,9 @@ namespace QUANOFEN
                 // If every sample in the block is equal, both indices stay 0 and the later
                 // comparison picks the maximum first.
                 index1 = index2 = 0;
-                for (k = 0; k < numSteps; k++)
+                for (k = 0; k < (i == numPo - 1 ? length - numSteps * i : numSteps); k++)
                 {
-                    // The highest index read is numSteps * numPo - 1, and that is below length
-                    // whenever JumpDrawing is true.
+                    // The highest index read is length - 1, reached in the last block.
                     index3 = numSteps * i + k;
                     ay = yData[index3];
                     //compare to get the max ans min of the step
