@@ -110,7 +110,7 @@ namespace QUANOFEN
         // A transparent fill makes the whole overlay hit-testable with the same size as the chart.
         drawingContext.DrawRectangle(Brushes.Transparent, ChartOutline, new Rect(new Size(this.ActualWidth, this.ActualHeight)));
 
-        if (0 < waves.Count)
+        if (0 < waves.Count && 0 < waves[0].Length)
         {
           DrawPositionLine(drawingContext, waves[0]);
         }
@@ -132,6 +132,7 @@ namespace QUANOFEN
       _XDigitalCount = xDigitalCount;
 
       waves.Clear();
+      selectedIndex = 0;
       //绘制原始波形
       int k, count = yData.Length;
       Wave wave = new Wave(count, new Pen(Brushes.WhiteSmoke, 1));
