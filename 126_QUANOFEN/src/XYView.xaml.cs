@@ -120,21 +120,23 @@ namespace QUANOFEN
                 {
                     LoadLine(view, vStartX, vEndX, vStartY, vEndY);
                     view.Line.Thickness = 1 / xRate;
-                    // A new handler is added on every Refresh, so after several refreshes one
-                    // DataChanged reloads the line several times.
-                    view.DataChanged += delegate(object v, RoutedEventArgs e)
-                        {
-                            View t = v as View;
-                            mvDots.Children.Remove(t.DotContainer);
-                            LoadLine(t, vStartX, vEndX, vStartY, vEndY);
-                        };
+                    // The handler is detached first, so each view holds it only once.
+                    view.DataChanged -= view_DataChanged;
+                    view.DataChanged += view_DataChanged;
                 }
                 else
                 {
+                    view.DataChanged -= view_DataChanged;
                     // A hidden view gets two coincident origin points, which draws nothing.
                     view.Line.Point3Ds = new Point3DCollection() { default(Point3D), default(Point3D) };
                 }
             }
+        }
+        private void view_DataChanged(object v, RoutedEventArgs e)
+        {
+            View t = v as View;
+            mvDots.Children.Remove(t.DotContainer);
+            LoadLine(t, vStartX, vEndX, vStartY, vEndY);
         }
         /// <summary>
         /// 加载线段（view，视图对象，data数据源，minX屏幕起点x，maxx屏幕终点x，miyn屏幕起点y，maxy屏幕终点y）
@@ -376,17 +378,20 @@ namespace QUANOFEN
 
             // With no visible data the temporaries stay at MaxValue/MinValue, which the setters
             // reject, so the previous limits remain.
+            if (tempMinX == tempMaxX)
+            {
+                tempMinX -= tempMinX == 0 ? 1 : Math.Abs(tempMinX) * 0.05;
+            }
             MinX = tempMinX;
             MaxX = tempMaxX;
             // IsFrozenY keeps the caller's Y range unchanged while X keeps auto-scaling.
             if (!this.IsFrozenY)
             {
-                // A flat series would make the Y range zero; the minimum is lowered 5%, e.g. 20
-                // becomes 19. For 0 this has no effect and for negative values it raises the
-                // minimum above the maximum.
+                // A flat series would make the Y range zero; the minimum is lowered by 5% of its
+                // magnitude, e.g. 20 becomes 19 and -20 becomes -21, or by 1 when it is 0.
                 if (tempMinY == tempMaxY)
                 {
-                    tempMinY = tempMinY * 0.95;
+                    tempMinY -= tempMinY == 0 ? 1 : Math.Abs(tempMinY) * 0.05;
                 }
                 MinY = tempMinY;
                 MaxY = tempMaxY;
@@ -412,6 +417,7 @@ namespace QUANOFEN
             if (line != null)
             {
                 views.Remove(line);
+                line.DataChanged -= view_DataChanged;
                 viewport.Children.Remove(line.Line);
             }
             Refresh();
@@ -423,6 +429,7 @@ namespace QUANOFEN
             mvDots.Children.Clear();
             foreach (View view in views)
             {
+                view.DataChanged -= view_DataChanged;
                 Line3D line = view.Line;
                 if (line != null)
                 {
