@@ -145,9 +145,8 @@ namespace BRARENIA
             get { return _foreBrush; }
             set
             {
-                // A null value throws here, since Equals is called on it; the brush can be
-                // replaced but not cleared.
-                if (!value.Equals(_foreBrush))
+                // A null value clears the brush; the static Equals handles null on either side.
+                if (!Equals(value, _foreBrush))
                 {
                     _foreBrush = value;
                     OnPropertyChanged("ForeBrush");
