@@ -297,11 +297,11 @@ namespace BRARENIA
 
                 if (this.IsXYZ)
                 {
-                    // The rows are read from data, not dataPoint3Ds, so
-                    // ViewYStartIndex..ViewYEndIndex must be valid indexes into data.
+                    // The rows are read from dataPoint3Ds, so
+                    // ViewYStartIndex..ViewYEndIndex must be valid indexes into dataPoint3Ds.
                     for (int i = ViewYStartIndex; i <= ViewYEndIndex; i++)
                     {
-                        int xCount = data[i].Count;
+                        int xCount = dataPoint3Ds[i].Count;
                         k1 = 0;
 
                         List<double> l = new List<double>();
@@ -311,14 +311,14 @@ namespace BRARENIA
                         {
                             // A repeated X within one row is drawn once. Because the walk is
                             // backwards, the last occurrence is the one kept.
-                            if (!l.Contains(data[i][j].X))
+                            if (!l.Contains(dataPoint3Ds[i][j].X))
                             {
-                                l.Add(data[i][j].X);
-                                valueFromZ = data[i][j].Z;
+                                l.Add(dataPoint3Ds[i][j].X);
+                                valueFromZ = dataPoint3Ds[i][j].Z;
                                 TransZtoView(ref valueFromZ);
                                 //yOffset不用变
-                                double tempY = MODELHEIGHT * (data[i][j].Y - MinY) / (MaxY - MinY) + yOffset;
-                                double tempX = MODELWIDTH / 2 - xSplitLen * (data[i][j].X - MinX) / (MaxX - MinX) * xCount;
+                                double tempY = MODELHEIGHT * (dataPoint3Ds[i][j].Y - MinY) / (MaxY - MinY) + yOffset;
+                                double tempX = MODELWIDTH / 2 - xSplitLen * (dataPoint3Ds[i][j].X - MinX);
                                 Point3D tempP = new Point3D(tempX, tempY, valueFromZ);
                                 pc.Add(tempP);
                             }
@@ -331,16 +331,16 @@ namespace BRARENIA
                     yOffset = MODELHEIGHT / 2;
                     for (int i = ViewYStartIndex; i <= ViewYEndIndex; i++)
                     {
-                        int xCount = data[i].Count;
+                        int xCount = dataPoint3Ds[i].Count;
                         k1 = 0;
 
                         for (int j = xCount - 1; j >= 0; j--)//该行是按顺序来的
                         {
-                            valueFromZ = data[i][j].Z;
+                            valueFromZ = dataPoint3Ds[i][j].Z;
                             TransZtoView(ref valueFromZ);
                             //yOffset不用变
-                            double tempY = yOffset - MODELHEIGHT * (data[i][j].Y - MinY) / (MaxY - MinY);
-                            double tempX = MODELWIDTH / 2 - xSplitLen * data[i][j].X;
+                            double tempY = yOffset - MODELHEIGHT * (dataPoint3Ds[i][j].Y - MinY) / (MaxY - MinY);
+                            double tempX = MODELWIDTH / 2 - xSplitLen * (dataPoint3Ds[i][j].X - MinX);
                             Point3D tempP = new Point3D(tempX, tempY, valueFromZ);
                             pc.Add(tempP);
                             k1++;
