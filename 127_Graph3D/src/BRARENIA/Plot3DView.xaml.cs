@@ -194,12 +194,12 @@ namespace BRARENIA
                         }
                         if (bFind)
                         {
-                            // Keeps the start index below ViewYEndIndex so at least one curve
-                            // stays in view. For example, with ViewYEndIndex 5, a match at 7
-                            // becomes 4.
+                            // Keeps the start index below ViewYEndIndex, where possible, so at
+                            // least one curve stays in view. For example, with ViewYEndIndex 5, a
+                            // match at 7 becomes 4.
                             if (num >= ViewYEndIndex)
                             {
-                                num = ViewYEndIndex - 1;
+                                num = Math.Max(ViewYEndIndex - 1, 0);
                             }
                         }
                         else { num = 0; }
@@ -248,11 +248,11 @@ namespace BRARENIA
                     if (bFind)
                     {
                         // Keeps the end index above ViewYStartIndex. For example, with
-                        // ViewYStartIndex 3, a match at 2 becomes 4. With only one curve this can
-                        // index past the end.
+                        // ViewYStartIndex 3, a match at 2 becomes 4. The index never passes the
+                        // last curve.
                         if (num <= ViewYStartIndex)
                         {
-                            num = ViewYStartIndex + 1;
+                            num = Math.Min(ViewYStartIndex + 1, dataPoint3Ds.Count() - 1);
                         }
                     }
                     else { num = dataPoint3Ds.Count() - 1; }
