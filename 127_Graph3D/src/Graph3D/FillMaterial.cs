@@ -32,7 +32,7 @@ namespace Graph3D
             // colours and rate 0.6, stops fall at offsets 0, 0.417 and 0.833.
             for (float i = 0; i <= rate; i += offset, j++)
             {
-                brush.GradientStops.Add(new GradientStop() { Color = Pigments[j], Offset = (i / rate) });
+                brush.GradientStops.Add(new GradientStop() { Color = Pigments[j], Offset = rate > 0 ? (i / rate) : 0 });
             }
             // When the rate falls between two colours, the brush ends with the blended colour at
             // that rate.
