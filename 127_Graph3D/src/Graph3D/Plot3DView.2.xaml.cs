@@ -245,7 +245,7 @@ namespace BRARENIA
             // marker sit exactly on the data point, not where the ray struck.
             if (IsOrder())
             {
-                hitPoint.X = MODELWIDTH / 2 - xy.X * MODELWIDTH / (MaxX - MinX);
+                hitPoint.X = -MODELWIDTH / 2 + xy.X * MODELWIDTH / (MaxX - MinX);
             }
             else
             {
