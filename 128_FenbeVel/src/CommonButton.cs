@@ -14,6 +14,11 @@ namespace FenbeVel
         public event MouseButtonEventHandler LeftDown;
         public event MouseButtonEventHandler LeftUp;
 
+        public CommonButton()
+        {
+            this.Loaded += new RoutedEventHandler(CommonButton_Loaded);
+        }
+
         static CommonButton()
         {
             // This makes WPF look up a theme style keyed by CommonButton, which supplies the
@@ -45,6 +50,7 @@ namespace FenbeVel
 
         private void CommonButton_Loaded(object sender, RoutedEventArgs e)
         {
+            this.Loaded -= new RoutedEventHandler(CommonButton_Loaded);
             ControlTemplate t = this.Template as ControlTemplate;
             if (t != null)
             {
