@@ -128,10 +128,10 @@ namespace FenbeVel
                 // with a numbered order.
                 orderList.Add(orderCount, "Overall");
             }
-            // Keys run from 1 to orderCount - 2. With orderLimit 2 and cycleCount 2, orderCount is
-            // 4 and the step is 0.5, so keys 1 and 2 get "0.5X" and "1X", and key 4 holds
+            // Keys run from 1 to orderCount - 1. With orderLimit 2 and cycleCount 2, orderCount is
+            // 4 and the step is 0.5, so keys 1, 2 and 3 get "0.5X", "1X" and "1.5X", and key 4 holds
             // "Overall".
-            for (int i = 1; i < orderCount - 1; i++)
+            for (int i = 1; i < orderCount; i++)
             {
                 orderList.Add(i, String.Format("{0}X", i * cycleType));
             }
