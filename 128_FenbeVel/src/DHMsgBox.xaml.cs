@@ -17,6 +17,8 @@ namespace FenbeVel
         /// tick cannot overwrite the user's choice.
         /// </summary>
         private DispatcherTimer timer;
+        private bool isModal;
+        private bool isNo;
         /// <summary>
         /// C#<仿MessageBox类DHMsgBox/>
         /// </summary>
@@ -137,7 +139,7 @@ namespace FenbeVel
             }
             if (window == null)
             {
-                if (Application.Current != null)
+                if (Application.Current != null && Application.Current.MainWindow != null)
                 {
                     // If the main window is itself a DHMsgBox, nothing is shown and false is
                     // returned. Such a box cannot become its own owner.
@@ -163,6 +165,7 @@ namespace FenbeVel
             if (isShowCancel)
             {
                 
+                msgBox.isModal = true;
                 msgBox.ShowDialog();
             }
             else
@@ -176,7 +179,7 @@ namespace FenbeVel
             // overloads of Show from receiving null when they cast Value.
             if (msgBox.DialogResult == null && isShowNo == false)
                 return false;
-            return msgBox.DialogResult;
+            return msgBox.isNo ? null : msgBox.DialogResult;
         }
             
         private static void AutoClose(int countDown,DHMsgBox msgBox, bool showCancelButton)
@@ -207,8 +210,8 @@ namespace FenbeVel
                     {
                         msgBox.timer.IsEnabled = false;
                         // The countdown ends with false (cancel) when a cancel button is present,
-                        // and with true (confirm) otherwise. The same expression appears in the
-                        // confirm branch below.
+                        // and with true (confirm) otherwise. The confirm branch below closes the
+                        // modeless box instead.
                         msgBox.DialogResult = !showCancelButton;
                         target.Text = countDown.ToString();
                     }
@@ -231,7 +234,7 @@ namespace FenbeVel
                     else
                     {
                         msgBox.timer.IsEnabled = false;
-                        msgBox.DialogResult = !showCancelButton;
+                        msgBox.Close();
                         target.Text = countDown.ToString();
                     }
                 }
@@ -252,7 +255,10 @@ namespace FenbeVel
                 timer.IsEnabled = false;
                 timer = null;
             }
-            this.DialogResult = true;
+            if (isModal)
+                this.DialogResult = true;
+            else
+                Close();
         }
 
         private void btnNo_Click(object sender, RoutedEventArgs e)
@@ -264,7 +270,8 @@ namespace FenbeVel
             }
             // "No" is reported as null, which keeps it distinct from cancel (false) and confirm
             // (true).
-            this.DialogResult = null;
+            isNo = true;
+            Close();
         }
 
         private void btnCancle_Click(object sender, RoutedEventArgs e)
