@@ -191,6 +191,7 @@ namespace FenbeVel
 
         private void OnCompletedColorChanged(DependencyPropertyChangedEventArgs e)
         {
+            this.StyleCells();
             this.UpdateRowsAndColumns();
         }
 
@@ -798,7 +799,8 @@ namespace FenbeVel
                             {
                                 (this.DataSource as IList).Remove(F);
                             }
-                            removeCells.Add(F);
+                            if (!(F is CachedExcelGridCell))
+                                removeCells.Add(F);
                         }
                     };
 
@@ -886,7 +888,8 @@ namespace FenbeVel
                         {
                             (DataSource as IList).Remove(F);
                         }
-                        removeCells.Add(F);
+                        if (!(F is CachedExcelGridCell))
+                            removeCells.Add(F);
                     }
                 };
 
