@@ -145,6 +145,12 @@ namespace FenbeVel
                 }
             }
 
+            if (cachedSelectedItems.Count == 0 && SelectedItems != null)
+            {
+                SelectedItems.Clear();
+                UpdateDisplayText();
+            }
+
             RaiseSelectedItemsChangedEvent();
         }
 
@@ -292,11 +298,21 @@ namespace FenbeVel
                 //处理超过数量问题
                 if (HasMaxSelectedCount && cachedSelectedItems.Count > MaxSelectedCount)
                 {
+                    object removed = cachedSelectedItems[0];
                     cachedSelectedItems.RemoveAt(0);
+                    UncheckItem(removed);
                 }
             }
 
             RaiseSelectedItemsChangedEvent();
+        }
+
+        private void UncheckItem(object item)
+        {
+            ComboBoxItem container = this.ItemContainerGenerator.ContainerFromItem(item) as ComboBoxItem;
+            if (container == null) return;
+            CheckBox checkBox = ExcelGrid.GetVisualChild<CheckBox>(container);
+            if (checkBox != null) checkBox.IsChecked = false;
         }
 
         /// <summary>
@@ -314,7 +330,7 @@ namespace FenbeVel
                 List<string> list = new List<string>();
                 object selectedItem = SelectedItems[0];
                 Type t = selectedItem.GetType();
-                System.Reflection.PropertyInfo p = t.GetProperty(DisplayPropertyPath);
+                System.Reflection.PropertyInfo p = DisplayPropertyPath == null ? null : t.GetProperty(DisplayPropertyPath);
                 if (p == null) return;
 
                 foreach (var item in SelectedItems)
@@ -362,13 +378,13 @@ namespace FenbeVel
         private void cachedSelectedItems_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             this.SelectedItems.Clear();
-            this.SelectedIndexes.Clear();
+            if (this.SelectedIndexes != null) this.SelectedIndexes.Clear();
             foreach (var item in (cachedSelectedItems as IEnumerable<object>))
             {
                 this.SelectedItems.Add(item);
                 // IndexOf is taken against Items at the time of the change, so the stored indexes
                 // stay aligned with SelectedItems position by position.
-                this.SelectedIndexes.Add((this as System.Windows.Controls.ItemsControl).Items.IndexOf(item));
+                if (this.SelectedIndexes != null) this.SelectedIndexes.Add((this as System.Windows.Controls.ItemsControl).Items.IndexOf(item));
             }
             // Re-hooks containers and refreshes the joined text after every selection change.
             LoadSelectedItems();
