@@ -80,6 +80,7 @@ namespace FenbeVel
                 case Key.End:
                 case Key.Left:
                 case Key.Right:
+                case Key.Tab:
                 case Key.Subtract:
                 case Key.OemMinus:
                 case Key.Decimal:
