@@ -33,9 +33,9 @@ namespace FenbeVel
             return canExecute();
         }
         /// <summary>
-        /// Handlers are dropped, so bound controls never re-query CanExecute after the first time.
+        /// Handlers are attached to CommandManager.RequerySuggested, so bound controls re-query CanExecute.
         /// </summary>
-        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
         public void Execute(object parameter)
         {
             this.execute();
