@@ -58,8 +58,8 @@ namespace FenbeVel
                     // "Style", "Weight" and "Decoration". Markup must use those exact keys.
                     app.Resources[item.Name+"Family"] = new FontFamily(tempFont.FontFamily.Name);
                     // The size is stored as a double, the type WPF font size properties take, and
-                    // the number is copied unchanged.
-                    app.Resources[item.Name+"Size"] = (double)tempFont.Size;
+                    // is converted from points to device-independent units (1/96 inch).
+                    app.Resources[item.Name+"Size"] = (double)tempFont.SizeInPoints * 96.0 / 72.0;
                     System.Windows.FontStyle s = System.Windows.FontStyles.Normal;
                     if (tempFont.Italic)
                         s = System.Windows.FontStyles.Italic;
