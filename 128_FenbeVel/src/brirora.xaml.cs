@@ -513,7 +513,7 @@ namespace FenbeVel
                 DependencyProperty.Register("Step",
                                             typeof(int),
                                             typeof(BriroRa),
-                                            new PropertyMetadata(1),
+                                            new PropertyMetadata(1, PropertyValueChanged),
                                             IsPositiveValidity);
 
             ValueProperty =
