@@ -1467,6 +1467,7 @@ namespace MSOffice
             }
 
             //给放大倍数赋值
+            result = false;
             try
             {
                 if (MSExcel.Open(sensorSetupFileName))
@@ -1540,7 +1541,9 @@ namespace MSOffice
                 }
             }
             catch
-            { }
+            {
+                result = false;
+            }
             finally
             {
                 MSExcel.Close();
