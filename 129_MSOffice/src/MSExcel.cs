@@ -152,7 +152,7 @@ namespace MSOffice
         /// </summary>
         public static void SetCellColor(int row, int column, Color color)
         {
-            sheet.Cells[row, column].Interior.Color = color;
+            sheet.Cells[row, column].Interior.Color = ColorTranslator.ToOle(color);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace MSOffice
         {
             Excel.Range range = sheet.Range[sheet.Cells[row, column], sheet.Cells[row, column]];
             var formatConditions = range.FormatConditions.Add(XlFormatConditionType.xlExpression, Type.Missing, formatRules);
-            formatConditions.Interior.Color = Color.Red;
+            formatConditions.Interior.Color = ColorTranslator.ToOle(Color.Red);
         }
 
         /// <summary>
@@ -516,9 +516,9 @@ namespace MSOffice
                             {
                                 var column = new SensorInfo();
                                 // The columns are read by position, and there must be at least
-                                // eleven. A first column holding anything other than an Int32
+                                // eleven. A first column that cannot be converted to an Int32
                                 // throws, and the catch then returns an empty list.
-                                column.ID = dr[0] == System.DBNull.Value ? 0 : (Int32)dr[0];
+                                column.ID = dr[0] == System.DBNull.Value ? 0 : Convert.ToInt32(dr[0]);
                                 column.SurveyPoint = dr[1] == System.DBNull.Value ? "" : dr[1].ToString();
                                 column.SignalName = dr[2] == System.DBNull.Value ? "" : dr[2].ToString();
                                 column.X = dr[3] == System.DBNull.Value ? "" : dr[3].ToString();
