@@ -319,8 +319,9 @@ namespace MSOffice
             finally
             {
                 // Documents left open by an exception are closed without saving before Word quits.
-                foreach (_Document docTmp in app.Documents)
-                    docTmp.Close(WdSaveOptions.wdDoNotSaveChanges, ref mis, ref mis);
+                if (app != null)
+                    foreach (_Document docTmp in app.Documents)
+                        docTmp.Close(WdSaveOptions.wdDoNotSaveChanges, ref mis, ref mis);
                 Dispose();
             }
         }
@@ -630,8 +631,9 @@ namespace MSOffice
             finally
             {
                 //关闭文档
-                foreach (_Document docTmp in app.Documents)
-                    docTmp.Close(WdSaveOptions.wdDoNotSaveChanges, ref mis, ref mis);
+                if (app != null)
+                    foreach (_Document docTmp in app.Documents)
+                        docTmp.Close(WdSaveOptions.wdDoNotSaveChanges, ref mis, ref mis);
                 Dispose();
             }
         }
