@@ -41,8 +41,8 @@ namespace MSOffice.Source
         {
             string ext = Path.GetExtension(filePath);
             if (string.IsNullOrEmpty(ext)) return;
-            string info = string.Format("Provider=Microsoft.ACE.OLEDB.{0}.0;Extended Properties=\"Excel {1}.0;HDR={2};IMEX=1;\";data source={3};",
-            ext == ".xls" ? 4 : 12, ext == ".xls" ? 8 : 12, "Yes", filePath);
+            string info = string.Format("Provider={0};Extended Properties=\"Excel {1}.0;HDR={2};IMEX=1;\";data source={3};",
+            ext == ".xls" ? "Microsoft.Jet.OLEDB.4.0" : "Microsoft.ACE.OLEDB.12.0", ext == ".xls" ? 8 : 12, "Yes", filePath);
             strCon = info;
         }
         /// <summary>
