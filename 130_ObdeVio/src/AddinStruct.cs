@@ -33,7 +33,7 @@ namespace ObdeVio
         public MenuShowType ShowType
         {
             get { return showType; }
-            set { showType = value; OnPropertyChanged("m_IsShow"); }
+            set { showType = value; OnPropertyChanged("ShowType"); }
         }
 
         int m_Id;
