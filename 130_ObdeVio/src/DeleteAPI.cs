@@ -12,8 +12,8 @@ namespace ObdeVio
             SHFILEOPSTRUCT shFile = new SHFILEOPSTRUCT();
             shFile.wFunc = wFunc.FO_COPY;
             // The shell expects double-null-terminated lists; marshaling adds only one terminator.
-            shFile.pFrom = from;
-            shFile.pTo = to;
+            shFile.pFrom = from + "\0";
+            shFile.pTo = to + "\0";
             shFile.fFlags = FLIE_FLAGS.FOF_NOERRORUI | FLIE_FLAGS.FOF_ALLOWUNDO | FLIE_FLAGS.FOF_NOCONFIRMATION | FLIE_FLAGS.FOF_SILENT;
             shFile.fAnyAborted = false;
             // SHFileOperation returns zero on success; any other result is reported as "ERROR".
