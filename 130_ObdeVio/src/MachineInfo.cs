@@ -105,6 +105,12 @@ namespace ObdeVio
                     invokeObj = obj.InvokeMethod("EnableStatic", methodParams, null);
                     if (getway != null)
                     {
+                        string staticRe = invokeObj.Properties["ReturnValue"].Value.ToString();
+                        if ((staticRe != "0") && (staticRe != "1"))
+                        {
+                            Utility.WriteLog(string.Format("Set IP Address -> EnableStatic Error\tReturnValue = {0}", staticRe), Utility.LogLevel.Error);
+                            return 0;
+                        }
                         methodParams = obj.GetMethodParameters("SetGateways");
                         methodParams["DefaultIPGateway"] = new string[] { getway };
                         invokeObj = obj.InvokeMethod("SetGateways", methodParams, null);
