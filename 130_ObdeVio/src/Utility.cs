@@ -479,12 +479,14 @@ namespace ObdeVio
                 p.StartInfo.RedirectStandardInput = true;
                 p.StartInfo.RedirectStandardOutput = true;
                 p.StartInfo.RedirectStandardError = true;
-                p.Start();
-                p.StandardInput.AutoFlush = true;
                 if (MachineInfo.Is64BitOS)
                 {
-                    p.StandardInput.WriteLine("path=%path%;%WinDir%\\Sysnative");//解决32bit指向32bitWindow问题
+                    p.StartInfo.EnvironmentVariables["PATH"] += ";" + Environment.ExpandEnvironmentVariables(@"%WinDir%\Sysnative");//解决32bit指向32bitWindow问题
                 }
+                p.Start();
+                p.StandardInput.AutoFlush = true;
+                p.StandardInput.Close();
+                p.BeginErrorReadLine();
                 output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
             }
@@ -602,7 +604,7 @@ namespace ObdeVio
             {
                 return false;
             }
-            using (RegistryKey k = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + g.ToString("B"), true))
+            using (RegistryKey k = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + g.ToString("B"), false))
             {
                 return k != null;
             }
@@ -690,7 +692,7 @@ namespace ObdeVio
         }
 
         /// <summary>
-        /// 计算相位[0-360]
+        /// 计算相位[-180-180]
         /// </summary>
         public static double CalPhaseToAngle(double real, double vir)
         {
