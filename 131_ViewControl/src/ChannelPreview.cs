@@ -28,9 +28,9 @@ namespace ViewControl
 
             // BitmapImage.UriSource must be in a BeginInit/EndInit block
             myBitmapImage.BeginInit();
-            // UriKind.Absolute throws for a relative path even when File.Exists found it relative
-            // to the working directory.
-            myBitmapImage.UriSource = new Uri(imagepath, UriKind.Absolute);
+            // UriKind.Absolute needs a full path, so a path that File.Exists found relative to the
+            // working directory is made absolute first.
+            myBitmapImage.UriSource = new Uri(Path.GetFullPath(imagepath), UriKind.Absolute);
 
             myBitmapImage.EndInit();
             //set image source
