@@ -353,6 +353,7 @@ namespace ViewControl
         private void StartDamageExeIsFinishedMonitorThread()
         {
             Thread thread = new Thread(StartDamageExeIsFinishedMonitor);
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -370,10 +371,40 @@ namespace ViewControl
                 {
                     break;
                 }
+                if (IsEventSetOrClosed(m_DamageEvent))
+                {
+                    return;
+                }
                 Thread.Sleep(100);
             }
 
-            m_DamageEvent.Set();
+            SetEventIfOpen(m_DamageEvent);
+        }
+
+        private static bool IsEventSetOrClosed(ManualResetEvent waitEvent)
+        {
+            try
+            {
+                return waitEvent == null || waitEvent.WaitOne(0);
+            }
+            catch (ObjectDisposedException)
+            {
+                return true;
+            }
+        }
+
+        private static void SetEventIfOpen(ManualResetEvent waitEvent)
+        {
+            try
+            {
+                if (waitEvent != null)
+                {
+                    waitEvent.Set();
+                }
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private void StartStatisticExeThread()
@@ -408,6 +439,7 @@ namespace ViewControl
         private void StartStatisticExeIsFinishedMonitorThread()
         {
             Thread thread = new Thread(StartStatisticExeIsFinishedMonitor);
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -423,10 +455,14 @@ namespace ViewControl
                 {
                     break;
                 }
+                if (IsEventSetOrClosed(m_StatisticEvent))
+                {
+                    return;
+                }
                 Thread.Sleep(100);
             }
 
-            m_StatisticEvent.Set();
+            SetEventIfOpen(m_StatisticEvent);
         }
 
         /// <summary>
