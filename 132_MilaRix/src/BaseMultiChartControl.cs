@@ -665,9 +665,9 @@ namespace MilaRix
             // cannot drag the side columns off this size.
             int w = (int)(splitContainerLayout.Height * (screenWidth / screenHeight));
             // The remaining width is split evenly into left and right margins, e.g. 1466 wide
-            // minus 1066 gives 200 per side. If the chart is wider than the control, this goes
-            // negative.
-            double l = (this.ActualWidth - w) / 2;
+            // minus 1066 gives 200 per side. If the chart is wider than the control, this is held
+            // at 0.
+            double l = Math.Max(0, (this.ActualWidth - w) / 2);
             leftColumn.Width = new GridLength(l, GridUnitType.Pixel);
             rightColumn.Width = new GridLength(l, GridUnitType.Pixel);
         }
