@@ -185,7 +185,7 @@ namespace MilaRix
                 }
 
                 float[] panelSize = new float[4];
-                m_SplitContainerLayout.Controls.GetChildIndex(control);
+                m_SplitContainerLayout.Controls.GetChildIndex(control, false);
 
 
                 // Position and size are stored as fractions of the container. Example: Left 200 in
