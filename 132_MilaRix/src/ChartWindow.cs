@@ -46,14 +46,22 @@ namespace MilaRix
 
         public void SetContent(System.Windows.Forms.Control control)
         {
-            // A control that is not a CommonControl leaves m_ChartControl null, and SetWindowSize
-            // then throws.
+            // A control that is not a CommonControl leaves m_ChartControl null, and the window
+            // then takes the control's size once, without tracking later changes.
             m_ChartControl = control as ViewControl.CommonControl;
             // The initial 500x400 size also sets the window to 500x400 through SetWindowSize.
             control.Width = 500;
             control.Height = 400;
             m_Panel.Controls.Add(control);
-            SetWindowSize();
+            if (m_ChartControl != null)
+            {
+                SetWindowSize();
+            }
+            else
+            {
+                this.Width = control.Width;
+                this.Height = control.Height;
+            }
         }
 
         private void control_SizeChanged(object sender, EventArgs e)
@@ -63,9 +71,12 @@ namespace MilaRix
 
         private void Dispose()
         {
-            // Closing the window before SetContent has run throws here, because m_ChartControl is
-            // still null.
-            m_ChartControl.SizeChanged -= control_SizeChanged;
+            // m_ChartControl is null before SetContent has run or when the content is not a
+            // CommonControl.
+            if (m_ChartControl != null)
+            {
+                m_ChartControl.SizeChanged -= control_SizeChanged;
+            }
             m_Panel.Controls.Clear();
             m_Host.Child = null;
             m_Host.Dispose();
