@@ -370,6 +370,13 @@ namespace MilaRix
         /// </summary>
         private void ChangeMenuButton(string nodeId)
         {
+            foreach (MenuButton_DragDrop button in m_DefaultButtons)
+            {
+                if (button.MenuButtonId == nodeId)
+                {
+                    return;
+                }
+            }
             left_panel.Children.RemoveAt(0);
 
             AmendNodeAttributes(m_DefaultButtons[0].MenuButtonId, true);
