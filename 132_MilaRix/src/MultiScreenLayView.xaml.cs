@@ -97,7 +97,7 @@ namespace MilaRix
             // the primary screen's node and the current-layout node from the caller's own
             // document.
             List<LayOutItem> layOutList = LayOutMgr.ReadLayOut();
-            if (layOutList.Count <= LastLayOutIndex)
+            if (LastLayOutIndex < 0 || layOutList.Count <= LastLayOutIndex)
             {
                 return;
             }
