@@ -135,10 +135,10 @@ namespace Algorithm
                 }
             }
             else if (statList.Count > 0
-                && statList[0].statValue <= OrderAlgParam.CanUpLimit
+                && (statList[0].statValue <= OrderAlgParam.CanUpLimit
                 && statList[0].statValue >= OrderAlgParam.CanDownLimit
                 || OrderAlgParam.CanUpLimit == -1
-                && OrderAlgParam.CanDownLimit == -1)
+                && OrderAlgParam.CanDownLimit == -1))
             {
                 xValue = (float)statList[0].time;
                 yValue = statList[0].statValue;
@@ -248,19 +248,20 @@ namespace Algorithm
             float[] xTemp = new float[3];
             float suddenStep = OrderAlgParam.CanSpeedSpan;
             int totalIndex = 0;
+            float factor = AlgoUtil.IsSpeed(signal) ? 1f : 60f;
             // Keeps the first three samples that moved by at least the speed span, in the sweep
             // direction and inside the limits.
             for (int i = 0; i < yData.Length; ++i)
             {
-                float delta = yData[i] - resultParam.EffectiveSpeedValue;
+                float delta = yData[i] * factor - resultParam.EffectiveSpeedValue;
                 if (Math.Abs(delta) >= suddenStep)
                 {
                     if ((OrderAlgParam.CanSpeedStatus != SpeedStatus.Down
                         || delta <=0)
                         && (OrderAlgParam.CanSpeedStatus != SpeedStatus.Up
                         || delta >= 0)
-                        && yData[i] <= OrderAlgParam.CanUpLimit
-                        && yData[i] >= OrderAlgParam.CanDownLimit)
+                        && yData[i] * factor <= OrderAlgParam.CanUpLimit
+                        && yData[i] * factor >= OrderAlgParam.CanDownLimit)
                     {
                         yTemp[totalIndex] = yData[i];
                         xTemp[totalIndex] = xData[i];
