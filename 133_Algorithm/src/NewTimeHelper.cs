@@ -113,6 +113,7 @@ namespace Algorithm
                     // whole read fails.
                     if (nRecvDataCount < m_CurrentDataCount)
                     {
+                        MiddleParam.DealStep = OrderDealStep.DealTimeSignal;
                         return false;
                     }
                     algs.Add(alg);
