@@ -587,6 +587,11 @@ namespace Algorithm
             // the four kinds.
             DelAlgorithm();
 
+            this.resampSignal = null;
+            this.fftSignal = null;
+            this.bodeSignal = null;
+            this.cycleFFTSignal = null;
+
             AddSourceSignal(sourcesignal);
 
             CreateOrderResampleSignal(sourcesignal);
@@ -951,6 +956,11 @@ namespace Algorithm
                 if (m_BodeData.Length != BufferSize * 2 + 4)
                 {
                     m_BodeData = new float[BufferSize * 2 + 4];
+                }
+
+                if (TmpDealFFTDataBuffer.Length != OrderParam.AnalysisBlockSize)
+                {
+                    TmpDealFFTDataBuffer = new float[OrderParam.AnalysisBlockSize];
                 }
             }
         }
@@ -1575,19 +1585,19 @@ namespace Algorithm
                 // when their size still fits; otherwise fresh X data is built and the block is
                 // stored without reuse.
                 if (
-                    ResampSignal.GetAndRemoveWillInvalidBlockData(resampData.Length, out oldResampled, out aDestResampled)
-                    && aDestResampled.Length == resampData.Length)
+                    ResampSignal.GetAndRemoveWillInvalidBlockData(blockSize, out oldResampled, out aDestResampled)
+                    && aDestResampled.Length == blockSize)
                 {
-                    ResampSignal.GetXData(resultParam.EffectiveSpeedValue, 0, resampData.Length, ref aDestResampled);
-                    Buffer.BlockCopy(resampData, 0, oldResampled, 0, resampData.Length * sizeof(float));
-                    this.ResampSignal.SaveBlockDataToBuffer(nBlockIndex, resampData.Length, oldResampled, aDestResampled,
+                    ResampSignal.GetXData(resultParam.EffectiveSpeedValue, 0, blockSize, ref aDestResampled);
+                    Buffer.BlockCopy(resampData, 0, oldResampled, 0, blockSize * sizeof(float));
+                    this.ResampSignal.SaveBlockDataToBuffer(nBlockIndex, blockSize, oldResampled, aDestResampled,
                         false, true);
                 }
                 else
                 {
                     aDestResampled = null;
-                    ResampSignal.GetXData(resultParam.EffectiveSpeedValue, 0, resampData.Length, ref aDestResampled);
-                    this.ResampSignal.SaveBlockDataToBuffer(nBlockIndex, resampData.Length, resampData, aDestResampled,
+                    ResampSignal.GetXData(resultParam.EffectiveSpeedValue, 0, blockSize, ref aDestResampled);
+                    this.ResampSignal.SaveBlockDataToBuffer(nBlockIndex, blockSize, resampData, aDestResampled,
                         false, false);
                 }
 
