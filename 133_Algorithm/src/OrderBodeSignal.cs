@@ -630,10 +630,9 @@ namespace Algorithm
                             this.SpectrumType = ExtFun.ToInt(cur.InnerText);
                             break;
                         case "WindowParam":
-                            // The window settings are loaded from the node passed to Load, not
-                            // from cur, while Save writes them under the WindowParam child of the
-                            // order element.
-                            this.m_WindowParam.Load(node);
+                            // The window settings are loaded from cur, the WindowParam child of the
+                            // order element that Save writes them under.
+                            this.m_WindowParam.Load(cur);
                             break;
                     }
                 }
