@@ -1117,7 +1117,7 @@ namespace Algorithm
                         m_RenneliaHelper = new RenneliaHelperEx();
                     }
                 }
-                if (isNewOrder)
+                else if (isNewOrder)
                 {
                     if (!(m_RenneliaHelper is NewRenneliaHelper))
                     {
