@@ -387,7 +387,7 @@ namespace Algorithm
             // the overall block data instead of a single order.
             if (total == orderIndex)
             {
-               retData = GetOverallData(blockIndex, 0, total);
+               retData = GetOverallData(blockIndex, 0, total * 2);
             }
             else
             {
