@@ -127,9 +127,8 @@ namespace Algorithm
         /// <returns></returns>
         public override int GetBlockDataIndex(int nInstantIndex, double dbPos)
         {
-            // PositionList must be non-null here; the null check in the loop comes after Count is
-            // already read.
-            if (PositionList.Count <= 1)
+            // A missing or single-entry position list maps everything to block 0.
+            if (PositionList == null || PositionList.Count <= 1)
             {
                 return 0;
             }
