@@ -357,11 +357,11 @@ namespace Algorithm
                 {
                     double delta = data.time - MiddleParam.EffectiveTime;
                     // Keeps samples at least TimeSpan after the last analysed time and inside the
-                    // speed limits; an upper limit of -1 removes every sample.
+                    // speed limits; an upper limit of -1 means no upper limit.
                     if (data.time <= MiddleParam.WillSpeedTime
                         || delta - OrderAlgParam.TimeSpan < 0
                         || data.statValue < OrderAlgParam.CanDownLimit
-                        || data.statValue > OrderAlgParam.CanUpLimit)
+                        || (OrderAlgParam.CanUpLimit != -1 && data.statValue > OrderAlgParam.CanUpLimit))
                     {
                         return true;
                     }
@@ -421,6 +421,7 @@ namespace Algorithm
             }
             else
             {
+                xValue = yValue = -1f;
                 return false;
             }
         }
