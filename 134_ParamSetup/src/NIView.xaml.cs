@@ -745,11 +745,17 @@ namespace ParamSetup
 
         private void btnRefresh_Click(object sender, RoutedEventArgs e)
         {
+            int nPort;
+            if (!int.TryParse(txtTargetPort.Text, out nPort))
+            {
+                DHMsgBox.Show(52565, DHMsgBoxIcon.Error, null, false,9);
+                return;
+            }
             m_MainController.ShowTip(MultiLanguage.GetText(52535), false);
             m_MainController.StopSample(false);
-            // Sampling is stopped before the connection settings change. int.Parse throws on a
-            // port that is not a number.
-            bool bRet = m_NIControl.SetStatus(cbUseNI.IsChecked == true,txtTargetHostIP.Text, int.Parse(txtTargetPort.Text));
+            // Sampling is stopped before the connection settings change. A port that is not a
+            // number is reported before sampling is stopped.
+            bool bRet = m_NIControl.SetStatus(cbUseNI.IsChecked == true,txtTargetHostIP.Text, nPort);
             if (bRet)
             {
                 InitUI(true);
