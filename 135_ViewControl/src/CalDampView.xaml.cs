@@ -322,6 +322,8 @@ namespace ViewControl
         public void Dispose()
         {
             // The chart is closed before its host is disposed.
+            this.timer.Stop();
+            this.timer.Tick -= OnTimer;
             this.wfInputControl.CloseChat();
             this.host1.Dispose();
         }
