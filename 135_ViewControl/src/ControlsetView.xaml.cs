@@ -416,6 +416,7 @@ namespace ViewControl
             item.Key = string.Format("{0}{1}", nmm.InputSpectrumSignals[0].TestNumber, nmm.InputSpectrumSignals[0].Direction.Value);
             item.Rate = 0;
             item.Value = new Algorithm.dcomplex[file.Noo];
+            file.Vec.Add(item);
         }
 
         /// <summary>
