@@ -80,11 +80,11 @@ namespace ViewControl
 
         public bool PrepareSampleChart(Sample_Info sampleinfo)
         {
-            // featureViews always has five entries once built, so these three-length checks never
-            // pass and the method returns false.
-            if (null != featureViews && 3 == featureViews.Length)
+            // featureViews always has five entries once built, so these checks pass once the
+            // pages exist.
+            if (null != featureViews && 5 == featureViews.Length)
             {
-                var vw = featureViews[(byte)Step.SweepFreq] as ControlSetView;
+                var vw = featureViews[(byte)Step.ControlSet] as ControlSetView;
                 return vw.PrepareSampleChart(sampleinfo);
             }
             return false;
@@ -92,9 +92,9 @@ namespace ViewControl
 
         public bool PrepareSampleControl(Sample_Info sampleinfo)
         {
-            if (null != featureViews && 3 == featureViews.Length)
+            if (null != featureViews && 5 == featureViews.Length)
             {
-                ControlSetView vw = featureViews[(byte)Step.SweepFreq] as ControlSetView;
+                ControlSetView vw = featureViews[(byte)Step.ControlSet] as ControlSetView;
                 return vw.PrepareSampleControl(sampleinfo);
             }
             return false;
@@ -102,18 +102,18 @@ namespace ViewControl
 
         public void Freeze(bool bFreeze)
         {
-            if (null != featureViews && 3 == featureViews.Length)
+            if (null != featureViews && 5 == featureViews.Length)
             {
-                var vw = featureViews[(byte)Step.SweepFreq] as ControlSetView;
+                var vw = featureViews[(byte)Step.ControlSet] as ControlSetView;
                 vw.Freeze(bFreeze);
 		    }
         }
 
         public bool EndSample()
         {
-            if (null != featureViews && 3 == featureViews.Length)
+            if (null != featureViews && 5 == featureViews.Length)
             {
-                var vw = featureViews[(byte)Step.SweepFreq] as ControlSetView;
+                var vw = featureViews[(byte)Step.ControlSet] as ControlSetView;
                 return vw.EndSample();
             }
             return false;
