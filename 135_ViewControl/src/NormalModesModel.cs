@@ -228,9 +228,8 @@ namespace ViewControl
                 outputs.Insert(0, trigSignal);
 
                 // This is one record of `seconds` seconds. For example, at 1000 Hz it is 1000 * 10
-                // = 10000 points. sampleFreq is the value last read by CheckIsDataStarted, InitMIF
-                // or InitDamp.
-                trigCount = (int)sampleFreq * seconds;
+                // = 10000 points. The rate is read from the trigger channel.
+                trigCount = (int)trigSignal.GetSampleFreq() * seconds;
                 InitTrigProcessor(trigSignal, outputs, trigCount);
             }
 
@@ -1247,7 +1246,9 @@ namespace ViewControl
         {
             try
             {
-                var result = caculatedData[finalIndex];
+                var sortedData = caculatedData.ToArray();
+                Array.Sort(sortedData, CompareByFreq);
+                var result = sortedData[finalIndex];
                 ModelParamFileInfo param = new ModelParamFileInfo();
                 // The file always holds exactly one mode.
                 param.Params.Add(new ModelParam() { Model = 1, Frequency = this.modalF, DampingRatio = this.modalD });
@@ -1691,7 +1692,7 @@ namespace ViewControl
             damp = isSuccess ? freqOut : double.NaN;
             OnPropertyChanged("DampDisplay");
             OnPropertyChanged("CanSaveDamp");
-            return false;
+            return isSuccess;
         }
 
         private bool CaculateDampByPEAKFD(double freqdn, double frequp, double df, double[] pSpec, double[] re, double[] im, int nFitNum, int fftSize, int freqCount, out double freqOut)
