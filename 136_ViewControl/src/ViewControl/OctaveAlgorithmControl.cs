@@ -598,6 +598,7 @@ namespace ViewControl
                 case AVERAGE:
                     // If the stored text does not parse, TryParse sets averaging to false.
                     bool.TryParse(value, out m_bAverage);
+                    m_OctaveGroup.SetAverage(m_bAverage);
                     return;
             }
             base.SetValue(node, key, value, findsignal, query);
