@@ -200,11 +200,11 @@ namespace ViewControl
             octaveParam.m_DataBuffer.SetBlockBufferSize(nMax, 0);
             octaveParam.m_DataBuffer.Reset();
 
+            // May adjust the octave indices, start position and band count in m_AlgParam, so the
+            // indices are read after it and the adjusted values are what the octave object gets.
+            CalStartPosAndFreqNum(false);
             int nLowIndex = m_AlgParam.m_OctaveLowIndex;
             int nHighIndex = m_AlgParam.m_OctaveHighIndex;
-            // May adjust the octave indices, start position and band count in m_AlgParam, so the
-            // indices are read first and the adjusted values are what the octave object gets.
-            CalStartPosAndFreqNum(false);
 
             octaveParam.m_Octave.SetWinType(m_AlgParam.m_WindowParam.m_nWinType);
             octaveParam.m_Octave.SetOctaveParam(m_AlgParam.m_OctaveType, m_AlgParam.m_WeightType, nHighIndex, nLowIndex);
@@ -1455,19 +1455,20 @@ namespace ViewControl
             {
                 if (m_Event.WaitOne(10000))
                 {
+                    // The reset runs before the signals are processed, so a wakeup set meanwhile
+                    // is kept; an exception sets the event again and the loop retries at once.
+                    m_Event.Reset();
                     try
                     {
                         foreach (OctaveChatParam octchatParam in m_lstChatSignal)
                         {
                             CalRealDataEx(octchatParam);
                         }
-                        // The reset runs only after all signals are processed; an exception skips
-                        // it, so the event stays set and the loop retries at once.
-                        m_Event.Reset();
                     }
                     catch (Exception ex)
                     {
                         ObdeVio.Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
+                        m_Event.Set();
                     }
                     continue;
                 }
