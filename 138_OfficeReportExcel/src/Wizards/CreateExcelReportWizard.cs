@@ -239,10 +239,14 @@ namespace OfficeReport.Excel.Wizards
 
         public virtual void Begin(string path)
         {
-            // The package opened here is not disposed in this method, so closing it is left to the
-            // inner writer or the caller.
+            // When an inner writer is set, the package opened here is not disposed in this method,
+            // so closing it is left to the inner writer or the caller.
             var package = Package.Open(path);
             Begin(package);            
+            if (excelWriter == null)
+            {
+                package.Close();
+            }
         }
 
         public virtual void Begin(Package package)
