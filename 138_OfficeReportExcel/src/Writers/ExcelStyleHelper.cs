@@ -27,11 +27,11 @@ namespace OfficeReport.Excel.Writers
         }
 
         /// <summary>
-        /// ExcelStyleTable is not cleared, so cell records keep ids that may no longer exist in the
-        /// cleared tables.
+        /// Clears all tables, including the cell records, so no record keeps ids from before.
         /// </summary>
         public void CleanTables()
         {
+            ExcelStyleTable.Clear();
             ExcelFillTable.Clear();
             ExcelFontTable.Clear();
             ExcelCellXfsTable.Clear();
