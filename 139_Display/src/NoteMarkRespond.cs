@@ -452,6 +452,8 @@ namespace Display
             m_RichTextbox.Visible = true;
             // Key handlers are attached on each edit and detached when the closing key combination
             // is pressed.
+            m_RichTextbox.KeyUp -= new KeyEventHandler(m_RichTextbox_KeyUp);
+            m_RichTextbox.KeyDown -= new KeyEventHandler(m_RichTextbox_KeyDown);
             m_RichTextbox.KeyUp += new KeyEventHandler(m_RichTextbox_KeyUp);
             m_RichTextbox.KeyDown += new KeyEventHandler(m_RichTextbox_KeyDown);
 
