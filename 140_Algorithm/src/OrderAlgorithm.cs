@@ -646,7 +646,7 @@ namespace Algorithm
         {
             get
             {
-                if (resampSignal == null)
+                if (resampSignal == null || !DesSignals.Contains(resampSignal))
                 {
                     // The output signals are looked up on first use and cached. A null stays
                     // uncached, so the lookup is tried again on later calls.
@@ -660,7 +660,7 @@ namespace Algorithm
         {
             get
             {
-                if (fftSignal == null)
+                if (fftSignal == null || !DesSignals.Contains(fftSignal))
                 {
                     fftSignal = DesSignals.Find(signal => signal.GetSignalType() == (int)SignalType.OrderSpectrumSignal) as OrderSpectrumSignal;
                 }
@@ -672,7 +672,7 @@ namespace Algorithm
         {
             get
             {
-                if (bodeSignal == null)
+                if (bodeSignal == null || !DesSignals.Contains(bodeSignal))
                 {
                     bodeSignal = DesSignals.Find(signal => signal.GetSignalType() == (int)SignalType.OrderBodeSignal) as OrderBodeSignal;
                 }
