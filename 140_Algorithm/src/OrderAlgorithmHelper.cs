@@ -388,7 +388,7 @@ namespace Algorithm
 
             float[] data = null;
             float[] timeArray = null;
-            signal.ReadSerialDataFromBuffer(0, newStartPos, (int)(newEndPos - newStartPos), ref data, ref timeArray, true);
+            signal.ReadSerialDataFromBuffer(bufferIndex, newStartPos, (int)(newEndPos - newStartPos), ref data, ref timeArray, true);
 
             int keyIndex = -1;
             for (int i = 0; i < data.Length; i++)
