@@ -353,7 +353,7 @@ namespace Algorithm
             int nOverallIndex = nOrderCycleCount * endOrderSpeed;
             if (orderIndex == nOverallIndex)
             {//总值
-                res = GetOverallData(blockIndex, 0, nOverallIndex);
+                res = GetOverallData(blockIndex, 0, nOverallIndex * 2);
             }
             else
             {
