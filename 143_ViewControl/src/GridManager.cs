@@ -145,10 +145,10 @@ namespace ViewControl
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetAutoRows(int cellCount)
         {
-            int maxRow = GetMaxRow();
+            int maxRow = System.Math.Max(1, GetMaxRow());
             // Column count is the ceiling of cellCount / maxRow, so all cells fit in the available
-            // rows. When the panel is shorter than two cells, maxRow is 0 and the division throws.
-            colCount = cellCount % maxRow == 0 ? cellCount / maxRow : cellCount / maxRow + 1;
+            // rows. When the panel is shorter than two cells, one row is assumed.
+            colCount = System.Math.Max(1, cellCount % maxRow == 0 ? cellCount / maxRow : cellCount / maxRow + 1);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
