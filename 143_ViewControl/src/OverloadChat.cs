@@ -380,9 +380,8 @@ namespace ViewControl
                 switch (xmlNodename)
                 {
                     case "Column":
-                        // Loaded values set only the fields. The grid is not updated here, so the
-                        // loaded layout takes effect only when the grid is next set up from these
-                        // fields.
+                        // Loaded values set the fields first. The grid is updated from these
+                        // fields after all nodes are read.
                         m_iColumn = ObdeVio.ExtFun.ToInt(node.InnerText);
                         break;
                     case "Row":
@@ -394,6 +393,18 @@ namespace ViewControl
                     default:
                         break;
                 }
+            }
+
+            if (gridManager != null)
+            {
+                gridManager.colCount = m_iColumn;
+
+                if (m_bIsAuto && lsSignal != null)
+                {
+                    gridManager.SetAutoRows(lsSignal.Count);
+                }
+
+                m_bRefresChat = true;
             }
         }
 
