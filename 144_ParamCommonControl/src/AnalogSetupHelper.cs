@@ -796,7 +796,7 @@ namespace ParamCommonControl
                 }
                 // Index 0 is taken as the smallest kept rate and the last index as the largest.
                 // This relies on the rate list being in ascending order.
-                float minVal = lstSampleFreqEffect[0];
+                float minVal = lstSampleFreqEffect.Count > 0 ? lstSampleFreqEffect[0] : currentSampleFreq;
                 if (currentSampleFreq < minVal)
                 {
                     currentSampleFreq = minVal;
@@ -813,7 +813,7 @@ namespace ParamCommonControl
                         lstSampleFreqEffect.Add(val);
                     }
                 }
-                float maxVal = lstSampleFreqEffect[lstSampleFreqEffect.Count - 1];
+                float maxVal = lstSampleFreqEffect.Count > 0 ? lstSampleFreqEffect[lstSampleFreqEffect.Count - 1] : currentSampleFreq;
                 if (currentSampleFreq > maxVal)
                 {
                     currentSampleFreq = maxVal;
