@@ -36,7 +36,7 @@ namespace ParamCommonControl
 
         private void BreadthLostFocus(object sender, RoutedEventArgs e)
         {
-            if (!isEdit)
+            if (isEdit)
             {
                 CtlHelper.HideTextBox(sender);
             }
