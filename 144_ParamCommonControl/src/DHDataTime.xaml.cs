@@ -89,9 +89,12 @@ namespace ParamCommonControl
         {
             String dateTime = String.Format("{0} {1}:{2}:{3}",
                 dtValue.Date.ToString("yyyy-MM-dd"), dtValue.Hour, dtValue.Minute, dtValue.Second);
-            // Throws when a field is not a number or out of range, for example a Hour of "25".
-            DateTime t = DateTime.Parse(dateTime);
-            t = t.AddMilliseconds(Int32.Parse(dtValue.Millisecond));
+            // A field that is not a number or out of range, for example a Hour of "25", is ignored.
+            DateTime t;
+            Int32 ms;
+            if (!DateTime.TryParse(dateTime, out t) || !Int32.TryParse(dtValue.Millisecond, out ms))
+                return;
+            t = t.AddMilliseconds(ms);
             TimeSpan spand = this.CurrenValue - t;
 
             // A change under 1 ms counts as equal, so setting the same time again does not raise
