@@ -91,7 +91,7 @@ namespace ParamCommonControl.DemoVirtual
                 if(_waveType != value)
                 {
                     _waveType = value;
-                    OnPropertyChanged("WareType");
+                    OnPropertyChanged("WaveType");
                 }
             }
         }
