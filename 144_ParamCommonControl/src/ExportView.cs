@@ -1437,7 +1437,7 @@ namespace ParamCommonControl
                         for (int index = 1; index < lstSignal.Count; index++)
                         {
                             int signalType = lstSignal[index].GetSignalType();
-                            if (signalType != firstType || signalType != 27)
+                            if (signalType != firstType && signalType != 27)
                             {
                                 b = false;
                                 break;
@@ -1450,7 +1450,7 @@ namespace ParamCommonControl
                         for (int index = 1; index < lstSignal.Count; index++)
                         {
                             int signalType = lstSignal[index].GetSignalType();
-                            if (signalType != firstType || signalType != 26)
+                            if (signalType != firstType && signalType != 26)
                             {
                                 b = false;
                                 break;
