@@ -264,9 +264,8 @@ namespace ParamCommonControl
                 // position in the written output value.
                 mlstSignals.Sort(SortIOSignal);
 
-                // rootGrid gets one row per channel that has signals, but the panel goes in row j,
-                // the index over all channels. A skipped channel leaves its rows unfilled, and
-                // later channels can land past the last defined row.
+                // rootGrid gets one row per channel that has signals, and the panel goes in the
+                // row just added.
                 rootGrid.RowDefinitions.Add(new RowDefinition() { Height = gridLength });
                 //mac789按钮和信号状态布局
                 StackPanel LayoutStackPanel = new StackPanel()
@@ -276,7 +275,7 @@ namespace ParamCommonControl
                     Margin = new Thickness(0, 0, 5, 15)
                 };
                 rootGrid.Children.Add(LayoutStackPanel);
-                LayoutStackPanel.SetValue(Grid.RowProperty, (int)j);
+                LayoutStackPanel.SetValue(Grid.RowProperty, (int)(rootGrid.RowDefinitions.Count - 1));
 
                 // mac789按钮
                 Button macBtn = new Button();
@@ -557,10 +556,9 @@ namespace ParamCommonControl
             {
                 code = code + value[i];
             }
-            // Bits are taken as base 2, so "0101" becomes 5. Convert.ToByte throws
-            // OverflowException past eight digits, so a channel with more than eight output
-            // signals fails here; an empty string (no outputs) throws FormatException.
-            int temp = Convert.ToByte(code, 2);
+            // Bits are taken as base 2, so "0101" becomes 5. Convert.ToInt32 accepts up to
+            // 32 digits; an empty string (no outputs) throws FormatException.
+            int temp = Convert.ToInt32(code, 2);
 
             this.m_IHardWareCtrl.WriteIOChnOutputValue(wPFIO.HardChannel, temp);
         }
