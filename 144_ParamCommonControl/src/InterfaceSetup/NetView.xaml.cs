@@ -488,7 +488,7 @@ namespace ParamCommonControl.InterfaceSetup
                 btnFresh.IsEnabled = true;
                 btnAllConnect.IsEnabled = true;
                 btnAllDisconnect.IsEnabled = true;
-                btnAutoSetNO.IsEnabled = true;
+                btnAutoSetNO.IsEnabled = isCanEditMacNo;
                 btnAllRemove.IsEnabled = true;
             }
 
