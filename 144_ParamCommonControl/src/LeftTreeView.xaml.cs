@@ -592,9 +592,11 @@ namespace ParamCommonControl
                     record = new DirectoryRecord { Icon = string.Format(@"/LORDELIX.Theming;Component/Source/Images/{0}.png", FILE_ICON), Info = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory) };
                     break;
                 case 4:
-                    // GetDefaultDir must return a non-empty path here, because a DirectoryInfo
-                    // cannot be built from an empty string. SetParam must have been called first.
-                    record = new DirectoryRecord { Icon = string.Format(@"/LORDELIX.Theming;Component/Source/Images/{0}.png", FILE_ICON), Info = new DirectoryInfo(GetDefaultDir()) };
+                    // An empty default path adds no root, as a missing documents folder does, because a
+                    // DirectoryInfo cannot be built from an empty string. SetParam must have been called first.
+                    string defaultDir = GetDefaultDir();
+                    if (!string.IsNullOrEmpty(defaultDir))
+                        record = new DirectoryRecord { Icon = string.Format(@"/LORDELIX.Theming;Component/Source/Images/{0}.png", FILE_ICON), Info = new DirectoryInfo(defaultDir) };
                     break;
             }
             if (record != null)
@@ -721,7 +723,7 @@ namespace ParamCommonControl
         private void SetTreeViewSelectItemAsPathTextBoxText()
         {
             DirectoryRecord target = directoryTreeView.SelectedItem as DirectoryRecord;
-            if (target != null)
+            if (target != null && target.Info != null)
             {
                 string path = target.Info.FullName;
                 ResetPath(path);
