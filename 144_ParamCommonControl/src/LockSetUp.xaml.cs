@@ -105,10 +105,10 @@ namespace ParamCommonControl
         public void setLock(bool isLock)
         {
             isUsingLock = isLock;
-            // This reads the current box states even if the user changed them without submitting,
-            // so unsubmitted edits take effect here.
-            isChannelChecked = channelRadio.IsChecked.Value;
-            isRuleChecked = ruleRadio.IsChecked.Value;
+            // This applies the last submitted states and resets the boxes to them, so unsubmitted
+            // edits do not take effect here.
+            channelRadio.IsChecked = isChannelChecked;
+            ruleRadio.IsChecked = isRuleChecked;
             if (isUsingLock)
             {
                 //通道窗
@@ -135,7 +135,7 @@ namespace ParamCommonControl
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             // Cancel leaves the static states alone, but the boxes keep any unsaved edits until
-            // the next submit or setLock reads them.
+            // the next submit reads them or setLock resets them.
             this.Hide();
         }
     }
