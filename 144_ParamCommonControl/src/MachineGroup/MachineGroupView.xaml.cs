@@ -466,15 +466,16 @@ namespace ParamCommonControl.MachineGroup
         public string GetErrorMessage()
         {
             string msg = "";
-            // Only the first group is compared with each of the others; an overlap between two
-            // later groups is not reported. Only the first overlap found is reported, and an empty
-            // string means none was found.
+            // Every pair of groups is compared. Only the first overlap found is reported, and an
+            // empty string means none was found.
             if (m_CurrentGroup.Count >= 2)
             {
-                List<int> machineIds = m_CurrentGroup[0].GetSelectMachineId();
-                string groupName1 = m_CurrentGroup[0].GroupName;
+                for (int k = 0; k < m_CurrentGroup.Count - 1 && string.IsNullOrEmpty(msg); k++)
+                {
+                List<int> machineIds = m_CurrentGroup[k].GetSelectMachineId();
+                string groupName1 = m_CurrentGroup[k].GroupName;
 
-                for (int i = 1; i < m_CurrentGroup.Count; i++)
+                for (int i = k + 1; i < m_CurrentGroup.Count; i++)
                 {
                     WpfGroup curGroup = m_CurrentGroup[i];
                     List<int> cIds = curGroup.GetSelectMachineId();
@@ -497,6 +498,7 @@ namespace ParamCommonControl.MachineGroup
                     {
                         break;
                     }
+                }
                 }
             }
             return msg;
