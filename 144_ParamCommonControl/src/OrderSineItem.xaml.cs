@@ -122,7 +122,12 @@ namespace ParamCommonControl
                 return;
             }
 
-            // Frequency throws on negative input, and nothing here catches it.
+            // Frequency throws on negative input, so a negative entry is not assigned and the
+            // box stays open.
+            if (fltVal < 0)
+            {
+                return;
+            }
             channel.Frequency = fltVal;//单频值
             isEdit = false;
 
