@@ -201,11 +201,11 @@ namespace ParamCommonControl
                 var ic = gb.Content as ItemsControl;
                 var vlist = ic.ItemsSource as List<PartModule>;
 
-                // A section is rewritten only if some module's IsChecked differs from the
-                // snapshot.
+                // A section is rewritten only if some module's IsChecked or IsAccredit differs
+                // from the snapshot.
                 bool b = (from t in bkPMs
                           join r in vlist on t.Key equals r.Key
-                          where t.IsChecked != r.IsChecked
+                          where t.IsChecked != r.IsChecked || t.IsAccredit != r.IsAccredit
                           select r.IsChecked).Count() > 0;
 
                 if (!b) continue;
@@ -410,7 +410,7 @@ namespace ParamCommonControl
         }
 
         /// <summary>
-        /// This is a shallow copy. The snapshot only needs Key and IsChecked.
+        /// This is a shallow copy. The snapshot only needs Key, IsChecked and IsAccredit.
         /// </summary>
         public PartModule Clone()
         {
