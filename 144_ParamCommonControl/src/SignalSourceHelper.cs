@@ -125,6 +125,7 @@ namespace ParamCommonControl
         public SignalSourceParam CreateSignalSourceParam(Signal siganl, HardChannel hard,ChannelGroup channelGroup)
         {
             Channel_Key key = new Channel_Key(hard);
+            Channel.WaveChanParam waveParam = hard.m_MeasureInfo as Channel.WaveChanParam;
 
             bool bCanModifyParam = m_MainController.IsCSCanModifyParam();
             // The ID is 1-based and the channel part is padded to two digits. For example, machine
@@ -138,9 +139,12 @@ namespace ParamCommonControl
                 ID =string.Format(((hard.m_nMacChnID + 1) > 9 ? "{0}-{1}" : "{0}-0{1}"), hard.m_nMachineID + 1 , hard.m_nMacChnID + 1),
                 m_ChannelGroup = channelGroup,
                 Setup = MultiLanguage.GetText(410),
-                m_nAnalogSignalChnVersion = (hard.m_MeasureInfo as Channel.WaveChanParam).m_nAnalogSignalChnVersion,
                 IsCanModifyParam = bCanModifyParam
             };
+            if (waveParam != null)
+            {
+                ch.m_nAnalogSignalChnVersion = waveParam.m_nAnalogSignalChnVersion;
+            }
 
             // IsInit stays true only for the first fill of this object.
             ch.IsInit = true;
