@@ -1225,6 +1225,7 @@ namespace ParamCommonControl
             {
                 return id;
             }
+            str = updateStr;
             id = tb.DataContext as SignalSourceParam;
             return id;
         }
