@@ -283,6 +283,10 @@ namespace ParamCommonControl
                     }
 
                     Signal signal = m_AnalysisTime.GetSignalBaseHardChannel(hardChn);
+                    if (signal == null)
+                    {
+                        continue;
+                    }
 
                     RadioButtonTag rdbTag = new RadioButtonTag()
                     {
