@@ -548,7 +548,7 @@ namespace ParamCommonControl {
                 ch.ChannelTypeList = GetWaveTypeList ( demoParam.m_nChannelType );
                 // The combo text comes from the raw code. An unknown code shows lstWaveType[0],
                 // which reads back as code 3 on OK.
-                ch.ChannelType = GetWaveType ( waveChnParam.m_nWaveFormType );
+                ch.ChannelType = waveChnParam != null ? GetWaveType ( waveChnParam.m_nWaveFormType ) : lstWaveType[0];
                 ch.SweptWayList = lstSweptWay;
                 ShowChannels.Add ( ch );
             }
