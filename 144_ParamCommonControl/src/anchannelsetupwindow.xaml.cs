@@ -407,9 +407,10 @@ namespace ParamCommonControl
             hardChnl.GetParamValue(showParamId, ref oldParamVal);
 
             // A value equal to the channel's current one is not queued, so retyping the same text
-            // leaves the pending set unchanged.
+            // drops any value queued earlier for that parameter.
             if (oldParamVal == val)
             {
+                DicParamInfoAndValue.Remove(showParamId);
                 return;
             }
             AddInfo(showParamId, val);
