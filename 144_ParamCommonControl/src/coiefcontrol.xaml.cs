@@ -417,9 +417,10 @@ namespace ParamCommonControl
                 return;
             string strValue = txtCoief.Text;
             float fltCoief = 0.0f;
-            // Unparsable text becomes 0, which then passes the range check for most types.
-            float.TryParse(strValue, out fltCoief);
             WpfCoief wpfCoeif = txtCoief.DataContext as WpfCoief;
+            // Unparsable text keeps the previous value.
+            if (!float.TryParse(strValue, out fltCoief))
+                fltCoief = wpfCoeif.Coief;
             // The binding is one-way, so assigning Coief is what makes the edit stick.
             wpfCoeif.Coief = GetRightValue(wpfCoeif, fltCoief);
             cmWriteStatus.IsOpen = false;
@@ -473,9 +474,10 @@ namespace ParamCommonControl
             {
                 //用逗号分隔。excel格式
                 strClipBoard = strClipBoard.Replace("\r\n", ",");
-                // Drops the last character, which for a spreadsheet copy is the trailing comma
-                // left by the final line break; e.g. "1.1\r\n1.2\r\n" becomes "1.1,1.2".
-                strClipBoard = strClipBoard.Substring(0, strClipBoard.Length - 1);
+                // Drops a trailing comma, which for a spreadsheet copy is left by the final line
+                // break; e.g. "1.1\r\n1.2\r\n" becomes "1.1,1.2".
+                if (strClipBoard.EndsWith(","))
+                    strClipBoard = strClipBoard.Substring(0, strClipBoard.Length - 1);
                 string[] strItems = strClipBoard.Split(new char[] { ',' });
                 if (strItems != null && strItems.Length > 0)
                 {
