@@ -662,7 +662,9 @@ namespace ParamCommonControl
             foreach( DataReback msg in toDelLst )
             {
                 m_ShowRebackInfos.Remove( msg );
+                m_AllRebackInfos.Remove( msg );
             }
+            SetRebackDataSize();
             SetTotalAndFreeSpace();
         }
 
