@@ -85,6 +85,10 @@ namespace ParamCommonControl
             InitMultiMachineFreqPanel();
             InitHardWareCfg();
 		    SetDisplayByCondition();
+            if (IsLoaded)
+            {
+                InitUI();
+            }
         }
 
         private void SetDisplayByCondition()
@@ -199,7 +203,12 @@ namespace ParamCommonControl
         public void InitUI()
         {
             // Loaded can fire each time the control is re-attached, so the whole view is rebuilt
-            // from stored parameters each time.
+            // from stored parameters each time. Until SetSearchInstrument supplies a controller
+            // there is nothing to show; it builds the view itself once the control is loaded.
+            if (m_MainController == null)
+            {
+                return;
+            }
             m_PathSetup.Refresh();
             InitGroup();
             m_MultiFreqAnalogSetupHelper.InitUI();
@@ -1125,6 +1134,11 @@ namespace ParamCommonControl
 
 	    private void InitMultiMachineFreqPanel()
 	    {
+	        if (m_MultiFreqPanel != null)
+	        {
+	            multiMachinePanel.Children.Remove(m_MultiFreqPanel);
+	            m_MultiFreqPanel = null;
+	        }
 	        m_MultiFreqAnalogSetupHelper = new AnalogSetupHelper();
 	        m_MultiFreqAnalogSetupHelper.SetComBoSampleFreqWidth(100);
 	        m_MultiFreqAnalogSetupHelper.SetParam(m_MainController, new AnalogSetupHelper.GetCurrentTeamIdDelegate(GetCurrentTeamIdDelete));
@@ -1134,6 +1148,7 @@ namespace ParamCommonControl
 	            return;
 	        }
             multiMachinePanel.Children.Add(panel);
+            m_MultiFreqPanel = panel;
 	    }
 
         #region 频率
@@ -1166,6 +1181,10 @@ namespace ParamCommonControl
                 cbMultiFreq.Visibility = Visibility.Collapsed; //多频设置是否存在
             }
 
+            if (m_AnalogSetupHelper != null)
+            {
+                freqSp.Children.Remove(m_AnalogSetupHelper.GetPanel(true));
+            }
             m_AnalogSetupHelper = new AnalogSetupHelper();
             m_AnalogSetupHelper.SetComBoSampleFreqWidth(100);
             m_AnalogSetupHelper.SetParam(m_MainController, new AnalogSetupHelper.GetCurrentTeamIdDelegate(GetCurrentTeamIdDelete));
@@ -1449,6 +1468,7 @@ namespace ParamCommonControl
 
             private AnalogSetupHelper m_AnalogSetupHelper;
             private AnalogSetupHelper m_MultiFreqAnalogSetupHelper;
+            private StackPanel m_MultiFreqPanel;
             #endregion
 
             private ObservableCollection<StoreRule.WpfTeam> m_Teams;
