@@ -816,6 +816,10 @@ namespace ParamSetupCommon.Rennelia
             {
                 InitParam();
             }
+            else
+            {
+                initCount++;
+            }
             m_MainController.ScopSample();
         }
 
