@@ -31,8 +31,8 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// The timer is disposed first so no tick runs against the view model after it is released
-        /// and detached.
+        /// The timer is disposed first so no new tick starts; a tick already running keeps its own
+        /// reference to the view model, so detaching it here does not break that tick.
         /// </summary>
         public override void CloseChat()
         {
@@ -132,7 +132,7 @@ namespace ViewControl
             m_nIntantIndex = nIntantIndex;
             m_pos = pos;
             var geometryData = m_viewModel.BuildGeometry(m_nIntantIndex, m_pos);
-            Render(geometryData, Chart3D);
+            Render(geometryData, Chart3D, m_viewModel);
         }
 
         public override bool LoadLayOut(System.Xml.XmlNode node, int containerHeight, int containerWidth)
@@ -148,16 +148,17 @@ namespace ViewControl
         /// </summary>
         void OnViewer3DTimer_Tick(object stateInfo)
         {
-            if (m_viewModel.IsAnalysis)
+            var viewModel = m_viewModel;
+            if (viewModel == null || viewModel.IsAnalysis)
             {
                 //如果是分析模式，就直接退出
                 return;
             }
-            var geometryData = m_viewModel.BuildGeometry(-1);
-            Render(geometryData, Chart3D);
+            var geometryData = viewModel.BuildGeometry(-1);
+            Render(geometryData, Chart3D, viewModel);
         }
 
-        void Render(ISectionData3D[] geometryData, IChartDraw chart3D)
+        void Render(ISectionData3D[] geometryData, IChartDraw chart3D, PathTrack3DViewModel viewModel)
         {
             if (chart3D == null)
             {
@@ -195,7 +196,7 @@ namespace ViewControl
             }
 
             ///中心路径
-            if (m_viewModel.CenterPathVisible)
+            if (viewModel.CenterPathVisible)
             {
                 SectionLine line = new SectionLine();
                 line.PointColor = Colors.Red;
@@ -214,7 +215,7 @@ namespace ViewControl
             }
 
             ///包络路径
-            if (m_viewModel.BadePathVisible)
+            if (viewModel.BadePathVisible)
             {
                 SectionLine line = new SectionLine();
                 line.PointColor = Colors.Green;
