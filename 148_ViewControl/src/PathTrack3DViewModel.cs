@@ -393,8 +393,8 @@ namespace ViewControl
             // become "0.5X" to "4X" with values 1 to 8, and entry 9 becomes "Overall" with value
             // 10.
             int sumNum = max * resolution;
-            // Only negative products are forced to 1.
-            if (sumNum < 0)
+            // Products of zero or less are forced to 1.
+            if (sumNum <= 0)
                 sumNum = 1;
             m_allRangeNames = new string[sumNum];
             m_allRangeValues = new int[sumNum];
@@ -551,7 +551,7 @@ namespace ViewControl
         private ISectionData3D BuildGeometry(int id, Signal xSignal, Signal ySignal, int range, int nIntantIndex, double pos)
         {
             int block_indexX = xSignal.GetBlockDataIndex(nIntantIndex, pos);
-            int block_indexY = xSignal.GetBlockDataIndex(nIntantIndex, pos);
+            int block_indexY = ySignal.GetBlockDataIndex(nIntantIndex, pos);
 
             //获取里面原始数据
             float[] vecDataX = this.GetDataByRange(xSignal, range, block_indexX);
