@@ -552,12 +552,12 @@ namespace ViewControl
                                 break;
                             }
                         }
-                        // A return here stops evaluation of all remaining items and also skips the
-                        // table refresh at the end.
+                        // A missing end mark skips only this item; the remaining items and the
+                        // table refresh at the end still run.
                         if (pEnd == null)
                         {
                             //不存在结束命令
-                            return;
+                            continue;
                         }
                         for (int k = lstTmp.Count - 1; k > -1; k--)
                         {
@@ -572,7 +572,7 @@ namespace ViewControl
                         if (pStart == null)
                         {
                             //不存在开始命令
-                            return;
+                            continue;
                         }
                         // The explicit i and j indices store the result under this category and
                         // sub-item, not under the current selection.
