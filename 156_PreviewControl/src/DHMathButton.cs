@@ -20,6 +20,8 @@ namespace PreviewControl
             DefaultStyleKeyProperty.OverrideMetadata(typeof(DHMathButton),
                 new FrameworkPropertyMetadata(typeof(DHMathButton)));
 
+            InitializeCommands();
+
             // Defaults to Visible, so the right part shows unless a caller hides it.
             RightVisibilityProperty = DependencyProperty.Register("RightVisibility", typeof(Visibility),
                 typeof(DHMathButton), new FrameworkPropertyMetadata(Visibility.Visible, OnRightVisibilityChanged));
