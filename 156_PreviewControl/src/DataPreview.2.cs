@@ -30,11 +30,11 @@ namespace PreviewControl
             {
                 m_playbackinterval = 0.001;   //防止出现极小值使游标几乎不移动的问题
             }
-            // If less than one step remains before the window end, the cursor is placed on the end
-            // instead of starting a replay that would overshoot.
+            // If less than one step remains before the window end, the cursor goes back to the
+            // window start so playback replays the window.
             if (__useendtime - m_userYellowLine < m_playbackinterval)//到终点了
             {
-                m_userYellowLine = __useendtime;
+                m_userYellowLine = __usebegintime;
             }
             // A cursor left before the window start is pulled in so playback always begins inside
             // the visible window.
