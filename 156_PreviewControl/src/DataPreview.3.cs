@@ -229,6 +229,7 @@ namespace PreviewControl
                 DataPanel.Invalidate();
                 return;
             }
+            m_bSignalDataMax = false;
             // Blocks above m_maxdotCount, or any block when the preview state is None, are not
             // loaded; the panel is repainted from the count alone.
             if (num > m_maxdotCount || m_PreViewState == PreViewState.None)
