@@ -158,7 +158,7 @@ namespace PreviewControl
                 {
                     continue;
                 }
-                double dbCtrlEndTime = (m_lstNoDataInfo[i].nTotalDataPos + m_lstNoDataInfo[i].nPerDataCount) / m_signal.GetSampleFreq();
+                double dbCtrlEndTime = (double)(m_lstNoDataInfo[i].nTotalDataPos + m_lstNoDataInfo[i].nPerDataCount) / m_signal.GetSampleFreq();
                 x_left = GetPelsPosFromValue(dbCtrlBeginTime);
                 x_right = GetPelsPosFromValue(dbCtrlEndTime);
                 // Each gap spans the full panel height, between the pixel positions of its start
