@@ -156,6 +156,13 @@ namespace PreviewControl
             // 状态数组必须与数据数组有相同的长度
             if ((y.Length != status.Length) || (x.Length != status.Length)) return;
 
+            // 清除缓存位图，下次绘制时按新数据重建
+            if (m_Bitmap != null)
+            {
+                m_Bitmap.Dispose();
+                m_Bitmap = null;
+            }
+
             // Points are rebuilt on every call. With no valid status, the array stays empty, so no
             // dots are drawn but axes and curve still are.
             points = new PointF[0];
@@ -257,8 +264,8 @@ namespace PreviewControl
             // 缓存位图与控件大小一致时直接绘制缓存
             if (m_Bitmap == null || m_Bitmap.Width != this.ClientRectangle.Width || m_Bitmap.Height != this.ClientRectangle.Height)
             {
-                // The cache is rebuilt only when the client size changes or no bitmap exists. New
-                // data from SetData does not show until the size changes or m_Bitmap is cleared.
+                // The cache is rebuilt only when the client size changes or no bitmap exists.
+                // SetData clears m_Bitmap, so new data is drawn on the next paint.
                 if (m_Bitmap != null)
                 {
                     //释放图形对象
@@ -267,10 +274,8 @@ namespace PreviewControl
                 //重新创建图形对象
                 m_Bitmap = new Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height);
                 Graphics g = Graphics.FromImage(m_Bitmap);
-                // The clip comes from the first paint after a resize. If that paint covered only
-                // part of the control, the rest of the cached bitmap stays blank until the next
-                // rebuild.
-                g.IntersectClip(e.Graphics.Clip);
+                // The cache is drawn over the whole client area, whatever part this paint covers.
+                g.IntersectClip(this.ClientRectangle);
 
                 //绘图 rect区域的宽度和高度
                 m_clientx = this.Width - m_left - 20;
@@ -353,10 +358,13 @@ namespace PreviewControl
                     g.DrawString(m_Standard, font, m_textBrush, 0, 5f);
                     g.DrawString(m_Real, font, m_textBrush, m_left + m_clientx / 2, m_clienty + m_top + 25);
 
-                    // Returning here is still inside the rebuild branch, so the final DrawImage is
-                    // skipped for this paint, but the cached bitmap is kept.
+                    // Returning here is still inside the rebuild branch, so the cached bitmap is
+                    // drawn before leaving.
                     if (points == null)
+                    {
+                        e.Graphics.DrawImage(m_Bitmap, 0, 0);
                         return;
+                    }
 
                     // 打印标注点
                     for (int point_x = 0; point_x < points.Length; point_x++)
