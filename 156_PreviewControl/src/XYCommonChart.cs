@@ -178,7 +178,11 @@ namespace PreviewControl
             {
                 return;
             }
-            signal.EventDataChanged += UpdateDataSource;
+            if (!m_lstSignal.Contains(signal))
+            {
+                signal.EventDataChanged += UpdateDataSource;
+                m_lstSignal.Add(signal);
+            }
             // The first entry only becomes the partner; no line can be drawn until a second entry
             // arrives.
             if (m_lstSignalInfo.Count == 0)
@@ -402,11 +406,16 @@ namespace PreviewControl
                     return true;
                 }
             }
+            // Without a Y signal GetLineCondition returns false and leaves the line unset, so no
+            // line is added.
+            if (lineagent.m_YSignal == null)
+            {
+                return false;
+            }
             lineinfo.origin.m_Position.ScreenStartTime = 0;
             lineinfo.origin.m_Position.ScreenDataCount = m_nDataCount;
             // The preview window is always fixed at m_nDataCount (64) samples, so its time span
-            // follows from the Y signal's sample rate alone. Y must be set whenever this line is
-            // reached.
+            // follows from the Y signal's sample rate alone.
             lineinfo.origin.m_Position.ScreenTime = m_nDataCount / lineagent.m_YSignal.GetSampleFreq();
             return true;
         }
