@@ -100,7 +100,12 @@ namespace Project
             catch (Exception ex)
             {
                 // A read or parse error partway through can leave some runs already added to
-                // m_Runs; only the path fields are reset here.
+                // m_Runs; they are closed and removed and the path fields are reset here.
+                foreach (Run tmprun in m_Runs)
+                {
+                    CloseRun(tmprun);
+                }
+                m_Runs.Clear();
                 ResetPrjPath();
                 DHMsgBox.Show(ex.Message, System.Windows.Forms.MessageBoxIcon.Hand, "");
                 return false;
