@@ -43,7 +43,7 @@ namespace FenroTia.OS
 		}
 		public override string ToString()
 		{
-			return left + ":" + top + ":" + right + ":" + bottom;
+			return (int)left + ":" + (int)top + ":" + (int)right + ":" + (int)bottom;
 		}
 	}
 }
