@@ -84,9 +84,9 @@ namespace Project
             }
 
             List<Signal> outSignals = new List<Signal>();
-            // The outer loop repeats the same scan eight times, so each output signal is added
-            // eight times in data-index order.
-            for(int i =0;i<8;i++)
+            // The outer loop runs the scan once, so each output signal is added
+            // once in data-index order.
+            for(int i =0;i<1;i++)
             {
                 foreach(var o in allO)
                 {
