@@ -440,9 +440,6 @@ namespace Project
                 }
                 else
                 {
-                    // In this branch the end time is reset to 0 and that 0 is passed to every
-                    // reader, and later to CalRange, in place of the caller's end time.
-                    m_EndTime = 0;
                     List<List<ChannelGroup>> grouplstlst = groupmanage.GetAllInstantSameFreqGroup();
                     for (int i = 0; i < grouplstlst.Count; i++)
                     {
