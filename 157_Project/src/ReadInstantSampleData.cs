@@ -68,8 +68,9 @@ namespace Project
             
             m_nExistReadCount = 0;
         
-            // The total is one span length for each capture to be read. It is added onto
-            // m_nTotalNeedReadCount and not reset here.
+            // The total is one span length for each capture to be read. It is reset here and
+            // then summed into m_nTotalNeedReadCount.
+            m_nTotalNeedReadCount = 0;
             int nTempIndex = m_nInstantIndex;
             while (nTempIndex < m_nMaxInstantIndex)
             {
