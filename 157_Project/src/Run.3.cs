@@ -161,7 +161,7 @@ namespace Project
                     file.MoveTo(destpath);
 
                     //rename run directory
-                    FileInfo d = new FileInfo(m_RunDirectory);
+                    DirectoryInfo d = new DirectoryInfo(m_RunDirectory);
                     d.MoveTo(dir + strNewRunName);
 
                     newRunPath = dir + strNewRunName + "\\" + strNewRunName + "." + m_RunSuffix;
