@@ -96,11 +96,9 @@ namespace Project
                    }
                    else
                    {
-                       // Each new frame mean is averaged with the running value, so later frames
-                       // weigh more. For example, with frame means a, b and c the result is a/4 +
-                       // b/4 + c/2, not (a+b+c)/3. A shorter last frame still carries half the
-                       // weight.
-                       senum = (senum + sum / readcount) / 2;
+                       // The running mean is weighted by the samples read so far, so every sample
+                       // counts equally and a shorter last frame carries only its own share.
+                       senum = (senum * nPos + sum) / (nPos + readcount);
                    }
 
                    // The position advances by the count actually read, not by the requested frame
@@ -310,7 +308,7 @@ namespace Project
             // The group is removed from the manager first, and then from the time analysis.
             ChannelGroup findchannelGroup = manage.DelInsideOutGroup(signal);
             RemoveHardGroup(timeAnalysis, findchannelGroup);
-            return false;
+            return findchannelGroup != null;
         }
         /// <summary>
         /// 清除输出信号数据
@@ -485,18 +483,18 @@ namespace Project
                            
                                 string desDetailFilePath = Path.Combine(parentDir, Path.GetFileName(detailFile));
                                 string newMacJumpFile = Path.Combine(parentDir,Path.GetFileNameWithoutExtension(detailFile)+".jump");
-                                // File.Copy without overwrite throws if the target exists, so any
-                                // old target is deleted first.
-                                if (File.Exists(desDetailFilePath))
+                                // File.Copy without overwrite throws if the target exists, so an
+                                // old target is deleted first when its source exists.
+                                if (File.Exists(detailFile) && File.Exists(desDetailFilePath))
                                 {
                                     File.Delete(desDetailFilePath);
                                 }
-                                if (File.Exists(newMacJumpFile))
+                                if (File.Exists(revMacJumpFile) && File.Exists(newMacJumpFile))
                                 {
                                     File.Delete(newMacJumpFile);
                                 }
-                                // Missing source files are skipped; an existing target is still
-                                // deleted.
+                                // Missing source files are skipped, and their existing targets are
+                                // kept.
                                 if (File.Exists(detailFile))
                                 {
                                     File.Copy(detailFile, desDetailFilePath);
