@@ -33,7 +33,7 @@ namespace Project
         /// </summary>
         protected void PlusProcess(int nOffset, SampleData _sampleData)
         {
-            int smallOffset = 0;
+            int smallOffset = nOffset;
             float fTriggerLevel = 0;
             if (Trig.ProcessCheckData(m_lstTrigInfo, true, smallOffset, _sampleData, out m_nTrigPos, out fTriggerLevel))
             {
