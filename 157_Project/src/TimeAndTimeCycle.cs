@@ -527,7 +527,7 @@ namespace Project
 			// Offset is measured from the start of the block that entered through Deal, not from
 			// the start of this possibly-cloned sub-block, so nested Process calls still report
 			// against the caller's block.
-			m_TrigEndOffset = (int)(m_SourcePos - backupsampleData.GetStartPos(0));
+			m_TrigEndOffset = (int)(backupsampleData.GetStartPos(0) - m_SourcePos);
 			m_bSetTrigEndOffset = true;
 			#endregion
             long blocksize;
