@@ -85,6 +85,9 @@ namespace Project
             if (m_dataCollect == null)
                 return;
 
+            if (m_GroupChannelManage == null)
+                return;
+
             // Store type 2 frames are filtered by their own check, while all other store types
             // accept only frames with message ID 0.
             if (m_GroupChannelManage.GetStoreType() == 2)
