@@ -206,8 +206,7 @@ namespace Project
             // The displayed trigger number is one-based, while m_TriggerCount is zero-based.
             str.Append((m_TrigBase.m_TriggerCount + 1).ToString());
             str.Append(m_TrigBase.l_TRIG_2);
-            str.ToString();
-            return m_TrigBase.l_TrigLevel + trigLevel;
+            return str.ToString() + (m_TrigBase.l_TrigLevel + trigLevel);
         }
     }
 }
