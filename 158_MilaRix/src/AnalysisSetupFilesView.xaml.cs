@@ -280,7 +280,10 @@ namespace MilaRix
             {
                 m_eFileType = FenbeVel.DHFileTypeEnum.GY201Freq;
             }
-            selectedItem.FileType = m_eFileType;
+            if (selectedItem != null)
+            {
+                selectedItem.FileType = m_eFileType;
+            }
             // Clearing the selection makes the refresh below select the first file of the new
             // filter.
             SelectedFile = null;
