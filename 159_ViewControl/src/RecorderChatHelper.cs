@@ -47,11 +47,12 @@ namespace ViewControl
             try
             {
                 ConfigFilePath = Path.Combine(m_ProjectPath, ConfigFileName);
-                if (File.Exists(ConfigFilePath))
+                string tempFilePath = ConfigFilePath + ".tmp";
+                if (File.Exists(tempFilePath))
                 {
-                    // The old file is removed before writing, so if building or saving fails
-                    // below, the previous settings are lost and the exception is swallowed.
-                    File.Delete(ConfigFilePath);
+                    // The new content is written to a temporary file first and only then replaces
+                    // the old file, so if building or saving fails below, the previous settings stay.
+                    File.Delete(tempFilePath);
                 }
                 XmlElement rootGroup;
                 XmlDocument xmlDoc = ObdeVio.Utility.NewXmlDoc("Config", out rootGroup);
@@ -102,7 +103,15 @@ namespace ViewControl
                         rootGroup.AppendChild(groupElement);      //将标签存储到Config标签下
                     }
                 }
-                xmlDoc.Save(ConfigFilePath);
+                xmlDoc.Save(tempFilePath);
+                if (File.Exists(ConfigFilePath))
+                {
+                    File.Replace(tempFilePath, ConfigFilePath, null);
+                }
+                else
+                {
+                    File.Move(tempFilePath, ConfigFilePath);
+                }
             }
             catch (Exception)
             {
