@@ -627,7 +627,15 @@ namespace ViewControl
             }
             else//模板
             {
-                SaveFourCursorTemplateData(fileName, nRows, nCols, arrData);
+                try
+                {
+                    SaveFourCursorTemplateData(fileName, nRows, nCols, arrData);
+                }
+                catch (Exception ex)
+                {
+                    WpfUtil.WinMsgBox(ex.Message, DHMsgBoxIcon.Warning);
+                    return;
+                }
             }
 
             arrData = null;
@@ -661,8 +669,6 @@ namespace ViewControl
                 }
                 MSExcel.Save(fileName, true);
             }
-            catch (Exception)
-            {}
             finally
             {
                 MSExcel.Close();
