@@ -164,10 +164,12 @@ namespace ViewControl
 
                 this.AddOrder(uplimit, cycleCount, sigs);
 
-                ExtFun.QueryCmd(this.chat, qc, 17, null, null);
-                // This is set while handlers are detached, so it does not trigger
-                // TransferTypeChange or SetValue.
-                this.cmbxTransferType.SelectedIndex = (int)qc.m_wParam;
+                if (ExtFun.QueryCmd(this.chat, qc, 17, null, null))
+                {
+                    // This is set while handlers are detached, so it does not trigger
+                    // TransferTypeChange or SetValue.
+                    this.cmbxTransferType.SelectedIndex = (int)qc.m_wParam;
+                }
             }
             this.AddEvents();
         }
