@@ -207,7 +207,10 @@ namespace CommonReport.DifferentSamplefreq
                                 List<float> lstValue = lstTimeData[k];
                                 float[] arrayXdata1 = null;
                                 float[] arrayYdata1 = null;
-                                Spline.spline3(lstValue.Count, lstValue.ToArray(), lstTime.ToArray(), lstValue.Count * freqSpan, out arrayYdata1, out arrayXdata1);
+                                if (!Spline.spline3(lstValue.Count, lstValue.ToArray(), lstTime.ToArray(), lstValue.Count * freqSpan, out arrayYdata1, out arrayXdata1))
+                                {
+                                    arrayXdata1 = lstTime.SelectMany(v => Enumerable.Repeat(v, freqSpan)).ToArray();
+                                }
                                 lstResult.AddRange(arrayXdata1.ToList());
 
                                 if (lstTimeFlag.Count > k)
@@ -266,9 +269,9 @@ namespace CommonReport.DifferentSamplefreq
                     {
                         float[] value = lstArray[ss];
                         String str = "";
-                        // Time-channel values are printed as H:MM:SS text; this branch indexes the
-                        // array without the length check that the other channels get.
-                        if (IsTimeSignal(Signallst[ss]))
+                        // Time-channel values are printed as H:MM:SS text; a missing point is left
+                        // blank as for the other channels.
+                        if (IsTimeSignal(Signallst[ss]) && value.Length > k)
                         {
                             str = GetDisplayTime(value[k].ToString());
                         }
@@ -295,8 +298,8 @@ namespace CommonReport.DifferentSamplefreq
         }
 
         /// <summary>
-        /// Reads the digits as HHMMSS, for example "123045.5" gives "12:30:45.5"; the integer part
-        /// needs at least 4 digits or the substring calls throw.
+        /// Reads the digits as HHMMSS, for example "123045.5" gives "12:30:45.5"; an integer part
+        /// shorter than 4 digits is padded with leading zeros.
         /// </summary>
         private static String GetDisplayTime(String str)
         {
@@ -312,6 +315,7 @@ namespace CommonReport.DifferentSamplefreq
             {
                 s1 = str;
             }
+            s1 = s1.PadLeft(4, '0');
             String sSeconds = s1.Substring(s1.Length - 2, 2);
             if (!String.IsNullOrEmpty(s2))
             {
