@@ -191,8 +191,8 @@ namespace CommonReport.GalnoNia
                     m_sCurrentGroup = new List<BodeResult>();
                 }
             }
-            // Every signal is indexed with the same i1, so each is expected to have at least
-            // nCount groups.
+            // Every signal is indexed with the same i1. A signal with fewer than nCount groups
+            // gets an empty group for the missing tables.
             for (var i1 = 0; i1 < nCount; i1++)
             {
                 var lstInput1 = new List<List<string>>();
@@ -201,7 +201,7 @@ namespace CommonReport.GalnoNia
                 {
                     var allOrderSignalData = allOrderSignalDatas[i];
                     var lstCurrent = lstLst[i];
-                    var lstCurrentGroup = lstCurrent[i1];
+                    var lstCurrentGroup = i1 < lstCurrent.Count ? lstCurrent[i1] : new List<BodeResult>();
                     // The time header comes from signal 0's group only. The other rows line up
                     // with it by position.
                     if (i == 0)
