@@ -15,6 +15,7 @@ namespace CommonReport.GalnoNia
         private int m_InstantIndex;
         private double m_StartTime;
         private double m_EndTime;
+        private int m_ChannelIndex;
         /// <summary>
         /// Entry i of this list and entry i of m_lstFullCycleStatSignal come from the same channel
         /// index in CreateSignals, so ReCal pairs them by position.
@@ -43,13 +44,14 @@ namespace CommonReport.GalnoNia
             // stat buffers instead of replacing them.
             this.ResetStatSignalsBuffer();
 
-            List<ZalneBex.FullCycleResult> lstAllFullCycleResult = new List<ZalneBex.FullCycleResult>();
-            List<ZalneBex.BodeResult> lstAllBodeResult = new List<ZalneBex.BodeResult>();
-
             // Loops over the full-cycle list but also indexes the order list with i, so the order
             // list must hold at least as many entries as the full-cycle list.
             for (int i = 0; i < this.m_lstFullCycleStatSignal.Count; i++)
             {
+                List<ZalneBex.FullCycleResult> lstAllFullCycleResult = new List<ZalneBex.FullCycleResult>();
+                List<ZalneBex.BodeResult> lstAllBodeResult = new List<ZalneBex.BodeResult>();
+                this.m_ChannelIndex = i;
+
                 // The local names are swapped: orderSignalData is the full-cycle entry and
                 // fullSignalData is the order entry.
                 SignalData orderSignalData = this.m_lstFullCycleStatSignal[i];
@@ -94,18 +96,18 @@ namespace CommonReport.GalnoNia
                         ZalneBex.BodeResult bodeResult = ZalneBex.OrderHelper.GetBodeResult(orderSignal, instantIndex, blockIndex);
                         lstBodeRestult.Add(bodeResult);
 
-                        // Each Bode result goes into the per-channel list and into the combined
-                        // list, and the same object is shared by both.
+                        // Each Bode result goes into the order entry's list and into the list
+                        // for the stat signals, and the same object is shared by both.
                         lstAllBodeResult.Add(bodeResult);
 
                     }
+
+                    // Results are kept per channel, so each stat signal receives points only
+                    // from its own channel.
+                    this.SaveFullCycleStatSignalsValue(lstAllFullCycleResult, xDataType);
+                    this.SaveOrderStatSignalsValue(lstAllBodeResult, xDataType);
                 }
             }
-
-            // Results from all channels are pooled, so every stat signal below receives points
-            // from every channel, not only from its own.
-            this.SaveFullCycleStatSignalsValue(lstAllFullCycleResult, xDataType);
-            this.SaveOrderStatSignalsValue(lstAllBodeResult, xDataType);
         }
 
         /// <summary>
@@ -157,7 +159,7 @@ namespace CommonReport.GalnoNia
                 lstAllFullCycleResult.Sort(ZalneBex.FullCycleResult.SortByRenneliaValue);
             }
 
-            foreach (SignalData fullCycleSignalData in this.m_lstFullCycleStatSignal)
+            foreach (SignalData fullCycleSignalData in new[] { this.m_lstFullCycleStatSignal[this.m_ChannelIndex] })
             {
                 foreach (StatSignal statSignal in fullCycleSignalData.m_lstStatSignal)
                 {
@@ -227,7 +229,7 @@ namespace CommonReport.GalnoNia
                 lstAllBodeResult.Sort(ZalneBex.BodeResult.SortByRenneliaValue);
             }
 
-            foreach (OrderSignalData orderSignalData in this.m_lstOrderStatSignal)
+            foreach (OrderSignalData orderSignalData in new[] { this.m_lstOrderStatSignal[this.m_ChannelIndex] })
             {
                 foreach (StatSignal statSignal in orderSignalData.m_lstStatSignal)
                 {
