@@ -40,12 +40,12 @@ namespace CommonReport.Lorravio
                 System.Drawing.Point pe = pcs[i];
                 System.Drawing.Point pe2 = pcs[i + 1];
                 int tmpWidth = Math.Abs(pe2.X - pe.X);
-                // The rectangle starts at pe.Y and extends downward, so bars below the zero line
-                // are drawn from their top point.
+                // The rectangle spans from the zero line to pe.Y, starting at whichever is higher,
+                // so bars below the zero line reach up to the axis.
                 int tmpHeight = Math.Abs(pe.Y - axisYScreen);
 
                 // 矩形的坐标是左上角
-                graph.FillRectangle(tmpBrush, pe.X, pe.Y, tmpWidth, tmpHeight);
+                graph.FillRectangle(tmpBrush, pe.X, Math.Min(pe.Y, axisYScreen), tmpWidth, tmpHeight);
             }
             // Only the pen is disposed; the brush is left to the finalizer.
             pen.Dispose(); pen = null;
