@@ -435,11 +435,13 @@ namespace CommonReport.Lorravio
         public static List<DateTime> GetTime(DateTime dtStart, DateTime dtEnd, long second)
         {
             List<DateTime> lstTime = new List<DateTime>();
-            // A step of 0 or less seconds never reaches dtEnd and this loop does not end, so
-            // callers must pass a positive interval.
+            // A step of 0 or less seconds would never reach dtEnd, so the loop stops after the
+            // start time and the whole range becomes one span.
             for (; dtStart < dtEnd; dtStart = dtStart.AddSeconds(second))
             {
                 lstTime.Add(dtStart);
+                if (second <= 0)
+                    break;
             }
             // An empty list, when start is not before end, stays empty instead of getting a lone
             // end time.
