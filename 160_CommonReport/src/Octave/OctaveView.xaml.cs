@@ -209,8 +209,7 @@ namespace CommonReport.Octave
             List<Algorithm.Signal> tmpSourceList = soundDic.Keys.ToList();
 
             // One spectrum per source; a later spectrum for the same source replaces an earlier
-            // one only when the source is in soundDic, while a duplicate for any other source
-            // makes Add throw.
+            // one.
             Dictionary<Algorithm.Signal, Algorithm.Signal> fftDic = new Dictionary<Algorithm.Signal, Algorithm.Signal>();
             foreach (Algorithm.Signal oneFFTSignal in fftList)
             {
@@ -221,14 +220,7 @@ namespace CommonReport.Octave
                 }
                 Algorithm.Signal sourceSignal = tmpSources[0];
 
-                if (soundDic.ContainsKey(sourceSignal))
-                {
-                    fftDic[sourceSignal] = oneFFTSignal;
-                }
-                else
-                {
-                    fftDic.Add(sourceSignal, oneFFTSignal);
-                }
+                fftDic[sourceSignal] = oneFFTSignal;
             }
             // Every one of the SourceSignalCount sources, including the one without sound signals,
             // must have a spectrum.
