@@ -370,9 +370,9 @@ namespace CommonReport.Pcb
                 return;
             }
 
-            // Indexes restart at 0 for this analysis, so items from the two analyses can share a
-            // group index. FillData then keeps only the first match per index.
-            int ybhGroupIndex = 0;
+            // Indexes continue after those already taken by the first analysis, so items from the
+            // two analyses never share a group index.
+            int ybhGroupIndex = m_lstYBHItem.Count == 0 ? 0 : m_lstYBHItem.Max(x => x.m_GroupIndex) + 1;
             for (int i = 0; i < analysis.Groups.Count; i++)
             {
                 Group group = analysis.Groups[i];
