@@ -470,7 +470,7 @@ namespace CommonReport
 
                             object elasticity;
                             // The elasticity parameter is cast to double below without a check, so
-                            // a signal without it throws and the catch returns 0.
+                            // a signal without it throws and the catch returns 1.
                             signal.GetParamValue("Elasticity", 0, out elasticity); //钢的弹性模量
 
                             MSExcel.SetCellValue(4 + i, j * 7 + 1, signal.GetMachineID() + 1 + "_" + (signal.GetChannelID() + 1));
@@ -611,8 +611,8 @@ namespace CommonReport
             }
             catch (System.Exception)
             {
-                // Failure also returns 0, so callers cannot tell a failure from success here.
-                return 0;
+                // Failure returns 1, so callers can tell a failure from success here.
+                return 1;
             }
             finally
             {
@@ -3290,8 +3290,8 @@ namespace CommonReport
 
         private string GetLorravioTime(DateTime dt)
         {
-            // "hh" is the 12-hour clock with no AM/PM marker, so 13:05 and 01:05 look the same.
-            return dt.ToString("hh:mm:ss");
+            // "HH" is the 24-hour clock, so 13:05 and 01:05 stay distinct.
+            return dt.ToString("HH:mm:ss");
         }
 
         /// <summary>
