@@ -392,8 +392,8 @@ namespace CommonReport.Stat
 
         /// <summary>
         /// When isNeedValue is false, every valid range gets an empty cell. When it is true, data
-        /// is read per range and a null result leaves no cell, so that row can be shorter than the
-        /// header.
+        /// is read per range and a null result leaves an empty cell, so each row stays aligned with
+        /// the header.
         /// </summary>
         private void GetTableData(ref Dictionary<Signal, List<List<string>>> dicTempValue, bool isNeedValue)
         {
@@ -456,6 +456,10 @@ namespace CommonReport.Stat
                                     {
                                         float fData = GetData(data, statType);
                                         lstValue.Add(fData.ToString());
+                                    }
+                                    else
+                                    {
+                                        lstValue.Add("");
                                     }
                                 }
                                 else
