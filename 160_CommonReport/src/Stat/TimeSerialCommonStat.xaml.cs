@@ -499,12 +499,16 @@ namespace CommonReport.Stat
                                 float fStartTime = wpfTime.StartTime;
                                 float fEndTime = wpfTime.EndTime;
                                 TimeData timeData = data.GetData(fStartTime, fEndTime);
-                                // When GetData returns null the cell is left out, which makes that
-                                // row shorter than the header row.
+                                // When GetData returns null an empty cell is added, so the row
+                                // keeps one cell per time-window column.
                                 if (timeData != null)
                                 {
                                     float value = GetData(timeData, lstr);
                                     lstValue.Add(value.ToString());
+                                }
+                                else
+                                {
+                                    lstValue.Add("");
                                 }
                             }
                             else
