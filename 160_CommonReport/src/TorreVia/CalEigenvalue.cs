@@ -191,6 +191,7 @@ namespace CommonReport.TorreVia
 
             param.Pcurrent = scrDatas[starPos];
             param.PcurrentCAM = starPos * 0.1f;
+            pos25 = posTemp;
             for (int i = PosOpen; i > posTemp; i--)
             {
                 if (scrDatas[i] - scrDatas[i - 1] > 0)
@@ -325,7 +326,7 @@ namespace CommonReport.TorreVia
         }
 
         /// <summary>
-        /// Scans from startPos up to just before the peak, judging by the previous sample; it
+        /// Scans from startPos up to just before the peak, judging by each sample; it
         /// returns 0 if no sample qualifies.
         /// </summary>
         private static int SelectLeftPos(int startPos, float[] scrDatas, PosAndValue maxPos, double percent = 0.5)
@@ -334,7 +335,7 @@ namespace CommonReport.TorreVia
             double diff = 1;
             for (int i = startPos; i < maxPos.nPos; i++)
             {
-                double temp = scrDatas[i - 1] / maxPos.dValue;
+                double temp = scrDatas[i] / maxPos.dValue;
                 if (Math.Abs(temp - percent) < Math.Abs(diff - percent))
                 {
                     diff = temp;
