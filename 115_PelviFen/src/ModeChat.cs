@@ -222,6 +222,7 @@ namespace PelviFen
                         ClearPeakInfo();
                     }
 
+                    DownStatus = MouseStatus.ChatRect;
                     m_Parent.Invalidate();
                 }
                 else
@@ -280,8 +281,8 @@ namespace PelviFen
         public override bool LButtonUp(Point point, IntPtr pWnd)
         {
             bool bret = base.LButtonUp(point, pWnd);
-            // If the press went to neither the bar nor the chart (a peak removal also leaves
-            // DownStatus at None), the peaks are found again on release.
+            // If the press went to neither the bar nor the chart (a peak removal sets
+            // DownStatus so its result is kept), the peaks are found again on release.
             if (MouseStatus.None == DownStatus)
             {
                 bret = true;
