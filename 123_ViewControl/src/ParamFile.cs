@@ -219,7 +219,7 @@ namespace ViewControl
                 foreach (ItemKeyValue kvp in paramFileInfo.Vec)
                 {
                     List<Algorithm.dcomplex> values = kvp.Value.ToList();
-                    values.RemoveRange((indexs[i] - 1) * paramFileInfo.Noo, paramFileInfo.Noo);
+                    values.RemoveRange((indexs[i] - (i + 1)) * paramFileInfo.Noo, paramFileInfo.Noo);
                     kvp.Value = values.ToArray();
                 }
                 // Each earlier removal shifts the later blocks down by one block, so i is
