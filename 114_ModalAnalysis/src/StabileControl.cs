@@ -498,7 +498,7 @@ namespace ModalAnalysis
             int index = -1;
             for (int i = 0; stableContent != null && i < stableContent.Length; i++)
             {
-                if (!string.IsNullOrEmpty(stableContent[i].status) && !stableContent[i].status.Equals("--") && stableContent[i].rectF.Contains(p))
+                if (!string.IsNullOrEmpty(stableContent[i].status) && !stableContent[i].status.Equals("--") && stableContent[i].rectF.Y > top && stableContent[i].rectF.Y < bottom && stableContent[i].rectF.Contains(p))
                 {
                     index = i;
                     break;
