@@ -70,7 +70,7 @@ namespace ModalAnalysis
                 // FRF arrays must hold FitNum × DataCount values; for example FitNum 4 and
                 // DataCount 1024 need 4096.
                 return this.ResourceData.FitNum > 0 && this.ResourceData.DataCount > 0 && this.ResourceData.OrderCount > 0 &&
-                    this.ResourceData.FreqResolution > 0.0 && this.ResourceData.FactCount > 0 && this.ResourceData.StartFreq > 0.0 &&
+                    this.ResourceData.FreqResolution > 0.0 && this.ResourceData.FactCount > 0 && this.ResourceData.StartFreq >= 0.0 &&
                     this.ResourceData.FRFre != null && this.ResourceData.FRFre.Length == this.ResourceData.FitNum * this.ResourceData.DataCount &&
                     this.ResourceData.FRFim != null && this.ResourceData.FRFim.Length == this.ResourceData.FitNum * this.ResourceData.DataCount;
             }
