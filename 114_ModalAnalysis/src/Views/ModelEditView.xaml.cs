@@ -254,11 +254,14 @@ namespace ModalAnalysis.Views
             var defaultFileName = ObdeVio.ValteRio.Desktop;
             var selectedFilter = 4030;
             Action<string> doWithFile = (A) => { fn = A; };
-            // The current file name stays unchanged. The edited flag is cleared whatever the
-            // dialog returns.
+            // The current file name stays unchanged. The edited flag is cleared only when a name
+            // was chosen.
             WpfUtil.SaveFile(destFileName, defaultFileName, doWithFile, selectedFilter, false);
 
-            m_IsEdited = false;
+            if (!string.IsNullOrWhiteSpace(fn))
+            {
+                m_IsEdited = false;
+            }
             return fn;
         }
         private string eventsBinder_ImportFile()
