@@ -128,7 +128,7 @@ namespace MilaRix
             var model = combox.DataContext as SignalModel;
             if (combox.IsDropDownOpen)
             {
-                foreach (SignalModel item in this.dataGrid.SelectedItems)
+                foreach (SignalModel item in this.m_TrfDataGrid.SelectedItems)
                 {
                     item.InputDirection = model.InputDirection;
                 }
@@ -143,7 +143,7 @@ namespace MilaRix
             var model = combox.DataContext as SignalModel;
             if (combox.IsDropDownOpen)
             {
-                foreach (SignalModel item in this.dataGrid.SelectedItems)
+                foreach (SignalModel item in this.m_TrfDataGrid.SelectedItems)
                 {
                     item.OutputCoordinate = model.OutputCoordinate;
                 }
@@ -158,7 +158,7 @@ namespace MilaRix
             var model = combox.DataContext as SignalModel;
             if (combox.IsDropDownOpen)
             {
-                foreach (SignalModel item in this.dataGrid.SelectedItems)
+                foreach (SignalModel item in this.m_TrfDataGrid.SelectedItems)
                 {
                     item.OutputDirection = model.OutputDirection;
                 }
