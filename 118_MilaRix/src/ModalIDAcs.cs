@@ -45,6 +45,7 @@ namespace MilaRix
         {
             m_acsFFTView = new AcsFFTView();
             m_acsSelectionView = new AcsSelectionView();
+            m_item = null;
 
             var id = string.IsNullOrEmpty(selectedButtonID) ? "ModalIndentifyFFTAnalysis" : selectedButtonID; ;
             switch (id)
