@@ -167,6 +167,24 @@ namespace Tests.ModalDataModuleTests
             Assert.False(vm.IsValidateFailed);
             Assert.True(ModelService.ST.ModalData.GetCurSelModalData(ForceType.NOMEASURE_FORCE).Data.IsValid);
         }
+        // Save-as that picks the current file itself, as FileService.ResaveFile does after its dialog: the file
+        // is saved under the chosen name and then copied to the chosen path.
+        [Fact]
+        public void ResavingTheFileUnderItsOwnPathKeepsItsSignals()
+        {
+            ProjectHost.Signals.Clear();
+            ProjectHost.Signals.Add(TimeSignal("X1", 1, 0, 0));
+            MR.ModalDataViewModel vm = ViewModel(new List<IEnumerable<Signal>>());
+            vm.SignalTree.Single().Children.Single().IsChecked = true;
+            vm.InsertSignalsCommand.Execute(null);
+            string path = ModelService.ST.ModalData.GetCurSelModalData(ForceType.NOMEASURE_FORCE).DataPath;
+
+            ModelService.ST.ModalData.SaveCurSelModalData(ForceType.NOMEASURE_FORCE, path);
+            Assert.True(ModelService.ST.ModalData.SaveToCurSelModalData(ForceType.NOMEASURE_FORCE, path));
+
+            Assert.True(File.Exists(path));
+            Assert.Single(ModelService.ST.ModalData.RevertCurSelModalData(ForceType.NOMEASURE_FORCE).Data.Signals);
+        }
         // Recorded FRFs (the FRF step's transfer signals, reading their block of complex lines from their own
         // file) put into the modal data file of the measured-force method keep every line, real and imaginary,
         // through saving and reopening, and the peak fit of the reopened lines finds the modes.
