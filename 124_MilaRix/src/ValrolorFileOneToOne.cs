@@ -240,14 +240,31 @@ namespace MilaRix
                         }
                         else
                         {
+                            if (lstSampleEvent.Count < 2)
+                            {
+                                break;
+                            }
                             SampleEvent nextSample = lstSampleEvent[1];
                             IValrolorFile.WriteAreaTimeData(curSample.m_nEventPos, nextSample.m_nEventPos, fs, lstTimeValue);
                             lstSampleEvent.RemoveRange(0, 2);
                         }
                     }
+                    if (m_IsCancle)
+                    {
+                        IValrolorFile.DisposeFileStream(fs);
+                        fs = null;
+                        File.Delete(timeFilePath);
+                    }
                 }
                 catch
                 {
+                    IValrolorFile.DisposeFileStream(fs);
+                    fs = null;
+                    if (File.Exists(timeFilePath))
+                    {
+                        File.Delete(timeFilePath);
+                    }
+                    throw;
                 }
                 finally
                 {
