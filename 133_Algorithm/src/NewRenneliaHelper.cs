@@ -260,7 +260,7 @@ namespace Algorithm
                         || delta <=0)
                         && (OrderAlgParam.CanSpeedStatus != SpeedStatus.Up
                         || delta >= 0)
-                        && yData[i] * factor <= OrderAlgParam.CanUpLimit
+                        && (OrderAlgParam.CanUpLimit == -1 || yData[i] * factor <= OrderAlgParam.CanUpLimit)
                         && yData[i] * factor >= OrderAlgParam.CanDownLimit)
                     {
                         yTemp[totalIndex] = yData[i];
