@@ -202,10 +202,16 @@ namespace ParamSetup
 
         private void btnRefresh_Click(object sender, RoutedEventArgs e)
         {
+            int nPort;
+            if (!int.TryParse(txtTargetPort.Text, out nPort))
+            {
+                FenbeVel.DHMsgBox.Show(MultiLanguage.GetText(52587), FenbeVel.DHMsgBoxIcon.Information, null, false, 9);// 设置失败
+                return;
+            }
             m_MainController.ShowTip(MultiLanguage.GetText(52535));
-            // int.Parse throws on an empty or non-numeric port, before the tip is hidden. The new
+            // A port that is not a number is reported before the tip is shown. The new
             // status is applied first so that InitUI reads back the unit's resulting state.
-            m_IPFIControl.SetStatus(cbUsePFI.IsChecked == true, txtTargetHostIP.Text, int.Parse(txtTargetPort.Text));
+            m_IPFIControl.SetStatus(cbUsePFI.IsChecked == true, txtTargetHostIP.Text, nPort);
             InitUI(false);
             m_MainController.HideTip();
         }
