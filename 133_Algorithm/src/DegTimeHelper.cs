@@ -59,6 +59,7 @@ namespace Algorithm
                 }
                 else
                 {
+                    MiddleParam.DealStep = OrderDealStep.DealTimeSignal;
                     MiddleParam.IsCurrentCycOver = true;
                 }
             }
