@@ -70,6 +70,27 @@ namespace Tests.AnalysisMultiOrderTests
             }
         }
 
+        // A multi-order group's window, set as its panel sets it, comes back when the saved project reopens the group.
+        [Fact]
+        public void TheChosenWindowComesBackWhenTheSavedGroupIsReopened()
+        {
+            AnalysisOrder analysis = new AnalysisMultiOrderPlugin().GetAnalysis(new XmlDocument().CreateElement("Analysis")) as AnalysisOrder;
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            analysis.SetDir(dir);
+            analysis.m_Query = new MainController.AnalysisQuery { m_RotateValue = 5 };
+            OrderGroup group = (OrderGroup)analysis.CreateGroup(OrderDefine.OrderType);
+            group.WinType = WIN_TYPE.WIN_TYPE_FLATTOP;
+            XmlElement node = new XmlDocument().CreateElement("Group");
+            group.SaveGroup(node);
+
+            AnalysisOrder reopened = new AnalysisMultiOrderPlugin().GetAnalysis(new XmlDocument().CreateElement("Analysis")) as AnalysisOrder;
+            reopened.SetDir(dir);
+            reopened.m_Query = new MainController.AnalysisQuery { m_RotateValue = 5 };
+            OrderGroup loaded = (OrderGroup)reopened.CreateGroup(OrderDefine.OrderType);
+            loaded.LoadGroup(node, dir, false, false);
+            Assert.Equal(WIN_TYPE.WIN_TYPE_FLATTOP, loaded.WinType);
+        }
+
         static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
