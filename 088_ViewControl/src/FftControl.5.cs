@@ -131,21 +131,20 @@ namespace ViewControl
                 // and ends the thread if so.
                 if (m_Event.WaitOne(10000)) //通知处理
                 {                      
+                    // The event is reset before the channels are processed, so a signal raised
+                    // during processing is kept; an exception sets it again for a retry.
+                    m_Event.Reset();
                     try
                     {
                         foreach (FFTChatParam fft in m_lstChatSignal)
                         {
                             CalRealDataEx(fft);
                         }
-
-                        // The event is reset only after every channel has been processed, so a
-                        // signal raised during processing is cleared and picked up with the next
-                        // notification instead.
-                        m_Event.Reset();
                     }
                     catch (Exception ex)
                     {
                         Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace, Utility.LogLevel.Error);
+                        m_Event.Set();
                     }
 
                 }

@@ -1402,21 +1402,22 @@ namespace ViewControl
                 // and the chart not sampling, the thread exits.
                 if (m_Event.WaitOne(10000))
                 {
+                    // Reset before the pass, so a Set that arrives during the pass is kept; an
+                    // exception sets it again so the loop retries.
+                    m_Event.Reset();
                     try
                     {
                         foreach (FFTAlgorithm fftvc in m_FFTGroup.Algorithms)
                         {
                             fftvc.CalRealDataEx();
                         }
-                        // Reset only after a complete pass. A Set that arrives during the pass is
-                        // lost, and the data waits for the next Set.
-                        m_Event.Reset();
                     }
                     catch (Exception ex)
                     {
                         // Errors are logged and the loop carries on, so one failing block does not
                         // stop live spectra.
                         ObdeVio.Utility.WriteLog(ex.Message + "\r\n" + ex.StackTrace);
+                        m_Event.Set();
                     }
                 }
                 else
