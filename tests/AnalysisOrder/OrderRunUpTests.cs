@@ -103,5 +103,24 @@ namespace Tests.AnalysisOrderTests
                 Assert.All(Enumerable.Range(1, 31).Where(k => k != 4 && k != 8), k => Assert.InRange(amp(result, k), 0, 0.05));
             }
         }
+
+        // The overall line of the resampled signal, asked for as the path track's "Overall" asks for it (the order
+        // index one past the last line, 8 orders at 4 lines), is the whole resampled block, as long as an order line.
+        [Fact]
+        public void TheOverallLineIsTheWholeResampledBlock()
+        {
+            OnlineChannels channels;
+            OrderGroup group = RunUp(3, out channels, Math.Sin);
+
+            Signal resampled = group.Algorithms.Single().DesSignals.Single(s => s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME);
+            int block = resampled.GetBufferMaxBlockIndex();
+            object overall, first;
+            Assert.True(resampled.GetParamValue("ORDER_DATATINDEX," + block + ",32", null, out overall));
+            Assert.True(resampled.GetParamValue("ORDER_DATATINDEX," + block + ",4", null, out first));
+            float[] whole = null, x = null;
+            Assert.Equal(64, resampled.ReadBlockDataFromBuffer(block, 0, 64, ref whole, ref x));
+            Assert.Equal(((float[])first).Length, ((float[])overall).Length);
+            Assert.Equal(whole, (float[])overall);
+        }
     }
 }
