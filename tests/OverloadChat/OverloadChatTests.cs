@@ -80,6 +80,26 @@ namespace Tests.OverloadChatTests
         }
 
         [Fact]
+        public void AutoLayoutInAPanelShorterThanTwoCells_PutsAllChannelsInOneRow()
+        {
+            // automatic layout after the window is resized to 30 pixels, less than a name and a status row
+            OC.SignalCalInfo[] cells =
+            {
+                new OC.SignalCalInfo { serial = "1-1", signalName = "AI1-01", signalStatus = OC.SignalStatus.Normal },
+                new OC.SignalCalInfo { serial = "1-2", signalName = "AI1-02", signalStatus = OC.SignalStatus.OverLoad },
+            };
+            OC.GridManager grid = new OC.GridManager { parentWidth = 210, parentHeight = 30 };
+            grid.SetAutoRows(cells.Length);
+            using (Bitmap bmp = new Bitmap(220, 50))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                grid.DrawAllLine(g, cells);
+                Assert.Equal(2, grid.colCount);
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(155, 35).ToArgb());
+            }
+        }
+
+        [Fact]
         public void ColumnCountTheGridCannotHold_IsRefusedAndAutoLayoutIsReported()
         {
             using (System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel { Width = 300, Height = 200 })
