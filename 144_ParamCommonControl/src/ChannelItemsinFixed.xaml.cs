@@ -131,6 +131,10 @@ namespace ParamCommonControl
             {
                 return;
             }
+            if (value < 0)
+            {
+                return;
+            }
             item.Frequency = value;
             isEdit = false;
         }

@@ -115,6 +115,10 @@ namespace ParamCommonControl
                 return;
             }
 
+            if (dv < 0)
+            {
+                return;
+            }
             wpfCh.Frequency = dv;
             this.isEdit = false;
         }
