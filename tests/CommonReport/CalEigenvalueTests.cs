@@ -31,5 +31,32 @@ namespace Tests.CommonReportTests
             Assert.False(CalEigenvalue.CalInjrateStressValues(new float[0], ref param));
             Assert.False(CalEigenvalue.CalInjrateStressValues(new float[] { 1, 2, 3 }, ref param));
         }
+
+        [Fact]
+        public void DriveElecWithDipAfterLastFlatStepTakesDipValue()
+        {
+            float[] data = { 0, 10, 10, 20, 15, 20, 30 };
+            StruDriveElecParam param = new StruDriveElecParam();
+
+            CalEigenvalue.CalDriveElecValues(data, ref param);
+            Assert.Equal(20f, param.Pcurrent);
+            Assert.Equal(15f, param.Maxcurrent);
+            Assert.Equal(15f, param.Mincurrent);
+        }
+
+        [Fact]
+        public void InjrateVelRisePointsAreTheSamplesNearestEachPercent()
+        {
+            float[] data = { 0, 0, 20, 50, 80, 100, 60, 0 };
+            StrucInjrateVelParam param = new StrucInjrateVelParam();
+
+            CalEigenvalue.CalInjrateVelValues(data, ref param);
+            Assert.Equal(20f, param.R20);
+            Assert.Equal(2f, param.R20CA);
+            Assert.Equal(50f, param.R50);
+            Assert.Equal(3f, param.R50CA);
+            Assert.Equal(80f, param.R80);
+            Assert.Equal(4f, param.R80CA);
+        }
     }
 }
