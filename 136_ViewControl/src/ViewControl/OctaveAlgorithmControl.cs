@@ -1184,19 +1184,20 @@ namespace ViewControl
             {
                 if (m_Event.WaitOne(10000))
                 {
+                    // The event is reset before the pass, so a Set made during the pass is kept. If
+                    // an exception is thrown the event is set again, so the next iteration retries.
+                    m_Event.Reset();
                     try
                     {
                         foreach (OctaveAlgorithm alg in m_OctaveGroup.Algorithms)
                         {
                             alg.CalRealDataEx();
                         }
-                        // The event is reset only after a pass succeeds. If an exception is thrown
-                        // the event stays set, so the next iteration retries straight away.
-                        m_Event.Reset();
                     }
                     catch (Exception ex)
                     {
                         Utility.WriteLog(ex.Message + "\r\n"+ ex.StackTrace, ObdeVio.Utility.LogLevel.Error);
+                        m_Event.Set();
                     }
                 }
                 else
