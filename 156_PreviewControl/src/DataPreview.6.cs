@@ -35,7 +35,6 @@ namespace PreviewControl
                 }
                 ControlBitmap = new Bitmap(DataPanel.ClientRectangle.Width, DataPanel.ClientRectangle.Height);
                 g = Graphics.FromImage(ControlBitmap);
-                g.IntersectClip(e.Graphics.Clip);
 
                 if (m_bSignalDataMax)
                 {
