@@ -260,6 +260,7 @@ namespace PreviewControl
                 nTotalDataAllChannel -= m_lstNoDataInfo[0].nPerDataCount;
             }
 
+            m_bSignalDataMax = false;
             // For serial or static signals, or records over 3,000,000 samples, only the count is
             // kept. No line data is loaded here.
             if (IsSignalStatSerial(m_signal) || nTotalDataAllChannel > 3000000 || m_PreViewState == PreViewState.Static)
