@@ -68,5 +68,41 @@ namespace Tests.ProjectTests
                 Application.Idle -= answer;
             }
         }
+
+        // A stored run in a folder of its own name (R1\R1.dhprj), renamed once the project has let
+        // it go (DHProject.ReNameRun): the folder takes the new name and the run opens from there.
+        [Fact]
+        public void RunInAFolderOfItsNameRenamedOpensFromTheRenamedFolder()
+        {
+            EventHandler answer = (s, e) => { if (Application.OpenForms.Count > 0) Application.OpenForms[0].Close(); };
+            Application.Idle += answer;
+            try
+            {
+                using (StoredRuns runs = new StoredRuns())
+                {
+                    ChannelGroup hard = new ChannelGroup { IP = "127.0.0.1", GroupID = 1 };
+                    hard.GetSampleParam().SetSampleFreq(1000);
+                    hard.ChangeLink(true);
+                    hard.AddChannel(new HardChannel { m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = 0, m_nMacChnID = 0,
+                        m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, m_bChanUsedFlag = true, m_bOnLineFlag = true, m_fltADtoMVCoef = 1 });
+                    byte[] block = new byte[100 * sizeof(float)];
+                    for (int k = 0; k < 100; k++)
+                        BitConverter.GetBytes(0.5f * k).CopyTo(block, k * sizeof(float));
+                    Run run = runs.Open(runs.Store(hard, 100, block));
+                    run.CloseRun();
+
+                    string renamed = run.ReNameRun("R2");
+                    Assert.Equal(runs.Dir + "\\R2\\R2.dhprj", renamed);
+                    float[] y = null, x = null;
+                    TimeGroup read = StoredRuns.TimeGroupOf(runs.Open(renamed));
+                    Assert.Equal(100, ((TimeAlgorithm)read.Algorithms[0]).GetDesTimeSignal().ReadSerialDataFromFile(0, 0, 100, ref y, ref x, true));
+                    Assert.Equal(49.5f, y[99]);
+                }
+            }
+            finally
+            {
+                Application.Idle -= answer;
+            }
+        }
     }
 }
