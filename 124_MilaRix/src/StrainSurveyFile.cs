@@ -294,7 +294,6 @@ namespace MilaRix
                     {
                         File.Delete(timeFilePath);
                     }
-                    throw;
                 }
                 finally
                 {

@@ -264,7 +264,6 @@ namespace MilaRix
                     {
                         File.Delete(timeFilePath);
                     }
-                    throw;
                 }
                 finally
                 {
