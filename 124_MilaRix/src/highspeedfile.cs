@@ -216,10 +216,6 @@ namespace MilaRix
 			{
 				WriteAreaData(clickSignal, dataFileStream, 0, clickSignal.GetTotalDataCount() - 1);
 			}
-			catch
-			{
-				throw;
-			}
 			finally
 			{
 				IValrolorFile.DisposeFileStream(dataFileStream);
