@@ -1236,14 +1236,7 @@ namespace MilaRix
             
             int successed = EFDD.GetDampData( count, pEstimateXPos, pEstimateDamp, out pPolyXDamp, out pPolyYDamp );
             // Success is true only on a result of 1.
-            if (1 == successed)
-            {
-                this.Success = true;
-            }
-            else
-            {
-                this.Success = false;
-            }
+            this.Success = 1 == successed;
 
             // Listeners are told after every recompute, whatever the damping result.
             m_host.FireFreqParameterChanged( this );
