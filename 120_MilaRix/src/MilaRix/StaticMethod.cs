@@ -225,7 +225,7 @@ namespace MilaRix
             // The fitted arrays are divided evenly across groups, so each group takes an equal
             // slice starting at i*modeCount.
             int modeCount = desData.FitFRFre.Length / grpModels.Count;
-            int shapeCount = desData.NormVibRe != null ? desData.NormVibRe.Length / grpModels.Count : 0;
+            int shapeCount = desData.NormVibRe.Length / grpModels.Count;
 
             for (int i = 0; i < grpModels.Count; i++)
             {
