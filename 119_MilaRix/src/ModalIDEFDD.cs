@@ -107,7 +107,7 @@ namespace MilaRix
             // The handlers are detached before the views are released and nulled, because the view
             // model's FreqParameterChanged would otherwise keep the views alive and call into
             // them. Both views share one view model, so checking one VM covers both.
-            if (m_correlationView != null && m_dampingValidView != null && m_correlationView.VM != null)
+            if (m_correlationView != null && m_correlationView.VM != null)
             {
                 m_correlationView.VM.FreqParameterChanged -= this.m_correlationView.OnFreqParameterChanged;
                 m_dampingValidView.VM.FreqParameterChanged -= this.m_dampingValidView.OnFreqParameterChanged;
