@@ -90,7 +90,6 @@ namespace MilaRix
             if (!string.IsNullOrEmpty(newRenameName) && !string.IsNullOrWhiteSpace(srcName) && newRenameName != srcName)
             {
                 viewModel.RenameFile(srcName, newRenameName);
-                isRenaming = false;
             }
         }
 
