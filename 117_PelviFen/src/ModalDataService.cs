@@ -404,13 +404,15 @@ namespace PelviFen
         }
         private void CopyModalDataTo(string srcPath, string targetPath)
         {
-            // The target is deleted first, unless source and target are the same file.
-            if (File.Exists(targetPath) && srcPath != targetPath)
+            // The target is deleted first, unless source and target are the same file; Windows
+            // paths ignore case.
+            bool same = string.Equals(Path.GetFullPath(srcPath), Path.GetFullPath(targetPath), StringComparison.OrdinalIgnoreCase);
+            if (File.Exists(targetPath) && !same)
             {
                 File.Delete(targetPath);
             }
             
-            if (File.Exists(srcPath) && srcPath != targetPath)
+            if (File.Exists(srcPath) && !same)
             {
                 File.Copy(srcPath, targetPath);
             }
