@@ -376,12 +376,12 @@ namespace QUANOFEN
                 }
             }
 
-            // With no visible data the temporaries stay at MaxValue/MinValue, which the setters
-            // reject, so the previous limits remain.
             if (tempMinX == tempMaxX)
             {
                 tempMinX -= tempMinX == 0 ? 1 : Math.Abs(tempMinX) * 0.05;
             }
+            // With no visible data the temporaries stay at MaxValue/MinValue, which the setters
+            // reject, so the previous limits remain.
             MinX = tempMinX;
             MaxX = tempMaxX;
             // IsFrozenY keeps the caller's Y range unchanged while X keeps auto-scaling.
