@@ -1539,9 +1539,14 @@ namespace MSOffice
                     // through result and errorMessage.
                     MSExcel.book.Save();
                 }
+                else
+                {
+                    errorMessage = string.Format(ObdeVio.MultiLanguage.GetText(18194), SecondAmpExcelFilePath);
+                }
             }
             catch
             {
+                errorMessage = string.Format(ObdeVio.MultiLanguage.GetText(18194), SecondAmpExcelFilePath);
                 result = false;
             }
             finally
