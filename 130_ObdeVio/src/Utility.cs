@@ -458,6 +458,7 @@ namespace ObdeVio
                 }
                 p.StandardInput.WriteLine(cmd);
                 p.StandardInput.WriteLine("exit");
+                p.BeginErrorReadLine();
                 output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
             }
