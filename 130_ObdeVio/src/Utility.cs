@@ -485,7 +485,6 @@ namespace ObdeVio
                     p.StartInfo.EnvironmentVariables["PATH"] += ";" + Environment.ExpandEnvironmentVariables(@"%WinDir%\Sysnative");//解决32bit指向32bitWindow问题
                 }
                 p.Start();
-                p.StandardInput.AutoFlush = true;
                 p.StandardInput.Close();
                 p.BeginErrorReadLine();
                 output = p.StandardOutput.ReadToEnd();
