@@ -145,7 +145,7 @@ namespace FenbeVel
                 }
             }
 
-            if (cachedSelectedItems.Count == 0 && SelectedItems != null)
+            if (cachedSelectedItems.Count == 0)
             {
                 SelectedItems.Clear();
                 UpdateDisplayText();
