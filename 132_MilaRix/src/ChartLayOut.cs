@@ -185,8 +185,6 @@ namespace MilaRix
                 }
 
                 float[] panelSize = new float[4];
-                m_SplitContainerLayout.Controls.GetChildIndex(control, false);
-
 
                 // Position and size are stored as fractions of the container. Example: Left 200 in
                 // a width of 800 gives 0.25. A zero-sized container yields Infinity or NaN rather
