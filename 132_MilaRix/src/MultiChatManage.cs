@@ -1463,20 +1463,12 @@ namespace MilaRix
             {
                 //发生引用相互获取 当前存在视图则不再生成视图而是返回引用
                 var count1 = GetExistBaseControl("3F15C94B-4EC7-4936-8F3E-EEBA197679BC", isProjectChat,lstPrjControl, out baseControl, out paramcontrol);
-                CommonControl baseControl2;
-                IParamControl paramcontrol2;
-                var count2 = GetExistBaseControl("F644DA0A-25F7-4EEA-93FC-172CD01E99FE", isProjectChat,lstPrjControl, out baseControl2, out paramcontrol2);
-                if (count1 == 0 && count2 == 0)
+                if (count1 == 0 && GetExistBaseControl("F644DA0A-25F7-4EEA-93FC-172CD01E99FE", isProjectChat,lstPrjControl, out baseControl, out paramcontrol) == 0)
                 {
                     ChatManage.GetBaseControl(chatserialnumber, nWidth, nHeight, lstPrjControl, isProjectChat, out baseControl, out paramcontrol);
                 }
                 else
                 {
-                    if (count1 == 0)
-                    {
-                        baseControl = baseControl2;
-                        paramcontrol = paramcontrol2;
-                    }
                     isExist = true;
                 }
             }else
