@@ -933,8 +933,8 @@ namespace Algorithm
         {
             if (OrderParam != null)
             {
-                // All block buffers are OrderResolution * OrderUpLimit * 2 long and are
-                // reallocated only when that length changes.
+                // The order buffers are OrderResolution * OrderUpLimit * 2 long and the cycle FFT
+                // buffer AnalysisBlockSize long; each is reallocated only when its length changes.
                 int BufferSize = OrderParam.OrderResolution * OrderParam.OrderUpLimit * 2;
 
                 if (m_FFTData.Length != BufferSize)
