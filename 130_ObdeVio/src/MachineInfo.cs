@@ -115,8 +115,8 @@ namespace ObdeVio
                         methodParams["DefaultIPGateway"] = new string[] { getway };
                         invokeObj = obj.InvokeMethod("SetGateways", methodParams, null);
                     }
-                    // When a gateway is given, this reads the SetGateways result, not the
-                    // EnableStatic one; 0 means success and 1 means success that needs a reboot.
+                    // When a gateway is given, EnableStatic was checked above and this reads the
+                    // SetGateways result; 0 means success and 1 means success that needs a reboot.
                     string re = invokeObj.Properties["ReturnValue"].Value.ToString();
                     if ((re == "0") || (re == "1"))
                     {
