@@ -1444,10 +1444,9 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// Worker loop for live data. It waits on m_Event, computes every pending block, then
-        /// resets the event. A 10 s timeout with no signal ends the thread only when the chart is
-        /// gone or not sampling, and m_Thread is cleared so CreateDealDataThread can start a new
-        /// one.
+        /// Worker loop for live data. It waits on m_Event, resets it, then computes every pending
+        /// block. A 10 s timeout with no signal ends the thread only when the chart is gone or not
+        /// sampling, and m_Thread is cleared so CreateDealDataThread can start a new one.
         /// </summary>
         private void CalRealTimeData()
         {
