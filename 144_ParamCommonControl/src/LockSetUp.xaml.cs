@@ -42,8 +42,8 @@ namespace ParamCommonControl
         /// </summary>
         private void Init()
         {
-            // The lock choices are static, so a new window opens with whatever the last submit or
-            // setLock left, not with the defaults.
+            // The lock choices are static, so a new window opens with whatever the last submit left,
+            // not with the defaults.
             channelRadio.IsChecked = isChannelChecked;
             ruleRadio.IsChecked = isRuleChecked;
         }
