@@ -440,8 +440,8 @@ namespace ParamSetup
 
         private void cbUsePFI_Unchecked(object sender, RoutedEventArgs e)
         {
-            // Unchecking turns the unit off at once without Refresh; the same int.Parse on the
-            // port text applies.
+            // Unchecking turns the unit off at once without Refresh; int.Parse throws on a port
+            // that is not a number.
             m_IPFIControl.SetStatus(false, txtTargetHostIP.Text, int.Parse(txtTargetPort.Text));
             InitUI(false);
         }
