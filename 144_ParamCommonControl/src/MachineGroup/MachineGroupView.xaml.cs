@@ -468,10 +468,8 @@ namespace ParamCommonControl.MachineGroup
             string msg = "";
             // Every pair of groups is compared. Only the first overlap found is reported, and an
             // empty string means none was found.
-            if (m_CurrentGroup.Count >= 2)
+            for (int k = 0; k < m_CurrentGroup.Count - 1 && string.IsNullOrEmpty(msg); k++)
             {
-                for (int k = 0; k < m_CurrentGroup.Count - 1 && string.IsNullOrEmpty(msg); k++)
-                {
                 List<int> machineIds = m_CurrentGroup[k].GetSelectMachineId();
                 string groupName1 = m_CurrentGroup[k].GroupName;
 
@@ -498,7 +496,6 @@ namespace ParamCommonControl.MachineGroup
                     {
                         break;
                     }
-                }
                 }
             }
             return msg;
