@@ -1134,10 +1134,9 @@ namespace ParamCommonControl
 
 	    private void InitMultiMachineFreqPanel()
 	    {
-	        if (m_MultiFreqPanel != null)
+	        if (m_MultiFreqAnalogSetupHelper != null)
 	        {
-	            multiMachinePanel.Children.Remove(m_MultiFreqPanel);
-	            m_MultiFreqPanel = null;
+	            multiMachinePanel.Children.Remove(m_MultiFreqAnalogSetupHelper.GetPanel(true));
 	        }
 	        m_MultiFreqAnalogSetupHelper = new AnalogSetupHelper();
 	        m_MultiFreqAnalogSetupHelper.SetComBoSampleFreqWidth(100);
@@ -1148,7 +1147,6 @@ namespace ParamCommonControl
 	            return;
 	        }
             multiMachinePanel.Children.Add(panel);
-            m_MultiFreqPanel = panel;
 	    }
 
         #region 频率
@@ -1468,7 +1466,6 @@ namespace ParamCommonControl
 
             private AnalogSetupHelper m_AnalogSetupHelper;
             private AnalogSetupHelper m_MultiFreqAnalogSetupHelper;
-            private StackPanel m_MultiFreqPanel;
             #endregion
 
             private ObservableCollection<StoreRule.WpfTeam> m_Teams;
