@@ -323,9 +323,6 @@ namespace PreviewControl
                     Pen pPen = new System.Drawing.Pen(m_AmpColor, 0.2f);
                     Pen pPen_ = new System.Drawing.Pen(m_PhaseColor, 0.2f);
                     Graphics graphics = (Graphics)CreateGraphicsFromImage(m_Bitmap);
-                    // The bitmap's Graphics is limited to the bitmap's own bounds, so the whole
-                    // chart is built whatever region this paint call has to refresh.
-                    graphics.IntersectClip(new Rectangle(0, 0, GetImageWidth(m_Bitmap), GetImageHeight(m_Bitmap)));
                     // The plot box sits m_left pixels from the left with a 20 pixel right margin.
                     // Its height leaves m_top above and two more m_top rows below for the
                     // frequency labels and the axis caption.
