@@ -139,12 +139,9 @@ namespace ParamCommonControl
                 ID =string.Format(((hard.m_nMacChnID + 1) > 9 ? "{0}-{1}" : "{0}-0{1}"), hard.m_nMachineID + 1 , hard.m_nMacChnID + 1),
                 m_ChannelGroup = channelGroup,
                 Setup = MultiLanguage.GetText(410),
+                m_nAnalogSignalChnVersion = waveParam != null ? waveParam.m_nAnalogSignalChnVersion : 0,
                 IsCanModifyParam = bCanModifyParam
             };
-            if (waveParam != null)
-            {
-                ch.m_nAnalogSignalChnVersion = waveParam.m_nAnalogSignalChnVersion;
-            }
 
             // IsInit stays true only for the first fill of this object.
             ch.IsInit = true;
