@@ -127,11 +127,7 @@ namespace ParamCommonControl
             }
             Single value = 0;
             WPFChannel item = WPFChannel.GetWPFChannel(sender, out value);
-            if (null == item)
-            {
-                return;
-            }
-            if (value < 0)
+            if (null == item || value < 0)
             {
                 return;
             }

@@ -110,15 +110,11 @@ namespace ParamCommonControl
             }
             float dv = 0;
             var wpfCh = DemoVirtual.WPFChannel.GetWPFChannel(sender, out dv);
-            if (wpfCh == null)
+            if (wpfCh == null || dv < 0)
             {
                 return;
             }
 
-            if (dv < 0)
-            {
-                return;
-            }
             wpfCh.Frequency = dv;
             this.isEdit = false;
         }

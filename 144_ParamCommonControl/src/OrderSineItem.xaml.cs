@@ -117,17 +117,13 @@ namespace ParamCommonControl
             
             float fltVal = 0;
             WPFChannel channel = WPFChannel.GetWPFChannel(sender, out fltVal);
-            if (channel == null)
+            // Frequency throws on negative input, so a negative entry is not assigned and the
+            // box stays open.
+            if (channel == null || fltVal < 0)
             {
                 return;
             }
 
-            // Frequency throws on negative input, so a negative entry is not assigned and the
-            // box stays open.
-            if (fltVal < 0)
-            {
-                return;
-            }
             channel.Frequency = fltVal;//单频值
             isEdit = false;
 
