@@ -648,8 +648,8 @@ namespace Algorithm
             {
                 if (resampSignal == null || !DesSignals.Contains(resampSignal))
                 {
-                    // The output signals are looked up on first use and cached. A null stays
-                    // uncached, so the lookup is tried again on later calls.
+                    // The output signals are looked up on first use and cached. A null, or a signal
+                    // no longer among DesSignals after a relink, is looked up again.
                     resampSignal = DesSignals.Find(signal => signal.GetSignalType() == (int)SignalType.ResampleSignal) as OrderResamplingSignal;
                 }
                 return resampSignal;
