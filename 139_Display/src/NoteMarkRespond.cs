@@ -450,8 +450,8 @@ namespace Display
             m_RichTextbox.Text = m_ActiveNote.m_NoteText;
             m_RichTextbox.SelectAll();
             m_RichTextbox.Visible = true;
-            // Key handlers are attached on each edit and detached when the closing key combination
-            // is pressed.
+            // An edit ended by clicking elsewhere leaves the key handlers attached, so they are
+            // detached before being attached again.
             m_RichTextbox.KeyUp -= new KeyEventHandler(m_RichTextbox_KeyUp);
             m_RichTextbox.KeyDown -= new KeyEventHandler(m_RichTextbox_KeyDown);
             m_RichTextbox.KeyUp += new KeyEventHandler(m_RichTextbox_KeyUp);
