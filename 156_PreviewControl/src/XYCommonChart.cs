@@ -178,11 +178,6 @@ namespace PreviewControl
             {
                 return;
             }
-            if (!m_lstSignal.Contains(signal))
-            {
-                signal.EventDataChanged += UpdateDataSource;
-                m_lstSignal.Add(signal);
-            }
             // The first entry only becomes the partner; no line can be drawn until a second entry
             // arrives.
             if (m_lstSignalInfo.Count == 0)
