@@ -274,8 +274,6 @@ namespace PreviewControl
                 //重新创建图形对象
                 m_Bitmap = new Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height);
                 Graphics g = Graphics.FromImage(m_Bitmap);
-                // The cache is drawn over the whole client area, whatever part this paint covers.
-                g.IntersectClip(this.ClientRectangle);
 
                 //绘图 rect区域的宽度和高度
                 m_clientx = this.Width - m_left - 20;
