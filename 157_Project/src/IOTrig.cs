@@ -84,24 +84,20 @@ namespace Project
             }
 
             List<Signal> outSignals = new List<Signal>();
-            // The outer loop runs the scan once, so each output signal is added
-            // once in data-index order.
-            for(int i =0;i<1;i++)
+            // Each output signal is added once, in data-index order.
+            foreach(var o in allO)
             {
-                foreach(var o in allO)
+                IOBaseSignal signalTemp1 = o as IOBaseSignal;
+                if (signalTemp1 == null)
                 {
-                    IOBaseSignal signalTemp1 = o as IOBaseSignal;
-                    if (signalTemp1 == null)
-                    {
-                        continue;
-                    }
-
-                    if (!signalTemp1.IsOutSignal())
-                    {
-                        continue;
-                    }
-                    outSignals.Add(signalTemp1);
+                    continue;
                 }
+
+                if (!signalTemp1.IsOutSignal())
+                {
+                    continue;
+                }
+                outSignals.Add(signalTemp1);
             }
             allO = outSignals;
 
