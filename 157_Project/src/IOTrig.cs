@@ -747,10 +747,11 @@ namespace Project
         {
             try
             {
-                // The bit string is parsed as base 2; a string longer than eight bits or with
-                // other digits throws and is only logged, so nothing is written.
-                byte byWrite = Convert.ToByte(value, 2);
-                m_TrigBase.m_HardWareCtrl.WriteIOChnOutputValue(channel, byWrite);
+                // The bit string is parsed as base 2, one digit per output signal; a string
+                // longer than 32 bits or with other digits throws and is only logged, so nothing
+                // is written.
+                int nWrite = Convert.ToInt32(value, 2);
+                m_TrigBase.m_HardWareCtrl.WriteIOChnOutputValue(channel, nWrite);
             }
             catch (Exception error)
             {
