@@ -355,7 +355,7 @@ namespace Project
             //查看实验信号管理
             
             if (m_AnalysisManage != null)
-             m_AnalysisManage.FindSignal(lstSignalID, ref lstSignal, isIncludePrjSignal, bFindInside);
+                m_AnalysisManage.FindSignal(lstSignalID, ref lstSignal, isIncludePrjSignal, bFindInside);
             
           
             //查看工程信号管理
