@@ -483,25 +483,15 @@ namespace Project
                            
                                 string desDetailFilePath = Path.Combine(parentDir, Path.GetFileName(detailFile));
                                 string newMacJumpFile = Path.Combine(parentDir,Path.GetFileNameWithoutExtension(detailFile)+".jump");
-                                // File.Copy without overwrite throws if the target exists, so an
-                                // old target is deleted first when its source exists.
-                                if (File.Exists(detailFile) && File.Exists(desDetailFilePath))
-                                {
-                                    File.Delete(desDetailFilePath);
-                                }
-                                if (File.Exists(revMacJumpFile) && File.Exists(newMacJumpFile))
-                                {
-                                    File.Delete(newMacJumpFile);
-                                }
                                 // Missing source files are skipped, and their existing targets are
                                 // kept.
                                 if (File.Exists(detailFile))
                                 {
-                                    File.Copy(detailFile, desDetailFilePath);
+                                    File.Copy(detailFile, desDetailFilePath, true);
                                 }
                                 if (File.Exists(revMacJumpFile))
                                 {
-                                    File.Copy(revMacJumpFile,newMacJumpFile);
+                                    File.Copy(revMacJumpFile,newMacJumpFile, true);
                                 }
                             }
                         }
