@@ -33,9 +33,8 @@ namespace Project
         /// </summary>
         protected void PlusProcess(int nOffset, SampleData _sampleData)
         {
-            int smallOffset = nOffset;
             float fTriggerLevel = 0;
-            if (Trig.ProcessCheckData(m_lstTrigInfo, true, smallOffset, _sampleData, out m_nTrigPos, out fTriggerLevel))
+            if (Trig.ProcessCheckData(m_lstTrigInfo, true, nOffset, _sampleData, out m_nTrigPos, out fTriggerLevel))
             {
                 m_StopTrigCount = GetDelayStopCount(1, m_nTrigPos, m_TrigBase.m_dataCollect, _sampleData.m_nTrigBlockIndex);
                 m_TrigBase.ChangeTrigger(true);
