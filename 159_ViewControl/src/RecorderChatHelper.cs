@@ -47,11 +47,12 @@ namespace ViewControl
             try
             {
                 ConfigFilePath = Path.Combine(m_ProjectPath, ConfigFileName);
+                // The new content goes to a temporary file and replaces the old file only once
+                // written, so a failure below keeps the previous settings; a temporary file left
+                // by an earlier failure is removed first.
                 string tempFilePath = ConfigFilePath + ".tmp";
                 if (File.Exists(tempFilePath))
                 {
-                    // The new content is written to a temporary file first and only then replaces
-                    // the old file, so if building or saving fails below, the previous settings stay.
                     File.Delete(tempFilePath);
                 }
                 XmlElement rootGroup;
