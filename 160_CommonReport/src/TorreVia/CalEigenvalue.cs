@@ -164,7 +164,6 @@ namespace CommonReport.TorreVia
             float temp = scrDatas[starPos];
             bool bFind = false;
             int posTemp = 0;
-            int pos25 = 0;
             int PosOpen = 0;
             for (int i = starPos; i < scrDatas.Length - 1; i++)
             {
@@ -191,7 +190,7 @@ namespace CommonReport.TorreVia
 
             param.Pcurrent = scrDatas[starPos];
             param.PcurrentCAM = starPos * 0.1f;
-            pos25 = posTemp;
+            int pos25 = posTemp;
             for (int i = PosOpen; i > posTemp; i--)
             {
                 if (scrDatas[i] - scrDatas[i - 1] > 0)
