@@ -42,7 +42,7 @@ namespace ViewControl
                 nodeTemp.AppendChild(eleTemp);
 
                 eleTemp = doc.CreateElement(XML_PositionExplain);
-                eleTemp.InnerText = (ltParam[i].PositionExplain ?? string.Empty).ToString();
+                eleTemp.InnerText = ltParam[i].PositionExplain ?? string.Empty;
                 nodeTemp.AppendChild(eleTemp);
 
                 eleTemp = doc.CreateElement(XML_Rigitidy);
