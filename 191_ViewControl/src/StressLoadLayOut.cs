@@ -61,7 +61,7 @@ namespace ViewControl
                 nodeParent.AppendChild(subNode);
 
                 subNode = doc.CreateElement(XML_PositionExplain);
-                subNode.InnerText = (ltParam[i].PositionExplain ?? string.Empty).ToString();
+                subNode.InnerText = ltParam[i].PositionExplain ?? string.Empty;
                 nodeParent.AppendChild(subNode);
 
                 // A row with no signal saves only group and position, and loads back with the
