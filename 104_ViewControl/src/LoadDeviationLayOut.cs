@@ -52,7 +52,7 @@ namespace ViewControl
                 xmlGroupID.InnerText = ltParam[i].GroupId.ToString();
                 item.AppendChild(xmlGroupID);
                 xmlGroupID = xmlDoc.CreateElement(XML_PositionExplain);
-                xmlGroupID.InnerText = (ltParam[i].PositionExplain ?? string.Empty).ToString();
+                xmlGroupID.InnerText = ltParam[i].PositionExplain ?? string.Empty;
                 item.AppendChild(xmlGroupID);
                 xmlGroupID = xmlDoc.CreateElement(XML_DesignValue);
                 xmlGroupID.InnerText = ltParam[i].DesignValue.ToString();
