@@ -49,7 +49,7 @@ namespace ViewControl
                 positionNode.AppendChild(groupIdNode);
 
                 groupIdNode = doc.CreateElement(XML_PositionExplain);
-                groupIdNode.InnerText = (tempParam[i].PositionExplain ?? string.Empty).ToString();
+                groupIdNode.InnerText = tempParam[i].PositionExplain ?? string.Empty;
                 positionNode.AppendChild(groupIdNode);
                 // LoadSignal itself is dereferenced without a check, so every point must hold a
                 // WpfSignal, even an empty one. With no bound signal the three id elements are
