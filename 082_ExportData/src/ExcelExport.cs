@@ -186,9 +186,6 @@ namespace ExportData
 
                             List<double[]> lstyData = new List<double[]>();
                             List<double[]> lstyAverageData = new List<double[]>();
-                            // Captured before the loop as the start of this sheet. The time
-                            // column must use the position from before any statistics shift.
-                            long lActualDataCount = lDataStartPos;
                             //获取原始数据，并进行处理
                             for (int iN = 0; iN < m_Signals.Count; iN++)
                             {
@@ -262,7 +259,7 @@ namespace ExportData
                             {
                                 // The first channel's second output array is passed as the x axis
                                 // for all channels.
-                                SaveHorzData(m_Signals, nLog, lActualDataCount, lstyAverageData[0], lstyData, null, ref rowIndex, ref nColIndex, ref TimeRow, ref lstDataRow, ref lstAverageRow);
+                                SaveHorzData(m_Signals, nLog, lDataStartPos, lstyAverageData[0], lstyData, null, ref rowIndex, ref nColIndex, ref TimeRow, ref lstDataRow, ref lstAverageRow);
                                 WriteToExcel(ref TimeRow, ref lstDataRow, ref lstAverageRow);
 
                                 lDataStartPos += nPerSheetCount;
