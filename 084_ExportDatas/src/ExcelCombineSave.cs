@@ -318,6 +318,7 @@ namespace ExportDatas
                 m_Excel = new OpenXmlExcel();
                 m_Excel.CreateExcel(m_FileName, sheetCount);
                 long dataStartPos = (long)(m_Signals[0].GetSampleFreq() * m_StartTime);
+                long dataEndPos = dataStartPos + dataCount;
 
                 Dictionary<string, long> lastPoses = new Dictionary<string, long>();
                 m_Signals.ForEach(F => { lastPoses.Add(F.GetSerialNumber(), dataStartPos); });
@@ -385,7 +386,7 @@ namespace ExportDatas
                                 xValues.AddRange(new List<double>(new double[0]));
                                 // The end is flagged once the read position passes the end of the
                                 // selection. The outer loop then drains whatever is still buffered.
-                                if (dataStartPos > (long)(m_Signals[0].GetSampleFreq() * m_StartTime) + dataCount)
+                                if (dataStartPos > dataEndPos)
                                 {
                                     isEnd = true;
                                 }
@@ -394,7 +395,7 @@ namespace ExportDatas
                             {
                                 yValues.AddRange(new List<double>(dispValues));
                                 xValues.AddRange(new List<double>(tmeValues));
-                                if (dataStartPos > (long)(m_Signals[0].GetSampleFreq() * m_StartTime) + dataCount)
+                                if (dataStartPos > dataEndPos)
                                 {
                                     isEnd = true;
                                 }
