@@ -142,7 +142,7 @@ namespace ExportDataPlugin
             var activeRun = IProject.GetActiveIRun();
             m_IsExistNoDataRange = activeRun != null && activeRun.GetSampleDataCollect().IsExistInvalidDataRange();
             List<Signal> m_SigQues = new List<Algorithm.Signal>();
-            IRun IRun = IProject.GetActiveIRun() as IRun;
+            IRun IRun = activeRun;
             if (IRun != null)
             {
                 // Signal types 1 and 18 are collected, in that order. The first signal found sets
