@@ -263,11 +263,10 @@ namespace ModalAnalysis
                     continue;
                 }
                 //拿store的时候进行演算，过滤掉block过小时末尾点的丢失，因为总点数是用block的大小对齐的
-                int tunnelBlockIndex = Math.Min(blockIndex, tunnels[i].Data.Length / blockSize / 3 - 1);
                 long onelinePoints = tunnels[i].Data.Length / blockSize / 3;
                 // Skips the x third (onelinePoints*blockSize floats), then 2 floats per point up
                 // to the block and start point.
-                baseIndex = onelinePoints * blockSize + 2 * ((long)tunnelBlockIndex * blockSize + startIndex);
+                baseIndex = onelinePoints * blockSize + 2 * ((long)blockIndex * blockSize + startIndex);
                 long dataCountDoubled = baseIndex + 2 * dataCount;
                 for (long index = baseIndex; index < tunnels[i].Data.Length && index < dataCountDoubled; index += 2)
                 {
