@@ -697,26 +697,23 @@ namespace MilaRix
             {
                 // Every row is written, so that loading puts each one back in its own grid row.
                 // Channels not chosen are saved as empty text.
-                if(controlParam[i] != null)
-                {
-                    DataGridRow row = new DataGridRow();
-                    FrameworkElement element = null;
-                    addToDataGrid.TryGetValue("CH_" + (i + 1), out element);
-                    TextBox textbox = (TextBox)element;
-                    row.channelName = textbox.Text;
-                    addToDataGrid.TryGetValue("powerChannel_" + (i + 1), out element);
-                    ComboBox cb = (ComboBox)element;
-                    // The channel is saved by its displayed name and restored by comparing it with
-                    // signal names on load.
-                    row.powerChannelName = cb.Text;
-                    addToDataGrid.TryGetValue("displacementChannel_" + (i + 1), out element);
-                    ComboBox cb2 = (ComboBox)element;
-                    row.disPlaceChannel = cb2.Text;
+                DataGridRow row = new DataGridRow();
+                FrameworkElement element = null;
+                addToDataGrid.TryGetValue("CH_" + (i + 1), out element);
+                TextBox textbox = (TextBox)element;
+                row.channelName = textbox.Text;
+                addToDataGrid.TryGetValue("powerChannel_" + (i + 1), out element);
+                ComboBox cb = (ComboBox)element;
+                // The channel is saved by its displayed name and restored by comparing it with
+                // signal names on load.
+                row.powerChannelName = cb.Text;
+                addToDataGrid.TryGetValue("displacementChannel_" + (i + 1), out element);
+                ComboBox cb2 = (ComboBox)element;
+                row.disPlaceChannel = cb2.Text;
 
-                    // dataRowList is indexed by grid row (0–11), so it must hold at least 12
-                    // slots.
-                    saveParam.dataRowList[i] = row;
-                }
+                // dataRowList is indexed by grid row (0–11), so it must hold at least 12
+                // slots.
+                saveParam.dataRowList[i] = row;
             }
 
             // The old file is deleted first, so if creating the document fails after this, no
