@@ -913,14 +913,7 @@ namespace MilaRix
                 // value is used, in hours.
                 float altValue;
                 float.TryParse(value, out altValue);
-                if (altValue == 0)
-                {
-                    exportParam.AlternationTime = 0.5f;
-                }
-                else
-                {
-                    exportParam.AlternationTime = altValue;
-                }
+                exportParam.AlternationTime = altValue == 0 ? 0.5f : altValue;
             }
             if (root.Attributes[Xml_manipulateMan] != null)
             {
