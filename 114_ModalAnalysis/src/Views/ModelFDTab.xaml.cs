@@ -215,8 +215,8 @@ namespace ModalAnalysis.Views
         }
 
         /// <summary>
-        /// Button checks are set from the file's method only on the first display after a reset;
-        /// later calls keep the user's choice.
+        /// Button checks are set from the file's method only on the first display, unless
+        /// ResetData has set them already; later calls keep the user's choice.
         /// </summary>
         public void DisplayView()
         {
