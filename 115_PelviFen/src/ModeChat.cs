@@ -211,11 +211,7 @@ namespace PelviFen
                     // none left it is cleared.
                     if (peakInfo[0].Length > 0)
                     {
-                        int orderCount = Math.Max(peakInfo[0].Length, 3);
-                        InvokeOrder(orderCount);
-                        ModelService.ST.ModalResourceData.OrderCount = orderCount;
-                        ModelService.ST.ModalResourceData.OrderUpLimit = Math.Min(MaxOrder, peakInfo[0].Length * 6 + 1);
-                        ModelService.ST.ModalResourceData.ChooseFreq = peakInfo[0];
+                        SetPeakOrder(peakInfo[0].Length);
                     }
                     else
                     {
@@ -606,16 +602,7 @@ namespace PelviFen
                     PeakIndexInfo = ExtFun.ToInt(tData[2]);
                 }
                 tData = null;
-                // The order sent on is at least 3, even when fewer peaks are found.
-                int orderCount = Math.Max(order, 3);/////最少三阶
-                // Must run before OrderCount is written, since InvokeOrder compares against the
-                // stored value.
-                InvokeOrder(orderCount);
-                ModelService.ST.ModalResourceData.OrderCount = orderCount;
-                // Upper order limit is six times the peak count plus one, capped by MaxOrder; e.g.
-                // 5 peaks gives 31.
-                ModelService.ST.ModalResourceData.OrderUpLimit = Math.Min(MaxOrder, order * 6 + 1);
-                ModelService.ST.ModalResourceData.ChooseFreq = peakInfo[0];
+                SetPeakOrder(order);
             }
             else
             {
@@ -682,6 +669,24 @@ namespace PelviFen
                 parentRect = new Rectangle(left, top, noniusRect.Width, bottom - top);
             }
             return noniusRect;
+        }
+
+        /// <summary>
+        /// Hands the order for the given peak count, and the current peak frequencies, to the
+        /// shared model.
+        /// </summary>
+        private void SetPeakOrder(int order)
+        {
+            // The order sent on is at least 3, even when fewer peaks are found.
+            int orderCount = Math.Max(order, 3);/////最少三阶
+            // Must run before OrderCount is written, since InvokeOrder compares against the
+            // stored value.
+            InvokeOrder(orderCount);
+            ModelService.ST.ModalResourceData.OrderCount = orderCount;
+            // Upper order limit is six times the peak count plus one, capped by MaxOrder; e.g.
+            // 5 peaks gives 31.
+            ModelService.ST.ModalResourceData.OrderUpLimit = Math.Min(MaxOrder, order * 6 + 1);
+            ModelService.ST.ModalResourceData.ChooseFreq = peakInfo[0];
         }
 
         private void ClearPeakInfo()
