@@ -209,10 +209,9 @@ namespace FenbeVel
                     else
                     {
                         msgBox.timer.IsEnabled = false;
-                        // The countdown ends with false (cancel) when a cancel button is present,
-                        // and with true (confirm) otherwise. The confirm branch below closes the
-                        // modeless box instead.
-                        msgBox.DialogResult = !showCancelButton;
+                        // This branch always has a cancel button, so the countdown ends with false
+                        // (cancel). The confirm branch below closes the modeless box instead.
+                        msgBox.DialogResult = false;
                         target.Text = countDown.ToString();
                     }
                 }
