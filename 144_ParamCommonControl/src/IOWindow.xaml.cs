@@ -275,7 +275,7 @@ namespace ParamCommonControl
                     Margin = new Thickness(0, 0, 5, 15)
                 };
                 rootGrid.Children.Add(LayoutStackPanel);
-                LayoutStackPanel.SetValue(Grid.RowProperty, (int)(rootGrid.RowDefinitions.Count - 1));
+                LayoutStackPanel.SetValue(Grid.RowProperty, rootGrid.RowDefinitions.Count - 1);
 
                 // mac789按钮
                 Button macBtn = new Button();
