@@ -557,7 +557,7 @@ namespace ParamCommonControl
                 code = code + value[i];
             }
             // Bits are taken as base 2, so "0101" becomes 5. Convert.ToInt32 accepts up to
-            // 32 digits; an empty string (no outputs) throws FormatException.
+            // 32 digits.
             int temp = Convert.ToInt32(code, 2);
 
             this.m_IHardWareCtrl.WriteIOChnOutputValue(wPFIO.HardChannel, temp);
