@@ -108,8 +108,7 @@ namespace ParamCommonControl
             
             float value = 0.0f;
             DemoVirtual.WPFChannel chWpfInfo = DemoVirtual.WPFChannel.GetWPFChannel(sender, out value);
-            if (null == chWpfInfo) return;
-            if (value < 0) return;
+            if (null == chWpfInfo || value < 0) return;
             chWpfInfo.Frequency = value;
             isEdit = false;
             
