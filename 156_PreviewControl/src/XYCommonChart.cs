@@ -394,18 +394,15 @@ namespace PreviewControl
                     return true;
                 }
             }
-            if (lineagent.m_YSignal != null)
-            {
-                if (lineagent.m_YSignal.IsBlcokSerial())
-                {
-                    return true;
-                }
-            }
             // Without a Y signal GetLineCondition returns false and leaves the line unset, so no
             // line is added.
             if (lineagent.m_YSignal == null)
             {
                 return false;
+            }
+            if (lineagent.m_YSignal.IsBlcokSerial())
+            {
+                return true;
             }
             lineinfo.origin.m_Position.ScreenStartTime = 0;
             lineinfo.origin.m_Position.ScreenDataCount = m_nDataCount;
