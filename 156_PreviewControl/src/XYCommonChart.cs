@@ -172,8 +172,8 @@ namespace PreviewControl
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void SingleXLineChange(string strSerialNumber, SignalInfo signainfo, Signal signal)
         {           
-            // Signals of type 26 are ignored and never enter the line list. In this method they
-            // are also never subscribed to.
+            // Signals of type 26 are ignored and never enter the line list. Subscribing is left
+            // to ChangeSelectedSignal, which has already done it for every non-null signal.
             if (signainfo.SignalType == 26)
             {
                 return;
