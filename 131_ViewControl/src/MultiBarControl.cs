@@ -359,7 +359,8 @@ namespace ViewControl
 
         /// <summary>
         /// This checks for the tag file every 100 ms with no time limit. The event is set only once
-        /// the file exists.
+        /// the file exists; the check stops without setting it when the event is already set or
+        /// closed.
         /// </summary>
         private void StartDamageExeIsFinishedMonitor()
         {
