@@ -366,7 +366,7 @@ namespace MilaRix
 
         /// <summary>
         /// This swaps the oldest shortcut, at index 0, for nodeId. The row keeps the same count,
-        /// and both changes are written to the file.
+        /// and both changes are written to the file. A nodeId already in the row changes nothing.
         /// </summary>
         private void ChangeMenuButton(string nodeId)
         {
