@@ -60,7 +60,6 @@ namespace Project
                 {frame= frame+1;}
 
                 double senum = 0;
-                bool isfirstenter = true;
                 long nPos=0;
                for (int k = 0; k < frame; ++k)
                 {
@@ -89,17 +88,9 @@ namespace Project
 
                  
 
-                   if (isfirstenter)
-                   {
-                       senum = sum / readcount;
-                       isfirstenter = false;
-                   }
-                   else
-                   {
-                       // The running mean is weighted by the samples read so far, so every sample
-                       // counts equally and a shorter last frame carries only its own share.
-                       senum = (senum * nPos + sum) / (nPos + readcount);
-                   }
+                   // The running mean is weighted by the samples read so far, so every sample
+                   // counts equally and a shorter last frame carries only its own share.
+                   senum = (senum * nPos + sum) / (nPos + readcount);
 
                    // The position advances by the count actually read, not by the requested frame
                    // size.
