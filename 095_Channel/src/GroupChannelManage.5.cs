@@ -425,17 +425,8 @@ namespace Channel
             Dictionary<string, List<HardChannel>> dicRetVal = new Dictionary<string, List<HardChannel>>();
 
             // Keys that share a group id select the same channels, so only the first is kept.
-            List<Channel_Key> lstUniqueKey = new List<Channel_Key>();
-            List<int> lstSeenGroupID = new List<int>();
-            foreach (var key in lstChannelKey)
-            {
-                if (!lstSeenGroupID.Contains(key.m_nChannelGroupID))
-                {
-                    lstSeenGroupID.Add(key.m_nChannelGroupID);
-                    lstUniqueKey.Add(key);
-                }
-            }
-            lstChannelKey = lstUniqueKey;
+            HashSet<int> seenGroupIDs = new HashSet<int>();
+            lstChannelKey = lstChannelKey.FindAll(key => seenGroupIDs.Add(key.m_nChannelGroupID));
 
             // Every branch differs only in the channel test. Analog, speed, signal-source, GPS and
             // CAN use predicate methods, and every other style compares the raw style number.
