@@ -342,7 +342,7 @@ namespace ParamSetup
                 // Updates the row and the shared signal in one statement so the sent channel sees
                 // the new name.
                 chn.m_RS422BaseParam.m_Name = chn.Name = name;
-                ChangeChannelInfo(m_HardChannel);
+                ChangeChannelInfo(chn.m_HardChannel);
             }
         }
 
@@ -360,7 +360,7 @@ namespace ParamSetup
             if (chn.Unit != name)
             {
                 chn.m_RS422BaseParam.m_Unit = chn.Unit = name;
-                ChangeChannelInfo(m_HardChannel);
+                ChangeChannelInfo(chn.m_HardChannel);
             }
         }
 
@@ -385,7 +385,7 @@ namespace ParamSetup
                 if (param.Unit != name)
                 {
                     param.m_RS422BaseParam.m_Unit = param.Unit = name;
-                    ChangeChannelInfo(m_HardChannel);
+                    ChangeChannelInfo(param.m_HardChannel);
                 }
             }
         }
@@ -397,7 +397,7 @@ namespace ParamSetup
             if (chn.SignalDetail != name)
             {
                 chn.m_RS422BaseParam.m_Detail = chn.SignalDetail = name;
-                ChangeChannelInfo(m_HardChannel);
+                ChangeChannelInfo(chn.m_HardChannel);
             }
         }
 
