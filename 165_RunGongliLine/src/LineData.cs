@@ -573,12 +573,13 @@ namespace RunGongliLine
                 }
                 if (bFind)
                 {
-                    // nDataPos is an absolute file index but is used here to index the cached
-                    // chunk; it only lands in range when that chunk is the first one.
-                    if (nDataPos >= 0 && nDataPos < m_lstMileage.Count)
+                    // nDataPos is an absolute file index; it is converted to an index within the
+                    // cached window before use.
+                    int nIndex = nDataPos - (m_nMileageFileSeek - m_lstMileage.Count);
+                    if (nIndex >= 0 && nIndex < m_lstMileage.Count)
                     {
-                        m_dbRunSpeed = m_lstMileage[nDataPos].dbAveSpeed;
-                        m_dbRunMileage = m_lstMileage[nDataPos].dbMileageValue;
+                        m_dbRunSpeed = m_lstMileage[nIndex].dbAveSpeed;
+                        m_dbRunMileage = m_lstMileage[nIndex].dbMileageValue;
                     }
                     return nDataPos;
                 }
