@@ -114,7 +114,7 @@ namespace RunGongliLine
 
         /// <summary>
         /// Reads in 1 MB pieces followed by one remainder read. For example, 2.5 MB gives two full
-        /// reads and one 0.5 MB read. This method does not take the lock, and it returns the total
+        /// reads and one 0.5 MB read. This method holds the lock for all reads, and it returns the total
         /// byte count the proxy reports, which can be less than requested.
         /// </summary>
         public int ReadFileData(long nSeekPos, int nReadByteSize, byte[] aData, int nOffset)
@@ -123,18 +123,21 @@ namespace RunGongliLine
             int times = nReadByteSize / buffer;
             int nReadBytes = 0;
 
-            int i;
-            for (i = 0; i < times; i++)
+            lock (m_lock)
             {
-                int theSize = m_FileProxy.ReadData(nSeekPos + (i * buffer), aData, nOffset + (i * buffer), buffer);
-                nReadBytes += theSize;
-            }
+                int i;
+                for (i = 0; i < times; i++)
+                {
+                    int theSize = m_FileProxy.ReadData(nSeekPos + (i * buffer), aData, nOffset + (i * buffer), buffer);
+                    nReadBytes += theSize;
+                }
 
-            int mod = nReadByteSize % buffer;
-            if (0 != mod)
-            {
-                int theSize = m_FileProxy.ReadData(nSeekPos + times * buffer, aData, nOffset + times * buffer, mod);
-                nReadBytes += theSize;
+                int mod = nReadByteSize % buffer;
+                if (0 != mod)
+                {
+                    int theSize = m_FileProxy.ReadData(nSeekPos + times * buffer, aData, nOffset + times * buffer, mod);
+                    nReadBytes += theSize;
+                }
             }
             return nReadBytes;
         }
