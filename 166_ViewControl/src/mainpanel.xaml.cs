@@ -71,6 +71,7 @@ namespace ViewControl
         /// not poll the channel during a switch.
         /// </summary>
         private bool m_bIsSwitching;   //是否在切换中
+        private readonly object m_SwitchLock = new object();  //切换与第一档之间的同步
         #endregion
 
         public MainPanel()
@@ -209,19 +210,22 @@ namespace ViewControl
                 return;
             }
      
-            foreach (WpfGear item in m_SelectChnGear.m_GearItems)
+            lock (m_SwitchLock)
             {
-                item.IsShow = Visibility.Visible;
-                item.CurrentStatus = WpfGear.RedBrush;
-            }
+                foreach (WpfGear item in m_SelectChnGear.m_GearItems)
+                {
+                    item.IsShow = Visibility.Visible;
+                    item.CurrentStatus = WpfGear.RedBrush;
+                }
 
-            m_SelectChnGear.m_GearItems[0].IsShow = Visibility.Collapsed;
-            m_SelectChnGear.m_GearItems[0].CurrentStatus = WpfGear.GreenBrush;
-            m_SelectChnGear.m_CurrentGear = m_SelectChnGear.m_NextGear = 0;
+                m_SelectChnGear.m_GearItems[0].IsShow = Visibility.Collapsed;
+                m_SelectChnGear.m_GearItems[0].CurrentStatus = WpfGear.GreenBrush;
+                m_SelectChnGear.m_CurrentGear = m_SelectChnGear.m_NextGear = 0;
 
-            if (SendDutyRatio(m_SelectChnGear.m_GearItems[0].DutyRatio))
-            {
-                tbDutyRatio.Text = m_SelectChnGear.m_GearItems[0].DutyRatio.ToString();
+                if (SendDutyRatio(m_SelectChnGear.m_GearItems[0].DutyRatio))
+                {
+                    tbDutyRatio.Text = m_SelectChnGear.m_GearItems[0].DutyRatio.ToString();
+                }
             }
           
         }
@@ -263,33 +267,65 @@ namespace ViewControl
 
                 for (int i = m_SelectChnGear.m_CurrentGear; i < max; i++)
                 {
-                    tempGear = m_SelectChnGear.m_GearItems[m_SelectChnGear.m_CurrentGear];
-                    tempGear.CurrentStatus = WpfGear.YellowBrush;
+                    int reachedGear;
+                    bool isSendSuccess;
 
-                    m_SelectChnGear.m_CurrentGear++;
-                    // Gear indexes are assumed to be 0..8; ChnGear must hold exactly nine items.
-                    m_SelectChnGear.m_CurrentGear = m_SelectChnGear.m_CurrentGear % 9;
-
-                    currentGear = m_SelectChnGear.m_GearItems[m_SelectChnGear.m_CurrentGear];
-
-                    bool isSendSuccess = SendDutyRatio(currentGear.DutyRatio);
-                    Thread.Sleep((int)currentGear.Time);
-                    tempGear.CurrentStatus = WpfGear.RedBrush;
-                    tempGear.IsShow = Visibility.Visible;
-
-                    // One retry. If it fails too, m_NextGear is set to the gear just reached so
-                    // the outer loop stops there.
-                    if (!isSendSuccess)
+                    lock (m_SwitchLock)
                     {
+                        // Stop or an alarm may already have set the first gear.
+                        if (m_SelectChnGear.m_CurrentGear == m_SelectChnGear.m_NextGear)
+                        {
+                            break;
+                        }
+
+                        tempGear = m_SelectChnGear.m_GearItems[m_SelectChnGear.m_CurrentGear];
+                        tempGear.CurrentStatus = WpfGear.YellowBrush;
+
+                        m_SelectChnGear.m_CurrentGear++;
+                        // Gear indexes are assumed to be 0..8; ChnGear must hold exactly nine items.
+                        m_SelectChnGear.m_CurrentGear = m_SelectChnGear.m_CurrentGear % 9;
+                        reachedGear = m_SelectChnGear.m_CurrentGear;
+
+                        currentGear = m_SelectChnGear.m_GearItems[m_SelectChnGear.m_CurrentGear];
+
                         isSendSuccess = SendDutyRatio(currentGear.DutyRatio);
-                        currentGear.CurrentStatus = WpfGear.RedBrush;
-                        currentGear.IsShow = Visibility.Visible;
+                    }
+                    Thread.Sleep((int)currentGear.Time);
+
+                    lock (m_SwitchLock)
+                    {
+                        if (m_SelectChnGear.m_CurrentGear != reachedGear)
+                        {
+                            break;
+                        }
+
+                        tempGear.CurrentStatus = WpfGear.RedBrush;
+                        tempGear.IsShow = Visibility.Visible;
+
+                        // One retry. If it fails too, m_NextGear is set to the gear just reached so
+                        // the outer loop stops there.
+                        if (!isSendSuccess)
+                        {
+                            isSendSuccess = SendDutyRatio(currentGear.DutyRatio);
+                            currentGear.CurrentStatus = WpfGear.RedBrush;
+                            currentGear.IsShow = Visibility.Visible;
+                        }
+
+                        if (!isSendSuccess)
+                        {
+                            m_SelectChnGear.m_NextGear = m_SelectChnGear.m_CurrentGear;
+                        }
+                        else
+                        {
+                            currentGear.CurrentStatus = WpfGear.GreenBrush;
+                            currentGear.IsShow = Visibility.Collapsed;
+                        }
                     }
 
                     if (!isSendSuccess)
                     {
-                        m_SelectChnGear.m_NextGear = m_SelectChnGear.m_CurrentGear;
                         MessageBox.Show(MultiLanguage.GetText(7535));
+                        break;
                     }
                     
                     if (isSendSuccess)
@@ -299,11 +335,11 @@ namespace ViewControl
                         // change notification.
                         this.Dispatcher.Invoke(new Action(() =>
                         {
-                            tbDutyRatio.Text = currentGear.DutyRatio.ToString();
+                            if (m_SelectChnGear.m_CurrentGear == reachedGear)
+                            {
+                                tbDutyRatio.Text = currentGear.DutyRatio.ToString();
+                            }
                         }));
-
-                        currentGear.CurrentStatus = WpfGear.GreenBrush;
-                        currentGear.IsShow = Visibility.Collapsed;
                     }
                 }
             }
