@@ -160,7 +160,7 @@ namespace ViewControl
 
                                 for (int k = 0; k < m_lstSingleLineController.Count; k++)
                                 {
-                                    m_lstSingleLineController[ii].GetOriginDataCondition().m_Position.ScreenStartTime = yStartTime;
+                                    m_lstSingleLineController[k].GetOriginDataCondition().m_Position.ScreenStartTime = yStartTime;
                                 }
 
                                 this.m_WorkFlowControl.GetCoordDataBegin_First();
