@@ -363,7 +363,7 @@ namespace ViewControl
                             SignalInfo removesignalinfo;
                             removesignalinfo = m_lstSignalInfo[(int)m_lstSignalInfo.Count - 1];
                             m_lstSignalInfo.RemoveAt(m_lstSignalInfo.Count - 1);
-                            ExtFun.SendCmd(m_Chat, (int)DisplayCommand.DH_CMD_CLOSE_LINEPAIR, m_lstSignalInfo[m_lstSignalInfo.Count - 2], removesignalinfo);
+                            ExtFun.SendCmd(m_Chat, (int)DisplayCommand.DH_CMD_CLOSE_LINEPAIR, m_lstSignalInfo[m_lstSignalInfo.Count - 1], removesignalinfo);
                         }
 
                         AddLineInfo addlineinfo;
