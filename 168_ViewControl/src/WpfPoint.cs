@@ -27,7 +27,7 @@ namespace ViewControl
             set
             {
                 _fltValue = value;
-                OnPropertyChanged("fltValue");
+                OnPropertyChanged("fltYValue");
             }
         }
 
