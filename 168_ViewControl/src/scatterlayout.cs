@@ -206,9 +206,9 @@ namespace ViewControl
 
             bool bdrawPoint = this.IsDrawReadEllipse();
 
-            // Dereferences m_Control without a null check, so discrete drawing needs the
-            // ScatterControl host.
-            List<WpfPoint> lstPoint = m_Control.lstPoint;
+            // Without a ScatterControl host there is no selection list, so no point is
+            // highlighted.
+            List<WpfPoint> lstPoint = m_Control != null ? m_Control.lstPoint : null;
             for (; i < pPointList.Length;i++ )
             {
                 Brush finalbrush = linebrush;
@@ -323,6 +323,10 @@ namespace ViewControl
             int size = m_Graph.m_BoldLine;
             Brush brush = new SolidBrush(pen.Color);
             Point[] p = m_PelsPosition.m_aLinePelsData;
+            if (p == null)
+            {
+                return;
+            }
             if (p.Length > 0)
             {
                 g.FillEllipse(brush, p[0].X - size, p[0].Y - size, size * 2, size * 2);
@@ -349,6 +353,10 @@ namespace ViewControl
             int size = m_Graph.m_BoldLine;
             Brush brush = new SolidBrush(pen.Color);
             Point[] p = m_PelsPosition.m_aLinePelsData;
+            if (p == null)
+            {
+                return;
+            }
             if (p.Length > 0)
             {
                 g.FillEllipse(brush, p[0].X - size, p[0].Y - size, size * 2, size * 2);
