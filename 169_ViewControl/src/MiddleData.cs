@@ -522,28 +522,28 @@ namespace ViewControl
 
         /// <summary>
         /// Sorts the cursor into a corner zone, which gives zero deltas, a top or bottom band,
-        /// which gives only ΔY, a left or right band, which gives only ΔX, or the rest. Points
-        /// between the bands and the circle give the square root of a negative number, so NaN is
-        /// possible.
+        /// which gives only ΔY, a left or right band, which gives only ΔX, or the rest. A point
+        /// exactly on a band's edge line outside the circle's square gives the square root of a
+        /// negative number, so NaN is possible.
         /// </summary>
         private void CalDeltaXY(double certenx, double certeny, DPOS currentPoint, double radius, ref double deltax, ref double deltay)
         {
             deltax = deltay = 0;
             DPOS rightup = new DPOS();
             rightup.x = certenx - radius;
-            rightup.y = certenx + radius;
+            rightup.y = certeny + radius;
 
             DPOS leftup = new DPOS();
             leftup.x = certenx + radius;
-            leftup.y = certenx + radius;
+            leftup.y = certeny + radius;
 
             DPOS rightdown = new DPOS();
             rightdown.x = certenx - radius;
-            rightdown.y = certenx - radius;
+            rightdown.y = certeny - radius;
 
             DPOS leftdown = new DPOS();
             leftdown.x = certenx + radius;
-            leftdown.y = certenx - radius;
+            leftdown.y = certeny - radius;
             if ((currentPoint.x < rightup.x && currentPoint.y > rightup.y) || (currentPoint.x > leftup.x && currentPoint.y > leftup.y)
                 || (currentPoint.x < rightdown.x && currentPoint.y < rightdown.y) || (currentPoint.x > leftdown.x && currentPoint.y < leftdown.y))
             {
@@ -555,8 +555,8 @@ namespace ViewControl
             if ((currentPoint.x > rightup.x && currentPoint.y > rightup.y && currentPoint.x < leftup.x) || (currentPoint.x > rightdown.x && currentPoint.y < rightdown.y && currentPoint.x < leftdown.x))
             {
                 deltax = 0;
-                double maxy = certenx + Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
-                double miny = certenx - Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
+                double maxy = certeny + Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
+                double miny = certeny - Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
                 if (currentPoint.y > certeny)
                 {
                     deltay = currentPoint.y - maxy;
@@ -573,8 +573,8 @@ namespace ViewControl
 
             if ((currentPoint.x < rightup.x && currentPoint.y < rightup.y && currentPoint.y > rightdown.y) || (currentPoint.x > leftdown.x && currentPoint.y < rightup.y && currentPoint.y > leftdown.y))
             {
-                double maxx = certeny + Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
-                double minx = certeny - Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
+                double maxx = certenx + Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
+                double minx = certenx - Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
                 if (currentPoint.x > certenx)
                 {
                     deltax = currentPoint.x - maxx;
@@ -593,7 +593,7 @@ namespace ViewControl
             double minx1 = certenx - Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
             double maxy1 = certeny + Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
             double miny1 = certeny - Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
-            if (currentPoint.x < certenx && currentPoint.y < certeny)
+            if (currentPoint.x > certenx && currentPoint.y < certeny)
             {
                 deltax = currentPoint.x - maxy1;
                 deltay = currentPoint.y - minx1;
