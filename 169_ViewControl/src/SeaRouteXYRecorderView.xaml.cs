@@ -289,7 +289,7 @@ namespace ViewControl
                 var pos = new DbPOS();
 
                 pos.x = centrePoint.x - m_SeaRouteXYRecorderParam.m_Length;
-                pos.y = m_SeaRouteXYRecorderParam.m_Length;
+                pos.y = centrePoint.y + m_SeaRouteXYRecorderParam.m_Length;
                 m_SeaRouteXYRecorderParam.m_ReferenceLine.Points.Add(pos);
             }
             else
