@@ -231,7 +231,7 @@ namespace MilaRix
             cmbFreq.ItemsSource = freqs;
 
             cmbMageUnit.Items.Clear();
-            cmbMageUnit.Items.Add(MultiLanguage.GetText(32275));//mg
+            cmbMageUnit.Items.Add(MultiLanguage.GetText(32275));//g
             cmbMageUnit.Items.Add(MultiLanguage.GetText(32276));//m/s²
             // Index 1 is m/s². The field set below must match it, because the selection change
             // handler is not yet attached.
@@ -575,11 +575,11 @@ namespace MilaRix
                 case SensitiveStatus.VirJudge:
                     float standardAmpValue = SensorBase.GetMage(standardVirValue, m_StandardSensor.GetSensitivity(m_CurrentFreq));
                     float caliAmpValue = m_CurrentMage;
-                    if (m_CurrentUnit == MultiLanguage.GetText(32275))//mg
+                    if (m_CurrentUnit == MultiLanguage.GetText(32275))//g
                     {
-                        // With mg selected, the requested amplitude is divided by 9.8 before
-                        // comparison, so 98 mg is compared as 10.
-                        caliAmpValue = m_CurrentMage / 9.8f;
+                        // With g selected, the requested amplitude is converted to m/s² before
+                        // comparison, so 1 g is compared as 9.8.
+                        caliAmpValue = m_CurrentMage * 9.8f;
                     }
                     // Ratio of measured to requested amplitude; a value within 1 ± DefaultError
                     // (0.9 to 1.1) counts as on target. For example, 10.5 measured against 10
