@@ -611,6 +611,10 @@ namespace MilaRix
                 {
                     this.ViewPanel.Children.Remove(m_TargetView);
                 }
+                foreach (var item in m_TargetParamDictionary.Keys.ToList())
+                {
+                    RemoveController(item, m_TargetParamDictionary);
+                }
                 m_TargetView = null;
                 // Clearing the target file sets TargetParams to null. Once m_TargetView is null,
                 // ChangeRemark writes no remark for the target side.
@@ -852,7 +856,7 @@ namespace MilaRix
         /// </summary>
         private IEnumerable<ModalSingleShapeModel> DeleteParamFile(IEnumerable<ModalSingleShapeModel> deleteParams, ICollection<ModalSingleShapeModel> sourceParams)
         {
-            foreach (var item in deleteParams.ToList())
+            foreach (var item in deleteParams.OrderByDescending(r => r.Model).ToList())
             {
                 var match = sourceParams.FirstOrDefault(r => r.Model == item.Model);
                 if (match != null)
