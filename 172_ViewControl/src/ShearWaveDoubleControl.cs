@@ -47,6 +47,11 @@ namespace ViewControl
                 (chat as ShearWaveDoubleChat).m_ShearWaveDoubleModel = this.m_ShearWaveDoubleModel;
             }
 
+            // With no signal found, or none on channel 0, there is no key for the algorithm.
+            if (m_ShearWaveDoubleModel.m_lstSourceSignal.Count == 0 || m_ShearWaveDoubleModel.m_lstSourceSignal[0] == null)
+            {
+                return;
+            }
             // The algorithm is identified by the serial number of the channel 0 signal, the same
             // key CreateAlogrithm used. If it is not found, the panel is never set up and resizing
             // is never wired.
@@ -224,6 +229,10 @@ namespace ViewControl
         /// </summary>
         public DHAlgorithm FindChatAlgorithm(string singalSerial)
         {
+            if (m_ShearWaveSpeedGroup == null)
+            {
+                return null;
+            }
             foreach (DHAlgorithm alg in m_ShearWaveSpeedGroup.Algorithms)
             {
                 if (alg.SourceSignals.Count > 0 && alg.SourceSignals[0].GetSerialNumber() == singalSerial)
