@@ -210,7 +210,7 @@ namespace ViewControl
         public void PrepareSample()
         {
             m_lstChartInfo.Clear();
-            if (m_lstSourceSignal.Count > 0)
+            if (m_lstSourceSignal.Count > 0 && m_lstSourceSignal[0] != null)
             {
                 m_fltSampleFreq = m_lstSourceSignal[0].GetSampleFreq();
             }
