@@ -417,7 +417,7 @@ namespace ViewControl
 
         /// <summary>
         /// Row 1 holds the three column headings; run i goes to row i + 2 with its depth and the
-        /// two speeds. Any error while writing is swallowed and gives false; the workbook is closed
+        /// two speeds. Any error while writing is shown to the user and gives false; the workbook is closed
         /// either way.
         /// </summary>
         public bool SaveExcel(string fileName)
@@ -454,8 +454,9 @@ namespace ViewControl
                     ret = true;
                 }
             }
-            catch 
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {
