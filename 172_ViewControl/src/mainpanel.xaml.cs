@@ -374,8 +374,8 @@ namespace ViewControl
 			for (int i = 0; i < m_lstRowChartView.Count; i++)
 			{
 				RowChartView rowview = m_lstRowChartView[i];
-				// Row i is refreshed from chart info i, so both lists must have the same length.
-				bool hasData = rowview.UpdateSignalDataFromFile(i, m_ShearWaveDoubleModel.m_lstChartInfo[i]);
+				// Each row is refreshed from the chart info at its own index, which stays valid after earlier rows are removed.
+				bool hasData = rowview.UpdateSignalDataFromFile(rowview.m_nIndex, m_ShearWaveDoubleModel.m_lstChartInfo[rowview.m_nIndex]);
 
 				if (!hasData)
 				{
@@ -388,8 +388,13 @@ namespace ViewControl
 				gridRowChartView.Children.Remove(row);
                 m_lstRowChartView.Remove(row);
                 // Grid rows are removed from the front to keep the count equal to the number of
-                // rows; the remaining children keep their Grid.Row values.
+                // rows; the remaining children are renumbered below.
                 gridRowChartView.RowDefinitions.RemoveAt(0);
+			}
+
+			for (int i = 0; i < m_lstRowChartView.Count; i++)
+			{
+				m_lstRowChartView[i].SetValue(Grid.RowProperty, i);
 			}
 
             lstRemoveRow.ForEach(F => { F.Dispose(); });
