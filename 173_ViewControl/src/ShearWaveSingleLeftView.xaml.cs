@@ -62,9 +62,9 @@ namespace ViewControl
         {
             if (this.m_ShearWaveSingleModel != null)
             {
-                // m_TrigSignal is null until SetSourceSignal has found signals, so this line needs
-                // a signal list that is not empty.
-                this.tbTrigChn.Text = this.m_ShearWaveSingleModel.m_TrigSignal.GetName();
+                // m_TrigSignal is null until SetSourceSignal has found signals, so the channel box
+                // stays empty until then.
+                this.tbTrigChn.Text = (this.m_ShearWaveSingleModel.m_TrigSignal != null) ? this.m_ShearWaveSingleModel.m_TrigSignal.GetName() : string.Empty;
                 this.tbTrigValue.Text = this.m_ShearWaveSingleModel.m_nTrigValue.ToString();
                 this.tbSampleTime.Text = this.m_ShearWaveSingleModel.m_fltSampleTime.ToString();
                 this.tbDepth.Text = this.m_ShearWaveSingleModel.m_nDepth.ToString();
