@@ -189,7 +189,7 @@ namespace ViewControl
         /// </summary>
         public void ResetSampleFreq()
         {
-            if (this.m_lstSourceSignal.Count > 0)
+            if (this.m_lstSourceSignal.Count > 0 && this.m_lstSourceSignal[0] != null)
             {
                 this.m_fltSampleFreq = this.m_lstSourceSignal[0].GetSampleFreq();
             }
