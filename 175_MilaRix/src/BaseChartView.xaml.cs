@@ -113,7 +113,7 @@ namespace MilaRix
                     // background.
                     if (wpfLine.IsChecked && !string.IsNullOrEmpty(filePath) && File.Exists(filePath))
                     {
-                        var fs = File.Open(filePath, FileMode.Open);
+                        var fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                         BinaryReader br = new BinaryReader(fs);
                         var fi = new FileInfo(filePath);
                         // The file is read fully into memory and closed before decoding, so the
