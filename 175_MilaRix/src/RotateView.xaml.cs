@@ -378,9 +378,8 @@ namespace MilaRix
           }
           lstRectTl_X.Add(firstRectTl_X);
 
-          // The bar top is measured from the panel's bottom edge, not from the marker, so bars sit
-          // along the bottom of the view.
-          lstRectTl_Y.Add(actualHeight - lstRectHeight[i]);
+          // The bar top is measured from the marker's bottom edge, so bars sit beside the marker.
+          lstRectTl_Y.Add(y - lstRectHeight[i]);
 
           FormattedText formatText = GetFormattedText(recData.m_DrawString);
           lstFormatText.Add(formatText);
