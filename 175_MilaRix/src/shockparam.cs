@@ -116,9 +116,9 @@ namespace MilaRix
         /// </summary>
         public void SetInputDataFolder(string inputDataFolder)
         {
-            // Only the input folder changes here. m_OutDataFolder keeps pointing under the old
-            // folder until SetSourceDataFileName runs again.
+            // The output folder is rebuilt under the new input folder from the current file name.
             SetInputDataFolderInternal(inputDataFolder);
+            SetSourceDataFileName(m_SourceDataFileName);
         }
 
         /// <summary>
