@@ -529,10 +529,10 @@ namespace ViewControl
                 Int64 preReadCount = (Int64)(freq * (endTime - startTime));
                 Int64 count = yData.Length;
 
-                double cur = startTime;
+                double cur = xData[0];
                 double dTime = cur;
-                // X positions are rebuilt from the preview start plus sample index times 1/freq,
-                // not taken from xData, so both halves are placed from the preview start.
+                // X positions are rebuilt from the first sample time of this half plus sample
+                // index times 1/freq, so each half is placed from its own start.
                 float fInterval = 1.0f / freq;
                 CalXPels calX = lineController.GetPelsDataOffer().m_CalXPels;
                 CalYPels calY = lineController.GetPelsDataOffer().m_CalYPels;
