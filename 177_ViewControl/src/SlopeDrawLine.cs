@@ -150,6 +150,8 @@ namespace ViewControl
             graph.DrawString(this.m_CenterStr + ":" + Center, infoFont, brush, new PointF(nRight + 3, top + 47));
             bkBrush.Dispose();
             bkBrush = null;
+            brush.Dispose();
+            infoFont.Dispose();
         }
     }
 }
