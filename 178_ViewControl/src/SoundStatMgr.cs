@@ -85,7 +85,7 @@ namespace ViewControl
             }
 
             // Style is set only when a view was built.
-            if (m_StyleParamter != null)
+            if (m_StyleParamter != null && view != null)
             {
                 view.SetStyleParamter(m_StyleParamter);
             }
