@@ -254,9 +254,10 @@ namespace ViewControl
                 //ON-LINE下
                 if (analysis != null && m_lstRennelia.Count != 0)
                 {
-                    // Throws if the selected signal has no entry; the entry exists only for active
-                    // online rennelia channels.
-                    HardChannel chn = m_lstRennelia[analysis.Signal];
+                    // The entry exists only for active online rennelia channels; otherwise chn
+                    // stays null.
+                    HardChannel chn;
+                    m_lstRennelia.TryGetValue(analysis.Signal, out chn);
                     if (chn != null)
                     {
                         string fazistr = m_MainController.GetHardWareCtrl().GetParamValue(chn, (int)Rennelia_Param.T_FaZhi);
@@ -355,7 +356,8 @@ namespace ViewControl
                 return;
             }
 
-            HardChannel chn = m_lstRennelia[analysis.Signal];
+            HardChannel chn;
+            m_lstRennelia.TryGetValue(analysis.Signal, out chn);
             if (chn == null)
             {
                 return;
@@ -374,7 +376,8 @@ namespace ViewControl
                 return;
             }
 
-            HardChannel chn = m_lstRennelia[analysis.Signal];
+            HardChannel chn;
+            m_lstRennelia.TryGetValue(analysis.Signal, out chn);
             if (chn == null)
             {
                 return;
