@@ -102,6 +102,9 @@ namespace ViewControl
         {
             // Must run after the plugin has called InitBaseControl, because it reads m_IsAnalysis,
             // m_Project and the preview time area.
+            m_RecorderChart.SetDataPreview(m_DataPreView);
+            (m_RecorderChart as BaseControl).SetIsAnalysis(m_IsAnalysis);
+            m_RecorderChart.GetChat().m_isAnalysisChat = m_IsAnalysis;
             MainPanel.SetParam(m_IsAnalysis, m_SpeedMileParam, m_DataPreView.GetTimeArea(), m_MainController, m_Project);
         }
 
