@@ -89,6 +89,7 @@ namespace ProjectModel
             bool bSuccess = CalFreqGene.Cal(ref initDB, freqData, ampData, out gene, out freq, true, maxPos);
             if (bSuccess)
             {
+                item.Freq = ObdeVio.ExtFun.ToStringEx(freq, 1, "f");
                 item.Gene = ObdeVio.ExtFun.ToStringEx(gene, 3, "f");
                 item.IsCalGene = true;
 
