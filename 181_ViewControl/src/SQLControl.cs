@@ -253,8 +253,11 @@ namespace ViewControl
             m_SqlView.SetSelectSignalsString(selectSignals);
             m_SqlView.SetDirect(direct);
             m_SqlView.SetOrder(order);
-            // IsSelectAll must hold an integer; int.Parse throws on an empty or non-numeric value.
-            m_SqlView.SetIsSelectAll(int.Parse(isselectall));
+            // IsSelectAll is applied only when it holds an integer; a missing or non-numeric value
+            // leaves the view's current setting as it is.
+            int isSelectAllValue;
+            if (int.TryParse(isselectall, out isSelectAllValue))
+                m_SqlView.SetIsSelectAll(isSelectAllValue);
 
             DateTime setTime = new DateTime();
             // A date is applied only when it parses, so a missing or bad value leaves the view's
