@@ -529,7 +529,7 @@ namespace ViewControl
             if (GetTrendType() == 0)
             {
                 //16路统计最大值
-                int iMaxVolume = 16 / GetDataTypeCount();
+                int iMaxVolume = 16 / Math.Max(1, GetDataTypeCount());
 
                 // Takes the last channels of the list, up to the sixteen-line budget: with 20 rows
                 // (row 0 is "all") and a budget of 8, rows 12 to 19. When the budget exceeds the
@@ -1042,7 +1042,7 @@ namespace ViewControl
                 if (dp.Name == "startDatePick")
                 {
                     //当开始时间大于结束时间时
-                    if (dp.SelectedDate.Value > endDatePick.SelectedDate.Value)
+                    if (dp.SelectedDate.HasValue && endDatePick.SelectedDate.HasValue && dp.SelectedDate.Value > endDatePick.SelectedDate.Value)
                     {
                         var value = dp.SelectedDate.Value;
                         // The handler is detached while the other picker is moved so the change
@@ -1055,7 +1055,7 @@ namespace ViewControl
                 else
                 {
                     //当开始时间大于结束时间时
-                    if (dp.SelectedDate.Value < startDatePick.SelectedDate.Value)
+                    if (dp.SelectedDate.HasValue && startDatePick.SelectedDate.HasValue && dp.SelectedDate.Value < startDatePick.SelectedDate.Value)
                     {
                         var value = dp.SelectedDate.Value;
                         startDatePick.SelectedDateChanged -= dateChanged;
