@@ -293,12 +293,17 @@ namespace ViewControl
 
             //获取符合速度等级的通道统计数据
             List<float> lstStatValue = new List<float>();
-            // Speed points and channel points are paired by index, so the speed signal must give
-            // at least as many stat points over the area as the channel.
+            // Each channel point is paired with the last speed point at or before its time, so the
+            // two signals may be sampled at different rates.
+            int j = 0;
             for (int i = 0; i < fltChannelTime.Length; i++ )
             {
+                while (j + 1 < fltTime.Length && fltTime[j + 1] <= fltChannelTime[i])
+                {
+                    j++;
+                }
                 //符合速度等级
-                if (Math.Abs(signalSpeedMax[i] - 2) <= fltSpeedLevel && fltSpeedLevel <= Math.Abs(signalSpeedMax[i] + 2))
+                if (Math.Abs(signalSpeedMax[j] - 2) <= fltSpeedLevel && fltSpeedLevel <= Math.Abs(signalSpeedMax[j] + 2))
                 {
                     lstStatValue.Add(signalStatMax[i]);
                 }
