@@ -1152,8 +1152,8 @@ namespace ViewControl
         /// <param name="digital">小数点位数</param>
         public void ChangeDigital(int digital)
         {
-            // Values are reformatted in place from their current text. Going from 3 digits to 1
-            // and then back to 3 does not restore the lost digits: 1.235 becomes 1.2, then 1.200.
+            // Values are reformatted in place from the stored statistics, so going from 3 digits
+            // to 1 and then back to 3 restores the digits: 1.235 becomes 1.2, then 1.235 again.
             m_Digital = digital;
             if (Records == null || Records.Count == 0)
             {
@@ -1169,7 +1169,7 @@ namespace ViewControl
 
                 foreach (StatValue value in record.WpfValues)
                 {
-                    value.m_fltVal = Convert(value.m_fltVal);
+                    value.m_fltVal = Convert(GetStatValue(value.m_LineIndex, value.m_Speed, value.m_DesSignal, value.m_IsMax).m_fltVal);
                 }
             }
         }
