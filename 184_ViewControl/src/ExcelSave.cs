@@ -98,7 +98,7 @@ namespace ViewControl
                         showTip("正在整合Excel数据");
                         // Only the first sheet of a horizontal export gets a header row; later
                         // sheets carry data only.
-                        List<List<string>> lstlstData = ISave.GetExportData(lstWpfRecord, isVerticalExport, lstHeader, lstDetail, !isVerticalExport && i == 0);
+                        List<List<string>> lstlstData = ISave.GetExportData(lstWpfRecord, isVerticalExport, lstHeader, lstDetail, !isVerticalExport && i == 0 && j == 0);
                         AddRow(sheetStartRowIndex, lstlstData, excel);
                         hideTip();
                         // Advance by the rows actually produced, which can differ from the record
