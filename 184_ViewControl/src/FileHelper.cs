@@ -52,7 +52,7 @@ namespace ViewControl
                 {
                     lstlstData.Add(lstColumnHeader);
                 }
-                if (isExportDetial)
+                if (isExportDetial && isNeedHorizonHeader)
                 {
                     lstlstData.Add(lstDetail);
                 }
