@@ -306,9 +306,10 @@ namespace ViewControl
             if (m_IsAnalysis)
             {
                 int col = StartColIdx;
-                for (int i = 0; i < showColCount; i++)
+                BaseChannel headerChn = signalChnTemp ?? ShowChannels[0];
+                for (int i = 0; i < showColCount && i < headerChn.SignalValues.Count; i++)
                 {
-                    SignalValue signalValue = ShowChannels[0].SignalValues[i];
+                    SignalValue signalValue = headerChn.SignalValues[i];
                     DataGrid.set_TextMatrix(0, col, signalValue.ValueTime);
                     DataGrid.set_TextMatrix(1, col, signalValue.SampleStatus);
                     col++;
@@ -489,6 +490,7 @@ namespace ViewControl
                 }
                 if (getColIdx != -1)
                 {
+                    BaseValueCol = getColIdx;
                     for (int row = 2; row < DataGrid.Rows; row++)
                     {
                         DataGrid.Row = row;
