@@ -361,12 +361,12 @@ namespace ViewControl
                 AddExcelCell(columnIndex, 1, lstChn[i].DisplayName, ref rowDH);
                 if (!lstChn[i].m_IsMTS)
                 {
-                    // MTS channels still add an empty stress row with a name and unit.
-                    // WriteToExcel keeps it because it has cells.
+                    // MTS channels still add a stress row, but it has no cells,
+                    // so WriteToExcel drops it.
                     AddExcelCell(columnIndex, 2, "με", ref rowDH);
+                    AddExcelCell(columnIndex + 1, 1, lstChn[i].DisplayName, ref rowYL);
+                    AddExcelCell(columnIndex + 1, 2, "MPa", ref rowYL);
                 }
-                AddExcelCell(columnIndex + 1, 1, lstChn[i].DisplayName, ref rowYL);
-                AddExcelCell(columnIndex + 1, 2, "MPa", ref rowYL);
 
                 if (i == 0)//时间和状态相同，不重复放置
                 {
@@ -438,6 +438,8 @@ namespace ViewControl
             {
                 DHAlgorithm algorithm = m_StaticStatusParam.m_lstSelYBHAlgorithm[i];
                 Dictionary<Signal, float[]> dic= GetYBHData(algorithm, TotalPos, ReadCount);
+                if (dic == null)
+                    continue;
                 for (int j = 0; j < dic.Count; j++)
                 {
                     Signal key = dic.Keys.ToList()[j];
@@ -652,7 +654,7 @@ namespace ViewControl
             if (lstChn == null || lstChn.Count == 0)
                 return;
             // For example, sheet 2 starts at 16382 / 3 = 5460 samples.
-            int TotalPos = (sheetIndex - 1) * ROW_MAX_COUNT / 3;
+            int TotalPos = (sheetIndex - 1) * (ROW_MAX_COUNT / 3);
             List<CMTSSampleStatus> lstSampleStatus = new List<CMTSSampleStatus>();
             List<float> lstData;
             List<string[]> lstUniaxialData;
@@ -759,13 +761,15 @@ namespace ViewControl
                 AddExcelCell(2, columnIndex + i, GetDataType(chn), ref secondRow);
             }
 
-            int TotalPos = (sheetIndex - 1) * ROW_MAX_COUNT / YLYBH_Coief;
+            int TotalPos = (sheetIndex - 1) * (ROW_MAX_COUNT / YLYBH_Coief);
             List<CMTSSampleStatus> lstSampleStatus = new List<CMTSSampleStatus>();
             Dictionary<Signal, float[]> ybhData = new Dictionary<Signal, float[]>();
             for (int i = 0; i < m_StaticStatusParam.m_lstSelYBHAlgorithm.Count; i++)
             {
                 DHAlgorithm algorithm = m_StaticStatusParam.m_lstSelYBHAlgorithm[i];
                 Dictionary<Signal, float[]> dic = GetYBHData(algorithm, TotalPos, ReadCount);
+                if (dic == null)
+                    continue;
                 for (int j = 0; j < dic.Count; j++)
                 {
                     Signal key = dic.Keys.ToList()[j];
