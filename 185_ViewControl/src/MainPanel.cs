@@ -718,8 +718,9 @@ namespace ViewControl
 
             if (Type != RefreshType.TimeChannel)
             {
-                // Real MTS values are written only when the status count equals the channel count.
-                if (_MTSStatus != null && _MTSStatus.Length == m_MTSChannels.Count)
+                // Real MTS values are written only when the status count equals the configured MTS
+                // channel count.
+                if (_MTSStatus != null && _MTSStatus.Length == m_StaticStatusParam.AnalysisMTS.GetTrigCondition().m_SelMTSID.Count)
                 {
                     for (int i = 0; i < m_MTSChannels.Count; i++)
                     {
@@ -735,6 +736,8 @@ namespace ViewControl
                 {
                     for (int i = 0; i < m_BaseChannels.Count; i++)
                     {
+                        if (m_BaseChannels[i].m_Index == -1)
+                            continue;
                         m_BaseChannels[i].SetRealValue(m_DHData[m_BaseChannels[i].m_Index]);
                     }
                 }
@@ -1663,7 +1666,7 @@ namespace ViewControl
                 m_BaseChannels.RemoveAll(F => F.GetSourceSignal() == removeSignal);
             }
             m_lstSelectSignal.RemoveAll(F => !F.IsSignalValid());
-            if (m_Table.SelectChannel == null)
+            if (m_Table == null || m_Table.SelectChannel == null)
             {
                 ChangeSelectLine();
             }
