@@ -150,10 +150,13 @@ namespace ViewControl
             // Every entry is first reset to shown, then the unchecked items are hidden, so the
             // result depends on no earlier state.
             List<SampleStatusCheckedItem> lstDelSampleStatus = AllSampleStatusItems.FindAll(F => F.IsSelect == false);
-            m_StaticStatusParam.m_lstShowPos.ForEach(F => F.IsShow = true);
-            foreach (SampleStatusCheckedItem SampleStatus in lstDelSampleStatus)
+            if (m_StaticStatusParam != null)
             {
-                m_StaticStatusParam.m_lstShowPos[SampleStatus.Index].IsShow = false;
+                m_StaticStatusParam.m_lstShowPos.ForEach(F => F.IsShow = true);
+                foreach (SampleStatusCheckedItem SampleStatus in lstDelSampleStatus)
+                {
+                    m_StaticStatusParam.m_lstShowPos[SampleStatus.Index].IsShow = false;
+                }
             }
 
             this.DialogResult = true;
