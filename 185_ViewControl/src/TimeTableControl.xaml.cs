@@ -235,6 +235,7 @@ namespace ViewControl
                     // Block i starts at sample i * PerEachTime, e.g. block 2 with a size of 1000
                     // starts at 2000.
                     int Start = i * PerEachTime;
+                    PrePosition = Start;
                     int Count = 0;
                     if (i == 0)
                     {
@@ -394,6 +395,7 @@ namespace ViewControl
                     List<float> lstSignalData;
                     List<string[]> lstMTsData;
                     int Start = i * PerEachTime;
+                    PrePosition = Start;
                     int Count = 0;
                     if (i == 0)
                     {
@@ -437,6 +439,7 @@ namespace ViewControl
                     sw.WriteLine();
 
                     sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50861));
+                    sw.Write(StrFormat, "");
                     for (int j = 0; j < lstChannel.Count; j++)
                     {
                         BaseChannel Temp = lstChannel[j];
