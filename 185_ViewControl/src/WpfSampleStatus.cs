@@ -36,6 +36,7 @@ namespace ViewControl
             {
                 this._Id = value;
                 OnPropertyChanged(XML_Id);
+                OnPropertyChanged("ShowId");
             }
         }
 
