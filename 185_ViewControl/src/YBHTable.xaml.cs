@@ -264,7 +264,7 @@ namespace ViewControl
                         //只输出一次
                         if (chnIdx == 0)
                         {
-                            m_StaticStatusParam.GetSampleStatusData(0, m_StaticStatusParam.m_lstShowPos.Count, out lstSampleStatus);
+                            m_StaticStatusParam.GetSampleStatusData(startIdx, needReadCount, out lstSampleStatus);
                             sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50885));
                             sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50886));
                             for (int i = 0; i < lstSampleStatus.Count; i++)
@@ -397,9 +397,8 @@ namespace ViewControl
                         }
                     }
 
-                    // Unlike the static export, here the status rows are taken for this chunk's
-                    // range only. That keeps lstSampleStatus aligned with the values read from
-                    // startIdx.
+                    // As in the static export, the status rows are taken for this chunk's range
+                    // only. That keeps lstSampleStatus aligned with the values read from startIdx.
                     m_StaticStatusParam.GetSampleStatusData(startIdx, needReadCount, out lstSampleStatus);
                     sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50885));
                     sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50865));
