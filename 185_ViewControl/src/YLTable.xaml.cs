@@ -214,6 +214,7 @@ namespace ViewControl
                         {
                             if (j >= ShowChannels[i].SignalValues.Count)
                                 break;
+                            if (dataGridColIdx >= DataGrid.Cols) break;
                             DataGrid.set_TextMatrix(dataGridRowIdx, dataGridColIdx, ShowChannels[i].SignalValues[j].Value2);
                             if (ShowChannels[i].SignalValues.Count - j >= (int)BaseTable.MaxColumnCount)
                                 break;
