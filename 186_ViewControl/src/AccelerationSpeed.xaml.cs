@@ -193,7 +193,7 @@ namespace ViewControl
                             // and are skipped.
                             long nIndex = nLoc - nStart;
 
-                            if (nIndex >= 0)
+                            if (nIndex >= 0 && nIndex < lstYSignalValue.Length)
                             {
                                 float nValue = lstYSignalValue[nIndex];
                                 lstValue.Add(nValue);
@@ -474,7 +474,7 @@ namespace ViewControl
                 // Builds the band centres in descending order, leaving out maxSpeed itself and any
                 // value at or below zero. MaxSpeed 100 with step 20 gives 80, 60, 40, 20, and
                 // MaxSpeed 100 with step 30 gives 70, 40, 10.
-                while ((maxSpeed - speedLevel) > 0)
+                while (speedLevel > 0 && (maxSpeed - speedLevel) > 0)
                 {
                     speedList.Add(maxSpeed - speedLevel);
                     maxSpeed -= speedLevel;
