@@ -305,7 +305,13 @@ namespace ViewControl
 
         public override void LoadLayOut(System.Xml.XmlNode chatnode, IFindSignal findSignal = null, ISignalInfoQuery siQuery = null)
         {
+            RemoveAllCurrentSignal();
             lstSignalInfo.Clear();
+
+            if (findSignal == null)
+            {
+                findSignal = m_IFindSignal;
+            }
 
             // The table settings are applied before the signals are added back.
             XmlNode node_TableParam = chatnode.SelectSingleNode(TableParam);
