@@ -308,7 +308,7 @@ namespace Algorithm
             while (start < end)
             {
                 length = signal.ReadSerialDataFromFile(nInstantIndex, start,
-                    (long)(int)(start + 1000L > end ? end - start : signal.GetSampleFreq()), ref lstData, ref lstAuxData, false);
+                    (long)(int)(start + 1000L > end ? end - start : 1000L), ref lstData, ref lstAuxData, false);
 
                 if (length != 0L)
                 {
