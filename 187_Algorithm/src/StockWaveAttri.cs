@@ -34,9 +34,12 @@ namespace Algorithm
 
         public override SignalAttri Clone()
         {
-            // MemberwiseClone is shallow, so the clone shares the same stockWaveParam object;
-            // editing the parameters of one copy changes the other.
-            return (SignalAttri)this.MemberwiseClone();
+            // MemberwiseClone is shallow, so stockWaveParam is copied separately to give the
+            // clone its own parameter object.
+            StockWaveAttri copy = (StockWaveAttri)this.MemberwiseClone();
+            if (stockWaveParam != null)
+                copy.stockWaveParam = stockWaveParam.Clone();
+            return copy;
         }
     }
 }
