@@ -464,9 +464,9 @@ namespace ViewControl
             base.LoadLayOut(node, containerHeight, containerWidth);
             if (stockParam != null)
             {
-                // The "//" path searches the whole document, not just this node, so the first
-                // StockControlParam anywhere in it is used.
-                XmlNode parentNode = node.SelectSingleNode("//StockControlParam");
+                // The path searches below this node only (Save puts the section in the control's
+                // Chat child), so this control's own StockControlParam section is used.
+                XmlNode parentNode = node.SelectSingleNode(".//StockControlParam");
                 if (parentNode == null)
                 {
                     return false;
@@ -653,7 +653,7 @@ namespace ViewControl
         }
         private void SetDisplayInfo(string title, float value)
         {
-            if (!stockParamControl.Visible)
+            if (!stockParamControl.Visible || currentSignal == null)
             {
                 return;
             }
@@ -795,6 +795,7 @@ namespace ViewControl
                     g.DrawLine(pen, this.Location.X + pos[i].X, this.Location.Y + pos[i].Y, this.Location.X + pos[i + 1].X
                         , this.Location.Y + pos[i + 1].Y);
                 }
+                pen.Dispose();
                 return;
             }
 
@@ -812,6 +813,8 @@ namespace ViewControl
                 gClip.DrawLine(clipPen, pos[i].X, pos[i].Y, pos[i + 1].X
                         , pos[i + 1].Y);
             }
+            clipPen.Dispose();
+            gClip.Dispose();
 
             base.DrawImage(g);
 
