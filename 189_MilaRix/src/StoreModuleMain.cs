@@ -103,7 +103,10 @@ namespace MilaRix
                     // The lambda reads the field when it runs, so if the module closes first it
                     // will see null.
                     action = delegate {
-                        this.m_StoringRule.InitUI();
+                        if (this.m_StoringRule != null)
+                        {
+                            this.m_StoringRule.InitUI();
+                        }
                     };
                 }
                 dispatcher.BeginInvoke(action, new object[0]);
