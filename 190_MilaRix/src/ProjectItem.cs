@@ -49,7 +49,7 @@ namespace MilaRix
                 lstRunSignals.Add(lstSignal);
                 // The first run with results sets the candidate names; later runs can only narrow
                 // them.
-                if (lstFirstResultName.Count == 0)
+                if (lstRunSignals.Count == 1)
                 {
                     for (int i = 0; i < lstSignal.Count; i++)
                     {
