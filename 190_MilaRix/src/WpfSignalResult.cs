@@ -91,7 +91,7 @@ namespace MilaRix
             float dMax = 0;
             // Number of full blocks. For example, 2,500,000 samples give 2 blocks of 1048576, and
             // the remaining 402,848 are read after the loop.
-            int nEach = (int)nCount / DataCountEachTime;
+            int nEach = (int)(nCount / DataCountEachTime);
             long startPos = 0;
             for (int i = 0; i < nEach; ++i)
             {
