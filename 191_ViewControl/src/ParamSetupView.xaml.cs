@@ -38,9 +38,14 @@ namespace ViewControl
         {         
             //设置到测量参数中
             m_lstAllStrainGroupid.Clear();
+            Dictionary<int, int> dicIdMap = new Dictionary<int, int>();
             for (int i = 0; i < m_StressLoadModel.m_WpfStrainParams.Count; i++)
             {
                 WpfParam param = m_StressLoadModel.m_WpfStrainParams[i];
+                if (false == dicIdMap.ContainsKey(param.GroupId))
+                {
+                    dicIdMap[param.GroupId] = i + 1;
+                }
                 param.GroupId = i + 1;
                 m_lstAllStrainGroupid.Add(param.GroupId);
 
@@ -49,6 +54,20 @@ namespace ViewControl
                 if (string.IsNullOrEmpty(param.PositionExplain))
                 {
                     param.PositionExplain = ObdeVio.MultiLanguage.GetText(51942) + param.GroupId;
+                }
+            }
+
+            // Map selected ids from the old numbering to the new one; drop those whose rows are gone.
+            for (int j = m_StressLoadModel.m_lstSelStrainParam.Count - 1; j >= 0; j--)
+            {
+                int nNewId;
+                if (dicIdMap.TryGetValue(m_StressLoadModel.m_lstSelStrainParam[j], out nNewId))
+                {
+                    m_StressLoadModel.m_lstSelStrainParam[j] = nNewId;
+                }
+                else
+                {
+                    m_StressLoadModel.m_lstSelStrainParam.RemoveAt(j);
                 }
             }
 
