@@ -216,7 +216,7 @@ namespace ViewControl
                     Node ch = parentnode.Nodes[i];
 
                     //判断是否超出最大选择限制
-                    if( m_lstSelSignal.Count >= MAX_SIGNALCOUNT )
+                    if( m_lstSelSignal.Count >= MAX_SIGNALCOUNT && !m_lstSelSignal.Contains(ch) )
                     {
                         if( Ischecked ) //选中时
                         {
