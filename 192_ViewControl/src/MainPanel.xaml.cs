@@ -462,6 +462,11 @@ namespace ViewControl
                 foreach (WpfChannel chan in m_SwitchCliqueModel.IOChnParamItems)
                 {
                     IOBaseSignal IOSignal = chan.SelectSignal as IOBaseSignal;
+                    if (chan.SelectSignal.GetMachineID() != signal.GetMachineID() ||
+                        chan.SelectSignal.GetMacChnID() != signal.GetMacChnID())
+                    {
+                        continue;
+                    }
                     int curVal = (int)chan.GetIOValue();
                     if (chan.SelectSignal == signal)
                     {
@@ -472,8 +477,8 @@ namespace ViewControl
                         curVal = curVal == 0 ? 1 : 0;
                     }
                     // Puts each output's bit at its data index, with only the clicked bit
-                    // inverted. Every model channel is summed into this one word, even if the
-                    // channels sit on different machine channels.
+                    // inverted. Only model channels on the clicked signal's machine channel are
+                    // summed into this word.
                     value += (curVal & 1) << IOSignal.GetIOAttri().m_nDataIndex;
                 }
                 WriteIOChnValue(wpfChanel.SelectSignal, value);
@@ -493,20 +498,11 @@ namespace ViewControl
                     signal.GetAttri().m_MachineIP, (int)signal.GetAttri().m_MacChnID, out nCurValue);
                 if (b)
                 {
-                    int valueTemp = 0;
-                    int nbit = 0;
-                    foreach (WpfChannel chan in m_SwitchCliqueModel.IOChnParamItems)
-                    {
-                        IOBaseSignal IOSignal = chan.SelectSignal as IOBaseSignal;
-                        if (IOSignal == wpfChanel.SelectSignal)
-                        {
-                            nbit = IOSignal.GetDataIndex();
-                            valueTemp = (nCurValue >> nbit) & 1;
-                            break;
-                        }
-                    }
+                    int nbit = signal.GetDataIndex();
+                    int valueTemp = (nCurValue >> nbit) & 1;
                     // Flips one bit. With nbit 3, 8 is subtracted if the bit is set and added if
-                    // it is clear. If the clicked signal is not in the model, bit 0 is flipped.
+                    // it is clear. The clicked signal's own data index is used even if it is not
+                    // in the model.
                     if (valueTemp > 0)
                     {
                         nCurValue -= (int)Math.Pow(2, nbit);
