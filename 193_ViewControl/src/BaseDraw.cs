@@ -134,7 +134,7 @@ namespace ViewControl
                 out dataAreaHeight);
             // Rows are disposed only for on-screen drawing. When drawing for Word the current rows
             // are kept, though the list reference is still replaced below.
-            if (!isForWord)
+            if (!isForWord && !ReferenceEquals(m_lstRow, lstRow))
                 DisposeTableRow();
             m_lstRow = lstRow;
             //填充行的高度、宽度和字体
