@@ -112,9 +112,8 @@ namespace ViewControl
                 // 開始時刻取得
                 var myDateTimeStart = m_Signal.GetStartSampleTime(0);
 
-                // The absolute branch loops over the whole xData length, not readCount, so X can
-                // have more entries than Y when readCount is shorter.
-                for (var index = 0; index < xData.Length; index++)
+                // The absolute branch loops over readCount, so X has as many entries as Y.
+                for (var index = 0; index < readCount; index++)
                 {
                     var tmppos = 0L;
                     // A position is used only when lstPos has one for this index; otherwise 0 is
