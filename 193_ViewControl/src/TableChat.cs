@@ -209,13 +209,12 @@ namespace ViewControl
             ObdeVio.ExtFun.GetValue(node, XML_PanelColor, ref color);
             m_PanelColor = Color.FromArgb(color);
             
-            // Both font values start empty or zero, so a layout lacking these elements reaches the
-            // Font constructor with an empty name and size 0.
+            // A layout lacking the size element keeps the current size. A missing name reads as
+            // empty, which the Font constructor replaces with a default family.
             string fontName = string.Empty;
             ObdeVio.ExtFun.GetValue(node, XML_ContentFont, ref fontName);
-            // Size is read as an int while SaveLayOut writes a float, so a saved size such as 8.5
-            // comes back truncated to 8 if GetValue converts it, or stays 0 if it cannot parse it.
-            int size = 0;
+            // Size is read as a float, matching what SaveLayOut writes.
+            float size = m_ContentFont.Size;
             ObdeVio.ExtFun.GetValue(node, XML_ContentFontSize, ref size);
             // The previous font is replaced without being disposed.
             m_ContentFont = new Font(fontName, size);
