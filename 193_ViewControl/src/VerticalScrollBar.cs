@@ -47,10 +47,10 @@ namespace ViewControl
 		}
 
 		/// <summary>
-		/// Sums rows 1 to m_DragRowCount, skipping row 0, then adds the panel height, and allows
-		/// another step only while that is below the content height. For example, with heights 20,
-		/// 30, 40, 50, a 60 px panel and one row dragged, 30 + 60 = 90 &lt; 140, so it returns
-		/// true.
+		/// Sums the rows already scrolled past, rows 0 to m_DragRowCount - 1, then adds the panel
+		/// height, and allows another step only while that is below the content height. For
+		/// example, with heights 20, 30, 40, 50, a 60 px panel and one row dragged,
+		/// 20 + 60 = 80 &lt; 140, so it returns true.
 		/// </summary>
 		private bool IsCanDown
 		{
@@ -58,7 +58,7 @@ namespace ViewControl
 			get
 			{
 				float totalHeight = 0f;
-				for (int i = 1; i <= this.m_DragRowCount; i++)
+				for (int i = 0; i < this.m_DragRowCount; i++)
 				{
 					if (this.m_lstHeight.Count <= i)
 					{
