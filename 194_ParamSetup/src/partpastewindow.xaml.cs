@@ -43,8 +43,9 @@ namespace ParamSetup
 
         public List<int> GetParamsList()
         {
-            // Adds onto the same list the checkbox handlers change, and it is not cleared here, so
-            // each call appends the ticked ids again.
+            // Uses the same list the checkbox handlers change, and it is cleared here, so
+            // each call returns only the currently ticked ids.
+            pasteParams.Clear();
             foreach (var t in PasteParams)
             {
                 if (t.IsChecked)
@@ -61,7 +62,7 @@ namespace ParamSetup
             PasteParam t = null;
 
             // The row at index 0 is never toggled by this command.
-            if (datagrid.SelectedIndex != 0)
+            if (datagrid.SelectedIndex > 0)
             {
                 t = datagrid.SelectedItem as PasteParam;
                 
