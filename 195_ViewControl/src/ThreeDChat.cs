@@ -1377,7 +1377,7 @@ namespace ViewControl
         public float GetSampleTime(int blockIndex, int analysisBlockSize, float sampleFreq)
         {
             //采样时间：块长度+ N*块长度*(100-百分比)/100 ,除以采样率为秒
-            return (analysisBlockSize + blockIndex * analysisBlockSize * (100 - Overlap) / 100) / sampleFreq;
+            return (float)((analysisBlockSize + (double)blockIndex * analysisBlockSize * (100 - Overlap) / 100.0) / sampleFreq);
         }
         /*<IDL>
          * <DESC> Dispose CurrentView </DESC>
