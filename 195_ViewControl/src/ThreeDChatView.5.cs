@@ -183,7 +183,7 @@ namespace ViewControl
             tagsignals = strline.Split(',');
             if (tagsignals != null)
             {
-                if (tagsignals.Length == 3)
+                if (tagsignals.Length == 3 && findSignal != null)
                 {
                     speedSignal = (Signal)findSignal.FindSignal(tagsignals[0], Convert.ToInt32(tagsignals[1]), tagsignals[2]);
                 }
