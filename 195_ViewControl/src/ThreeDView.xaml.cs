@@ -74,9 +74,10 @@ namespace ViewControl
                     {
                         // With no speed signals the "Speed" Y-axis entry is removed, leaving only
                         // "Time". This runs only while cb_SpeedType is empty and both lookups are
-                        // non-null, so a repeat call that still finds nothing removes index 1
-                        // again.
-                        cb_YType.Items.RemoveAt(1);
+                        // non-null, so a repeat call that still finds nothing leaves the single
+                        // remaining entry in place.
+                        if (cb_YType.Items.Count > 1)
+                            cb_YType.Items.RemoveAt(1);
                     }
                }
         }
@@ -308,12 +309,11 @@ namespace ViewControl
         /// </summary>
         private void ReloadParam()
         {
-            // Without a chart nothing is loaded and AddEvents is never reached, so no handlers are
-            // attached.
+            // Handlers attached for an earlier chart are removed first; without a chart nothing is
+            // loaded and AddEvents is never reached.
+            DeleteEvents();
             if (null == chat)
                 return;
-
-            DeleteEvents();
 
             DisplayType disType = chat.GetDisplayType();
             // "monitor" is true only for the waterfall type; most panels are shown or hidden from
@@ -571,13 +571,15 @@ namespace ViewControl
 
         /// <summary>
         /// Called with null arguments from cb_YType_SelectionChanged. With nothing selected it
-        /// falls back to the first item, which throws when the list is empty.
+        /// falls back to the first item, and sends nothing when the list is empty.
         /// </summary>
         void cb_SpeedType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Signal s = cb_SpeedType.SelectedItem as Signal;
             if (s == null)
             {
+                if (cb_SpeedType.Items.Count == 0)
+                    return;
                 s = (Signal)cb_SpeedType.Items[0];
             }
             chat.SendCmd(551, s);
