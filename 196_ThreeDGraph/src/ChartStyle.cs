@@ -11,7 +11,8 @@ namespace ThreeDGraph
 {
     /// <summary>
     /// Instances are deep-copied with the binary formatter in Clone, so every object this class
-    /// refers to must itself be serializable, or Serialize throws.
+    /// refers to, apart from fields marked NonSerialized, must itself be serializable, or
+    /// Serialize throws. A copy holds no owning control and no pen.
     /// </summary>
     [Serializable]
     public class ChartStyle
@@ -21,6 +22,7 @@ namespace ThreeDGraph
         private const int MAX_LOG_PRECISION = -10;
         private const float AXISPRECISION = 1E-05f; 
 
+        [NonSerialized]
         private WaterFallControl m_WaterFallControl;
         private float m_xMin;
         private float m_yMin;
@@ -64,6 +66,7 @@ namespace ThreeDGraph
         private double m_DefaultZMax = 10000d;
         private double m_DefaultZMin = -10000d;
         private Color m_BackColor = Color.White;
+        [NonSerialized]
         private Pen m_Pen = new Pen(Color.Black, 1.6f);
         private Color m_signalColor = Color.Red;
         private float m_setzmax = 1f;
@@ -745,9 +748,9 @@ namespace ThreeDGraph
         {
             List<Point3[]> d = data.PointArray;
             Point3[] a = new Point3[d.Count];
-            // A column number greater than the first row's length falls back to column 0. Every
+            // A column number at or past the first row's length falls back to column 0. Every
             // row is assumed to be at least as long as the first one.
-            if (d.Count > 0 && n > d[0].Length) { n = 0; }
+            if (d.Count > 0 && n >= d[0].Length) { n = 0; }
 
             // The result holds column n taken from each row in order, one point per row. The inner
             // loop writes the same element on every pass.
