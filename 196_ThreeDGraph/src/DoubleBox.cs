@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Forms;
 using System.Drawing;
@@ -35,6 +36,9 @@ namespace ThreeDGraph
             tb.Location = new Point(2, 2);
             tb.Size = new Size(100, 22);
             tb.TabIndex = 0;
+            double initNumber;
+            if (double.TryParse(initValue, out initNumber))
+                initValue = initNumber.ToString(CultureInfo.InvariantCulture);
             text = initValue;
             tb.Text = initValue;
             // Caps typed input at 13 characters.
@@ -84,7 +88,7 @@ namespace ThreeDGraph
         private void Button_Click(object sender, EventArgs e)
         {
             // Unparseable text leaves the box open; a failed TryParse also sets Value to 0.
-            if (double.TryParse(tb.Text, out Value))
+            if (double.TryParse(tb.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
             {
                 tt.RemoveAll();
                 // After this the tooltip is null; the box closes, so tb_GotFocus is not expected
