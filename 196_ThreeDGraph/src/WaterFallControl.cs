@@ -35,6 +35,7 @@ namespace ThreeDGraph
         private FFTData m_FFTData; //当前折线数据集
         private FFTData m_FocusFFTData; //当前选择折线数据集
         private List<FFTData> m_AllDataList;
+        private List<int[]> m_LineMap = new List<int[]>(); //每条画出的线: 数据索引, 起始点
         private bool isAutoZ = false;
         private bool isInputZ = false;
 
@@ -487,7 +488,7 @@ namespace ThreeDGraph
                         {
                             zMin = 0;
                         }
-                        zMax = zMax * (float)1.1;
+                        zMax = zMax + Math.Abs(zMax) * (float)0.1;
                     }
                     else
                     {
@@ -520,13 +521,15 @@ namespace ThreeDGraph
             List<Point3[]> m_Real3dPoints = new List<Point3[]>();
             DataSeries m_DataSerious1 = new DataSeries();
             List<Point3[]> m_DemoPointsray = new List<Point3[]>();
+            m_LineMap.Clear();
+            int dataIndex = -1;
 
             foreach (FFTData dt in datalist)
             {
+                dataIndex++;
                 float y = dt.YData;
 
                 int n = dt.XData.Length - 1;
-                int nCout = dt.XData.Length - 1;
                 int m = 0;
                 // Order-signal lines whose Y value lies outside YMin..YMax are left out; other
                 // signals keep every line.
@@ -547,7 +550,6 @@ namespace ThreeDGraph
                             }
                             if (dt.XData[i] >= xmax)
                             {
-                                nCout = (i - m);
                                 n = (i);
                                 this.GetChartStyle().XMax = dt.XData[n];
                                 break;
@@ -565,13 +567,11 @@ namespace ThreeDGraph
                             }
                             if (dt.XData[i] >= xmax)
                             {
-                                nCout = (i - m);
                                 n = (i);
                                 // For order spectra a sample past xmax is dropped by stepping back
                                 // one, and XMax is set JieCiOffset beyond the last kept sample.
                                 if (dt.XData[i] != xmax)
                                 {
-                                    nCout = (i - m - 1);
                                     n = (i - 1);
                                 }
                                 this.GetChartStyle().XMax = dt.XData[n] + (float)m_ChartStyle.JieCiOffset;
@@ -583,11 +583,12 @@ namespace ThreeDGraph
                         // end and the axis ends at XJieCiMax.
                         if (xmax > dt.XData[dt.XData.Length - 1] && xmax <= m_ChartStyle.XMax)
                         {
-                            nCout = (dt.XData.Length - 1 - m);
                             n = (dt.XData.Length - 1);
                             this.GetChartStyle().XMax = m_ChartStyle.XJieCiMax;
                         }
                     }
+
+                    int nCout = n - m;
 
                     // A single line with fewer than two spans in range makes the whole call return
                     // null, which DrawAllLines treats as no data.
@@ -647,6 +648,7 @@ namespace ThreeDGraph
                     }
                     m_Real3dPoints.Add(realZpoints);
                     m_DemoPointsray.Add(realXpoints);
+                    m_LineMap.Add(new int[] { dataIndex, m });
 
                 }
             }
@@ -813,7 +815,8 @@ namespace ThreeDGraph
         /*画Y轴上选定的那条线*/
         private void DrawSelectYLine(bool isanalysis, Graphics g, int index, List<Point3[]> xspoints, DataSeries ds, ref FFTData mfftdata, ref FFTData m_focusdata)
         {
-            // Relies on xspoints, ds.PointArray and m_AllDataList listing lines in the same order.
+            // Relies on xspoints and ds.PointArray listing lines in the same order; m_LineMap gives
+            // each line's entry in m_AllDataList and its first sample.
             List<Point3[]> DemoPoints = ds.PointArray;
             Pen pen = new Pen(this.m_ChartStyle.LabelColor, 1.6F);
             // One point fewer than each screen line, leaving out the closing baseline point.
@@ -822,10 +825,12 @@ namespace ThreeDGraph
             m_focusdata.ZData = new float[xspoints[0].Length - 1];
             for (int i = 0; i < xspoints.Count; i++)
             {
+                int k = m_LineMap[i][0];
+                int start = m_LineMap[i][1];
                 int yindex = xspoints[i][0].Index;
                 if (isanalysis)
                 {
-                    yindex = m_AllDataList[i].LineIndex;
+                    yindex = m_AllDataList[k].LineIndex;
                 }
 
                 if (yindex == index)
@@ -834,16 +839,16 @@ namespace ThreeDGraph
                     {
                         pfs[j].X = xspoints[i][j].X;
                         pfs[j].Y = xspoints[i][j].Y;
-                        m_focusdata.XData[j] = m_AllDataList[i].XData[j];
+                        m_focusdata.XData[j] = m_AllDataList[k].XData[start + j];
                         // On a dB axis the readout takes the Z value from the original list;
                         // DrawCurrentData converts that single value.
                         if (this.m_ChartStyle.AxisZType == AXIS_Z_TYPE.AXIS_ZTYPE_DB)
                         {
-                            m_focusdata.ZData[j] = this.m_AllOriginalDataList[i].ZData[j];
+                            m_focusdata.ZData[j] = this.m_AllOriginalDataList[k].ZData[start + j];
                         }
                         else
                         {
-                            m_focusdata.ZData[j] = m_AllDataList[i].ZData[j];
+                            m_focusdata.ZData[j] = m_AllDataList[k].ZData[start + j];
                         }
                     }
                     if (IsOrderSignal(m_ChartStyle.SignalType))
@@ -855,7 +860,7 @@ namespace ThreeDGraph
                         m_focusdata.YData = DemoPoints[i][0].W;
                     }
                     m_focusdata.LineIndex = i;
-                    mfftdata = m_AllDataList[i];
+                    mfftdata = m_AllDataList[k];
                 }
             }
             g.DrawLines(pen, pfs);
@@ -926,7 +931,7 @@ namespace ThreeDGraph
                     this.XSelectIndex += 1;
                     // Length - 2 is the last real sample; the final array slot of each line holds
                     // no sample.
-                    if (this.XSelectIndex > m_DataSerious.PointArray[0].Length - 2)
+                    if (m_DataSerious != null && m_DataSerious.PointArray.Count > 0 && this.XSelectIndex > m_DataSerious.PointArray[0].Length - 2)
                     {
                         this.XSelectIndex = m_DataSerious.PointArray[0].Length - 2;
                     }
@@ -1187,7 +1192,16 @@ namespace ThreeDGraph
         {
             CreateBitmap();
             Graphics g = System.Drawing.Graphics.FromImage(ControlBitmap);
-            DrawAllLines(g);
+            try
+            {
+                DrawAllLines(g);
+            }
+            catch
+            {
+                m_IsDraw = false;
+                g.Dispose();
+                throw;
+            }
             return g;
         }
 
@@ -1227,10 +1241,16 @@ namespace ThreeDGraph
         {
             try
             {
-                Graphics g = CommonPaint(e);
-                if (g != null)
-                    g.Dispose();
-                e.Graphics.DrawImage(ControlBitmap, 0, 0);
+                try
+                {
+                    Graphics g = CommonPaint(e);
+                    if (g != null)
+                        g.Dispose();
+                }
+                finally
+                {
+                    e.Graphics.DrawImage(ControlBitmap, 0, 0);
+                }
             }
             catch
             {
