@@ -187,9 +187,9 @@ namespace MilaRix
                 param.Direction = "";
                 if (cmbXiangYing.SelectedItem != null)
                 {
-                    // The group combo's index is used directly as the index into m_ListHeadFrame,
-                    // so both must list the groups in the same order.
-                    List<WpfAddTargetParam> lst = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].m_datagridParam;
+                    // The group is found in m_ListHeadFrame by the direction name selected in the
+                    // group combo.
+                    List<WpfAddTargetParam> lst = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame.Find(f => f.m_DirectionHeadFrameName == cmbXiangYing.SelectedItem.ToString()).m_datagridParam;
                     lst.Add(param);
                     // The grid holds only a copy; the stored group list is the source, so the grid
                     // is refilled from it after each addition.
@@ -292,7 +292,7 @@ namespace MilaRix
                     HeadLisGongKuangParam param = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex];
                     // Deleting one group also discards the condition's relation data and results
                     // and the manager's results, so a new computation is needed afterwards.
-                    param.m_ListHeadFrame.RemoveAt(cmbXiangYing.SelectedIndex);
+                    param.m_ListHeadFrame.RemoveAt(param.m_ListHeadFrame.FindIndex(f => f.m_DirectionHeadFrameName == cmbXiangYing.SelectedItem.ToString()));
 
                     //清除当前计算公式和数据
                     param.m_GuanXiDataParam.Clear();
@@ -460,7 +460,7 @@ namespace MilaRix
                 return;
             }
             //得到选择的方向
-            string framename = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].m_DirectionHeadFrameName;
+            string framename = cmbXiangYing.SelectedItem as string;
             WpfAddTargetParam wpfparam = cmb.DataContext as WpfAddTargetParam;
             // An empty or missing selection leaves the previous LoadName in place.
             if (cmb.SelectedItem != null && cmb.SelectedItem.ToString() != "")
