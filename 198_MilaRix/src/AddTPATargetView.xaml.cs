@@ -121,14 +121,11 @@ namespace MilaRix {
 
             int num;
             // IntegerCheck accepts only digits, so text such as "-3" or "2.5" fails here. TryParse
-            // rejects digit strings too long for int, and in that case num stays unassigned by
-            // this branch.
+            // rejects digit strings too long for int, and those are refused here as well.
             if (IntegerCheck(tBox.Text.ToString())) {
-                if (int.TryParse(tBox.Text, out num)) {
-                    if (num < 1) {
-                        MessageBox.Show(MultiLanguage.GetText(50009));
-                        return;
-                    }
+                if (!int.TryParse(tBox.Text, out num) || num < 1) {
+                    MessageBox.Show(MultiLanguage.GetText(50009));
+                    return;
                 }
             }
             else {
@@ -227,11 +224,9 @@ namespace MilaRix {
 
             int num;
             if (IntegerCheck(tb.Text.ToString())) {
-                if (int.TryParse(tb.Text, out num)) {
-                    if (num < 1) {
-                        MessageBox.Show(MultiLanguage.GetText(50009));
-                        return;
-                    }
+                if (!int.TryParse(tb.Text, out num) || num < 1) {
+                    MessageBox.Show(MultiLanguage.GetText(50009));
+                    return;
                 }
             }
             else {
@@ -446,8 +441,9 @@ namespace MilaRix {
         #region ViewTools
 
         /// <summary>
-        /// Acts on the selected row of each live nested grid. The loop iterates over a copy because
-        /// AddGongKuangs clears m_Listobject. A target's last condition is never removed.
+        /// Acts on the selected row of the selected target's nested grid. The loop iterates over
+        /// a copy because AddGongKuangs clears m_Listobject. A target's last condition is never
+        /// removed.
         /// </summary>
         private void MenuDelItem_Click(object sender, RoutedEventArgs e) {
             WpfTPATargetViewParam selectTargetViewParam = dataGrid2.SelectedItem as WpfTPATargetViewParam;
@@ -467,7 +463,7 @@ namespace MilaRix {
             foreach (object item in new List<object>(m_Listobject)) {
                 DataGrid dataGrid = item as DataGrid;
                 WpfAddTPATargetParam newItem = dataGrid.SelectedItem as WpfAddTPATargetParam;
-                if (newItem == null) {
+                if (newItem == null || newItem.TargetName != name) {
                     continue;
                 }
 
@@ -489,7 +485,7 @@ namespace MilaRix {
             foreach (object item in new List<object>(m_Listobject)) {
                 DataGrid dataGrid = item as DataGrid;
                 WpfAddTPATargetParam selectItem = dataGrid.SelectedItem as WpfAddTPATargetParam;
-                if (selectItem == null) {
+                if (selectItem == null || selectItem.TargetName != name) {
                     continue;
                 }
 
