@@ -378,6 +378,9 @@ namespace MilaRix {
         private void btnGuangXi_Click(object sender, RoutedEventArgs e) {
             // Coherence data is gathered from the manager before the dialog opens so it shows the
             // current pairs.
+            if (cmbTarget.SelectedItem == null || cmbGongKuang.SelectedItem == null) {
+                return;
+            }
             m_TPAManagerParam.GetGuanXiData();
             var guanxiview = new GuanXiView();
             guanxiview.SetValue(m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex] );
