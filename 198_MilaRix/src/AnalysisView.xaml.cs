@@ -260,15 +260,20 @@ namespace MilaRix
                                        foreach (var wpfparam in listAnalys)
                                        {
                                            fcomplex[] complexs = new fcomplex[nspline];
-                                           // Each row's slice is taken from pdpPingXiang at offset
-                                           // row × nspline.
-                                           Array.Copy(pdpPingXiang, allhangshu*nspline, complexs, 0, nspline);
+                                           // Each row's slice is taken from pdPathResponse at
+                                           // offset row × nspline.
+                                           for (int k = 0; k < nspline; k++)
+                                           {
+                                               complexs[k].re = pdPathResponse[2 * (allhangshu * nspline + k)];
+                                               complexs[k].im = pdPathResponse[2 * (allhangshu * nspline + k) + 1];
+                                           }
                                            var analysiresult = new AnalysisResulst(target, gongkuangname,wpfparam.SelectFrame,
                                                  wpfparam.LoadComputeName, wpfparam.RouteName,
                                                                                    nspline,wpfparam.LoadComputeResulst.GetFrequency(),
                                                                                    wpfparam.LoadComputeData,
                                                                                    complexs);
                                            ListAnalysResult.Add(analysiresult);
+                                           allhangshu++;
                                        }
                                    }
                                }
