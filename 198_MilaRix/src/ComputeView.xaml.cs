@@ -103,7 +103,7 @@ namespace MilaRix
                 
                   
                     // Each reference row holds 2 × numberofLoad floats as interleaved re/im pairs,
-                    // yet rows are placed at i × numberofLoad, so consecutive rows overlap.
+                    // and rows are placed at i × 2 × numberofLoad.
                     float[] pdpLoad=new float[2*headListGongKuangParam.m_GuanXiDataParam.Count * numberofLoad];
                     float[] pdpFuncX= new float[2*numberofLoad * headListGongKuangParam.m_GuanXiDataParam[0].m_lstGuanXiData.Count * headListGongKuangParam.m_GuanXiDataParam.Count];
                         for (int i = 0; i < headListGongKuangParam.m_GuanXiDataParam.Count; ++i)
@@ -111,18 +111,18 @@ namespace MilaRix
                         var rpdLoad = m_TPAManagerParam.GetSignalFloatData(headListGongKuangParam.m_GuanXiDataParam[i].m_RefSignal);
                         for (int j = 0; j < rpdLoad.Length; j++)
                         {
-                            pdpLoad[(i) * numberofLoad + j] = rpdLoad[j];
+                            pdpLoad[(i) * 2 * numberofLoad + j] = rpdLoad[j];
                         }
                         int l2 = headListGongKuangParam.m_GuanXiDataParam[i].m_lstGuanXiData.Count;
                             for (int j = 0; j < l2; j++)
                         {
                             var rpdFuncX = headListGongKuangParam.m_GuanXiDataParam[i].m_lstGuanXiData[j].m_pdH;
                             float[] rpdFuncXs = FComplexToFloat(rpdFuncX);
-                            for (int k = 0; k < rpdFuncX.Length; k++)
+                            for (int k = 0; k < rpdFuncXs.Length; k++)
                             {
-                                // The index mixes complex count numberofLoad with interleaved
-                                // float data of length 2 × rpdFuncX.Length.
-                                pdpFuncX[i * l2 * numberofLoad + j * numberofLoad + k] = rpdFuncXs[k];
+                                // Each transfer function row holds 2 × numberofLoad interleaved
+                                // floats.
+                                pdpFuncX[i * l2 * 2 * numberofLoad + j * 2 * numberofLoad + k] = rpdFuncXs[k];
                             }
                         }
                     }
@@ -143,8 +143,8 @@ namespace MilaRix
                             fcomplex[] result = new fcomplex[numberofLoad];
                             for (int j = 0; j < numberofLoad; ++j)
                             {
-                                result[j].re = pdLoadForce[i * numberofLoad + 2 * j];
-                                result[j].im = pdLoadForce[i * numberofLoad + 2 * j + 1];
+                                result[j].re = pdLoadForce[i * 2 * numberofLoad + 2 * j];
+                                result[j].im = pdLoadForce[i * 2 * numberofLoad + 2 * j + 1];
                             }
                             // This relies on m_GuanXiResult having at least as many entries as the
                             // first relation's m_lstGuanXiData.
