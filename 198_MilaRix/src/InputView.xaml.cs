@@ -357,7 +357,7 @@ namespace MilaRix
             set
             {
                 m_pathData = value;
-                OnPropertyChanged("PathData");
+                OnPropertyChanged("PathDataName");
             }
         }
 
