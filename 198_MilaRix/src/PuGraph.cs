@@ -270,6 +270,11 @@ namespace MilaRix
             }
             // The condition list is rebuilt from the selected target. Clearing it empties
             // cmbGongKuang and raises its SelectionChanged with no selected item.
+            if (cmbTarget.SelectedIndex < 0)
+            {
+                m_lstGongKuangs.Clear();
+                return;
+            }
             var headGongKuangs = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs;
             m_lstGongKuangs.Clear();
             foreach (var item in headGongKuangs)
