@@ -86,8 +86,8 @@ namespace ViewControl
                 {
                     float[] xRawData = null;
                     float[] yRawData = null;
-                    // Always reads from instance 0, not from m_InstantIndex.
-                    long resultCount = m_Signal.ReadSerialDataFromFile(0, startPos, selectDataCount, ref yRawData, ref xRawData, false);
+                    // Reads from the instance selected by SetPos.
+                    long resultCount = m_Signal.ReadSerialDataFromFile(m_InstantIndex, startPos, selectDataCount, ref yRawData, ref xRawData, false);
 
                     if (resultCount > 0)
                     {
