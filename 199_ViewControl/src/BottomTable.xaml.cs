@@ -620,7 +620,7 @@ namespace ViewControl
 				m_BufferRecord.Clear();
 				//如果插入的数据是在当前选中页，则需要更新当前显示
 				//重新缓存下当前页的数据
-				List<string> lstRecordAdd = m_StaticGlobal.ReadRecord(PageSelectView.GetPageCount(m_AllRecordCount) - 1);
+				List<string> lstRecordAdd = m_StaticGlobal.ReadRecord(PageSelectView.GetPageCount(m_AllRecordCount + 1) - 1);
 				for (int i = 0; i < lstRecordAdd.Count; i++)
 				{
 					WpfRecord recordTemp = new WpfRecord();
