@@ -237,6 +237,10 @@ namespace ViewControl
                         lstVirSame.Add(wpfVirSignal);
                     }
                 }
+                if (lstVirSame.Count == 0)
+                {
+                    break;
+                }
                 foreach (WpfVirSignal item in lstVirSame)
                 {
                     lstVir.Remove(item);
