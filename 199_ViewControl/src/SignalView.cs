@@ -175,7 +175,7 @@ namespace ViewControl
                 return;
             }
 
-            if (m_SignalDelegate.MouseDoubleClick != null)
+            if (m_SignalDelegate != null && m_SignalDelegate.MouseDoubleClick != null)
             {
                 m_SignalDelegate.MouseDoubleClick(wpfInput.SignalName);
             }
