@@ -168,7 +168,10 @@ namespace ViewControl
         /// </summary>
         private void SignalNameMouseDoubleClick(String strName)
         {
-            txtExpress.Text = txtExpress.Text.Insert(txtExpress.SelectionStart, "'" + strName + "'");
+            int index = txtExpress.SelectionStart;
+            string strInsert = "'" + strName + "'";
+            txtExpress.Text = txtExpress.Text.Insert(index, strInsert);
+            txtExpress.SelectionStart = index + strInsert.Length;
         }
 
         /// <summary>
