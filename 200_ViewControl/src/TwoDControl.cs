@@ -231,10 +231,11 @@ namespace ViewControl
                     return;
                 }
 
-                // bRes holds only the result of the last curve that was written, so an earlier
-                // failed file is not reported if a later one succeeds, and if every curve is
+                // bFailed records any curve whose file could not be written, so an earlier
+                // failed file is reported even if a later one succeeds, and if every curve is
                 // skipped bRes stays false and the error box is shown.
                 bool bRes = false;
+                bool bFailed = false;
 
                 for (int i = 0; i < lstController.Count; i++)
                 {
@@ -304,9 +305,14 @@ namespace ViewControl
 
                         bRes = SaveExcel(signal, xUnit, yUnit, templst.ToArray(), tempYlst.ToArray(), strFileNames[i], strPicPath);
                     }
+
+                    if (!bRes)
+                    {
+                        bFailed = true;
+                    }
                 }
 
-                if (!bRes)
+                if (!bRes || bFailed)
                 {
                     DHMsgBox.Show(4025, DHMsgBoxIcon.Error, null, false, 9);
                     return;
