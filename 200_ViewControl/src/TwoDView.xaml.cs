@@ -197,14 +197,14 @@ namespace ViewControl
             cmbxTransferType.SelectedIndex = (int)qCmd.m_wParam;
 
             ExtFun.QueryCmd(chat, qCmd, (int)EnumQueryCmdType.enumGetSignalTypes);
-            // signalTypes is dereferenced below without a null check, unlike in GetSelectSignal.
+            // A null signalTypes is treated as no order signal, as in GetSelectSignal.
             List<SignalInfo> signalTypes = qCmd.m_wParam as List<SignalInfo>;
 
             #region /*** 阶次分析 ***/
             int uplimit = 0;
             int cycleCount = 0;
 
-            if (signalTypes.FindIndex(F => F.SignalType == (int)EnumSpectrumType.GL_ORDERSPECTRUM
+            if (signalTypes != null && signalTypes.FindIndex(F => F.SignalType == (int)EnumSpectrumType.GL_ORDERSPECTRUM
                 || F.SignalType == (int)EnumSpectrumType.GL_FREQUENCY_DOMAIN_ORDER) >= 0)
             {
                 // -1 marks "not reported"; BindData only overwrites these when the query succeeds.
