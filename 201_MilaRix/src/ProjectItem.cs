@@ -52,7 +52,7 @@ namespace MilaRix
                 signalList.Add(lstSignal);
                 // The first run with signals seeds the name set; each later run removes names it
                 // lacks, leaving the intersection.
-                if (nameCollection.Count == 0)
+                if (signalList.Count == 1)
                 {
                     for (int n = 0; n < lstSignal.Count; n++)
                     {
