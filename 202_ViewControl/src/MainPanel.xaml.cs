@@ -123,7 +123,7 @@ namespace ViewControl
         {
             if (CreateIntergralControl(m_VibrationShockModel))
             {
-                paramSetupView.SetAlgorithmControl(m_VibrationControl, m_ShockControl);
+                paramSetupView?.SetAlgorithmControl(m_VibrationControl, m_ShockControl);
             }
         }
         /// <summary>
@@ -146,6 +146,7 @@ namespace ViewControl
                 {
                     analisy = irun.GetAnalysis(INTERGRAL_GUID);
                     iLookupSignal = irun;
+                    if (analisy != null)
                     foreach (Group group in analisy.GetAllGroup())
                     {
                         if (group.SerialNumber == model.m_VibrationGroupSerialNumber)
@@ -159,6 +160,7 @@ namespace ViewControl
             {
                 analisy = m_MainController.GetOnlineAnalysis(INTERGRAL_GUID);
                 iLookupSignal = m_MainController.GetOnlineQuery();
+                if (analisy != null)
                 foreach (Group group in analisy.GetAllGroup())
                 {
                     if (group.SerialNumber == MainPanel.VibrationGroupSerialNumber)
@@ -172,6 +174,7 @@ namespace ViewControl
                 bret = analisy.GetChildConrol(INTERGRAL_GUID, iLookupSignal, m_Project, true, ref group1, out m_VibrationControl);
                 if (bret)
                 {
+                    group1.EventDelGroup -= group_EventDelGroup;
                     group1.EventDelGroup += group_EventDelGroup;
                     model.m_VibrationGroup = group1;
                     model.m_VibrationGroupSerialNumber = group1.SerialNumber;
@@ -183,6 +186,7 @@ namespace ViewControl
                 bret = bret && analisy.GetChildConrol(INTERGRAL_GUID, iLookupSignal, m_Project, false, ref group2, out m_ShockControl);
                 if (bret)
                 {
+                    group2.EventDelGroup -= group_EventDelGroup;
                     group2.EventDelGroup += group_EventDelGroup;
                     model.m_ShockGroup = group2;
                     model.m_ShockGroupSerialNumber = group2.SerialNumber;
@@ -194,7 +198,7 @@ namespace ViewControl
         }
 
         /// <summary>
-        /// Every successful link subscribes again, so one group may raise this more than once.
+        /// Every successful link subscribes once per group, so one group raises this once.
         /// </summary>
         void group_EventDelGroup()
         {
@@ -215,6 +219,10 @@ namespace ViewControl
             // Closes the recorder chart, so this panel must not be used after Dispose.
             m_RecorderChart.CloseChat();
             m_RecorderChart = null;
+            if (model.m_VibrationGroup != null)
+                model.m_VibrationGroup.EventDelGroup -= group_EventDelGroup;
+            if (model.m_ShockGroup != null)
+                model.m_ShockGroup.EventDelGroup -= group_EventDelGroup;
             m_VibrationShockModel.Dispose();
             m_VibrationShockModel = null;
         }
