@@ -222,6 +222,7 @@ namespace ViewControl
                     {
                         firstItem.IsSelect = false;
                         item.IsSelect = false;
+                        m_VibrationShockModel.m_lstSelSignal.Remove(item.WpfSignal.Index);
                         continue;
                     }
                     item.IsSelect = firstItem.IsSelect;
@@ -229,7 +230,10 @@ namespace ViewControl
                     if (firstItem.IsSelect)
                     {
                         m_lstSelSignal.Add(item.WpfSignal);
-                        m_VibrationShockModel.m_lstSelSignal.Add(item.WpfSignal.Index);
+                        if (!m_VibrationShockModel.m_lstSelSignal.Contains(item.WpfSignal.Index))
+                        {
+                            m_VibrationShockModel.m_lstSelSignal.Add(item.WpfSignal.Index);
+                        }
                         m_LastSelItem = item.WpfSignal;
                     }
                     else
