@@ -311,8 +311,10 @@ namespace ParamSetup
             // lists are read again; a compression change passes false and keeps them.
             if (rebindRate)
             {
+                DelEvent();
                 BindRate();
                 BindFrame();
+                AddEvent();
             }
 
             selectedChannel.m_MainController.ScopSample();
