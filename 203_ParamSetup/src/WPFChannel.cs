@@ -201,6 +201,7 @@ namespace ParamSetup
                 {
                     _showRect = value;
                     OnPropertyChanged("ShowRect");
+                    OnPropertyChanged("ShowRand");
                 }
             }
         }
