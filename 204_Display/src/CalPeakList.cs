@@ -119,6 +119,7 @@ namespace Display
             {
                 if (aPeakPos[i] == long.MaxValue) continue;
                 double dbPeak = aPeak[i];
+                if (Array.IndexOf(aPeakList, aPeakPos[i]) >= 0) continue;
 
                 //空いている位置を探す
                 int nSetPos = 0;
