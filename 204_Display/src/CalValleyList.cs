@@ -200,7 +200,7 @@ namespace Display
                 {
                     // 列表已满，与最后一项比较
                     double fLastData = m_LineCoordData.m_aYLineCoordData[aValleyList[nItemCount - 1]];
-                    if (fNewData <= fLastData)
+                    if (fNewData >= fLastData)
                     {
                         continue;
                     }
@@ -246,7 +246,7 @@ namespace Display
             // Starts as false, so a curve that rises from its first point reports point 0 as a
             // valley.
             bool bRising = false;               // 曲线是否处于上升段
-            double fYDataTemp = aYData[0];
+            double fYDataTemp = aYData.Length > 0 ? aYData[0] : 0;
             for (int i = 1; i < nDataCount; i++)
             {
                 double yValleyData = aYData[i - 1];
