@@ -87,7 +87,7 @@ namespace Display
             string strCoord = "";
             int nFzLeft = rectTemp.Left;
             int nFzTop = rectTemp.Top;
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < m_PelsPosition.m_vecFzValue.Count; i++)
             {
                 strCoord = string.Format("{0:s}", m_PelsPosition.m_vecFzValue[i]);
                 // Entry 0 is the title and uses the title font and colour. Later rows use the
