@@ -236,11 +236,11 @@ namespace Display
             int width = m_PelsPosition.m_nZoomInOutWidth;
             int height = m_PelsPosition.m_nZoomInOutHeight;
 
-            // In a single-line area the Y zoom-out button also needs the X axis shown, unlike the
+            // In a single-line area the Y zoom-out button needs the Y axis shown, like the
             // other Y rectangles.
             if (m_SingleLineArea != null)
             {
-                if (!m_PelsPosition.m_bShowZoomX)
+                if (!m_PelsPosition.m_bShowZoomY)
                 {
                     rect = new Rectangle(0, 0, 0, 0);
                     return false;
