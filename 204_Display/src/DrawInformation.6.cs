@@ -94,10 +94,10 @@ namespace Display
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
 			}
-			// Unlike Fit, which shows the icons only when m_bShowZoomX is set and the chart is an
-			// XY chart, this getter checks m_bShowZoomY, so a rectangle can be returned for an
-			// icon that was not drawn, or none for one that was.
-			if (m_PelsPosition.m_bShowZoomY == false)
+			// Like Fit, which shows the icons only when m_bShowZoomX is set and the chart is an
+			// XY chart, this getter checks the same condition, so a rectangle is returned only
+			// for an icon that was drawn.
+			if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
 			{
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
@@ -126,7 +126,7 @@ namespace Display
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
 			}
-			if (m_PelsPosition.m_bShowZoomY == false)
+			if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
 			{
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
@@ -155,7 +155,7 @@ namespace Display
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
 			}
-			if (m_PelsPosition.m_bShowZoomY == false)
+			if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
 			{
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
@@ -184,7 +184,7 @@ namespace Display
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
 			}
-			if (m_PelsPosition.m_bShowZoomY == false)
+			if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
 			{
 				rect = new Rectangle(0, 0, 0, 0);
 				return false;
