@@ -127,9 +127,7 @@ namespace Display
                 xMove = m_PelsPosition.m_ipCursorDisValue.X + m_SingleLineArea.m_SingleRect.Left;
                 yMove = m_PelsPosition.m_ipCursorDisValue.Y + m_SingleLineArea.m_SingleRect.Top;
                 xLengh = xMove + m_PelsPosition.m_nTextWidth;
-                // Only this branch sizes the box by line count; the first branch uses a single
-                // text height.
-                yLength = yMove + m_PelsPosition.m_nTextHeight * vectorCount;
+                yLength = yMove + m_PelsPosition.m_nTextHeight;
                 m_rtCursor = new System.Drawing.Rectangle(xMove, yMove, xLengh - xMove, yLength - yMove);
             }
 
