@@ -32,6 +32,8 @@ namespace Display
 					break;
 
 				case 15:
+				case 60:
+				case 61:
 				{
 					CalXScalePels_Histogram calscale_histogram = new CalXScalePels_Histogram();
 					calscale_histogram.m_LineCoordData = singleline.GetLineCoordData();
