@@ -280,9 +280,9 @@ namespace Display
 
                                         case SIGNAL_CAL_TYPE.CAL_TYPE_Y_UNWRAPPHASE:
                                             // Unwrapped phase under auto scaling uses the default
-                                            // Bode phase calculator, while plain phase gets the
-                                            // auto Bode phase one.
-                                            cal_y_coordmaxmin = new CalYCoordMinMax_Default_BodePhase();
+                                            // Bode unwrapped phase calculator, while plain phase
+                                            // gets the auto Bode phase one.
+                                            cal_y_coordmaxmin = new CalYCoordMinMax_Default_BodeUnwrapPhase();
                                             break;
 
                                         default:
