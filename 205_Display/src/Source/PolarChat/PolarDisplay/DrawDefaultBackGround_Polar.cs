@@ -69,7 +69,7 @@ namespace Display.Source.PolarChat.PolarDisplay
 
             for (int i = 1; i <= 5; i++)
             {
-                g.DrawEllipse(penBorder, ptCenter.X, ptCenter.Y, w * i, h * i);
+                g.DrawEllipse(penBorder, ptCenter.X - w * i / 2, ptCenter.Y - h * i / 2, w * i, h * i);
             }
         }
     }
