@@ -131,14 +131,13 @@ namespace ViewControl
             ExtFun.QueryCmd(asChat, qCmd, (int)QuerySetType.CHAT_LOW1_ENABLE);
             useLowValue1.IsChecked = qCmd.m_wParam == null ? false : (bool)qCmd.m_wParam;
 
-            //先验证一下
-            ValidateUpLow();
             //加载颜色
             LoadBackground((int)QuerySetType.CHAT_UPV1_BACKGROUNDINFO, useUpValue1, upValue1, upBorder1);
             LoadBackground((int)QuerySetType.CHAT_BACKGROUNDINFO1, useUpValue2, upValue2, upBorder2);
             LoadBackground((int)QuerySetType.CHAT_BACKGROUNDINFO2, null, null, nomalBorder);
             LoadBackground((int)QuerySetType.CHAT_BACKGROUNDINFO3, useLowValue2, lowValue2, lowBorder2);
             LoadBackground((int)QuerySetType.CHAT_BACKGROUNDINFO4, useLowValue1, lowValue1, lowBorder1);
+            ValidateUpLow();
 
             upValue1.ValueChanged += new RoutedEventHandler(UpValue_ValueChanged);
             upValue2.ValueChanged += new RoutedEventHandler(UpValue_ValueChanged);
