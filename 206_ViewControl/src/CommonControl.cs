@@ -774,7 +774,11 @@ namespace ViewControl
                 SetGraphicsQuality(ref gCtrl);
                 // Drawing is limited to the invalidated region of this paint, so partial
                 // invalidations do not redraw the whole chart.
-                gCtrl.IntersectClip(e.Graphics.Clip);
+                using (Region clip = e.Graphics.Clip)
+                {
+                    clip.Translate(0, -GetTitleHeight());
+                    gCtrl.IntersectClip(clip);
+                }
 
                 if (m_Chat != null)
                 {
@@ -941,10 +945,10 @@ namespace ViewControl
             #region 处理子控件
             if (HasChildren)
             {
-                foreach (Control control in Controls)
+                foreach (Control control in Controls.Cast<Control>().ToList())
                 {
-                    // Removing from Controls inside the foreach changes the collection during
-                    // enumeration.
+                    // The children are enumerated from a copy, so removing from Controls does not
+                    // change the collection being enumerated.
                     if (control is System.Windows.Forms.RichTextBox)
                     {
                         control.Visible = false;
@@ -1356,7 +1360,7 @@ namespace ViewControl
             }
             #region
             // Any RichTextBox children are removed before a new sample is displayed.
-            foreach (Control child in Controls)
+            foreach (Control child in Controls.Cast<Control>().ToList())
             {
                 if (child is System.Windows.Forms.RichTextBox)
                 {
@@ -1835,11 +1839,16 @@ namespace ViewControl
                         // ExportImage may return ControlBitmap itself when the panel has no
                         // children. The clipboard receives that bitmap, which the next repaint
                         // draws over.
-                        Clipboard.SetData(DataFormats.Bitmap, ExportImage);
-
-                        m_Chat.SetStyleParam(styleOrg);
-                        m_Chat.ReSetStyleParam();
-                        Refresh();
+                        try
+                        {
+                            Clipboard.SetData(DataFormats.Bitmap, ExportImage);
+                        }
+                        finally
+                        {
+                            m_Chat.SetStyleParam(styleOrg);
+                            m_Chat.ReSetStyleParam();
+                            Refresh();
+                        }
 
                     };
 
