@@ -722,13 +722,13 @@ namespace ViewControl
                     RemovePropertyChangedEvent(lineHit);
                     switch (propertyName)
                     {
-                        case "Freq":
+                        case "Frequency":
                             lineHit.Frequency = wpfHammerHit.Frequency;
                             break;
                         case "High":
                             lineHit.High = wpfHammerHit.High;
                             break;
-                        case "LowFreq":
+                        case "LowRisk":
                             lineHit.LowRisk = wpfHammerHit.LowRisk;
                             break;
                     }
