@@ -132,7 +132,7 @@ namespace ViewControl
             // top start a move. Otherwise any click in the interior starts one.
             if (IsDrawTitle)
             {
-                if (Y > TopError && Y < 25)
+                if (Y > TopError && Y < 25 && m_resize == (byte)ControlState.eMove)
                 {
                     m_move = true;
                 }
@@ -347,14 +347,18 @@ namespace ViewControl
                 m_top += y - m_y;
                 if (m_bottom - m_top > MinHeight)
                 {
-                    // Without a _moveY hook, Top is never set in this handler. The height is still
-                    // recomputed from the unchanged Top.
+                    // Without a _moveY hook, Top is set directly. The height is then recomputed
+                    // from the actual Top.
                     if (_moveY != null)
                     {
                         if (!_moveY(control, m_x, m_top, MinWidth, MinHeight))
                         {
                             control.Top = m_top;
                         }
+                    }
+                    else
+                    {
+                        control.Top = m_top;
                     }
                     control.Height = m_bottom - control.Top;
                 }
@@ -396,11 +400,11 @@ namespace ViewControl
             #region OnChangeSizeXMoveLeft
             CallFun[(byte)ControlState.eBottemLeft] = (x, y) =>
             {
-                m_height += y - m_y;
                 // Unlike eBottem, this corner enforces MinHeight, and m_y advances only when the
                 // height change is applied.
-                if (m_height > MinHeight)
+                if (m_height + y - m_y > MinHeight)
                 {
+                    m_height += y - m_y;
                     m_y = y;
                     if (_sizeY != null)
                     {
@@ -463,6 +467,10 @@ namespace ViewControl
                             control.Top = m_top;
                         }
                     }
+                    else
+                    {
+                        control.Top = m_top;
+                    }
                     control.Height = m_bottom - control.Top;
                 }
             };
@@ -480,14 +488,18 @@ namespace ViewControl
                             control.Top = m_top;
                         }
                     }
+                    else
+                    {
+                        control.Top = m_top;
+                    }
                     control.Height = m_bottom - control.Top;
                 }
 
-                m_width += x - m_x;
-                // m_x advances only while the width stays above MinWidth. Otherwise the delta
-                // keeps accumulating from the old anchor.
-                if (m_width > MinWidth)
+                // m_x advances only while the width stays above MinWidth. Otherwise the next
+                // delta is measured from the old anchor.
+                if (m_width + x - m_x > MinWidth)
                 {
+                    m_width += x - m_x;
                     m_x = x;
                     if (_sizeX != null)
                     {
@@ -616,9 +628,9 @@ namespace ViewControl
             #region OnChangeSizeX
             CallFun[(byte)ControlState.eRight] = (x, y) =>
             {
-                m_MultiScreenWidth += x - m_x;
-                if (IsCanWidth(m_MultiScreenWidth))
+                if (IsCanWidth(m_MultiScreenWidth + x - m_x))
                 {
+                    m_MultiScreenWidth += x - m_x;
                     // m_x advances only when the width is accepted. A rejected shrink keeps the
                     // anchor, so the pointer must move back past it before the width grows again.
                     control.Width = (int)m_MultiScreenWidth;
@@ -629,9 +641,9 @@ namespace ViewControl
             #region OnChangeSizeY
             CallFun[(byte)ControlState.eBottem] = (x, y) =>
             {
-                m_MultiScreenHeight += y - m_y;
-                if (IsCanHeight(m_MultiScreenHeight))
+                if (IsCanHeight(m_MultiScreenHeight + y - m_y))
                 {
+                    m_MultiScreenHeight += y - m_y;
                     control.Height = (int)m_MultiScreenHeight;
                     m_y = y;
                 }
@@ -668,10 +680,12 @@ namespace ViewControl
             #region OnChangeSizeXY
             CallFun[(byte)ControlState.eBottemRight] = (x, y) =>
             {
-                m_MultiScreenWidth += x - m_x;
-                m_MultiScreenHeight += y - m_y;
-                if (IsCanWidth(m_MultiScreenWidth) && IsCanHeight(m_MultiScreenHeight))
+                double width = m_MultiScreenWidth + x - m_x;
+                double height = m_MultiScreenHeight + y - m_y;
+                if (IsCanWidth(width) && IsCanHeight(height))
                 {
+                    m_MultiScreenWidth = width;
+                    m_MultiScreenHeight = height;
                     control.Width = (int)m_MultiScreenWidth;
                     control.Height = (int)m_MultiScreenHeight;
                     m_x = x;
@@ -683,10 +697,11 @@ namespace ViewControl
             CallFun[(byte)ControlState.eBottemLeft] = (x, y) =>
             {
                 m_MultiScreenLeft += x - m_x;
-                m_MultiScreenHeight += y - m_y;
+                double height = m_MultiScreenHeight + y - m_y;
                 m_MultiScreenWidth = m_MultiScreenRight - m_MultiScreenLeft;
-                if (IsCanWidth(m_MultiScreenWidth) && IsCanHeight(m_MultiScreenHeight))
+                if (IsCanWidth(m_MultiScreenWidth) && IsCanHeight(height))
                 {
+                    m_MultiScreenHeight = height;
                     control.Width = (int)m_MultiScreenWidth;
                     control.Height = (int)m_MultiScreenHeight;
                     m_Window.Left = m_MultiScreenLeft;
@@ -713,11 +728,12 @@ namespace ViewControl
             #region OnChangeMoveTopSizeX
             CallFun[(byte)ControlState.eTopRight] = (x, y) =>
             {
-                m_MultiScreenWidth += x - m_x;
+                double width = m_MultiScreenWidth + x - m_x;
                 m_MultiScreenTop += y - m_y;
                 m_MultiScreenHeight = m_MultiScreenBottom - m_MultiScreenTop;
-                if (IsCanWidth(m_MultiScreenWidth) && IsCanHeight(m_MultiScreenHeight))
+                if (IsCanWidth(width) && IsCanHeight(m_MultiScreenHeight))
                 {
+                    m_MultiScreenWidth = width;
                     control.Width = (int)m_MultiScreenWidth;
                     control.Height = (int)m_MultiScreenHeight;
                     m_Window.Top = m_MultiScreenTop;
