@@ -249,7 +249,7 @@ namespace ViewControl
                         }
                         else if (Math.Abs((bc.Left) - ((baseControl.Right - baseControl.Left) + x)) < ERROR && MoveYY(bc, baseControl, x, y))
                         {
-                            if (bc.Left - baseControl.Width >= 0 && bc.Left + baseControl.Width < SplitContainerLayout.Width)
+                            if (bc.Left - baseControl.Width >= 0 && bc.Left < SplitContainerLayout.Width)
                             {
                                 baseControl.Left = bc.Left - baseControl.Width;
                             }
