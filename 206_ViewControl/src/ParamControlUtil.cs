@@ -295,8 +295,8 @@ namespace ViewControl
             {
                 // Items must be empty before ItemsSource is set, otherwise WPF throws; clearing
                 // ItemsSource first lets Items.Clear work on a repeat call.
-                cmb.Items.Clear();
                 cmb.ItemsSource = null;
+                cmb.Items.Clear();
                 cmb.ItemsSource = new string[] { ObdeVio.MultiLanguage.GetText((int)CommonString.Common.StringID.XAXIS_TYPE_TIME), ObdeVio.MultiLanguage.GetText((int)CommonString.Common.StringID.XAXIS_TYPE_FORCE) };
             }
         }
@@ -317,8 +317,8 @@ namespace ViewControl
             //Y轴坐标类型
             if (cmb != null)
             {
-                cmb.Items.Clear();
                 cmb.ItemsSource = null;
+                cmb.Items.Clear();
                 cmb.ItemsSource = new string[] { ObdeVio.MultiLanguage.GetText((int)CommonString.Common.StringID.YAXIS_TYPE_AMPLITUDE), ObdeVio.MultiLanguage.GetText((int)CommonString.Common.StringID.YAXIS_TYPE_SPECTRUM), ObdeVio.MultiLanguage.GetText((int)CommonString.Common.StringID.YAXIS_TYPE_PHASE) };
             }
         }
@@ -358,6 +358,7 @@ namespace ViewControl
         /// </summary>
         public void SetGuideline(CheckBox checkbox)
         {
+            if (ParamChat == null) return;
             //这个功能必须时幅值和实值一起设置X轴才可用，否则就隐藏起来
             ParamChat.QueryCmd(qCmd, (int)Display.E_PROPERTY_COMMAND_ENUM.ePGetXAxisType);
             Display.AXIS_X_TYPE AxisXType = (Display.AXIS_X_TYPE)qCmd.m_wParam;
@@ -391,7 +392,6 @@ namespace ViewControl
                 && AxisYType == Display.AXIS_Y_TYPE.AXIS_YTYPE_LIN)
             {
                 checkbox.Visibility = Visibility.Visible;
-                if (ParamChat == null) return;
                 ParamChat.QueryCmd(qCmd, (int)Display.E_PROPERTY_COMMAND_ENUM.epGetGuideLine);
                 checkbox.IsChecked = (bool)qCmd.m_wParam;
             }
@@ -526,7 +526,7 @@ namespace ViewControl
             if (cmb_select_index != -1)
             {
                 string cmb_select = cmb.SelectedItem.ToString();
-                if (cmb_select != GetDBRefMeterage())
+                if (ParamChat != null && cmb_select != GetDBRefMeterage())
                 {
                     ParamChat.SendCmd((int)Display.E_COMMAND_ENUM.eSetDBRefStandard, cmb_select);
                 }
