@@ -138,15 +138,15 @@ namespace ViewControl
         /// </summary>
         private void btnLoad_Click(object sender, RoutedEventArgs e)
         {
-            RefLines.Clear();
-            RefLinePoints.Clear();
-            cmbRefLines.Items.Clear();
             List<Display.ReferenceLine> lstRefSpec = null;
-            // The current lines and combo entries are cleared before the file dialog opens.
+            // The current lines and combo entries are cleared once a file has been chosen.
             WpfUtil.OpenFile(2718, ValteRio.Desktop, filePath =>
             {
+                RefLines.Clear();
+                RefLinePoints.Clear();
+                cmbRefLines.Items.Clear();
                 lstRefSpec = LoadFromFile(filePath);
-                SetParam(lstRefSpec);
+                SetParam(lstRefSpec, m_IsSeaRouteXY);
             }, 0);
         }
 
@@ -378,7 +378,7 @@ namespace ViewControl
         private void btnRemove_Click(object sender, RoutedEventArgs e)
         {
             List<WpfRefLinePoint> lstRef = GetSelectRefLinePoints();
-            // Points are removed from the grid list, then renumbered.
+            // Points are removed from the grid list and the current line, then renumbered.
             RemovePoints(lstRef);
             SetId();
         }
@@ -451,12 +451,17 @@ namespace ViewControl
                             {
                                 if (ii == 0)
                                 {
-                                    temp = double.Parse(items[ii].X);
+                                    if (!double.TryParse(items[ii].X, out temp))
+                                    {
+                                        result = false;
+                                        errorStr = string.Format(MultiLanguage.GetText(33853), line.Name);
+                                        return result;
+                                    }
                                 }
                                 else
                                 {
-                                    double value = double.Parse(items[ii].X);
-                                    if (value <= temp)
+                                    double value;
+                                    if (!double.TryParse(items[ii].X, out value) || value <= temp)
                                     { 
                                         result = false;
                                         errorStr = string.Format(MultiLanguage.GetText(33853), line.Name);
@@ -474,7 +479,8 @@ namespace ViewControl
         /// <summary>
         /// Removes at most one trailing point, and only if it has no value yet, which is the blank
         /// row the grid keeps for typing. line.Points is returned as the same list, so the removal
-        /// changes the line itself, even when called only for validation.
+        /// changes the line itself, even when called only for validation, and the grid list too
+        /// when it is the current line.
         /// </summary>
         private List<WpfRefLinePoint> GetItemsBesideLastIfItIsNotModifyed(WpfRefLine line)
         {
@@ -485,6 +491,10 @@ namespace ViewControl
                 if (!last.IsHaveValue())
                 {
                     items.Remove(last);
+                    if (line == m_CurrentLine)
+                    {
+                        RefLinePoints.Remove(last);
+                    }
                 }
             }
             return items;
@@ -526,6 +536,10 @@ namespace ViewControl
             foreach (var monitorData in lstRef)
             {
                 RefLinePoints.Remove(monitorData);
+                if (m_CurrentLine != null)
+                {
+                    m_CurrentLine.Points.Remove(monitorData);
+                }
             }
         }
         
@@ -727,7 +741,10 @@ namespace ViewControl
                 m_CurrentColor = System.Drawing.Color.FromArgb(rgb);
                 // The colour dialog returns the colour through rgb, and it is kept for the next
                 // new line as well.
-                this.m_CurrentLine.LineColor = m_CurrentColor;
+                if (this.m_CurrentLine != null)
+                {
+                    this.m_CurrentLine.LineColor = m_CurrentColor;
+                }
             }
         }
 
