@@ -269,15 +269,15 @@ namespace ViewControl
 
         private System.Windows.Forms.MouseEventArgs ChangeEventArgs(MouseEventArgs e, System.Windows.Forms.MouseButtons mb = System.Windows.Forms.MouseButtons.Left)
         {
-            // The grid position is shifted by the host location, plus 25 when the title is drawn,
-            // and then truncated. With no title and the host at (0, 0), (10.7, 4.2) becomes (10,
-            // 4). Clicks are always 1 and the wheel delta is always 0.
+            // The grid position is shifted by the host location, which already includes the title
+            // strip, and then truncated. With no title and the host at (0, 0), (10.7, 4.2) becomes
+            // (10, 4). Clicks are always 1 and the wheel delta is always 0.
             var pt = e.GetPosition(m_Grid);
             System.Drawing.Point ptHost = this.m_Host.Location;
             return new System.Windows.Forms.MouseEventArgs(mb,
                 1,
                 (int)pt.X + ptHost.X,
-                (int)pt.Y + ptHost.Y + (m_IsDrawTitle ? 25 : 0),
+                (int)pt.Y + ptHost.Y,
                 0);
         }
 
