@@ -1072,6 +1072,8 @@ namespace Display
             for (i = 0; i < totalNum; i++)
             {
                 m_lstSingleLineController[i].SetLineIndex(i);
+                // Handlers are shared per signal, so the remaining lines attach them again.
+                RegisterSignal((OriginDataCondition)m_lstSingleLineController[i].GetOriginDataCondition());
             }
 
             //是否还有激活的线
