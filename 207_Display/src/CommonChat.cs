@@ -132,10 +132,13 @@ namespace Display
                 }
 
                 // The active line is processed last, after every other line has updated its state.
-                tempPro = lineCtrl.m_SampleDataProcessor.ProcessSampleData();
-                lstProcess[ntempProIndex] = tempPro;
-                if (MaxProcess < tempPro)
-                    MaxProcess = tempPro;
+                if (lineCtrl != null)
+                {
+                    tempPro = lineCtrl.m_SampleDataProcessor.ProcessSampleData();
+                    lstProcess[ntempProIndex] = tempPro;
+                    if (MaxProcess < tempPro)
+                        MaxProcess = tempPro;
+                }
 
                 //#3 检测模板，查找模板匹配结果
                 bool bFined = CheckConditionStatus();
