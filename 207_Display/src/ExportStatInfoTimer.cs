@@ -154,10 +154,13 @@ namespace Display
                         cellIndex = 2;
                         for (int i = 0; i < ViewDefine.StatItemName.Length; i++)
                         {
-                            if (m_lstSingleLineController[j].GetCondition().m_bStatItem[i])
+                            if (curLine.GetCondition().m_bStatItem[i])
                             {
-                                string val = string.Format(format, m_lstSingleLineController[j].GetInformation().m_fltStatValue[i]);
-                                AddExcelCell(j + 2, cellIndex, val, ref row);
+                                if (m_lstSingleLineController[j].GetCondition().m_bStatItem[i])
+                                {
+                                    string val = string.Format(format, m_lstSingleLineController[j].GetInformation().m_fltStatValue[i]);
+                                    AddExcelCell(j + 2, cellIndex, val, ref row);
+                                }
                                 cellIndex++;
                             }
                         }
