@@ -436,7 +436,7 @@ namespace Display
                 {
                     // Each jump marker is stored as "pos,max,min", and markers are separated by
                     // ';'.
-                    sb.AppendFormat("{0},{1},{2};",
+                    sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2};",
                         jumpdata[i].fltPos, jumpdata[i].fltMax, jumpdata[i].fltMin);
                 }
                 // The trailing ';' is dropped, so the text ends on the last marker.
@@ -505,7 +505,7 @@ namespace Display
             // becomes "1,2.5".
             for (; nCount < fltData.Length; nCount++)
             {
-                sb.Append(fltData[nCount]);
+                sb.Append(fltData[nCount].ToString(System.Globalization.CultureInfo.InvariantCulture));
                 if (nCount < fltData.Length - 1)
                 {
                     sb.Append(",");
