@@ -127,11 +127,14 @@ namespace Display
             // Active lines are skipped in the loop and processed here, after all others, so the
             // active line's result is computed last; if no line is active, btmp is still null at
             // this point.
-            r = btmp.m_SampleDataProcessor.ProcessSampleData();
-            objList[iActive] = r;
-            if (tProcess < r)
+            if (btmp != null)
             {
-                tProcess = r;
+                r = btmp.m_SampleDataProcessor.ProcessSampleData();
+                objList[iActive] = r;
+                if (tProcess < r)
+                {
+                    tProcess = r;
+                }
             }
             #endregion
             // Detached lines are recomputed one by one, each by its own RSD_PROCESS; a
