@@ -309,10 +309,10 @@ namespace Display
                     //超出屏幕时移动显示起始位置
                     if (m_nLastPos > pOriginDataCondition.m_Position.ScreenStartPos + nScreenLen)
                     {
-                        // The window start snaps to the screen-length grid below the newest
+                        // The window start snaps to the screen-length grid point nearest the newest
                         // position and then backs off half a screen. Example: nScreenLen 1000 and
                         // position 2350 give start 1500, which shows 1500 to 2500.
-                        long nStartPos = m_nLastPos / nScreenLen * nScreenLen - nScreenLen / 2;
+                        long nStartPos = (m_nLastPos + nScreenLen / 2) / nScreenLen * nScreenLen - nScreenLen / 2;
                         SetStartPos(nStartPos, dblSampleFreq);
                     }
 
