@@ -167,7 +167,7 @@ namespace Display
                     || (originDataCondition.m_Position.ScreenTime + originDataCondition.m_Position.ScreenStartTime < dEndTime))
                 {
                     originDataCondition.m_Position.ScreenStartTime = m_MinStartTime;
-                    originDataCondition.m_Position.ScreenTime = (int)dEndTime + 2;
+                    originDataCondition.m_Position.ScreenTime = (int)dEndTime + 2 - m_MinStartTime;
                 }
 
                 // If the new values leave the current axis range, nothing is drawn here.
