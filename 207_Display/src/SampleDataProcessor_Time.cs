@@ -303,7 +303,7 @@ namespace Display
         {
             RSD_PROCESS process = RSD_PROCESS.NONE_PROCESS;
 
-            OriginDataCondition origin = m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition origin = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
 
             LineCoordData lineinfo = m_SingleLineController.GetLineCoordData();
 
