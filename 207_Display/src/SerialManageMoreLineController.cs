@@ -472,9 +472,9 @@ namespace Display
         {
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                // Signals map onto lines by position; lines beyond the end of the list keep their
-                // source.
-                if (lstSignalTmp.Count > i)
+                // Signals map onto lines by position; lines beyond the end of the list, or with a
+                // null entry, keep their source.
+                if (lstSignalTmp.Count > i && lstSignalTmp[i] != null)
                 {
                     OriginDataCondition origin = m_lstSingleLineController[i].GetOriginDataCondition();
                     // The old source is unregistered and its output signal removed before the
@@ -484,15 +484,10 @@ namespace Display
                     AxisDataCondition y = origin.m_YAxisDataCondition;
                     if (y.ChatSignal != null)
                     {
-                        // A null entry leaves a direct-signal line on its old signal, but the line
-                        // is still re-registered and recoloured below, where a null entry throws.
-                        if (lstSignalTmp[i] != null)
-                        {
-                            SaveAndRenewNoteMarkList(m_lstSingleLineController[i], y.m_strSerialNumber, lstSignalTmp[i].GetSerialNumber());
-                            y.ChatSignal = lstSignalTmp[i];
-                            m_lstSingleLineController[i].GetCondition().m_YSignalType = lstSignalTmp[i].GetSignalType();
-                            m_lstSingleLineController[i].GetCondition().m_YDataType = lstSignalTmp[i].GetDataType();
-                        }
+                        SaveAndRenewNoteMarkList(m_lstSingleLineController[i], y.m_strSerialNumber, lstSignalTmp[i].GetSerialNumber());
+                        y.ChatSignal = lstSignalTmp[i];
+                        m_lstSingleLineController[i].GetCondition().m_YSignalType = lstSignalTmp[i].GetSignalType();
+                        m_lstSingleLineController[i].GetCondition().m_YDataType = lstSignalTmp[i].GetDataType();
                     }
                     else if (y.SignalQuery != null)
                     {
