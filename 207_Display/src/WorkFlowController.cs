@@ -706,7 +706,8 @@ namespace Display
                 nCount++;
             }
             // The active curve is drawn last so it appears above the inactive curves.
-            m_lstSingleLineController[nActiveIndex].DrawLine(graph);
+            if (nActiveIndex < m_lstSingleLineController.Count)
+                m_lstSingleLineController[nActiveIndex].DrawLine(graph);
 
             foreach (BaseLineController single in m_lstSingleLineController)
                 single.DrawEventMark(graph);
@@ -718,7 +719,8 @@ namespace Display
                single.DrawNoteMark(graph);
 
             //画活动曲线的游标
-            m_lstSingleLineController[nActiveIndex].DrawCursor(graph);
+            if (nActiveIndex < m_lstSingleLineController.Count)
+                m_lstSingleLineController[nActiveIndex].DrawCursor(graph);
 
             //画追踪
             foreach (BaseLineController single in m_lstSingleLineController)
@@ -855,7 +857,8 @@ namespace Display
                 single.DrawCursor(graph);
                 nCount++;
             }
-            m_lstSingleLineController[nActiveIndex].DrawCursor(graph);
+            if (nActiveIndex < m_lstSingleLineController.Count)
+                m_lstSingleLineController[nActiveIndex].DrawCursor(graph);
         }
 
         /// <summary>
