@@ -117,7 +117,6 @@ namespace Display
                     {
                         process = rsdProcess;
                     }
-                    controller2.m_SampleDataProcessor.ProcessSampleData();
                 }
 
                 nIndex++;
