@@ -123,9 +123,9 @@ namespace Display
 			ObdeVio.ExtFun.GetValue(node, DataStartPos, ref m_DataStartPos);
 			ObdeVio.ExtFun.GetValue(node, BlockIndex, ref m_DataBlockIndex);
 			ObdeVio.ExtFun.GetValue(node, ScreenDataCount, ref nDataCount);
-			ObdeVio.ExtFun.GetValue(node, XDataType, ref dataType);
-			ObdeVio.ExtFun.GetValue(node, XSerialType, ref nSerialType);
-			ObdeVio.ExtFun.GetValue(node, XSignalFreq, ref fltFreq);
+			ObdeVio.ExtFun.GetValue(node, YDataType, ref dataType);
+			ObdeVio.ExtFun.GetValue(node, YSerialType, ref nSerialType);
+			ObdeVio.ExtFun.GetValue(node, YSignalFreq, ref fltFreq);
 			eYBufferdata = node.SelectSingleNode(YBufferData);
 			axiscondition.LoadAxisData(eYBufferdata, dataType, nSerialType, (int)m_DataBlockIndex, m_DataStartPos, nDataCount, fltFreq);
 		}
