@@ -372,9 +372,9 @@ namespace Display
             else if (m_Condition.m_XDataType == 2 && m_Condition.m_YDataType == 2)
             {
                 float val = 0;
-                // Starts from the time of the last shown point, read only when the array is longer
-                // than count. A count of 0 would read index -1.
-                if (m_LineCoordData.m_aZLineCoordData.Length > count)
+                // Starts from the time of the last shown point, read only when count is positive
+                // and the array is longer than count.
+                if (count > 0 && m_LineCoordData.m_aZLineCoordData.Length > count)
                 {
                     val = m_LineCoordData.m_aZLineCoordData[count - 1];
                     m_OriginDataCondition.m_Position.ScreenStartTime = val;
