@@ -116,8 +116,8 @@ namespace Display
 
 			nPeakPos += Numberofdata; // Data shift
 
-			// The cursor moves only when the new extreme is higher than its current value.
-			if (m_Cursor.GetCoordValue(0).y < NewPeakPoint.y) //Data attained currently versus the data extracted in existing file
+			// The cursor moves only when the new extreme is lower than its current value.
+			if (m_Cursor.GetCoordValue(0).y > NewPeakPoint.y) //Data attained currently versus the data extracted in existing file
 				flag = true;
 			else
 				flag = false;
