@@ -42,10 +42,13 @@ namespace Display
             // whatever the base call returned.
             if (iStart + nCount > aTemp0.Length)
             {
-                nCount = aTemp0.Length - iStart;
+                nCount = Math.Max(0, aTemp0.Length - iStart);
             }
             aCoordData = new float[nCount];
-            Array.Copy(aTemp0, iStart, aCoordData, 0, nCount);
+            if (nCount > 0)
+            {
+                Array.Copy(aTemp0, iStart, aCoordData, 0, nCount);
+            }
             aTemp0 = null;
             return aCoordData.Length;
         }
