@@ -27,9 +27,13 @@ namespace Display
             long posStart;
             long posEnd;
 
-            // With no gaps in the source data the previous m_lstNoDataInfo is left untouched.
+            // With no gaps in the source data the previous m_lstNoDataInfo is emptied.
             if (m_LineCoordData.m_lstNoDataInfo == null || m_LineCoordData.m_lstNoDataInfo.Count == 0)
             {
+                if (m_lstNoDataInfo != null)
+                {
+                    m_lstNoDataInfo.Clear();
+                }
                 return;
             }
 
@@ -70,10 +74,10 @@ namespace Display
                 long nPos = d.nTotalDataPos - posStart > 0 ? d.nTotalDataPos - posStart : 0;
                 long nCount = d.nTotalDataPos - posStart < 0 ? d.nPerDataCount - (posStart - d.nTotalDataPos)
                                                              : d.nPerDataCount;
-                if (nPos + nCount > posEnd)
+                if (nPos + nCount > posEnd - posStart)
                 {
                     // The clipped count reaches posEnd inclusively, hence the +1.
-                    nCount = posEnd + 1 - nPos;
+                    nCount = posEnd - posStart + 1 - nPos;
                 }
 
                 DATAPOS dataPos = new DATAPOS();
@@ -229,12 +233,13 @@ namespace Display
 
                 for (int i = 0; i < m_lstNoDataInfo.Count; i++)
                 {
-                    // Gap positions are in data steps; multiplying by dbDelta converts them to
-                    // axis units before mapping to the screen.
-                    posX = m_CalXPels.GetXAxisScreenPosition(m_lstNoDataInfo[i].nTotalDataPos * dbDelta);
+                    // Gap positions are in data steps from the window start; adding the start and
+                    // multiplying by dbDelta converts them to axis units, as fltPos is.
+                    long lGapStart = m_position.ScreenStartPos + m_lstNoDataInfo[i].nTotalDataPos;
+                    posX = m_CalXPels.GetXAxisScreenPosition(lGapStart * dbDelta);
                     // Both ends of a gap are mapped through the X axis, so each Point holds a
                     // start X and an end X rather than an X/Y pair.
-                    posY = m_CalXPels.GetXAxisScreenPosition((m_lstNoDataInfo[i].nTotalDataPos
+                    posY = m_CalXPels.GetXAxisScreenPosition((lGapStart
                                                      + m_lstNoDataInfo[i].nPerDataCount) * dbDelta);
                     m_PelsPosition.m_aNoDataPelsData[i] = new Point(posX, posY);
                 }
