@@ -288,7 +288,7 @@ namespace Display
                             // Keeps the last group inside the segment.
                             if (lEnd >= lSegmentCount - 1)
                                 lEnd = lSegmentCount - 1;
-                            dArgument = dStartArgument + m_LineCoordData.m_dbDelta * (lSegmentStart + lStart);
+                            dArgument = m_bUseDelta ? dStartArgument + m_LineCoordData.m_dbDelta * (lSegmentStart + lStart) : m_LineCoordData.m_aXLineCoordData[lSegmentStart + lStart];
                             markMaxPos.x = dArgument;
                             markMaxPos.y = m_LineCoordData.m_aValrolorYLineCoordData[lSegmentStart + lStart];
                             markMinPos.x = dArgument;
@@ -297,6 +297,8 @@ namespace Display
                             lMinPos = lStart;
                             for (long k = lStart; k <= lEnd; k++)
                             {
+                                if (!m_bUseDelta)
+                                    dArgument = m_LineCoordData.m_aXLineCoordData[lSegmentStart + k];
                                 if (m_LineCoordData.m_aValrolorYLineCoordData[lSegmentStart + k] > markMaxPos.y)
                                 {
                                     // dArgument moves forward with k, so the X stored here belongs
@@ -371,7 +373,7 @@ namespace Display
                         lEnd = (int)((j + 1) * dPerPelsData);
                         if (lEnd >= lSegmentCount - 1)
                             lEnd = lSegmentCount - 1;
-                        dArgument = dStartArgument + m_LineCoordData.m_dbDelta * (lSegmentStart + lStart);
+                        dArgument = m_bUseDelta ? dStartArgument + m_LineCoordData.m_dbDelta * (lSegmentStart + lStart) : m_LineCoordData.m_aXLineCoordData[lSegmentStart + lStart];
                         markMaxPos.x = dArgument;
                         markMaxPos.y = m_LineCoordData.m_aValrolorYLineCoordData[lSegmentStart + lStart];
                         markMinPos.x = dArgument;
@@ -380,6 +382,8 @@ namespace Display
                         lMinPos = lStart;
                         for (long k = lStart; k <= lEnd; k++)
                         {
+                            if (!m_bUseDelta)
+                                dArgument = m_LineCoordData.m_aXLineCoordData[lSegmentStart + k];
                             if (m_LineCoordData.m_aValrolorYLineCoordData[lSegmentStart + k] > markMaxPos.y)
                             {
                                 markMaxPos.x = dArgument;
