@@ -138,9 +138,11 @@ namespace Display
 				while (nNoDataPos < m_lstNoDataInfo.Count)
 				{
 					// Each gap's bounds are converted from point counts to time by multiplying by
-					// the point spacing, matching fltPos.
-					double fltNoDataStart = m_lstNoDataInfo[nNoDataPos].nTotalDataPos * m_LineCoordData.m_dbDelta;
-					double fltNoDataEnd = m_lstNoDataInfo[nNoDataPos].nPerDataCount * m_LineCoordData.m_dbDelta;
+					// the point spacing. Gaps are relative to the window start and fltPos is not, so
+					// the start is added back.
+					long lGapStart = m_LineCoordData.m_Position.ScreenStartPos + m_lstNoDataInfo[nNoDataPos].nTotalDataPos;
+					double fltNoDataStart = lGapStart * m_LineCoordData.m_dbDelta;
+					double fltNoDataEnd = (lGapStart + m_lstNoDataInfo[nNoDataPos].nPerDataCount) * m_LineCoordData.m_dbDelta;
 					// Bounds are inclusive, so a point exactly on a gap edge is skipped.
 					if (fltPos >= fltNoDataStart && fltPos <= fltNoDataEnd)
 					{
