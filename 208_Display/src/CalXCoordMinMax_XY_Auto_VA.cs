@@ -26,8 +26,10 @@ namespace Display
 
             if (nCount == 0)
             {
-                m_Scale.m_dbSingleMaxY = 1;
-                m_Scale.m_dbSingleMinY = 0;
+                m_Scale.m_dbSingleMaxX = 1;
+                m_Scale.m_dbSingleMinX = 0;
+                SetCoordXData(m_Scale.m_dbSingleMinX, m_Scale.m_dbSingleMaxX);
+                m_MiddleData.SetScaleDataXMinMax(m_Scale);
                 return;
             }
 
