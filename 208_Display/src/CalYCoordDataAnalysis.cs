@@ -25,6 +25,16 @@ namespace Display
                 m_AxisDataCondition.GetBlockDataFromFile(nBlockIndex, iStart, nCount, ref aCoordData, ref AssociateData);
             }
 
+            if (aCoordData == null)
+            {
+                aCoordData = new float[0];
+                if (AssociateData == null)
+                {
+                    AssociateData = new float[0];
+                }
+                return 0;
+            }
+
             if (!isOriginData)
             {
                 SpectrumProcess(ref aCoordData);
