@@ -87,8 +87,8 @@ namespace Display
                 // only aCoordData.
                 AssociateData1 = new float[nCount + 1];
 
-                Array.Copy(aCoordData1, iStart, aCoordData, 0, nCount);
-                Array.Copy(AssociateData11, iStart, AssociateData1, 0, nCount + 1);
+                Array.Copy(aCoordData1, 0, aCoordData, 0, nCount);
+                Array.Copy(AssociateData11, 0, AssociateData1, 0, nCount + 1);
                 return aCoordData.Length;
             }
             else
