@@ -34,6 +34,13 @@ namespace Display
                 nRes = m_AxisDataCondition.GetBlockDataFromFile(nBlockIndex, iStart, nCount, ref aCoordData, ref AssociateData);
             }
 
+            if (aCoordData == null || AssociateData == null)
+            {
+                aCoordData = new float[0];
+                AssociateData = new float[0];
+                return 0;
+            }
+
             // Only interleaved complex data, two floats per X value, is converted; any other
             // layout passes through unchanged to weighting and dB.
             if (aCoordData.Length == 2 * AssociateData.Length)
@@ -79,7 +86,7 @@ namespace Display
                                 aMagData[nDataCount / 2] = Math.Abs(dataComplex[nDataCount / 2].re);
                             }
 
-                            Algorithm.Spectrum.CalSpectrum((int)m_Condition.m_SpectrumType, aMagData, aCoordData.Length, 0, minunits,
+                            Algorithm.Spectrum.CalSpectrum((int)m_Condition.m_SpectrumType, aMagData, nDataCount, 0, minunits,
                                                            m_Condition.m_nWinType);
                             Array.Copy(aMagData, 0, resData, 0, resData.Length);
                         }
