@@ -37,10 +37,10 @@ namespace Display
                     //数据类型转换,幅值中存储的double型点
                     if (assicatedata == null || assicatedata.Length < ioutCount)
                         assicatedata = new float[ioutCount];
-                    // This loop runs over the whole associated array that was returned, not only
-                    // over ioutCount. The float array is grown only when it is shorter than
+                    // This loop runs over the associated values that were returned, up to
+                    // ioutCount. The float array is grown only when it is shorter than
                     // ioutCount.
-                    for (int i = 0; i < doubleAssi.Length; i++)
+                    for (int i = 0; doubleAssi != null && i < doubleAssi.Length && i < ioutCount; i++)
                     {
                         assicatedata[i] = (float)doubleAssi[i];
                     }
@@ -78,7 +78,17 @@ namespace Display
                 m_LineCoordData.m_nOffsetCount = 0;
 
                 double[] doubleAssi = null;
-                return m_AxisDataCondition.GetSerialDataFromFile(nInstantIndex, iStart, (int)iCount, ref ydata, ref doubleAssi, bGetAssicate);
+                var lReadCount = m_AxisDataCondition.GetSerialDataFromFile(nInstantIndex, iStart, (int)iCount, ref ydata, ref doubleAssi, bGetAssicate);
+                if (doubleAssi != null)
+                {
+                    if (assicatedata == null || assicatedata.Length < doubleAssi.Length)
+                        assicatedata = new float[doubleAssi.Length];
+                    for (int i = 0; i < doubleAssi.Length; i++)
+                    {
+                        assicatedata[i] = (float)doubleAssi[i];
+                    }
+                }
+                return lReadCount;
             }
         }
 
