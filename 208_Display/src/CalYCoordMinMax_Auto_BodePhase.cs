@@ -15,7 +15,7 @@ namespace Display
                 // Pads 10% then moves one unit away from zero; for example max 50 becomes 55, then
                 // 56.
                 max += max * 0.1f;
-                dbMaxTmp = (int)(max + (max / Math.Abs(max)) * 1);
+                dbMaxTmp = (max != 0) ? (int)(max + (max / Math.Abs(max)) * 1) : 0;
             }
             double dbMinTmp = 0;
             if ((m_LineCoordData != null) && (m_LineCoordData.m_aYLineCoordData != null) && (m_LineCoordData.m_aYLineCoordData.Length > 0))
