@@ -85,7 +85,7 @@ namespace Display
 
             ptMax = m_PelsPosition.m_aCoordScalePelsY[0];
             ptMin = m_PelsPosition.m_aCoordScalePelsY[nCenter - 1];
-            nMaxHeight = 0;
+            nMaxHeight = int.MaxValue;
             vDelPoint = new List<Point>();
 
             for (i = 0; i < nCenter; i += 1)
