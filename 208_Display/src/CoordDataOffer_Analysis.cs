@@ -59,7 +59,7 @@ namespace Display
                         0,
                         (int)m_OriginDataCondition.m_Position.BlockMaxShowSize, out oct, out temp, false);
 
-                    if (oct != null)
+                    if (oct != null && oct.Length >= 2)
                     {
                         // The total is taken as the second-to-last value, so the block must hold
                         // at least two values.
