@@ -91,13 +91,14 @@ namespace Display
                 zdata = ytime;
                 if (xData.Length>yData.Length)
                 {
-                    zdata = xtime;
+                    zdata = ytime;
                     float[] dst=new float[yData.Length];
                     Buffer.BlockCopy(xData, 0, dst, 0, yData.Length*4);
                     xData = dst;
                 }
                 else if(xData.Length<yData.Length)
                 {
+                    zdata = xtime;
                     float[] dsty = new float[xData.Length];
                     Buffer.BlockCopy(yData, 0, dsty, 0, xData.Length*4);
                     yData = dsty;
