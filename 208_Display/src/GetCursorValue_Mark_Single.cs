@@ -85,7 +85,7 @@ namespace Display
 				// Distance from the main cursor, e.g. a mark at 3.5 with the cursor at 1.0 gives
 				// 2.5.
 				strValue = string.Format("dx{0:d}: ", nMark) +
-				           m_GetStringY.GetValue(dMarkX - dCursorX,
+				           m_GetStringX.GetValue(dMarkX - dCursorX,
 					           m_Condition.m_nDigitsX, 0L);
 				vecCursorValue.Add(strValue);
 				m_graphAttribute.m_lstClrCursorValue.Add(base.GetXLineColor());
