@@ -150,7 +150,9 @@ namespace Display
             //直接给出的X方向长度为0
             if (AbsValue(dbStepX - dbEndX) < 1e-12)
             {
-                double dbNum = dbStepX / 2;
+                double dbNum = AbsValue(dbStepX) / 2;
+                if (dbNum < 1e-12)
+                    dbNum = 0.5;
                 dbStepX -= dbNum;
                 dbEndX += dbNum;
             }
