@@ -119,6 +119,10 @@ namespace Display
 
             if (null != m_DrawGraph) m_DrawGraph.DrawLineMoveBtn(g);
             pen.Dispose();
+            apen.Dispose();
+            fill.Dispose();
+            mark.Dispose();
+            alpen.Dispose();
 
             // The finished bitmap is copied to the window in one step after all drawing is done.
             Graphics wg = Graphics.FromHwnd(hWnd);
