@@ -154,7 +154,7 @@ namespace ViewControl
         private void btnStop_Click(object sender, RoutedEventArgs e)
         {
             // If there are no output channels, or D1, D2 or D5 was not resolved from the ini file,
-            // nothing is written. D3 is not checked, yet it is dereferenced below.
+            // nothing is written. D3 is optional and only compared when it is set.
             if (m_WaterGasModel.IOChnParamItems.Count == 0
                 || m_WaterGasModel.D1 == null || m_WaterGasModel.D2 == null || m_WaterGasModel.D5 == null )
             {
@@ -181,7 +181,7 @@ namespace ViewControl
                         nValue = 1;
                     }
                     if (IOSignal.GetIOAttri().m_nDataIndex == m_WaterGasModel.D1.GetDataIndex()     //D1
-                        || IOSignal.GetIOAttri().m_nDataIndex == m_WaterGasModel.D3.GetDataIndex()  //D3
+                        || (m_WaterGasModel.D3 != null && IOSignal.GetIOAttri().m_nDataIndex == m_WaterGasModel.D3.GetDataIndex())  //D3
                         || IOSignal.GetIOAttri().m_nDataIndex == m_WaterGasModel.D5.GetDataIndex()) //D5
                     {
                         nValue = 0;
@@ -210,6 +210,10 @@ namespace ViewControl
                 return;
             }
             WpfSwitch data = obj.DataContext as WpfSwitch;
+            if (data == null || data.Signal == null)
+            {
+                return;
+            }
             int nValue = 1;
             // The next state is the opposite of the caption shown: a switch showing OnString is
             // turned off, and any other text turns it on.
