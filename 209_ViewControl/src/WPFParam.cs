@@ -389,13 +389,15 @@ namespace ViewControl
                 this.Trigmode = m_OutTrigParam.m_nTrigMode;
                 this.OutputType = m_OutTrigParam.m_bTrigOutOne ? 1 : 0;
                 // m_lstAlarmInfo is indexed by AlarmCon. It must hold entries at both the Falref
-                // and UnFau positions. AlarmValue1 and AlarmValue2 are not read back here.
+                // and UnFau positions.
                 RefChn1 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.Falref].m_nChannelID;
                 RefUpValue1 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.Falref].m_fltRefUpValue;
                 RefLowValue1 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.Falref].m_fltRefLowValue;
+                AlarmValue1 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.Falref].m_fltAlarmValue;
                 RefChn2 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.UnFau].m_nChannelID;
                 RefUpValue2 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.UnFau].m_fltRefUpValue;
                 RefLowValue2 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.UnFau].m_fltRefLowValue;
+                AlarmValue2 = m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.UnFau].m_fltAlarmValue;
             }
 
         }
