@@ -93,14 +93,14 @@ namespace ViewControl
                 this.m_OnlineSignalQuery.FindSignal(lstSignalType, ref lstSignals, true);
 
                 List<Signal> lstSig = lstSignals.FindAll(F => F.GetMeterageType() == (int)Channel.MEASURE_METERAGE.MEASURE_METERAGE_PRESSURE && F.GetMachineID() == machineId);
-                // The count is taken from pressure signals on that machine, but the BP lookup
-                // below searches all time signals, not just the filtered ones.
+                // The count is taken from pressure signals on that machine, and the BP lookup
+                // below searches only those filtered signals.
                 if (lstSig.Count >= BPSignalCount)
                 {
-                    m_WaterGasModel.BP1 = GetSignal(lstSignals, m_IniFile, "BP1");
-                    m_WaterGasModel.BP2 = GetSignal(lstSignals, m_IniFile, "BP2");
-                    m_WaterGasModel.BP3 = GetSignal(lstSignals, m_IniFile, "BP3");
-                    m_WaterGasModel.BP4 = GetSignal(lstSignals, m_IniFile, "BP4");
+                    m_WaterGasModel.BP1 = GetSignal(lstSig, m_IniFile, "BP1");
+                    m_WaterGasModel.BP2 = GetSignal(lstSig, m_IniFile, "BP2");
+                    m_WaterGasModel.BP3 = GetSignal(lstSig, m_IniFile, "BP3");
+                    m_WaterGasModel.BP4 = GetSignal(lstSig, m_IniFile, "BP4");
                 }                
 
                 //初始化MainPanel
