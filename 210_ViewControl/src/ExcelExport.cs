@@ -316,11 +316,14 @@ namespace ViewControl
                 }
                 catch(Exception ex1)
                 { }
-                // Failures are logged and not rethrown. nOutputStatus is never changed, so the
-                // caller gets 0 either way.
+                // Failures are logged and not rethrown; the caller gets a nonzero status.
+                nOutputStatus = 1;
                 ObdeVio.Utility.WriteLog(ex.Message + ex.StackTrace, Utility.LogLevel.Error);
             }
-            m_Excel.Close();
+            if (nOutputStatus == 0)
+            {
+                m_Excel.Close();
+            }
             return nOutputStatus;
         }
 
@@ -447,11 +450,11 @@ namespace ViewControl
                 for (int j = 1; j <= readTimes; j++)
                 {
                     int perReadCount = 0;
-                    // The last read takes totalDataCount % perEachTime.
+                    // The last read takes what remains after the earlier reads.
                     if (j == readTimes)
                     {
                         //如果是该通道的最后一次计算
-                        perReadCount = (int)(totalDataCount % (perEachTime));
+                        perReadCount = (int)(totalDataCount - (long)(readTimes - 1) * perEachTime);
                     }
                     else
                     {
@@ -466,7 +469,7 @@ namespace ViewControl
 
                     double[] avg = null;
 
-                    long readRes = GetSignalData(sItem, (long)startTimePos, perReadCount, out ys, out avg);
+                    long readRes = GetSignalData(sItem, (long)startTimePos, perReadCount, out avg, out ys);
                     if (readRes == 0 || ys.Length == 0)
                     {
                         continue;
