@@ -589,10 +589,10 @@ namespace ViewControl
 
 
 
-            double maxx1 = certenx + Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
-            double minx1 = certenx - Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
-            double maxy1 = certeny + Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
-            double miny1 = certeny - Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
+            double maxx1 = certeny + Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
+            double minx1 = certeny - Math.Sqrt(radius * radius - (currentPoint.x - certenx) * (currentPoint.x - certenx));
+            double maxy1 = certenx + Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
+            double miny1 = certenx - Math.Sqrt(radius * radius - (currentPoint.y - certeny) * (currentPoint.y - certeny));
             if (currentPoint.x > certenx && currentPoint.y < certeny)
             {
                 deltax = currentPoint.x - maxy1;
