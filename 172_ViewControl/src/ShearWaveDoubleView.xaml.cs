@@ -69,7 +69,7 @@ namespace ViewControl
             {
                 return;
             }
-            tbTrigChn.Text = m_ShearWaveDoubleModel.m_TrigSignal.GetName();
+            tbTrigChn.Text = (m_ShearWaveDoubleModel.m_TrigSignal != null) ? m_ShearWaveDoubleModel.m_TrigSignal.GetName() : string.Empty;
             tbTrigValue.Text = m_ShearWaveDoubleModel.m_nTrigValue.ToString();
             tbSampleTime.Text = m_ShearWaveDoubleModel.m_fltSampleTime.ToString();
             tbDepth.Text = m_ShearWaveDoubleModel.m_nDepth.ToString();
