@@ -71,11 +71,20 @@ namespace ViewControl
                 (chat as ShearWaveSingleChat).m_ShearWaveSingleModel = m_ShearWaveSingleModel;
             }
 
+            // With no signal found, or none on channel 0, there is no key for the algorithm, so
+            // none is created and no panel parameters are set.
+            if (m_ShearWaveSingleModel.m_lstSourceSignal.Count == 0 || m_ShearWaveSingleModel.m_lstSourceSignal[0] == null)
+            {
+                return;
+            }
             // Creates the algorithm before the trigger signal is handed to the group, and the
             // lookup below expects it to exist; if the four source signals could not be linked, no
             // panel parameters are set.
             CreateAlogrithm(m_ShearWaveSingleModel.m_lstSourceSignal);
-            m_ShearWaveSpeedGroup.SetTrigSignal(m_ShearWaveSingleModel.m_TrigSignal);
+            if (m_ShearWaveSingleModel.m_TrigSignal != null)
+            {
+                m_ShearWaveSpeedGroup.SetTrigSignal(m_ShearWaveSingleModel.m_TrigSignal);
+            }
 
             var alg = FindChatAlgorithm(m_ShearWaveSingleModel.m_lstSourceSignal[0].GetSerialNumber());
             if (alg == null)
