@@ -97,6 +97,21 @@ namespace Tests.ScatterChatTests
         }
 
         [Fact]
+        public void InPairs_ASeventeenthSignalTakesTheLastPairsPlace()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                string[] s = Enumerable.Range(0, 17).Select(i => "s" + i).ToArray();
+                ScatterControl ctl = Scatter(panel, signals, 2, s);
+                Pick(ctl, signals, s);
+                Assert.Equal(8, Curves(ctl).Length);
+                Assert.Contains("s14-s16", Curves(ctl));
+                Assert.DoesNotContain("s14-s15", Curves(ctl));
+            }
+        }
+
+        [Fact]
         public void ChangingThePairType_RedrawsThePickedSignals()
         {
             using (Panel panel = new Panel { Size = new Size(300, 200) })
