@@ -60,5 +60,27 @@ namespace Tests.GongliBiaoChatTests
 
             Assert.Equal(Math.PI * 3.6, line.m_dbRunSpeed, 6);
         }
+
+        [Fact]
+        public void ADistanceInAWindowReadPastTheFileStart_GivesTheSpeedOfItsOwnSecond()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            // ten seconds at 36, 72, ... 360 km/h: distances 0.01, 0.03, 0.06, ... 0.55 km
+            LineData line = new LineData();
+            line.SetRealTimeCountPerSec(1);
+            line.OpenMillageFile(dir, "run");
+            line.SetRealTimeData(new double[] { 36, 72, 108, 144, 180, 216, 252, 288, 324, 360 });
+            RunUntil(line, () => line.m_dbRunSpeed == 360);
+            line.CloseFile();
+
+            LineData replay = new LineData();
+            replay.SetMileagePathName(dir, "run");
+            replay.GetMileageData(5);   // caches seconds 5 to 10
+            Assert.Equal(180, replay.m_dbRunSpeed, 6);
+            Assert.Equal(6, replay.GetDataPostionSec(0.28));
+            Assert.Equal(252, replay.m_dbRunSpeed, 6);
+            System.IO.Directory.Delete(dir, true);
+        }
     }
 }
