@@ -109,5 +109,46 @@ namespace Tests.SeaRouteXYRecorderChatTests
                 Assert.Equal("-2.00000", shown("m_DeltaY"));
             }
         }
+
+        [Fact]
+        public void ACursorInsideTheReferenceCircle_IsOffsetFromTheEdgesAroundItsCentre()
+        {
+            OnlineChannels channels = new OnlineChannels(100, "lon", "lat", "head");
+            string[] details = { "经度", "纬度", "艏向角" };
+            for (int i = 0; i < 3; i++)
+                channels.Signals[i].SetSignalDetail(details[i]);
+            channels.Start();
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                SeaRouteXYRecorderChat::ViewControl.SeaRouteXYRecorderChat chat = new SeaRouteXYRecorderChat::ViewControl.SeaRouteXYRecorderChat();
+                new DisplayFacade().InitXYChat(chat, panel.Handle, new Rectangle(0, 0, 300, 200));
+                SeaRouteXYRecorderControl ctl = Constructed<SeaRouteXYRecorderControl>();
+                chat.m_Parent = ctl;
+                chat.m_nMaxLineCount = 32;
+                Set(ctl, "m_CalSignal", new List<Signal>());
+                Set(ctl, "resultControl", Activator.CreateInstance(typeof(SeaRouteXYRecorderControl).GetField("resultControl", BindingFlags.Instance | BindingFlags.NonPublic).FieldType));
+                Set(ctl, "m_QueyCmd", new QueryCommand(0));
+                Set(ctl, "m_Chat", chat);
+                Set(ctl, "m_SignalQuery", channels.Host);
+                // a reference circle of radius 2 around (4, 2)
+                SeaRouteXYRecorderParam p = chat.GetSeaRouteXYRecorderParam();
+                p.m_ReferenceType = REFERENCETYPE.REFERENCE_CYCLE;
+                p.m_CentrePointX = 4; p.m_CentrePointY = 2; p.m_Length = 2;
+                ctl.SetSignalInfosAndParam(chat.GetListSignalInfo(), p);
+                PickOnline(ctl, channels.Signals);
+
+                channels.Feed(new float[] { 3, 1, 45, 4, 2, 45 });
+                Redrawn(chat);
+                Command cursorType = new Command(OPERATE_ID.OPERATE_CURSORTYPE_CHANGE);
+                cursorType.m_wParam = CURSOR_TYPE.CURSOR_TYPE_SINGLE;
+                chat.ReceiveOperateID(cursorType);
+                ((CURSOR)chat.GetAllLineController().Single().GetCursor()).SetCursorPos(0, 0);
+                Redrawn(chat);
+                // (3, 1) lies left of and below the centre: 3 - (4 - √3) and 1 - (2 - √3)
+                Func<string, object> shown = f => typeof(SeaRouteXYRecorderControl).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ctl);
+                Assert.Equal("0.73205", shown("m_DeltaX"));
+                Assert.Equal("0.73205", shown("m_DeltaY"));
+            }
+        }
     }
 }
