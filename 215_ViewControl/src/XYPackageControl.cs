@@ -1216,6 +1216,8 @@ namespace ViewControl
             g.DrawString(strDown, fontTemp, brush2, new PointF(x + 5, y + sfImper.Height + sfUp.Height + 7));
 
             brush.Dispose(); brush = null;
+            brush2.Dispose();
+            fontTemp.Dispose();
         }
         /// <summary>
         /// Takes the largest width and the sum of the heights, for stacking text vertically.
