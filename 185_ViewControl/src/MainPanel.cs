@@ -745,6 +745,8 @@ namespace ViewControl
                 {
                     for (int i = 0; i < m_BaseChannels.Count; i++)
                     {
+                        if (m_BaseChannels[i].m_Index == -1)
+                            continue;
                         m_BaseChannels[i].SetRealValue(m_DHData[m_BaseChannels[i].m_Index * 2], m_DHData[m_BaseChannels[i].m_Index * 2 + 1]);
                     }
                 }
