@@ -275,6 +275,7 @@ namespace ViewControl
                             }
                             sw.WriteLine();
                             sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50865));
+                            sw.Write(StrFormat, "");
                             for (int m = 0; m < lstStatus.Count; m++)
                             {
                                 sw.Write(StrFormat, lstStatus[m].m_Status);
