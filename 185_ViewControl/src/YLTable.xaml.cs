@@ -537,6 +537,7 @@ namespace ViewControl
                     }
                     sw.WriteLine();
                     sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50861));
+                    sw.Write(StrFormat, "");
                     // The unit row lines up with the name row: a blank under an MTS channel, and
                     // με then MPa under a non-MTS channel.
                     for (int c = 0; c < lstChannel.Count; c++)
