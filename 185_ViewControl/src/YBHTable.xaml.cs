@@ -241,10 +241,12 @@ namespace ViewControl
                     for (int algIdx = 0; algIdx < m_StaticStatusParam.m_lstSelYBHAlgorithm.Count; algIdx++)
                     {
                         DHAlgorithm ybhAlgorithm = m_StaticStatusParam.m_lstSelYBHAlgorithm[algIdx];
-                        // Returns null when the algorithm has no source signals, and then
-                        // lstData.Count throws. The result is whatever dictionary the algorithm
+                        // Returns null when the algorithm has no source signals; such an
+                        // algorithm is skipped. The result is whatever dictionary the algorithm
                         // hands back for "MTSYBHData", not the raw input.
                         Dictionary<Signal, float[]> lstData = GetYBHData(ybhAlgorithm, startIdx, needReadCount);
+                        if (lstData == null)
+                            continue;
                         for (int dataIdx = 0; dataIdx < lstData.Count; dataIdx++)
                         {
                             Signal tmpSingal = lstData.Keys.ToList()[dataIdx];
@@ -386,6 +388,8 @@ namespace ViewControl
                     {
                         DHAlgorithm ybhAlgorithm = m_StaticStatusParam.m_lstSelYBHAlgorithm[algIdx];
                         Dictionary<Signal, float[]> lstData = GetYBHData(ybhAlgorithm, startIdx, needReadCount);
+                        if (lstData == null)
+                            continue;
                         for (int dataIdx = 0; dataIdx < lstData.Count; dataIdx++)
                         {
                             Signal tmpSingal = lstData.Keys.ToList()[dataIdx];
