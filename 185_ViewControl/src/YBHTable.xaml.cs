@@ -150,6 +150,7 @@ namespace ViewControl
                     {
                         if (pointIdx >= ShowChannels[chnCountIdx].SignalValues.Count)
                             break;
+                        if (colIdx >= DataGrid.Cols) break;
 
                         DataGrid.set_TextMatrix(rowIdx, colIdx, ShowChannels[chnCountIdx].SignalValues[pointIdx].Value);
                         // The limit counts against the point count of the first channel, not the
