@@ -85,15 +85,33 @@ namespace ViewControl
         {
             //设置到测量参数中
             m_lstAllLoadGroupid.Clear();
+            Dictionary<int, int> dicIdMap = new Dictionary<int, int>();
             for (int i = 0; i < m_StressLoadModel.m_WpfLoadParams.Count; i++)
             {
                 WpfParam param = m_StressLoadModel.m_WpfLoadParams[i];
+                if (false == dicIdMap.ContainsKey(param.GroupId))
+                {
+                    dicIdMap[param.GroupId] = i + 1;
+                }
                 param.GroupId = i + 1;
                 m_lstAllLoadGroupid.Add(param.GroupId);
 
                 if (string.IsNullOrEmpty(param.PositionExplain))
                 {
                     param.PositionExplain =ObdeVio.MultiLanguage.GetText(51943) + param.GroupId;
+                }
+            }
+
+            for (int j = m_StressLoadModel.m_lstSelLoadParam.Count - 1; j >= 0; j--)
+            {
+                int nNewId;
+                if (dicIdMap.TryGetValue(m_StressLoadModel.m_lstSelLoadParam[j], out nNewId))
+                {
+                    m_StressLoadModel.m_lstSelLoadParam[j] = nNewId;
+                }
+                else
+                {
+                    m_StressLoadModel.m_lstSelLoadParam.RemoveAt(j);
                 }
             }
 
