@@ -89,6 +89,42 @@ namespace Tests.StockAlgorithmTests
         }
 
         [Fact]
+        public void Pulse_ReplayedAt2000Hz_IsReadInConsecutiveBlocks()
+        {
+            // 2000 Hz, half-sine 100 ms: lead-in 114 samples, then 366; the step at 1900 lies in the
+            // second block of the replay, and the pulse runs on into the third.
+            float[] data = new float[3000];
+            for (int i = 1900; i < data.Length; i++) data[i] = 60f;
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            CDataCollect collect = new CDataCollect();
+            SourceDataOperator op = new SourceDataOperator();
+            op.SetParam(collect, sizeof(float), 1, 2000f);
+            Assert.True(op.OpenFile(path, true));
+            op.SaveSerialData(0, 0, data.Length, data);
+            collect.SetTotalDataCount(2000f, data.Length);
+            TimeSignal file = new TimeSignal();
+            file.GetAttri().m_IsRealTime = false;
+            file.SetSampleFreq(2000f);
+            file.SetDataOperator(op);
+            StockSourceSignal src = new StockSourceSignal();
+            src.SetSampleFreq(2000f);
+            src.SetAssicateSignal(file);
+            StockAlgorithm::Algorithm.StockAlgorithm alg = new StockAlgorithm::Algorithm.StockAlgorithm();
+            alg.SetParam(new StockWaveParam { StockWaveType = StockWaveType.HalfSinPluse, Acceleration = 100, PluaseWidth = 100 });
+            Signal des = alg.LinkSourceSignal(src);
+            alg.UpdateFullSource(src, 0, 0, 1.5);
+            float[] oy = null, ox = null;
+            int n = des.ReadBlockDataFromBuffer(0, 0, 1000, ref oy, ref ox);
+            Assert.Equal(480, n);
+            Assert.Equal(0f, oy[113]);
+            Assert.Equal(60f, oy[114]);
+            Assert.Equal(60f, oy[479]);
+            Assert.Equal((1786 + 479) / 2000f, ox[479], 4);
+            op.CloseFile();
+            File.Delete(path);
+        }
+
+        [Fact]
         public void Group_CreatesSourceThenMovingAlgorithm_WithItsParam()
         {
             StockWaveGroup group = new StockWaveGroup { stockParam = new StockWaveParam { Acceleration = 50, UpOffset = 10, DownOffset = 10, PluaseWidth = 6 } };
