@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace FenbeVel
@@ -32,6 +33,9 @@ namespace FenbeVel
             tb.Size = new Size(100, 22);
             tb.TabIndex = 0;
             tb.GotFocus += tb_GotFocus;
+            double initNumber;
+            if (double.TryParse(initValue, out initNumber))
+                initValue = initNumber.ToString(CultureInfo.InvariantCulture);
             tb.Text = initValue;
             // Thirteen characters cap the typed text, for example a sign, nine digits, a point and
             // two decimals.
@@ -85,7 +89,7 @@ namespace FenbeVel
         {
             // On a parse failure nothing happens and the popup stays open, so the user must
             // correct the text or close it another way.
-            if (double.TryParse(tb.Text, out Value))
+            if (double.TryParse(tb.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
             {
                 tt.RemoveAll();
                 // The tooltip is disposed before closing so a balloon left showing does not
