@@ -129,8 +129,8 @@ namespace ParamSetup
 
         public List<int> GetParamsList()
         {
-            // pasteParams is a field and is never cleared, so calling this again appends the
-            // checked IDs a second time.
+            // pasteParams is a field, so it is cleared before the checked IDs are collected.
+            pasteParams.Clear();
             foreach (PasteParam item in PasteParams)
             {
                 if (item.IsChecked)

@@ -105,11 +105,11 @@ namespace ParamSetup
         }
 
         /// <summary>
-        /// Appends to the same list on every call, so calling it twice returns each checked ID
-        /// twice; the caller owns the returned list.
+        /// Refills the same list on every call, so it holds only the currently checked IDs.
         /// </summary>
         public List<int> GetParamsList()
         {
+            this.pasteParams.Clear();
             foreach (PasteParam item in PasteParams)
             {
                 if (item.IsChecked)
