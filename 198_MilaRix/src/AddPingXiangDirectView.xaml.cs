@@ -485,7 +485,7 @@ namespace MilaRix
             }
 
             //当前的方向的测量点列表
-            List<WpfAddTargetParam> lstparam = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].m_datagridParam;
+            List<WpfAddTargetParam> lstparam = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame.Find(f => f.m_DirectionHeadFrameName == cmbXiangYing.SelectedItem.ToString()).m_datagridParam;
             // The items are rebuilt on every opening from the current rows of the selected group.
             string direction = (cmb.DataContext as WpfAddTargetParam).Direction;
             //添加已有方向，保证只要该参数可选
