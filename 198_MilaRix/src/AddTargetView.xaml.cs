@@ -147,7 +147,7 @@ namespace MilaRix {
                         // operating condition, and every computed result, since they were built
                         // from its frames.
                         var gongkuangparam = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex];
-                        gongkuangparam.m_ListHeadFrame.RemoveAt(cmbXiangYing.SelectedIndex);
+                        gongkuangparam.m_ListHeadFrame.RemoveAt(gongkuangparam.m_ListHeadFrame.FindIndex(f => f.m_HeadFrameName == cmbXiangYing.SelectedItem.ToString()));
                         gongkuangparam.m_GuanXiDataParam.Clear();
                         gongkuangparam.m_GuanXiResult.Clear();
 
@@ -199,10 +199,10 @@ namespace MilaRix {
                         return;
                     }
 
-                    // Indexes into the target, operating condition and frame trees by the three
-                    // combo boxes' SelectedIndex, so each combo's items must stay in the same
-                    // order as the m_Headparam lists they were filled from.
-                    var paramlist = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].m_datagridParam;
+                    // Indexes into the target and operating condition trees by their combo boxes'
+                    // SelectedIndex, so those combos' items must stay in the same order as the
+                    // m_Headparam lists they were filled from. The frame is found by name.
+                    var paramlist = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame.Find(f => f.m_HeadFrameName == cmbXiangYing.SelectedItem.ToString()).m_datagridParam;
                     int count = 0;
                     foreach (var wpfAddTargetParam in paramlist) {
                         // A pair is a duplicate only when both the reference and the path signal
@@ -319,7 +319,7 @@ namespace MilaRix {
                 m_MatchSignals.Remove(param);
                 // The row is removed both from the grid and from the frame's stored list, so later
                 // matches and computations no longer see it.
-                List<WpfAddTargetParam> paramlist = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].m_datagridParam;
+                List<WpfAddTargetParam> paramlist = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame.Find(f => f.m_HeadFrameName == cmbXiangYing.SelectedItem.ToString()).m_datagridParam;
                 paramlist.Remove(param);
             }
         }
@@ -350,8 +350,8 @@ namespace MilaRix {
                 m_lstFrameName.Clear();
                 m_MatchSignals.Clear();
                 foreach (var headListFrame in headlistFrame) {
-                    // Frames without a plain name are not listed, which can shift combo indexes
-                    // against m_ListHeadFrame when such frames exist.
+                    // Frames without a plain name are not listed, so the selected frame is
+                    // found in m_ListHeadFrame by name.
                     if (headListFrame.m_HeadFrameName != null) {
                         m_lstFrameName.Add(headListFrame.m_HeadFrameName); 
                     }
@@ -363,7 +363,7 @@ namespace MilaRix {
         private void cmbXiangYing_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             if (cmbTarget.SelectedItem != null && cmbGongKuang.SelectedItem != null && cmbXiangYing.SelectedItem != null) {
                 List<WpfAddTargetParam> paramlist =
-                    m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].
+                    m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame.Find(f => f.m_HeadFrameName == cmbXiangYing.SelectedItem.ToString()).
                         m_datagridParam;
                 m_MatchSignals.Clear();
                 foreach (var wpfAddTargetParam in paramlist) {
@@ -398,7 +398,7 @@ namespace MilaRix {
                 return;
             }
             List<WpfAddTargetParam> paramlist =
-                m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].
+                m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame.Find(f => f.m_HeadFrameName == cmbXiangYing.SelectedItem.ToString()).
                     m_datagridParam;
             WpfAddTargetParam dataGridParam = comboboxSender.DataContext as WpfAddTargetParam;
             string oldValue = dataGridParam.Direction;
@@ -437,9 +437,7 @@ namespace MilaRix {
             if (comboboxSender == null || comboboxSender.DataContext == null) {
                 return;
             }
-            string strFrameName =
-                m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs[cmbGongKuang.SelectedIndex].m_ListHeadFrame[cmbXiangYing.SelectedIndex].
-                    m_HeadFrameName;
+            string strFrameName = cmbXiangYing.SelectedItem as string;
             WpfAddTargetParam dataGridParam = comboboxSender.DataContext as WpfAddTargetParam;
             if (comboboxSender.SelectedItem != null) {
                 // LoadName joins frame name and direction with a hyphen; frame "F1" with "Y" gives
