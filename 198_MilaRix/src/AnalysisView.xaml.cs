@@ -358,8 +358,13 @@ namespace MilaRix
         /// </summary>
         private void cmbTarget_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // This indexes m_Headparam by SelectedIndex. An index of -1, as happens when the
-            // selection is cleared, would fail here.
+            // This indexes m_Headparam by SelectedIndex, so an index of -1, as happens when the
+            // selection is cleared, only empties the condition list.
+            if (cmbTarget.SelectedIndex < 0)
+            {
+                m_lstGongKuangs.Clear();
+                return;
+            }
             var list = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs;
             m_lstGongKuangs.Clear();
             foreach (var headlist in list)
