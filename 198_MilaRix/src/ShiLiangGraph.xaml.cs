@@ -302,6 +302,11 @@ namespace MilaRix
                 lstSignal.Clear();
                 this.m_Chart.ChangeSelectLine(lstSignal, true);
             }
+            if (cmbTarget.SelectedIndex < 0)
+            {
+                m_lstGongKuangs.Clear();
+                return;
+            }
             List<HeadLisGongKuangParam> ListHeadGongKuang = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs;
             m_lstGongKuangs.Clear();
             foreach (HeadLisGongKuangParam item in ListHeadGongKuang)
