@@ -215,8 +215,13 @@ namespace MilaRix
             this.leftGraphView.combSelectValue.SelectionChanged -= new SelectionChangedEventHandler(combSelectValue_SelectionChanged); //去除下拉框中事件绑定
 
             Dispose();
-            // SelectedIndex must be valid here; it is -1 when the selection is cleared, which
-            // would throw.
+            // SelectedIndex is -1 when the selection is cleared; then only the condition list is
+            // emptied.
+            if (cmbTarget.SelectedIndex < 0)
+            {
+                m_lstGongKuangs.Clear();
+                return;
+            }
             List<HeadLisGongKuangParam> tgpm = m_Headparam[this.cmbTarget.SelectedIndex].m_ListHeadGongKuangs;
             m_lstGongKuangs.Clear();
             foreach (HeadLisGongKuangParam param in tgpm)
