@@ -331,6 +331,13 @@ namespace MilaRix
         /// <param name="e"></param>
         private void cmbTarget_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (cmbTarget.SelectedIndex < 0)
+            {
+                m_lstGongKuangs.Clear();
+                m_lstFrameName.Clear();
+                m_Signals.Clear();
+                return;
+            }
             List<HeadLisGongKuangParam> listgongkuang = m_Headparam[cmbTarget.SelectedIndex].m_ListHeadGongKuangs;
             // The dependent lists and the grid are emptied so nothing from the previous target
             // stays shown.
