@@ -32,6 +32,22 @@ namespace Tests.ThreeDGraphTests
         }
 
         [Fact]
+        public void ShorterLineTrimmedAtTheStartEndsAtItsLastSample()
+        {
+            using (var c = new WaterFallControl())
+            {
+                c.GetChartStyle().SetXMin = 10;
+                var longLine = new FFTData { XData = new float[] { 0, 10, 20, 30, 40, 50 }, ZData = new float[] { 1, 2, 3, 4, 5, 6 } };
+                var shortLine = new FFTData { XData = new float[] { 0, 10, 20, 30 }, YData = 1, ZData = new float[] { 1, 2, 3, 4 } };
+                DataSeries raw = null;
+                DataSeries ds = c.GetOrginalData(new List<FFTData> { longLine, shortLine }, ref raw);
+
+                Assert.Equal(new float[] { 10, 20, 30 }, ds.PointArray[1].Take(3).Select(p => p.X));
+                Assert.Equal(4, ds.PointArray[1].Length);
+            }
+        }
+
+        [Fact]
         public void DecibelsFollowTheReferenceAndHalveForPowerSpectra()
         {
             using (var c = new WaterFallControl())
