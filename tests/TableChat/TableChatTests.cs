@@ -1,6 +1,8 @@
 extern alias TableChat;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Xml;
 using Algorithm;
 using Display;
 using Xunit;
@@ -115,6 +117,27 @@ namespace Tests.TableChatTests
 
             Assert.Equal(TC.ModelType.CommonStat, model.GetModelType());
             Assert.Equal(new List<string> { "30.0", "40.0" }, model.GetYData());
+        }
+
+        [Fact]
+        public void SavedFractionalFontSize_LoadsIntoAReportTable()
+        {
+            TC.TableChat chat = new TC.TableChat(false);
+            chat.SetStyleParam(new StyleParamter { FontInfoTitle = new Font("Arial", 10.5f), ClrChartPanel = Color.White });
+            using (Bitmap bmp = new Bitmap(10, 10))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                chat.DrawAllLine(g);
+            }
+            XmlDocument doc = new XmlDocument();
+            XmlElement saved = doc.CreateElement("Chat");
+            chat.SaveLayOut(saved, null);
+
+            TC.TableChat report = new TC.TableChat(true);
+            report.LoadLayOut(saved);
+            XmlElement again = doc.CreateElement("Chat");
+            report.SaveLayOut(again, null);
+            Assert.Equal(10.5f, float.Parse(again.SelectSingleNode("DrawParam/ContentFontSize").InnerText));
         }
 
         [Fact]
