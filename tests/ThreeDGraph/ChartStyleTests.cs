@@ -25,6 +25,13 @@ namespace Tests.ThreeDGraphTests
         }
 
         [Fact]
+        public void SelectXAxisPointFallsBackToColumnZeroAtTheRowLength()
+        {
+            Point3[] col = new ChartStyle().SelectXAxisPoint(2, Rows());
+            Assert.Equal(new float[] { 0, 0, 0 }, System.Array.ConvertAll(col, p => p.X));
+        }
+
+        [Fact]
         public void SelectYLineHitsWithinFivePixels()
         {
             var screen = new List<Point3[]>();
