@@ -513,7 +513,10 @@ namespace Algorithm
 
             // The name is wrapped in single quotes. AnalysisMathExp replaces names in this exact
             // quoted form.
-            txtExpress.Text = txtExpress.Text.Insert(txtExpress.SelectionStart, "'" + strSignalName + "'");
+            int index = txtExpress.SelectionStart;
+            string strInsert = "'" + strSignalName + "'";
+            txtExpress.Text = txtExpress.Text.Insert(index, strInsert);
+            txtExpress.SelectionStart = index + strInsert.Length;
         }
 
         /// <summary>
