@@ -186,8 +186,7 @@ namespace Display
             for (int i = 0; i < nPeakCount; i++)
                 pPeakPosTemp[i] = long.MaxValue;
 
-            // Index 0 is read unconditionally, so an empty trace throws here.
-            double pMaxData = aYData[0];
+            double pMaxData = aYData.Length > 0 ? aYData[0] : 0;
 
             long nCount = nDataCount;
 
