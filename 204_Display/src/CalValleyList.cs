@@ -164,6 +164,10 @@ namespace Display
                     continue;
                 }
                 double fNewData = aValleyData[i];
+                if (Array.IndexOf(aValleyList, aNewValleyPos[i]) >= 0)
+                {
+                    continue;
+                }
 
                 // 查找第一个空项
                 int nEmptyItem = 0;
