@@ -259,7 +259,7 @@ namespace Display
                 return false;
             }
 
-            if (!m_PelsPosition.m_bShowZoomY)
+            if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
             {
                 rect = new Rectangle(0, 0, 0, 0);
                 return false;
@@ -267,13 +267,13 @@ namespace Display
 
             Point ptTemp = m_PelsPosition.m_ipPeakAnalysisValue;
             // The peak-analysis button uses the fit size rather than the zoom button size. It is
-            // shown only when the Y axis is zoomable.
+            // shown, like the fit buttons, only when the X axis is zoomable on an XY chart.
             int width = m_PelsPosition.m_nFitWidth;
             int height = m_PelsPosition.m_nFitHeight;
 
             if (m_SingleLineArea != null)
             {
-                if (!m_PelsPosition.m_bShowZoomY)
+                if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
                 {
                     rect = new Rectangle(0, 0, 0, 0);
                     return false;
