@@ -1,9 +1,13 @@
 extern alias TrialChat;
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Algorithm;
+using Channel;
 using Xunit;
 using VirChnAlgorithm = TrialChat::ViewControl.VirChnAlgorithm;
+using VirChnGroup = TrialChat::ViewControl.VirChnGroup;
 using WpfSignal = TrialChat::ViewControl.WpfSignal;
 
 namespace Tests.TrialChatTests
@@ -52,6 +56,20 @@ namespace Tests.TrialChatTests
             var row = new WpfSignal(null, alg.GetVirSignal());
             row.GetCurrentPosValue();
             Assert.Equal(0f, row.SignalVal);
+        }
+
+        [Fact]
+        public void VirtualChannelWhoseInputsAreNotLoaded_RefreshStillEnds()
+        {
+            var group = new VirChnGroup();
+            VirChnAlgorithm alg = group.AddAlgorithm();
+            alg.AnalysisInput(new List<Signal> { MakeSignal("L1", 1), MakeSignal("A1", 1) }, "'L1:1'/'A1:1'*2", "'Load'/'Area'*2");
+            // TrialGlobal hands the analysis data manager the loaded signals, here only the virtual one
+            Type type = typeof(VirChnAlgorithm).Assembly.GetType("ViewControl.DataMgr");
+            object mgr = type.GetMethod("CreateDataMgr").Invoke(null, new object[] { false });
+            type.GetMethod("InitSignals").Invoke(mgr, new object[] { new List<HardChannel> { null }, new List<Signal> { alg.GetVirSignal() }, group });
+            Task refresh = Task.Run(() => type.GetMethod("RefreshData").Invoke(mgr, null));
+            Assert.True(refresh.Wait(5000));
         }
     }
 }
