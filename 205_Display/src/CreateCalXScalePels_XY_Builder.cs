@@ -29,6 +29,8 @@ namespace Display
                 // Histogram and octave calculators also need the line's coordinate data, which the
                 // common one does not get here.
                 case 15:
+                case 60:
+                case 61:
                     p = new CalXScalePels_Histogram();
                     ((CalXScalePels_Histogram)p).m_LineCoordData = singleline.GetLineCoordData();
                     break;
