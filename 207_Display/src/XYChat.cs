@@ -124,11 +124,14 @@ namespace Display
 
             // The base line is processed after all others, so its result is merged into the
             // maximum last.
-            RSD_PROCESS baseProcess = baseLineController.m_SampleDataProcessor.ProcessSampleData();
-            lstNeedProcess[nBaseIndex] = baseProcess;
-            if (process < baseProcess)
+            if (baseLineController != null)
             {
-                process = baseProcess;
+                RSD_PROCESS baseProcess = baseLineController.m_SampleDataProcessor.ProcessSampleData();
+                lstNeedProcess[nBaseIndex] = baseProcess;
+                if (process < baseProcess)
+                {
+                    process = baseProcess;
+                }
             }
 
             // Detached lines are each redrawn by their own result. Otherwise the largest result
