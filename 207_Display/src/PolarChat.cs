@@ -120,7 +120,6 @@ namespace Display
 					{
 						tProcess = r;
 					}
-					a.m_SampleDataProcessor.ProcessSampleData();
 					i++;
                 }
             }
