@@ -134,13 +134,15 @@ namespace ViewControl
                 // decides the shared pass below.
                 if (maxDH < dealGet)
                     maxDH = dealGet;
-                _lineController.m_SampleDataProcessor.ProcessSampleData();
                 i++;
             }
-            RSD_PROCESS dealGetTwo = activeLineController.m_SampleDataProcessor.ProcessSampleData();
-            lstDH[activeIndex] = dealGetTwo;
-            if (maxDH < dealGetTwo)
-                maxDH = dealGetTwo;
+            if (activeLineController != null)
+            {
+                RSD_PROCESS dealGetTwo = activeLineController.m_SampleDataProcessor.ProcessSampleData();
+                lstDH[activeIndex] = dealGetTwo;
+                if (maxDH < dealGetTwo)
+                    maxDH = dealGetTwo;
+            }
             // Attached lines are recomputed together by the workflow. Detached lines, in the else
             // branch, are each handled by their own status.
             if (this.m_MiddleData.m_bLineDetach == false)
