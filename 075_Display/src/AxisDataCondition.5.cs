@@ -28,14 +28,14 @@ namespace Display
             ObdeVio.ExtFun.GetValue(node, AxisDataCondition.LineSourceDataX, ref strData);
             // Coordinates are a comma-separated float list. float.Parse throws on any bad entry,
             // unlike the jump markers below, which use TryParse.
-            var x = strData != string.Empty ? strData.Split(',').Select<string, float>(s => float.Parse(s)).ToArray() : null;
+            var x = strData != string.Empty ? strData.Split(',').Select<string, float>(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray() : null;
 
             strData = string.Empty;
             ObdeVio.ExtFun.GetValue(node, AxisDataCondition.LineSourceDataY, ref strData);
             float[] y = null;
             if (strData != string.Empty)
             {
-                y = strData.Split(',').Select<string, float>(s => float.Parse(s)).ToArray();
+                y = strData.Split(',').Select<string, float>(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             }
 
             //读取跳变数据
@@ -53,9 +53,9 @@ namespace Display
                     var arrayData = arrayNode[index].Split(',');
                     if (arrayData.Length == 3)
                     {
-                        float.TryParse(arrayData[0], out arrayJumpData[index].fltPos);
-                        float.TryParse(arrayData[1], out arrayJumpData[index].fltMax);
-                        float.TryParse(arrayData[2], out arrayJumpData[index].fltMin);
+                        float.TryParse(arrayData[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out arrayJumpData[index].fltPos);
+                        float.TryParse(arrayData[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out arrayJumpData[index].fltMax);
+                        float.TryParse(arrayData[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out arrayJumpData[index].fltMin);
                     }
                 }
                 arrayNode = null;
