@@ -312,6 +312,7 @@ namespace Display
                 for (int i = 0; i < m_lstSingleLineController.Count; i++)
                 {
                     m_lstSingleLineController[i].SetLineIndex(i);
+                    RegisterSignal(m_lstSingleLineController[i].GetOriginDataCondition());
                 }
             }
 
@@ -509,6 +510,10 @@ namespace Display
                     AddOutSignal(m_lstSingleLineController[i]);
                     m_lstSingleLineController[i].SetLineColor(Color.FromArgb(lstSignalTmp[i].GetColor()));
                 }
+            }
+            for (int i = 0; i < m_lstSingleLineController.Count; i++)
+            {
+                RegisterSignal(m_lstSingleLineController[i].GetOriginDataCondition());
             }
         }
 
