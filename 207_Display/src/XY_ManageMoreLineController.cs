@@ -210,6 +210,7 @@ namespace Display
 					for ( int i = 0; i < m_lstSingleLineController.Count; ++i )
 					{
 						m_lstSingleLineController[i].SetLineIndex( i );
+						RegisterSignal( m_lstSingleLineController[i].GetOriginDataCondition() );
 					}
 				}
 			}
