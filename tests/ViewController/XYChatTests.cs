@@ -25,5 +25,24 @@ namespace Tests.ViewControllerTests
                 Assert.True(line.GetCondition().m_bActiveLine);
             }
         }
+
+        [Fact]
+        public void ALineStillFollowsItsSharedXSignalAfterTheOtherLineIsDeleted()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                BaseChat chat = (BaseChat)new DisplayFacade().CreateXYChat(panel.Handle, new Rectangle(0, 0, 300, 200));
+                chat.m_Parent = panel;
+                Algorithm.Signal x = Lines.TimeSignal();
+                Assert.True(Lines.AddLine(chat, x, Lines.TimeSignal()));
+                Assert.True(Lines.AddLine(chat, x, Lines.TimeSignal()));
+                Command del = new Command(OPERATE_ID.OPERATE_DELETE_LINE);
+                del.m_wParam = 0;
+                Assert.True(chat.ReceiveOperateID(del));
+                // deleting the X signal takes the remaining line with it
+                x.FireDelSignalEvent();
+                Assert.Empty(chat.GetAllLineController());
+            }
+        }
     }
 }
