@@ -107,6 +107,10 @@ namespace Display
                 PolarLineHelper.DrawMark( g, m_PelsPosition.m_lstNoteMark[ i ], centerPel, boldPen, backBrush,
                     markAngle );
             }
+            boldPen.Dispose( );
+            backBrush.Dispose( );
+            markAngle.Dispose( );
+            brushSmallCircle.Dispose( );
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
