@@ -37,6 +37,8 @@ namespace Display
             // point the box sits on.
             g.DrawLine(pen, noteMark.m_ipPelsValue.X, noteMark.m_ipPelsValue.Y, noteRect.X, noteRect.Y);
             g.FillRectangle(brush, noteRect);
+            if (noteMark.m_bActive)
+                brush.Dispose();
 
             //绘制路径坐标注记信息
             g.DrawRectangle(pen, noteRect.X, noteRect.Y, noteRect.Width, noteRect.Height);
