@@ -14,10 +14,12 @@ namespace Display {
 
             int length = this.m_LineCoordData.Length;
 
-            // Empty data only resets the Y range and returns before any X axis update.
+            // Empty data sets the X range to 0..1.
             if (length == 0) {
-                this.m_Scale.m_dbSingleMaxY = 1.0;
-                this.m_Scale.m_dbSingleMinY = 0.0;
+                this.m_Scale.m_dbSingleMaxX = 1.0;
+                this.m_Scale.m_dbSingleMinX = 0.0;
+                SetCoordXData(this.m_Scale.m_dbSingleMinX, this.m_Scale.m_dbSingleMaxX);
+                m_MiddleData.SetScaleDataXMinMax(m_Scale);
                 return;
             } else {
                 double dbMaxValue = 0.0;
