@@ -1,3 +1,4 @@
+using Algorithm;
 using Display;
 using Xunit;
 
@@ -41,6 +42,28 @@ namespace Tests.ViewFunctionTests
             stat.m_Condition = new Condition();
             stat.GetStatInfo();
             Assert.Equal(0, stat.m_Information.m_fltStatValue[(int)STAT_ITEM.STAT_ITEM_CREST]);
+        }
+
+        [Fact]
+        public void DirectionStatisticsSkipAGapAwayFromTheStart()
+        {
+            LineCoordData line = new LineCoordData();
+            line.m_dbDelta = 1;
+            line.m_Position = new Position();
+            line.m_Position.ScreenDataCount = 10;
+            line.m_aLineCoordJumpData = new JUMPDATA[10];
+            for (int i = 0; i < 10; i++)
+            {
+                line.m_aLineCoordJumpData[i] = new JUMPDATA { fltPos = i, fltMax = i == 6 ? 50 : 1, fltMin = -1 };
+            }
+            line.m_lstNoDataInfo = new System.Collections.Generic.List<DATAPOS> { new DATAPOS { nTotalDataPos = 5, nPerDataCount = 2 } };
+            CalTimeStatInfo stat = new CalTimeStatInfo();
+            stat.m_LineCoordData = line;
+            stat.m_Information = new Information();
+            stat.m_PelsPosition = new PelsPosition();
+            stat.m_PelsPosition.m_bDirection = true;
+            stat.GetStatInfo();
+            Assert.Equal(1, stat.m_Information.m_fltValueMax);
         }
 
         [Fact]
