@@ -61,5 +61,26 @@ namespace Tests.ViewFunctionTests
             Assert.Equal(new Point(50, 410), p[1]);
             Assert.Equal(new Point(60, 590), p[2]);
         }
+
+        [Fact]
+        public void DenseDoubleDataWithoutAFixedStepTakesXFromTheData()
+        {
+            CalTimeLinePels_Boundary b = Make(new float[8000], 8000);
+            CalTimeLinePels_DoubleBoundary cal = new CalTimeLinePels_DoubleBoundary
+            {
+                m_CalXPels = b.m_CalXPels, m_CalYPels = b.m_CalYPels, m_PelsPosition = b.m_PelsPosition,
+                m_LineCoordData = b.m_LineCoordData, m_Scale = b.m_Scale
+            };
+            double[] y = new double[8000];
+            y[5] = 9; y[6] = -9;
+            float[] x = new float[8000];
+            for (int i = 0; i < x.Length; i++) x[i] = 2 * i;
+            cal.m_LineCoordData.m_aValrolorYLineCoordData = y;
+            cal.m_LineCoordData.m_aXLineCoordData = x;
+            cal.CalLinePelsData();
+            Point[] p = cal.m_PelsPosition.m_aLinePelsData;
+            Assert.Equal(new Point(100, 410), p[2]);
+            Assert.Equal(new Point(120, 590), p[3]);
+        }
     }
 }
