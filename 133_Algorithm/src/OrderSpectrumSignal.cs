@@ -137,7 +137,7 @@ namespace Algorithm
             var isFind = false;
             // Finds the block whose start position is at or before pos and whose next position is
             // after it, so block i covers the range [Postion[i], Postion[i+1]).
-            for (item = 1; (PositionList != null) && item < PositionList.Count; item++)
+            for (item = 1; item < PositionList.Count; item++)
             {
                 var rpm = PositionList[item - 1];
                 if (rpm.Postion <= pos)
