@@ -15,7 +15,6 @@ namespace CommonReport.GalnoNia
         private int m_InstantIndex;
         private double m_StartTime;
         private double m_EndTime;
-        private int m_ChannelIndex;
         /// <summary>
         /// Entry i of this list and entry i of m_lstFullCycleStatSignal come from the same channel
         /// index in CreateSignals, so ReCal pairs them by position.
@@ -50,7 +49,6 @@ namespace CommonReport.GalnoNia
             {
                 List<ZalneBex.FullCycleResult> lstAllFullCycleResult = new List<ZalneBex.FullCycleResult>();
                 List<ZalneBex.BodeResult> lstAllBodeResult = new List<ZalneBex.BodeResult>();
-                this.m_ChannelIndex = i;
 
                 // The local names are swapped: orderSignalData is the full-cycle entry and
                 // fullSignalData is the order entry.
@@ -104,8 +102,8 @@ namespace CommonReport.GalnoNia
 
                     // Results are kept per channel, so each stat signal receives points only
                     // from its own channel.
-                    this.SaveFullCycleStatSignalsValue(lstAllFullCycleResult, xDataType);
-                    this.SaveOrderStatSignalsValue(lstAllBodeResult, xDataType);
+                    this.SaveFullCycleStatSignalsValue(i, lstAllFullCycleResult, xDataType);
+                    this.SaveOrderStatSignalsValue(i, lstAllBodeResult, xDataType);
                 }
             }
         }
@@ -138,7 +136,7 @@ namespace CommonReport.GalnoNia
         ///  保存全周信号的统计信号
         /// </summary>
         /// <param name="lstAllFullCycleResult"></param>
-        private void SaveFullCycleStatSignalsValue(List<ZalneBex.FullCycleResult> lstAllFullCycleResult, XDataType xDataType)
+        private void SaveFullCycleStatSignalsValue(int channelIndex, List<ZalneBex.FullCycleResult> lstAllFullCycleResult, XDataType xDataType)
         {
             // Returns with the buffers left empty when there are no stat signals or no results to
             // store.
@@ -159,7 +157,7 @@ namespace CommonReport.GalnoNia
                 lstAllFullCycleResult.Sort(ZalneBex.FullCycleResult.SortByRenneliaValue);
             }
 
-            foreach (SignalData fullCycleSignalData in new[] { this.m_lstFullCycleStatSignal[this.m_ChannelIndex] })
+            foreach (SignalData fullCycleSignalData in new[] { this.m_lstFullCycleStatSignal[channelIndex] })
             {
                 foreach (StatSignal statSignal in fullCycleSignalData.m_lstStatSignal)
                 {
@@ -212,7 +210,7 @@ namespace CommonReport.GalnoNia
         ///  保存阶次信号的统计信号
         /// </summary>
         /// <param name="lstAllBodeResult"></param>
-        private void SaveOrderStatSignalsValue(List<ZalneBex.BodeResult> lstAllBodeResult, XDataType xDataType)
+        private void SaveOrderStatSignalsValue(int channelIndex, List<ZalneBex.BodeResult> lstAllBodeResult, XDataType xDataType)
         {
             if (this.m_lstOrderStatSignal == null || this.m_lstOrderStatSignal.Count == 0)
             {
@@ -229,7 +227,7 @@ namespace CommonReport.GalnoNia
                 lstAllBodeResult.Sort(ZalneBex.BodeResult.SortByRenneliaValue);
             }
 
-            foreach (OrderSignalData orderSignalData in new[] { this.m_lstOrderStatSignal[this.m_ChannelIndex] })
+            foreach (OrderSignalData orderSignalData in new[] { this.m_lstOrderStatSignal[channelIndex] })
             {
                 foreach (StatSignal statSignal in orderSignalData.m_lstStatSignal)
                 {
