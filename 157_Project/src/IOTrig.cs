@@ -61,7 +61,7 @@ namespace Project
             }
 
             allO = m_TrigBase.m_AnalysisTime.GetSignalsBaseHardChannel(channel);
-            // Sorting by data index fixes the bit order later used when composing the output byte.
+            // Sorting by data index fixes the bit order later used when composing the output value.
             allO.Sort(SortIOSignal);
 
             bool isFind = false;
