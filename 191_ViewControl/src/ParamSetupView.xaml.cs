@@ -16,8 +16,6 @@ namespace ViewControl
     public partial class ParamSetupView : UserControl
     {
         private StressLoadModel m_StressLoadModel = null;
-        private List<int> m_lstAllStrainGroupid = new List<int>();
-        private List<int> m_lstAllLoadGroupid = new List<int>();
         public ParamSetupView(StressLoadModel model)
         {
             InitializeComponent();
@@ -37,7 +35,6 @@ namespace ViewControl
         private void ResetStrainId()
         {         
             //设置到测量参数中
-            m_lstAllStrainGroupid.Clear();
             Dictionary<int, int> dicIdMap = new Dictionary<int, int>();
             for (int i = 0; i < m_StressLoadModel.m_WpfStrainParams.Count; i++)
             {
@@ -47,7 +44,6 @@ namespace ViewControl
                     dicIdMap[param.GroupId] = i + 1;
                 }
                 param.GroupId = i + 1;
-                m_lstAllStrainGroupid.Add(param.GroupId);
 
                 // Only empty names get the default text plus the number, so user-entered names
                 // survive renumbering while a default name keeps its old number after rows shift.
@@ -70,12 +66,6 @@ namespace ViewControl
                     m_StressLoadModel.m_lstSelStrainParam.RemoveAt(j);
                 }
             }
-
-            //从选择的GroupId中移除不在列表中的组Id
-            m_StressLoadModel.m_lstSelStrainParam.RemoveAll(F =>
-            {
-                return (false == m_lstAllStrainGroupid.Contains(F));
-            });
         }
 
         /// <summary>
@@ -84,7 +74,6 @@ namespace ViewControl
         private void ResetLoadId()
         {
             //设置到测量参数中
-            m_lstAllLoadGroupid.Clear();
             Dictionary<int, int> dicIdMap = new Dictionary<int, int>();
             for (int i = 0; i < m_StressLoadModel.m_WpfLoadParams.Count; i++)
             {
@@ -94,7 +83,6 @@ namespace ViewControl
                     dicIdMap[param.GroupId] = i + 1;
                 }
                 param.GroupId = i + 1;
-                m_lstAllLoadGroupid.Add(param.GroupId);
 
                 if (string.IsNullOrEmpty(param.PositionExplain))
                 {
@@ -114,12 +102,6 @@ namespace ViewControl
                     m_StressLoadModel.m_lstSelLoadParam.RemoveAt(j);
                 }
             }
-
-            //从选择的GroupId中移除不在列表中的组Id
-            m_StressLoadModel.m_lstSelLoadParam.RemoveAll(F =>
-            {
-                return (false == m_lstAllLoadGroupid.Contains(F));
-            });
         }
 
         /// <summary>
