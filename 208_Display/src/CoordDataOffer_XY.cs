@@ -91,7 +91,6 @@ namespace Display
                 zdata = ytime;
                 if (xData.Length>yData.Length)
                 {
-                    zdata = ytime;
                     float[] dst=new float[yData.Length];
                     Buffer.BlockCopy(xData, 0, dst, 0, yData.Length*4);
                     xData = dst;
