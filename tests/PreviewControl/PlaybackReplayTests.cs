@@ -3,6 +3,7 @@ using Algorithm;
 using Channel;
 using PreviewControl;
 using Project;
+using Tests.AnalysisManageTests;
 using Tests.ProjectTests;
 using Xunit;
 
@@ -19,11 +20,7 @@ namespace Tests.PreviewControlTests
             using (StoredRuns runs = new StoredRuns())
             {
                 const int n = 500;
-                ChannelGroup hard = new ChannelGroup { IP = "127.0.0.1", GroupID = 1 };
-                hard.GetSampleParam().SetSampleFreq(1000);
-                hard.ChangeLink(true);
-                hard.AddChannel(new HardChannel { m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = 0, m_nMacChnID = 0,
-                    m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, m_bChanUsedFlag = true, m_bOnLineFlag = true, m_fltADtoMVCoef = 1 });
+                ChannelGroup hard = OnlineChannels.AnalogGroup(1000, 1);
                 byte[] block = new byte[n * sizeof(float)];
                 for (int k = 0; k < n; k++)
                     BitConverter.GetBytes(0.5f * k).CopyTo(block, k * sizeof(float));
