@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Algorithm;
 using Channel;
 using Project;
+using Tests.AnalysisManageTests;
 using Xunit;
 
 namespace Tests.ProjectTests
@@ -80,11 +81,7 @@ namespace Tests.ProjectTests
             {
                 using (StoredRuns runs = new StoredRuns())
                 {
-                    ChannelGroup hard = new ChannelGroup { IP = "127.0.0.1", GroupID = 1 };
-                    hard.GetSampleParam().SetSampleFreq(1000);
-                    hard.ChangeLink(true);
-                    hard.AddChannel(new HardChannel { m_strMachineIP = "127.0.0.1", m_nChannelGroupID = 1, m_nChannelID = 0, m_nMacChnID = 0,
-                        m_nChannelStyle = (int)CHANNEL_STYLE.ANALOG_CHANNEL_STYLE, m_bChanUsedFlag = true, m_bOnLineFlag = true, m_fltADtoMVCoef = 1 });
+                    ChannelGroup hard = OnlineChannels.AnalogGroup(1000, 1);
                     byte[] block = new byte[100 * sizeof(float)];
                     for (int k = 0; k < 100; k++)
                         BitConverter.GetBytes(0.5f * k).CopyTo(block, k * sizeof(float));
