@@ -35,8 +35,8 @@ namespace ViewControl
         /// </summary>
         private void BindChannelListBox()
         {
-            // With no CHS channels the list is never bound, so Items is empty and the index-0
-            // lookups in the click handler and SelectedSignal setter would throw.
+            // With no CHS channels the list is never bound, so Items is empty; the SelectedSignal
+            // setter then does nothing.
             List<HardChannel> hasChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_CHS);
             if (hasChannels == null || hasChannels.Count == 0)
             {
@@ -153,9 +153,20 @@ namespace ViewControl
             {
                 //根据本机通道从当前对象中选择
                 int selectCount = 0;
+                if (listBoxChannels.Items.Count == 0)
+                {
+                    return;
+                }
                 // Rows match on machine ID plus machine channel ID, not on object identity, so
-                // signals from another lookup still match. Rows not in value are left as they are,
-                // not cleared.
+                // signals from another lookup still match. Rows not in value are cleared.
+                for (int j = 1; j < listBoxChannels.Items.Count; j++)//剔除全选项
+                {
+                    ChannelCheckedItem row = (listBoxChannels.Items[j] as ChannelCheckedItem);
+                    if (row != null)
+                    {
+                        row.IsSelect = false;
+                    }
+                }
                 for (int i = 0; i < value.Count; i++)
                 {
                     for (int j = 1; j < listBoxChannels.Items.Count; j++)//剔除全选项
@@ -163,8 +174,11 @@ namespace ViewControl
                         ChannelCheckedItem item = (listBoxChannels.Items[j] as ChannelCheckedItem);
                         if (item != null && item.Signal.GetMachineID() == value[i].GetMachineID() && item.Signal.GetMacChnID() == value[i].GetMacChnID())
                         {
-                            item.IsSelect = true;
-                            selectCount++;
+                            if (!item.IsSelect)
+                            {
+                                item.IsSelect = true;
+                                selectCount++;
+                            }
                         }
 
                     }
@@ -172,8 +186,8 @@ namespace ViewControl
                 ChannelCheckedItem boxAll = (listBoxChannels.Items[0] as ChannelCheckedItem);
                 if (boxAll != null)
                 {
-                    // selectCount goes up once per match, so a duplicate in value can push the
-                    // count to the row total even when some rows are still unchecked.
+                    // selectCount goes up once per newly checked row, so duplicates in value are
+                    // counted only once.
                     boxAll.IsSelect = selectCount == listBoxChannels.Items.Count - 1;
                 }
             }
