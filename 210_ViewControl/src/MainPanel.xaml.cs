@@ -783,8 +783,7 @@ namespace ViewControl
                 //满荷载采集配置的通道的状态后，再进行采集
                 if (!this.m_bIsOpenInCloseOut)
                 {
-                    OpenInCloseOut();
-                    this.m_bIsOpenInCloseOut = true;
+                    this.m_bIsOpenInCloseOut = OpenInCloseOut();
                 }
 
                 // Past the last stage, the stop pattern is written once. m_bIsSetStop guards
