@@ -313,9 +313,6 @@ namespace ViewControl
 
                 }
             }
-            // The alarm info is reset before its entries are read back below, so the values shown
-            // are those after the reset.
-            ResetOutTrigParam();
             if (m_OutTrigParam != null)
             {
                 DataType = m_OutTrigParam.m_nDataType;
@@ -328,23 +325,14 @@ namespace ViewControl
                 RefChn1 = m_OutTrigParam.m_lstAlarmInfo[1].m_nChannelID;
                 RefUpValue1 = m_OutTrigParam.m_lstAlarmInfo[1].m_fltRefUpValue;
                 RefLowValue1 = m_OutTrigParam.m_lstAlarmInfo[1].m_fltRefLowValue;
+                AlarmValue1 = m_OutTrigParam.m_lstAlarmInfo[1].m_fltAlarmValue;
                 RefChn2 = m_OutTrigParam.m_lstAlarmInfo[2].m_nChannelID;
                 RefUpValue2 = m_OutTrigParam.m_lstAlarmInfo[2].m_fltRefUpValue;
                 RefLowValue2 = m_OutTrigParam.m_lstAlarmInfo[2].m_fltRefLowValue;
+                AlarmValue2 = m_OutTrigParam.m_lstAlarmInfo[2].m_fltAlarmValue;
             }
 
         }
-        /// <summary>
-        /// Does nothing when no trigger parameter was matched.
-        /// </summary>
-        private void ResetOutTrigParam()
-        {
-            if (m_OutTrigParam != null)
-            {
-                m_OutTrigParam.ResetAlarmInfo();
-            }
-        }
-
         /// <summary>
         /// Copies one edited property back into the bound trigger parameter; m_OutTrigParam must
         /// not be null. IsIOSignal is not used.
