@@ -89,8 +89,8 @@ namespace ViewControl
                     // they keep whatever Clear left.
                     if (lstBP.Count >= BPSignalCount)
                     {
-                        m_WaterPressModel.BP1 = GetSignal(lstSignal, _Mem, "BP1");
-                        m_WaterPressModel.BP2 = GetSignal(lstSignal, _Mem, "BP2");
+                        m_WaterPressModel.BP1 = GetSignal(lstBP, _Mem, "BP1");
+                        m_WaterPressModel.BP2 = GetSignal(lstBP, _Mem, "BP2");
                     }
 
                     MainPanel.InitSignal(sampleinfo.m_WriteIO);
