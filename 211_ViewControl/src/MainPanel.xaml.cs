@@ -107,7 +107,10 @@ namespace ViewControl
             chart.Margin = new System.Windows.Thickness(0, 20, 20, 10);
             // The style is re-applied after the chart is in the grid, because SetLogicalTreeStyles
             // only reaches elements in the logical tree.
-            ResetStyle(this.styleParameter);
+            if (this.styleParameter != null)
+            {
+                ResetStyle(this.styleParameter);
+            }
             // Cursors are attached or detached according to CursorType only after all decorators
             // for the new charts exist.
             SetSingleCursors();
@@ -255,7 +258,10 @@ namespace ViewControl
                     chart.YAxisWidth = yAxisWidth;
                 }
             }
-            ResetStyle(this.styleParameter);
+            if (this.styleParameter != null)
+            {
+                ResetStyle(this.styleParameter);
+            }
             SetSingleCursors();
         }
 
@@ -439,7 +445,10 @@ namespace ViewControl
                     chart.YAxisWidth = yAxisWidth;
                 }
             }
-            ResetStyle(this.styleParameter);
+            if (this.styleParameter != null)
+            {
+                ResetStyle(this.styleParameter);
+            }
             SetSingleCursors();
         }
 
