@@ -129,7 +129,10 @@ namespace ViewControl
                         // The preview range is kept so that a signal registered later is read over
                         // the same window.
                         cmea = cmd.m_wParam as ChatMaxMinEventArgs;
-                        this.ShowData(this.waveletSource, cmea);
+                        if (this.waveletSource != null)
+                        {
+                            this.ShowData(this.waveletSource, cmea);
+                        }
                     }
                     break;
                 case ObdeVio.moduleargs.CommParamChanged:
@@ -296,7 +299,7 @@ namespace ViewControl
         public override void SaveLayOut(XmlElement node, ReplaceOnlineSignalInfo replaceInfo, bool bSaveData = false, bool bWordSave = false)
         {
             // With no signal registered no MiddleData element is written, and LoadLayOut then
-            // looks up a node that is not there.
+            // loads nothing.
             if (this.waveletSource == null) return;
             XmlElement ele2 = node.OwnerDocument.CreateElement("MiddleData");
 
@@ -314,6 +317,7 @@ namespace ViewControl
             string sn = "";
             string signalType = "";
             XmlNode node = chatnode.SelectSingleNode("MiddleData");
+            if (node == null) return;
             //字符
             ObdeVio.ExtFun.GetValue(node, "SerialNumber", ref sn);
             ObdeVio.ExtFun.GetValue(node, "SignalType", ref signalType);
@@ -330,7 +334,11 @@ namespace ViewControl
 
             // The signal is looked up by run, type and serial number, the same three values
             // SaveLayOut writes.
-            Signal signal = findSignal.FindSignal(this.currentRun, Convert.ToInt32(signalType), sn);
+            Signal signal = null;
+            if (findSignal != null && !string.IsNullOrEmpty(signalType))
+            {
+                signal = findSignal.FindSignal(this.currentRun, Convert.ToInt32(signalType), sn);
+            }
 
             if (!(signal == null))
             {
@@ -355,7 +363,10 @@ namespace ViewControl
 
         public override void CloseChat()
         {
-            mp.BoundaryChanged -= OnBoundaryChangedFromView;
+            if (mp != null)
+            {
+                mp.BoundaryChanged -= OnBoundaryChangedFromView;
+            }
         }
 
         public override bool KeyDown(Keys key, IntPtr pWnd)
