@@ -367,7 +367,7 @@ namespace ViewControl
                     case "cbNoiseFre":
                         {
                             WaveletChat wChat = chat;
-                            if (wChat != null)
+                            if (wChat != null && waveletArgs != null)
                                 UpdateNoiseControls(waveletArgs);
                             // The sliders are reset here as well. Without this, the slider values
                             // could go out of step with the boundaries the chart shows.
