@@ -231,7 +231,7 @@ namespace ViewControl
                     // blocks of 209715 gives 3 reads of 209715, 209715 and 80570.
                     if (i == readTimes)
                     {
-                        cnt = lTempLen % perEachTime;
+                        cnt = lTempLen - (long)(readTimes - 1) * perEachTime;
                     }
                     else
                     {
@@ -270,7 +270,7 @@ namespace ViewControl
 
                     if (i == readTimes)
                     {
-                        cnt = lTempLen % perEachTime;
+                        cnt = lTempLen - (long)(readTimes - 1) * perEachTime;
                     }
                     else
                     {
@@ -304,7 +304,7 @@ namespace ViewControl
 
                     if (i == readTimes)
                     {
-                        cnt = lTempLen % perEachTime;
+                        cnt = lTempLen - (long)(readTimes - 1) * perEachTime;
                     }
                     else
                     {
