@@ -202,6 +202,10 @@ namespace ViewControl
         /// <param name="e"></param>
         private void btnAddChannel_Click(object sender, RoutedEventArgs e)
         {
+            if (m_HardChannel == null)
+            {
+                return;
+            }
             //先取得最大数量并判断添加报文
             if (!GetPerChaMaxMessage())
             {
