@@ -106,7 +106,7 @@ namespace ViewControl
                         allSlopeTime = param.StayTime * 60;
                     }
                     //当前阀值
-                     oldvalue = param.StartValue + (param.EndValue - param.StartValue) / allSlopeTime * th;
+                     oldvalue = param.StartValue + (param.EndValue - param.StartValue) / allSlopeTime * Math.Min(th, allSlopeTime);
                     // Relative deviation from the ramp is compared with percent limits. For
                     // example, a value of 55 against 50 is 10%, so AlarmLimen1 = 15 means no
                     // alarm.
