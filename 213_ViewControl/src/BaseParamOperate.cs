@@ -42,9 +42,8 @@ namespace ViewControl
                 Int64 lReadCounter = signal.ReadSerialDataFromBuffer(0, lBeginPos, lReadLength, ref yValue, ref xValue, false);
                 if (lReadCounter > 0 && yValue != null && yValue.Length > 0)
                 {
-                    // The first element is from the oldest sample read, not the newest: with end
-                    // 100 it is the sample at 95.
-                    fValue = yValue[0];
+                    // The last element read is the newest sample: with end 100 it is the sample at 99.
+                    fValue = yValue[Math.Min(lReadCounter, yValue.Length) - 1];
                 }
             }
             return fValue;
