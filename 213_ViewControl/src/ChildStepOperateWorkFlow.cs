@@ -198,7 +198,7 @@ namespace ViewControl
             int timeSpan = (int)param.StepTime;
             if (param.StepTimeUnit == "min")
             {
-                timeSpan = ((int)param.StepTime) * 60;
+                timeSpan = (int)(param.StepTime * 60);
             }
             return timeSpan;
         }
