@@ -179,7 +179,11 @@ namespace ViewControl
             // Keeps every step's RS485 lists in step with the online channels, using the first
             // step's list as the record of which channels are already configured.
             List<HardChannel> listHChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
-            if (listHChannel == null || listHChannel.Count == 0||m_ObsWPFWorkFlowParam.Count<1)
+            if (listHChannel == null)
+            {
+                listHChannel = new List<HardChannel>();
+            }
+            if (m_ObsWPFWorkFlowParam.Count<1)
             {
                 return;
             }
@@ -204,18 +208,20 @@ namespace ViewControl
                 if (item.MeasureType != 126
                     && (!index.Contains(item.GetDetail())))
                 {
-                    // One object is shared by every step's run list and emergency-stop list, so
-                    // editing it in one list edits it in all of them; the global stop list gets
-                    // its own copy.
-                    WPFRS485BaseParam tmpParam = new WPFRS485BaseParam();
-                    tmpParam.RS485HardChannel = item;
-                    tmpParam.RS485ChannelName = item.GetDetail();
+                    // Every step's run list and emergency-stop list gets its own object; the
+                    // global stop list gets its own copy.
                     foreach (WPFWorkFlowParam itemparam in m_ObsWPFWorkFlowParam)//添加
                     {
+                        WPFRS485BaseParam tmpParam = new WPFRS485BaseParam();
+                        tmpParam.RS485HardChannel = item;
+                        tmpParam.RS485ChannelName = item.GetDetail();
                         ObservableCollection<WPFRS485BaseParam> templist = itemparam.GetWPFRS485WorkSetParam().m_ListWPFRS485Param;
                         templist.Add(tmpParam);
+                        WPFRS485BaseParam tmpParam1 = new WPFRS485BaseParam();
+                        tmpParam1.RS485HardChannel = item;
+                        tmpParam1.RS485ChannelName = item.GetDetail();
                         ObservableCollection<WPFRS485BaseParam> templist1 = itemparam.GetWPFAutoFaultStopParam().m_WPFRS485WorkSetParam.m_ListWPFRS485Param;
-                        templist1.Add(tmpParam);
+                        templist1.Add(tmpParam1);
                     }
                     WPFRS485BaseParam tmpStopParam = new WPFRS485BaseParam();
                     tmpStopParam.RS485HardChannel = item;
@@ -227,6 +233,10 @@ namespace ViewControl
             // dropped from every step and from the global stop list.
             for (int i = m_ObsWPFWorkFlowParam[0].GetWPFRS485WorkSetParam().m_ListWPFRS485Param.Count - 1; i >= 0; i--)
             {
+                if (i >= m_ObsWPFWorkFlowParam[0].GetWPFRS485WorkSetParam().m_ListWPFRS485Param.Count)
+                {
+                    continue;
+                }
                 WPFRS485BaseParam stemp = m_ObsWPFWorkFlowParam[0].GetWPFRS485WorkSetParam().m_ListWPFRS485Param[i];
                 if (!channelindex.Contains(stemp.RS485ChannelName))
                 {
