@@ -24,11 +24,11 @@ namespace ViewControl
 
                 wpf = new WPFAlarmParam();
                 wpf.LoadParam(lstitem);
-                // The first alarm whose signal cannot be resolved stops the load, and later rows
-                // are dropped.
+                // An alarm whose signal cannot be resolved is skipped, and later rows
+                // are still loaded.
                 if (wpf.SelectSignal == null)
                 {
-                    return;
+                    continue;
                 }
 
                 this.m_ObsWPFAlarmParam.Add(wpf);
