@@ -52,12 +52,10 @@ namespace ViewControl
                  
                 foreach (List<string> one in lststr)
                 {
-                    // The hardware is always taken from the first row of the table, not from the
-                    // group's own rows.
-                    lst1 = lststr[0];
+                    // The hardware is taken from the group's own rows.
                     if (item == one[0] + one[1])
                     {
-                        
+                        lst1 = one;
                         lstone.Add(one);
                     }
                 }
