@@ -88,8 +88,8 @@ namespace ViewControl
             {
                 return m_nRelationName;
             }
-            // Setting the text does not update nRelation, so loading from a table restores the
-            // text but leaves nRelation at its earlier value.
+            // Setting the text does not update nRelation; loading from a table sets nRelation
+            // from the text separately.
             set
             {
                 if (m_nRelationName != value)
@@ -347,11 +347,13 @@ namespace ViewControl
                     this.SelectSignal = ViewControl.ExportAndImportFile.GetIOSelectSignalFromParam(lstAllStr[0][0]).m_Signal;
                 }
                 this.nRelationName = lstAllStr[0][1];
+                this.m_nRelation = lstAllStr[0][1] == "满足其一" ? 1 : 0;
                 this.OutValueName = lstAllStr[0][2];
+                this.m_OutValue = lstAllStr[0][2] == "高电平" ? 1 : 0;
 
-                // Column 3 is the first trigger column, so this indexes past the end for a row
-                // saved with no triggers, which has only three columns.
-                if (!string.IsNullOrEmpty(lstAllStr[0][3]))
+                // Column 3 is the first trigger column; a row saved with no triggers has only
+                // three columns.
+                if (lstAllStr[0].Count > 3 && !string.IsNullOrEmpty(lstAllStr[0][3]))
                 {                
                     foreach (List<string> lstitem in lstAllStr)
                     {
