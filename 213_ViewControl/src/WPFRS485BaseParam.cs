@@ -35,11 +35,10 @@ namespace ViewControl
                 if (m_hardChannel != value)
                 {
                     m_hardChannel = value;
-                    // Assumes a non-null channel: setting null from a non-null value throws here,
-                    // because GetDetail is called on the new value.
-                    RS485ChannelName = m_hardChannel.GetDetail();
+                    // A null channel clears both the name and the measure info.
+                    RS485ChannelName = m_hardChannel != null ? m_hardChannel.GetDetail() : null;
                     // Becomes null when the channel's measure info is not an RS422Param.
-                    RSRS422Param = m_hardChannel.m_MeasureInfo as RS422Param;//获取通道信息
+                    RSRS422Param = m_hardChannel != null ? m_hardChannel.m_MeasureInfo as RS422Param : null;//获取通道信息
                 }
             }
         }
