@@ -224,6 +224,10 @@ namespace ViewControl
         }
         private void btnAddChannel_Click(object sender, RoutedEventArgs e)
         {
+            if (m_HardChannel == null)
+            {
+                return;
+            }
             //取得一个通道上的最大message
             if (!GetPerChaMaxMessage())
             {
