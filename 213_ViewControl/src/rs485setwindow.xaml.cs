@@ -180,6 +180,11 @@ namespace ViewControl
                     cbPBZ40ProgramName.SelectedIndex = (int)(m_WPFRS485BaseParam.Param1 - 1 < 0 ? 0 : m_WPFRS485BaseParam.Param1 - 1);
                     break;
                 case (int)Channel.CHANNEL_MEANING.MEANING_PRESSURE_HUMIDITY_VOLTAGE:
+                default:
+                    tbNumericBox1.Value = m_WPFRS485BaseParam.Param1;
+                    tbNumericBox2.Value = m_WPFRS485BaseParam.Param2;
+                    tbNumericBox3.Value = m_WPFRS485BaseParam.Param3;
+                    tbNumericBox4.Value = m_WPFRS485BaseParam.Param4;
                     break;
             }
         }
@@ -238,7 +243,7 @@ namespace ViewControl
                     m_WPFRS485BaseParam.Param1 = cbPBZ40ProgramName.SelectedIndex + 1;
                     break;
                 // Unlisted types, including MEANING_PRESSURE_HUMIDITY_VOLTAGE, write all four
-                // numeric boxes, even though InitParam never loads them for these types.
+                // numeric boxes, which InitParam loads from the stored values for these types.
                 default:
                     m_WPFRS485BaseParam.Param1 = (float)(tbNumericBox1.Value);
                     m_WPFRS485BaseParam.Param2 = (float)(tbNumericBox2.Value);
