@@ -89,7 +89,7 @@ namespace ViewControl
                 // Both data changes refill the algorithm with the current key-phase and wheel data
                 // together.
                 case "KeyPhaseData":
-                case "WheelSignal":
+                case "WheelData":
                     m_Alg.FillData(m_WrestShakeItem.m_KeyPhaseData, m_WrestShakeItem.m_WheelData);
                     break;
             }
