@@ -177,7 +177,16 @@ namespace ViewControl
                 if (header.m_WheelCount == wheelCount)
                 {
                     byte[] spaceData = new byte[header.m_WheelCount * 4];
-                    fileStream.Read(spaceData, 0, spaceData.Length);
+                    int readCount = 0;
+                    int n;
+                    while (readCount < spaceData.Length && (n = fileStream.Read(spaceData, readCount, spaceData.Length - readCount)) > 0)
+                    {
+                        readCount += n;
+                    }
+                    if (readCount < spaceData.Length)
+                    {
+                        throw new EndOfStreamException();
+                    }
                     fltWhheelSpaceData = new float[header.m_WheelCount];
                     Buffer.BlockCopy(spaceData, 0, fltWhheelSpaceData, 0, spaceData.Length);
                 }
