@@ -136,13 +136,14 @@ namespace ViewControl
 
         protected float GetXValue(float yValue)
         {
-            // Divides by k, so a horizontal line (k = 0) gives an infinite or NaN X here.
+            // Divides by k; CalXYDrawData does not call it for a horizontal line (k = 0).
             return ((yValue - m_B) / m_K);
         }
 
         /// <summary>
         /// Evaluates the line at xValue. If that Y lies outside [yCoorMin, yCoorMax], the point
-        /// slides along the line to where it crosses the bound.
+        /// slides along the line to where it crosses the bound; a horizontal line, which never
+        /// crosses it, keeps xValue.
         /// </summary>
         protected void CalXYDrawData(float xValue, float yCoorMin, float yCoorMax, ref float xDraw, ref float yDraw)
         {
@@ -150,7 +151,7 @@ namespace ViewControl
             if (yOldValue < yCoorMin)
             {
                 yDraw = yCoorMin;
-                xDraw = GetXValue(yCoorMin);
+                xDraw = (m_K != 0) ? GetXValue(yCoorMin) : xValue;
             }
             else if (yOldValue >= yCoorMin && yOldValue <= yCoorMax)
             {
@@ -160,7 +161,7 @@ namespace ViewControl
             else
             {
                 yDraw = yCoorMax;
-                xDraw = GetXValue(yCoorMax);
+                xDraw = (m_K != 0) ? GetXValue(yCoorMax) : xValue;
             }
         }
 
