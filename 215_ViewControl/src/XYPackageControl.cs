@@ -433,7 +433,7 @@ namespace ViewControl
                     m_lstSignalInfo.RemoveAt(m_lstSignalInfo.Count - 1);
 
                     ExtFun.SendCmd(m_Chat, (int)eOperateID.O_RemoveSingleLine,
-                        m_lstSignalInfo[m_lstSignalInfo.Count - 2], t_removeSignalInfo);
+                        m_lstSignalInfo[m_lstSignalInfo.Count - 1], t_removeSignalInfo);
                 }
 
                 AddLineInfo lineinfo;
