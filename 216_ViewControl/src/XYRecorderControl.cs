@@ -441,7 +441,7 @@ namespace ViewControl
                 SignalInfo info = m_lstSignalInfo[m_lstSignalInfo.Count - 1];
                 m_lstSignalInfo.RemoveAt(m_lstSignalInfo.Count - 1);
 
-                ExtFun.SendCmd(m_Chat, (int)OperateID.OID_DEL_ALLXY_CHAT, m_lstSignalInfo[m_lstSignalInfo.Count - 2], info);
+                ExtFun.SendCmd(m_Chat, (int)OperateID.OID_DEL_ALLXY_CHAT, m_lstSignalInfo[m_lstSignalInfo.Count - 1], info);
             }
 
             {
