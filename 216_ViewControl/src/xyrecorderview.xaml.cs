@@ -636,8 +636,8 @@ namespace ViewControl
         {
             ExtFun.QueryCmd(chat, qCmd, 0, null, null);
             var signals = qCmd.m_wParam as List<SignalInfo>;
-            // signals is dereferenced here without a null check. GetSelectSignal does perform one.
-            if (signals.FindIndex(F => F.SignalType == 38) >= 0)
+            // A missing signal list is treated like a list without a type 38 signal.
+            if (signals != null && signals.FindIndex(F => F.SignalType == 38) >= 0)
             {
                 int uplimit = -1;
                 int cycleCount = -1;
