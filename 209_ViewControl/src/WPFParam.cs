@@ -379,9 +379,6 @@ namespace ViewControl
                     break;
                 }
             }
-            // Alarm info is reset before the reference values are read. The values shown are
-            // therefore the ones left after ResetAlarmInfo.
-            ResetOutTrigParam();
             if (m_OutTrigParam != null)
             {
                 this.DataType = m_OutTrigParam.m_nDataType;
@@ -401,14 +398,6 @@ namespace ViewControl
             }
 
         }
-        private void ResetOutTrigParam()
-        {
-            if (m_OutTrigParam != null)
-            {
-                m_OutTrigParam.ResetAlarmInfo();
-            }
-        }
-
         /// <summary>
         /// Copies one edited property into m_OutTrigParam in memory only; ChangeChannelInfo sends
         /// it to the hardware. This requires that RefreshParam found a matching entry, because
