@@ -125,18 +125,24 @@ namespace ViewControl
                 }
                 return signals;
             }
-            // Entries are matched on both machine ID and machine channel ID. This only ever checks
-            // entries and never unchecks one that is already checked.
+            // Entries are matched on both machine ID and machine channel ID; entries not in value
+            // are unchecked.
             set
             {
+                if (listBoxChannels.Items.Count == 0) return;
                 int nSelectCount = 0;
+                for (int j=1; j<listBoxChannels.Items.Count; ++j)
+                {
+                    ChannelCheckedItem c = listBoxChannels.Items[j] as ChannelCheckedItem;
+                    if (null != c) c.IsSelect = false;
+                }
                 for(int i=0; i<value.Count; ++i)
                 {
                     for (int j=1; j<listBoxChannels.Items.Count; ++j)
                     {
                         ChannelCheckedItem c = listBoxChannels.Items[j] as ChannelCheckedItem;
                         if (null == c) continue;
-                        if (value[i].GetMachineID() == c.Signal.GetMachineID() && value[i].GetMacChnID() == c.Signal.GetMacChnID())
+                        if (!c.IsSelect && value[i].GetMachineID() == c.Signal.GetMachineID() && value[i].GetMacChnID() == c.Signal.GetMacChnID())
                         {
                             c.IsSelect = true;
                             nSelectCount++;
