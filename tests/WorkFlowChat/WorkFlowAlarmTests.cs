@@ -70,6 +70,25 @@ namespace Tests.WorkFlowChatTests
         }
 
         [Fact]
+        public void SlopeAlarm_HoldsItsEndValueOnceTheRampTimeHasPassed()
+        {
+            // 斜率报警 ramping from 50 to 100 within 10 ms; 100 ms later a steady 100 is on target
+            Signal signal = StatSignal("T1");
+            WF.WPFAlarmSetParam set = new WF.WPFAlarmSetParam();
+            set.m_ObsWPFAlarmParam.Add(new WF.WPFAlarmParam() { SelectSignal = signal, AlarmTypeName = WF.STR_PARAM_DEFINE.STR_SLOPE_ALARM, StartValue = 50, EndValue = 100, StayTime = 0.01, TimeUnit = WF.STR_PARAM_DEFINE.STR_TIMEUNIT_SEC, AlarmLimen1 = 10, AlarmLimen2 = 50 });
+            WF.AlarmOperate operate = new WF.AlarmOperate();
+            List<int> levels = new List<int>();
+            operate.GetAlarmLevelEvent += level => levels.Add(level);
+            operate.SetAlarmOperate(null, set, null);
+            System.Threading.Thread.Sleep(100);
+
+            signal.GetDataBuffer().AddStatData(0, 0, 100f, 0.5);
+            signal.FireDataChangedEvent(true);
+            operate.Dispose();
+            Assert.Equal(new List<int> { 0 }, levels);
+        }
+
+        [Fact]
         public void DisposedAlarm_NoLongerWatchesItsSignal()
         {
             Signal signal = StatSignal("T1");
