@@ -458,11 +458,11 @@ namespace ViewControl
         private int GetTimeSpan(WPFWorkFlowParam param)
         {
             // StepTime is truncated to whole seconds; any unit other than "min" counts as seconds,
-            // so 1.5 min becomes 60 s, not 90 s.
+            // so 1.5 min becomes 90 s.
             int timeSpan = (int)param.StepTime;
             if (param.StepTimeUnit == "min")
             {
-                timeSpan = ((int)param.StepTime) * 60;
+                timeSpan = (int)(param.StepTime * 60);
             }
             return timeSpan;
         }
@@ -476,7 +476,7 @@ namespace ViewControl
             int timeSpan = (int)param.StepTime;
             if (param.StepTimeUnit == "min")
             {
-                timeSpan = ((int)param.StepTime) * 60;
+                timeSpan = (int)(param.StepTime * 60);
             }
             return timeSpan;
         }
