@@ -92,11 +92,11 @@ namespace ViewControl
                 }
                 wpf = new WPFIOSignalParam();
                 wpf.LoadParam(lstchild);
-                // An output whose signal cannot be resolved stops the whole load, and no later
-                // group is added.
+                // An output whose signal cannot be resolved is skipped, and later groups are
+                // still added.
                 if (wpf.SelectSignal == null)
                 {
-                    return;
+                    continue;
                 }
                 this.m_ListWPFIOParam.Add(wpf);
 
@@ -115,11 +115,11 @@ namespace ViewControl
 
                 wpf = new WPFIOSignalParam();
                 wpf.LoadStopIOParam(lstitem);
-                // As in LoadParam, the first unresolved signal ends loading and drops the
-                // remaining rows.
+                // As in LoadParam, a row whose signal cannot be resolved is skipped, and the
+                // remaining rows are still loaded.
                 if (wpf.SelectSignal == null)
                 {
-                    return;
+                    continue;
                 }
 
                 this.m_ListWPFIOParam.Add(wpf);
