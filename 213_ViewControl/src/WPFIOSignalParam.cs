@@ -399,6 +399,7 @@ namespace ViewControl
                 }
 
                 this.OutValueName = lstitem[1];
+                this.m_OutValue = lstitem[1] == "高电平" ? 1 : 0;
                
             }
 
