@@ -89,6 +89,30 @@ namespace Tests.WorkFlowChatTests
         }
 
         [Fact]
+        public void OverValueAlarm_OnATimeChannel_JudgesItsNewestSample()
+        {
+            Signal signal = new Signal();
+            DataBuffer buffer = new DataBuffer(DataBuffer.TIME_SERIAL_DATA);
+            buffer.SetSerialBufferSize(64);
+            buffer.Reset();
+            signal.SetDataBuffer(buffer);
+            signal.GetAttri().m_IsRealTime = true;
+            signal.GetAttri().SetSignalName("T1");
+            WF.WPFAlarmSetParam set = new WF.WPFAlarmSetParam();
+            set.m_ObsWPFAlarmParam.Add(new WF.WPFAlarmParam() { SelectSignal = signal, AlarmTypeName = WF.STR_PARAM_DEFINE.STR_UP_ALRAM, StartValue = 100, AlarmLimen1 = 10, AlarmLimen2 = 50 });
+            WF.AlarmOperate operate = new WF.AlarmOperate();
+            List<int> levels = new List<int>();
+            operate.GetAlarmLevelEvent += level => levels.Add(level);
+            operate.SetAlarmOperate(null, set, null);
+
+            // the newest of six samples is 20 % over the start value: a warning
+            buffer.AddSerialData(0, 0, 6, new float[] { 95f, 95f, 95f, 95f, 95f, 120f });
+            signal.FireDataChangedEvent(true);
+            operate.Dispose();
+            Assert.Equal(new List<int> { 1 }, levels);
+        }
+
+        [Fact]
         public void DisposedAlarm_NoLongerWatchesItsSignal()
         {
             Signal signal = StatSignal("T1");
