@@ -98,7 +98,7 @@ namespace ViewControl
              switch (e.PropertyName)
              {
                  case "KeyPhaseData":
-                 case "WheelSignal":
+                 case "WheelData":
                      {
                          m_Alg.FillData(m_WrestShakeItem.m_KeyPhaseData, m_WrestShakeItem.m_WheelData);
                          break;
