@@ -1,7 +1,9 @@
 extern alias WrestShakeChat;
 using System;
+using System.IO;
 using Xunit;
 using WrestShakeAlgorithm = WrestShakeChat::ViewControl.WrestShakeAlgorithm;
+using ErrorType = WrestShakeChat::ViewControl.ErrorType;
 
 namespace Tests.WrestShakeChatTests
 {
@@ -43,6 +45,37 @@ namespace Tests.WrestShakeChatTests
             foreach (float twist in alg.m_Result.m_NiuJiao)
             {
                 Assert.InRange(twist, -0.01, 0.01);
+            }
+        }
+
+        [Fact]
+        public void WheelSpaceFileCutShortAfterTheHeader_IsReportedDamaged()
+        {
+            float[] key, wheel;
+            MakeSignals(out key, out wheel);
+            WrestShakeAlgorithm alg = new WrestShakeAlgorithm();
+            alg.SetParam(8, 0f, 5000f, 256);
+            alg.FillData(key, wheel);
+            Assert.True(alg.CalWheelSpaceData());
+            string file = Path.GetTempFileName();
+            try
+            {
+                Assert.True(alg.SaveWheelSpaceData(file));
+                float[] spaces;
+                Assert.Equal(ErrorType.Non, WrestShakeAlgorithm.CheckWheelSpaceData(file, 8, out spaces));
+                Assert.Equal(alg.m_Result.m_WheelSpaceData, spaces);
+
+                // only two of the eight tooth spacings are left after the header
+                using (FileStream stream = new FileStream(file, FileMode.Open))
+                {
+                    stream.SetLength(stream.Length - 6 * 4);
+                }
+                Assert.Equal(ErrorType.DataDestory, WrestShakeAlgorithm.CheckWheelSpaceData(file, 8, out spaces));
+                Assert.Null(spaces);
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
     }
