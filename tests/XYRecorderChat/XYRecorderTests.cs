@@ -204,6 +204,23 @@ namespace Tests.XYRecorderChatTests
         }
 
         [Fact]
+        public void AtMostEightPairs_TheNewestReplacingTheLastY()
+        {
+            using (Panel panel = new Panel { Size = new Size(300, 200) })
+            {
+                Signals signals = new Signals();
+                string[] picks = Enumerable.Range(1, 17).Select(i => "s" + i).ToArray();
+                XYRecorderControl ctl = Recorder(panel, signals, (int)PairType.PT_XY_PAIRS, picks);
+                Pick(ctl, signals, picks);
+                // s17 takes the place of s16 as the Y of s15
+                string[] curves = Curves(ctl);
+                Assert.Equal(8, curves.Length);
+                Assert.Equal("s15-s17", curves[7]);
+                Assert.DoesNotContain("s15-s16", curves);
+            }
+        }
+
+        [Fact]
         public void ChangingThePairType_RedrawsThePickedSignals()
         {
             using (Panel panel = new Panel { Size = new Size(300, 200) })
