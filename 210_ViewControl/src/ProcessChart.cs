@@ -307,8 +307,8 @@ namespace ViewControl
 				if (endPos > 0)
 				{
 					float[] ymin = null, ymax = null;
-					// This reads the whole buffer with a step of 1; only the first min sample is
-					// used as the displayed value.
+					// This reads one sample, the newest (at end - 1) of the first instant channel; it
+					// is the displayed value.
 					long n = signal.ReadSerialDataFromBuffer(0, endPos - 1, 1, ref ymin, ref ymax);
 					if (n > 0)
 					{
