@@ -308,7 +308,7 @@ namespace ViewControl
 				if (end > 0)
 				{
 					float[] data = null; float[] time = null;
-					// Reads from position 0 of the buffer up to end-1, and only data[0] is kept.
+					// Reads one sample, the newest (at end-1), of the first instant channel.
 					long dataCount = sig.ReadSerialDataFromBuffer(0, end - 1, 1, ref data, ref time, false);
 					if (dataCount > 0)
 					{
