@@ -236,16 +236,6 @@ namespace Display
             int width = m_PelsPosition.m_nZoomInOutWidth;
             int height = m_PelsPosition.m_nZoomInOutHeight;
 
-            // In a single-line area the Y zoom-out button needs the Y axis shown, like the
-            // other Y rectangles.
-            if (m_SingleLineArea != null)
-            {
-                if (!m_PelsPosition.m_bShowZoomY)
-                {
-                    rect = new Rectangle(0, 0, 0, 0);
-                    return false;
-                }
-            }
             rect = new Rectangle(ptTemp.X, ptTemp.Y, width, height);
             return true;
         }
@@ -271,14 +261,6 @@ namespace Display
             int width = m_PelsPosition.m_nFitWidth;
             int height = m_PelsPosition.m_nFitHeight;
 
-            if (m_SingleLineArea != null)
-            {
-                if (!(m_PelsPosition.m_bShowZoomX && m_MiddleData.m_nXYChart))
-                {
-                    rect = new Rectangle(0, 0, 0, 0);
-                    return false;
-                }
-            }
             rect = new Rectangle(ptTemp.X, ptTemp.Y, width, height);
             return true;
         }
