@@ -177,13 +177,7 @@ namespace ViewControl
                 if (header.m_WheelCount == wheelCount)
                 {
                     byte[] spaceData = new byte[header.m_WheelCount * 4];
-                    int readCount = 0;
-                    int n;
-                    while (readCount < spaceData.Length && (n = fileStream.Read(spaceData, readCount, spaceData.Length - readCount)) > 0)
-                    {
-                        readCount += n;
-                    }
-                    if (readCount < spaceData.Length)
+                    if (fileStream.Read(spaceData, 0, spaceData.Length) < spaceData.Length)
                     {
                         throw new EndOfStreamException();
                     }
