@@ -43,7 +43,7 @@ namespace ViewControl
                 if (lReadCounter > 0 && yValue != null && yValue.Length > 0)
                 {
                     // The last element read is the newest sample: with end 100 it is the sample at 99.
-                    fValue = yValue[Math.Min(lReadCounter, yValue.Length) - 1];
+                    fValue = yValue[yValue.Length - 1];
                 }
             }
             return fValue;
