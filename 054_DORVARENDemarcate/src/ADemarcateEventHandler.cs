@@ -1,4 +1,4 @@
-// Added: the base of every calibration item's event handler. No file of the first commit holds it; its
+// The base of every calibration item's event handler. No file of the first commit holds it; its
 // members are those its subclasses and helpers call. It keeps the run state, the signals listened to and the
 // readings buffered per signal, and drives the signal sources (Agilent generator, strain/voltage source,
 // internal source) through the acquisition hardware (DemarcateEnv.Instance.HardWare).

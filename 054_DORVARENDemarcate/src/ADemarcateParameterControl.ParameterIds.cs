@@ -1,4 +1,4 @@
-// Added: the settings controls (StrainBalanceScopeControl) name parameters by
+// The settings controls (StrainBalanceScopeControl) name parameters by
 // Channel.HardChannel.ChannelParameterIds.ChannelParameterId; these forms hand its show id on.
 using System.Collections.Generic;
 using System.Windows.Forms;

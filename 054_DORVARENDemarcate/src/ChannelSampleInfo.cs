@@ -1,4 +1,4 @@
-// Added: the sampling modes under the names of the older channel-sample library (ChannelSample.ChannelSampleInfo)
+// The sampling modes under the names of the older channel-sample library (ChannelSample.ChannelSampleInfo)
 // that the strain balance parameters save; no part holds it. The values are those the hardware reports
 // (GetSampleMode), as StrainBalanceScopeControl maps them back: 1 single, 2 continuous, 3 split.
 namespace ChannelSample

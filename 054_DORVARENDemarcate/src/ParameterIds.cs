@@ -1,4 +1,4 @@
-// Added: the channel parameter ids the settings controls hand to ModifyParameter, BindCombobox and BindTextBox
+// The channel parameter ids the settings controls hand to ModifyParameter, BindCombobox and BindTextBox
 // under the names of older hardware libraries. No file holds these sets; each name points at the show id
 // (Channel.ParamShowDefine, as Channel.HardChannel.ChannelParameterIds names them) of the same parameter.
 using Channel;

@@ -1,4 +1,4 @@
-// Added: the maker's reflection helper (DH.Reflect.AssemblyReflector) that finds the calibration files beside
+// The maker's reflection helper (DH.Reflect.AssemblyReflector) that finds the calibration files beside
 // the library; no part holds it.
 using System.IO;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Added: the maker's INI file class (DH.IO.IniFile) that the calibration files read their run settings with;
+// The maker's INI file class (DH.IO.IniFile) that the calibration files read their run settings with;
 // no part holds it. It reads and writes through ObdeVio.CommonIniFile.
 namespace DH.IO
 {

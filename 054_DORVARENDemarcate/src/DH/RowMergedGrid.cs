@@ -1,4 +1,4 @@
-// Added: the maker's grid with merged cells (DH.Windows.Forms.RowMergedGrid) that the calibration tables are
+// The maker's grid with merged cells (DH.Windows.Forms.RowMergedGrid) that the calibration tables are
 // shown in; no part holds it. It keeps the vertical merges of a column's row ranges, the names of columns
 // whose equal neighbouring values merge, and header spans over columns; a merged range shows its value once.
 using System;

@@ -1,4 +1,4 @@
-// Added: the maker's string conversions (DH.StringExtension) that the calibration files call; no part holds
+// The maker's string conversions (DH.StringExtension) that the calibration files call; no part holds
 // them. Text that does not parse gives the default.
 using System;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Added: the maker's text checks (DH.StringValidator, DH.NumberType) that the calibration windows validate their
+// The maker's text checks (DH.StringValidator, DH.NumberType) that the calibration windows validate their
 // inputs with; no part holds them.
 using System.Globalization;
 using System.Text.RegularExpressions;

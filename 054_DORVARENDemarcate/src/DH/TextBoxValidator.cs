@@ -1,4 +1,4 @@
-// Added: the maker's input checks on WPF text boxes (DH.Windows.Controls) that ReportHeaderControl calls; no part
+// The maker's input checks on WPF text boxes (DH.Windows.Controls) that ReportHeaderControl calls; no part
 // holds them. A failed check tells the user why and puts the focus on the box.
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,4 @@
-// Added: the maker's XML helper (DH.Xml) that the calibration files read and write their settings with;
+// The maker's XML helper (DH.Xml) that the calibration files read and write their settings with;
 // no part holds it. A value is the attribute named by the key, as the files' queries find their entries
 // ("Template[@Instrument=.. and @Item=..]", "Channel[@Group=..]"); where no such attribute exists the text of
 // a child element of that name is read. A missing or unreadable value gives the default.

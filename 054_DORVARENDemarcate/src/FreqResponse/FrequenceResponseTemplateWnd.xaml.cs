@@ -1,4 +1,4 @@
-// Added: the template window of the frequency response item (FrequenceResponseHelper.ShowConfig); no file of
+// The template window of the frequency response item (FrequenceResponseHelper.ShowConfig); no file of
 // the first commit holds it. Plainest form: the template name, one line per upper-frequency range
 // ("range: f1, f2, ..."), the input voltage, the sampling delay and the average count. Its two messages
 // have chosen text ids 62695 ("Enter the frequencies as whole numbers above 0.") and 62696 ("Enter at least

@@ -1,4 +1,4 @@
-// Added: the column text ids of the sensor calibration test grid; no file records them, so they are chosen
+// The column text ids of the sensor calibration test grid; no file records them, so they are chosen
 // ids 62690-62694.
 namespace DORVAREN.Demarcate.SensorCalibrationTest
 {

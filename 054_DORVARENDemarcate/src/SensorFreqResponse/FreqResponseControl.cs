@@ -1,4 +1,4 @@
-// Added: the frequency-response settings page that FreqResponseHelper shows; no file of the first commit holds it.
+// The frequency-response settings page that FreqResponseHelper shows; no file of the first commit holds it.
 namespace DORVAREN.Demarcate.SensorFreqResponse
 {
     /// <summary>

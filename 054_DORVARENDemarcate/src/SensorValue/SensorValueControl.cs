@@ -1,4 +1,4 @@
-// Added: the sensor-value settings page that SensorValueHelper shows; no file of the first commit holds it.
+// The sensor-value settings page that SensorValueHelper shows; no file of the first commit holds it.
 namespace DORVAREN.Demarcate.SensorValue
 {
     /// <summary>

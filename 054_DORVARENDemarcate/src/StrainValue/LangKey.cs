@@ -1,4 +1,4 @@
-// Added: the text ids the strain revise-coefficient helper shows; no file records them. SELECT is the
+// The text ids the strain revise-coefficient helper shows; no file records them. SELECT is the
 // "Selected" column text of the strain-value window (MultiLanguageResString.Selected); the others are
 // chosen ids 62677-62679, no file recording them.
 namespace DORVAREN.Demarcate.StrainValue

@@ -1,4 +1,4 @@
-// Added: the text ids of the strain-value template window; no file of the first commit holds them.
+// The text ids of the strain-value template window; no file of the first commit holds them.
 // MessageCaption is the caption id ReportHeaderControl gives the same message boxes (35348); the others are
 // chosen ids 62650-62669, no file recording them.
 namespace DORVAREN.Demarcate.StrainValue

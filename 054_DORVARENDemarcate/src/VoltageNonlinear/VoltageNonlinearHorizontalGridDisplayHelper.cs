@@ -1,4 +1,4 @@
-// Added: the horizontal grid of the voltage nonlinear item (NonlinearHelper picks it when the item is shown
+// The horizontal grid of the voltage nonlinear item (NonlinearHelper picks it when the item is shown
 // horizontally); no file of the first commit holds it. One row per selected channel, one column per standard
 // (positive, then negative) with the zero-corrected reading, and a last column with the channel's largest
 // nonlinear error in percent (red above Precision); its caption has the chosen text id 62697.

@@ -1,4 +1,4 @@
-// Added: the vertical grid of the voltage nonlinear item (NonlinearHelper picks it unless the item is shown
+// The vertical grid of the voltage nonlinear item (NonlinearHelper picks it unless the item is shown
 // horizontally); no file of the first commit holds it. One row per standard (positive, then negative), one
 // column per selected channel with the zero-corrected reading, and a last row with the channel's largest
 // nonlinear error in percent (red above Precision). The error row's caption has the chosen text id 62697

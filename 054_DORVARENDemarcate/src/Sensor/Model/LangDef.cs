@@ -1,4 +1,4 @@
-// Added: the text ids SensorParam names its default texts and messages by; no file records them, so they are
+// The text ids SensorParam names its default texts and messages by; no file records them, so they are
 // chosen ids 62670-62676.
 namespace DORVAREN.Demarcate.Sensor.Model
 {
