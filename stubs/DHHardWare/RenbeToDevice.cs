@@ -220,11 +220,11 @@ namespace DHHardWare
             foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicNotAssicateChnParam)
             {
                 string size;
-                if (!chn.Value.TryGetValue(92, out size))
+                if (!chn.Value.TryGetValue(ParamShowDefine.SHOW_VIDEO_RECT, out size))
                     continue;
                 string[] key = chn.Key.Split('|');
                 string[] wh = size.Split('*');
-                int fps = int.Parse(SentValue(chn.Value, 93));
+                int fps = int.Parse(SentValue(chn.Value, ParamShowDefine.SHOW_VIDEO_FRAME));
                 byte[] avi = Avi(int.Parse(wh[0]), int.Parse(wh[1]), fps, Math.Max(1, (int)(sampled.TotalSeconds * fps)));
                 GCHandle pin = GCHandle.Alloc(avi, GCHandleType.Pinned);
                 try
@@ -313,10 +313,10 @@ namespace DHHardWare
             m_bSignalSourceStart = true;
             foreach (KeyValuePair<string, Dictionary<int, string>> chn in m_DicChnParam)
             {
-                if (!chn.Value.ContainsKey(45))
+                if (!chn.Value.ContainsKey(ParamShowDefine.SHOW_GENERATOR_START_FREQ))
                     continue;
-                m_lstPlayedSource.Add(new PlayedSource { strChnKey = chn.Key, fltLevel = SourceParam(chn.Value, 44),
-                    fltFreq = SourceParam(chn.Value, 45), fltPhase = SourceParam(chn.Value, 46) });
+                m_lstPlayedSource.Add(new PlayedSource { strChnKey = chn.Key, fltLevel = SourceParam(chn.Value, ParamShowDefine.SHOW_GENERATOR_LEVEL),
+                    fltFreq = SourceParam(chn.Value, ParamShowDefine.SHOW_GENERATOR_START_FREQ), fltPhase = SourceParam(chn.Value, ParamShowDefine.SHOW_GENERATOR_PHASE) });
             }
         }
 
