@@ -41,8 +41,7 @@ namespace Algorithm
         /// </summary>
         public CorrelationAlgParam Clone()
         {
-            CorrelationAlgParam param = (CorrelationAlgParam)MemberwiseClone();
-            return param;
+            return (CorrelationAlgParam)MemberwiseClone();
         }
 
         /// <summary>

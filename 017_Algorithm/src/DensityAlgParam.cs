@@ -51,8 +51,7 @@ namespace Algorithm
         /// </summary>
         public DensityAlgParam Clone()
         {
-            DensityAlgParam param = (DensityAlgParam)MemberwiseClone();
-            return param;
+            return (DensityAlgParam)MemberwiseClone();
         }
 
         /// <summary>

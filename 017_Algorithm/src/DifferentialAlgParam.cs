@@ -51,8 +51,7 @@ namespace Algorithm
         /// </summary>
         public DifferentialAlgParam Clone()
         {
-            DifferentialAlgParam param = (DifferentialAlgParam)MemberwiseClone();
-            return param;
+            return (DifferentialAlgParam)MemberwiseClone();
         }
 
         /// <summary>

@@ -81,8 +81,7 @@ namespace Algorithm
         /// </summary>
         public FilterAlgParam Clone()
         {
-            FilterAlgParam param = (FilterAlgParam)MemberwiseClone();
-            return param;
+            return (FilterAlgParam)MemberwiseClone();
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace Algorithm
         /// </summary>
         public FreqCharacterParam Clone()
         {
-            FreqCharacterParam param = (FreqCharacterParam)MemberwiseClone();
-            return param;
+            return (FreqCharacterParam)MemberwiseClone();
         }
 
         /// <summary>

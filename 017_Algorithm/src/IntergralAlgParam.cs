@@ -51,8 +51,7 @@ namespace Algorithm
         /// </summary>
         public IntergralAlgParam Clone()
         {
-            IntergralAlgParam param = (IntergralAlgParam)MemberwiseClone();
-            return param;
+            return (IntergralAlgParam)MemberwiseClone();
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace Algorithm
         /// </summary>
         public PulseParam Clone()
         {
-            PulseParam param = (PulseParam)MemberwiseClone();
-            return param;
+            return (PulseParam)MemberwiseClone();
         }
 
         /// <summary>

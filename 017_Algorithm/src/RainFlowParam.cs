@@ -106,8 +106,7 @@ namespace Algorithm
         /// </summary>
         public RainFlowParam Clone()
         {
-            RainFlowParam param = (RainFlowParam)MemberwiseClone();
-            return param;
+            return (RainFlowParam)MemberwiseClone();
         }
 
         /// <summary>

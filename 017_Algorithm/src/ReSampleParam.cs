@@ -31,8 +31,7 @@ namespace Algorithm
         /// </summary>
         public ReSampleParam Clone()
         {
-            ReSampleParam param = (ReSampleParam)MemberwiseClone();
-            return param;
+            return (ReSampleParam)MemberwiseClone();
         }
 
         /// <summary>

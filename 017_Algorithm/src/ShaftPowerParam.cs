@@ -39,8 +39,7 @@ namespace Algorithm
         /// </summary>
         public ShaftPowerParam Clone()
         {
-            ShaftPowerParam param = (ShaftPowerParam)MemberwiseClone();
-            return param;
+            return (ShaftPowerParam)MemberwiseClone();
         }
 
         /// <summary>

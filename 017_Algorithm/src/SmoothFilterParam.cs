@@ -46,8 +46,7 @@ namespace Algorithm
         /// </summary>
         public SmoothFilterParam Clone()
         {
-            SmoothFilterParam param = (SmoothFilterParam)MemberwiseClone();
-            return param;
+            return (SmoothFilterParam)MemberwiseClone();
         }
 
         /// <summary>

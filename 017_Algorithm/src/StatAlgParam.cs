@@ -85,8 +85,7 @@ namespace Algorithm
         /// </summary>
         public StatAlgParam Clone()
         {
-            StatAlgParam param = (StatAlgParam)MemberwiseClone();
-            return param;
+            return (StatAlgParam)MemberwiseClone();
         }
 
         /// <summary>

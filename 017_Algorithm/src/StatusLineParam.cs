@@ -40,8 +40,7 @@ namespace Algorithm
         /// </summary>
         public StatusLineParam Clone()
         {
-            StatusLineParam param = (StatusLineParam)MemberwiseClone();
-            return param;
+            return (StatusLineParam)MemberwiseClone();
         }
 
         /// <summary>

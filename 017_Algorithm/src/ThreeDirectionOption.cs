@@ -51,8 +51,7 @@ namespace Algorithm
         /// </summary>
         public ThreeDirectionOption Clone()
         {
-            ThreeDirectionOption param = (ThreeDirectionOption)MemberwiseClone();
-            return param;
+            return (ThreeDirectionOption)MemberwiseClone();
         }
 
         /// <summary>

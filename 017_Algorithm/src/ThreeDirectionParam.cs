@@ -31,8 +31,7 @@ namespace Algorithm
         /// </summary>
         public ThreeDirectionParam Clone()
         {
-            ThreeDirectionParam param = (ThreeDirectionParam)MemberwiseClone();
-            return param;
+            return (ThreeDirectionParam)MemberwiseClone();
         }
 
         /// <summary>

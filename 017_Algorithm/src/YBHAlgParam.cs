@@ -41,8 +41,7 @@ namespace Algorithm
         /// </summary>
         public YBHAlgParam Clone()
         {
-            YBHAlgParam param = (YBHAlgParam)MemberwiseClone();
-            return param;
+            return (YBHAlgParam)MemberwiseClone();
         }
 
         /// <summary>
