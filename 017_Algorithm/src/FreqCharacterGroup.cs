@@ -15,7 +15,7 @@ namespace Algorithm
         public FreqCharacterGroup()
         {
             m_GroupName = "FreqCharacter";
-            m_GroupType = 44;
+            m_GroupType = GROUP_TYPE.FREQCharacter_GROUP;
             // 有共用设置时，新组从其副本开始，修改本组不影响共用设置
             if (m_StaticFreqCharacterParam != null)
                 m_FreqCharacterParam = m_StaticFreqCharacterParam.Clone();
@@ -26,8 +26,8 @@ namespace Algorithm
         public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             DHAlgorithm algo = new FreqCharacterAlgorithm();
-            this.InitialAlgorithm(algo);
-            this.AddAlgorithm(algo);
+            InitialAlgorithm(algo);
+            AddAlgorithm(algo);
             return algo;
         }
 

@@ -13,21 +13,21 @@ namespace Algorithm
         public knockedDownGroup()
         {
             m_GroupName = "knockedDown";
-            m_GroupType = 48;
+            m_GroupType = GROUP_TYPE.KNOCKEDDOWN_GROUP;
         }
 
         public override DHAlgorithm CreateDHAlgorithm(int type)
         {
             DHAlgorithm algo = new knockedDownAlgorithm();
-            this.InitialAlgorithm(algo);
-            this.AddAlgorithm(algo);
+            InitialAlgorithm(algo);
+            AddAlgorithm(algo);
             return algo;
         }
 
         public override void LoadGroup(XmlNode node, string m_strAnalysisDir, bool bNew, bool bOnLine)
         {
             base.LoadGroup(node, m_strAnalysisDir, bNew, bOnLine);
-            this.IsLoadParam = true;
+            IsLoadParam = true;
         }
     }
 }
