@@ -103,11 +103,11 @@ namespace Channel
         }
 
         //导出/导入通道参数时把测量参数写入、读出xml节点，派生类写各自的参数
-        public virtual void Save(System.Xml.XmlElement node)
+        public virtual void Save(XmlElement node)
         {
         }
 
-        public virtual void Load(System.Xml.XmlNode node)
+        public virtual void Load(XmlNode node)
         {
         }
     }
