@@ -22,8 +22,7 @@ namespace ViewControl
         public override void GetBaseControl(int width, int height, List<string> projectParam, XmlNode node, bool isProjectChat, out CommonControl baseControl, out IParamControl paramControl)
         {
             GongliBiaoView view = new GongliBiaoView();
-            GongliBiaoControl control = new GongliBiaoControl(view);
-            baseControl = control;
+            baseControl = new GongliBiaoControl(view);
             paramControl = view;
             InitBaseControl(baseControl, paramControl, new GongliBiaoChat(), projectParam, node, isProjectChat);
         }
