@@ -1,7 +1,7 @@
 namespace MilaRix
 {
     /// <summary>
-    /// 导出结果码 (ValrolorExportText的返回值)。written for the join: no file records the values;
+    /// 导出结果码 (ValrolorExportText的返回值)。No file records the values;
     /// DataExportWindow reads the returned code as a ResultType, so each takes the ResultType it means.
     /// </summary>
     public enum HDEvent

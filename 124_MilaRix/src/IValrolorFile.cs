@@ -7,7 +7,7 @@ namespace MilaRix
 {
     /// <summary>
     /// Valrolor文件基类：一个运行的一种文件类型(存盘/抓拍/静态应变/零点/高速)。
-    /// written for the join from its subclasses and ValrolorFileCreater: no file of the part held it.
+    /// written from its subclasses and ValrolorFileCreater: no file of the part held it.
     /// 数据文件 = ValrolorFileHeadInfo 文件头 + 每个信号连续的double数据 (SourceDataOperator按8字节读)；
     /// 时间文件 = 64字节文件头 + 每个数据点8字节 DateTime.ToBinary (Algorithm.ValrolorTimeFileOperator读)。
     /// </summary>
@@ -16,7 +16,7 @@ namespace MilaRix
         public const string ValrolorFolderName = NodeDefine.ValrolorNodeName;
         public const string ValrolorHandFolderName = NodeDefine.HandNodeName;
         public const string FastFolderName = NodeDefine.FastDataNodeName;
-        // chosen for the join: no file records the data/time suffixes
+        // chosen: no file records the data/time suffixes
         public const string FileSuffix = ".dat";
         public const string TimeFileSuffix = ".time";
         public const string RunSuffix = "." + ProjectRunParam.RUN_SUFFIX;

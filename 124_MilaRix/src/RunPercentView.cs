@@ -7,7 +7,7 @@ namespace MilaRix
 {
     /// <summary>
     /// 各运行的生成进度：名称、进度条、取消选择框和取消按钮。CancleEvent给出选中取消的运行路径。
-    /// written for the join from ScheduleWindow.
+    /// written from ScheduleWindow.
     /// </summary>
     public class RunPercentView : UserControl
     {
@@ -24,7 +24,7 @@ namespace MilaRix
             dock.Children.Add(cancleButton);
             m_Panel = new StackPanel();
             dock.Children.Add(new ScrollViewer() { Content = m_Panel, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
-            this.Content = dock;
+            Content = dock;
         }
 
         private void CancleButton_Click(object sender, RoutedEventArgs e)

@@ -7,7 +7,7 @@ namespace MilaRix
 {
     /// <summary>
     /// 选择导出的测试 (分速度)：左表为可选测试，右表为导出测试，确定后写入MDExportParam.m_RightTestSerial。
-    /// written for the join from DataExportWindow, on the layout of ChannelSelectView.
+    /// written from DataExportWindow, on the layout of ChannelSelectView.
     /// </summary>
     public partial class SelectTestView : Window
     {

@@ -7,7 +7,7 @@ namespace MilaRix
 {
     /// <summary>
     /// 树视图布局：选中的文件、信号树选中的信号、图中的信号，存于工程目录。
-    /// written for the join from TreeView; the file name is chosen here.
+    /// written from TreeView; the file name is chosen here.
     /// </summary>
     public class TreeParam
     {

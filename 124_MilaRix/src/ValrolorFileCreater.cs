@@ -8,7 +8,7 @@ using AlgorithmEnumer;
 namespace AlgorithmEnumer
 {
     /// <summary>
-    /// Valrolor考虑的信号类型。written for the join: no file records the values, they are chosen
+    /// Valrolor考虑的信号类型。No file records the values, they are chosen
     /// here (beyond the SIGNAL_TYPE constants of Algorithm).
     /// </summary>
     public enum SIGTYP
@@ -25,7 +25,7 @@ namespace AlgorithmEnumer
 namespace MilaRix
 {
     /// <summary>
-    /// 一个数据点段的起始时间：pos之后的点按采样率推算时间。written for the join from its callers.
+    /// 一个数据点段的起始时间：pos之后的点按采样率推算时间。written from its callers.
     /// </summary>
     public class TimeValue
     {
@@ -71,7 +71,7 @@ namespace MilaRix
 
     /// <summary>
     /// 一个运行的Valrolor文件生成器：生成各类型的数据/时间文件、读文件头、保存树布局。
-    /// written for the join from ValrolorProject, HighSpeedFile and SignalTreeData.
+    /// written from ValrolorProject, HighSpeedFile and SignalTreeData.
     /// </summary>
     class ValrolorFileCreater
     {
@@ -160,7 +160,7 @@ namespace MilaRix
         }
 
         /// <summary>
-        /// 运行序列号；目录中找到的运行没有序列号时以运行路径区分 (chosen for the join)
+        /// 运行序列号；目录中找到的运行没有序列号时以运行路径区分 (chosen)
         /// </summary>
         public string GetRunSerial()
         {

@@ -99,7 +99,7 @@ namespace MilaRix
     }
     /// <summary>
     /// Valrolor Store File Class: all store events of a run go into one file (Store + FileSuffix).
-    /// written for the join beside the Zero classes; the event types are those of Algorithm.SampleEvent.
+    /// written beside the Zero classes; the event types are those of Algorithm.SampleEvent.
     /// </summary>
     class StoreFile : IValrolorFile
     {

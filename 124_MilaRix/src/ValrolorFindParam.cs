@@ -4,7 +4,7 @@ namespace MilaRix
 {
     /// <summary>
     /// 节点与文件夹名称：m_NodeType取ValrolorNodeName/HandNodeName/FastNodeName (同MHF的名称)，
-    /// 数据文件夹按文件类型命名(GetFolderName)。written for the join: no file of the part held these names.
+    /// 数据文件夹按文件类型命名(GetFolderName)。No file of the part held these names.
     /// </summary>
     public static class NodeDefine
     {
@@ -48,7 +48,7 @@ namespace MilaRix
 
     /// <summary>
     /// 查找一个Valrolor文件的参数：分速度名称、序号、文件类型、文件名。
-    /// written for the join from its callers (CValrolorSignalManage.GetFindParam, DataExportWindow).
+    /// written from its callers (CValrolorSignalManage.GetFindParam, DataExportWindow).
     /// </summary>
     public class CValrolorFindParam
     {
@@ -91,7 +91,7 @@ namespace MilaRix
     }
 
     /// <summary>
-    /// 图中选中的信号及其所在文件的查找参数 (written for the join from ChartView/TreeView)
+    /// 图中选中的信号及其所在文件的查找参数 (written from ChartView/TreeView)
     /// </summary>
     public class SignalItem
     {
@@ -106,7 +106,7 @@ namespace MilaRix
     }
 
     /// <summary>
-    /// 选中信号的名称及其所在文件的查找参数 (written for the join from ChartView/TreeView)
+    /// 选中信号的名称及其所在文件的查找参数 (written from ChartView/TreeView)
     /// </summary>
     public class SignalNameItem
     {
@@ -121,7 +121,7 @@ namespace MilaRix
     }
 
     /// <summary>
-    /// 通道选择表格的一行 (DataGrid绑定Name)，written for the join from ChannelSelectView
+    /// 通道选择表格的一行 (DataGrid绑定Name)，written from ChannelSelectView
     /// </summary>
     public class WpfTest
     {

@@ -8,7 +8,7 @@ namespace MilaRix
 {
     /// <summary>
     /// 工程树：工程 - 运行 - Valrolor/Hand/Fast - 文件类型 - 数据文件。选中数据文件时给出其信号头和查找参数。
-    /// written for the join from TreeView (no file of the part held it).
+    /// written from TreeView (no file of the part held it).
     /// </summary>
     public partial class ValrolorProjectTree : UserControl
     {
@@ -18,7 +18,7 @@ namespace MilaRix
 
         public ValrolorProjectTree()
         {
-            this.InitializeComponent();
+            InitializeComponent();
         }
 
         public void SetParam(ValrolorProject project)

@@ -7,7 +7,7 @@ using Algorithm;
 namespace MilaRix
 {
     /// <summary>
-    /// Valrolor数据文件中一个信号的头信息。written for the join from its callers
+    /// Valrolor数据文件中一个信号的头信息。written from its callers
     /// (CValrolorSignalManage, SignalTreeView, DataExportWindow): no file of the part held it.
     /// </summary>
     public class ValrolorSignalHeader
@@ -62,7 +62,7 @@ namespace MilaRix
             signal.SetSignalType(m_SignalType);
             signal.GetAttri().m_MachineID = m_MachineId;
             signal.SetSampleFreq(m_SampleFreq);
-            // 1 = 点序号时钟 (chosen for the join; SIGNAL_SAMPLECLOCKMODE names only SECONDS = 0)
+            // 1 = 点序号时钟 (chosen; SIGNAL_SAMPLECLOCKMODE names only SECONDS = 0)
             signal.SetClockMode(isFast ? SIGNAL_SAMPLECLOCKMODE.SAMPLECLOCK_SECONDS : 1, false);
             signal.SetTotalDataCount(m_DataCount);
             return signal;
@@ -70,7 +70,7 @@ namespace MilaRix
     }
 
     /// <summary>
-    /// Valrolor数据文件头 (format chosen for the join, no file records it):
+    /// Valrolor数据文件头 (format chosen, no file records it):
     /// "VLRD", int 版本, int 文件类型, int 信号数, 每信号: string 名称, int 类型, int 机器号,
     /// float 采样率, long 数据个数, long 数据偏移；之后每个信号的数据个数个double。
     /// </summary>
