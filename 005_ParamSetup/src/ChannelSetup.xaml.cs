@@ -47,7 +47,7 @@ namespace ParamSetup
         {
             InitializeComponent();
             Channels = new ObservableCollection<WPFChannel>();
-            this.DataContext = this;
+            DataContext = this;
         }
 
         /// <summary>

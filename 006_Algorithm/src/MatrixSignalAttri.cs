@@ -23,7 +23,7 @@ namespace Algorithm
 
         public override SignalAttri Clone()
         {
-            return this.MemberwiseClone() as MatrixSignalAttri;
+            return MemberwiseClone() as MatrixSignalAttri;
         }
 
         public override void LoadSignalAttri(XmlNode node)

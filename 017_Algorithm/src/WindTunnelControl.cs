@@ -22,7 +22,7 @@ namespace Algorithm
             m_ListView.Columns.Add("左", 100);
             m_ListView.Columns.Add("右", 100);
             m_ListView.Columns.Add("整体", 100);
-            this.Controls.Add(m_ListView);
+            Controls.Add(m_ListView);
         }
 
         /// <summary>

@@ -33,8 +33,8 @@ namespace TallaVio
 
         public override void ForceUpdate()
         {
-            this.Children.Clear();
-            this.Update();
+            Children.Clear();
+            Update();
         }
     }
 }

@@ -70,8 +70,8 @@ namespace TallaVio
 
         public override void ForceUpdate()
         {
-            this.Children.Clear();
-            this.Update();
+            Children.Clear();
+            Update();
         }
     }
 }

@@ -46,8 +46,8 @@ namespace TallaVio
 
         public override void ForceUpdate()
         {
-            this.Children.Clear();
-            this.Update();
+            Children.Clear();
+            Update();
         }
     }
 }

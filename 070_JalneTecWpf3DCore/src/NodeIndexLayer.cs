@@ -106,7 +106,7 @@ namespace JalneTec.Wpf3D.Core
 
         public override Visual3D Build()
         {
-            task.Domain = this.MeshDomain;
+            task.Domain = MeshDomain;
             task.Visuals = visualList;
             return task.Build2();
         }

@@ -24,7 +24,7 @@ namespace ParamCommonControl
             check.SetBinding(ContentControl.ContentProperty, new Binding("SignalName"));
             check.AddHandler(CheckBox.ClickEvent, new RoutedEventHandler(CheckBox_Click));
             m_ListBox.ItemTemplate = new DataTemplate() { VisualTree = check };
-            this.Content = m_ListBox;
+            Content = m_ListBox;
         }
 
         protected override void InitUI()

@@ -110,7 +110,7 @@ namespace ParamSetup
         /// </summary>
         public WPFParam Clone()
         {
-            return this.MemberwiseClone() as WPFParam;
+            return MemberwiseClone() as WPFParam;
         }
     }
 }

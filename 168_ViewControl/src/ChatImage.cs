@@ -10,7 +10,7 @@ namespace BasePluginInterface
     {
         public ImageAttribute(Type imageType)
         {
-            this.ImageType = imageType;
+            ImageType = imageType;
         }
 
         public Type ImageType { get; private set; }

@@ -13,7 +13,7 @@ namespace ViewControl
         public StaticControl()
         {
             m_StaticGlobal = new StaticGlobal();
-            this.Content = m_StaticGlobal.m_MainPanel;
+            Content = m_StaticGlobal.m_MainPanel;
         }
 
         public void Init(StaticView view)

@@ -35,11 +35,11 @@ namespace ParamCommonControl.IOTrig
             row.Children.Add(rbImageRadioOut);
             row.Children.Add(texts);
             row.Children.Add(btnSetup);
-            this.Content = row;
+            Content = row;
             btnSetup.Content = ObdeVio.MultiLanguage.GetText((int)enText.eD_IO_Setup);
             btnSetup.Click += btnSetup_Click;
             // 点击整行即选中
-            this.MouseLeftButtonDown += (s, e) => IsCheck = true;
+            MouseLeftButtonDown += (s, e) => IsCheck = true;
         }
 
         public bool IsCheck

@@ -21,7 +21,7 @@ namespace ParamCommonControl.StartTrig
             StackPanel panel = new StackPanel() { Orientation = Orientation.Horizontal };
             panel.Children.Add(rbHigh);
             panel.Children.Add(rbLow);
-            this.Content = panel;
+            Content = panel;
         }
 
         public override void Init(LevelTrigCondition trigCondition, List<TriggerCondition> lst)

@@ -12,7 +12,7 @@ namespace ParamCommonControl.StartTrig
 
         public SignalSourceTrig()
         {
-            this.Content = new Grid();
+            Content = new Grid();
         }
 
         public override bool GetVisibility()

@@ -9,7 +9,7 @@ namespace ParamCommonControl.StopTrig
     {
         public HandTrig()
         {
-            this.Content = new Grid();
+            Content = new Grid();
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace ParamCommonControl.StopTrig
             StackPanel panel = new StackPanel() { Orientation = Orientation.Horizontal };
             panel.Children.Add(tbStopTime);
             panel.Children.Add(cmbStopUnit);
-            this.Content = panel;
+            Content = panel;
             tbStopTime.GotFocus += ONGotFocus;
             tbStopTime.PreviewMouseDown += ONPreviewMouseDown;
         }
