@@ -8,7 +8,7 @@ using Project;
 
 namespace MainController
 {
-    // The controller's helpers that cast their arguments, as in MainControl.9.cs: each one hands on
+    // The controller's helpers that cast their arguments, as in MainControl.CastHelpers.cs: each one hands on
     // to the member of the part that holds the logic.
     public partial class MainControl
     {
