@@ -6,7 +6,7 @@
 // manages, the output port that receives the announced output channels and the data blocks
 // sent to them, and what HardWareUser's Init and start hand it: the client serial number, demo
 // status, camera list, store type, the channel groups (kept as the program's own GroupChannelManage
-// and handed back as its xml; RenbeToDevice.2.cs keeps their channels and their parameters) and the
+// and handed back as its xml; RenbeToDevice.Channels.cs keeps their channels and their parameters) and the
 // shafting settings (the ShaftingParam xml it is sent and hands back), and the channels'
 // zero values (none set). It is connected to its machine, the one its instrument groups are on, once
 // initialised, and hands those groups back linked then (unlinked before); no other client controls
