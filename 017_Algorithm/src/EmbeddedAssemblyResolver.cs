@@ -19,7 +19,7 @@ namespace Algorithm
         public EmbeddedAssemblyResolver()
         {
             // Runs a static helper on this instance before the handler is hooked up.
-            aAMI3vxQzrgCNxRJX0cV(this);
+            InitializeInstance(this);
             AppDomain domain = (AppDomain)GetCurrentDomain();
             // From here on, every failed assembly lookup in this domain reaches OnAssemblyResolve.
             AddAssemblyResolveHandler(domain, new ResolveEventHandler(OnAssemblyResolve));
@@ -260,6 +260,6 @@ namespace Algorithm
 
         private static bool isInitialized;
         // 混淆器生成的实例初始化辅助方法（原程序集中缺失），这里不做任何事
-        internal static void aAMI3vxQzrgCNxRJX0cV(object resolver) { }
+        internal static void InitializeInstance(object resolver) { }
     }
 }
