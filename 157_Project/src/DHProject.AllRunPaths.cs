@@ -83,13 +83,13 @@ namespace Project
         /// </summary>
         private void TresetRcmWindows()
         {
-            aFsISiOVgqeyUClTgkh(m_RecomputeWindow, "");
-            QhktNbOpo2r1H2Uq9p4(m_RecomputeWindow);
+            SetRcmWindowTips(m_RecomputeWindow, "");
+            ShowRcmWindowTips(m_RecomputeWindow);
         }
 
         private void TcloseRcmWindows()
         {
-            rsYPpeOCjSrkF6BC6cD(m_RecomputeWindow);
+            CloseRcmWindow(m_RecomputeWindow);
         }
         #endregion
     }

@@ -9,7 +9,7 @@ namespace Project
         /// <summary>
         /// 设置窗口的计算问题提示
         /// </summary>
-        private static void aFsISiOVgqeyUClTgkh(DHShowSchedule window, string strTips)
+        private static void SetRcmWindowTips(DHShowSchedule window, string strTips)
         {
             window.Dispatcher.Invoke(new Action(() => window.CalcProblemTips = strTips));
         }
@@ -17,7 +17,7 @@ namespace Project
         /// <summary>
         /// 显示提示并打开窗口
         /// </summary>
-        private static void QhktNbOpo2r1H2Uq9p4(DHShowSchedule window)
+        private static void ShowRcmWindowTips(DHShowSchedule window)
         {
             window.Dispatcher.Invoke(new Action(() => window.ShowTips()));
         }
@@ -25,7 +25,7 @@ namespace Project
         /// <summary>
         /// 关闭窗口
         /// </summary>
-        private static void rsYPpeOCjSrkF6BC6cD(DHShowSchedule window)
+        private static void CloseRcmWindow(DHShowSchedule window)
         {
             window.Dispatcher.Invoke(new Action(() => window.Close()));
         }
