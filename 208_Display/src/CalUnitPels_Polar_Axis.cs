@@ -69,7 +69,7 @@ namespace Display
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public CalUnitPels_Polar_Axis()
 		{
-			yuTjqGqsWp8s18f5T7A(this);
+			InitializeInstance(this);
 		}
 	}
 }

@@ -2,7 +2,7 @@ namespace Display
 {
     using System.Collections.Generic;
     using System.Drawing;
-    using eBEFSiQ1oNwhUa8Ijh;
+    using ObfuscatorRuntime;
     public partial class CalYValuePels_Common : CalYValuePels
     {
         public override void GetYValuePels()
@@ -100,7 +100,7 @@ namespace Display
         public CalYValuePels_Common()
         {
             InitializeRuntime();
-            VnY3s3KUTVHu7juGgHL(this);
+            InitializeInstance(this);
         }
 
         internal static void ClearValues(object values)
@@ -135,7 +135,7 @@ namespace Display
 
         internal static void InitializeRuntime()
         {
-            eEUDWpgeHRwFyCfRQD.RnPwyKbPSe480();
+            ModuleRuntime.Start();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Display
 
     public partial class CalUnitPels_Polar_Axis
     {
-        private static void yuTjqGqsWp8s18f5T7A(CalUnitPels_Polar_Axis instance)
+        private static void InitializeInstance(CalUnitPels_Polar_Axis instance)
         {
         }
     }
@@ -35,17 +35,17 @@ namespace Display
 
     public partial class CalYValuePels_Common
     {
-        private static void VnY3s3KUTVHu7juGgHL(CalYValuePels_Common instance)
+        private static void InitializeInstance(CalYValuePels_Common instance)
         {
         }
     }
 }
 
-namespace eBEFSiQ1oNwhUa8Ijh
+namespace ObfuscatorRuntime
 {
-    internal static class eEUDWpgeHRwFyCfRQD
+    internal static class ModuleRuntime
     {
-        internal static void RnPwyKbPSe480()
+        internal static void Start()
         {
         }
     }
