@@ -8,7 +8,7 @@ namespace PreviewControl
     public partial class AmpPhaseControl : UserControl
     {
         // 混淆器生成的初始化辅助方法（原程序集中缺失），这里不做任何事
-        internal static void tcBCHiLvyEE8WYpviYI(object d) { }
+        internal static void InitializeInstance(object d) { }
         private Color m_AmpColor;           //幅值显示颜色
         private Color m_PhaseColor;         //相位显示颜色
         private int m_count;        //滤波数据个数		
@@ -132,7 +132,7 @@ namespace PreviewControl
             m_top = 20;
             m_offsety = 30;
             font = new System.Drawing.Font("微软雅黑", 9.0f);
-            tcBCHiLvyEE8WYpviYI(this);
+            InitializeInstance(this);
 
             InitializeComponent();
             m_PenLine = new System.Drawing.Pen(GetLineColor());
