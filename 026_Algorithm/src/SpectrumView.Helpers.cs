@@ -45,7 +45,7 @@ namespace Algorithm
             ((UIElement)element).IsEnabled = isEnabled;
         }
 
-        internal static void g05s9KOBpQ4BdjJL2I(object element, Visibility visibility)
+        internal static void ApplyVisibility(object element, Visibility visibility)
         {
             ((UIElement)element).Visibility = visibility;
         }

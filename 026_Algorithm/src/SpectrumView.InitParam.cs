@@ -154,9 +154,9 @@ namespace Algorithm
             // Runs after trigTimeAlg is assigned above, since the check box visibility depends on
             // the trigger signal and store type.
             SetSaveBlockDataVisibility();
-            g05s9KOBpQ4BdjJL2I(btnClearData, ((Group)m_SpectrumGroup).IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
-            g05s9KOBpQ4BdjJL2I(btnCopyParamToAllTest, ((Group)m_SpectrumGroup).IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
-            g05s9KOBpQ4BdjJL2I(btnCopyParamToAllTest, Visibility.Collapsed);      // 暂时不用
+            ApplyVisibility(btnClearData, ((Group)m_SpectrumGroup).IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
+            ApplyVisibility(btnCopyParamToAllTest, ((Group)m_SpectrumGroup).IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
+            ApplyVisibility(btnCopyParamToAllTest, Visibility.Collapsed);      // 暂时不用
             AddEvent();
         }
 
