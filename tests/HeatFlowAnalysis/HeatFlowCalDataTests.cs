@@ -23,7 +23,7 @@ namespace Tests.HeatFlowAnalysisTests
         const float Fs = 1048576f;
         static readonly Type Cal = typeof(ChannelCursorInfo).Assembly.GetType("Algorithm.HeatFlowAlgorithm");
 
-        // a recorded channel (a run's stored time channel is not read back yet: recording issue): v0 volts,
+        // a recorded channel built in memory (the test does not read a run's stored time channel back): v0 volts,
         // then a ramp of rate V/s from sample 'from'; row: its sensor row, or none
         static ChannelCursorInfo Channel(HeatFlowGroup group, string name, float v0, float rate, int from, MeasureTempChanInfo row)
         {
