@@ -8,20 +8,20 @@ namespace Algorithm
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override int Design()
     {
-      double[] array = null;
-      double[] array2 = null;
-      double[] array3 = null;
-      double[] array4 = null;
-      double num = 0.0;
-      double num2 = 0.0;
-      int num3 = 0;
-      int num4 = 0;
-      int num5 = 0;
-      int num6 = 0;
-      int num7 = 0;
-      double num8 = 0.0;
-      double[][] array5 = null;
-      double[][] array6 = null;
+      double[] dB = null;
+      double[] dA = null;
+      double[] dProtoD = null;
+      double[] dProtoC = null;
+      double dLowNorm = 0.0;
+      double dHighNorm = 0.0;
+      int nSection = 0;
+      int nOrder = 0;
+      int nCoefCount = 0;
+      int nSectionCount = 0;
+      int nMorderbResult = 0;
+      double dSavedDf1 = 0.0;
+      double[][] dAn = null;
+      double[][] dBn = null;
       // The upper edge must stay at or below m_dfN / 2.56. With m_dfN = 1000 that limit is
       // 390.625.
       if (m_nBand == 1 && m_df2 > m_dfN / DBWAIT)
@@ -32,129 +32,129 @@ namespace Algorithm
       {
         return -1;
       }
-      array = new double[20];
-      array2 = new double[20];
-      array3 = new double[10];
-      array4 = new double[10];
-      num5 = 3;
-      Array.Clear(array2, 0, 10);
-      Array.Clear(array, 0, 10);
-      num8 = m_df1;
-      // morderb may rewrite the edge frequencies by reference and returns the order through num4.
-      num7 = morderb(ref m_df1, ref m_df2, ref m_df3, ref m_df4, m_dfN, m_dPassFlat, m_dStopAtten, ref num4, m_nBand);
+      dB = new double[20];
+      dA = new double[20];
+      dProtoD = new double[10];
+      dProtoC = new double[10];
+      nCoefCount = 3;
+      Array.Clear(dA, 0, 10);
+      Array.Clear(dB, 0, 10);
+      dSavedDf1 = m_df1;
+      // morderb may rewrite the edge frequencies by reference and returns the order through nOrder.
+      nMorderbResult = morderb(ref m_df1, ref m_df2, ref m_df3, ref m_df4, m_dfN, m_dPassFlat, m_dStopAtten, ref nOrder, m_nBand);
       // For band-stop, the caller's lower edge is kept instead of the one morderb computed.
       if (m_nBand == 4)
       {
-        m_df1 = num8;
+        m_df1 = dSavedDf1;
       }
       if (m_nBand == 1 || m_nBand == 2)
       {
-        if (num4 <= 2 || num4 > 10)
+        if (nOrder <= 2 || nOrder > 10)
         {
           m_FilterUser.m_bStability = false;
           m_FilterUser.m_StrError = 31051;
           return -1;
         }
       }
-      else if (num4 <= 2 || num4 >= 16)
+      else if (nOrder <= 2 || nOrder >= 16)
       {
         m_FilterUser.m_bStability = false;
         m_FilterUser.m_StrError = 31051;
         return -1;
       }
       // Band filters double the analog order, so they report twice the section degree.
-      m_nKsection = num4;
+      m_nKsection = nOrder;
       if (m_nBand > 2)
       {
         m_nKsection *= 2;
       }
       if (m_nBand == 1 || m_nBand == 2)
       {
-        if (num4 <= 2 || num4 >= 200)
+        if (nOrder <= 2 || nOrder >= 200)
         {
           return -2;
         }
       }
-      else if (num4 <= 2 || num4 >= 100)
+      else if (nOrder <= 2 || nOrder >= 100)
       {
         return -2;
       }
-      if (num7 != 0)
+      if (nMorderbResult != 0)
       {
         return -3;
       }
-      num = m_df1 / m_dfN;
-      num2 = m_df2 / m_dfN;
-      if (num4 > 1)
+      dLowNorm = m_df1 / m_dfN;
+      dHighNorm = m_df2 / m_dfN;
+      if (nOrder > 1)
       {
         // This is the number of second-order sections, ceil(order/2). Order 5 gives 3 sections,
         // the last being first-order.
-        num6 = (num4 % 2 == 0) ? (num4 / 2) : ((num4 + 1) / 2);
+        nSectionCount = (nOrder % 2 == 0) ? (nOrder / 2) : ((nOrder + 1) / 2);
       }
       else
       {
-        num6 = 1;
+        nSectionCount = 1;
       }
       if (m_nBand == 3 || m_nBand == 4)
       {
-        num5 = 5;
+        nCoefCount = 5;
       }
-      array5 = new double[num6][];
-      array6 = new double[num6][];
-      for (int i = 0; i < num6; i++)
+      dAn = new double[nSectionCount][];
+      dBn = new double[nSectionCount][];
+      for (int i = 0; i < nSectionCount; i++)
       {
-        array5[i] = new double[num5];
-        array6[i] = new double[num5];
+        dAn[i] = new double[nCoefCount];
+        dBn[i] = new double[nCoefCount];
       }
-      for (num3 = 1; num3 <= num6; num3++)
+      for (nSection = 1; nSection <= nSectionCount; nSection++)
       {
-        mbutwcf(num4, num3, num5, ref array3, ref array4);
-        maftodf(ref array3, ref array4, num5, m_nBand, num, num2, ref array, ref array2);
+        mbutwcf(nOrder, nSection, nCoefCount, ref dProtoD, ref dProtoC);
+        maftodf(ref dProtoD, ref dProtoC, nCoefCount, m_nBand, dLowNorm, dHighNorm, ref dB, ref dA);
         // mbiline writes a[1..] but never a[0], which it uses only as the divisor. Setting it to 1
         // here makes the stored denominator monic.
-        array2[0] = 1.0;
-        for (int j = 0; j < num5; j++)
+        dA[0] = 1.0;
+        for (int j = 0; j < nCoefCount; j++)
         {
-          array5[num3 - 1][j] = array2[j];
-          array6[num3 - 1][j] = array[j];
+          dAn[nSection - 1][j] = dA[j];
+          dBn[nSection - 1][j] = dB[j];
         }
       }
-      GetSysCoief(array5, array6, num6, num5);
+      GetSysCoief(dAn, dBn, nSectionCount, nCoefCount);
       return m_nKsection;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override double GetMorderb(double a1, double b1, double p)
     {
-      double num = (Math.Log10(a1) - Math.Log10(b1)) / Math.Log10(p);
+      double dLogRatio = (Math.Log10(a1) - Math.Log10(b1)) / Math.Log10(p);
       // Adding 0.9 before the caller truncates rounds the order up, except for fractions under
       // 0.1. For a1/b1 = 100 and p = 10, the result is 1 + 0.9 = 1.9.
-      return num / 2.0 + 0.9;
+      return dLogRatio / 2.0 + 0.9;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected int mbutwcf(int l, int k, int ln, ref double[] d, ref double[] c)
     {
-      double num = 4.0 * Math.Atan(1.0);
-      int num2 = 0;
+      double dPi = 4.0 * Math.Atan(1.0);
+      int nResult = 0;
       if (l <= 0)
       {
-        num2 = 1;
+        nResult = 1;
       }
       // k counts sections from 1 to ceil(l/2).
       if (k <= 0 || k > (l + 1) / 2)
       {
-        num2 = 2;
+        nResult = 2;
       }
-      if (num2 != 0)
+      if (nResult != 0)
       {
-        return num2;
+        return nResult;
       }
       Array.Clear(d, 0, ln);
       Array.Clear(c, 0, ln);
       d[0] = 1.0;
       c[0] = 1.0;
-      double num3 = (double)k - (double)(l + 1) / 2.0;
+      double dFromMiddle = (double)k - (double)(l + 1) / 2.0;
       // The middle section of an odd order is the real pole, first-order s + 1.
-      if (num3 == 0.0)
+      if (dFromMiddle == 0.0)
       {
         c[1] = 1.0;
       }
@@ -162,76 +162,76 @@ namespace Algorithm
       {
         // This is the conjugate pole pair s² − 2cos((2k + l − 1)π/2l)s + 1. For l = 3, k = 1:
         // cos(4π/6) = −0.5, which gives s² + s + 1.
-        c[1] = -2.0 * Math.Cos((double)(2 * k + l - 1) * num / (double)(2 * l));
+        c[1] = -2.0 * Math.Cos((double)(2 * k + l - 1) * dPi / (double)(2 * l));
         c[2] = 1.0;
       }
-      return num2;
+      return nResult;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected int maftodf(ref double[] d, ref double[] c, int ln, int iband, double fln, double fhn, ref double[] b, ref double[] a)
     {
-      double num = 4.0 * Math.Atan(1.0);
-      double num2 = 0.0;
-      double num3 = 0.0;
-      double num4 = 0.0;
-      double num5 = 0.0;
-      double num6 = 0.0;
-      double num7 = 0.0;
-      double num8 = 0.0;
-      double num9 = 0.0;
-      double[,] array = new double[256, 20];
-      int num10 = 0;
-      int num11 = 0;
-      int num12 = 0;
-      int num13 = 0;
-      int num14 = 0;
-      int num15 = 0;
-      int num16 = 0;
-      int num17 = 0;
+      double dPi = 4.0 * Math.Atan(1.0);
+      double dW1 = 0.0;
+      double dW2 = 0.0;
+      double dBandwidth = 0.0;
+      double dW1W2 = 0.0;
+      double dTemp = 0.0;
+      double dDTerm = 0.0;
+      double dCTerm = 0.0;
+      double dScale = 0.0;
+      double[,] dExpand = new double[256, 20];
+      int nTop = 0;
+      int nDegree = 0;
+      int nNewDegree = 0;
+      int nCoef = 0;
+      int nRow = 0;
+      int nTerm = 0;
+      int nPower = 0;
+      int nResult = 0;
       if (iband < 1 || iband > 4)
       {
-        num17 = 4;
+        nResult = 4;
       }
       if (fln <= 0.0 || fln > 0.5)
       {
-        num17 = 5;
+        nResult = 5;
       }
       if (iband >= 3 && fln >= fhn)
       {
-        num17 = 5;
+        nResult = 5;
       }
       if (iband >= 3 && fhn > 0.5)
       {
-        num17 = 5;
+        nResult = 5;
       }
-      if (num17 != 0)
+      if (nResult != 0)
       {
-        return num17;
+        return nResult;
       }
-      num10 = ln - 1;
-      while (num10 >= 0 && c[num10] == 0.0 && d[num10] == 0.0)
+      nTop = ln - 1;
+      while (nTop >= 0 && c[nTop] == 0.0 && d[nTop] == 0.0)
       {
-        num10--;
+        nTop--;
       }
-      if (num10 < 0)
+      if (nTop < 0)
       {
         return 1;
       }
-      num11 = num10;
+      nDegree = nTop;
       // This pre-warps the edge with tan(π·f) so the bilinear transform lands it at the requested
       // frequency. It needs f in (0, 0.5].
-      num2 = Math.Tan(num * fln);
-      num12 = num11;
+      dW1 = Math.Tan(dPi * fln);
+      nNewDegree = nDegree;
       if (iband > 2)
       {
         // Low-pass to band-pass mapping, s → (s² + w1·w2)/(s·(w2 − w1)), doubles the degree. This
         // is why ln is 5 for bands 3 and 4.
-        num12 = 2 * num11;
-        num3 = Math.Tan(num * fhn);
-        num4 = num3 - num2;
-        num5 = num2 * num3;
+        nNewDegree = 2 * nDegree;
+        dW2 = Math.Tan(dPi * fhn);
+        dBandwidth = dW2 - dW1;
+        dW1W2 = dW1 * dW2;
       }
-      if (num12 > ln)
+      if (nNewDegree > ln)
       {
         return 3;
       }
@@ -239,132 +239,132 @@ namespace Algorithm
       // low-pass prototype.
       if (iband == 2 || iband == 4)
       {
-        for (num13 = 0; num13 <= num11 / 2; num13++)
+        for (nCoef = 0; nCoef <= nDegree / 2; nCoef++)
         {
-          num6 = d[num13];
-          d[num13] = d[num11 - num13];
-          d[num11 - num13] = num6;
-          num6 = c[num13];
-          c[num13] = c[num11 - num13];
-          c[num11 - num13] = num6;
+          dTemp = d[nCoef];
+          d[nCoef] = d[nDegree - nCoef];
+          d[nDegree - nCoef] = dTemp;
+          dTemp = c[nCoef];
+          c[nCoef] = c[nDegree - nCoef];
+          c[nDegree - nCoef] = dTemp;
         }
       }
       switch (iband)
       {
         case 1:
         case 2:
-          for (num13 = 0; num13 <= num11; num13++)
+          for (nCoef = 0; nCoef <= nDegree; nCoef++)
           {
-            num9 = Math.Pow(num2, num13);
-            d[num13] /= num9;
-            c[num13] /= num9;
+            dScale = Math.Pow(dW1, nCoef);
+            d[nCoef] /= dScale;
+            c[nCoef] /= dScale;
           }
           break;
         case 3:
         case 4:
-          // The array is indexed from 1, so this clears rows 1..num12+1 before accumulating.
-          for (num14 = 1; num14 <= num12 + 1; num14++)
+          // The array is indexed from 1, so this clears rows 1..nNewDegree+1 before accumulating.
+          for (nRow = 1; nRow <= nNewDegree + 1; nRow++)
           {
-            SetElement(array, num14, 1, 0.0);
-            SetElement(array, num14, 2, 0.0);
+            SetElement(dExpand, nRow, 1, 0.0);
+            SetElement(dExpand, nRow, 2, 0.0);
           }
-          for (num13 = 0; num13 <= num11; num13++)
+          for (nCoef = 0; nCoef <= nDegree; nCoef++)
           {
-            num7 = d[num13] * Math.Pow(num4, num11 - num13);
-            num8 = c[num13] * Math.Pow(num4, num11 - num13);
-            for (num15 = 0; num15 <= num13; num15++)
+            dDTerm = d[nCoef] * Math.Pow(dBandwidth, nDegree - nCoef);
+            dCTerm = c[nCoef] * Math.Pow(dBandwidth, nDegree - nCoef);
+            for (nTerm = 0; nTerm <= nCoef; nTerm++)
             {
-              num16 = num11 + num13 - 2 * num15;
-              // mspbfct(n, n) is n!, so this is the binomial coefficient C(num13, num15) from
-              // expanding (s² + w1·w2)^num13. It is exact only while the factorials fit in an int,
+              nPower = nDegree + nCoef - 2 * nTerm;
+              // mspbfct(n, n) is n!, so this is the binomial coefficient C(nCoef, nTerm) from
+              // expanding (s² + w1·w2)^nCoef. It is exact only while the factorials fit in an int,
               // which holds for the section degrees of 1 or 2 used here.
-              num6 = mspbfct(num13, num13) / (mspbfct(num15, num15) * mspbfct(num13 - num15, num13 - num15));
-              array[num16 + 1, 1] += num7 * Math.Pow(num5, num15) * num6;
-              array[num16 + 1, 2] += num8 * Math.Pow(num5, num15) * num6;
+              dTemp = mspbfct(nCoef, nCoef) / (mspbfct(nTerm, nTerm) * mspbfct(nCoef - nTerm, nCoef - nTerm));
+              dExpand[nPower + 1, 1] += dDTerm * Math.Pow(dW1W2, nTerm) * dTemp;
+              dExpand[nPower + 1, 2] += dCTerm * Math.Pow(dW1W2, nTerm) * dTemp;
             }
           }
-          for (num14 = 0; num14 <= num12; num14++)
+          for (nRow = 0; nRow <= nNewDegree; nRow++)
           {
-            d[num14] = GetElement(array, num14 + 1, 1);
-            c[num14] = array[num14 + 1, 2];
+            d[nRow] = GetElement(dExpand, nRow + 1, 1);
+            c[nRow] = dExpand[nRow + 1, 2];
           }
           break;
       }
-      num17 = mbiline(d, c, ln, ref b, a);
-      return num17;
+      nResult = mbiline(d, c, ln, ref b, a);
+      return nResult;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected int mbiline(double[] d, double[] c, int ln, ref double[] b, double[] a)
     {
-      int num = 0;
-      int num2 = 0;
-      int num3 = 0;
-      double num4 = 0.0;
-      double num5 = 0.0;
-      double num6 = 0.0;
-      double[,] array = new double[256, 20];
-      num = ln - 1;
+      int nIndex = 0;
+      int nDegree = 0;
+      int nCol = 0;
+      double dBinomial = 0.0;
+      double dRowSum = 0.0;
+      double dDivisor = 0.0;
+      double[,] dTable = new double[256, 20];
+      nIndex = ln - 1;
       // Trailing coefficients within abs_error count as zero, which fixes the section degree.
-      while (num >= 0 && Math.Abs(c[num]) <= abs_error && Math.Abs(d[num]) <= abs_error)
+      while (nIndex >= 0 && Math.Abs(c[nIndex]) <= abs_error && Math.Abs(d[nIndex]) <= abs_error)
       {
-        num--;
+        nIndex--;
       }
-      if (num < 0)
+      if (nIndex < 0)
       {
         return 1;
       }
-      num2 = num;
-      for (num3 = 0; num3 <= num2; num3++)
+      nDegree = nIndex;
+      for (nCol = 0; nCol <= nDegree; nCol++)
       {
         // This is the bilinear table, s → (1 − z⁻¹)/(1 + z⁻¹). Row 0 is all ones, and column 0
-        // holds C(num2, num).
-        SetElement(array, 0, num3, 1.0);
+        // holds C(nDegree, nIndex).
+        SetElement(dTable, 0, nCol, 1.0);
       }
-      num4 = 1.0;
-      for (num = 1; num <= num2; num++)
+      dBinomial = 1.0;
+      for (nIndex = 1; nIndex <= nDegree; nIndex++)
       {
-        // This is the running binomial. For num2 = 2 it gives 2, then 1.
-        num4 = num4 * (num2 - num + 1) / num;
-        SetElement(array, num, 0, num4);
+        // This is the running binomial. For nDegree = 2 it gives 2, then 1.
+        dBinomial = dBinomial * (nDegree - nIndex + 1) / nIndex;
+        SetElement(dTable, nIndex, 0, dBinomial);
       }
-      for (num = 1; num <= num2; num++)
+      for (nIndex = 1; nIndex <= nDegree; nIndex++)
       {
-        for (num3 = 1; num3 <= num2; num3++)
+        for (nCol = 1; nCol <= nDegree; nCol++)
         {
-          SetElement(array, num, num3, array[num, num3 - 1] - array[num - 1, num3] - GetElement(array, num - 1, num3 - 1));
+          SetElement(dTable, nIndex, nCol, dTable[nIndex, nCol - 1] - dTable[nIndex - 1, nCol] - GetElement(dTable, nIndex - 1, nCol - 1));
         }
       }
-      for (num = num2; num >= 0; num--)
+      for (nIndex = nDegree; nIndex >= 0; nIndex--)
       {
-        b[num] = 0.0;
-        num5 = 0.0;
-        for (num3 = 0; num3 <= num2; num3++)
+        b[nIndex] = 0.0;
+        dRowSum = 0.0;
+        for (nCol = 0; nCol <= nDegree; nCol++)
         {
-          b[num] += GetElement(array, num, num3) * d[num3];
-          num5 += array[num, num3] * c[num3];
+          b[nIndex] += GetElement(dTable, nIndex, nCol) * d[nCol];
+          dRowSum += dTable[nIndex, nCol] * c[nCol];
         }
-        num6 = num5;
-        if (num != 0)
+        dDivisor = dRowSum;
+        if (nIndex != 0)
         {
-          a[num] = num5;
+          a[nIndex] = dRowSum;
         }
       }
-      if (num6 == 0.0)
+      if (dDivisor == 0.0)
       {
         return 2;
       }
       // The divisor is the row-0 sum, so after this a[0] is taken to be 1. Returning 2 on a zero
       // sum avoids dividing by zero.
-      b[0] /= num6;
-      for (num = 1; num <= num2; num++)
+      b[0] /= dDivisor;
+      for (nIndex = 1; nIndex <= nDegree; nIndex++)
       {
-        b[num] /= num6;
-        a[num] /= num6;
+        b[nIndex] /= dDivisor;
+        a[nIndex] /= dDivisor;
       }
-      for (num = num2 + 1; num < ln; num++)
+      for (nIndex = nDegree + 1; nIndex < ln; nIndex++)
       {
-        b[num] = 0.0;
-        a[num] = 0.0;
+        b[nIndex] = 0.0;
+        a[nIndex] = 0.0;
       }
       return 0;
     }
@@ -381,9 +381,9 @@ namespace Algorithm
       {
         return result;
       }
-      for (int num = i1; num >= i1 - i2 + 1; num--)
+      for (int nFactor = i1; nFactor >= i1 - i2 + 1; nFactor--)
       {
-        result *= num;
+        result *= nFactor;
       }
       return result;
     }
