@@ -155,54 +155,54 @@ namespace ViewControl
 
 		public void DrawMeterView(float fValue, PointF centerPoint, float rl, float wordspaceMaxSinValue, float wordspaceMinSinValue, bool bCollapseLast = false, bool bGlassEffect = true)
 		{
-			int num = 11;
+			int labelCount = 11;
 			SolidBrush solidBrush = new SolidBrush(Color.White);            
 			g.ResetTransform();
 			g.TranslateTransform(clientRect.X + marginWidth, clientRect.Y + marginWidth);
 			Color color = Color.Black;
 			Color color2 = Color.FromArgb(194, 194, 194);
-			float num2 = rl / 10f;
-			float num3 = rl - num2 / 1.5f;
+			float rimWidth = rl / 10f;
+			float scaleRadius = rl - rimWidth / 1.5f;
             Color color3 = Color.FromArgb(128, 196, 255);
 			Brush brush = new SolidBrush(color2);
 			Brush brush2 = new SolidBrush(Color.White);
-			Pen outlinePen = new Pen(brush, num2 / 2f);
-			Pen outlinePen2 = new Pen(brush2, num2 / 2f);
+			Pen outlinePen = new Pen(brush, rimWidth / 2f);
+			Pen outlinePen2 = new Pen(brush2, rimWidth / 2f);
 			DrawArc(centerPoint, rl, outlinePen, null, pieStartAngle, sweepAngle);
 			outlinePen.Dispose();
-			DrawArc(centerPoint, rl - num2 / 2f, outlinePen2, solidBrush, pieStartAngle, sweepAngle);
+			DrawArc(centerPoint, rl - rimWidth / 2f, outlinePen2, solidBrush, pieStartAngle, sweepAngle);
 			outlinePen2.Dispose();
 			if (bGlassEffect)
 			{
 				g.ResetTransform();
-				float num4 = rl * 0.6f;
-				g.TranslateTransform(centerPoint.X, centerPoint.Y - (rl - num4) * 0.7f);
+				float glassRadius = rl * 0.6f;
+				g.TranslateTransform(centerPoint.X, centerPoint.Y - (rl - glassRadius) * 0.7f);
 				g.RotateTransform(-offsetPointerAngle);
 				Brush brush3 = new SolidBrush(Color.FromArgb(80, Color.White));
-				g.FillEllipse(brush3, new RectangleF(-num4, -num4, 2f * num4, num4));
+				g.FillEllipse(brush3, new RectangleF(-glassRadius, -glassRadius, 2f * glassRadius, glassRadius));
 				brush3.Dispose();
 				g.ResetTransform();
 			}
-			float num5 = (float)sweepAngle / (float)(num - 1);
+			float unitAngle = (float)sweepAngle / (float)(labelCount - 1);
 			// When any alarm is on, the whole band is first painted in the normal colour, then low
 			// and high bands are drawn over it. The level 2 bands are drawn before level 1, so
 			// level 1 covers the overlapping part.
 			if (AlarmModel.IsUpAlarm || AlarmModel.IsLowAlarm)
 			{
 				Pen outlinePen3 = new Pen(AlarmModel.BrushForNomalValue, 10f);                
-				DrawArc(centerPoint, num3, outlinePen3, null, pieStartAngle, sweepAngle);
+				DrawArc(centerPoint, scaleRadius, outlinePen3, null, pieStartAngle, sweepAngle);
 				outlinePen3.Dispose();
 			}
-			DrawLowValueArc(centerPoint, num3, num, num5, AlarmModel.LowAlarm2, AlarmModel.BrushForLowValue2, AlarmModel.LowValue2);
-			DrawLowValueArc(centerPoint, num3, num, num5, AlarmModel.LowAlarm1, AlarmModel.BrushForLowValue1, AlarmModel.LowValue1);            
-			DrawUpValueArc(centerPoint, num3, num, num5, AlarmModel.UpAlarm2, AlarmModel.BrushForUpValue2, AlarmModel.UpValue2);
-			DrawUpValueArc(centerPoint, num3, num, num5, AlarmModel.UpAlarm1, AlarmModel.BrushForUpValue1, AlarmModel.UpValue1);
+			DrawLowValueArc(centerPoint, scaleRadius, labelCount, unitAngle, AlarmModel.LowAlarm2, AlarmModel.BrushForLowValue2, AlarmModel.LowValue2);
+			DrawLowValueArc(centerPoint, scaleRadius, labelCount, unitAngle, AlarmModel.LowAlarm1, AlarmModel.BrushForLowValue1, AlarmModel.LowValue1);            
+			DrawUpValueArc(centerPoint, scaleRadius, labelCount, unitAngle, AlarmModel.UpAlarm2, AlarmModel.BrushForUpValue2, AlarmModel.UpValue2);
+			DrawUpValueArc(centerPoint, scaleRadius, labelCount, unitAngle, AlarmModel.UpAlarm1, AlarmModel.BrushForUpValue1, AlarmModel.UpValue1);
 			if (IsShowUnit)
 			{
 				g.TranslateTransform(centerPoint.X, centerPoint.Y);
-				string text = string.Format("{0} {1}[{2}]", SignalName, Environment.NewLine, SignalUnit);
-				SizeF sizeF = g.MeasureString(text, legendFont);
-				DrawString(text, legendFont.OriginalFontName, 11f, Color.Green, colorStyle.FontTitle, new PointF((0f - sizeF.Width) / 2f, num3 / -1.82f));
+				string unitText = string.Format("{0} {1}[{2}]", SignalName, Environment.NewLine, SignalUnit);
+				SizeF sizeF = g.MeasureString(unitText, legendFont);
+				DrawString(unitText, legendFont.OriginalFontName, 11f, Color.Green, colorStyle.FontTitle, new PointF((0f - sizeF.Width) / 2f, scaleRadius / -1.82f));
 				g.ResetTransform();
 			}
 			g.TranslateTransform(centerPoint.X, centerPoint.Y);
@@ -210,33 +210,33 @@ namespace ViewControl
 			g.RotateTransform(pieStartAngle + 90);
 			// Ten label steps times five gives 51 ticks; every fifth one is long and lines up with
 			// a label.
-			for (int i = 0; i < (num - 1) * 5 + 1; i++)
+			for (int i = 0; i < (labelCount - 1) * 5 + 1; i++)
 			{
 				Color.FromArgb(52, 52, 52);
-				float num6 = 5f;
+				float tickLength = 5f;
 				if (i % 5 == 0)
 				{
-					num6 = 10f;
+					tickLength = 10f;
 					Color.FromArgb(45, 88, 122);
 				}
-				g.FillRectangle(new SolidBrush(color), new RectangleF(new PointF(-1f, (num3 - 1f) * -1f), new SizeF(1f, num6)));
-				g.RotateTransform((float)sweepAngle / ((float)(num - 1) * 5f));
+				g.FillRectangle(new SolidBrush(color), new RectangleF(new PointF(-1f, (scaleRadius - 1f) * -1f), new SizeF(1f, tickLength)));
+				g.RotateTransform((float)sweepAngle / ((float)(labelCount - 1) * 5f));
 			}
 			g.ResetTransform();
-			float num7 = (float)minCoordValue;
-			float num8 = (float)(maxCoordValue - minCoordValue) / (float)(num - 1);
+			float labelValue = (float)minCoordValue;
+			float labelStep = (float)(maxCoordValue - minCoordValue) / (float)(labelCount - 1);
 			g.TranslateTransform(centerPoint.X, centerPoint.Y);
-			int num9 = num;
+			int shownLabelCount = labelCount;
 			if (bCollapseLast)
 			{
-				num9--;
+				shownLabelCount--;
 			}
 			SizeF sizeF2 = new SizeF(0f, 0f);
 			List<Tuple<string, SizeF>> list = new List<Tuple<string, SizeF>>();
-			for (int j = 0; j < num9; j++)
+			for (int j = 0; j < shownLabelCount; j++)
 			{
-				string text2 = Math.Round(num7, 3).ToString();
-				SizeF sizeF3 = g.MeasureString(text2, legendFont);
+				string labelText = Math.Round(labelValue, 3).ToString();
+				SizeF sizeF3 = g.MeasureString(labelText, legendFont);
 				if (sizeF2.Width < sizeF3.Width)
 				{
 					// The reference width moves only halfway toward each wider label, so it lies
@@ -244,45 +244,45 @@ namespace ViewControl
 					sizeF2.Width = (sizeF3.Width + sizeF2.Width) / 2f;
 				}
 				// list.Count is j here, so this compares against j + 1 and is never equal; every
-				// label after the first is built by adding num8.
+				// label after the first is built by adding labelStep.
 				if (j != list.Count - 1)
 				{
-					num7 += num8;
+					labelValue += labelStep;
 				}
 				else
 				{
-					num7 = (float)maxCoordValue;
+					labelValue = (float)maxCoordValue;
 				}
-				list.Add(new Tuple<string, SizeF>(text2, sizeF3));
+				list.Add(new Tuple<string, SizeF>(labelText, sizeF3));
 			}
-			float num10 = (float)sweepAngle / (num - 1);
+			float labelAngle = (float)sweepAngle / (labelCount - 1);
 
 			// Labels are placed on a circle 25 px inside the scale radius. If the chord space at
 			// the smaller angle fits the reference width, all labels are drawn; if only the larger
 			// angle fits, every second label plus the middle one; otherwise only first, middle and
 			// last.
-			if ((num3 - 40f) * wordspaceMinSinValue > sizeF2.Width)
+			if ((scaleRadius - 40f) * wordspaceMinSinValue > sizeF2.Width)
 			{
 				for (int k = 0; k < list.Count; k++)
 				{
 					// The angle starts 90° before pieStartAngle because the rotated coordinate
 					// system used for the ticks puts zero at the top; the label is then centred on
 					// that point.
-					float num11 = (0f - (num3 - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)k * num10))) - list[k].Item2.Width / 2f;
-					float num12 = (num3 - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)k * num10))) - list[k].Item2.Height / 2f;
-					DrawString(list[k].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(num11, num12));
+					float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)k * labelAngle))) - list[k].Item2.Width / 2f;
+					float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)k * labelAngle))) - list[k].Item2.Height / 2f;
+					DrawString(list[k].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(labelX, labelY));
 				}
 			}
-			else if ((num3 - 40f) * wordspaceMaxSinValue >= sizeF2.Width)
+			else if ((scaleRadius - 40f) * wordspaceMaxSinValue >= sizeF2.Width)
 			{
-				int num13 = 2;
+				int labelInterval = 2;
 				for (int l = 0; l < list.Count; l++)
 				{
-					if (l % num13 == 0 || l == list.Count / 2)
+					if (l % labelInterval == 0 || l == list.Count / 2)
 					{
-						float num14 = (0f - (num3 - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)l * num10))) - list[l].Item2.Width / 2f;
-						float num15 = (num3 - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)l * num10))) - list[l].Item2.Height / 2f;
-						DrawString(list[l].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(num14, num15));
+						float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)l * labelAngle))) - list[l].Item2.Width / 2f;
+						float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)l * labelAngle))) - list[l].Item2.Height / 2f;
+						DrawString(list[l].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(labelX, labelY));
 					}
 				}
 			}
@@ -298,67 +298,67 @@ namespace ViewControl
 						{
 							break;
 						}
-						float num16 = (0f - (num3 - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)m * num10))) - list[m].Item2.Width / 2f;
-						float num17 = (num3 - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)m * num10))) - list[m].Item2.Height / 2f;
-						DrawString(list[m].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(num16, num17));
+						float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)m * labelAngle))) - list[m].Item2.Width / 2f;
+						float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)m * labelAngle))) - list[m].Item2.Height / 2f;
+						DrawString(list[m].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(labelX, labelY));
 					}
 				}
 			}
 			g.ResetTransform();
-			float num18 = sweepAngle / 2;
+			float halfSweep = sweepAngle / 2;
 			// A zero-width range would make the step zero and every angle infinite or NaN, so the
 			// range is widened by one; this changes maxCoordValue itself for later frames.
 			if (minCoordValue == maxCoordValue)
 			{
 				maxCoordValue = minCoordValue + 1.0;
 			}
-			float num19 = (float)(maxCoordValue - minCoordValue) / (float)(num - 1);
-			if (num19 == 0f)
+			float valueStep = (float)(maxCoordValue - minCoordValue) / (float)(labelCount - 1);
+			if (valueStep == 0f)
 			{
-				num19 = 1f;
+				valueStep = 1f;
 			}
-			// Pointer angle relative to the dial's vertical axis: one label step (num19) spans
-			// num5 degrees, and subtracting half the sweep puts minCoordValue at -sweep/2 and
-			// maxCoordValue at +sweep/2. Example with the default 300° sweep, range 0..100: num19
-			// = 10, num5 = 30, so a value of 50 gives 5*30 + 360 - 150 = 360, the pointer straight
+			// Pointer angle relative to the dial's vertical axis: one label step (valueStep) spans
+			// unitAngle degrees, and subtracting half the sweep puts minCoordValue at -sweep/2 and
+			// maxCoordValue at +sweep/2. Example with the default 300° sweep, range 0..100: valueStep
+			// = 10, unitAngle = 30, so a value of 50 gives 5*30 + 360 - 150 = 360, the pointer straight
 			// up.
-			float num20 = (float)(((double)fValue - minCoordValue) / (double)num19) * num5 + 360f - num18;
-			float num21 = (float)(((double)maxValue - minCoordValue) / (double)num19) * num5 + 360f - num18;
-			float num22 = (float)(((double)minValue - minCoordValue) / (double)num19) * num5 + 360f - num18;
+			float valueAngle = (float)(((double)fValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
+			float maxValueAngle = (float)(((double)maxValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
+			float minValueAngle = (float)(((double)minValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
 			// Out-of-range values are pinned to the ends of the scale so the pointer never leaves
 			// the arc.
 			if ((double)fValue > maxCoordValue)
 			{
-				num20 = sweepAngle / 2;
+				valueAngle = sweepAngle / 2;
 			}
 			else if ((double)fValue < minCoordValue)
 			{
-				num20 = (float)(-sweepAngle / 2);
+				valueAngle = (float)(-sweepAngle / 2);
 			}
 			if (maxValue > maxCoordValue)
 			{
-				num21 = sweepAngle / 2;
+				maxValueAngle = sweepAngle / 2;
 			}
 			else if (maxValue < minCoordValue)
 			{
-				num21 = (float)(-sweepAngle / 2);
+				maxValueAngle = (float)(-sweepAngle / 2);
 			}
 			if (minValue > maxCoordValue)
 			{
-				num22 = sweepAngle / 2;
+				minValueAngle = sweepAngle / 2;
 			}
 			else if (minValue < minCoordValue)
 			{
-				num22 = (float)(-sweepAngle / 2);
+				minValueAngle = (float)(-sweepAngle / 2);
 			}
 			if (IsShowMaxMinValue)
 			{
 				// Pointers take the doubled centre because DrawLineWithArrow halves the point
 				// before translating.
-				DrawLineWithArrow(num21 + (float)offsetPointerAngle, 5f, num3, Color.Gold, num3 - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
-				DrawLineWithArrow(num22 + (float)offsetPointerAngle, 5f, num3, Color.Gold, num3 - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
+				DrawLineWithArrow(maxValueAngle + (float)offsetPointerAngle, 5f, scaleRadius, Color.Gold, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
+				DrawLineWithArrow(minValueAngle + (float)offsetPointerAngle, 5f, scaleRadius, Color.Gold, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
 			}
-			DrawLineWithArrowAndShadow(num20 + (float)offsetPointerAngle, 5f, num3, Color.Red, num3 - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
+			DrawLineWithArrowAndShadow(valueAngle + (float)offsetPointerAngle, 5f, scaleRadius, Color.Red, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
 			solidBrush.Dispose();
 		}
 
@@ -368,11 +368,11 @@ namespace ViewControl
 			{
 				// Arc from the scale start to the low limit, in degrees; a limit at or below
 				// minCoordValue draws nothing.
-				float num = (float)((value - minCoordValue) / ((float)(maxCoordValue - minCoordValue) / (numCount - 1))) * unitAngle;
+				float lowAngle = (float)((value - minCoordValue) / ((float)(maxCoordValue - minCoordValue) / (numCount - 1))) * unitAngle;
 				if (isAlarm)
 				{
 					Pen outlinePen = new Pen(brush, 10f);
-					DrawArc(centerPoint, r, outlinePen, null, pieStartAngle, num);
+					DrawArc(centerPoint, r, outlinePen, null, pieStartAngle, lowAngle);
 					outlinePen.Dispose();
 				}
 			}
@@ -382,14 +382,14 @@ namespace ViewControl
 		{
 			// Start offset of the high band; its length runs from the limit to maxCoordValue, and
 			// a limit at or above the maximum draws nothing.
-			float num = (float)((value - minCoordValue) / ((float)(maxCoordValue - minCoordValue) / (numCount - 1))) * unitAngle;
+			float highStartAngle = (float)((value - minCoordValue) / ((float)(maxCoordValue - minCoordValue) / (numCount - 1))) * unitAngle;
 			if (value < maxCoordValue)
 			{
-				float num2 = (float)((maxCoordValue - value) / ((float)(maxCoordValue - minCoordValue) / (numCount - 1))) * unitAngle;
+				float highSweep = (float)((maxCoordValue - value) / ((float)(maxCoordValue - minCoordValue) / (numCount - 1))) * unitAngle;
 				if (isAlarm)
 				{
 					Pen outlinePen = new Pen(brush, 10f);
-					DrawArc(centerPoint, r, outlinePen, null, pieStartAngle + num, num2);
+					DrawArc(centerPoint, r, outlinePen, null, pieStartAngle + highStartAngle, highSweep);
 					outlinePen.Dispose();
 				}
 			}
@@ -459,16 +459,16 @@ namespace ViewControl
             offsetPointerAngle = 0;
 			// The quarter dial's centre sits near the bottom edge, so the radius is limited by the
 			// width divided by √2 and by the height less a margin.
-			float num = (float)(clientRect.Width - marginWidth) / (float)Math.Sqrt(2.0);
-			if (num >= (float)(clientRect.Height - 20 - clientRect.Height / 8))
+			float dialRadius = (float)(clientRect.Width - marginWidth) / (float)Math.Sqrt(2.0);
+			if (dialRadius >= (float)(clientRect.Height - 20 - clientRect.Height / 8))
 			{
-				num = clientRect.Height - 20 - clientRect.Height / 8;
+				dialRadius = clientRect.Height - 20 - clientRect.Height / 8;
 			}
-			circleCenterWidth = (int)num / 15;
+			circleCenterWidth = (int)dialRadius / 15;
 			// Center Y is placed so that the unused height is split evenly above and below the
 			// radius.
-			PointF centerPoint = new PointF(clientRect.X + clientRect.Width / 2, (float)clientRect.Y + ((float)clientRect.Height - (float)(clientRect.Height - num) / 2f));
-			DrawMeterView(fValue, centerPoint, num, wordspaceMaxSinValue, wordspaceMinSinValue, false, false);
+			PointF centerPoint = new PointF(clientRect.X + clientRect.Width / 2, (float)clientRect.Y + ((float)clientRect.Height - (float)(clientRect.Height - dialRadius) / 2f));
+			DrawMeterView(fValue, centerPoint, dialRadius, wordspaceMaxSinValue, wordspaceMinSinValue, false, false);
 		}
 
 		private void DrawCircle(PointF cp, float r, Pen outlinePen, Brush fillBrush)
@@ -520,20 +520,20 @@ namespace ViewControl
 			g.RotateTransform(angle);
 			// Hub radius is a tenth of the scale radius, unless the quarter dial has set its own
 			// size.
-			int num = (int)r / marginWidth;
+			int hubRadius = (int)r / marginWidth;
 			if (circleCenterWidth.HasValue)
 			{
-				num = circleCenterWidth.Value;
+				hubRadius = circleCenterWidth.Value;
 			}
 			PointF[] points = new PointF[3]
 			{
-				new PointF((float)num * -0.6f, (float)num * 1.8f),
-				new PointF((float)num * 0.6f, (float)num * 1.8f),
+				new PointF((float)hubRadius * -0.6f, (float)hubRadius * 1.8f),
+				new PointF((float)hubRadius * 0.6f, (float)hubRadius * 1.8f),
 				new PointF(0f, 0f - lineLength)
 			};
 			SolidBrush solidBrush = new SolidBrush(pColor);
 			g.FillPolygon(solidBrush, points);
-			Rectangle rectangle = new Rectangle(-num, -num, num * 2, num * 2);
+			Rectangle rectangle = new Rectangle(-hubRadius, -hubRadius, hubRadius * 2, hubRadius * 2);
 			if (centerBrush == null)
 			{
 				centerBrush = new LinearGradientBrush(rectangle, Color.White, Color.Red, LinearGradientMode.Vertical);
