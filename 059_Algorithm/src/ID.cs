@@ -146,12 +146,12 @@ namespace Algorithm {
                 }
                 ptimedata = CalcFFTSpectrum(data, 1024, WIN_TYPE.WIN_TYPE_RECTANGLE, 0, ref nhalfspecline, ref nAvgtimes, out realtmp, out imagtmp);
 
-                for (var num4 = 4 + 5 * y; num4 < 8 + 5 * y; num4++)
+                for (var nfileindex = 4 + 5 * y; nfileindex < 8 + 5 * y; nfileindex++)
                 {
-                    float[] data2 = new float[nDataCount[num4]];
-                    for (var num5 = 0; num5 < nDataCount[num4]; num5++)
+                    float[] data2 = new float[nDataCount[nfileindex]];
+                    for (var nsample = 0; nsample < nDataCount[nfileindex]; nsample++)
                     {
-                        data2[num5] = (float)ndbPreLoadData[num4][num5];
+                        data2[nsample] = (float)ndbPreLoadData[nfileindex][nsample];
                     }
                     dcomplex[] pnorefdata = CalcFFTSpectrum(data2, 1024, WIN_TYPE.WIN_TYPE_RECTANGLE, 0, ref nhalfspecline, ref nAvgtimes, out realtmp, out imagtmp);
                     ndata[nindex] = CalcALLSpec(ptimedata, pnorefdata, nhalfspecline, nAvgtimes, WIN_TYPE.WIN_TYPE_RECTANGLE, AVERAGE_TYPE.AVERAGE_MODE_LINEAR);
@@ -162,17 +162,17 @@ namespace Algorithm {
             int nNodeMark = 51;
             float[] pZiHuPuAmp = new float[28 * nhalfspecline];
             float[] pZiHuPuPha = new float[28 * nhalfspecline];
-            for (var num7 = 0; num7 < 28; num7++)
+            for (var nchan = 0; nchan < 28; nchan++)
             {
                 for (var cs = 0; cs < nhalfspecline; cs++)
                 {
                     // Rows 8 and 9 of each cross result, the peak amplitude ratio and its phase,
                     // are stacked channel-major for mode-shape extraction.
-                    pZiHuPuAmp[num7 * nhalfspecline + cs] = ndata[num7][8][cs];
-                    pZiHuPuPha[num7 * nhalfspecline + cs] = ndata[num7][9][cs];
+                    pZiHuPuAmp[nchan * nhalfspecline + cs] = ndata[nchan][8][cs];
+                    pZiHuPuPha[nchan * nhalfspecline + cs] = ndata[nchan][9][cs];
                 }
-                temp = "E:\\IDyanzheng\\dbDatafiveCsharp" + (num7 + 1).ToString() + ".txt";
-                writedatatofile(temp, ndata[num7][5], false);
+                temp = "E:\\IDyanzheng\\dbDatafiveCsharp" + (nchan + 1).ToString() + ".txt";
+                writedatatofile(temp, ndata[nchan][5], false);
             }
 
             float fs = 1000f;
@@ -376,27 +376,27 @@ namespace Algorithm {
 
         public static dcomplex[] CalcFFTSpectrum(float[] ptimedata, int nFFT, WIN_TYPE nWintype, int noverlap, ref int nhalfspecline, ref int nAvgtimes)
         {
-            dcomplex[] array6 = null;
+            dcomplex[] pspec = null;
             if (ptimedata == null)
             {
-                return array6;
+                return pspec;
             }
             if (nFFT <= 0)
             {
-                return array6;
+                return pspec;
             }
             if (noverlap >= 100)
             {
-                return array6;
+                return pspec;
             }
             if (noverlap < 0)
             {
-                return array6;
+                return pspec;
             }
-            int num = ptimedata.Length;
-            if (num < nFFT)
+            int ndatalen = ptimedata.Length;
+            if (ndatalen < nFFT)
             {
-                return array6;
+                return pspec;
             }
             // Accepts only the zero-valued window type, Hanning and Hamming; any other value
             // returns null.
@@ -404,7 +404,7 @@ namespace Algorithm {
             {
                 if (nWintype != WIN_TYPE.WIN_TYPE_HAMMING)
                 {
-                    return array6;
+                    return pspec;
                 }
             }
 
@@ -424,14 +424,14 @@ namespace Algorithm {
             // Number of whole frames that fit, e.g. 16384 samples, nFFT=1024, no overlap gives 16;
             // a trailing partial frame is dropped. Result is frame-major: frame o occupies
             // [o*nhalfspecline, (o+1)*nhalfspecline).
-            nAvgtimes = (num - noverlap2) / (nFFT - noverlap2);
-            array6 = new dcomplex[nhalfspecline * nAvgtimes];
-            for (var num2 = 0; num2 < nAvgtimes; num2++)
+            nAvgtimes = (ndatalen - noverlap2) / (nFFT - noverlap2);
+            pspec = new dcomplex[nhalfspecline * nAvgtimes];
+            for (var nframe = 0; nframe < nAvgtimes; nframe++)
             {
                 // Each frame starts one step of nFFT - overlap samples after the previous one and
                 // is copied into a scratch buffer so DC removal and windowing never touch the
                 // caller's samples.
-                Array.Copy(ptimedata, (nFFT - noverlap2) * num2, pwin, 0, nFFT);
+                Array.Copy(ptimedata, (nFFT - noverlap2) * nframe, pwin, 0, nFFT);
                 // DC is removed before windowing so the window does not smear an offset into the
                 // low lines.
                 CommonFunc.MoveDC(pwin, nFFT);
@@ -439,95 +439,95 @@ namespace Algorithm {
                 fft.fft(nFFT, pwin);
                 fft.GetReal(preal);
                 fft.GetImag(pimag);
-                for (var num3 = 0; num3 < nhalfspecline; num3++)
+                for (var nline = 0; nline < nhalfspecline; nline++)
                 {
-                    array6[num2 * nhalfspecline + num3].re = preal[num3];
-                    array6[num2 * nhalfspecline + num3].im = pimag[num3];
+                    pspec[nframe * nhalfspecline + nline].re = preal[nline];
+                    pspec[nframe * nhalfspecline + nline].im = pimag[nline];
                 }
             }
-            return array6;
+            return pspec;
         }
 
         public static dcomplex[] CalcFFTSpectrum(float[] ptimedata, int nFFT, WIN_TYPE nWintype, int noverlap, ref int nhalfspecline, ref int nAvgtimes, out float[] realtmp, out float[] imagtmp)
         {
-            dcomplex[] array8 = null;
+            dcomplex[] pspec = null;
             realtmp = null;
             imagtmp = null;
             if (ptimedata == null)
             {
-                return array8;
+                return pspec;
             }
 
             if (nFFT <= 0)
             {
-                return array8;
+                return pspec;
             }
 
             if (noverlap >= 100)
             {
-                return array8;
+                return pspec;
             }
 
             if (noverlap < 0)
             {
-                return array8;
+                return pspec;
             }
 
-            int num = ptimedata.Length;
-            if (num < nFFT)
+            int ndatalen = ptimedata.Length;
+            if (ndatalen < nFFT)
             {
-                return array8;
+                return pspec;
             }
 
             if (nWintype != 0 && nWintype != WIN_TYPE.WIN_TYPE_HANNING)
             {
                 if (nWintype != WIN_TYPE.WIN_TYPE_HAMMING)
                 {
-                    return array8;
+                    return pspec;
                 }
             }
 
             float[] pwindow = new float[nFFT];
             WindowCoef.GetWindowCoef(pwindow, nWintype, true);
-            FFT fFT = new FFT();
-            float[] array4 = new float[nFFT];
-            float[] array5 = new float[nFFT];
-            float[] array7 = new float[nFFT];
+            FFT fft = new FFT();
+            float[] preal = new float[nFFT];
+            float[] pimag = new float[nFFT];
+            float[] pwin = new float[nFFT];
             // Same line count and frame layout as the shorter overload; this one also returns
             // every frame's full nFFT-point real and imaginary parts, frame-major, in realtmp and
             // imagtmp.
             nhalfspecline = nFFT * 100 / 256 + 1;
-            int num2 = noverlap * nFFT / 100;
-            nAvgtimes = (num - num2) / (nFFT - num2);
-            array8 = new dcomplex[nhalfspecline * nAvgtimes];
+            int noverlap2 = noverlap * nFFT / 100;
+            nAvgtimes = (ndatalen - noverlap2) / (nFFT - noverlap2);
+            pspec = new dcomplex[nhalfspecline * nAvgtimes];
             realtmp = new float[nFFT * nAvgtimes];
             imagtmp = new float[nFFT * nAvgtimes];
-            for (var num3 = 0; num3 < nAvgtimes; num3++)
+            for (var nframe = 0; nframe < nAvgtimes; nframe++)
             {
-                Array.Copy(ptimedata, (nFFT - num2) * num3, array7, 0, nFFT);
-                CommonFunc.MoveDC(array7, nFFT);
-                CommonFunc.AddWin(array7, pwindow, nFFT);
-                fFT.fft(nFFT, array7);
-                fFT.GetReal(array4);
-                fFT.GetImag(array5);
-                for (var num5 = 0; num5 < nhalfspecline; num5++)
+                Array.Copy(ptimedata, (nFFT - noverlap2) * nframe, pwin, 0, nFFT);
+                CommonFunc.MoveDC(pwin, nFFT);
+                CommonFunc.AddWin(pwin, pwindow, nFFT);
+                fft.fft(nFFT, pwin);
+                fft.GetReal(preal);
+                fft.GetImag(pimag);
+                for (var nline = 0; nline < nhalfspecline; nline++)
                 {
-                    array8[num3 * nhalfspecline + num5].re = array4[num5];
-                    array8[num3 * nhalfspecline + num5].im = array5[num5];
+                    pspec[nframe * nhalfspecline + nline].re = preal[nline];
+                    pspec[nframe * nhalfspecline + nline].im = pimag[nline];
                 }
 
-                for (var num4 = 0; num4 < nFFT; num4++)
+                for (var npoint = 0; npoint < nFFT; npoint++)
                 {
-                    realtmp[num3 * nFFT + num4] = array4[num4];
-                    imagtmp[num3 * nFFT + num4] = array5[num4];
+                    realtmp[nframe * nFFT + npoint] = preal[npoint];
+                    imagtmp[nframe * nFFT + npoint] = pimag[npoint];
                 }
             }
-            return array8;
+            return pspec;
         }
 
         public static float[][] CalcRefFFTAveSpec(float[][] preftimedata, int nref, int nFFT, WIN_TYPE nWintype, AVERAGE_TYPE avetype, int noverlap)
         {
-            float[][] array = null;
+            float[][] presult = null;
             dcomplex[] pref = null;
             // Computed here as well so the accumulators can be sized before any reference is
             // processed; CalcFFTSpectrum recomputes the same value.
@@ -583,26 +583,26 @@ namespace Algorithm {
             // Same 11-row layout as CalcALLSpec so a reference result can sit at ndata[0] beside
             // cross results. Rows 2 and 4 both carry the mean amplitude, rows 6 to 8 are fixed at
             // 1 and rows 5 and 9 at 0; row 10 stays all zeros.
-            array = new float[11][];
+            presult = new float[11][];
             for (var r = 0; r < 11; r++)
             {
-                array[r] = new float[nhalfspecline];
+                presult[r] = new float[nhalfspecline];
             }
 
             for (var s = 0; s < nhalfspecline; s++)
             {
-                array[0][s] = (float)sumreal[s] / nref;
-                array[1][s] = (float)sumimag[s] / nref;
-                array[2][s] = (float)sumamp[s] / nref;
-                array[3][s] = (float)sumangle[s] / nref;
-                array[4][s] = (float)sumamp[s] / nref;
-                array[5][s] = 0f;
-                array[6][s] = 1f;
-                array[7][s] = 1f;
-                array[8][s] = 1f;
-                array[9][s] = 0f;
+                presult[0][s] = (float)sumreal[s] / nref;
+                presult[1][s] = (float)sumimag[s] / nref;
+                presult[2][s] = (float)sumamp[s] / nref;
+                presult[3][s] = (float)sumangle[s] / nref;
+                presult[4][s] = (float)sumamp[s] / nref;
+                presult[5][s] = 0f;
+                presult[6][s] = 1f;
+                presult[7][s] = 1f;
+                presult[8][s] = 1f;
+                presult[9][s] = 0f;
             }
-            return array;
+            return presult;
         }
 
         public static float[] GetXdata(int nhalfspecline, float fs)
