@@ -99,12 +99,12 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private float GetTotalHeight()
 		{
-			float num = 0f;
-			foreach (float num2 in this.m_lstHeight)
+			float totalHeight = 0f;
+			foreach (float rowHeight in this.m_lstHeight)
 			{
-				num += num2;
+				totalHeight += rowHeight;
 			}
-			return num;
+			return totalHeight;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -189,21 +189,21 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CalGraphicsInfo(Graphics g, float panelWidth, float panelHeight)
 		{
-			float num = this.GetRate();
-			float num2 = 0f;
+			float rate = this.GetRate();
+			float squareHeight = 0f;
 			if (this.m_IsDrawSquare)
 			{
-				num2 = 18f;
+				squareHeight = 18f;
 			}
 			// The track lies between the two buttons and, when the corner square is drawn, above
 			// an extra 18 px reserved at the bottom. The thumb length is the track height times
 			// panel height over content height. For example, a 200 px track, a 100 px panel and
 			// 400 px of rows give a 50 px thumb and a 150 px maximum offset.
 			this.m_TopRect = new RectangleF(panelWidth - (float)this.m_TopButton.Width, 0f, (float)this.m_TopButton.Width, (float)this.m_TopButton.Height);
-			this.m_BottomRect = new RectangleF(this.m_TopRect.Left, panelHeight - num2 - (float)this.m_BottomButton.Height, (float)this.m_BottomButton.Width, (float)this.m_BottomButton.Height);
-			this.m_MiddleRect = new RectangleF(panelWidth - (float)this.m_TopButton.Width, (float)this.m_TopButton.Height, (float)this.m_TopButton.Width, panelHeight - num2 - (float)this.m_TopButton.Height - (float)this.m_BottomButton.Height);
-			float num3 = this.m_MiddleRect.Height * num;
-			this.m_MaxLength = this.m_MiddleRect.Height - num3;
+			this.m_BottomRect = new RectangleF(this.m_TopRect.Left, panelHeight - squareHeight - (float)this.m_BottomButton.Height, (float)this.m_BottomButton.Width, (float)this.m_BottomButton.Height);
+			this.m_MiddleRect = new RectangleF(panelWidth - (float)this.m_TopButton.Width, (float)this.m_TopButton.Height, (float)this.m_TopButton.Width, panelHeight - squareHeight - (float)this.m_TopButton.Height - (float)this.m_BottomButton.Height);
+			float thumbHeight = this.m_MiddleRect.Height * rate;
+			this.m_MaxLength = this.m_MiddleRect.Height - thumbHeight;
 			// A resize or a taller panel can shrink the maximum offset, so the stored thumb offset
 			// is pulled back before the thumb rectangle is built.
 			if (this.m_DragLength > this.m_MaxLength)
@@ -214,7 +214,7 @@ namespace ViewControl
 			{
 				this.m_DragLength = 0f;
 			}
-			this.m_ScrollRect = new RectangleF(this.m_MiddleRect.X, this.m_MiddleRect.Y + this.m_DragLength, this.m_MiddleRect.Width, num3);
+			this.m_ScrollRect = new RectangleF(this.m_MiddleRect.X, this.m_MiddleRect.Y + this.m_DragLength, this.m_MiddleRect.Width, thumbHeight);
 		}
 
 		/// <summary>
@@ -270,18 +270,18 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsMouseDownOnButton(Point p, ref ButtonKind buttonKind)
 		{
-			bool flag = false;
+			bool onButton = false;
 			if (this.m_TopRect.Contains(p))
 			{
-				flag = true;
+				onButton = true;
 				buttonKind = ButtonKind.Up;
 			}
 			else if (this.m_BottomRect.Contains(p))
 			{
-				flag = true;
+				onButton = true;
 				buttonKind = ButtonKind.Down;
 			}
-			return flag;
+			return onButton;
 		}
 
 		/// <summary>
@@ -376,28 +376,28 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CalDragLength()
 		{
-			float num = 0f;
+			float rowsHeight = 0f;
 			// The index is also bounded by the list size, so a count left over from a longer list
 			// cannot index past the end.
-			for (int num2 = 0; num2 < this.m_DragRowCount && num2 < this.m_lstHeight.Count; num2++)
+			for (int rowIndex = 0; rowIndex < this.m_DragRowCount && rowIndex < this.m_lstHeight.Count; rowIndex++)
 			{
-				num += this.m_lstHeight[num2];
+				rowsHeight += this.m_lstHeight[rowIndex];
 			}
-			float num3 = this.GetScrolBarAreaHeight(num);
+			float dragLength = this.GetScrolBarAreaHeight(rowsHeight);
 			// The row-based offset can exceed the room left for the thumb near the end, so it is
 			// capped at the maximum computed in the last Draw.
-			if (num3 > this.m_MaxLength)
+			if (dragLength > this.m_MaxLength)
 			{
-				num3 = this.m_MaxLength;
+				dragLength = this.m_MaxLength;
 			}
-			this.m_DragLength = num3;
+			this.m_DragLength = dragLength;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CalDragLengthAndRowIndex(Point p)
 		{
-			int num = p.Y - this.m_MousePoint.Y;
-			this.CalDragLengthAndRowIndex(num);
+			int delta = p.Y - this.m_MousePoint.Y;
+			this.CalDragLengthAndRowIndex(delta);
 			this.m_MousePoint = p;
 		}
 
@@ -406,16 +406,16 @@ namespace ViewControl
 		{
 			// The offset is kept within 0 and m_MaxLength, so dragging past either end stops the
 			// thumb at the end of the track.
-			float num = this.m_DragLength + (float)delta;
-			if (num < 0f)
+			float dragLength = this.m_DragLength + (float)delta;
+			if (dragLength < 0f)
 			{
-				num = 0f;
+				dragLength = 0f;
 			}
-			else if (num > this.m_MaxLength)
+			else if (dragLength > this.m_MaxLength)
 			{
-				num = this.m_MaxLength;
+				dragLength = this.m_MaxLength;
 			}
-			this.m_DragLength = num;
+			this.m_DragLength = dragLength;
 			this.CalRowIndex();
 		}
 
@@ -427,15 +427,15 @@ namespace ViewControl
 		private void CalRowIndex()
 		{
 			int rowIndex = 0;
-			float num = 0f;
+			float areaHeight = 0f;
 			if (this.m_DragLength > 0f)
 			{
-				for (int num2 = 0; num2 < this.m_lstHeight.Count; num2++)
+				for (int index = 0; index < this.m_lstHeight.Count; index++)
 				{
-					num += this.GetScrolBarAreaHeight(this.m_lstHeight[num2]);
-					if (num >= this.m_DragLength)
+					areaHeight += this.GetScrolBarAreaHeight(this.m_lstHeight[index]);
+					if (areaHeight >= this.m_DragLength)
 					{
-						rowIndex = num2 + 1;
+						rowIndex = index + 1;
 						break;
 					}
 				}
@@ -451,10 +451,10 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void PageDown()
 		{
-			int num = this.m_DragRowCount;
-			while (num < this.m_lstHeight.Count)
+			int rowCount = this.m_DragRowCount;
+			while (rowCount < this.m_lstHeight.Count)
 			{
-				num++;
+				rowCount++;
 			}
 		}
 
