@@ -508,19 +508,19 @@ namespace ViewControl
         /// </summary>
         private void CalScaleValue(RectangleF rect)
         {
-            int num;
+            int nLabelCount;
             double dscalevalue;
 
             // The label count doubles for every full 250 pixels of height: under 250 there are 3
             // labels, from 250 to 499 there are 5, from 500 to 749 there are 9.
-            num = (int)(Math.Pow(2, ((int)(rect.Height / 250)) + 1)) + 1;
-            m_EverySVRect = new RectangleF[num];
-            m_ScaleString = new string[num];
+            nLabelCount = (int)(Math.Pow(2, ((int)(rect.Height / 250)) + 1)) + 1;
+            m_EverySVRect = new RectangleF[nLabelCount];
+            m_ScaleString = new string[nLabelCount];
             // The step divides the coordinate span evenly between the labels. For example, a range
             // from 0 to 100 with 5 labels gives a step of 25, so the labels read 0, 25, 50, 75 and
             // 100.
-            dscalevalue = (m_dMaxCoordValue - m_dMinCoordValue) / (num - 1);
-            for (int i = 0; i < num; i++)
+            dscalevalue = (m_dMaxCoordValue - m_dMinCoordValue) / (nLabelCount - 1);
+            for (int i = 0; i < nLabelCount; i++)
             {
                 m_ScaleString[i] = string.Format("{0:g}", ObdeVio.ExtFun.Round(m_dMinCoordValue + dscalevalue * i, 3));
             }
@@ -533,10 +533,10 @@ namespace ViewControl
         {
             // Each gap between two labels holds ten minor ticks. Five labels give 4 * 10 + 1 = 41
             // tick positions, and every tenth one lines up with a label.
-            int num = (m_ScaleString.Length - 1) * 10 + 1;
-            m_EveryScaleRect = new RectangleF[num];
-            float scalevalue = m_ScaleRect.Height / (num - 1);
-            for (int i = 0; i < num; i++)
+            int nTickCount = (m_ScaleString.Length - 1) * 10 + 1;
+            m_EveryScaleRect = new RectangleF[nTickCount];
+            float scalevalue = m_ScaleRect.Height / (nTickCount - 1);
+            for (int i = 0; i < nTickCount; i++)
             {
                 m_EveryScaleRect[i] = new RectangleF(m_ScaleRect.X, m_ScaleRect.Y + scalevalue * i, m_ScaleRect.Width, 0);
             }
@@ -563,11 +563,11 @@ namespace ViewControl
                 // m_ScaleString[k]. Each label is centred on its tick.
                 m_EverySVRect[m_ScaleString.Length - 1 - i] = new RectangleF(m_SVRect.X, m_EveryScaleRect[i * 10].Y - sf.Width / 2, m_SVRect.Width, sf.Width + 1);
             }
-            int num = m_ScaleString.Length - 1;
-            sf = MeasureString(m_ScaleString[num], m_Font);
+            int nLastLabel = m_ScaleString.Length - 1;
+            sf = MeasureString(m_ScaleString[nLastLabel], m_Font);
             // The maximum label is placed against the top tick and shifted only 0.3 of its width,
             // so that it does not run above the scale area.
-            m_EverySVRect[num] = new RectangleF(m_SVRect.X, m_EveryScaleRect[0].Y - sf.Width * 0.3f, m_SVRect.Width, sf.Width + 1);
+            m_EverySVRect[nLastLabel] = new RectangleF(m_SVRect.X, m_EveryScaleRect[0].Y - sf.Width * 0.3f, m_SVRect.Width, sf.Width + 1);
         }
 
         /// <summary>
@@ -780,64 +780,64 @@ namespace ViewControl
         private void DrawLedBar()
         {
             float pointX, pointY, width, height;
-            int num;
-            int num2;
-            int num3;
-            int num4;
+            int nTopTick;
+            int nBottomTick;
+            int nZeroTick;
+            int nTick;
 
-            // num is the index of the tick reached by the value, counted from the top. Segments
-            // are filled from num2 up to num, and each segment is the gap between two adjacent
+            // nTopTick is the index of the tick reached by the value, counted from the top. Segments
+            // are filled from nBottomTick up to nTopTick, and each segment is the gap between two adjacent
             // ticks.
-            num = (int)(m_EveryScaleRect.Length * (m_dMaxCoordValue - m_dValue) / (m_dMaxCoordValue - m_dMinCoordValue));
-            num2 = m_EveryScaleRect.Length - 1;
+            nTopTick = (int)(m_EveryScaleRect.Length * (m_dMaxCoordValue - m_dValue) / (m_dMaxCoordValue - m_dMinCoordValue));
+            nBottomTick = m_EveryScaleRect.Length - 1;
 
             //以刻度值为单位绘制
             if (m_nStatType == (int)EnumStatType.UpDown)
             {
                 // For UpDown the lower end follows the second value, plus one, and is capped at
                 // the last tick so the index stays inside the array.
-                num2 = (int)(m_EveryScaleRect.Length * (m_dMaxCoordValue - m_CurrentObjValue2) / (m_dMaxCoordValue - m_dMinCoordValue)) + 1;
-                if (num2 > m_EveryScaleRect.Length - 1)
+                nBottomTick = (int)(m_EveryScaleRect.Length * (m_dMaxCoordValue - m_CurrentObjValue2) / (m_dMaxCoordValue - m_dMinCoordValue)) + 1;
+                if (nBottomTick > m_EveryScaleRect.Length - 1)
                 {
-                    num2 = m_EveryScaleRect.Length - 1;
+                    nBottomTick = m_EveryScaleRect.Length - 1;
                 }
             }
             if (m_nStatType == (int)EnumStatType.ExceedTarget)
             {
                 // For ExceedTarget the segments run between the zero line and the value, whichever
                 // of the two lies higher. Both indices are capped to stay inside the array.
-                num3 = (int)(m_EveryScaleRect.Length * (m_dMaxCoordValue - 0) / (m_dMaxCoordValue - m_dMinCoordValue));
-                if (num3 >= m_EveryScaleRect.Length)
+                nZeroTick = (int)(m_EveryScaleRect.Length * (m_dMaxCoordValue - 0) / (m_dMaxCoordValue - m_dMinCoordValue));
+                if (nZeroTick >= m_EveryScaleRect.Length)
                 {
-                    num3 = m_EveryScaleRect.Length - 1;
+                    nZeroTick = m_EveryScaleRect.Length - 1;
                 }
-                if (num >= m_EveryScaleRect.Length)
+                if (nTopTick >= m_EveryScaleRect.Length)
                 {
-                    num = m_EveryScaleRect.Length - 1;
+                    nTopTick = m_EveryScaleRect.Length - 1;
                 }
-                if (num3 <= num)
+                if (nZeroTick <= nTopTick)
                 {
-                    num2 = num;
-                    num = num3;
+                    nBottomTick = nTopTick;
+                    nTopTick = nZeroTick;
                 }
                 else
                 {
-                    num2 = num3;
+                    nBottomTick = nZeroTick;
                 }
             }
-            if (num < 0)
+            if (nTopTick < 0)
             {
-                num = 0;
+                nTopTick = 0;
             }
 
-            // The loop stops before num, so num4 - 1 is never below zero. The + 1 leaves a
+            // The loop stops before nTopTick, so nTick - 1 is never below zero. The + 1 leaves a
             // one-pixel gap that separates the segments.
-            for (num4 = num2; num4 > num; num4--)
+            for (nTick = nBottomTick; nTick > nTopTick; nTick--)
             {
                 pointX = m_LineRect.X;
-                pointY = m_EveryScaleRect[num4 - 1].Y + 1;
+                pointY = m_EveryScaleRect[nTick - 1].Y + 1;
                 width = m_LineRect.Width;
-                height = m_EveryScaleRect[num4].Y - pointY;
+                height = m_EveryScaleRect[nTick].Y - pointY;
                 m_Graphics.FillRectangle(m_ValueBrush, pointX, pointY, width, height);
                 m_Graphics.DrawRectangle(m_BackgroundPen, pointX, pointY, width, height);
             }
