@@ -120,14 +120,14 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void LoadDHAlgorithm(XmlNode node, string strDirectory, bool bNew, bool bOnLine)
         {
-            int num;
+            int nChild;
             // The name is read separately because SetValue ignores the IntegralName child.
             ObdeVio.ExtFun.GetValue(node, "IntegralName", ref m_IntegralName);
-            for (num = 0; num < node.ChildNodes.Count; num++)
+            for (nChild = 0; nChild < node.ChildNodes.Count; nChild++)
             {
                 // Only FileSuffix, FileName and IntergralAlgParam children are applied; other
                 // child names are ignored here.
-                SetValue(node.ChildNodes[num], node.ChildNodes[num].Name, node.ChildNodes[num].InnerText);
+                SetValue(node.ChildNodes[nChild], node.ChildNodes[nChild].Name, node.ChildNodes[nChild].InnerText);
             }
             // The base loads last, after the file name, suffix and parameters are in place.
             base.LoadDHAlgorithm(node, strDirectory, bNew, bOnLine);
@@ -135,22 +135,22 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void SetValue(XmlNode node, string strName, string strValue)
         {
-            string text;
-            if ((text = strName) != null)
+            string strChildName;
+            if ((strChildName = strName) != null)
             {
-                if(text == "FileSuffix")
+                if(strChildName == "FileSuffix")
                 {
                     m_FileSuffix = strValue;
                     return;
                 }
 
-                if( text== "FileName")
+                if( strChildName== "FileName")
                 {
                     m_FileName = strValue;
                     return;
                 }
 
-                if( text == "IntergralAlgParam")
+                if( strChildName == "IntergralAlgParam")
                 {
                     m_IntergralAlgParam.ReadAlgParamEx(node);
                     return;
@@ -176,17 +176,17 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
-            IntegralAlgorithm obj = (IntegralAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            obj.m_IntegralName = m_IntegralName;
-            obj.m_FileName= m_FileName;
-            obj.m_FileSuffix= m_FileSuffix;
+            IntegralAlgorithm integralAlgorithm = (IntegralAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
+            integralAlgorithm.m_IntegralName = m_IntegralName;
+            integralAlgorithm.m_FileName= m_FileName;
+            integralAlgorithm.m_FileSuffix= m_FileSuffix;
             // The parameters are cloned so the copy's filter settings can change without affecting
             // this instance.
-            obj.m_IntergralAlgParam = (IntergralAlgParam)m_IntergralAlgParam.Clone();
+            integralAlgorithm.m_IntergralAlgParam = (IntergralAlgParam)m_IntergralAlgParam.Clone();
             // The clone's filters must be configured before its file is opened.
-            obj.PrepareAlgModule(bDelFileData: false, bResetSignal: true);
-            obj.CreateOrOpenFile(strDirectory, bNew);
-            return obj;
+            integralAlgorithm.PrepareAlgModule(bDelFileData: false, bResetSignal: true);
+            integralAlgorithm.CreateOrOpenFile(strDirectory, bNew);
+            return integralAlgorithm;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void StopSample()
@@ -237,8 +237,8 @@ namespace Algorithm
         public override Signal CreateSignal(int _type)
         {
             Signal result = null;
-            int num = _type;
-            if (num == 6)
+            int nType = _type;
+            if (nType == 6)
             {
                 result = CreateIntegralSignal(null);
             }
@@ -317,19 +317,19 @@ namespace Algorithm
                 IntegralSignal integralSignal = base.DesSignals[0] as IntegralSignal;
                 Signal sourceSignal = m_SourceSignals[0];
                 float[] buffers = null;
-                long num = 0L;
-                int num5 = 0;
-                int num3 = 0;
+                long nDataPos = 0L;
+                int nBlockCount = 0;
+                int nInstantIndex = 0;
                 List<DATAPOS> proceDatapos;
                 bool isWiring;
-                if (!m_ProcessData.GetProcessData(sourceSignal, ref buffers, 0, out num3, out proceDatapos, out isWiring, false))
+                if (!m_ProcessData.GetProcessData(sourceSignal, ref buffers, 0, out nInstantIndex, out proceDatapos, out isWiring, false))
                 {
                     return;
                 }
                 // The running end position of the previous block; a block whose start differs from
                 // it is treated as a gap and restarts both filters.
-                long num2 = proceDatapos[proceDatapos.Count - 1].nTotalDataPos + proceDatapos[proceDatapos.Count - 1].nPerDataCount;
-                m_ProcessData.SetPosCount(num3, num2);
+                long nLastEndPos = proceDatapos[proceDatapos.Count - 1].nTotalDataPos + proceDatapos[proceDatapos.Count - 1].nPerDataCount;
+                m_ProcessData.SetPosCount(nInstantIndex, nLastEndPos);
                 // When the source data is not contiguous with the previous call, filter state from
                 // earlier data must not carry over, so both filters start fresh.
                 if (!isWiring)
@@ -346,74 +346,74 @@ namespace Algorithm
                     bSelectSecond = true;
                 }
 
-                int num6 = 0;
-                for (int num4 = 0; num4 < proceDatapos.Count; num4++)
+                int nOffset = 0;
+                for (int nBlock = 0; nBlock < proceDatapos.Count; nBlock++)
                 {
-                    num = proceDatapos[num4].nTotalDataPos;
-                    num5 = (int)proceDatapos[num4].nPerDataCount;
+                    nDataPos = proceDatapos[nBlock].nTotalDataPos;
+                    nBlockCount = (int)proceDatapos[nBlock].nPerDataCount;
 
                     // The first block is compared against the end of the previous call only via
                     // isWiring; later blocks are compared against the end of the block before
                     // them.
-                    if (num4 != 0 && num2 != num)
+                    if (nBlock != 0 && nLastEndPos != nDataPos)
                     {
                         m_aFilter.Reset();
                         m_aFilter2.Reset();
                     }
                     // Updated before processing so the next block's continuity test sees where
                     // this block ends, e.g. start 1000 with 200 points gives 1200.
-                    num2 = num + num5;
+                    nLastEndPos = nDataPos + nBlockCount;
 
                     // The scratch buffer only grows; it is reused across blocks and calls, so it
-                    // may be longer than the current block, and only the first num5 entries are
+                    // may be longer than the current block, and only the first nBlockCount entries are
                     // valid.
-                    if (m_lstTmpData == null || m_lstTmpData.Length < num5)
+                    if (m_lstTmpData == null || m_lstTmpData.Length < nBlockCount)
                     {
-                        m_lstTmpData = new float[num5];
+                        m_lstTmpData = new float[nBlockCount];
                     }
 
-                    // Integration runs in place on buffers at offset num6. For a double integral
+                    // Integration runs in place on buffers at offset nOffset. For a double integral
                     // the second filter integrates the output of the first, so the order of these
                     // two calls matters.
-                    m_aFilter.ContinueIntegral(buffers, num5, num6);
+                    m_aFilter.ContinueIntegral(buffers, nBlockCount, nOffset);
                     if (bSelectSecond)
                     {
-                        m_aFilter2.ContinueIntegral(buffers, num5, num6);
+                        m_aFilter2.ContinueIntegral(buffers, nBlockCount, nOffset);
                     }
                     // The copy is taken after integration, so the stored and forwarded data is the
                     // integrated signal.
-                    Array.Copy(buffers, num6, m_lstTmpData, 0, num5);
+                    Array.Copy(buffers, nOffset, m_lstTmpData, 0, nBlockCount);
                     // If nothing is stored, the count still advances to the end of this block so
                     // online status stays in step.
-                    long num7 = num + num5;
+                    long nCount = nDataPos + nBlockCount;
                     if (((Signal)integralSignal).IsStoreData())
                     {
                         // Data is written to file before the coefficient is applied, so the file
                         // holds the unscaled integral while the buffer and listeners get the
                         // scaled values.
-                        num7 = SaveData(num3, num, num5, m_lstTmpData);
+                        nCount = SaveData(nInstantIndex, nDataPos, nBlockCount, m_lstTmpData);
                     }
                     if (m_IsOnLineStatus)
                     {
-                        SetCount(num7);
+                        SetCount(nCount);
                     }
                     // The coefficient scales the scratch copy only; buffers itself keeps the
                     // unscaled integral.
-                    for (int num9 = 0; num9 < num5; num9++)
+                    for (int nPoint = 0; nPoint < nBlockCount; nPoint++)
                     {
-                        m_lstTmpData[num9] *= m_IntergralAlgParam.m_fltCoief;
+                        m_lstTmpData[nPoint] *= m_IntergralAlgParam.m_fltCoief;
                     }
-                    integralSignal.SaveSerialDataToBuffer(num3, num, num5, m_lstTmpData, 0, false);
-                    DealJumpData(integralSignal, num3, num, num5, m_lstTmpData);
+                    integralSignal.SaveSerialDataToBuffer(nInstantIndex, nDataPos, nBlockCount, m_lstTmpData, 0, false);
+                    DealJumpData(integralSignal, nInstantIndex, nDataPos, nBlockCount, m_lstTmpData);
                     // Advances the read offset into the shared buffer; blocks are laid out back to
                     // back, e.g. blocks of 200 and 300 points start at 0 and 200.
-                    num6 += num5;
+                    nOffset += nBlockCount;
                 }
 
                 // Listeners are notified once after all blocks are processed, not per block.
-                for (int num10 = 0; num10 < m_DesSignals.Count; num10++)
+                for (int nSignal = 0; nSignal < m_DesSignals.Count; nSignal++)
                 {
-                    m_DesSignals[num10].FireDataChangedEvent(false);
+                    m_DesSignals[nSignal].FireDataChangedEvent(false);
                 }
             }
             catch (Exception ex)
@@ -426,19 +426,19 @@ namespace Algorithm
         {
             // Jump markers are taken from the scaled data, since the buffer already has the
             // coefficient applied.
-            JUMPDATA[] array = ((PickupJumpData)signal.GetJumpData()).PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
-            if (array == null)
+            JUMPDATA[] lstJumpData = ((PickupJumpData)signal.GetJumpData()).PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
+            if (lstJumpData == null)
             {
                 return;
             }
-            if (array.Length == 0)
+            if (lstJumpData.Length == 0)
             {
                 return;
             }
-            signal.SaveJumpDataToBuffer(array);
+            signal.SaveJumpDataToBuffer(lstJumpData);
             if (signal.IsStoreData())
             {
-                SaveJumpData(array);
+                SaveJumpData(lstJumpData);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -491,20 +491,20 @@ namespace Algorithm
         private string GetSignalName(int signaltype, string strSourceName, int nType)
         {
             string signalTypeName = m_AlgorithmQuery.GetSignalTypeName(signaltype);
-            string text = "";
+            string strSuffix = "";
             // Type 1 adds "_An" and type 2 adds "_Two"; any other value adds nothing, e.g. "Acc"
             // with type 2 becomes "Acc_Two" plus the type name.
             switch (nType)
             {
                 case 1:
-                    text = "_An";
+                    strSuffix = "_An";
                     break;
                 case 2:
-                    text = "_Two";
+                    strSuffix = "_Two";
                     break;
             }
-            string text2 = strSourceName + text + signalTypeName;
-            return text2;
+            string strSignalName = strSourceName + strSuffix + signalTypeName;
+            return strSignalName;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -552,13 +552,13 @@ namespace Algorithm
                 if (((SignalAttri)integralSignal.GetIntergralAttri()).m_IsStoreData)
                 {
                     byte[] fileHeadData;
-                    byte[] array;
+                    byte[] signalHeaderData;
                     FileHeadInfo fileHeadInfo = new FileHeadInfo();
 
                     // The header is read back in the same layout SaveFileHeader wrote: a
                     // fixed-size file header, then the signal header.
-                    int num = Marshal.SizeOf(typeof(FileHeadInfo));
-                    fileHeadData = new byte[num];
+                    int nFileHeadSize = Marshal.SizeOf(typeof(FileHeadInfo));
+                    fileHeadData = new byte[nFileHeadSize];
                     m_DataOperator.ReadHeadData(fileHeadData, 0, fileHeadData.Length);
                     fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(fileHeadData, 0, fileHeadData.Length, ((object)fileHeadInfo).GetType()) as FileHeadInfo;
                     // A missing or wrongly flagged header leaves the signal's current header in
@@ -569,9 +569,9 @@ namespace Algorithm
                     }
                     else
                     {
-                        array = new byte[fileHeadInfo.GetSignalHeaderSize()];
-                        m_DataOperator.ReadHeadData(array, fileHeadInfo.GetHeadInfoSize(), array.Length);
-                        SignalHeader signalHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(array, 0, array.Length, integralSignal.GetHeaderType());
+                        signalHeaderData = new byte[fileHeadInfo.GetSignalHeaderSize()];
+                        m_DataOperator.ReadHeadData(signalHeaderData, fileHeadInfo.GetHeadInfoSize(), signalHeaderData.Length);
+                        SignalHeader signalHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(signalHeaderData, 0, signalHeaderData.Length, integralSignal.GetHeaderType());
                         integralSignal.SetHeader(signalHeader);
                     }
                 }
