@@ -1529,11 +1529,11 @@ namespace ParamCommonControl
                     {
                         if (Algorithm.SIGNAL_TYPE.IsOctaveSignal(lstSignal[0].GetSignalType()))
                         {
-                            bool flag1, flag2;
+                            bool bHasWeightType, bHasStartPos;
                             object weightTypeParamObj, startPosParamObj;
-                            flag1 = lstSignal[0].GetParamValue("WeightType", null, out weightTypeParamObj);
-                            flag2 = lstSignal[0].GetParamValue("StartPos", null, out startPosParamObj);
-                            if (flag1 && flag2)
+                            bHasWeightType = lstSignal[0].GetParamValue("WeightType", null, out weightTypeParamObj);
+                            bHasStartPos = lstSignal[0].GetParamValue("StartPos", null, out startPosParamObj);
+                            if (bHasWeightType && bHasStartPos)
                             {
                                 // int.Parse is used here instead of ExtFun, so a non-integer
                                 // WeightType or StartPos value throws.
@@ -1541,11 +1541,11 @@ namespace ParamCommonControl
                                 int startPosParam = int.Parse(startPosParamObj.ToString());
                                 for (int index = 1; index < lstSignal.Count; index++)
                                 {
-                                    bool flag;
+                                    bool bHasParams;
                                     object weightTypeParamSelfObj, startPosParamSelfObj;
-                                    flag = lstSignal[index].GetParamValue("WeightType", null, out weightTypeParamSelfObj);
-                                    flag = lstSignal[index].GetParamValue("StartPos", null, out startPosParamSelfObj) && flag;
-                                    if (flag )
+                                    bHasParams = lstSignal[index].GetParamValue("WeightType", null, out weightTypeParamSelfObj);
+                                    bHasParams = lstSignal[index].GetParamValue("StartPos", null, out startPosParamSelfObj) && bHasParams;
+                                    if (bHasParams )
                                     {
                                         int weightTypeParamSelf = int.Parse(weightTypeParamSelfObj.ToString());
                                         int startPosParamSelf = int.Parse(startPosParamSelfObj.ToString());
@@ -1639,9 +1639,9 @@ namespace ParamCommonControl
             return bTimeSerial;
         }
 
-        void HideSaveSpace(bool flag)
+        void HideSaveSpace(bool bShow)
         {
-            bool b = flag && ( m_ExportParam.OutputType == 0 || m_ExportParam.OutputType == 2 );
+            bool b = bShow && ( m_ExportParam.OutputType == 0 || m_ExportParam.OutputType == 2 );
             cbSpace.Visibility = b ? Visibility.Visible : Visibility.Collapsed;
         }
         void HideOnlyData()
@@ -1655,22 +1655,22 @@ namespace ParamCommonControl
         /// no gap. Each IsVisible test comes right after its Visibility assignment and also depends
         /// on the control being loaded and shown.
         /// </summary>
-        void ShowHideTime(bool flag, bool gpsFlag)
+        void ShowHideTime(bool bShowTime, bool gpsFlag)
         {
             int gridIndex = 0;
-            rbNoTime.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+            rbNoTime.Visibility = bShowTime ? Visibility.Visible : Visibility.Collapsed;
             if (rbNoTime.IsVisible)
             {
                 Grid.SetColumn(rbNoTime, gridIndex);
                 gridIndex++;
             }
-            rbRelative.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+            rbRelative.Visibility = bShowTime ? Visibility.Visible : Visibility.Collapsed;
             if (rbRelative.IsVisible)
             {
                 Grid.SetColumn(rbRelative, gridIndex);
                 gridIndex++;
             }
-            rbAbsolute.Visibility = flag || gpsFlag ? Visibility.Visible : Visibility.Collapsed;
+            rbAbsolute.Visibility = bShowTime || gpsFlag ? Visibility.Visible : Visibility.Collapsed;
             if (rbAbsolute.IsVisible)
             {
                 Grid.SetColumn(rbAbsolute, gridIndex);
@@ -1685,7 +1685,7 @@ namespace ParamCommonControl
             }
             // Computer time needs the global MiddleData.m_bComputerTime flag, shown time options,
             // and an output type other than 3.
-            rbCom.Visibility = flag && Display.MiddleData.m_bComputerTime && m_ExportParam.OutputType != 3 ? Visibility.Visible : Visibility.Collapsed;
+            rbCom.Visibility = bShowTime && Display.MiddleData.m_bComputerTime && m_ExportParam.OutputType != 3 ? Visibility.Visible : Visibility.Collapsed;
             if (rbCom.IsVisible)
             {
                 Grid.SetColumn(rbCom, gridIndex);
@@ -1704,13 +1704,13 @@ namespace ParamCommonControl
             
         }
 
-        void ShowHideChnNumber(bool flag)
+        void ShowHideChnNumber(bool bShow)
         {
-            cbChnNumber.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
-            cbDetail.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
-            cbSampleFreq.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
-            cbSampleDate.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
-            if (flag)
+            cbChnNumber.Visibility = bShow ? Visibility.Visible : Visibility.Collapsed;
+            cbDetail.Visibility = bShow ? Visibility.Visible : Visibility.Collapsed;
+            cbSampleFreq.Visibility = bShow ? Visibility.Visible : Visibility.Collapsed;
+            cbSampleDate.Visibility = bShow ? Visibility.Visible : Visibility.Collapsed;
+            if (bShow)
             {
                 samDateColumn.Width = new GridLength(0.33, GridUnitType.Star);
                 samFreqColumn.Width = new GridLength(0.33, GridUnitType.Star);
@@ -1726,9 +1726,9 @@ namespace ParamCommonControl
         /// Hiding the option also switches to per-channel saving if needed, so IsSaveInOneFile can
         /// never stay true while its radio button is hidden.
         /// </summary>
-        void HideSaveInOneFile(bool flag)
+        void HideSaveInOneFile(bool bHide)
         {
-            if (flag)
+            if (bHide)
             {
                 if( rbSaveEach.IsChecked == false )
                 {
@@ -1737,7 +1737,7 @@ namespace ParamCommonControl
                     param.IsSaveInOneFile = false;
                 }
             }
-            rbSaveInOne.Visibility = flag ? Visibility.Collapsed : Visibility.Visible;
+            rbSaveInOne.Visibility = bHide ? Visibility.Collapsed : Visibility.Visible;
         }
 
         /// <summary>
@@ -2400,14 +2400,14 @@ namespace ParamCommonControl
                 m_ExportParam.IsSaveMinValue = minCb.IsChecked.Value;
 
                 //超限上下限
-                Visibility flag = Visibility.Collapsed;
+                Visibility boxVisibility = Visibility.Collapsed;
                 if (m_ExportParam.OutputType == 2)
                 {
                     // Over/under-limit boxes appear only for output type 2, with one file per
                     // channel and no octave or tunnel signal.
-                    flag = !bSaveInOneFile && isNotExistOctaveOrTunnel ? Visibility.Visible : Visibility.Collapsed;
+                    boxVisibility = !bSaveInOneFile && isNotExistOctaveOrTunnel ? Visibility.Visible : Visibility.Collapsed;
                 }
-                topCb.Visibility = lowCb.Visibility = flag;
+                topCb.Visibility = lowCb.Visibility = boxVisibility;
                 SetFalseIfIsHidden(topCb);
                 m_ExportParam.IsSaveTopValue = topCb.IsChecked.Value;
                 SetFalseIfIsHidden(lowCb);
@@ -2418,9 +2418,9 @@ namespace ParamCommonControl
                 // Average, RMS, skewness, kurtosis, standard deviation and peak-to-peak appear
                 // only for output types 0 and 2, and only when every listed signal is a time
                 // series.
-                flag = bStatOutput && isAllTimeSerial ? Visibility.Visible : Visibility.Collapsed;
+                boxVisibility = bStatOutput && isAllTimeSerial ? Visibility.Visible : Visibility.Collapsed;
                 junFangCb.Visibility = pingJunCb.Visibility = pianDuCb.Visibility
-                    = fengDuCb.Visibility = biaoZhunCb.Visibility = fengfengCb.Visibility = flag;
+                    = fengDuCb.Visibility = biaoZhunCb.Visibility = fengfengCb.Visibility = boxVisibility;
                 SetFalseIfIsHidden(junFangCb);
                 m_ExportParam.IsSaveJunFang = junFangCb.IsChecked.Value;
 
@@ -2444,12 +2444,12 @@ namespace ParamCommonControl
                 SetPannelVisibilityByChildreVisibility(rootStat);
 
                 //抽点
-                flag = Visibility.Collapsed;
+                boxVisibility = Visibility.Collapsed;
                 if (m_ExportParam.OutputType == 2 || m_ExportParam.OutputType == 0)
                 {
-                    flag = isAllTimeSerial ? Visibility.Visible : Visibility.Collapsed;
+                    boxVisibility = isAllTimeSerial ? Visibility.Visible : Visibility.Collapsed;
                 }
-                chodianRoot.Visibility = flag;
+                chodianRoot.Visibility = boxVisibility;
                 // The decimation boxes are not in rootStat, so their visibility is set here and
                 // restored from the cache by hand.
                 chouDianCb.IsChecked = chodianRoot.Visibility == Visibility.Visible ? dicVal[chouDianCb] : false;
