@@ -15,7 +15,7 @@ namespace PreviewControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReGetDataRefresh(bool bGetAllData)
         {
-            bool flag = false;
+            bool bRangeChanged = false;
             if (m_signal == null)
             {
                 return;
@@ -39,16 +39,16 @@ namespace PreviewControl
             else
             {
                 m_nInstantCount = ReadInstantCount(m_signal);
-                int num = ReadSampleBlockSize(m_signal);
+                int nBlockSize = ReadSampleBlockSize(m_signal);
                 // The end time is the time of the last sample in a block, e.g. 1001 samples at
                 // 1000 Hz end at 1.0 s.
-                m_SignalEndTime = ((double)(num - 1)) / ((double)ReadSampleFreq(m_signal));
+                m_SignalEndTime = ((double)(nBlockSize - 1)) / ((double)ReadSampleFreq(m_signal));
                 m_SignalStartTime = 0.0;
                 // An instant index past the current count starts again at the first instant and
                 // forces the time area to be reapplied.
                 if (m_nIntantIndex >= m_nInstantCount)
                 {
-                    flag = true;
+                    bRangeChanged = true;
                     m_nIntantIndex = 0;
                 }
                 if (m_nInstantCount < 1)
@@ -62,28 +62,28 @@ namespace PreviewControl
             }
             UpdateState();
             // The next checks keep the visible range inside the signal span; each correction sets
-            // flag so SetTimeAreaEx runs only when the range changed.
+            // bRangeChanged so SetTimeAreaEx runs only when the range changed.
             if (__usebegintime < m_SignalStartTime)
             {
-                flag = true;
+                bRangeChanged = true;
                 __usebegintime = m_SignalStartTime;
             }
             if (__useendtime > m_SignalEndTime)
             {
-                flag = true;
+                bRangeChanged = true;
                 __useendtime = m_SignalEndTime;
             }
             // A reversed range cannot be clamped into shape, so the whole signal span is shown.
             if (__usebegintime > __useendtime)
             {
-                flag = true;
+                bRangeChanged = true;
                 __usebegintime = m_SignalStartTime;
                 __useendtime = m_SignalEndTime;
             }
             // An end time of zero is treated as an unset range and widened to the full span.
             if (__useendtime == 0.0)
             {
-                flag = true;
+                bRangeChanged = true;
                 __usebegintime = m_SignalStartTime;
                 __useendtime = m_SignalEndTime;
             }
@@ -91,12 +91,12 @@ namespace PreviewControl
             // the signal end.
             if (bGetAllData)
             {
-                flag = true;
+                bRangeChanged = true;
                 __usebegintime = m_SignalStartTime;
                 __useendtime = m_SignalEndTime;
                 m_userYellowLine = m_SignalEndTime;
             }
-            if (flag)
+            if (bRangeChanged)
             {
                 SetTimeAreaEx(m_nIntantIndex, __usebegintime, __useendtime, m_userYellowLine, true);
             }
@@ -206,7 +206,7 @@ namespace PreviewControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void FillIntantIndexLines(int intantIndex)
         {
-            int num = 0;
+            int nBlockSize = 0;
             if (m_signal == null)
             {
                 return;
@@ -220,10 +220,10 @@ namespace PreviewControl
             m_nIntantIndex = intantIndex;
             m_SaveDataInfoIndex = intantIndex;
             UpdateState();
-            num = m_signal.GetSampleBlockSize();
+            nBlockSize = m_signal.GetSampleBlockSize();
             m_starttime = DateFromBinary(GetSignalStartSampleTime(m_signal, intantIndex));
             m_endtime = m_starttime.AddSeconds(m_SignalEndTime);
-            if (num <= 0)
+            if (nBlockSize <= 0)
             {
                 m_isNull = true;
                 DataPanel.Invalidate();
@@ -232,14 +232,14 @@ namespace PreviewControl
             m_bSignalDataMax = false;
             // Blocks above m_maxdotCount, or any block when the preview state is None, are not
             // loaded; the panel is repainted from the count alone.
-            if (num > m_maxdotCount || m_PreViewState == PreViewState.None)
+            if (nBlockSize > m_maxdotCount || m_PreViewState == PreViewState.None)
             {
                 m_bSignalDataMax = true;
-                m_TotalCount = (long)num;
+                m_TotalCount = (long)nBlockSize;
                 DataPanel.Invalidate();
                 return;
             }
-            GetShowData(intantIndex, 0L, num);
+            GetShowData(intantIndex, 0L, nBlockSize);
             PMinValue = (double)m_signal.GetMinCoordValue();
             pMaxValue = GetSignalMaxCoordValue(m_signal);
             DataPanel.Invalidate();
@@ -257,7 +257,7 @@ namespace PreviewControl
 
             float[] dt = null;
             float[] vt = null;
-            long num;
+            long nReadCount;
             List<float[]> list = null;
             m_LineData = new PointF[0];
             m_LinePels = new PointF[0];
@@ -265,26 +265,26 @@ namespace PreviewControl
             {
                 if (m_signal.IsRealTime())
                 {
-                    num = m_signal.ReadSerialDataFromBuffer(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, true);
+                    nReadCount = m_signal.ReadSerialDataFromBuffer(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, true);
                 }
                 else
                 {
-                    num = m_signal.ReadSerialDataFromFile(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, true);
+                    nReadCount = m_signal.ReadSerialDataFromFile(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, true);
                 }
             }
             else if (IsSignalRealTime(m_signal))
             {
-                num = m_signal.ReadStatDataFromBuffer(nInstantIndex, (float)startpos, (float)_TotalCount, out dt, out vt, out list);
+                nReadCount = m_signal.ReadStatDataFromBuffer(nInstantIndex, (float)startpos, (float)_TotalCount, out dt, out vt, out list);
             }
             else
             {
-                num = m_signal.ReadStatDataFromFile(nInstantIndex, startpos, (long)_TotalCount, out dt, out vt, out list);
+                nReadCount = m_signal.ReadStatDataFromFile(nInstantIndex, startpos, (long)_TotalCount, out dt, out vt, out list);
             }
-            m_TotalCount = num;
+            m_TotalCount = nReadCount;
 
             // An empty or failed read clears the line and marks the control empty; CalLinePels
             // still runs so the pixel data matches the cleared line.
-            if (num <= 0L || vt.Length == 0 || dt.Length == 0)
+            if (nReadCount <= 0L || vt.Length == 0 || dt.Length == 0)
             {
                 CalLinePels();
                 m_isNull = true;
@@ -309,32 +309,32 @@ namespace PreviewControl
 
             // Up to two samples per screen dot are drawn as they are, since thinning would not
             // reduce the point count.
-            if (num <= (long)m_dotCount * 2L)
+            if (nReadCount <= (long)m_dotCount * 2L)
             {
-                m_LineData = new PointF[num];
-                for (int i = 0; i < num; i++)
+                m_LineData = new PointF[nReadCount];
+                for (int i = 0; i < nReadCount; i++)
                 {
                     m_LineData[i].X = vt[i];
                     m_LineData[i].Y = dt[i];
                 }
                 CalLinePels();
-                return (int)num;
+                return (int)nReadCount;
             }
 
-            // Thinning: each of m_dotCount buckets covers num/m_dotCount samples, e.g. 10000
+            // Thinning: each of m_dotCount buckets covers nReadCount/m_dotCount samples, e.g. 10000
             // samples over 500 dots gives 20 per bucket, and each bucket yields two points, so the
             // output holds m_dotCount * 2 points.
-            double num2 = (double)num / (double)m_dotCount;
+            double dBucketSize = (double)nReadCount / (double)m_dotCount;
             m_LineData = new PointF[m_dotCount * 2];
             for (int k = 0; k < m_dotCount; k++)
             {
-                long first = (long)(k * num2);
-                long last = (long)((k + 1) * num2);
-                // Clamps the last bucket to the final sample so rounding of (k + 1) * num2 cannot
+                long first = (long)(k * dBucketSize);
+                long last = (long)((k + 1) * dBucketSize);
+                // Clamps the last bucket to the final sample so rounding of (k + 1) * dBucketSize cannot
                 // index past the arrays.
-                if (last >= num - 1L)
+                if (last >= nReadCount - 1L)
                 {
-                    last = num - 1L;
+                    last = nReadCount - 1L;
                 }
 
                 DPOS maxPos = default(DPOS);
@@ -379,7 +379,7 @@ namespace PreviewControl
                 }
             }
             CalLinePels();
-            return (int)num;
+            return (int)nReadCount;
         }
     }
 }
