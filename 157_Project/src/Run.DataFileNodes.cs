@@ -38,12 +38,12 @@ namespace Project
 				if (xmlNode5 != null && xmlNode4 != null)
 				{
 					string innerText = xmlNode4.InnerText;
-					int num = 0;
+					int nGroupId = 0;
 					// If the ID does not parse it becomes 0, and the group is still recorded with
 					// that ID.
-					int.TryParse(xmlNode5.InnerText, out num);
+					int.TryParse(xmlNode5.InnerText, out nGroupId);
 					lstIP.Add(innerText);
-					lstChannelGroupId.Add(num);
+					lstChannelGroupId.Add(nGroupId);
 				}
 			}
 		}
@@ -68,40 +68,40 @@ namespace Project
 						XmlNode xmlNode4 = xmlNode3.SelectSingleNode("InstrumentType");
 						if (xmlNode4 != null)
 						{
-							int num;
-							int.TryParse(xmlNode4.InnerText, out num);
+							int nInstrumentType;
+							int.TryParse(xmlNode4.InnerText, out nInstrumentType);
 							// Groups with instrument type 135 are skipped. Unparsable text leaves
 							// 0, so those groups are kept.
-							if (num != 135)
+							if (nInstrumentType != 135)
 							{
 								XmlNode xmlNode5 = xmlNode3.SelectSingleNode("GroupChannelID");
 								XmlNode xmlNode6 = xmlNode3.SelectSingleNode("MachineIP");
 								if (xmlNode5 != null && xmlNode6 != null)
 								{
-									string text = xmlNode6.InnerText;
-									int num2 = 0;
-									int.TryParse(xmlNode5.InnerText, out num2);
-									bool flag = false;
+									string strIP = xmlNode6.InnerText;
+									int nGroupId = 0;
+									int.TryParse(xmlNode5.InnerText, out nGroupId);
+									bool bListed = false;
 									for (int j = 0; j < lstIP.Count; j++)
 									{
 										// A group counts as already listed only when both its IP
 										// and its group ID match at the same index, so the same ID
 										// on another machine is still added.
-										if (Equals(lstIP[j], text) && lstChannelGroupId[j] == num2)
+										if (Equals(lstIP[j], strIP) && lstChannelGroupId[j] == nGroupId)
 										{
-											flag = true;
+											bListed = true;
 											break;
 										}
 									}
-									if (!flag)
+									if (!bListed)
 									{
 										// These three lists grow together and must stay
 										// index-aligned, because the duplicate check pairs
 										// lstIP[j] with lstChannelGroupId[j]. Callers must pass
 										// aligned lists.
 										lstNode.Add(xmlNode3);
-										lstIP.Add(text);
-										lstChannelGroupId.Add(num2);
+										lstIP.Add(strIP);
+										lstChannelGroupId.Add(nGroupId);
 									}
 								}
 							}
@@ -137,14 +137,14 @@ namespace Project
 				{
 					// Convert.ToInt32 throws on non-numeric text, unlike the TryParse and ToInt
 					// calls used in the other methods.
-					int num = Convert.ToInt32(xmlAttribute.InnerText);
-					if (num == 0)
+					int nGroupType = Convert.ToInt32(xmlAttribute.InnerText);
+					if (nGroupType == 0)
 					{
 						XmlNode xmlNode2 = xmlNodeList.Item(i).SelectSingleNode("InstrumentType");
 						if (xmlNode2 != null && !string.IsNullOrEmpty(xmlNode2.InnerText))
 						{
-							int num2 = Convert.ToInt32(xmlNode2.InnerText);
-							if (num2 == 135)
+							int nInstrumentType = Convert.ToInt32(xmlNode2.InnerText);
+							if (nInstrumentType == 135)
 							{
 								list.Add(xmlNodeList.Item(i));
 							}
@@ -198,8 +198,8 @@ namespace Project
 				{
 					// Only groups whose GroupType is 0 are collected; a missing or empty attribute
 					// skips the group.
-					int num = ObdeVio.ExtFun.ToInt(xmlAttribute.InnerText);
-					if (num == 0)
+					int nGroupType = ObdeVio.ExtFun.ToInt(xmlAttribute.InnerText);
+					if (nGroupType == 0)
 					{
 						XmlNode xmlNode2 = xmlNodeList.Item(i).SelectSingleNode("GroupChannelID");
 						// The analysis file is read with the element name "MacineIP", not
@@ -208,10 +208,10 @@ namespace Project
 						if (xmlNode2 != null && xmlNode3 != null)
 						{
 							string innerText = xmlNode3.InnerText;
-							int num2 = 0;
-							int.TryParse(xmlNode2.InnerText, out num2);
+							int nGroupId = 0;
+							int.TryParse(xmlNode2.InnerText, out nGroupId);
 							lstIP.Add(innerText);
-							lstChannelGroupId.Add(num2);
+							lstChannelGroupId.Add(nGroupId);
 						}
 					}
 				}
@@ -245,37 +245,37 @@ namespace Project
 						XmlNode xmlNode3 = xmlNode2.SelectSingleNode("InstrumentType");
 						if (xmlNode3 != null)
 						{
-							int num = 0;
-							int.TryParse(xmlNode3.InnerText, out num);
+							int nInstrumentType = 0;
+							int.TryParse(xmlNode3.InnerText, out nInstrumentType);
 							// As in the project file, instrument type 135 is skipped, and
 							// unparsable text counts as 0 and is kept.
-							if (num != 135)
+							if (nInstrumentType != 135)
 							{
 								XmlNode xmlNode4 = xmlNode2.SelectSingleNode("GroupChannelID");
 								XmlNode xmlNode5 = xmlNode2.SelectSingleNode("MacineIP");
 								if (xmlNode4 != null && xmlNode5 != null)
 								{
-									string text = xmlNode5.InnerText;
-									int num2 = 0;
-									int.TryParse(xmlNode4.InnerText, out num2);
-									bool flag = false;
+									string strIP = xmlNode5.InnerText;
+									int nGroupId = 0;
+									int.TryParse(xmlNode4.InnerText, out nGroupId);
+									bool bListed = false;
 									for (int j = 0; j < lstIP.Count; j++)
 									{
-										if (Equals(lstIP[j], text) && lstChannelGroupId[j] == num2)
+										if (Equals(lstIP[j], strIP) && lstChannelGroupId[j] == nGroupId)
 										{
-											flag = true;
+											bListed = true;
 											break;
 										}
 									}
-									if (!flag)
+									if (!bListed)
 									{
 										// The node, IP and ID are added together to keep the lists
 										// aligned. The data file path is added only if the file
 										// exists, so lstDataFilePath is not index-aligned with
 										// them.
 										lstNode.Add(xmlNode2);
-										lstIP.Add(text);
-										lstChannelGroupId.Add(num2);
+										lstIP.Add(strIP);
+										lstChannelGroupId.Add(nGroupId);
 										XmlNode xmlNode6 = xmlNode2.SelectSingleNode("FileName");
 										XmlNode xmlNode7 = xmlNode2.SelectSingleNode("FileSuffix");
 										if (xmlNode6 != null && !string.IsNullOrEmpty(xmlNode6.InnerText))
@@ -285,10 +285,10 @@ namespace Project
 												// The data file is looked up beside the analysis
 												// file; for example, FileName "run1" and FileSuffix
 												// ".dat" give "run1.dat" in the same directory.
-												string text2 = (string)SplicFun(Path.GetDirectoryName(dhasFilePath), xmlNode6.InnerText + xmlNode7.InnerText);
-												if (File.Exists(text2))
+												string strDataFilePath = (string)SplicFun(Path.GetDirectoryName(dhasFilePath), xmlNode6.InnerText + xmlNode7.InnerText);
+												if (File.Exists(strDataFilePath))
 												{
-													lstDataFilePath.Add(text2);
+													lstDataFilePath.Add(strDataFilePath);
 												}
 											}
 										}
