@@ -165,11 +165,11 @@ namespace Algorithm
                             // The file begins with a FileHeadInfo block followed by the signal
                             // header; ReadFileHeader expects this order.
                             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(overLimitSignal.GetHeaderType()), bCorectSaveFlag);
-                            byte[] array;
+                            byte[] signalHeaderData;
                             byte[] bytes = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
                             this.m_DataOperator.WriteHeadData(0, bytes, 0, bytes.Length);
-                            array = ObjectBytesMutualConvert.ObjectToBytes(overLimitSignal.GetHeader());
-                            this.m_DataOperator.WriteHeadData(bytes.Length, array, 0, array.Length);
+                            signalHeaderData = ObjectBytesMutualConvert.ObjectToBytes(overLimitSignal.GetHeader());
+                            this.m_DataOperator.WriteHeadData(bytes.Length, signalHeaderData, 0, signalHeaderData.Length);
                         }
                     }
                 }
@@ -188,17 +188,17 @@ namespace Algorithm
                         if (overLimitSignal.IsStoreData())
                         {
                             FileHeadInfo fileHeadInfo = new FileHeadInfo();
-                            int num = Marshal.SizeOf(typeof(FileHeadInfo));
-                            byte[] array = new byte[num];
-                            this.m_DataOperator.ReadHeadData(array, 0, array.Length);
-                            fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(array, 0, array.Length, fileHeadInfo.GetType()) as FileHeadInfo;
+                            int nFileHeadSize = Marshal.SizeOf(typeof(FileHeadInfo));
+                            byte[] fileHeadData = new byte[nFileHeadSize];
+                            this.m_DataOperator.ReadHeadData(fileHeadData, 0, fileHeadData.Length);
+                            fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(fileHeadData, 0, fileHeadData.Length, fileHeadInfo.GetType()) as FileHeadInfo;
                             // The signal header is only read when the leading block's flag checks
                             // out; otherwise the signal keeps its current header.
                             if (fileHeadInfo != null && fileHeadInfo.IsFlagCorrect())
                             {
-                                byte[] array2 = new byte[fileHeadInfo.GetSignalHeaderSize()];
-                                this.m_DataOperator.ReadHeadData(array2, fileHeadInfo.GetHeadInfoSize(), array2.Length);
-                                SignalHeader signalHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(array2, 0, array2.Length, overLimitSignal.GetHeaderType());
+                                byte[] signalHeaderData = new byte[fileHeadInfo.GetSignalHeaderSize()];
+                                this.m_DataOperator.ReadHeadData(signalHeaderData, fileHeadInfo.GetHeadInfoSize(), signalHeaderData.Length);
+                                SignalHeader signalHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(signalHeaderData, 0, signalHeaderData.Length, overLimitSignal.GetHeaderType());
                                 overLimitSignal.SetHeader(signalHeader);
                             }
                         }
@@ -316,15 +316,15 @@ namespace Algorithm
                         int instantIndex = 0;
                         List<DATAPOS> list;
                         float[] saveData = null;
-                        bool flag;
-                        bool processData = this.m_ProcessData.GetProcessData(signal, ref saveData, 0, out instantIndex, out list, out flag, false);
+                        bool isWiring;
+                        bool processData = this.m_ProcessData.GetProcessData(signal, ref saveData, 0, out instantIndex, out list, out isWiring, false);
                         if (processData)
                         {
                             // The end of the last chunk in the batch is the total sample count
                             // reached so far; the chunks are taken as ordered by position.
                             long nPosCount = list[list.Count - 1].nTotalDataPos + list[list.Count - 1].nPerDataCount;
                             this.m_ProcessData.SetPosCount(instantIndex, nPosCount);
-                            bool flag2 = false;
+                            bool bSaved = false;
                             // Lead-in length in samples, truncated toward zero: 0.5 s at 1000 Hz
                             // gives 500. Samples before this position only feed the baseline and
                             // are not saved from this batch.
@@ -348,9 +348,9 @@ namespace Algorithm
                                         // saveData is shifted in place below; without the copy the
                                         // stored lead-in would already have the old offset
                                         // removed.
-                                        float[] array = new float[saveData.Length];
-                                        Array.Copy(saveData, 0, array, 0, saveData.Length);
-                                        this.DealAdvanceData_RealTime(overLimitSignal, instantIndex, startCalPos, array);
+                                        float[] leadInData = new float[saveData.Length];
+                                        Array.Copy(saveData, 0, leadInData, 0, saveData.Length);
+                                        this.DealAdvanceData_RealTime(overLimitSignal, instantIndex, startCalPos, leadInData);
                                     }
                                     else
                                     {
@@ -363,7 +363,7 @@ namespace Algorithm
                                 // If the lead-in finished in this call, its corrected samples were
                                 // just saved, so listeners must be notified even if no later chunk
                                 // is saved.
-                                flag2 = this.m_IsCalAveValue;
+                                bSaved = this.m_IsCalAveValue;
                             }
                             // While the baseline is still pending the offset is the previous value
                             // (0 on a fresh run); those samples all lie before the lead-in end and
@@ -375,50 +375,50 @@ namespace Algorithm
                             // Running offset into saveData; it advances by every chunk's length,
                             // saved or not, so later chunks still read from their own place in the
                             // buffer.
-                            int num = 0;
+                            int nOffset = 0;
                             for (int j = 0; j < list.Count; j++)
                             {
                                 long nTotalDataPos = list[j].nTotalDataPos;
                                 int nPerDataCount = (int)list[j].nPerDataCount;
-                                long num2 = nTotalDataPos + (long)nPerDataCount;
-                                bool flag3 = false;
+                                long nUntrimmedEnd = nTotalDataPos + (long)nPerDataCount;
+                                bool bSave = false;
                                 // Chunks wholly past the lead-in are saved as they are. A chunk
                                 // straddling it is trimmed: chunk at 400 with 200 samples and a
                                 // lead-in of 500 saves 100 samples from position 500, with the
                                 // offset moved 100 further.
                                 if (nTotalDataPos >= (long)startCalPos)
                                 {
-                                    flag3 = true;
+                                    bSave = true;
                                 }
                                 else
                                 {
-                                    long num3 = nTotalDataPos + (long)nPerDataCount;
-                                    if (num3 > (long)startCalPos)
+                                    long nChunkEnd = nTotalDataPos + (long)nPerDataCount;
+                                    if (nChunkEnd > (long)startCalPos)
                                     {
-                                        flag3 = true;
-                                        num += (int)((long)startCalPos - nTotalDataPos);
+                                        bSave = true;
+                                        nOffset += (int)((long)startCalPos - nTotalDataPos);
                                         nTotalDataPos = (long)startCalPos;
-                                        nPerDataCount = (int)(num3 - (long)startCalPos);
+                                        nPerDataCount = (int)(nChunkEnd - (long)startCalPos);
                                     }
                                 }
                                 // Chunks wholly inside the lead-in are skipped here; those samples
                                 // are written by the lead-in handlers instead.
-                                if (!flag3)
+                                if (!bSave)
                                 {
-                                    num += nPerDataCount;
+                                    nOffset += nPerDataCount;
                                 }
                                 else
                                 {
-                                    // num2 is the untrimmed end of the chunk, used as the count
+                                    // nUntrimmedEnd is the untrimmed end of the chunk, used as the count
                                     // reported online when the data is not stored to file.
-                                    this.SaveData(overLimitSignal, instantIndex, nTotalDataPos, nPerDataCount, saveData, num, num2);
-                                    num += nPerDataCount;
-                                    flag2 = true;
+                                    this.SaveData(overLimitSignal, instantIndex, nTotalDataPos, nPerDataCount, saveData, nOffset, nUntrimmedEnd);
+                                    nOffset += nPerDataCount;
+                                    bSaved = true;
                                 }
                             }
                             // Listeners are notified at most once per batch, and only when
                             // something was saved.
-                            if (flag2)
+                            if (bSaved)
                             {
                                 foreach (Signal current in this.m_DesSignals)
                                 {
@@ -460,19 +460,19 @@ namespace Algorithm
         /// </summary>
         private void DealAdvanceData_Analysis(Signal signal, int nInstantIndex, int allNeedCount, Signal sourcesignal)
         {
-            float[] array = null;
-            float[] array2 = null;
-            sourcesignal.ReadSerialDataFromFile(nInstantIndex, 0L, (long)allNeedCount, ref array, ref array2, false);
-            if (array.Length == allNeedCount)
+            float[] lstYData = null;
+            float[] lstXData = null;
+            sourcesignal.ReadSerialDataFromFile(nInstantIndex, 0L, (long)allNeedCount, ref lstYData, ref lstXData, false);
+            if (lstYData.Length == allNeedCount)
             {
-                this.m_AveValue = array.Average();
-                for (int i = 0; i < array.Length; i++)
+                this.m_AveValue = lstYData.Average();
+                for (int i = 0; i < lstYData.Length; i++)
                 {
-                    array[i] -= this.m_AveValue;
+                    lstYData[i] -= this.m_AveValue;
                 }
                 // The lead-in itself is saved from position 0 with the new baseline removed, so
                 // the output starts at sample 0 like the source.
-                this.SaveData(signal, nInstantIndex, 0L, allNeedCount, array, 0, (long)allNeedCount);
+                this.SaveData(signal, nInstantIndex, 0L, allNeedCount, lstYData, 0, (long)allNeedCount);
                 this.m_IsCalAveValue = true;
             }
         }
@@ -484,14 +484,14 @@ namespace Algorithm
         /// </summary>
         private void DealAdvanceData_RealTime(Signal signal, int nInstantIndex, int allNeedCount, float[] lstdata)
         {
-            int num = 0;
+            int nBufferedCount = 0;
             foreach (float[] current in this.m_lstData)
             {
-                num += current.Length;
+                nBufferedCount += current.Length;
             }
             // Only the still missing count is taken from this batch: with 300 buffered and a
             // lead-in of 500, 200 more are needed.
-            int remainCount = allNeedCount - num;
+            int remainCount = allNeedCount - nBufferedCount;
             // A batch exactly filling the remainder goes to the averaging branch, so the baseline
             // is ready as soon as enough samples exist.
             if (lstdata.Length < remainCount)
@@ -554,15 +554,15 @@ namespace Algorithm
             {
                 if (lstBuffer.Length != 0)
                 {
-                    JUMPDATA[] array = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
-                    if (array != null)
+                    JUMPDATA[] lstJumpData = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
+                    if (lstJumpData != null)
                     {
-                        if (array.Length != 0)
+                        if (lstJumpData.Length != 0)
                         {
-                            signal.SaveJumpDataToBuffer(array);
+                            signal.SaveJumpDataToBuffer(lstJumpData);
                             if (signal.IsStoreData())
                             {
-                                this.SaveJumpData(array);
+                                this.SaveJumpData(lstJumpData);
                             }
                         }
                     }
@@ -629,9 +629,9 @@ namespace Algorithm
         /// </summary>
         static OverLimitAlgorithm()
         {
-            int[] array = new int[1];
-            array[0] = 144;
-            SupportSignalType = array;
+            int[] supportTypes = new int[1];
+            supportTypes[0] = 144;
+            SupportSignalType = supportTypes;
         }
     }
 }
