@@ -79,10 +79,10 @@ namespace Display
 		/// </summary>
 		protected void DrawNearPointLine(Graphics graph, Pen pen, PointF[] linePels)
 		{
-			for (int num = 0; num < linePels.Length - 1; num++)
+			for (int i = 0; i < linePels.Length - 1; i++)
 			{
-				PointF pointF = linePels[num];
-				PointF pointF2 = linePels[num + 1];
+				PointF pointF = linePels[i];
+				PointF pointF2 = linePels[i + 1];
 				if (Math.Abs(pointF.X - pointF2.X) < 1f)
 				{
 					graph.DrawLine(pen, pointF, pointF2);
@@ -99,19 +99,19 @@ namespace Display
 					// m_ReferenceLinePels and m_MiddleData.m_ReferenceLineInfo are indexed
 					// together, so the info list must have at least as many entries as the pel
 					// list.
-					for (int num = 0; num < this.m_PelsPosition.m_ReferenceLinePels.Count; num++)
+					for (int i = 0; i < this.m_PelsPosition.m_ReferenceLinePels.Count; i++)
 					{
 						// DrawLines needs at least two points.
-						if (this.m_PelsPosition.m_ReferenceLinePels[num].Length > 1)
+						if (this.m_PelsPosition.m_ReferenceLinePels[i].Length > 1)
 						{
-							Pen onePen = new Pen(this.m_MiddleData.m_ReferenceLineInfo[num].LineColor, (float)this.m_Graph.m_BoldLine);
+							Pen onePen = new Pen(this.m_MiddleData.m_ReferenceLineInfo[i].LineColor, (float)this.m_Graph.m_BoldLine);
 							if (this.m_Graph.m_LineStyle > 0)
 							{
 								LineStyle lineStyle = new LineStyle();
 								onePen.DashStyle = DashStyle.Custom;
 								onePen.DashPattern = lineStyle.GetLineStyle(this.m_Graph.m_LineStyle);
 							}
-							graph.DrawLines(onePen, this.m_PelsPosition.m_ReferenceLinePels[num]);
+							graph.DrawLines(onePen, this.m_PelsPosition.m_ReferenceLinePels[i]);
 						}
 					}
 				}
@@ -127,10 +127,10 @@ namespace Display
 		{
 			if (nCheckCount > 0)
 			{
-				bool flag = false;
+				bool drawSquare = false;
 				if (nCheckCount == 1)
 				{
-					flag = true;
+					drawSquare = true;
 				}
 				else if (pPels[nPartStartPos].X != pPels[nPartStartPos + 1].X || pPels[nPartStartPos].Y != pPels[nPartStartPos + 1].Y)
 				{
@@ -138,9 +138,9 @@ namespace Display
 				}
 				else
 				{
-					flag = true;
+					drawSquare = true;
 				}
-				if (flag)
+				if (drawSquare)
 				{
 					SolidBrush brush = new SolidBrush(pen.Color);
 					Rectangle rect = new Rectangle(pPels[nPartStartPos].X - 2, pPels[nPartStartPos].Y - 2, 4, 4);
