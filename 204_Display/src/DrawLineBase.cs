@@ -172,20 +172,20 @@ namespace Display
 			}
 			// Markers are sizes measured from the top-left corner, so half the size is subtracted
 			// to centre them. For example, a size of 6 at (50, 20) starts at (47, 17).
-			float num = sharpSize / 2f;
+			float halfSize = sharpSize / 2f;
 			if (sharpRenderType == SHARP_RENDERTYPE.Fill)
 			{
 				for (int i = 0; i < pPels.Length; i++)
 				{
-					float num2 = pPels[i].X - num;
-					float num3 = pPels[i].Y - num;
+					float markerX = pPels[i].X - halfSize;
+					float markerY = pPels[i].Y - halfSize;
 					if (sharpType == SHARP_TYPR.RECTANGLE)
 					{
-						g.FillRectangle(brush, num2, num3, sharpSize, sharpSize);
+						g.FillRectangle(brush, markerX, markerY, sharpSize, sharpSize);
 					}
 					else if (sharpType == SHARP_TYPR.ROTUNDITY)
 					{
-						g.FillEllipse(brush, num2, num3, sharpSize, sharpSize);
+						g.FillEllipse(brush, markerX, markerY, sharpSize, sharpSize);
 					}
 					else if (sharpType == SHARP_TYPR.TRIANGLE)
 					{
@@ -203,8 +203,8 @@ namespace Display
 			{
 				for (int i = 0; i < pPels.Length; i++)
 				{
-					float x = pPels[i].X - num;
-					float y = pPels[i].Y - num;
+					float x = pPels[i].X - halfSize;
+					float y = pPels[i].Y - halfSize;
 					if (sharpType == SHARP_TYPR.RECTANGLE)
 					{
 						g.DrawRectangle(pen, x, y, sharpSize, sharpSize);
@@ -314,13 +314,13 @@ namespace Display
 			GraphicsPath graphicsPath = new GraphicsPath();
 			// The star is laid out on a 135-unit-wide template scaled to sharpSize. With sharpSize
 			// 135 the tips span 130 pixels vertically, and the side points sit 75 above the base.
-			float num = sharpSize / 135f;
-			PointF pointF3 = new PointF((float)x - 95f * num / 2f, (float)y + 130f * num / 2f);
-			PointF pointF = new PointF((float)x, (float)y - 130f * num / 2f);
-			PointF pointF2 = new PointF((float)x + 95f * num / 2f, (float)y + 130f * num / 2f);
-			float y2 = (float)y + 130f * num / 2f - 75f * num;
-			PointF pointF4 = new PointF((float)x - 135f * num / 2f, y2);
-			PointF pointF5 = new PointF((float)x + 135f * num / 2f, y2);
+			float scale = sharpSize / 135f;
+			PointF pointF3 = new PointF((float)x - 95f * scale / 2f, (float)y + 130f * scale / 2f);
+			PointF pointF = new PointF((float)x, (float)y - 130f * scale / 2f);
+			PointF pointF2 = new PointF((float)x + 95f * scale / 2f, (float)y + 130f * scale / 2f);
+			float y2 = (float)y + 130f * scale / 2f - 75f * scale;
+			PointF pointF4 = new PointF((float)x - 135f * scale / 2f, y2);
+			PointF pointF5 = new PointF((float)x + 135f * scale / 2f, y2);
 			graphicsPath.AddLine(pointF3, pointF);
 			graphicsPath.AddLine(pointF, pointF2);
 			graphicsPath.AddLine(pointF2, pointF4);
@@ -334,11 +334,11 @@ namespace Display
 		/// </summary>
 		private static GraphicsPath GetTrianglePath(float sharpSize, int x, int y)
 		{
-			float num = sharpSize / 2f;
+			float halfSize = sharpSize / 2f;
 			GraphicsPath graphicsPath = new GraphicsPath();
-			PointF pointF = new PointF((float)x, (float)y - num);
-			PointF pointF2 = new PointF((float)x - num, (float)y + num);
-			PointF pointF3 = new PointF((float)x + num, (float)y + num);
+			PointF pointF = new PointF((float)x, (float)y - halfSize);
+			PointF pointF2 = new PointF((float)x - halfSize, (float)y + halfSize);
+			PointF pointF3 = new PointF((float)x + halfSize, (float)y + halfSize);
 			graphicsPath.AddLine(pointF, pointF2);
 			graphicsPath.AddLine(pointF2, pointF3);
 			graphicsPath.AddLine(pointF3, pointF);
