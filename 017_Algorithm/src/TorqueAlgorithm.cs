@@ -290,7 +290,7 @@ namespace Algorithm
         private void ReadFileHeader()
         {
             TorqueSignal signal;
-            int num;
+            int nFileHeadSize;
             byte[] buffer;
             FileHeadInfo info;
             byte[] buffer2;
@@ -315,8 +315,8 @@ namespace Algorithm
             info = new FileHeadInfo();
             // The fixed head block is read first. Its size comes from the marshalled layout of
             // FileHeadInfo, so that layout must not change without migrating existing files.
-            num = Marshal.SizeOf(typeof(FileHeadInfo));
-            buffer = new byte[num];
+            nFileHeadSize = Marshal.SizeOf(typeof(FileHeadInfo));
+            buffer = new byte[nFileHeadSize];
             this.m_DataOperator.ReadHeadData(buffer, 0, buffer.Length);
             info = ObjectBytesMutualConvert.BytesToObject(buffer, 0, buffer.Length, info.GetType()) as FileHeadInfo;
             if (info == null)
@@ -465,15 +465,15 @@ namespace Algorithm
         /// </summary>
         public override void UpdateDataSource(object sender, DataChangedEventArgs args)
         {
-            TorqueSignal signal2;
-            Signal signal3;
+            TorqueSignal torqueSignal;
+            Signal sourceSignal;
             List<DATAPOS> list;
-            float[] numArray;
-            long num;
-            int num2;
-            long num4;
-            int num5;
-            bool flag;
+            float[] dataBuffer;
+            long nDataPos;
+            int nBlockCount;
+            long nPosCount;
+            int nInstantIndex;
+            bool bHasData;
             bool bEnd;
             try
             {
@@ -481,56 +481,56 @@ namespace Algorithm
                 {
                     return;
                 }
-                signal2 = base.DesSignals[0] as TorqueSignal;
-                signal3 = this.m_SourceSignals[0];
-                if (signal2 == null)
+                torqueSignal = base.DesSignals[0] as TorqueSignal;
+                sourceSignal = this.m_SourceSignals[0];
+                if (torqueSignal == null)
                 {
                     return;
                 }
-                numArray = null;
-                num = 0L;
-                num2 = 0;
-                num5 = 0;
-                flag = this.m_ProcessData.GetProcessData(signal3, ref numArray, 0, out num5, out list, out bEnd, false);
-                if (!flag)
+                dataBuffer = null;
+                nDataPos = 0L;
+                nBlockCount = 0;
+                nInstantIndex = 0;
+                bHasData = this.m_ProcessData.GetProcessData(sourceSignal, ref dataBuffer, 0, out nInstantIndex, out list, out bEnd, false);
+                if (!bHasData)
                 {
                     return;
                 }
                 // The end position of the last block is used to advance the read cursor. For
                 // example, a last block at 1000 with 256 samples gives 1256.
-                num4 = list[list.Count - 1].nTotalDataPos + list[list.Count - 1].nPerDataCount;
-                this.m_ProcessData.SetPosCount(num5, num4);
+                nPosCount = list[list.Count - 1].nTotalDataPos + list[list.Count - 1].nPerDataCount;
+                this.m_ProcessData.SetPosCount(nInstantIndex, nPosCount);
                 float torqueCoief = TorqueHelper.GetTorqueCoief();
                 int dstIndex = 0;
                 for (int i = 0; i < list.Count; i++)
                 {
-                    num = list[i].nTotalDataPos;
-                    num2 = (int) list[i].nPerDataCount;
+                    nDataPos = list[i].nTotalDataPos;
+                    nBlockCount = (int) list[i].nPerDataCount;
                     // Overwrites the block starting at dstIndex with raw torque before the unit
                     // coefficient is applied.
-                    this.m_Torque.GetResult(numArray, num2, dstIndex);
-                    // The bound on numArray.Length stops a block count larger than the buffer from
+                    this.m_Torque.GetResult(dataBuffer, nBlockCount, dstIndex);
+                    // The bound on dataBuffer.Length stops a block count larger than the buffer from
                     // overrunning it.
-                    for (int j = dstIndex; j < dstIndex + num2 && j < numArray.Length; j++)
+                    for (int j = dstIndex; j < dstIndex + nBlockCount && j < dataBuffer.Length; j++)
                     {
-                        numArray[j] = numArray[j] * torqueCoief;
+                        dataBuffer[j] = dataBuffer[j] * torqueCoief;
                     }
-                    signal2.SaveSerialDataToBuffer(num5, num, num2, numArray, dstIndex, false);
+                    torqueSignal.SaveSerialDataToBuffer(nInstantIndex, nDataPos, nBlockCount, dataBuffer, dstIndex, false);
                     // When data is not stored, the count advances to the block's end position.
-                    long num3 = num + num2;
-                    if (signal2.IsStoreData())
+                    long nCount = nDataPos + nBlockCount;
+                    if (torqueSignal.IsStoreData())
                     {
-                        byte[] buffer = this.ConvertfloatTobyte(numArray, num2, dstIndex);
-                        num3 = this.SaveData(num5, num, num2, numArray, dstIndex);
+                        byte[] buffer = this.ConvertfloatTobyte(dataBuffer, nBlockCount, dstIndex);
+                        nCount = this.SaveData(nInstantIndex, nDataPos, nBlockCount, dataBuffer, dstIndex);
                     }
                     if (this.m_IsOnLineStatus)
                     {
-                        this.SetCount(num3);
+                        this.SetCount(nCount);
                     }
-                    this.DealJumpData(signal2, num5, num, num2, numArray, dstIndex);
-                    // Blocks lie back to back in numArray, so the offset advances by each block's
+                    this.DealJumpData(torqueSignal, nInstantIndex, nDataPos, nBlockCount, dataBuffer, dstIndex);
+                    // Blocks lie back to back in dataBuffer, so the offset advances by each block's
                     // count.
-                    dstIndex += num2;
+                    dstIndex += nBlockCount;
                 }
                 foreach (Signal signal in this.m_DesSignals)
                 {
