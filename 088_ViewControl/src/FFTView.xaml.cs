@@ -209,8 +209,8 @@ namespace ViewControl
         private bool IsSupportDoubleAmp()
         {
             ObdeVio.CommonIniFile cif = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            bool flag = cif.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0;
-            return flag;
+            bool bSupport = cif.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0;
+            return bSupport;
         }
 
         // Delta
@@ -355,8 +355,8 @@ namespace ViewControl
         private void SetFFTWeightVisibility()
         {
             ObdeVio.CommonIniFile cif = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            bool flag = cif.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) == 1;
-            this.dpFFTWeight.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+            bool bSupportWeight = cif.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) == 1;
+            this.dpFFTWeight.Visibility = bSupportWeight ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
@@ -562,12 +562,12 @@ namespace ViewControl
         /// <summary>
         /// 设置在指数平均下的指数值
         /// </summary>
-        /// <param name="flag">是否可见</param>
-        private void IsVisibleExpvalue(Boolean flag)
+        /// <param name="bVisible">是否可见</param>
+        private void IsVisibleExpvalue(Boolean bVisible)
         {
             // Uses Hidden rather than Collapsed, so the row keeps its space when the exponent box
             // is not shown.
-            this.spExponeValue.Visibility = flag == true ? Visibility.Visible : Visibility.Hidden;
+            this.spExponeValue.Visibility = bVisible == true ? Visibility.Visible : Visibility.Hidden;
         }
 
         /// <summary>
@@ -600,8 +600,8 @@ namespace ViewControl
         /// </summary>
         private void rbChecked_CalTyep(object sender, RoutedEventArgs e)
         {
-            var flag = this.GetViewSyncCheckBox().IsChecked;
-            if (flag.Value)
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -797,8 +797,8 @@ namespace ViewControl
         /// </summary>
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
-            var flag = this.GetViewSyncCheckBox().IsChecked;
-            if (flag.Value)
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
+            if (viewSync.Value)
             {
                 IEnumerator enumer =((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -834,8 +834,8 @@ namespace ViewControl
         /// </summary>
         private void SetOverLap(int temp)
         {
-            var flag = this.GetViewSyncCheckBox().IsChecked;
-            if (flag.Value)
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -868,8 +868,8 @@ namespace ViewControl
             // The selected index addresses AnalysisCount directly. This relies on the list items
             // being built in the same order as AnalysisCount.
             int index = (sender as ComboBox).SelectedIndex;
-            var flag2 = this.GetViewSyncCheckBox().IsChecked;
-            if (flag2.Value)
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -910,8 +910,8 @@ namespace ViewControl
         private void WindowType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             WinTypeItem winTypeItem = (e.Source as ComboBox).SelectedItem as WinTypeItem;
-            var flag = this.GetViewSyncCheckBox().IsChecked;
-            if (flag.Value)
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -951,9 +951,9 @@ namespace ViewControl
             // throws.
             temp = m_valueType[selectedType];
 
-            var flag = this.GetViewSyncCheckBox().IsChecked;
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
 
-            if (flag.Value)
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -995,9 +995,9 @@ namespace ViewControl
                 value = ObdeVio.ExtFun.ToFloat(temp);
             }
 
-            var flag = this.GetViewSyncCheckBox().IsChecked;
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
 
-            if (flag.Value)
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
@@ -1055,9 +1055,9 @@ namespace ViewControl
                     break;
             }
 
-            var flag = this.GetViewSyncCheckBox().IsChecked;
+            var viewSync = this.GetViewSyncCheckBox().IsChecked;
 
-            if (flag.Value)
+            if (viewSync.Value)
             {
                 IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
                 try
