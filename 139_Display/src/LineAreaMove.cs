@@ -37,19 +37,19 @@ namespace Display
         /// </summary>
         private bool GetPoleShowAble(Point point)
         {
-            bool flag = false;
+            bool bShow = false;
             if (this.m_MiddleData.m_bLineDetach)
             {
                 if ((point.X < this.m_LineArea.m_FlbPoint.X) && this.m_LineArea.m_SingleRect.Contains(point))
                 {
-                    flag = true;
+                    bShow = true;
                 }
             }
             else if ((this.m_Condition.m_bActiveLine && (point.X < this.m_LineArea.m_FlbPoint.X)) && this.m_LineArea.m_SingleRect.Contains(point))
             {
-                flag = true;
+                bShow = true;
             }
-            return flag;
+            return bShow;
         }
 
         public override bool LButtonDown(Point point, IntPtr pWnd)
@@ -100,21 +100,21 @@ namespace Display
                 this.m_PelsPosition.m_bShowYPole = this.GetPoleShowAble(point);
                 if (this.m_PelsPosition.m_bShowYPole)
                 {
-                    double num;
-                    double num2;
-                    this.EventGetLineMaxMin(out num, out num2);
+                    double dbLineMax;
+                    double dbLineMin;
+                    this.EventGetLineMaxMin(out dbLineMax, out dbLineMin);
                     // Places the marker by how far the line's data midpoint sits from the axis
                     // midpoint, scaled by half the data span plus half the axis span. Example:
                     // data 0..10, axis 0..10, half-height 100 px: offset (5-5)/(5+5)*100 = 0, so
                     // the marker sits at mid-height.
-                    double num3 = (num + num2) / 2.0;
-                    double num4 = this.m_Condition.m_Scale.m_dbSingleCoordMaxY;
-                    double num5 = this.m_Condition.m_Scale.m_dbSingleCoordMinY;
-                    double num6 = (num4 + num5) / 2.0;
-                    double num7 = num3 - num6;
-                    float num8 = (this.m_LineArea.m_FlbPoint.Y - this.m_LineArea.m_FltPoint.Y) / 2f;
-                    float num9 = (float) ((num7 / (((num - num2) / 2.0) + (Math.Abs((double) (num4 - num5)) / 2.0))) * num8);
-                    this.SetMarkOnPolePosition(((this.m_LineArea.m_FlbPoint.Y + this.m_LineArea.m_FltPoint.Y) / 2f) - num9);
+                    double dbLineMid = (dbLineMax + dbLineMin) / 2.0;
+                    double dbAxisMax = this.m_Condition.m_Scale.m_dbSingleCoordMaxY;
+                    double dbAxisMin = this.m_Condition.m_Scale.m_dbSingleCoordMinY;
+                    double dbAxisMid = (dbAxisMax + dbAxisMin) / 2.0;
+                    double dbMidOffset = dbLineMid - dbAxisMid;
+                    float fltHalfHeight = (this.m_LineArea.m_FlbPoint.Y - this.m_LineArea.m_FltPoint.Y) / 2f;
+                    float fltMarkOffset = (float) ((dbMidOffset / (((dbLineMax - dbLineMin) / 2.0) + (Math.Abs((double) (dbAxisMax - dbAxisMin)) / 2.0))) * fltHalfHeight);
+                    this.SetMarkOnPolePosition(((this.m_LineArea.m_FlbPoint.Y + this.m_LineArea.m_FltPoint.Y) / 2f) - fltMarkOffset);
                 }
                 Control control = Control.FromHandle(pWnd);
                 // Subscribes to MouseLeave on the first control seen so the handle can be hidden
@@ -136,26 +136,26 @@ namespace Display
                 return false;
             }
             this.m_ptEnd = point;
-            int num10 = this.m_ptEnd.Y - this.m_ptStart.Y;
+            int nDeltaY = this.m_ptEnd.Y - this.m_ptStart.Y;
             // Vertical pixel movement as a fraction of half the plot height.
-            double num11 = num10 / ((this.m_LineArea.m_FlbPoint.Y - this.m_LineArea.m_FltPoint.Y) / 2.0);
+            double dbShift = nDeltaY / ((this.m_LineArea.m_FlbPoint.Y - this.m_LineArea.m_FltPoint.Y) / 2.0);
             // A move that would put the marker outside the plot's vertical bounds is consumed but
             // changes nothing, and the start point is not advanced.
             if (!this.SetMarkOnPolePosition(this.m_ptEnd.Y - this.m_fltDelta))
             {
                 return true;
             }
-            double num12;
-            double num13;
+            double dbDataMax;
+            double dbDataMin;
             Command command;
-            this.EventGetLineMaxMin(out num12, out num13);
+            this.EventGetLineMaxMin(out dbDataMax, out dbDataMin);
             command = new Command(0x89);
             // Converts the pixel fraction to a value shift using the same half-span sum as
             // placement. Example: 50 px of a 100 px half-height with data 0..10 and range 0..10
             // gives 0.5*(5+5) = 5, so both bounds rise by 5.
-            num11 *= ((num12 - num13) / 2.0) + (Math.Abs((double) (this.m_dbMaxCoord - this.m_dbMinCoord)) / 2.0);
-            this.m_dbMaxCoord += num11;
-            this.m_dbMinCoord += num11;
+            dbShift *= ((dbDataMax - dbDataMin) / 2.0) + (Math.Abs((double) (this.m_dbMaxCoord - this.m_dbMinCoord)) / 2.0);
+            this.m_dbMaxCoord += dbShift;
+            this.m_dbMinCoord += dbShift;
             command.m_wParam = this.m_dbMinCoord;
             command.m_lParam = this.m_dbMaxCoord;
             command.m_nLineIndex = this.m_LineArea.GetLineIndex();
@@ -169,9 +169,9 @@ namespace Display
         {
             // Once set, the MouseMove path no longer subscribes again.
             this.m_bMouseLeaveEventAdded = true;
-            bool flag = this.m_PelsPosition.m_bShowYPole;
+            bool bWasShown = this.m_PelsPosition.m_bShowYPole;
             this.m_PelsPosition.m_bShowYPole = false;
-            if (flag)
+            if (bWasShown)
             {
                 Rectangle rtLineMoveUp = new Rectangle(this.m_LineArea.m_SingleRect.X, this.m_LineArea.m_SingleRect.Y, this.m_LineArea.m_FltPoint.X - this.m_LineArea.m_SingleRect.X, this.m_LineArea.m_SingleRect.Height);
                 if (sender is Control)
