@@ -104,15 +104,15 @@ namespace ParamSetup
                 return 0;
             }
 
-            int num = 0;
+            int lastPosition = 0;
             foreach (WPFChannel current in m_WPFMessage.LstChannel)
             {
-                foreach (int current2 in current.AllPosion)
+                foreach (int position in current.AllPosion)
                 {
-                    num = ((num < current2) ? current2 : num);
+                    lastPosition = ((lastPosition < position) ? position : lastPosition);
                 }
             }
-            return num + 1;
+            return lastPosition + 1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -168,20 +168,20 @@ namespace ParamSetup
                 return;
             }
 
-            bool flag = false;
+            bool nameExists = false;
             // A message that has the edited message's ID is not counted as a clash, so the edited
             // message's own entry in the list is skipped.
             foreach (WPFMessage current in this.WPFMessagelst)
             {
                 if (current.MsgName == this.tbMessageName.Text && current.ID != this.m_WPFMessage.ID)
                 {
-                    flag = true;
+                    nameExists = true;
                     break;
                 }
             }
 
             //输入消息名已存在，恢复名称并返回
-            if (flag)
+            if (nameExists)
             {
                 MessageBox.Show(MultiLanguage.GetText(21710));
                 // The old name is put back in the box, so the box never shows a rejected name.
@@ -209,16 +209,16 @@ namespace ParamSetup
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void tbID_LostFocus(object sender, RoutedEventArgs e)
         {
-            string text = this.tbMessageID.Text;
-            if (text == this.m_WPFMessage.ID.ToString())
+            string idText = this.tbMessageID.Text;
+            if (idText == this.m_WPFMessage.ID.ToString())
             {
                 return;
             }
 
-            int num;
+            int parsedId;
             // The box is filled with the decimal ID in either display mode, so the text is read
             // as decimal. Values above 2147483647 fail here.
-            if (string.IsNullOrEmpty(text) || !int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out num))
+            if (string.IsNullOrEmpty(idText) || !int.TryParse(idText, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsedId))
             {
                 MessageBox.Show(MultiLanguage.GetText(21700));
                 return;
@@ -227,23 +227,23 @@ namespace ParamSetup
             uint iD;
             // Going through the decimal string turns a negative int into a failure, so only IDs
             // 0..7FFFFFFF are stored.
-            if (!uint.TryParse(num.ToString(), out iD))
+            if (!uint.TryParse(parsedId.ToString(), out iD))
             {
                 MessageBox.Show(MultiLanguage.GetText(21700));
                 return;
             }
 
-            bool flag = false;
+            bool idExists = false;
             foreach (WPFMessage current in this.WPFMessagelst)
             {
                 if (current.ID == iD && current.ID != this.m_WPFMessage.ID)
                 {
-                    flag = true;
+                    idExists = true;
                     MessageBox.Show(MultiLanguage.GetText(21699));
                     break;
                 }
             }
-            if (flag)
+            if (idExists)
             {
                 return;
             }
@@ -269,16 +269,16 @@ namespace ParamSetup
         {
             // SelectedIndex maps straight onto MessageType, so the combo items must follow the
             // enum order. -1 means nothing is selected.
-            int num = this.cbMessageType.SelectedIndex;
-            if (num == -1)
+            int typeIndex = this.cbMessageType.SelectedIndex;
+            if (typeIndex == -1)
             {
                 return;
             }
-            if (this.m_WPFMessage.messageType == (MessageType)num)
+            if (this.m_WPFMessage.messageType == (MessageType)typeIndex)
             {
                 return;
             }
-            this.m_WPFMessage.messageType = (MessageType)num;
+            this.m_WPFMessage.messageType = (MessageType)typeIndex;
             this.OnMessageParamChanged(this.m_WPFMessage, MessageParamType.Message_Type);
             this.ChangeChannelInfo();
         }
@@ -296,24 +296,24 @@ namespace ParamSetup
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void tbMessageLength_LostFocus(object sender, RoutedEventArgs e)
         {
-            string text = this.tbMessageLength.Text;
+            string lengthText = this.tbMessageLength.Text;
             int length = this.m_WPFMessage.DataLength;
-            if (length.ToString() == text)
+            if (length.ToString() == lengthText)
             {
                 return;
             }
 
-            int num;
+            int newLength;
             // The data length is limited to 1..8 bytes. A rejected value is replaced by the stored
             // one.
-            if (string.IsNullOrEmpty(text) || !int.TryParse(text, out num) || num <= 0 || num > 8)
+            if (string.IsNullOrEmpty(lengthText) || !int.TryParse(lengthText, out newLength) || newLength <= 0 || newLength > 8)
             {
                 MessageBox.Show(MultiLanguage.GetText(21701));
                 this.tbMessageLength.Text = this.m_WPFMessage.DataLength.ToString();
                 return;
             }
 
-            this.m_WPFMessage.DataLength = num;
+            this.m_WPFMessage.DataLength = newLength;
             this.OnMessageParamChanged(this.m_WPFMessage, MessageParamType.Message_DataLength);
             this.ChangeChannelInfo();
             // The columns and channel view are rebuilt because they depend on the data length.
@@ -324,23 +324,23 @@ namespace ParamSetup
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void tbMessageOutPutCyc_LostFocus(object sender, RoutedEventArgs e)
         {
-            string text = this.tbMessageOutPutCyc.Text;
-            int num4 = this.m_WPFMessage.OutPutCyc;
-            if (num4.ToString() == text)
+            string cycText = this.tbMessageOutPutCyc.Text;
+            int outPutCyc = this.m_WPFMessage.OutPutCyc;
+            if (outPutCyc.ToString() == cycText)
             {
                 return;
             }
 
-            int num;
+            int newCyc;
             // The send period must be between 10 and 3600. A rejected entry stays in the box, and
             // the stored value is left unchanged.
-            if (string.IsNullOrEmpty(text) || !int.TryParse(text, out num) || num < 10 || num > 3600)
+            if (string.IsNullOrEmpty(cycText) || !int.TryParse(cycText, out newCyc) || newCyc < 10 || newCyc > 3600)
             {
                 MessageBox.Show(MultiLanguage.GetText(21702));
                 return;
             }
 
-            this.m_WPFMessage.OutPutCyc = num;
+            this.m_WPFMessage.OutPutCyc = newCyc;
             this.OnMessageParamChanged(this.m_WPFMessage, MessageParamType.Message_OutPutCyc);
             this.ChangeChannelInfo();
         }
