@@ -162,7 +162,7 @@ m_nfreqPoints-1 )*/
 		                           ref double[] himag, int na, int nb)
 		{
 			
-			int num1, num2;
+			int i, k;
 			double s, wt, mid, midx, hr, hi;
 			double[] realpart, imagepart, denreal, denimag, denominator;
 			
@@ -182,32 +182,32 @@ m_nfreqPoints-1 )*/
 			Array.Clear(hreal, 0, n);
 			Array.Clear(himag, 0, n);
 			
-			for (num1 = 0; num1 < n; num1++)
+			for (i = 0; i < n; i++)
 			{
-				wt = num1 * s;
-				hreal[num1] = 1.0;
-				himag[num1] = 0.0;
-				for (num2 = 0; num2 < nb + 1; num2++)
+				wt = i * s;
+				hreal[i] = 1.0;
+				himag[i] = 0.0;
+				for (k = 0; k < nb + 1; k++)
 				{
-					realpart[num1] += b[num2] * Math.Cos((double)num2 * wt);
-					imagepart[num1] -= b[num2] * Math.Sin((double)num2 * wt);
+					realpart[i] += b[k] * Math.Cos((double)k * wt);
+					imagepart[i] -= b[k] * Math.Sin((double)k * wt);
 				}
 				
-				for (num2 = 0; num2 < na + 1; num2 ++)
+				for (k = 0; k < na + 1; k ++)
 				{
-					denreal[num1] += a[num2] * Math.Cos((double)num2 * wt);
-					denimag[num1] -= a[num2] * Math.Sin((double)num2 * wt);
+					denreal[i] += a[k] * Math.Cos((double)k * wt);
+					denimag[i] -= a[k] * Math.Sin((double)k * wt);
 				}
 				// The squared magnitude of A. Dividing B times conj(A) by it gives B/A.
-				denominator[num1] = denreal[num1] * denreal[num1] + denimag[num1] * denimag[num1];
-				mid = (realpart[num1] * denreal[num1] + imagepart[num1] * denimag[num1]) / denominator[num1];
-				midx = (imagepart[num1] * denreal[num1] - realpart[num1] * denimag[num1]) / denominator[num1];
+				denominator[i] = denreal[i] * denreal[i] + denimag[i] * denimag[i];
+				mid = (realpart[i] * denreal[i] + imagepart[i] * denimag[i]) / denominator[i];
+				midx = (imagepart[i] * denreal[i] - realpart[i] * denimag[i]) / denominator[i];
 				// hreal starts at 1 and himag at 0, so this product leaves the quotient B/A
 				// unchanged.
-				hr = hreal[num1] * mid - himag[num1] * midx;
-				hi = hreal[num1] * midx + himag[num1] * mid;
-				hreal[num1] = hr;
-				himag[num1] = hi;
+				hr = hreal[i] * mid - himag[i] * midx;
+				hi = hreal[i] * midx + himag[i] * mid;
+				hreal[i] = hr;
+				himag[i] = hi;
 			}
 		}
 	}
