@@ -23,8 +23,8 @@ namespace Algorithm
 			JUMPDATA[] result = new JUMPDATA[0];
 			int i = 0;
 			int j = 0;
-			long num = dataPos;
-			bool flag = false;
+			long samplePos = dataPos;
+			bool blockClosed = false;
 			if (m_nJumpCount < 1)
 			{
 				return result;
@@ -72,17 +72,17 @@ namespace Algorithm
 				result = new JUMPDATA[i];
 				for (int k = 0; k < dataCount; k++)
 				{
-					num = dataPos + (long)k;
+					samplePos = dataPos + (long)k;
 					// These samples belong to blocks already emitted, so they are skipped.
-					if (num <= m_OnceJumpData.Pos - (long)m_nJumpCount)
+					if (samplePos <= m_OnceJumpData.Pos - (long)m_nJumpCount)
 					{
 						continue;
 					}
-					if (num > m_OnceJumpData.Pos)
+					if (samplePos > m_OnceJumpData.Pos)
 					{
-						flag = true;
+						blockClosed = true;
 					}
-					if (flag)
+					if (blockClosed)
 					{
 						result[j].fltPos = m_OnceJumpData.Pos / sampleFreq;
 						result[j].fltMax = m_OnceJumpData.Max;
@@ -93,10 +93,10 @@ namespace Algorithm
 						j++;
 						// The new block starts with the sample that closed the previous one, so
 						// that sample seeds Max and Min and is not lost.
-						m_OnceJumpData.Pos = num / (long)m_nJumpCount * (long)m_nJumpCount + (long)m_nJumpCount - 1L;
+						m_OnceJumpData.Pos = samplePos / (long)m_nJumpCount * (long)m_nJumpCount + (long)m_nJumpCount - 1L;
 						m_OnceJumpData.Max = fltData[k + offset];
 						m_OnceJumpData.Min = fltData[k + offset];
-						flag = false;
+						blockClosed = false;
 					}
 					else
 					{
@@ -114,9 +114,9 @@ namespace Algorithm
 				// filled.
 				if (j != i)
 				{
-					JUMPDATA[] array = new JUMPDATA[j];
-					Array.Copy(result, array, j);
-					result = array;
+					JUMPDATA[] trimmed = new JUMPDATA[j];
+					Array.Copy(result, trimmed, j);
+					result = trimmed;
 					Trace.WriteLine("DataBuffer.AddJumpData方法的返回数组长度预算！！！！！");
 				}
 			}
@@ -199,29 +199,29 @@ namespace Algorithm
 			JUMPDATA[] result = new JUMPDATA[0];
 			int i = 0;
 			int j = 0;
-			bool flag = false;
+			bool blockClosed = false;
 			if (dataCount < 1)
 			{
 				return result;
 			}
-			double num = fltTimeDatas[0];
-			double num2 = fltTimeDatas[dataCount - 1];
+			double firstTime = fltTimeDatas[0];
+			double lastTime = fltTimeDatas[dataCount - 1];
 			try
 			{
 				if (m_isFirstInAddJumpData)
 				{
-					m_OnceJumpData.Time = num + timeOffset;
+					m_OnceJumpData.Time = firstTime + timeOffset;
 					m_OnceJumpData.Max = fltyDatas[0];
 					m_OnceJumpData.Min = fltyDatas[0];
 					m_isFirstInAddJumpData = false;
 				}
-				if (num2 > m_OnceJumpData.Time)
+				if (lastTime > m_OnceJumpData.Time)
 				{
 					i++;
 				}
 				// The count is estimated from the whole window lengths between the last timestamp
 				// and the current window end.
-				i += (int)((num2 - m_OnceJumpData.Time) / timeOffset);
+				i += (int)((lastTime - m_OnceJumpData.Time) / timeOffset);
 				if (i < 0)
 				{
 					Trace.WriteLine("PickJumpData Error");
@@ -239,9 +239,9 @@ namespace Algorithm
 					}
 					if (fltTimeDatas[k] > m_OnceJumpData.Time)
 					{
-						flag = true;
+						blockClosed = true;
 					}
-					if (flag)
+					if (blockClosed)
 					{
 						result[j].fltPos = (float)m_OnceJumpData.Time;
 						result[j].fltMax = m_OnceJumpData.Max;
@@ -250,7 +250,7 @@ namespace Algorithm
 						m_OnceJumpData.Time = m_OnceJumpData.Time + timeOffset;
 						m_OnceJumpData.Max = fltyDatas[k];
 						m_OnceJumpData.Min = fltyDatas[k];
-						flag = false;
+						blockClosed = false;
 					}
 					else
 					{
@@ -266,9 +266,9 @@ namespace Algorithm
 				}
 				if (j != i)
 				{
-					JUMPDATA[] array = new JUMPDATA[j];
-					Array.Copy(result, array, j);
-					result = array;
+					JUMPDATA[] trimmed = new JUMPDATA[j];
+					Array.Copy(result, trimmed, j);
+					result = trimmed;
 					Trace.WriteLine("DataBuffer.AddJumpData方法的返回数组长度预算！！！！！");
 				}
 			}
