@@ -44,27 +44,27 @@ namespace DORVAREN
         {
             try
             {
-                bool flag2 = true;
+                bool bSingleInstance = true;
                 foreach (string arg in args)
                 {
                     if (arg == ISAUTO)
                     {
-                        flag2 = false;
+                        bSingleInstance = false;
                         break;
                     }
                 }
                 string path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config", "HardWareCfg.ini");
                 ObdeVio.CommonIniFile file = new ObdeVio.CommonIniFile(path);
-                int num2 = file.ReadInt("SystemParameter", "MultiClient", 0);
-                int num3 = file.ReadInt("SystemParameter", "MainServer", 1);
-                int num4 = file.ReadInt("SystemParameter", "MultiProcess", 0);
-                if (((num2 == 1) && (num3 != 1)) && (num4 == 0))
+                int nMultiClient = file.ReadInt("SystemParameter", "MultiClient", 0);
+                int nMainServer = file.ReadInt("SystemParameter", "MainServer", 1);
+                int nMultiProcess = file.ReadInt("SystemParameter", "MultiProcess", 0);
+                if (((nMultiClient == 1) && (nMainServer != 1)) && (nMultiProcess == 0))
                 {
-                    flag2 = false;
+                    bSingleInstance = false;
                 }
                 int id;
                 Process[] processesByName;
-                if (flag2)//激活已运行的实例
+                if (bSingleInstance)//激活已运行的实例
                 {
                     id = Process.GetCurrentProcess().Id;
                     processesByName = Process.GetProcesses();//得到正在运行的进程
