@@ -517,24 +517,24 @@ namespace Algorithm
             Array.Copy(byteArr, 0, sendBytes, 38, 8);
             byteArr = BitConverter.GetBytes(this.m_Package.DataCount);
             Array.Copy(byteArr, 0, sendBytes, 46, 4);
-            for (int num = 0; num < this.m_Package.m_lstValidSignalInfo.Count; num++)
+            for (int nChn = 0; nChn < this.m_Package.m_lstValidSignalInfo.Count; nChn++)
             {
-                UDPSignalInfo sinfo = this.m_Package.m_lstValidSignalInfo[num];
+                UDPSignalInfo sinfo = this.m_Package.m_lstValidSignalInfo[nChn];
                 byteArr = BitConverter.GetBytes(sinfo.UDPChnId);
-                Array.Copy(byteArr, 0, sendBytes, 50 + num * 2, 2);
+                Array.Copy(byteArr, 0, sendBytes, 50 + nChn * 2, 2);
             }
-            for (int num = 0; num < this.m_Package.m_lstValidSignalInfo.Count; num++)
+            for (int nChn = 0; nChn < this.m_Package.m_lstValidSignalInfo.Count; nChn++)
             {
-                UDPSignalInfo sinfo = this.m_Package.m_lstValidSignalInfo[num];
+                UDPSignalInfo sinfo = this.m_Package.m_lstValidSignalInfo[nChn];
                 float[] data = new float[nPerChnCount];
                 // Each channel must hold at least nPerChnCount values or Array.Copy throws; extra
                 // values are ignored.
                 Array.Copy(sinfo.m_lstData.ToArray(), 0, data, 0, nPerChnCount);
-                for (int num1 = 0; num1 < data.Length; num1++)
+                for (int nSample = 0; nSample < data.Length; nSample++)
                 {
-                    byteArr = BitConverter.GetBytes(data[num1]);
+                    byteArr = BitConverter.GetBytes(data[nSample]);
                     // With 2 channels × 100 samples, channel 1 starts at 50 + 4 + 400 = 454.
-                    Array.Copy(byteArr, 0, sendBytes, 50 + 2 * nChnCount + 4 * num * nPerChnCount + 4 * num1, 4);
+                    Array.Copy(byteArr, 0, sendBytes, 50 + 2 * nChnCount + 4 * nChn * nPerChnCount + 4 * nSample, 4);
 
                 }
             }
@@ -571,14 +571,14 @@ namespace Algorithm
             }
             byte[] sendBytes = new byte[len];
             int writeLoc = 0;
-            for (int num = 0; num < this.m_Package.m_lstValidSignalInfo.Count; num++)
+            for (int nChn = 0; nChn < this.m_Package.m_lstValidSignalInfo.Count; nChn++)
             {
-                UDPSignalInfo sinfo = this.m_Package.m_lstValidSignalInfo[num];
+                UDPSignalInfo sinfo = this.m_Package.m_lstValidSignalInfo[nChn];
                 float[] data = new float[nPerChnCount];
                 Array.Copy(sinfo.m_lstData.ToArray(), 0, data, 0, nPerChnCount);
-                for (int num1 = 0; num1 < data.Length; num1++)
+                for (int nSample = 0; nSample < data.Length; nSample++)
                 {
-                    byteArr = BitConverter.GetBytes((double)data[num1]);
+                    byteArr = BitConverter.GetBytes((double)data[nSample]);
                     Array.Copy(byteArr, 0, sendBytes, writeLoc, 8);
                     writeLoc += 8;
                 }
@@ -586,19 +586,19 @@ namespace Algorithm
 
             // xData and xAbsoluteTime must hold at most nPerChnCount entries, or writing runs past
             // the buffer.
-            for (int num = 0; num < xData.Length; num++)
+            for (int nPoint = 0; nPoint < xData.Length; nPoint++)
             {
-                byteArr = BitConverter.GetBytes(xData[num]);
+                byteArr = BitConverter.GetBytes(xData[nPoint]);
                 Array.Copy(byteArr, 0, sendBytes, writeLoc, 8);
                 writeLoc += 8;
             }
             if (this.m_bSaveAbsoluteTime)
             {
-                for (int num = 0; num < xAbsoluteTime.Length; num++)
+                for (int nPoint = 0; nPoint < xAbsoluteTime.Length; nPoint++)
                 {
                     // Encoding.Default is the system ANSI code page; a string longer than 30 bytes
                     // would spill into the next slot or past the end.
-                    byteArr = System.Text.ASCIIEncoding.Default.GetBytes(xAbsoluteTime[num]);
+                    byteArr = System.Text.ASCIIEncoding.Default.GetBytes(xAbsoluteTime[nPoint]);
                     Array.Copy(byteArr, 0, sendBytes, writeLoc, byteArr.Length);
                     writeLoc += 30;
                 }
