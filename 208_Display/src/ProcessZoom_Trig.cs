@@ -25,9 +25,9 @@ namespace Display
             // conversion.
             if (nBeginPos > nEndPos)
             {
-                int num = nBeginPos;
+                int temp = nBeginPos;
                 nBeginPos = nEndPos;
-                nEndPos = num;
+                nEndPos = temp;
             }
             double time = 0.0;
             bool valueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, out time);
@@ -67,49 +67,49 @@ namespace Display
         {
             // Unlike GetXZoomMinMax, the positions are not swapped here, so a right-to-left drag
             // is rejected by the order check.
-            double num = 0.0;
-            bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out num);
-            double num5 = 0.0;
-            bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out num5);
+            double beginTime = 0.0;
+            bool beginValid = this.m_CalXPels.GetXValueFromPels(nBeginPos, out beginTime);
+            double endTime = 0.0;
+            bool endValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out endTime);
             if (this.m_MiddleData.m_bShowTrigZero)
             {
                 // With the trigger shown as zero, screen values are shifted by the delay in
                 // seconds back to recording time, for example 500 delay samples at 1000 Hz add 0.5
                 // s.
                 double screenX = this.m_OriginDataCondition.m_Position.GetDelayCount() / this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
-                num5 += screenX;
-                num += screenX;
+                endTime += screenX;
+                beginTime += screenX;
             }
-            if (Math.Abs((double) (num5 - num)) < 1E-10)
+            if (Math.Abs((double) (endTime - beginTime)) < 1E-10)
             {
                 return false;
             }
-            if (num5 < num)
+            if (endTime < beginTime)
             {
                 return false;
             }
             // After the shift, any negative time still lies before the recording start and is
             // rejected.
-            if (num5 < 0.0)
+            if (endTime < 0.0)
             {
                 return false;
             }
-            if (num < 0.0)
+            if (beginTime < 0.0)
             {
                 return false;
             }
-            if (!flag || !flag2)
+            if (!beginValid || !endValid)
             {
                 return false;
             }
-            this.m_OriginDataCondition.m_Position.ScreenStartTime = num;
+            this.m_OriginDataCondition.m_Position.ScreenStartTime = beginTime;
             // The earlier checks already keep the start at zero or above; this clamp only guards
             // the stored value.
             if (this.m_OriginDataCondition.m_Position.ScreenStartTime < 0.0)
             {
                 this.m_OriginDataCondition.m_Position.ScreenStartTime = 0.0;
             }
-            this.m_OriginDataCondition.m_Position.ScreenTime = Math.Abs((double) (num5 - num));
+            this.m_OriginDataCondition.m_Position.ScreenTime = Math.Abs((double) (endTime - beginTime));
             // The width is at least 1E-10 here, so the 0.1 fallback only protects against a zero
             // or negative window being stored.
             if (this.m_OriginDataCondition.m_Position.ScreenTime <= 0.0)
