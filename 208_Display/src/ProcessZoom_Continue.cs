@@ -22,14 +22,14 @@ namespace Display
             // Drag direction is normalised so either direction gives the same preview window.
             if (nBeginPos > nEndPos)
             {
-                int num = nBeginPos;
+                int temp = nBeginPos;
                 nBeginPos = nEndPos;
-                nEndPos = num;
+                nEndPos = temp;
             }
             double time = 0.0;
-            bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out time);
+            bool beginValid = this.m_CalXPels.GetXValueFromPels(nBeginPos, out time);
             double v = 0.0;
-            bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out v);
+            bool endValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out v);
             // Empty or inverted ranges are rejected; the width limit of 1E-10 absorbs rounding
             // from the pixel conversion.
             if ((Math.Abs((double) (v - time)) < 1E-10) || (v < time))
@@ -46,7 +46,7 @@ namespace Display
                 return null;
             }
             // Null tells the caller that no preview window is available for this drag.
-            if (!flag || !flag2)
+            if (!beginValid || !endValid)
             {
                 return null;
             }
@@ -61,28 +61,28 @@ namespace Display
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool LocalZoom(int nBeginPos, int nEndPos)
         {
-            double num = 0.0;
-            bool xValueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, out num);
-            double num2 = 0.0;
-            bool flag = this.m_CalXPels.GetXValueFromPels(nEndPos, out num2);
+            double beginTime = 0.0;
+            bool xValueFromPels = this.m_CalXPels.GetXValueFromPels(nBeginPos, out beginTime);
+            double endTime = 0.0;
+            bool endValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out endTime);
             // Positions are not reordered here, so a right-to-left drag returns false and the
             // position is left unchanged.
-            if ((Math.Abs((double) (num2 - num)) < 1E-10) || (num2 < num) || (num2 < 0.0) || (num < 0.0))
+            if ((Math.Abs((double) (endTime - beginTime)) < 1E-10) || (endTime < beginTime) || (endTime < 0.0) || (beginTime < 0.0))
             {
                 return false;
             }
-            if (!xValueFromPels || !flag)
+            if (!xValueFromPels || !endValid)
             {
                 return false;
             }
             // Start and width are written only after every check passes, so a rejected zoom leaves
             // the current view intact.
-            this.m_OriginDataCondition.m_Position.ScreenStartTime = num;
+            this.m_OriginDataCondition.m_Position.ScreenStartTime = beginTime;
             if (this.m_OriginDataCondition.m_Position.ScreenStartTime < 0.0)
             {
                 this.m_OriginDataCondition.m_Position.ScreenStartTime = 0.0;
             }
-            this.m_OriginDataCondition.m_Position.ScreenTime = Math.Abs((double) (num2 - num));
+            this.m_OriginDataCondition.m_Position.ScreenTime = Math.Abs((double) (endTime - beginTime));
             if (this.m_OriginDataCondition.m_Position.ScreenTime <= 0.0)
             {
                 this.m_OriginDataCondition.m_Position.ScreenTime = 0.1;
