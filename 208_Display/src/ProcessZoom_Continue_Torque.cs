@@ -14,9 +14,9 @@ namespace Display
 		public override bool LocalZoom(int nBeginPos, int nEndPos)
 		{
 			double xValueFromPels = 0.0;
-			bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
+			bool bBeginValid = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
 			double dXEndValue = 0.0;
-			bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
+			bool bEndValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
 			// In pulse-based mode the axis value is divided by degrees per pulse times sample
 			// rate, e.g. 4 pulses gives 90 degrees, and at 1000 Hz the divisor is 90000.
 			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
@@ -36,7 +36,7 @@ namespace Display
 			}
 			// Failed pixel lookups are checked only after the range tests, but every failure path
 			// still returns before any state is written.
-			if (!flag || !flag2)
+			if (!bBeginValid || !bEndValid)
 			{
 				return false;
 			}
@@ -61,14 +61,14 @@ namespace Display
 		{
 			if (nBeginPos > nEndPos)
 			{
-				int num = nBeginPos;
+				int nTemp = nBeginPos;
 				nBeginPos = nEndPos;
-				nEndPos = num;
+				nEndPos = nTemp;
 			}
 			double xValueFromPels = 0.0;
-			bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
+			bool bBeginValid = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
 			double dXEndValue = 0.0;
-			bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
+			bool bEndValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
 			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
 				dXEndValue /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
@@ -82,7 +82,7 @@ namespace Display
 			{
 				return null;
 			}
-			if (!flag || !flag2)
+			if (!bBeginValid || !bEndValid)
 			{
 				return null;
 			}
