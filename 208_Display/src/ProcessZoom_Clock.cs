@@ -58,14 +58,14 @@ namespace Display
 			// Swapping first lets a drag in either direction produce a window.
 			if (nBeginPos > nEndPos)
 			{
-				int num = nBeginPos;
+				int nTemp = nBeginPos;
 				nBeginPos = nEndPos;
-				nEndPos = num;
+				nEndPos = nTemp;
 			}
 			double xValueFromPels = 0.0;
-			bool flag = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
+			bool bBeginValid = this.m_CalXPels.GetXValueFromPels(nBeginPos, out xValueFromPels);
 			double dXEndValue = 0.0;
-			bool flag2 = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
+			bool bEndValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
 			float delta = this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
 			xValueFromPels /= delta;
 			dXEndValue /= delta;
@@ -81,7 +81,7 @@ namespace Display
 			{
 				return null;
 			}
-			if (!flag || !flag2)
+			if (!bBeginValid || !bEndValid)
 			{
 				return null;
 			}
