@@ -43,15 +43,15 @@ namespace Display
                 Signal sY = (Signal)GetChatSignal(m_OriginDataCondition.m_YAxisDataCondition);
 
                 object value;
-                bool flag1 = false;
-                bool flag2 = false;
+                bool bIsZRE = false;
+                bool bIsPlusZIM = false;
                 bool bIsExperimenting;
 
                 if (sX.GetParamValue("IsZRE", "", out value))//X表为实验X表
-                    flag1 = (bool)value;
+                    bIsZRE = (bool)value;
 
                 if (sY.GetParamValue("IsPlusZIM", "", out value))//Y表为实验Y表
-                    flag2 = (bool)value;
+                    bIsPlusZIM = (bool)value;
 
                 if (sX.GetParamValue("IsExperimenting", "", out value))
                     bIsExperimenting = (bool)value;
@@ -63,7 +63,7 @@ namespace Display
                 // Only when the X signal is flagged IsZRE and the Y signal IsPlusZIM is one of the
                 // saturate, no-tick or square modes chosen, and a zero maximum skips them to avoid
                 // dividing by it.
-                if (flag1 && flag2 && m_Scale.m_dbSingleMaxX != 0)
+                if (bIsZRE && bIsPlusZIM && m_Scale.m_dbSingleMaxX != 0)
                 {
                     double total = m_Scale.m_dbSingleMaxX - m_Scale.m_dbSingleMinX;
                     if (total > 0)
