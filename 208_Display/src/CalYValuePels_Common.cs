@@ -32,9 +32,9 @@ namespace Display
         /// </summary>
         protected void GetAllDataRect(Graphics graph, ref List<string> vData, ref List<Rectangle> vRect)
         {
-            int num = default;
-            double num2 = default;
-            string text = default;
+            int nPointCount = default;
+            double dbValue = default;
+            string strValue = default;
             Rectangle rect = default;
             int i;
             ClearValues(vData);
@@ -45,30 +45,30 @@ namespace Display
             {
                 return;
             }
-            num = GetPointCount(m_PelsPosition.m_aCoordScalePelsY);
-            num2 = m_Scale.m_dbSingleMinY;
-            text = (string)GetValueText(m_GetStringValue, num2, m_Condition.m_nDigitsY, 0L);
-            vData.Add(text);
-            CalScaleValueRect(graph, text, m_PelsPosition.m_aCoordScalePelsY[0], -1, out rect);
+            nPointCount = GetPointCount(m_PelsPosition.m_aCoordScalePelsY);
+            dbValue = m_Scale.m_dbSingleMinY;
+            strValue = (string)GetValueText(m_GetStringValue, dbValue, m_Condition.m_nDigitsY, 0L);
+            vData.Add(strValue);
+            CalScaleValueRect(graph, strValue, m_PelsPosition.m_aCoordScalePelsY[0], -1, out rect);
             vRect.Add(rect);
             // The first and last scale points are skipped here because the minimum and maximum
             // labels come from the scale limits, not the scale value list.
-            for (i = 0; i < num; i++)
+            for (i = 0; i < nPointCount; i++)
             {
-                if (i == 0 || i == num - 1)
+                if (i == 0 || i == nPointCount - 1)
                 {
                     continue;
                 }
-                num2 = m_PelsPosition.m_aCoordScaleY[i];
-                text = m_GetStringValue.GetValue(num2, m_Condition.m_nDigitsY, 0L);
-                vData.Add(text);
-                CalScaleValueRect(graph, text, m_PelsPosition.m_aCoordScalePelsY[i], 0, out rect);
+                dbValue = m_PelsPosition.m_aCoordScaleY[i];
+                strValue = m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsY, 0L);
+                vData.Add(strValue);
+                CalScaleValueRect(graph, strValue, m_PelsPosition.m_aCoordScalePelsY[i], 0, out rect);
                 vRect.Add(rect);
             }
-            num2 = m_Scale.m_dbSingleMaxY;
-            text = (string)GetValueText(m_GetStringValue, num2, m_Condition.m_nDigitsY, 0L);
-            vData.Add(text);
-            CalScaleValueRect(graph, text, m_PelsPosition.m_aCoordScalePelsY[num - 1], 1, out rect);
+            dbValue = m_Scale.m_dbSingleMaxY;
+            strValue = (string)GetValueText(m_GetStringValue, dbValue, m_Condition.m_nDigitsY, 0L);
+            vData.Add(strValue);
+            CalScaleValueRect(graph, strValue, m_PelsPosition.m_aCoordScalePelsY[nPointCount - 1], 1, out rect);
             vRect.Add(rect);
         }
         protected void CalScaleValueRect(Graphics graph, string strData, Point ipPos, int bigorsmall, out Rectangle rect)
