@@ -145,9 +145,9 @@ namespace LorveRa
         
         public  bool IsSupportSwitchClockMode()
         {
-            int flag;
-            this.m_HardWareControl.IsSupportSwitchClockMode(out flag);
-            return flag != 0;
+            int nSupport;
+            this.m_HardWareControl.IsSupportSwitchClockMode(out nSupport);
+            return nSupport != 0;
         }
 
         
@@ -214,9 +214,9 @@ namespace LorveRa
             while (i < coutdatachannels.Count)
             {
                 string str;
-                int num2;
-                this.m_HardWareControl.GetOutDataSampleParam(coutdatachannels[i].GetChannelGroupID(), out str, out num2);
-                if (num2 != 0)
+                int nReturnValue;
+                this.m_HardWareControl.GetOutDataSampleParam(coutdatachannels[i].GetChannelGroupID(), out str, out nReturnValue);
+                if (nReturnValue != 0)
                 {
                     SampleParam param = new SampleParam();
                     if (param.LoadXML(str))
@@ -314,8 +314,8 @@ namespace LorveRa
             {
                 SampleParam param2 = this.m_OnlineGroupChannelManage.GetSampleParam();
                 string oneparam = param2.ConvertToXML();
-                int num3 = 0;
-                this.m_HardWareControl.SetSampleParam(oneparam, out num3);
+                int nReturnValue = 0;
+                this.m_HardWareControl.SetSampleParam(oneparam, out nReturnValue);
             }
             watch.Stop();
             Console.WriteLine("DownSampleParam " + watch.ElapsedMilliseconds);
@@ -401,8 +401,8 @@ namespace LorveRa
                 Stopwatch watch2 = new Stopwatch();
                 watch2.Start();
                 string str = null;
-                int num4 = 0;
-                this.m_HardWareControl.GetSampleParam(out str, out num4);
+                int nReturnValue = 0;
+                this.m_HardWareControl.GetSampleParam(out str, out nReturnValue);
                 SampleParam param2 = new SampleParam();
                 // If the reply does not parse, local state is left unchanged. The change
                 // notification still fires to pair with FireParamPreChange above.
@@ -452,16 +452,16 @@ namespace LorveRa
         /// </summary>
         protected  bool IsNeedDeal()
         {
-            bool flag;
+            bool bNeedDeal;
             if (this.m_CSControlType != 0)
             {
-                flag = true;
+                bNeedDeal = true;
             }
             else
             {
-                flag = false;
+                bNeedDeal = false;
             }
-            return flag;
+            return bNeedDeal;
         }
 
         
