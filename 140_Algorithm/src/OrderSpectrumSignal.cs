@@ -105,11 +105,11 @@ namespace Algorithm
             // With zero or one position every coordinate maps to block 0.
             if (this.m_lstPosition == null || this.m_lstPosition.Count <= 1)
                 return 0;
-            int num = 0;
+            int nBlockIndex = 0;
             // Converts the X coordinate in seconds to a sample position so it can be compared with
             // the stored block starts.
-            int num2 = (int)(dbPos * base.GetSampleFreq());
-            bool flag = false;
+            int nSamplePos = (int)(dbPos * base.GetSampleFreq());
+            bool bFound = false;
             for (int i = 1; i < this.m_lstPosition.Count; i++)
             {
                 OrderPostion item = this.m_lstPosition[i - 1];
@@ -117,23 +117,23 @@ namespace Algorithm
 
                 // The match is the block i-1 whose range is half-open, [start of i-1, start of i);
                 // a position equal to the next start belongs to the next block.
-                if (item.Postion > num2 || position2.Postion <= num2)
+                if (item.Postion > nSamplePos || position2.Postion <= nSamplePos)
                 {
                     continue;
                 }
-                flag = true;
-                num = i - 1;
+                bFound = true;
+                nBlockIndex = i - 1;
                 break;
             }
             // When nothing matches, positions at or before the first start go to block 0 and
             // everything else goes to the last block.
-            if (!flag)
+            if (!bFound)
             {
-                if (num2 <= this.m_lstPosition[0].Postion)
+                if (nSamplePos <= this.m_lstPosition[0].Postion)
                     return 0;
                 return this.m_lstPosition.Count - 1;
             }
-            return num;
+            return nBlockIndex;
         }
         /// <summary>
         /// 获取显示区域横坐标范围所能容纳的最大信号区域(ORDER_UPLIMIT*ORDER_RESOLUTION)
@@ -183,7 +183,7 @@ namespace Algorithm
             // Takes twice as many points as order limit times resolution, e.g. 50 orders at 8
             // gives 800 magnitudes, and the read block must hold at least that many complex
             // values.
-            int num = orderSignalAttri.OrderUpLimit * orderSignalAttri.OrderCycleCount * 2;
+            int nPointCount = orderSignalAttri.OrderUpLimit * orderSignalAttri.OrderCycleCount * 2;
             fcomplex[] lstData = null;
             int iReaded = this.m_DataOperator.ReadBlockData(nBlockIndex, out lstData, 0);
             if (iReaded == 0)
@@ -196,14 +196,14 @@ namespace Algorithm
             }
             // Magnitudes are built from the raw block on every call instead of coming from the
             // memory buffer, because buffered values would give wrong X and Y scales.
-            float[] fValue = new float[num];//界面计算实时数据。不可以用内存缓冲区，横纵坐标都不对
-            for (int i = 0; i < num; i++)
+            float[] fValue = new float[nPointCount];//界面计算实时数据。不可以用内存缓冲区，横纵坐标都不对
+            for (int i = 0; i < nPointCount; i++)
             {
                 // Amplitude is the complex magnitude, the square root of re² + im².
                 fValue[i] = (float)Math.Sqrt(Math.Pow((double)lstData[i].im, 2.0) + Math.Pow((double)lstData[i].re, 2.0));
             }
             // The output array is reused when it is large enough and replaced otherwise; iStart +
-            // nCount must not exceed num or Array.Copy throws.
+            // nCount must not exceed nPointCount or Array.Copy throws.
             if (lstYData == null || lstYData.Length < nCount)
             {
                 lstYData = new float[nCount];
