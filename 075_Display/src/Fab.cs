@@ -28,30 +28,30 @@ namespace Display
       /// e.g. -12 gives "⁻¹²". Zero gives an empty string because the loop never runs, and
       /// int.MinValue makes Math.Abs throw OverflowException.
       /// </summary>
-      public  static string GetFab(int num)
+      public  static string GetFab(int nValue)
         {
-            bool flag;
-            int num2;
-            int num3;
+            bool bNegative;
+            int nRest;
+            int nDigit;
             string str = "";
-            if (num < 0)
+            if (nValue < 0)
             {
-                flag = true;
+                bNegative = true;
             }
             else
             {
-                flag = false;
+                bNegative = false;
             }
-          num2 = Math.Abs(num);
-          while (num2 != 0)
+          nRest = Math.Abs(nValue);
+          while (nRest != 0)
             {
                 // Takes digits from the least significant end and prepends each one, so they end
                 // up in reading order.
-                num3 = num2 % 10;
-                num2 /= 10;
-                str = fab[num3] + str;
+                nDigit = nRest % 10;
+                nRest /= 10;
+                str = fab[nDigit] + str;
             }
-            return (flag ? (fab[-1] + str) : str);
+            return (bNegative ? (fab[-1] + str) : str);
         }
     }
 }
