@@ -64,8 +64,8 @@ namespace Common
                     {
                         // Half the peak-to-peak span of the two-second window is taken as the
                         // signal amplitude. For example, a max of 3.0 and a min of -1.0 give 2.0.
-                        float num3 = (pBuffer.Max<float>() - pBuffer.Min<float>()) / 2f;
-                        string rand = GetRand(num3, lstRand);
+                        float amplitude = (pBuffer.Max<float>() - pBuffer.Min<float>()) / 2f;
+                        string rand = GetRand(amplitude, lstRand);
                         item.Add(rand);
                     }
                 }
@@ -156,22 +156,22 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetRand(float refValue, List<string> lstRand)
         {
-            float num = 0f;
+            float bestRange = 0f;
             // A 10% margin is added, so an amplitude of 2.0 needs a range of at least 2.2. Of the
-            // ranges that parse and reach the target, the smallest wins. If none qualifies, num
+            // ranges that parse and reach the target, the smallest wins. If none qualifies, bestRange
             // stays 0 and an empty string is returned, so the current range is kept.
-            float num2 = (float) (refValue * 1.1);
+            float target = (float) (refValue * 1.1);
             foreach (string str in lstRand)
             {
-                float num3;
-                // num == 0 marks that no candidate has been taken yet. Entries that do not parse
+                float range;
+                // bestRange == 0 marks that no candidate has been taken yet. Entries that do not parse
                 // as float are skipped.
-                if (((float.TryParse(str, out num3) && (num3 >= num2)) && ((num == 0f) || (num3 < num))))
+                if (((float.TryParse(str, out range) && (range >= target)) && ((bestRange == 0f) || (range < bestRange))))
                 {
-                    num = num3;
+                    bestRange = range;
                 }
             }
-            return (num == 0f) ? "" : num.ToString();
+            return (bestRange == 0f) ? "" : bestRange.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -370,9 +370,9 @@ namespace Common
                 // The gathered channel and signal pairs travel to Timer_Tick through Tag. The two
                 // lists stay aligned by index.
                 m_Timer.Tag = item;
-                float num = 2f;
-                ShowTip(string.Format(MultiLanguage.GetText(0x1c83), num));
-                m_Timer.Interval = TimeSpan.FromSeconds((double) num);
+                float waitSeconds = 2f;
+                ShowTip(string.Format(MultiLanguage.GetText(0x1c83), waitSeconds));
+                m_Timer.Interval = TimeSpan.FromSeconds((double) waitSeconds);
                 m_Timer.Start();
             }
         }
