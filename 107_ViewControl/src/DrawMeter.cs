@@ -215,7 +215,7 @@ namespace ViewControl
         private void DrawMeterView(float fValue, PointF centerPoint, float rl, float wordspaceMaxSinValue,
             float wordspaceMinSinValue, bool bCollapseLast = false, bool bGlassEffect = true)
         {
-            int num = 11;
+            int labelCount = 11;
             SolidBrush whiteBrush = new SolidBrush(Color.White);
 
             g.ResetTransform();
@@ -253,7 +253,7 @@ namespace ViewControl
                 }
             }
 
-            float deltaAngle = (float)sweepAngle / (num - 1);
+            float deltaAngle = (float)sweepAngle / (labelCount - 1);
 
             // The normal-value colour is laid under the whole sweep first, and the alarm arcs
             // drawn afterwards cover their parts of it.
@@ -264,10 +264,10 @@ namespace ViewControl
                 setcoodry.Dispose();
             }
 
-            DrawLowValueArc(centerPoint, fwd, num, deltaAngle, AlarmModel.LowAlarm2, AlarmModel.BrushForLowValue2, AlarmModel.LowValue2);
-            DrawLowValueArc(centerPoint, fwd, num, deltaAngle, AlarmModel.LowAlarm1, AlarmModel.BrushForLowValue1, AlarmModel.LowValue1);
-            DrawUpValueArc(centerPoint, fwd, num, deltaAngle, AlarmModel.UpAlarm2, AlarmModel.BrushForUpValue2, AlarmModel.UpValue2);
-            DrawUpValueArc(centerPoint, fwd, num, deltaAngle, AlarmModel.UpAlarm1, AlarmModel.BrushForUpValue1, AlarmModel.UpValue1);
+            DrawLowValueArc(centerPoint, fwd, labelCount, deltaAngle, AlarmModel.LowAlarm2, AlarmModel.BrushForLowValue2, AlarmModel.LowValue2);
+            DrawLowValueArc(centerPoint, fwd, labelCount, deltaAngle, AlarmModel.LowAlarm1, AlarmModel.BrushForLowValue1, AlarmModel.LowValue1);
+            DrawUpValueArc(centerPoint, fwd, labelCount, deltaAngle, AlarmModel.UpAlarm2, AlarmModel.BrushForUpValue2, AlarmModel.UpValue2);
+            DrawUpValueArc(centerPoint, fwd, labelCount, deltaAngle, AlarmModel.UpAlarm1, AlarmModel.BrushForUpValue1, AlarmModel.UpValue1);
             if (IsShowUnit)
             {
                 g.TranslateTransform(centerPoint.X,
@@ -309,9 +309,9 @@ namespace ViewControl
             g.ResetTransform();
 
             float fstep = (float)m_dMinCoordValue;
-            float fdeltaStep = (float)(m_dMaxCoordValue - m_dMinCoordValue) / (num - 1);
+            float fdeltaStep = (float)(m_dMaxCoordValue - m_dMinCoordValue) / (labelCount - 1);
             g.TranslateTransform(centerPoint.X, centerPoint.Y);
-            int maxNum = num;
+            int maxNum = labelCount;
             if (bCollapseLast)
             {
                 maxNum -= 1;
@@ -342,7 +342,7 @@ namespace ViewControl
                 tupleList.Add(new Tuple<string, SizeF>(sam, size));
             }
 
-            float fdeltaAngle1 = (float)sweepAngle / (float)(num - 1);
+            float fdeltaAngle1 = (float)sweepAngle / (float)(labelCount - 1);
 
             // Label density is picked from the room on the label circle: every label when wide
             // enough, every second plus the middle when moderately narrow, else only the ends and
@@ -363,10 +363,10 @@ namespace ViewControl
             }
             else if (((fwd - 40) * wordspaceMaxSinValue) >= maxSize.Width)
             {
-                int num1 = 2;
+                int labelInterval = 2;
                 for (int i = 0; i < tupleList.Count; i++)
                 {
-                    if (i % num1 == 0 || i == tupleList.Count / 2)
+                    if (i % labelInterval == 0 || i == tupleList.Count / 2)
                     {
                         float x = -(float)(fwd - 25) * (float)Math.Sin((Math.PI / 180) * (pieStartAngle - Degree90 + i * fdeltaAngle1)) - tupleList[i].Item2.Width / 2;
                         float y = (float)(fwd - 25) * (float)Math.Cos((Math.PI / 180) * (pieStartAngle - Degree90 + i * fdeltaAngle1)) - tupleList[i].Item2.Height / 2;
@@ -408,7 +408,7 @@ namespace ViewControl
             {
                 float pieHalf = (float)(sweepAngle) / 2;
                 //画线
-                float half = (float)(m_dMaxCoordValue - m_dMinCoordValue) / (num - 1);
+                float half = (float)(m_dMaxCoordValue - m_dMinCoordValue) / (labelCount - 1);
                 // A zero-width scale would divide by zero when mapping values to angles; the step
                 // is forced to one.
                 if (half == 0)
