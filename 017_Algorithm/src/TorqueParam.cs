@@ -40,18 +40,18 @@ namespace Algorithm
         public void LoadParamNode(XmlNode node)
         {
             // A value missing from the node loads as 0 rather than keeping the previous value.
-            float num = 0f;
-            float num2 = 0f;
-            float num3 = 0f;
-            float num4 = 0f;
-            ExtFun.GetValue(node, "fltOutsideDia", ref num);
-            ExtFun.GetValue(node, "fltInsideDia", ref num2);
-            ExtFun.GetValue(node, "fltElasticity", ref num3);
-            ExtFun.GetValue(node, "fltPosion", ref num4);
-            this.fltOutsideDia = num;
-            this.fltElasticity = num3;
-            this.fltPosion = num4;
-            this.fltInsideDia = num2;
+            float outsideDia = 0f;
+            float insideDia = 0f;
+            float elasticity = 0f;
+            float posion = 0f;
+            ExtFun.GetValue(node, "fltOutsideDia", ref outsideDia);
+            ExtFun.GetValue(node, "fltInsideDia", ref insideDia);
+            ExtFun.GetValue(node, "fltElasticity", ref elasticity);
+            ExtFun.GetValue(node, "fltPosion", ref posion);
+            this.fltOutsideDia = outsideDia;
+            this.fltElasticity = elasticity;
+            this.fltPosion = posion;
+            this.fltInsideDia = insideDia;
             return;
         }
 
