@@ -195,18 +195,18 @@ namespace Algorithm
             FatigueParam fatigueParam = fatigueAttri.m_FatigueParam;
             // This is the block size in floats. For m_RangeNum = 10 a block holds 11 floats, which
             // is 44 bytes.
-            int num2 = fatigueParam.m_RangeNum + 1;
+            int nBlockFloats = fatigueParam.m_RangeNum + 1;
             // The start wraps into the block and the count is clipped to the block's end. With 11
             // floats, iStart 8 and nCount 5 give nCount 3.
-            iStart %= num2;
-            if ((iStart + nCount) > num2)
+            iStart %= nBlockFloats;
+            if ((iStart + nCount) > nBlockFloats)
             {
-                nCount = num2 - iStart;
+                nCount = nBlockFloats - iStart;
             }
             byte[] buffer;
             // A failed read, or a block whose length does not match the current m_RangeNum (for
             // example after the bin count was changed), gives empty arrays and 0.
-            if (((this.m_DataOperator.ReadBlockData(nBlockIndex, out buffer, 0) == 0) || (buffer == null)) || (buffer.Length != (num2 * 4)))
+            if (((this.m_DataOperator.ReadBlockData(nBlockIndex, out buffer, 0) == 0) || (buffer == null)) || (buffer.Length != (nBlockFloats * 4)))
             {
                 lstYData = new float[0];
                 lstXData = new float[0];
@@ -214,12 +214,12 @@ namespace Algorithm
             }
             lstYData = new float[nCount];
             Buffer.BlockCopy(buffer, iStart * 4, lstYData, 0, lstYData.Length * 4);
-            float num;
-            float num5;
-            this.GetMinMaxMage(out num, out num5);
+            float fltMin;
+            float fltMax;
+            this.GetMinMaxMage(out fltMin, out fltMax);
             // X holds bin edges, so nCount bins need nCount + 1 values.
             lstXData = new float[nCount + 1];
-            this.GetXData(num, num5, fatigueAttri.m_FatigueParam.m_RangeNum, iStart, lstXData.Length, lstXData);
+            this.GetXData(fltMin, fltMax, fatigueAttri.m_FatigueParam.m_RangeNum, iStart, lstXData.Length, lstXData);
             return nCount;
         }
 
@@ -482,14 +482,14 @@ namespace Algorithm
             // half Y. An 80-byte payload gives 20 floats and 10 points.
             long fileSize = 0;
             m_DataOperator.GetFileSizeLeaveHeaderSize(out fileSize);
-            int num2 = (int)fileSize / 4;
+            int nFloatCount = (int)fileSize / 4;
             // The caller's nCount is replaced by the pair count.
-            nCount = num2 / 2;
+            nCount = nFloatCount / 2;
             // The operator is reconfigured to the payload size before reading, since the read
             // spans the whole file rather than one block.
             this.m_DataOperator.SetParam(m_SampleDataCollect, (int)fileSize, GetSampleBlockSize(), GetSampleFreq(), 1, 0);
             byte[] buffer;
-            if (((this.m_DataOperator.ReadBlockData(0, 4, 0,num2, out buffer, 0) == 0) || (buffer == null)) || (buffer.Length != (num2 * 4)))
+            if (((this.m_DataOperator.ReadBlockData(0, 4, 0,nFloatCount, out buffer, 0) == 0) || (buffer == null)) || (buffer.Length != (nFloatCount * 4)))
             {
                 lstYData = new float[0];
                 lstXData = new float[0];
