@@ -1224,7 +1224,7 @@ namespace HeatFlowAnalysis
                 return;
             }
             int index = -1;
-            int num2 = -1;
+            int secondIndex = -1;
             
             if ((this.m_lstCursorInfo == null) || (this.m_lstCursorInfo.Count == 0))
             {
@@ -1241,12 +1241,12 @@ namespace HeatFlowAnalysis
                         index = i;
                     }
 
-                    if ((num2 == -1) && (info.m_CalResult == calResult2))
+                    if ((secondIndex == -1) && (info.m_CalResult == calResult2))
                     {
-                        num2 = i;
+                        secondIndex = i;
                     }
 
-                    if ((index != -1) && (num2 != -1))
+                    if ((index != -1) && (secondIndex != -1))
                     {
                         break;
                     }
@@ -1254,18 +1254,18 @@ namespace HeatFlowAnalysis
             }
             // The two results can be clicked in either order, so the indices are swapped to make
             // the loop run forward.
-            if (index > num2)
+            if (index > secondIndex)
             {
-                int num4 = index;
-                index = num2;
-                num2 = num4;
+                int temp = index;
+                index = secondIndex;
+                secondIndex = temp;
             }
 
             // Selects every row between the two matched results, both ends included, in list
             // order. If only one of the two results was found, one index stays -1 and the range
             // starts at -1 and fails on the list indexer, so callers should pass results held by
             // this manager.
-            for (int j = index; j <= num2; j++)
+            for (int j = index; j <= secondIndex; j++)
             {
                 ChannelCursorInfo info2 = this.m_lstCursorInfo[j];
                 if ((info2 != null) && (info2.m_CalResult != null))
