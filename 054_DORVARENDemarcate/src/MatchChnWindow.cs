@@ -81,9 +81,9 @@ namespace DORVAREN.Demarcate
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            foreach (int num in m_lstPortId)
+            foreach (int portId in m_lstPortId)
             {
-                List<WpfMatchChn> currentMachineChn = GetCurrentMachineChn(num);
+                List<WpfMatchChn> currentMachineChn = GetCurrentMachineChn(portId);
                 string AIMatchValue = "";
                 foreach (WpfMatchChn chn2 in currentMachineChn)
                 {
@@ -92,7 +92,7 @@ namespace DORVAREN.Demarcate
                     AIMatchValue = string.Concat(new object[] { AIMatchValue, chn2.MachineID_43018_1, ",", chn2.EX1629_1, ";" });
                     AIMatchValue = string.Concat(new object[] { AIMatchValue, chn2.MachineID_43018_2, ",", chn2.EX1629_2, ";" });
                 }
-                WpfMatchChn.SaveParameter(num, AIMatchValue);
+                WpfMatchChn.SaveParameter(portId, AIMatchValue);
             }
             DemarcateEnv.Instance.SetlstWpfMatchChn(m_lstWpfMatchChn);
             base.Close();
@@ -110,14 +110,14 @@ namespace DORVAREN.Demarcate
         private void InitGroup()
         {
             List<int> lstPortId;
-            int num;
-            if (DemarcateEnv.Instance.HardWare.GetSignalPortAndBoundRate((int)SignalSourceHelper.GetSignalSourceType(), out lstPortId, out num))
+            int boundRate;
+            if (DemarcateEnv.Instance.HardWare.GetSignalPortAndBoundRate((int)SignalSourceHelper.GetSignalSourceType(), out lstPortId, out boundRate))
             {
                 List<RadioButton> list = new List<RadioButton>();
                 spMachine.Children.Clear();
                 m_lstPortId.Clear();
                 m_lstWpfMatchChn.Clear();
-                int num3 = 0;
+                int machineId = 0;
                 for (int i = 0; i < lstPortId.Count; i++)
                 {
                     // Port ids are stored one higher than the hardware reports. That shifted id is
@@ -128,13 +128,13 @@ namespace DORVAREN.Demarcate
                     // Every port is listed for saving, including ports with no strain machine.
                     // Those ports get an empty string on OK.
                     m_lstPortId.Add(index);
-                    if (DemarcateEnv.Instance.HardWare.GetStrainSignalMachineID(index, out num3))
+                    if (DemarcateEnv.Instance.HardWare.GetStrainSignalMachineID(index, out machineId))
                     {
                         // The machine id from the hardware is zero-based; one is added for the
                         // caption and the sort order.
-                        num3++;
-                        string str = string.Format(MultiLanguage.GetText(0x8cb4), num3);
-                        item.TabIndex = num3;
+                        machineId++;
+                        string str = string.Format(MultiLanguage.GetText(0x8cb4), machineId);
+                        item.TabIndex = machineId;
                         item.Content = str;
                         item.Style = base.TryFindResource("RadioButtonStyle") as Style;
                         item.Click += new RoutedEventHandler(btnChangeMachine_Click);
@@ -143,7 +143,7 @@ namespace DORVAREN.Demarcate
                         item.Margin = new Thickness(10.0, 0.0, 10.0, 2.0);
                         list.Add(item);
                         item.GroupName = "GpMachines";
-                        m_lstWpfMatchChn.AddRange(WpfMatchChn.ReadParameter(index, num3));
+                        m_lstWpfMatchChn.AddRange(WpfMatchChn.ReadParameter(index, machineId));
                     }
                 }
                 // The buttons are ordered by machine number (held in TabIndex), not by port order.
