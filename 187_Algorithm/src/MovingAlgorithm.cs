@@ -211,8 +211,8 @@ namespace Algorithm
             {
                 return;
             }
-            long num2 = sourceSignal.ReadBlockDataFromBuffer(0, 0, sourceSignal.GetBlockBufferBlockSize(), ref destinationArray, ref sourceArray);
-            if (num2 <= 0L)
+            long readCount = sourceSignal.ReadBlockDataFromBuffer(0, 0, sourceSignal.GetBlockBufferBlockSize(), ref destinationArray, ref sourceArray);
+            if (readCount <= 0L)
             {
                 return;
             }
@@ -220,14 +220,14 @@ namespace Algorithm
             // The stored x offset and the new step add up; the sum is cut toward zero to a whole
             // sample index, e.g. 2.7 + 1.6 gives 4.
             int sourceIndex = (int)(xOffset + xMovePosition);
-            int num3 = Math.Abs(sourceIndex);
+            int shift = Math.Abs(sourceIndex);
             if (stockSignal == null)
             {
                 return;
             }
             // When the shift reaches the last source sample or beyond on either side, no points
             // would be left, so the output is emptied and listeners are still told of the change.
-            if (num3 >= sourceArray.Length - 1)
+            if (shift >= sourceArray.Length - 1)
             {
                 stockSignal.Reset();
                 stockSignal.FireDataChangedEvent(false);
@@ -248,10 +248,10 @@ namespace Algorithm
             stockSignal.Reset();
             stockSignal.SetStatBufferSize(sourceArray.Length);
             // Seconds per sample, used to turn sample indexes into time values.
-            float num6 = 1f / sourceSignal.GetSampleFreq();
+            float sampleTime = 1f / sourceSignal.GetSampleFreq();
 
             float[] src = null;
-            float[] array = null;
+            float[] shiftedData = null;
             // A positive shift keeps the first (length - shift) values and starts their times at
             // shift / sample rate, so the curve moves right; e.g. 100 samples shifted by 3 give 97
             // points timed from 3/f on.
@@ -259,29 +259,29 @@ namespace Algorithm
             {
                 int length = sourceArray.Length - sourceIndex;
                 src = new float[length];
-                array = new float[length];
-                Array.Copy(destinationArray, array, length);
+                shiftedData = new float[length];
+                Array.Copy(destinationArray, shiftedData, length);
                 for (int k = 0; k < length; k++)
                 {
-                    src[k] = (sourceIndex + k) * num6;
+                    src[k] = (sourceIndex + k) * sampleTime;
                 }
             }
             else
             {
                 // A negative shift drops the first |shift| values and times the rest from zero, so
                 // the curve moves left.
-                int num8 = Math.Abs(sourceIndex);
-                int length = sourceArray.Length - num8;
+                int dropCount = Math.Abs(sourceIndex);
+                int length = sourceArray.Length - dropCount;
                 src = new float[length];
-                array = new float[length];
-                Array.Copy(destinationArray, num8, array, 0, length);
+                shiftedData = new float[length];
+                Array.Copy(destinationArray, dropCount, shiftedData, 0, length);
                 for (int k = 0; k < length; k++)
                 {
-                    src[k] = k * num6;
+                    src[k] = k * sampleTime;
                 }
             }
 
-            stockSignal.SaveBlockDataToBuffer(0, src.Length, array, src, false, false);
+            stockSignal.SaveBlockDataToBuffer(0, src.Length, shiftedData, src, false, false);
             stockSignal.FireDataChangedEvent(false);
         }
         
