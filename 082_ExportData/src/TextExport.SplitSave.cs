@@ -38,16 +38,16 @@ namespace ExportData
                     Directory.Delete(m_FileName, true);
                     return 4;
                 }
-                string[] array = null;
+                string[] signalNames = null;
                 string fileNameBySignal = GetFileNameBySignal(signal, "");
                 StreamWriter streamWriter = null;
                 StreamWriter streamWriter2 = null;
                 StreamWriter streamWriter3 = null;
-                global::ExportDataPlugin.StatPosition[] array2;
+                global::ExportDataPlugin.StatPosition[] lstStatPosition;
                 if (m_IsTxt)
                 {
-                    streamWriter = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, false, out array2);
-                    statPosition = array2[0];
+                    streamWriter = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, false, out lstStatPosition);
+                    statPosition = lstStatPosition[0];
                 }
                 else
                 {
@@ -64,8 +64,8 @@ namespace ExportData
                     fileNameBySignal = GetFileNameBySignal(signal, "_peak");
                     if (m_IsTxt)
                     {
-                        streamWriter2 = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, true, out array2);
-                        statPosition2 = array2[0];
+                        streamWriter2 = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, true, out lstStatPosition);
+                        statPosition2 = lstStatPosition[0];
                     }
                     else
                     {
@@ -81,8 +81,8 @@ namespace ExportData
                     fileNameBySignal = GetFileNameBySignal(signal, "_vally");
                     if (m_IsTxt)
                     {
-                        streamWriter3 = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, true, out array2);
-                        statPosition3 = array2[0];
+                        streamWriter3 = BuildTextHeader(fileNameBySignal, signal, m_InstantIndex, true, out lstStatPosition);
+                        statPosition3 = lstStatPosition[0];
                     }
                     else
                     {
@@ -170,7 +170,7 @@ namespace ExportData
                         {
                             object nameList;
                             signal.GetParamValue("SignalNameList", (object)null, out nameList);
-                            array = (string[])nameList;
+                            signalNames = (string[])nameList;
                             validDataCount = data.Length / 3;
                         }
                         // Advanced before writing so a break below leaves the position consistent
@@ -194,7 +194,7 @@ namespace ExportData
                             {
                                 break;
                             }
-                            WriteData2File(streamWriter, chouData, chouTimes, chouExtra, validDataCount, 1, signal, array);
+                            WriteData2File(streamWriter, chouData, chouTimes, chouExtra, validDataCount, 1, signal, signalNames);
                         }
                         else
                         {
@@ -209,7 +209,7 @@ namespace ExportData
                             {
                                 break;
                             }
-                            WriteData2File(streamWriter, data, times, null, validDataCount, 1, signal, array);
+                            WriteData2File(streamWriter, data, times, null, validDataCount, 1, signal, signalNames);
                         }
                         if (m_ExportParam.IsSavePeakList)
                         {
@@ -317,7 +317,7 @@ namespace ExportData
             int count = 0;
             int valueDigits = GetDigitalCount();
             int timeDigits = Signal.GetXDigitalCount(signal);
-            bool flag = false;
+            bool isLast = false;
             int[] positions = null;
             double[] values = null;
             bool writeTime = m_ExportParam.IsSaveTime;
@@ -326,11 +326,11 @@ namespace ExportData
             {
                 // values holds the found extrema and positions their indices into data, used to
                 // look up their times in xData.
-                count = m_fpv.FindPeak(data, out values, out positions, ref flag);
+                count = m_fpv.FindPeak(data, out values, out positions, ref isLast);
             }
             else
             {
-                count = m_fpv.FindVally(data, out values, out positions, ref flag);
+                count = m_fpv.FindVally(data, out values, out positions, ref isLast);
             }
             if (positions != null && positions.Length > 0 && count > 0)
             {
