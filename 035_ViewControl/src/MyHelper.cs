@@ -58,7 +58,7 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void CalAngle(MyHelper balanceData, int index)
 		{
-			float[] array = new float[2];
+			float[] faceWeights = new float[2];
 			// Any index other than 0 takes the plane-B path, so 1 is not the only value that
 			// selects it.
 			if (index == 0)
@@ -66,18 +66,18 @@ namespace ViewControl
 				// Splits the plane-A correction weight into the two fixed angles set in
 				// VectorOneFace_Phase1 and VectorOneFace_Phase2. Results are written through ref
 				// elements of the array.
-				MyHelper.CalcBalancer.VectorDecompound(balanceData.BalanceAPoint_Weight, balanceData.BalanceAPoint_Phase, balanceData.VectorOneFace_Phase1, balanceData.VectorOneFace_Phase2, ref array[0], ref array[1]);
-				array = MyHelper.Validate(array);
-				balanceData.VectorOneFace_Weight1 = array[0];
-				balanceData.VectorOneFace_Weight2 = array[1];
+				MyHelper.CalcBalancer.VectorDecompound(balanceData.BalanceAPoint_Weight, balanceData.BalanceAPoint_Phase, balanceData.VectorOneFace_Phase1, balanceData.VectorOneFace_Phase2, ref faceWeights[0], ref faceWeights[1]);
+				faceWeights = MyHelper.Validate(faceWeights);
+				balanceData.VectorOneFace_Weight1 = faceWeights[0];
+				balanceData.VectorOneFace_Weight2 = faceWeights[1];
 				return;
 			}
 			// Plane-B counterpart: splits the B correction weight into the angles set in
 			// VectorTwoFace_Phase1 and VectorTwoFace_Phase2.
-			MyHelper.CalcBalancer.VectorDecompound(balanceData.BalanceBPoint_Weight, balanceData.BalanceBPoint_Phase, balanceData.VectorTwoFace_Phase1, balanceData.VectorTwoFace_Phase2, ref array[0], ref array[1]);
-			array = MyHelper.Validate(array);
-			balanceData.VectorTwoFace_Weight1 = array[0];
-			balanceData.VectorTwoFace_Weight2 = array[1];
+			MyHelper.CalcBalancer.VectorDecompound(balanceData.BalanceBPoint_Weight, balanceData.BalanceBPoint_Phase, balanceData.VectorTwoFace_Phase1, balanceData.VectorTwoFace_Phase2, ref faceWeights[0], ref faceWeights[1]);
+			faceWeights = MyHelper.Validate(faceWeights);
+			balanceData.VectorTwoFace_Weight1 = faceWeights[0];
+			balanceData.VectorTwoFace_Weight2 = faceWeights[1];
 		}
 
 		/// <summary>
@@ -87,14 +87,14 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void CalSingleCoeif(MyHelper balanceData)
 		{
-			float[] array = new float[2];
+			float[] coefs = new float[2];
 			// Builds the single-plane input from the initial and first-trial readings for plane
 			// one plus trial weight one. Second-trial and plane-two fields are not used.
 			BALDATA_SINGLE balanceData2 = ParseSignleBalData(balanceData);
-			MyHelper.CalcBalancer.DH_Balance_Single_CalcCoef(balanceData2, ref array[0], ref array[1]);
-			array = Validate(array);
-			balanceData.APointToOneFace1 = array[0];
-			balanceData.APointToOneFace2 = array[1];
+			MyHelper.CalcBalancer.DH_Balance_Single_CalcCoef(balanceData2, ref coefs[0], ref coefs[1]);
+			coefs = Validate(coefs);
+			balanceData.APointToOneFace1 = coefs[0];
+			balanceData.APointToOneFace2 = coefs[1];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -102,18 +102,18 @@ namespace ViewControl
 		{
 			// The library fills all eight slots; each pair is then copied to the coefficient
 			// properties in a fixed order that CalDoubleWeight reads back.
-			float[] array = new float[8];
+			float[] coefs = new float[8];
 			BALDATA_DOUBLE balanceData2 = ParseDoubleBalData(balanceData);
-			MyHelper.CalcBalancer.DH_Balance_Double_CalcCoef(balanceData2, array);
-			array = Validate(array);
-			balanceData.APointToOneFace1 = array[0];
-			balanceData.APointToOneFace2 = array[1];
-			balanceData.BPointToOneFace1 = array[2];
-			balanceData.BPointToOneFace2 = array[3];
-			balanceData.APointToTwoFace1 = array[4];
-			balanceData.APointToTwoFace2 = array[5];
-			balanceData.BPointToTwoFace1 = array[6];
-			balanceData.BPointToTwoFace2 = array[7];
+			MyHelper.CalcBalancer.DH_Balance_Double_CalcCoef(balanceData2, coefs);
+			coefs = Validate(coefs);
+			balanceData.APointToOneFace1 = coefs[0];
+			balanceData.APointToOneFace2 = coefs[1];
+			balanceData.BPointToOneFace1 = coefs[2];
+			balanceData.BPointToOneFace2 = coefs[3];
+			balanceData.APointToTwoFace1 = coefs[4];
+			balanceData.APointToTwoFace2 = coefs[5];
+			balanceData.BPointToTwoFace1 = coefs[6];
+			balanceData.BPointToTwoFace2 = coefs[7];
 		}
 
 		/// <summary>
@@ -172,15 +172,15 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void CalSignalWeight(MyHelper balanceData)
 		{
-			float[] array = new float[2];
+			float[] weightAndPhase = new float[2];
 			BALDATA_SINGLE balanceData2 = ParseSignleBalData(balanceData);
 			// The two plane-one coefficients stored by CalSingleCoeif are passed back in here, so
 			// this call relies on that step having run first, or on the coefficients having been
 			// set by hand.
-			MyHelper.CalcBalancer.DH_Balance_Single(balanceData2, balanceData.APointToOneFace1, balanceData.APointToOneFace2, ref array[0], ref array[1]);
-			array = MyHelper.Validate(array);
-			balanceData.BalanceAPoint_Weight = array[0];
-			balanceData.BalanceAPoint_Phase = array[1];
+			MyHelper.CalcBalancer.DH_Balance_Single(balanceData2, balanceData.APointToOneFace1, balanceData.APointToOneFace2, ref weightAndPhase[0], ref weightAndPhase[1]);
+			weightAndPhase = MyHelper.Validate(weightAndPhase);
+			balanceData.BalanceAPoint_Weight = weightAndPhase[0];
+			balanceData.BalanceAPoint_Phase = weightAndPhase[1];
 		}
 
 		/// <summary>
@@ -190,26 +190,26 @@ namespace ViewControl
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void CalDoubleWeight(MyHelper balanceData)
 		{
-			float[] array = new float[4];
-			float[] array2 = new float[8];
+			float[] weightsAndPhases = new float[4];
+			float[] coefs = new float[8];
 			// The order of the eight slots matches the output order of CalDoubleCoeif (A-to-one
 			// pair, B-to-one pair, A-to-two pair, B-to-two pair). Keep the two methods in step.
-			array2[0] = balanceData.APointToOneFace1;
-			array2[1] = balanceData.APointToOneFace2;
-			array2[2] = balanceData.BPointToOneFace1;
-			array2[3] = balanceData.BPointToOneFace2;
-			array2[4] = balanceData.APointToTwoFace1;
-			array2[5] = balanceData.APointToTwoFace2;
-			array2[6] = balanceData.BPointToTwoFace1;
-			array2[7] = balanceData.BPointToTwoFace2;
+			coefs[0] = balanceData.APointToOneFace1;
+			coefs[1] = balanceData.APointToOneFace2;
+			coefs[2] = balanceData.BPointToOneFace1;
+			coefs[3] = balanceData.BPointToOneFace2;
+			coefs[4] = balanceData.APointToTwoFace1;
+			coefs[5] = balanceData.APointToTwoFace2;
+			coefs[6] = balanceData.BPointToTwoFace1;
+			coefs[7] = balanceData.BPointToTwoFace2;
 			// Unlike the other calculators, these four results are not passed through Validate, so
 			// an infinite or NaN weight or phase from the library reaches the bound properties as
 			// it is.
-			MyHelper.CalcBalancer.DH_Balance_Double(MyHelper.ParseDoubleBalData(balanceData), array2, ref array[0], ref array[1], ref array[2], ref array[3]);
-			balanceData.BalanceAPoint_Weight = array[0];
-			balanceData.BalanceAPoint_Phase = array[1];
-			balanceData.BalanceBPoint_Weight = array[2];
-			balanceData.BalanceBPoint_Phase = array[3];
+			MyHelper.CalcBalancer.DH_Balance_Double(MyHelper.ParseDoubleBalData(balanceData), coefs, ref weightsAndPhases[0], ref weightsAndPhases[1], ref weightsAndPhases[2], ref weightsAndPhases[3]);
+			balanceData.BalanceAPoint_Weight = weightsAndPhases[0];
+			balanceData.BalanceAPoint_Phase = weightsAndPhases[1];
+			balanceData.BalanceBPoint_Weight = weightsAndPhases[2];
+			balanceData.BalanceBPoint_Phase = weightsAndPhases[3];
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
