@@ -620,7 +620,7 @@ namespace Algorithm
 				long beginpos = 0;
 				int count = 0;
 				int instanceIndex = 0;
-				long num3 = 0;
+				long lastEndPos = 0;
 				List<DATAPOS> list = null;
 				bool bReadSpace = false;
 
@@ -632,8 +632,8 @@ namespace Algorithm
 				// The next expected position starts as the end of the last block, so the first
 				// block is judged only by bReadSpace, and each later block is compared against the
 				// end of the block before it.
-				num3 = list[list.Count - 1].nTotalDataPos + list[list.Count - 1].nPerDataCount;
-				m_ProcessData.SetPosCount(instanceIndex, num3);
+				lastEndPos = list[list.Count - 1].nTotalDataPos + list[list.Count - 1].nPerDataCount;
+				m_ProcessData.SetPosCount(instanceIndex, lastEndPos);
 
 				// When the read did not continue contiguously from the previous call, the filter
 				// history from that call does not belong to this data, so the first-input state is
@@ -655,11 +655,11 @@ namespace Algorithm
 					// A block that does not begin exactly where the previous one ended is a gap in
 					// the data, so the filter's input state is reset rather than carrying history
 					// across the gap.
-					if (i != 0 && beginpos != num3)
+					if (i != 0 && beginpos != lastEndPos)
 					{
 						m_FilterUser.setFirstInputState(true);
 					}
-					num3 = beginpos + count;
+					lastEndPos = beginpos + count;
 
 					if (m_TempData == null || m_TempData.Length != count)
 					{
