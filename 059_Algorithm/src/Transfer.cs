@@ -189,22 +189,22 @@ namespace Algorithm
             {
                 return false;
             }
-            double num = 0.0;
-            double num2 = 0.0;
+            double crossPower = 0.0;
+            double autoProduct = 0.0;
             for (int i = 0; i < m_nDataCount; i++)
             {
-                num = m_aCorSptrum[i].re * m_aCorSptrum[i].re + m_aCorSptrum[i].im * m_aCorSptrum[i].im;
-                num2 = m_aAutoSptrumInput[i] * m_aAutoSptrumOutput[i];
+                crossPower = m_aCorSptrum[i].re * m_aCorSptrum[i].re + m_aCorSptrum[i].im * m_aCorSptrum[i].im;
+                autoProduct = m_aAutoSptrumInput[i] * m_aAutoSptrumOutput[i];
                 // When Gxx*Gyy is nearly zero, there is no usable ratio, so the coherence is
                 // reported as 1.
-                if (num2 < 1E-15)
+                if (autoProduct < 1E-15)
                 {
                     aCommonCohe[i] = 1f;
                 }
                 else
                 {
                     // The coherence is sqrt(|Gxy|^2 / (Gxx*Gyy)). For example, 9/10 gives 0.949.
-                    aCommonCohe[i] = (float)System.Math.Sqrt(num / num2);
+                    aCommonCohe[i] = (float)System.Math.Sqrt(crossPower / autoProduct);
                 }
                 // Values above 1 are replaced by 0.99, so the result stays just below one. A
                 // result of exactly 1 is only reached through the near-zero branch.
