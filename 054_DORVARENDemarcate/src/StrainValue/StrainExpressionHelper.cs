@@ -411,10 +411,10 @@ namespace DORVAREN.Demarcate.StrainValue
         /// </summary>
         public void Export(DemarcateExport excelFile, string sheetName, int nRowIndex, int visibleColumnCount)
         {
-            string str = "";
-            float num = 0f;
+            string bridgeType = "";
+            float poisson = 0f;
             // bridgeType and Poisson stay at "" and 0 when no StrainValue parameter is stored.
-            GetParameterInfo(ref str, ref num);
+            GetParameterInfo(ref bridgeType, ref poisson);
             List<StrainExpressionItem> list = new List<StrainExpressionItem>();
             if (this._extendTemplate.LoopCount > 1)
             {
@@ -448,7 +448,7 @@ namespace DORVAREN.Demarcate.StrainValue
                         pos[k] = item.Standards[k];
                         data[k] = item.MeasureValues[k];
                     }
-                    List<string> list1 = CalExpression.Cal(pos, data, this._extendTemplate.AllowReverse, this._extendTemplate.LoopCount, str, num);
+                    List<string> list1 = CalExpression.Cal(pos, data, this._extendTemplate.AllowReverse, this._extendTemplate.LoopCount, bridgeType, poisson);
 
                     // Columns 1 and 2 are merged vertically over each run of equal channel or
                     // equal range. A run is closed when the value changes, and the last run is
@@ -470,11 +470,11 @@ namespace DORVAREN.Demarcate.StrainValue
 
                     if (list1.Count > 0)
                     {
-                        foreach (string text5 in list1)
+                        foreach (string line in list1)
                         {
                             excelFile.SetValue(nRowIndex, 1, item.ChannelName);
                             excelFile.SetValue(nRowIndex, 2, item.Scope.ToString());
-                            excelFile.AddMergeCellValue(nRowIndex, 3, nRowIndex, visibleColumnCount, text5);
+                            excelFile.AddMergeCellValue(nRowIndex, 3, nRowIndex, visibleColumnCount, line);
                             nRowIndex++;
                         }
                     }
