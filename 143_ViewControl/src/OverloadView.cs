@@ -131,13 +131,13 @@ namespace ViewControl
 			{
 				// Text that does not parse goes through ToInt like any other; a result below five,
 				// such as "4" or an empty box, is rejected and nothing is sent to the chart.
-				int num = ObdeVio.ExtFun.ToInt(this.txtColumnCount.Text.Trim());
-				if (num >= 5)
+				int columnCount = ObdeVio.ExtFun.ToInt(this.txtColumnCount.Text.Trim());
+				if (columnCount >= 5)
 				{
-					int num2 = this.chat.SetDisplayParam(2, num);
+					int result = this.chat.SetDisplayParam(2, columnCount);
 					// A negative result from SetDisplayParam means the chart refused the count,
 					// which is reported as a message.
-					if (num2 < 0)
+					if (result < 0)
 					{
 						this.message = ObdeVio.MultiLanguage.GetText(2903);
 					}
