@@ -230,12 +230,12 @@ namespace GalnoDor
                     runItem.StrRunSerialNumber = runInfoList[i].RunSerialNumber;
                     // When online, runs default to collapsed when they have no saved state. When
                     // offline, they default to expanded.
-                    bool flag1 = true;
+                    bool defaultIsExpand = true;
                     if (m_IsOnlineStatus)
                     {
-                        flag1 = false;
+                        defaultIsExpand = false;
                     }
-                    bool isExpanded = FindRunInfoTreeItemStatus(runInfoList[i], flag1);
+                    bool isExpanded = FindRunInfoTreeItemStatus(runInfoList[i], defaultIsExpand);
                     runItem.IsExpand = isExpanded;
                     runItem.IsNeedRebackData = runInfoList[i].NeedRebackData;
                     runItem.PathString = runInfoList[i].RunPath;
