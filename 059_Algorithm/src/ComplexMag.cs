@@ -17,11 +17,11 @@ namespace Algorithm
             // and slots past the input stay zero, e.g. 6 floats with blockSize 8 give 3 values and
             // 5 zeros.
             fcomplex[] fcomplexes = new fcomplex[blockSize];
-            int num = datas.Length;
-            for (int num2 = 0; num2 < (num / 2); num2++)
+            int dataCount = datas.Length;
+            for (int i = 0; i < (dataCount / 2); i++)
             {
-                fcomplexes[num2].re = datas[2 * num2];
-                fcomplexes[num2].im = datas[(2 * num2) + 1];
+                fcomplexes[i].re = datas[2 * i];
+                fcomplexes[i].im = datas[(2 * i) + 1];
             }
             return fcomplexes;
         }
