@@ -369,8 +369,8 @@ namespace Algorithm
                     int idx = 0;
                     for (int i = 0; i < mms.Count; i++)
                     {
-                        mms[i].ScfcMag = (double)resModalShape[idx];
-                        mms[i].ScfcPhase = (double)resModalShape[idx + 1];
+                        mms[i].ScfcMag = resModalShape[idx];
+                        mms[i].ScfcPhase = resModalShape[idx + 1];
                         dcomplex sc = new dcomplex();
                         sc.re = double.Parse(resModalShape[idx + 2].ToString());
                         sc.im = double.Parse(resModalShape[idx + 3].ToString());

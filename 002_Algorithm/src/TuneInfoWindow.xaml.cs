@@ -245,7 +245,7 @@ namespace Algorithm
             HardChannel tmpHardChannel = wpfExtraSignal.Channel;
             ChannelGroup tmpChannelGroup = wpfExtraSignal.ChnGroup;
             SignalSourceHelper helper = new SignalSourceHelper();
-            helper.SetParam(this.m_MainController.GetHardWareCtrl(), this.m_MainController as IMainController);
+            helper.SetParam(this.m_MainController.GetHardWareCtrl(), this.m_MainController);
             helper.SetIsExistNewSignalSource(this.m_MainController.GetHardWareCtrl().IsExistNewSignalSource());
             SignalSourceParam tmpSignalSourceParam = helper.CreateSignalSourceParam(tmpSignal, tmpHardChannel, tmpChannelGroup);
             return tmpSignalSourceParam;
@@ -677,7 +677,7 @@ namespace Algorithm
             List<Signal> lsthalInfoModal = new List<Signal>();
             List<int> lstValue = new List<int>();
             lstValue.Add(1);
-            (m_MainController.GetOnlineQuery() as ILookupSignal).FindSignal(lstValue, ref lsthalInfoModal, true, false);
+            m_MainController.GetOnlineQuery().FindSignal(lstValue, ref lsthalInfoModal, true, false);
             if(lsthalInfoModal.Count == 0)
             {
                 bRes = false;
