@@ -761,7 +761,7 @@ namespace ViewControl
             signalDeal.m_fltStableACVoltage = (float)Math.Sqrt(fltStablePPowSum / signalDeal.m_nTotalCount);
             // Frequency is cycles divided by the seconds they span. For example, 5 cycles over
             // 1000 samples at 10000 samples/s gives 5 / 0.1 = 50 Hz.
-            signalDeal.m_fltStableFreq = (float)((float)signalDeal.m_lstCycleData.Count / ((float)signalDeal.m_nTotalCount / (float)signalDeal.SourceSignal.GetSampleFreq()));
+            signalDeal.m_fltStableFreq = signalDeal.m_lstCycleData.Count / (signalDeal.m_nTotalCount / (float)signalDeal.SourceSignal.GetSampleFreq());
         }
 
         
