@@ -40,7 +40,7 @@ namespace ParamSetup
         public void SetParam(WPFChannel chn, IHardWareCtrl m_HardWareCtrl, IMainController m_mainController, Channel_Key m_ChannelInfo)
         {
             m_WPFChannel = chn;
-            coief = (m_WPFChannel.m_HardChannel as Channel.BaseChannel).m_CalirateCoief;
+            coief = m_WPFChannel.m_HardChannel.m_CalirateCoief;
             HardWareCtrl = m_HardWareCtrl;
             mainController = m_mainController;
             ChannelInfo = m_ChannelInfo;

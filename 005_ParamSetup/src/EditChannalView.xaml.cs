@@ -1810,7 +1810,7 @@ namespace ParamSetup
             this.txtSetupParts.Visibility = this.txtSort.Visibility = (isExistSortSetup == true?System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed); 
       
             //是否使用固定系数
-            bool byfix = !hardChannel.m_bTEDSSensor && m_HardWareCtrl.IsSupportEditSensorCoief((int)channel.m_HardChannel.m_nInstrumentType);
+            bool byfix = !hardChannel.m_bTEDSSensor && m_HardWareCtrl.IsSupportEditSensorCoief(channel.m_HardChannel.m_nInstrumentType);
             bool disableStrainCoser = (channel.m_HardChannel.MeasureType == 29);
             if (!channel.m_HardChannel.IsShowCoief())
             {

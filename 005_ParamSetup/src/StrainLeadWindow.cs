@@ -190,14 +190,14 @@ namespace ParamSetup
                 return;
             }
             m_bInitCommonColumnMgr = true;
-            m_CommonColumnMgr.Add((MultiLanguage.GetText(7159) as string), true, false);
+            m_CommonColumnMgr.Add(MultiLanguage.GetText(7159), true, false);
             bool bSupportLead = m_HardWareCtrl.IsSupportEID();
             if (bSupportLead)
             {
-                m_CommonColumnMgr.Add((MultiLanguage.GetText(7260) as string), false, false);
+                m_CommonColumnMgr.Add(MultiLanguage.GetText(7260), false, false);
             }
-            m_CommonColumnMgr.Add((MultiLanguage.GetText(405) as string), false, false);
-            m_CommonColumnMgr.Add((MultiLanguage.GetText(438) as string), true, true);
+            m_CommonColumnMgr.Add(MultiLanguage.GetText(405), false, false);
+            m_CommonColumnMgr.Add(MultiLanguage.GetText(438), true, true);
         }
 
 

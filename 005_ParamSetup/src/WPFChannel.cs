@@ -1337,7 +1337,7 @@ namespace ParamSetup
                     this.ImageDown = BridgeWayToolTipItem.GetDownImage(showBridgePictureIndex, isBridgeFeedback);
 
 
-                    List<ShowParamInfo> lstParam = m_HardWareCtrl.GetShowParamList((int)m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, (int)m_HardChannel.MeasureType);
+                    List<ShowParamInfo> lstParam = m_HardWareCtrl.GetShowParamList(m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, m_HardChannel.MeasureType);
                     ShowParamInfo info = FindParamInfo(lstParam, 35);
                     if (info == null)
                     {
@@ -1608,7 +1608,7 @@ namespace ParamSetup
         public void RefreshChannelParamDetail()
         {
             HardChannel channel = m_HardChannel;
-            List<ShowParamInfo> lstParamInfo = m_HardWareCtrl.GetShowParamList((int)channel.m_nInstrumentType, channel.m_nInterfaceType, (int)channel.MeasureType);
+            List<ShowParamInfo> lstParamInfo = m_HardWareCtrl.GetShowParamList(channel.m_nInstrumentType, channel.m_nInterfaceType, channel.MeasureType);
             List<ShowParamInfo> lstInfo = new List<ShowParamInfo>();
             for (int i = 0; i < lstParamInfo.Count; i++)
             {
@@ -1831,13 +1831,13 @@ namespace ParamSetup
 
             #region 输入模式
 
-            IsInputModeVisible = m_HardWareCtrl.IsShowParamList((int)m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, (int)m_HardChannel.MeasureType, 12);
+            IsInputModeVisible = m_HardWareCtrl.IsShowParamList(m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, m_HardChannel.MeasureType, 12);
             this.InputMode = m_HardChannel.m_cSignalInputMode.ToString();
             this.InputModeList = ParamHelper.GetItems(m_HardChannel, m_HardWareCtrl, 12, lstMgr);
 
             #endregion
 
-            this.IsUpFreqVisible = m_HardWareCtrl.IsShowParamList((int)m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, (int)m_HardChannel.MeasureType, 10);
+            this.IsUpFreqVisible = m_HardWareCtrl.IsShowParamList(m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, m_HardChannel.MeasureType, 10);
             // The frequency list is refreshed only when visible. Otherwise the older values stay
             // in place.
             if (this.IsUpFreqVisible)
@@ -1908,7 +1908,7 @@ namespace ParamSetup
             bool isUnitEnable = true;
             // TEDS sensors, and instruments that do not support editing, cannot change the
             // coefficient.
-            bool canModifyCoef = !m_HardChannel.m_bTEDSSensor && m_HardWareCtrl.IsSupportEditSensorCoief((int)m_HardChannel.m_nInstrumentType);
+            bool canModifyCoef = !m_HardChannel.m_bTEDSSensor && m_HardWareCtrl.IsSupportEditSensorCoief(m_HardChannel.m_nInstrumentType);
             if (!canModifyCoef)
             {
                 if (m_HardChannel.MeasureType == 0 ||
@@ -1946,8 +1946,8 @@ namespace ParamSetup
             #region 桥路
             SetBridgeWay(lstMgr);
             bool hasParam28 = m_HardChannel.IsExistBridgeVoltage();
-            bool hasInShow28 = m_HardWareCtrl.IsShowParamList((int)m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, (int)m_HardChannel.MeasureType, 28);
-            bool hasInShow35 = m_HardWareCtrl.IsShowParamList((int)m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, (int)m_HardChannel.MeasureType, 35);
+            bool hasInShow28 = m_HardWareCtrl.IsShowParamList(m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, m_HardChannel.MeasureType, 28);
+            bool hasInShow35 = m_HardWareCtrl.IsShowParamList(m_HardChannel.m_nInstrumentType, m_HardChannel.m_nInterfaceType, m_HardChannel.MeasureType, 35);
             bool isBridgeWayVisible = false;
             // Wiring shows when the channel has bridge voltage or the show list includes 28.
             if (hasParam28 || hasInShow28)
