@@ -145,7 +145,7 @@ namespace Algorithm
     /// </summary>
     public enum EnumAlgorithmClassify
     {
-        EA_FirstStengMap = (int)AnalysisType.StrengMapMartix, // the strength-map type the 3D chart tests
+        EA_FirstStengMap = AnalysisType.StrengMapMartix, // the strength-map type the 3D chart tests
     }
 
     /// <summary>

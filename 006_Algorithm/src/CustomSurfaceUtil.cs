@@ -25,7 +25,7 @@ namespace Algorithm
             }
 
             DataRow row = data.NewRow();
-            row[0] = string.Format("{0}(㎡)", MultiLanguage.GetText((int)(int)RUNSTRINGINDEX.MEASURE_AREA));
+            row[0] = string.Format("{0}(㎡)", MultiLanguage.GetText((int)RUNSTRINGINDEX.MEASURE_AREA));
             data.Rows.Add(row);
 
             DataRow row1 = data.NewRow();

@@ -92,7 +92,7 @@ namespace Algorithm
             {
                 if (Groups.Contains(SelectedGroup))
                 {
-                    analysisAcoustics.DelPrjGroup(SelectedGroup.Group as Group);
+                    analysisAcoustics.DelPrjGroup(SelectedGroup.Group);
                     Groups.Remove(SelectedGroup);
                     // Selection is cleared after removal so commands no longer act on the deleted
                     // group.

@@ -132,8 +132,8 @@ namespace Algorithm
             :base()
         {
             m_AlgorithmType = DH_ALGORITHM.DH_SIALG;
-            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.SIGNAL_SOUNDOCT);
-            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.SIGNAL_SOUNDSTAT);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_SOUNDOCT);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_SOUNDSTAT);
 
             // A new GUID names all four data files. Clone copies the name and LoadDHAlgorithm
             // replaces it, so reopened files are found.
@@ -286,7 +286,7 @@ namespace Algorithm
             base.InitAttriAndHeader(signal);
 
             int blockSize = GroupParameters.m_SoundBaseParam.m_AnalysisBlockSize;
-            if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_SOUNDOCT)
+            if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_SOUNDOCT)
             {
                 SoundOctaveSignal octsignal = signal as SoundOctaveSignal;
                 if (octsignal == null)
@@ -303,7 +303,7 @@ namespace Algorithm
 
                 octsignal.SetAnalysisBlockSize(blockSize);
             }
-            else if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_SOUNDSTAT)
+            else if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_SOUNDSTAT)
             {
                 SoundStrengStatSignal statsignal = signal as SoundStrengStatSignal;
                 if (statsignal == null)
@@ -468,7 +468,7 @@ namespace Algorithm
                     List<float[]> lstDataBlockA = slnOverlapA.GetProcessBlockData();
                     List<float[]> lstDataBlockB = slnOverlapB.GetProcessBlockData();
 
-                    int mapSignalType = (int)SIGNAL_TYPE.SIGNAL_SOUNDSTRENGTHMAP;
+                    int mapSignalType = SIGNAL_TYPE.SIGNAL_SOUNDSTRENGTHMAP;
                     int datacount = (int)MAP_TYPE.MAX_SPECTRUM_TYPE;
 
                     for (int i1 = 0; i1 < blockCountA; i1++)

@@ -56,12 +56,12 @@ namespace Algorithm
             SoundPowerFJudgeSignal sligleJudgeSignal = new SoundPowerFJudgeSignal();
             sligleJudgeSignal.ChangeSignalName("Fpi");
             sligleJudgeSignal.SetSoundPowerJudgeDataType(SoundPowerJudgeDataType.Fpi);
-            destination.Add((Signal)sligleJudgeSignal);
+            destination.Add(sligleJudgeSignal);
 
             sligleJudgeSignal = new SoundPowerFJudgeSignal();
             sligleJudgeSignal.ChangeSignalName("F+/-");
             sligleJudgeSignal.SetSoundPowerJudgeDataType(SoundPowerJudgeDataType.Ff);
-            destination.Add((Signal)sligleJudgeSignal);
+            destination.Add(sligleJudgeSignal);
 
             SoundPowerOctSignal soundPowerOctSignal = new SoundPowerOctSignal();
            soundPowerOctSignal.ChangeSignalName("Lw");
@@ -77,7 +77,7 @@ namespace Algorithm
                 SoundPowerFJudgeSignal signal = new SoundPowerFJudgeSignal();
                 signal.ChangeSignalName("Lw_i" + (j + 1).ToString() + ObdeVio.MultiLanguage.GetText(8218));
                 signal.SetSoundPowerJudgeDataType(SoundPowerJudgeDataType.Lwi);
-                destination.Add((Signal)signal);
+                destination.Add(signal);
 
                 for (int i = 0; i < countList[j]; i++)
                 {
@@ -87,7 +87,7 @@ namespace Algorithm
                     // 1. This relies on the enum having consecutive values after Lwi for as many
                     // scans as a surface has.
                     signal.SetSoundPowerJudgeDataType((SoundPowerJudgeDataType)((int)SoundPowerJudgeDataType.Lwi + i + 1));
-                    destination.Add((Signal)signal);
+                    destination.Add(signal);
                 }
             }
         }
@@ -381,7 +381,7 @@ namespace Algorithm
                 wrongFpi = new float[xInZero.Length];
                 for (int i = 0; i < xInZero.Length; i++)
                 {
-                    wrongFpi[i] = (float)AcousticsConst.GetσValue(paramters.OctaveParameters.m_OctaveType, (float)xInZero[i], paramters.OctaveParameters.m_WeightType);
+                    wrongFpi[i] = (float)AcousticsConst.GetσValue(paramters.OctaveParameters.m_OctaveType, xInZero[i], paramters.OctaveParameters.m_WeightType);
                 }
             }
 

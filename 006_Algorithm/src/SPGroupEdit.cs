@@ -575,7 +575,7 @@ namespace Algorithm
             get
             {
                 // Time weight is editable only when the time mode value is 3.
-                return 3 == (int)group.TimeMode;
+                return 3 == group.TimeMode;
             }
         }
 

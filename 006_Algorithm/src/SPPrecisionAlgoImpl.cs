@@ -146,14 +146,14 @@ namespace Algorithm
             {
                 //######第一步：获取含有噪声的单个测点信号LPi,j######
                 double[] lpAveData = null;
-                AcousticsFunc.SPPrecisionCalcLpAve(signalSets[i], parameters.AnlysisBlockSize, parameters.AnlysisBlockSize, sampleFreq, parameters.OctaveParameters.m_WindowParam.m_nWinType, parameters.OctaveParameters.m_AverageType, parameters.OctaveParameters.m_Overlap, (double)parameters.BasicSoundParameters.m_fltBaseSoundPress,
-                    parameters.OctaveParameters.m_OctaveType, parameters.OctaveParameters.m_WeightType, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex, out lpAveData);
+                AcousticsFunc.SPPrecisionCalcLpAve(signalSets[i], parameters.AnlysisBlockSize, parameters.AnlysisBlockSize, sampleFreq, parameters.OctaveParameters.m_WindowParam.m_nWinType, parameters.OctaveParameters.m_AverageType, parameters.OctaveParameters.m_Overlap, parameters.BasicSoundParameters.m_fltBaseSoundPress,
+                    parameters.OctaveParameters.m_OctaveType, parameters.OctaveParameters.m_WeightType, parameters.OctaveParameters.m_OctaveLowIndex, parameters.OctaveParameters.m_OctaveHighIndex, out lpAveData);
                 //######第二步：获取背景噪声下的声压级LPbgi,j######
                 double[] lpbg = null;
                 if (isApplyBgData)
                 {
-                    AcousticsFunc.SPPrecisionCalcLpAve(backSet[i], parameters.AnlysisBlockSize, parameters.AnlysisBlockSize, sampleFreq, parameters.OctaveParameters.m_WindowParam.m_nWinType, parameters.OctaveParameters.m_AverageType, parameters.OctaveParameters.m_Overlap, (double)parameters.BasicSoundParameters.m_fltBaseSoundPress,
-                     parameters.OctaveParameters.m_OctaveType, parameters.OctaveParameters.m_WeightType, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex, out lpbg);
+                    AcousticsFunc.SPPrecisionCalcLpAve(backSet[i], parameters.AnlysisBlockSize, parameters.AnlysisBlockSize, sampleFreq, parameters.OctaveParameters.m_WindowParam.m_nWinType, parameters.OctaveParameters.m_AverageType, parameters.OctaveParameters.m_Overlap, parameters.BasicSoundParameters.m_fltBaseSoundPress,
+                     parameters.OctaveParameters.m_OctaveType, parameters.OctaveParameters.m_WeightType, parameters.OctaveParameters.m_OctaveLowIndex, parameters.OctaveParameters.m_OctaveHighIndex, out lpbg);
                 }
                 // A constant background level is only used when no measured background was
                 // computed and mode is 1.
@@ -198,7 +198,7 @@ namespace Algorithm
 
                 double[] lpSurface = null;
                 double aSurface = 0, cdb = 0;
-                AcousticsFunc.SPPrecisionCalcLpModify(lpAveData, k1, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex,
+                AcousticsFunc.SPPrecisionCalcLpModify(lpAveData, k1, parameters.OctaveParameters.m_OctaveLowIndex, parameters.OctaveParameters.m_OctaveHighIndex,
                     out lpSurface, ref aSurface, ref cdb);//单位dB
                 if (is_out_k1)
                 {
@@ -220,11 +220,11 @@ namespace Algorithm
             //#####计算各个倍频带的声功率级#####
             if (ws != null)
             {
-                AcousticsFunc.SPPrecisionCalcLpSurface(lpdatas, (int)parameters.InputItemsCount, groupCount, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex,  ws, out lw, ref Norm_SPi, ref sumSPi2A);          
+                AcousticsFunc.SPPrecisionCalcLpSurface(lpdatas, parameters.InputItemsCount, groupCount, parameters.OctaveParameters.m_OctaveLowIndex, parameters.OctaveParameters.m_OctaveHighIndex,  ws, out lw, ref Norm_SPi, ref sumSPi2A);          
             }
             else
             {
-                AcousticsFunc.SPPrecisionCalcLpSurface(lpdatas, (int)parameters.InputItemsCount, groupCount, (int)parameters.OctaveParameters.m_OctaveLowIndex, (int)parameters.OctaveParameters.m_OctaveHighIndex, out lw, ref Norm_SPi, ref sumSPi2A);
+                AcousticsFunc.SPPrecisionCalcLpSurface(lpdatas, parameters.InputItemsCount, groupCount, parameters.OctaveParameters.m_OctaveLowIndex, parameters.OctaveParameters.m_OctaveHighIndex, out lw, ref Norm_SPi, ref sumSPi2A);
             }
 
             AcousticsConst.GetOctaveYValue(lw, (int)parameters.OctaveParameters.m_OctaveType, parameters.OctaveParameters.m_StartPos, parameters.OctaveParameters.m_CenterFreqNum, fData);

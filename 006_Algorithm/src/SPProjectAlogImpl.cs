@@ -505,7 +505,7 @@ namespace Algorithm
             if(k1 != null)
             {
                 SourceDataOperator fileTemp = files[1];
-                ((Signal)k1).SetDataOperator(fileTemp);
+                k1.SetDataOperator(fileTemp);
                 CreateOrOpenOctaveFile(strDir, bCreate, parameters, fileName, FileSuffixSet[1], k1,
                         fileTemp, dataCollect, instantBlockSize, sampleFreq);
             }
@@ -514,7 +514,7 @@ namespace Algorithm
             if(k2 != null)
             {
                 SourceDataOperator fileTemp = files[2];
-                ((Signal)k2).SetDataOperator(fileTemp);
+                k2.SetDataOperator(fileTemp);
                 CreateOrOpenOctaveFile(strDir, bCreate, parameters, fileName, FileSuffixSet[2], k2,
                         fileTemp, dataCollect, instantBlockSize, sampleFreq);
             }

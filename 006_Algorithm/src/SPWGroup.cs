@@ -271,7 +271,7 @@ namespace Algorithm
         {
             get
             {
-                return (int)parameters.AnlysisBlockSize;
+                return parameters.AnlysisBlockSize;
             }
             set
             {
@@ -366,7 +366,7 @@ namespace Algorithm
             }
             set
             {
-                parameters.OctaveParameters.m_StartFreq = (float)value;
+                parameters.OctaveParameters.m_StartFreq = value;
                 // The low band index is looked up for the current octave type. If the octave type
                 // changes later, only the band count is recalculated; this index is not.
                 parameters.OctaveParameters.m_OctaveLowIndex =
@@ -388,7 +388,7 @@ namespace Algorithm
             }
             set
             {
-                parameters.OctaveParameters.m_EndFreq = (float)value;
+                parameters.OctaveParameters.m_EndFreq = value;
                 // The high band index is derived from the end frequency in the same way as the low
                 // index is derived from the start frequency.
                 parameters.OctaveParameters.m_OctaveHighIndex =

@@ -54,7 +54,7 @@ namespace Algorithm
                 && SignalAttri.IsValueEqual(m_fltEnviroTemperature, param.m_fltEnviroTemperature)
                 && SignalAttri.IsValueEqual(m_dbEnviroPressure, param.m_dbEnviroPressure)
                 && SignalAttri.IsValueEqual(m_fltHumidity, param.m_fltHumidity)
-                && SignalAttri.IsValueEqual((float)m_AnalysisBlockSize, (float)param.m_AnalysisBlockSize)
+                && SignalAttri.IsValueEqual(m_AnalysisBlockSize, param.m_AnalysisBlockSize)
                 ))
             {
                 return false;

@@ -306,7 +306,7 @@ namespace Algorithm
             {
                 fltSampFreq = m_DesSignals[0].GetSampleFreq();
             }
-            m_Delta = (float)fltSampFreq / (float)GetAnalysisBlockSize();
+            m_Delta = (float)fltSampFreq / GetAnalysisBlockSize();
 
             m_Octave.SetOctaveParam(m_Param.m_OctaveType, m_Param.m_WeightType, m_Param.m_OctaveHighIndex, m_Param.m_OctaveLowIndex);
             base.PrepareAlgModule(bDelFileData,bResetSignal);
@@ -885,7 +885,7 @@ namespace Algorithm
             float deleteFreq = (float)fltSampFreq / nDataNum;
             for (int i = 0; i < nDataNum; i++)
             {
-                fltSampFreq = ((float)i) * deleteFreq;
+                fltSampFreq = i * deleteFreq;
                 k = (float)(2 * Math.PI) * fltSampFreq / c;
 
                 expL1 = new fcomplex();
@@ -1115,9 +1115,9 @@ namespace Algorithm
                         // Line 0, the DC line, is never included in a band.
                         for (nSeveralTimes = 1; nSeveralTimes < nValidIndexCount; nSeveralTimes++)
                         {
-                            if (xData[(int)nSeveralTimes] > dbArrayFnL[i] && xData[(int)nSeveralTimes] < dbArrayFnU[i])
+                            if (xData[nSeveralTimes] > dbArrayFnL[i] && xData[nSeveralTimes] < dbArrayFnU[i])
                             {
-                                dbSumSpec += pData[(int)nSeveralTimes];
+                                dbSumSpec += pData[nSeveralTimes];
                                 nCount++;
                             }
                         }
@@ -1145,9 +1145,9 @@ namespace Algorithm
                         int nCount = 0;
                         for (nSeveralTimes = 1; nSeveralTimes < nValidIndexCount; nSeveralTimes++)
                         {
-                            if (xData[(int)nSeveralTimes] > dbArrayFnL[i] && xData[(int)nSeveralTimes] < dbArrayFnU[i])
+                            if (xData[nSeveralTimes] > dbArrayFnL[i] && xData[nSeveralTimes] < dbArrayFnU[i])
                             {
-                                dbSumSpec += pData[(int)nSeveralTimes];
+                                dbSumSpec += pData[nSeveralTimes];
                                 nCount++;
                             }
                         }

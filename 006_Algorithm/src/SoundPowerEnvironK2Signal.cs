@@ -19,7 +19,7 @@ namespace Algorithm
             m_SignalAttri = new OctaveAttri();
             m_SignalAttri.m_DataUnit = "dB";
             m_Header = new OctaveHeader();
-            m_SignalAttri.m_SignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_ENVIRON_K2;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_ENVIRON_K2;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;

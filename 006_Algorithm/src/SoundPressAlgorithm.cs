@@ -29,8 +29,8 @@ namespace Algorithm
         public SoundPressAlgorithm()
         {
             m_AlgorithmType = (int)ALGORITHMTYPES.SINGLE_PRESSURE;
-            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.倍频程信号);
-            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.声压声级信号);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.倍频程信号);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.声压声级信号);
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".soct"; 
             m_strFileStatSuffix = ".ststat";
@@ -111,10 +111,10 @@ namespace Algorithm
             Signal signal = null;
             switch (signaltype)
             {
-                case (int)SIGNAL_TYPE.倍频程信号:
+                case SIGNAL_TYPE.倍频程信号:
                     signal = CreateOctaveSignal(null);
                     break;
-                case (int)SIGNAL_TYPE.声压声级信号:
+                case SIGNAL_TYPE.声压声级信号:
                     signal = CreatePressStatSignal(null);
                     break;
             }
@@ -129,7 +129,7 @@ namespace Algorithm
         {
             base.InitAttriAndHeader(signal);
             int nBlockSize = AnalysisBlockSize;
-            if (signal.GetSignalType() == (int)SIGNAL_TYPE.倍频程信号)
+            if (signal.GetSignalType() == SIGNAL_TYPE.倍频程信号)
             {
                 SoundOctaveSignal octsignal = signal as SoundOctaveSignal;
                 if (octsignal == null)
@@ -145,7 +145,7 @@ namespace Algorithm
                 octsignal.SetAnalysisBlockSize(nBlockSize);
                 return;
             }
-            if (signal.GetSignalType() == (int)SIGNAL_TYPE.声压声级信号)
+            if (signal.GetSignalType() == SIGNAL_TYPE.声压声级信号)
             {
                 SoundPressStatSignal statsignal = signal as SoundPressStatSignal;
                 if (statsignal == null)
@@ -673,7 +673,7 @@ namespace Algorithm
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() == (int)SIGNAL_TYPE.倍频程信号)
+                if (DesSignals[i].GetSignalType() == SIGNAL_TYPE.倍频程信号)
                 {
                     return DesSignals[i] as SoundOctaveSignal;
                 }
@@ -685,7 +685,7 @@ namespace Algorithm
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() == (int)SIGNAL_TYPE.声压声级信号)
+                if (DesSignals[i].GetSignalType() == SIGNAL_TYPE.声压声级信号)
                 {
                     return DesSignals[i] as SoundPressStatSignal;
                 }
@@ -875,7 +875,7 @@ namespace Algorithm
                     // Enabling storage recreates both files, not only the one for this signal.
                     CreateOrOpenFile(m_AlgDir, true);
                 }
-                else if (DesSignals[i].GetSignalType() == (int)SIGNAL_TYPE.倍频程信号)
+                else if (DesSignals[i].GetSignalType() == SIGNAL_TYPE.倍频程信号)
                 {
                     m_DataOperator.DelFile();
                 }

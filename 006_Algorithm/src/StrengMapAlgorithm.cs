@@ -476,7 +476,7 @@ namespace Algorithm
 			// The sample rate is taken from the first probe signal; both probes are expected to
 			// share it.
 			AcousticsSI.SIAnalysis(channel.FirstSignal.CurrentSignal.GetSampleFreq(),dataContent.AnalysisPoint, dataContent.WinType, dataContent.AvgType, (int)dataContent.Overlap,
-				 dataContent.FaceDistance, dataContent.OctaveType, AcousticsParams.GetWeightType(dataContent.WeighingType), startFreq, endFreq, dataContent.SoundIntensity, (double)dataContent.BasePress,
+				 dataContent.FaceDistance, dataContent.OctaveType, AcousticsParams.GetWeightType(dataContent.WeighingType), startFreq, endFreq, dataContent.SoundIntensity, dataContent.BasePress,
 				dataContent.IsCalculate, firstData, secondData, out simple, out vLevel, out leq, out sel, out spl, out totalValue,
 				out resultValue);
 			return Convert.ToSingle(resultValue);

@@ -104,7 +104,7 @@ namespace Algorithm
 
             for (int i = 0; i < nCount; i++)
             {
-                lstXData[i] = (float)i;
+                lstXData[i] = i;
             }
             return nCount;
         }
