@@ -105,16 +105,16 @@ namespace Algorithm
 
         public void SaveParam(XmlElement element)
         {
-            ExtFun.AddChild(element, XML_FILENAME, (string)m_FileName);
+            ExtFun.AddChild(element, XML_FILENAME, m_FileName);
 
-            ExtFun.AddChild(element, XML_GROUPCHANNELID, (int)GroupChannelID);
+            ExtFun.AddChild(element, XML_GROUPCHANNELID, GroupChannelID);
 
             // With no YL signal an empty serial and type 0 are written.
             ExtFun.AddChild(element, XML_YLSOURCESERIAL,
-                            (string)((m_YLSourceSignal != null) ? m_YLSourceSignal.GetSerialNumber() : ""));
+                            (m_YLSourceSignal != null) ? m_YLSourceSignal.GetSerialNumber() : "");
 
             ExtFun.AddChild(element, XML_YLSOURCESIGNALTYPE,
-                (int)((m_YLSourceSignal != null) ? m_YLSourceSignal.GetSignalType() : 0));
+                (m_YLSourceSignal != null) ? m_YLSourceSignal.GetSignalType() : 0);
 
             XmlElement ybsignals = element.OwnerDocument.CreateElement(XML_YBSIGNALS);
             element.AppendChild(ybsignals);
@@ -122,8 +122,8 @@ namespace Algorithm
             {
                 XmlElement nodeybsignal = element.OwnerDocument.CreateElement(XML_YBSIGNAL);
                 ybsignals.AppendChild(nodeybsignal);
-                ExtFun.AddChild(nodeybsignal, XML_YBSERIAL, (string)signal.GetSerialNumber());
-                ExtFun.AddChild(nodeybsignal, XML_YBSIGNALTYPE, (int)signal.GetSignalType());
+                ExtFun.AddChild(nodeybsignal, XML_YBSERIAL, signal.GetSerialNumber());
+                ExtFun.AddChild(nodeybsignal, XML_YBSIGNALTYPE, signal.GetSignalType());
             }
 
             XmlElement designals = element.OwnerDocument.CreateElement(XML_DESSIGNALS);
@@ -132,8 +132,8 @@ namespace Algorithm
             {
                 XmlElement nodedesignal = element.OwnerDocument.CreateElement(XML_DESSIGNAL);
                 designals.AppendChild(nodedesignal);
-                ExtFun.AddChild(nodedesignal, XML_DESSERIAL, (string)signal.GetSerialNumber());
-                ExtFun.AddChild(nodedesignal, XML_DESSIGNALTYPE, (int)signal.GetSignalType());
+                ExtFun.AddChild(nodedesignal, XML_DESSERIAL, signal.GetSerialNumber());
+                ExtFun.AddChild(nodedesignal, XML_DESSIGNALTYPE, signal.GetSignalType());
             }
         }
 

@@ -721,7 +721,7 @@ namespace Algorithm
                                 break;
                             }
 
-                            float[] tranResult = new float[(int)result.Length];
+                            float[] tranResult = new float[result.Length];
                             for (int c = 0; c < result.Length; c++)
                             {
                                 // Each point is the ratio of two ratios: channel over reference

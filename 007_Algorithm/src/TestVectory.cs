@@ -67,7 +67,7 @@ namespace Algorithm
             bool bIsSuccess = false;
             if (stat == 0)
             {
-                bIsSuccess = BioFailed(instantDoCtrl1.Write(0, (byte)0));
+                bIsSuccess = BioFailed(instantDoCtrl1.Write(0, 0));
                 return bIsSuccess;
             }
             else if (stat == 1 && PortNum < 8 && PortNum >= 0)

@@ -27,7 +27,7 @@ namespace Algorithm
         {
             // The data index is written before the base attributes; loading reads it by element
             // name.
-            ExtFun.AddChild(node, XML_DATAINDEX, (int)m_DataIndex);
+            ExtFun.AddChild(node, XML_DATAINDEX, m_DataIndex);
 
             base.SaveSignalAttri(node);
         }
