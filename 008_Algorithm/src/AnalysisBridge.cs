@@ -43,7 +43,7 @@ namespace Algorithm
         {
             switch (grouptype)
             {
-                case (int)BridgeDefine.BRIDGE_GROUP:
+                case BridgeDefine.BRIDGE_GROUP:
                     return CreateBridgeGroup();
             }
             return null;

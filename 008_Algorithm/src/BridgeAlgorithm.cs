@@ -19,7 +19,7 @@ namespace Algorithm
 
         public BridgeAlgorithm()
         {
-            m_AlgorithmType = (int)BridgeDefine.BRIDGE_ALGORITHM;
+            m_AlgorithmType = BridgeDefine.BRIDGE_ALGORITHM;
             m_Param = new BridgeAlgParam();
         }
 

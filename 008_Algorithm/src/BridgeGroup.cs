@@ -18,7 +18,7 @@ namespace Algorithm
         public BridgeGroup()
             : base()
         {
-            m_GroupType = (int)BridgeDefine.BRIDGE_GROUP;
+            m_GroupType = BridgeDefine.BRIDGE_GROUP;
             m_GroupName = "Bridge";
             m_SendUDPData = new SendUDPData();
         }
@@ -87,7 +87,7 @@ namespace Algorithm
         }
         public override DHAlgorithm CreateDHAlgorithm(int t)
         {
-            if (t == (int)BridgeDefine.BRIDGE_ALGORITHM)
+            if (t == BridgeDefine.BRIDGE_ALGORITHM)
             {
                 return CreateBridgeAlgorithm();
             }

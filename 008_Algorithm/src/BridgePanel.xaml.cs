@@ -33,7 +33,7 @@ namespace Algorithm
             if (m_analysis.Groups.Count > 0)
                 m_group = m_analysis.Groups.FirstOrDefault(F => F is BridgeGroup) as BridgeGroup;
             else
-                m_group = m_analysis.CreateGroup((int)BridgeDefine.BRIDGE_GROUP) as BridgeGroup;
+                m_group = m_analysis.CreateGroup(BridgeDefine.BRIDGE_GROUP) as BridgeGroup;
             GetAllSignal();
             m_group.ReadDataFromFile(m_lstSignal);
             InitLoad();

@@ -154,7 +154,7 @@ namespace Algorithm
                     reqStream.Write(byte1, 0, byte1.Length);
                     reqStream.Close();
                 }
-                var wrWebResponse = (WebResponse)wr.GetResponse();//发送请求
+                var wrWebResponse = wr.GetResponse();//发送请求
                 wrWebResponse.Close();
                 wr.Abort();
             }
