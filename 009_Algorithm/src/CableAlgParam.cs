@@ -227,59 +227,59 @@ namespace Algorithm
         public void SaveAlgParam(XmlElement node)
         {
             XmlElement xmlEle, xmlPa;
-            xmlPa = (XmlElement)node.OwnerDocument.CreateElement(XML_CableALGPARAM);
+            xmlPa = node.OwnerDocument.CreateElement(XML_CableALGPARAM);
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableTyoe);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableTyoe);
                 xmlEle.InnerText = m_nCableType.ToString();
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableID);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableID);
                 xmlEle.InnerText = m_ID.ToString();
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableName);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableName);
                 xmlEle.InnerText = m_strCableName;
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableSerialNumber);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableSerialNumber);
                 xmlEle.InnerText = m_strCableSerialNumber;
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableLength);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableLength);
                 xmlEle.InnerText = m_fltCableLength.ToString();
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableDia);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableDia);
                 xmlEle.InnerText = m_fltCableDia.ToString();
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableDensity);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableDensity);
                 xmlEle.InnerText = m_fltCableDensity.ToString();
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableElasticity);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableElasticity);
                 xmlEle.InnerText = m_fltCableElasticity.ToString();
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableDescrip);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableDescrip);
                 xmlEle.InnerText = m_strCableDescrip;
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableNUnit);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableNUnit);
                 xmlEle.InnerText = m_strCableNUnit;
                 xmlPa.AppendChild(xmlEle);
             }
             {
-                xmlEle = (XmlElement)node.OwnerDocument.CreateElement(xml_CableWeight);
+                xmlEle = node.OwnerDocument.CreateElement(xml_CableWeight);
                 xmlEle.InnerText = m_strCableWeight.ToString();
                 xmlPa.AppendChild(xmlEle);
             }

@@ -325,14 +325,14 @@ namespace Algorithm
             child = node.SelectSingleNode("CableFileName");
             if (child != null)
             {
-                m_strCableFileName = (string)child.InnerText;
+                m_strCableFileName = child.InnerText;
             }
 
             //加载统计文件的名称
             child = node.SelectSingleNode("FileStatSuffix");
             if (child != null)
             {
-                m_strFileStatSuffix = (string)child.InnerText;
+                m_strFileStatSuffix = child.InnerText;
             }
 
             //加载FFT参数
@@ -370,8 +370,8 @@ namespace Algorithm
             algTmp = (CableAlgorithm)(base.Clone(cloneParentGroup, passparam, strDirectory, bNew));
             algTmp.m_FileSuffix = m_FileSuffix;//文件名后缀名
             algTmp.m_nAnalysisBlockSize = m_nAnalysisBlockSize;
-            algTmp.m_FFTAlgParam = (FFTAlgParam)m_FFTAlgParam.Clone();
-            algTmp.m_CableAlgParam = (CableAlgParam)m_CableAlgParam.Clone();
+            algTmp.m_FFTAlgParam = m_FFTAlgParam.Clone();
+            algTmp.m_CableAlgParam = m_CableAlgParam.Clone();
             algTmp.m_strCableFileName = m_strCableFileName;
             algTmp.m_strFileStatSuffix = m_strFileStatSuffix;
             //先准备算法模块
@@ -455,7 +455,7 @@ namespace Algorithm
             }
 
             InitAttriAndHeader(info);
-            info.GetFFTAttri().m_FFTAlgParam = (FFTAlgParam)m_FFTAlgParam.Clone();
+            info.GetFFTAttri().m_FFTAlgParam = m_FFTAlgParam.Clone();
             info.GetFFTAttri().CableAlgParam = m_CableAlgParam.Clone();
             InitSignal(info);
             AddDesSignal(info);
@@ -472,7 +472,7 @@ namespace Algorithm
         protected CableSignal CreateSignal(Signal inputSignal, int type)
         {
             CableSignal pSignal = new CableSignal();
-            ((CableSignalAttri)(pSignal.GetCableAttri())).m_nDataType = type;
+            pSignal.GetCableAttri().m_nDataType = type;
 
             if (inputSignal != null)
             {
@@ -524,7 +524,7 @@ namespace Algorithm
                 CableAvgFFTSignal sig = m_DesSignals[i] as CableAvgFFTSignal;
                 if (sig != null)
                 {
-                    SetDefaultCoordMaxMin(e.datachangesignal, m_DesSignals[i], ((CableFFTAttri)(sig.GetFFTAttri())).m_nType, sig.GetFFTAttri().m_FFTAlgParam.m_nSpectrumType, true);
+                    SetDefaultCoordMaxMin(e.datachangesignal, m_DesSignals[i], sig.GetFFTAttri().m_nType, sig.GetFFTAttri().m_FFTAlgParam.m_nSpectrumType, true);
                 }
             }
         }
@@ -614,13 +614,13 @@ namespace Algorithm
                 CableAvgFFTSignal sig = signal as CableAvgFFTSignal;
                 if (sig != null)
                 {
-                    info = (CableFFTAttri)sig.GetFFTAttri();
-                    infoH = (CableFFTHeader)sig.GetFFTHeader();
+                    info = sig.GetFFTAttri();
+                    infoH = sig.GetFFTHeader();
                 }
             }
             if (info != null)
             {
-                info.m_FFTAlgParam = (FFTAlgParam)m_FFTAlgParam.Clone();
+                info.m_FFTAlgParam = m_FFTAlgParam.Clone();
             }
             if (infoH != null)
             {
@@ -788,7 +788,7 @@ namespace Algorithm
                             // The index comes from whichever of the frequency and tension signals
                             // was handled last. If neither signal exists it stays at the raw block
                             // index.
-                            SaveStatData(nStatIndex, 1, (byte[])ConvertfloatTobyte(aStatData, aStatData.Length, 0));
+                            SaveStatData(nStatIndex, 1, ConvertfloatTobyte(aStatData, aStatData.Length, 0));
                         }
                     } //一次处理完成
                 }
@@ -838,8 +838,8 @@ namespace Algorithm
             // freCount larger than source.Length throws.
             for (i = startNum; i < freCount; i++)
             {
-                realDatas[i] = (float)source[i].re;
-                miaDatas[i] = (float)source[i].im;
+                realDatas[i] = source[i].re;
+                miaDatas[i] = source[i].im;
             }
 
             return nResult;
@@ -913,7 +913,7 @@ namespace Algorithm
             if (fftSig != null)
             {
                 nFFTPos = fftSig.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
-                fftSig.CalXData(0L, (long)nAnalysisFFTBlockSize, ref aData);
+                fftSig.CalXData(0L, nAnalysisFFTBlockSize, ref aData);
                 m_CplxAverage.GetAmp(aTmpData);
                 Spectrum.CalSpectrum(m_FFTAlgParam.m_nSpectrumType, aTmpData, nAnalysisFFTBlockSize, 0, fftSig.GetSampleFreq(), (int)m_FFTAlgParam.m_WindowParam.m_nWinType);
                 fftSig.SaveBlockDataToBuffer(nFFTPos, nAnalysisFFTBlockSize, aTmpData, aData, false, false);
@@ -1312,7 +1312,7 @@ namespace Algorithm
                 {
                     // The tension signal gets its own copy so the two signals do not share one
                     // header object.
-                    DesSignalType.SetHeader((SignalHeader)signalHeader.Clone());
+                    DesSignalType.SetHeader(signalHeader.Clone());
                 }
             }
         }

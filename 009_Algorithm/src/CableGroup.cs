@@ -431,7 +431,7 @@ namespace Algorithm
             CableGroup group = xmlgroup as CableGroup;
             foreach (CableAlgParam param in m_lstCableParams)
             {
-                group.m_lstCableParams.Add(param.Clone() as CableAlgParam);
+                group.m_lstCableParams.Add(param.Clone());
             }
             group.m_nAalysisBlockSize = this.m_nAalysisBlockSize;
             group.m_strUnit = m_strUnit;

@@ -48,7 +48,7 @@ namespace Algorithm
             if (myColorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 Brush back = null;
-                System.Drawing.Color color = (System.Drawing.Color)myColorDialog.Color;
+                System.Drawing.Color color = myColorDialog.Color;
                 // The WinForms colour is converted to a WPF brush for display. The signal stores
                 // it as a packed ARGB integer.
                 back = new SolidColorBrush(Color.FromArgb(color.A, myColorDialog.Color.R, myColorDialog.Color.G, myColorDialog.Color.B));
@@ -92,7 +92,7 @@ namespace Algorithm
             {
                 // Every channel gets the same status, not only the one shown here. Status 0 means
                 // shown and 2 means hidden, which matches the `!= 2` test in InitSignalBinding.
-                _channels.ForEach(F => (F.Target as Signal).SetSignalStatus(isChecked ? 0 : 2));
+                _channels.ForEach(F => F.Target.SetSignalStatus(isChecked ? 0 : 2));
             }
         }
 
@@ -146,13 +146,13 @@ namespace Algorithm
             this.Unloaded += new RoutedEventHandler((c, e) =>
                 {
                     foreach (CableChannel cha in _channels)
-                        (cha.Target as Signal).EventDataChanged -= new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
+                        cha.Target.EventDataChanged -= new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
                 });
             this.Loaded += new RoutedEventHandler((c, e) =>
                 {
                     foreach (CableChannel cha in _channels)
                     {
-                        Signal s = cha.Target as Signal;
+                        Signal s = cha.Target;
                         s.EventDataChanged -= new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
                         s.EventDataChanged += new EventHandler<DataChangedEventArgs>(signal_EventDataChanged);
                     }
@@ -174,7 +174,7 @@ namespace Algorithm
 
                 CableChannel channel = new CableChannel();
                 channel.Target = signal;
-                channel.ShowName = signal.GetName() as string;
+                channel.ShowName = signal.GetName();
                 channel.UpperLimit = (float)signal.GetMaxCoordValue();
                 channel.LowerLimit = (float)signal.GetMinCoordValue();
                 int color = signal.GetColor();
@@ -202,7 +202,7 @@ namespace Algorithm
                 hmFFT.DataContext = channel;
 
                 // A status of 2 counts as off and any other value as on.
-                bool isOn = (channel.Target as Signal).GetSignalStatus() != 2;
+                bool isOn = channel.Target.GetSignalStatus() != 2;
                 SetChildState(txtState, isOn);
                 if (isOn)
                 {

@@ -337,7 +337,7 @@ namespace Algorithm
             }
             else
             {
-                DHAlgorithm alg = _group.GetAssicateCableAlgorithm(cable.KeyID) as DHAlgorithm;
+                DHAlgorithm alg = _group.GetAssicateCableAlgorithm(cable.KeyID);
                 if (alg != null)
                 {
                     alg.DelAlgorithm();
@@ -358,7 +358,7 @@ namespace Algorithm
                     // Frees the cable's channel so other cables can pick it.
                     _channelSelecteds.Remove(cable.Channel);
                     _group.DelCableInfo(cable.KeyID);
-                    DHAlgorithm alg = _group.GetAssicateCableAlgorithm(cable.KeyID) as DHAlgorithm;
+                    DHAlgorithm alg = _group.GetAssicateCableAlgorithm(cable.KeyID);
                     if (alg != null)
                     {
                         alg.DelAlgorithm();
@@ -584,7 +584,7 @@ namespace Algorithm
                 cable.Channel = ch;
                 SetLink(cable);
             });
-            ((Grid)parent).Children.Add(cmb);
+            parent.Children.Add(cmb);
         }
 
         private void cmbChannels_Loaded(object sender, RoutedEventArgs e)
