@@ -61,17 +61,17 @@ namespace Algorithm
         {
             // Tag these controls according to the group type.
             // Refer to the constants defined in Group.cs.
-            this.miTorque.Uid = ((int)DemoMathDefine.TORQUE_GROUP).ToString();
+            this.miTorque.Uid = DemoMathDefine.TORQUE_GROUP.ToString();
             // Menu_Click reads these Uid values as the group type, so a child item without a Uid
             // gives CreateGroup whatever ExtFunction.ToInt returns for it.
-            this.miFFT.Uid = ((int)DemoMathDefine.FFT_GROUP).ToString();
+            this.miFFT.Uid = DemoMathDefine.FFT_GROUP.ToString();
 
             this.algorithmListControl.Items.GroupDescriptions.Clear();
             // Assigning a new collection raises PropertyChanged, so the grid rebinds to it.
             WpfGroups = new ObservableCollection<WpfGroup>();
-            ((CollectionView)(this.algorithmListControl.Items)).GroupDescriptions.Add(
+            this.algorithmListControl.Items.GroupDescriptions.Add(
                               new PropertyGroupDescription("GroupName"));
-            this.miStat.Uid = ((int)DemoMathDefine.STAT_GROUP).ToString();
+            this.miStat.Uid = DemoMathDefine.STAT_GROUP.ToString();
         }
 
         #endregion
@@ -173,7 +173,7 @@ namespace Algorithm
             // which is null if the group's type and class do not agree.
             switch (group.GroupType)
             {
-                case (int)DemoMathDefine.FFT_GROUP:
+                case DemoMathDefine.FFT_GROUP:
                     FFTView fftview = new FFTView();
                     fftview.Init(group as FFTDemoGroup, m_ILookupSignal);
                     // Owner keeps the modal dialog above the main window; ShowDialog blocks until
@@ -181,13 +181,13 @@ namespace Algorithm
                     fftview.Owner = Application.Current.MainWindow;
                     fftview.ShowDialog();
                     break;
-                case (int)DemoMathDefine.STAT_GROUP:
+                case DemoMathDefine.STAT_GROUP:
                     StatView statview = new StatView();
                     statview.Init(group as StatDemoGroup, m_ILookupSignal);
                     statview.Owner = Application.Current.MainWindow;
                     statview.ShowDialog();
                     break;
-                case (int)DemoMathDefine.TORQUE_GROUP:
+                case DemoMathDefine.TORQUE_GROUP:
                     TorqueView torqueview = new TorqueView();
                     torqueview.Init(group as TorqueDemoGroup, m_ILookupSignal);
                     torqueview.Owner = Application.Current.MainWindow;

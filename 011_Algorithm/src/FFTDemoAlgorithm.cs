@@ -100,7 +100,7 @@ namespace Algorithm
                 {
                     // The attribute gets its own copy of the parameters, so later changes to
                     // m_FFTParam do not alter signals already created.
-                    FFTSignalAttri.m_FFTAlgParam = (FFTParam)m_FFTParam.Clone();
+                    FFTSignalAttri.m_FFTAlgParam = m_FFTParam.Clone();
                 }
 
                 if (FFTSignalHeader != null)
@@ -163,7 +163,7 @@ namespace Algorithm
             childNode = node.SelectSingleNode("FileName");
             if (childNode != null)
             {
-                m_FileName = (string)childNode.InnerText;
+                m_FileName = childNode.InnerText;
             }
 
             base.LoadDHAlgorithm(node, directory, isNew, isOnLine);
@@ -171,7 +171,7 @@ namespace Algorithm
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passParam, string directory, bool isNew)
         {
             FFTDemoAlgorithm FFTAlg = (FFTDemoAlgorithm)base.Clone(cloneParentGroup,passParam,directory,isNew);
-            FFTAlg.m_FFTParam = (FFTParam)m_FFTParam.Clone(); 
+            FFTAlg.m_FFTParam = m_FFTParam.Clone(); 
             FFTAlg.m_FileName = m_FileName; 
             FFTAlg.m_FileSuffix = m_FileSuffix;
             // The clone must have its parameters, file name and suffix copied before it prepares
@@ -225,7 +225,7 @@ namespace Algorithm
 			        return;
                 }
 
-                Signal sourceSignal = (Signal)SourceSignals[0];
+                Signal sourceSignal = SourceSignals[0];
                 analysisBlockSize = GetAnalysisBlockSize();
 			
                 float[] tmpOrigData = null;
@@ -536,10 +536,10 @@ namespace Algorithm
             // the save flag: 0 at creation and 1 after a completed stop.
             fileHeader.SetSignalHeaderSize(1, Marshal.SizeOf(designal.GetHeaderType()), isCorectSaveFlag);            
 
-            byteHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeader);
+            byteHead = ObjectBytesMutualConvert.ObjectToBytes(fileHeader);
             m_DataOperator.WriteHeadData(0, byteHead, 0, byteHead.Length); 
        
-            byteUserHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(designal.GetHeader());
+            byteUserHead = ObjectBytesMutualConvert.ObjectToBytes(designal.GetHeader());
             // The signal header is written directly after the file header info, which is the
             // offset ReadFileHeader uses when reading it back.
             m_DataOperator.WriteHeadData(byteHead.Length, byteUserHead, 0, byteUserHead.Length);            
@@ -595,7 +595,7 @@ namespace Algorithm
             {
                 // Each destination signal gets its own clone, so they do not share one header
                 // object.
-                DesSignals[i].SetHeader((SignalHeader)userHeader.Clone());
+                DesSignals[i].SetHeader(userHeader.Clone());
             }		
 		}
         #endregion   

@@ -13,7 +13,7 @@ namespace Algorithm
             // through the Set methods below.
             FFTDemoAlgorithm fftAlgorithm = new FFTDemoAlgorithm
             {
-                m_FFTParam = (FFTParam)m_FFTAlgParam.Clone()
+                m_FFTParam = m_FFTAlgParam.Clone()
             };
             // The algorithm is initialised before it is registered with the group.
             InitialAlgorithm(fftAlgorithm);
@@ -70,7 +70,7 @@ namespace Algorithm
             {
                 // Without this copy the cloned group would share the same settings object as this
                 // group.
-                cloneGroup.m_FFTAlgParam = (FFTParam)m_FFTAlgParam.Clone();
+                cloneGroup.m_FFTAlgParam = m_FFTAlgParam.Clone();
             }
             
             return cloneGroup;

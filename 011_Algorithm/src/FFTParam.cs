@@ -18,7 +18,7 @@ namespace Algorithm
             // MemberwiseClone shares the WindowParam reference, so it is replaced by its own copy
             // below; without that, changing the window on a clone would change the original too.
             FFTParam cloneParam = (FFTParam)MemberwiseClone();
-            cloneParam.m_WindowParam = (WindowParam)m_WindowParam.Clone();
+            cloneParam.m_WindowParam = m_WindowParam.Clone();
 
             return cloneParam;
         }

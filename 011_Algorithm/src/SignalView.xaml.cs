@@ -77,7 +77,7 @@ namespace Algorithm
                         WpfSignal wpfsignal = new WpfSignal();
 
                         wpfsignal.Signal = item;
-                        wpfsignal.SignalName = (string) item.GetName(); //将信号的名称显示出来
+                        wpfsignal.SignalName = item.GetName(); //将信号的名称显示出来
 
                         wpfsignal.IsChecked = ischecked;  //以是否被用过来判断是否打钩
                         wpfsignal.AddSignal += this.AddSignal;
@@ -300,7 +300,7 @@ namespace Algorithm
 
                     // The description is written only to an existing target signal; with no target
                     // the typed text is dropped without notice.
-                    desSiganl.SetSignalDetail((string)this.txtdetail.Text);
+                    desSiganl.SetSignalDetail(this.txtdetail.Text);
                 }
             }
         }
@@ -333,7 +333,7 @@ namespace Algorithm
                 {
                     // The new name goes to the target output signal; the source name shown in the
                     // list is not changed.
-                    desSignal.ChangeSignalName((string)this.TxtSignalName.Text);
+                    desSignal.ChangeSignalName(this.TxtSignalName.Text);
                 }
 
 
@@ -415,7 +415,7 @@ namespace Algorithm
         {
             if (desSignal != null)
             {
-                this.TxtSignalName.Text = (string)desSignal.GetName();
+                this.TxtSignalName.Text = desSignal.GetName();
                 string detail = desSignal.GetSignalDetail();
 
 

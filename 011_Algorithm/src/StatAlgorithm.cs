@@ -76,7 +76,7 @@ namespace Algorithm
         private Signal CreateStatSignal(Signal inputSignal, int index = 0)
         {
             StatDemoSignal StatDemoMaxSignal = new StatDemoSignal();
-            (StatDemoMaxSignal.GetStatAttri() as StatAttri).m_nDataType = index;
+            StatDemoMaxSignal.GetStatAttri().m_nDataType = index;
 
             if (inputSignal != null)
             {
@@ -106,7 +106,7 @@ namespace Algorithm
             {
                 // Only type 1002 is supported, and it always builds a Max signal; any other type
                 // returns null.
-                case 1002: statSignal = (Signal)CreateStatSignal(null, 0);
+                case 1002: statSignal = CreateStatSignal(null, 0);
                     break;
                 default: statSignal = null;
                     break;
@@ -184,7 +184,7 @@ namespace Algorithm
             nodeValue = node.SelectSingleNode("FileSuffix");
             if (nodeValue != null)
             {
-                m_FileSuffix = (string)nodeValue.InnerText;
+                m_FileSuffix = nodeValue.InnerText;
             }
             nodeValue = node.SelectSingleNode("StatAlgParam");
             if (nodeValue != null)
@@ -199,7 +199,7 @@ namespace Algorithm
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             StatAlgorithm newalg = (StatAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            newalg.m_StatParam = (StatDemoAlgParam)m_StatParam.Clone();
+            newalg.m_StatParam = m_StatParam.Clone();
             newalg.m_FileName = m_FileName;
             newalg.m_FileSuffix = m_FileSuffix;
             // The clone needs its own FIFO and wrap state, and its own opened file, built from the
@@ -314,7 +314,7 @@ namespace Algorithm
                         {
                             statDemoSignal = (StatDemoSignal)base.DesSignals[k];
 
-                            StatAttri attri = (StatAttri)statDemoSignal.GetStatAttri();
+                            StatAttri attri = statDemoSignal.GetStatAttri();
                             float[] time = null;
                             statDemoSignal.GetXData(startBlockIndex, 1, ref time);
                             nCurrentIndex = statDemoSignal.GetCurrentIndexBaseBlockIndex(numReadFromSourceSignal, startBlockIndex);
@@ -520,11 +520,11 @@ namespace Algorithm
             // The file header records one signal header and its marshalled size, followed by the
             // correctness flag passed in.
             head.SetSignalHeaderSize(1, Marshal.SizeOf(SSMSignal.GetHeaderType()), isCorectSaveFlag);
-            buffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(head);
+            buffer = ObjectBytesMutualConvert.ObjectToBytes(head);
             m_DataOperator.WriteHeadData(0, buffer, 0, buffer.Length);
 
             //写信号的头
-            byte[] sig_head_buffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(SSMSignal.GetHeader());
+            byte[] sig_head_buffer = ObjectBytesMutualConvert.ObjectToBytes(SSMSignal.GetHeader());
             // The signal header is placed right after the file header, which is where
             // ReadFileHeader looks for it via GetHeadInfoSize.
             m_DataOperator.WriteHeadData(buffer.Length, sig_head_buffer, 0, sig_head_buffer.Length);

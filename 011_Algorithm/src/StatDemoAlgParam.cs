@@ -43,17 +43,17 @@ namespace Algorithm
 
         public void SaveAlgParam(XmlElement node)
         {
-            XmlElement eleBlockSize = (XmlElement)node.OwnerDocument.CreateElement(XML_BLOCKSIZE);
+            XmlElement eleBlockSize = node.OwnerDocument.CreateElement(XML_BLOCKSIZE);
             eleBlockSize.InnerText = m_BlockSize.ToString();
             node.AppendChild(eleBlockSize);
 
-            XmlElement eleMax = (XmlElement)node.OwnerDocument.CreateElement(XML_STATMAX);
+            XmlElement eleMax = node.OwnerDocument.CreateElement(XML_STATMAX);
             // bool.ToString writes "True"/"False", which bool.TryParse reads back
             // case-insensitively.
             eleMax.InnerText = m_StatMax.ToString();
             node.AppendChild(eleMax);
 
-            XmlElement eleMin = (XmlElement)node.OwnerDocument.CreateElement(XML_STATMIN);
+            XmlElement eleMin = node.OwnerDocument.CreateElement(XML_STATMIN);
             eleMin.InnerText = m_StatMin.ToString();
             node.AppendChild(eleMin);
         }
@@ -65,25 +65,25 @@ namespace Algorithm
         {
             XmlNode xmlNodeTmp;
 
-            xmlNodeTmp = (XmlNode)node.SelectSingleNode(XML_BLOCKSIZE);
+            xmlNodeTmp = node.SelectSingleNode(XML_BLOCKSIZE);
             if (xmlNodeTmp != null)
             {
                 // TryParse sets the out field to 0 on unparsable text, so a bad entry wipes the
                 // block size instead of keeping it.
-                int.TryParse((string)xmlNodeTmp.InnerText, out m_BlockSize);
+                int.TryParse(xmlNodeTmp.InnerText, out m_BlockSize);
             }
 
-            xmlNodeTmp = (XmlNode)node.SelectSingleNode(XML_STATMAX);
+            xmlNodeTmp = node.SelectSingleNode(XML_STATMAX);
             if (xmlNodeTmp != null)
             {
                 // Unparsable text sets the flag to false, not to its previous value.
-                bool.TryParse((string)xmlNodeTmp.InnerText, out m_StatMax);
+                bool.TryParse(xmlNodeTmp.InnerText, out m_StatMax);
             }
 
-            xmlNodeTmp = (XmlNode)node.SelectSingleNode(XML_STATMIN);
+            xmlNodeTmp = node.SelectSingleNode(XML_STATMIN);
             if (xmlNodeTmp != null)
             {
-                bool.TryParse((string)xmlNodeTmp.InnerText, out m_StatMin);
+                bool.TryParse(xmlNodeTmp.InnerText, out m_StatMin);
             }
         }
     }

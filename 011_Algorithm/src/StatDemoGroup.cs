@@ -51,7 +51,7 @@ namespace Algorithm
 
         public override void SaveGroup(XmlElement node)
         {
-            XmlElement xmlEleAlgParam = (XmlElement)node.OwnerDocument.CreateElement(StatDemoAlgParam.XML_STATALGPARAM);
+            XmlElement xmlEleAlgParam = node.OwnerDocument.CreateElement(StatDemoAlgParam.XML_STATALGPARAM);
             node.AppendChild(xmlEleAlgParam);
             m_StatParam.SaveAlgParam(xmlEleAlgParam);
             

@@ -75,7 +75,7 @@ namespace Algorithm
             StatAlgorithm alg = null;
             if (m_Group != null)
             {
-                alg = (StatAlgorithm)m_Group.CreateStatAlgorithm();
+                alg = m_Group.CreateStatAlgorithm();
             }
 
             if (alg != null)
@@ -91,7 +91,7 @@ namespace Algorithm
         {
             // Assumes an algorithm exists for this signal; the cast and delete are not guarded
             // against a missing match.
-            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal(signal);
             m_Group.DeleteAlgorithm(alg);
         }
         /// <summary>
@@ -104,7 +104,7 @@ namespace Algorithm
             Signal desSig = null;
             // Only the first destination signal is returned; null when no algorithm or no
             // destinations exist.
-            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal(signal);
             if (alg != null && alg.DesSignals != null && alg.DesSignals.Count > 0)
             {
                 desSig = alg.DesSignals[0];

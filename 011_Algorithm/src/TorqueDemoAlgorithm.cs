@@ -247,9 +247,9 @@ namespace Algorithm
             // The attribute keeps its own copy of the parameters, while the header gets plain
             // field values. Later setter changes therefore reach neither until they are
             // re-initialised.
-            TorqueDemoAttri distorionAttri = torque.GetDistortionAttri() as TorqueDemoAttri;
+            TorqueDemoAttri distorionAttri = torque.GetDistortionAttri();
 
-            TorqueDemoHeader distortionHeader = torque.GetDistortionHeader() as TorqueDemoHeader;
+            TorqueDemoHeader distortionHeader = torque.GetDistortionHeader();
 
 
 
@@ -259,7 +259,7 @@ namespace Algorithm
 
 
 
-            distorionAttri.m_TorqueParam = (TorqueDemoParam)m_TorqueParam.Clone();
+            distorionAttri.m_TorqueParam = m_TorqueParam.Clone();
 
 
 

@@ -53,17 +53,17 @@ namespace Algorithm
             node.AppendChild(itemNode);
 
             //Elasticity
-            itemNode = (XmlElement)node.OwnerDocument.CreateElement(ELASTICITY);
+            itemNode = node.OwnerDocument.CreateElement(ELASTICITY);
             itemNode.InnerText = m_Elasticity.ToString();
             node.AppendChild(itemNode);
 
             //OutsideDia
-            itemNode = (XmlElement)node.OwnerDocument.CreateElement(OUTSIDEDIA);
+            itemNode = node.OwnerDocument.CreateElement(OUTSIDEDIA);
             itemNode.InnerText = m_OutsideDia.ToString();
             node.AppendChild(itemNode);
 
             //InsideDia
-            itemNode = (XmlElement)node.OwnerDocument.CreateElement(INSIDEDIA);
+            itemNode = node.OwnerDocument.CreateElement(INSIDEDIA);
             itemNode.InnerText = m_InsideDia.ToString();
             node.AppendChild(itemNode);
         }

@@ -123,7 +123,7 @@ namespace Algorithm
 
         void nbOutsideDia_LostFocus( object sender, RoutedEventArgs e )
         {
-            string s = (string)nbOutsideDia.Text;
+            string s = nbOutsideDia.Text;
             float  f;
             if ( ToFloat( s,out f )== false )
                 return;
@@ -149,7 +149,7 @@ namespace Algorithm
 
         void nbInsideDia_LostFocus( object sender, RoutedEventArgs e )
         {
-            string str         = (string)nbInsideDia.Text;
+            string str         = nbInsideDia.Text;
             float  dStrToFloat ;
             if ( ToFloat( str,out dStrToFloat ) == false )
                 return;
@@ -175,7 +175,7 @@ namespace Algorithm
 
         void nbElasticity_LostFocus( object sender, RoutedEventArgs e )
         {
-            string s = (string)nbElasticity.Text;
+            string s = nbElasticity.Text;
             float  f;
             if ( ToFloat( s,out f ) == false )
                 return;
@@ -211,7 +211,7 @@ namespace Algorithm
         {
             // Each added source signal gets its own algorithm created by the group; a result that
             // is not a TorqueDemoAlgorithm leaves the signal unlinked.
-            TorqueDemoAlgorithm alg = m_Group.CreateTorqueAlgorithm() as TorqueDemoAlgorithm;          
+            TorqueDemoAlgorithm alg = m_Group.CreateTorqueAlgorithm();          
             if ( alg != null )
             {
                 alg.LinkSourceSignal( signal );
@@ -227,7 +227,7 @@ namespace Algorithm
         private Signal GetDesSignal( Signal signal )
         {
             Signal res = null;
-            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal( signal ) as DHAlgorithm;
+            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal( signal );
             // Only the first destination signal is reported as the output; null is returned when
             // no algorithm is found for the source or it has no outputs.
             if ( alg != null && alg.DesSignals != null && alg.DesSignals.Count > 0 )
