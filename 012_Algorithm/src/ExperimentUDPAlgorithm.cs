@@ -348,7 +348,7 @@ namespace Algorithm
                     }
 
                     //发送数据
-                    int nPerChnCount = (int)sinfo.m_Package.EachChnTotalCount;
+                    int nPerChnCount = sinfo.m_Package.EachChnTotalCount;
                     // Allocated per block even without saving; then it holds zeros, which the
                     // debug line prints.
                     this._xDoubleData = new Double[nPerChnCount];
@@ -390,7 +390,7 @@ namespace Algorithm
                                          sinfo.m_Package.PackageID, sinfo.m_Package.DataCount, _xDoubleData[0], string.IsNullOrEmpty(xFlieABSTime) ? "" : xFlieABSTime);
                             CommonDefine.m_lstLogInfo.Add(debugTxt);
                         }
-                        sinfo.m_Package.DataCount += (int)sinfo.m_Package.EachChnTotalCount;
+                        sinfo.m_Package.DataCount += sinfo.m_Package.EachChnTotalCount;
                         sinfo.m_Package.PackageID++;
                     }
                     if (CommonDefine.IsDebug && CommonDefine.m_lstLogInfo.Count >= CommonDefine.LogInfoCount)
