@@ -365,9 +365,9 @@ namespace Algorithm
                             {
                                 // IsSameGroup matches when at least one algorithm of list[i] has
                                 // a counterpart in group2; neither group is modified.
-                                if (IsSameGroup(list[i], (Group)group2))
+                                if (IsSameGroup(list[i], group2))
                                 {
-                                    minlist.Add((Group)group2);
+                                    minlist.Add(group2);
                                     break;
                                 }
                                 else

@@ -88,12 +88,12 @@ namespace Algorithm
 
             m_AlgorithmType = MathDefine.FATIGUE_ALGORITHM;
 
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUERAINFLOW);
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUELASTWORKYEAR);
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUEPREDICTWORKYEAR);
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.FATIGUESTRESSRING);
+            m_ExistSignalTypes.Add(SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
+            m_ExistSignalTypes.Add(SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
+            m_ExistSignalTypes.Add(SIGNALTYPE.FATIGUERAINFLOW);
+            m_ExistSignalTypes.Add(SIGNALTYPE.FATIGUELASTWORKYEAR);
+            m_ExistSignalTypes.Add(SIGNALTYPE.FATIGUEPREDICTWORKYEAR);
+            m_ExistSignalTypes.Add(SIGNALTYPE.FATIGUESTRESSRING);
 
             m_DataRainStreamOperator = new SourceDataOperator();
             m_DataRainMeanOperator = new SourceDataOperator();
@@ -114,28 +114,28 @@ namespace Algorithm
         public override Signal CreateSignal(int signalType)
         {
             Signal signal = null;
-            if (signalType == (int)SIGNALTYPE.FATIGUERAINFLOW)
+            if (signalType == SIGNALTYPE.FATIGUERAINFLOW)
             {
                 signal = CreateRainFlowSignal(signal);
             }
-            else if (signalType == (int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN)
+            else if (signalType == SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN)
             {
                 signal = CreateFatigueRainFlowMeanSignal(signal);
             }
-            else if (signalType == (int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE)
+            else if (signalType == SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE)
             {
                 signal = CreateFatigueRainFlowRangeSignal(signal);
             }
 
-            else if (signalType == (int)SIGNALTYPE.FATIGUELASTWORKYEAR)
+            else if (signalType == SIGNALTYPE.FATIGUELASTWORKYEAR)
             {
                 signal = CreateFatigueLastWorkYearSignal(signal);
             }
-            else if (signalType == (int)SIGNALTYPE.FATIGUEPREDICTWORKYEAR)
+            else if (signalType == SIGNALTYPE.FATIGUEPREDICTWORKYEAR)
             {
                 signal = CreateFatiguePredictWorkYearSignal(signal);
             }
-            else if (signalType == (int)SIGNALTYPE.FATIGUESTRESSRING)
+            else if (signalType == SIGNALTYPE.FATIGUESTRESSRING)
             {
                 signal = CreateFatigueStressRingSignal(signal);
             }
@@ -174,7 +174,7 @@ namespace Algorithm
         public FatigueWorkYearSignal CreateFatiguePredictWorkYearSignal(Signal signalSource)
         {
             FatigueWorkYearSignal signal = new FatigueWorkYearSignal();
-            signal.SetSignalType((int)SIGNALTYPE.FATIGUEPREDICTWORKYEAR);
+            signal.SetSignalType(SIGNALTYPE.FATIGUEPREDICTWORKYEAR);
             InitSignal(signalSource, signal, m_strFatiguePredictYearFileName,
                 m_strFatiguePredictYearFileSuffix, "_total");
             signal.SetUnit(MultiLanguage.GetText(30987));
@@ -185,7 +185,7 @@ namespace Algorithm
         public FatigueWorkYearSignal CreateFatigueLastWorkYearSignal(Signal signalSource)
         {
             FatigueWorkYearSignal signal = new FatigueWorkYearSignal();
-            signal.SetSignalType((int)SIGNALTYPE.FATIGUELASTWORKYEAR);
+            signal.SetSignalType(SIGNALTYPE.FATIGUELASTWORKYEAR);
             InitSignal(signalSource, signal, m_strFatigueLastYearFileName, m_strFatigueLastYearFileSuffix, "_last");
             signal.SetUnit(MultiLanguage.GetText(30987));
             return signal;
@@ -488,7 +488,7 @@ namespace Algorithm
             double ampInterval = (Maxamp - minAmp) / xlength / 2f;
             for (int i = 0; i < pXData.Length; i++)
             {
-                pXData[i] = (float)Material.CalcN(m_AlgParam.m_SelectedMaterial, minAmp + i * ampInterval);
+                pXData[i] = Material.CalcN(m_AlgParam.m_SelectedMaterial, minAmp + i * ampInterval);
             }
         }
         #endregion
@@ -635,8 +635,8 @@ namespace Algorithm
                 // The "last" value goes to the PREDICT signal and the "predict" value goes to the
                 // LAST signal. The same crossed order appears in CaculateSN, so the two stay
                 // consistent with each other.
-                SaveWorkYearData(val, (int)SIGNALTYPE.FATIGUEPREDICTWORKYEAR, 0);
-                SaveWorkYearData(predictVal, (int)SIGNALTYPE.FATIGUELASTWORKYEAR, 0);
+                SaveWorkYearData(val, SIGNALTYPE.FATIGUEPREDICTWORKYEAR, 0);
+                SaveWorkYearData(predictVal, SIGNALTYPE.FATIGUELASTWORKYEAR, 0);
 
                 Application.Current.Dispatcher.BeginInvoke(new Action(() => { progress.ProValue = progress.ProValue + 1; }));
             }
@@ -660,8 +660,8 @@ namespace Algorithm
             float val = (float)valuelast;
             float predictVal = (float)valuepredict;
 
-            SaveWorkYearData(val, (int)SIGNALTYPE.FATIGUEPREDICTWORKYEAR, 0);
-            SaveWorkYearData(predictVal, (int)SIGNALTYPE.FATIGUELASTWORKYEAR, 0);
+            SaveWorkYearData(val, SIGNALTYPE.FATIGUEPREDICTWORKYEAR, 0);
+            SaveWorkYearData(predictVal, SIGNALTYPE.FATIGUELASTWORKYEAR, 0);
         }
 
 
@@ -795,7 +795,7 @@ namespace Algorithm
                     rccdcrsummary.EpsilonA = epsilonA;
                     rccdcrsummary.SigmaM = sigmaM;
                     rccdcrsummary.Nf = (int)nf;
-                    rccdcrsummary.Di = ((double)1 / nf);
+                    rccdcrsummary.Di = (1 / nf);
                     outData.Add(rccdcrsummary);
                 }
             }
@@ -909,7 +909,7 @@ namespace Algorithm
                 }
                 else if (signal is FatigueWorkYearSignal)
                 {
-                    if (signal.GetSignalType() == (int)SIGNALTYPE.FATIGUELASTWORKYEAR)
+                    if (signal.GetSignalType() == SIGNALTYPE.FATIGUELASTWORKYEAR)
                     {
                         SetOperatorFileRealitive(signal, m_DataLastYearOperator, 1,
                             strDirectory, m_strFatigueLastYearFileName, m_strFatigueLastYearFileSuffix, bCreate);
@@ -1015,7 +1015,7 @@ namespace Algorithm
             // Copies exactly one float (4 bytes) into the byte buffer that is stored as the FLOAT
             // stat value.
             Buffer.BlockCopy(saveData, 0, byteBuffer, 0, byteBuffer.Length);
-            if (type == (int)SIGNALTYPE.FATIGUELASTWORKYEAR)
+            if (type == SIGNALTYPE.FATIGUELASTWORKYEAR)
             {
                 pFatigueAlgorithm.m_DataLastYearOperator.SaveStatData(nblockindex, (int)DATATYPE.FLOAT, byteBuffer);
             }
@@ -1028,7 +1028,7 @@ namespace Algorithm
         //存储疲劳应力环数据
         private void SaveStressRingData(int nblockindex, float[] xdata, float[] ydata)
         {
-            FatigueStressRingSignal pSignal = GetSignal((int)SIGNALTYPE.FATIGUESTRESSRING) as FatigueStressRingSignal;
+            FatigueStressRingSignal pSignal = GetSignal(SIGNALTYPE.FATIGUESTRESSRING) as FatigueStressRingSignal;
             pSignal.SaveBlockDataToBuffer(nblockindex, xdata.Length, ydata, xdata, false, false);
 
             //利用xdata,ydata 交替保存数据
@@ -1118,7 +1118,7 @@ namespace Algorithm
             }
 
             //先删除
-            Signal signal = GetSignal((int)SIGNALTYPE.FATIGUESTRESSRING);
+            Signal signal = GetSignal(SIGNALTYPE.FATIGUESTRESSRING);
             DelDesSignal(signal);
 
             if (fatigueMethodType == MathDefine.EN_TYPE)
@@ -1444,9 +1444,9 @@ namespace Algorithm
                     }
                 }
 
-                Signal rangeSingal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
-                Signal meanSingal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
-                Signal tatSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOW);
+                Signal rangeSingal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
+                Signal meanSingal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
+                Signal tatSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOW);
 
                 List<Signal> tempSignalList = new List<Signal>() { rangeSingal, meanSingal, tatSignal };
                 for (int i = 0; i < tempSignalList.Count; i++)
@@ -1531,19 +1531,19 @@ namespace Algorithm
         // 同步信号中的autoscale。否则疲劳云图信号中容易出现超出范围的情况
         
             // 同时更新三个信号。且为同一个实例，共享刻度调整值
-            Signal rangeSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
+            Signal rangeSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
             if (rangeSignal != null)
             {
                 (rangeSignal as FatigueRainFlowRangeSignal).GetFatigueAttri().m_AutoScaleHelper = m_AutoScaleHelper.Clone();               
             }
 
-            Signal meanSingnal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
+            Signal meanSingnal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
             if (meanSingnal != null)
             {
                 (meanSingnal as FatigueRainFlowMeanSignal).GetFatigueAttri().m_AutoScaleHelper = m_AutoScaleHelper.Clone();
             }
 
-            Signal tatSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOW);
+            Signal tatSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOW);
             if (tatSignal != null)
             {
                 (tatSignal as FatigueRainFlowSignal).GetFatigueAttri().m_AutoScaleHelper = m_AutoScaleHelper.Clone();
@@ -1569,8 +1569,8 @@ namespace Algorithm
 
                 //阈值就是最小值，范围就是最大值
                 // 幅值
-                Signal rangerSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
-                Signal meanSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
+                Signal rangerSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
+                Signal meanSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
                 if (rangerSignal != null)   //这边主要处理Mage    
                 {                    
                     size = mageBins + 1;
@@ -1614,7 +1614,7 @@ namespace Algorithm
                 }
 
                 // 二维回情况下X轴处理
-                Signal tatSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOW);
+                Signal tatSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOW);
                 if (tatSignal != null)
                 {
                     // 重新分配size内存大小
@@ -1708,8 +1708,8 @@ namespace Algorithm
             // 幅值
             if (type == 0)
             {
-                Signal rangerSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
-                Signal meanSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
+                Signal rangerSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1RANGE);
+                Signal meanSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOWDIM1MEAN);
 
                 if (rangerSignal != null)   //这边主要处理Mage
                 {
@@ -1744,7 +1744,7 @@ namespace Algorithm
             }
             else if (type == 1)//保存二维数据
             {
-                Signal tatSignal = GetSignal((int)SIGNALTYPE.FATIGUERAINFLOW);
+                Signal tatSignal = GetSignal(SIGNALTYPE.FATIGUERAINFLOW);
                 if (tatSignal == null)
                 {
                     return;
