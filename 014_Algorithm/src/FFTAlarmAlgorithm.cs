@@ -46,7 +46,7 @@ namespace Algorithm
         public FFTAlarmAlgorithm()
         {
             m_AlgorithmType = (int)ALG_TYPE_FFTALARM.ALG_TYPE_FFTALARM;
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.SIGTYP_FFTALARM);
+            m_ExistSignalTypes.Add(SIGNALTYPE.SIGTYP_FFTALARM);
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".fftAlarm";
 
@@ -71,7 +71,7 @@ namespace Algorithm
             // strDirectory instead of new ones.
             alg.m_FileName = this.m_FileName;
             alg.m_FileSuffix = this.m_FileSuffix;
-            alg.m_FFTAlarmParam = m_FFTAlarmParam.Clone() as FFTAlarmParam;
+            alg.m_FFTAlarmParam = m_FFTAlarmParam.Clone();
 
             alg.AlarmInfoItems.Clear();
             for (int i = 0; i < AlarmInfoItems.Count; ++i)
@@ -180,7 +180,7 @@ namespace Algorithm
         //创建报警信号类，并加入m_DesSignals
         public override Signal CreateSignal(int signalType)
         {
-            if (signalType == (int)SIGNALTYPE.SIGTYP_FFTALARM)
+            if (signalType == SIGNALTYPE.SIGTYP_FFTALARM)
             {
                 return CreateFFTAlarmSignal(null);
             }

@@ -26,7 +26,7 @@ namespace Algorithm
         
         public FFTAlarmGroup()
         {
-            m_GroupType = (int)GROUP_TYPE.GRP_DEFAULT_TYPE;
+            m_GroupType = GROUP_TYPE.GRP_DEFAULT_TYPE;
             m_FFTAlarmParam = new FFTAlarmParam();
             m_IsInMeasureUI = false;
             m_IsStoringData = false;
@@ -40,7 +40,7 @@ namespace Algorithm
         public FFTAlarmAlgorithm CreateFFTAlarmAlgorithm()
         {
             FFTAlarmAlgorithm alg = new FFTAlarmAlgorithm();
-            alg.m_FFTAlarmParam = m_FFTAlarmParam.Clone() as FFTAlarmParam;
+            alg.m_FFTAlarmParam = m_FFTAlarmParam.Clone();
             InitialAlgorithm(alg);
             AddAlgorithm(alg);
             return alg;
@@ -77,7 +77,7 @@ namespace Algorithm
             FFTAlarmGroup grp = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew) as FFTAlarmGroup;
             if (grp != null)
             {
-                grp.m_FFTAlarmParam = m_FFTAlarmParam.Clone() as FFTAlarmParam;
+                grp.m_FFTAlarmParam = m_FFTAlarmParam.Clone();
             }
             return grp;
         }
