@@ -319,7 +319,7 @@ namespace Algorithm
             // by name, not by its position.
             if (m_CustomLink != null)
             {
-                customNode = (XmlElement)node.OwnerDocument.CreateElement( XML_CUSTOMLINK);
+                customNode = node.OwnerDocument.CreateElement(XML_CUSTOMLINK);
                 m_CustomLink.Save(customNode);
                 node.AppendChild(customNode);
             }
@@ -1017,7 +1017,7 @@ namespace Algorithm
                 {
                     // The link copy is bound to the new analysis. Every cloned group is then
                     // pointed at it, replacing the link it held before.
-                    CustomLink customLink = (CustomLink)m_CustomLink.Clone(analysis);
+                    CustomLink customLink = m_CustomLink.Clone(analysis);
                     analysis.m_CustomLink = customLink;
                     foreach (Group group in analysis.Groups)
                     {

@@ -436,7 +436,7 @@ namespace Algorithm
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                DesSignals[i].SetModalParam((ModalParam)e.datachangesignal.GetModalParam());
+                DesSignals[i].SetModalParam(e.datachangesignal.GetModalParam());
             }
         }
 
@@ -506,7 +506,7 @@ namespace Algorithm
             if (!IsExistSourceSignal(e.datachangesignal))
                 return;
             long time = 0;
-            time = e.datachangesignal.GetStartSampleTime((int)0);
+            time = e.datachangesignal.GetStartSampleTime(0);
 
             for (int i = 0; i < m_DesSignals.Count; i++)
             {
@@ -721,7 +721,7 @@ namespace Algorithm
                 {
                     continue;
                 }
-                else if (!((SignalAttri)DesSignals[i].GetAttri()).m_IsStoreData)
+                else if (!DesSignals[i].GetAttri().m_IsStoreData)
                 {
                     continue;
                 }
@@ -857,7 +857,7 @@ namespace Algorithm
 
             for (int i = 0; i < this.SourceSignals.Count; i++)
             {
-                XmlElement signal = (XmlElement)node.OwnerDocument.CreateElement(XML_ALG_SOURCESIGNAL);
+                XmlElement signal = node.OwnerDocument.CreateElement(XML_ALG_SOURCESIGNAL);
                 node.AppendChild(signal);
                 signal.SetAttribute("SignalType", SourceSignals[i].GetSignalType().ToString());
                 signal.SetAttribute("SerialNumber", SourceSignals[i].GetSerialNumber());
@@ -865,7 +865,7 @@ namespace Algorithm
 
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                XmlElement childNode = (XmlElement)node.OwnerDocument.CreateElement(XML_ALG_DESSIGNAL);
+                XmlElement childNode = node.OwnerDocument.CreateElement(XML_ALG_DESSIGNAL);
                 node.AppendChild(childNode);
                 DesSignals[i].SaveSignal(childNode);
             }
@@ -1208,7 +1208,7 @@ namespace Algorithm
             // Changes only signals owned by this algorithm, matched by serial number.
             if (IsExistDesSignal(signal))
             {
-                ((SignalAttri)signal.GetAttri()).m_IsAutoGetScale = isAutoGetScale;
+                signal.GetAttri().m_IsAutoGetScale = isAutoGetScale;
             }
             else
                 return;

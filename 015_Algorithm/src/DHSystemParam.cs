@@ -132,89 +132,89 @@ namespace Algorithm
         {
             int i = 0;
             XmlElement item = null;
-            item = (XmlElement)node.OwnerDocument.CreateElement(MEMORYBUFFERCOUNT);
+            item = node.OwnerDocument.CreateElement(MEMORYBUFFERCOUNT);
             item.InnerText = m_MemoryBufferCount.ToString();
             node.AppendChild(item);
 
             //20140407 增加曲线快速刷新选项
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_USECHANGEHIGHSAMPLE);
+            item = node.OwnerDocument.CreateElement(XML_USECHANGEHIGHSAMPLE);
             // bool.ToString writes "True" or "False", which bool.TryParse reads back without
             // regard to case.
             item.InnerText = m_bUseChangeHighSpeed.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(REBACK_PROMPT);
+            item = node.OwnerDocument.CreateElement(REBACK_PROMPT);
             item.InnerText = m_IsRebackPrompt.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(MAXCOUNTREADFROMFILE);
+            item = node.OwnerDocument.CreateElement(MAXCOUNTREADFROMFILE);
             item.InnerText = m_GetDataFromFileCount.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(ALLOWSCOPESAMPLE);
+            item = node.OwnerDocument.CreateElement(ALLOWSCOPESAMPLE);
             item.InnerText = m_IsAllowScopeSample.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_KEEPSAME);
+            item = node.OwnerDocument.CreateElement(XML_KEEPSAME);
             item.InnerText = m_IsKeepSameAsClient.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_USERVIDEO);
+            item = node.OwnerDocument.CreateElement(XML_USERVIDEO);
             item.InnerText = m_IsUseVideo.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_ISDISPLAYTIP);
+            item = node.OwnerDocument.CreateElement(XML_ISDISPLAYTIP);
             item.InnerText = m_IsDisplayTip.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_IsListInAnalysisSetupFilesView);
+            item = node.OwnerDocument.CreateElement(XML_IsListInAnalysisSetupFilesView);
             item.InnerText = IsListInAnalysisSetupFilesView.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_IsIsListInParamsSetupFilesView);
+            item = node.OwnerDocument.CreateElement(XML_IsIsListInParamsSetupFilesView);
             item.InnerText = IsListInParamsSetupFilesView.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_ISOVERDUE);
+            item = node.OwnerDocument.CreateElement(XML_ISOVERDUE);
             item.InnerText = m_IsDelMacOverdueData.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_SAVEDAY);
+            item = node.OwnerDocument.CreateElement(XML_SAVEDAY);
             item.InnerText = m_MacSaveDay.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_KEEPSAMPLE);
+            item = node.OwnerDocument.CreateElement(XML_KEEPSAMPLE);
             item.InnerText = m_IsAllowContinueSample.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_CHNNAMEVISIBLE);
+            item = node.OwnerDocument.CreateElement(XML_CHNNAMEVISIBLE);
             item.InnerText = m_IsChnNameVisible.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_DETAILVISIBLE);
+            item = node.OwnerDocument.CreateElement(XML_DETAILVISIBLE);
             item.InnerText = m_IsDetailVisible.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_SoftWareStartAutoWork);
+            item = node.OwnerDocument.CreateElement(XML_SoftWareStartAutoWork);
             item.InnerText = m_IsSoftWareStartAutoWork.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_PARAMFILENAME);
+            item = node.OwnerDocument.CreateElement(XML_PARAMFILENAME);
             item.InnerText = m_ParamFileName;
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_BALANCEPARAMNAME);
+            item = node.OwnerDocument.CreateElement(XML_BALANCEPARAMNAME);
             item.InnerText = m_BalanceFileName;
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_DOWNBALANCE);
+            item = node.OwnerDocument.CreateElement(XML_DOWNBALANCE);
             // This value is written as 1 or 0 rather than True/False, and the loader only accepts
             // the integer form.
             int iDownBalance=(this.m_bDownBalanceFile ? 1 : 0);
             item.InnerText = iDownBalance.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(XML_EIDCUSTOM);
+            item = node.OwnerDocument.CreateElement(XML_EIDCUSTOM);
             string strEIDID = "";
             // Joins the IDs with commas and no trailing comma. For example, [3, 5] gives "3,5" and
             // an empty list gives "". The loader splits on the same comma.
@@ -233,7 +233,7 @@ namespace Algorithm
             // trip.
             foreach (Camera_SaveInfo ci in m_Cameras)
             {
-                item = (XmlElement)node.OwnerDocument.CreateElement(XML_USERVIDEOINFO);
+                item = node.OwnerDocument.CreateElement(XML_USERVIDEOINFO);
                 node.AppendChild(item);
                 ci.Save(item);
             }

@@ -52,7 +52,7 @@ namespace Algorithm
 
             AdminName           = adminName;
 
-            AdminPassword       = (string)file.ReadString("SystemParameter", "AdminPassword", "");
+            AdminPassword       = file.ReadString("SystemParameter", "AdminPassword", "");
             if (string.IsNullOrEmpty(AdminPassword))
             {
                 AdminPassword   = "admin";
@@ -214,7 +214,7 @@ namespace Algorithm
                     continue;
                 }
 
-                XmlElement nodeuser = (XmlElement)xmlDoc.CreateElement(Xml_User);
+                XmlElement nodeuser = xmlDoc.CreateElement(Xml_User);
                 user.SaveLayOut(nodeuser);
                 item.AppendChild(nodeuser);
             }
@@ -232,11 +232,11 @@ namespace Algorithm
                 return;
             }
 
-            XmlNodeList xmlNode = (XmlNodeList)node.SelectNodes(Xml_User);
+            XmlNodeList xmlNode = node.SelectNodes(Xml_User);
             for (int i = 0; i < xmlNode.Count; i++)
             {
                 DHUser user     = new DHUser();
-                user.LoadLayOut((XmlNode)xmlNode[i]);
+                user.LoadLayOut(xmlNode[i]);
 
                 if (user.UserName == AdminName)
                 {

@@ -107,7 +107,7 @@ namespace Algorithm
                 XmlDocument pdoc = node.OwnerDocument;
                 for (i = nStart; i < m_SampleEvents.Count; i++)
                 {
-                    elem = (XmlElement)pdoc.CreateElement("SampleEvent");
+                    elem = pdoc.CreateElement("SampleEvent");
                     m_SampleEvents[i].Save(elem);
                     node.AppendChild(elem);
                 }
@@ -508,7 +508,7 @@ namespace Algorithm
             des.m_SampleEvents.Clear();
             for (i = 0; i < m_SampleEvents.Count; i++)
             {
-                sampleEvent=(SampleEvent)m_SampleEvents[i];
+                sampleEvent= m_SampleEvents[i];
                 newSampleEvent=sampleEvent.Clone();
                 //原有数据的最后一个点要从新生成,保证每个事件序列的最后一个点和数据长度相等
                 if(i==(m_SampleEvents.Count-1))

@@ -68,7 +68,7 @@ namespace Algorithm
             // MemberwiseClone copies every value field; only m_WindowParam is a reference, so it
             // is cloned separately to keep the copy independent of the source.
             FFTAlgParam param = (FFTAlgParam)MemberwiseClone();
-            param.m_WindowParam = (WindowParam)m_WindowParam.Clone();
+            param.m_WindowParam = m_WindowParam.Clone();
             return param;
         }
 
@@ -174,7 +174,7 @@ namespace Algorithm
 
             // WindowParam is saved as a nested element so that ReadAlgParam can hand the whole
             // node back to WindowParam.Load.
-            XmlElement WindowParamNode = (XmlElement)node.OwnerDocument.CreateElement("WindowParam");
+            XmlElement WindowParamNode = node.OwnerDocument.CreateElement("WindowParam");
             m_WindowParam.Save(WindowParamNode);
             node.AppendChild(WindowParamNode);
 

@@ -200,7 +200,7 @@ namespace Algorithm
                 // Worked example: viewSize 4096, seekPos 4000, 300 bytes gives end 4300. 4300 /
                 // 4096 is 1, minus current view 0 gives 1, the remainder 204 adds one more, so 2
                 // views. The first copies 96 bytes, the loop copies the last 204.
-                var filePosEnd = (long)(readFilePosEnd / viewSize);
+                var filePosEnd = readFilePosEnd / viewSize;
                 var viewIndexCount = (int)(filePosEnd - currentViewIndex);
 
                 if (readFilePosEnd % viewSize != 0)
@@ -371,7 +371,7 @@ namespace Algorithm
                 return (true);
             }
 
-            var filePosViewEnd = (long)(filePosEnd / viewSize);
+            var filePosViewEnd = filePosEnd / viewSize;
             // Counts views from startView; since currentViewIndex equals startView at this point,
             // this matches the count in Read.
             var viewIndexCount = (int)(filePosViewEnd - startView);
@@ -467,7 +467,7 @@ namespace Algorithm
                 return (true);
             }
 
-            var filePosViewEnd = (long)(filePosEnd / viewSize);
+            var filePosViewEnd = filePosEnd / viewSize;
             var viewIndexCount = (int)(filePosViewEnd - startView);
 
             if (filePosEnd % viewSize != 0)

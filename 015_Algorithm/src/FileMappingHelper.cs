@@ -121,7 +121,7 @@ namespace Algorithm
         {
             // A maximum size of 0,0 sizes the mapping to the file's current length, so the file
             // must already be non-empty. SetFileSize can do that.
-            return CreateFileMapping(oHandle, IntPtr.Zero, (uint)PAGE_READWRITE,
+            return CreateFileMapping(oHandle, IntPtr.Zero, PAGE_READWRITE,
                 0, 0, "");
         }
 

@@ -608,7 +608,7 @@ namespace Algorithm
             }
             for(int i = 0;i < dataCount;i++)
             {
-                buffer[i + bufferOffset] = (double)pData[i];
+                buffer[i + bufferOffset] = pData[i];
             }
 
             return nret;

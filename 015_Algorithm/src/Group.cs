@@ -516,7 +516,7 @@ namespace Algorithm
             {
                 // 保存算法
                 XmlElement nodechild =
-                    (XmlElement)node.OwnerDocument.CreateElement(XML_ALGORITHM);
+                    node.OwnerDocument.CreateElement(XML_ALGORITHM);
 
                 node.AppendChild(nodechild);
 
@@ -1081,7 +1081,7 @@ namespace Algorithm
 
             foreach (DHAlgorithm alg in m_Algorithms)
             {
-                DHAlgorithm temp = (DHAlgorithm)alg.Clone(group, passParam, group.m_GroupDir, isNew);
+                DHAlgorithm temp = alg.Clone(group, passParam, group.m_GroupDir, isNew);
                 // Clones go through AddAlgorithm, so EventAddAlgorithm fires once per cloned
                 // algorithm. Handlers attached to the source group are not copied to the clone.
                 group.AddAlgorithm(temp);

@@ -353,8 +353,8 @@ namespace Algorithm
 
                 // The 32Mb and 512Mb bounds are rounded up to the unit, and each is at least one
                 // unit, so the clamped step stays a whole number of units.
-                long lDataPerMinSize = (long)m_DataPerMinSize / nViewOfFiles * nViewOfFiles;
-                long lDataPerMaxSize = (long)m_DataPerMaxSize / nViewOfFiles * nViewOfFiles;
+                long lDataPerMinSize = m_DataPerMinSize / nViewOfFiles * nViewOfFiles;
+                long lDataPerMaxSize = m_DataPerMaxSize / nViewOfFiles * nViewOfFiles;
 
                 if (m_DataPerMinSize % nViewOfFiles != 0)
                 {

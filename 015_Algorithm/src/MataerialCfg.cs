@@ -64,12 +64,12 @@ namespace Algorithm
 
             while (enumerator.MoveNext())
             {
-                XElement element = (XElement)enumerator.Current;
+                XElement element = enumerator.Current;
                 MaterialInfo material = new MaterialInfo();
                 // An empty IsInside string leaves m_IsInside at the MaterialInfo default.
                 if (element.Attribute("IsInside") != null)
                 {
-                    String strIsInside = (String)(element.Attribute("IsInside").Value);
+                    String strIsInside = element.Attribute("IsInside").Value;
                     if (!String.IsNullOrEmpty(strIsInside))
                     {
                         material.m_IsInside = ExtFun.ToInt(strIsInside);
@@ -79,22 +79,22 @@ namespace Algorithm
                 // Every attribute read below must be present on each Material element. A missing
                 // one makes .Value throw and stops the load partway, leaving only the earlier
                 // materials in the cache.
-                material.m_dbElasticity = ExtFun.ToDouble((String)element.Attribute("Elasticity").Value);
-                material.m_dbFatigueIntensityE = ExtFun.ToDouble((String)element.Attribute("FatigueIntensityE").Value);
-                material.m_dbFatigueIntensityC = ExtFun.ToDouble((String)(element.Attribute("FatigueIntensityC").Value));
-                material.m_dbFatigueExtendE = ExtFun.ToDouble((String)element.Attribute("FatigueExtendE").Value);
-                material.m_dbFatigueExtendC = ExtFun.ToDouble((String)(element.Attribute("FatigueExtendC")).Value);
-                material.m_dbLoopIntensityC = ExtFun.ToDouble((String)(element.Attribute("LoopIntensityC")).Value);
-                material.m_dbLoopIndurateE = ExtFun.ToDouble((String)(element.Attribute("LoopIndurateE")).Value);
-                material.m_dbGapSpringE = ExtFun.ToDouble((String)(element.Attribute("GapSpringE")).Value);
+                material.m_dbElasticity = ExtFun.ToDouble(element.Attribute("Elasticity").Value);
+                material.m_dbFatigueIntensityE = ExtFun.ToDouble(element.Attribute("FatigueIntensityE").Value);
+                material.m_dbFatigueIntensityC = ExtFun.ToDouble(element.Attribute("FatigueIntensityC").Value);
+                material.m_dbFatigueExtendE = ExtFun.ToDouble(element.Attribute("FatigueExtendE").Value);
+                material.m_dbFatigueExtendC = ExtFun.ToDouble((element.Attribute("FatigueExtendC")).Value);
+                material.m_dbLoopIntensityC = ExtFun.ToDouble((element.Attribute("LoopIntensityC")).Value);
+                material.m_dbLoopIndurateE = ExtFun.ToDouble((element.Attribute("LoopIndurateE")).Value);
+                material.m_dbGapSpringE = ExtFun.ToDouble((element.Attribute("GapSpringE")).Value);
                 material.m_dbPosion = ExtFun.ToDouble(element.Attribute("Posion").Value);
-                material.m_strName = (String)(element.Attribute("MaterialName").Value);
+                material.m_strName = element.Attribute("MaterialName").Value;
                 // The id is kept as an int. Deletes, saves and name checks compare it against the
                 // MaterialID attribute through ToString, so the stored text must match int
                 // formatting, e.g. "7", not "07".
-                material.m_nID = ExtFun.ToInt((String)element.Attribute("MaterialID").Value);
-                material.m_IsInside = String.IsNullOrEmpty((String)element.Attribute("IsInside")) ? material.m_IsInside : ExtFun.ToInt((String)element.Attribute("IsInside").Value);
-                material.m_dbResistDraw = ExtFun.ToDouble((String)(element.Attribute("ResistDraw").Value));
+                material.m_nID = ExtFun.ToInt(element.Attribute("MaterialID").Value);
+                material.m_IsInside = String.IsNullOrEmpty((String)element.Attribute("IsInside")) ? material.m_IsInside : ExtFun.ToInt(element.Attribute("IsInside").Value);
+                material.m_dbResistDraw = ExtFun.ToDouble(element.Attribute("ResistDraw").Value);
                 m_lstMaterialInfo.Add(material);
             }
         }
@@ -299,7 +299,7 @@ namespace Algorithm
                     XmlElement element = (XmlElement)enumerator.Current;
                     // MaterialID is compared as text, so "5" and "05" are treated as different
                     // ids.
-                    if (materialId.ToString() == (String)element.GetAttribute("MaterialID"))//除去当前
+                    if (materialId.ToString() == element.GetAttribute("MaterialID"))//除去当前
                     {
                         continue;
                     }
@@ -320,7 +320,7 @@ namespace Algorithm
                 while (enumerator.MoveNext())
                 {
                     XmlElement element = (XmlElement)enumerator.Current;
-                    if (materialName != (String)element.GetAttribute("MaterialName"))
+                    if (materialName != element.GetAttribute("MaterialName"))
                     {
                         continue;
                     }

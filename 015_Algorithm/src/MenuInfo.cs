@@ -80,11 +80,11 @@ namespace Algorithm
         public void ResetToolButtons()
         {
             //遍历菜单数组
-            for(int menu = 0; menu < (int)(ControlsID.Count); menu++)
+            for(int menu = 0; menu < ControlsID.Count; menu++)
             {
                 // Only ToolBarControl is cleared; CmdID, the plugin data and the selection flags
                 // are kept, so lookups by CmdID still find the entries afterwards.
-                for(int control = 0; control < (int)(ControlsID[menu].Count); control++)
+                for(int control = 0; control < ControlsID[menu].Count; control++)
                 {
                     //重置为空
                     ControlsID[menu][control].ToolBarControl = null;
@@ -104,11 +104,11 @@ namespace Algorithm
         public void SelectShowControl(string cmdID)
         {
             //遍历菜单数组
-            for(int level = 0; level < (int)(ControlsID.Count); level++)
+            for(int level = 0; level < ControlsID.Count; level++)
             {
                 // Every level is visited, so a CmdID is matched anywhere in the two-level list,
                 // not only in the first row.
-                for(int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for(int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = ControlsID[level][child];
                     // The comparison is an ordinal string equality, so a null cmdID matches only
@@ -161,7 +161,7 @@ namespace Algorithm
             //遍历菜单数组
             for (int level = 0; level < ControlsID.Count; level++)
             {
-                for (int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for (int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = ControlsID[level][child];
                     // With duplicate CmdIDs this still returns true on the first one; it does not
@@ -206,9 +206,9 @@ namespace Algorithm
         public DHControlInfo GetChildControlInfo(string cmdID)
         {
             //遍历菜单数组
-            for (int level = 0; level < (int)(ControlsID.Count); level++)
+            for (int level = 0; level < ControlsID.Count; level++)
             {
-                for (int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for (int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = null;
 
@@ -238,9 +238,9 @@ namespace Algorithm
         public DHControlInfo GetFirstPluginControlInfo()
         {
             //遍历菜单数组
-            for (int level = 0; level < (int)(ControlsID.Count); level++)
+            for (int level = 0; level < ControlsID.Count; level++)
             {
-                for (int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for (int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = null;
 
@@ -271,9 +271,9 @@ namespace Algorithm
         public DHControlInfo GetControlInfoByPluginGuid(string pluginGuid)
         {
             //遍历菜单数组
-            for (int level = 0; level < (int)(ControlsID.Count); level++)
+            for (int level = 0; level < ControlsID.Count; level++)
             {
-                for (int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for (int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = null;
 
@@ -299,9 +299,9 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DHControlInfo GetLastSelectInfo()
         {
-            for (int level = 0; level < (int)(ControlsID.Count); level++)
+            for (int level = 0; level < ControlsID.Count; level++)
             {
-                for (int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for (int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = ControlsID[level][child];
                     //找到的话，返回对应的控件
@@ -326,9 +326,9 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DHControlInfo FindFirstExistControlInfo()
         {
-            for (int level = 0; level < (int)(ControlsID.Count); level++)
+            for (int level = 0; level < ControlsID.Count; level++)
             {
-                for (int child = 0; child < (int)(ControlsID[level].Count); child++)
+                for (int child = 0; child < ControlsID[level].Count; child++)
                 {
                     DHControlInfo temp = ControlsID[level][child];
                     // The first entry in scan order that already has its user control is returned;

@@ -42,7 +42,7 @@ namespace Algorithm
 					m_OnceJumpData.InstantIndex = nInstantIndex;
 					// Pos is the last sample index of the block holding dataPos, rounded up to a
 					// block boundary. With 10 samples per block and dataPos 23, Pos becomes 29.
-					m_OnceJumpData.Pos = dataPos / (long)m_nJumpCount * (long)m_nJumpCount + (long)m_nJumpCount - 1L;
+					m_OnceJumpData.Pos = dataPos / m_nJumpCount * m_nJumpCount + m_nJumpCount - 1L;
 					m_OnceJumpData.Max = fltData[offset];
 					m_OnceJumpData.Min = fltData[offset];
 					m_isFirstInAddJumpData = false;
@@ -53,15 +53,15 @@ namespace Algorithm
 				{
 					i++;
 				}
-				if (dataPos > m_OnceJumpData.Pos - (long)m_nJumpCount)
+				if (dataPos > m_OnceJumpData.Pos - m_nJumpCount)
 				{
 					// This counts the block boundaries crossed inside this chunk. With block size
 					// 10, dataPos 23 and dataCount 20, it gives 42/10 - 23/10 = 2.
-					i += (int)((dataPos + (long)dataCount - 1L) / (long)m_nJumpCount - dataPos / (long)m_nJumpCount);
+					i += (int)((dataPos + dataCount - 1L) / m_nJumpCount - dataPos / m_nJumpCount);
 				}
 				else
 				{
-					i += (int)((dataPos + (long)dataCount - 1L) / (long)m_nJumpCount - m_OnceJumpData.Pos / (long)m_nJumpCount);
+					i += (int)((dataPos + dataCount - 1L) / m_nJumpCount - m_OnceJumpData.Pos / m_nJumpCount);
 				}
 				if (i < 0)
 				{
@@ -89,7 +89,7 @@ namespace Algorithm
 						result[j].fltMin = m_OnceJumpData.Min;
 						// nIndex is a running block number across instants, offset by
 						// nInstantIndex times m_nOneInstantTotal.
-						result[j].nIndex = (int)(m_OnceJumpData.Pos / (long)m_nJumpCount + nInstantIndex * m_nOneInstantTotal);
+						result[j].nIndex = (int)(m_OnceJumpData.Pos / m_nJumpCount + nInstantIndex * m_nOneInstantTotal);
 						j++;
 						// The new block starts with the sample that closed the previous one, so
 						// that sample seeds Max and Min and is not lost.

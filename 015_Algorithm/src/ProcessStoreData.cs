@@ -59,7 +59,7 @@ namespace Algorithm
         //计数类通道(NTP时标、周期、脉冲)的值是存储位中的整数原码，不按float解释
         private static long ReadRawValue(int nSaveType, byte[] buffer, int nPos)
         {
-            return nSaveType == SAVE_TYPE_SHORT ? BitConverter.ToUInt16(buffer, nPos) : (long)BitConverter.ToUInt32(buffer, nPos);
+            return nSaveType == SAVE_TYPE_SHORT ? BitConverter.ToUInt16(buffer, nPos) : BitConverter.ToUInt32(buffer, nPos);
         }
 
         /// <summary>

@@ -477,7 +477,7 @@ namespace Algorithm
             {
                 return false;
             }
-            else if (lstInfo.Count == 1 && nCheckPos >= (long)lstInfo[0].nTotalDataPos)
+            else if (lstInfo.Count == 1 && nCheckPos >= lstInfo[0].nTotalDataPos)
             {
                 desInfo = lstInfo[0];
                 return true;

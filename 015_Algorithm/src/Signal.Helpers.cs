@@ -199,7 +199,7 @@ namespace Algorithm
             signal.SetDataBuffer(new DataBuffer(dataType));
             signal.ChangeSignalName(signalName);
             signal.SetAnalysisBlockSize(analysisBlockSize);
-            ((SignalAttri) signal.GetAttri()).m_IsRealTime = true;
+            signal.GetAttri().m_IsRealTime = true;
             signal.InitSignal();
 
             var eventcollect = new EventCollect();
@@ -534,7 +534,7 @@ namespace Algorithm
         protected Analysis GetParentAnalysis()
         {
             // Null when the signal has no parent algorithm.
-            return m_ParentAlgo == null ? null : (Analysis)m_ParentAlgo.GetParentAnalysis();
+            return m_ParentAlgo == null ? null : m_ParentAlgo.GetParentAnalysis();
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace Algorithm
             var bHasCompBaseSignalType = sourceTimeAnalysis.IsTimeAnalysisSignal(signalType);
             if (!bHasCompBaseSignalType)
             {
-                sourceSignal = (Signal)iFind.FindSignal(signalType, serialNumber);
+                sourceSignal = iFind.FindSignal(signalType, serialNumber);
             }
             else
             {

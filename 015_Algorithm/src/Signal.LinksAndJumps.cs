@@ -132,10 +132,10 @@ namespace Algorithm
             }
             // Attributes and header are cloned, not shared, so later changes to the clone do not
             // affect this signal. A null header stays null.
-            signal.m_SignalAttri = (SignalAttri)m_SignalAttri.Clone();
+            signal.m_SignalAttri = m_SignalAttri.Clone();
             signal.m_strMessageName = m_strMessageName;
             signal.SetSignalDetail(GetSignalDetail());
-            signal.m_Header = m_Header == null ? null : (SignalHeader)m_Header.Clone();
+            signal.m_Header = m_Header == null ? null : m_Header.Clone();
             return signal;
         }
         #endregion
@@ -400,7 +400,7 @@ namespace Algorithm
             long startSecond;
             // This is the number of spans covering count samples, plus one when start+count does
             // not end on a span boundary. It is never less than 1.
-            readSize = (long)count / jumpDataCount;
+            readSize = count / jumpDataCount;
             bool test = (start + count) % jumpDataCount == 0;
             if (!test)
             {
@@ -493,7 +493,7 @@ namespace Algorithm
 
             // Each span is stored as two 4-byte floats, max first and then min, so the byte length
             // must be exactly 8 per span.
-            if ((long)buffer.Length != readSize * 4 * 2)
+            if (buffer.Length != readSize * 4 * 2)
             {
                 throw new Exception("读文错误");
             }

@@ -458,8 +458,8 @@ namespace Algorithm
 
             m_SignalAttri.m_nInstrumentType = (ushort)sourceSignal.GetInstrumentType();
             m_SignalAttri.m_nInterfaceType = (byte)sourceSignal.GetInterfaceType();
-            m_SignalAttri.m_LinkGroupDBID = ((SignalAttri)sourceSignal.GetAttri()).m_LinkGroupDBID;
-            m_SignalAttri.m_IsAssicate = ((SignalAttri)sourceSignal.GetAttri()).m_IsAssicate;
+            m_SignalAttri.m_LinkGroupDBID = sourceSignal.GetAttri().m_LinkGroupDBID;
+            m_SignalAttri.m_IsAssicate = sourceSignal.GetAttri().m_IsAssicate;
 
             SetClockMode(sourceSignal.GetSampleClockMode(), true);
             SetSampleFreq(sourceSignal.GetSampleFreq(), 1);

@@ -893,39 +893,39 @@ namespace Algorithm
             qXmlSer.InnerText = m_MeasureType.ToString();
             node.AppendChild(qXmlSer);
             
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(METERAGETYPE);
+            qXmlSer = node.OwnerDocument.CreateElement(METERAGETYPE);
             qXmlSer.InnerText = m_MeterageType.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(XML_INSTRUTYPE);
+            qXmlSer = node.OwnerDocument.CreateElement(XML_INSTRUTYPE);
             qXmlSer.InnerText = m_nInstrumentType.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(XML_INTERFACETYPE);
+            qXmlSer = node.OwnerDocument.CreateElement(XML_INTERFACETYPE);
             qXmlSer.InnerText = m_nInterfaceType.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(MACHINEIP);
+            qXmlSer = node.OwnerDocument.CreateElement(MACHINEIP);
             qXmlSer.InnerText = m_MachineIP;
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(GROUPCHANNELID);
+            qXmlSer = node.OwnerDocument.CreateElement(GROUPCHANNELID);
             qXmlSer.InnerText = m_nChannelGroupID.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(CHNID);
+            qXmlSer = node.OwnerDocument.CreateElement(CHNID);
             qXmlSer.InnerText = m_nChnID.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(MACHINEID);
+            qXmlSer = node.OwnerDocument.CreateElement(MACHINEID);
             qXmlSer.InnerText = m_MachineID.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(MACCHNID);//通道ID
+            qXmlSer = node.OwnerDocument.CreateElement(MACCHNID);//通道ID
             qXmlSer.InnerText = m_MacChnID.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(MACCELLID);//机箱ID
+            qXmlSer = node.OwnerDocument.CreateElement(MACCELLID);//机箱ID
             qXmlSer.InnerText = m_MacCellID.ToString();
             node.AppendChild(qXmlSer);
 
@@ -933,14 +933,14 @@ namespace Algorithm
             // read back with bool.TryParse, not as 0/1 like the other flags.
             if (!m_IsAssicate)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(XML_ASSICATE);
+                qXmlSer = node.OwnerDocument.CreateElement(XML_ASSICATE);
                 qXmlSer.InnerText = m_IsAssicate.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_DelayDepth != 0)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(DELAYDEPTH);
+                qXmlSer = node.OwnerDocument.CreateElement(DELAYDEPTH);
                 qXmlSer.InnerText = m_DelayDepth.ToString();
                 node.AppendChild(qXmlSer);
             }
@@ -949,7 +949,7 @@ namespace Algorithm
             // only as "1" when the flag is set, and SetValue maps only 1 to true.
             if (m_IsPositive)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(NEGATIVEDELAY);
+                qXmlSer = node.OwnerDocument.CreateElement(NEGATIVEDELAY);
                 bFlags = 0;
                 if (m_IsPositive)
                     bFlags = 1;
@@ -959,7 +959,7 @@ namespace Algorithm
 
             if (m_IsInside)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(INSIDE);
+                qXmlSer = node.OwnerDocument.CreateElement(INSIDE);
                 bFlags = 0;
                 if (m_IsInside)
                     bFlags = 1;
@@ -969,7 +969,7 @@ namespace Algorithm
 
             if (m_Status != SIGNAL_STATUS_ON)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(STATUS);
+                qXmlSer = node.OwnerDocument.CreateElement(STATUS);
                 qXmlSer.InnerText = m_Status.ToString();
                 node.AppendChild(qXmlSer);
             }
@@ -979,7 +979,7 @@ namespace Algorithm
             // constructor's true.
             if (!m_IsStoreData)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(STOREDATA);
+                qXmlSer = node.OwnerDocument.CreateElement(STOREDATA);
                 if (!m_IsStoreData)
                     bFlags = 0;
                 else
@@ -990,7 +990,7 @@ namespace Algorithm
 
             if (m_bDisNewVersion)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(NEWVERSION5916B);
+                qXmlSer = node.OwnerDocument.CreateElement(NEWVERSION5916B);
                 bFlags = m_bDisNewVersion ? 1 : 0;
                 qXmlSer.InnerText = bFlags.ToString();
                 node.AppendChild(qXmlSer);
@@ -998,14 +998,14 @@ namespace Algorithm
 
             if (!m_IsSignalUse)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(SIGNAL_USE);
+                qXmlSer = node.OwnerDocument.CreateElement(SIGNAL_USE);
                 qXmlSer.InnerText = m_IsSignalUse.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_Path != "")
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(FILEPATH);
+                qXmlSer = node.OwnerDocument.CreateElement(FILEPATH);
                 qXmlSer.InnerText = m_Path;
                 node.AppendChild(qXmlSer);
             }
@@ -1017,14 +1017,14 @@ namespace Algorithm
             // constructor sets.
             if (m_AnalysisBlockSize != 1024)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
+                qXmlSer = node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
                 qXmlSer.InnerText = m_AnalysisBlockSize.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_SampleBlockSize != 1024)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(SAMPLEBLOCKSIZE);
+                qXmlSer = node.OwnerDocument.CreateElement(SAMPLEBLOCKSIZE);
                 qXmlSer.InnerText = m_SampleBlockSize.ToString();
                 node.AppendChild(qXmlSer);
             }
@@ -1038,44 +1038,44 @@ namespace Algorithm
 
             if (m_ClockMode != 0)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(CLOCK_MODE);
+                qXmlSer = node.OwnerDocument.CreateElement(CLOCK_MODE);
                 qXmlSer.InnerText = m_ClockMode.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_SampleRate != 1)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(XML_SAMPLERATE);
+                qXmlSer = node.OwnerDocument.CreateElement(XML_SAMPLERATE);
                 qXmlSer.InnerText = m_SampleRate.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_SampleMode != SAMPLE_MODE_CONTINUAL)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(SAMPLEMODE);
+                qXmlSer = node.OwnerDocument.CreateElement(SAMPLEMODE);
                 qXmlSer.InnerText = m_SampleMode.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_TrigMode != 0)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(TRIGMODE);
+                qXmlSer = node.OwnerDocument.CreateElement(TRIGMODE);
                 qXmlSer.InnerText = m_TrigMode.ToString();
                 node.AppendChild(qXmlSer);
             }
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(SAMPLETIME);
+            qXmlSer = node.OwnerDocument.CreateElement(SAMPLETIME);
             qXmlSer.InnerText = m_SampleStartTime.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(TOTALDATACOUNT);
+            qXmlSer = node.OwnerDocument.CreateElement(TOTALDATACOUNT);
             qXmlSer.InnerText = m_TotalDataCount.ToString();
             node.AppendChild(qXmlSer);
 
             // && 信号指定的偏移量
             if (0 != m_OffsetCoief)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(BCOIEF);
+                qXmlSer = node.OwnerDocument.CreateElement(BCOIEF);
                 qXmlSer.InnerText = m_OffsetCoief.ToString();
                 node.AppendChild(qXmlSer);
             }
@@ -1084,28 +1084,28 @@ namespace Algorithm
             // constructor value 1 on load, so a factor of 0 reads back as 1.
             if (0 != m_ACoief)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(ACOIEF);
+                qXmlSer = node.OwnerDocument.CreateElement(ACOIEF);
                 qXmlSer.InnerText = m_ACoief.ToString();
                 node.AppendChild(qXmlSer);
             }
 
             if (m_DataUnit != "")
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(UNIT);
+                qXmlSer = node.OwnerDocument.CreateElement(UNIT);
                 qXmlSer.InnerText = m_DataUnit;
                 node.AppendChild(qXmlSer);
             }
 
             if (m_Tag != "")
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(TAG);
+                qXmlSer = node.OwnerDocument.CreateElement(TAG);
                 qXmlSer.InnerText = m_Tag;
                 node.AppendChild(qXmlSer);
             }
 
             if (!m_IsAutoGetScale)
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(AUTOGETSCALE);
+                qXmlSer = node.OwnerDocument.CreateElement(AUTOGETSCALE);
                 bFlags = 0;
                 if (m_IsAutoGetScale)
                     bFlags = 1;
@@ -1113,15 +1113,15 @@ namespace Algorithm
                 node.AppendChild(qXmlSer);
             }
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(MAXSCALEVALUE);
+            qXmlSer = node.OwnerDocument.CreateElement(MAXSCALEVALUE);
             qXmlSer.InnerText = m_MaxScaleValue.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(MINSCALEVALUE);
+            qXmlSer = node.OwnerDocument.CreateElement(MINSCALEVALUE);
             qXmlSer.InnerText = m_MinScaleValue.ToString();
             node.AppendChild(qXmlSer);
 
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement(COLOR);
+            qXmlSer = node.OwnerDocument.CreateElement(COLOR);
             qXmlSer.InnerText = m_Color.ToString();
             node.AppendChild(qXmlSer);
 
@@ -1134,18 +1134,18 @@ namespace Algorithm
 
             if (!m_AlarmParam.IsDefaultParam())
             {
-                qXmlSer = (XmlElement)node.OwnerDocument.CreateElement("AlarmParam");
+                qXmlSer = node.OwnerDocument.CreateElement("AlarmParam");
                 m_AlarmParam.Save(qXmlSer);
                 node.AppendChild(qXmlSer);
             }
 
             // The NotMarks element is always appended, even when there are no notes, so a saved
             // channel always has one, possibly empty.
-            qXmlSer = (XmlElement)node.OwnerDocument.CreateElement("NotMarks");
+            qXmlSer = node.OwnerDocument.CreateElement("NotMarks");
             XmlElement noteChildXmlElemnt;
             for (i = 0; i < this.m_lstNote.Count; i++)
             {
-                noteChildXmlElemnt = (XmlElement)node.OwnerDocument.CreateElement("NotMark");
+                noteChildXmlElemnt = node.OwnerDocument.CreateElement("NotMark");
                 m_lstNote[i].Save(noteChildXmlElemnt);
                 qXmlSer.AppendChild(noteChildXmlElemnt);
             }
@@ -1166,8 +1166,8 @@ namespace Algorithm
             // by Clone.
             attri = (SignalAttri)MemberwiseClone();
 
-            attri.m_ModalParam = (ModalParam)m_ModalParam.Clone();
-            attri.m_AlarmParam = (AlarmParam)m_AlarmParam.Clone();
+            attri.m_ModalParam = m_ModalParam.Clone();
+            attri.m_AlarmParam = m_AlarmParam.Clone();
             attri.m_lstNote = new List<NoteMark>();
 
             InitCloneAttri(attri);
@@ -1188,8 +1188,8 @@ namespace Algorithm
             // both.
             attri = (SignalAttri)MemberwiseClone();
 
-            attri.m_ModalParam = (ModalParam)m_ModalParam.Clone();
-            attri.m_AlarmParam = (AlarmParam)m_AlarmParam.Clone();
+            attri.m_ModalParam = m_ModalParam.Clone();
+            attri.m_AlarmParam = m_AlarmParam.Clone();
 
             InitCloneAttri(attri);
 

@@ -23,7 +23,7 @@ namespace Algorithm
                 pFileStream.Seek(0, SeekOrigin.Begin);
                 Byte[] btUsefulRawHead = new Byte[1];
                 pFileStream.Read(btUsefulRawHead, 0, 1);
-                if (btUsefulRawHead[0] == (Byte)1)
+                if (btUsefulRawHead[0] == 1)
                 {
                     bUsefulRawHead = true;
                 }
@@ -127,7 +127,7 @@ namespace Algorithm
                 
                 
                 stream.Seek(0, SeekOrigin.Begin);
-                stream.WriteByte((Byte)1);
+                stream.WriteByte(1);
             }
             catch (System.Exception)
             {

@@ -342,7 +342,7 @@ namespace Algorithm
             // The header sits in front of the block data, so the file length is the block bytes
             // plus the header size.
             this.m_FileProxy.SetLength(num + this.m_FileHeadSize);
-            return (long) blockCount;
+            return blockCount;
         }
 
         public long SaveBlockData(int blockIndex, byte[] buffer, int dataIndex = 0)

@@ -395,7 +395,7 @@ namespace Algorithm
             // 4096-byte header, the offset is 1000*2*4 + 10*4 + 4096 = 12136. m_TotalDataCount
             // must be set through SetTotalDataCount before saving, or every channel lands on
             // channel 0's column.
-            long fileOffset = (long)(m_TotalDataCount * dataIndex) * 4 + pos * 4 + m_FileHeadSize;
+            long fileOffset = m_TotalDataCount * dataIndex * 4 + pos * 4 + m_FileHeadSize;
 
             m_FileProxy.WriteData(fileOffset, m_TmpData, 0, size);
 
@@ -421,7 +421,7 @@ namespace Algorithm
 
             // This is the same column layout as the float overload, but with 8-byte samples, so a
             // file must not mix float and double writes.
-            long fileOffset = (long)(m_TotalDataCount * dataIndex) * 8 + pos * 8 + m_FileHeadSize;
+            long fileOffset = m_TotalDataCount * dataIndex * 8 + pos * 8 + m_FileHeadSize;
 
             m_FileProxy.WriteData(fileOffset, m_TmpData, 0, size);
 
@@ -443,7 +443,7 @@ namespace Algorithm
 
             // Reads are clamped to the sample count reported by the collect info for this rate, so
             // a pos past the end returns 0 instead of reading into the next column.
-            long total = (long)m_DataCollect.GetTotalDataCount(sampleFreq, -1);
+            long total = m_DataCollect.GetTotalDataCount(sampleFreq, -1);
             total -= pos;
             if (total <= 0)
             {
@@ -453,7 +453,7 @@ namespace Algorithm
                 readCount = (int)total;
             // The offset is taken as the byte start of the channel column, header included, and
             // pos counts samples from there.
-            long fileOffset = offset + (long)pos * 4;
+            long fileOffset = offset + pos * 4;
 
             int bufSize = readCount * 4;
             byte[] tmp = new byte[bufSize];

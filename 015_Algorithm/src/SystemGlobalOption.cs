@@ -77,9 +77,9 @@ namespace Algorithm
         public SystemGlobalOption Clone()
         {
             SystemGlobalOption pSystemOption = (SystemGlobalOption)MemberwiseClone();
-            pSystemOption.m_ExportParam = (ExportParam)m_ExportParam.Clone();
-            pSystemOption.m_ProjectRunParam = (ProjectRunParam)m_ProjectRunParam.Clone();
-            pSystemOption.m_SystemOption = (DHSystemParam)m_SystemOption.Clone();
+            pSystemOption.m_ExportParam = m_ExportParam.Clone();
+            pSystemOption.m_ProjectRunParam = m_ProjectRunParam.Clone();
+            pSystemOption.m_SystemOption = m_SystemOption.Clone();
 
             return pSystemOption;
         }

@@ -87,12 +87,12 @@ namespace EmbeddedAssemblies
             string shortName = "";
             try
             {
-                requestedName = ((string)(args.Name.Trim()));
+                requestedName = args.Name.Trim();
                 shortName = this.GetShortName(requestedName);
                 // Returning null lets the runtime continue its normal probing. Any error in
                 // loading also ends here as null.
-                if (this.loadedAssemblies[(object)shortName] != null)
-                    result = ((Assembly)(this.loadedAssemblies[(object)shortName]));
+                if (this.loadedAssemblies[shortName] != null)
+                    result = ((Assembly)(this.loadedAssemblies[shortName]));
             }
             catch
             {
