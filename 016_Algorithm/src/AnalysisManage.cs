@@ -77,7 +77,7 @@ namespace Algorithm
             // With count forced to at least 1, the divisor is never zero. Example: 3 files give
             // 44739242 bytes each.
             uint dwNewSize = (uint)(totalSize / count);
-            uint dwPartitionSize = (uint)FileMapping.GetPartitionsize();
+            uint dwPartitionSize = FileMapping.GetPartitionsize();
             const uint maxFileSize = 5242880;
 
             // Rounds down to a whole multiple of the mapping partition size. With a partition of
@@ -539,7 +539,7 @@ namespace Algorithm
             }
             else
             {
-                analysis = (Analysis)m_AnalysisPluginManage.GetAnalysis(analysismethodtype);
+                analysis = m_AnalysisPluginManage.GetAnalysis(analysismethodtype);
             }
             InitAnalysis(analysis, false);
             return analysis;
@@ -646,7 +646,7 @@ namespace Algorithm
 
             foreach (Analysis analysis in m_lstAnalysis)
             {
-                Analysis newAnalysis = (Analysis)analysis.Clone(passparam, strDirectory, bNew);
+                Analysis newAnalysis = analysis.Clone(passparam, strDirectory, bNew);
                 // Each cloned analysis must point back to the new manager, not to this one.
                 newAnalysis.m_AnalysisManage = analsismanage;
                 analsismanage.m_lstAnalysis.Add (newAnalysis );
@@ -687,7 +687,7 @@ namespace Algorithm
             // One "Analysis" element is written per analysis, in list order.
             foreach (Analysis analysis in m_lstAnalysis)
             {
-                XmlElement el = (XmlElement)node.OwnerDocument.CreateElement("Analysis");
+                XmlElement el = node.OwnerDocument.CreateElement("Analysis");
                 
                 analysis.SaveAnaLysis(el);
 
