@@ -117,7 +117,7 @@ namespace Algorithm
             // may have no algorithm until a source signal is added.
             if (!m_user)
             {
-                if ((m_TunnelGroup.Algorithms as List<DHAlgorithm>).Count > 0)
+                if (m_TunnelGroup.Algorithms.Count > 0)
                 {
                     ((m_TunnelGroup.Algorithms[0]) as TunnelAlgorithm).EventChange += new TunnelAlgorithm.HandleFillData(FillData);
                     m_user = true;
@@ -136,7 +136,7 @@ namespace Algorithm
             m_TunnelGroup.AddTurnSourceSinal(signal);
             if (!m_user)
             {
-                if ((m_TunnelGroup.Algorithms as List<DHAlgorithm>).Count > 0)
+                if (m_TunnelGroup.Algorithms.Count > 0)
                 {
                     ((m_TunnelGroup.Algorithms[0]) as TunnelAlgorithm).EventChange += new TunnelAlgorithm.HandleFillData(FillData);
                     m_user = true;
@@ -401,7 +401,7 @@ namespace Algorithm
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if ((m_TunnelGroup.Algorithms as List<DHAlgorithm>).Count > 0)
+            if (m_TunnelGroup.Algorithms.Count > 0)
             {
                 (m_TunnelGroup.Algorithms[0] as TunnelAlgorithm).EventChange -= new TunnelAlgorithm.HandleFillData(FillData);
             }

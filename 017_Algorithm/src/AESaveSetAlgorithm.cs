@@ -208,7 +208,7 @@ namespace Algorithm
             // to the save points so it matches the captured blocks.
             if (signal != null)
             {
-                (signal.GetAESaveSetAttri() as AESaveSetAttri).m_AESaveSetParam = (m_AESaveSetParam.Clone());
+                signal.GetAESaveSetAttri().m_AESaveSetParam = (m_AESaveSetParam.Clone());
 
                 signal.SetAnalysisBlockSize(GetSavePoints());
 
@@ -732,7 +732,7 @@ namespace Algorithm
 
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                DesSignals[i].SetHeader((SignalHeader)(sHeader.Clone()));
+                DesSignals[i].SetHeader(sHeader.Clone());
             }
         }
         #endregion

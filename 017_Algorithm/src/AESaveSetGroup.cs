@@ -51,7 +51,7 @@ namespace Algorithm
             // Each processor gets its own copy of the group settings, so a later change to one
             // processor's settings never alters the group or another processor; group-wide changes
             // go through the Set methods below.
-            alg.m_AESaveSetParam = (AESaveSetParam)this.m_AESaveSetParam.Clone();
+            alg.m_AESaveSetParam = this.m_AESaveSetParam.Clone();
 
             //娣诲姞鍒伴」鐩腑
             this.AddAlgorithm(alg);
@@ -105,7 +105,7 @@ namespace Algorithm
             // shares its settings object with this one.
             AESaveSetGroup newGroup = base.Clone(cloneParentAnalysis,passParam, directory, isNew) as AESaveSetGroup;
             //新增 数据清洗参数
-            newGroup.m_AESaveSetParam = (AESaveSetParam)this.m_AESaveSetParam.Clone();
+            newGroup.m_AESaveSetParam = this.m_AESaveSetParam.Clone();
             return newGroup;
         }
 

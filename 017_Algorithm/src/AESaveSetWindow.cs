@@ -62,7 +62,7 @@ namespace Algorithm
             }
             // Working copy of the parameters. The controls below read the group's own parameters,
             // not this copy.
-            m_AESaveSetParam = m_AESaveSetGroup.m_AESaveSetParam.Clone() as AESaveSetParam;
+            m_AESaveSetParam = m_AESaveSetGroup.m_AESaveSetParam.Clone();
 
             if (ilookupSignal == null)
             {

@@ -27,7 +27,7 @@ namespace Algorithm
         public AlarmAlgorithm()
         {
             m_AlgorithmType = ALGORITHM_TYPE.ALARM_ALGORITHM;
-            m_ExistSignalTypes.Add((int)DHFlag.siAlarm);
+            m_ExistSignalTypes.Add(DHFlag.siAlarm);
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".alarm";
             m_PosFileName = Guid.NewGuid().ToString();
@@ -135,7 +135,7 @@ namespace Algorithm
             // Result files are created fresh only offline. Online runs use the sample-time paths.
             if (!m_IsOnLineStatus)
             {
-                this.SetAlgSignalStatus((int)DHFlag.siUnknow);
+                this.SetAlgSignalStatus(DHFlag.siUnknow);
                 this.CreateOrOpenFile(m_AlgDir, true);
             }
             return m_DesSignals;
@@ -143,7 +143,7 @@ namespace Algorithm
 
         public override Signal CreateSignal(int signalType)
         {
-            if (signalType == (int)DHFlag.siAlarm)
+            if (signalType == DHFlag.siAlarm)
             {
                 return this.CreateAlarmSignal(null);
             }

@@ -70,7 +70,7 @@ namespace Algorithm
                                 // A row with no chosen signal has no alarm algorithm, so the
                                 // lookup comes back null. The value is then only kept on the row
                                 // and is never pushed to the group.
-                                DHAlgorithm dhAlgorithm = (DHAlgorithm)m_AlarmGroup.FindAlgBaseSourceSignal(wpfSignal.SelectSignal);
+                                DHAlgorithm dhAlgorithm = m_AlarmGroup.FindAlgBaseSourceSignal(wpfSignal.SelectSignal);
                                 if (dhAlgorithm != null)
                                 {
                                     AlarmAlgorithm alarmAlgorithm = dhAlgorithm as AlarmAlgorithm;
@@ -188,7 +188,7 @@ namespace Algorithm
                 // A row that never had a signal owns no algorithm, so only the row is removed.
                 if (wpfSignal.SelectSignal != null)
                 {
-                    DHAlgorithm algorithm = (DHAlgorithm)m_AlarmGroup.FindAlgBaseSourceSignal(wpfSignal.SelectSignal);
+                    DHAlgorithm algorithm = m_AlarmGroup.FindAlgBaseSourceSignal(wpfSignal.SelectSignal);
                     // The row is detached before its algorithm is deleted. After that the group is
                     // refreshed and, when links are considered, the dependent groups are rebuilt.
                     m_AlarmGroup.DeleteAlgorithm(algorithm);
@@ -364,7 +364,7 @@ namespace Algorithm
 
                 foreach (WpfSignal item in m_Signals)
                 {
-                    Signal item1 = (Signal)item.SelectSignal;
+                    Signal item1 = item.SelectSignal;
 
                     if (item1 == null)
                     {

@@ -49,7 +49,7 @@ namespace Algorithm
 
         private void miSettup_Click(object sender, RoutedEventArgs e)
         {
-            ((FlowDesigner.DHFlowDesigner)this.DesingerCanvas.Designer).RaiseDoubleClickEvent(this);
+            this.DesingerCanvas.Designer.RaiseDoubleClickEvent(this);
         }
 
         private void miDelete_Click(object sender, RoutedEventArgs e)

@@ -151,13 +151,13 @@ namespace Algorithm
             }
 
             AlgorithmActivity algorithmActivity = new AlgorithmActivity();
-            algorithmActivity.ActivityID = (string)group.SerialNumber;
-            algorithmActivity.DesingerCanvas = (DesignerCanvas)designer.Canvas;
+            algorithmActivity.ActivityID = group.SerialNumber;
+            algorithmActivity.DesingerCanvas = designer.Canvas;
             algorithmActivity.ActivityName = algorithm_name;
             algorithmActivity.MathType = math_type;
             algorithmActivity.FactoryID = FactoryID;
             activity = algorithmActivity;
-            ((DesignerCanvas)designer.Canvas).AddActivity(activity);
+            designer.Canvas.AddActivity(activity);
 
             activity.AddStrategy(new ShadowMoveStrategy());
             activity.AddStrategy(new RectConnectorNearingStrategy());
@@ -176,8 +176,8 @@ namespace Algorithm
             Point point = activity.GetPoint(p);
             // The mouse is captured so the new arrow follows the pointer until it is released on a
             // target.
-            DesignerCanvas canvas = (DesignerCanvas)((AlgorithmActivity)activity).DesingerCanvas;
-            Connector connector = (Connector)canvas.CoreService.OnCreateConnector(connectorFactory, new ConnectorEndpoint(activity, p), point);
+            DesignerCanvas canvas = ((AlgorithmActivity)activity).DesingerCanvas;
+            Connector connector = canvas.CoreService.OnCreateConnector(connectorFactory, new ConnectorEndpoint(activity, p), point);
             connector.CaptureMouse();
         }
 

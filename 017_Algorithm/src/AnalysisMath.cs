@@ -94,11 +94,11 @@ namespace Algorithm
                     // 0, so it is shifted down by one. Type 1 gives index 0 and type 2 gives index
                     // 1. The frequency-domain integral and both differential cases follow the same
                     // rule.
-                    pString = group.GetMathShowGroupName((int)integral.m_IntergralAlgParam.m_nIntergralType - 1);
+                    pString = group.GetMathShowGroupName(integral.m_IntergralAlgParam.m_nIntergralType - 1);
                     break;
                 case 2:
                     DifferentialGroup differential = group as DifferentialGroup;
-                    pString = group.GetMathShowGroupName((int)differential.m_DifferentialAlgParam.m_nDifferentialType - 1);
+                    pString = group.GetMathShowGroupName(differential.m_DifferentialAlgParam.m_nDifferentialType - 1);
                     break;
                 case 4:
                     FFTGroup FFTGp = group as FFTGroup;
@@ -117,15 +117,15 @@ namespace Algorithm
                     FilterGroup filterGroup = group as FilterGroup;
                     // Unlike the integral and differential cases, the filter design type is used
                     // as the index without a shift, because CreateGroup sets it from 0 to 2.
-                    pString = group.GetMathShowGroupName((int)filterGroup.m_AlgParam.m_nDesignType);
+                    pString = group.GetMathShowGroupName(filterGroup.m_AlgParam.m_nDesignType);
                     break;
                 case 37:
                     FreqDomainIntegralGroup FreqIntegral = group as FreqDomainIntegralGroup;
-                    pString = group.GetMathShowGroupName((int)FreqIntegral.m_FreqDomainIntegralParam.m_nIntergralType - 1);
+                    pString = group.GetMathShowGroupName(FreqIntegral.m_FreqDomainIntegralParam.m_nIntergralType - 1);
                     break;
                 case 43:
                     FreqDomainDifferentialGroup FreqDiff = group as FreqDomainDifferentialGroup;
-                    pString = group.GetMathShowGroupName((int)FreqDiff.m_FreqDomainDifferentialParam.m_nDifferentialType - 1);
+                    pString = group.GetMathShowGroupName(FreqDiff.m_FreqDomainDifferentialParam.m_nDifferentialType - 1);
                     break;
                 default:
                     pString = group.GetMathShowGroupName(0);
@@ -581,7 +581,7 @@ namespace Algorithm
             {
                 return infos;
             }
-            bool bIsTime = sourceSignal.GetMeasureType() == (int)MEASURE_TYPE.MEASURE_TIME;
+            bool bIsTime = sourceSignal.GetMeasureType() == MEASURE_TYPE.MEASURE_TIME;
             bool bIsComplexFft = IsFFTComplex(sourceSignal);
             int nGroupInfoNum = 0;
             List<GROUP_INFO> groupsInfo = m_AlgorithmQuery.GetGroupInfo();

@@ -86,7 +86,7 @@ namespace Algorithm
         }
         public void SaveLayOut(System.Xml.XmlElement element)
         {
-            System.Xml.XmlElement root = (System.Xml.XmlElement)
+            System.Xml.XmlElement root =
                  element.OwnerDocument.CreateElement(AutoScaleHelper.Xml_AutoScaleHelper);
 
             root.AddChild(Xml_IsSetMageValue, m_IsSetMagValue);

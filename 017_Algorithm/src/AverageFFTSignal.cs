@@ -238,7 +238,7 @@ namespace Algorithm
                 case "FFTWeightType":
                     bflag = true;
                     // Weighting applies only to the amplitude type. Other types report 0.
-                    Value = (fa.m_nType == 0) ? (object)fa.m_FFTAlgParam.m_nFFTWeight : 0;
+                    Value = (fa.m_nType == 0) ? fa.m_FFTAlgParam.m_nFFTWeight : 0;
                     break;
                 case "WinType":
                     bflag = true;

@@ -11,7 +11,7 @@ namespace Algorithm
             CepAttri Attri = (CepAttri)base.Clone();
             // Copy the window settings too, so a clone and its source never share one WindowParam
             // object.
-            Attri.m_WindowParam = (WindowParam)m_WindowParam.Clone();
+            Attri.m_WindowParam = m_WindowParam.Clone();
 
             return Attri;
         }

@@ -60,7 +60,7 @@ namespace Algorithm
         public override int GetMaxScreenSize()
         {
             // The screen size is one analysis block, not a sample count.
-            return (int)m_SignalAttri.m_AnalysisBlockSize;
+            return m_SignalAttri.m_AnalysisBlockSize;
         }
 
         /// <summary>

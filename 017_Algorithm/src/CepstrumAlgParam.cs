@@ -81,7 +81,7 @@ namespace Algorithm
             CepstrumAlgParam param = (CepstrumAlgParam)MemberwiseClone();
 
             //深度复制
-            param.m_WindowParam = (WindowParam)m_WindowParam.Clone();
+            param.m_WindowParam = m_WindowParam.Clone();
 
             return param;
         }
@@ -99,7 +99,7 @@ namespace Algorithm
 
             // The window settings go into their own "WindowParam" child element. The reader looks
             // for that same element name before loading them.
-            XmlElement elem = (XmlElement)node.OwnerDocument.CreateElement("WindowParam");
+            XmlElement elem = node.OwnerDocument.CreateElement("WindowParam");
             m_WindowParam.Save(elem);
             node.AppendChild(elem);
         }

@@ -76,7 +76,7 @@ namespace Algorithm
             m_IDupDataOperator = new SourceDataOperator();
             m_IDupDataOperator.SetFileHeadSize(4096);
 
-            m_AlgorithmType = (int)ALGORITHMTYPE.ALGTYPE_CEPSTRUM;
+            m_AlgorithmType = ALGORITHMTYPE.ALGTYPE_CEPSTRUM;
             m_averagefftwrap = new OverlapBlockData();
             m_Cepstrum = new Cepstrum();
 
@@ -112,7 +112,7 @@ namespace Algorithm
             PrepareAlgModule(false,true);
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)SIGNALSTATUS.STATUS_CREATE_NOSTORE);
+                SetAlgSignalStatus(SIGNALSTATUS.STATUS_CREATE_NOSTORE);
                 // Offline outputs start in the created-but-not-stored state, so this call only
                 // prepares the operators. No file is opened until saving is turned on.
                 CreateOrOpenFile(m_AlgDir, true);//此时信号默认是创建非保存状态，因此只要创建数据文件即可
@@ -162,11 +162,11 @@ namespace Algorithm
                 }
 
                 //当前无倒频谱,则创建倒频谱输出
-                fact = CreateCepFactSignal(m_SourceSignals[0]) as CepFactSignal;
+                fact = CreateCepFactSignal(m_SourceSignals[0]);
 
                 if (!m_IsOnLineStatus)
                 {
-                    fact.SetSignalStatus((int)SIGNALSTATUS.STATUS_CREATE_NOSTORE);
+                    fact.SetSignalStatus(SIGNALSTATUS.STATUS_CREATE_NOSTORE);
                 }
                 CreateOrOpenFactFile(m_AlgDir, true);
             }
@@ -197,11 +197,11 @@ namespace Algorithm
                 {
                     return;
                 }
-                dup = CreateDupSignal(m_SourceSignals[0]) as CepDuplicateSignal;
+                dup = CreateDupSignal(m_SourceSignals[0]);
 
                 if (!m_IsOnLineStatus)
                 {
-                    dup.SetSignalStatus((int)SIGNALSTATUS.STATUS_CREATE_NOSTORE);
+                    dup.SetSignalStatus(SIGNALSTATUS.STATUS_CREATE_NOSTORE);
                 }
                 CreateOrOpenDupFile(m_AlgDir, true);
             }
@@ -227,11 +227,11 @@ namespace Algorithm
                 {
                     return;
                 }
-                idup = CreateIDupSignal(m_SourceSignals[0]) as CepIDuplicateSignal;
+                idup = CreateIDupSignal(m_SourceSignals[0]);
 
                 if (!m_IsOnLineStatus)
                 {
-                    idup.SetSignalStatus((int)SIGNALSTATUS.STATUS_CREATE_NOSTORE);
+                    idup.SetSignalStatus(SIGNALSTATUS.STATUS_CREATE_NOSTORE);
                 }
                 CreateOrOpenIDupFile(m_AlgDir, true);
             }
@@ -262,24 +262,24 @@ namespace Algorithm
             CepFactSignal factSignal = signal as CepFactSignal;
             if (factSignal != null)
             {
-                ((CepAttri)factSignal.GetCepAttri()).m_WindowParam.m_nWinType = winType;
-                ((CepHeader)factSignal.GetCepHeader()).m_WindowParam.m_nWinType = winType;
+                factSignal.GetCepAttri().m_WindowParam.m_nWinType = winType;
+                factSignal.GetCepHeader().m_WindowParam.m_nWinType = winType;
             }
 
             signal = GetCepSignal(SIGNALTYPE.SIGNAL_DUPCEPS);		//互功率倒频谱
             CepDuplicateSignal dupSignal = signal as CepDuplicateSignal;
             if (dupSignal != null)
             {
-                ((CepAttri)dupSignal.GetCepAttri()).m_WindowParam.m_nWinType = winType;
-                ((CepHeader)dupSignal.GetCepHeader()).m_WindowParam.m_nWinType = winType;
+                dupSignal.GetCepAttri().m_WindowParam.m_nWinType = winType;
+                dupSignal.GetCepHeader().m_WindowParam.m_nWinType = winType;
             }
 
             signal = GetCepSignal(SIGNALTYPE.SIGNAL_IDUPCEPS);
             CepIDuplicateSignal idupSignal = signal as CepIDuplicateSignal;
             if (idupSignal != null)
             {
-                ((CepAttri)idupSignal.GetCepAttri()).m_WindowParam.m_nWinType = winType;
-                ((CepHeader)idupSignal.GetCepHeader()).m_WindowParam.m_nWinType = winType;
+                idupSignal.GetCepAttri().m_WindowParam.m_nWinType = winType;
+                idupSignal.GetCepHeader().m_WindowParam.m_nWinType = winType;
             }
             AllParamSignalFileReset();
         }
@@ -298,8 +298,8 @@ namespace Algorithm
                 CepFactSignal cepFactSignal = signal as CepFactSignal;
                 if (cepFactSignal != null)
                 {
-                    ((CepAttri)cepFactSignal.GetCepAttri()).m_WindowParam.CopyData(m_algParam.m_WindowParam);
-                    ((CepHeader)cepFactSignal.GetCepHeader()).m_WindowParam.CopyData(m_algParam.m_WindowParam);
+                    cepFactSignal.GetCepAttri().m_WindowParam.CopyData(m_algParam.m_WindowParam);
+                    cepFactSignal.GetCepHeader().m_WindowParam.CopyData(m_algParam.m_WindowParam);
                 }
             }
             else if (nSignalType == SIGNALTYPE.SIGNAL_DUPCEPS)//互功率倒频谱
@@ -307,8 +307,8 @@ namespace Algorithm
                 CepDuplicateSignal cepDupSignal = signal as CepDuplicateSignal;
                 if (cepDupSignal != null)
                 {
-                    ((CepAttri)cepDupSignal.GetCepAttri()).m_WindowParam.CopyData(m_algParam.m_WindowParam);
-                    ((CepHeader)cepDupSignal.GetCepHeader()).m_WindowParam.CopyData(m_algParam.m_WindowParam);
+                    cepDupSignal.GetCepAttri().m_WindowParam.CopyData(m_algParam.m_WindowParam);
+                    cepDupSignal.GetCepHeader().m_WindowParam.CopyData(m_algParam.m_WindowParam);
                 }
             }
             else if (nSignalType == SIGNALTYPE.SIGNAL_IDUPCEPS)
@@ -316,8 +316,8 @@ namespace Algorithm
                 CepIDuplicateSignal cepIDupSignal = signal as CepIDuplicateSignal;
                 if (cepIDupSignal != null)
                 {
-                    ((CepAttri)cepIDupSignal.GetCepAttri()).m_WindowParam.CopyData(m_algParam.m_WindowParam);
-                    ((CepHeader)cepIDupSignal.GetCepHeader()).m_WindowParam.CopyData(m_algParam.m_WindowParam);
+                    cepIDupSignal.GetCepAttri().m_WindowParam.CopyData(m_algParam.m_WindowParam);
+                    cepIDupSignal.GetCepHeader().m_WindowParam.CopyData(m_algParam.m_WindowParam);
                 }
             }
             // A new output always takes the current window and block size from m_algParam. This
@@ -564,10 +564,10 @@ namespace Algorithm
             // Header layout: a FileHeadInfo block at offset 0, then the serialized signal header
             // right after it. The read methods depend on this same layout through GetHeadInfoSize.
             info.SetSignalHeaderSize(1, Marshal.SizeOf(factSignal.GetHeaderType()), bCorectSaveFlag);
-            byte[] ucHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(info);
+            byte[] ucHead = ObjectBytesMutualConvert.ObjectToBytes(info);
 
             m_DataOperator.WriteHeadData(0, ucHead, 0, ucHead.Length);
-            byte[] ucSignalHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(factSignal.GetHeader());
+            byte[] ucSignalHead = ObjectBytesMutualConvert.ObjectToBytes(factSignal.GetHeader());
             m_DataOperator.WriteHeadData(ucHead.Length, ucSignalHead, 0, ucSignalHead.Length);
         }
 
@@ -622,10 +622,10 @@ namespace Algorithm
             byte[] ucSignalHead;
 
             info.SetSignalHeaderSize(1, Marshal.SizeOf(dupSignal.GetHeaderType()), bCorectSaveFlag);
-            ucHead = ObjectBytesMutualConvert.ObjectToBytes(info) as byte[];
+            ucHead = ObjectBytesMutualConvert.ObjectToBytes(info);
             m_DupDataOperator.WriteHeadData(0, ucHead, 0, ucHead.Length);
 
-            ucSignalHead = ObjectBytesMutualConvert.ObjectToBytes(dupSignal.GetHeader()) as byte[];
+            ucSignalHead = ObjectBytesMutualConvert.ObjectToBytes(dupSignal.GetHeader());
             m_DupDataOperator.WriteHeadData(ucHead.Length, ucSignalHead, 0, ucSignalHead.Length);
         }
 
@@ -679,10 +679,10 @@ namespace Algorithm
 
             FileHeadInfo info = new FileHeadInfo();
             info.SetSignalHeaderSize(1, Marshal.SizeOf(idupSignal.GetHeaderType()), bCorectSaveFlag);
-            byte[] ucHead = ObjectBytesMutualConvert.ObjectToBytes(info) as byte[];
+            byte[] ucHead = ObjectBytesMutualConvert.ObjectToBytes(info);
 
             m_IDupDataOperator.WriteHeadData(0, ucHead, 0, ucHead.Length);
-            byte[] ucSignalHead = ObjectBytesMutualConvert.ObjectToBytes(idupSignal.GetHeader()) as byte[];
+            byte[] ucSignalHead = ObjectBytesMutualConvert.ObjectToBytes(idupSignal.GetHeader());
             m_IDupDataOperator.WriteHeadData(ucHead.Length, ucSignalHead, 0, ucSignalHead.Length);
         }
 
@@ -793,7 +793,7 @@ namespace Algorithm
         {
             if (this.IsExistDesSignal(signal))
             {
-                ((SignalAttri)signal.GetAttri()).m_IsAutoGetScale = bAutoGetScale;
+                signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
 
                 if (!bAutoGetScale)
                 {
@@ -828,7 +828,7 @@ namespace Algorithm
             CepstrumAlgorithm algorithm = (CepstrumAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             // The clone copies the parameters but shares the same file names and suffixes. So it
             // opens, or with bNew creates, files of the same names under strDirectory.
-            algorithm.m_algParam = (CepstrumAlgParam)this.m_algParam.Clone();
+            algorithm.m_algParam = this.m_algParam.Clone();
 
             algorithm.m_FileName = m_FileName;
             algorithm.m_strDupFileName = this.m_strDupFileName;
@@ -1012,7 +1012,7 @@ namespace Algorithm
             }
 
             float[] fltFreq = null;
-            signal.CalXData(0, (int)nAnalysisBlockSize, ref fltFreq);
+            signal.CalXData(0, nAnalysisBlockSize, ref fltFreq);
 
             signal.SaveBlockDataToBuffer(nBlockIndex, nAnalysisBlockSize, m_Cepstrum.m_ppfltcohe, fltFreq, false, false);
             if (signal.IsStoreData())
@@ -1035,7 +1035,7 @@ namespace Algorithm
             }
 
             float[] fltFreq=null;
-            signal.CalXData(0, (int)nAnalysisBlockSize, ref fltFreq);
+            signal.CalXData(0, nAnalysisBlockSize, ref fltFreq);
 
             // Only the fact output maps the block index through the signal's instant-based index
             // before buffering and saving. The dup and idup outputs use nBlockIndex as given.
@@ -1063,7 +1063,7 @@ namespace Algorithm
             }
 
             float[] fltFreq = null;
-            signal.CalXData(0, (int)nAnalysisBlockSize, ref fltFreq);
+            signal.CalXData(0, nAnalysisBlockSize, ref fltFreq);
             signal.SaveBlockDataToBuffer(nBlockIndex, nAnalysisBlockSize, m_Cepstrum.m_ppfltyy, fltFreq, false, false);
             if (signal.IsStoreData())
             {

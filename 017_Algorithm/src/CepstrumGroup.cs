@@ -173,7 +173,7 @@ namespace Algorithm
                 {
                     // Signals are matched by serial number rather than reference, so a different
                     // Signal object with the same serial number still matches.
-                    if ((string)Algorithms[m].SourceSignals[l].GetSerialNumber() == (string)_signal.GetSerialNumber())
+                    if (Algorithms[m].SourceSignals[l].GetSerialNumber() == _signal.GetSerialNumber())
                     {
                         bHavesignal = true;
                         break;
@@ -193,7 +193,7 @@ namespace Algorithm
             CepstrumGroup group = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew) as CepstrumGroup;
             // The parameters are deep-copied so the clone and the source group can be changed
             // independently.
-            group.m_algParam = (CepstrumAlgParam)m_algParam.Clone();
+            group.m_algParam = m_algParam.Clone();
             return group;
         }
 
@@ -203,7 +203,7 @@ namespace Algorithm
             CepstrumAlgorithm CepAlgorithm = new CepstrumAlgorithm();
             // Each new algorithm gets its own copy of the group parameters, so later per-algorithm
             // changes do not leak into the group defaults.
-            CepAlgorithm.m_algParam = (CepstrumAlgParam)m_algParam.Clone();
+            CepAlgorithm.m_algParam = m_algParam.Clone();
             InitialAlgorithm(CepAlgorithm);
             AddAlgorithm(CepAlgorithm);
             return CepAlgorithm;
@@ -269,7 +269,7 @@ namespace Algorithm
             List<int> allDesSignalID = new System.Collections.Generic.List<int>();
             // The target signal IDs are exactly the signal types CepstrumAlgorithm lists as
             // supported.
-            allDesSignalID.AddRange((IEnumerable<int>)CepstrumAlgorithm.SupportSignalType);
+            allDesSignalID.AddRange(CepstrumAlgorithm.SupportSignalType);
             return allDesSignalID;
         }
 

@@ -57,7 +57,7 @@ namespace Algorithm
             // The Cor1 file keeps a header area of 4096 bytes in front of the data, which holds
             // the FileHeadInfo followed by the signal header.
             m_Correlation1DataOperator.SetFileHeadSize(4096);
-            m_AlgorithmType = (int)E_ALGORITHMTYPE.ALGORITHM_CORRELATION;
+            m_AlgorithmType = E_ALGORITHMTYPE.ALGORITHM_CORRELATION;
             m_ExistSignalTypes.AddRange(SupportSignalType);
             
         }
@@ -79,7 +79,7 @@ namespace Algorithm
             // Each result block holds AnalysisCount*2-1 lags stored as 4-byte floats, so a count
             // of 1024 gives 2047 values and 8188 bytes per block. The Cor2 file uses the same
             // size.
-            m_Correlation1DataOperator.SetParam(m_SampleDataCollect, (int)((m_algParam.m_AnalysisCount * 2-1)* 4), base.GetInstantBlockSize(), this.GetSampleFreq(), 1, 0);
+            m_Correlation1DataOperator.SetParam(m_SampleDataCollect, (m_algParam.m_AnalysisCount * 2 - 1) * 4, base.GetInstantBlockSize(), this.GetSampleFreq(), 1, 0);
             m_Correlation1DataOperator.OpenFile(strDirectory, m_strCor1FileName, m_strCor1FileSuffix, bCreate, false, true);
             // A new file gets a placeholder header with flag 0. An existing one has its stored
             // header read back into the signal.
@@ -98,7 +98,7 @@ namespace Algorithm
             if (!Cor2Signal.IsStoreData())
                 return;
             Cor2Signal.SetDataOperator(m_DataOperator);
-            m_DataOperator.SetParam(m_SampleDataCollect, (int)((m_algParam.m_AnalysisCount*2-1) * 4), this.GetInstantBlockSize(), this.GetSampleFreq(), 1, 0);
+            m_DataOperator.SetParam(m_SampleDataCollect, (m_algParam.m_AnalysisCount * 2 - 1) * 4, this.GetInstantBlockSize(), this.GetSampleFreq(), 1, 0);
             m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix, bCreate, false, true);
             if (bCreate)
                 SaveCor2Header(0);
@@ -120,9 +120,9 @@ namespace Algorithm
             // The header records the size of the signal header so a reader can find and size the
             // second part. The flag lets ReadCor1Header reject a header that was never finalized.
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(Cor1Signal.GetHeaderType()), bCorectSaveFlag);
-            AlgHeadBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            AlgHeadBuffer = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             m_Correlation1DataOperator.WriteHeadData(0, AlgHeadBuffer, 0, AlgHeadBuffer.Length);
-            Cor1HeadBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(Cor1Signal.GetHeader());
+            Cor1HeadBuffer = ObjectBytesMutualConvert.ObjectToBytes(Cor1Signal.GetHeader());
             // The signal header is written straight after the FileHeadInfo bytes. ReadCor1Header
             // reads it back from GetHeadInfoSize().
             m_Correlation1DataOperator.WriteHeadData(AlgHeadBuffer.Length, Cor1HeadBuffer, 0, Cor1HeadBuffer.Length);
@@ -141,9 +141,9 @@ namespace Algorithm
                 return;
             FileHeadInfo fileHeadInfo = new FileHeadInfo();
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(Cor2Signal.GetHeaderType()), bCorectSaveFlag);
-            AlgHeadBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            AlgHeadBuffer = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             m_DataOperator.WriteHeadData(0, AlgHeadBuffer, 0, AlgHeadBuffer.Length);
-            Cor2HeadBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(Cor2Signal.GetHeader());
+            Cor2HeadBuffer = ObjectBytesMutualConvert.ObjectToBytes(Cor2Signal.GetHeader());
             m_DataOperator.WriteHeadData(AlgHeadBuffer.Length, Cor2HeadBuffer, 0, Cor2HeadBuffer.Length);
 
         }
@@ -203,7 +203,7 @@ namespace Algorithm
             SignalHeader SignalHead;
             int nHeadInfoSize;
             int nRealReadSize;
-            nHeadInfoSize = (int)Marshal.SizeOf(typeof(FileHeadInfo));
+            nHeadInfoSize = Marshal.SizeOf(typeof(FileHeadInfo));
             fileHeadInfoBuffer = new byte[nHeadInfoSize];
             nRealReadSize = m_DataOperator.ReadHeadData(fileHeadInfoBuffer, 0, fileHeadInfoBuffer.Length);
             if (nRealReadSize != nHeadInfoSize)
@@ -298,7 +298,7 @@ namespace Algorithm
             newAlg.m_FileSuffix = this.m_FileSuffix;
             newAlg.m_strCor1FileSuffix = this.m_strCor1FileSuffix;
 
-            newAlg.m_algParam = (CorrelationAlgParam)this.m_algParam.Clone();
+            newAlg.m_algParam = this.m_algParam.Clone();
             // The parameters are copied before PrepareAlgModule so the clone's buffers are sized
             // from the cloned AnalysisCount.
             newAlg.PrepareAlgModule(false, true);
@@ -367,7 +367,7 @@ namespace Algorithm
             PrepareAlgModule(false, true);
             if (!this.m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)E_ALG_STATE.ALG_STATE_OPENING);
+                SetAlgSignalStatus(E_ALG_STATE.ALG_STATE_OPENING);
                 this.CreateOrOpenFile(this.m_AlgDir, true);
             }
             return this.m_DesSignals;
@@ -413,7 +413,7 @@ namespace Algorithm
             if (Sourcesignal != null)
             {
                 // Cor2 is named after both signals, and Cor1 after the source only.
-                name = (string)refsignal.GetName() + "&" + (string)Sourcesignal.GetName() + "_Cor";
+                name = refsignal.GetName() + "&" + Sourcesignal.GetName() + "_Cor";
                 Cor2Signal.ChangeSignalName(name);
                 Cor2Signal.InitSignal(Sourcesignal);
                 Cor2Signal.SetUnit("");
@@ -482,7 +482,7 @@ namespace Algorithm
                     // Online, the signal is created but no file is opened.
                     if (m_IsOnLineStatus)
                         return;
-                    cor1signal.SetSignalStatus((int)E_SIGNAL_STATE.SIGNAL_STATE_VALID);
+                    cor1signal.SetSignalStatus(E_SIGNAL_STATE.SIGNAL_STATE_VALID);
                     CreateOrOpenCor1File(m_AlgDir, true);
                 }
             }
@@ -597,7 +597,7 @@ namespace Algorithm
                     cor2signal = CreateCorrrel2Signal(this.m_SourceSignals[0],this.m_SourceSignals[1]);
                     if (m_IsOnLineStatus)
                         return;
-                    cor2signal.SetSignalStatus((int)E_SIGNAL_STATE.SIGNAL_STATE_VALID);
+                    cor2signal.SetSignalStatus(E_SIGNAL_STATE.SIGNAL_STATE_VALID);
                     CreateOrOpenCor2File(this.m_AlgDir, true);
                 }
             }
@@ -775,7 +775,7 @@ namespace Algorithm
         {
             if (!this.IsExistDesSignal(signal))
                 return;
-            ((SignalAttri)signal.GetAttri()).m_IsAutoGetScale = bAutoGetScale;
+            signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
             if (!bAutoGetScale)
                 return;
             if (this.SourceSignals.Count == 2)

@@ -29,7 +29,7 @@ namespace Algorithm
             // When a static template is set, new groups start from a copy of it instead of the
             // defaults.
             if (m_StaticParam != null)
-                m_algParam = (CorrelationAlgParam)m_StaticParam.Clone();
+                m_algParam = m_StaticParam.Clone();
         }
         #endregion
 
@@ -152,7 +152,7 @@ namespace Algorithm
             {
                 // The serial lookup comes first. The loop below overrides it with an algorithm's
                 // first source whenever one exists.
-                Signal refSignal = ifind.FindSignal(m_RefSignalType, m_RefSignalSerial) as Signal;
+                Signal refSignal = ifind.FindSignal(m_RefSignalType, m_RefSignalSerial);
                 SetRefSignal(refSignal);
             }
 
@@ -316,7 +316,7 @@ namespace Algorithm
 
                 // Throws if sourcesignal is null. Returns null when no algorithm has this signal
                 // as its second source.
-                if (ret.SourceSignals.Count > 1 && (string)ret.SourceSignals[1].GetSerialNumber() == (string)sourcesignal.GetSerialNumber())
+                if (ret.SourceSignals.Count > 1 && ret.SourceSignals[1].GetSerialNumber() == sourcesignal.GetSerialNumber())
                 {
                     return ret;
                 }
@@ -353,7 +353,7 @@ namespace Algorithm
         {
             CorrelationAlgorithm alg = new CorrelationAlgorithm();
             // Each algorithm gets its own copy of the group parameters, taken at creation time.
-            alg.m_algParam = (CorrelationAlgParam)m_algParam.Clone();
+            alg.m_algParam = m_algParam.Clone();
             InitialAlgorithm(alg);
             AddAlgorithm(alg);
             return alg;
@@ -405,7 +405,7 @@ namespace Algorithm
                 CorrelationAlgorithm alg = Algorithms[i] as CorrelationAlgorithm;
                 if (alg == null)
                     continue;
-                if (alg.SourceSignals.Count > 1 && (string)alg.SourceSignals[1].GetSerialNumber() == (string)signal.GetSerialNumber())
+                if (alg.SourceSignals.Count > 1 && alg.SourceSignals[1].GetSerialNumber() == signal.GetSerialNumber())
                 {
                     return true;
                 }

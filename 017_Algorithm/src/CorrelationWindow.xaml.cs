@@ -74,7 +74,7 @@ namespace Algorithm
             this.m_CorrelationGroup = _CepstrumGroup as CorrelationGroup;
 
             // 用于保存状态
-            this.m_CloneParam = this.m_CorrelationGroup.m_algParam.Clone() as CorrelationAlgParam;
+            this.m_CloneParam = this.m_CorrelationGroup.m_algParam.Clone();
 
             this.m_ilookupSignal = _ilookupSignal;
 
@@ -469,7 +469,7 @@ namespace Algorithm
         {
             // A copy is stored in the static param, so later edits to this group do not change the
             // stored defaults.
-            CorrelationGroup.m_StaticParam = m_CorrelationGroup.m_algParam.Clone() as CorrelationAlgParam;
+            CorrelationGroup.m_StaticParam = m_CorrelationGroup.m_algParam.Clone();
         }
         public bool IsNeedSet()
         {

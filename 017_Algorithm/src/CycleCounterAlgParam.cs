@@ -40,7 +40,7 @@ namespace Algorithm
         {
             XmlElement element = null;
 
-              element = (XmlElement)node.OwnerDocument.CreateElement(XML_VALVEVALUE); 
+              element = node.OwnerDocument.CreateElement(XML_VALVEVALUE); 
               node.AppendChild(element);
               // The value is written with the current culture's number format; LoadAlgParam reads
               // either a decimal comma or a decimal point.

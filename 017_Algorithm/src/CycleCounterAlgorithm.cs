@@ -187,7 +187,7 @@ namespace Algorithm
 
 					// The time stamp is the sample position divided by the sample rate; e.g. 2500
 					// samples at 500 Hz is 5 seconds.
-					cycleCounterSignal.SaveStatDataToBuffer(nBufferID, 0, (float)count, nPerNumber / GetSampleFreq(), null, false);
+					cycleCounterSignal.SaveStatDataToBuffer(nBufferID, 0, count, nPerNumber / GetSampleFreq(), null, false);
 					#endregion
 
 					#region 输出端信号保持一致

@@ -18,7 +18,7 @@ namespace Algorithm
             pCycleCountAlg = new CycleCounterAlgorithm();
             // Each algorithm gets its own copy, so it changes only through SetKeyValue and never
             // by sharing the group's object.
-            pCycleCountAlg.m_CycleCountParam = (CycleCounterAlgParam)m_CycleCounterParam.Clone();
+            pCycleCountAlg.m_CycleCountParam = m_CycleCounterParam.Clone();
             base.InitialAlgorithm(pCycleCountAlg);
             AddAlgorithm(pCycleCountAlg);
             return pCycleCountAlg;
@@ -45,7 +45,7 @@ namespace Algorithm
 
         public override void SaveGroup(XmlElement node)
         {
-            XmlElement xmlnode = (XmlElement)node.OwnerDocument.CreateElement(CycleCounterAlgParam.XML_CYCLECOUNTERALGPARAM);
+            XmlElement xmlnode = node.OwnerDocument.CreateElement(CycleCounterAlgParam.XML_CYCLECOUNTERALGPARAM);
             node.AppendChild(xmlnode);
             m_CycleCounterParam.SaveAlgParam(xmlnode);
             base.SaveGroup(node);
@@ -56,7 +56,7 @@ namespace Algorithm
             // The parameter object is replaced with a copy so the two groups don't share one
             // threshold.
             CycleCounterGroup cyclecountergroup =  base.Clone(cloneParentAnalysis, passParam, directory, isNew) as CycleCounterGroup;
-            cyclecountergroup.m_CycleCounterParam = (CycleCounterAlgParam)m_CycleCounterParam.Clone();
+            cyclecountergroup.m_CycleCounterParam = m_CycleCounterParam.Clone();
             return cyclecountergroup;
         }
 

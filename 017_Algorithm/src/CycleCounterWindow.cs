@@ -91,7 +91,7 @@ namespace Algorithm
             // signal. If no step is linked to the current selection, the window stays
             // unsubscribed.
             CurDesSignal = null;
-            Signal CurSignal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal CurSignal = this.mathLeftView.GetListBoxCurrentSelectSignal();
             DHAlgorithm NewDHAlgorithm = m_CycleCounterGroup.FindAlgBaseSourceSignal(CurSignal);
             // The output is taken from the first destination signal of the step linked to the
             // selected input. A null step, a null list or an empty list all leave the output as

@@ -24,7 +24,7 @@ namespace Algorithm
             // editing this node does not change the shared instance or other nodes.
             if (m_StaticDataBaseParam != null)
             {
-                m_DataBaseParam = (DataBaseParam)m_StaticDataBaseParam.Clone();
+                m_DataBaseParam = m_StaticDataBaseParam.Clone();
 
             }
             else
@@ -91,7 +91,7 @@ namespace Algorithm
             DataBaseGroup gp = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew) as DataBaseGroup;
             // The base clone would otherwise leave both groups sharing one DataBaseParam, so edits
             // to the copy would show up in the original.
-            gp.m_DataBaseParam = (DataBaseParam)m_DataBaseParam.Clone();
+            gp.m_DataBaseParam = m_DataBaseParam.Clone();
 
 
 

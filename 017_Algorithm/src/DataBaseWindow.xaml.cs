@@ -73,7 +73,7 @@ namespace Algorithm
             // Works on a clone, so edits to the group's live parameters can later be compared
             // against this snapshot in IsNeedSet.
             if (m_DataBaseGroup != null)
-                m_DataBaseParam = (DataBaseParam)m_DataBaseGroup.m_DataBaseParam.Clone();
+                m_DataBaseParam = m_DataBaseGroup.m_DataBaseParam.Clone();
             // Without a DataBaseGroup or a lookup the dialog closes at once; every later handler
             // assumes m_DataBaseGroup is set.
             if (m_DataBaseGroup == null || ilookupSignal == null)
@@ -120,7 +120,7 @@ namespace Algorithm
         {
             // Publishes a copy to the shared static field so later edits to this group do not
             // change it.
-            DataBaseGroup.m_StaticDataBaseParam = (DataBaseParam)m_DataBaseGroup.m_DataBaseParam.Clone();
+            DataBaseGroup.m_StaticDataBaseParam = m_DataBaseGroup.m_DataBaseParam.Clone();
         }
         /// <summary>
         /// 显示结果信号和算法集
@@ -149,7 +149,7 @@ namespace Algorithm
             // leaves them null and returns null.
             m_curDhAlg = null;
             CurDesSignal = null;
-            Signal sourceSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal sourceSignal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             m_curDhAlg = m_DataBaseGroup.FindAlgBaseSourceSignal(sourceSignal) as DataBaseAlgorithm;
             if (m_curDhAlg != null)

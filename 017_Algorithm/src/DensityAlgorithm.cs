@@ -17,7 +17,7 @@ namespace Algorithm
         public const string SKEWNESS = "Skewness";
         public const string KURTOSIS = "Kurtosis";
         public const string ANALYSISBLOCKSIZE = "AnalysisBlockSize";
-        public static int[] SupportSignalType = new int[] { (int)SignalType.EnumDensity, (int)SignalType.EnumDensityStat };
+        public static int[] SupportSignalType = new int[] { SignalType.EnumDensity, SignalType.EnumDensityStat };
         // 统计数据文件后缀名
         private string m_strFileStatSuffix = ".stat";
         // 统计数据文件操作器
@@ -48,7 +48,7 @@ namespace Algorithm
         /// </summary>
         public DensityAlgorithm()
         {
-            m_AlgorithmType = (int)AlgorithmType.EnumDensity;
+            m_AlgorithmType = AlgorithmType.EnumDensity;
             m_FileSuffix = ".sfd";
             // A new GUID gives each instance its own data file name. Loading or cloning overwrites
             // it with the saved name.
@@ -389,14 +389,14 @@ namespace Algorithm
         /// <param name="node"></param>
         public override void SaveAlgorithm(XmlElement node)
         {
-            XmlElement element = ((XmlDocument)node.OwnerDocument).CreateElement("FileName");
+            XmlElement element = node.OwnerDocument.CreateElement("FileName");
             element.InnerText = m_FileName;
             node.AppendChild(element);
 
-            element = ((XmlDocument)node.OwnerDocument).CreateElement(FILESTATSUFFIX);
+            element = node.OwnerDocument.CreateElement(FILESTATSUFFIX);
             element.InnerText = m_strFileStatSuffix;
             node.AppendChild(element);
-            element = ((XmlDocument)node.OwnerDocument).CreateElement("FileSuffix");
+            element = node.OwnerDocument.CreateElement("FileSuffix");
             element.InnerText = m_FileSuffix;
             node.AppendChild(element);
             // Flags are saved as 1 or 0. On load, only exactly 1 counts as selected, and an
@@ -406,7 +406,7 @@ namespace Algorithm
             {
                 nValue = 1;
             }
-            element = (XmlElement)node.OwnerDocument.CreateElement(SKEWNESS);
+            element = node.OwnerDocument.CreateElement(SKEWNESS);
             element.InnerText = nValue.ToString();
             node.AppendChild(element);
             nValue = 0;
@@ -414,11 +414,11 @@ namespace Algorithm
             {
                 nValue = 1;
             }
-            element = ((XmlDocument)node.OwnerDocument).CreateElement(KURTOSIS);
+            element = node.OwnerDocument.CreateElement(KURTOSIS);
             element.InnerText = nValue.ToString();
             node.AppendChild(element);
 
-            element = (XmlElement)node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
+            element = node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
             element.InnerText = m_nAnalysisBlockSize.ToString();
             node.AppendChild(element);
 
@@ -509,7 +509,7 @@ namespace Algorithm
             algorithm.m_bKurtosis = m_bKurtosis;
             // Parameters are deep-cloned so the copy's settings stay separate. The file name is
             // shared, so both instances point at the same data files.
-            algorithm.m_AlgParam = (DensityAlgParam)m_AlgParam.Clone();
+            algorithm.m_AlgParam = m_AlgParam.Clone();
             algorithm.m_nAnalysisBlockSize = m_nAnalysisBlockSize;
             // Modules are prepared before the files are opened, without clearing existing file
             // data.
@@ -652,8 +652,8 @@ namespace Algorithm
             //存储文件头文件
             m_DataOperator.WriteHeadData(0, fileHeadbuffer, 0, fileHeadbuffer.Length);
             //存储信号头文件，信号头信息要放在文件头信息之后
-            SignalHeader pSignalHeader = (SignalHeader)signal.GetHeader();
-            signalHeaderbuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(pSignalHeader);
+            SignalHeader pSignalHeader = signal.GetHeader();
+            signalHeaderbuffer = ObjectBytesMutualConvert.ObjectToBytes(pSignalHeader);
             m_DataOperator.WriteHeadData(fileHeadbuffer.Length, signalHeaderbuffer, 0, signalHeaderbuffer.Length);
         }
         /// <summary>
@@ -742,12 +742,12 @@ namespace Algorithm
             FileHeadInfo pFileHeadInfo = new FileHeadInfo();
             pFileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(sgSelect.GetHeaderType()), bCorectSaveFlag);
 
-            fileHeadbuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(pFileHeadInfo);
+            fileHeadbuffer = ObjectBytesMutualConvert.ObjectToBytes(pFileHeadInfo);
             //存储文件头文件
             m_StatOperator.WriteHeadData(0, fileHeadbuffer, 0, fileHeadbuffer.Length);
             //存储信号头文件，信号头信息要放在文件头信息之后
-            SignalHeader pSignalheader = (SignalHeader)sgSelect.GetHeader();
-            signalHeaderbuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(pSignalheader);
+            SignalHeader pSignalheader = sgSelect.GetHeader();
+            signalHeaderbuffer = ObjectBytesMutualConvert.ObjectToBytes(pSignalheader);
             m_StatOperator.WriteHeadData(fileHeadbuffer.Length, signalHeaderbuffer, 0, signalHeaderbuffer.Length);
         }
         /// <summary>
@@ -816,7 +816,7 @@ namespace Algorithm
             {
                 // Skewness receives a clone so the two stat signals do not share one header
                 // object.
-                sgSkewness.SetHeader((SignalHeader)pSignalHeader.Clone());
+                sgSkewness.SetHeader(pSignalHeader.Clone());
             }
         }
         /// <summary>
@@ -880,7 +880,7 @@ namespace Algorithm
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() == (int)SignalType.EnumDensity)
+                if (DesSignals[i].GetSignalType() == SignalType.EnumDensity)
                 {
                     return DesSignals[i] as DensitySignal;
                 }
@@ -896,14 +896,14 @@ namespace Algorithm
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() != (int)SignalType.EnumDensityStat)
+                if (DesSignals[i].GetSignalType() != SignalType.EnumDensityStat)
                 {
                     continue;
                 }
                 DensityStatSignal signal = DesSignals[i] as DensityStatSignal;
                 if (signal != null)
                 {
-                    if (((DensityStatAttri)signal.GetStatAttri()).m_nStatType == nStatType)
+                    if (signal.GetStatAttri().m_nStatType == nStatType)
                     {
                         return DesSignals[i];
                     }
@@ -921,12 +921,12 @@ namespace Algorithm
             Signal signal = null;
             switch (_type)
             {
-                case (int)SignalType.EnumDensity:
+                case SignalType.EnumDensity:
                     {
                         signal = CreateDensityChnSignal(null);
                         break;
                     }
-                case (int)SignalType.EnumDensityStat:
+                case SignalType.EnumDensityStat:
                     {
                         signal = CreateDensityStatSignal(null,  0);
                         break;
@@ -949,7 +949,7 @@ namespace Algorithm
 
             // Any type other than the stat type gets the "_density" suffix. For stat signals, any
             // stat type other than skewness is named as kurtosis.
-            if (_SignalType != (int)SignalType.EnumDensityStat)
+            if (_SignalType != SignalType.EnumDensityStat)
             {
                 strName += "_density";
                 return strName;
@@ -1022,15 +1022,15 @@ namespace Algorithm
             DensitySignal signal1 = null;
             DensityHeader header;
             base.InitAttriAndHeader(signal);
-            if (signal.GetSignalType() == (int)SignalType.EnumDensity)
+            if (signal.GetSignalType() == SignalType.EnumDensity)
             {
                 signal1 = signal as DensitySignal;
                 if (signal1 != null)
                 {
                     // A density signal gets its own copy of the algorithm parameters, and its
                     // header mirrors the current range, bin count and auto-pick flag.
-                    signal1.GetDensityAttri().m_DensityAlgParam = (DensityAlgParam)m_AlgParam.Clone();
-                    header = (DensityHeader)signal1.GetDensityHeader();
+                    signal1.GetDensityAttri().m_DensityAlgParam = m_AlgParam.Clone();
+                    header = signal1.GetDensityHeader();
                     header.m_bAutoPickData = m_AlgParam.m_bAutoPickData;
                     header.m_fltMax = m_AlgParam.m_fltStatUp;
                     header.m_nBins = m_AlgParam.m_nBins;
@@ -1050,14 +1050,14 @@ namespace Algorithm
             DensitySignal density = new DensitySignal();
             if (signalsource != null)
             {
-                string strName = GetSignalName((int)SignalType.EnumDensity, signalsource.GetName(), 0);
+                string strName = GetSignalName(SignalType.EnumDensity, signalsource.GetName(), 0);
                 density.ChangeSignalName(strName);
                 density.InitSignal(signalsource);
                 SetDefaultCoordMaxMin(signalsource, density, m_AlgParam.m_nDensityType, false);
             }
             // The attributes are initialised after the default scale is set, and the signal is
             // added to the output list last.
-            InitAttriAndHeader((Signal)density);
+            InitAttriAndHeader(density);
             InitSignal(density);
             AddDesSignal(density);
 
@@ -1072,7 +1072,7 @@ namespace Algorithm
             DensityStatAttri attri = density.GetAttri() as DensityStatAttri;
             if (signalSource != null)
             {
-                string strName = GetSignalName((int)SignalType.EnumDensityStat, signalSource.GetName(), _nStatType);
+                string strName = GetSignalName(SignalType.EnumDensityStat, signalSource.GetName(), _nStatType);
                 density.ChangeSignalName(strName);
                 density.InitSignal(signalSource);
             }
@@ -1288,13 +1288,13 @@ namespace Algorithm
             {
                 nStartIndex = sgSkewness.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
                 fltValue = m_CalStatInfo.m_fltValueSkewness;
-                sgSkewness.SaveStatDataToBuffer(nInstantIndex, nStartIndex, fltValue, fltTime, (float[])null, false);
+                sgSkewness.SaveStatDataToBuffer(nInstantIndex, nStartIndex, fltValue, fltTime, null, false);
             }
             if (sgKurotis != null)
             {
                 nStartIndex = sgKurotis.GetCurrentIndexBaseBlockIndex(nInstantIndex, nBlockIndex);
                 fltValue = m_CalStatInfo.m_fltValueKurtosis;
-                sgKurotis.SaveStatDataToBuffer(nInstantIndex, nStartIndex, fltValue, fltTime, (float[])null, false);
+                sgKurotis.SaveStatDataToBuffer(nInstantIndex, nStartIndex, fltValue, fltTime, null, false);
             }
 
             if (!IsStatStore())
@@ -1403,7 +1403,7 @@ namespace Algorithm
             {
                 return;
             }
-            ((SignalAttri)signal.GetAttri()).m_IsAutoGetScale = bAutoGetScale;
+            signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
             if (!bAutoGetScale)
             {
                 return;
@@ -1412,7 +1412,7 @@ namespace Algorithm
             {
                 return;
             }
-            if (signal.GetSignalType() == (int)SignalType.EnumDensity)
+            if (signal.GetSignalType() == SignalType.EnumDensity)
             {
                 SetDefaultCoordMaxMin(SourceSignals[0], signal, m_AlgParam.m_nDensityType, true);
                 return;
@@ -1476,8 +1476,8 @@ namespace Algorithm
                 Dessignal.UpdateMaxMinCoordValue(fltMax, fltMin);
                 return;
             }
-            ((SignalAttri)Dessignal.GetAttri()).m_MinScaleValue = fltMin;
-            ((SignalAttri)Dessignal.GetAttri()).m_MaxScaleValue = fltMax;
+            Dessignal.GetAttri().m_MinScaleValue = fltMin;
+            Dessignal.GetAttri().m_MaxScaleValue = fltMax;
 
         }
         /// <summary>

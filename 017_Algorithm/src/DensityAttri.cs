@@ -13,7 +13,7 @@ namespace Algorithm
             DensityAttri attri = (DensityAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_DensityAlgParam != null)
-                attri.m_DensityAlgParam = (DensityAlgParam)m_DensityAlgParam.Clone();
+                attri.m_DensityAlgParam = m_DensityAlgParam.Clone();
             return attri;
         }
     }

@@ -26,7 +26,7 @@ namespace Algorithm
             // reaching this group.
             if (m_StaticParam != null)
             {
-                this.m_AlgParam = (DensityAlgParam) m_StaticParam.Clone();
+                this.m_AlgParam = m_StaticParam.Clone();
             }
             else
             {
@@ -44,7 +44,7 @@ namespace Algorithm
             algorithm.SetSelectSkewness(this.m_bSkewness);
             // Each algorithm gets its own copy of the parameters. The group setters below
             // therefore have to push every change to each algorithm explicitly.
-            algorithm.m_AlgParam = (DensityAlgParam) this.m_AlgParam.Clone();
+            algorithm.m_AlgParam = this.m_AlgParam.Clone();
             // The algorithm is configured before it is added to the group, so it is never in
             // Algorithms half set up.
             base.InitialAlgorithm(algorithm);
@@ -148,16 +148,16 @@ namespace Algorithm
         {
             // The element names written here must match the names SetValue reads back. Booleans
             // are stored as 1 or 0.
-            XmlElement newChild = (XmlElement) node.OwnerDocument.CreateElement("DensityAlgParam");
+            XmlElement newChild = node.OwnerDocument.CreateElement("DensityAlgParam");
             this.m_AlgParam.SaveAlgParam(newChild);
             node.AppendChild(newChild);
-            newChild = (XmlElement) node.OwnerDocument.CreateElement(SKEWNESS);
+            newChild = node.OwnerDocument.CreateElement(SKEWNESS);
             newChild.InnerText = ((this.m_bSkewness ? 1 : 0)).ToString();
             node.AppendChild(newChild);
-            newChild = (XmlElement) node.OwnerDocument.CreateElement(KURTOSIS);
+            newChild = node.OwnerDocument.CreateElement(KURTOSIS);
             newChild.InnerText = ((this.m_bKurtosis ? 1 : 0)).ToString();
             node.AppendChild(newChild);
-            newChild = (XmlElement) node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
+            newChild = node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
             newChild.InnerText = this.m_nAnalysisBlockSize.ToString();
             node.AppendChild(newChild);
             // The base data is appended after this group's own elements.

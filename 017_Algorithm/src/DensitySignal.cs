@@ -10,7 +10,7 @@ namespace Algorithm
       {
         m_SignalAttri = new DensityAttri();
         m_Header = new DensityHeader();
-        m_SignalAttri.m_SignalType = (int)AlgSignalType.SIGNAL_DENSITY;
+        m_SignalAttri.m_SignalType = AlgSignalType.SIGNAL_DENSITY;
         m_Header.m_SignalType = m_SignalAttri.m_SignalType;
         m_SignalAttri.m_IsInside = false;
         m_SignalAttri.m_IsStoreData = true;

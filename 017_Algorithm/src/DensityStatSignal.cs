@@ -107,7 +107,7 @@ namespace Algorithm
 
 		public override Int64 CalXData(Int64 iStart, Int64 nCount, ref float[] lstXData)
 		{
-			float delta = ((float)(m_SignalAttri.m_AnalysisBlockSize)) / ((float)(GetSampleFreq()));
+			float delta = m_SignalAttri.m_AnalysisBlockSize / ((float)(GetSampleFreq()));
 			// Each point sits at the end of its block: block size 1000 at 10000 Hz, start block 2,
 			// point 0 gives 0.3 s.
 			return AlgoUtil.CalXData(m_SignalAttri, iStart, nCount, ref lstXData, (F) => (float)((iStart + F + 1) * delta));

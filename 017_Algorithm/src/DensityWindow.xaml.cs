@@ -183,7 +183,7 @@ namespace Algorithm
             m_DensityGroup = _DensityGroup as DensityGroup;
             // The copy taken at open is later compared with the live parameters in IsNeedSet. A
             // group that is not a DensityGroup leaves no copy and closes the window below.
-            m_CloneParam = m_DensityGroup != null ? (DensityAlgParam)m_DensityGroup.m_AlgParam.Clone() : null;
+            m_CloneParam = m_DensityGroup != null ? m_DensityGroup.m_AlgParam.Clone() : null;
 
             if (m_DensityGroup != null && _ilookupSignal != null)
             {

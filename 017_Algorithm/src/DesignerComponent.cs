@@ -262,7 +262,7 @@ namespace Algorithm
             if (m_link == null) return false;
             // Link returns a result code; only 1 accepts the connector. 0, -1 and 2 each show
             // their own message, and any other value rejects it silently.
-            int ret = (m_link as CustomLink).Link(c.Start.Activity.ActivityID, c.End.Activity.ActivityID); ;
+            int ret = m_link.Link(c.Start.Activity.ActivityID, c.End.Activity.ActivityID); ;
             switch (ret)
             {
                 case 1:
@@ -304,7 +304,7 @@ namespace Algorithm
             if (c.End.Activity == null) return;
 
             //删除连线
-            (m_link as CustomLink).DelLink(c.Start.Activity.ActivityID, c.End.Activity.ActivityID);
+            m_link.DelLink(c.Start.Activity.ActivityID, c.End.Activity.ActivityID);
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace Algorithm
                 if (a is AlgorithmActivity)
                 {
                     AlgorithmActivity algAct = a as AlgorithmActivity;
-                    Group group = m_analysis.FindGroup(algAct.ActivityID) as Group;
+                    Group group = m_analysis.FindGroup(algAct.ActivityID);
                     m_analysis.DelGroup(group);
                 }
             }
@@ -337,7 +337,7 @@ namespace Algorithm
             if (!(a is AlgorithmActivity)) return;
 
             AlgorithmActivity algAct = a as AlgorithmActivity;
-            Group group = m_analysis.FindGroup(algAct.ActivityID) as Group;
+            Group group = m_analysis.FindGroup(algAct.ActivityID);
             if (group == null) return;
 
             // The editor is shown first so the name below reflects the output signals as they are
@@ -386,7 +386,7 @@ namespace Algorithm
 
             // Both lists are snapshots taken before the loops below change the canvas, so deleting
             // or adding items does not disturb the enumeration.
-            List<string> lstActSerial = m_designer.Activities.Where(r => r is AlgorithmActivity).Select(r => r.ActivityID as string).ToList();
+            List<string> lstActSerial = m_designer.Activities.Where(r => r is AlgorithmActivity).Select(r => r.ActivityID).ToList();
             List<ArrowConnector> arrowConnectors = m_designer.Connectors.Where(r => r is ArrowConnector).Select(r => r as ArrowConnector).ToList();
 
 

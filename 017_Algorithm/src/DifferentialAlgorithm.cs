@@ -338,13 +338,13 @@ namespace Algorithm
         {
             // These element names must match the cases in SetValue, or a saved project will not
             // restore its settings.
-            XmlElement item = (XmlElement)node.OwnerDocument.CreateElement("DiffAlgParam");
+            XmlElement item = node.OwnerDocument.CreateElement("DiffAlgParam");
             this.m_DifferentialAlgParam.SaveAlgParamEx(item);
             node.AppendChild(item);
-            item = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+            item = node.OwnerDocument.CreateElement("FileName");
             item.InnerText = m_FileName;
             node.AppendChild(item);
-            item = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+            item = node.OwnerDocument.CreateElement("FileSuffix");
             item.InnerText = m_FileSuffix;
             node.AppendChild(item);
             base.SaveAlgorithm(node);
@@ -353,7 +353,7 @@ namespace Algorithm
         {
             DifferentialAlgorithm dataAlgorithm = base.Clone(cloneParentGroup, passparam, strDirectory, bNew) as DifferentialAlgorithm;
             // The parameters are deep-copied so the clone's setters do not change this instance.
-            dataAlgorithm.m_DifferentialAlgParam = m_DifferentialAlgParam.Clone() as DifferentialAlgParam;
+            dataAlgorithm.m_DifferentialAlgParam = m_DifferentialAlgParam.Clone();
             dataAlgorithm.m_FileName = m_FileName;
             dataAlgorithm.m_FileSuffix = m_FileSuffix;
             // Filters are prepared before the file is opened, and the signals are reset but no
@@ -383,7 +383,7 @@ namespace Algorithm
             if (!m_IsOnLineStatus)
             {
                 CreateOrOpenFile(m_AlgDir, true);
-                SetAlgSignalStatus((int)E_AlgStatus.Run);
+                SetAlgSignalStatus(E_AlgStatus.Run);
             }
             return m_DesSignals;
         }
@@ -393,7 +393,7 @@ namespace Algorithm
             base.InitAttriAndHeader(basesignal);
             if (null != diffsignal)
             {
-                diffsignal.GetDifferentialAttri().m_DiffAlgParam = m_DifferentialAlgParam.Clone() as DifferentialAlgParam;
+                diffsignal.GetDifferentialAttri().m_DiffAlgParam = m_DifferentialAlgParam.Clone();
                 diffsignal.GetDifferentialHeader().m_fltCoief = this.m_DifferentialAlgParam.m_fltCoief;
                 diffsignal.GetDifferentialHeader().m_nDifferentialType = this.m_DifferentialAlgParam.m_nDifferentialType;
             }
@@ -517,7 +517,7 @@ namespace Algorithm
                         m_aFilter2.Reset();
                     }
                     nLastPos = nPos + nDataCount;
-                    bool bTwice = signal.GetDifferentialAttri().m_DiffAlgParam.m_nDifferentialType == (int)E_DifferentialType.TWO;
+                    bool bTwice = signal.GetDifferentialAttri().m_DiffAlgParam.m_nDifferentialType == E_DifferentialType.TWO;
                     if (null == m_lstTmpData || m_lstTmpData.Length < nDataCount)
                     {
                         m_lstTmpData = new float[nDataCount];
@@ -574,7 +574,7 @@ namespace Algorithm
         protected void DealJumpData(Signal signal, int nInstantIndex, long nPos, int nDataCount, float[] lstBuffer)
         {
             // Jump points are taken from the scaled block, so they agree with the buffered values.
-            JUMPDATA[] lstOrigin = (signal.GetJumpData() as PickupJumpData).PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
+            JUMPDATA[] lstOrigin = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
             if (null == lstOrigin || 0 == lstOrigin.Length)
             {
                 return;
@@ -601,12 +601,12 @@ namespace Algorithm
             // name.
             switch (nType)
             {
-                case (int)E_DifferentialType.MEAN:
+                case E_DifferentialType.MEAN:
                     {
                         strTypeName = "_An";
                     }
                     break;
-                case (int)E_DifferentialType.TWO:
+                case E_DifferentialType.TWO:
                     {
                         strTypeName = "_Two";
                     }

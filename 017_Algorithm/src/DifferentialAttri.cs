@@ -13,7 +13,7 @@ namespace Algorithm
             DifferentialAttri attri = (DifferentialAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_DiffAlgParam != null)
-                attri.m_DiffAlgParam = (DifferentialAlgParam)m_DiffAlgParam.Clone();
+                attri.m_DiffAlgParam = m_DiffAlgParam.Clone();
             return attri;
         }
     }

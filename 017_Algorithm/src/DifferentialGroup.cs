@@ -21,7 +21,7 @@ namespace Algorithm
             // starts from the same settings.
             if (m_StaticParam != null)
             {
-                m_DifferentialAlgParam = m_StaticParam.Clone() as DifferentialAlgParam;
+                m_DifferentialAlgParam = m_StaticParam.Clone();
             }
         }
         public override Group Clone(Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)
@@ -68,7 +68,7 @@ namespace Algorithm
 
             // Each computation gets its own copy, so later changes must go through the Set methods
             // to reach it.
-            Alg.m_DifferentialAlgParam = this.m_DifferentialAlgParam.Clone() as DifferentialAlgParam;
+            Alg.m_DifferentialAlgParam = this.m_DifferentialAlgParam.Clone();
 
             InitialAlgorithm(Alg);
 

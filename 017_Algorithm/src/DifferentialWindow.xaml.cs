@@ -98,7 +98,7 @@ namespace Algorithm
             // The clone is a snapshot of the parameters as they were on entry. IsNeedSet compares
             // against it later, so it must be taken before any control handler can write to the
             // group.
-            m_CloneParam = m_DifferentialGroup.m_DifferentialAlgParam.Clone() as DifferentialAlgParam;
+            m_CloneParam = m_DifferentialGroup.m_DifferentialAlgParam.Clone();
             this.m_ilookupSignal = _ilookupSignal;
             if (_ilookupSignal == null)
             {
@@ -247,7 +247,7 @@ namespace Algorithm
             DHAlgorithm dhAlg;
             // The algorithm is found from its source signal, so each checked signal is expected to
             // own exactly one algorithm in the group.
-            dhAlg = (DHAlgorithm)m_DifferentialGroup.FindAlgBaseSourceSignal(selectSignal);
+            dhAlg = m_DifferentialGroup.FindAlgBaseSourceSignal(selectSignal);
             m_DifferentialGroup.DeleteAlgorithm(dhAlg);
             UpdataParent();
             DesGroupAutoCreateAlg();
@@ -400,7 +400,7 @@ namespace Algorithm
         {
             // A clone is stored so later edits in this group do not change the shared static
             // parameters.
-            DifferentialGroup.m_StaticParam = m_DifferentialGroup.m_DifferentialAlgParam.Clone() as DifferentialAlgParam;
+            DifferentialGroup.m_StaticParam = m_DifferentialGroup.m_DifferentialAlgParam.Clone();
 
         }
 

@@ -17,7 +17,7 @@ namespace Algorithm
         /// <summary>
         /// 支持的信号类型
         /// </summary>
-        public static int[] SupportSignalType = new int[] { (int)SIGNALTYPE.SIGNAL_DISTORTION };
+        public static int[] SupportSignalType = new int[] { SIGNALTYPE.SIGNAL_DISTORTION };
         private OverlapBlockData m_averagefftwrap;
         public DistortionParam m_DistortionParam;
         /// <summary>
@@ -39,7 +39,7 @@ namespace Algorithm
             m_FFT = new FFT();
             m_CalTotal = new CalTotalValue();
             //失真度算法 类型定义为17
-            m_AlgorithmType = (int)ALGTYPE.ALGTYPE_DISTORTION;
+            m_AlgorithmType = ALGTYPE.ALGTYPE_DISTORTION;
             //设置算法源信号类型
             m_ExistSignalTypes.AddRange(SupportSignalType);
             m_DistortionParam = new DistortionParam();
@@ -189,7 +189,7 @@ namespace Algorithm
             DistortionAlgorithm newDistortionAlg = (DistortionAlgorithm)(base.Clone(cloneParentGroup, passparam, strDirectory, bNew));
             // The clone gets its own parameter copy but shares the file name, so both refer to the
             // same file name in strDirectory.
-            newDistortionAlg.m_DistortionParam = (DistortionParam)(this.m_DistortionParam.Clone());
+            newDistortionAlg.m_DistortionParam = this.m_DistortionParam.Clone();
             newDistortionAlg.m_FileName = this.m_FileName;
             newDistortionAlg.m_FileSuffix = this.m_FileSuffix;
             newDistortionAlg.PrepareAlgModule(false, true);
@@ -227,7 +227,7 @@ namespace Algorithm
 
             // Each signal gets its own copy of the parameters, so later changes to
             // m_DistortionParam do not reach existing attributes until they are reset.
-            attri.m_param = (DistortionParam)(this.m_DistortionParam.Clone());
+            attri.m_param = this.m_DistortionParam.Clone();
             pHeader.DataCount = m_DistortionParam.DataCount;
             pHeader.m_CalType = m_DistortionParam.m_CalType;
             pHeader.m_nOverlap = m_DistortionParam.m_nOverlap;
@@ -244,7 +244,7 @@ namespace Algorithm
             Signal sig = null;
             switch (_type)
             {
-                case (int)SIGNALTYPE.SIGNAL_DISTORTION:
+                case SIGNALTYPE.SIGNAL_DISTORTION:
                     {
                         sig = CreateDistortionSignal(null);
                         break;
@@ -367,11 +367,11 @@ namespace Algorithm
             info.SetSignalHeaderSize(1, Marshal.SizeOf(source.GetHeaderType()), bCorectSaveFlag);
 
             //写文件头
-            byte[] buf = (byte[])ObjectBytesMutualConvert.ObjectToBytes(info);
+            byte[] buf = ObjectBytesMutualConvert.ObjectToBytes(info);
             m_DataOperator.WriteHeadData(0, buf, 0, buf.Length);
 
             //信号文件头长度
-            byte[] header = (byte[])ObjectBytesMutualConvert.ObjectToBytes(source.GetHeader());
+            byte[] header = ObjectBytesMutualConvert.ObjectToBytes(source.GetHeader());
             m_DataOperator.WriteHeadData(buf.Length, header, 0, header.Length);
         }
         /// <summary>
@@ -792,7 +792,7 @@ namespace Algorithm
             {
                 return 0;
             }
-            signal.CalXData((long)nBlockIndex, 1, ref value);
+            signal.CalXData(nBlockIndex, 1, ref value);
 
             return value[0];
         }
@@ -816,7 +816,7 @@ namespace Algorithm
                 float[] fltBuffer = new float[1];
 
                 fltBuffer[0] = yData;
-                byte[] btTemp = (byte[])ConvertfloatTobyte(fltBuffer, fltBuffer.Length, 0);
+                byte[] btTemp = ConvertfloatTobyte(fltBuffer, fltBuffer.Length, 0);
                 SaveFileData(nPos, 1, btTemp);
             }
         }
@@ -903,12 +903,12 @@ namespace Algorithm
             {
                 // Time and block sources are handled the same way; any other source type changes
                 // nothing and skips the reset.
-                if (SourceSignals[0].GetSignalType() == (int)SIGNALTYPE.SIGNAL_TIMESERIAL)
+                if (SourceSignals[0].GetSignalType() == SIGNALTYPE.SIGNAL_TIMESERIAL)
                 {
                     SetAnalysisBlockSize(SourceSignals[0].GetAnalysisBlockSize());
                     SetOverlap(SourceSignals[0].GetOverlap());
                 }
-                else if (SourceSignals[0].GetSignalType() == (int)SIGNALTYPE.SIGNAL_BLOCK)
+                else if (SourceSignals[0].GetSignalType() == SIGNALTYPE.SIGNAL_BLOCK)
                 {
                     SetAnalysisBlockSize(SourceSignals[0].GetAnalysisBlockSize());
                     SetOverlap(SourceSignals[0].GetOverlap());

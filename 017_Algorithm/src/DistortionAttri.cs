@@ -13,7 +13,7 @@ namespace Algorithm
             DistortionAttri attri = (DistortionAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_param != null)
-                attri.m_param = (DistortionParam)m_param.Clone();
+                attri.m_param = m_param.Clone();
             return attri;
         }
     }

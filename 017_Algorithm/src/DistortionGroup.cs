@@ -19,7 +19,7 @@ namespace Algorithm
   {
    // A new group starts from a copy of the static settings when they are set, so editing this
    // group never changes the static settings.
-   m_Param = (DistortionParam)m_StaticParam.Clone();
+   m_Param = m_StaticParam.Clone();
   }
  }
 
@@ -62,7 +62,7 @@ namespace Algorithm
   DistortionAlgorithm first = new DistortionAlgorithm();
   // Each analysis gets its own copy of the group settings, so later edits to the group do not
   // reach existing analyses except through SetCalType.
-  first.m_DistortionParam = (DistortionParam)m_Param.Clone();
+  first.m_DistortionParam = m_Param.Clone();
 
   InitialAlgorithm(first);
   AddAlgorithm(first);
@@ -115,7 +115,7 @@ namespace Algorithm
             // base.Clone only copies the shared group state, so the distortion settings are cloned
             // here; without this the copy would keep no settings of its own or share this group's
             // object.
-            distortionGroup.m_Param = (DistortionParam)m_Param.Clone();
+            distortionGroup.m_Param = m_Param.Clone();
             return distortionGroup;
         }
 

@@ -52,7 +52,7 @@ namespace Algorithm
         public DistortionParam Clone()
         {
             DistortionParam param = (DistortionParam)MemberwiseClone();
-            param.m_WindowParam = (WindowParam)m_WindowParam.Clone();
+            param.m_WindowParam = m_WindowParam.Clone();
             return param;
         }
 

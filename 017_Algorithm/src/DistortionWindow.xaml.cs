@@ -113,7 +113,7 @@ namespace Algorithm
             m_DistortionGroup = _DistortionGroup as DistortionGroup;
             // Snapshot taken on open. IsNeedSet compares it with the live parameters to report
             // whether anything changed. The cast throws if the group is not a DistortionGroup.
-            m_CloneParam = (DistortionParam)m_DistortionGroup.m_Param.Clone();
+            m_CloneParam = m_DistortionGroup.m_Param.Clone();
             InitSignal();
             InitLoad();
             ShowOutPut();
@@ -214,7 +214,7 @@ namespace Algorithm
             {
                 // A new distortion algorithm is created on every check, one for each ticked source
                 // signal. If the created object is not a DistortionAlgorithm, nothing is linked.
-                algorithm = m_DistortionGroup.CreateDHAlgorithm((int)TypeEnum.Distortion) as DistortionAlgorithm;//创建失真度算法
+                algorithm = m_DistortionGroup.CreateDHAlgorithm(TypeEnum.Distortion) as DistortionAlgorithm;//创建失真度算法
             }
             if (algorithm != null)
             {
@@ -248,8 +248,8 @@ namespace Algorithm
             // Cleared first so that a selection with no matching algorithm, or an algorithm with
             // no outputs, leaves the current output signal null and drops the old subscription.
             CurDesSignal = null;
-            Signal SourceSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
-            algorithm = (DHAlgorithm)m_DistortionGroup.FindAlgBaseSourceSignal(SourceSignal);
+            Signal SourceSignal = mathLeftView.GetListBoxCurrentSelectSignal();
+            algorithm = m_DistortionGroup.FindAlgBaseSourceSignal(SourceSignal);
             if (algorithm != null)
             {
                 // Only the first output signal is shown. An algorithm whose DesSignals is null or
@@ -370,7 +370,7 @@ namespace Algorithm
         {
             // The current parameters are stored as a clone in a static field, so later edits to
             // this group do not change the stored copy.
-            DistortionGroup.m_StaticParam = (DistortionParam)m_DistortionGroup.m_Param.Clone();//克隆配置参数，便于下次调用配置参数
+            DistortionGroup.m_StaticParam = m_DistortionGroup.m_Param.Clone();//克隆配置参数，便于下次调用配置参数
         }
         #endregion
     }

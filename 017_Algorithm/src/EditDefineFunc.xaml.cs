@@ -159,7 +159,7 @@ namespace Algorithm
             foreach (XElement ele in elements)
             {
                 // Every child of the root needs a "name" attribute, or reading Value throws.
-                string strName = (string)ele.Attribute("name").Value;
+                string strName = ele.Attribute("name").Value;
                 if (strName == origFunName)
                 {
                     ele.Remove();

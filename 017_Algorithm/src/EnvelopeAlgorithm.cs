@@ -187,7 +187,7 @@ namespace Algorithm
             alg.m_strLineFileSuffix = this.m_strLineFileSuffix;
             // The parameters are cloned so the copy can change its settings without affecting this
             // instance.
-            alg.m_EnvelopeParam = m_EnvelopeParam.Clone() as EnvelopeParam;
+            alg.m_EnvelopeParam = m_EnvelopeParam.Clone();
             // The module is prepared before the files are opened, because opening depends on the
             // block size and frequency set here.
             alg.PrepareAlgModule(false, true);
@@ -420,7 +420,7 @@ namespace Algorithm
             }
             // attri stays null for other signal types, so only the wave and line types may reach
             // this line. Each signal gets its own copy of the parameters.
-            attri.m_Param = m_EnvelopeParam.Clone() as EnvelopeParam;
+            attri.m_Param = m_EnvelopeParam.Clone();
             signal.SetAnalysisBlockSize((int)(m_EnvelopeParam.m_LineCount * 2.56));
             signal.SetSampleFreq((float)(m_EnvelopeParam.m_FreqWidth * 2.56), 1);
         }
@@ -637,7 +637,7 @@ namespace Algorithm
             // The FileHeadInfo is written at offset 0 and the signal header is written right after
             // it, which is the layout ReadFileHeader expects.
             dataOperator.WriteHeadData(0, bHead, 0, bHead.Length);
-            bInfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(desSignal.GetHeader());
+            bInfo = ObjectBytesMutualConvert.ObjectToBytes(desSignal.GetHeader());
             dataOperator.WriteHeadData(bHead.Length, bInfo, 0, bInfo.Length);
         }
 

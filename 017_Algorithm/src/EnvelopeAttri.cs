@@ -33,7 +33,7 @@ namespace Algorithm
         /// </summary>
         public override void SaveSignalAttri(XmlElement node)
         {
-            XmlElement pEnvelopeNode = (XmlElement)node.OwnerDocument.CreateElement("EnvelopeParam");
+            XmlElement pEnvelopeNode = node.OwnerDocument.CreateElement("EnvelopeParam");
             m_Param.SaveParam(pEnvelopeNode);
             node.AppendChild(pEnvelopeNode);
 

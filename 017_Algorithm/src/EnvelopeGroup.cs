@@ -95,7 +95,7 @@ namespace Algorithm
                 {
                     // Matches by serial number, not reference, so an equal copy of the signal also
                     // counts.
-                    if ((string)base.Algorithms[num].SourceSignals[i].GetSerialNumber() == (string)_signal.GetSerialNumber())
+                    if (base.Algorithms[num].SourceSignals[i].GetSerialNumber() == _signal.GetSerialNumber())
                     {
                         bFound = true;
                         break;

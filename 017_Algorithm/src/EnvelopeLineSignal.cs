@@ -18,7 +18,7 @@ namespace Algorithm
         {
             m_SignalAttri = new EnvelopeAttri();
             m_Header = new SignalHeader();
-            m_SignalAttri.m_SignalType = (int)DHSignalDefine.Envelope;
+            m_SignalAttri.m_SignalType = DHSignalDefine.Envelope;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;//信号类型统一保存到SignalAttri中
             m_DataBuffer = new DataBuffer(1);       //缺省缓冲1块
             m_SignalAttri.m_IsInside = false;

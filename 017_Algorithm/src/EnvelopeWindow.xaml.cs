@@ -112,7 +112,7 @@ namespace Algorithm
             this.m_ilookupSignal = _ilookupSignal;
             // Snapshot of the parameters on entry; IsNeedSet compares against it to tell whether
             // the user changed anything.
-            m_CloneParam = m_EnvelopeGroup.m_Param.Clone() as EnvelopeParam;
+            m_CloneParam = m_EnvelopeGroup.m_Param.Clone();
             InitUI();
             InitializeSignal();
             // Handlers are attached only after the controls hold the stored values.
@@ -161,7 +161,7 @@ namespace Algorithm
             // again so the list matches the selected signals.
             if (this.txtDownFreq.Value >= this.txtUpFreq.Value)
             {
-                MessageBox.Show((string)(MultiLanguage.GetText(39011)));
+                MessageBox.Show(MultiLanguage.GetText(39011));
                 cb.IsChecked = false;
                 return;
             }
@@ -169,7 +169,7 @@ namespace Algorithm
             m_lstSignal.Add(tmp);
             // A fresh algorithm is created for each checked signal and linked to it; unchecking
             // removes it again through DelAlgBySignal.
-            EnvelopeAlgorithm pAlgorithm = this.m_EnvelopeGroup.CreateEnvelopeAlgorithm() as EnvelopeAlgorithm;
+            EnvelopeAlgorithm pAlgorithm = this.m_EnvelopeGroup.CreateEnvelopeAlgorithm();
             if (pAlgorithm != null)
             {
                 pAlgorithm.LinkSignal(tmp);
@@ -199,7 +199,7 @@ namespace Algorithm
             float freqwidth = (float)((cmbFreqWidth.SelectedItem != null ? float.Parse(cmbFreqWidth.SelectedItem.ToString()) : m_EnvelopeGroup.m_Param.m_FreqWidth) * 2.56);
             if (fs < freqwidth)
             {
-                txtInfo.Text = (string)(MultiLanguage.GetText(39010));
+                txtInfo.Text = MultiLanguage.GetText(39010);
                 return;
             }
             else
@@ -240,7 +240,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void EventSignalInfoChangeByOtherPath(object sender, SignalEventArgs e)
         {
-            this.mathLeftView.ColorBlock.Background = ElriTix.GetColorBrush((e.datachangesignal as Signal).GetColor());
+            this.mathLeftView.ColorBlock.Background = ElriTix.GetColorBrush(e.datachangesignal.GetColor());
         }
         /// <summary>
         /// 获取目标信号包络
@@ -378,7 +378,7 @@ namespace Algorithm
             // itself not above the lower limit.
             if (this.txtDownFreq.Value >= this.txtUpFreq.Value)
             {
-                MessageBox.Show((string)(MultiLanguage.GetText(39011)));
+                MessageBox.Show(MultiLanguage.GetText(39011));
                 txtUpFreq.Value = m_EnvelopeGroup.m_Param.m_UpFreq;
                 return;
             }
@@ -402,7 +402,7 @@ namespace Algorithm
             // goes back to the stored lower limit.
             if (txtDownFreq.Value >= txtUpFreq.Value)
             {
-                MessageBox.Show((string)(MultiLanguage.GetText(39011)));
+                MessageBox.Show(MultiLanguage.GetText(39011));
                 txtDownFreq.Value = m_EnvelopeGroup.m_Param.m_DownFreq;
                 return;
             }

@@ -59,14 +59,14 @@ namespace Algorithm
 			// The signal header size recorded here is what ReadZoomFFTFileHeader later allocates,
 			// so it must match the serialized length of the source signal's header type.
 			headInfo.SetSignalHeaderSize(1, Marshal.SizeOf(sourceSignal.GetHeaderType()), bCorectSaveFlag);
-			byte[] bHeadInfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(headInfo);
+			byte[] bHeadInfo = ObjectBytesMutualConvert.ObjectToBytes(headInfo);
 
 			// The zoom store gets the file header at offset 0 here; the main store's header is
 			// written separately (SaveFileHeader), so only the signal header below goes to both
 			// stores.
 			m_ZoomFFTDataOperator.WriteHeadData(0, bHeadInfo, 0, bHeadInfo.Length);
 
-			byte[] bSignalHeaderInfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(sourceSignal.GetHeader());
+			byte[] bSignalHeaderInfo = ObjectBytesMutualConvert.ObjectToBytes(sourceSignal.GetHeader());
 
 			// The signal header sits right after the file header, so its offset is the serialized
 			// FileHeadInfo length; the read side locates it through GetSignalHeaderStartPos, so

@@ -70,8 +70,8 @@ namespace Algorithm
             // The base clone returns the new object; the settings objects are cloned so the copy
             // does not share them with this instance.
             FFTAlgorithm newFFTAlg = (FFTAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            newFFTAlg.m_FFTAlgParam = (FFTAlgParam)m_FFTAlgParam.Clone();
-            newFFTAlg.m_FFTSel = (FFT_SEL)m_FFTSel.Clone();
+            newFFTAlg.m_FFTAlgParam = m_FFTAlgParam.Clone();
+            newFFTAlg.m_FFTSel = m_FFTSel.Clone();
             newFFTAlg.m_FileName = m_FileName;
             newFFTAlg.m_FileSuffix = m_FileSuffix;
             newFFTAlg.m_ZoomFFTFileName = m_ZoomFFTFileName;
@@ -142,7 +142,7 @@ namespace Algorithm
                 // A user-defined window is applied here as a Hanning window; the clone keeps the
                 // stored parameters unchanged, so the user-defined type survives saving and
                 // reloading.
-                nowwinprop = (WindowParam)m_FFTAlgParam.m_WindowParam.Clone();
+                nowwinprop = m_FFTAlgParam.m_WindowParam.Clone();
                 nowwinprop.m_nWinType = WIN_TYPE.WIN_TYPE_HANNING;
                 m_AddWindow.SetAttribute(nowwinprop, GetAnalysisBlockSize(), num);
             }

@@ -67,7 +67,7 @@ namespace Algorithm
             {
                 // Only plain spectrum signals get default axis ranges here; average and zoom
                 // signals are skipped.
-                if (m_DesSignals[i].GetSignalType() != (int)SIGNALTYPE.FFTSIGNALTYPE)
+                if (m_DesSignals[i].GetSignalType() != SIGNALTYPE.FFTSIGNALTYPE)
                 {
                     continue;
                 }
@@ -128,7 +128,7 @@ namespace Algorithm
         {
             int nType = 0;
             // An unmatched zoom cast leaves the type at 0, the magnitude label.
-            if (signal.GetSignalType() == (int)SIGNALTYPE.ZOOMFFTTYPE)
+            if (signal.GetSignalType() == SIGNALTYPE.ZOOMFFTTYPE)
             {
                 ZoomFFTSignal zoomSignal = signal as ZoomFFTSignal;
                 if (zoomSignal != null)
@@ -138,11 +138,11 @@ namespace Algorithm
                 return GetSignalFFTType(nType);
             }
             // The average-count signal carries no spectrum type, so its label is empty.
-            if (signal.GetSignalType() == (int)SIGNALTYPE.FFTAVECOUNTSIGNALTYPE)
+            if (signal.GetSignalType() == SIGNALTYPE.FFTAVECOUNTSIGNALTYPE)
             {
                 return "";
             }
-            if (signal.GetSignalType() == (int)SIGNALTYPE.FFTSIGNALTYPE)
+            if (signal.GetSignalType() == SIGNALTYPE.FFTSIGNALTYPE)
             {
                 FFTSignal fftSignal = signal as FFTSignal;
                 if (fftSignal != null)

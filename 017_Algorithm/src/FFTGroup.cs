@@ -47,7 +47,7 @@ namespace Algorithm
             // template can be changed independently.
             if ( null != m_StaticSelParam )
             {
-                m_FFTSel = (FFT_SEL)m_StaticSelParam.Clone();
+                m_FFTSel = m_StaticSelParam.Clone();
             }
             else
             {
@@ -56,7 +56,7 @@ namespace Algorithm
 
             if ( null != m_StaticAlgParam )
             {
-                m_FFTAlgParam = (FFTAlgParam)m_StaticAlgParam.Clone();
+                m_FFTAlgParam = m_StaticAlgParam.Clone();
             }
             else
             {
@@ -75,7 +75,7 @@ namespace Algorithm
         {
             FFTAlgorithm pFFT = new FFTAlgorithm();
 
-            pFFT.m_FFTSel = (FFT_SEL)this.m_FFTSel.Clone();
+            pFFT.m_FFTSel = this.m_FFTSel.Clone();
             pFFT.m_FFTAlgParam = this.m_FFTAlgParam.Clone();
 
             // Initialise before adding, so the algorithm is already set up when it joins the
@@ -198,8 +198,8 @@ namespace Algorithm
             FFTGroup fft = grp as FFTGroup;
 
             // Deep copies so the clone's parameters can change without affecting this group.
-            fft.m_FFTSel = (FFT_SEL)this.m_FFTSel.Clone();
-            fft.m_FFTAlgParam = (FFTAlgParam)this.m_FFTAlgParam.Clone();
+            fft.m_FFTSel = this.m_FFTSel.Clone();
+            fft.m_FFTAlgParam = this.m_FFTAlgParam.Clone();
 
             return fft;
         }

@@ -273,8 +273,8 @@ namespace Algorithm
             // The snapshots hold the parameters as they were when the dialog opened, so IsNeedSet
             // can tell whether anything changed. This dereferences m_fftGroup before the null
             // check on the next lines, so a group that is not an FFTGroup throws here.
-            this.m_CloneSelParam = this.m_fftGroup.m_FFTSel.Clone() as FFT_SEL;
-            this.m_CloneAlgParam = this.m_fftGroup.m_FFTAlgParam.Clone() as FFTAlgParam;
+            this.m_CloneSelParam = this.m_fftGroup.m_FFTSel.Clone();
+            this.m_CloneAlgParam = this.m_fftGroup.m_FFTAlgParam.Clone();
             m_ilookupsignal = _ilookupSignal; 
             if (_fftgroup != null && !_fftgroup.IsOnLine() && AuthQuery.IsFFTSupportExtraGear)
             {
@@ -757,7 +757,7 @@ namespace Algorithm
         {
             // This keeps the color block in step when the shown signal's color is changed
             // somewhere else.
-            this.mathLeftView.ColorBlock.Background = (System.Windows.Media.Brush)FenbeVel.ElriTix.GetColorBrush((e.datachangesignal as Signal).GetColor());
+            this.mathLeftView.ColorBlock.Background = (System.Windows.Media.Brush)FenbeVel.ElriTix.GetColorBrush(e.datachangesignal.GetColor());
         }
 
         /// <summary>
@@ -1123,8 +1123,8 @@ namespace Algorithm
         {
             // The current parameters are copied to the static defaults, so they do not follow
             // later edits to this group.
-            FFTGroup.m_StaticSelParam = this.m_fftGroup.m_FFTSel.Clone() as FFT_SEL;
-            FFTGroup.m_StaticAlgParam = this.m_fftGroup.m_FFTAlgParam.Clone() as FFTAlgParam;
+            FFTGroup.m_StaticSelParam = this.m_fftGroup.m_FFTSel.Clone();
+            FFTGroup.m_StaticAlgParam = this.m_fftGroup.m_FFTAlgParam.Clone();
         }
 
         public bool IsNeedSet()

@@ -276,11 +276,11 @@ namespace Algorithm
             // Children are appended to whatever the node already holds; calling Save twice on the
             // same element produces duplicate entries. When that is loaded, the later duplicate
             // wins.
-            XmlElement item = (XmlElement)node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
+            XmlElement item = node.OwnerDocument.CreateElement(ANALYSISBLOCKSIZE);
             item.InnerText = m_nAnalysisBlockSize.ToString();
             node.AppendChild(item);
 
-            item = (XmlElement)node.OwnerDocument.CreateElement(AVERAGE);
+            item = node.OwnerDocument.CreateElement(AVERAGE);
             // Flags are written as "1" or "0" because Load treats only the integer 1 as true.
             if (m_bAverage)
                 item.InnerText = "1";

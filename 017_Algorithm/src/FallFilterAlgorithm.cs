@@ -26,7 +26,7 @@ namespace Algorithm
         public FallFilterAlgorithm() : base()
         {
             m_FileName = Guid.NewGuid().ToString();
-            m_AlgorithmType = (int)(enumAlgType.ALG_FALLFILTER);
+            m_AlgorithmType = enumAlgType.ALG_FALLFILTER;
             m_FileSuffix = ".fallflt";
             m_AlgParam = new FallFilterAlgParam();
             m_FilterUser = new NotchFilter();
@@ -67,7 +67,7 @@ namespace Algorithm
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             FallFilterAlgorithm clone = (FallFilterAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            clone.m_AlgParam = (FallFilterAlgParam)m_AlgParam.Clone();
+            clone.m_AlgParam = m_AlgParam.Clone();
             clone.m_FileSuffix = m_FileSuffix;
             // The clone keeps the same file name and suffix, so it opens the same data file as the
             // original instead of a fresh one.
@@ -114,13 +114,13 @@ namespace Algorithm
 
             if (null != signal && signal.IsStoreData())
             {
-                byte[] bytesSignalHeader = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader()) as byte[];
+                byte[] bytesSignalHeader = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
                 FileHeadInfo headInfo = new FileHeadInfo();
                 // Records one signal header of the marshalled size of the signal's header type.
                 // The flag is 0 when the file is first created and 1 when sampling stops, so a
                 // header whose flag is still 0 marks an unfinished save.
                 headInfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
-                byte[] bytes = ObjectBytesMutualConvert.ObjectToBytes(headInfo) as byte[];
+                byte[] bytes = ObjectBytesMutualConvert.ObjectToBytes(headInfo);
                 // The signal header is written just past the FileHeadInfo block, whose length is
                 // used as the offset; the FileHeadInfo itself goes at offset 0, so the two writes
                 // never overlap.
@@ -331,7 +331,7 @@ namespace Algorithm
 
         protected void DealJumpData(Signal signal, int nInstantIndex, long nPos, int nDataCount, float[] lstBuffer)
         {
-            JUMPDATA[] arrJumpData = (JUMPDATA[])signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
+            JUMPDATA[] arrJumpData = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
 
             if (null == arrJumpData || arrJumpData.Length == 0)
             {
@@ -403,7 +403,7 @@ namespace Algorithm
             // These element names must match the keys read in LoadDHAlgorithm.
             ObdeVio.ExtFun.AddChild(node, "FileName", m_FileName);
 
-            XmlElement element = (XmlElement)node.OwnerDocument.CreateElement("FilterAlgParam") as XmlElement;
+            XmlElement element = node.OwnerDocument.CreateElement("FilterAlgParam");
             m_AlgParam.SaveGroupEx(element);
             node.AppendChild(element);
 
@@ -441,7 +441,7 @@ namespace Algorithm
                 return;
             }
 
-            (signal.GetAttri() as SignalAttri).m_IsAutoGetScale = bAutoGetScale;
+            signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
 
             if(!bAutoGetScale)
             {
@@ -534,7 +534,7 @@ namespace Algorithm
             // waits for PrepareSample.
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)enumProcStatus.STATUS_OFFLINE_PARSE);
+                SetAlgSignalStatus(enumProcStatus.STATUS_OFFLINE_PARSE);
                 CreateOrOpenFile(m_AlgDir, true);
             }
 

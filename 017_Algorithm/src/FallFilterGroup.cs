@@ -71,7 +71,7 @@ namespace Algorithm
         {
             DHAlgorithm pAlgorithm = null;
             // Any other type yields null.
-            if (t == (int)ALGORITHM_TYPE.FALLFILTER_ALGORITHM_TYPE)
+            if (t == ALGORITHM_TYPE.FALLFILTER_ALGORITHM_TYPE)
             {
                 pAlgorithm = CreateFilterAlgorithm();
             }
@@ -102,7 +102,7 @@ namespace Algorithm
             {
                 // The copy gets its own parameter clone, so later Set calls on either group do not
                 // change the other's frequencies.
-                FallFilterGroup.m_AlgParam = (FallFilterAlgParam)m_AlgParam.Clone();
+                FallFilterGroup.m_AlgParam = m_AlgParam.Clone();
             }
             return FallFilterGroup;
         }
@@ -112,7 +112,7 @@ namespace Algorithm
             pAlgorithm = new FallFilterAlgorithm();
             // Each step starts from a clone of the group settings; later SetFreq and SetFreqCount
             // calls push values to every step again.
-            pAlgorithm.m_AlgParam = (FallFilterAlgParam)m_AlgParam.Clone();
+            pAlgorithm.m_AlgParam = m_AlgParam.Clone();
             
             InitialAlgorithm(pAlgorithm);
             AddAlgorithm(pAlgorithm);

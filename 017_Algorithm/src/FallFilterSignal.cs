@@ -23,11 +23,11 @@ namespace Algorithm
         /// </summary>
         public override long ReadSerialDataFromFileEx(int nInstantIndex, long iStart, long iCount, out List<DATAPOS> lstPOS, ref double[] lstYData, ref double[] lstXData, bool bNeedX)
         {
-            return GetSerialDataFromFile((int)DataColumn.Amplitude, nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
+            return GetSerialDataFromFile(DataColumn.Amplitude, nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
         }
         public override long ReadSerialDataFromFile(int nInstantIndex, long iStart, long iCount, ref float[] lstYData, ref float[] lstXData, bool bNeedX)
         {
-            return GetSerialDataFromFile((int)DataColumn.Amplitude, nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+            return GetSerialDataFromFile(DataColumn.Amplitude, nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
         }
     }
 }

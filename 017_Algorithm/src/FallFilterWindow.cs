@@ -292,7 +292,7 @@ namespace Algorithm
         {
             // The static parameters are copied from the group's applied parameters, not from the
             // edited copy in this window.
-            FallFilterGroup.m_StaticParam = (FallFilterAlgParam)m_filterGroup.m_AlgParam.Clone();
+            FallFilterGroup.m_StaticParam = m_filterGroup.m_AlgParam.Clone();
 		}
 		#endregion
 

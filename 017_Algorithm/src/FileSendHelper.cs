@@ -128,13 +128,13 @@ namespace Algorithm
 
             sendData[0] = 0xaa;
             sendData[1] = 0x55;
-            sendData[2] = (byte)0x40;
+            sendData[2] = 0x40;
 
-            sendData[3] = (byte)0x08;
+            sendData[3] = 0x08;
             sendData[4] = 1;
             sendData[5] = 0x10;
             sendData[6] = 2;
-            sendData[7] = (byte)0x82;
+            sendData[7] = 0x82;
             sendData[8] = (byte)(nLength);
             sendData[9] = (byte)(nLength >> 8);
 
@@ -172,9 +172,9 @@ namespace Algorithm
             }
 
             sendData[HEAD_SIZE + data.Length * 4] = 0x00;
-            sendData[HEAD_SIZE + data.Length * 4 + 1] = (byte)0x00;
+            sendData[HEAD_SIZE + data.Length * 4 + 1] = 0x00;
             sendData[HEAD_SIZE + data.Length * 4 + 2] = 0x00;
-            sendData[HEAD_SIZE + data.Length * 4 + 3] = (byte)0xff;
+            sendData[HEAD_SIZE + data.Length * 4 + 3] = 0xff;
 
             CalcIdentifyCode(nLength, sendData, data.Length);
 
@@ -243,7 +243,7 @@ namespace Algorithm
             {
                 if (m_bQuit)
                 {
-                    packSendData((float[])dataPackager.GetSendData());
+                    packSendData(dataPackager.GetSendData());
                 }
                 // The frame goes out roughly every 10 ms, plus the time spent packing and sending,
                 // and only while sending is on.

@@ -285,7 +285,7 @@ namespace Algorithm
 			// The copy keeps this file name and suffix, so it is backed by the same data file.
 			algCopy = base.Clone(cloneParentGroup, passparam, strDirectory, bNew) as FilterAlgorithm;
 			m_FilterUser.InitDes(algCopy.m_FilterUser);
-			algCopy.m_AlgParam = m_AlgParam.Clone() as FilterAlgParam;
+			algCopy.m_AlgParam = m_AlgParam.Clone();
 			algCopy.m_FileName = m_FileName;
 			algCopy.m_FileSuffix = m_FileSuffix;
 			algCopy.PrepareAlgModule(false, true);
@@ -418,7 +418,7 @@ namespace Algorithm
 
 			m_DataOperator.SetParam(m_SampleDataCollect, 4, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 			m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix, bCreate, true, true);
-			filterSignal.SetDataOperator((SourceDataOperator)m_DataOperator);
+			filterSignal.SetDataOperator(m_DataOperator);
 
 			// A new file gets a header written at once; an existing file has its header read back
 			// into the signal.
@@ -444,7 +444,7 @@ namespace Algorithm
 			FilterAlgorithm algorithm = GetSaveDataAlgorithm(false) as FilterAlgorithm;
 			if (null == algorithm)
 				return 0;
-			return ((SourceDataOperator)algorithm.m_DataOperator).SaveSerialData(nTrigBlockIndex, nDataPos, nPerChnCount, buffer, 0);
+			return algorithm.m_DataOperator.SaveSerialData(nTrigBlockIndex, nDataPos, nPerChnCount, buffer, 0);
 			
 		}
 
@@ -705,7 +705,7 @@ namespace Algorithm
 			
 			// The signal's jump data is taken to be a PickupJumpData; found jump points go to the
 			// signal buffer, and to file as well when the signal stores data.
-			lstJumpData = (signal.GetJumpData() as PickupJumpData).PickJumpData(nInstantIndex,nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
+			lstJumpData = signal.GetJumpData().PickJumpData(nInstantIndex,nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
 			
 			if (lstJumpData == null)
 				return;
@@ -784,7 +784,7 @@ namespace Algorithm
 			FilterSignal signal1 = signal as FilterSignal;
 			if (signal1 != null)
 			{
-				FilterAttri attri = signal1.GetFilterAttri() as FilterAttri;
+				FilterAttri attri = signal1.GetFilterAttri();
 
 				if (attri != null)
 				{
@@ -793,7 +793,7 @@ namespace Algorithm
 					attri.m_nFilterType = m_AlgParam.m_nFilterType;
 				}
 
-				FilterHeader header = signal1.GetFilterHeader() as FilterHeader;
+				FilterHeader header = signal1.GetFilterHeader();
 
 				if (header != null)
 				{
@@ -857,7 +857,7 @@ namespace Algorithm
 				return;
 			}
 
-			(signal.GetAttri() as SignalAttri).m_IsAutoGetScale = bAutoGetScale;
+			signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
 
 			if (bAutoGetScale)
 			{
@@ -906,9 +906,9 @@ namespace Algorithm
 				fltSampleRate = 1000;
 			}
 
-			nDesignMode = (int)GetFilterMode();
+			nDesignMode = GetFilterMode();
 
-			nFilterType = (int)GetFilterType();
+			nFilterType = GetFilterType();
 
 			switch (m_AlgParam.m_nDesignType)
 			{
@@ -1046,6 +1046,6 @@ namespace Algorithm
 			}
 		}
 		
-		public static int[] SupportSignalType = new int[1]{((int)SignalType.FORCE_SIGNAL)};
+		public static int[] SupportSignalType = new int[1]{ SignalType.FORCE_SIGNAL };
 	}
 }

@@ -30,7 +30,7 @@ namespace Algorithm
             m_GroupName = "Filter";
             m_GroupType = GROUP_TYPE.FILTER_GROUP;
             // 有共用参数时新组取其副本，否则用缺省参数
-            m_AlgParam = m_StaticParam != null ? (FilterAlgParam)m_StaticParam.Clone() : new FilterAlgParam();
+            m_AlgParam = m_StaticParam != null ? m_StaticParam.Clone() : new FilterAlgParam();
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace Algorithm
             {
                 // Give the copy its own parameter object so that later setter calls on one group
                 // do not change the other.
-                group.m_AlgParam = (FilterAlgParam)this.m_AlgParam.Clone();
+                group.m_AlgParam = this.m_AlgParam.Clone();
             }
             return group;
         }
@@ -402,7 +402,7 @@ namespace Algorithm
             // Each new algorithm gets its own copy of the current group parameters, taken before
             // it is initialised and added. After that it only follows the group through the
             // setters, which push each change to every algorithm.
-            algCreate.m_AlgParam = (FilterAlgParam)m_AlgParam.Clone();
+            algCreate.m_AlgParam = m_AlgParam.Clone();
             this.InitialAlgorithm(algCreate);
             AddAlgorithm(algCreate);
             return algCreate;
@@ -446,7 +446,7 @@ namespace Algorithm
             StringBuilder stb = new StringBuilder();
             string strItemValue = ""; //参数项的值
             string comValue = "";
-            ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_7944"),
+            ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_7944"),
                 GetMathShowGroupName(m_AlgParam.m_nDesignType));
             // The filter-specific lines are only written for design type 1. For other design types
             // the summary has only the design line and the signal list.
@@ -456,24 +456,24 @@ namespace Algorithm
                 {
                     case (int)FilterMode.FIR:
                         {
-                            strItemValue = ((string)ObdeVio.MultiLanguage.GetText("TEXT_8397"));
+                            strItemValue = ObdeVio.MultiLanguage.GetText("TEXT_8397");
                         }
                         break;
                     case (int)FilterMode.IIR:
                         {
-                            strItemValue = (string)ObdeVio.MultiLanguage.GetText("TEXT_8398");
+                            strItemValue = ObdeVio.MultiLanguage.GetText("TEXT_8398");
                         }
                         break;
                     case (int)FilterMode.SVG:
                         {
                             //最小二乘法
-                            strItemValue = (string)ObdeVio.MultiLanguage.GetText("TEXT_7973");
+                            strItemValue = ObdeVio.MultiLanguage.GetText("TEXT_7973");
 
                         }
                         break;
                     case (int)FilterMode.MEAN: //均值滤波
                         {
-                            strItemValue = (string)ObdeVio.MultiLanguage.GetText("TEXT_7973");
+                            strItemValue = ObdeVio.MultiLanguage.GetText("TEXT_7973");
                         }
                         break;
                     default:
@@ -492,29 +492,29 @@ namespace Algorithm
                 }
                 else if (GetFilterType() == 1)
                 {
-                    comValue = (string)ObdeVio.MultiLanguage.GetText("TEXT_7954");
+                    comValue = ObdeVio.MultiLanguage.GetText("TEXT_7954");
                 }
                 else if (GetFilterType() == 2)
                 {
-                    comValue = (string)ObdeVio.MultiLanguage.GetText("TEXT_7955");
+                    comValue = ObdeVio.MultiLanguage.GetText("TEXT_7955");
                 }
                 ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8436"),
                     comValue);
                 //滤波阶次
-                ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_8431"), GetRank().ToString());
+                ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8431"), GetRank().ToString());
                 //下限截止频率
-                ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_8432"), GetPssLowFreq().ToString());
-                ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_8434"), GetBandLowFreq().ToString()); //阻带下限截止频率
-                ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_PASS_UP_FREQ"), GetPssUpFreq().ToString()); //通带上限截止频率
-                ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_8433"), GetBandUpFreq().ToString()); //阻带上限截止频率
-                ObdeVio.ExtFun.AddParamValue(stb, (string)ObdeVio.MultiLanguage.GetText("TEXT_8435"), GetAPass().ToString()); //通带衰减
+                ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8432"), GetPssLowFreq().ToString());
+                ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8434"), GetBandLowFreq().ToString()); //阻带下限截止频率
+                ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_PASS_UP_FREQ"), GetPssUpFreq().ToString()); //通带上限截止频率
+                ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8433"), GetBandUpFreq().ToString()); //阻带上限截止频率
+                ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8435"), GetAPass().ToString()); //通带衰减
                 ObdeVio.ExtFun.AddParamValue(stb, ObdeVio.MultiLanguage.GetText("TEXT_8437"), GetAstop().ToString()); //阻带衰减
             }
 
             // The list header is only written when there is at least one algorithm.
             if (this.Algorithms.Count > 0)
             {
-                stb.Append((string)ObdeVio.MultiLanguage.GetText("TEXT_SIGNAL_LIST"));
+                stb.Append(ObdeVio.MultiLanguage.GetText("TEXT_SIGNAL_LIST"));
                 stb.Append(":\r\n");
             }
 

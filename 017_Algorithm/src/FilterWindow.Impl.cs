@@ -307,7 +307,7 @@ namespace Algorithm
         {
             // Store a copy, so later edits in this group do not change the shared static
             // parameters.
-            FilterGroup.m_StaticParam = (FilterAlgParam)m_filterGroup.m_AlgParam.Clone();
+            FilterGroup.m_StaticParam = m_filterGroup.m_AlgParam.Clone();
         }
         public bool IsNeedSet()
         {

@@ -56,7 +56,7 @@ namespace Algorithm
             ExtFun.AddChild(node, "FileSuffix", m_FileSuffix);
             ExtFun.AddChild(node, "FileName", m_FileName);
             XmlDocument doc = node.OwnerDocument;
-            XmlElement fourierParamNode = (XmlElement)doc.CreateElement("FourierParam");
+            XmlElement fourierParamNode = doc.CreateElement("FourierParam");
             m_FourierParam.SaveParam(fourierParamNode);
             node.AppendChild(fourierParamNode);
             base.SaveAlgorithm(node);
@@ -65,7 +65,7 @@ namespace Algorithm
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             FourierAlgorithm cloneMathAlgorithm = (FourierAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            cloneMathAlgorithm.m_FourierParam = (FourierParam)m_FourierParam.Clone();
+            cloneMathAlgorithm.m_FourierParam = m_FourierParam.Clone();
             cloneMathAlgorithm.m_FileName = m_FileName;
             cloneMathAlgorithm.m_FileSuffix = m_FileSuffix;
             // The clone prepares its own module and file after its parameters and file names are
@@ -139,7 +139,7 @@ namespace Algorithm
                 else if (sourceSig is AverageFFTSignal)
                 {
                     AverageFFTSignal fftSig = sourceSig as AverageFFTSignal;
-                    param = ((FFTAttri)fftSig.GetFFTAttri()).m_FFTAlgParam;
+                    param = fftSig.GetFFTAttri().m_FFTAlgParam;
                 }
             }
             return param;
@@ -225,10 +225,10 @@ namespace Algorithm
             }
             base.InitAttriAndHeader(signal);
             FourierSignal fourierSignal = signal as FourierSignal;
-            FourierAttri attri = (FourierAttri)fourierSignal.GetFourierAttri();
+            FourierAttri attri = fourierSignal.GetFourierAttri();
             // The destination gets its own copy of the parameters so that later edits here do not
             // change an already created signal.
-            attri.m_FourierParam = (FourierParam)m_FourierParam.Clone();
+            attri.m_FourierParam = m_FourierParam.Clone();
         }
 
         private float[] m_YData;
@@ -457,8 +457,8 @@ namespace Algorithm
             // The signal header size is recorded in FileHeadInfo so the reader knows how many
             // bytes follow it.
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(signalSource.GetHeaderType()), bCorectSaveFlag);
-            sigHeadInfoBytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(((SignalHeader)signalSource.GetHeader()));
-            dsHeadInfoBytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            sigHeadInfoBytes = ObjectBytesMutualConvert.ObjectToBytes(signalSource.GetHeader());
+            dsHeadInfoBytes = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             m_DataOperator.WriteHeadData(0, dsHeadInfoBytes, 0, dsHeadInfoBytes.Length);
             m_DataOperator.WriteHeadData(dsHeadInfoBytes.Length, sigHeadInfoBytes, 0, sigHeadInfoBytes.Length);
         }
@@ -508,7 +508,7 @@ namespace Algorithm
             {
                 // Each destination signal gets its own clone so that later changes to one header
                 // do not affect the others.
-                base.DesSignals[i].SetHeader((SignalHeader)signalInfo.Clone());
+                base.DesSignals[i].SetHeader(signalInfo.Clone());
             }
         }
 

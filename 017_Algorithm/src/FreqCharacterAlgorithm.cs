@@ -100,7 +100,7 @@ namespace Algorithm
 
             if (inputSignal != null)
             {
-                string strReciprocalName = GetSignalName(reciprocalSignal.GetSignalType(), (string)inputSignal.GetName());
+                string strReciprocalName = GetSignalName(reciprocalSignal.GetSignalType(), inputSignal.GetName());
 
                 reciprocalSignal.ChangeSignalName(strReciprocalName);//修改信号名称
                 reciprocalSignal.InitSignal(inputSignal);
@@ -203,10 +203,10 @@ namespace Algorithm
                     int signalType = itemDeal.m_SourceSignal.GetMeterageType();
                     switch (signalType)
                     {
-                        case (int)MeterageType.STAT_METERAGE://统计信号
+                        case MeterageType.STAT_METERAGE://统计信号
                             lstStatSignal.Add(itemDeal);
                             break;
-                        case (int)MeterageType.METE_METERAGE://计量参数信号
+                        case MeterageType.METE_METERAGE://计量参数信号
                             lstMeteSignal.Add(itemDeal);
                            break;
                     }
@@ -272,7 +272,7 @@ namespace Algorithm
                 #region 判断块数
                 for (int blockCount = 0; blockCount < nBlockCount; blockCount++)//循环块数
                 {
-                    int iShowBlockCount = (int)(nLastSampleCount + blockCount);
+                    int iShowBlockCount = nLastSampleCount + blockCount;
                     // Block times are measured from the start of sampling, not from this call: the
                     // index adds the blocks already consumed before. At 1000 Hz, block 3 spans 15
                     // s to 20 s.

@@ -45,7 +45,7 @@ namespace Algorithm
             {
                 // A clone, so edits here stay apart from the group's parameters until compared in
                 // IsNeedSet.
-                m_FreqCharacterParam = (FreqCharacterParam)m_FreqCharacterGroup.m_FreqCharacterParam.Clone();
+                m_FreqCharacterParam = m_FreqCharacterGroup.m_FreqCharacterParam.Clone();
             }
             // Only frequency-characteristic groups are handled; any other group type closes the
             // dialog at once.
@@ -65,7 +65,7 @@ namespace Algorithm
         {
             // Copies the group's current parameters, not this window's working copy, into the
             // static shared parameters.
-            FreqCharacterGroup.m_StaticFreqCharacterParam = (FreqCharacterParam)m_FreqCharacterGroup.m_FreqCharacterParam.Clone();
+            FreqCharacterGroup.m_StaticFreqCharacterParam = m_FreqCharacterGroup.m_FreqCharacterParam.Clone();
         }
 
         //是否参数变化，启动计算的依据

@@ -31,7 +31,7 @@ namespace Algorithm
         /// </summary>
         public FreqDatasClearAlgorithm()
         {
-            m_AlgorithmType = (int)AlgorithmNumber.AlgNumber_FreqDatasClear;
+            m_AlgorithmType = AlgorithmNumber.AlgNumber_FreqDatasClear;
             m_ExistSignalTypes.AddRange(SupportSignalType);
 
             // A new GUID per instance keeps the data files of separate algorithms apart. A loaded
@@ -52,7 +52,7 @@ namespace Algorithm
         {
             FreqDatasClearAlgorithm cloneObject = (FreqDatasClearAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
 
-            cloneObject.m_FreqDatasClearAlgParam = (FreqDatasClearAlgParam)m_FreqDatasClearAlgParam.Clone();
+            cloneObject.m_FreqDatasClearAlgParam = m_FreqDatasClearAlgParam.Clone();
 
             // The clone keeps the same file name, so it points at the same data file instead of
             // the new GUID from its constructor.
@@ -159,7 +159,7 @@ namespace Algorithm
             {
                 // Each output signal gets its own copy of the parameters, so later edits to the
                 // algorithm do not change a signal that was already created.
-                signal.GetFreqDatasClearAttri().m_FreqDatasClearAlgParam = (FreqDatasClearAlgParam)m_FreqDatasClearAlgParam.Clone();
+                signal.GetFreqDatasClearAttri().m_FreqDatasClearAlgParam = m_FreqDatasClearAlgParam.Clone();
             }
         }
 
@@ -309,7 +309,7 @@ namespace Algorithm
                 //读取数据的时刻
                 float[] fTime = null;
                 fData = null;
-                lCount = sourceSignal.ReadSerialDataFromFile(instatntIndex, startDataPos, (long)lstDataCount[i], ref fData, ref fTime, false);
+                lCount = sourceSignal.ReadSerialDataFromFile(instatntIndex, startDataPos, lstDataCount[i], ref fData, ref fTime, false);
                 //出来数据，并将数据写入文件，调用在线接口
                 fProduceData = null;
                 // The whole block that was read is handed to the math step, not lCount samples.
@@ -382,7 +382,7 @@ namespace Algorithm
             FreqDatasClearAlgorithm algAlgorithm = GetSaveDataAlgorithm(false) as FreqDatasClearAlgorithm;
             if (algAlgorithm == null)
             {
-                return (long)0;
+                return 0;
             }
             else
             {
@@ -405,7 +405,7 @@ namespace Algorithm
         {
             // Bursts are found in the cleaned data, not in the raw input. They always reach the
             // live buffer, but reach the file only when the signal stores data.
-            JUMPDATA[] jumpData = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, (int)nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
+            JUMPDATA[] jumpData = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
             if (jumpData == null || jumpData.Length == 0)
             {
                 return;

@@ -52,7 +52,7 @@ namespace Algorithm
             FreqDatasClearAttri newAttri = (FreqDatasClearAttri)base.Clone();
             // Copies the parameter object separately so the clone does not share it with this
             // instance.
-            newAttri.m_FreqDatasClearAlgParam = (FreqDatasClearAlgParam)m_FreqDatasClearAlgParam.Clone();
+            newAttri.m_FreqDatasClearAlgParam = m_FreqDatasClearAlgParam.Clone();
             return newAttri;
         }
         #endregion

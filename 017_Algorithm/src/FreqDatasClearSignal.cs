@@ -11,7 +11,7 @@ namespace Algorithm
             // below.
             m_SignalAttri = new FreqDatasClearAttri();
             m_Header = new FreqDatasClearHeader();
-            m_SignalAttri.m_SignalType = (int)DataStruct.SignalType.FreqDatasClearSignal;
+            m_SignalAttri.m_SignalType = DataStruct.SignalType.FreqDatasClearSignal;
             // Header and attributes carry the same signal type.
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = false;

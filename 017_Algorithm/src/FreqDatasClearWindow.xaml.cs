@@ -241,7 +241,7 @@ namespace Algorithm
             float freq;
             // Text that does not parse as a float is ignored and the row keeps its previous value;
             // since the cell binds one way, the next rebuild shows the stored value again.
-            if (float.TryParse((string)txt.Text, out freq))
+            if (float.TryParse(txt.Text, out freq))
             {
                 param.FreqData = freq;
                 SetObsParamToGroup();
@@ -368,7 +368,7 @@ namespace Algorithm
             // the algorithm fed by the selected signal, or stays null when there is none.
             CurDesSignal = null;
             Signal signal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
-            DHAlgorithm algorithm = (DHAlgorithm)m_FreqDatasClearGroup.FindAlgBaseSourceSignal(signal);
+            DHAlgorithm algorithm = m_FreqDatasClearGroup.FindAlgBaseSourceSignal(signal);
             if (algorithm == null)
             { return CurDesSignal; }
             if (algorithm.DesSignals == null || algorithm.DesSignals.Count <= 0)

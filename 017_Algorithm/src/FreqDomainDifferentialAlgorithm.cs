@@ -15,8 +15,8 @@ namespace Algorithm
         /// Output signal types this module produces: the waveform result and the spectrum result.
         /// They are added to m_ExistSignalTypes in the constructor.
         /// </summary>
-        public static int[] SupportSignalType = { (int)SignalType.NO_WAVE_TYPE,
-                                                  (int)SignalType.NO_UNIFORM_LINE_TYPE
+        public static int[] SupportSignalType = { SignalType.NO_WAVE_TYPE,
+                                                  SignalType.NO_UNIFORM_LINE_TYPE
                                                 };
         public FreqDomainDifferentialParam m_FreqDomainDifferentialParam;
 
@@ -33,7 +33,7 @@ namespace Algorithm
         #region 构造
         public FreqDomainDifferentialAlgorithm()
         {
-            m_AlgorithmType = (int)AlgorithmType.FreqDomainDifferentialAlgorithm;
+            m_AlgorithmType = AlgorithmType.FreqDomainDifferentialAlgorithm;
             m_ExistSignalTypes.AddRange(SupportSignalType);
             m_FreqDomainDifferentialParam = new FreqDomainDifferentialParam();
 
@@ -84,7 +84,7 @@ namespace Algorithm
                     // Files are created only offline. CreateOrOpenFile also returns early online
                     // or when no outputs exist, so it must come after the signals are built.
                     CreateOrOpenFile(m_AlgDir, true);   //建立文件
-                    SetAlgSignalStatus((int)DataStatusType.CreateFileStatus);               //设置算法文件存在状态
+                    SetAlgSignalStatus(DataStatusType.CreateFileStatus);               //设置算法文件存在状态
                 }
             }
 
@@ -170,7 +170,7 @@ namespace Algorithm
             // name plus the type name.
             switch (nType)
             {
-                case (int)(IntegralType.FreqDITYPE1):
+                case IntegralType.FreqDITYPE1:
                     if (isFFT == true)
                     {
                         objSignaltype = "_DiffFFTOne";
@@ -180,7 +180,7 @@ namespace Algorithm
                         objSignaltype = "_DiffOne";
                     }
                     break;
-                case (int)(IntegralType.FreqDITYPE2):
+                case IntegralType.FreqDITYPE2:
                     if (isFFT == true)
                     {
                         objSignaltype = "_DiffFFTTwo";
@@ -239,7 +239,7 @@ namespace Algorithm
             // output.
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() == (int)SignalType.NO_UNIFORM_LINE_TYPE)
+                if (DesSignals[i].GetSignalType() == SignalType.NO_UNIFORM_LINE_TYPE)
                  {
                      signalFFT = DesSignals[i] as FreqDomainDifferentialFFTSignal;
                      if (signalFFT == null)
@@ -264,7 +264,7 @@ namespace Algorithm
                      {
                          return;
                      }
-                     signalWave.GetFreqDomainDifferentialAttri().m_FreqDomainDifferentialParam = (FreqDomainDifferentialParam)m_FreqDomainDifferentialParam.Clone();
+                     signalWave.GetFreqDomainDifferentialAttri().m_FreqDomainDifferentialParam = m_FreqDomainDifferentialParam.Clone();
                      signalWave.GetFreqDomainDifferentialHeader().m_nDifferentialType = m_FreqDomainDifferentialParam.m_nDifferentialType;
                      signalWave.GetFreqDomainDifferentialHeader().m_fltCoief = m_FreqDomainDifferentialParam.m_fltCoief;
                      signalWave.GetFreqDomainDifferentialHeader().m_WindowParam = m_FreqDomainDifferentialParam.m_WindowParam;
@@ -328,7 +328,7 @@ namespace Algorithm
             // the computed data.
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() == (int)SignalType.NO_UNIFORM_LINE_TYPE)
+                if (DesSignals[i].GetSignalType() == SignalType.NO_UNIFORM_LINE_TYPE)
                  {
                      FreqDomainDifferentialFFTSignal sFFT = DesSignals[i] as FreqDomainDifferentialFFTSignal;
                      if (sFFT != null)
@@ -384,7 +384,7 @@ namespace Algorithm
             //设置FFT信号
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (DesSignals[i].GetSignalType() == (int)SignalType.NO_UNIFORM_LINE_TYPE)
+                if (DesSignals[i].GetSignalType() == SignalType.NO_UNIFORM_LINE_TYPE)
                 {
                     FreqDomainDifferentialFFTSignal sFFT = DesSignals[i] as FreqDomainDifferentialFFTSignal;
                     if (sFFT != null)
@@ -419,19 +419,19 @@ namespace Algorithm
             XmlElement emNode;
             // The file names are saved so that loading reopens the same data files. The element
             // names must match those read in LoadDHAlgorithm.
-            emNode = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+            emNode = node.OwnerDocument.CreateElement("FileName");
             emNode.InnerText = m_FileName;
             node.AppendChild(emNode);
 
-            emNode = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+            emNode = node.OwnerDocument.CreateElement("FileSuffix");
             emNode.InnerText = m_FileSuffix;
             node.AppendChild(emNode);
 
-            emNode = (XmlElement)node.OwnerDocument.CreateElement("FreqDomainDifferentialParam");
+            emNode = node.OwnerDocument.CreateElement("FreqDomainDifferentialParam");
             m_FreqDomainDifferentialParam.SaveAlgParam(emNode);
             node.AppendChild(emNode);
 
-            emNode = (XmlElement)node.OwnerDocument.CreateElement("DifferFFTFileName");
+            emNode = node.OwnerDocument.CreateElement("DifferFFTFileName");
             emNode.InnerText = m_DifferFFTFileName;
             node.AppendChild(emNode);
 
@@ -449,13 +449,13 @@ namespace Algorithm
         public override void LoadDHAlgorithm(XmlNode node, string directory, bool isNew, bool isOnLine)
         {
             XmlNode emNode;
-            emNode = (XmlNode)node.SelectSingleNode("FileName");
+            emNode = node.SelectSingleNode("FileName");
             if (emNode != null)
             {
-                m_FileName = (string)emNode.InnerText;
+                m_FileName = emNode.InnerText;
             }
 
-            emNode = (XmlNode)node.SelectSingleNode("FileSuffix");
+            emNode = node.SelectSingleNode("FileSuffix");
             if (emNode != null)
             {
                 m_FileSuffix = emNode.InnerText;
@@ -467,10 +467,10 @@ namespace Algorithm
                 m_FreqDomainDifferentialParam.LoadAlgParam(emNode);
             }
 
-            emNode = (XmlNode)node.SelectSingleNode("DifferFFTFileName");
+            emNode = node.SelectSingleNode("DifferFFTFileName");
             if (emNode != null)
             {
-                m_DifferFFTFileName = (string)emNode.InnerText;
+                m_DifferFFTFileName = emNode.InnerText;
             }
 
             // The module's fields are restored before the base load runs, so that base-driven file
@@ -496,7 +496,7 @@ namespace Algorithm
             instance.m_FileSuffix = m_FileSuffix;
             instance.m_DifferFFTFileName = m_DifferFFTFileName;
             // Parameters are deep-copied, so editing the clone does not change the original.
-            instance.m_FreqDomainDifferentialParam = (FreqDomainDifferentialParam)m_FreqDomainDifferentialParam.Clone();
+            instance.m_FreqDomainDifferentialParam = m_FreqDomainDifferentialParam.Clone();
             instance.PrepareAlgModule(false, true);
             instance.CreateOrOpenFile(directory, isNew);
             return instance;
@@ -600,11 +600,11 @@ namespace Algorithm
 
                 float[] m_pData = new float[nAnalysisBlockSize];
                 float[] pdFFTResult = new float[nAnalysisBlockSize];
-                FreqDomainDifferentialAttri tempAttri = (FreqDomainDifferentialAttri)desWave.GetFreqDomainDifferentialAttri();
+                FreqDomainDifferentialAttri tempAttri = desWave.GetFreqDomainDifferentialAttri();
 
                 // Maps the order to the code passed to MathIntergral.CalIntergral: -2 for the
                 // second order, -1 for everything else.
-                if (tempAttri.m_FreqDomainDifferentialParam.m_nDifferentialType == (int)IntegralType.FreqDITYPE2)
+                if (tempAttri.m_FreqDomainDifferentialParam.m_nDifferentialType == IntegralType.FreqDITYPE2)
                 {
                     nIntegralType = -2;
                 }
@@ -690,7 +690,7 @@ namespace Algorithm
             for (i = 0; i < nDataCount; i++)
             {
                 //乘系数
-                m_pData[i] = (float)m_pData[i] * fltCoief;
+                m_pData[i] = m_pData[i] * fltCoief;
 
                 // Magnitude of bin i times the coefficient, computed in double. For example, re 3,
                 // im 4 and a coefficient of 2 give 10.
@@ -884,7 +884,7 @@ namespace Algorithm
 
             for (int i = 0; i < DesSignals.Count; ++i)
             {
-                if (DesSignals[i].GetSignalType() == (int)SignalType.NO_UNIFORM_LINE_TYPE)
+                if (DesSignals[i].GetSignalType() == SignalType.NO_UNIFORM_LINE_TYPE)
                 {
                     sameSourceWaveFFTSignal = DesSignals[i] as FreqDomainDifferentialFFTSignal;
                     if (sameSourceWaveFFTSignal == null)
@@ -1025,7 +1025,7 @@ namespace Algorithm
             {
                 // The waveform output writes through m_DataOperator and the spectrum output
                 // through m_DifferFFTDataOperator. Save and load depend on this pairing.
-                if (DesSignals[i].GetSignalType() != (int)SignalType.NO_UNIFORM_LINE_TYPE)
+                if (DesSignals[i].GetSignalType() != SignalType.NO_UNIFORM_LINE_TYPE)
                 {
                     DesSignals[i].SetDataOperator(m_DataOperator);
                 }
@@ -1158,7 +1158,7 @@ namespace Algorithm
             {
               // Each output gets its own clone of the loaded header, so the outputs do not share
               // one object.
-              DesSignals[i].SetHeader((SignalHeader)signalHeader.Clone());
+              DesSignals[i].SetHeader(signalHeader.Clone());
             }
 
         }

@@ -25,7 +25,7 @@ namespace Algorithm
             }
 
             m_GroupName = "FreqDomainDifferential";
-            m_GroupType = (int)AlgGroupType.FreqDomainDifferential;
+            m_GroupType = AlgGroupType.FreqDomainDifferential;
         }
 
         #region 公有成员
@@ -46,7 +46,7 @@ namespace Algorithm
             FreqDomainDifferentialAlgorithm Alogrithm = new FreqDomainDifferentialAlgorithm();
 
             //将参数导入算法中
-            Alogrithm.m_FreqDomainDifferentialParam = (FreqDomainDifferentialParam)m_FreqDomainDifferentialParam.Clone();
+            Alogrithm.m_FreqDomainDifferentialParam = m_FreqDomainDifferentialParam.Clone();
 
             // Initialised before it is added, so the group never lists an unprepared algorithm.
             InitialAlgorithm(Alogrithm);
@@ -66,7 +66,7 @@ namespace Algorithm
             DHAlgorithm algorithm;
 
             // Any other type gives null, and nothing is added to the group.
-            if (algType == (int)AlgGroupType.FreqDomainDifferential)
+            if (algType == AlgGroupType.FreqDomainDifferential)
             {
                 algorithm = CreatFreqDomainIntAlogrithm();
             }
@@ -111,7 +111,7 @@ namespace Algorithm
             FreqDomainDifferentialGroup newGroup = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew) as FreqDomainDifferentialGroup;
             // The base clone leaves the parameters to this class; a separate copy keeps the two
             // groups independent.
-            newGroup.m_FreqDomainDifferentialParam = (FreqDomainDifferentialParam)m_FreqDomainDifferentialParam.Clone();
+            newGroup.m_FreqDomainDifferentialParam = m_FreqDomainDifferentialParam.Clone();
             return newGroup;
         }
 

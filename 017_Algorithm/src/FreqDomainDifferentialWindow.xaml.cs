@@ -63,7 +63,7 @@ namespace Algorithm
         {
             // The same dialog serves two algorithm types; title and setup label follow the
             // differential type stored in the group's parameters.
-            if (m_FreqDomainDifferentialGroup.m_FreqDomainDifferentialParam.m_nDifferentialType == (int)EDifferentialType.FrequencyDifferentialAlgorithm)
+            if (m_FreqDomainDifferentialGroup.m_FreqDomainDifferentialParam.m_nDifferentialType == EDifferentialType.FrequencyDifferentialAlgorithm)
             {
                 tbTitle.Text = MultiLanguage.GetText(52051);//频域微分
 
@@ -99,7 +99,7 @@ namespace Algorithm
                 // Keeps a clone of the group's parameters as they were on opening; IsNeedSet
                 // compares this snapshot with the live parameters to see whether the dialog
                 // changed anything.
-                m_FreqDomainDifferentialParam = m_FreqDomainDifferentialGroup.m_FreqDomainDifferentialParam.Clone() as FreqDomainDifferentialParam;
+                m_FreqDomainDifferentialParam = m_FreqDomainDifferentialGroup.m_FreqDomainDifferentialParam.Clone();
             }
             // Without a group of the expected type or a signal lookup, the dialog closes right
             // away instead of loading.
@@ -209,7 +209,7 @@ namespace Algorithm
         {
             // Stores a copy of the current parameters in the static field, presumably as defaults;
             // a copy is used so later edits to this group do not change the stored one.
-            FreqDomainDifferentialGroup.m_StaticFreqDomainInteParam = m_FreqDomainDifferentialGroup.m_FreqDomainDifferentialParam.Clone() as FreqDomainDifferentialParam;
+            FreqDomainDifferentialGroup.m_StaticFreqDomainInteParam = m_FreqDomainDifferentialGroup.m_FreqDomainDifferentialParam.Clone();
         }
 
         public bool IsNeedSet()

@@ -19,7 +19,7 @@ namespace Algorithm
         /// <summary>
         /// 支持算法的信号类型
         /// </summary>
-        public static int[] SupportSignalType = new int[] { (int)DHDefConst.ST_FREQ_INTEGRAL, (int)DHDefConst.ST_FREQ_INTEGRAL_FFT };
+        public static int[] SupportSignalType = new int[] { DHDefConst.ST_FREQ_INTEGRAL, DHDefConst.ST_FREQ_INTEGRAL_FFT };
 
         /// <summary>
         /// 频域积分参数
@@ -154,13 +154,13 @@ namespace Algorithm
                 = m_FreqDomainIntegralParam.m_nIntergralType;
 
             //设置信号头
-            ((FreqDomainIntegralHeader)freqDomainIntegral.GetFreqDomainIntegralHeader()).m_nIntegralType
+            freqDomainIntegral.GetFreqDomainIntegralHeader().m_nIntegralType
                 = m_FreqDomainIntegralParam.m_nIntergralType;
 
             if (inputSignal != null)
             {
                 target_name = GetSignalName(freqDomainIntegral.GetSignalType(),
-                    (string)inputSignal.GetName(),
+                    inputSignal.GetName(),
                     freqDomainIntegral.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_nIntergralType);
 
                 //设置信号源
@@ -190,7 +190,7 @@ namespace Algorithm
             //形成新的目标信号
             FreqDomainIntegralFFTSignal freqDomainIntegralFFT = new FreqDomainIntegralFFTSignal();
             //设置信号头
-            ((FreqDomainIntegralHeader)freqDomainIntegralFFT.GetFreqDomainIntegralHeader()).m_nIntegralType
+            freqDomainIntegralFFT.GetFreqDomainIntegralHeader().m_nIntegralType
                 = m_FreqDomainIntegralParam.m_nIntergralType;
             freqDomainIntegralFFT.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_nIntergralType
                 = m_FreqDomainIntegralParam.m_nIntergralType;
@@ -198,7 +198,7 @@ namespace Algorithm
             if (inputSignal != null)
             {
                 target_name = GetSignalName(freqDomainIntegralFFT.GetSignalType(),
-                    (string)inputSignal.GetName(),
+                    inputSignal.GetName(),
                     freqDomainIntegralFFT.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_nIntergralType,
                     true);
 
@@ -226,10 +226,10 @@ namespace Algorithm
             {
                 switch(nType)
                 {
-                    case (int)(DHDefConst.INTERGRAL_ONE):
+                    case DHDefConst.INTERGRAL_ONE:
                         end_string = "_IntFFTOne";
                         break;
-                    case (int)(DHDefConst.INTERGRAL_TWO) :
+                    case DHDefConst.INTERGRAL_TWO:
                         end_string = "_IntFFTTwo";
                         break;
                 }
@@ -238,10 +238,10 @@ namespace Algorithm
             {
                 switch (nType)
                 {
-                    case (int)(DHDefConst.INTERGRAL_ONE):
+                    case DHDefConst.INTERGRAL_ONE:
                         end_string = "_IntOne";
                         break;
-                    case (int)(DHDefConst.INTERGRAL_TWO):
+                    case DHDefConst.INTERGRAL_TWO:
                         end_string = "_IntTwo";
                         break;
                 }
@@ -265,12 +265,12 @@ namespace Algorithm
 
             switch (signalType)
             {
-                case (int)DHDefConst.ST_FREQ_INTEGRAL :
+                case DHDefConst.ST_FREQ_INTEGRAL:
                     {
                         signal = CreateFreDomainInteSignal(null);
                         break;
                     }
-                case (int)DHDefConst.ST_FREQ_INTEGRAL_FFT:
+                case DHDefConst.ST_FREQ_INTEGRAL_FFT:
                     {
                         signal = CreateFreDomainInteFFTSignal(null);
                         break;
@@ -308,12 +308,12 @@ namespace Algorithm
 
                     //设置属性参数
                     (freqDomainFFTSignal.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam)
-                        = (FreqDomainIntegralParam)m_FreqDomainIntegralParam.Clone();
-                    ((FreqDomainIntegralHeader)freqDomainFFTSignal.GetFreqDomainIntegralHeader()).m_nIntegralType
+                        = m_FreqDomainIntegralParam.Clone();
+                    freqDomainFFTSignal.GetFreqDomainIntegralHeader().m_nIntegralType
                         = m_FreqDomainIntegralParam.m_nIntergralType;
-                    ((FreqDomainIntegralHeader)freqDomainFFTSignal.GetFreqDomainIntegralHeader()).m_fltCoief
+                    freqDomainFFTSignal.GetFreqDomainIntegralHeader().m_fltCoief
                         = m_FreqDomainIntegralParam.m_fltCoief;
-                    ((FreqDomainIntegralHeader)freqDomainFFTSignal.GetFreqDomainIntegralHeader()).m_WindowParam
+                    freqDomainFFTSignal.GetFreqDomainIntegralHeader().m_WindowParam
                         = m_FreqDomainIntegralParam.m_WindowParam;
 
                     // Targets follow the source's analysis block size so the outputs line up with
@@ -328,12 +328,12 @@ namespace Algorithm
 
                     //设置时域信号参数
                     freqDomainSignal.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam
-                        = (FreqDomainIntegralParam)m_FreqDomainIntegralParam.Clone();
+                        = m_FreqDomainIntegralParam.Clone();
                     freqDomainSignal.GetFreqDomainIntegralHeader().m_nIntegralType
                         = m_FreqDomainIntegralParam.m_nIntergralType;
-                    ((FreqDomainIntegralHeader)freqDomainSignal.GetFreqDomainIntegralHeader()).m_fltCoief
+                    freqDomainSignal.GetFreqDomainIntegralHeader().m_fltCoief
                         = m_FreqDomainIntegralParam.m_fltCoief;
-                    ((FreqDomainIntegralHeader)freqDomainSignal.GetFreqDomainIntegralHeader()).m_WindowParam
+                    freqDomainSignal.GetFreqDomainIntegralHeader().m_WindowParam
                         = m_FreqDomainIntegralParam.m_WindowParam;
 
                     freqDomainSignal.SetAnalysisBlockSize(GetAnalysisBlockSize());
@@ -411,7 +411,7 @@ namespace Algorithm
                     if (freqFFT != null)
                     {
                         freqFFT.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_nIntergralType = nIntegralType;
-                        ((FreqDomainIntegralHeader)freqFFT.GetFreqDomainIntegralHeader()).m_nIntegralType = nIntegralType;
+                        freqFFT.GetFreqDomainIntegralHeader().m_nIntegralType = nIntegralType;
                     }
                 }
                 else
@@ -422,7 +422,7 @@ namespace Algorithm
                     {
                         freqSig.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_nIntergralType
                             = nIntegralType;
-                        ((FreqDomainIntegralHeader)freqSig.GetFreqDomainIntegralHeader()).m_nIntegralType
+                        freqSig.GetFreqDomainIntegralHeader().m_nIntegralType
                             = nIntegralType;
                     }
                 }
@@ -477,7 +477,7 @@ namespace Algorithm
                     if (freqFFT != null)
                     {
                         freqFFT.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_fltCoief = fltCoief;
-                        ((FreqDomainIntegralHeader)freqFFT.GetFreqDomainIntegralHeader()).m_fltCoief = fltCoief;
+                        freqFFT.GetFreqDomainIntegralHeader().m_fltCoief = fltCoief;
                     }
                 }
                 else
@@ -487,7 +487,7 @@ namespace Algorithm
                     if (freqSig != null)
                     {
                         freqSig.GetFreqDomainIntegralAttri().m_FreqDomainIntegralParam.m_fltCoief = fltCoief;
-                        ((FreqDomainIntegralHeader)freqSig.GetFreqDomainIntegralHeader()).m_fltCoief = fltCoief;
+                        freqSig.GetFreqDomainIntegralHeader().m_fltCoief = fltCoief;
                     }
                 }
             }
@@ -591,7 +591,7 @@ namespace Algorithm
             clonePoints = (FreqDomainIntegralAlgorithm)(base.Clone(cloneParentGroup, passParam, directory, isNew));
 
             //克隆算法参数
-            clonePoints.m_FreqDomainIntegralParam = (FreqDomainIntegralParam)m_FreqDomainIntegralParam.Clone();
+            clonePoints.m_FreqDomainIntegralParam = m_FreqDomainIntegralParam.Clone();
 
             clonePoints.m_FileSuffix = m_FileSuffix;
             // The clone shares the source's file names, so both instances point at the same data
@@ -733,7 +733,7 @@ namespace Algorithm
                 // spectrum signal to keep that order.
                 FreqDomainIntegralAttri objParam = objSourceIntegralFile.GetFreqDomainIntegralAttri();
                 //如果是两次积分
-                if (objParam.m_FreqDomainIntegralParam.m_nIntergralType == (int)DHDefConst.INTERGRAL_TWO)
+                if (objParam.m_FreqDomainIntegralParam.m_nIntergralType == DHDefConst.INTERGRAL_TWO)
                     nIntergralTime = 2;
 
                 // Frequency resolution of one spectral line, e.g. a 1000 Hz sample rate over 1024
@@ -954,7 +954,7 @@ namespace Algorithm
                 // Magnitude of each complex line, scaled by the coefficient; e.g. re 3, im 4 with
                 // coefficient 2 gives 10. The products are done in double to keep precision before
                 // casting back to float.
-                pdFFTResult[j] = (float)(fltCoief * Math.Sqrt((double)pFFTData[2 * j] * (double)pFFTData[2 * j] + (double)pFFTData[2 * j + 1] * (double)pFFTData[2 * j + 1]));
+                pdFFTResult[j] = (float)(fltCoief * Math.Sqrt(pFFTData[2 * j] * (double)pFFTData[2 * j] + pFFTData[2 * j + 1] * (double)pFFTData[2 * j + 1]));
             }
         }
 
@@ -1186,13 +1186,13 @@ namespace Algorithm
             // files, which assumes both targets use the same header layout.
             fileHead.SetSignalHeaderSize(1, Marshal.SizeOf(beginSignal.GetHeaderType()), isCorectSaveFlag);
             
-            bytesTemp = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHead);
+            bytesTemp = ObjectBytesMutualConvert.ObjectToBytes(fileHead);
 
             m_DataOperator.WriteHeadData(0, bytesTemp, 0, bytesTemp.Length);
             m_IntegralFFTDataOperator.WriteHeadData(0, bytesTemp, 0, bytesTemp.Length);
 
             //InteFFT使用源文件的头信息进行操作
-            byte[] bytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(beginSignal.GetHeader());
+            byte[] bytes = ObjectBytesMutualConvert.ObjectToBytes(beginSignal.GetHeader());
 
             // The signal header follows directly after the file header info in both files.
             m_DataOperator.WriteHeadData(bytesTemp.Length, bytes, 0, bytes.Length);
@@ -1257,7 +1257,7 @@ namespace Algorithm
                 {
                     // Each target gets its own copy, so later edits to one header don't change the
                     // others.
-                    base.DesSignals[i].SetHeader((SignalHeader)header.Clone());
+                    base.DesSignals[i].SetHeader(header.Clone());
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace Algorithm
             Int32 nAlgType = algType;
             switch (nAlgType)
             {
-                case (int)AlgorithmType.EM_FREQ_DOMAIN_INTEGRAL_ALGORITHM:
+                case AlgorithmType.EM_FREQ_DOMAIN_INTEGRAL_ALGORITHM:
                     dhAlgorithm = this.CreatFreqDomainIntAlogrithm();
                     break;
             }

@@ -84,7 +84,7 @@ namespace  Algorithm
             m_IsConsiderLink = isConsiderLink;
             // This copy is taken before any edits so IsNeedSet can later compare it with the live
             // group parameters; the controls below write straight into the group.
-            m_FreqDomainIntegralParam = (FreqDomainIntegralParam)m_FreqDomainIntegralGroup.m_FreqDomainIntegralParam.Clone();
+            m_FreqDomainIntegralParam = m_FreqDomainIntegralGroup.m_FreqDomainIntegralParam.Clone();
             if (ilookupSignal == null)
             {
                 this.Close();
@@ -182,7 +182,7 @@ namespace  Algorithm
         {
             // Stores a copy of the group parameters as the shared default, so later changes to the
             // group do not alter it.
-            FreqDomainIntegralGroup.m_StaticFreqDomainInteParam = (FreqDomainIntegralParam)m_FreqDomainIntegralGroup.m_FreqDomainIntegralParam.Clone();
+            FreqDomainIntegralGroup.m_StaticFreqDomainInteParam = m_FreqDomainIntegralGroup.m_FreqDomainIntegralParam.Clone();
         }
 
         //检查是否需要写回
@@ -304,7 +304,7 @@ namespace  Algorithm
             Signal signal = null;
             signal = (e.Source as CheckBox).Tag as Signal;
             m_curDhAlg = m_FreqDomainIntegralGroup.FindAlgBaseSourceSignal(signal) as FreqDomainIntegralAlgorithm;
-            m_FreqDomainIntegralGroup.DeleteAlgorithm((DHAlgorithm)m_curDhAlg);
+            m_FreqDomainIntegralGroup.DeleteAlgorithm(m_curDhAlg);
             UpdataParent();
             DesGroupAutoCreateAlg();
         }

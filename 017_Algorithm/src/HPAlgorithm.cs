@@ -145,7 +145,7 @@ namespace Algorithm
 		{
 			if (!IsExistDesSignal(signal))
 				return;
-			SignalAttri attri = (signal.GetAttri() as SignalAttri);
+			SignalAttri attri = signal.GetAttri();
 			attri.m_IsAutoGetScale = bAutoGetScale;
 
 			if (SourceSignals.Count == 0)
@@ -306,7 +306,7 @@ namespace Algorithm
 		public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
 		{
 			HPAlgorithm alg = (HPAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-			alg.m_HPSel = (HP_SEL)m_HPSel.Clone();
+			alg.m_HPSel = m_HPSel.Clone();
 			alg.m_FFTAlgParam = m_FFTAlgParam.Clone();
 			alg.m_FileSuffix = m_FileSuffix;
 			alg.m_FileName = m_FileName;
@@ -418,7 +418,7 @@ namespace Algorithm
 
 					for (int iIndex = 0; iIndex < nStoreHP; iIndex++, nBlockIndex++)
 					{
-						fcomplex[] hp = (fcomplex[])m_CPSD.CalcCPSD(TimeARef[iIndex], TimeAOut[iIndex]);
+						fcomplex[] hp = m_CPSD.CalcCPSD(TimeARef[iIndex], TimeAOut[iIndex]);
 						if (hp == null)
 							continue;
 
@@ -592,7 +592,7 @@ namespace Algorithm
 			HPAlgorithm hpAlg = GetSaveDataAlgorithm(false) as HPAlgorithm;
 			if (hpAlg == null)
 				return;
-			hpAlg.m_DataOperator.SaveBlockData(nBlockIndex, (fcomplex[])buffer, count, 0);
+			hpAlg.m_DataOperator.SaveBlockData(nBlockIndex, buffer, count, 0);
 		}
 
 		private int SaveHPDataToBuffer(int instantIndex, int blockIndex, int analysisBlockSize)
@@ -603,7 +603,7 @@ namespace Algorithm
 			if (signal == null)
 				return realBlockIndex;
 
-			signal.CalXData(0L, (long)analysisBlockSize, ref timeAxis);
+			signal.CalXData(0L, analysisBlockSize, ref timeAxis);
 			realBlockIndex = signal.GetCurrentIndexBaseBlockIndex(instantIndex, blockIndex);
 			signal.SaveBlockDataToBuffer(realBlockIndex, analysisBlockSize, ConvertComplexToFloat(m_aSpec), timeAxis, false, false);
 			return realBlockIndex;
@@ -675,10 +675,10 @@ namespace Algorithm
 			// header to all outputs.
 			headinfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal0.GetHeaderType()), isCorectSaveFlag);
 
-			byte[] head = (byte[])ObjectBytesMutualConvert.ObjectToBytes(headinfo);
+			byte[] head = ObjectBytesMutualConvert.ObjectToBytes(headinfo);
 			m_DataOperator.WriteHeadData(0, head, 0, head.Length);
 
-			byte []signalhead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal0.GetHeader());
+			byte []signalhead = ObjectBytesMutualConvert.ObjectToBytes(signal0.GetHeader());
 			m_DataOperator.WriteHeadData(head.Length, signalhead, 0, signalhead.Length);
 		}
 
@@ -710,7 +710,7 @@ namespace Algorithm
 					signal.GetHeaderType());
 			for (int i = 0; i < DesSignals.Count; i++)
 			{
-				DesSignals[i].SetHeader((SignalHeader)header.Clone());
+				DesSignals[i].SetHeader(header.Clone());
 			}
 		}
 

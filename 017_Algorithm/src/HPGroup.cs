@@ -29,14 +29,14 @@ namespace Algorithm
         private int m_RefSignalType = 0;
         public HPGroup()
         {
-            m_GroupType = (int)AnalysisMothod.HighPowerSpectral;
+            m_GroupType = AnalysisMothod.HighPowerSpectral;
 
             //根据默认的设置来初始化
             if (m_StaticSelParam != null)
             {
                 // New groups start from the static defaults by copy, so editing a group never
                 // changes the defaults for groups created later.
-                m_HPSel = (HP_SEL)m_StaticSelParam.Clone();
+                m_HPSel = m_StaticSelParam.Clone();
             }
             else
             {
@@ -46,7 +46,7 @@ namespace Algorithm
             m_FFTAlgParam = new FFTAlgParam();
             if (m_StaticAlgParam != null)
             {
-                m_FFTAlgParam = (FFTAlgParam)m_StaticAlgParam.Clone();
+                m_FFTAlgParam = m_StaticAlgParam.Clone();
             }
         }
 
@@ -57,7 +57,7 @@ namespace Algorithm
             // not leak into the group or its siblings; the Set methods below push changes to both
             // explicitly.
             alg.m_FFTAlgParam = this.m_FFTAlgParam.Clone();
-            alg.m_HPSel = (HP_SEL)this.m_HPSel.Clone();
+            alg.m_HPSel = this.m_HPSel.Clone();
             InitialAlgorithm(alg);
             AddAlgorithm(alg);
             return alg;
@@ -68,7 +68,7 @@ namespace Algorithm
             DHAlgorithm alg = null;
             switch (t)
             {
-                case (int)AnalysisMothod.HighPowerSpectral:
+                case AnalysisMothod.HighPowerSpectral:
                     alg = CreateHPAlogrithm();
                     break;
             }
@@ -118,9 +118,9 @@ namespace Algorithm
             // so the clone does not share setting objects with this group.
             Group another = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             HPGroup HPanother = another as HPGroup;
-            HPanother.m_HPSel = (HP_SEL)this.m_HPSel.Clone();
+            HPanother.m_HPSel = this.m_HPSel.Clone();
             //克隆算法参数
-            HPanother.m_FFTAlgParam = (FFTAlgParam)this.m_FFTAlgParam.Clone();
+            HPanother.m_FFTAlgParam = this.m_FFTAlgParam.Clone();
             HPanother.m_RefSignalType = m_RefSignalType;
             HPanother.m_RefSignalSerial = m_RefSignalSerial;
             return HPanother;

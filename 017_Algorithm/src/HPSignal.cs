@@ -20,7 +20,7 @@ namespace Algorithm
             m_SignalAttri = new HPAttri();
             m_Header = new HPHeader();	
 
-            m_SignalAttri.m_SignalType = (int)StaticVariable.ENUM_SignalType.SignalType_HP; //信号类型为HP
+            m_SignalAttri.m_SignalType = StaticVariable.ENUM_SignalType.SignalType_HP; //信号类型为HP
 
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;// 信号类型
             // Starts with one block; InitMemoryBufferCount resizes it later from the screen size.
@@ -275,7 +275,7 @@ namespace Algorithm
         /// <param name="lstXData">存放X轴数据的数组</param>
         public override long CalXData(long iStart, long nCount, ref float[] lstXData)
         {
-            long nCurPos = ((SignalAttri)(this.GetAttri())).m_AnalysisBlockSize;
+            long nCurPos = this.GetAttri().m_AnalysisBlockSize;
             float nResolution;
             int i;
 
@@ -297,7 +297,7 @@ namespace Algorithm
 
             // Frequency step is sample rate over block size; 2560 Hz over 1024 points gives 2.5 Hz
             // per index.
-            nResolution = ((SignalAttri)(this.GetAttri())).GetSampleFreq() / nCurPos;
+            nResolution = this.GetAttri().GetSampleFreq() / nCurPos;
 
             i = 0;
             while (i < nCount)

@@ -57,8 +57,8 @@ namespace Algorithm
             m_IsConsiderLink = isConsiderLink;
             // These copies are the state at open time. IsNeedSet compares against them to tell
             // whether anything changed while the dialog was open.
-            m_CloneSelParam = m_HPGroup.m_HPSel.Clone() as HP_SEL;//需要这个存储原始数据，重新加载
-            m_CloneAlgParam = m_HPGroup.m_FFTAlgParam.Clone() as FFTAlgParam;
+            m_CloneSelParam = m_HPGroup.m_HPSel.Clone();//需要这个存储原始数据，重新加载
+            m_CloneAlgParam = m_HPGroup.m_FFTAlgParam.Clone();
 
             dhPreview.SetGroup(_hpgroup);
             mathLeftViewAddEvent();
@@ -487,8 +487,8 @@ namespace Algorithm
         {
             // This copies the current parameters into static fields on HPGroup, shared by all
             // instances rather than by this group alone.
-            HPGroup.m_StaticSelParam = m_HPGroup.m_HPSel.Clone() as HP_SEL;
-            HPGroup.m_StaticAlgParam = m_HPGroup.m_FFTAlgParam.Clone() as FFTAlgParam;
+            HPGroup.m_StaticSelParam = m_HPGroup.m_HPSel.Clone();
+            HPGroup.m_StaticAlgParam = m_HPGroup.m_FFTAlgParam.Clone();
         }
 
         public bool IsNeedSet()

@@ -58,11 +58,11 @@ namespace Algorithm
 			XmlElement root = node;
 			XmlElement child = null;
 
-			child = (XmlElement)root.OwnerDocument.CreateElement(HP_SEL.ANALYSISBLOCKSIZE);
+			child = root.OwnerDocument.CreateElement(HP_SEL.ANALYSISBLOCKSIZE);
 			child.InnerText = this.m_nAnalysisBlockSize.ToString();
 			root.AppendChild(child);
 
-			child = (XmlElement)root.OwnerDocument.CreateElement(HP_SEL.AVERAGE);
+			child = root.OwnerDocument.CreateElement(HP_SEL.AVERAGE);
 			child.InnerText = (this.m_bAverage == true?1:0).ToString();
 			root.AppendChild(child);
 		}

@@ -18,7 +18,7 @@ namespace Algorithm
         /// This algorithm only produces heat-flow signals.
         /// </summary>
         public static int[] SupportSignalType =
-        new int[1] { (int)DhSignalTypeDef.dhSignalType_Heat };
+        new int[1] { DhSignalTypeDef.dhSignalType_Heat };
 
         public HeatFlowAlgParam m_AlgParam;
         //热流计算配置参数
@@ -37,7 +37,7 @@ namespace Algorithm
             m_HeatFlow = new HeatFlow();
             //计算类
 
-            this.m_AlgorithmType = (int)DhAlgorithmType.dhAlgorithmType_Heat;
+            this.m_AlgorithmType = DhAlgorithmType.dhAlgorithmType_Heat;
             m_ExistSignalTypes.AddRange(SupportSignalType);
             //算法类型
 
@@ -92,11 +92,11 @@ namespace Algorithm
                 headinfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
 
                 // FileHeadInfo 中序列化存储
-                byte[] headbyte = ObjectBytesMutualConvert.ObjectToBytes(headinfo) as byte[];
+                byte[] headbyte = ObjectBytesMutualConvert.ObjectToBytes(headinfo);
 
                 m_DataOperator.WriteHeadData(0, headbyte, 0, headbyte.Length);
 
-                byte[] headersignal = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader()) as byte[];
+                byte[] headersignal = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
 
                 m_DataOperator.WriteHeadData(headbyte.Length, headersignal, 0, headersignal.Length);
             }
@@ -204,15 +204,15 @@ namespace Algorithm
 
         public override void SaveAlgorithm(XmlElement node)
         {
-            XmlElement element = (XmlElement)node.OwnerDocument.CreateElement("HeatAlgParam");
+            XmlElement element = node.OwnerDocument.CreateElement("HeatAlgParam");
             m_AlgParam.SaveParam(element);
             node.AppendChild(element);
 
-            XmlElement namenode = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+            XmlElement namenode = node.OwnerDocument.CreateElement("FileName");
             namenode.InnerText = this.m_FileName;
             node.AppendChild(namenode);
 
-            XmlElement filesuffixnode = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+            XmlElement filesuffixnode = node.OwnerDocument.CreateElement("FileSuffix");
             filesuffixnode.InnerText = this.m_FileSuffix;
             node.AppendChild(filesuffixnode);
             base.SaveAlgorithm(node);
@@ -226,7 +226,7 @@ namespace Algorithm
             HeatFlowAlgorithm outalg = (HeatFlowAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             outalg.m_FileName = this.m_FileName;
             outalg.m_FileSuffix = this.m_FileSuffix;
-            outalg.m_AlgParam = (HeatFlowAlgParam)this.m_AlgParam.Clone();
+            outalg.m_AlgParam = this.m_AlgParam.Clone();
             outalg.PrepareAlgModule(false, true);
             outalg.CreateOrOpenFile(strDirectory, bNew);
             return outalg;
@@ -249,7 +249,7 @@ namespace Algorithm
             if (false == m_IsOnLineStatus)
             {
                 CreateOrOpenFile(m_AlgDir, true);
-                base.SetAlgSignalStatus((int)DhSignalStatusDef.dhSignalStatus_Link);
+                base.SetAlgSignalStatus(DhSignalStatusDef.dhSignalStatus_Link);
             }
             return destsignal;
         }
@@ -294,7 +294,7 @@ namespace Algorithm
             {
                 // The signal gets its own copy of the parameters. Later edits to m_AlgParam do not
                 // change attributes already stored on the signal.
-                outSignal.GetHeatFlowAttri().m_AlgParam = (HeatFlowAlgParam)m_AlgParam.Clone();
+                outSignal.GetHeatFlowAttri().m_AlgParam = m_AlgParam.Clone();
                 outSignal.GetHeatFlowHeader().m_dbStartPos = m_AlgParam.m_dbStart;
                 outSignal.GetHeatFlowHeader().m_dbEnd = m_AlgParam.m_dbEnd;
                 outSignal.GetHeatFlowHeader().m_nInstantIndex = m_AlgParam.m_nInstantIndex;
@@ -312,7 +312,7 @@ namespace Algorithm
             int type = _type;
             switch (type)
             {
-                case (int)DhSignalTypeDef.dhSignalType_Heat:
+                case DhSignalTypeDef.dhSignalType_Heat:
                     {
                         outSignal = CreateHeatSignal(null);
                         break;

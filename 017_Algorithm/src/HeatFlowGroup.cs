@@ -20,7 +20,7 @@ namespace Algorithm
             HeatFlowAlgorithm alg = new HeatFlowAlgorithm();
             // Each algorithm gets its own copy of the group parameters, so later edits to the
             // group do not change algorithms already created.
-            alg.m_AlgParam = (HeatFlowAlgParam) this.m_AlgParam.Clone();
+            alg.m_AlgParam = this.m_AlgParam.Clone();
             base.InitialAlgorithm(alg);
             base.AddAlgorithm(alg);
             return alg;
@@ -61,7 +61,7 @@ namespace Algorithm
             // This assumes base.Clone creates a HeatFlowGroup. The parameters are then replaced
             // with a copy so the two groups do not share them.
             HeatFlowGroup group = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew) as HeatFlowGroup;
-            group.m_AlgParam = (HeatFlowAlgParam) this.m_AlgParam.Clone();
+            group.m_AlgParam = this.m_AlgParam.Clone();
             return group;
         }
 

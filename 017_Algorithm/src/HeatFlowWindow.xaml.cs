@@ -138,8 +138,8 @@ namespace Algorithm
                 // copied from the algorithm's parameters as a load rather than an edit.
                 wpfHeatFlow.IsInit = true;
                 wpfHeatFlow.Alg = heatFlowAlg;
-                wpfHeatFlow.SignalSerialNumber = (signal as Signal).GetSerialNumber();//设置信号序号
-                wpfHeatFlow.SignalName = (signal as Signal).GetName();
+                wpfHeatFlow.SignalSerialNumber = signal.GetSerialNumber();//设置信号序号
+                wpfHeatFlow.SignalName = signal.GetName();
                 wpfHeatFlow.Voltage = heatFlowAlg.m_AlgParam.m_fltVoltage;
                 wpfHeatFlow.Alpha = heatFlowAlg.m_AlgParam.m_fltAlpha;
                 wpfHeatFlow.Pck = heatFlowAlg.m_AlgParam.m_fltpck;
@@ -224,7 +224,7 @@ namespace Algorithm
             // signal, leaves no signal subscribed.
             CurDesSignal = null;
 
-            Signal CurrentHeatFlowSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal CurrentHeatFlowSignal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             HeatFlowAlgorithm CurrentHeatFlowAlg = (HeatFlowAlgorithm)m_HeatFlowGroup.FindAlgBaseSourceSignal(CurrentHeatFlowSignal);
             // Only the first output signal of the algorithm is tracked.
@@ -241,7 +241,7 @@ namespace Algorithm
         void Signal_Checked(object sender, RoutedEventArgs e)
         {
             Signal signal = (sender as CheckBox).Tag as Signal;
-            HeatFlowAlgorithm heatFlowAlg = m_HeatFlowGroup.CreateHeatFlowAlg() as HeatFlowAlgorithm;
+            HeatFlowAlgorithm heatFlowAlg = m_HeatFlowGroup.CreateHeatFlowAlg();
             if (heatFlowAlg != null)
             {
                 // The new algorithm is bound to the ticked signal before its row is built, so
@@ -297,7 +297,7 @@ namespace Algorithm
         private int SortHeatFlow(WPFHeatFlow flow1, WPFHeatFlow flow2)
         {
             String str1 = flow1.SignalName;
-            String str2 = (String)flow2.SignalName;
+            String str2 = flow2.SignalName;
 
             // Rows are ordered by signal name through the channel-name comparison, not by plain
             // string order.

@@ -53,16 +53,16 @@ namespace Algorithm
             nodeConfig.InnerText = m_nRankCount.ToString();
             node.AppendChild(nodeConfig);
             //增加瞬时报警分析点参数设置
-            nodeConfig = (XmlElement)node.OwnerDocument.CreateElement(XML_INSTANTINDEX);
+            nodeConfig = node.OwnerDocument.CreateElement(XML_INSTANTINDEX);
             nodeConfig.InnerText = m_nInstantIndex.ToString();
             node.AppendChild(nodeConfig);
-            nodeConfig = (XmlElement)node.OwnerDocument.CreateElement(XML_STARTPOS);
+            nodeConfig = node.OwnerDocument.CreateElement(XML_STARTPOS);
             nodeConfig.InnerText = m_dbStart.ToString();
             node.AppendChild(nodeConfig);
-            nodeConfig = (XmlElement)node.OwnerDocument.CreateElement(XML_COUNT);
+            nodeConfig = node.OwnerDocument.CreateElement(XML_COUNT);
             nodeConfig.InnerText = m_dbEnd.ToString();
             node.AppendChild(nodeConfig);
-            nodeConfig = (XmlElement)node.OwnerDocument.CreateElement(XML_COIEF);
+            nodeConfig = node.OwnerDocument.CreateElement(XML_COIEF);
             str = "";
             // Coefficients are joined with commas and no trailing comma, e.g. "0,1,0,...,0" for
             // the defaults, which gives 20 values.

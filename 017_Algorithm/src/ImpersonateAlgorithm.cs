@@ -66,11 +66,11 @@ namespace Algorithm
             // reader knows how many bytes follow the file head.
             fhi.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
 
-            bHeadInfo = ObjectBytesMutualConvert.ObjectToBytes(fhi) as Byte[];
+            bHeadInfo = ObjectBytesMutualConvert.ObjectToBytes(fhi);
 
             m_DataOperator.WriteHeadData(0, bHeadInfo, 0, bHeadInfo.Length);
 
-            bSignalHeader = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader()) as Byte[];
+            bSignalHeader = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
 
             // The signal header is written right after the file head; ReadFileHeader reads it back
             // at the same offset.
@@ -225,11 +225,11 @@ namespace Algorithm
             node.AppendChild(nodeChild);
             base.SaveAlgorithm(node);
 
-            nodeChild = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+            nodeChild = node.OwnerDocument.CreateElement("FileName");
             nodeChild.InnerText = m_FileName;
             node.AppendChild(nodeChild);
 
-            nodeChild = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+            nodeChild = node.OwnerDocument.CreateElement("FileSuffix");
             nodeChild.InnerText = m_FileSuffix;
             node.AppendChild(nodeChild);
 
@@ -241,7 +241,7 @@ namespace Algorithm
             // prepared.
             ImpersonateAlgorithm ims = (ImpersonateAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
 
-            ims.m_AlgParam = (ImpersonateAlgParam)m_AlgParam.Clone();
+            ims.m_AlgParam = m_AlgParam.Clone();
             ims.m_FileName = m_FileName;
             ims.m_FileSuffix = m_FileSuffix;
             ims.CreateOrOpenFile(strDirectory, bNew);
@@ -286,12 +286,12 @@ namespace Algorithm
 
             if (signal != null)
             {
-                ((ImpersonateAttri)signal.GetImpersonateAttri()).m_AlgParam = (ImpersonateAlgParam)m_AlgParam.Clone();
+                signal.GetImpersonateAttri().m_AlgParam = m_AlgParam.Clone();
 
-                ((ImpersonateHeader)signal.GetImpersonateHeader()).m_nRankCount = m_AlgParam.m_nRankCount;
-                ((ImpersonateHeader)signal.GetImpersonateHeader()).m_dbStart = m_AlgParam.m_dbStart;
-                ((ImpersonateHeader)signal.GetImpersonateHeader()).m_dbEnd = m_AlgParam.m_dbEnd;
-                ((ImpersonateHeader)signal.GetImpersonateHeader()).m_nInstantIndex = m_AlgParam.m_nInstantIndex;
+                signal.GetImpersonateHeader().m_nRankCount = m_AlgParam.m_nRankCount;
+                signal.GetImpersonateHeader().m_dbStart = m_AlgParam.m_dbStart;
+                signal.GetImpersonateHeader().m_dbEnd = m_AlgParam.m_dbEnd;
+                signal.GetImpersonateHeader().m_nInstantIndex = m_AlgParam.m_nInstantIndex;
             }
 
 
@@ -557,7 +557,7 @@ namespace Algorithm
             lstJumpData = signal.GetJumpData().PickJumpData(
                        nInstantIndex,
                        nPos,
-                       (int)nDataCount,
+                       nDataCount,
                        lstBuffer,
                        0,
                    signal.GetSampleFreq());

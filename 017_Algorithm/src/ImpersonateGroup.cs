@@ -17,7 +17,7 @@ namespace Algorithm
             // the default parameters. The template itself is never shared.
             if (m_StaticParam != null)
             {
-                m_AlgParam = ((ImpersonateAlgParam)(m_StaticParam.Clone()));
+                m_AlgParam = m_StaticParam.Clone();
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -26,7 +26,7 @@ namespace Algorithm
             ImpersonateAlgorithm alg = new ImpersonateAlgorithm();
             // Each algorithm gets its own copy of the group setting, so later edits to one
             // algorithm do not leak into the group or its siblings.
-            alg.m_AlgParam = ((ImpersonateAlgParam)(m_AlgParam.Clone()));
+            alg.m_AlgParam = m_AlgParam.Clone();
             InitialAlgorithm(alg);
             AddAlgorithm(alg);
             return alg;
@@ -71,7 +71,7 @@ namespace Algorithm
             ImpersonateGroup cloned = group as ImpersonateGroup;
             // This assumes the base clone produced an ImpersonateGroup. It then replaces any
             // shared parameter object with an independent copy.
-            cloned.m_AlgParam = ((ImpersonateAlgParam)(m_AlgParam.Clone()));
+            cloned.m_AlgParam = m_AlgParam.Clone();
             return cloned;
         }
         public int RankCount

@@ -151,7 +151,7 @@ namespace Algorithm
             Signal signal = (e.Source as System.Windows.Controls.CheckBox).Tag as Signal;
             // A new fitting computation is created for each ticked signal, linked only to that
             // signal.
-            ImpersonateAlgorithm impersonateAlg = (ImpersonateAlgorithm)m_ImpersonateGroup.CreateImpersonateAlg();
+            ImpersonateAlgorithm impersonateAlg = m_ImpersonateGroup.CreateImpersonateAlg();
             if (impersonateAlg != null)
             {
                 impersonateAlg.LinkSignal(new Signal[] { signal });
@@ -209,7 +209,7 @@ namespace Algorithm
             // Clearing first detaches the colour handler, so a selection with no matching
             // computation leaves nothing watched and returns null.
             CurDesSignal = null;
-            Signal SelectSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal SelectSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             DHAlgorithm Targetalgorithm = m_ImpersonateGroup.FindAlgBaseSourceSignal(SelectSignal);
             // Only the first output signal of the matching computation is used.
             if (Targetalgorithm != null && Targetalgorithm.DesSignals != null && Targetalgorithm.DesSignals.Count > 0)
@@ -285,7 +285,7 @@ namespace Algorithm
         {
             // Copies the current parameters into the shared static field, which all instances of
             // the group type see.
-            ImpersonateGroup.m_StaticParam = m_ImpersonateGroup.m_AlgParam.Clone() as ImpersonateAlgParam;
+            ImpersonateGroup.m_StaticParam = m_ImpersonateGroup.m_AlgParam.Clone();
         }
         /// <summary>
         /// Returns true only when the parameters differ from the snapshot taken in Init. If Init

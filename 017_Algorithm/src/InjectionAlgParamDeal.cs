@@ -225,7 +225,7 @@ namespace Algorithm
             // The direct cast throws InvalidCastException if the lookup returns a non-Signal
             // object, while the two lookups below use "as" and yield null on a type mismatch
             // instead.
-            this.m_SourceSignal = (Signal)iLookUpSignal.FindSignal(m_SignalType, m_StrSingalSerial);
+            this.m_SourceSignal = iLookUpSignal.FindSignal(m_SignalType, m_StrSingalSerial);
 
             this.m_PenYouSignal = iLookUpSignal.FindSignal(m_InjectSignalType, m_StrInjectSingalSerial) as InjectionSignal;
 
@@ -281,7 +281,7 @@ namespace Algorithm
 
             // Same lookup as the one-argument overload, but through Signal.FindSignal with the two
             // time-analysis queries, so that signals which depend on each other are resolved.
-            this.m_SourceSignal = (Signal)Signal.FindSignal(m_SignalType, m_StrSingalSerial, iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis);
+            this.m_SourceSignal = Signal.FindSignal(m_SignalType, m_StrSingalSerial, iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis);
 
             this.m_PenYouSignal = Signal.FindSignal(m_InjectSignalType, m_StrInjectSingalSerial, iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis) as InjectionSignal;
 

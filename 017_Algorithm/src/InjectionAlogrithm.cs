@@ -358,16 +358,16 @@ namespace Algorithm {
                 FileHeadInfo fileHeadInfo = new FileHeadInfo();
                 // The flag passed in is 0 when a file is created and 1 after a sample has stopped.
                 fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(pengYouSignal.GetHeaderType()), bCorectSaveFlag);
-                arryBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+                arryBuffer = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
                 del.m_ResultDatasOperator.WriteHeadData(0, arryBuffer, 0, arryBuffer.Length);
 
-                headBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(pengYouSignal.GetHeader());
+                headBuffer = ObjectBytesMutualConvert.ObjectToBytes(pengYouSignal.GetHeader());
                 del.m_ResultDatasOperator.WriteHeadData(arryBuffer.Length, headBuffer, 0, headBuffer.Length);
 
                 fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(del.m_PYAverageValueSignal.GetHeaderType()),
                     bCorectSaveFlag);
-                arryBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
-                headBuffer = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(del.m_PYAverageValueSignal.GetHeader());
+                arryBuffer = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+                headBuffer = ObjectBytesMutualConvert.ObjectToBytes(del.m_PYAverageValueSignal.GetHeader());
                 del.m_AverageValueDataOperator.WriteHeadData(0, arryBuffer, 0, arryBuffer.Length);
                 del.m_AverageValueDataOperator.WriteHeadData(arryBuffer.Length, headBuffer, 0, headBuffer.Length);
             }
@@ -430,14 +430,14 @@ namespace Algorithm {
             // points at the associated signal when one exists, otherwise at the same signal
             // objects as the original.
             InjectionAlogrithm cloneAlg = base.Clone(cloneParentGroup, passparam, strDirectory, bNew) as InjectionAlogrithm;
-            cloneAlg.m_PenYouParam = (PenYouParam) m_PenYouParam.Clone();
+            cloneAlg.m_PenYouParam = m_PenYouParam.Clone();
             cloneAlg.m_FileName = this.m_FileName;
             cloneAlg.m_FileSuffix = m_FileSuffix;
             cloneAlg.m_ListPenYouAlgParamDeal = new List<InjectionAlgParamDeal>();
             cloneAlg.m_CycleTimesSignal = m_CycleTimesSignal;
             foreach (InjectionAlgParamDeal del in m_ListPenYouAlgParamDeal) {
                 InjectionAlgParamDeal cloneDeal = new InjectionAlgParamDeal();
-                cloneDeal = (InjectionAlgParamDeal)del.Clone();
+                cloneDeal = del.Clone();
 
                 cloneDeal.m_PenYouSignal = del.m_PenYouSignal.AssicateSignal == null ? del.m_PenYouSignal : del.m_PenYouSignal.AssicateSignal as InjectionSignal;
                 cloneDeal.m_PYAverageValueSignal = del.m_PYAverageValueSignal.AssicateSignal == null?del.m_PYAverageValueSignal:
@@ -768,7 +768,7 @@ namespace Algorithm {
             mLen = del.m_PenYouSignal.GetAnalysisBlockSize();
             del.m_PenYouSignal.CalXData(0, mLen, ref mx);
             mPos = del.m_PenYouSignal.GetCurrentIndexBaseBlockIndex(0, saveBlockIndex);
-            del.m_PenYouSignal.SaveBlockDataToBuffer((int) mPos, mLen, mYData, mx, false, false);
+            del.m_PenYouSignal.SaveBlockDataToBuffer(mPos, mLen, mYData, mx, false, false);
             var saveClone = GetSaveDataAlgorithm(false) as InjectionAlogrithm;
             if (saveClone != null)
                 saveClone.m_ListPenYouAlgParamDeal[selectIndex].m_ResultDatasOperator.SaveBlockData(mPos, mYData, mLen, 0);
@@ -782,7 +782,7 @@ namespace Algorithm {
         /// <param name="yValue"></param>
         private long SaveCycTimesStatDatas(Signal signal, int nSaveIndex, float yValue) {
             if (signal == null) return 0;
-            signal.SaveStatDataToBuffer(0, (int) nSaveIndex, yValue, 0, null, false);
+            signal.SaveStatDataToBuffer(0, nSaveIndex, yValue, 0, null, false);
             var clone = GetSaveDataAlgorithm(false) as InjectionAlogrithm;
             if (clone == null) return 0;
             {

@@ -44,7 +44,7 @@ namespace Algorithm
         {
             // Only the first algorithm of the injection type is taken; any other type found yields
             // null.
-            DHAlgorithm alg = Algorithms.Where(info => info.GetAlgorithmType() == (int)AlgType.ALG_INJECTION).FirstOrDefault();
+            DHAlgorithm alg = Algorithms.Where(info => info.GetAlgorithmType() == AlgType.ALG_INJECTION).FirstOrDefault();
             if (alg is InjectionAlogrithm)
             {
                 return alg as InjectionAlogrithm;
@@ -70,7 +70,7 @@ namespace Algorithm
             {
                 // With no algorithm yet, one is created on demand so the first linked signal
                 // always has a target.
-                alg = CreatePenYouAlgorithm() as InjectionAlogrithm;
+                alg = CreatePenYouAlgorithm();
             }
             else
             {
@@ -175,14 +175,14 @@ namespace Algorithm
         /// <returns></returns>
         public override Group Clone(Analysis cloneParentAnalysis,PassParam passparam, string strDirectory, bool bNew)
         {
-            Group group = (Group)base.Clone(cloneParentAnalysis,passparam, strDirectory, bNew);
+            Group group = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             InjectionGroup injgroup = group as InjectionGroup;
             if (injgroup != null)
             {
                 // The base clone copies the group, but the parameter object is deep-copied here so
                 // the clone and the original no longer share settings.
-                injgroup.m_PenYouParam = (PenYouParam)this.m_PenYouParam.Clone(); ;
-                InjectionAlogrithm m_Alg = (InjectionAlogrithm)injgroup.GetInjectionAlgorithm();
+                injgroup.m_PenYouParam = this.m_PenYouParam.Clone(); ;
+                InjectionAlogrithm m_Alg = injgroup.GetInjectionAlgorithm();
                 if (m_Alg != null)
                 {
                     // The cloned algorithm still refers to the original group's parameters, so it
@@ -256,7 +256,7 @@ namespace Algorithm
                 // Type and serial number are stored alongside the reference so the link can be
                 // saved and restored by serial; a null signal clears the reference but keeps the
                 // old type and serial.
-                m_PenYouParam.SetLowSignalInfo((int)signal.GetSignalType(), signal.GetSerialNumber());
+                m_PenYouParam.SetLowSignalInfo(signal.GetSignalType(), signal.GetSerialNumber());
             }
         }
         /// <summary>
@@ -297,7 +297,7 @@ namespace Algorithm
             {
                 // Same as the downstream case: a null signal leaves the stored type and serial
                 // unchanged.
-                m_PenYouParam.SetHighSignalInfo((int)signal.GetSignalType(), signal.GetSerialNumber());
+                m_PenYouParam.SetHighSignalInfo(signal.GetSignalType(), signal.GetSerialNumber());
             }
         }
         /// <summary>

@@ -155,12 +155,12 @@ namespace Algorithm
             var alg = algs[0] as InjectionAlogrithm;
             // Input 1 and input 2 are both read as the type-18 rennelia input of the single
             // algorithm; nothing changes when the group holds no algorithm or more than one.
-            var signal = (Signal)alg.GetInputRenneliaSignal(18);
+            var signal = alg.GetInputRenneliaSignal(18);
 
             if (signal != null)
                 cbInput1.SelectedItem = signal;
 
-            var signalPhase = (Signal)alg.GetInputRenneliaSignal(18);
+            var signalPhase = alg.GetInputRenneliaSignal(18);
             if (signalPhase != null)
                 cbInput2.SelectedItem = signalPhase;
         }
@@ -189,7 +189,7 @@ namespace Algorithm
                 }
                 else if (alg.DesSignals.Count > 0)
                 {
-                    CurDesSignal = (Signal)alg.GetSignalFormSource(alga);
+                    CurDesSignal = alg.GetSignalFormSource(alga);
                 }
                 else
                 {

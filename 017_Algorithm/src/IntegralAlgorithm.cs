@@ -90,8 +90,8 @@ namespace Algorithm
                 IntegralSignal integralSignal = base.DesSignals[i] as IntegralSignal;
                 if (integralSignal != null)
                 {
-                    ((IntergralAttri)integralSignal.GetIntergralAttri()).m_AlgParam.m_fltCoief = fltCoief;
-                    ((IntergralHeader)integralSignal.GetIntergralHeader()).m_fltCoief = fltCoief;
+                    integralSignal.GetIntergralAttri().m_AlgParam.m_fltCoief = fltCoief;
+                    integralSignal.GetIntergralHeader().m_fltCoief = fltCoief;
                 }
             }
             base.AllParamSignalFileReset();
@@ -110,8 +110,8 @@ namespace Algorithm
                 IntegralSignal integralSignal = base.DesSignals[i] as IntegralSignal;
                 if (integralSignal != null)
                 {
-                    ((IntergralAttri)integralSignal.GetIntergralAttri()).m_AlgParam.m_nIntergralType = nIntegralType;
-                    ((IntergralHeader)integralSignal.GetIntergralHeader()).m_nIntegralType = nIntegralType;
+                    integralSignal.GetIntergralAttri().m_AlgParam.m_nIntergralType = nIntegralType;
+                    integralSignal.GetIntergralHeader().m_nIntegralType = nIntegralType;
                 }
             }
             m_IntergralAlgParam.m_nIntergralType = nIntegralType;
@@ -338,7 +338,7 @@ namespace Algorithm
                     m_aFilter2.Reset();
                 }
 
-                IntergralAttri intergralAttri = (IntergralAttri)integralSignal.GetIntergralAttri();
+                IntergralAttri intergralAttri = integralSignal.GetIntergralAttri();
                 //判断是否选择两次积分
                 var bSelectSecond = false;
                 if (intergralAttri.m_AlgParam.m_nIntergralType == 2)
@@ -463,20 +463,20 @@ namespace Algorithm
                 return;
             }
 
-            ((IntergralAttri)integralSignal.GetIntergralAttri()).m_AlgParam = (IntergralAlgParam)m_IntergralAlgParam.Clone();
-            ((IntergralHeader)integralSignal.GetIntergralHeader()).m_nIntegralType = m_IntergralAlgParam.m_nIntergralType;
-            ((IntergralHeader)integralSignal.GetIntergralHeader()).m_fltCoief = m_IntergralAlgParam.m_fltCoief;
+            integralSignal.GetIntergralAttri().m_AlgParam = m_IntergralAlgParam.Clone();
+            integralSignal.GetIntergralHeader().m_nIntegralType = m_IntergralAlgParam.m_nIntergralType;
+            integralSignal.GetIntergralHeader().m_fltCoief = m_IntergralAlgParam.m_fltCoief;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private IntegralSignal CreateIntegralSignal(Signal inputSignal)
         {
             IntegralSignal integralSignal = new IntegralSignal();
-            ((IntergralAttri)integralSignal.GetIntergralAttri()).m_AlgParam.m_nIntergralType = m_IntergralAlgParam.m_nIntergralType;
+            integralSignal.GetIntergralAttri().m_AlgParam.m_nIntergralType = m_IntergralAlgParam.m_nIntergralType;
             // The integral type is set before naming, because the name suffix depends on it.
             integralSignal.GetIntergralHeader().m_nIntegralType = m_IntergralAlgParam.m_nIntergralType;
             if (inputSignal != null)
             {
-                string signalName = GetSignalName(integralSignal.GetSignalType(), ((Signal)inputSignal).GetName(), ((IntergralAttri)integralSignal.GetIntergralAttri()).m_AlgParam.m_nIntergralType);
+                string signalName = GetSignalName(integralSignal.GetSignalType(), inputSignal.GetName(), integralSignal.GetIntergralAttri().m_AlgParam.m_nIntergralType);
                 integralSignal.ChangeSignalName(signalName);
                 // Without a source the signal stays unnamed and uninitialized, as when
                 // CreateSignal builds it from a type.
@@ -527,15 +527,15 @@ namespace Algorithm
                     IntegralSignal integralSignal = base.DesSignals[0] as IntegralSignal;
                     byte[] buffer;
                     byte[] buffer2;
-                    if (((SignalAttri)integralSignal.GetIntergralAttri()).m_IsStoreData)
+                    if (integralSignal.GetIntergralAttri().m_IsStoreData)
                     {
                         FileHeadInfo fileHeadInfo = new FileHeadInfo();
                         // The file header records one signal header and its marshalled size so
                         // readers can find the signal header right after it.
-                        fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(((Signal)integralSignal).GetHeaderType()), bCorectSaveFlag);
+                        fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(integralSignal.GetHeaderType()), bCorectSaveFlag);
                         buffer = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
                         m_DataOperator.WriteHeadData(0, buffer, 0, buffer.Length);
-                        buffer2 = ObjectBytesMutualConvert.ObjectToBytes(((Signal)integralSignal).GetHeader());
+                        buffer2 = ObjectBytesMutualConvert.ObjectToBytes(integralSignal.GetHeader());
                         // The signal header is written immediately after the file header, at the
                         // file header's byte length.
                         m_DataOperator.WriteHeadData(buffer.Length, buffer2, 0, buffer2.Length);
@@ -549,7 +549,7 @@ namespace Algorithm
             if (m_DataOperator != null)
             {
                 IntegralSignal integralSignal = base.DesSignals[0] as IntegralSignal;
-                if (((SignalAttri)integralSignal.GetIntergralAttri()).m_IsStoreData)
+                if (integralSignal.GetIntergralAttri().m_IsStoreData)
                 {
                     byte[] fileHeadData;
                     byte[] signalHeaderData;
@@ -560,7 +560,7 @@ namespace Algorithm
                     int nFileHeadSize = Marshal.SizeOf(typeof(FileHeadInfo));
                     fileHeadData = new byte[nFileHeadSize];
                     m_DataOperator.ReadHeadData(fileHeadData, 0, fileHeadData.Length);
-                    fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(fileHeadData, 0, fileHeadData.Length, ((object)fileHeadInfo).GetType()) as FileHeadInfo;
+                    fileHeadInfo = ObjectBytesMutualConvert.BytesToObject(fileHeadData, 0, fileHeadData.Length, fileHeadInfo.GetType()) as FileHeadInfo;
                     // A missing or wrongly flagged header leaves the signal's current header in
                     // place.
                     if (fileHeadInfo == null || !fileHeadInfo.IsFlagCorrect())
@@ -642,8 +642,8 @@ namespace Algorithm
                 return;
             }
             IntegralSignal integralSignal = base.DesSignals[0] as IntegralSignal;
-            ((Signal)integralSignal).SetDataOperator(m_DataOperator);
-            if (!((Signal)integralSignal).IsStoreData())
+            integralSignal.SetDataOperator(m_DataOperator);
+            if (!integralSignal.IsStoreData())
             {
                 return;
             }

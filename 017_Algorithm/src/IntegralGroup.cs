@@ -22,7 +22,7 @@ namespace Algorithm
 			// A new group starts from a copy of the shared static parameters when set, so later
 			// edits never alter that shared instance.
 			if (m_StaticParam != null)
-				m_IntergralAlgParam = (IntergralAlgParam)m_StaticParam.Clone();
+				m_IntergralAlgParam = m_StaticParam.Clone();
 			else
 				m_IntergralAlgParam = new IntergralAlgParam();
 		}
@@ -136,7 +136,7 @@ namespace Algorithm
 
 			IntegralGroup integralGroup = group as IntegralGroup;
 
-			integralGroup.m_IntergralAlgParam = (IntergralAlgParam)m_IntergralAlgParam.Clone();
+			integralGroup.m_IntergralAlgParam = m_IntergralAlgParam.Clone();
 
 			return integralGroup;
 		}
@@ -149,7 +149,7 @@ namespace Algorithm
 			InitialAlgorithm( alg );
 			// Each algorithm gets its own copy, so later group setters must reach it through the
 			// loop above.
-			alg.m_IntergralAlgParam = (IntergralAlgParam)m_IntergralAlgParam.Clone();
+			alg.m_IntergralAlgParam = m_IntergralAlgParam.Clone();
 			AddAlgorithm( alg );
 			
 			return alg;

@@ -89,7 +89,7 @@ namespace Algorithm
             m_IsConsiderLink = isConsiderLink;
             m_Project = iProject;
             m_IntegralGroup = _gro as IntegralGroup;
-            m_CloneParam = (IntergralAlgParam)this.m_IntegralGroup.m_IntergralAlgParam.Clone();
+            m_CloneParam = this.m_IntegralGroup.m_IntergralAlgParam.Clone();
             m_ilookupSignal = _ilookupSignal;
             if (null == m_IntegralGroup)
             {
@@ -729,7 +729,7 @@ namespace Algorithm
         {
             // The group's current parameters are cloned into the static field, so later edits to
             // the group do not change the saved copy.
-            IntegralGroup.m_StaticParam = (IntergralAlgParam)this.m_IntegralGroup.m_IntergralAlgParam.Clone();
+            IntegralGroup.m_StaticParam = this.m_IntegralGroup.m_IntergralAlgParam.Clone();
         }
 
         /// <summary>

@@ -84,13 +84,13 @@ namespace Algorithm
             // 5316.
             if (this.m_IntegralGroup.m_IntergralAlgParam.m_nIntergralType == 1)
             {
-                this.tbTitle.Text = (string)ObdeVio.MultiLanguage.GetText(5315);
-                this.tblSetup.Text = (string)ObdeVio.MultiLanguage.GetText(5315);
+                this.tbTitle.Text = ObdeVio.MultiLanguage.GetText(5315);
+                this.tblSetup.Text = ObdeVio.MultiLanguage.GetText(5315);
             }
             else
             {
-                this.tbTitle.Text = (string)ObdeVio.MultiLanguage.GetText(5316);
-                this.tblSetup.Text = (string)ObdeVio.MultiLanguage.GetText(5316);
+                this.tbTitle.Text = ObdeVio.MultiLanguage.GetText(5316);
+                this.tblSetup.Text = ObdeVio.MultiLanguage.GetText(5316);
             }
         }
         public IntegralWindow()
@@ -451,7 +451,7 @@ namespace Algorithm
         {
             // A clone goes into the static field, so later edits to this group don't alter the
             // stored parameters.
-            IntegralGroup.m_StaticParam = (IntergralAlgParam)this.m_IntegralGroup.m_IntergralAlgParam.Clone(); ;
+            IntegralGroup.m_StaticParam = this.m_IntegralGroup.m_IntergralAlgParam.Clone(); ;
         }
         /// <summary>
         /// 当前参数是否与副本的参数相同

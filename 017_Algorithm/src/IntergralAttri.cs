@@ -13,7 +13,7 @@ namespace Algorithm
             IntergralAttri attri = (IntergralAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_AlgParam != null)
-                attri.m_AlgParam = (IntergralAlgParam)m_AlgParam.Clone();
+                attri.m_AlgParam = m_AlgParam.Clone();
             return attri;
         }
     }

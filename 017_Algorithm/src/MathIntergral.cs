@@ -183,11 +183,11 @@ namespace Algorithm
             fcomplex[] fltResult;
             int  i;
             // Input is interleaved re/im pairs. An odd trailing value is dropped.
-            fltResult = new fcomplex[(int)(fltData.Length/2)];
+            fltResult = new fcomplex[(fltData.Length / 2)];
             for (i = 0; i < fltResult.Length; i++)
             {
-                fltResult[i].re = (float)(fltData[2 * i]);
-                fltResult[i].im = (float)(fltData[2 * i+1]);
+                fltResult[i].re = fltData[2 * i];
+                fltResult[i].im = fltData[2 * i + 1];
             }
             return fltResult;
         }

@@ -620,10 +620,10 @@ namespace Algorithm
                 return;
 
             //统一单位
-            string unit = (string)all[0].GetUnit();
+            string unit = all[0].GetUnit();
             // The shared unit is shown only when every result signal has exactly that unit.
             // Otherwise the unit box is cleared.
-            bool isAllOk = all.FindAll(F => (string)F.GetUnit() == unit).Count == all.Count;
+            bool isAllOk = all.FindAll(F => F.GetUnit() == unit).Count == all.Count;
 
             if (isAllOk)
             {
@@ -794,7 +794,7 @@ namespace Algorithm
             if (m_bCkAllSignalChecked && group != null)
             {
                 var all = group.GetAllDesSignals();
-                if (string.IsNullOrEmpty(unitStr) && all.Count > 0 && all.Exists(F => (string)F.GetUnit() != (string)all[0].GetUnit()))
+                if (string.IsNullOrEmpty(unitStr) && all.Count > 0 && all.Exists(F => F.GetUnit() != all[0].GetUnit()))
                 {
                     return;
                 }
@@ -826,7 +826,7 @@ namespace Algorithm
         private void ChangeUnit(Signal m_curSignal,string unitStr)
         {
             // Unchanged units are skipped, so m_DesSignalUnitChange fires only for a real change.
-            if ((string)m_curSignal.GetUnit() == unitStr) return;
+            if (m_curSignal.GetUnit() == unitStr) return;
             m_curSignal.SetUnit(unitStr);
             if(m_SignalValidation.m_DesSignalUnitChange != null)
             {
@@ -1041,13 +1041,13 @@ namespace Algorithm
             // Handlers are detached while the editors are filled, so setting their text does not
             // write back to the signal or update the group.
             DelEvent();
-            Signal signal = (Signal)m_SignalValidation.m_GetDesSignal();
+            Signal signal = m_SignalValidation.m_GetDesSignal();
             if (signal != null)
             {
                 TxtSignalName.Text = signal.GetName();
                 txtdetail.Text = signal.GetSignalDetail();
 
-                txtUnit.Text = (string)signal.GetUnit();
+                txtUnit.Text = signal.GetUnit();
                 ColorBlock.Background = FenbeVel.ElriTix.GetColorBrush(signal.GetColor());
             }
             else
@@ -1084,7 +1084,7 @@ namespace Algorithm
         {
             //动态预览变量和事件初始化
             DelEvent();
-            var curSignal = (Signal)m_SignalValidation.m_GetDesSignal();
+            var curSignal = m_SignalValidation.m_GetDesSignal();
             // Handlers are moved only when the result signal actually changes, so repeated calls
             // do not subscribe the same signal twice.
             if (m_oldSignal != curSignal)

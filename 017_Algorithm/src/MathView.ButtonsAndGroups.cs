@@ -43,7 +43,7 @@ namespace Algorithm
         private void DHMathButton_LeftClick(object sender, RoutedEventArgs e)
         {
             PreviewControl.DHMathButton dhmathButton = sender as PreviewControl.DHMathButton;
-            AddSignalMessage((string)dhmathButton.Tag, (ImageSource)dhmathButton.LeftImageSource);
+            AddSignalMessage((string)dhmathButton.Tag, dhmathButton.LeftImageSource);
         }
         #endregion       
 
@@ -168,7 +168,7 @@ namespace Algorithm
             popup.IsOpen = false;
             // The menu's Uid is passed as the group type, and the button's icon has just been
             // copied from the menu.
-            this.AddSignalMessage(menu.Uid, (ImageSource)button.LeftImageSource);
+            this.AddSignalMessage(menu.Uid, button.LeftImageSource);
         }
         #endregion
 
@@ -182,7 +182,7 @@ namespace Algorithm
         {
             // AddGroup may return null, for example for an unknown type; then no row is added and
             // no setup window opens.
-            Group group = (Group)this.m_analysis.CreateGroup(groupType);
+            Group group = this.m_analysis.CreateGroup(groupType);
 
             if (group == null)
             {
@@ -234,7 +234,7 @@ namespace Algorithm
             // A new group gets a fresh Signals2 holding only the add-signal row, because it has no
             // destination signals yet.
             groupMessage.Signals2 = new ObservableCollection<SignalMessage>();
-            groupMessage.Signals2.Add((SignalMessage)groupMessage.AddSignalMsg());
+            groupMessage.Signals2.Add(groupMessage.AddSignalMsg());
 
             // The count is checked after the new group was added, so 1 means the list was empty
             // before and Delete becomes usable; 2 means a second row now exists, so Move Up has
@@ -264,7 +264,7 @@ namespace Algorithm
         private void DHButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             FenbeVel.DHImageButton dheButton = sender as FenbeVel.DHImageButton;
-            AddSignalMessage((string)dheButton.Tag, (ImageSource)dheButton.ImageSource);
+            AddSignalMessage((string)dheButton.Tag, dheButton.ImageSource);
         }
         #endregion
         #endregion
@@ -378,7 +378,7 @@ namespace Algorithm
                 // grid's second list always starts with that row; Signals itself keeps only the
                 // real rows.
                 groupMessage.Signals2 = new ObservableCollection<SignalMessage>(groupMessage.Signals);
-                groupMessage.Signals2.Insert(0, (SignalMessage)groupMessage.AddSignalMsg());
+                groupMessage.Signals2.Insert(0, groupMessage.AddSignalMsg());
             }
 
             this.ListCollectionView = new ListCollectionView(this.Groups);
@@ -415,7 +415,7 @@ namespace Algorithm
             // Signals is rebuilt from the group's destination signals, and Signals2 is made again
             // from it with the add-signal row first, in the same layout InitGroup produces.
             groupMessage.Signals2 = new ObservableCollection<SignalMessage>(groupMessage.Signals);
-            groupMessage.Signals2.Insert(0, (SignalMessage)groupMessage.AddSignalMsg());
+            groupMessage.Signals2.Insert(0, groupMessage.AddSignalMsg());
         }
         
         /// <summary>

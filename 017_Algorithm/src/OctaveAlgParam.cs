@@ -258,121 +258,121 @@ namespace Algorithm
                 switch ((AlgParamSaveSequence)i)
                 {
                     case AlgParamSaveSequence.AnalysisBlcokSize:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("AnalysisBlcokSize");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("AnalysisBlcokSize");
                         xmlNodeChild.InnerText = Convert.ToString(m_AnalysisBlcokSize);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.OctaveType:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("OctaveType");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("OctaveType");
                         xmlNodeChild.InnerText = Convert.ToString((int)m_OctaveType);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.WeightType:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("WeightType");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("WeightType");
                         xmlNodeChild.InnerText = Convert.ToString((int)m_WeightType);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.OctaveHighIndex:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("OctaveHighIndex");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("OctaveHighIndex");
                         xmlNodeChild.InnerText = Convert.ToString(m_OctaveHighIndex);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.OctaveLowIndex:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("OctaveLowIndex");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("OctaveLowIndex");
                         xmlNodeChild.InnerText = Convert.ToString(m_OctaveLowIndex);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.StartPos:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("StartPos");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("StartPos");
                         xmlNodeChild.InnerText = Convert.ToString(m_StartPos);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.CenterFreqNum:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("CenterFreqNum");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("CenterFreqNum");
                         xmlNodeChild.InnerText = Convert.ToString(m_CenterFreqNum);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.StartFreq:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("StartFreq");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("StartFreq");
                         // Convert.ToString uses the current culture, so a decimal comma can appear
                         // in the saved file. ReadAlgParam parses it with the same culture rules.
                         xmlNodeChild.InnerText = Convert.ToString(m_StartFreq);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.EndFreq:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("EndFreq");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("EndFreq");
                         xmlNodeChild.InnerText = Convert.ToString(m_EndFreq);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.IsAverage:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("IsAverage");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("IsAverage");
                         xmlNodeChild.InnerText = Convert.ToString(m_IsAverage);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.ExpValue:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("ExpValue");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("ExpValue");
                         xmlNodeChild.InnerText = Convert.ToString(m_ExpValue);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.AverageType:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("AverageType");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("AverageType");
                         xmlNodeChild.InnerText = Convert.ToString((int)m_AverageType);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.WindowParam:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("WindowParam");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("WindowParam");
                         m_WindowParam.Save(xmlNodeChild);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.Overlap:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("Overlap");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("Overlap");
                         xmlNodeChild.InnerText = Convert.ToString(m_Overlap);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.nSpectrumType:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("nSpectrumType");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("nSpectrumType");
                         xmlNodeChild.InnerText = Convert.ToString(m_nSpectrumType);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.bMaxValue:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("bMaxValue");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("bMaxValue");
                         xmlNodeChild.InnerText = Convert.ToString(m_bMaxValue);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.bTenValue:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("bTenValue");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("bTenValue");
                         xmlNodeChild.InnerText = Convert.ToString(m_bTenValue);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.bDbAmp:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("bDbAmp");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("bDbAmp");
                         xmlNodeChild.InnerText = Convert.ToString(m_bDbAmp);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.dDB:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("dDB");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("dDB");
                         xmlNodeChild.InnerText = Convert.ToString(m_dDB);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.strDBRefMeterage:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("strDBRefMeterage");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("strDBRefMeterage");
                         xmlNodeChild.InnerText = Convert.ToString(m_strDBRefMeterage);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case AlgParamSaveSequence.bFreqValueNotAddWeight:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("bFreqValueNotAddWeight");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("bFreqValueNotAddWeight");
                         xmlNodeChild.InnerText = Convert.ToString(m_bFreqValueNotAddWeight);
                         node.AppendChild(xmlNodeChild);
                         break;
                     // The element name keeps the "m_" prefix, matching the case label in
                     // ReadAlgParam.
                     case Algorithm.AlgParamSaveSequence.m_ManualAverageCount:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("m_ManualAverageCount");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("m_ManualAverageCount");
                         xmlNodeChild.InnerText = Convert.ToString(this.m_ManualAverageCount);
                         node.AppendChild(xmlNodeChild);
                         break;
                     case Algorithm.AlgParamSaveSequence.m_bManualAverageCount:
-                        xmlNodeChild = (XmlElement)node.OwnerDocument.CreateElement("m_bManualAverageCount");
+                        xmlNodeChild = node.OwnerDocument.CreateElement("m_bManualAverageCount");
                         xmlNodeChild.InnerText = Convert.ToString(this.m_bManualAverageCount);
                         node.AppendChild(xmlNodeChild);
                         break;

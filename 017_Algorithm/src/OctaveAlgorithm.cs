@@ -22,8 +22,8 @@ namespace Algorithm
         private const string XML_OCCTAVESTATSUFFIX = "OcctaveStatSuffix";
         public static int[] SupportSignalType = new int[]
         {
-            (int)SIGNALTYPE.OCTAVE,
-            (int)SIGNALTYPE.OCTAVESTAT
+            SIGNALTYPE.OCTAVE,
+            SIGNALTYPE.OCTAVESTAT
         };
 
         public OctaveAlgParam m_AlgParam;
@@ -445,7 +445,7 @@ namespace Algorithm
 
             // The parameters go in their own child element, which SetValue hands back to
             // ReadAlgParam on load.
-            tmpNode = (System.Xml.XmlElement)node.OwnerDocument.CreateElement("OctaveAlgParam");
+            tmpNode = node.OwnerDocument.CreateElement("OctaveAlgParam");
             this.m_AlgParam.SaveAlgParam(tmpNode);
             node.AppendChild(tmpNode);
 
@@ -462,7 +462,7 @@ namespace Algorithm
             // read its own elements from the same node.
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
-                this.SetValue(node.ChildNodes[i], node.ChildNodes[i].Name, (string)node.ChildNodes[i].InnerText);
+                this.SetValue(node.ChildNodes[i], node.ChildNodes[i].Name, node.ChildNodes[i].InnerText);
             }
             base.LoadDHAlgorithm(node, strDirectory, bNew, bOnLine);
         }
@@ -555,9 +555,9 @@ namespace Algorithm
             // Each file starts with a FileHeadInfo record followed by the serialized signal
             // header. The header is written at the offset equal to the size of the first record.
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(octaveSignal.GetHeaderType()), bCorectSaveFlag);
-            buff = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            buff = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             m_DataOperator.WriteHeadData(0, buff, 0, buff.Length);
-            headerBuff = (byte[])ObjectBytesMutualConvert.ObjectToBytes(octaveSignal.GetHeader());
+            headerBuff = ObjectBytesMutualConvert.ObjectToBytes(octaveSignal.GetHeader());
             m_DataOperator.WriteHeadData(buff.Length, headerBuff, 0, headerBuff.Length);
 
             // The statistics file header is written only if at least one statistic is enabled and
@@ -570,15 +570,15 @@ namespace Algorithm
             {
                 return;
             }
-            OctaveStatSignal statSignal = this.DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
+            OctaveStatSignal statSignal = this.DesSignals.Find(F => F.GetSignalType() == SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
             if (statSignal == null || !statSignal.IsStoreData())
             {
                 return;
             }
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(statSignal.GetHeaderType()), bCorectSaveFlag);
-            buff = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            buff = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             m_OctaveStatDataOperator.WriteHeadData(0, buff, 0, buff.Length);
-            headerBuff = (byte[])ObjectBytesMutualConvert.ObjectToBytes(statSignal.GetHeader());
+            headerBuff = ObjectBytesMutualConvert.ObjectToBytes(statSignal.GetHeader());
             m_OctaveStatDataOperator.WriteHeadData(buff.Length, headerBuff, 0, headerBuff.Length);
         }
 
@@ -613,10 +613,10 @@ namespace Algorithm
             {
                 data = new byte[fileHeadInfo.GetSignalHeaderSize()];
                 m_DataOperator.ReadHeadData(data, fileHeadInfo.GetHeadInfoSize(), data.Length);
-                SignalHeader head = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(data, 0, data.Length, ((Signal)octaveSignal).GetHeaderType());
-                ((Signal)octaveSignal).SetHeader(head);
+                SignalHeader head = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(data, 0, data.Length, octaveSignal.GetHeaderType());
+                octaveSignal.SetHeader(head);
             }
-            OctaveStatSignal statSignal = this.DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
+            OctaveStatSignal statSignal = this.DesSignals.Find(F => F.GetSignalType() == SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
             if (statSignal == null || !statSignal.IsStoreData())
             {
                 return;
@@ -659,7 +659,7 @@ namespace Algorithm
             // give 40 bytes per block.
             m_DataOperator.SetParam(base.m_SampleDataCollect, 4 * m_Octave.GetFreqCount(), this.GetInstantBlockSize(), this.GetSampleFreq(), 1, 0);
             m_DataOperator.OpenFile(strDir, this.m_FileName, this.m_FileSuffix, bCreate, false, true);
-            OctaveStatSignal statSignal = DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
+            OctaveStatSignal statSignal = DesSignals.Find(F => F.GetSignalType() == SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
             if (statSignal != null && statSignal.IsStoreData())
             {
                 if (m_AlgParam.m_bMaxValue)
@@ -699,13 +699,13 @@ namespace Algorithm
             Signal _s = null;
             switch (_type)
             {
-                case (int)SIGNALTYPE.OCTAVESTAT:
+                case SIGNALTYPE.OCTAVESTAT:
                     {
                         int nDataType = (this.m_AlgParam.m_bMaxValue && this.GetStatSignalByStatType(0) == null) ? 0 : 1;
                         _s = this.CreateOctaveStatSignal(null, nDataType);
                         break;
                     }
-                case (int)SIGNALTYPE.OCTAVE:
+                case SIGNALTYPE.OCTAVE:
                     {
                         _s = this.CreateOctaveSignal(null);
                         break;
@@ -733,7 +733,7 @@ namespace Algorithm
                     // taken from the source before the output is initialized.
                     RestParamFromBlockSignal();
                 }
-                _signal.ChangeSignalName(this.GetSignalName((int)_signal.GetSignalType(), signalSource.GetName()));
+                _signal.ChangeSignalName(this.GetSignalName(_signal.GetSignalType(), signalSource.GetName()));
                 _signal.InitSignal(signalSource);
                 if (_signal.IsAutoGetScale())
                 {
@@ -778,19 +778,19 @@ namespace Algorithm
             OctaveStatSignal statSignal = null;
             // Requires an OCTAVE output to exist already. The names derive from it, so
             // CreateOctaveSignal must run first.
-            string signalName = this.DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVE).GetName();
+            string signalName = this.DesSignals.Find(F => F.GetSignalType() == SIGNALTYPE.OCTAVE).GetName();
             // Creates a signal only when the matching flag is on. Otherwise it returns null and
             // nothing is added.
             if (this.m_AlgParam.m_bMaxValue && dataType == 0)
             {
                 statSignal = this.CreateStatDataSignal<OctaveStatSignal>(source, signalName + "_MAX");
-                OctaveStatAttri octaveStatAttri = statSignal.GetAttri() as OctaveStatAttri;
+                OctaveStatAttri octaveStatAttri = statSignal.GetAttri();
                 octaveStatAttri.m_nDataType = 0;
             }
             if (this.m_AlgParam.m_bTenValue && dataType == 1)
             {
                 statSignal = this.CreateStatDataSignal<OctaveStatSignal>(source, signalName + "_L10");
-                OctaveStatAttri octaveStatAttri = statSignal.GetAttri() as OctaveStatAttri;
+                OctaveStatAttri octaveStatAttri = statSignal.GetAttri();
                 octaveStatAttri.m_nDataType = 1;
             }
             return statSignal;
@@ -860,7 +860,7 @@ namespace Algorithm
                     {
                         // Turning saving off deletes the data file that belongs to the selected
                         // signal.
-                        if (this.DesSignals[i].GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT)
+                        if (this.DesSignals[i].GetSignalType() == SIGNALTYPE.OCTAVESTAT)
                         {
                             this.m_OctaveStatDataOperator.DelFile();
                         }
@@ -874,31 +874,31 @@ namespace Algorithm
         }
         protected override void InitAttriAndHeader(Signal signal)
         {
-            if (signal.GetSignalType() == (int)SIGNALTYPE.OCTAVE)
+            if (signal.GetSignalType() == SIGNALTYPE.OCTAVE)
             {
                 OctaveSignal octaveSignal = signal as OctaveSignal;
                 if (octaveSignal == null)
                 {
                     return;
                 }
-                OctaveHeader octaveHeader = (OctaveHeader)octaveSignal.GetOctaveHeader();
-                OctaveAttri octaveAttri = (OctaveAttri)octaveSignal.GetOctaveAttri();
+                OctaveHeader octaveHeader = octaveSignal.GetOctaveHeader();
+                OctaveAttri octaveAttri = octaveSignal.GetOctaveAttri();
                 // Each octave signal gets its own parameter clone, so later changes reach it only
                 // through explicit updates such as SetWeightType.
-                octaveAttri.m_AlgParam = (OctaveAlgParam)this.m_AlgParam.Clone();
+                octaveAttri.m_AlgParam = this.m_AlgParam.Clone();
                 octaveHeader.UpdateHeader(octaveAttri);
                 octaveSignal.SetAnalysisBlockSize(m_AlgParam.m_AnalysisBlcokSize);
                 return;
             }
-            if (signal.GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT)
+            if (signal.GetSignalType() == SIGNALTYPE.OCTAVESTAT)
             {
                 OctaveStatSignal statSignal = signal as OctaveStatSignal;
                 if (statSignal == null)
                 {
                     return;
                 }
-                OctaveStatHeader octStatHeader = (OctaveStatHeader)statSignal.GetOctaveStatHeader();
-                OctaveStatAttri octStatAttri = (OctaveStatAttri)statSignal.GetOctaveStatAttri();
+                OctaveStatHeader octStatHeader = statSignal.GetOctaveStatHeader();
+                OctaveStatAttri octStatAttri = statSignal.GetOctaveStatAttri();
                 octStatHeader.UpdateHeader(octStatAttri);
                 statSignal.SetAnalysisBlockSize(m_AlgParam.m_AnalysisBlcokSize);
                 return;
@@ -1093,7 +1093,7 @@ namespace Algorithm
                 return;
             }
             signal = m_SourceSignals[0];
-            signal2 = base.DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVE);
+            signal2 = base.DesSignals.Find(F => F.GetSignalType() == SIGNALTYPE.OCTAVE);
             try
             {
                 bool bSaveData = false;
@@ -1147,7 +1147,7 @@ namespace Algorithm
             {
                 // Returns how many complete blocks are ready. Segments that finish no block are
                 // skipped, but the offset into aData still advances past them.
-                int nAvailaLenth = m_averagefftwrap.FillData(lstDATAPOS[i].nTotalDataPos, aData, (long)(int)lstDATAPOS[i].nPerDataCount, nOffsetPos);
+                int nAvailaLenth = m_averagefftwrap.FillData(lstDATAPOS[i].nTotalDataPos, aData, (int)lstDATAPOS[i].nPerDataCount, nOffsetPos);
                 nOffsetPos += (int)lstDATAPOS[i].nPerDataCount;
                 if (nAvailaLenth == 0)
                 {
@@ -1274,16 +1274,16 @@ namespace Algorithm
                     }
                 }
 
-                OctaveStatSignal soundSignal = this.DesSignals.Find(F => F.GetSignalType() == (int)SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
+                OctaveStatSignal soundSignal = this.DesSignals.Find(F => F.GetSignalType() == SIGNALTYPE.OCTAVESTAT) as OctaveStatSignal;
                 float[] valueBuffer = null;
                 // Assumes an OCTAVESTAT signal exists whenever either statistic is enabled.
-                soundSignal.CalXData((long)nIndex, 1, ref valueBuffer);
+                soundSignal.CalXData(nIndex, 1, ref valueBuffer);
                 float[] statValues = new float[2];
                 statValues[0] = maxValue;
                 statValues[1] = this.tenvalue;
                 // Both statistics are always written as a pair, even when only one is enabled. A
                 // disabled maximum is stored as 0.
-                SaveData(nIndex, 1, (byte[])this.ConvertfloatTobyte(statValues, 2, 0));
+                SaveData(nIndex, 1, this.ConvertfloatTobyte(statValues, 2, 0));
                 if (this.m_AlgParam.m_bMaxValue)
                 {
                     this.GetStatSignalByStatType(0).SaveStatDataToBuffer(nInstantIndex, nIndex, maxValue, valueBuffer[0], null, false);
@@ -1382,7 +1382,7 @@ namespace Algorithm
                 return;
             }
             // Only a COMPLEX block source sets the block size.
-            if (this.SourceSignals[0].GetSignalType() != (int)SIGNALTYPE.COMPLEX)
+            if (this.SourceSignals[0].GetSignalType() != SIGNALTYPE.COMPLEX)
             {
                 return;
             }

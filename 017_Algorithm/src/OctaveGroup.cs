@@ -16,8 +16,8 @@ namespace Algorithm
 			m_AlgParam = new OctaveAlgParam();
 			// Runs CalStartPosAndFreqNum on the default parameters before the base initialisation.
 			InitialGroup();
-			m_GroupName = (string)MultiLanguage.GetText(MCommonResStrName.OctaveGroupName);
-			m_GroupType =(int)ANALYSIS_MATH.ANALYSIS_OCTAVE;
+			m_GroupName = MultiLanguage.GetText(MCommonResStrName.OctaveGroupName);
+			m_GroupType = ANALYSIS_MATH.ANALYSIS_OCTAVE;
 			if (m_StaticParam != null)
 			{
 				// A non-null static template replaces the freshly built parameters after
@@ -161,7 +161,7 @@ namespace Algorithm
 				// from the new weight.
 				SetStartFreqIndex(17);
 				SetEndFreqIndex(36);
-				SetSpectrumType((int)SpetrumType.Spl);
+				SetSpectrumType(SpetrumType.Spl);
 			}
 		}
 
@@ -504,7 +504,7 @@ namespace Algorithm
 			OctaveAlgorithm octave = new OctaveAlgorithm();
 			// Each algorithm gets its own copy of the group parameters, so later group setters
 			// must push every change to each algorithm, as the setters below do.
-			octave.m_AlgParam = (OctaveAlgParam)m_AlgParam.Clone();
+			octave.m_AlgParam = m_AlgParam.Clone();
 			InitialAlgorithm(octave);
 			// The algorithm is initialised before it is added to the group.
 			AddAlgorithm(octave);
@@ -518,7 +518,7 @@ namespace Algorithm
 		public override DHAlgorithm CreateDHAlgorithm(int t)
 		{
 			// Any other analysis type gives null and no algorithm is created.
-			if (t == (int)ANALYSIS_MATH.ANALYSIS_OCTAVE)
+			if (t == ANALYSIS_MATH.ANALYSIS_OCTAVE)
 			{
 				return CreateOctavealg();
 			}
@@ -588,7 +588,7 @@ namespace Algorithm
 		/// <returns>拷贝倍频程组</returns>
 		public override Group Clone(Analysis cloneParentAnalysis, PassParam passparam, string strDirectory, bool bNew)
 		{
-			Group aG = (Group)base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
+			Group aG = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             OctaveGroup octaveGroup = aG as OctaveGroup;
 			// The base clone leaves the copy sharing this group's parameter object; giving it its
 			// own copy keeps later setter calls on one group from changing the other. The cast

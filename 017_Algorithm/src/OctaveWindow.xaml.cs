@@ -200,7 +200,7 @@ namespace Algorithm
             }
             // Taken before any control is loaded, so later changes can be detected against the
             // state at opening.
-            m_CloneParam = (OctaveAlgParam)m_OctaveGroup.m_AlgParam.Clone();
+            m_CloneParam = m_OctaveGroup.m_AlgParam.Clone();
             dhPreview.SetGroup(m_OctaveGroup);
             m_comAmp1.Items.Clear();
             // Loads text ids 5267 and 5268 as the two spectrum-type items; their positions are the
@@ -910,7 +910,7 @@ namespace Algorithm
         {
             // Static, so it overrides the parameters of every OctaveGroup that reads
             // m_StaticParam.
-            OctaveGroup.m_StaticParam = (OctaveAlgParam)this.m_OctaveGroup.m_AlgParam.Clone();
+            OctaveGroup.m_StaticParam = this.m_OctaveGroup.m_AlgParam.Clone();
         }
 
 
@@ -933,7 +933,7 @@ namespace Algorithm
                     break;
                 }
 
-                if (!m_CloneParam.IsSameParam((OctaveAlgParam)m_OctaveGroup.m_AlgParam))
+                if (!m_CloneParam.IsSameParam(m_OctaveGroup.m_AlgParam))
                 {
                     value = true;
                     break;

@@ -119,7 +119,7 @@ namespace Algorithm
                     {
                         // Each output channel holds its own copy of the parameters at the time it
                         // is initialised.
-                        overLimitAttri.m_OverLimitParam = (OverLimitParam)this.m_OverLimitParam.Clone();
+                        overLimitAttri.m_OverLimitParam = this.m_OverLimitParam.Clone();
                     }
                 }
             }
@@ -290,7 +290,7 @@ namespace Algorithm
             global::ObdeVio.ExtFun.AddChild(node, "FileSuffix", this.m_FileSuffix);
             global::ObdeVio.ExtFun.AddChild(node, "FileName", this.m_FileName);
             base.SaveAlgorithm(node);
-            XmlElement xmlElement = (XmlElement)node.OwnerDocument.CreateElement("OverLimitParam");
+            XmlElement xmlElement = node.OwnerDocument.CreateElement("OverLimitParam");
             this.m_OverLimitParam.SaveParm(xmlElement);
             node.AppendChild(xmlElement);
         }
@@ -386,7 +386,7 @@ namespace Algorithm
                                 // straddling it is trimmed: chunk at 400 with 200 samples and a
                                 // lead-in of 500 saves 100 samples from position 500, with the
                                 // offset moved 100 further.
-                                if (nTotalDataPos >= (long)startCalPos)
+                                if (nTotalDataPos >= startCalPos)
                                 {
                                     bSave = true;
                                 }
@@ -519,7 +519,7 @@ namespace Algorithm
                 }
                 // The assembled lead-in is saved from position 0 as one block, then the buffer is
                 // emptied for the next run.
-                this.SaveData(signal, nInstantIndex, 0L, allNeedCount, list.ToArray(), 0, (long)allNeedCount);
+                this.SaveData(signal, nInstantIndex, 0L, allNeedCount, list.ToArray(), 0, allNeedCount);
                 this.m_IsCalAveValue = true;
                 this.m_lstData.Clear();
             }

@@ -18,7 +18,7 @@ namespace Algorithm
         public override void SaveSignalAttri(XmlElement node)
         {
             XmlElement xlt;
-            xlt = (XmlElement)node.OwnerDocument.CreateElement("OverLimitParam");
+            xlt = node.OwnerDocument.CreateElement("OverLimitParam");
             m_OverLimitParam.SaveParm(xlt);
             node.AppendChild(xlt);
             base.SaveSignalAttri(node);

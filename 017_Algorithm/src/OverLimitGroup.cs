@@ -18,7 +18,7 @@ namespace Algorithm
 
         public override DHAlgorithm CreateDHAlgorithm(int type)
         {
-            if (type == (int)_CheckItemEnum.ciCheckOver)
+            if (type == _CheckItemEnum.ciCheckOver)
             {
                 return CreateOverLimitAlgorithm();
             }

@@ -93,7 +93,7 @@ namespace Algorithm
         {
             Signal ts = mathLeftView.GetListBoxCurrentSelectSignal();
 
-            DHAlgorithm outLimit = this.m_OverLimitGroup.FindAlgBaseSourceSignal(ts) as DHAlgorithm;
+            DHAlgorithm outLimit = this.m_OverLimitGroup.FindAlgBaseSourceSignal(ts);
 
 
             if (outLimit != null)
@@ -311,7 +311,7 @@ namespace Algorithm
         void mathLeftView_SignalUnchecked(object sender, RoutedEventArgs e)
         {
             Signal ts = (e.OriginalSource as CheckBox).Tag as Signal;
-            DHAlgorithm outLimit = this.m_OverLimitGroup.FindAlgBaseSourceSignal(ts) as DHAlgorithm;
+            DHAlgorithm outLimit = this.m_OverLimitGroup.FindAlgBaseSourceSignal(ts);
 
             // Remove the algorithm whose source is the unticked signal.
             m_OverLimitGroup.DeleteAlgorithm(outLimit);
@@ -330,7 +330,7 @@ namespace Algorithm
             // Each tick creates a new algorithm, linked to the ticked signal only. If the result
             // is not an OverLimitAlgorithm, nothing is linked, but the view and group are still
             // refreshed.
-            OverLimitAlgorithm overLimit = m_OverLimitGroup.CreateOverLimitAlgorithm() as OverLimitAlgorithm;            
+            OverLimitAlgorithm overLimit = m_OverLimitGroup.CreateOverLimitAlgorithm();            
 
             if (overLimit != null)
             {

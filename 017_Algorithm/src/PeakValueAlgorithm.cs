@@ -133,7 +133,7 @@ namespace Algorithm
             m_PeakValueData = new OverlapBlockData();
             m_ExistSignalTypes.AddRange(SupportSignalType);
             m_DataStatOperator = new SourceDataOperator();
-            m_AlgorithmType = (int)AlgorithmTypeEnum.PeakValue;
+            m_AlgorithmType = AlgorithmTypeEnum.PeakValue;
             m_PeakValueParam = new PeakValueParam();
             // Each file reserves 4096 bytes of header ahead of the data. The file head info and
             // signal header written by SaveFileHeader must fit inside this space.
@@ -181,7 +181,7 @@ namespace Algorithm
             node.AddChild(XML_POSFILENAME, m_PosFileName);
             node.AddChild(XML_POSFILESUFFIX, m_PosFileSuffix);
 
-            XmlElement nodeParam = (XmlElement)(node.OwnerDocument.CreateElement("PeakValueParam"));
+            XmlElement nodeParam = node.OwnerDocument.CreateElement("PeakValueParam");
             m_PeakValueParam.SaveParam(nodeParam);
             node.AppendChild(nodeParam);
 
@@ -200,7 +200,7 @@ namespace Algorithm
             PeakValueAlgorithm _peakvalueCopy = (PeakValueAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             // The parameters are cloned, so the copy can change them without affecting this
             // instance.
-            _peakvalueCopy.m_PeakValueParam = (PeakValueParam)m_PeakValueParam.Clone();
+            _peakvalueCopy.m_PeakValueParam = m_PeakValueParam.Clone();
             // The file names are copied, so the clone opens the same data files as this instance.
             _peakvalueCopy.m_strFFTFileName = m_strFFTFileName;
             _peakvalueCopy.m_strFFTFileSuffix = m_strFFTFileSuffix;
@@ -434,15 +434,15 @@ namespace Algorithm
             if (signal.GetSignalType() == (int)SignalTypeList.PeakValueStat)
             {
                 PeakValueStatSignal _statSignal = signal as PeakValueStatSignal;
-                peakValueAttri = (PeakValueAttri)_statSignal.GetPeakValueStatAttri();
+                peakValueAttri = _statSignal.GetPeakValueStatAttri();
             }
             else if (signal.GetSignalType() == (int)SignalTypeList.PeakValueFFT)
             {
                 PeakValueFFTSignal _fttSignal = signal as PeakValueFFTSignal;
-                peakValueAttri = (PeakValueAttri)_fttSignal.GetPeakValueAttri();
+                peakValueAttri = _fttSignal.GetPeakValueAttri();
             }
             // Each signal gets its own copy of the parameters, taken at the time it is set up.
-            peakValueAttri.m_Param = (PeakValueParam)m_PeakValueParam.Clone();
+            peakValueAttri.m_Param = m_PeakValueParam.Clone();
             signal.FireBlockSizeChanged();
         }
 
@@ -677,7 +677,7 @@ namespace Algorithm
                 _headFileInfo.SetSignalHeaderSize(1, Marshal.SizeOf(_signal.GetHeaderType()), bCorectSaveFlag);
                 byte[] bFileHeadInfo = ObjectBytesMutualConvert.ObjectToBytes(_headFileInfo);
                 operFile.WriteHeadData(0, bFileHeadInfo, 0, bFileHeadInfo.Length);
-                byte[] bSignalHeader = (byte[])ObjectBytesMutualConvert.ObjectToBytes(_signal.GetHeader());
+                byte[] bSignalHeader = ObjectBytesMutualConvert.ObjectToBytes(_signal.GetHeader());
                 // The signal header is written right after the head info. ReadFileHeader reads it
                 // back at the same offset.
                 operFile.WriteHeadData(bFileHeadInfo.Length, bSignalHeader, 0, bSignalHeader.Length);
@@ -809,7 +809,7 @@ namespace Algorithm
         {
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                if (((Signal)DesSignals[i]).IsStoreData())
+                if (DesSignals[i].IsStoreData())
                 {
                     return true;
                 }

@@ -132,7 +132,7 @@ namespace Algorithm
             {
                 // Real-time signals skip the spectrum computation here and go through the base
                 // class read.
-                return base.ReadBlockDataFromFile(nBlockIndex, (int)iStart, (int)nCount, ref lstYData, ref lstXData);
+                return base.ReadBlockDataFromFile(nBlockIndex, iStart, nCount, ref lstYData, ref lstXData);
             }
             // 获取FFT运算参数。
             FFTAlgParam algParam = GetPeakValueAttri().m_FFTAlgParam;
@@ -140,7 +140,7 @@ namespace Algorithm
             int nBlockSize = GetFFTSignalBlockSize();
             fcomplex[] lstComplex = null;
             // 读取所需要的数据块。
-            int nPoints = m_DataOperator.ReadBlockData(nBlockIndex, out lstComplex, (int)0);
+            int nPoints = m_DataOperator.ReadBlockData(nBlockIndex, out lstComplex, 0);
             // 未读取到数据，返回空数组。
             if (nPoints == 0)
             {
@@ -154,7 +154,7 @@ namespace Algorithm
                 {
                     lstXData = new float[0];
                 }
-                return (int)0;
+                return 0;
             }
 
             // 通过FFT变化得到频谱数据。
@@ -180,7 +180,7 @@ namespace Algorithm
                 lstYData = new float[nCount];
 
             // 复制所需要的数据。
-            Array.Copy(lstAmplitude, (int)iStart, lstYData, 0, (int)nCount);
+            Array.Copy(lstAmplitude, iStart, lstYData, 0, nCount);
             lstAmplitude = null;
             // 计算X值。
             CalXData(iStart, nCount, ref lstXData);

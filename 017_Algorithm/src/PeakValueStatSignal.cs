@@ -164,7 +164,7 @@ namespace Algorithm
 		public override long GetReadStatDataCount(int instantIndex, long start, long count)
 		{
 			int iSize = this.GetStatSignalBlockSize();
-			long iLen = (long)((start + count) / iSize - start / iSize);
+			long iLen = (start + count) / iSize - start / iSize;
 			// Same block-count rule as ReadStatDataFromFile, so the count reported here matches
 			// what a read returns.
 			if((start + count) % iSize != 0)
@@ -202,7 +202,7 @@ namespace Algorithm
                     }
                     // A sample position divided by the sample rate gives seconds; position 2000 at
                     // 1000 Hz gives 2 s.
-                    lst.Add(((float) pos.m_Pos) / freq);
+                    lst.Add(pos.m_Pos / freq);
                 }
             }
             float[] lstXData = lst.ToArray();

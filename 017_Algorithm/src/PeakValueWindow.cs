@@ -123,7 +123,7 @@ namespace Algorithm
             // This clone is a snapshot taken before InitUI, which can write defaults into the live
             // parameters. IsNeedSet compares against this snapshot, so a stored Fmax or Lor of 0
             // already counts as a change once the window opens.
-            m_CloneParam = (PeakValueParam)m_PeakValueGroup.m_Param.Clone();
+            m_CloneParam = m_PeakValueGroup.m_Param.Clone();
 
             InitUI();
             InitializeSignal();

@@ -176,7 +176,7 @@ namespace Algorithm
             PenYouAttri attri = (PenYouAttri)base.Clone();
             // The parameters are cloned separately so the copy does not share them with the
             // original.
-            attri.m_PenYouParam = (PenYouParam)m_PenYouParam.Clone();
+            attri.m_PenYouParam = m_PenYouParam.Clone();
             
             return attri;
         }

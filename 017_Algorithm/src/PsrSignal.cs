@@ -80,7 +80,7 @@ namespace Algorithm
             // The X axis comes from nDataCount points starting at LowBoundary and spaced by
             // Octave.
             float fOctave = srsParam.Octave;
-            float lowBoundary = (float)srsParam.LowBoundary;
+            float lowBoundary = srsParam.LowBoundary;
             return SrsDataHelper.GetSrsXData(iStart, nCount, srsParam.nDataCount, lowBoundary, fOctave, ref lstXData);
         }
     }

@@ -13,17 +13,17 @@ namespace Algorithm
         {
             m_PulseParam = new PulseParam();
 
-            m_ExistSignalTypes.Add((int)SignalType.PulseSignal);
+            m_ExistSignalTypes.Add(SignalType.PulseSignal);
             // A new GUID gives each instance a distinct data file name until a load or clone
             // overwrites it.
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".pulse";
-            m_AlgorithmType = (int)AlgType.PulseLimitTransform;
+            m_AlgorithmType = AlgType.PulseLimitTransform;
         }
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             PulseAlgorithm pulsealg = (PulseAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            pulsealg.m_PulseParam = (PulseParam)m_PulseParam.Clone();
+            pulsealg.m_PulseParam = m_PulseParam.Clone();
             pulsealg.m_FileName = m_FileName;
             pulsealg.m_FileSuffix = m_FileSuffix;
             // Signals are reset and a file is created or opened with the copied name and suffix,
@@ -50,7 +50,7 @@ namespace Algorithm
         }
         public override void SaveAlgorithm(System.Xml.XmlElement node)
         {
-            System.Xml.XmlElement XmlNode = (System.Xml.XmlElement)node.OwnerDocument.
+            System.Xml.XmlElement XmlNode = node.OwnerDocument.
                 CreateElement("PulseParam");
             m_PulseParam.SaveParam(XmlNode);
             node.AppendChild(XmlNode);
@@ -112,7 +112,7 @@ namespace Algorithm
         {
             switch (signalType)
             {
-                case (int)SignalType.PulseSignal:
+                case SignalType.PulseSignal:
                     {
                         return CreatePulseSignal(null);
                     }
@@ -250,7 +250,7 @@ namespace Algorithm
             if (m_DataOperator == null) return;
 
             //设置文件操作器的参数
-            m_DataOperator.SetParam(m_SampleDataCollect, (int)SourceDataType.DataTypeFloat, base.GetInstantBlockSize(),
+            m_DataOperator.SetParam(m_SampleDataCollect, SourceDataType.DataTypeFloat, base.GetInstantBlockSize(),
                 base.GetSampleFreq(), 1, 0);
 
             m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix,
@@ -393,7 +393,7 @@ namespace Algorithm
         {
             // The jump data object is cast to PickupJumpData, so it must be of that type or this
             // throws.
-            JUMPDATA[] lstJumpData = ((PickupJumpData)signal.GetJumpData()).PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
+            JUMPDATA[] lstJumpData = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
             if (lstJumpData != null)
             {
                 if (lstJumpData.Length > 0)

@@ -61,7 +61,7 @@ namespace Algorithm
         {
             while (true)
             {
-                XmlElement groupNode = (XmlElement)node.OwnerDocument.CreateElement("PulseParam");
+                XmlElement groupNode = node.OwnerDocument.CreateElement("PulseParam");
                 m_PulseParam.SaveParam(groupNode);
                 node.AppendChild(groupNode);
                 base.SaveGroup(node);
@@ -82,7 +82,7 @@ namespace Algorithm
             {
                 group = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
                 pGroup = group as PulseGroup;
-                pGroup.m_PulseParam = (PulseParam)this.m_PulseParam.Clone();
+                pGroup.m_PulseParam = this.m_PulseParam.Clone();
                 break;
             }
             return pGroup;

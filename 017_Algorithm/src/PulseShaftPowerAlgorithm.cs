@@ -16,7 +16,7 @@ namespace Algorithm
         /// <summary>
         /// 支持的信号类型(用于判断是否支持算法用于计算)
         /// </summary>
-        public static int[] SupportSignalType = new int[] { (int)SignalTypeFlag.PulseShaftPower };
+        public static int[] SupportSignalType = new int[] { SignalTypeFlag.PulseShaftPower };
         #endregion 静态变量/////////////////////////////////////////////////////
         #region 常量定义/////////////////////////////////////////////////////
         /// <summary>xml:位置记录文件名</summary>
@@ -50,7 +50,7 @@ namespace Algorithm
         {
             m_FileSuffix = ".PulseShaftPower";
 
-            m_AlgorithmType = (int)AlgorithFlag.PulseShaftPower;
+            m_AlgorithmType = AlgorithFlag.PulseShaftPower;
             XML_REFPULSESIGNALSERIAL = "RefPulseSignalSerial";
             m_TempData = new float[0];
             m_ExistSignalTypes.AddRange(SupportSignalType);
@@ -183,7 +183,7 @@ namespace Algorithm
             PrepareAlgModule(false, true);
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)SignalStatusFlag.CanLoad);
+                SetAlgSignalStatus(SignalStatusFlag.CanLoad);
                 CreateOrOpenFile(m_AlgDir, true);
             }
 
@@ -249,7 +249,7 @@ namespace Algorithm
         public override Signal CreateSignal(int _type)
         {
             Signal oRetSignal = null;
-            if (_type == (int)SignalTypeFlag.PulseShaftPower)
+            if (_type == SignalTypeFlag.PulseShaftPower)
             {
                 oRetSignal = CreateShaftPowerSignal(null);
             }
@@ -361,7 +361,7 @@ namespace Algorithm
             byte[] buffer = ObjectBytesMutualConvert.ObjectToBytes(oFileHeadInfo);
             m_DataOperator.WriteHeadData(0, buffer, 0, buffer.Length);
 
-            byte[] bSignalHeaderBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(pulseShaftPowersignal.GetHeader());
+            byte[] bSignalHeaderBuffer = ObjectBytesMutualConvert.ObjectToBytes(pulseShaftPowersignal.GetHeader());
 
             // The signal header is written directly after the file-head block, at the offset equal
             // to that block's length, and ReadFileHeader reads it back from GetHeadInfoSize.
@@ -524,7 +524,7 @@ namespace Algorithm
                 {
                     Signal sourceSignal = GetLeftSignal();
                     Signal refSignal = GetRefSignal();
-                    PulseShaftPowerSignal pulseShaftPowersignal = GetSiganlBySignalType(DesSignals, (int)SignalTypeFlag.PulseShaftPower) as PulseShaftPowerSignal;
+                    PulseShaftPowerSignal pulseShaftPowersignal = GetSiganlBySignalType(DesSignals, SignalTypeFlag.PulseShaftPower) as PulseShaftPowerSignal;
 
                     if (sourceSignal == null || refSignal == null || pulseShaftPowersignal == null)
                     {

@@ -122,7 +122,7 @@ namespace Algorithm
 
             // The group's reference signal is the pulse source, so it is kept unticked in the
             // output list and is never offered as its own output.
-            Signal sourceSignal = m_Group.GetRefSignal() as Signal;
+            Signal sourceSignal = m_Group.GetRefSignal();
             if (sourceSignal != null)
                 mathLeftView.SetUnCheckSignal(sourceSignal);
         }
@@ -133,7 +133,7 @@ namespace Algorithm
         private void InitPulseSignal()
         {
             List<int> allow = new List<int>();
-            allow.Add((int)GroupType.ProductionRennelia);
+            allow.Add(GroupType.ProductionRennelia);
 
             List<Signal> pulseSignallist = new List<Signal>();
             // Only ProductionRennelia signals are listed. This matches IsValidHandler, so the combo
@@ -152,7 +152,7 @@ namespace Algorithm
             {
                 Signal pulseSignal = null;
                 //默认选择第一个
-                pulseSignal = m_Group.GetRefSignal() as Signal;
+                pulseSignal = m_Group.GetRefSignal();
 
                 int index = 0;
 
@@ -174,7 +174,7 @@ namespace Algorithm
         private void InitChat()
         {
             ViewControlParam param = new ViewControlParam();
-            param.SupportSignalType = new int[] { (int)GroupType.Analog };
+            param.SupportSignalType = new int[] { GroupType.Analog };
             dhPreview.commonPreview.SetChartParam(param);
             dhPreview.SetGroup(m_Group);
         }
@@ -188,7 +188,7 @@ namespace Algorithm
         private bool IsValidHandler(Signal signal)
         {
             //可用返回true
-            if (signal != null && signal.GetSignalType() == (int)GroupType.ProductionRennelia)
+            if (signal != null && signal.GetSignalType() == GroupType.ProductionRennelia)
             {
                 return true;
             }

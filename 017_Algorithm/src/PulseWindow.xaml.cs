@@ -98,7 +98,7 @@ namespace Algorithm
             Signal currentSelectSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             // The cast throws if the found calculation is not a DHAlgorithm; null passes through
             // and leaves the output signal null.
-            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(currentSelectSignal);
+            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal(currentSelectSignal);
             if (null != alg && null != alg.DesSignals && alg.DesSignals.Count > 0)
             {
                 // Only the first output signal is used; one input maps to one output here.
@@ -186,7 +186,7 @@ namespace Algorithm
             }
 
             // One new pulse calculation is created per checked input signal.
-            PulseAlgorithm pulseAlg = (PulseAlgorithm)m_Group.CreatePulseAlgorithm();
+            PulseAlgorithm pulseAlg = m_Group.CreatePulseAlgorithm();
             pulseAlg.LinkSignal(new Signal[] { currentSignal });//视图左边选择框联动.
 
             // The preview is refreshed before UpdateGroup and before target-group calculations are
@@ -208,7 +208,7 @@ namespace Algorithm
             Signal currentSignal = ((CheckBox)e.OriginalSource).Tag as Signal;
             // Only the calculation whose source is this signal is deleted; calculations of other
             // ticked signals stay.
-            DHAlgorithm alg = (DHAlgorithm)m_Group.FindAlgBaseSourceSignal(currentSignal);
+            DHAlgorithm alg = m_Group.FindAlgBaseSourceSignal(currentSignal);
             m_Group.DeleteAlgorithm(alg);
             ShowOutPut();
             m_Group.UpdateGroup();

@@ -76,7 +76,7 @@ namespace Algorithm
             nCount = m_DataOperator.ReadBlockData(nBlockIndex, iStart, nCount, ref lstYData, 1, 0);
             // X values are computed for the count actually read, which may be fewer than requested
             // near the end of a block.
-            CalXData((long)iStart, (long)nCount, ref lstXData);
+            CalXData(iStart, nCount, ref lstXData);
             return nCount;
         }
 

@@ -205,7 +205,7 @@ namespace Algorithm
 
             if (IsUpdate == false)
             {
-                ((SignalAttri)signalDes.GetAttri()).m_MaxScaleValue = fScaleMaxValue;
+                signalDes.GetAttri().m_MaxScaleValue = fScaleMaxValue;
                 signalDes.GetAttri().m_MinScaleValue = fScaleMinValue;
             }
             else
@@ -330,29 +330,29 @@ namespace Algorithm
             {
                 RainFlowSignal rainFlowSignal = signal as RainFlowSignal;
                 if (rainFlowSignal == null) return;
-                ((RainFlowAttri)rainFlowSignal.GetRainFlowAttri()).m_RainStreamParam = (RainFlowParam)m_AlgParam.Clone();
+                rainFlowSignal.GetRainFlowAttri().m_RainStreamParam = m_AlgParam.Clone();
 
-                ((RainFlowHeader)rainFlowSignal.GetRainFlowHeader()).m_nMagBins = m_AlgParam.m_nMagBins;
-                ((RainFlowHeader)rainFlowSignal.GetRainFlowHeader()).m_nAveBins = m_AlgParam.m_nAveBins;
+                rainFlowSignal.GetRainFlowHeader().m_nMagBins = m_AlgParam.m_nMagBins;
+                rainFlowSignal.GetRainFlowHeader().m_nAveBins = m_AlgParam.m_nAveBins;
                 signal.SetAnalysisBlockSize(m_AlgParam.m_nMagBins * m_AlgParam.m_nAveBins);
             }
             else if (signal is RainFlowRangeSignal)
             {
                 RainFlowRangeSignal rainFlowRangeSignal = signal as RainFlowRangeSignal;
                 if (rainFlowRangeSignal == null) return;
-                ((RainFlowAttri)rainFlowRangeSignal.GetRainFlowAttri()).m_RainStreamParam = (RainFlowParam)m_AlgParam.Clone();
-                ((RainFlowHeader)rainFlowRangeSignal.GetRainFlowHeader()).m_nMagBins = m_AlgParam.m_nMagBins;
+                rainFlowRangeSignal.GetRainFlowAttri().m_RainStreamParam = m_AlgParam.Clone();
+                rainFlowRangeSignal.GetRainFlowHeader().m_nMagBins = m_AlgParam.m_nMagBins;
 
-                ((RainFlowHeader)rainFlowRangeSignal.GetRainFlowHeader()).m_nAveBins = m_AlgParam.m_nAveBins;
+                rainFlowRangeSignal.GetRainFlowHeader().m_nAveBins = m_AlgParam.m_nAveBins;
                 rainFlowRangeSignal.SetAnalysisBlockSize(m_AlgParam.m_nMagBins + 1);
             }
             else if (signal is RainFlowMeanSignal)
             {
                 RainFlowMeanSignal rainFlowMeanSignal = signal as RainFlowMeanSignal;
                 if (rainFlowMeanSignal == null) return;
-                ((RainFlowAttri)rainFlowMeanSignal.GetRainFlowAttri()).m_RainStreamParam = (RainFlowParam)m_AlgParam.Clone();
-                ((RainFlowHeader)rainFlowMeanSignal.GetRainFlowHeader()).m_nMagBins = m_AlgParam.m_nMagBins;
-                ((RainFlowHeader)rainFlowMeanSignal.GetRainFlowHeader()).m_nAveBins = m_AlgParam.m_nAveBins;
+                rainFlowMeanSignal.GetRainFlowAttri().m_RainStreamParam = m_AlgParam.Clone();
+                rainFlowMeanSignal.GetRainFlowHeader().m_nMagBins = m_AlgParam.m_nMagBins;
+                rainFlowMeanSignal.GetRainFlowHeader().m_nAveBins = m_AlgParam.m_nAveBins;
                 rainFlowMeanSignal.SetAnalysisBlockSize(m_AlgParam.m_nAveBins + 1);
             }
         }
@@ -602,13 +602,13 @@ namespace Algorithm
                 if (rangeSignal != null)
                 {
                     RainFlowRangeSignal rainFlowRangeSignal = rangeSignal as RainFlowRangeSignal;
-                    rainFlowRangeSignal.GetRainFlowAttri().m_AutoScaleHelper = (AutoScaleHelper)m_AutoScaleHelper.Clone();
+                    rainFlowRangeSignal.GetRainFlowAttri().m_AutoScaleHelper = m_AutoScaleHelper.Clone();
                 }
                 Signal rainFlwoSignal = GetSignal(SignalType.SIGNAL_RAIN_FLOW_MEAN);
                 if (rainFlwoSignal != null)
                 {
                     RainFlowMeanSignal rainFlowMeanSignal = rainFlwoSignal as RainFlowMeanSignal;
-                    rainFlowMeanSignal.GetRainFlowAttri().m_AutoScaleHelper = (AutoScaleHelper)m_AutoScaleHelper.Clone();
+                    rainFlowMeanSignal.GetRainFlowAttri().m_AutoScaleHelper = m_AutoScaleHelper.Clone();
                 }
             }
             else
@@ -617,7 +617,7 @@ namespace Algorithm
                 if (signal != null)
                 {
                     RainFlowSignal rainFlowSignal = signal as RainFlowSignal;
-                    rainFlowSignal.GetRainFlowAttri().m_AutoScaleHelper = (AutoScaleHelper)m_AutoScaleHelper.Clone();
+                    rainFlowSignal.GetRainFlowAttri().m_AutoScaleHelper = m_AutoScaleHelper.Clone();
                 }
             }
         }
@@ -881,14 +881,14 @@ namespace Algorithm
 
             byte[] objectBuffer = null;
 
-            objectBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            objectBuffer = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
 
             //FileHeadInfo
             FileHeadInfo fileHeadInfo = new FileHeadInfo();
             // The recorded header size comes from Marshal.SizeOf of the header type, not from the
             // serialized buffer length. ReadFileHeader later reads back exactly that many bytes.
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
-            byte[] buffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            byte[] buffer = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             fileOperator.WriteHeadData(0, buffer, 0, buffer.Length);
             fileOperator.WriteHeadData(buffer.Length, objectBuffer, 0, objectBuffer.Length);
         }
@@ -1168,7 +1168,7 @@ namespace Algorithm
                 (cloneParentGroup, passparam, strDirectory, bNew);
             // The parameters are deep-copied, so changing settings on the clone does not affect
             // the original.
-            algorithm.m_AlgParam = (RainFlowParam)m_AlgParam.Clone();
+            algorithm.m_AlgParam = m_AlgParam.Clone();
             algorithm.m_strRainStreamFileName = this.m_strRainStreamFileName;
             algorithm.m_strRainStreamFileSuffix = this.m_strRainStreamFileSuffix;
             algorithm.m_strRainMeanFileName = this.m_strRainMeanFileName;

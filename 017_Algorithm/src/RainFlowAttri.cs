@@ -15,9 +15,9 @@ namespace Algorithm
             RainFlowAttri attri = (RainFlowAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_RainStreamParam != null)
-                attri.m_RainStreamParam = (RainFlowParam)m_RainStreamParam.Clone();
+                attri.m_RainStreamParam = m_RainStreamParam.Clone();
             if (m_AutoScaleHelper != null)
-                attri.m_AutoScaleHelper = (AutoScaleHelper)m_AutoScaleHelper.Clone();
+                attri.m_AutoScaleHelper = m_AutoScaleHelper.Clone();
             return attri;
         }
     }

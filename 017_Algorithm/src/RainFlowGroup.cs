@@ -32,7 +32,7 @@ namespace Algorithm
                 // Cloned groups get their own parameter copy, so editing the copy never changes
                 // this group's settings. The null check covers a base clone that is not a
                 // RainFlowGroup.
-                copyAlg.m_AlgParam = (RainFlowParam)m_AlgParam.Clone();
+                copyAlg.m_AlgParam = m_AlgParam.Clone();
             }
 
             return copyAlg;
@@ -42,7 +42,7 @@ namespace Algorithm
         public override DHAlgorithm CreateDHAlgorithm(int t)
         {
             // Only the rainflow type creates an algorithm; any other type returns null.
-            if (t == (int)ALGORITHM_TYPE.RAINFLOW)
+            if (t == ALGORITHM_TYPE.RAINFLOW)
             {
                 return CreateRainFlowAlgorithm();
             }

@@ -295,7 +295,7 @@ namespace Algorithm
             // falls back to the base unit.
             List<Signal> oSourceSignals = base.GetSourceSignals();
             if (oSourceSignals.Count > 0)
-                return (string)oSourceSignals[0].GetUnit();
+                return oSourceSignals[0].GetUnit();
 
             return base.GetXUnit();
         }

@@ -217,8 +217,8 @@ namespace Algorithm
             // Only DHGB signals are checked further, and only those with boolean data are
             // rejected. Every other signal type is accepted. The cast assumes every DHGB signal is
             // a YBHSignal.
-            return (signal.GetSignalType() != (int)SignalType.DHGB
-                || (signal as YBHSignal).GetYBHAttri().m_nDataType != (int)YBHDataType.TYPE_BOOL);
+            return (signal.GetSignalType() != SignalType.DHGB
+                || (signal as YBHSignal).GetYBHAttri().m_nDataType != YBHDataType.TYPE_BOOL);
         }
 
         // 初始化图表
@@ -431,7 +431,7 @@ namespace Algorithm
             Signal signal = ck.Tag as Signal;
             // Each checked channel gets its own rain-flow algorithm, with that single signal as
             // its source.
-            RainFlowAlgorithm a = m_RainStreamGroup.CreateDHAlgorithm((int)EnumDHAlgNames.DH_RAINFLOW) as RainFlowAlgorithm;
+            RainFlowAlgorithm a = m_RainStreamGroup.CreateDHAlgorithm(EnumDHAlgNames.DH_RAINFLOW) as RainFlowAlgorithm;
             a.LinkSignal(new Signal[]{signal});
             m_RainStreamGroup.UpdateGroup();
             ShowOutText();
@@ -445,7 +445,7 @@ namespace Algorithm
             Signal signal = ck.Tag as Signal;
             // This finds the algorithm created for this channel in cb_Checked. If the channel has
             // none, null is passed to DeleteAlgorithm.
-            DHAlgorithm alg = m_RainStreamGroup.FindAlgBaseSourceSignal(signal) as DHAlgorithm;
+            DHAlgorithm alg = m_RainStreamGroup.FindAlgBaseSourceSignal(signal);
             m_RainStreamGroup.DeleteAlgorithm(alg);
             m_RainStreamGroup.UpdateGroup();
             DesGroupAutoCreateAlg();

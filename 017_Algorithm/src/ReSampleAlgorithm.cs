@@ -82,7 +82,7 @@ namespace Algorithm
             // file.
             ReSampleAlgorithm DestAlg = (ReSampleAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             //重采频率设置一致
-            DestAlg.m_ReSampleParam = (ReSampleParam)m_ReSampleParam.Clone();
+            DestAlg.m_ReSampleParam = m_ReSampleParam.Clone();
             DestAlg.m_FileName = m_FileName;
             DestAlg.m_FileSuffix = m_FileSuffix;
 
@@ -305,7 +305,7 @@ namespace Algorithm
                 resampleSignal.SetDelayPoints(instantBlock, this.SourceSignals[0].IsPostiveDelay(), true);
             }
 
-            attri.m_ReSampleParam = (ReSampleParam)m_ReSampleParam.Clone();
+            attri.m_ReSampleParam = m_ReSampleParam.Clone();
 
             header.m_ReSampleFreq = m_ReSampleParam.m_ReSampleFreq;
         }
@@ -429,11 +429,11 @@ namespace Algorithm
 
             //必须顺序执行
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
-            fileheader = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo); 
+            fileheader = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo); 
 
             m_DataOperator.WriteHeadData(0, fileheader, 0, fileheader.Length);
 
-            signalheader = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            signalheader = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
 
             m_DataOperator.WriteHeadData(fileheader.Length, signalheader, 0, signalheader.Length);
         }

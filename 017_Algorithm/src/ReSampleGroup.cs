@@ -15,12 +15,12 @@ namespace Algorithm
 
             m_ReSampleParam = new ReSampleParam();
 
-            this.m_GroupType = (int)EAlgorithmType.ALG_INTERPOLATION;
+            this.m_GroupType = EAlgorithmType.ALG_INTERPOLATION;
         }
 
         public override DHAlgorithm CreateDHAlgorithm(int type)
         {
-            if (type == (int)EAlgorithmType.ALG_INTERPOLATION)
+            if (type == EAlgorithmType.ALG_INTERPOLATION)
             {
                 return CreateReSampleAlgorithm();
             }
@@ -33,7 +33,7 @@ namespace Algorithm
             ReSampleAlgorithm alg = new ReSampleAlgorithm();
             // Each step gets its own copy of the parameters, so later edits reach steps only
             // through SetReSampleFreq.
-            alg.m_ReSampleParam = (ReSampleParam)m_ReSampleParam.Clone();
+            alg.m_ReSampleParam = m_ReSampleParam.Clone();
             InitialAlgorithm(alg);
             AddAlgorithm(alg);
 
@@ -67,7 +67,7 @@ namespace Algorithm
             // copied so the clone never shares them with this group.
             Group cloneGroup = base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             ReSampleGroup cloneReSampleGroup = cloneGroup as ReSampleGroup;
-            cloneReSampleGroup.m_ReSampleParam = (ReSampleParam)m_ReSampleParam.Clone();
+            cloneReSampleGroup.m_ReSampleParam = m_ReSampleParam.Clone();
             return cloneReSampleGroup;
         }
 
@@ -132,7 +132,7 @@ namespace Algorithm
         protected override List<Signal> CreateAutoLinkAlgo(List<Signal> notlinkSignals)
         {
             // Each unlinked signal gets a new step built from a copy of the current parameters.
-            return CreateAutoLinkAlgoCommon(notlinkSignals, (Group.AutoCreateAlg)CreateReSampleAlgorithm);
+            return CreateAutoLinkAlgoCommon(notlinkSignals, CreateReSampleAlgorithm);
         }
         
     }

@@ -133,7 +133,7 @@ namespace Algorithm
             // nothing is selected or no output exists.
             CurDesSignal = null;
             Signal source = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
-            DHAlgorithm g = (DHAlgorithm)this.reSampleGroup.FindAlgBaseSourceSignal(source);
+            DHAlgorithm g = this.reSampleGroup.FindAlgBaseSourceSignal(source);
             if (null != g)
             {
                 if (g.DesSignals != null && g.DesSignals.Count > 0)
@@ -232,18 +232,18 @@ namespace Algorithm
                     // 250 = 0, so it does not.
                     if (freq % sampleFreq != 0 && sampleFreq % freq != 0)
                     {
-                        effectiveMsg = (string)MultiLanguage.GetText(20501);
+                        effectiveMsg = MultiLanguage.GetText(20501);
                         visibility = Visibility.Visible;
                     }
                     if (freq == sampleFreq)
                     {
-                        sameMsg = (string)MultiLanguage.GetText(20502);
+                        sameMsg = MultiLanguage.GetText(20502);
                         sameVisibility = Visibility.Visible;
                     }
                     // The source's total data count is cast to int before the check.
                     if (Resample.CheckFreq(sampleFreq, freq, (int)source.GetTotalDataCount()) == false)
                     {
-                        errorMsg = (string)MultiLanguage.GetText(20529);
+                        errorMsg = MultiLanguage.GetText(20529);
                         errorVisibility = Visibility.Visible;
                     }
                     // When the rates are not whole multiples and the check also fails, only the
@@ -324,7 +324,7 @@ namespace Algorithm
 
             // Ticking creates a new algorithm in the group and links the ticked signal as its
             // source.
-            ReSampleAlgorithm rfa = (ReSampleAlgorithm)this.reSampleGroup.CreateReSampleAlgorithm();
+            ReSampleAlgorithm rfa = this.reSampleGroup.CreateReSampleAlgorithm();
             if (null != rfa)
             {
                 // If the group returns no algorithm, nothing is linked, but the view and group are

@@ -31,7 +31,7 @@ namespace Algorithm
         public RemainStressAlgorithm()        
         {
             m_FileName = System.Guid.NewGuid().ToString();
-            m_AlgorithmType = (int)PredefinedAlgorithmType.RemainStress;
+            m_AlgorithmType = PredefinedAlgorithmType.RemainStress;
             m_FileSuffix = "";
             m_ExistSignalTypes.AddRange(SupportSignalType);
             m_Option = new RemainStressOption();
@@ -161,7 +161,7 @@ namespace Algorithm
             RemainStressSignal des = new RemainStressSignal();
             string name = GetSignalName(des.GetSignalType()) + "_" + SignalType(dataType);
             des.ChangeSignalName(name);
-            (des.GetRemainStressAttri() as RemainStressAttri).m_DataType = (int)dataType;
+            des.GetRemainStressAttri().m_DataType = dataType;
             if (inputSignal != null)
                 des.InitSignal(inputSignal);
             string temUnit = GetUnit(dataType);
@@ -267,7 +267,7 @@ namespace Algorithm
             if (!m_IsOnLineStatus)
             {
                 CreateOrOpenFile(m_AlgDir, true);
-                SetAlgSignalStatus((int)LifeSignalStatus.LSS_CREATE);
+                SetAlgSignalStatus(LifeSignalStatus.LSS_CREATE);
             }
             return m_DesSignals;
         }
@@ -489,7 +489,7 @@ namespace Algorithm
                             isSaveData = false;
                             break;
                         }
-                        datas[j] = (float[])SignalHelper.ConvertData(sourceSignal, tmpBuffer);
+                        datas[j] = SignalHelper.ConvertData(sourceSignal, tmpBuffer);
                     }
                     if (isSaveData == false)
                     {
@@ -613,10 +613,10 @@ namespace Algorithm
                     default:
                         break;
                 }
-                rsSignal.SaveSerialDataToBuffer(nInstantIndex, _pos, (int)nDataCount, m_lstTmpBuffer, 0,false);
+                rsSignal.SaveSerialDataToBuffer(nInstantIndex, _pos, nDataCount, m_lstTmpBuffer, 0,false);
                 
                 //脉冲数据
-                JUMPDATA[] jumpdata = rsSignal.GetJumpData().PickJumpData(nInstantIndex, _pos, (int)nDataCount, m_lstTmpBuffer, 0, rsSignal.GetSampleFreq());
+                JUMPDATA[] jumpdata = rsSignal.GetJumpData().PickJumpData(nInstantIndex, _pos, nDataCount, m_lstTmpBuffer, 0, rsSignal.GetSampleFreq());
                 if (jumpdata.Length > 0)
                 {
                     rsSignal.SaveJumpDataToBuffer(jumpdata);
@@ -1075,7 +1075,7 @@ namespace Algorithm
             // after loading.
             foreach (KeyValuePair<int, Signal> value in m_dicIndexSignal)
             {
-                XmlElement n = (XmlElement)node.OwnerDocument.CreateElement(XML_DICTSIGNAL);
+                XmlElement n = node.OwnerDocument.CreateElement(XML_DICTSIGNAL);
                 ExtFun.AddChild(n, XML_DICT_SERIALNUM, value.Value.GetSerialNumber());
                 ExtFun.AddChild(n, XML_DICT_INDEX, value.Key);
                 ExtFun.AddChild(n, XML_DICT_SITYPE, value.Value.GetSignalType());
@@ -1119,8 +1119,8 @@ namespace Algorithm
             // The base Clone constructs a new instance, which increments the shared counter. This
             // decrement keeps clones from advancing the name numbering.
             m_GroupCount--;
-            res.m_Option = (RemainStressOption)m_Option.Clone();
-            res.m_Param = (RemainStressParam)m_Param.Clone();
+            res.m_Option = m_Option.Clone();
+            res.m_Param = m_Param.Clone();
             res.m_FileName = m_FileName;
             res.m_FileSuffix = m_FileSuffix;
             foreach (KeyValuePair<int, Signal> value in m_dicIndexSignal)
@@ -1165,10 +1165,10 @@ namespace Algorithm
             // The header layout is the file info block followed by one signal header of the
             // output's header type.
             fh.SetSignalHeaderSize(1, Marshal.SizeOf(rs.GetHeaderType()),bCorectSaveFlag);
-            byte[] btFH = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fh);
+            byte[] btFH = ObjectBytesMutualConvert.ObjectToBytes(fh);
             //文件头。
             m_DataOperator.WriteHeadData(0, btFH, 0, btFH.Length);
-            byte[] bytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(rs.GetHeader());
+            byte[] bytes = ObjectBytesMutualConvert.ObjectToBytes(rs.GetHeader());
             m_DataOperator.WriteHeadData(btFH.Length, bytes, 0, bytes.Length);
         }
 
@@ -1212,7 +1212,7 @@ namespace Algorithm
                 SignalHeader signalHeader = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(btHeader, 0, btHeader.Length, rs.GetHeaderType());
                 for (int i = 0; i < DesSignals.Count; i++)
                 {
-                    DesSignals[i].SetHeader((SignalHeader)signalHeader.Clone());
+                    DesSignals[i].SetHeader(signalHeader.Clone());
                 }
             }
         }

@@ -432,8 +432,8 @@ namespace Algorithm
         protected RemainStressAlgorithm CreateRemainStressAlgorithm()
         {
             RemainStressAlgorithm theAlg = new RemainStressAlgorithm();
-            theAlg.m_Param = (RemainStressParam)m_Param.Clone();
-            theAlg.m_Option = (RemainStressOption)m_Option.Clone();
+            theAlg.m_Param = m_Param.Clone();
+            theAlg.m_Option = m_Option.Clone();
             InitialAlgorithm(theAlg);
             AddAlgorithm(theAlg);
             return theAlg;
@@ -464,7 +464,7 @@ namespace Algorithm
             // A missing RemainStressParam or RemainStressOption node keeps the values already
             // held, for example the defaults from construction. The base group is loaded after
             // these settings.
-            XmlNode theNode = (XmlNode)node.SelectSingleNode("RemainStressParam");
+            XmlNode theNode = node.SelectSingleNode("RemainStressParam");
             if (theNode != null)
             {
                 m_Param.LoadParam(theNode);
@@ -483,10 +483,10 @@ namespace Algorithm
         {
             // The two child elements are written before the base group content. LoadGroup finds
             // them by element name, so the order inside the node does not matter when reading.
-            XmlElement subNode = (XmlElement)node.OwnerDocument.CreateElement("RemainStressParam");
+            XmlElement subNode = node.OwnerDocument.CreateElement("RemainStressParam");
             m_Param.SaveParam(subNode);
             node.AppendChild(subNode);
-            subNode = (XmlElement)node.OwnerDocument.CreateElement("RemainStressOption");
+            subNode = node.OwnerDocument.CreateElement("RemainStressOption");
             m_Option.SaveParam(subNode);
             node.AppendChild(subNode);
             base.SaveGroup(node);
@@ -498,8 +498,8 @@ namespace Algorithm
             // of this type. The parameters and options are then replaced by fresh clones so the
             // two groups do not share them.
             RemainStressGroup theGroup = (RemainStressGroup)base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
-            theGroup.m_Option = (RemainStressOption)m_Option.Clone();
-            theGroup.m_Param = (RemainStressParam)m_Param.Clone();
+            theGroup.m_Option = m_Option.Clone();
+            theGroup.m_Param = m_Param.Clone();
             return theGroup;
         }
         //连接源

@@ -171,7 +171,7 @@ namespace Algorithm
             // values against them to tell whether anything changed while the dialog was open.
             m_CloneParam = m_Group.m_Param.Clone();
 
-            m_CloneOption = (RemainStressOption)m_Group.m_Option.Clone();
+            m_CloneOption = m_Group.m_Option.Clone();
 
             InitUI();
 
@@ -883,8 +883,8 @@ namespace Algorithm
             // The current parameters and options are copied into the shared static defaults, so
             // later groups start with the same values. Clones are used so that later edits to this
             // group do not change the defaults.
-            RemainStressGroup.m_StaticParam = (RemainStressParam)m_Group.m_Param.Clone();
-            RemainStressGroup.m_StatcOption = (RemainStressOption)m_Group.m_Option.Clone();
+            RemainStressGroup.m_StaticParam = m_Group.m_Param.Clone();
+            RemainStressGroup.m_StatcOption = m_Group.m_Option.Clone();
         }
         /// <summary>
         /// 判断设置的算法的选项和参数是否发生改变

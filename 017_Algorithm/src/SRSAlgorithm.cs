@@ -81,7 +81,7 @@ namespace Algorithm
             m_strRSRFileSuffix = ".rsr";
 
             m_FileName = Guid.NewGuid().ToString();
-            m_AlgorithmType = (int)DH_ALGORTITHM_TYPE.AT_SRS;
+            m_AlgorithmType = DH_ALGORTITHM_TYPE.AT_SRS;
 
             n_SrsAlg = new SrsAlg();
 
@@ -164,7 +164,7 @@ namespace Algorithm
             ObdeVio.ExtFun.AddChild(node, XML_RSRSUFFIX, m_strRSRFileSuffix);
 
             // Note that xmlParam is appended to node in this method.
-            XmlElement xmlParam = (XmlElement)node.OwnerDocument.CreateElement("SRSParam");
+            XmlElement xmlParam = node.OwnerDocument.CreateElement("SRSParam");
 
             m_AlgParam.SaveGroupEx(xmlParam);
             node.AppendChild(xmlParam);
@@ -194,7 +194,7 @@ namespace Algorithm
             algclone.m_strRSRFileName = this.m_strRSRFileName;
             algclone.m_strRSRFileSuffix = this.m_strRSRFileSuffix;
 
-            algclone.m_AlgParam = (SRSParam)this.m_AlgParam.Clone();
+            algclone.m_AlgParam = this.m_AlgParam.Clone();
             algclone.m_FileName = this.m_FileName;
             algclone.m_FileSuffix = this.m_FileSuffix;
 
@@ -244,13 +244,13 @@ namespace Algorithm
 
             switch (m_AlgParam.m_CalType)
             {
-                case (int)SRS_TYPE.SRS_G:
+                case SRS_TYPE.SRS_G:
                     m_Unit = "G";
                     break;
-                case (int)SRS_TYPE.SRS_SPEED:
+                case SRS_TYPE.SRS_SPEED:
                     m_Unit = "m/s";
                     break;
-                case (int)SRS_TYPE.SRS_MOVE:
+                case SRS_TYPE.SRS_MOVE:
                     m_Unit = "m";
                     break;
                 default:
@@ -271,31 +271,31 @@ namespace Algorithm
 
             switch (_Type)
             {
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     {
                         signal = new SRSSignal();
                         scenename = " Maximum SRS";
                         break;
                     }
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     {
                         signal = new PSRSignal();
                         scenename = " Maximum Plus SRS";
                         break;
                     }
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     {
                         signal = new NSRSignal();
                         scenename = " Maximum Minus SRS";
                         break;
                     }
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     {
                         signal = new RSRSignal();
                         scenename = " Residual SRS";
                         break;
                     }
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     {
                         signal = new MSRSignal();
                         scenename = " Initial SRS";
@@ -353,27 +353,27 @@ namespace Algorithm
             // the order MSR, NSR, PSR, RSR, SRS.
             if (m_AlgParam.m_pMSR)
             {
-                CreateSrsSignal(curSignal, (int)SignalType.MSR);
+                CreateSrsSignal(curSignal, SignalType.MSR);
             }
 
             if (m_AlgParam.m_pNSR)
             {
-                CreateSrsSignal(curSignal, (int)SignalType.NSR);
+                CreateSrsSignal(curSignal, SignalType.NSR);
             }
 
             if (m_AlgParam.m_pPSR)
             {
-                CreateSrsSignal(curSignal, (int)SignalType.PSR);
+                CreateSrsSignal(curSignal, SignalType.PSR);
             }
 
             if (m_AlgParam.m_pRSR)
             {
-                CreateSrsSignal(curSignal, (int)SignalType.RSR);
+                CreateSrsSignal(curSignal, SignalType.RSR);
             }
 
             if (m_AlgParam.m_pSRS)
             {
-                CreateSrsSignal(curSignal, (int)SignalType.SRS);
+                CreateSrsSignal(curSignal, SignalType.SRS);
             }
 
             #endregion
@@ -386,7 +386,7 @@ namespace Algorithm
             // returns at once.
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)AlgSignalStatus.ValidOrExist);
+                SetAlgSignalStatus(AlgSignalStatus.ValidOrExist);
 
                 CreateOrOpenFile(m_AlgDir, true);
             }
@@ -555,7 +555,7 @@ namespace Algorithm
             switch (nSignalType)
             {
 
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     {
                         MSRSignal msr = signal as MSRSignal;
                         if (msr == null) return;
@@ -566,7 +566,7 @@ namespace Algorithm
                         break;
                     }
 
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     {
                         NSRSignal nsr = signal as NSRSignal;
                         if (nsr == null) return;
@@ -576,7 +576,7 @@ namespace Algorithm
                         break;
                     }
 
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     {
                         PSRSignal psr = signal as PSRSignal;
                         if (psr == null) return;
@@ -586,7 +586,7 @@ namespace Algorithm
 
                         break;
                     }
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     {
                         RSRSignal rsr = signal as RSRSignal;
                         if (rsr == null) return;
@@ -597,7 +597,7 @@ namespace Algorithm
                         break;
                     }
 
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     {
                         SRSSignal srs = signal as SRSSignal;
                         if (srs == null) return;
@@ -619,12 +619,12 @@ namespace Algorithm
 
             // attributes and header stay null for an unknown signal type, so these lines would
             // throw. Only the five SRS signal types may reach this point.
-            attributes.srsParam = (SRSParam)m_AlgParam.Clone();
+            attributes.srsParam = m_AlgParam.Clone();
             // Each signal gets its own clone of the parameters and window settings, so later
             // changes to m_AlgParam do not reach signals already created until this method runs
             // again.
             signal.FireBlockSizeChanged();
-            header.m_WindowParam = (WindowParam)m_AlgParam.m_WindowParam.Clone();
+            header.m_WindowParam = m_AlgParam.m_WindowParam.Clone();
         }
 
         /// <summary>
@@ -801,19 +801,19 @@ namespace Algorithm
             int nSRSType = signalType;
             switch (nSRSType)
             {
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     pSrsData = n_SrsAlg.m_pMSR;
                     break;
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     pSrsData = n_SrsAlg.m_pNSR;
                     break;
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     pSrsData = n_SrsAlg.m_pPSR;
                     break;
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     pSrsData = n_SrsAlg.m_pRSR;
                     break;
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     pSrsData = n_SrsAlg.m_pSRS;
                     break;
 
@@ -834,11 +834,11 @@ namespace Algorithm
         protected void ProcessSrs(int nInstantIndex, int nBlockIndex)
         {
             List<int> lstSrsType = new List<int>();
-            lstSrsType.Add((int)SignalType.MSR);
-            lstSrsType.Add((int)SignalType.NSR);
-            lstSrsType.Add((int)SignalType.PSR);
-            lstSrsType.Add((int)SignalType.RSR);
-            lstSrsType.Add((int)SignalType.SRS);
+            lstSrsType.Add(SignalType.MSR);
+            lstSrsType.Add(SignalType.NSR);
+            lstSrsType.Add(SignalType.PSR);
+            lstSrsType.Add(SignalType.RSR);
+            lstSrsType.Add(SignalType.SRS);
 
             int calType = this.m_AlgParam.m_CalType;
 
@@ -899,28 +899,28 @@ namespace Algorithm
             int nSrsType = Srs_Type;
             switch (nSrsType)
             {
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     {
                         dataOperator = algSave.m_DataOperator;
                         break;
                     }
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     {
                         dataOperator = algSave.m_DataNsrOperator;
                         break;
                     }
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     {
                         dataOperator = algSave.m_DataPsrOperator;
                         break;
                     }
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     {
                         dataOperator = algSave.m_DataMsrOperator;
                         break;
                     }
 
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     {
                         dataOperator = algSave.m_DataRsrOperator;
                         break;
@@ -1054,7 +1054,7 @@ namespace Algorithm
                 // The trigger signal is found again by type and serial. A missing match passes
                 // null to SetTrigSignal.
                 Signal sgnFind = ifind.FindSignal(this.m_AlgParam.m_TrigSignalType,
-                    this.m_AlgParam.m_TrigSignalSerial) as Signal;
+                    this.m_AlgParam.m_TrigSignalSerial);
                 this.m_AlgParam.SetTrigSignal(sgnFind);
 
                 return true;
@@ -1112,19 +1112,19 @@ namespace Algorithm
         {
             switch (m_Type)
             {           
-                case (int)SignalType.SRS:                    
+                case SignalType.SRS:                    
                     this.m_AlgParam.m_pSRS = bUse;
                     break;
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     this.m_AlgParam.m_pNSR = bUse;
                     break;
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     this.m_AlgParam.m_pPSR = bUse;
                     break;
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     this.m_AlgParam.m_pRSR = bUse;
                     break;
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     this.m_AlgParam.m_pMSR = bUse;
                     break;
 
@@ -1151,7 +1151,7 @@ namespace Algorithm
                     // keep their default status.
                     if (!this.m_IsOnLineStatus)
                     {
-                        signalNew.SetSignalStatus((int)AlgSignalStatus.ValidOrExist);
+                        signalNew.SetSignalStatus(AlgSignalStatus.ValidOrExist);
                     }
                     // Only this type's file is created here, so the other spectra's files are left
                     // unchanged.
@@ -1176,19 +1176,19 @@ namespace Algorithm
             switch (nSignalType)
             {
 
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     m_DataOperator.DelFile();
                     break;
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     m_DataNsrOperator.DelFile();
                     break;
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     m_DataPsrOperator.DelFile();
                     break;
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     m_DataRsrOperator.DelFile();
                     break;
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     m_DataMsrOperator.DelFile();
                     break;
                 default:
@@ -1213,27 +1213,27 @@ namespace Algorithm
             switch (nSignalType)
             {
 
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     {
                         dataOperator = m_DataOperator;
                         break;
                     }
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     {
                         dataOperator = m_DataNsrOperator;
                         break;
                     }
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     {
                         dataOperator = m_DataPsrOperator;
                         break;
                     }
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     {
                         dataOperator = m_DataMsrOperator;
                         break;
                     }
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     {
                         dataOperator = m_DataRsrOperator;
                         break;
@@ -1293,11 +1293,11 @@ namespace Algorithm
         /// <param name="bCreate">创建标识</param>
         protected override void CreateOrOpenFile(string strDirectory, bool bCreate)
         {
-            CreateOrOpenFile(strDirectory, bCreate, (int)SignalType.MSR);
-            CreateOrOpenFile(strDirectory, bCreate, (int)SignalType.NSR);
-            CreateOrOpenFile(strDirectory, bCreate, (int)SignalType.PSR);
-            CreateOrOpenFile(strDirectory, bCreate, (int)SignalType.RSR);
-            CreateOrOpenFile(strDirectory, bCreate, (int)SignalType.SRS);
+            CreateOrOpenFile(strDirectory, bCreate, SignalType.MSR);
+            CreateOrOpenFile(strDirectory, bCreate, SignalType.NSR);
+            CreateOrOpenFile(strDirectory, bCreate, SignalType.PSR);
+            CreateOrOpenFile(strDirectory, bCreate, SignalType.RSR);
+            CreateOrOpenFile(strDirectory, bCreate, SignalType.SRS);
             
 
         }
@@ -1332,7 +1332,7 @@ namespace Algorithm
             switch (nSignalType)
             {
 
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     {
                         signal.SetDataOperator(m_DataOperator);
 
@@ -1345,7 +1345,7 @@ namespace Algorithm
                           m_FileSuffix, bCreate, true, true);
                         break;
                     }
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     {
                         signal.SetDataOperator(m_DataNsrOperator);
 
@@ -1356,7 +1356,7 @@ namespace Algorithm
                           m_strNSRFileSuffix, bCreate, true, true);
                         break;
                     }
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     {
                         signal.SetDataOperator(m_DataPsrOperator);
 
@@ -1367,7 +1367,7 @@ namespace Algorithm
                             m_strPSRFileSuffix, bCreate, true, true);
                         break;
                     }
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     {
                         signal.SetDataOperator(m_DataMsrOperator);
 
@@ -1379,7 +1379,7 @@ namespace Algorithm
 
                         break;
                     }
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     {
                         signal.SetDataOperator(m_DataRsrOperator);
 
@@ -1417,11 +1417,11 @@ namespace Algorithm
         /// </summary>
         protected override void SaveFileHeader(int bCorectSaveFlag)
         {
-            SaveFileHeader(bCorectSaveFlag, (int)SignalType.MSR);
-            SaveFileHeader(bCorectSaveFlag, (int)SignalType.NSR);
-            SaveFileHeader(bCorectSaveFlag, (int)SignalType.PSR);
-            SaveFileHeader(bCorectSaveFlag, (int)SignalType.RSR);
-            SaveFileHeader(bCorectSaveFlag, (int)SignalType.SRS);
+            SaveFileHeader(bCorectSaveFlag, SignalType.MSR);
+            SaveFileHeader(bCorectSaveFlag, SignalType.NSR);
+            SaveFileHeader(bCorectSaveFlag, SignalType.PSR);
+            SaveFileHeader(bCorectSaveFlag, SignalType.RSR);
+            SaveFileHeader(bCorectSaveFlag, SignalType.SRS);
            
         }
 
@@ -1439,27 +1439,27 @@ namespace Algorithm
 
             switch (nSignalType)
             {
-                case (int)SignalType.SRS:
+                case SignalType.SRS:
                     {
                         dataOperator = m_DataOperator;
                         break;
                     }
-                case (int)SignalType.NSR:
+                case SignalType.NSR:
                     {
                         dataOperator = m_DataNsrOperator;
                         break;
                     }
-                case (int)SignalType.PSR:
+                case SignalType.PSR:
                     {
                         dataOperator = m_DataPsrOperator;
                         break;
                     }
-                case (int)SignalType.MSR:
+                case SignalType.MSR:
                     {
                         dataOperator = m_DataMsrOperator;
                         break;
                     }
-                case (int)SignalType.RSR:
+                case SignalType.RSR:
                     {
                         dataOperator = m_DataRsrOperator;
                         break;
@@ -1583,11 +1583,11 @@ namespace Algorithm
             bool bSaveFile)
         {
           List<int> lstSRSType = new List<int>();
-          lstSRSType.Add((int)SignalType.MSR);
-          lstSRSType.Add((int)SignalType.NSR);
-          lstSRSType.Add((int)SignalType.PSR);
-          lstSRSType.Add((int)SignalType.RSR);
-          lstSRSType.Add((int)SignalType.SRS);
+          lstSRSType.Add(SignalType.MSR);
+          lstSRSType.Add(SignalType.NSR);
+          lstSRSType.Add(SignalType.PSR);
+          lstSRSType.Add(SignalType.RSR);
+          lstSRSType.Add(SignalType.SRS);
 
           foreach (int nType in lstSRSType)
           {
@@ -1604,19 +1604,19 @@ namespace Algorithm
                   {
                       switch (nType)
                       {
-                          case (int)SignalType.MSR:
+                          case SignalType.MSR:
                               m_DataMsrOperator.DelFile();
                               break;
-                          case (int)SignalType.NSR:
+                          case SignalType.NSR:
                               m_DataNsrOperator.DelFile();
                               break;
-                          case (int)SignalType.PSR:
+                          case SignalType.PSR:
                               m_DataPsrOperator.DelFile();
                               break;
-                          case (int)SignalType.RSR:
+                          case SignalType.RSR:
                               m_DataRsrOperator.DelFile();
                               break;
-                          case (int)SignalType.SRS:
+                          case SignalType.SRS:
                               m_DataOperator.DelFile();
                               break;
                           default:

@@ -13,7 +13,7 @@ namespace Algorithm
             SRSAttri attri = (SRSAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (srsParam != null)
-                attri.srsParam = (SRSParam)srsParam.Clone();
+                attri.srsParam = srsParam.Clone();
             return attri;
         }
     }

@@ -27,7 +27,7 @@ namespace Algorithm
             // Group name and type are set before any parameters are copied, and the type
             // identifies this group as the shock response spectrum kind.
             m_GroupName = ObdeVio.MultiLanguage.GetText(5394);
-            m_GroupType = (int)GROUP_TYPE.SRS_GROUP;
+            m_GroupType = GROUP_TYPE.SRS_GROUP;
 
             // A group created while m_StaticParam is set starts from a copy of those settings.
             // Otherwise it keeps the default parameters. Copying means later edits do not change
@@ -49,7 +49,7 @@ namespace Algorithm
             {
                 // The clone receives its own parameter copy, so editing one group never alters the
                 // other.
-                group.m_AlgParam = m_AlgParam.Clone() as SRSParam;
+                group.m_AlgParam = m_AlgParam.Clone();
             }
             return group;
         }
@@ -66,7 +66,7 @@ namespace Algorithm
             switch (t)
             {
                 // Only the SRS algorithm type is created here. Any other type returns null.
-                case (int)DHALGORITHM_TYPE.SRS_ALGORITHM:
+                case DHALGORITHM_TYPE.SRS_ALGORITHM:
                     {
                         alg = CreateSrsAlgorithm();
                     }
@@ -92,14 +92,14 @@ namespace Algorithm
             if (SrsConfigHelper.IsSrsCalSelectData)
             {
                 alg = new SelectDataSrsAlgorithm();
-                alg.m_AlgParam = this.m_AlgParam.Clone() as SRSParam;
+                alg.m_AlgParam = this.m_AlgParam.Clone();
                 this.InitialAlgorithm(alg);
                 AddAlgorithm(alg);
             }
             else
             {
                 alg = new SRSAlgorithm();
-                alg.m_AlgParam = this.m_AlgParam.Clone() as SRSParam;
+                alg.m_AlgParam = this.m_AlgParam.Clone();
                 this.InitialAlgorithm(alg);
                 AddAlgorithm(alg);
             }
@@ -359,19 +359,19 @@ namespace Algorithm
             {
                 // Each case writes one of the five spectrum flags, and each algorithm then
                 // receives the same flag and type.
-                case (int)SRS_TYPE.SRS_PSRS:
+                case SRS_TYPE.SRS_PSRS:
                     m_AlgParam.m_pSRS = bl;
                     break;
-                case (int)SRS_TYPE.SRS_NSRS://负SRS
+                case SRS_TYPE.SRS_NSRS://负SRS
                     m_AlgParam.m_pPSR = bl;
                     break;
-                case (int)SRS_TYPE.SRS_MSR:
+                case SRS_TYPE.SRS_MSR:
                     m_AlgParam.m_pNSR = bl;
                     break;
-                case (int)SRS_TYPE.SRS_RSR:
+                case SRS_TYPE.SRS_RSR:
                     m_AlgParam.m_pMSR = bl;
                     break;
-                case (int)SRS_TYPE.SRS_PSR:
+                case SRS_TYPE.SRS_PSR:
                     m_AlgParam.m_pRSR = bl;
                     break;
                 default:

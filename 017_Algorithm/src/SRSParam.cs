@@ -123,7 +123,7 @@ namespace Algorithm
         public SRSParam Clone()
         {
             SRSParam param = (SRSParam)MemberwiseClone();
-            param.m_WindowParam = (WindowParam)m_WindowParam.Clone();
+            param.m_WindowParam = m_WindowParam.Clone();
             return param;
         }
 

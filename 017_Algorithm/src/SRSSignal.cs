@@ -19,7 +19,7 @@ namespace Algorithm
             m_Header = new SRSHeader();
             // The header copies the attribute's type so both agree; this must follow the attribute
             // assignment.
-            m_SignalAttri.m_SignalType = (int)SignalType.SRS;
+            m_SignalAttri.m_SignalType = SignalType.SRS;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
         }
 
@@ -44,7 +44,7 @@ namespace Algorithm
         /// </summary>
         public override int GetMaxScreenSize()
         {
-            return (int)((SRSAttri)m_SignalAttri).srsParam.nDataCount;
+            return ((SRSAttri)m_SignalAttri).srsParam.nDataCount;
         }
 
         public override int ReadBlockDataFromFile(int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)
@@ -89,7 +89,7 @@ namespace Algorithm
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;
             m_Header = new SRSHeader();
-            m_SignalAttri.m_SignalType = (int)SignalType.NSR;
+            m_SignalAttri.m_SignalType = SignalType.NSR;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
         }
 
@@ -110,7 +110,7 @@ namespace Algorithm
 
         public override int GetMaxScreenSize()
         {
-            return (int)((SRSAttri)m_SignalAttri).srsParam.nDataCount;
+            return ((SRSAttri)m_SignalAttri).srsParam.nDataCount;
         }
 
         public override int ReadBlockDataFromFile(int nBlockIndex, int iStart, int nCount, ref float[] lstYData, ref float[] lstXData)

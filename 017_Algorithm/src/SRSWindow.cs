@@ -92,7 +92,7 @@ namespace Algorithm
             m_IsConsiderLink = isConsiderLink;
             // A snapshot of the parameters taken on open; IsNeedSet compares the live parameters
             // against it to see whether anything changed while the dialog was shown.
-            m_CloneParam = (SRSParam)m_SrsGroup.m_AlgParam.Clone();
+            m_CloneParam = m_SrsGroup.m_AlgParam.Clone();
 
             // Handlers are removed before the controls are filled, so loading the stored values in
             // InitLoad does not write them back through the change handlers. AddEvents runs only
@@ -161,7 +161,7 @@ namespace Algorithm
             this.nbTrigLevel.Value = m_SrsGroup.GetTrigLevel();
             this.nbDelayCount.Value = m_SrsGroup.GetDelayCount();
 
-            Signal _trigsignal = (Signal)m_SrsGroup.GetTrigSignal();
+            Signal _trigsignal = m_SrsGroup.GetTrigSignal();
 
             // Stays 0, the empty trigger entry, if no wrapped signal is the same instance as the
             // stored trigger signal.
@@ -457,7 +457,7 @@ namespace Algorithm
                 return;
             }
 
-            var srsAlgorithm = m_SrsGroup.CreateSrsAlgorithm() as SRSAlgorithm;
+            var srsAlgorithm = m_SrsGroup.CreateSrsAlgorithm();
             if (srsAlgorithm != null)
             {
                 srsAlgorithm.LinkSignal(new Signal[] { signal });

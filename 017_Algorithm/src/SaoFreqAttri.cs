@@ -22,7 +22,7 @@ namespace Algorithm
         {
             XmlElement subNode;
 
-            subNode = (XmlElement)node.OwnerDocument.CreateElement(XML_FREQVALUE);
+            subNode = node.OwnerDocument.CreateElement(XML_FREQVALUE);
             // Written with the current culture's number format; the load reads a decimal comma or
             // a decimal point, so the file parses the same under any culture.
             subNode.InnerText = m_fltFreqValue.ToString();

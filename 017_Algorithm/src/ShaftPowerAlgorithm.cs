@@ -10,7 +10,7 @@ namespace Algorithm
 {
     public class ShaftPowerAlgorithm : DHAlgorithm
     {
-        public static int[] SupportSignalType = { (int)SignalType.ST_SHAFTPOWERSIGNAL };
+        public static int[] SupportSignalType = { SignalType.ST_SHAFTPOWERSIGNAL };
         public ShaftPowerParam m_ShaftPowerParam = new ShaftPowerParam(); 
         /// <summary>
         /// 临时保存的数据,不然有时数据会不够用
@@ -35,7 +35,7 @@ namespace Algorithm
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             ShaftPowerAlgorithm newShaftPowerAlgorithm = (ShaftPowerAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            newShaftPowerAlgorithm.m_ShaftPowerParam = (ShaftPowerParam)m_ShaftPowerParam.Clone();
+            newShaftPowerAlgorithm.m_ShaftPowerParam = m_ShaftPowerParam.Clone();
             newShaftPowerAlgorithm.m_FileName = m_FileName;
             newShaftPowerAlgorithm.m_FileSuffix = m_FileSuffix;
             newShaftPowerAlgorithm.PrepareAlgModule(false, true);
@@ -113,7 +113,7 @@ namespace Algorithm
             //如果是高速采集模式则不在重建新文件
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)AlgModuleSignalStatus.ALGMODULESTATUS_CLOSE);
+                SetAlgSignalStatus(AlgModuleSignalStatus.ALGMODULESTATUS_CLOSE);
 
                 //创建或者打开文件
                 CreateOrOpenFile(m_AlgDir, true);
@@ -130,7 +130,7 @@ namespace Algorithm
         {
             // A rennelia change is applied only while a torque source is linked. Passing a signal
             // that is already a source does nothing.
-            Signal torqueSignal = GetSiganlBySignalType(SourceSignals, (int)SignalType.ST_TORQUESIGNAL);
+            Signal torqueSignal = GetSiganlBySignalType(SourceSignals, SignalType.ST_TORQUESIGNAL);
             if (torqueSignal == null)
             {
                 return;
@@ -185,7 +185,7 @@ namespace Algorithm
 
             switch (_type)
             {
-                case (int)SignalType.ST_SHAFTPOWERSIGNAL:
+                case SignalType.ST_SHAFTPOWERSIGNAL:
                     newSignal = CreateShaftPowerSignal(null);
                     break;
                 default:
@@ -267,10 +267,10 @@ namespace Algorithm
             FileHeadInfo fileHead = new FileHeadInfo();
             fileHead.SetSignalHeaderSize(1,
                 Marshal.SizeOf(shaftSignal.GetHeaderType()), bCorectSaveFlag);
-            byte[] bSrcHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHead);
+            byte[] bSrcHead = ObjectBytesMutualConvert.ObjectToBytes(fileHead);
             m_DataOperator.WriteHeadData(0, bSrcHead, 0, bSrcHead.Length);
 
-            byte[] bSignalHeader = (byte[])ObjectBytesMutualConvert.ObjectToBytes(shaftSignal.GetHeader());
+            byte[] bSignalHeader = ObjectBytesMutualConvert.ObjectToBytes(shaftSignal.GetHeader());
             m_DataOperator.WriteHeadData(bSrcHead.Length, bSignalHeader, 0, bSignalHeader.Length);
         }
 
@@ -353,7 +353,7 @@ namespace Algorithm
                 return;
             }
 
-            m_DataOperator.SetParam(m_SampleDataCollect, (int)ByteType.BT_DOUBLE, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
+            m_DataOperator.SetParam(m_SampleDataCollect, ByteType.BT_DOUBLE, GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 
             m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix, bCreate, true, true);
             shaftSignal.SetDataOperator(m_DataOperator);
@@ -419,16 +419,16 @@ namespace Algorithm
 
                 int i = 0;
 
-                torqueSignal = GetSiganlBySignalType(SourceSignals, (int)SignalType.ST_TORQUESIGNAL);
+                torqueSignal = GetSiganlBySignalType(SourceSignals, SignalType.ST_TORQUESIGNAL);
                 renneliaSignal = GetRenneliaSignal();
-                shaftPowerSignal = GetSiganlBySignalType(DesSignals, (int)SignalType.ST_SHAFTPOWERSIGNAL);
+                shaftPowerSignal = GetSiganlBySignalType(DesSignals, SignalType.ST_SHAFTPOWERSIGNAL);
                 if (torqueSignal == null || renneliaSignal == null || shaftPowerSignal == null)
                 {
                     return;
                 }
 
                 //先检测转速信号的类型
-                if (renneliaSignal.GetSignalType() == (int)SupportSignalTypeDefine.ST_TACHOSIGNAL)
+                if (renneliaSignal.GetSignalType() == SupportSignalTypeDefine.ST_TACHOSIGNAL)
                 {
                     bSpeed = ZalneBex.AlgoUtil.IsSpeed(renneliaSignal);
                 }

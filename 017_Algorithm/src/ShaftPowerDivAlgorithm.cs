@@ -10,7 +10,7 @@ namespace Algorithm
 {
     public class ShaftPowerDivAlgorithm : DHAlgorithm
     {
-        public static int[] SupportSignalType = new int[] { (int)SignalType.ShaftPowerDiv };
+        public static int[] SupportSignalType = new int[] { SignalType.ShaftPowerDiv };
 
 
         //临时计算用
@@ -204,7 +204,7 @@ namespace Algorithm
 
             // Nothing is done when the new signal has the same serial as the current reference,
             // which avoids removing and re-adding the same source.
-            if ((string)m_RefPulseSignalSerial != (string)newsignal.GetSerialNumber())
+            if (m_RefPulseSignalSerial != newsignal.GetSerialNumber())
             {
                 Signal curPulseSignal = GetRefSignal();
 
@@ -259,7 +259,7 @@ namespace Algorithm
 
             Signal retSig = null;
 
-            if (_type == (int)SignalType.ShaftPowerDiv)
+            if (_type == SignalType.ShaftPowerDiv)
             {
                 retSig = CreateShaftPowerSignal(null);
             }
@@ -526,7 +526,7 @@ namespace Algorithm
 
                 Signal refSig = GetRefSignal();
 
-                ShaftPowerDivSignal curShaftPowerSig = GetSiganlBySignalType(m_DesSignals, (int)SignalType.ShaftPowerDiv) as ShaftPowerDivSignal;
+                ShaftPowerDivSignal curShaftPowerSig = GetSiganlBySignalType(m_DesSignals, SignalType.ShaftPowerDiv) as ShaftPowerDivSignal;
 
                 if (sigLeft == null || refSig == null)
                 {

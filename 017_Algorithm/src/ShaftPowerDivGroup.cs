@@ -132,7 +132,7 @@ namespace Algorithm
             {
                 // The stored serial is looked up as a RENNELIA signal; a null result clears the group
                 // reference but leaves the serial unchanged.
-                Signal signal = ifind.FindSignal((int)OtherSignalType.RENNELIA, m_RefPulseSignalSerial) as Signal;
+                Signal signal = ifind.FindSignal(OtherSignalType.RENNELIA, m_RefPulseSignalSerial);
                 SetRefSignal(signal);
             }
 
@@ -160,7 +160,7 @@ namespace Algorithm
             base.RepalceSourceSignalAfterCloneOtherRun(iFind, sourceTimeAnalysis, desTimeAnalysis);
             if (!String.IsNullOrEmpty(m_RefPulseSignalSerial))
             {
-                Signal signal = Signal.FindSignal((int)OtherSignalType.RENNELIA, m_RefPulseSignalSerial, iFind, sourceTimeAnalysis, desTimeAnalysis) as Signal;
+                Signal signal = Signal.FindSignal(OtherSignalType.RENNELIA, m_RefPulseSignalSerial, iFind, sourceTimeAnalysis, desTimeAnalysis);
                 SetRefSignal(signal);
             }
 
@@ -201,7 +201,7 @@ namespace Algorithm
             // the last serial for saving and later lookup.
             if (refSignal != null)
             {
-                m_RefPulseSignalSerial = (string)refSignal.GetSerialNumber();
+                m_RefPulseSignalSerial = refSignal.GetSerialNumber();
             }
         }
 
@@ -252,7 +252,7 @@ namespace Algorithm
                 if (algorithm is ShaftPowerDivAlgorithm)
                 {
                     ShaftPowerDivAlgorithm shaftalgorithm = algorithm as ShaftPowerDivAlgorithm;
-                    signal = (Signal)shaftalgorithm.GetRefSignal();
+                    signal = shaftalgorithm.GetRefSignal();
                     break;
                 }
             }
@@ -399,10 +399,10 @@ namespace Algorithm
                     Signal source = Algorithms[j].SourceSignals[i];
                     // The reference-pulse source is skipped, so only the measured signal has to
                     // exist among the source group's output signals, matched by serial number.
-                    if (source.GetSignalType() == (int)EquimentSignalType.键相)
+                    if (source.GetSignalType() == EquimentSignalType.键相)
                         continue;
-                    string serial = (string)source.GetSerialNumber();
-                    if (!SourceSignals.Exists(F => (string)F.GetSerialNumber() == serial))
+                    string serial = source.GetSerialNumber();
+                    if (!SourceSignals.Exists(F => F.GetSerialNumber() == serial))
                     {
                         delflag = true;
                         break;

@@ -70,7 +70,7 @@ namespace Algorithm
             this.mathLeftView.txtUnit.Text = "kW";
 
             Signal signal;
-            signal = (Signal)m_Group.GetRefSignal();
+            signal = m_Group.GetRefSignal();
             if (signal != null)
                 this.mathLeftView.SetUnCheckSignal(signal);
         }
@@ -91,7 +91,7 @@ namespace Algorithm
             foreach (var item in pluseSignalList)
             {
                 ComboBoxItem comboBoxItem = new ComboBoxItem();
-                (comboBoxItem as FrameworkElement).Tag = item;
+                comboBoxItem.Tag = item;
                 comboBoxItem.Content = item.GetName();
                 cmbPulse.Items.Add(comboBoxItem);
             }
@@ -99,7 +99,7 @@ namespace Algorithm
             {
                 if (pluseSignalList.Count > 0)
                 {
-                    Signal refSignal = (Signal)m_Group.GetRefSignal();
+                    Signal refSignal = m_Group.GetRefSignal();
                     int selectIndex = 0;
                     if (refSignal != null)
                         selectIndex = pluseSignalList.IndexOf(refSignal);

@@ -61,7 +61,7 @@ namespace Algorithm
 
         public override void SaveGroup(XmlElement node)
         {
-            XmlElement a_node = (XmlElement)node.OwnerDocument.CreateElement("ShaftPowerParam");
+            XmlElement a_node = node.OwnerDocument.CreateElement("ShaftPowerParam");
             m_ShaftPowerParam.SaveParamNode(a_node);               
             node.AppendChild(a_node);
             ObdeVio.ExtFun.AddChild(node, XML_REFSERIAL, m_RefRenneliaSignalSerial);

@@ -15,7 +15,7 @@ namespace Algorithm
     public class ShearWaveSpeedAlgorithm : DHAlgorithm
     {
         public const int InputSignalCount = 2;
-        public static int[] SupportSignalType = new int[] { (int)E_SIGNAL_TYPE.SIGNAL_SHEARWAVE_SPEED };
+        public static int[] SupportSignalType = new int[] { E_SIGNAL_TYPE.SIGNAL_SHEARWAVE_SPEED };
         private const string XML_POSFILENAME = "PosFileName";
         private const string XML_POSFILESUFFIX = "PosFileSuffix";
 
@@ -222,7 +222,7 @@ namespace Algorithm
             base.RepalceSourceSignalAfterOpenRun(ifind);
             // The trigger signal is looked up again by its stored type and serial number, because
             // the object reference itself is not persisted.
-            m_TrigSignal = (Signal)ifind.FindSignal(m_TrigAlgParam.m_nSourceSignalType, m_TrigAlgParam.m_strSourceSignalSerialNumber);
+            m_TrigSignal = ifind.FindSignal(m_TrigAlgParam.m_nSourceSignalType, m_TrigAlgParam.m_strSourceSignalSerialNumber);
             return true;
         }
 
@@ -230,7 +230,7 @@ namespace Algorithm
         {
 
             base.RepalceSourceSignalAfterCloneOtherRun(iFind, sourceTimeAnalysis, desTimeAnalysis);
-            m_TrigSignal = (Signal)Signal.FindSignal(m_TrigAlgParam.m_nSourceSignalType, m_TrigAlgParam.m_strSourceSignalSerialNumber, iFind, sourceTimeAnalysis, desTimeAnalysis);
+            m_TrigSignal = Signal.FindSignal(m_TrigAlgParam.m_nSourceSignalType, m_TrigAlgParam.m_strSourceSignalSerialNumber, iFind, sourceTimeAnalysis, desTimeAnalysis);
             return true;
         }
 
@@ -577,7 +577,7 @@ namespace Algorithm
 
             Signal s = null;
 
-            if (_type == (int)E_SIGNAL_TYPE.SIGNAL_SHEARWAVE_SPEED)
+            if (_type == E_SIGNAL_TYPE.SIGNAL_SHEARWAVE_SPEED)
             {
                 // The signal type value is passed as the data-type index.
                 s = CreateShearSignal(null, _type);

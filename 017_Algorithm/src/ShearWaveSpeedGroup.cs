@@ -181,7 +181,7 @@ namespace Algorithm
 			ShearWaveSpeedGroup group = (ShearWaveSpeedGroup)base.Clone(cloneParentAnalysis,passparam,strDirectory, bNew);
 			
 			//克隆算法组的启动参数
-			group.m_TrigAlgParam = (TrigAlgParam)m_TrigAlgParam.Clone();
+			group.m_TrigAlgParam = m_TrigAlgParam.Clone();
 
 			return group;
 		}
@@ -289,7 +289,7 @@ namespace Algorithm
             // Each algorithm gets its own copy of the group's trigger parameters, so later changes
             // must go through the group setters, which push each value to every algorithm one by
             // one.
-            shaftpower.m_TrigAlgParam  = (TrigAlgParam)this.m_TrigAlgParam.Clone();
+            shaftpower.m_TrigAlgParam  = this.m_TrigAlgParam.Clone();
 
             AddAlgorithm(shaftpower);
 

@@ -488,7 +488,7 @@ namespace Algorithm
             var tempPanel = sp.Parent as Panel;
             if (isShow)
             {
-                (tempPanel.Children[0] as UIElement).Visibility = Visibility.Visible;
+                tempPanel.Children[0].Visibility = Visibility.Visible;
                 tempPanel.Children[1].Visibility = Visibility.Collapsed;
             }
             else

@@ -163,11 +163,11 @@ namespace Algorithm
             ObdeVio.ExtFun.AddChild(element, XML_SOURCESIGNALTYPE, m_SourceSignal == null ? 0 : m_SourceSignal.GetSignalType());
             // Each target is written as a DesSignals/DesSignal child holding serial and type;
             // LoadSignal reads these same names.
-            XmlElement eleDesSignals = (XmlElement)element.OwnerDocument.CreateElement(XML_DESSIGNALS);
+            XmlElement eleDesSignals = element.OwnerDocument.CreateElement(XML_DESSIGNALS);
             element.AppendChild(eleDesSignals);
             foreach (Signal s in m_lstDesSignal)
             {
-                XmlElement ele = (XmlElement)element.OwnerDocument.CreateElement(XML_DESSIGNAL);
+                XmlElement ele = element.OwnerDocument.CreateElement(XML_DESSIGNAL);
                 eleDesSignals.AppendChild(ele);
                 ObdeVio.ExtFun.AddChild(ele, XML_DESSERIAL, s.GetSerialNumber());
                 ObdeVio.ExtFun.AddChild(ele, XML_DESSIGNALTYPE, s.GetSignalType());

@@ -52,9 +52,9 @@ namespace Algorithm
 
         public SimulateSpeedAlgorithm()
         {
-            m_AlgorithmType = (int)EnumDHAlgType.DHALGTYPE_SIMUATESPEED;
+            m_AlgorithmType = EnumDHAlgType.DHALGTYPE_SIMUATESPEED;
 
-            m_ExistSignalTypes.Add((int)EnumDefine.SIGNALTYPE_RPM);
+            m_ExistSignalTypes.Add(EnumDefine.SIGNALTYPE_RPM);
             // New random file names keep each instance from writing into another instance's files
             // until saved names are loaded.
             m_FileName = Guid.NewGuid().ToString();
@@ -130,7 +130,7 @@ namespace Algorithm
 
             cloneAlgorithm.CreateOrOpenFile(strDirectory, bNew);
 
-            cloneAlgorithm.m_Param = (SimulateSpeedParam)m_Param.Clone();
+            cloneAlgorithm.m_Param = m_Param.Clone();
 
             return cloneAlgorithm;
         }
@@ -218,7 +218,7 @@ namespace Algorithm
 
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)EnumDefine.DcStatus.DCSTATUS_ALGPROCESSING);
+                SetAlgSignalStatus(EnumDefine.DcStatus.DCSTATUS_ALGPROCESSING);
 
                 CreateOrOpenFile(m_AlgDir, true);
             }
@@ -232,7 +232,7 @@ namespace Algorithm
         /// <returns></returns>
         public override Signal CreateSignal(int signalType)
         {
-            if (signalType == (int)EnumDefine.SIGNALTYPE_RPM)
+            if (signalType == EnumDefine.SIGNALTYPE_RPM)
             {
                 return CreateSimulateSignal(null);
             }
@@ -377,11 +377,11 @@ namespace Algorithm
             // header type. ReadFileHeader uses this size to read it back.
             headerinfo.SetSignalHeaderSize(1, Marshal.SizeOf(saveSignal.GetHeaderType()), bCorectSaveFlag);
 
-            byte[] fileheadbyte = (byte[])ObjectBytesMutualConvert.ObjectToBytes(headerinfo);
+            byte[] fileheadbyte = ObjectBytesMutualConvert.ObjectToBytes(headerinfo);
 
             m_DataOperator.WriteHeadData(0, fileheadbyte, 0, fileheadbyte.Length);
 
-            byte[] sourcebyte = (byte[])ObjectBytesMutualConvert.ObjectToBytes(saveSignal.GetHeader());
+            byte[] sourcebyte = ObjectBytesMutualConvert.ObjectToBytes(saveSignal.GetHeader());
 
             // The signal header is written right after the file header, and ReadFileHeader reads
             // it back at GetHeadInfoSize.
@@ -468,13 +468,13 @@ namespace Algorithm
                 return;
             }
 
-            m_DataOperator.SetParam(m_SampleDataCollect, (int)EnumDefine.DataType.DHEnumTypeShort, this.GetInstantBlockSize(), GetSampleFreq(), 1, 0);
+            m_DataOperator.SetParam(m_SampleDataCollect, EnumDefine.DataType.DHEnumTypeShort, this.GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 
             m_DataOperator.OpenFile(strDirectory, m_FileName, this.m_FileSuffix, bCreate, false, true);
 
             dynamicSignal.SetDataOperator(m_DataOperator);
 
-            m_PosOperator.SetParam(m_SampleDataCollect, (int)EnumDefine.DataType.DHEnumTypeShort, this.GetInstantBlockSize(), GetSampleFreq(), 1, 0);
+            m_PosOperator.SetParam(m_SampleDataCollect, EnumDefine.DataType.DHEnumTypeShort, this.GetInstantBlockSize(), GetSampleFreq(), 1, 0);
 
             m_PosOperator.OpenFile(strDirectory, m_PosFileName, m_PosFileSuffix, bCreate, false, true);
 

@@ -52,7 +52,7 @@ namespace Algorithm
 			SimulateSpeedAlgorithm simulateSpeedAlgorithm = new SimulateSpeedAlgorithm();
 			// Each calculation gets its own copy, so editing one calculation's settings changes
 			// neither the group's set nor any other calculation.
-			simulateSpeedAlgorithm.m_Param = (SimulateSpeedParam)this.m_Param.Clone();
+			simulateSpeedAlgorithm.m_Param = this.m_Param.Clone();
 			this.InitialAlgorithm(simulateSpeedAlgorithm);
 			base.AddAlgorithm(simulateSpeedAlgorithm);
 			return simulateSpeedAlgorithm;

@@ -60,7 +60,7 @@ namespace Algorithm
                 BLOCK_POS item = lstPos[0];
                 // Y values are read as one contiguous run starting at the first selected pulse's
                 // m_RealIndex, which assumes the selected pulses have consecutive real indices.
-                ZalneBex.AlgoUtil.ReadStatDataFromFile(this.m_DataOperator, 0, item.m_RealIndex, (long)lstPos.Count, out lstYData, out lstzdata);
+                ZalneBex.AlgoUtil.ReadStatDataFromFile(this.m_DataOperator, 0, item.m_RealIndex, lstPos.Count, out lstYData, out lstzdata);
             }
             // With no pulses in range, or a read that returns null, Y becomes an empty array so
             // callers never see null.
@@ -74,7 +74,7 @@ namespace Algorithm
             // count.
             if (lstXData.Length == lstYData.Length)
             {
-                return (long)lstXData.Length;
+                return lstXData.Length;
             }
             return 0L;
         }
@@ -125,13 +125,13 @@ namespace Algorithm
         public override long GetReadStatDataCount(int instantIndex, long start, long count)
         {
             System.Collections.Generic.List<BLOCK_POS> lstPos = this.GetPos(start, count);
-            return (long)lstPos.Count;
+            return lstPos.Count;
         }
         public override long CalXData(long iStart, long nCount, ref float[] lstXData)
         {
             System.Collections.Generic.List<BLOCK_POS> lstPos = this.GetPos(iStart, nCount);
             lstXData = this.GetXData(lstPos);
-            return (long)lstXData.Length;
+            return lstXData.Length;
         }
         private float[] GetXData(System.Collections.Generic.List<BLOCK_POS> lstPos)
         {
@@ -142,7 +142,7 @@ namespace Algorithm
                 BLOCK_POS t0 = lstPos[i];
                 // Position in samples divided by the sample rate gives seconds; for example,
                 // position 5000 at 1000 Hz gives 5.0.
-                lstXData[i] = ((float)t0.m_Pos) / sampleFreq;
+                lstXData[i] = t0.m_Pos / sampleFreq;
             }
             return lstXData;
         }

@@ -205,7 +205,7 @@ namespace Algorithm
             Signal source = (e.Source as CheckBox).Tag as Signal;
             // A new algorithm is created per checked source and linked to that one signal; if
             // creation returns null nothing is linked but the group is still updated.
-            SimulateSpeedAlgorithm simulateSpeedAlg = (SimulateSpeedAlgorithm)m_SimulateSpeedGroup.CreateSimulateSpeedAlgorithm();
+            SimulateSpeedAlgorithm simulateSpeedAlg = m_SimulateSpeedGroup.CreateSimulateSpeedAlgorithm();
             if (simulateSpeedAlg != null)
                 simulateSpeedAlg.LinkSignal(new Signal[] { source });
 

@@ -84,15 +84,15 @@ namespace Algorithm
             XmlElement ele;
 
             //算法参数
-            ele = (XmlElement)node.OwnerDocument.CreateElement("SmoothFilterParam");
+            ele = node.OwnerDocument.CreateElement("SmoothFilterParam");
             m_SmoothParam.SaveParam(ele);
             node.AppendChild(ele);
 
-            ele = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+            ele = node.OwnerDocument.CreateElement("FileName");
             ele.InnerText = m_FileName;
             node.AppendChild(ele);
 
-            ele = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+            ele = node.OwnerDocument.CreateElement("FileSuffix");
             ele.InnerText = m_FileSuffix;
             node.AppendChild(ele);
 
@@ -110,7 +110,7 @@ namespace Algorithm
             SmoothFilterAlgorithm algorithm = (SmoothFilterAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             algorithm.m_FileSuffix = m_FileSuffix;
             algorithm.m_FileName = m_FileName;
-            algorithm.m_SmoothParam = (SmoothFilterParam)m_SmoothParam.Clone();
+            algorithm.m_SmoothParam = m_SmoothParam.Clone();
             // The clone shares the file name and suffix, and then opens or creates the file itself
             // after its module is prepared.
             algorithm.PrepareAlgModule(false, true);
@@ -176,7 +176,7 @@ namespace Algorithm
             Signal signal = null;
             switch (_type)
             {
-                case (int)SignalTypeFlag.TC_MIN:
+                case SignalTypeFlag.TC_MIN:
                     // With no input signal, only the parameters are set; the name and source
                     // initialisation are skipped.
                     signal = this.CreateSmoothSignal(null);
@@ -198,7 +198,7 @@ namespace Algorithm
 
             // The signal receives its own copy of the parameters, so later setter calls do not
             // change an existing signal's attributes.
-            signal.GetSmoothAttri().m_SmoothParam = (SmoothFilterParam)m_SmoothParam.Clone();
+            signal.GetSmoothAttri().m_SmoothParam = m_SmoothParam.Clone();
             signal.GetSmoothHeader().m_SmoothPoint = m_SmoothParam.m_SmoothPoint;
             signal.GetSmoothHeader().m_bDelMaxMin = m_SmoothParam.m_bDelMaxMin;
             signal.GetSmoothHeader().m_bDelMax = m_SmoothParam.m_bDelMax;
@@ -293,7 +293,7 @@ namespace Algorithm
             SmoothFilterSignal fftsignal = basesignal as SmoothFilterSignal;
             if (fftsignal != null)
             {
-                fftsignal.GetSmoothAttri().m_SmoothParam = (SmoothFilterParam)m_SmoothParam.Clone();
+                fftsignal.GetSmoothAttri().m_SmoothParam = m_SmoothParam.Clone();
 
                 fftsignal.GetSmoothHeader().m_SmoothPoint = m_SmoothParam.m_SmoothPoint;
                 fftsignal.GetSmoothHeader().m_bDelMaxMin = m_SmoothParam.m_bDelMaxMin;
@@ -339,9 +339,9 @@ namespace Algorithm
             // completion flag, followed by the signal header bytes. ReadFileHeader reads it back
             // in the same order.
             tHeadInfo.SetSignalHeaderSize(1, Mis.SizeOf(defaultsignal.GetHeaderType()), bCorectSaveFlag);
-            headbytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(tHeadInfo);
+            headbytes = ObjectBytesMutualConvert.ObjectToBytes(tHeadInfo);
             this.m_DataOperator.WriteHeadData(0, headbytes, 0, headbytes.Length);
-            headinfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(defaultsignal.GetHeader());
+            headinfo = ObjectBytesMutualConvert.ObjectToBytes(defaultsignal.GetHeader());
             this.m_DataOperator.WriteHeadData(headbytes.Length, headinfo, 0, headinfo.Length);
         }
 
@@ -590,7 +590,7 @@ namespace Algorithm
                         m_BaseFilter.Cal(buffer, nOffset, nPerDataCount);
 
                         desSignal.SaveSerialDataToBuffer(nTrigBlockIndex, nTotalDataPos, nPerDataCount, buffer, nOffset, false);
-                        nTargetDataPos = nTotalDataPos + (int)nPerDataCount;
+                        nTargetDataPos = nTotalDataPos + nPerDataCount;
 
                         if (desSignal.IsStoreData())
                         {

@@ -19,7 +19,7 @@ namespace Algorithm
 
             // Each new filter gets its own copy of the group settings, so later changes to
             // m_SmoothParam reach it only through the Set methods below.
-            info.m_SmoothParam = (SmoothFilterParam)m_SmoothParam.Clone();
+            info.m_SmoothParam = m_SmoothParam.Clone();
 
             this.InitialAlgorithm(info);
             base.AddAlgorithm(info);
@@ -92,7 +92,7 @@ namespace Algorithm
 
             // The base clone does not share this group's settings; giving the copy its own clone
             // keeps edits to one group from changing the other.
-            s.m_SmoothParam = (SmoothFilterParam)m_SmoothParam.Clone();
+            s.m_SmoothParam = m_SmoothParam.Clone();
 
             return s;
         }

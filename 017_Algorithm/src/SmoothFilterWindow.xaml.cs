@@ -95,7 +95,7 @@ namespace Algorithm
             m_iProject = iProject;
             // The copy holds the parameters as they were on opening, and IsNeedSet compares
             // against it.
-            this.m_CloneParam = this.m_SmoothFilterGroup.m_SmoothParam.Clone() as SmoothFilterParam;
+            this.m_CloneParam = this.m_SmoothFilterGroup.m_SmoothParam.Clone();
             InitUI();
             InitSignal();
             ShowOutPut();
@@ -159,7 +159,7 @@ namespace Algorithm
                 return;
             }
             Signal curSignal = ((e.Source as System.Windows.Controls.CheckBox).Tag) as Signal;
-            SmoothFilterAlgorithm smoothFilterAlgorithm = m_SmoothFilterGroup.CreateSmoothAlgorithm() as SmoothFilterAlgorithm;
+            SmoothFilterAlgorithm smoothFilterAlgorithm = m_SmoothFilterGroup.CreateSmoothAlgorithm();
             if (smoothFilterAlgorithm != null)
             {
                 smoothFilterAlgorithm.LinkSignal(new Signal[] { curSignal });
@@ -197,7 +197,7 @@ namespace Algorithm
             CurDesSignal = null;
 
             Signal listBoxSignal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
-            alg = m_SmoothFilterGroup.FindAlgBaseSourceSignal(listBoxSignal) as DHAlgorithm;
+            alg = m_SmoothFilterGroup.FindAlgBaseSourceSignal(listBoxSignal);
 
             // A selection with no matching algorithm, or an algorithm with no output signal,
             // yields null.

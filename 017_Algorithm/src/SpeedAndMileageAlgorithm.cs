@@ -220,7 +220,7 @@ namespace Algorithm
 
                 m_DataOperator.WriteHeadData(0, filebyte, 0, filebyte.Length);
                 //spped标题信息
-                byte[] AlgHeader = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+                byte[] AlgHeader = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
                 m_DataOperator.WriteHeadData(filebyte.Length, AlgHeader, 0, AlgHeader.Length);
 
                 //mileage标题信息
@@ -421,24 +421,24 @@ namespace Algorithm
         public override void SaveAlgorithm(XmlElement node)
         {
             {
-                XmlElement nodeParam = (XmlElement)node.OwnerDocument.CreateElement("SpeedAndMileageParam");
+                XmlElement nodeParam = node.OwnerDocument.CreateElement("SpeedAndMileageParam");
                 m_SpeedAndMileageParam.SaveAlgParam(nodeParam);
                node.AppendChild(nodeParam);
             }
             {
-                XmlElement nodeFileName = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+                XmlElement nodeFileName = node.OwnerDocument.CreateElement("FileName");
                 nodeFileName.InnerText = m_FileName;
                 node.AppendChild(nodeFileName);
             }
             {
 
-                XmlElement nodeMileageFileName = (XmlElement)node.OwnerDocument.CreateElement("XML_MILEAGEFILENAME");
+                XmlElement nodeMileageFileName = node.OwnerDocument.CreateElement("XML_MILEAGEFILENAME");
                 nodeMileageFileName.InnerText = m_MileageFileName;
                 node.AppendChild(nodeMileageFileName);
             }
 
             {
-                XmlElement nodeFileSuffix = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+                XmlElement nodeFileSuffix = node.OwnerDocument.CreateElement("FileSuffix");
                 nodeFileSuffix.InnerText = m_FileSuffix;
                 node.AppendChild(nodeFileSuffix);
             }
@@ -447,7 +447,7 @@ namespace Algorithm
                 // back.
                 foreach (SpeedAndMileageParam param in LstParam)
                 {
-                    XmlElement nodeParam = (XmlElement)node.OwnerDocument.CreateElement("ListSpeedAndMileageParam");
+                    XmlElement nodeParam = node.OwnerDocument.CreateElement("ListSpeedAndMileageParam");
                     param.SaveAlgParam(nodeParam);
                     node.AppendChild(nodeParam);
                 }
@@ -472,7 +472,7 @@ namespace Algorithm
             clone.m_FileName = m_FileName;
             clone.m_MileageFileName = m_MileageFileName;
             clone.m_FileSuffix = m_FileSuffix;
-            clone.m_SpeedAndMileageParam = (SpeedAndMileageParam)m_SpeedAndMileageParam.Clone();
+            clone.m_SpeedAndMileageParam = m_SpeedAndMileageParam.Clone();
             clone.PrepareAlgModule(false, true);                
             clone.CreateOrOpenFile(strDirectory, bNew);
             
@@ -499,8 +499,8 @@ namespace Algorithm
 
             if (mileagesignal != null)
             {
-                attri = (SpeedAndMileageAttri)mileagesignal.GetMileageAttri();
-                speedandmileageheader = (SpeedAndMileageHeader)mileagesignal.GetMileageHeader();
+                attri = mileagesignal.GetMileageAttri();
+                speedandmileageheader = mileagesignal.GetMileageHeader();
             }
             else if (speedsignal != null)
             {
@@ -512,7 +512,7 @@ namespace Algorithm
             // not alter it.
             if (attri != null)
             {
-                attri.m_SpeedAndMileageParam = (SpeedAndMileageParam)m_SpeedAndMileageParam.Clone();
+                attri.m_SpeedAndMileageParam = m_SpeedAndMileageParam.Clone();
             }
 
             if (speedandmileageheader != null)

@@ -34,7 +34,7 @@ namespace Algorithm
             SpeedAndMileageAlgorithm m_FoilSpeedAlgorithm = new SpeedAndMileageAlgorithm();
             // Each new instance gets its own copy of the group parameters, so later edits to the
             // group do not reach instances already created.
-            m_FoilSpeedAlgorithm.m_SpeedAndMileageParam = (SpeedAndMileageParam)m_SpeedAndMileageParam .Clone();
+            m_FoilSpeedAlgorithm.m_SpeedAndMileageParam = m_SpeedAndMileageParam.Clone();
             InitialAlgorithm(m_FoilSpeedAlgorithm);
             AddAlgorithm(m_FoilSpeedAlgorithm);
             return m_FoilSpeedAlgorithm;

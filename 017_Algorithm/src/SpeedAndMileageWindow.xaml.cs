@@ -88,7 +88,7 @@ namespace Algorithm
             // A new algorithm is created in the group and linked to the ticked signal before its
             // row exists. The row copies the algorithm's current mileage base and mode as its
             // starting values.
-            SpeedAndMileageAlgorithm _SpeedAndMileageAlgorithm = (SpeedAndMileageAlgorithm)m_SpeedAndMileageGroup.CreateSpeedAndMileageAlgorithm();
+            SpeedAndMileageAlgorithm _SpeedAndMileageAlgorithm = m_SpeedAndMileageGroup.CreateSpeedAndMileageAlgorithm();
             _SpeedAndMileageAlgorithm.LinkSignal(new Signal[]{_Signal});
 
             WPFSpeedAndMileageParam wpfSAMP = null, tempwpfSAMP = null;
@@ -269,7 +269,7 @@ namespace Algorithm
 
             if (null != _Signal)
             {
-                _DHAlgorithm = m_SpeedAndMileageGroup.FindAlgBaseSourceSignal(_Signal) as DHAlgorithm;
+                _DHAlgorithm = m_SpeedAndMileageGroup.FindAlgBaseSourceSignal(_Signal);
             }
             if (null != _DHAlgorithm)
             {
@@ -286,7 +286,7 @@ namespace Algorithm
 
         public void SetInputSignal(Signal sourceSignal)
         {
-            mathLeftView.SetInputSignal(sourceSignal as Signal);
+            mathLeftView.SetInputSignal(sourceSignal);
         }
 
         public void SetGroupParam()

@@ -19,7 +19,7 @@ namespace Algorithm
 
         protected const int MAX_STAT_COUNT = 11; //统计过程最大数，为了刷新方便，统计数值在多个地方用，直接从数据缓冲区里取比比较麻烦，设定统计结果个数为固定值
 
-        public static int[] SupportSignalType = { (int)SIGNAL_TYPE.SIGNAL_TYPE_STAT }; //支持的信号列表，可选，如果没有设定的话，代表支持所有信号
+        public static int[] SupportSignalType = { SIGNAL_TYPE.SIGNAL_TYPE_STAT }; //支持的信号列表，可选，如果没有设定的话，代表支持所有信号
         private OverlapBlockData m_averagefftwrap;//平均或者时频算法处理数据
 
         private CalStatInfo m_CalStatInfo; //统计信息
@@ -57,7 +57,7 @@ namespace Algorithm
         public StatAlgorithm()
         {
             m_FileSuffix = ".sta";
-            m_AlgorithmType = (int)DH_ALGORITHM_TYPE.DH_ALG_TYPE_STAT;
+            m_AlgorithmType = DH_ALGORITHM_TYPE.DH_ALG_TYPE_STAT;
             m_ExistSignalTypes.AddRange(SupportSignalType); //注意：以后使用时不能修改此行内容，如果算法支持信号类型发生变化(现在不支持)，需要新加一行代码
             m_FileName = Guid.NewGuid().ToString();
             m_averagefftwrap = new OverlapBlockData();
@@ -170,7 +170,7 @@ namespace Algorithm
                 StatSignal s1 = DesSignals[i] as StatSignal;
                 if (s1 != null)
                 {
-                    if (((StatAttri)s1.GetStatAttri()).m_nDataType == nStatType)
+                    if (s1.GetStatAttri().m_nDataType == nStatType)
                         return s1;
                 }
             }
@@ -367,7 +367,7 @@ namespace Algorithm
         {
             StatAlgorithm algT = (StatAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             algT.m_bools = m_bools;
-            algT.m_StatParam = (StatAlgParam)m_StatParam.Clone();
+            algT.m_StatParam = m_StatParam.Clone();
 
             algT.m_FileName = m_FileName;
             algT.m_FileSuffix = m_FileSuffix;
@@ -463,14 +463,14 @@ namespace Algorithm
             statSignal = signal as StatSignal;
             if (statSignal == null)
                 return;
-            attri = (StatAttri)statSignal.GetStatAttri();
-            header = (StatHeader)statSignal.GetStatHeader();
+            attri = statSignal.GetStatAttri();
+            header = statSignal.GetStatHeader();
 
-            attri.m_StatAlgParam = (StatAlgParam)m_StatParam.Clone();
+            attri.m_StatAlgParam = m_StatParam.Clone();
 
             // Spectrum statistics copy the block size and overlap from the source spectrum.
             // Waveform statistics use this algorithm's own settings.
-            if (m_StatParam.m_nCalType == (int)DH_STAT_TYPE.DH_STAT_SPECTRUM)
+            if (m_StatParam.m_nCalType == DH_STAT_TYPE.DH_STAT_SPECTRUM)
             {
                 if (SourceSignals.Count != 0)
                 {
@@ -497,7 +497,7 @@ namespace Algorithm
         private Signal CreateStatSignal(Signal inputSignal, int index = 0)
         {
             StatSignal signal = new StatSignal();
-            ((StatAttri)signal.GetStatAttri()).m_nDataType = index;
+            signal.GetStatAttri().m_nDataType = index;
             if (inputSignal != null)
             {
                 signal.ChangeSignalName(GetSignalName(inputSignal.GetName(), index));
@@ -552,7 +552,7 @@ namespace Algorithm
 
             // Spectrum analysis creates only max (0), total (9) and total-sqrt (10) outputs, even
             // if other flags are set.
-            if (m_StatParam.m_nCalType == (int)DH_STAT_TYPE.DH_STAT_SPECTRUM)//DH_STAT_SPECTRUM, 频谱分析，只支持峰值，总能量
+            if (m_StatParam.m_nCalType == DH_STAT_TYPE.DH_STAT_SPECTRUM)//DH_STAT_SPECTRUM, 频谱分析，只支持峰值，总能量
             {
                 if (GetStatType(0))
                     CreateStatSignal(sourcesignal, 0);
@@ -660,10 +660,10 @@ namespace Algorithm
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
 
             // 写入文件头
-            headerbytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
+            headerbytes = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             m_DataOperator.WriteHeadData(0, headerbytes, 0, headerbytes.Length);
 
-            headbuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            headbuffer = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
             // The signal header is written right after the file head info. ReadFileHeader reads it
             // back from the same offset.
             m_DataOperator.WriteHeadData(headerbytes.Length, headbuffer, 0, headbuffer.Length);
@@ -763,7 +763,7 @@ namespace Algorithm
         public override Signal CreateSignal(int _type)
         {
             //创建统计信号
-            if (_type != (int)SIGNAL_TYPE.SIGNAL_TYPE_STAT)
+            if (_type != SIGNAL_TYPE.SIGNAL_TYPE_STAT)
                 return null;
             return CreateStatSignal(null);
         }
@@ -775,7 +775,7 @@ namespace Algorithm
             StatAlgorithm alg = GetSaveDataAlgorithm(false) as StatAlgorithm;
             if (alg != null)
             {
-                alg.m_DataOperator.OpenFastSaveData((int)sampleinfo.m_NumberOfBytesToMap);
+                alg.m_DataOperator.OpenFastSaveData(sampleinfo.m_NumberOfBytesToMap);
             }
 
             m_nLastProcessBlockIndex = -1;
@@ -857,7 +857,7 @@ namespace Algorithm
                     m_CalStatInfo.m_bValueTotalEU = GetStatType(10);
                     break;
                 }
-                case (int)DH_STAT_TYPE.DH_STAT_SPECTRUM:
+                case DH_STAT_TYPE.DH_STAT_SPECTRUM:
                 {
                     // 频谱分析
                     m_CalStatInfo.m_bValueMax = GetStatType(0);
@@ -901,7 +901,7 @@ namespace Algorithm
             object retValue;
 
             // 只有频谱分析才会出现总能量的处理
-            if (m_StatParam.m_nCalType != (int)DH_STAT_TYPE.DH_STAT_SPECTRUM)
+            if (m_StatParam.m_nCalType != DH_STAT_TYPE.DH_STAT_SPECTRUM)
                 return;
             if (SourceSignals.Count == 0)
                 return;
@@ -967,7 +967,7 @@ namespace Algorithm
             }
             for (int i = 0; i < SourceSignals.Count; i++)
             {
-                if (SourceSignals[i].GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME_SERIAL)
+                if (SourceSignals[i].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TIME_SERIAL)
                 {
                     continue;
                 }
@@ -985,7 +985,7 @@ namespace Algorithm
         {
             for (int i = 0; i < SourceSignals.Count; i++)
             {
-                if (SourceSignals[i].GetSignalType() != (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME_SERIAL)
+                if (SourceSignals[i].GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME_SERIAL)
                 {
                     continue;
                 }
@@ -1008,7 +1008,7 @@ namespace Algorithm
             if (IsExistStatusOn() == false)
                 return;
             //时域原始数据的变化不做统计
-            if (args.datachangesignal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME_SERIAL)
+            if (args.datachangesignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TIME_SERIAL)
                 return;
 
             try{
@@ -1028,7 +1028,7 @@ namespace Algorithm
                         else
                             re = DealSection_TimeSerial(sourcesignal); //分区统计
                         break;
-                    case (int)DH_STAT_TYPE.DH_STAT_SPECTRUM:
+                    case DH_STAT_TYPE.DH_STAT_SPECTRUM:
                         re = DealSpectrum(sourcesignal); //频谱分析，相关数据的统计
                         break;
                 }
@@ -1098,7 +1098,7 @@ namespace Algorithm
                     for (int i = 0; i < DesSignals.Count; i++)
                     {
                         StatSignal stat = (StatSignal)DesSignals[i];
-                        StatAttri attri = (StatAttri)stat.GetStatAttri();
+                        StatAttri attri = stat.GetStatAttri();
 
                         float[] xData = null;
                         stat.GetXData(nBlockIndex, 1, ref xData);
@@ -1173,7 +1173,7 @@ namespace Algorithm
                     for (int i = 0; i < DesSignals.Count; i++)
                     {
                         StatSignal stat = (StatSignal)DesSignals[i];
-                        StatAttri attri = (StatAttri)stat.GetStatAttri();
+                        StatAttri attri = stat.GetStatAttri();
 
                         float[] xData = null;
                         stat.GetXData(bIndex, 1, ref xData);
@@ -1233,7 +1233,7 @@ namespace Algorithm
                 for (int i = 0; i < DesSignals.Count; i++)
                 {
                     StatSignal stat = (StatSignal)DesSignals[i];
-                    StatAttri attri = (StatAttri)stat.GetStatAttri();
+                    StatAttri attri = stat.GetStatAttri();
 
                     float[] xData = null;
                     stat.GetXData(nBlockIndex, 1, ref xData);
@@ -1333,7 +1333,7 @@ namespace Algorithm
                     continue;
 
                 isSpectrum = false;
-                if (m_StatParam.m_nCalType == (int)DH_STAT_TYPE.DH_STAT_SPECTRUM && SourceSignals.Count != 0)
+                if (m_StatParam.m_nCalType == DH_STAT_TYPE.DH_STAT_SPECTRUM && SourceSignals.Count != 0)
                 {
                     // Source signal types 14 and 100 are treated as finished spectrum data. They
                     // take the max-peak and last-point total path below instead of CalStat.
@@ -1437,7 +1437,7 @@ namespace Algorithm
                 for (int i = 0; i < DesSignals.Count; i++)
                 {
                     StatSignal stat = (StatSignal)DesSignals[i];
-                    StatAttri attri = (StatAttri)stat.GetStatAttri();
+                    StatAttri attri = stat.GetStatAttri();
 
                     float[] xData = null;
                     // The X value is taken at nMaxBlockIndex, not at j, so every block handled in
@@ -1524,7 +1524,7 @@ namespace Algorithm
             {
                 return;
             }
-            if (m_StatParam.m_nCalType == (int)DH_STAT_TYPE.DH_STAT_SPECTRUM)
+            if (m_StatParam.m_nCalType == DH_STAT_TYPE.DH_STAT_SPECTRUM)
             {
                 //统计类型为频谱分析
                 //那么直接使用频谱分析块的大小和overlap，无需设定
@@ -1699,7 +1699,7 @@ namespace Algorithm
                     signal = DesSignals[i] as StatSignal;
                     if (signal == null)
                         continue;
-                    nDataType = ((StatAttri)signal.GetStatAttri()).m_nDataType;
+                    nDataType = signal.GetStatAttri().m_nDataType;
                     if (nDataType != 9) //总能量
                         continue;
                     strRet = signal.GetName() + ":" + m_DataBuf11[9].ToString();

@@ -34,11 +34,11 @@ namespace Algorithm
 
 		public override void SaveSignalAttri(XmlElement node)
 		{
-			XmlElement statTypeNode = (XmlElement)node.OwnerDocument.CreateElement(XML_DATATYPE);
+			XmlElement statTypeNode = node.OwnerDocument.CreateElement(XML_DATATYPE);
 			statTypeNode.InnerText = m_nDataType.ToString();
 			node.AppendChild(statTypeNode);
 
-			XmlElement statNode = (XmlElement)node.OwnerDocument.CreateElement("StatAlgParam");
+			XmlElement statNode = node.OwnerDocument.CreateElement("StatAlgParam");
 			m_StatAlgParam.SaveAlgParamEx(statNode);
 			node.AppendChild(statNode);
 
@@ -50,7 +50,7 @@ namespace Algorithm
 			// The base clone is cast back to StatAttri, and the parameter object is cloned so
 			// copies do not share settings.
 			StatAttri attri = (StatAttri)base.Clone();
-			attri.m_StatAlgParam = (StatAlgParam)m_StatAlgParam.Clone();
+			attri.m_StatAlgParam = m_StatAlgParam.Clone();
 			return attri;
 		}
 

@@ -66,7 +66,7 @@ namespace Algorithm
                 // Switching into or out of TRACK changes the input signal the algorithms take, so
                 // every existing algorithm is removed before the new type is stored; switching
                 // between two non-TRACK types keeps them and only notifies them.
-                if ((m_StatParam.m_nCalType == (int)StatCalType.TRACK) || (nCalType == (int)StatCalType.TRACK))
+                if ((m_StatParam.m_nCalType == StatCalType.TRACK) || (nCalType == StatCalType.TRACK))
                 {
                     DeleteAllAlgorithm();//切换跟踪计算方式后输入信号不同,应清空所有统计阶次算法
                 }
@@ -552,7 +552,7 @@ namespace Algorithm
             // the group settings. A missing StatAlgParam node leaves m_StatParam as it was.
             ObdeVio.ExtFun.GetValue(node, XML_BLOCKSIZE, ref m_nBlockSize);
             ObdeVio.ExtFun.GetValue(node, XML_BOOLS, ref m_bools);
-            XmlNode paramNode = node.SelectSingleNode("StatAlgParam") as XmlNode;
+            XmlNode paramNode = node.SelectSingleNode("StatAlgParam");
             if (paramNode != null)
             {
                 m_StatParam.ReadAlgParamEx(paramNode);//阶次算法参数
@@ -576,7 +576,7 @@ namespace Algorithm
             ObdeVio.ExtFun.AddChild(node, XML_BLOCKSIZE, m_nBlockSize);
             // Parameters go into a child element named "StatAlgParam", the same name LoadGroup
             // looks for; the two names must match.
-            XmlElement paramNode =(XmlElement) node.OwnerDocument.CreateElement("StatAlgParam");
+            XmlElement paramNode = node.OwnerDocument.CreateElement("StatAlgParam");
             m_StatParam.SaveAlgParamEx(paramNode);
             node.AppendChild(paramNode);//阶次算法参数
             base.SaveGroup(node);
@@ -600,7 +600,7 @@ namespace Algorithm
             {
                 // The parameters are cloned so the copy and the original don't share one
                 // StatAlgParam object.
-                cloneStatGroup.m_StatParam = (StatAlgParam)m_StatParam.Clone();
+                cloneStatGroup.m_StatParam = m_StatParam.Clone();
             }
             // Runs outside the null check, so a base Clone that returns something other than a
             // StatGroup throws here rather than returning null.
@@ -627,7 +627,7 @@ namespace Algorithm
             StatAlgorithm alg = new StatAlgorithm(); 
             alg.m_bools = m_bools;
             alg.m_nBlockSize = m_nBlockSize;  
-            alg.m_StatParam = (StatAlgParam)m_StatParam.Clone(); 
+            alg.m_StatParam = m_StatParam.Clone(); 
             // Fields are copied before InitialAlgorithm and AddAlgorithm, so both already see this
             // group's block size, bit mask and parameters.
             InitialAlgorithm(alg);
@@ -687,7 +687,7 @@ namespace Algorithm
                 return;
             }
 
-            if (GetCalType() != (int)StatCalType.TRACK)
+            if (GetCalType() != StatCalType.TRACK)
             {
                 return;
             }
@@ -797,7 +797,7 @@ namespace Algorithm
         {
             // TRACK mode selects input signal type index 1; every other calculation type selects
             // index 0. This must stay in step with the deletion rule in SetCalType.
-            return m_StatParam.m_nCalType==(int)StatCalType.TRACK?1:0;
+            return m_StatParam.m_nCalType== StatCalType.TRACK ? 1:0;
         }
         /// <summary>
         /// 获得转速信号

@@ -85,7 +85,7 @@ namespace Algorithm
             m_RenneliaSignals.Clear();
 
             List<int> m_nTypes = new List<int>();
-            m_nTypes.Add((int)ChannelType.SensorRPM);
+            m_nTypes.Add(ChannelType.SensorRPM);
 
             List<Signal> signals = new List<Signal>();
 
@@ -1031,7 +1031,7 @@ namespace Algorithm
                     btnFreq.IsChecked = false;
                     break;
                 case 1:
-                    tbBlock.Text = (string)ObdeVio.MultiLanguage.GetText(5470);
+                    tbBlock.Text = ObdeVio.MultiLanguage.GetText(5470);
                     ChangeRealVisible(Visibility.Collapsed);
                     ChangeSectionVisible(Visibility.Visible);
                     ChangeFreq(true);
@@ -1042,7 +1042,7 @@ namespace Algorithm
                     btnFreq.IsChecked = false;
                     break;
                 case 2:
-                    tbBlock.Text = (string)ObdeVio.MultiLanguage.GetText(5517);
+                    tbBlock.Text = ObdeVio.MultiLanguage.GetText(5517);
                     ChangeRealVisible(Visibility.Collapsed);
                     ChangeSectionVisible(Visibility.Collapsed);
                     ChangeFreq(false);
@@ -1200,7 +1200,7 @@ namespace Algorithm
         {
             // The current parameters are copied into the shared static parameter object, so later
             // groups start from these settings.
-            StatGroup.m_StaticParam = m_StatGroup.m_StatParam.Clone() as StatAlgParam;
+            StatGroup.m_StaticParam = m_StatGroup.m_StatParam.Clone();
         }
 
         public bool IsNeedSet()

@@ -213,7 +213,7 @@ namespace Algorithm
             }
 
 
-            this.InitAttriAndHeader((Signal)sig);
+            this.InitAttriAndHeader(sig);
 
             base.InitSignal(sig);
 
@@ -284,7 +284,7 @@ namespace Algorithm
                 return;
             }
 
-            attri.m_Param = (StatusLineParam)m_Param.Clone();
+            attri.m_Param = m_Param.Clone();
 
             signal.SetAnalysisBlockSize(m_Param.m_AnalysisBlockSize);
         }
@@ -448,10 +448,10 @@ namespace Algorithm
             {
                 // Channel slots are deep-cloned so the copy's links can be replaced without
                 // touching this instance. The module is then prepared without deleting file data.
-                obj.m_lstSourceSignalDeal[i] = (StatusLineSignalDeal)this.m_lstSourceSignalDeal[i].Clone();
+                obj.m_lstSourceSignalDeal[i] = this.m_lstSourceSignalDeal[i].Clone();
             }
 
-            obj.m_Param = (StatusLineParam)this.m_Param.Clone();
+            obj.m_Param = this.m_Param.Clone();
 
             obj.m_FileName = this.m_FileName;
             obj.m_FileSuffix = this.m_FileSuffix;

@@ -13,7 +13,7 @@ namespace Algorithm
             StatusLineAttri attri = (StatusLineAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_Param != null)
-                attri.m_Param = (StatusLineParam)m_Param.Clone();
+                attri.m_Param = m_Param.Clone();
             return attri;
         }
     }

@@ -58,7 +58,7 @@ namespace Algorithm
             StatusLineAlgorithm alg = new StatusLineAlgorithm();
             // Each algorithm gets its own copy of the group settings, so later edits to one
             // algorithm's settings never leak back into the group or into its siblings.
-            alg.m_Param = (StatusLineParam)m_Param.Clone();
+            alg.m_Param = m_Param.Clone();
             InitialAlgorithm(alg);
             AddAlgorithm(alg);
             return alg;
@@ -129,7 +129,7 @@ namespace Algorithm
             // The base clone only carries shared group state, so the copy gets its own settings
             // object here and edits to one group's settings never reach the other.
             StatusLineGroup copy = base.Clone(cloneParentAnalysis, passParam, strDirectory, bNew) as StatusLineGroup;
-            copy.m_Param = (StatusLineParam)m_Param.Clone();
+            copy.m_Param = m_Param.Clone();
             return copy;
         }
 

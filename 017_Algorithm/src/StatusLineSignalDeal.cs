@@ -46,7 +46,7 @@ namespace Algorithm
         {
             ObdeVio.ExtFun.AddChild(element, XML_FILENAME, m_FileName);
 
-            XmlElement dessignals = (XmlElement)element.OwnerDocument.CreateElement(XML_DESSIGNALS);
+            XmlElement dessignals = element.OwnerDocument.CreateElement(XML_DESSIGNALS);
             // The direction is stored as its integer value. Renumbering the enum would change what
             // older settings load as.
             ObdeVio.ExtFun.AddChild(element, XML_DIRECTION, (int)m_Direction);//方向

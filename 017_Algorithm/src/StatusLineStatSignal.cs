@@ -8,7 +8,7 @@ namespace Algorithm
             m_Header = new StatusLineHeader();
             m_SignalAttri.m_IsStoreData = true;
             // Tagged as a spectrum curve; the header copies the same type just below.
-            m_SignalAttri.m_SignalType = (int)(EM_SIGNALTYPE.ST_CURVE_SPECTRUM);
+            m_SignalAttri.m_SignalType = EM_SIGNALTYPE.ST_CURVE_SPECTRUM;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
 
             m_DataBuffer = new DataBuffer(1);

@@ -50,7 +50,7 @@ namespace Algorithm
 
             this.m_Group = statusLineGroup as StatusLineGroup;
             m_LookupSignal = ilookupSignal;
-            m_StatusLineParam = m_Group.GetStatusLineParam() as StatusLineParam;
+            m_StatusLineParam = m_Group.GetStatusLineParam();
             // Handlers are detached before the controls are filled and reattached afterwards, so
             // setting the combo boxes in InitUI does not write back to the group. Detaching first
             // also keeps a repeated Init from subscribing the handlers twice.
@@ -90,7 +90,7 @@ namespace Algorithm
         {
             ViewControlParam viewParam = new ViewControlParam();
             // The preview chart accepts only audio-type signals.
-            viewParam.SupportSignalType = new int[] { (int)SignalType.AudioSignal };
+            viewParam.SupportSignalType = new int[] { SignalType.AudioSignal };
 
             dhPreview.commonPreview.SetChartParam(viewParam);
             dhPreview.SetGroup(m_Group);
@@ -129,7 +129,7 @@ namespace Algorithm
             this.comgezhi.Items.Add("1");
             this.comgezhi.Items.Add("2");
             this.comgezhi.Items.Add("10");
-            comgezhi.Text= (m_Group.GetStatusLineParam() as StatusLineParam).Gezhi.ToString();
+            comgezhi.Text= m_Group.GetStatusLineParam().Gezhi.ToString();
 
             // A stored value of zero is shown as "None".
             if (comgezhi.Text == "0")
@@ -138,9 +138,9 @@ namespace Algorithm
             int AnalysisBlockSize = m_Group.GetAnalysisBlockSize();
             // The block size is shown as a line count of blockSize * 100 / 256; for example, a
             // block size of 1024 shows 400 lines.
-            this.comline.Text =  ((int)(AnalysisBlockSize * 100 / 256)).ToString();
+            this.comline.Text =  (AnalysisBlockSize * 100 / 256).ToString();
 
-            comwin.SelectedIndex = (int)(m_Group.GetStatusLineParam() as StatusLineParam).WindowParam;
+            comwin.SelectedIndex = (int)m_Group.GetStatusLineParam().WindowParam;
             // If no item text results from the stored window index, a default window name is shown
             // instead.
             if (comwin.Text == null)
@@ -294,7 +294,7 @@ namespace Algorithm
             if (comwin.SelectedItem == null)
                 return;
 
-            (m_Group.GetStatusLineParam() as StatusLineParam).WindowParam = (WIN_TYPE)comwin.SelectedIndex;
+            m_Group.GetStatusLineParam().WindowParam = (WIN_TYPE)comwin.SelectedIndex;
         }
 
         private void comline_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -333,7 +333,7 @@ namespace Algorithm
             if (comgezhi.SelectedItem == null)
                 return;
 
-            (m_Group.GetStatusLineParam() as StatusLineParam).Gezhi = comgezhi.SelectedItem.ToString();
+            m_Group.GetStatusLineParam().Gezhi = comgezhi.SelectedItem.ToString();
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)

@@ -169,7 +169,7 @@ namespace Algorithm
             StresComFirstAttri sign = (StresComFirstAttri)base.Clone();
             // The parameter object is copied again so that the clone does not share it with this
             // instance.
-            sign.m_StatAlgParam = (StressComAlgParam)m_StatAlgParam.Clone();
+            sign.m_StatAlgParam = m_StatAlgParam.Clone();
             return sign;
         }
 

@@ -64,7 +64,7 @@ namespace Algorithm
             StresComSecondAttri attri = (StresComSecondAttri)base.Clone();
             // Deep-copies the parameters so the clone and the original do not share one
             // StressComAlgParam instance.
-            attri.m_StatAlgParam = (StressComAlgParam)m_StatAlgParam.Clone();
+            attri.m_StatAlgParam = m_StatAlgParam.Clone();
             return attri;
         }
     }

@@ -75,7 +75,7 @@ namespace Algorithm
             if (!this.m_IsOnLineStatus)
             {
                 this.CreateOrOpenFile(this.m_AlgDir, true);
-                this.SetAlgSignalStatus((int)enumAlgSignalStatus.enumAlgSignalStatus_Change);
+                this.SetAlgSignalStatus(enumAlgSignalStatus.enumAlgSignalStatus_Change);
             }
             return this.m_DesSignals;
         }
@@ -90,7 +90,7 @@ namespace Algorithm
         private Signal CreatePressComFirstSignal(Signal inputSignal, int index = 0)
         {
             StressComFirstSignal signal = new StressComFirstSignal();
-            StresComFirstAttri firstAttri = (StresComFirstAttri)signal.GetStatAttri();
+            StresComFirstAttri firstAttri = signal.GetStatAttri();
             // m_nDataIndex selects the channel. 0 means X and 1 means Y. Other values leave the
             // name unchanged.
             firstAttri.m_nDataIndex = index;
@@ -181,10 +181,10 @@ namespace Algorithm
                     firstsignal = signal as StressComFirstSignal;
                     if (firstsignal == null)
                         return;
-                    firstAttri = (StresComFirstAttri)firstsignal.GetStatAttri();
+                    firstAttri = firstsignal.GetStatAttri();
                     // Each signal keeps its own clone of the parameters, so later setter calls do
                     // not change parameters already attached to existing signals.
-                    firstAttri.m_StatAlgParam = (StressComAlgParam)this.m_StressParam.Clone();
+                    firstAttri.m_StatAlgParam = this.m_StressParam.Clone();
                     firstsignal.GetStatHeader().m_fltFirstValue = this.m_StressParam.m_fltFirstValue;
                     firstsignal.GetStatHeader().m_nSecondPoints = this.m_StressParam.m_nSecondPoints;
                     firstsignal.GetStatHeader().m_nValueType = this.m_StressParam.m_nValueType;
@@ -195,7 +195,7 @@ namespace Algorithm
                     if (secondsignal == null)
                         return;
                     secondAttri = secondsignal.GetStatAttri();
-                    secondAttri.m_StatAlgParam = (StressComAlgParam)this.m_StressParam.Clone();
+                    secondAttri.m_StatAlgParam = this.m_StressParam.Clone();
                     secondsignal.GetStatHeader().m_fltFirstValue = this.m_StressParam.m_fltFirstValue;
                     secondsignal.GetStatHeader().m_nSecondPoints = this.m_StressParam.m_nSecondPoints;
                     secondsignal.GetStatHeader().m_nValueType = this.m_StressParam.m_nValueType;
@@ -329,7 +329,7 @@ namespace Algorithm
             StressCompsitionAlgorithm algorithm = (StressCompsitionAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             algorithm.m_FileName = this.m_FileName;
             algorithm.m_FileSuffix = this.m_FileSuffix;
-            algorithm.m_StressParam = (StressComAlgParam)this.m_StressParam.Clone();
+            algorithm.m_StressParam = this.m_StressParam.Clone();
             // Buffers and filters are rebuilt from the copied parameters before the file is
             // opened.
             algorithm.PrepareAlgModule(false, true);
@@ -548,7 +548,7 @@ namespace Algorithm
                 StressComFirstSignal firstsignal = this.DesSignals[i] as StressComFirstSignal;
                 if (firstsignal == null)
                     continue;
-                if ((firstsignal.GetStatAttri() as StresComFirstAttri).m_nDataIndex == 0)
+                if (firstsignal.GetStatAttri().m_nDataIndex == 0)
                     return firstsignal;
             }
             return null;
@@ -565,7 +565,7 @@ namespace Algorithm
                 StressComFirstSignal firstsignal = this.DesSignals[i] as StressComFirstSignal;
                 if (firstsignal == null)
                     continue;
-                if ((firstsignal.GetStatAttri() as StresComFirstAttri).m_nDataIndex == 1)
+                if (firstsignal.GetStatAttri().m_nDataIndex == 1)
                     return firstsignal;
             }
             return null;
@@ -933,7 +933,7 @@ namespace Algorithm
                 return;
             if (this.SourceSignals.Count < 2)
                 return;
-            (signal.GetAttri() as SignalAttri).m_IsAutoGetScale = bAutoGetScale;
+            signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
 
             if (signal.GetSignalType() == 98)
             {

@@ -20,7 +20,7 @@ namespace Algorithm
         {
             this.m_GroupName = ObdeVio.MultiLanguage.GetText(Phrase.StressSynthesis);
             m_StressParam = new StressComAlgParam();
-            m_GroupType = (int)(AlgorithmGroupName.StressComposition);
+            m_GroupType = AlgorithmGroupName.StressComposition;
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace Algorithm
             StressCompsitionAlgorithm stressComAlg = new StressCompsitionAlgorithm();
             // The algorithm gets its own clone of the parameters. Later changes to the group reach
             // it only through the Set* methods, not through a shared reference.
-            stressComAlg.m_StressParam = m_StressParam.Clone() as StressComAlgParam;
+            stressComAlg.m_StressParam = m_StressParam.Clone();
 
             InitialAlgorithm(stressComAlg);
             AddAlgorithm(stressComAlg);
@@ -50,7 +50,7 @@ namespace Algorithm
 
             // Only the stress-composition type is created. Any other t returns null, so callers
             // must check for it.
-            if (t == (int)AlgorithmGroupName.StressComposition)
+            if (t == AlgorithmGroupName.StressComposition)
             {
                 pAlgorithm = CreateStatAlgorithm();
             }
@@ -111,7 +111,7 @@ namespace Algorithm
 
             // The clone needs its own parameter copy so that editing one group does not change the
             // other.
-            pGroup.m_StressParam = m_StressParam.Clone() as StressComAlgParam;
+            pGroup.m_StressParam = m_StressParam.Clone();
             return pGroup;
         }
 

@@ -69,7 +69,7 @@ namespace Algorithm
             if (this.m_SweepFreqParam != null)
             {
                 XmlDocument xd = node.OwnerDocument;
-                XmlElement m_Element = (XmlElement)xd.CreateElement("SweepFreqParam");
+                XmlElement m_Element = xd.CreateElement("SweepFreqParam");
                 m_SweepFreqParam.SaveParam(m_Element);
                 node.AppendChild(m_Element);
             }
@@ -88,7 +88,7 @@ namespace Algorithm
             SweepFreqAlgorithm clonealgorithm = (SweepFreqAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             clonealgorithm.m_FileSuffix = m_FileSuffix;
             clonealgorithm.m_FileName = m_FileName;
-            clonealgorithm.m_SweepFreqParam = (SweepFreqParam)(this.m_SweepFreqParam.Clone());
+            clonealgorithm.m_SweepFreqParam = this.m_SweepFreqParam.Clone();
             // The clone gets its own buffers and window prepared before its file is opened.
             clonealgorithm.PrepareAlgModule(false, true);
             clonealgorithm.CreateOrOpenFile(strDirectory, bNew);
@@ -105,7 +105,7 @@ namespace Algorithm
         {
             for (int i = 0; i < base.DesSignals.Count; i++)
             {
-                if ((int)base.DesSignals[i].GetSignalType() == nSignalType)
+                if (base.DesSignals[i].GetSignalType() == nSignalType)
                 {
                     return base.DesSignals[i];
                 }
@@ -137,27 +137,27 @@ namespace Algorithm
             int nSignalType = _Type;
             switch (nSignalType)
             {
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                     sig = new SweepFreqW1Signal();
                     strExName = " W1";
                     strUnit = "°";
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                     sig = new SweepFreqW2Signal();
                     strExName = " W2";
                     strUnit = "°";
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                     sig = new SweepFreqVSignal();
                     strExName = " V"; 
                     strUnit = respondSignal == null ? "" : respondSignal.GetUnit();
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                     sig = new SweepFreqFSignal();
                     strExName = " F";
                     strUnit = "N";
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                     sig = new SweepFreqPSignal();
                     strExName = " P";
                     strUnit = "W";
@@ -201,23 +201,23 @@ namespace Algorithm
             double xmin = 0;
             switch (nTypeCode)
             {
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                     xmax = 180;
                     xmin = -180;
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                     xmax = 180;
                     xmin = -180;
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                     xmax = SourceSignals[1].GetMaxCoordValue();
                     xmin = SourceSignals[1].GetMinCoordValue();
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                     xmax = SourceSignals[0].GetMaxCoordValue();
                     xmin = SourceSignals[0].GetMinCoordValue();
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                     {
                         // The power axis is ±(max of excitation × max of response), rounded to 2
                         // decimals. For example, 10 × 5 gives ±50.
@@ -259,11 +259,11 @@ namespace Algorithm
             base.AddSourceSignal(sourcesignal1);
             base.AddSourceSignal(sourcesignal2);
             //创建扫频信号
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV);
-            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV);
+            CreateSweepFreqSignal(sourcesignal1, sourcesignal2, SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP);
             // Preparation must follow the creation of the result signals, because PrepareAlg reads
             // the sample rate from m_DesSignals[0].
             this.PrepareAlgModule(false, true);
@@ -331,31 +331,31 @@ namespace Algorithm
                 int nSignalType = this.m_DesSignals[i].GetSignalType();
                 switch (nSignalType)
                 {
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                         {
                             SweepFreqW1Signal desW1Signal = this.m_DesSignals[i] as SweepFreqW1Signal;
                             desW1Signal.ClearData();
                         }
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                         {
                             SweepFreqW2Signal desW2Signal = this.m_DesSignals[i] as SweepFreqW2Signal;
                             desW2Signal.ClearData ();
                         }
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                         {
                             SweepFreqVSignal desVSignal = this.m_DesSignals[i] as SweepFreqVSignal;
                             desVSignal.ClearData ();
                         }
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                         {
                             SweepFreqFSignal desFSignal = this.m_DesSignals[i] as SweepFreqFSignal;
                             desFSignal.ClearData ();
                         }
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                         {
                             SweepFreqPSignal desPSignal = this.m_DesSignals[i] as SweepFreqPSignal;
                             desPSignal.ClearData();
@@ -473,19 +473,19 @@ namespace Algorithm
                 string signalExName = "";
                 switch (SignalTypeCode)
                 {
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                         signalExName = " F";
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                         signalExName = " V";
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                         signalExName = " W1";
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                         signalExName = " W2";
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                         signalExName = " P";
                         break;
                     default:
@@ -539,8 +539,8 @@ namespace Algorithm
                 //根据头文件初始化结果信号
                 for (int i = 0; i < DesSignals.Count; i++)
                 {
-                    SignalHeader desSignalHeader = (SignalHeader)signalHeader.Clone();
-                    desSignalHeader.m_SignalType = (int)DesSignals[i].GetSignalType();
+                    SignalHeader desSignalHeader = signalHeader.Clone();
+                    desSignalHeader.m_SignalType = DesSignals[i].GetSignalType();
                     DesSignals[i].SetHeader(desSignalHeader);
                 }
                 break;
@@ -623,9 +623,9 @@ namespace Algorithm
             // Only the first result signal's header is written. ReadFileHeader rebuilds the
             // headers of all the others from it.
             fileHead.SetSignalHeaderSize(1, System.Runtime.InteropServices.Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
-            byte[] headerBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHead);
+            byte[] headerBuffer = ObjectBytesMutualConvert.ObjectToBytes(fileHead);
             m_DataOperator.WriteHeadData(0, headerBuffer, 0, headerBuffer.Length);
-            byte[] signalheaderBuffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            byte[] signalheaderBuffer = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
             m_DataOperator.WriteHeadData(headerBuffer.Length, signalheaderBuffer, 0, signalheaderBuffer.Length);
         }
 
@@ -671,19 +671,19 @@ namespace Algorithm
             }
             switch (_type)
             {
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                     nYData = 0;
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                     nYData = 1;
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                     nYData = 2;
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                     nYData = 3;
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
+                case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                     nYData = 4;
                     break;
                 default:
@@ -908,39 +908,39 @@ namespace Algorithm
                 int signalTypeCode = this.m_DesSignals[i].GetSignalType();
                 switch (signalTypeCode)
                 {
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW1:
                         SweepFreqW1Signal sweepW1Signal = this.m_DesSignals[i] as SweepFreqW1Signal;
                         sweepW1Signal.SetData(x1AmpIndex, phaseDegX1);
-                        xdata = (float[])sweepW1Signal.GetXdata();
-                        ydata = (float[])sweepW1Signal.GetYdata();
+                        xdata = sweepW1Signal.GetXdata();
+                        ydata = sweepW1Signal.GetYdata();
                         sweepW1Signal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQW2:
                         SweepFreqW2Signal sweepW2Signal = this.m_DesSignals[i] as SweepFreqW2Signal;
                         sweepW2Signal.SetData(x1AmpIndex, phaseDegX2);
-                        xdata = (float[])sweepW2Signal.GetXdata();
-                        ydata = (float[])sweepW2Signal.GetYdata();
+                        xdata = sweepW2Signal.GetXdata();
+                        ydata = sweepW2Signal.GetYdata();
                         sweepW2Signal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQV:
                         SweepFreqVSignal vSignal = this.m_DesSignals[i] as SweepFreqVSignal;
                         vSignal.SetData(x1AmpIndex, ampV);
-                        xdata = (float[])vSignal.GetXdata();
-                        ydata = (float[])vSignal.GetYdata();
+                        xdata = vSignal.GetXdata();
+                        ydata = vSignal.GetYdata();
                         vSignal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQF:
                         SweepFreqFSignal sweepFSingnal = this.m_DesSignals[i] as SweepFreqFSignal;
                         sweepFSingnal.SetData(x1AmpIndex, amp);
-                        ydata = (float[])sweepFSingnal.GetYdata();
-                        xdata = (float[])sweepFSingnal.GetXdata();
+                        ydata = sweepFSingnal.GetYdata();
+                        xdata = sweepFSingnal.GetXdata();
                         sweepFSingnal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
-                    case (int)SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
+                    case SIGNAL_TYPE.SIGNAL_TYPE_SWEEPFREQP:
                         SweepFreqPSignal pSignal = (this.m_DesSignals[i] as SweepFreqPSignal);
                         pSignal.SetData(x1AmpIndex, power);
-                        xdata = (float[])pSignal.GetXdata();
-                        ydata = (float[])pSignal.GetYdata();
+                        xdata = pSignal.GetXdata();
+                        ydata = pSignal.GetYdata();
                         pSignal.SaveBlockDataToBuffer(nSaveBlockIndex, nAnalysisBlockSize, ydata, xdata, false, false);
                         break;
                     default:

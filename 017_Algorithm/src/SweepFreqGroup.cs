@@ -49,7 +49,7 @@ namespace Algorithm
             {
                 // When a static template is set, new groups start from a copy of it, so editing
                 // one group never changes the template or other groups.
-                m_algParam = (SweepFreqParam)m_StaticParam.Clone();
+                m_algParam = m_StaticParam.Clone();
             }
             else
             {
@@ -82,7 +82,7 @@ namespace Algorithm
             // The parameters are copied deeply so the clone and the original do not share
             // settings. Only the serial and type are copied, and the object is resolved later by
             // the relink methods.
-            result.m_algParam = (SweepFreqParam)this.m_algParam.Clone();
+            result.m_algParam = this.m_algParam.Clone();
             result.m_RefSignalSerial = this.m_RefSignalSerial;
             result.m_RefSignalType = this.m_RefSignalType;
             return result;

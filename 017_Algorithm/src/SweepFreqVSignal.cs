@@ -92,7 +92,7 @@ namespace Algorithm
             fY = new float[GetAnalysisBlockSize()];
             for (int i = 0; i < m_Data.Length; i++)
             {
-                fY[i] = (float)m_Data[i].re;
+                fY[i] = m_Data[i].re;
             }
             return fY;
         }
@@ -105,7 +105,7 @@ namespace Algorithm
             fX = new float[GetAnalysisBlockSize()];
             for (i = 0; i < m_Data.Length; i++)
             {
-                fX[i] = (float)(m_Data[i].im);
+                fX[i] = m_Data[i].im;
             }
             return fX;
         }

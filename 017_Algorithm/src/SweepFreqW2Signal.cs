@@ -18,7 +18,7 @@ namespace Algorithm
         {
             m_SignalAttri = new SweepFreqAttri();
             m_Header = new SweepFreqHeader();
-            ((SweepFreqAttri)m_SignalAttri).m_SignalType = (int)ERatioFrequencySignalType.sweepfreqw2;
+            ((SweepFreqAttri)m_SignalAttri).m_SignalType = ERatioFrequencySignalType.sweepfreqw2;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_DataBuffer = new DataBuffer(1);
             ((SweepFreqAttri)m_SignalAttri).m_IsInside = false;

@@ -123,7 +123,7 @@ namespace Algorithm
             {
                 return false;
             }
-            SrcSignal = m_SweepFreqGroup.GetRefSourceSignal() as Signal;
+            SrcSignal = m_SweepFreqGroup.GetRefSourceSignal();
             if (SrcSignal == null)
             {
                 return false;
@@ -153,7 +153,7 @@ namespace Algorithm
         /// </summary>
         private void InitializeSignal()
         {
-            m_RefSignal = m_SweepFreqGroup.GetRefSourceSignal() as Signal;
+            m_RefSignal = m_SweepFreqGroup.GetRefSourceSignal();
             SignalValidation isExistSourceValidation = new SignalValidation(m_SweepFreqGroup);
             isExistSourceValidation.m_GetDesSignal = new GetDesSignal(this.GetDesSignal);
             isExistSourceValidation.IsSignalExist = new IsExistSourceSignalHandler(IsExistSourceSignal);
@@ -221,7 +221,7 @@ namespace Algorithm
         {
             Signal desSignal;
             desSignal = (e.Source as System.Windows.Controls.CheckBox).Tag as Signal;
-            SweepFreqAlgorithm algorithm = m_SweepFreqGroup.FindSweepFreqAlg(desSignal) as SweepFreqAlgorithm;
+            SweepFreqAlgorithm algorithm = m_SweepFreqGroup.FindSweepFreqAlg(desSignal);
             // If no algorithm matches the target, the lookup above yields null and that null is
             // passed to DelAlg as is.
             m_SweepFreqGroup.DelAlg(algorithm);
@@ -494,7 +494,7 @@ namespace Algorithm
         {
             // The group's current parameters are copied into the static field shared by
             // SweepFreqGroup, so later changes to this group do not alter the stored values.
-            SweepFreqGroup.m_StaticParam = m_SweepFreqGroup.m_algParam.Clone() as SweepFreqParam;
+            SweepFreqGroup.m_StaticParam = m_SweepFreqGroup.m_algParam.Clone();
         }
 
         /// <summary>

@@ -110,7 +110,7 @@ namespace Algorithm
                 {
                     foreach (var kv in m_DesOperators)
                     {
-                        (kv.Value.m_CycAlg as SaoFreq).Restart();
+                        kv.Value.m_CycAlg.Restart();
                     }
 
                     if (!CheckAndSetRennelia(tachosignal, m_ProcessData, out time, out renneliaValue))
@@ -160,7 +160,7 @@ namespace Algorithm
             long curPos;
             int wraCount;
 
-            if (!(info.m_CycAlg as SaoFreq).IsSpeedValid())
+            if (!info.m_CycAlg.IsSpeedValid())
             {
                 bInvalidData = true;
             }
@@ -233,7 +233,7 @@ namespace Algorithm
 
                 // If the calculator rejects the speed, the search moves on by one sample and
                 // loops; it only ends when a speed is accepted or the rennelia data runs out.
-                if ((info.m_CycAlg as SaoFreq).SetSpeed(validSpeed, out wraCount))
+                if (info.m_CycAlg.SetSpeed(validSpeed, out wraCount))
                 {
                     info.m_TrigPos = curPos;
                     info.m_BlockCount = wraCount;
@@ -276,7 +276,7 @@ namespace Algorithm
             // speed of the last operator checked are the values reported.
             foreach (var kv in m_DesOperators)
             {
-                if (!(kv.Value.m_CycAlg as SaoFreq).IsSpeedValid())
+                if (!kv.Value.m_CycAlg.IsSpeedValid())
                 {
                     bInvalidData = true;
                     break;
@@ -295,7 +295,7 @@ namespace Algorithm
             // trigger point.
             foreach (var kw in m_DesOperators)
             {
-                (kw.Value.m_CycAlg as SaoFreq).Restart();
+                kw.Value.m_CycAlg.Restart();
             }
 
             curPos = processData.EndPos;
@@ -358,7 +358,7 @@ namespace Algorithm
                 // again.
                 foreach (var kv in m_DesOperators)
                 {
-                    if ((kv.Value.m_CycAlg as SaoFreq).SetSpeed(renneliaValue, out wraCount))
+                    if (kv.Value.m_CycAlg.SetSpeed(renneliaValue, out wraCount))
                     {
                         kv.Value.m_TrigPos = curPos;
                         kv.Value.m_BlockCount = wraCount;
@@ -386,7 +386,7 @@ namespace Algorithm
 
                 foreach (var kv in m_DesOperators)
                 {
-                    (kv.Value.m_CycAlg as SaoFreq).Restart();
+                    kv.Value.m_CycAlg.Restart();
                 }
             }
         }

@@ -24,7 +24,7 @@ namespace Algorithm
                 info.m_CycAlg.SetParams(freq, this.m_SweptAlgParam.m_CycCount, this.m_SweptAlgParam.StartFreq, this.m_SweptAlgParam.EndFreq, this.m_SweptAlgParam.m_nSweptDirection);
                 info.m_CycAlg.IsCalAve = this.m_SweptAlgParam.m_CalAve;
                 info.m_CycAlg.IsCalRms = this.m_SweptAlgParam.m_CalRms;
-                ((SaoFreq)info.m_CycAlg).IsCalPeak = this.m_SweptAlgParam.m_CalPeak;
+                info.m_CycAlg.IsCalPeak = this.m_SweptAlgParam.m_CalPeak;
                 info.m_CycAlg.IsCalFilter = this.m_SweptAlgParam.m_CalFilter;
                 info.m_CycAlg.IsCalHarmonic = this.m_SweptAlgParam.m_CalHarmonic;
             }
@@ -173,7 +173,7 @@ namespace Algorithm
             fileOperator.ReadHeadData(headerBytes, Marshal.SizeOf(fileHeadInfo), headerBytes.Length);
             SignalHeader header = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(headerBytes, 0, headerBytes.Length, signal.GetHeaderType());
             // The signal gets a clone, not the deserialized instance itself.
-            signal.SetHeader((SignalHeader)header.Clone());
+            signal.SetHeader(header.Clone());
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadFileHeader()

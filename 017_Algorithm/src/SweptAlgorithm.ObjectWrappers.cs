@@ -21,7 +21,7 @@ namespace Algorithm
         /// </summary>
         internal static bool OpenSourceFile(object a, object b, object c, object d, bool e, bool f, bool g)
         {
-            return ((SourceDataOperator)a).OpenFile((string)b, (string)c, (string)d, (bool)e, f, g);
+            return ((SourceDataOperator)a).OpenFile((string)b, (string)c, (string)d, e, f, g);
         }
 
         /// <summary>
@@ -30,27 +30,27 @@ namespace Algorithm
         /// </summary>
         internal static int GetMarshalSize(Type a)
         {
-            return System.Runtime.InteropServices.Marshal.SizeOf((Type)a);
+            return System.Runtime.InteropServices.Marshal.SizeOf(a);
         }
 
         internal static void SetFileSignalHeaderSize(object a, int b, int c, int d)
         {
-            ((FileHeadInfo)a).SetSignalHeaderSize((int)b, (int)c, (int)d);
+            ((FileHeadInfo)a).SetSignalHeaderSize(b, c, d);
         }
 
         internal static object ConvertObjectToBytes(object a)
         {
-            return ObjectBytesMutualConvert.ObjectToBytes((object)a);
+            return ObjectBytesMutualConvert.ObjectToBytes(a);
         }
 
         internal static bool WriteSourceHeadData(object a, int b, object c, int d, int e)
         {
-            return ((SourceDataOperator)a).WriteHeadData((int)b, (byte[])c, (int)d, (int)e);
+            return ((SourceDataOperator)a).WriteHeadData(b, (byte[])c, d, e);
         }
 
         internal static int ReadSourceHeadData(object a, object b, int c, int d)
         {
-            return ((SourceDataOperator)a).ReadHeadData((byte[])b, (int)c, (int)d);
+            return ((SourceDataOperator)a).ReadHeadData((byte[])b, c, d);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Algorithm
         /// </summary>
         internal static object ConvertBytesToObject(object a, int b, int c, Type d)
         {
-            return ObjectBytesMutualConvert.BytesToObject((byte[])a, (int)b, (int)c, (Type)d);
+            return ObjectBytesMutualConvert.BytesToObject((byte[])a, b, c, d);
         }
 
         internal static bool IsHeadFlagCorrect(object a)

@@ -29,10 +29,10 @@ namespace Algorithm
             {
                 // Frequency outputs keep their "HZ" unit; every other output takes the unit of the
                 // signal that changed.
-                if (m_DesSignals[i].GetSignalType() == (int)EnumTypeOfSignal.TypeOfSignalFreq)
+                if (m_DesSignals[i].GetSignalType() == EnumTypeOfSignal.TypeOfSignalFreq)
                     continue;
 
-                m_DesSignals[i].SetUnit((e as SignalEventArgs).datachangesignal.GetUnit());
+                m_DesSignals[i].SetUnit(e.datachangesignal.GetUnit());
 
             }
         }
@@ -159,12 +159,12 @@ namespace Algorithm
             {
                 // Frequency-type outputs take their range from the sweep parameters; only swept
                 // outputs follow the changed source signal.
-                if (m_DesSignals[i].GetSignalType() != (int)EnumTypeOfSignal.TypeOfSignalSweptSignal)
+                if (m_DesSignals[i].GetSignalType() != EnumTypeOfSignal.TypeOfSignalSweptSignal)
                 {
-                    SetDefaultFreqSignalCoordMaxMin(m_DesSignals[i] as Signal, true);
+                    SetDefaultFreqSignalCoordMaxMin(m_DesSignals[i], true);
                     continue;
                 }
-                SetDefaultCoordMaxMin(e.datachangesignal, m_DesSignals[i] as Signal, true);
+                SetDefaultCoordMaxMin(e.datachangesignal, m_DesSignals[i], true);
             }
         }
         public override void ChangeGetCoordStatus(Signal signal, bool bAutoGetScale)
@@ -172,7 +172,7 @@ namespace Algorithm
             if (this.CanAlg(signal) == false)
                 return;
             signal.SetAutoGetScale(bAutoGetScale);
-            if (signal.GetSignalType() != (int)EnumTypeOfSignal.TypeOfSignalSweptSignal)
+            if (signal.GetSignalType() != EnumTypeOfSignal.TypeOfSignalSweptSignal)
             {
                 SetDefaultFreqSignalCoordMaxMin(signal, true);
                 return;
@@ -191,10 +191,10 @@ namespace Algorithm
             Signal newSignal=null;
             switch (signalType)
             {
-                case (int)EnumTypeOfSignal.TypeOfSignalFreq:
+                case EnumTypeOfSignal.TypeOfSignalFreq:
                     newSignal = CreateSweptFreq(null);
                 break;
-                case (int)EnumTypeOfSignal.TypeOfSignalSweptSignal:
+                case EnumTypeOfSignal.TypeOfSignalSweptSignal:
                     // Signals created by type have no source, and a swept signal created this way
                     // uses calculation method 0.
                     newSignal = CreateSweptSignal(null, 0);
@@ -243,7 +243,7 @@ namespace Algorithm
             SweptHeader pSaope = null;
             SweptSignal Attri = null;
             AddFreqSignalAttri(signal);
-            if (signal.GetSignalType() == (int)EnumTypeOfSignal.TypeOfSignalSweptSignal)
+            if (signal.GetSignalType() == EnumTypeOfSignal.TypeOfSignalSweptSignal)
             {
                 Attri = signal as SweptSignal;
                 if (Attri != null)

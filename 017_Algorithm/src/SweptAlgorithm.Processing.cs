@@ -304,19 +304,19 @@ namespace Algorithm
                     switch (sweptsignal.GetSweptAttri().m_SweptAlgParam.m_CalMethod)
                     {
                         case SaoPinCalMethod.Peak:     // 峰值
-                            ((SaoFreq)(info.m_CycAlg)).GetPeakValue(out value, out xdata, out ydata);
+                            info.m_CycAlg.GetPeakValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Ave:      // 平均值
-                            ((SaoFreq)(info.m_CycAlg)).GetAveValue(out value, out xdata, out ydata);
+                            info.m_CycAlg.GetAveValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.RMS:      // 均方根值
-                            ((SaoFreq)(info.m_CycAlg)).GetRmsValue(out value, out xdata, out ydata);
+                            info.m_CycAlg.GetRmsValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Fliter:   // 滤波值
-                            ((SaoFreq)(info.m_CycAlg)).GetFilterValue(out value, out xdata, out ydata);
+                            info.m_CycAlg.GetFilterValue(out value, out xdata, out ydata);
                             break;
                         case SaoPinCalMethod.Harmonic: // 谐波值
-                            ((SaoFreq)(info.m_CycAlg)).GetHarmonicValue(out value, out xdata, out ydata);
+                            info.m_CycAlg.GetHarmonicValue(out value, out xdata, out ydata);
                             break;
                     }
 
@@ -360,7 +360,7 @@ namespace Algorithm
             int len = 0;
             // The speed decides the block length; on failure, the block keeps its previous
             // settings.
-            if (!((SaoFreq)info.m_CycAlg).SetSpeed(param.m_renneliaValue, out len))
+            if (!info.m_CycAlg.SetSpeed(param.m_renneliaValue, out len))
             {
                 return false;
             }
@@ -383,13 +383,13 @@ namespace Algorithm
         {
             // Unlike ResetCycSweptParam, this only applies the speed while no valid speed is set
             // yet; an existing valid speed is kept.
-            if (((SaoFreq)info.m_CycAlg).IsSpeedValid())
+            if (info.m_CycAlg.IsSpeedValid())
             {
                 return true;
             }
 
             int len = 0;
-            if (!((SaoFreq)info.m_CycAlg).SetSpeed(param.m_renneliaValue, out len))
+            if (!info.m_CycAlg.SetSpeed(param.m_renneliaValue, out len))
             {
                 return false;
             }

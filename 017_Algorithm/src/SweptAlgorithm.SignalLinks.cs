@@ -23,18 +23,18 @@ namespace Algorithm
             if(singlenode!=null)   //其實沒太大意義
                 m_FileName = singlenode.SelectSingleNode("@FileName").Value;
 
-            singlenode = (XmlNode)node.SelectSingleNode(@"SweptAlgParam");
+            singlenode = node.SelectSingleNode(@"SweptAlgParam");
             if (singlenode != null)
             {
                 m_SweptAlgParam.ReadAlgParam(singlenode);
             }
 
-            singlenode = (XmlNode)node.SelectSingleNode(@"FileSuffix");
+            singlenode = node.SelectSingleNode(@"FileSuffix");
             if (singlenode != null)
             {
                 m_FileSuffix = singlenode.InnerText;
             }
-            XmlNodeList nodes = (XmlNodeList)node.SelectNodes(@"DesOperators");
+            XmlNodeList nodes = node.SelectNodes(@"DesOperators");
             int i, k, nCount;
             string strKeyID, strValueID;
             if (nodes != null)
@@ -61,7 +61,7 @@ namespace Algorithm
                     }
                     for (i = 1; i < nCount; i++)
                     {
-                        String strTempOut = (String)("OutputKeyID" + i.ToString());
+                        String strTempOut = "OutputKeyID" + i.ToString();
                         // strValueID is not cleared here, so a missing OutputKeyIDn keeps the
                         // previous value and adds that output a second time.
                         ExtFun.GetValue(nodes[k], strTempOut, ref strValueID);
@@ -217,7 +217,7 @@ namespace Algorithm
         public override DHAlgorithm Clone(Group cloneParentGroup, PassParam passparam, string strDirectory, bool bNew)
         {
             SweptAlgorithm cloneMain = (SweptAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
-            cloneMain.m_SweptAlgParam = (SweptAlgParam)m_SweptAlgParam.Clone();
+            cloneMain.m_SweptAlgParam = m_SweptAlgParam.Clone();
             //目标订阅类也克隆
             cloneMain.m_FileSuffix = m_FileSuffix;
             cloneMain.m_FileName = m_FileName;
@@ -308,7 +308,7 @@ namespace Algorithm
         {
             SweptSignal sweapSignal = null;
             // The object cast compares the reference directly, skipping any == overload on Signal.
-            if ((object)sourcesignal == null) return null;
+            if (sourcesignal == null) return null;
             if (sourcesignal.IsSignalValid() == false)
             {
                 return null;

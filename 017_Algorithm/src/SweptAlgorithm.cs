@@ -34,7 +34,7 @@ namespace Algorithm
         /// Only time, multi-check and composite-data signals are accepted as inputs to this
         /// algorithm.
         /// </summary>
-        static public int[] SupportSignalType = { (int)SignalType.SIGNALTYPE_TIME, (int)SignalType.SIGNALTYPE_MULTICHECK, (int)SignalType.SIGNALTYPE_COMPDATA };    // 支持的信号类型
+        static public int[] SupportSignalType = { SignalType.SIGNALTYPE_TIME, SignalType.SIGNALTYPE_MULTICHECK, SignalType.SIGNALTYPE_COMPDATA };    // 支持的信号类型
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SweptAlgorithm()
@@ -53,7 +53,7 @@ namespace Algorithm
 
             m_ExistSignalTypes.AddRange(SupportSignalType);
 
-            m_AlgorithmType = (int)AlgorithmType.ALGORITHM_SWEPT;
+            m_AlgorithmType = AlgorithmType.ALGORITHM_SWEPT;
         }
 
         #region 参数设置

@@ -13,7 +13,7 @@ namespace Algorithm
         {
             m_SignalAttri = new SaoFreqAttri();
             m_SignalAttri.m_IsStoreData = false;
-            m_SignalAttri.m_SignalType = (int)EM_SignalType.SAOFREQ;
+            m_SignalAttri.m_SignalType = EM_SignalType.SAOFREQ;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = false;
 

@@ -18,7 +18,7 @@ namespace Algorithm
             : base()
         {
             m_GroupName = "Swept";
-            m_GroupType = (int)AlgorithmType.SWEPTALGORITHM;
+            m_GroupType = AlgorithmType.SWEPTALGORITHM;
             m_SweptAlgParam = new SweptAlgParam();
             // A new group copies the settings last saved in the static parameter, so a newly added
             // group starts from the most recent edit. Clone keeps later edits to this group from
@@ -365,7 +365,7 @@ namespace Algorithm
         /// <returns></returns>
         public override DHAlgorithm CreateDHAlgorithm(int t)
         {
-            if (t == (int)AlgorithmType.SWEPTALGORITHM)
+            if (t == AlgorithmType.SWEPTALGORITHM)
             {
                 return CreateSweptAlgorithm();
             }
@@ -381,7 +381,7 @@ namespace Algorithm
             // The parameters are read before the base load, so any algorithms the base creates
             // during loading clone the loaded settings rather than the defaults. If the node is
             // missing, the current settings are kept.
-            var node_swept_alg_param = node.SelectSingleNode("SweptAlgParam") as XmlNode;
+            var node_swept_alg_param = node.SelectSingleNode("SweptAlgParam");
             if (node_swept_alg_param != null)
             {
                 m_SweptAlgParam.ReadAlgParam(node_swept_alg_param);
@@ -449,7 +449,7 @@ namespace Algorithm
         {
             // Only the first algorithm of the swept type is used. Returns null when the group has
             // none yet, so every setter updates the stored parameters and skips forwarding.
-            DHAlgorithm dha = Algorithms.Where(info => info.GetAlgorithmType() == (int)AlgorithmType.SWEPTALGORITHM).FirstOrDefault<DHAlgorithm>();
+            DHAlgorithm dha = Algorithms.Where(info => info.GetAlgorithmType() == AlgorithmType.SWEPTALGORITHM).FirstOrDefault<DHAlgorithm>();
             if (dha is SweptAlgorithm) return dha as SweptAlgorithm; else return null;
         }
 
@@ -462,7 +462,7 @@ namespace Algorithm
             SweptAlgorithm sweptAlgorithm = new SweptAlgorithm();
             // The algorithm gets its own copy of the settings plus a reference to the group's
             // copy, so its working values and the group's stored values stay separate objects.
-            sweptAlgorithm.m_SweptAlgParam = (SweptAlgParam)(this.m_SweptAlgParam.Clone());
+            sweptAlgorithm.m_SweptAlgParam = this.m_SweptAlgParam.Clone();
             sweptAlgorithm.m_ParentSweptAlgParam = this.m_SweptAlgParam;
             // Initialization runs before the algorithm joins the group, so GetSweptAlgorithm never
             // returns a half-initialized algorithm.

@@ -87,9 +87,9 @@ namespace Algorithm
             // it.
             lstDiscerningMethod = new List<string>();
             lstDiscerningMethod.Add(
-                (string)MultiLanguage.GetText(5514));
+                MultiLanguage.GetText(5514));
             lstDiscerningMethod.Add(
-                (string)MultiLanguage.GetText(5515));
+                MultiLanguage.GetText(5515));
 
             DiscerningMethod =
             sweptAlgParam.DiscerningMethod;
@@ -184,7 +184,7 @@ namespace Algorithm
                         // that came from the group is not sent back to it.
                         if (m_SweptGroup.m_SweptAlgParam.StartFreq != _startFreq)
                         {
-                            m_SweptGroup.ChangeStartFreq((float)_startFreq);
+                            m_SweptGroup.ChangeStartFreq(_startFreq);
                         }
                     }
                 }
@@ -218,7 +218,7 @@ namespace Algorithm
                     {
                         if (m_SweptGroup.m_SweptAlgParam.EndFreq != _endFreq)
                         {
-                            m_SweptGroup.ChangeEndFreq((float)_endFreq);
+                            m_SweptGroup.ChangeEndFreq(_endFreq);
                         }
                     }
                 }
@@ -230,7 +230,7 @@ namespace Algorithm
             get { return _sweptRapidity; }
             set
             {
-                if (!value.Equals((double)_sweptRapidity))
+                if (!value.Equals(_sweptRapidity))
                 {
                     // Speeds below 1 become 1. The field keeps the truncated value, while the
                     // group receives the clamped value before truncation: 2.5 is stored as 2 and

@@ -106,7 +106,7 @@ namespace Algorithm
             SaoPinCalMethod method = GetSweptAttri().m_SweptAlgParam.m_CalMethod;
             // A clone is stored so later changes to the caller's object do not alter this signal's
             // settings.
-            GetSweptAttri().m_SweptAlgParam = (SweptAlgParam)alg.Clone();
+            GetSweptAttri().m_SweptAlgParam = alg.Clone();
             GetSweptAttri().m_SweptAlgParam.m_CalMethod = method;
             // Changing sweep settings can change the output point count and hence the block size,
             // so listeners are notified.
@@ -142,11 +142,11 @@ namespace Algorithm
                      bOk = true;
                     break;
                 case "SweptType":
-                    Value = (int)GetSweptAttri().m_SweptAlgParam.SweptType;
+                    Value = GetSweptAttri().m_SweptAlgParam.SweptType;
                     bOk = true;
                     break;
                 case "SpectrumLines":
-                    Value = (int)GetSweptAttri().m_SweptAlgParam.SpectrumLines;
+                    Value = GetSweptAttri().m_SweptAlgParam.SpectrumLines;
                     bOk = true;
                     break;
                 case "SweptRapidity":  //扫频速率
@@ -228,8 +228,8 @@ namespace Algorithm
                         m_yData.Add(fData[i + a.m_OutDataCount]);
                         res++;
                     }
-                    lstYData = (float[])m_yData.ToArray();
-                    lstXData = (float[])m_Freq.ToArray();
+                    lstYData = m_yData.ToArray();
+                    lstXData = m_Freq.ToArray();
                     return res;
                 }
             }

@@ -64,7 +64,7 @@ namespace Algorithm
             this.lstDesSignal = null;
             // Clear the current output and its list first, so an early return below leaves no
             // output selected and the preview hidden.
-            SweptAlgorithm alg = (SweptAlgorithm)_group.GetSweptAlgorithm();
+            SweptAlgorithm alg = _group.GetSweptAlgorithm();
             if (alg == null)
             {
                 return null;
@@ -81,7 +81,7 @@ namespace Algorithm
             // of 5 becomes 2. With no outputs it becomes -1 and then 0, and no output is picked.
             if (SignalIndex >= lstDesSignal.Count)
             {
-                SignalIndex = (int)(lstDesSignal.Count-1);
+                SignalIndex = lstDesSignal.Count - 1;
             }
             if (SignalIndex < 0)
             {
@@ -122,7 +122,7 @@ namespace Algorithm
             }
             // Snapshot of the parameters at opening. IsNeedSet compares against it to detect edits
             // made in this dialog.
-            m_CloneParam = (SweptAlgParam)_group.m_SweptAlgParam.Clone();
+            m_CloneParam = _group.m_SweptAlgParam.Clone();
 
             this.m_ilookupSignal = ilookupSignal;
 
@@ -303,7 +303,7 @@ namespace Algorithm
 
         private void DelSignal(Signal signal)
         {
-            SweptAlgorithm alg = (SweptAlgorithm)_group.GetSweptAlgorithm();
+            SweptAlgorithm alg = _group.GetSweptAlgorithm();
             if (alg != null)
             {
                 alg.DelSourceSignal(signal);
@@ -311,7 +311,7 @@ namespace Algorithm
         }
         private void LinkSignal(Signal sourceSignal)
         {
-            SweptAlgorithm alg = (SweptAlgorithm)_group.GetSweptAlgorithm();
+            SweptAlgorithm alg = _group.GetSweptAlgorithm();
             if (alg != null)
             {
                 alg.AddInPutSignal(sourceSignal);
@@ -337,10 +337,10 @@ namespace Algorithm
             }
             // With no algorithm yet, the first rennelia selection creates one. Later selections swap
             // the previous rennelia for the new one.
-            SweptAlgorithm alg = (SweptAlgorithm)_group.GetSweptAlgorithm();
+            SweptAlgorithm alg = _group.GetSweptAlgorithm();
             if (alg == null)
             {
-                alg = (SweptAlgorithm)_group.CreateSweptAlgorithm();
+                alg = _group.CreateSweptAlgorithm();
                 alg.LinkRenneliaSignal(uperSignal);
             }
             else if (_colaCheckedSignal != null)
@@ -496,7 +496,7 @@ namespace Algorithm
         {
             // Copies the current parameters into the shared static, so later uses can start from
             // them.
-            SweptGroup.m_StaticParam = (SweptAlgParam)_group.m_SweptAlgParam.Clone();
+            SweptGroup.m_StaticParam = _group.m_SweptAlgParam.Clone();
         }
 
         public bool IsNeedSet()

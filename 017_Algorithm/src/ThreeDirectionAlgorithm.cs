@@ -255,27 +255,27 @@ namespace Algorithm
                 ThreeDirectionStatSignal statSignal = null;
                 if (m_Option.m_bCalPsp)
                 {
-                    statSignal = CreateThreeDirectionStatSignal(tempSignal, (int)StatType.PspStat);
+                    statSignal = CreateThreeDirectionStatSignal(tempSignal, StatType.PspStat);
                     curDeal.m_lstDesSignal.Add(statSignal);
                 }
                 if (m_Option.m_bCalVir)
                 {
-                    statSignal = CreateThreeDirectionStatSignal(tempSignal, (int)StatType.VirStat);
+                    statSignal = CreateThreeDirectionStatSignal(tempSignal, StatType.VirStat);
                     curDeal.m_lstDesSignal.Add(statSignal);
                 }
                 if (m_Option.m_bCalMax)
                 {
-                    statSignal = CreateThreeDirectionStatSignal(tempSignal, (int)StatType.MaxStat);
+                    statSignal = CreateThreeDirectionStatSignal(tempSignal, StatType.MaxStat);
                     curDeal.m_lstDesSignal.Add(statSignal);
                 }
                 if (m_Option.m_bCalMin)
                 {
-                    statSignal = CreateThreeDirectionStatSignal(tempSignal, (int)StatType.MinStat);
+                    statSignal = CreateThreeDirectionStatSignal(tempSignal, StatType.MinStat);
                     curDeal.m_lstDesSignal.Add(statSignal);
                 }
                 if (m_Option.m_bCalEffect)
                 {
-                    statSignal = CreateThreeDirectionStatSignal(tempSignal, (int)StatType.EffStat);
+                    statSignal = CreateThreeDirectionStatSignal(tempSignal, StatType.EffStat);
                     curDeal.m_lstDesSignal.Add(statSignal);
                 }
             }
@@ -283,23 +283,23 @@ namespace Algorithm
             Signal sourceSignal = lstSourcesignal[0];
             if (m_Option.m_bCalPsp)
             {
-                CreateThreeDirectionCompositionSignal(sourceSignal, (int)StatType.PspStat);
+                CreateThreeDirectionCompositionSignal(sourceSignal, StatType.PspStat);
             }
             if (m_Option.m_bCalVir)
             {
-                CreateThreeDirectionCompositionSignal(sourceSignal, (int)StatType.VirStat);
+                CreateThreeDirectionCompositionSignal(sourceSignal, StatType.VirStat);
             }
             if (m_Option.m_bCalMax)
             {
-                CreateThreeDirectionCompositionSignal(sourceSignal, (int)StatType.MaxStat);
+                CreateThreeDirectionCompositionSignal(sourceSignal, StatType.MaxStat);
             }
             if (m_Option.m_bCalMin)
             {
-                CreateThreeDirectionCompositionSignal(sourceSignal, (int)StatType.MinStat);
+                CreateThreeDirectionCompositionSignal(sourceSignal, StatType.MinStat);
             }
             if (m_Option.m_bCalEffect)
             {
-                CreateThreeDirectionCompositionSignal(sourceSignal, (int)StatType.EffStat);
+                CreateThreeDirectionCompositionSignal(sourceSignal, StatType.EffStat);
             }
             PrepareAlgModule(true, true);
             if (m_IsOnLineStatus == false)
@@ -339,7 +339,7 @@ namespace Algorithm
         {
             ThreeDirectionCompositionSignal compositionSignal = new ThreeDirectionCompositionSignal();
             // Composition names have no source name part, unlike stat signal names.
-            string signalName = (string)(ObdeVio.MultiLanguage.GetText(30115) + m_GroupCount.ToString() + "_" + GetSignalName(dataType));
+            string signalName = ObdeVio.MultiLanguage.GetText(30115) + m_GroupCount.ToString() + "_" + GetSignalName(dataType);
             compositionSignal.ChangeSignalName(signalName);
             if (inputSignal != null)
             {
@@ -498,7 +498,7 @@ namespace Algorithm
                 }
                 // Each signal gets its own copy of the parameters, so later parameter changes do
                 // not alter signals that already exist.
-                statAttri.m_Param = m_Param.Clone() as ThreeDirectionParam;
+                statAttri.m_Param = m_Param.Clone();
                 signal.SetAnalysisBlockSize(m_Param.m_AnalysisBlockSize);
             }
             else if (signal.GetSignalType() == SignalType.THREEDIRECTIONCOMPOSITION)
@@ -509,7 +509,7 @@ namespace Algorithm
                 {
                     return;
                 }
-                compisitionAttri.m_Param = m_Param.Clone() as ThreeDirectionParam;
+                compisitionAttri.m_Param = m_Param.Clone();
                 signal.SetAnalysisBlockSize(m_Param.m_AnalysisBlockSize);
             }
         }
@@ -522,15 +522,15 @@ namespace Algorithm
             ObdeVio.ExtFun.AddChild(node, XML_STATFILESUFFIX,m_StatFileSuffix);
             ObdeVio.ExtFun.AddChild(node, XML_GROUPCOUNT, m_GroupCount);
             XmlElement elem;
-            elem = (XmlElement)node.OwnerDocument.CreateElement("ThreeDirectionParam");
+            elem = node.OwnerDocument.CreateElement("ThreeDirectionParam");
             m_Param.SaveParam(elem);
             node.AppendChild(elem);
-            elem = (XmlElement)node.OwnerDocument.CreateElement("ThreeDirectionOption");
+            elem = node.OwnerDocument.CreateElement("ThreeDirectionOption");
             m_Option.SaveParam(elem);
             node.AppendChild(elem);
             foreach (SignalDeal deal in m_lstSourceSignalDeal)
             {
-                elem = (XmlElement)node.OwnerDocument.CreateElement("SignalDeal");
+                elem = node.OwnerDocument.CreateElement("SignalDeal");
                 deal.SaveParam(elem);
                 node.AppendChild(elem);
             }
@@ -550,12 +550,12 @@ namespace Algorithm
                 m_GroupCount = nTemp;
             }
             XmlNode childNode;
-            childNode = (XmlNode)node.SelectSingleNode("ThreeDirectionParam");
+            childNode = node.SelectSingleNode("ThreeDirectionParam");
             if (childNode != null)
             {
                 m_Param.LoadParam(childNode);
             }
-            childNode = (XmlNode)node.SelectSingleNode("ThreeDirectionOption");
+            childNode = node.SelectSingleNode("ThreeDirectionOption");
             if (childNode != null)
             {
                 m_Option.LoadParam(childNode);
@@ -631,7 +631,7 @@ namespace Algorithm
                 List<ThreeDirectionStatSignal> lstSignal = (m_lstSourceSignalDeal[i].m_lstDesSignal);
                 // The deal is cloned first, and then its output list is filled with the clone's
                 // associated stat signals; a signal without an associated signal is skipped.
-                newAlg.m_lstSourceSignalDeal[i] = (SignalDeal)m_lstSourceSignalDeal[i].Clone();
+                newAlg.m_lstSourceSignalDeal[i] = m_lstSourceSignalDeal[i].Clone();
                 for (int j = 0; j < lstSignal.Count; j++)
                 {
                     ThreeDirectionStatSignal cloneSignal = lstSignal[j];
@@ -643,8 +643,8 @@ namespace Algorithm
                     newAlg.m_lstSourceSignalDeal[i].m_lstDesSignal.Add(statSignl);
                 }
             }
-            newAlg.m_Param = m_Param.Clone() as ThreeDirectionParam;
-            newAlg.m_Option = m_Option.Clone() as ThreeDirectionOption;
+            newAlg.m_Param = m_Param.Clone();
+            newAlg.m_Option = m_Option.Clone();
             newAlg.m_FileName = m_FileName;
             newAlg.m_FileSuffix = m_FileSuffix;
             newAlg.m_StatFileSuffix = m_StatFileSuffix;
@@ -859,11 +859,11 @@ namespace Algorithm
             // File layout is a general FileHeadInfo block followed directly by the signal header,
             // which is why the second write starts at bytHead.Length.
             head.SetSignalHeaderSize(1, Marshal.SizeOf(compistionSignal.GetHeaderType()), bCorectSaveFlag);
-            byte[] bytHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(head);
+            byte[] bytHead = ObjectBytesMutualConvert.ObjectToBytes(head);
             m_DataOperator.WriteHeadData(0, bytHead, 0, bytHead.Length);
 
             //保存具体信号的描述信息头
-            byte[] hdr = (byte[])ObjectBytesMutualConvert.ObjectToBytes(compistionSignal.GetHeader());
+            byte[] hdr = ObjectBytesMutualConvert.ObjectToBytes(compistionSignal.GetHeader());
             m_DataOperator.WriteHeadData(bytHead.Length, hdr, 0, hdr.Length);
         }
         private void SaveStatHeader(int bCorectSaveFlag)
@@ -885,10 +885,10 @@ namespace Algorithm
                 // One header serves all stat signals of an axis, so it is built from the first
                 // signal in the list.
                 save.SetSignalHeaderSize(1, Marshal.SizeOf(tempSignal.GetHeaderType()), bCorectSaveFlag);
-                byte[] head = (byte[])ObjectBytesMutualConvert.ObjectToBytes(save);
+                byte[] head = ObjectBytesMutualConvert.ObjectToBytes(save);
                 dataOperator.WriteHeadData(0, head, 0, head.Length);
                 //保存具体信号的描述信息头
-                byte[] hdr = (byte[])ObjectBytesMutualConvert.ObjectToBytes(tempSignal.GetHeader());
+                byte[] hdr = ObjectBytesMutualConvert.ObjectToBytes(tempSignal.GetHeader());
                 dataOperator.WriteHeadData(head.Length, hdr, 0, hdr.Length);
             }
         }
@@ -947,7 +947,7 @@ namespace Algorithm
                 {
                     // Every composition signal receives its own copy of the one header stored in
                     // the shared file.
-                    m_DesSignals[i].SetHeader((SignalHeader)compositionHeader.Clone());
+                    m_DesSignals[i].SetHeader(compositionHeader.Clone());
                 }
             }
         }
@@ -995,7 +995,7 @@ namespace Algorithm
                 {
                     // Each stat signal gets its own copy so later changes to one header do not
                     // affect the others.
-                    innerSignal.SetHeader((SignalHeader)statHeader.Clone());//拷贝一份头文件
+                    innerSignal.SetHeader(statHeader.Clone());//拷贝一份头文件
                 }
             }
         }
@@ -1170,7 +1170,7 @@ namespace Algorithm
                     FillCompositionValues();
                     // Time stamp is the end of the block: with block size 1024 and 2048 Hz, block
                     // index 0 gives (0+1)*1024/2048 = 0.5 s.
-                    float curTime = (float)((blockIndex + 1) * blockSize) / (float)sampleFreq;
+                    float curTime = (blockIndex + 1) * blockSize / (float)sampleFreq;
                     ThreeDirectionAlgorithm saveStatDataAlgorithm = GetSaveDataAlgorithm(false) as ThreeDirectionAlgorithm;
                     #region 保存统计数据
                     for (int j = 0; j < m_lstSourceSignalDeal.Length; j++)
@@ -1240,7 +1240,7 @@ namespace Algorithm
                                 // All five composition values are written as one record, so the
                                 // file keeps a fixed width of five floats whichever statistics are
                                 // selected.
-                                byte[] bytes = (byte[])ConvertfloatTobyte(m_CompositionValues, 5,0);
+                                byte[] bytes = ConvertfloatTobyte(m_CompositionValues, 5, 0);
                                 saveStatDataAlgorithm.m_DataOperator.SaveStatData(nPos, 1, bytes);
                             }
                         }

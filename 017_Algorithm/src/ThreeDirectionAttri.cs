@@ -16,7 +16,7 @@ namespace Algorithm
             ThreeDirectionAttri attri = (ThreeDirectionAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_Param != null)
-                attri.m_Param = m_Param.Clone() as ThreeDirectionParam;
+                attri.m_Param = m_Param.Clone();
             return attri;
         }
     }

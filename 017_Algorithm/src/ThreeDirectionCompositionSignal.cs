@@ -152,12 +152,12 @@ namespace Algorithm
         {
             // One X step is the duration of a whole analysis block; 1024 samples at 2048 Hz give
             // 0.5 s.
-            float intervalTime = (float)m_SignalAttri.m_AnalysisBlockSize / GetSampleFreq();
+            float intervalTime = m_SignalAttri.m_AnalysisBlockSize / GetSampleFreq();
             long iStartValue = iStart;
 
             // Each X value is the end time of its block, hence the +1; block 0 maps to one
             // interval, not to zero.
-            return ZalneBex.AlgoUtil.CalXData((SignalAttri)null, iStartValue, nCount, ref lstXData, (int n) => { return (float)((n + iStartValue + 1) * intervalTime); });
+            return ZalneBex.AlgoUtil.CalXData(null, iStartValue, nCount, ref lstXData, (int n) => { return (float)((n + iStartValue + 1) * intervalTime); });
         }
 
         public override long GetReadStatDataCount(int instantIndex, long start, long count)

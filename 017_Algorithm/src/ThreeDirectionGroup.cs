@@ -128,7 +128,7 @@ namespace Algorithm
             // Each member gets its own copy of the settings, so a later change reaches it only
             // through the group setters, which write the group copy and then every member.
             Algorithm.m_Option = m_Option.Clone();
-            Algorithm.m_Param = (ThreeDirectionParam)m_Param.Clone();
+            Algorithm.m_Param = m_Param.Clone();
             InitialAlgorithm(Algorithm);
             // The member is added to Algorithms here, so the group setters and the source signal
             // methods see it as soon as this method returns.
@@ -196,8 +196,8 @@ namespace Algorithm
             ThreeDirectionGroup thDirGroup = base.Clone(cloneParentAnalysis, passParam, strDirectory, bNew) as ThreeDirectionGroup;
             // The clone gets its own settings, so changing the copy does not change the source
             // group.
-            thDirGroup.m_Param = (ThreeDirectionParam)m_Param.Clone();
-            thDirGroup.m_Option = (ThreeDirectionOption)m_Option.Clone();
+            thDirGroup.m_Param = m_Param.Clone();
+            thDirGroup.m_Option = m_Option.Clone();
             return thDirGroup;
         }
 

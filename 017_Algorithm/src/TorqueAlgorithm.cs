@@ -153,7 +153,7 @@ namespace Algorithm
             JUMPDATA[] pp2;
             // The signal's jump data must be a PickupJumpData, or the cast throws. A null or empty
             // result means no jump was found in this block.
-            pp2 = ((PickupJumpData) signal.GetJumpData()).PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
+            pp2 = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, nDataOffset, signal.GetSampleFreq());
             if (pp2 == null || pp2.Length == 0)
             {
                 return;
@@ -193,8 +193,8 @@ namespace Algorithm
             }
             // The attribute gets its own parameter copy, and the header mirrors the four values,
             // so later setter calls do not change signals that already exist.
-            attri = (TorqueAttri) signal2.GetDistortionAttri();
-            header = (TorqueHeader) signal2.GetDistortionHeader();
+            attri = signal2.GetDistortionAttri();
+            header = signal2.GetDistortionHeader();
             if (attri == null || header == null)
             {
                 return;
@@ -380,7 +380,7 @@ namespace Algorithm
             info.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
             buffer = ObjectBytesMutualConvert.ObjectToBytes(info);
             this.m_DataOperator.WriteHeadData(0, buffer, 0, buffer.Length);
-            buffer2 = (byte[]) ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            buffer2 = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
             // The signal header is written directly after the head info, matching the offset
             // ReadFileHeader reads from.
             this.m_DataOperator.WriteHeadData(buffer.Length, buffer2, 0, buffer2.Length);

@@ -115,7 +115,7 @@ namespace Algorithm
             Signal signal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
             // This is the first destination signal of the algorithm built on the selected source
             // signal. Any other destination signals are ignored.
-            DHAlgorithm alg = torqueGroup.FindAlgBaseSourceSignal(signal) as DHAlgorithm;    //初试目的信号列表
+            DHAlgorithm alg = torqueGroup.FindAlgBaseSourceSignal(signal);    //初试目的信号列表
            
             if (alg == null)
                 return CurDesSignal;
@@ -133,7 +133,7 @@ namespace Algorithm
         {
             this.GetDesSignal();
 
-            this.dhPreview.SetSignal(this.curDesSignal as Signal);
+            this.dhPreview.SetSignal(this.curDesSignal);
             this.mathLeftView.Refresh();
         }
 
@@ -235,7 +235,7 @@ namespace Algorithm
             Signal signal = cb.Tag as Signal;
             // If no algorithm is created, the signal stays unlinked, but the preview and group are
             // still refreshed.
-            TorqueAlgorithm ta = this.torqueGroup.CreateTorqueAlgorithm() as TorqueAlgorithm;
+            TorqueAlgorithm ta = this.torqueGroup.CreateTorqueAlgorithm();
             if (null != ta)
             {
                 ta.LinkSignal(new Signal[] { signal });

@@ -27,7 +27,7 @@ namespace Algorithm
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".tun";
             m_ExistSignalTypes.AddRange(SupportSignalType);
-            m_AlgorithmType = (int)AlgotithmType.ALG_Tunnel_Type;
+            m_AlgorithmType = AlgotithmType.ALG_Tunnel_Type;
         }
         #endregion
         #region method
@@ -35,7 +35,7 @@ namespace Algorithm
         static TunnelAlgorithm()
         {
             SupportSignalType = new int[1];
-            SupportSignalType[0] = (int)SignalType.TUN_WAVE_TYPE;
+            SupportSignalType[0] = SignalType.TUN_WAVE_TYPE;
             m_nVirCount = 1;
         }
 
@@ -218,10 +218,10 @@ namespace Algorithm
             // signal's header type.
             fileHead.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
 
-            byte[] bufferFileHead = (byte[])ObjectBytesMutualConvert.ObjectToBytes(fileHead);
+            byte[] bufferFileHead = ObjectBytesMutualConvert.ObjectToBytes(fileHead);
             m_DataOperator.WriteHeadData(0, bufferFileHead, 0, bufferFileHead.Length);
 
-            byte[] bufferSignal1 = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            byte[] bufferSignal1 = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
             // The signal header is written right after the file head, at the file head's byte
             // length; ReadFileHeader reads it back from GetHeadInfoSize, so the two offsets must
             // agree.
@@ -419,7 +419,7 @@ namespace Algorithm
 
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)AlgorithmStatus.ALG_READSTOP);
+                SetAlgSignalStatus(AlgorithmStatus.ALG_READSTOP);
                 CreateOrOpenFile(m_AlgDir, true);
             }
 
@@ -490,7 +490,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Signal CreateSignal(int _type)
         {
-            if (_type == (int)SignalType.TUN_WAVE_TYPE)
+            if (_type == SignalType.TUN_WAVE_TYPE)
             {
                 return CreateTunnelSignal(null);
             }
@@ -541,7 +541,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SaveAlgorithm(XmlElement node)
         {
-            XmlElement paramnode = (XmlElement)node.OwnerDocument.CreateElement("TunAlgParam");
+            XmlElement paramnode = node.OwnerDocument.CreateElement("TunAlgParam");
             m_TurnAlgParam.SaveAlgParamEx(paramnode);
             node.AppendChild(paramnode);
 

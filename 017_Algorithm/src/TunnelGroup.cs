@@ -53,7 +53,7 @@ namespace Algorithm
             TunnelAlgorithm Tunnelalg = new TunnelAlgorithm();
             // The algorithm starts from a copy of the group parameters, so it and the group do not
             // share one object.
-            Tunnelalg.m_TurnAlgParam = (TunnelAlgParam)m_AlgParam.Clone();
+            Tunnelalg.m_TurnAlgParam = m_AlgParam.Clone();
             InitialAlgorithm(Tunnelalg);
             this.AddAlgorithm(Tunnelalg);
             return Tunnelalg;
@@ -107,7 +107,7 @@ namespace Algorithm
             // so the clone does not share them with this group.
             Group group = base.Clone(cloneParentAnalysis,passparam,strDirectory,bNew);
             TunnelGroup cloneGroup = group as TunnelGroup;
-            cloneGroup.m_AlgParam = (TunnelAlgParam)m_AlgParam.Clone();
+            cloneGroup.m_AlgParam = m_AlgParam.Clone();
             return cloneGroup;
         }
 

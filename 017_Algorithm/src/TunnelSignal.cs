@@ -113,7 +113,7 @@ namespace Algorithm
             if ( turnnelAttri.TunAlgParam.m_nSignalCount!=0)
             {
                 m_DataOperator.ReadStatData(0, 0, 1, out datas);
-                pfltData = ObdeVio.Utility.ByteToFloat(datas) as float[];
+                pfltData = ObdeVio.Utility.ByteToFloat(datas);
             
                 // This copies the raw bytes over the converted array, so datas.Length must fit in
                 // pfltData's byte size (four bytes per float).

@@ -17,7 +17,7 @@ namespace Algorithm
         {
             SupportSignalType = new int[1];
             {
-                SupportSignalType[0] = (int)GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL;
+                SupportSignalType[0] = GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL;
             }   
             m_nVirCount = 1;
         }
@@ -72,7 +72,7 @@ namespace Algorithm
             m_struiexpress = strUIExpress;
             foreach (VirChnSignal sig in DesSignals)
             {//前台数学表达式可以实时更新
-                ((VirchnAttri)sig.GetVirchnAttri()).strExpress = strUIExpress;
+                sig.GetVirchnAttri().strExpress = strUIExpress;
             }
             AllParamSignalFileReset();
         }
@@ -104,7 +104,7 @@ namespace Algorithm
                 m_IsSuccee = m_calunit.m_IsSuccee;
                 if (m_IsSuccee == false)
                 {
-                    SetSignalStatusAfterRun((int)GlobalVar.SIGNALSTATUS.SIG_NOTCOMMON);
+                    SetSignalStatusAfterRun(GlobalVar.SIGNALSTATUS.SIG_NOTCOMMON);
                     return;
                 }
                 // m_dictSignal maps serial number to signal type. Each parameter must match a
@@ -131,7 +131,7 @@ namespace Algorithm
                 }
                 if (m_IsSuccee == false)
                 {
-                    SetSignalStatusAfterRun((int)GlobalVar.SIGNALSTATUS.SIG_NOTCOMMON);
+                    SetSignalStatusAfterRun(GlobalVar.SIGNALSTATUS.SIG_NOTCOMMON);
                     return;
                 }
                 //处理数据类型
@@ -154,7 +154,7 @@ namespace Algorithm
                     if (!bok)
                     {
                         m_IsSuccee = false;
-                        SetSignalStatusAfterRun((int)GlobalVar.SIGNALSTATUS.SIG_NOTCOMMON);
+                        SetSignalStatusAfterRun(GlobalVar.SIGNALSTATUS.SIG_NOTCOMMON);
                         return;
                     }
                 }
@@ -166,13 +166,13 @@ namespace Algorithm
                 {
                     if (!m_SourceSignals[i].IsSignalCanSetSource(DesSignals[0]))
                     {
-                        nStatus = (int)GlobalVar.SIGNALSTATUS.SIG_SOURCECNANNOTSET;
+                        nStatus = GlobalVar.SIGNALSTATUS.SIG_SOURCECNANNOTSET;
                         m_IsSuccee = false;
                         break;
                     }
                     if (!m_SourceSignals[i].IsSignalValid())
                     {
-                        nStatus = (int)GlobalVar.SIGNALSTATUS.SIG_SOURCEINVALID;
+                        nStatus = GlobalVar.SIGNALSTATUS.SIG_SOURCEINVALID;
                         m_IsSuccee = false;
                         break;
                     }
@@ -276,7 +276,7 @@ namespace Algorithm
         {
             Signal sig;
             int type = _type;
-            if (type == (int)GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL)
+            if (type == GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL)
             {
                 sig = CreateVirChnSignal(null);
                 return sig;
@@ -296,7 +296,7 @@ namespace Algorithm
             {
                 vsignal.InitSignal(inputSignal);
             }
-            ((VirchnAttri)vsignal.GetVirchnAttri()).strExpress = m_struiexpress;
+            vsignal.GetVirchnAttri().strExpress = m_struiexpress;
             InitAttriAndHeader(vsignal);
             InitSignal(vsignal);
             AddDesSignal(vsignal);
@@ -350,7 +350,7 @@ namespace Algorithm
 
             if (!m_IsOnLineStatus)
             {
-                SetAlgSignalStatus((int)GlobalVar.SIGNALSTATUS.SIG_NOCALCULATED);
+                SetAlgSignalStatus(GlobalVar.SIGNALSTATUS.SIG_NOCALCULATED);
             }
             return m_DesSignals;
         }
@@ -431,10 +431,10 @@ namespace Algorithm
         public override void SaveAlgorithm(XmlElement node)
         {
             XmlElement childElement;
-            childElement = (XmlElement)node.OwnerDocument.CreateElement("FileName");
+            childElement = node.OwnerDocument.CreateElement("FileName");
             childElement.InnerText = m_FileName;
             node.AppendChild(childElement);
-            childElement = (XmlElement)node.OwnerDocument.CreateElement("FileSuffix");
+            childElement = node.OwnerDocument.CreateElement("FileSuffix");
             childElement.InnerText = m_FileSuffix;
             node.AppendChild(childElement);
             if (m_strExpress != null)
@@ -452,7 +452,7 @@ namespace Algorithm
             string strsignalseral = "";
             for (int i = 0; i < m_lsParam.Count; i++)
             {
-                sig = (Signal)m_lsParam[i].AssicateSignal;
+                sig = m_lsParam[i].AssicateSignal;
                 if (sig == null)
                 {
                     sig = m_lsParam[i];
@@ -548,11 +548,11 @@ namespace Algorithm
             FileHeadInfo headInfo = new FileHeadInfo();
             // The layout is a FileHeadInfo block followed straight away by the signal header.
             // ReadFileHeader reads back in the same order.
-            headInfo.SetSignalHeaderSize((int)GlobalVar.SIGNALSAVETYPE.SAVE_VIRCHN, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
-            buffer = (byte[])ObjectBytesMutualConvert.ObjectToBytes(headInfo);
+            headInfo.SetSignalHeaderSize(GlobalVar.SIGNALSAVETYPE.SAVE_VIRCHN, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
+            buffer = ObjectBytesMutualConvert.ObjectToBytes(headInfo);
             m_DataOperator.WriteHeadData(0, buffer, 0, buffer.Length);
             //写参数头信息
-            headinfo = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            headinfo = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
             m_DataOperator.WriteHeadData(buffer.Length, headinfo, 0, headinfo.Length);
         }
         private void ReadFileHeader()
@@ -818,7 +818,7 @@ namespace Algorithm
                 }
                 bRet = true;
                 m_calunit.SetDataCount((int)lstPos[i].nPerDataCount);
-                VirBuffer = (float[])m_calunit.GetResult();
+                VirBuffer = m_calunit.GetResult();
                 virsignal.SaveSerialDataToBuffer(nInstantIndex, nPos, VirBuffer.Length, VirBuffer, 0, false);
                 endPos = nPos + VirBuffer.Length;
                 if (virsignal.IsStoreData())
@@ -924,7 +924,7 @@ namespace Algorithm
                 m_calunit.AddSourceData(vecResult);
             }
             m_calunit.SetDataCount(nSerialCount);
-            VirBuffer = (float[])m_calunit.GetResult();
+            VirBuffer = m_calunit.GetResult();
             #endregion
             VirChnAlgorithm locDataAlg = GetSaveDataAlgorithm(false) as VirChnAlgorithm;
             bool bStore = virsignal.IsStoreData();
@@ -941,7 +941,7 @@ namespace Algorithm
                     continue;
                 }
                 #region  存参数到参数文件
-                if (scrSignalType == (int)GlobalVar.SIGNALFILETYPE.SIG_STATISTICS)
+                if (scrSignalType == GlobalVar.SIGNALFILETYPE.SIG_STATISTICS)
                 {
                     byte[] pValueBuffer = new byte[8];
                     // Statistics records are 8 bytes wide: the value goes in bytes 4..7 and bytes
@@ -1029,7 +1029,7 @@ namespace Algorithm
             // readLen is the last parameter's count. The checks above make sure it equals every
             // other parameter's count.
             m_calunit.SetDataCount((int)readLen);
-            mathValue = (float[])m_calunit.GetResult();
+            mathValue = m_calunit.GetResult();
             if (mathValue == null || mathValue.Length <= 0)
             {
                 return new float[0];

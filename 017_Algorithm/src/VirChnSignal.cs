@@ -14,7 +14,7 @@ namespace Algorithm
             m_SignalAttri = new VirchnAttri();
             m_Header = new SignalHeader();
             m_DataBuffer = new DataBuffer(DataBuffer.TIME_SERIAL_DATA);
-            m_SignalAttri.m_SignalType = (int)GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL;
+            m_SignalAttri.m_SignalType = GlobalVar.SIGNALFILETYPE.SIG_VIRCHANNAL;
             // 文件头的类型取自属性，两者一致
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = false;
@@ -375,7 +375,7 @@ namespace Algorithm
             // ReadStaticData.
             iReadCount = CheckStatMaxReadCount(iReadCount);
 
-            return(int)m_DataOperator.ReadStaticData(nBlockIndex, iStartPos, (int)iReadCount, out aData);
+            return m_DataOperator.ReadStaticData(nBlockIndex, iStartPos, (int)iReadCount, out aData);
         }
 
 

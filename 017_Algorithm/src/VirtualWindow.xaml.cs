@@ -372,7 +372,7 @@ namespace Algorithm
                 // match an entry of ls_Signal by name, or the whole formula is rejected.
                 if (m_expressionAna.m_expressstore.GetSymbolType(i).Equals(SymbolType.Signal))
                 {
-                    strSignalName = (string)m_expressionAna.m_expressstore.GetValue(i);
+                    strSignalName = m_expressionAna.m_expressstore.GetValue(i);
                     signal = null;
                     // Only the first signal with a matching name is used. A name used twice in the
                     // formula is added to m_lsSourceSignal twice, while the dictionary keeps one
@@ -575,7 +575,7 @@ namespace Algorithm
                 //修改图形显示上限以及下限在缩放时缩放比例基准问题；
                 m_curSignal.UpdateMaxMinCoordValue(m_curSignal.GetMaxCoordValue(), m_curSignal.GetMinCoordValue());
 
-                DHAlgorithm alg = (DHAlgorithm)m_VirChnGroup.FindAlgBaseDesSignal(m_curSignal);
+                DHAlgorithm alg = m_VirChnGroup.FindAlgBaseDesSignal(m_curSignal);
 
                 if (alg != null)
                 {

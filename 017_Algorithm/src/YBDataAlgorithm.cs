@@ -764,7 +764,7 @@ namespace Algorithm
                     Marshal.Copy(ptr, m_TmpData, i * nStructSize, nStructSize);
                 }
                 Marshal.FreeHGlobal(ptr);
-                nSaveDataCount = this.SaveData((int)instanceIndex, startPos, (int)dataCount, m_TmpData);
+                nSaveDataCount = this.SaveData(instanceIndex, startPos, (int)dataCount, m_TmpData);
             }
             return nSaveDataCount;
         }
@@ -1045,13 +1045,13 @@ namespace Algorithm
             ExtFun.AddChild(node, "FileSuffix", m_FileSuffix);
             ExtFun.AddChild(node, XML_GROUPCOUNT, m_GroupCount);
             subNode =
-                (XmlElement)node.OwnerDocument.CreateElement("YBDataParam");
+                node.OwnerDocument.CreateElement("YBDataParam");
             m_Param.SaveParam(subNode);
             node.AppendChild(subNode);
             foreach (YBDataSignalDeal item in m_lstSourceSignalDeal)
             {
                 subNode =
-                    (XmlElement)node.OwnerDocument.CreateElement("SignalDeal");
+                    node.OwnerDocument.CreateElement("SignalDeal");
                 item.SaveParam(subNode);
                 node.AppendChild(subNode);
             }
@@ -1117,10 +1117,10 @@ namespace Algorithm
             for (int i = 0; i < m_lstSourceSignalDeal.Length; i++)
             {
                 algm.m_lstSourceSignalDeal[i]
-                    = (YBDataSignalDeal)this.m_lstSourceSignalDeal[i].Clone();
+                    = this.m_lstSourceSignalDeal[i].Clone();
             }
 
-            algm.m_Param = (YBDataParam)this.m_Param.Clone();
+            algm.m_Param = this.m_Param.Clone();
 
             algm.m_FileName = this.m_FileName;
             algm.m_FileSuffix = this.m_FileSuffix;
@@ -1215,7 +1215,7 @@ namespace Algorithm
                 DesSignals[0].GetHeaderType());
             for (int i = 0; i < DesSignals.Count; i++)
             {
-                DesSignals[i].SetHeader(tmpHeader.Clone() as SignalHeader);
+                DesSignals[i].SetHeader(tmpHeader.Clone());
             }
         }
 

@@ -27,7 +27,7 @@ namespace Algorithm
         {
             if (m_StaticParam != null)
             {
-                m_Param = (YBDataParam)m_StaticParam.Clone();
+                m_Param = m_StaticParam.Clone();
             }
             else
             {
@@ -259,7 +259,7 @@ namespace Algorithm
             YBDataGroup group = (YBDataGroup)base.Clone(cloneParentAnalysis, passparam, strDirectory, bNew);
             // Replaces the settings reference copied by the base clone, so the two groups never
             // share one settings object.
-            group.m_Param = (YBDataParam)m_Param.Clone();
+            group.m_Param = m_Param.Clone();
             return group;
         }
 

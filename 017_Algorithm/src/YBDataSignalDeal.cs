@@ -115,7 +115,7 @@ namespace Algorithm
 			ObdeVio.ExtFun.GetValue(m_Node, XML_SOURCESIGNALTYPE, ref value);
 			// The signal is looked up by its saved type and serial number; an empty serial is what
 			// SaveParam writes when no signal was set.
-			m_SourceSignal = (Signal)iLookUpSignal.FindSignal(value, strValue);
+			m_SourceSignal = iLookUpSignal.FindSignal(value, strValue);
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace Algorithm
 			ObdeVio.ExtFun.GetValue(m_Node, XML_SOURCESIGNALTYPE, ref value);
 			// Same as the single-argument overload, but the lookup also receives the source and
 			// destination time-analysis queries.
-			m_SourceSignal = (Signal)Signal.FindSignal(value, strValue,iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis);
+			m_SourceSignal = Signal.FindSignal(value, strValue, iLookUpSignal, sourceTimeAnalysis, desTimeAnalysis);
 		}
 		/// <summary>
 		/// 克隆

@@ -65,7 +65,7 @@ namespace Algorithm
             mathLeftView.SetGroup(m_Group);
             // Snapshot of the parameters on opening; IsNeedSet compares against it to decide
             // whether anything changed.
-            m_CloneParam = (YBDataParam)m_Group.m_Param.Clone();
+            m_CloneParam = m_Group.m_Param.Clone();
             InitUI();
             AddEvent();
         }

@@ -24,7 +24,7 @@ namespace Algorithm
 
         private const string Xml_YBName = "YBHName";
 
-        public static int[] SupportSignalType = new int[] { (int)SignalTypeEnum.SIG_TYPE_YBH };
+        public static int[] SupportSignalType = new int[] { SignalTypeEnum.SIG_TYPE_YBH };
 
 
         private readonly int m_nChannelsCount = 6;
@@ -58,7 +58,7 @@ namespace Algorithm
         {
             m_Outdata = new STRAIN_FLOWER_RESULT[0];
             m_dictSignalIndex = new Dictionary<int, Signal>();
-            m_AlgorithmType = (int)AnalysisChannelType.AnalysisYBH;
+            m_AlgorithmType = AnalysisChannelType.AnalysisYBH;
 
             m_ExistSignalTypes.AddRange(SupportSignalType);
             m_FileName = Guid.NewGuid().ToString();
@@ -224,7 +224,7 @@ namespace Algorithm
                 Signal sourceSignal = SourceSignals[i];
                 // Time signals come from direct sources or one level down; deeper levels are not
                 // searched, and a time signal shared by several sources is added once per source.
-                if (sourceSignal.GetSignalType() == (int)SignalTypeEnum.SIG_TYPE_TIME)
+                if (sourceSignal.GetSignalType() == SignalTypeEnum.SIG_TYPE_TIME)
                 {
                     lstTimeSignals.Add(sourceSignal);
                 }
@@ -234,7 +234,7 @@ namespace Algorithm
                     List<Signal> lstSourceSignal = sourceSignal.GetSourceSignals();
                     foreach (Signal _sourceSignal in lstSourceSignal)
                     {
-                        if (_sourceSignal.GetSignalType() == (int)SignalTypeEnum.SIG_TYPE_TIME)
+                        if (_sourceSignal.GetSignalType() == SignalTypeEnum.SIG_TYPE_TIME)
                         {
                             lstTimeSignals.Add(_sourceSignal);
                         }
@@ -558,7 +558,7 @@ namespace Algorithm
                     int ntype = 0;
                     int nIndex = 0;
                     ObdeVio.ExtFun.GetValue(nodes[i], XML_DICT_SITYPE, ref ntype);
-                    ObdeVio.ExtFun.GetValue(nodes[i] as XmlNode, XML_DICT_INDEXKEY, ref nIndex);
+                    ObdeVio.ExtFun.GetValue(nodes[i], XML_DICT_INDEXKEY, ref nIndex);
                     ObdeVio.ExtFun.GetValue(nodes[i], XML_DICT_SERIALNUM, ref strSerialNumber);
 
                     temser.Add(strSerialNumber);
@@ -575,9 +575,9 @@ namespace Algorithm
         {
             YBHAlgorithm sampleAlg = (YBHAlgorithm)base.Clone(cloneParentGroup, passparam, strDirectory, bNew);
             
-            sampleAlg.m_YBHSel = (YBH_SEL)m_YBHSel.Clone();
+            sampleAlg.m_YBHSel = m_YBHSel.Clone();
 
-            sampleAlg.m_YBHAlgParam = m_YBHAlgParam.Clone() as YBHAlgParam;
+            sampleAlg.m_YBHAlgParam = m_YBHAlgParam.Clone();
 
             sampleAlg.m_FileName = m_FileName;
             sampleAlg.m_FileSuffix = m_FileSuffix;
@@ -696,7 +696,7 @@ namespace Algorithm
                 // Each target gets its own clone of the single stored header.
                 for (int nChn = 0; nChn < DesSignals.Count; nChn++)
                 {
-                    DesSignals[nChn].SetHeader(signalHeader.Clone() as SignalHeader);
+                    DesSignals[nChn].SetHeader(signalHeader.Clone());
                 }
             }
         }
@@ -738,7 +738,7 @@ namespace Algorithm
             if (m_IsOnLineStatus) return;
             if (DesSignals == null) return;
             if (DesSignals.Count == 0) return;
-            m_DataOperator.SetParam(m_SampleDataCollect, (int)DHDataMgmt.SourceDataType.ChnFloat, GetInstantBlockSize(),
+            m_DataOperator.SetParam(m_SampleDataCollect, DHDataMgmt.SourceDataType.ChnFloat, GetInstantBlockSize(),
                                 GetSampleFreq(), m_nChannelsCount, 0);
 
             for (int i = 0; i < DesSignals.Count;i++)
@@ -784,8 +784,8 @@ namespace Algorithm
             YBHSignal ybhSignal = signal as YBHSignal;
             if (ybhSignal != null)
             {
-                ybhSignal.GetYBHAttri().m_YBHParam = m_YBHAlgParam.Clone() as YBHAlgParam;
-                ybhSignal.GetYBHHeader().m_nYBHType = (int)m_YBHAlgParam.m_nYBHType;
+                ybhSignal.GetYBHAttri().m_YBHParam = m_YBHAlgParam.Clone();
+                ybhSignal.GetYBHHeader().m_nYBHType = m_YBHAlgParam.m_nYBHType;
                 ybhSignal.GetYBHHeader().m_fltE = m_YBHAlgParam.m_fltE;
                 ybhSignal.GetYBHHeader().m_fltU = m_YBHAlgParam.m_fltU;
             }
@@ -1118,7 +1118,7 @@ namespace Algorithm
             for (int i = 0; i < temser.Count; i++)
             {
                
-                Signal sg = ifind.FindSignal(temsignaltype[i], temser[i]) as Signal;
+                Signal sg = ifind.FindSignal(temsignaltype[i], temser[i]);
                 if (sg != null)
                 {                  
                     m_dictSignalIndex[temindex[i]] = sg;
@@ -1400,7 +1400,7 @@ namespace Algorithm
                 CreateOrOpenFile(m_AlgDir, true);
 
                 //修改目标信号状态
-                SetAlgSignalStatus((int)ValidEnum.SIG_OPEN);
+                SetAlgSignalStatus(ValidEnum.SIG_OPEN);
             }
 
             // Targets are sorted last so newly created ones take their place in display order.

@@ -36,7 +36,7 @@ namespace Algorithm
             YBHAttri attri = (YBHAttri)base.Clone();
             // 参数对象各自复制一份，克隆与源不共用参数
             if (m_YBHParam != null)
-                attri.m_YBHParam = m_YBHParam.Clone() as YBHAlgParam;
+                attri.m_YBHParam = m_YBHParam.Clone();
             return attri;
         }
     }

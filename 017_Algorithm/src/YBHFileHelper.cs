@@ -45,7 +45,7 @@ namespace Algorithm
     {
         public knockedDownSignal()
         {
-            m_SignalAttri.m_SignalType = (int)EMDataType.DT_KnocktedDown;
+            m_SignalAttri.m_SignalType = EMDataType.DT_KnocktedDown;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_DataBuffer = new DataBuffer(0);
             m_SignalAttri.m_IsInside = false;

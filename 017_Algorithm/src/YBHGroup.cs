@@ -323,8 +323,8 @@ namespace Algorithm
             YBHAlgorithm algorithm = new YBHAlgorithm();
             // Each algorithm gets its own copies of the group's current settings. Later changes
             // reach it only through the Set methods.
-            algorithm.m_YBHSel = (YBH_SEL)m_YBHSel.Clone();
-            algorithm.m_YBHAlgParam = (YBHAlgParam)m_YBHAlgParam.Clone();
+            algorithm.m_YBHSel = m_YBHSel.Clone();
+            algorithm.m_YBHAlgParam = m_YBHAlgParam.Clone();
             // The algorithm is initialised before it is added, so the group never holds an
             // algorithm that has not been initialised.
             this.InitialAlgorithm(algorithm);

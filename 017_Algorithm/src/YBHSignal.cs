@@ -30,19 +30,19 @@ namespace Algorithm
             switch (type)
             {
                 case (int)YBHParamType.E1:
-                    rlt = (string)ObdeVio.MultiLanguage.GetText(5490);
+                    rlt = ObdeVio.MultiLanguage.GetText(5490);
                     break;
                 case (int)YBHParamType.E2:
-                    rlt = (string)ObdeVio.MultiLanguage.GetText(5491);
+                    rlt = ObdeVio.MultiLanguage.GetText(5491);
                     break;
                 case (int)YBHParamType.Q1:
-                    rlt = (string)ObdeVio.MultiLanguage.GetText(5492);
+                    rlt = ObdeVio.MultiLanguage.GetText(5492);
                     break;
                 case (int)YBHParamType.Q2:
-                    rlt = (string)ObdeVio.MultiLanguage.GetText(5493);
+                    rlt = ObdeVio.MultiLanguage.GetText(5493);
                     break;
                 case (int)YBHParamType.TMAX:
-                    rlt = (string)ObdeVio.MultiLanguage.GetText(5494);
+                    rlt = ObdeVio.MultiLanguage.GetText(5494);
                     break;
                 default:
                     rlt = "";
@@ -183,7 +183,7 @@ namespace Algorithm
         public int GetSaveDataIndex()
         {
             YBHAttri attri = GetYBHAttri();
-            int index = (int)attri.m_nDataType;
+            int index = attri.m_nDataType;
             return index;
         }
 
@@ -203,7 +203,7 @@ namespace Algorithm
                 // filled on this path even when bNeedX is set.
                 return m_ParentAlgo.CalResultByReadFileData(nInstantIndex, iStart, iCount, attri.m_nDataType, ref lstYData);
             }
-            return GetSerialDataFromFile((int)attri.m_nDataType, nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
+            return GetSerialDataFromFile(attri.m_nDataType, nInstantIndex, iStart, iCount, out lstPOS, ref lstYData, ref lstXData, bNeedX);
         }
 
         public override long ReadSerialDataFromFile(int nInstantIndex, long iStart, long iCount, 
@@ -214,7 +214,7 @@ namespace Algorithm
             {
                 return m_ParentAlgo.CalResultByReadFileData(nInstantIndex, iStart, iCount, attri.m_nDataType, ref lstYData);
             }
-            return GetSerialDataFromFile((int)attri.m_nDataType, nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
+            return GetSerialDataFromFile(attri.m_nDataType, nInstantIndex, iStart, iCount, ref lstYData, ref lstXData, bNeedX);
         }
 
         public override long ReadJumpDataFromFile(int nInstantIndex, long iStart, long iCount, out JUMPDATA[] aData)
@@ -228,7 +228,7 @@ namespace Algorithm
             else
             {              
                 YBHAttri attri = GetYBHAttri();
-                return ReadJumpOriginData((int)attri.m_nDataType, nInstantIndex, iStart, iCount, out aData);
+                return ReadJumpOriginData(attri.m_nDataType, nInstantIndex, iStart, iCount, out aData);
             }
         }
         #endregion

@@ -161,8 +161,8 @@ namespace Algorithm
 
                 // Groups are looked up through this link's server, not the target server, because
                 // the source serials belong to the original design.
-                Group s = (Group)LinkServer.FindGroup(m_linelist[i].SourceSerial);
-                Group d = (Group)LinkServer.FindGroup(m_linelist[i].DestSerial);
+                Group s = LinkServer.FindGroup(m_linelist[i].SourceSerial);
+                Group d = LinkServer.FindGroup(m_linelist[i].DestSerial);
 
                 // Lines whose ends cannot both be mapped to an associated group are dropped from
                 // the copy rather than kept with old serials.
@@ -419,7 +419,7 @@ namespace Algorithm
         /// </summary>
         string OnCloneHanler(string r)
         {
-            Group group = (Group)LinkServer.FindGroup(r);
+            Group group = LinkServer.FindGroup(r);
 
             if (group != null && group.m_AssociateGroup != null)
             {

@@ -84,7 +84,7 @@ namespace Algorithm
       m_ilookupSignal = _ilookupSignal;
       m_CepstrumGroup = _CepstrumGroup as CepstrumGroup;
       // Snapshot of the parameters on entry. IsNeedSet compares against it when the window closes.
-      m_CloneParam = m_CepstrumGroup.m_algParam.Clone() as CepstrumAlgParam;
+      m_CloneParam = m_CepstrumGroup.m_algParam.Clone();
       dhPreview.SetGroup(_CepstrumGroup);
       comAnalysisCount.Text = m_CepstrumGroup.GetAnalysisBlockSize().ToString();
       uiWindowType.SelectedIndex = (int)m_CepstrumGroup.GetWindowType();
@@ -128,7 +128,7 @@ namespace Algorithm
       Signal source = (e.Source as CheckBox).Tag as Signal;
       // The algorithm created for the checked signal is linked to it only if it is a
       // CepstrumAlgorithm. The group is then rebuilt so the new outputs appear in the preview.
-      CepstrumAlgorithm algorithm = m_CepstrumGroup.CreateCepstrumAlgorthm() as CepstrumAlgorithm;
+      CepstrumAlgorithm algorithm = m_CepstrumGroup.CreateCepstrumAlgorthm();
       if (algorithm != null)
         algorithm.LinkSignal(new Signal[] { source });
 
@@ -246,14 +246,14 @@ namespace Algorithm
       int nType = this.CurDesSignal.GetSignalType();
       switch (nType)
       {
-        case (int)SignalTypeEnum.INPUT_TYPE:
+        case SignalTypeEnum.INPUT_TYPE:
           str = MultiLanguage.GetText(5422);
           break;
-        case (int)SignalTypeEnum.MIDDLE_TYPE:
+        case SignalTypeEnum.MIDDLE_TYPE:
           str = ObdeVio.MultiLanguage.GetText(5423);
           break;
-        case (int)SignalTypeEnum.OUTPUT_TYPE:
-          str = (string)MultiLanguage.GetText(5424);
+        case SignalTypeEnum.OUTPUT_TYPE:
+          str = MultiLanguage.GetText(5424);
           break;
         default:
           str = "";
@@ -406,7 +406,7 @@ namespace Algorithm
     public void SetGroupParam()
     {
       // A copy is stored so that later edits to this group do not alter the shared defaults.
-      CepstrumGroup.m_StaticParam = m_CepstrumGroup.m_algParam.Clone() as CepstrumAlgParam;
+      CepstrumGroup.m_StaticParam = m_CepstrumGroup.m_algParam.Clone();
     }
 
     /// <summary>

@@ -90,7 +90,7 @@ namespace Algorithm
                     // The same floatVal array is passed by ref and reused across reads. Its length
                     // after each read decides how many samples are written.
                     ReadSerSignal(0, (long)pos + j * DataCountEachTime, DataCountEachTime, ref floatVal);
-                    ((SourceDataOperator)m_DataOperator).SaveSerialData(0, j * DataCountEachTime, floatVal.Length, floatVal, 0);
+                    m_DataOperator.SaveSerialData(0, j * DataCountEachTime, floatVal.Length, floatVal, 0);
                     m_DesSignals[0].SaveSerialDataToBuffer(0, j * DataCountEachTime, floatVal.Length, floatVal, 0, false);
                 }
             }
@@ -100,7 +100,7 @@ namespace Algorithm
             if (leftCount > 0)
             {
                 ReadSerSignal(0, (long)pos + checkCount * DataCountEachTime, leftCount, ref floatVal);
-                ((SourceDataOperator)m_DataOperator).SaveSerialData(0, checkCount * DataCountEachTime, floatVal.Length, floatVal, 0);
+                m_DataOperator.SaveSerialData(0, checkCount * DataCountEachTime, floatVal.Length, floatVal, 0);
                 m_DesSignals[0].SaveSerialDataToBuffer(0, checkCount * DataCountEachTime, floatVal.Length, floatVal, 0, false);
             }
 
@@ -111,7 +111,7 @@ namespace Algorithm
                 for (j = 0; j < checkCount; j++)
                 {
                     ReadSerSignal(0, startPos + j * DataCountEachTime, DataCountEachTime, ref floatVal);
-                    ((SourceDataOperator)m_DataOperator).SaveSerialData(0, cCheckCount + j * DataCountEachTime, floatVal.Length, floatVal, 0);
+                    m_DataOperator.SaveSerialData(0, cCheckCount + j * DataCountEachTime, floatVal.Length, floatVal, 0);
                     m_DesSignals[0].SaveSerialDataToBuffer(0, cCheckCount + j * DataCountEachTime, floatVal.Length, floatVal, 0, false);
                 }
             }
@@ -119,7 +119,7 @@ namespace Algorithm
             if (leftCount > 0)
             {
                 ReadSerSignal(0, startPos + checkCount * DataCountEachTime, leftCount, ref floatVal);
-                ((SourceDataOperator)m_DataOperator).SaveSerialData(0, cCheckCount + checkCount * DataCountEachTime, floatVal.Length, floatVal, 0);
+                m_DataOperator.SaveSerialData(0, cCheckCount + checkCount * DataCountEachTime, floatVal.Length, floatVal, 0);
                 m_DesSignals[0].SaveSerialDataToBuffer(0, cCheckCount + checkCount * DataCountEachTime, floatVal.Length, floatVal, 0, false);
             }
         }
@@ -387,12 +387,12 @@ namespace Algorithm
             fileHeadInfo.SetSignalHeaderSize(1, Marshal.SizeOf(knockedDowndSignal.GetHeaderType()), bCorectSaveFlag);
 
             //实际的头信息的长度
-            bHeaData = (byte[])(ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo));
+            bHeaData = ObjectBytesMutualConvert.ObjectToBytes(fileHeadInfo);
             // Layout: the FileHeadInfo bytes at offset 0, then the signal header immediately after
             // them. ReadFileHeader reads them back in the same order.
             m_DataOperator.WriteHeadData(0, bHeaData, 0, bHeaData.Length);
 
-            byte[] header = (byte[])ObjectBytesMutualConvert.ObjectToBytes(knockedDowndSignal.GetHeader());
+            byte[] header = ObjectBytesMutualConvert.ObjectToBytes(knockedDowndSignal.GetHeader());
             m_DataOperator.WriteHeadData(bHeaData.Length, header, 0, header.Length);
         }
 

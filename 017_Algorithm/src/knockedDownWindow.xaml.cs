@@ -136,7 +136,7 @@ namespace Algorithm
             m_curDhAlg = null;
             CurDesSignal = null;
 
-            Signal SourceSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal SourceSignal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             m_curDhAlg = m_knockedDownGroup.FindAlgBaseSourceSignal(SourceSignal) as knockedDownAlgorithm;
 
@@ -147,7 +147,7 @@ namespace Algorithm
                     CurDesSignal = m_curDhAlg.DesSignals[0] as knockedDownSignal;
                 }
             }
-            return CurDesSignal as knockedDownSignal;
+            return CurDesSignal;
         }
 
         public void SetInputSignal(Signal sourceSignal)

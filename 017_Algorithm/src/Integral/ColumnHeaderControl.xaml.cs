@@ -37,7 +37,7 @@ namespace Algorithm.Integral
             foreach (string item in lstItems)
             {
                 MenuItem menuItem = new MenuItem() { Margin = new Thickness(5, 0, 0, 0) };
-                menuItem.Style = dHMenuItemStyle as Style;
+                menuItem.Style = dHMenuItemStyle;
                 menuItem.Header = item;
                 this.m_ItemsControl.Items.Add(menuItem);
                

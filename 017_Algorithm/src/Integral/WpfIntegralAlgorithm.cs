@@ -213,7 +213,7 @@ namespace Algorithm.Integral
                 }
                 if (_IntegralAlgorithm.DesSignals.Count > 0)
                 {
-                    Unit = (string)_IntegralAlgorithm.DesSignals[0].GetUnit();
+                    Unit = _IntegralAlgorithm.DesSignals[0].GetUnit();
                 }
             }
         }

@@ -56,7 +56,7 @@ namespace Algorithm.Integral
             }
             else
             {
-                SignalName = (string)MultiLanguage.GetText(5640);
+                SignalName = MultiLanguage.GetText(5640);
             }
         }
 
@@ -66,7 +66,7 @@ namespace Algorithm.Integral
         public static string GetSignalName(Signal signal)
         {
           
-            return (!(signal == null)) ? signal.GetName() : (string)MultiLanguage.GetText(5640);
+            return (!(signal == null)) ? signal.GetName() : MultiLanguage.GetText(5640);
         }
 
         public bool IsRightSignal

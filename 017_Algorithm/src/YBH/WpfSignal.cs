@@ -45,7 +45,7 @@ namespace Algorithm.YBH
         /// </summary>
         public static string GetSignalName(Signal signal)
         {
-            return signal != null ? signal.GetName() : (string)MultiLanguage.GetText(5640);
+            return signal != null ? signal.GetName() : MultiLanguage.GetText(5640);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

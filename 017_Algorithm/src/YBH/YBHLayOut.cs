@@ -71,7 +71,7 @@ namespace Algorithm.YBH
                     int itype = -1;
                     int iid = -1;
                     int ichn = -1;
-                    Signal info = lst[i] as Signal;
+                    Signal info = lst[i];
                     if (info != null)
                     {
                         itype = info.GetSignalType();
@@ -210,7 +210,7 @@ namespace Algorithm.YBH
             {
                 for (int i = 0; i < nodelist.Count; i++)
                 {
-                    XmlNode info = nodelist[i] as XmlNode;
+                    XmlNode info = nodelist[i];
                     XmlNode XYBHType = info.SelectSingleNode("YBHType");
                     if (XYBHType != null)
                     {
@@ -239,7 +239,7 @@ namespace Algorithm.YBH
                     // list and keeps the group counts aligned.
                     for (int j = 0; j < xmlSignal.Count; j++)
                     {
-                        XmlNode SignalInfo = xmlSignal[j] as XmlNode;
+                        XmlNode SignalInfo = xmlSignal[j];
 
                         XmlNode XSignalType = SignalInfo.SelectSingleNode("SignalType");
 

@@ -51,7 +51,7 @@ namespace Algorithm.YBH
             List<WpfSignal> wpfSignals = new List<WpfSignal>();
             // The combo's Tag holds the gauge index within the parent row, so this picks the
             // signal currently linked to that gauge.
-            WpfSignal currentSignal = (WpfSignal)(cbo.DataContext as WpfYBHAlgorithm).Items[ExtFun.ToInt(cbo.Tag.ToString())].Signal;
+            WpfSignal currentSignal = (cbo.DataContext as WpfYBHAlgorithm).Items[ExtFun.ToInt(cbo.Tag.ToString())].Signal;
             // A linked signal gets an empty entry at the top of the list so the user can unlink
             // the gauge; the current signal always follows so the selection stays valid.
             if (currentSignal.IsRightSignal)
@@ -96,7 +96,7 @@ namespace Algorithm.YBH
 
             yu = cbo.DataContext as WpfYBHAlgorithm;
             wpfSignal = cbo.SelectedItem as WpfSignal;
-            alg = (YBHAlgorithm)yu.YBHAlgorithm;
+            alg = yu.YBHAlgorithm;
 
             // With no destination signals the source is always linked at position 0, whatever
             // gauge index the Tag holds.
@@ -204,7 +204,7 @@ namespace Algorithm.YBH
         {
             YBHAlgorithm me;
 
-            me = selectYBH.YBHAlgorithm as YBHAlgorithm;
+            me = selectYBH.YBHAlgorithm;
             if (me != null)
             {
                 // Setting the type leaves source and destination signals to be checked against it
@@ -285,7 +285,7 @@ namespace Algorithm.YBH
             YBHAlgorithm yb;
 
             mi = MataerialCfg.GetMaterialInfo(material);
-            yb = (YBHAlgorithm)alg.YBHAlgorithm;
+            yb = alg.YBHAlgorithm;
 
             // An ID of -2 marks a custom material; any other material sends only its name and
             // resets the EU.

@@ -188,7 +188,7 @@ namespace Algorithm.YBH
         {
             // A clone is stored so later edits to this group's parameters do not change the shared
             // static copy.
-            YBHGroup.m_StaticParam = (YBHAlgParam)m_YBHGroup.m_YBHAlgParam.Clone();
+            YBHGroup.m_StaticParam = m_YBHGroup.m_YBHAlgParam.Clone();
         }
         public bool IsNeedSet()
         {

@@ -139,7 +139,7 @@ namespace Algorithm.YBH
             // A group of any other type becomes null here and leads to the early close below.
             m_YBHGroup = _ybhgro as YBHGroup;
             if (m_YBHGroup != null)
-                m_CloneParam = (YBHAlgParam)m_YBHGroup.m_YBHAlgParam.Clone();
+                m_CloneParam = m_YBHGroup.m_YBHAlgParam.Clone();
             m_ilookupSignal = _ilookupSignal;
 
             // With no YBH group or no signal lookup there is nothing to edit, so the hosting
