@@ -38,7 +38,7 @@ namespace MilaRix
             // The active run's start time is stored as a DateTime binary value, so FromBinary
             // turns it back into a date; the yellow line position is in seconds and is added as
             // milliseconds times 1000.
-            m_StartTime = ((Algorithm.CDataCollect)(m_Project.GetActiveIRun().GetSampleDataCollect())).GetStartSample(m_Data.GetTimeArea().InstantIndex);
+            m_StartTime = m_Project.GetActiveIRun().GetSampleDataCollect().GetStartSample(m_Data.GetTimeArea().InstantIndex);
             System.DateTime date = System.DateTime.FromBinary(m_StartTime);
             date = date.AddMilliseconds((double)data.GetYellowLinePos() * 1000);
             timeTextBox.Text = date.ToString();

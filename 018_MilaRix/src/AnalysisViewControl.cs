@@ -256,7 +256,7 @@ namespace MilaRix
                     {
                         // Invoke blocks until the UI thread has run the check, so the caller sees
                         // the updated state on return.
-                        this.Dispatcher.Invoke((Action)(()=>{JudgeCalStatus(info.InstantIndex , info.StartTime , info.EndTime);}));
+                        this.Dispatcher.Invoke(() => { JudgeCalStatus(info.InstantIndex, info.StartTime, info.EndTime); });
                         return;
                     }
                     JudgeCalStatus(info.InstantIndex,info.StartTime,info.EndTime);
@@ -323,7 +323,7 @@ namespace MilaRix
             m_AnalysisParam.IsComplete = false;
             if (!this.CheckAccess())
             {
-                this.Dispatcher.Invoke((Action)(() => { PrePareSampleOrCal(e.RunsSerial[0]); }));
+                this.Dispatcher.Invoke(() => { PrePareSampleOrCal(e.RunsSerial[0]); });
                 return;
             }            
             PrePareSampleOrCal(e.RunsSerial[0]);
@@ -336,7 +336,7 @@ namespace MilaRix
         {
             if (!this.CheckAccess())
             {
-                this.Dispatcher.Invoke((Action)(() => { EndReCal(e.RunsSerial); }));
+                this.Dispatcher.Invoke(() => { EndReCal(e.RunsSerial); });
             }
             else
             {
@@ -409,7 +409,7 @@ namespace MilaRix
         {
             if (!this.CheckAccess())
             {
-                this.Dispatcher.Invoke((Action)(() => { EndStoreSample(e.m_strRunSerial, true); }));
+                this.Dispatcher.Invoke(() => { EndStoreSample(e.m_strRunSerial, true); });
             }
             else
             {
@@ -435,7 +435,7 @@ namespace MilaRix
             RefreshSignalTree(null, null);
             if (!this.CheckAccess())
             {
-                this.Dispatcher.Invoke((Action)(() => { m_ChatLayOut.LoadProjectLayOut(); }));
+                this.Dispatcher.Invoke(() => { m_ChatLayOut.LoadProjectLayOut(); });
             }
             else
             {
@@ -469,7 +469,7 @@ namespace MilaRix
             RefreshSignalTree(null, null);
             if (!this.CheckAccess())
             {
-                this.Dispatcher.Invoke((Action)(() => { m_ChatLayOut.LoadProjectLayOut(); }));
+                this.Dispatcher.Invoke(() => { m_ChatLayOut.LoadProjectLayOut(); });
             }
             else
             {
@@ -511,7 +511,7 @@ namespace MilaRix
         {
             if (!this.CheckAccess())
             {
-                this.Dispatcher.Invoke((Action)(() => { EndStoreSample(e.m_strRunSerial, false); }));
+                this.Dispatcher.Invoke(() => { EndStoreSample(e.m_strRunSerial, false); });
             }
             else
             {

@@ -146,7 +146,7 @@ namespace MilaRix
             {
                 for (int i = 1; i < lstRunParam.Count; i++)
                 {
-                    RunParam tmp = lstRunParam[i] as RunParam;
+                    RunParam tmp = lstRunParam[i];
                     tmp.IsChecked = ck.IsChecked.Value;
                 }
             }
@@ -161,7 +161,7 @@ namespace MilaRix
             bool bl = true;
             for (int i = 1; i < lstRunParam.Count; i++)
             {
-                RunParam tmp = lstRunParam[i] as RunParam;
+                RunParam tmp = lstRunParam[i];
                 if (!tmp.IsChecked)
                 {
                     bl = false;
@@ -235,7 +235,7 @@ namespace MilaRix
             List<RunInfo> lstRunInfo = new List<RunInfo>();
             for (int i = 1; i < lstRunParam.Count; i++)
             {
-                RunParam runParam = lstRunParam[i] as RunParam;
+                RunParam runParam = lstRunParam[i];
                 if (runParam.IsChecked)
                     lstRunInfo.Add(runParam.RunInfo);
             }
