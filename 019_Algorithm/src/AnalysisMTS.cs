@@ -950,11 +950,11 @@ namespace Algorithm
             // The voltage read is limited to the number of status records actually returned.
             count = ReadSampleStatusFromFile(pos, count, out lstsampleStatus);
             float[] arrayDataSub = null;
-            int readCountChn = this.ReadDHDataFromFile((int)chnInfo.m_DataIndex, pos, count, out desData);
+            int readCountChn = this.ReadDHDataFromFile(chnInfo.m_DataIndex, pos, count, out desData);
             int readCountSub;
             if (repairSignal != null)
             {
-                readCountSub = this.ReadDHDataFromFile((int)repairChnInfo.m_DataIndex, pos, count, out arrayDataSub);
+                readCountSub = this.ReadDHDataFromFile(repairChnInfo.m_DataIndex, pos, count, out arrayDataSub);
                 // With a repair channel, only samples present in both channels are processed.
                 readCountChn = (readCountChn > readCountSub) ? readCountSub : readCountChn;
             }
@@ -1074,7 +1074,7 @@ namespace Algorithm
                     else
                     {
                         d[0] = sourceData[m_MacChns[i].m_DataIndex+offset];
-                        timeSignal.ProcessData(d, desData, (int)m_MacChns[i].m_DataIndex, f, 1, true, null);
+                        timeSignal.ProcessData(d, desData, m_MacChns[i].m_DataIndex, f, 1, true, null);
                     }
                 }
             }
@@ -1096,7 +1096,7 @@ namespace Algorithm
                 {
                     if (m_DicKeys.TryGetValue(m_MacChns[i], out tSgnal))
                     {
-                        int index = (int)m_MacChns[i].m_DataIndex;
+                        int index = m_MacChns[i].m_DataIndex;
                         // Live values are already converted, so only the stress/strain pair is
                         // computed here, at twice the data index.
                         realStrainStress[index * 2] = realData.m_DHData[index];
@@ -1130,7 +1130,7 @@ namespace Algorithm
                     {
                         if (m_DicKeys.TryGetValue(m_MacChns[j], out tSgnal))
                         {
-                            int index = (int)m_MacChns[j].m_DataIndex;
+                            int index = m_MacChns[j].m_DataIndex;
                             realStrainStress[index * 2] = lstdata[i].m_DHData[index];
                             tSgnal.GetTimeAttri().CalStressAndStrain(realStrainStress, index * 2);
                         }
@@ -1152,7 +1152,7 @@ namespace Algorithm
             }
             // The buffer already returns two slots per sample when stress/strain is requested.
             // Only the pair computation runs here.
-            long ret= m_OnlineData.GetData(bCalStrainStress, (int)chnInfo.m_DataIndex, pos, count, out lstsampleStatus, out desData);
+            long ret= m_OnlineData.GetData(bCalStrainStress, chnInfo.m_DataIndex, pos, count, out lstsampleStatus, out desData);
             if (bCalStrainStress)
             { 
                 TimeSignal timeSignal;
