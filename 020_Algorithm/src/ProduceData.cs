@@ -46,10 +46,10 @@ namespace Algorithm
                 // orders gives 40 points per cycle.
                 groupConfigureInfo.m_EquipInfo.m_PointsPerCycle = group.OrderUpLimit * 2;
                 groupConfigureInfo.m_EquipInfo.m_CyclesNormal = group.OrderResolution;
-                groupConfigureInfo.m_EquipInfo.m_IsUseVirtualSpeed = group.IsUseCanValue ? (int)1 : (int)0;
-                groupConfigureInfo.m_EquipInfo.m_IsUseSpeedSpan = group.IsCanAnalysis ? (int)1 : (int)0;
+                groupConfigureInfo.m_EquipInfo.m_IsUseVirtualSpeed = group.IsUseCanValue ? 1 : 0;
+                groupConfigureInfo.m_EquipInfo.m_IsUseSpeedSpan = group.IsCanAnalysis ? 1 : 0;
                 groupConfigureInfo.m_EquipInfo.m_SpeedSpan = group.CanSpeedSpan;
-                groupConfigureInfo.m_EquipInfo.m_IsUseTimeSpan = group.IsTimeAnalysis ? (int)1 : (int)0;
+                groupConfigureInfo.m_EquipInfo.m_IsUseTimeSpan = group.IsTimeAnalysis ? 1 : 0;
                 groupConfigureInfo.m_EquipInfo.m_TimeSpan = group.TimeSpan;
                 // MeaCount must match the number of MeaInfo records written after this EquipInfo,
                 // because GetSize counts the same list.
@@ -99,7 +99,7 @@ namespace Algorithm
                 tmpSize += Marshal.SizeOf(typeof(EquipInfo));
                 tmpSize += info.m_lstMeaInfo.Count * Marshal.SizeOf(typeof(MeaInfo));
             }
-            return (Int32)tmpSize;
+            return tmpSize;
         }
 
         private float GetTransFactor(Signal timeSignal)
