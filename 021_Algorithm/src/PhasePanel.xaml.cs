@@ -476,11 +476,11 @@ namespace Algorithm
                 {
                     // A phase signal matches the speed signal only when machine, cell and channel
                     // IDs are all equal. If nothing matches, the result is null.
-                    if (((SignalAttri)item.GetAttri()).m_MachineID != ((SignalAttri)speedSignal.GetAttri()).m_MachineID)
+                    if (item.GetAttri().m_MachineID != speedSignal.GetAttri().m_MachineID)
                         continue;
-                    if (((SignalAttri)item.GetAttri()).m_MacCellID != ((SignalAttri)speedSignal.GetAttri()).m_MacCellID)
+                    if (item.GetAttri().m_MacCellID != speedSignal.GetAttri().m_MacCellID)
                         continue;
-                    if (((SignalAttri)item.GetAttri()).m_MacChnID != ((SignalAttri)speedSignal.GetAttri()).m_MacChnID)
+                    if (item.GetAttri().m_MacChnID != speedSignal.GetAttri().m_MacChnID)
                         continue;
                     if (item.GetSignalType() != 50)
                         continue;
