@@ -197,7 +197,7 @@ namespace Algorithm
         /// <returns></returns>
         WpfPCB CreateDefaultWpfPCB()
         {
-            PcbGroup pcbData = m_AnalysisPcb.CreateGroup((int)GROUP_TYPE.PCB_GROUP) as PcbGroup;
+            PcbGroup pcbData = m_AnalysisPcb.CreateGroup(GROUP_TYPE.PCB_GROUP) as PcbGroup;
             WpfPCB wpfPCB = WpfPCB.CreateWpfPCB(m_lstPCB.Count, null, null, null, m_lstStrainSignal, pcbData);
             return wpfPCB;
         }
