@@ -537,7 +537,7 @@ namespace Algorithm
             }
             // Find returns null when no output has the mean signal type, and the next line then
             // throws.
-            Signal pSignal = pAlg.DesSignals.Find(item =>item.GetSignalType()==(((int)SIGNALTYPE.ST_MEAN_SIGNAL_COMMON)));
+            Signal pSignal = pAlg.DesSignals.Find(item =>item.GetSignalType()== SIGNALTYPE.ST_MEAN_SIGNAL_COMMON);
             int iCount = pSignal.GetAnalysisBlockSize();
             xValue = new float[iCount];
             yValue = new float[iCount];

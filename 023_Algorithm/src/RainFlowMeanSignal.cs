@@ -17,8 +17,8 @@ namespace Algorithm
         {
             // Header and attribute objects must be the RainFlow subclasses, because
             // GetRainFlowAttri and GetRainFlowHeader cast them back without checking.
-            m_Header = (Header)new RainFlowHeader();
-            m_SignalAttri = (SignalAttri)new RainFlowAttri();
+            m_Header = new RainFlowHeader();
+            m_SignalAttri = new RainFlowAttri();
             m_SignalAttri.m_SignalType = 61; // RainFlow;
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;
@@ -28,7 +28,7 @@ namespace Algorithm
             m_SignalAttri.m_MinScaleValue = 0;
             // Only one buffer block is used; InitMemoryBufferCount resizes it to a single block of
             // the serial type's size.
-            m_DataBuffer = (DataBuffer)(new DataBuffer(1));
+            m_DataBuffer = new DataBuffer(1);
         }
 
         public RainFlowAttri GetRainFlowAttri()
