@@ -200,10 +200,10 @@ namespace Algorithm
 
         public override void SaveAlgorithm(XmlElement node)
         {
-            ExtFun.AddChild(node, "ShakeComName", (object)this.m_strFileNameCom);
-            ExtFun.AddChild(node, "ShakeComSuffix", (object)this.m_strFileSuffixCom);
-            ExtFun.AddChild(node, "ShakeFeelingName", (object)this.m_strFileNameFeeling);
-            ExtFun.AddChild(node, "ShakeFeelingSuffix", (object)this.m_strFileSuffixFeeling);
+            ExtFun.AddChild(node, "ShakeComName", this.m_strFileNameCom);
+            ExtFun.AddChild(node, "ShakeComSuffix", this.m_strFileSuffixCom);
+            ExtFun.AddChild(node, "ShakeFeelingName", this.m_strFileNameFeeling);
+            ExtFun.AddChild(node, "ShakeFeelingSuffix", this.m_strFileSuffixFeeling);
 
             //保存
             XmlElement xmlElement = null;
@@ -1298,7 +1298,7 @@ namespace Algorithm
 
                         // Time is taken at the end of the block. For example, block index 4 with
                         // 1024 points at 512 Hz gives (4 + 1) * 1024 / 512 = 10 seconds.
-                        float time = (float)((blockIndex + 1) * nAnalysisBlockSize) / fRawSampleFreq;
+                        float time = (blockIndex + 1) * nAnalysisBlockSize / fRawSampleFreq;
 
                         //保存各项结果
                         //保存输出 Total

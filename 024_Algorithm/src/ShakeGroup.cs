@@ -127,7 +127,7 @@ namespace Algorithm {
             ShakeAlgParam info = m_lstShakeParams.Find
                 (delegate(ShakeAlgParam F)
                 {
-                    return F.m_ShakeID == (int)strId;
+                    return F.m_ShakeID == strId;
                 }
                 );
 
