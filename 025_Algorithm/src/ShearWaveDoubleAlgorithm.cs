@@ -661,7 +661,7 @@ namespace Algorithm
             {
                 // Time axis in seconds: sample i is at i / fs, for example i = 250 at 5000 Hz
                 // gives 0.05 s.
-                fltXData[i] = (float)i / fltSampleFreq;
+                fltXData[i] = i / fltSampleFreq;
 
             }
         }
