@@ -169,7 +169,7 @@ namespace Algorithm
             m_bAnalysis = !signal.IsRealTime();
             // Edits go to the object returned by Clone. Only Submit hands windowParam to
             // SignalMsg; Cancel just closes.
-            windowParam = (WindowParam)((roadDl.TrigTimeAttri)trigSignal.GetTrigTimeAttri()).m_WindowParam.Clone();
+            windowParam = trigSignal.GetTrigTimeAttri().m_WindowParam.Clone();
             m_WIN_TYPE = winType;
             roadFenbeVel.WpfExtFun.ValidateBinding(nbWidthValue,
                              "WindowWidth");
@@ -277,7 +277,7 @@ namespace Algorithm
             // Pixels per sample across the plot. With the 600 px canvas and 1024 points this is
             // 600 / 1023, about 0.587 px. Counts of 1 or less are replaced just above, so the
             // divisor stays positive.
-            m_fltRatioX = (float)CoordinateXiWidth / (m_nNowDataCount - 1);
+            m_fltRatioX = CoordinateXiWidth / (m_nNowDataCount - 1);
             m_nNowStartData = SignalMsg.NowStartData;
             // A stored start that is non-positive, or that would put the view at or past the
             // block's end, resets the view to the block's start.
@@ -468,7 +468,7 @@ namespace Algorithm
             xBlowUp *= 2;
             //每次固定放大倍数
             m_nNowDataCount /= 2;
-            m_fltRatioX = (float)CoordinateXiWidth / (m_nNowDataCount - 1);
+            m_fltRatioX = CoordinateXiWidth / (m_nNowDataCount - 1);
             //把数据移动到中间
             m_nNowStartData = (dataRedPos + m_nNowStartData) / 2;
 
@@ -514,7 +514,7 @@ namespace Algorithm
             }
             xBlowUp /= 2;
             m_nNowDataCount *= 2;
-            m_fltRatioX = (float)CoordinateXiWidth / (m_nNowDataCount - 1);
+            m_fltRatioX = CoordinateXiWidth / (m_nNowDataCount - 1);
             // This inverts the zoom-in centring. With start 200 and red at 400, the start becomes
             // 2*200-400 = 0.
             m_nNowStartData = 2 * m_nNowStartData - dataRedPos;

@@ -33,7 +33,7 @@ namespace Algorithm
             // is given the single ID 1.
             if (ZalneBex.SpectrumConfig.IsNewVersionName)
             {
-                chID = ((Group)m_SpectrumGroup).GetInputSignalID(0);
+                chID = m_SpectrumGroup.GetInputSignalID(0);
             }
             else
             {
@@ -366,7 +366,7 @@ namespace Algorithm
             ApplyTestNumber(pSignal, ReadMeaNodeId(signal));
             ApplyCoordinates(pSignal, ReadDefaultCoordinates());
             // Coordinate 0 uses XYZ directions, 1 uses the R0Z set, any other value uses R0O.
-            if (((Signal)signal).GetCoordinate() == 0)
+            if (signal.GetCoordinate() == 0)
             {
                 ApplyDirections(pSignal, ReadDirectionsXYZ());
             }
@@ -383,7 +383,7 @@ namespace Algorithm
             // Find returns null when no entry matches the stored value, leaving the direction,
             // coordinate or window type unselected.
             pSignal.Direction = ReadDirections(pSignal).Find(x => x.Value == signal.GetDirection().ToString());
-            ApplyCoordinate(pSignal, pSignal.Coordinates.Find(x => x.Value == ((Signal)signal).GetCoordinate().ToString()));
+            ApplyCoordinate(pSignal, pSignal.Coordinates.Find(x => x.Value == signal.GetCoordinate().ToString()));
 
             //窗宽
             TrigTimeAttri trigTimeAttri = (TrigTimeAttri)ReadTrigTimeAttri(signal);

@@ -53,12 +53,12 @@ namespace Algorithm
             // Output channels select the direction whose value is "R"; every other channel selects
             // "I". If the chosen direction list has no such entry, Find returns null and Direction
             // is set to null.
-            signalMsg.Direction = ((List<KeyValue>)ReadDirections(signalMsg)).Find(
+            signalMsg.Direction = ReadDirections(signalMsg).Find(
                 new Predicate<KeyValue>(direction => !signal.IsModalRef() ? direction.Value == "R" : direction.Value == "I"));
 
             // The coordinate is matched by its string value, so code 1 selects the entry whose
             // Value is "1". This must run after the coordinate list has been applied above.
-            ApplyCoordinate(signalMsg, ((List<KeyValue>)ReadCoordinates(signalMsg)).Find(
+            ApplyCoordinate(signalMsg, ReadCoordinates(signalMsg).Find(
                 new Predicate<KeyValue>(coordinate => coordinate.Value == Convert.ToString(ReadSignalCoordinate(signal)))));
 
             TrigTimeAttri trigTimeAttri = signal.GetTrigTimeAttri();
@@ -83,7 +83,7 @@ namespace Algorithm
             {
                 winTypeName = "Flat Top";
             }
-            ApplyWinType(signalMsg, ((List<KeyValue>)ReadWinTypes(signalMsg)).Find(
+            ApplyWinType(signalMsg, ReadWinTypes(signalMsg).Find(
                 new Predicate<KeyValue>(window => window.Value == winTypeName)));
 
             // The width is the end width minus the start width, so a start of 0.5 and an end of

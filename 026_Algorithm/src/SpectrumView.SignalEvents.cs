@@ -26,7 +26,7 @@ namespace Algorithm
 
             if (SelectedSpectrumSignal.SelectedSignal == null) return;
 
-            trigTimeSignal = trigTimeAlg.GetTrigTimeSignal(SelectedSpectrumSignal.SelectedSignal) as TrigTimeSignal;
+            trigTimeSignal = trigTimeAlg.GetTrigTimeSignal(SelectedSpectrumSignal.SelectedSignal);
                
             if(trigTimeSignal == null)
                 return;

@@ -31,7 +31,7 @@ namespace Algorithm
             // Fetched before the switch so SetSignalMsg gets a trigger signal for every property,
             // not only for channel changes; the first-selection branch replaces it with the signal
             // the group returns.
-            trigSignalMsg = (TrigTimeSignal)trigTimeAlg.GetTrigTimeSignal(signalMsg.SelectedSignal);
+            trigSignalMsg = trigTimeAlg.GetTrigTimeSignal(signalMsg.SelectedSignal);
             signalMsg.PropertyChanged -= new PropertyChangedEventHandler(signalMsg_PropertyChanged);
 
             switch (e.PropertyName)
@@ -49,9 +49,9 @@ namespace Algorithm
                     if (signalMsg.IsFirst)
                     {
                         if (signalMsg.IsInput)
-                            trigSignalMsg = (TrigTimeSignal)m_SpectrumGroup.AddRefSourceSignal(signalMsg.SelectedSignal);
+                            trigSignalMsg = m_SpectrumGroup.AddRefSourceSignal(signalMsg.SelectedSignal);
                         else
-                            trigSignalMsg = (TrigTimeSignal)m_SpectrumGroup.AddRespondSourceSignal(signalMsg.SelectedSignal);
+                            trigSignalMsg = m_SpectrumGroup.AddRespondSourceSignal(signalMsg.SelectedSignal);
                     }
                     else
                     {
@@ -60,7 +60,7 @@ namespace Algorithm
                         else
                             m_SpectrumGroup.ChangeRespondSourceSignal(signalMsg.OldSignal, signalMsg.SelectedSignal);
 
-                        trigSignalMsg = (TrigTimeSignal)trigTimeAlg.GetTrigTimeSignal(signalMsg.SelectedSignal);
+                        trigSignalMsg = trigTimeAlg.GetTrigTimeSignal(signalMsg.SelectedSignal);
                     }
 
                     m_SpectrumGroup.CheckApsSignalInside();
@@ -80,7 +80,7 @@ namespace Algorithm
                     m_SpectrumGroup.SetWinType(signalMsg.SelectedSignal, (WIN_TYPE)Convert.ToInt32(signalMsg.WinType.Key));
                     break;
                 case "WinWidth":
-                    m_SpectrumGroup.SetWinWidth(signalMsg.SelectedSignal, signalMsg.WinParam.m_fltStartWinWidth, ((WindowParam)(signalMsg.WinParam)).m_fltEndWinWidth);
+                    m_SpectrumGroup.SetWinWidth(signalMsg.SelectedSignal, signalMsg.WinParam.m_fltStartWinWidth, signalMsg.WinParam.m_fltEndWinWidth);
                     break;
                 // Only a display flag changes here, so nothing is pushed to the group and
                 // SetSignalMsg is skipped; the handler is re-attached before returning.
