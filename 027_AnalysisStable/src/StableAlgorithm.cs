@@ -170,7 +170,7 @@ namespace AnalysisStable
             Signal signal = null;
             switch (_type)
             {
-                case (int)DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE:
+                case DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE:
                     // Restores a channel of the speed type (index 0) when loading; its name and
                     // header come from the saved data.
                     signal = CreateStableSignal(null);/*0表示速度*/
@@ -225,8 +225,8 @@ namespace AnalysisStable
         {
             for (int i = 0; i<m_SourceSignals.Count; i++)
             {
-                if (m_SourceSignals[i].GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED
-                    || m_SourceSignals[i].GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE)
+                if (m_SourceSignals[i].GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED
+                    || m_SourceSignals[i].GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE)
                 {
                     return m_SourceSignals[i];
                 }
@@ -239,8 +239,8 @@ namespace AnalysisStable
         {
             for (int i = 0; i < m_SourceSignals.Count; i++)
             {
-                if (m_SourceSignals[i].GetSignalType() != (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED
-                    && m_SourceSignals[i].GetSignalType() != (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE)
+                if (m_SourceSignals[i].GetSignalType() != DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED
+                    && m_SourceSignals[i].GetSignalType() != DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE)
                 {
                     return m_SourceSignals[i];
                 }
@@ -255,19 +255,19 @@ namespace AnalysisStable
             // Any other signal type, or null, is ignored, and the current speed source and mode
             // are kept.
             int nType = (signal != null) ? signal.GetSignalType() : 0;
-            if (signal != null && (nType == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE
-                 || nType == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED))
+            if (signal != null && (nType == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE
+                 || nType == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED))
             {
                 // Removes both speed types so that only one speed source remains before the new
                 // one is added.
-                RemoveSourceSignal((int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED);
-                RemoveSourceSignal((int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE);
+                RemoveSourceSignal(DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED);
+                RemoveSourceSignal(DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE);
 
-                if (nType == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE)
+                if (nType == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE)
                 {
                     m_StableParam.m_nSpeedMode = SPEED_MODE.SPEED_CHANNEL;
                 }
-                else if (nType == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED)
+                else if (nType == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED)
                 {
                     m_StableParam.m_nSpeedMode = SPEED_MODE.SPEED_GPS;
                 }
@@ -556,7 +556,7 @@ namespace AnalysisStable
                     {
                         for (int j = 0; j < aidData.Length; ++j)
                         {
-                            (signal as StableSignal).SaveStatDataToBuffer(0, 0, xAxisTime[j], aidData[j], null);
+                            signal.SaveStatDataToBuffer(0, 0, xAxisTime[j], aidData[j], null);
                         }                       
                     }
                 }
@@ -605,7 +605,7 @@ namespace AnalysisStable
 
                 // Marks everything received so far as used, so the next call asks only for newer
                 // data.
-                long nCurrentPosition = (long)(datapos[datapos.Count - 1].nTotalDataPos + datapos[datapos.Count - 1].nPerDataCount);
+                long nCurrentPosition = datapos[datapos.Count - 1].nTotalDataPos + datapos[datapos.Count - 1].nPerDataCount;
                 m_ProcessData.SetPosCount(chn_number, nCurrentPosition);
 
                 int nDataIndex = 0;
@@ -614,7 +614,7 @@ namespace AnalysisStable
                 for (int index = 0; index < datapos.Count; index++)
                 {
                     int nNumDataSize = m_StableBlockData.FillData(datapos[index].nTotalDataPos, allValue,
-                        (Int64)datapos[index].nPerDataCount, nDataIndex);
+                        datapos[index].nPerDataCount, nDataIndex);
                     // Offset of the next segment inside allValue, because each segment's samples
                     // follow the previous segment's.
                     nDataIndex = nDataIndex + (int)(datapos[index].nPerDataCount);
@@ -911,7 +911,7 @@ namespace AnalysisStable
             Signal signal = null;
             if (m_SourceSignals != null && m_SourceSignals.Count > 0)
             {
-                signal = m_SourceSignals.Where(s => s.GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_TIME).
+                signal = m_SourceSignals.Where(s => s.GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_TIME).
                     FirstOrDefault();
             }
             return signal;
@@ -999,7 +999,7 @@ namespace AnalysisStable
             {
                 for (int nIndex = 0; nIndex < m_DesSignals.Count; ++nIndex)
                 {
-                    if (m_DesSignals[nIndex].GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE)
+                    if (m_DesSignals[nIndex].GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE)
                     {
                         StableSignal signal = m_DesSignals[nIndex] as StableSignal;
                         if ((signal != null) && (signal.GetStableAttri().m_nDataType == (int)STABLE_TYPE.STABLE_TYPE_CAR_SPEED))
@@ -1097,7 +1097,7 @@ namespace AnalysisStable
             if (m_SourceSignals != null && m_SourceSignals.Count > 0)
             {
                 Signal gpsSignal = m_SourceSignals.Where(
-                    s => s.GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED).FirstOrDefault();
+                    s => s.GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_GPSSPEED).FirstOrDefault();
                 if (gpsSignal != null)
                 {
                     bGpsSpeed = true;
@@ -1115,7 +1115,7 @@ namespace AnalysisStable
             if (m_SourceSignals != null && m_SourceSignals.Count > 0)
             {
                 renneliaSignal = m_SourceSignals.Where(
-                    s => s.GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE).
+                    s => s.GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_DATA_PULSE).
                     FirstOrDefault();
                 if (renneliaSignal != null)
                 {
@@ -1185,7 +1185,7 @@ namespace AnalysisStable
 
             signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
             if ((m_SourceSignals.Count != 0) && (signal.GetSignalType() == 
-                (int)(DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE)))
+                DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE))
             {
                 StableSignal dessignal = signal as StableSignal;
                 SetDefaultCoordMaxMin(m_SourceSignals[0], dessignal, 
@@ -1205,14 +1205,14 @@ namespace AnalysisStable
             }
 
             // 通道类型不是时间
-            if (e.datachangesignal.GetSignalType() != (int)DHEnum.SIGNALTYPE.SIGNALTYPE_TIME)
+            if (e.datachangesignal.GetSignalType() != DHEnum.SIGNALTYPE.SIGNALTYPE_TIME)
             {
                 return;
             }
 
             for (int nIndex = 0; nIndex < m_DesSignals.Count; ++nIndex)
             {
-                if (m_DesSignals[nIndex].GetSignalType() == (int)DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE)
+                if (m_DesSignals[nIndex].GetSignalType() == DHEnum.SIGNALTYPE.SIGNALTYPE_CUSTOMDATA_STABLE)
                 {
                     StableSignal signal = m_DesSignals[nIndex] as StableSignal;
                     if (signal != null)

@@ -25,7 +25,7 @@ namespace AnalysisStable
             Group group = null;
             switch (grouptype)
             {
-                case (int)DHEnum.DHGROUPTYPE.DHGROUPTYPE_ANALYSIS:
+                case DHEnum.DHGROUPTYPE.DHGROUPTYPE_ANALYSIS:
                     group = CreateStableGroup();
                     break;
                 default:

@@ -49,7 +49,7 @@ namespace AnalysisStable
                     peaks[i] = Math.Abs(peaks[i]);
                     sum += peaks[i];
                 }
-                mean = sum / ((float)peakCount);
+                mean = sum / peakCount;
                 sum = 0f;
                 for (int j = 0; j < peakCount; j++)
                 {
@@ -57,7 +57,7 @@ namespace AnalysisStable
                 }
                 if (peakCount > 1)
                 {
-                    stdDev = (float)Math.Sqrt((double)(sum / ((float)(peakCount - 1))));
+                    stdDev = (float)Math.Sqrt((double)(sum / (peakCount - 1)));
                 }
             }
             float result = mean + (3f * stdDev);
@@ -75,7 +75,7 @@ namespace AnalysisStable
             for (int i = 0; i < ncount; i++)
             {
                 // A tenth-power sum followed by a tenth root, so the largest line dominates.
-                sum += Math.Pow((double)pW[i], 10.0);
+                sum += Math.Pow(pW[i], 10.0);
             }
             return (float)Math.Pow(sum, 0.1);
         }
@@ -292,10 +292,10 @@ namespace AnalysisStable
                 {
                     // Running mean: after block i the value equals the average of the first i+1
                     // spectra.
-                    avgSpectrum[n] += (sy[n] - avgSpectrum[n]) / ((float)(i + 1));
+                    avgSpectrum[n] += (sy[n] - avgSpectrum[n]) / (i + 1);
                 }
             }
-            float freqStep = SampleFreq / ((float)nfft);
+            float freqStep = SampleFreq / nfft;
             float freq = 0f;
             float energy = 0f;
             float weight = 0f;
@@ -397,10 +397,10 @@ namespace AnalysisStable
                 fft.GetAmple(sy);
                 for (int n = 0; n < nfft; n++)
                 {
-                    avgSpectrum[n] += (sy[n] - avgSpectrum[n]) / ((float)(i + 1));
+                    avgSpectrum[n] += (sy[n] - avgSpectrum[n]) / (i + 1);
                 }
             }
-            float freqStep = SampleFreq / ((float)nfft);
+            float freqStep = SampleFreq / nfft;
             float freq = 0f;
             float energy = 0f;
             float weight = 0f;
