@@ -191,7 +191,7 @@ namespace Algorithm
             // be linked.
             if (Algorithms.Count == 0)
             {
-                alg = CreateStrainAlgorithm() as StrainAlgorithm;
+                alg = CreateStrainAlgorithm();
             }
             else
             {
