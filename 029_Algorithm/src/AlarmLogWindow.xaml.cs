@@ -47,7 +47,7 @@ namespace Algorithm
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(AlarmInfoWindow_IsVisibleChanged);
 
             CommonIniFile hdfile = new CommonIniFile(ValteRio.HardWareCfgPath);
-            if ((int)hdfile.ReadInt("SystemParameter", "AlarmLightControl", 0) == 1)
+            if (hdfile.ReadInt("SystemParameter", "AlarmLightControl", 0) == 1)
             {
                 btnReset.Visibility = Visibility.Visible;
             }
@@ -104,7 +104,7 @@ namespace Algorithm
                 m_IsShow = true;
                 m_Timer.Stop();
                 m_IsNowCancleStatus = false;
-                btnSure.Content = MultiLanguage.GetText((int)92);
+                btnSure.Content = MultiLanguage.GetText(92);
                 Show();
             }
         }
@@ -151,7 +151,7 @@ namespace Algorithm
             // The button toggles: a second press while counting down cancels the countdown.
             if (m_IsNowCancleStatus)
             {
-                btnSure.Content = MultiLanguage.GetText((int)92);
+                btnSure.Content = MultiLanguage.GetText(92);
                 m_Timer.Stop();
             }
             else //开始执行
@@ -189,7 +189,7 @@ namespace Algorithm
 
         void ShowButtonContent()
         {
-            String sText = MultiLanguage.GetText((int)40687);
+            String sText = MultiLanguage.GetText(40687);
             btnSure.Content = String.Format(sText, m_LeftSecond);
         }
 

@@ -36,7 +36,7 @@ namespace Algorithm
             return new PluginInfo()
             {
                 Key = ExtFun.ToGuid("18DB772A-E78D-414D-B1A9-F94E82E8333A"),
-                Name = MultiLanguage.GetText((int)53621),
+                Name = MultiLanguage.GetText(53621),
                 
                 Icon = "/AnalysisFFTAlarm;component/Source/Images/FFTAlarm.png"
             };

@@ -22,7 +22,7 @@ namespace Algorithm.Source
 		{
 			Group group = null;
 			// Only group type 0 is supported; any other value returns null.
-			switch ((int)groupType)
+			switch (groupType)
 			{
                 case 0:
                     group = CreateNewGroup<StrainAlarmLogGroup>();
