@@ -375,7 +375,7 @@ namespace Algorithm {
             // Any extra rennelia channels tied to this analog channel by machine and machine channel
             // get their key-phase signals linked to the same algorithm, with the last argument set
             // to true.
-            List<HardChannel> assicateExtraRennelia = groupchannel.GetAssicateExtraRennelia(hardchannel.m_nMachineID, (int)hardchannel.m_nMacChnID);
+            List<HardChannel> assicateExtraRennelia = groupchannel.GetAssicateExtraRennelia(hardchannel.m_nMachineID, hardchannel.m_nMacChnID);
             for (int i = 0; i < assicateExtraRennelia.Count; i++) {
                 string keyPhaseSignalSerial = GetKeyPhaseSignalSerial(groupchannel, assicateExtraRennelia[i]);
                 alg.LinkPhaseSignal(groupchannel, assicateExtraRennelia[i], keyPhaseSignalSerial, true);

@@ -33,7 +33,7 @@ namespace Algorithm
 
                 // An analog channel can feed extra rennelia channels. Their key-phase groups are
                 // refreshed so they follow the analog channel's new settings.
-                List<HardChannel> listHardchannel = groupchannel.GetAssicateExtraRennelia(hardchannel.m_nMachineID, (int)hardchannel.m_nMacChnID);
+                List<HardChannel> listHardchannel = groupchannel.GetAssicateExtraRennelia(hardchannel.m_nMachineID, hardchannel.m_nMacChnID);
                 for (int k = 0; k < listHardchannel.Count; k++)
                 {
 

@@ -306,7 +306,7 @@ namespace Algorithm
                     {
                         // The X value is the frame position divided by the signal's sample rate;
                         // e.g. position 2000 at 1000 Hz gives 2.0.
-                        fXAxis[j] = (float)m_lststaticbuffer[j].nPos/st.GetSampleFreq();
+                        fXAxis[j] = m_lststaticbuffer[j].nPos / st.GetSampleFreq();
                         fYAxis[j] = st.ProcessCANData(m_lststaticbuffer[j].data);
                     }
                     // Every signal writes the same number of points starting at the shared
@@ -526,7 +526,7 @@ namespace Algorithm
                     // read, as a signed position; the first four bytes are skipped.
                     Int32 ntmp = BitConverter.ToInt32(btData, i * nTmpCanSize + 4);
                     data.SetStartPos(ntmp);
-                    Int64 nTmpPos = (Int64)ntmp;
+                    Int64 nTmpPos = ntmp;
                     byte[] btTmpPos = BitConverter.GetBytes(nTmpPos);
                     Buffer.BlockCopy(btTmpPos, 0, data.m_SampleData, 0, 8);
                     Buffer.BlockCopy(btData, i * nTmpCanSize + 8, data.m_SampleData, 8, Marshal.SizeOf(typeof(Can_Data)));

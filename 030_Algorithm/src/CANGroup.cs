@@ -335,7 +335,7 @@ namespace Algorithm
             // algorithm returns the next free index, so skipping an unknown ID leaves no gap.
             for (int i = 0; i < param.m_MessageParam.Count; i++)
             {
-                uint canid = (param.m_MessageParam[i] as CANMessageParam).m_nMsgID;
+                uint canid = param.m_MessageParam[i].m_nMsgID;
 
                 CANAlgorithm alg = FindCANAlgorithm(canid);
                 if (alg == null)
@@ -491,7 +491,7 @@ namespace Algorithm
                 bool bFind = false;
                 for (int j = 0; j < canParam.m_MessageParam.Count; j++)
                 {
-                    uint canid = (canParam.m_MessageParam[j] as CANMessageParam).m_nMsgID;
+                    uint canid = canParam.m_MessageParam[j].m_nMsgID;
                     if (canid == alg.GetCANID())
                     {
                         bFind = true;
@@ -561,7 +561,7 @@ namespace Algorithm
                     // the Int64 read in SaveCANData.
                     UInt32 nTimeIndex = BitConverter.ToUInt32(aData, j * nAlgDataCount);
                     UInt32 nTimeIndex2 = BitConverter.ToUInt32(aData, j * nAlgDataCount + 4);
-                    long data_pos = ((long)nTimeIndex << 32) | (long)nTimeIndex2;
+                    long data_pos = ((long)nTimeIndex << 32) | nTimeIndex2;
 
                     // For example, a position of 1600 with nStart = 1500 is written as 100.
                     long data_pos_Temp = data_pos - nStart;
@@ -594,7 +594,7 @@ namespace Algorithm
                     // as they are.
                     uint indexTemp = BitConverter.ToUInt32(aData, j * nAlgDataCount + 4);
                     // The cast to uint wraps if the index is below nStart.
-                    uint index = (uint)((long)indexTemp - nStart);
+                    uint index = (uint)(indexTemp - nStart);
 
                     byte[] sztemp = BitConverter.GetBytes(index);
                     for (int i = 0; i < 4; i++)
@@ -797,7 +797,7 @@ namespace Algorithm
                 {
                     UInt32 nTimeIndex = BitConverter.ToUInt32(aData, i * nAlgDataCount);
                     UInt32 nTimeIndex2 = BitConverter.ToUInt32(aData, i * nAlgDataCount + 4);
-                    long data_pos = ((long)nTimeIndex << 32) | (long)nTimeIndex2;
+                    long data_pos = ((long)nTimeIndex << 32) | nTimeIndex2;
                     bWrite = false;
                     if (data_pos <= nStart)
                     {
@@ -914,7 +914,7 @@ namespace Algorithm
                 {
                     UInt32 nTimeIndex = BitConverter.ToUInt32(aData, i * nAlgDataCount);
                     UInt32 nTimeIndex2 = BitConverter.ToUInt32(aData, i * nAlgDataCount + 4);
-                    long nPos = ((long)nTimeIndex << 32) | (long)nTimeIndex2;
+                    long nPos = ((long)nTimeIndex << 32) | nTimeIndex2;
 
                     //循环判断，是否当前数据需要删除
                     bool bCopy = true;
@@ -1123,7 +1123,7 @@ namespace Algorithm
                 {
                     UInt32 nTimeIndex = BitConverter.ToUInt32(aData, i * nAlgDataCount);
                     UInt32 nTimeIndex2 = BitConverter.ToUInt32(aData, i * nAlgDataCount + 4);
-                    long data_pos = ((long)nTimeIndex << 32) | (long)nTimeIndex2;
+                    long data_pos = ((long)nTimeIndex << 32) | nTimeIndex2;
                     bCopy = false;
                     if (data_pos >= nStart && data_pos <= nEnd)
                     {

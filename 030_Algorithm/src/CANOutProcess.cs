@@ -216,9 +216,9 @@ namespace Algorithm
         {
             Can_Data CanSendInfo = new Can_Data();
             // Every frame starts with this fixed signature byte.
-            CanSendInfo.cheadSignature = (byte)0x9c;
-            CanSendInfo.nType = (byte)canMsg.m_nType;
-            CanSendInfo.nStruct = (byte)0;
+            CanSendInfo.cheadSignature = 0x9c;
+            CanSendInfo.nType = canMsg.m_nType;
+            CanSendInfo.nStruct = 0;
             CanSendInfo.nDataCount = canMsg.m_nDLC;
 
             if (CanSendInfo.nType == (byte)Channel.MessageType.ExpandCan)
@@ -364,7 +364,7 @@ namespace Algorithm
                         nFinal = nFinal << (nMaxBitLen - signalParam.m_nStartPos - signalParam.m_nLength);
                         // Masking keeps the two's-complement bits of a negative value inside its
                         // own field so neighbouring signals are not overwritten.
-                        nFinal &= (long)nMaxVal;
+                        nFinal &= nMaxVal;
                         // Fields are summed, so overlapping signal definitions would carry into
                         // each other.
                         nTotal += (ulong)nFinal;
@@ -441,7 +441,7 @@ namespace Algorithm
                     {
                         ulong val = ((ulong)((signalParam.m_nOutputValue - signalParam.m_fOffset) / signalParam.m_fFactor));
 
-                        nCANValue = (ulong)val;
+                        nCANValue = val;
                     }
 
                     if (nCANValue > nMaxVal)
@@ -521,7 +521,7 @@ namespace Algorithm
                         nFinal = k;
                     }
                     nFinalVal = (nFinal) << nStartBit;
-                    CanData[nByteNo] = (byte)((long)CanData[nByteNo] | nFinalVal);
+                    CanData[nByteNo] = (byte)(CanData[nByteNo] | nFinalVal);
 
                     if (nByteMore > 0)
                     {

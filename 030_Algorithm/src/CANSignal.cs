@@ -185,13 +185,13 @@ namespace Algorithm
             base.SetValid((int)SIGNAL_VALID.SIGNAL_VALID);
             canattri.m_IsInside = false;
             Channel.SampleParam sampleParam = groupchannel.GetSampleParam();
-            base.SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            base.SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             // Analysis block size is fixed at 1024 no matter what the sample parameters say.
-            base.SetAnalysisBlockSize((int)1024);
+            base.SetAnalysisBlockSize(1024);
             base.SetSampleBlockSize(sampleParam.m_nSampleBlockSize, true);
             base.SetSampleFreq((float)sampleParam.GetSampleFreq(), 1);
-            base.SetSampleMode((int)sampleParam.m_nSampleMode, true);
-            base.SetTrigMode((int)sampleParam.m_nSampleTrigMode, true);
+            base.SetSampleMode(sampleParam.m_nSampleMode, true);
+            base.SetTrigMode(sampleParam.m_nSampleTrigMode, true);
             base.SetDelayPoints(sampleParam.GetDelayPoints(), sampleParam.m_bPositive, true);
         }
         public void SetDataIndex(StaticPosProcess datalist)
@@ -313,7 +313,7 @@ namespace Algorithm
 
             if (currentPos < start || currentPos > start + count) return false;
             int type = BitConverter.ToInt32(currentData, 8);
-            if ((uint)attri.m_nCanID != type) return false;
+            if (attri.m_nCanID != type) return false;
             return true;
         }
         /// <summary>
@@ -363,7 +363,7 @@ namespace Algorithm
                 // The first header byte is set to 1 only after every record is written, marking
                 // the file complete.
                 stream.Seek(0, SeekOrigin.Begin);
-                stream.WriteByte((byte)1);
+                stream.WriteByte(1);
                 return true;
 
             }
@@ -389,11 +389,11 @@ namespace Algorithm
             int nCanID = 0;
             if (nType == 0)
             {
-                nCanID = ((ID[0] & (byte)0xFF) << 3) | ((ID[1] & (byte)0xFF) >> 5);
+                nCanID = ((ID[0] & 0xFF) << 3) | ((ID[1] & 0xFF) >> 5);
             }
             else
             {
-                nCanID = ((ID[0] & (byte)0xFF) << 21) | ((ID[1] & (byte)0xFF) << 13) | ((ID[2] & (byte)0xFF) << 5) | ((ID[3] & (byte)0xFF) >> 3);
+                nCanID = ((ID[0] & 0xFF) << 21) | ((ID[1] & 0xFF) << 13) | ((ID[2] & 0xFF) << 5) | ((ID[3] & 0xFF) >> 3);
             }
             return nCanID;
         }
@@ -548,7 +548,7 @@ namespace Algorithm
                         nValue += nBitValue;
                     }
                 }
-                dData = (float)nValue * attri.m_fltCanFactor + attri.m_fltCanOffset;
+                dData = nValue * attri.m_fltCanFactor + attri.m_fltCanOffset;
             }
             else//有符号
             {//小于零相当于取反加一
@@ -579,7 +579,7 @@ namespace Algorithm
                     nValue += 1;
                     nValue = -nValue;
                 }
-                dData = (float)nValue * attri.m_fltCanFactor + attri.m_fltCanOffset;
+                dData = nValue * attri.m_fltCanFactor + attri.m_fltCanOffset;
             }
             return (float)dData;
         }

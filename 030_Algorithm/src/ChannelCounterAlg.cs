@@ -182,7 +182,7 @@ namespace Algorithm
             {
                 // Records how far this instant has been consumed so the same data is not decoded
                 // again.
-                m_ProcessData.SetPosCount(nInstantValueIndex, (long)nEndPos);
+                m_ProcessData.SetPosCount(nInstantValueIndex, nEndPos);
 
                 for (int i = 0; i < m_DesSignals.Count; i++)
                     m_DesSignals[i].FireDataChangedEvent(false);
@@ -234,7 +234,7 @@ namespace Algorithm
 
             if (iscompute)
             {
-                m_ProcessData.SetPosCount(nInstantValueIndex, (long)nEndPos);
+                m_ProcessData.SetPosCount(nInstantValueIndex, nEndPos);
 
                 for (int i = 0; i < m_DesSignals.Count; i++)
                     m_DesSignals[i].FireDataChangedEvent(false);
@@ -409,8 +409,8 @@ namespace Algorithm
                     // Position and pulse are interpolated linearly across the gap. For example,
                     // going from 100 to 110 over 5 samples writes 102, 104, 106, 108, 110, while
                     // direction is taken from the new frame.
-                    float deltaPos = (float)(pulsdata.nPosCounter - m_LastPulseData.nPosCounter) / (float)filledsize;
-                    float deltaPulse = (float)(pulsdata.nPulseCounter - m_LastPulseData.nPulseCounter) / (float)filledsize;
+                    float deltaPos = (pulsdata.nPosCounter - m_LastPulseData.nPosCounter) / (float)filledsize;
+                    float deltaPulse = (pulsdata.nPulseCounter - m_LastPulseData.nPulseCounter) / (float)filledsize;
                     int[] data = new int[filledsize * signalnum];
                     for (int i = 0; i < filledsize; i++)
                     {
@@ -624,7 +624,7 @@ namespace Algorithm
                             {
                                 // The x value is converted from samples to seconds using each
                                 // signal's own sample rate.
-                                posarry[j] = (float)calpos[j] / curstat.GetSampleFreq();
+                                posarry[j] = calpos[j] / curstat.GetSampleFreq();
                                 valuearry[j] = curstat.GetCounterValue(PulseCounter1[j]);
                             }
                             curstat.SaveStatDataToBuffer(nInstantIndex, m_SaveIndex, calpos.Count, valuearry, posarry, null);
@@ -716,7 +716,7 @@ namespace Algorithm
 
             // The keep stride is the number of frames found divided by the target; a stride of 1
             // keeps every frame. For example, 95 frames with a target of 10 gives a stride of 9.
-            int nValidCount = (int)srcpos.Count / nTotalCount; if (nValidCount <= 1) nValidCount = 1;
+            int nValidCount = srcpos.Count / nTotalCount; if (nValidCount <= 1) nValidCount = 1;
 
             if (nValidCount == 1)
             {
@@ -917,7 +917,7 @@ namespace Algorithm
                                     pulsData = PulseCounter2[j];
                                 }
                                 CounterChnAttri attri = curstat.GetCounterAttri();
-                                posarry[j] = ((float)calpos[j]) / curstat.GetSampleFreq();
+                                posarry[j] = calpos[j] / curstat.GetSampleFreq();
                                 valuearry[j] = curstat.GetCounterValue(pulsData);
                             }
                             curstat.SaveStatDataToBuffer(nInstantIndex, m_SaveIndex, calpos.Count, valuearry, posarry, null);
@@ -1010,7 +1010,7 @@ namespace Algorithm
             // Each 16-word frame holds two encoders: words 0-7 for the first and 8-15 for the
             // second, one byte per word taken from bits 8-15.
             PulseCounter1.nPulseCounter = ((nByte[0] >> 8) & 0xff) + (((nByte[1] >> 8) & 0xff) << 8) + (((nByte[2] >> 8) & 0xff) << 16) + (((nByte[3] >> 8) & 0xff) << 24);
-            PulseCounter1.nPosCounter = ((nByte[4] >> 8) & 0xff) + ((((int)nByte[5] >> 8) & 0xff) << 8) + ((((int)nByte[6] >> 8) & 0xff) << 16) + (((int)((nByte[7] >> 8) & 0xff)) << 24);
+            PulseCounter1.nPosCounter = ((nByte[4] >> 8) & 0xff) + (((nByte[5] >> 8) & 0xff) << 8) + (((nByte[6] >> 8) & 0xff) << 16) + (((nByte[7] >> 8) & 0xff) << 24);
 
             //码盘二
             m_direction = nByte[8] & 0x04;  //这是5922的算法：  只需要一个码盘反向信号，就可以进行控制了，那个反向信号也就是中断信号。
@@ -1023,16 +1023,16 @@ namespace Algorithm
                 PulseCounter2.nCircleDirection = 0;  //脉冲正向
             }
             PulseCounter2.nPulseCounter = ((nByte[8] >> 8) & 0xff) + (((nByte[9] >> 8) & 0xff) << 8) + (((nByte[10] >> 8) & 0xff) << 16) + (((nByte[11] >> 8) & 0xff) << 24);
-            PulseCounter2.nPosCounter = ((nByte[12] >> 8) & 0xff) + ((((int)nByte[13] >> 8) & 0xff) << 8) + ((((int)nByte[14] >> 8) & 0xff) << 16) + (((int)((nByte[15] >> 8) & 0xff)) << 24);
+            PulseCounter2.nPosCounter = ((nByte[12] >> 8) & 0xff) + (((nByte[13] >> 8) & 0xff) << 8) + (((nByte[14] >> 8) & 0xff) << 16) + (((nByte[15] >> 8) & 0xff) << 24);
 
             // Bit 15 of word 7 marks the first encoder's position as negative and 0xffffffff is
             // subtracted; bit 15 of word 15 does the same for the second encoder.
-            if (((int)(nByte[7] >> 15) & 0x01) == 1)
+            if ((nByte[7] >> 15 & 0x01) == 1)
             {
                 PulseCounter1.nPosCounter = (int)(PulseCounter1.nPosCounter - 0xffffffffL);     //4路计数的符号位，需要判断正反，还是需要多加判断。
             }
 
-            if (((int)(nByte[15] >> 15) & 0x01) == 1)
+            if ((nByte[15] >> 15 & 0x01) == 1)
             {
                 PulseCounter2.nPosCounter = (int)(PulseCounter2.nPosCounter - 0xffffffffL);     //4路计数的符号位，需要判断正反，还是需要多加判断。
             }

@@ -209,7 +209,7 @@ namespace Algorithm
                     // first; dividing by the sample rate gives seconds, matching the "s" X unit.
                     uint uHigh = BitConverter.ToUInt32(aData, i * nChnPanelByteLen + 0);
                     uint uLow = BitConverter.ToUInt32(aData, i * nChnPanelByteLen + 4);
-                    Int64 lQCPC = (((Int64)uHigh) << 32 | (Int64)uLow);
+                    Int64 lQCPC = (((Int64)uHigh) << 32 | uLow);
                     lstXData[i] = lQCPC / GetSampleFreq();
                     // This counter's struct sits at its data index within the record, after the
                     // 8-byte stamp; index 2 with a 12-byte struct starts at byte 8 + 24 = 32.

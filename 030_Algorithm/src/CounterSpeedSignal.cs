@@ -54,12 +54,12 @@ namespace Algorithm
                 SetUnit("r/min");
             }
             SampleParam sampleparam = groupchannel.GetSampleParam();
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             SetAnalysisBlockSize(1024);
             SetSampleBlockSize(sampleparam.m_nSampleBlockSize, true);
             SetSampleFreq(sampleparam.GetSampleFreq(), 1);
-            SetSampleMode((int)sampleparam.m_nSampleMode, true);
-            SetTrigMode((int)sampleparam.m_nSampleTrigMode, true);
+            SetSampleMode(sampleparam.m_nSampleMode, true);
+            SetTrigMode(sampleparam.m_nSampleTrigMode, true);
             SetDelayPoints(sampleparam.GetDelayPoints(), sampleparam.m_bPositive, true);
         }
     }

@@ -333,7 +333,7 @@ namespace Algorithm
         {
             XmlNode childnode = null;
             //如果能找到信号对象
-            int nSignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME;
+            int nSignalType = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
             for (int i = 0; i < node.ChildNodes.Count; ++i)
             {
                 childnode = node.ChildNodes[i];

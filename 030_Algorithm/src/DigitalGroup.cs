@@ -129,7 +129,7 @@ namespace Algorithm
             }
             if(_Signal!=null)
             {
-                _SignalHeader = _Signal.GetHeader() as SignalHeader;
+                _SignalHeader = _Signal.GetHeader();
             }
             else
             {
@@ -401,7 +401,7 @@ namespace Algorithm
             m_nFileFirstID = channelgroup.GetChannelFirst();
             m_nFileChannelCount = channelgroup.GetChannelNumber();
             // The file name is the 1-based group ID, so group 0 writes to "1.dig".
-            m_strFileName = ((int)(m_nChannelGroupID + 1)).ToString();
+            m_strFileName = (m_nChannelGroupID + 1).ToString();
             m_strFileSuffix = ".dig";
             OpenOrCreateFile(true, m_GroupDir);
         }
@@ -438,7 +438,7 @@ namespace Algorithm
             algorithm.SetChannelGroupID(m_nChannelGroupID, nMachineID,m_strMachineIP, nChannelID,m_bAssicateInstr);
             algorithm.SetDataOperator(m_DataOperator);
             InitialAlgorithm(algorithm);
-            AddAlgorithm((DHAlgorithm)algorithm);
+            AddAlgorithm(algorithm);
             return algorithm;
         }
         /// <summary>

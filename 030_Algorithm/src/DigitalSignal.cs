@@ -102,7 +102,7 @@ namespace Algorithm
             List<byte[]> lstData;
             // lstPos and lstData come back in parallel, with one byte block for each position
             // entry.
-            long count = m_DataOperator.ReadSerialData((int)attri.m_nChnID, nInstantIndex, iStart, iCount,
+            long count = m_DataOperator.ReadSerialData(attri.m_nChnID, nInstantIndex, iStart, iCount,
                                                     out lstPos, out lstData);
             if (count == 0)
             {
@@ -174,7 +174,7 @@ namespace Algorithm
                 return 0;
             }
             HardChnAttri attri = GetDigitalAttri();
-            long count = m_DataOperator.ReadSerialData((long)attri.m_nChnID, 
+            long count = m_DataOperator.ReadSerialData(attri.m_nChnID, 
                 nInstantIndex, iStart, iCount,ref lstYData);
             //Signal数据通道都没有，该信号从磁盘读取失败.
 
@@ -248,8 +248,8 @@ namespace Algorithm
             // The attribute and header are initialised again from the hardware channel after the
             // base update. The coefficients copied to the header below come after this, so they
             // carry the new values.
-            attri.InitHardAttri(channel, (int)groupchannel.GetDataType());
-            header.InitHardHeader(channel, (int)(groupchannel.GetDataType()), groupchannel.GetClientSN());
+            attri.InitHardAttri(channel, groupchannel.GetDataType());
+            header.InitHardHeader(channel, groupchannel.GetDataType(), groupchannel.GetClientSN());
 
             //采集得到的数据是否已做脉冲修正
             header.m_IsCorrection = true;
@@ -329,10 +329,10 @@ namespace Algorithm
             m_Header.m_AnalysisBlockSize = 1024;
             SetSampleFreq(sampleParam.GetSampleFreq(), channel.GetSampleRate());
 
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             SetSampleBlockSize(sampleParam.m_nSampleBlockSize);
-            SetSampleMode((int)sampleParam.m_nSampleMode);
-            SetTrigMode((int)sampleParam.m_nSampleTrigMode);
+            SetSampleMode(sampleParam.m_nSampleMode);
+            SetTrigMode(sampleParam.m_nSampleTrigMode);
             SetDelayPoints(sampleParam.GetDelayPoints(), sampleParam.m_bPositive);
             // This fires after every sample setting is applied, so listeners see a complete set.
             FireSampleParamChange();

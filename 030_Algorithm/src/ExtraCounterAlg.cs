@@ -78,7 +78,7 @@ namespace Algorithm
                     // low 32-bit words; otherwise only the low word is read as a signed int.
                     uint nHigh = BitConverter.ToUInt32(data, n * nInstantSize);
                     uint nLow = BitConverter.ToUInt32(data, n * nInstantSize + 4);
-                    long lPosin = ((long)nHigh << 32) | (long)(nLow);
+                    long lPosin = ((long)nHigh << 32) | nLow;
                     sampledata.SetStartPos(lPosin);
                 }
                 else

@@ -37,7 +37,7 @@ namespace Algorithm
             Signal signal = null;
             switch (_type)
             {
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_EXTRAIO:
+                case SIGNAL_TYPE.SIGNAL_TYPE_EXTRAIO:
                     signal = CreateIOSignal();
                     break;
                 default:
@@ -268,7 +268,7 @@ namespace Algorithm
                 else
                 {
                     int nTrigIndex = BitConverter.ToInt32(buffer, i * nUnitSize + sizeof(UInt32));
-                    data.SetStartPos((long)nTrigIndex);
+                    data.SetStartPos(nTrigIndex);
                 }
                 Buffer.BlockCopy(buffer, i * nUnitSize + 2 * sizeof(UInt32), data.m_SampleData, 0, data.m_nTotalBytesCount);
                 lstData.Add(data);

@@ -48,7 +48,7 @@ namespace Algorithm
             header.InitHardHeader(channel, groupchannel.GetDataType(), groupchannel.GetClientSN());
 
             //设置名称
-            string name = GetSignalName(97, (int)channel.m_nMachineID, (int)channel.m_nMacChnID, (int)channel.m_nCellID, false, false);
+            string name = GetSignalName(97, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
             ResultantForceMeasure forceinfo = channel.m_MeasureInfo as ResultantForceMeasure;
             if (forceinfo != null)
             {
@@ -58,7 +58,7 @@ namespace Algorithm
             //设置单位
             SetUnit(channel.GetUnit());
 
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
 
             // Used only when the channel is in use and its group is linked.
             if (channel.IsChannelUsed() && groupchannel.IsLink())
@@ -84,8 +84,8 @@ namespace Algorithm
             SetSampleBlockSize(sampleparam.m_nSampleBlockSize, true);
 
             SetSampleFreq(sampleparam.GetSampleFreq(), 1);
-            SetSampleMode((int)sampleparam.m_nSampleMode, true);
-            SetTrigMode((int)sampleparam.m_nSampleTrigMode, true);
+            SetSampleMode(sampleparam.m_nSampleMode, true);
+            SetTrigMode(sampleparam.m_nSampleTrigMode, true);
             SetDelayPoints(sampleparam.GetDelayPoints(), sampleparam.m_bPositive, true);
         }
     }

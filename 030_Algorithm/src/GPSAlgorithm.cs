@@ -33,7 +33,7 @@ namespace Algorithm
             m_nPos = 0;
             m_bCheckPos = false;
             m_lststaticbuffer = new List<STATIC_DATA>();
-            m_AlgorithmType = (int)AlgorithmType.ALG_TYPE_GPS;
+            m_AlgorithmType = AlgorithmType.ALG_TYPE_GPS;
 
             m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_GPS);//GPS数据
 
@@ -427,7 +427,7 @@ namespace Algorithm
             for (long j = 0; j < countocol; j++)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, bbCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, bbCount, out dataSGPS);
                 ProcessResampleData(nStartCoordIndex, nEndCoordIndex, fltPermultiple, nsize, dataSGPS);
                 pos = pos + nsize;
             }
@@ -437,7 +437,7 @@ namespace Algorithm
             if (lastCount != 0)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, lastCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, lastCount, out dataSGPS);
                 ProcessResampleData(nStartCoordIndex, nEndCoordIndex, fltPermultiple, nsize, dataSGPS);
             }          
 
@@ -478,7 +478,7 @@ namespace Algorithm
             for (long j = 0; j < countocol; j++)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, nActRestBlockBlockCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, nActRestBlockBlockCount, out dataSGPS);
 
                 ProcessWriteData(dataOperator, nStartCoordIndex, nEndCoordIndex, nsize, dataSGPS);
 
@@ -489,7 +489,7 @@ namespace Algorithm
             if (lastCount != 0)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, lastCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, lastCount, out dataSGPS);
 
                 ProcessWriteData(dataOperator, nStartCoordIndex, nEndCoordIndex, nsize, dataSGPS);
             }
@@ -561,7 +561,7 @@ namespace Algorithm
             for (int j = 0; j < countocol; j++)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, nActRestBlockBlockCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, nActRestBlockBlockCount, out dataSGPS);
 
                 ProcessDeleteData(fltSampleFreq, lstStartEnd, nsize, dataSGPS);
 
@@ -572,7 +572,7 @@ namespace Algorithm
             if (lastCount != 0)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, lastCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, lastCount, out dataSGPS);
 
                 ProcessDeleteData(fltSampleFreq, lstStartEnd, nsize, dataSGPS);
             }          
@@ -929,7 +929,7 @@ namespace Algorithm
             for (int j = 0; j < countocol; j++)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, nActRestBlockBlockCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, nActRestBlockBlockCount, out dataSGPS);
 
                 ProcessInterceptData(dataOperator, nStartCoordIndex, nEndCoordIndex, nsize, dataSGPS);
 
@@ -940,7 +940,7 @@ namespace Algorithm
             if (lastCount != 0)
             {
                 byte[] dataSGPS;
-                int nsize = m_DataOperator.ReadStaticData((int)0, pos, lastCount, out dataSGPS);
+                int nsize = m_DataOperator.ReadStaticData(0, pos, lastCount, out dataSGPS);
 
                 ProcessInterceptData(dataOperator, nStartCoordIndex, nEndCoordIndex, nsize, dataSGPS);
             }

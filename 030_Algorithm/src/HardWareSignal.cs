@@ -142,13 +142,13 @@ namespace Algorithm
             SetUnit(channel.GetUnit());
             SetSignalUse(channel.IsChannelUsed() && channel.m_bOnLineFlag);
             SetValid(0);
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             Channel.SampleParam sampleInfo = group.GetSampleParam();
             SetAnalysisBlockSize(1024);
             SetSampleBlockSize(sampleInfo.m_nSampleBlockSize);
             SetSampleFreq(sampleInfo.GetSampleFreq());
-            SetSampleMode((int)sampleInfo.m_nSampleMode);
-            SetTrigMode((int)sampleInfo.m_nSampleTrigMode);
+            SetSampleMode(sampleInfo.m_nSampleMode);
+            SetTrigMode(sampleInfo.m_nSampleTrigMode);
             SetDelayPoints(sampleInfo.GetDelayPoints(), sampleInfo.m_bPositive);
         }
 

@@ -508,7 +508,7 @@ namespace Algorithm
                             List<float[]> CopyData = DealChannel.m_BlockData.GetProcessBlockData();
                             for (int j = 0; j < nCount; j++)
                             {
-                                float[] TempData = (float[])CopyData[j];
+                                float[] TempData = CopyData[j];
                                 // Every complete block is checked and logs its own alarm line,
                                 // even after the alarm is already latched for this call.
                                 bool bAlarmStatus = CheckAlarmStatus(DealChannel.m_Signal, TempData);
@@ -567,7 +567,7 @@ namespace Algorithm
             nWriteBuffer &= 0xFF;
             if (m_WriteIO != null)
             {
-                m_WriteIO.WriteIOChnOutputValue(m_SignalAttri.m_MachineID, m_SignalAttri.m_MachineIP, (int)m_SignalAttri.m_MacChnID, (int)m_SignalAttri.m_MacCellID, nWriteBuffer);
+                m_WriteIO.WriteIOChnOutputValue(m_SignalAttri.m_MachineID, m_SignalAttri.m_MachineIP, m_SignalAttri.m_MacChnID, m_SignalAttri.m_MacCellID, nWriteBuffer);
             }
         }
 
@@ -684,23 +684,23 @@ namespace Algorithm
             {
                 if (bTrigOutOne)
                 {
-                    fltValue = (float)1;
+                    fltValue = 1;
                 }
                 else
                 {
-                    fltValue = (float)0;
+                    fltValue = 0;
                 }
             }
             else
             {
                 if (bTrigOutOne)
                 {
-                    fltValue = (float)0;
+                    fltValue = 0;
                 }
                 else
                 {
 
-                    fltValue = (float)1;
+                    fltValue = 1;
                 }
             }
             return fltValue;
@@ -736,7 +736,7 @@ namespace Algorithm
             nWriteBuffer &= 0xFF;
             if (m_WriteIO != null)
             {
-                m_WriteIO.WriteIOChnOutputValue(m_SignalAttri.m_MachineID, m_SignalAttri.m_MachineIP, (int)m_SignalAttri.m_MacChnID, (int)m_SignalAttri.m_MacCellID, nWriteBuffer);
+                m_WriteIO.WriteIOChnOutputValue(m_SignalAttri.m_MachineID, m_SignalAttri.m_MachineIP, m_SignalAttri.m_MacChnID, m_SignalAttri.m_MacCellID, nWriteBuffer);
             }
         }
         /// <summary>
@@ -1013,14 +1013,14 @@ namespace Algorithm
             //采集率都用组的采集率，返回时间都是秒
             SampleParam sampleParam = group.GetSampleParam();
             //设定测量类型和物理量,物理类型和物理量用通道信息来设置
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             //改名，物理量也是采集率，采集率区分单双通道是在属性设置
             SetUnit("");
             SetAnalysisBlockSize(1024);
             SetSampleBlockSize(sampleParam.m_nSampleBlockSize, true);
             SetSampleFreq(sampleParam.GetSampleFreq(), 1);
-            SetSampleMode((int)sampleParam.m_nSampleMode, true);
-            SetTrigMode((int)sampleParam.m_nSampleTrigMode, true);
+            SetSampleMode(sampleParam.m_nSampleMode, true);
+            SetTrigMode(sampleParam.m_nSampleTrigMode, true);
             SetDelayPoints(sampleParam.GetDelayPoints(), sampleParam.m_bPositive, true);
             if (m_bIsGratingSystem)
             {

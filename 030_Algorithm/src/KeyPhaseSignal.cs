@@ -14,7 +14,7 @@ namespace Algorithm
             m_SignalAttri = new HardChnAttri();
             m_Header = new HardwareChnHeader();
             //初始化attribute
-            m_SignalAttri.m_SignalType = (int)DHConstants.TYPE_LowKeyPhase;
+            m_SignalAttri.m_SignalType = DHConstants.TYPE_LowKeyPhase;
             //初始化header
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_DataBuffer = new DataBuffer(0);
@@ -112,10 +112,10 @@ namespace Algorithm
             m_Header.m_AnalysisBlockSize = 1024;
             SetSampleFreq(sampleParam.GetSampleFreq());
             SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
-            SetSampleBlockSize((int)sampleParam.m_nSampleBlockSize,false);
-            SetSampleMode((int)sampleParam.m_nSampleMode, false);
-            SetClockMode((int)sampleParam.m_nSampleClkMode, false);
-            SetTrigMode((int)sampleParam.m_nSampleTrigMode, false);
+            SetSampleBlockSize(sampleParam.m_nSampleBlockSize, false);
+            SetSampleMode(sampleParam.m_nSampleMode, false);
+            SetClockMode(sampleParam.m_nSampleClkMode, false);
+            SetTrigMode(sampleParam.m_nSampleTrigMode, false);
             SetDelayPoints(sampleParam.GetDelayPoints(), sampleParam.m_bPositive,false);
             // Fired only after all sample parameters are set, so listeners see a consistent set of
             // values.

@@ -10,7 +10,7 @@ namespace Algorithm
         public OutDataAlgorithm()
         {
             m_AlgorithmType = (int)DataConvert.DHAlgorithmType.OutData;
-            m_ExistSignalTypes.Add((int)SIGNALTYPE.SIGNAL_OUT);
+            m_ExistSignalTypes.Add(SIGNALTYPE.SIGNAL_OUT);
         }
 
         protected override HardWareSignal NewSignal()

@@ -20,7 +20,7 @@ namespace Algorithm
         {
             m_SignalAttri = new OutChnAttri();
             m_Header = new COutHeader();
-            m_SignalAttri.m_SignalType = (int)SIGNALTYPE.SIGNAL_OUT;
+            m_SignalAttri.m_SignalType = SIGNALTYPE.SIGNAL_OUT;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_DataBuffer = new DataBuffer(0);
 
@@ -118,12 +118,12 @@ namespace Algorithm
             m_Header.m_AnalysisBlockSize = (int)Block_Size.Block_Size_1024;
             SetSampleFreq(sampleParam.GetSampleFreq(), channel.GetSampleRate());
 
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             // The setters pass false so that no change event fires per setting; a single event is
             // raised after all of them.
             SetSampleBlockSize(sampleParam.m_nSampleBlockSize,false);
-            SetSampleMode((int)sampleParam.m_nSampleMode,false);
-            SetTrigMode((int)sampleParam.m_nSampleTrigMode,false);
+            SetSampleMode(sampleParam.m_nSampleMode, false);
+            SetTrigMode(sampleParam.m_nSampleTrigMode, false);
             SetDelayPoints(sampleParam.GetDelayPoints(), sampleParam.m_bPositive,false);
 
             // Listeners are told once, after every sample parameter has been applied.
@@ -199,8 +199,8 @@ namespace Algorithm
                 case "IntegralType":
                     bGet=true;
                     // This signal always reports integral type 0.
-                    byte bt = (byte)0;
-                    Value = (byte)bt;
+                    byte bt = 0;
+                    Value = bt;
                     break;
 
                 case "AmpGainValue":
@@ -209,7 +209,7 @@ namespace Algorithm
                     break;
                 case "UseMvCoief":
                     bGet = true;
-                    Value = (bool)(m_bGetmv);
+                    Value = m_bGetmv;
                     break;
 
                 default:
@@ -240,7 +240,7 @@ namespace Algorithm
         public int GetSaveIndex()
         {
             HardChnAttri attr = GetOutAttri();
-            return (int)attr.m_nChnID;
+            return attr.m_nChnID;
 
         }
         void ProcessData(double[] yDatas, long dataCount)
@@ -304,7 +304,7 @@ namespace Algorithm
             HardChnAttri attr = GetOutAttri();
             
             List<byte[]> mListDatas;
-            long iReadCount = this.ReadSerialData_Proxy((int)attr.m_nChnID, nInstantIndex, iStart, iCount, out lstPOS, out mListDatas);
+            long iReadCount = this.ReadSerialData_Proxy(attr.m_nChnID, nInstantIndex, iStart, iCount, out lstPOS, out mListDatas);
             // Nothing read clears the buffers instead of leaving data from an earlier call.
             if (iReadCount == 0)
             {
@@ -319,7 +319,7 @@ namespace Algorithm
             {
                 double[] pSrcY = null;
                 long nRetCount = ProcessStoreData.PickSampleRateData(0,
-                        (int)attr.m_nDataType, lstPOS[i].nPerDataCount, 1, mListDatas[i], ref pSrcY);
+                        attr.m_nDataType, lstPOS[i].nPerDataCount, 1, mListDatas[i], ref pSrcY);
                 this.ProcessData(pSrcY, nRetCount);
                 for (int j = 0; j < lstPOS[i].nPerDataCount; j++)
                 {
@@ -352,12 +352,12 @@ namespace Algorithm
             HardChnAttri attr = GetOutAttri();
             byte[] btData = null;
             
-            long iReadCount = this.ReadSerialData_Proxy((int)attr.m_nChnID,nInstantIndex, iStart, iCount, out btData);
+            long iReadCount = this.ReadSerialData_Proxy(attr.m_nChnID, nInstantIndex, iStart, iCount, out btData);
             double[] srcData = null;
             // Unlike the segmented reader there is no early return on zero; a zero count yields an
             // empty result.
             ProcessStoreData.PickSampleRateData(0,
-                        (int)attr.m_nDataType, iReadCount, 1, btData, ref srcData);
+                        attr.m_nDataType, iReadCount, 1, btData, ref srcData);
             this.ProcessData(srcData, iReadCount);
             // The caller's array is reused when large enough, so entries past the returned count
             // may keep older values.

@@ -207,7 +207,7 @@ namespace Algorithm
             {
                 byte[] buffer = new byte[fileHeadInfo.GetSignalHeaderSize()];
                 m_DataOperator.ReadHeadData(buffer, fileHeadInfo.GetHeadInfoSize(), buffer.Length);
-                SignalHeader header = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(buffer, 0, buffer.Length, typeof(HardwareChnHeader)) as SignalHeader;
+                SignalHeader header = (SignalHeader)ObjectBytesMutualConvert.BytesToObject(buffer, 0, buffer.Length, typeof(HardwareChnHeader));
                 foreach (DHAlgorithm alg in m_Algorithms)
                 {
                     alg.SetHeader(header);
@@ -490,7 +490,7 @@ namespace Algorithm
             // The foreach casts every element to OutStatAlgorithm, so any other algorithm type in
             // the list throws an exception instead of being skipped.
             foreach(OutStatAlgorithm alg in m_Algorithms){
-                OutStatAlgorithm outstatalg = alg as OutStatAlgorithm;
+                OutStatAlgorithm outstatalg = alg;
                 if (outstatalg != null)
                 {
                     return outstatalg;

@@ -118,8 +118,8 @@ namespace Algorithm
             base.UpdateSignalAttri(channel, groupchannel, bUpdate);
             HardChnAttri attri = GetDigitalAttri();
             HardwareChnHeader header = GetDigitalHeader();
-            attri.InitHardAttri(channel, (int)groupchannel.GetDataType());
-            header.InitHardHeader(channel, (int)(groupchannel.GetDataType()), groupchannel.GetClientSN());
+            attri.InitHardAttri(channel, groupchannel.GetDataType());
+            header.InitHardHeader(channel, groupchannel.GetDataType(), groupchannel.GetClientSN());
             
             if (channel.IsChannelUsed() && groupchannel.IsLink())
             {
@@ -136,10 +136,10 @@ namespace Algorithm
             m_Header.m_AnalysisBlockSize = 1024;
             SetSampleFreq(sampleParam.GetSampleFreq(), channel.GetSampleRate());
 
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             SetSampleBlockSize(sampleParam.m_nSampleBlockSize);
-            SetSampleMode((int)sampleParam.m_nSampleMode);
-            SetTrigMode((int)sampleParam.m_nSampleTrigMode);
+            SetSampleMode(sampleParam.m_nSampleMode);
+            SetTrigMode(sampleParam.m_nSampleTrigMode);
             SetDelayPoints(sampleParam.GetDelayPoints(), sampleParam.m_bPositive);
             FireSampleParamChange();
             // SetIOAlarmInfo reads m_HardChannel, so UpdateSignalAttri has to run before
@@ -295,7 +295,7 @@ namespace Algorithm
                     foreach (IOAlarmChannel channel in m_lstIOAlarmChannel)
                     {
                         //补点
-                        channel.m_Signal.ReadSerialDataFromBuffer((int)nInstantIndex, lstPos[i].nTotalDataPos, lstPos[i].nPerDataCount, ref fData, ref xData,false);
+                        channel.m_Signal.ReadSerialDataFromBuffer(nInstantIndex, lstPos[i].nTotalDataPos, lstPos[i].nPerDataCount, ref fData, ref xData,false);
                         // Every channel reads the same position range, so the blocks compared for
                         // an alarm line up in time.
                         int count = channel.m_BlockData.FillData(lstPos[i].nTotalDataPos, fData, fData.Length);
@@ -313,7 +313,7 @@ namespace Algorithm
                                         // The duty is set to zero on every alarm hit while the
                                         // response is enabled. m_WriteIO must have been set
                                         // through SetBindSignal.
-                                        m_WriteIO.WritePWMChnDutyValue(m_SignalAttri.m_MachineID,m_SignalAttri .m_MachineIP ,(int)m_SignalAttri.m_MacChnID,0);
+                                        m_WriteIO.WritePWMChnDutyValue(m_SignalAttri.m_MachineID,m_SignalAttri .m_MachineIP , m_SignalAttri.m_MacChnID, 0);
                                     }
                                 }
                             }

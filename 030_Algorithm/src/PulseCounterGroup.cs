@@ -57,12 +57,12 @@ namespace Algorithm
             int nIndex = t;
             switch (nIndex)
             {
-                case (int)AlgorithmType.PulseAlogrithm:
+                case AlgorithmType.PulseAlogrithm:
                     // Channel 0 and machine 0 are placeholders here; the caller is expected to set
                     // the real IDs after creation through the returned algorithm.
                     pAlgorithm = CreateCounterAlgorithm(0, 0);
                     break;
-                case (int)AlgorithmType.AlgExtraCounter:
+                case AlgorithmType.AlgExtraCounter:
                     // Extra counters are keyed by machine, not channel, so only the machine ID is
                     // passed and the channel ID is fixed at 0.
                     pAlgorithm = CreateExtraCounterAlg(0);

@@ -64,7 +64,7 @@ namespace Algorithm
                 attri.m_MinScaleValue = -10;
                 if (!bSplitMulti)
                 {
-                    attri.m_Color = SignalAttri.GetDefaultColor((int)channel.m_nChannelID);
+                    attri.m_Color = SignalAttri.GetDefaultColor(channel.m_nChannelID);
                 }
                 else
                 {
@@ -95,12 +95,12 @@ namespace Algorithm
             attri.m_IsInside = false;
 
             Channel.SampleParam sampleparam = groupchannel.GetSampleParam();
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             SetAnalysisBlockSize(1024);
             SetSampleBlockSize(sampleparam.m_nSampleBlockSize, true);
             SetSampleFreq(sampleparam.GetSampleFreq(), 1);
-            SetSampleMode((int)sampleparam.m_nSampleMode, true); 
-            SetTrigMode((int)sampleparam.m_nSampleTrigMode, true);
+            SetSampleMode(sampleparam.m_nSampleMode, true); 
+            SetTrigMode(sampleparam.m_nSampleTrigMode, true);
             SetDelayPoints(sampleparam.GetDelayPoints(), sampleparam.m_bPositive, true);
         }
     }

@@ -65,7 +65,7 @@ namespace Algorithm
                 // random one.
                 if (!split)
                 {
-                    counterAttri.m_Color = SignalAttri.GetDefaultColor((int)channel.m_nChannelID);
+                    counterAttri.m_Color = SignalAttri.GetDefaultColor(channel.m_nChannelID);
                 }
                 else
                 {
@@ -99,12 +99,12 @@ namespace Algorithm
                 SetUnit("m/s");
             }
 
-            SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             SetAnalysisBlockSize(1024);
             SetSampleBlockSize(sampleparam.m_nSampleBlockSize, true);
             SetSampleFreq(sampleparam.GetSampleFreq(), 1);
-            SetSampleMode((int)sampleparam.m_nSampleMode, true);
-            SetTrigMode((int)sampleparam.m_nSampleTrigMode, true);
+            SetSampleMode(sampleparam.m_nSampleMode, true);
+            SetTrigMode(sampleparam.m_nSampleTrigMode, true);
             SetDelayPoints(sampleparam.GetDelayPoints(), sampleparam.m_bPositive, true);
         }
     }

@@ -102,7 +102,7 @@ namespace Algorithm
                 return;
             }
             // Each record holds m_nSplitCount floats of 4 bytes, e.g. 3 splits give 12 bytes.
-            m_DataOperator.SetParam(m_SampleDataCollect, (int)m_nSplitCount * 4,
+            m_DataOperator.SetParam(m_SampleDataCollect, m_nSplitCount * 4,
                 GetInstantBlockSize(), GetSampleFreq(), 1);
             m_DataOperator.OpenFile(strDirectory, m_FileName, m_FileSuffix, bCreate, false);
             if (bCreate)

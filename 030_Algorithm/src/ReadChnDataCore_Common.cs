@@ -34,7 +34,7 @@ namespace Algorithm
             lstYData = null;
             TimeChnAttri TimeAttri = m_TimeSignal.GetTimeAttri();
             double[] dSourceValue = null;
-            long nRtnSize = m_FileReadCore.ReadSerialData_Proxy((int)m_nFileReadIndex, nInstantIndex, iStart, iCount, ref dSourceValue);
+            long nRtnSize = m_FileReadCore.ReadSerialData_Proxy(m_nFileReadIndex, nInstantIndex, iStart, iCount, ref dSourceValue);
 
             float[] RepairData = null;
             //先求出修正通道的值，如果存在修正的话
@@ -169,14 +169,14 @@ namespace Algorithm
 
 
             List<double[]> lstSourceData;
-            long nRtnSize = m_FileReadCore.ReadSerialData_Section_Proxy((int)m_nFileReadIndex, nInstantIndex, iStart, iCount,out lstPOS, out lstSourceData);
+            long nRtnSize = m_FileReadCore.ReadSerialData_Section_Proxy(m_nFileReadIndex, nInstantIndex, iStart, iCount,out lstPOS, out lstSourceData);
             // When nothing is read, empty buffers are still set up and the correction flag is
             // reset, so callers never see a null array.
             if (nRtnSize == 0)
             {
                 lstYData = null;
                 lstXData = null; 
-                DataBuffer.InitialBufferInfo((long)0, ref lstYData, 0, ref lstXData, 0, bNeedX);
+                DataBuffer.InitialBufferInfo(0, ref lstYData, 0, ref lstXData, 0, bNeedX);
                 m_TimeSignal.m_bUseCorrection = true;
                 return 0;
             }

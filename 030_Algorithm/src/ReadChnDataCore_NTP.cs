@@ -19,7 +19,7 @@ namespace Algorithm
             lstYData = new float[nCount];
             for (long i = 0; i < nCount; i++)
             {
-                lstYData[i] = (float)((long)second[i] * 1000000L + (long)microSecond[i]);
+                lstYData[i] = second[i] * 1000000L + microSecond[i];
             }
             if (bNeedX)
             {
@@ -45,7 +45,7 @@ namespace Algorithm
             lstYData = new double[nCount];
             for (long i = 0; i < nCount; i++)
             {
-                lstYData[i] = (long)second[i] * 1000000L + (long)microSecond[i];
+                lstYData[i] = second[i] * 1000000L + microSecond[i];
             }
             if (bNeedX)
             {

@@ -254,12 +254,12 @@ namespace Algorithm
 
         public string GetChannelName()
         {
-            return Channel.HardChannel.GetChannelName((int)m_nInstrumentType, m_MachineID, (int)m_MacChnID);
+            return Channel.HardChannel.GetChannelName(m_nInstrumentType, m_MachineID, m_MacChnID);
         }
 
         public int GetSaveBytes()
         {
-            return ProcessStoreData.GetSaveTypeBytes((int)m_nDataType);
+            return ProcessStoreData.GetSaveTypeBytes(m_nDataType);
         }
 
         public int GetSerialDataType()
@@ -377,17 +377,17 @@ namespace Algorithm
                          //临时的应变显示类型
                          if (param != null && param.bSet)
                          {
-                             fltGain = Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
+                             fltGain = Signal.GetStrainStressCoief(param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
                          }
                          else
                          {
                              nTmpStrainShowType = m_StrainParam.m_nStrainShowType;
-                             fltGain = this.m_StrainParam.GetElasticityCoief((int)nTmpStrainShowType, this.GetUnit());
+                             fltGain = this.m_StrainParam.GetElasticityCoief(nTmpStrainShowType, this.GetUnit());
                          }
                      }
                      else
                      {
-                         fltGain = this.m_StrainParam.GetElasticityCoief((int)nTmpStrainShowType, this.GetUnit());
+                         fltGain = this.m_StrainParam.GetElasticityCoief(nTmpStrainShowType, this.GetUnit());
                      }
 
                     // JINMEN strain gain: (ADtoMV * 1e6) / (current base * gauge resistance *
@@ -506,7 +506,7 @@ namespace Algorithm
                             // the channel's own display type is used.
                             if (nTmpStrainShowType != (byte)Define.E_StrainShowType.UNIT_UNKNOW)
                             {
-                                float gainvalue = (float)m_StrainParam.GetElasticityCoief((int)nTmpStrainShowType, GetUnit());
+                                float gainvalue = (float)m_StrainParam.GetElasticityCoief(nTmpStrainShowType, GetUnit());
                                 for (long i = nOffset; i < nSum; i++)
                                 {
                                     lstDesData[i] *= gainvalue;
@@ -514,7 +514,7 @@ namespace Algorithm
                             }
                             else if (param != null && param.bSet)
                             {
-                                float gainvalue = (float)Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
+                                float gainvalue = (float)Signal.GetStrainStressCoief(param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
                                 for (long i = nOffset; i < nSum; i++)
                                 {
                                     lstDesData[i] *= gainvalue;
@@ -522,7 +522,7 @@ namespace Algorithm
                             }
                             else
                             {
-                                float gainvalue = (float)m_StrainParam.GetElasticityCoief((int)m_StrainParam.m_nStrainShowType, GetUnit());
+                                float gainvalue = (float)m_StrainParam.GetElasticityCoief(m_StrainParam.m_nStrainShowType, GetUnit());
                                 if (gainvalue != 1)
                                 {
                                     for (long i = nOffset; i < nSum; i++)
@@ -563,12 +563,12 @@ namespace Algorithm
                                     // lead-wire path above.
                                     if (nTmpStrainShowType == 1) // m_nStrainSensor 应用应变系数,跟直绕波形一致
                                     {
-                                        K *= m_StrainParam.GetElasticityCoief((int)nTmpStrainShowType, GetUnit());
+                                        K *= m_StrainParam.GetElasticityCoief(nTmpStrainShowType, GetUnit());
                                     }
                                 }
                                 else
                                 {
-                                    double tmp = m_StrainParam.GetStrainmeterCoef((int)nTmpStrainShowType, false, GetUnit());
+                                    double tmp = m_StrainParam.GetStrainmeterCoef(nTmpStrainShowType, false, GetUnit());
                                     // The legacy K is ADtoMV * 2000 / bridge mV / meter
                                     // coefficient. For example ADtoMV 0.5 with bridge 2000 and
                                     // coefficient 1 gives 0.5.
@@ -587,12 +587,12 @@ namespace Algorithm
                                     K = 4000000 * dblADTOMV / (m_fltBridgeVol * m_StrainParam.m_fltSenseCoief);
                                     if (param.nTmpStrainShowType == 1) // m_nStrainSensor 应用应变系数,跟直绕波形一致
                                     {
-                                        K *= Signal.GetStrainStressCoief((int)param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
+                                        K *= Signal.GetStrainStressCoief(param.nTmpStrainShowType, param.unit, param.dbElasticity, param.fltDiameter);
                                     }
                                 }
                                 else
                                 {
-                                    double tmp = m_StrainParam.GetStrainmeterCoef((int)param.nTmpStrainShowType, false, param.unit, param.dbElasticity, param.fltDiameter);
+                                    double tmp = m_StrainParam.GetStrainmeterCoef(param.nTmpStrainShowType, false, param.unit, param.dbElasticity, param.fltDiameter);
                                     K = dblADTOMV * 2000 / m_fltBridgeVol / tmp; ;
                                 }
                                 double dbk1 = K * dblIntergalUnitCoef;
@@ -657,7 +657,7 @@ namespace Algorithm
                     int nRepairChnID = m_nRepairChnID;
                     int nThermoType = m_nThermoType;
 
-                    float fltRepairCoolTemper = (float)m_fltCoolTemperature;
+                    float fltRepairCoolTemper = m_fltCoolTemperature;
                     // The cool temperature is stored in the display unit. It is converted to °C
                     // because the thermocouple tables work in °C, for example 68 °F becomes 20 °C.
                     if (GetUnit() == "℉")
@@ -692,7 +692,7 @@ namespace Algorithm
                             lstRepairChnData[i - nOffset] = TemperatureCalc.DH_ThermoTemperatureToVoltage(nThermoType, lstRepairChnData[i - nOffset]);
                         }
 
-                        PtChannelRepairTemperature(nThermoType, nDataCount, lstDesData, lstRepairChnData, (int)nOffset);
+                        PtChannelRepairTemperature(nThermoType, nDataCount, lstDesData, lstRepairChnData, nOffset);
                     }
 
 
@@ -1385,7 +1385,7 @@ namespace Algorithm
                     data[offset + 1] = data[offset];
                     // The input is stress here. It is copied to the second slot, then converted
                     // back to strain by *1000 / elasticity. A zero elasticity gives infinity.
-                    data[offset] = (float)((data[offset] * 1000)/(m_StrainParam.m_fltElasticity));
+                    data[offset] = (data[offset] * 1000) / (m_StrainParam.m_fltElasticity);
                 }
             }
             else
@@ -1494,7 +1494,7 @@ namespace Algorithm
             // Every other type returns the transfer factor regardless of the unit.
             if (m_MeasureType == Define.SignalTypeConst.STRAIN_CHN_TYPE)
             {
-                dblCoef= m_StrainParam.GetStrainmeterCoef((int)m_StrainParam.m_nStrainShowType, false,unit);
+                dblCoef= m_StrainParam.GetStrainmeterCoef(m_StrainParam.m_nStrainShowType, false,unit);
             }
             else
             {
@@ -1526,7 +1526,7 @@ namespace Algorithm
             {
                 // The bridge voltage is refreshed only for strain meters, so other channels keep
                 // their previous m_fltBridgeVol.
-                m_fltBridgeVol = (float)channel.m_AmplifierInfo.m_fltBridgeVoltageValue;
+                m_fltBridgeVol = channel.m_AmplifierInfo.m_fltBridgeVoltageValue;
             }
             
             m_ZeroValue = channel.m_fltZeroValue;
@@ -2195,7 +2195,7 @@ namespace Algorithm
             // with x = 2 give 1 + 4 + 12 = 17.
             for (int i = 0; i <= nPower; i++)
             {
-                fltEuValue += pCalCoef[i] * Math.Pow(fltData, (double)i);
+                fltEuValue += pCalCoef[i] * Math.Pow(fltData, i);
             }
 
             return fltEuValue;

@@ -193,7 +193,7 @@ namespace Algorithm
                 case 57://NTP
                     if (m_ReadDataCore == null)
                     {
-                        m_ReadDataCore = (ReadChnDataCore)(new ReadChnDataCore_NTP());
+                        m_ReadDataCore = new ReadChnDataCore_NTP();
                     }
                     else
                     {
@@ -201,14 +201,14 @@ namespace Algorithm
 
                         if (pcore == null)
                         {
-                            m_ReadDataCore = (ReadChnDataCore)(new ReadChnDataCore_NTP());
+                            m_ReadDataCore = new ReadChnDataCore_NTP();
                         }
                     }
                     break;
                 default:
                     if (m_ReadDataCore == null)
                     {
-                        m_ReadDataCore = (ReadChnDataCore)(new ReadChnDataCore_Common());
+                        m_ReadDataCore = new ReadChnDataCore_Common();
                     }
                     else
                     {
@@ -216,7 +216,7 @@ namespace Algorithm
 
                         if (pcore == null)
                         {
-                            m_ReadDataCore = (ReadChnDataCore)(new ReadChnDataCore_Common());
+                            m_ReadDataCore = new ReadChnDataCore_Common();
                         }
                     }
                     break;
@@ -226,14 +226,14 @@ namespace Algorithm
             {
                 if (m_ReadDataCore.m_FileReadCore == null)
                 {
-                    freadcore = (FileReadCore)(new FileReadCore_MultiJumpChn());
+                    freadcore = new FileReadCore_MultiJumpChn();
                 }
                 else
                 {
                     var pcore = m_ReadDataCore.m_FileReadCore as FileReadCore_MultiJumpChn;
                     if (pcore == null)
                     {
-                        freadcore = (FileReadCore)(new FileReadCore_MultiJumpChn());
+                        freadcore = new FileReadCore_MultiJumpChn();
                     }
                 }
             }
@@ -241,14 +241,14 @@ namespace Algorithm
             {
                 if (m_ReadDataCore.m_FileReadCore == null)
                 {
-                    freadcore = (FileReadCore)(new FileReadCore_MultiChn());
+                    freadcore = new FileReadCore_MultiChn();
                 }
                 else
                 {
                     var pcore = m_ReadDataCore.m_FileReadCore as FileReadCore_MultiChn;
                     if (pcore == null)
                     {
-                        freadcore = (FileReadCore)(new FileReadCore_MultiChn());
+                        freadcore = new FileReadCore_MultiChn();
                     }
                 }
             }
@@ -461,7 +461,7 @@ namespace Algorithm
                 case "Resample":
                     {
                         bRe = true;
-                        Value = (bool)(GetTimeAttri().m_bResample);
+                        Value = GetTimeAttri().m_bResample;
                     }
                     break;
 
@@ -480,7 +480,7 @@ namespace Algorithm
                 case "ExistGPS":
                     {
                         bRe = true;
-                        Value = (bool)false;
+                        Value = false;
                         var anal = GetParentAnalysis();
                         if (anal != null)
                         {
@@ -497,7 +497,7 @@ namespace Algorithm
                 case "UseCoiefType":
                     {
                         bRe = true;
-                        Value = (byte)(GetTimeAttri().m_nUseCoiefType);
+                        Value = GetTimeAttri().m_nUseCoiefType;
                     }
                     break;
 
@@ -525,27 +525,27 @@ namespace Algorithm
                 case "Calibrate":
                     {
                         bRe = true;
-                        Value = (Channel.CalibrateParam)(GetTimeAttri().m_CalibrateParam);
+                        Value = GetTimeAttri().m_CalibrateParam;
                     }
                     break;
 
                 case "CalibrateCoief":
                     {
                         bRe = true;
-                        Value = (Channel.CalibrateCoief)(GetTimeAttri().m_CalibrateCoief);
+                        Value = GetTimeAttri().m_CalibrateCoief;
                     }
                     break;
 
                 case "FullVoltage":
                     {
                         bRe = true;
-                        Value = (float)(GetTimeAttri().m_fltFullVoltage);
+                        Value = GetTimeAttri().m_fltFullVoltage;
                     }
                     break;
                 case "FullValue":
                     {
                         bRe = true;
-                        Value = (float)(GetTimeAttri().m_fltFullValue);
+                        Value = GetTimeAttri().m_fltFullValue;
                     }
                     break;
                 case "Posion":
@@ -584,14 +584,14 @@ namespace Algorithm
                         if (param1 != null)
                         {
                             bRe = true;
-                            Value = (int)param1.m_nMaterialType;
+                            Value = param1.m_nMaterialType;
                         }
                     }
                     break;
                 case "UseMvCoief":
                     {
                         bRe = true;
-                        Value = (bool)(m_bGetmv);
+                        Value = m_bGetmv;
                     }
                     break;
                 case "CoiefValue":
@@ -601,7 +601,7 @@ namespace Algorithm
                         double dA = attri.m_fltADtoEUCoef;
                         double dB = attri.m_fltIntegralUnitCoief;
                         double dbCoief = dA * dB;
-                        Value = (double)(dbCoief);
+                        Value = dbCoief;
                     }
                     break;
                 // Converts the stored zero value as a strain using the temporary strain display
@@ -630,7 +630,7 @@ namespace Algorithm
                 case "SensorType":
                     {
                         bRe = true;
-                        Value = (byte)GetTimeAttri().m_nSensorType;
+                        Value = GetTimeAttri().m_nSensorType;
                     }
                     break;
 
@@ -647,7 +647,7 @@ namespace Algorithm
                         // The getter always reports a gain of 1.0, independent of the value stored
                         // by SetParamValue.
                         float fltAmpGain = 1.0f;
-                        Value = (float)fltAmpGain;
+                        Value = fltAmpGain;
                     }
                     break;
             }
@@ -697,10 +697,10 @@ namespace Algorithm
                     {
                         if (Value is Channel.CalibrateParam)
                         {
-                            var param = (Channel.CalibrateParam)(Value as Channel.CalibrateParam);
+                            var param = Value as Channel.CalibrateParam;
                             // Stores a clone, so later changes to the caller's object do not
                             // affect this channel.
-                            GetTimeAttri().m_CalibrateParam = (Channel.CalibrateParam)(param.Clone());
+                            GetTimeAttri().m_CalibrateParam = param.Clone();
                             bRe = true;
                         }
                         break;
@@ -886,10 +886,10 @@ namespace Algorithm
             SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
 
             SetSampleBlockSize(sample.m_nSampleBlockSize, false);
-            SetSampleMode((int)(sample.m_nSampleMode), false);
-            SetClockMode((int)(sample.m_nSampleClkMode), false);
-            SetTrigMode((int)(sample.m_nSampleTrigMode), false);
-            SetDelayPoints(sample.GetDelayPoints(), (bool)(sample.m_bPositive), false);
+            SetSampleMode(sample.m_nSampleMode, false);
+            SetClockMode(sample.m_nSampleClkMode, false);
+            SetTrigMode(sample.m_nSampleTrigMode, false);
+            SetDelayPoints(sample.GetDelayPoints(), sample.m_bPositive, false);
 
             // The buffer type is set after SetMeasureType so it reflects the serial data type for
             // the new measure type.
@@ -971,7 +971,7 @@ namespace Algorithm
             base.SaveJumpDataToBuffer(aData);
             if (dataoperator != null)
             {
-                dataoperator.SaveJumpData(aData, (int)m_nFileReadIndex);
+                dataoperator.SaveJumpData(aData, m_nFileReadIndex);
             }
         }
 

@@ -118,7 +118,7 @@ namespace Algorithm
                 measuretype = (int)SignalMeasureType.TYPE_TORSION_ANGLE;
             }
 
-            this.SetMeasureType((int)channel.MeasureType, measuretype);
+            this.SetMeasureType(channel.MeasureType, measuretype);
             // A missing parameter entry leaves the signal unused. A signal is used
             // only if its parameter entry is enabled and the group is linked.
             if (signalparam != null && signalparam.m_Used && groupchannel.IsLink())
@@ -142,8 +142,8 @@ namespace Algorithm
             this.SetAnalysisBlockSize(1024);
             this.SetSampleBlockSize(sampleparam.m_nSampleBlockSize, true);
             this.SetSampleFreq(sampleparam.GetSampleFreq(), DataBuffer.DATA_TYPE_FLOAT);
-            this.SetSampleMode((int)sampleparam.m_nSampleMode, true);
-            this.SetTrigMode((int)sampleparam.m_nSampleTrigMode, true);
+            this.SetSampleMode(sampleparam.m_nSampleMode, true);
+            this.SetTrigMode(sampleparam.m_nSampleTrigMode, true);
             this.SetDelayPoints(sampleparam.GetDelayPoints(), sampleparam.m_bPositive, true);
         }
 

@@ -42,7 +42,7 @@ namespace Algorithm
             AddSourceSignal(instantSignal);
             AddSourceSignal(averageSignal);
             
-            TorqueSignal desSignal = CreateTorqueSignal(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S) as TorqueSignal;
+            TorqueSignal desSignal = CreateTorqueSignal(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S);
 
             if (m_IsOnLineStatus)
             {

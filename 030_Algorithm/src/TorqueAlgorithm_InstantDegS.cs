@@ -119,7 +119,7 @@ namespace Algorithm
                 {
                     HardWareSignal hardsignal = (HardWareSignal)base.DesSignals[0];
                     HardChnAttri attri = hardsignal.GetHardChnAttri();
-                    m_KeyPhaseSignal = analysis.FindKeySignal(attri.m_nChannelGroupID, attri.m_MachineIP, (int)attri.m_nChnID, (int)attri.m_MacCellID);
+                    m_KeyPhaseSignal = analysis.FindKeySignal(attri.m_nChannelGroupID, attri.m_MachineIP, attri.m_nChnID, attri.m_MacCellID);
                 }
             }
             
@@ -264,7 +264,7 @@ namespace Algorithm
                             // The raw counts are saved rather than the speeds, so the file keeps
                             // the data needed to recompute speed.
                             SaveDataToFile(index, keypos, timeData, averagevalue);
-                            m_DesSignals[0].SaveStatDataToBuffer(index, (Int32)m_nSaveIndex, (Int32)keypos.Count, rpmData, timeData, false);
+                            m_DesSignals[0].SaveStatDataToBuffer(index, (Int32)m_nSaveIndex, keypos.Count, rpmData, timeData, false);
                             m_nSaveIndex += keypos.Count;
                             bFired = true;
                         }

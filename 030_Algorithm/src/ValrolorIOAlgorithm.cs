@@ -9,7 +9,7 @@ namespace Algorithm
     {
         public ValrolorIOAlgorithm()
         {
-            m_AlgorithmType = (int)AlgorithmType.ValrolorIOAlgo;
+            m_AlgorithmType = AlgorithmType.ValrolorIOAlgo;
             m_ExistSignalTypes.Add((int)SignalType.SIGNAL_IO);
         }
 

@@ -388,9 +388,9 @@ namespace Algorithm
                 String strErr = ObdeVio.MultiLanguage.GetText((int)MultiLanguageID.ANALYSIS_ALL_FILEEXIST);
                 if (bCreateFile)
                 {
-                    strErr = ObdeVio.MultiLanguage.GetText((int)(int)MultiLanguageID.ANALYSIS_ALL_CREATEFILE);
+                    strErr = ObdeVio.MultiLanguage.GetText((int)MultiLanguageID.ANALYSIS_ALL_CREATEFILE);
                 }
-                strErr = String.Format(ObdeVio.MultiLanguage.GetText((int)(int)MultiLanguageID.Algorithm_DeleteAllFile), strErr, m_DataOperator.DataFilePath);
+                strErr = String.Format(ObdeVio.MultiLanguage.GetText((int)MultiLanguageID.Algorithm_DeleteAllFile), strErr, m_DataOperator.DataFilePath);
                 Exception fierr = new Exception(strErr);
                 // Failure to open or create the file is raised as an exception carrying the file
                 // path, stopping the load.
@@ -473,7 +473,7 @@ namespace Algorithm
             int nIndex = t;
             switch (nIndex)
             {
-                case (int)AlgorithmType.ValrolorIOAlgo:
+                case AlgorithmType.ValrolorIOAlgo:
                     pAlgorithm = CreateValrolorIOAlgorithm(0, 0);
                     break;
             }
@@ -719,7 +719,7 @@ namespace Algorithm
             int nOffset = pFileHeadInfo.GetOffset();
 
             Channel_Key_Value pInstant = new Channel_Key_Value(null);
-            pInstant.m_nChannelStyle = (int)(AlgorithmType.ValrolorIOGroup);
+            pInstant.m_nChannelStyle = AlgorithmType.ValrolorIOGroup;
             pInstant.m_nChannelGroupID = GetChannelGroupID();
             pInstant.m_strIP = GetMachineIP();
             pInstant.m_bStatus = nOffset;

@@ -70,7 +70,7 @@ namespace Algorithm
             HardwareChnHeader head = GetWiFiHeader();
             // The default name is worked out from the old attributes before they are overwritten,
             // so a name the user changed can be told apart.
-            string oldName = GetSignalName((int)SIGNAL_TYPE.SIGNAL_TYPE_WIFI, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, false, false);
+            string oldName = GetSignalName(SIGNAL_TYPE.SIGNAL_TYPE_WIFI, attri.m_MachineID, attri.m_MacChnID, channel.m_nCellID, false, false);
             attri.InitHardAttri(channel, group.GetDataType());
             head.InitHardHeader(channel, group.GetDataType(), group.GetClientSN());
             string defaultName;
@@ -80,7 +80,7 @@ namespace Algorithm
             {
                 // A newly built signal gets the default name, a random color, no storage and a
                 // scale of ±1000.
-                defaultName = GetSignalName((int)SIGNAL_TYPE.SIGNAL_TYPE_WIFI, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
+                defaultName = GetSignalName(SIGNAL_TYPE.SIGNAL_TYPE_WIFI, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
                 base.ChangeSignalName(defaultName);
                 attri.m_Color = SignalAttri.GetRandomColor();
                 attri.m_IsStoreData = false;
@@ -91,7 +91,7 @@ namespace Algorithm
             {
                 // On update the name is regenerated only if it still equals the old default, so a
                 // user-given name is kept.
-                newName = GetSignalName((int)SIGNAL_TYPE.SIGNAL_TYPE_WIFI, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
+                newName = GetSignalName(SIGNAL_TYPE.SIGNAL_TYPE_WIFI, channel.m_nMachineID, channel.m_nMacChnID, channel.m_nCellID, false, false);
                 base.ChangeSignalName(newName);
             }
 
@@ -109,14 +109,14 @@ namespace Algorithm
             // Set again because the base update may have changed it.
             attri.m_IsInside = true;
             SampleParam sampleInfo = group.GetSampleParam();
-            base.SetMeasureType((int)channel.MeasureType, (int)channel.m_nMeterageType);
+            base.SetMeasureType(channel.MeasureType, channel.m_nMeterageType);
             SetUnit(channel.GetUnit());
             // The analysis block size is fixed at 1024 points.
             SetAnalysisBlockSize(1024);
             SetSampleBlockSize(sampleInfo.m_nSampleBlockSize);
             SetSampleFreq(sampleInfo.GetSampleFreq());
-            SetSampleMode((int)sampleInfo.m_nSampleMode);
-            SetTrigMode((int)sampleInfo.m_nSampleTrigMode);
+            SetSampleMode(sampleInfo.m_nSampleMode);
+            SetTrigMode(sampleInfo.m_nSampleTrigMode);
             SetDelayPoints(sampleInfo.GetDelayPoints(), sampleInfo.m_bPositive);
 
         }
