@@ -410,7 +410,7 @@ namespace Algorithm
                 {
                     // Each output gets its own clone, so later changes to one header do not affect
                     // the others.
-                    m_DesSignals[i].SetHeader(signalHeader.Clone() as SignalHeader);
+                    m_DesSignals[i].SetHeader(signalHeader.Clone());
                 }
             }
 
