@@ -100,7 +100,7 @@ namespace AxDHHardWareLib
                 // never reaches the cast.
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetSignalSourceHandle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            ((_RenbeTo)(this.ocx)).SetSignalSourceHandle(bHandle);
+            this.ocx.SetSignalSourceHandle(bHandle);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -112,7 +112,7 @@ namespace AxDHHardWareLib
                 // failure. The only failure seen here is the exception when no control exists.
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("StartSignalSource", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            ((_RenbeTo)(this.ocx)).StartSignalSource();
+            this.ocx.StartSignalSource();
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -124,7 +124,7 @@ namespace AxDHHardWareLib
                 // the state should query IsSignalSourceStart afterwards.
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("StopSignalSource", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            ((_RenbeTo)(this.ocx)).StopSignalSource();
+            this.ocx.StopSignalSource();
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -272,7 +272,7 @@ namespace AxDHHardWareLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ChangeChannelUsedStatus", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            ((_RenbeTo)(this.ocx)).ChangeChannelUsedStatus(strXMLChn, nUsedFlag);
+            this.ocx.ChangeChannelUsedStatus(strXMLChn, nUsedFlag);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -589,7 +589,7 @@ namespace AxDHHardWareLib
                 // failure shows up only in later calls.
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrepareInit", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            ((_RenbeTo)(this.ocx)).PrepareInit(nInstrumentMinorType);
+            this.ocx.PrepareInit(nInstrumentMinorType);
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
