@@ -338,34 +338,34 @@ namespace ParamSetup
             // The Find calls return null if a shaft type is missing. InitTab creates all three, so
             // these lookups always succeed.
             SampleCapabilityParam SampleCapability = FindSampleCapabilityParam(SHAFT_TYPE.MainShaft);
-            SampleCapability.CycleTime = (int)m_ShaftingParam.m_Spindle.m_nSampleCycle;
+            SampleCapability.CycleTime = m_ShaftingParam.m_Spindle.m_nSampleCycle;
             SampleCapability.MinSampleTime = (int)m_ShaftingParam.m_Spindle.m_fltSampleMinTime;
             SampleCapabilityParam OilPumpOneCapability = FindSampleCapabilityParam(SHAFT_TYPE.LubricationOilPumpOne);
-            OilPumpOneCapability.CycleTime = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_nSampleCycle;
+            OilPumpOneCapability.CycleTime = m_ShaftingParam.m_LubricationOilPumpOne.m_nSampleCycle;
             OilPumpOneCapability.MinSampleTime = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_fltSampleMinTime;
             SampleCapabilityParam OilPumpTwoCapability = FindSampleCapabilityParam(SHAFT_TYPE.LubricationOilPumpTwo);
-            OilPumpTwoCapability.CycleTime = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_nSampleCycle;
+            OilPumpTwoCapability.CycleTime = m_ShaftingParam.m_LubricationOilPumpTwo.m_nSampleCycle;
             OilPumpTwoCapability.MinSampleTime = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_fltSampleMinTime;
 
 
             WholeCycleSampleParam MainShaftWholeCycle = FindWholeCycleSampleParam(SHAFT_TYPE.MainShaft);
-            MainShaftWholeCycle.ReSampleCycle = (int)m_ShaftingParam.m_Spindle.m_nReSampleCycle;
+            MainShaftWholeCycle.ReSampleCycle = m_ShaftingParam.m_Spindle.m_nReSampleCycle;
             MainShaftWholeCycle.ReSamplePoints = m_ShaftingParam.m_Spindle.m_nReSamplePoints.ToString();
 
             WholeCycleSampleParam OilPumpOneWholeCycle = FindWholeCycleSampleParam(SHAFT_TYPE.LubricationOilPumpOne);
-            OilPumpOneWholeCycle.ReSampleCycle = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_nReSampleCycle;
+            OilPumpOneWholeCycle.ReSampleCycle = m_ShaftingParam.m_LubricationOilPumpOne.m_nReSampleCycle;
             OilPumpOneWholeCycle.ReSamplePoints = m_ShaftingParam.m_LubricationOilPumpOne.m_nReSamplePoints.ToString();
 
             WholeCycleSampleParam OilPumpTwoWholeCycle = FindWholeCycleSampleParam(SHAFT_TYPE.LubricationOilPumpTwo);
-            OilPumpTwoWholeCycle.ReSampleCycle = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_nReSampleCycle;
+            OilPumpTwoWholeCycle.ReSampleCycle = m_ShaftingParam.m_LubricationOilPumpTwo.m_nReSampleCycle;
             OilPumpTwoWholeCycle.ReSamplePoints = m_ShaftingParam.m_LubricationOilPumpTwo.m_nReSamplePoints.ToString();
 
 
             SaveConditionParam MainShaftParam = FindSaveConditionParam(SHAFT_TYPE.MainShaft);
-            MainShaftParam.RenneliaLowerLimit = (int)m_ShaftingParam.m_Spindle.m_nRenneliaLowerLimit;
-            MainShaftParam.RenneliaUpperLimit = (int)m_ShaftingParam.m_Spindle.m_nRenneliaUpperLimit;
+            MainShaftParam.RenneliaLowerLimit = m_ShaftingParam.m_Spindle.m_nRenneliaLowerLimit;
+            MainShaftParam.RenneliaUpperLimit = m_ShaftingParam.m_Spindle.m_nRenneliaUpperLimit;
             MainShaftParam.FltDisPSPThreshold = (int)m_ShaftingParam.m_Spindle.m_fltDisPSPThreshold;
-            MainShaftParam.selectType =(int) m_ShaftingParam.m_Spindle.m_nRenneliaThresholdType;
+            MainShaftParam.selectType = m_ShaftingParam.m_Spindle.m_nRenneliaThresholdType;
             MainShaftParam.FltRenneliaAbsoluteThreshold = (int)m_ShaftingParam.m_Spindle.m_fltRenneliaAbsoluteThreshold;
             MainShaftParam.FltRenneliaRelativeThreshold = (int)m_ShaftingParam.m_Spindle.m_fltRenneliaRelativeThreshold;
             MainShaftParam.FltVibRMSThreshold = m_ShaftingParam.m_Spindle.m_fltVibRMSThreshold;
@@ -375,10 +375,10 @@ namespace ParamSetup
 
 
             SaveConditionParam OilPumpOneParam = FindSaveConditionParam(SHAFT_TYPE.LubricationOilPumpOne);
-            OilPumpOneParam.RenneliaLowerLimit = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaLowerLimit;
-            OilPumpOneParam.RenneliaUpperLimit = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaUpperLimit;
+            OilPumpOneParam.RenneliaLowerLimit = m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaLowerLimit;
+            OilPumpOneParam.RenneliaUpperLimit = m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaUpperLimit;
             OilPumpOneParam.FltDisPSPThreshold = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_fltDisPSPThreshold;
-            OilPumpOneParam.selectType = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaThresholdType;
+            OilPumpOneParam.selectType = m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaThresholdType;
             OilPumpOneParam.FltRenneliaAbsoluteThreshold = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_fltRenneliaAbsoluteThreshold;
             OilPumpOneParam.FltRenneliaRelativeThreshold = (int)m_ShaftingParam.m_LubricationOilPumpOne.m_fltRenneliaRelativeThreshold;
             OilPumpOneParam.FltVibRMSThreshold = m_ShaftingParam.m_LubricationOilPumpOne.m_fltVibRMSThreshold;
@@ -388,10 +388,10 @@ namespace ParamSetup
 
 
             SaveConditionParam OilPumpTwoParam = FindSaveConditionParam(SHAFT_TYPE.LubricationOilPumpTwo);
-            OilPumpTwoParam.RenneliaLowerLimit = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaLowerLimit;
-            OilPumpTwoParam.RenneliaUpperLimit = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaUpperLimit;
+            OilPumpTwoParam.RenneliaLowerLimit = m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaLowerLimit;
+            OilPumpTwoParam.RenneliaUpperLimit = m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaUpperLimit;
             OilPumpTwoParam.FltDisPSPThreshold = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_fltDisPSPThreshold;
-            OilPumpTwoParam.selectType = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaThresholdType;
+            OilPumpTwoParam.selectType = m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaThresholdType;
             OilPumpTwoParam.FltRenneliaAbsoluteThreshold = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_fltRenneliaAbsoluteThreshold;
             OilPumpTwoParam.FltRenneliaRelativeThreshold = (int)m_ShaftingParam.m_LubricationOilPumpTwo.m_fltRenneliaRelativeThreshold;
             OilPumpTwoParam.FltVibRMSThreshold = m_ShaftingParam.m_LubricationOilPumpTwo.m_fltVibRMSThreshold;
@@ -793,8 +793,8 @@ namespace ParamSetup
            
             // The index 0, 1, 2 on each collection follows the order of m_ShaftTypeList: main
             // shaft, pump 1, pump 2. The Init methods add items in that order.
-            m_ShaftingParam.m_Spindle.m_nSampleCycle = (int)SampleCycleParams[0].CycleTime;
-            m_ShaftingParam.m_Spindle.m_fltSampleMinTime = (int)SampleCycleParams[0].MinSampleTime;
+            m_ShaftingParam.m_Spindle.m_nSampleCycle = SampleCycleParams[0].CycleTime;
+            m_ShaftingParam.m_Spindle.m_fltSampleMinTime = SampleCycleParams[0].MinSampleTime;
             // The loop runs over the number of SHAFTING_STAT_TYPE names, so each CheckItems list
             // and m_bStat array must have at least that many entries.
             for (int i = 0; i < Enum.GetNames(typeof(SHAFTING_STAT_TYPE)).Length; i++)
@@ -802,43 +802,43 @@ namespace ParamSetup
                 m_ShaftingParam.m_Spindle.m_bStat[i] = (BStatParam[0].CheckItems[i].IsChecked ? 1 : 0);
             }
 
-            m_ShaftingParam.m_Spindle.m_nReSampleCycle = (int)this.WholeCycleSampleParam[0].ReSampleCycle;
+            m_ShaftingParam.m_Spindle.m_nReSampleCycle = this.WholeCycleSampleParam[0].ReSampleCycle;
             // int.Parse throws if ReSamplePoints is null or not a number. The combo box only
             // offers 16/32/64/128.
             m_ShaftingParam.m_Spindle.m_nReSamplePoints = int.Parse(this.WholeCycleSampleParam[0].ReSamplePoints);
 
 
-            m_ShaftingParam.m_Spindle.m_nRenneliaLowerLimit = (int)this.SaveConditionParam[0].RenneliaLowerLimit;
-            m_ShaftingParam.m_Spindle.m_nRenneliaUpperLimit = (int)this.SaveConditionParam[0].RenneliaUpperLimit;
+            m_ShaftingParam.m_Spindle.m_nRenneliaLowerLimit = this.SaveConditionParam[0].RenneliaLowerLimit;
+            m_ShaftingParam.m_Spindle.m_nRenneliaUpperLimit = this.SaveConditionParam[0].RenneliaUpperLimit;
             m_ShaftingParam.m_Spindle.m_fltDisPSPThreshold = (int)this.SaveConditionParam[0].FltDisPSPThreshold;
-            m_ShaftingParam.m_Spindle.m_nRenneliaThresholdType = (int)this.SaveConditionParam[0].selectType;
+            m_ShaftingParam.m_Spindle.m_nRenneliaThresholdType = this.SaveConditionParam[0].selectType;
 
             m_ShaftingParam.m_Spindle.m_fltRenneliaAbsoluteThreshold = (int)this.SaveConditionParam[0].FltRenneliaAbsoluteThreshold;
             m_ShaftingParam.m_Spindle.m_fltRenneliaRelativeThreshold = (int)this.SaveConditionParam[0].FltRenneliaRelativeThreshold;
             m_ShaftingParam.m_Spindle.m_fltVibRMSThreshold = this.SaveConditionParam[0].FltVibRMSThreshold;
 
 
-            m_ShaftingParam.m_Spindle.m_fltVibAbnormalRMSThreshold =(float) this.SaveConditionParam[0].FltVibAbnormalRMSThreshold;
+            m_ShaftingParam.m_Spindle.m_fltVibAbnormalRMSThreshold = this.SaveConditionParam[0].FltVibAbnormalRMSThreshold;
             
 
             m_ShaftingParam.m_Spindle.m_fltTimingSave = this.SaveConditionParam[0].FltTimingSave;
             m_ShaftingParam.m_Spindle.m_fltEncryptedSave = this.SaveConditionParam[0].FltEncryptTime;
 
 
-            m_ShaftingParam.m_LubricationOilPumpOne.m_nSampleCycle = (int)this.SampleCycleParams[1].CycleTime;
-            m_ShaftingParam.m_LubricationOilPumpOne.m_fltSampleMinTime = (int)this.SampleCycleParams[1].MinSampleTime;
+            m_ShaftingParam.m_LubricationOilPumpOne.m_nSampleCycle = this.SampleCycleParams[1].CycleTime;
+            m_ShaftingParam.m_LubricationOilPumpOne.m_fltSampleMinTime = this.SampleCycleParams[1].MinSampleTime;
             for (int i = 0; i < Enum.GetNames(typeof(SHAFTING_STAT_TYPE)).Length; i++)
             {
                 m_ShaftingParam.m_LubricationOilPumpOne.m_bStat[i] = (BStatParam[1].CheckItems[i].IsChecked ? 1 : 0);
             }
-            m_ShaftingParam.m_LubricationOilPumpOne.m_nReSampleCycle = (int)this.WholeCycleSampleParam[1].ReSampleCycle;
+            m_ShaftingParam.m_LubricationOilPumpOne.m_nReSampleCycle = this.WholeCycleSampleParam[1].ReSampleCycle;
             m_ShaftingParam.m_LubricationOilPumpOne.m_nReSamplePoints = int.Parse(this.WholeCycleSampleParam[1].ReSamplePoints);
 
 
-            m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaLowerLimit = (int)this.SaveConditionParam[1].RenneliaLowerLimit;
-            m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaUpperLimit = (int)this.SaveConditionParam[1].RenneliaUpperLimit;
+            m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaLowerLimit = this.SaveConditionParam[1].RenneliaLowerLimit;
+            m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaUpperLimit = this.SaveConditionParam[1].RenneliaUpperLimit;
             m_ShaftingParam.m_LubricationOilPumpOne.m_fltDisPSPThreshold = (int)this.SaveConditionParam[1].FltDisPSPThreshold;
-            m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaThresholdType = (int)this.SaveConditionParam[1].selectType;
+            m_ShaftingParam.m_LubricationOilPumpOne.m_nRenneliaThresholdType = this.SaveConditionParam[1].selectType;
 
             m_ShaftingParam.m_LubricationOilPumpOne.m_fltRenneliaAbsoluteThreshold = (int)this.SaveConditionParam[1].FltRenneliaAbsoluteThreshold;
             m_ShaftingParam.m_LubricationOilPumpOne.m_fltRenneliaRelativeThreshold = (int)this.SaveConditionParam[1].FltRenneliaRelativeThreshold;
@@ -850,20 +850,20 @@ namespace ParamSetup
             m_ShaftingParam.m_LubricationOilPumpOne.m_fltEncryptedSave = this.SaveConditionParam[1].FltEncryptTime;
 
 
-            m_ShaftingParam.m_LubricationOilPumpTwo.m_nSampleCycle = (int)this.SampleCycleParams[2].CycleTime;
-            m_ShaftingParam.m_LubricationOilPumpTwo.m_fltSampleMinTime = (int)this.SampleCycleParams[2].MinSampleTime;
+            m_ShaftingParam.m_LubricationOilPumpTwo.m_nSampleCycle = this.SampleCycleParams[2].CycleTime;
+            m_ShaftingParam.m_LubricationOilPumpTwo.m_fltSampleMinTime = this.SampleCycleParams[2].MinSampleTime;
             for (int i = 0; i < Enum.GetNames(typeof(SHAFTING_STAT_TYPE)).Length; i++)
             {
                 m_ShaftingParam.m_LubricationOilPumpTwo.m_bStat[i] = (BStatParam[2].CheckItems[i].IsChecked ? 1 : 0);
             }
-            m_ShaftingParam.m_LubricationOilPumpTwo.m_nReSampleCycle = (int)this.WholeCycleSampleParam[2].ReSampleCycle;
+            m_ShaftingParam.m_LubricationOilPumpTwo.m_nReSampleCycle = this.WholeCycleSampleParam[2].ReSampleCycle;
             m_ShaftingParam.m_LubricationOilPumpTwo.m_nReSamplePoints = int.Parse(this.WholeCycleSampleParam[2].ReSamplePoints);
 
 
-            m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaLowerLimit = (int)this.SaveConditionParam[2].RenneliaLowerLimit;
-            m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaUpperLimit = (int)this.SaveConditionParam[2].RenneliaUpperLimit;
+            m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaLowerLimit = this.SaveConditionParam[2].RenneliaLowerLimit;
+            m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaUpperLimit = this.SaveConditionParam[2].RenneliaUpperLimit;
             m_ShaftingParam.m_LubricationOilPumpTwo.m_fltDisPSPThreshold = (int)this.SaveConditionParam[2].FltDisPSPThreshold;
-            m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaThresholdType = (int)this.SaveConditionParam[2].selectType;
+            m_ShaftingParam.m_LubricationOilPumpTwo.m_nRenneliaThresholdType = this.SaveConditionParam[2].selectType;
 
             m_ShaftingParam.m_LubricationOilPumpTwo.m_fltRenneliaAbsoluteThreshold = (int)this.SaveConditionParam[2].FltRenneliaAbsoluteThreshold;
             m_ShaftingParam.m_LubricationOilPumpTwo.m_fltRenneliaRelativeThreshold = (int)this.SaveConditionParam[2].FltRenneliaRelativeThreshold;
@@ -909,10 +909,10 @@ namespace ParamSetup
                 key.m_strInfo = Channels[i].SignalDetail;
                 m_ShaftingParam.m_vecChnInfo.Add(key);
             }
-            m_ShaftingParam.m_nPropellerBlade = (int)m_BladeParam.PropellerBlade;
+            m_ShaftingParam.m_nPropellerBlade = m_BladeParam.PropellerBlade;
             // The direction index comes from BlandDirectionTypeNum, which follows the shown
             // direction, whether the user picked it or RefreshParam loaded it.
-            m_ShaftingParam.m_nBladeDirection = (int)m_BladeParam.BlandDirectionTypeNum;
+            m_ShaftingParam.m_nBladeDirection = m_BladeParam.BlandDirectionTypeNum;
 
             String strCfg = m_ShaftingParam.Save();
 
