@@ -96,25 +96,25 @@ namespace ViewControl
                 this.FirstSetup.Load(xNode);
             }
 
-            xNode = (XmlNode)node.SelectSingleNode("BalanceWeight1");
+            xNode = node.SelectSingleNode("BalanceWeight1");
             if (xNode != null)
             {
                 this.Weight1.Load(xNode);
             }
             
-            xNode = (XmlNode)node.SelectSingleNode("BalanceWeight2");
+            xNode = node.SelectSingleNode("BalanceWeight2");
             if (xNode != null)
             {
                 this.Weight2.Load(xNode);
             }
 
-            xNode = (XmlNode)node.SelectSingleNode("InitBalanceData");
+            xNode = node.SelectSingleNode("InitBalanceData");
             if (xNode != null)
             {
                 InitData.Load(xNode);
             }
 
-            xNode = (XmlNode)node.SelectSingleNode("CurrentBalanceData");
+            xNode = node.SelectSingleNode("CurrentBalanceData");
             if (xNode != null)
             {
                 this.CurrentData.Load(xNode);
@@ -139,35 +139,35 @@ namespace ViewControl
 
             // The section element names written here must match the names Load looks for, or saved
             // sections will be skipped when read back.
-            XmlElement subNode = (XmlElement)node.OwnerDocument.CreateElement("BalanceFirstSetup");
+            XmlElement subNode = node.OwnerDocument.CreateElement("BalanceFirstSetup");
             if (subNode != null)
             {
                 this.FirstSetup.Save(subNode);
                 node.AppendChild(subNode);
             }
 
-            subNode = (XmlElement)node.OwnerDocument.CreateElement("BalanceWeight1");
+            subNode = node.OwnerDocument.CreateElement("BalanceWeight1");
             if (subNode != null)
             {
                 this.Weight1.Save(subNode);
                 node.AppendChild(subNode);
             }
 
-            subNode = (XmlElement)node.OwnerDocument.CreateElement("BalanceWeight2");
+            subNode = node.OwnerDocument.CreateElement("BalanceWeight2");
             if (subNode != null)
             {
                 this.Weight2.Save(subNode);
                 node.AppendChild(subNode);
             }
 
-            subNode = (XmlElement)node.OwnerDocument.CreateElement("InitBalanceData");
+            subNode = node.OwnerDocument.CreateElement("InitBalanceData");
             if (subNode != null)
             {
                 this.InitData.Save(subNode);
                 node.AppendChild(subNode);
             }
 
-            subNode = (XmlElement)node.OwnerDocument.CreateElement("CurrentBalanceData");
+            subNode = node.OwnerDocument.CreateElement("CurrentBalanceData");
             if (subNode != null)
             {
                 this.CurrentData.Save(subNode);

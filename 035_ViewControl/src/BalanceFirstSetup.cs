@@ -273,11 +273,11 @@ namespace ViewControl
             if (BalanceData.m_FindSignal != null)
             {
                 if (!string.IsNullOrEmpty(canSpeedSignalSerial))
-                    this.CanSpeedSignal = BalanceData.m_FindSignal.FindSignal("OnLineRunSerialNumber", 18, canSpeedSignalSerial) as Signal;
+                    this.CanSpeedSignal = BalanceData.m_FindSignal.FindSignal("OnLineRunSerialNumber", 18, canSpeedSignalSerial);
                 if (!string.IsNullOrEmpty(timeSerialSignal1Serial))
-                    this.TimeSerialSignal1 = BalanceData.m_FindSignal.FindSignal("OnLineRunSerialNumber", 1, timeSerialSignal1Serial) as Signal;
+                    this.TimeSerialSignal1 = BalanceData.m_FindSignal.FindSignal("OnLineRunSerialNumber", 1, timeSerialSignal1Serial);
                 if (!string.IsNullOrEmpty(timeSerialSignal2Serial))
-                    this.TimeSerialSignal2 = BalanceData.m_FindSignal.FindSignal("OnLineRunSerialNumber", 1, timeSerialSignal2Serial) as Signal;
+                    this.TimeSerialSignal2 = BalanceData.m_FindSignal.FindSignal("OnLineRunSerialNumber", 1, timeSerialSignal2Serial);
             }
         }
         public void Save(XmlElement node)

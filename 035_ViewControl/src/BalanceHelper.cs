@@ -107,7 +107,7 @@ namespace ViewControl
             {
                 BalancerGroup = new BalancerGroup();
                 BalancerGroup.m_Query = query;
-                string canDown = query.GetDataValue("CanSpeedDown") as string;
+                string canDown = query.GetDataValue("CanSpeedDown");
                 if (!string.IsNullOrEmpty(canDown))
                 {
                     float cd;

@@ -242,7 +242,7 @@ namespace ViewControl
             XmlElement element = null;
             // The element is made by the owner document of the node, so the node must already
             // belong to a document; it is appended only after the entity has filled it.
-            if (null != (element = node.OwnerDocument.CreateElement("BalanceData") as XmlElement))
+            if (null != (element = node.OwnerDocument.CreateElement("BalanceData")))
             {
                 balanceData.Save(element);
                 node.AppendChild(element);

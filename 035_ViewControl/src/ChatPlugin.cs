@@ -32,7 +32,7 @@ namespace ViewControl
 			BalancerView balancerView = new BalancerView();
 			BalancetControl balancetControl = new BalancetControl(this.GetOnlineSignalQuery(), this.GetQuery(), balancerView);
 			baseControl = balancetControl;
-			((Control)baseControl).Size = new Size(690, 510);
+			baseControl.Size = new Size(690, 510);
 			paramControl = balancerView;
 			BalancerChat balancerChat = new BalancerChat();
 			// The view gets its control before InitBaseControl runs.

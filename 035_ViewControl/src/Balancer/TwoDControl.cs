@@ -20,7 +20,7 @@ namespace Balancer
 			m_SignalQuery = BalanceData.m_FindSignal;
 			DisplayFacade displayFacade = new DisplayFacade();
 			m_Chat = displayFacade.CreateCommonChat(Handle, ClientRectangle);
-			m_Chat.m_strTitle = (string)MultiLanguage.GetText(2417);
+			m_Chat.m_strTitle = MultiLanguage.GetText(2417);
 			m_IsDesigner = false;
 			InitBaseControl(BalanceData.m_dbAutoScaleCoief);
 		}
@@ -35,7 +35,7 @@ namespace Balancer
 			GetSelectSignal();
 			if (m_SelSignalSerial != null && m_SelSignalSerial.Length > 0)
 			{
-				SignalInfo signalInfo = new SignalInfo((Signal)null);
+				SignalInfo signalInfo = new SignalInfo(null);
 				signalInfo.SerialNumber = m_SelSignalSerial[0];
 				// Only the first selected serial number is sent to the chart; any others are
 				// ignored.
@@ -84,7 +84,7 @@ namespace Balancer
 			// The bitmap is repainted first so the snapshot matches the current data rather than
 			// the last paint.
 			ForcePaintBitmap();
-			return (Bitmap)ControlBitmap;
+			return ControlBitmap;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

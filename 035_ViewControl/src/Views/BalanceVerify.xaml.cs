@@ -36,10 +36,10 @@ namespace ViewControl.Views
             
             radio1.Checked += new RoutedEventHandler(CheckedChange);
             radio2.Checked += new RoutedEventHandler(CheckedChange);
-            ((Chat)ctlResampling2.GetChat()).m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3282), "2");
-            ((Chat)ctlOrder2.GetChat()).m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3283), "2");
-            ((Chat)ctlResampling1.GetChat()).m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3282), balanceData.FirstSetup.BalanceCount == 2 ? "1" : "");
-            ((Chat)ctlOrder1.GetChat()).m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3283), balanceData.FirstSetup.BalanceCount == 2 ? "1" : "");
+            ctlResampling2.GetChat().m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3282), "2");
+            ctlOrder2.GetChat().m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3283), "2");
+            ctlResampling1.GetChat().m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3282), balanceData.FirstSetup.BalanceCount == 2 ? "1" : "");
+            ctlOrder1.GetChat().m_strTitle = string.Format(ObdeVio.MultiLanguage.GetText(3283), balanceData.FirstSetup.BalanceCount == 2 ? "1" : "");
         }
 
         /// <summary>
@@ -90,14 +90,14 @@ namespace ViewControl.Views
         /// <param name="Param">参数集</param>
         public void SetStyleParam(StyleParamter Param)
         {
-            ((Chat)ctlOrder1.GetChat()).SetStyleParam(Param);
-            ((Chat)ctlResampling1.GetChat()).SetStyleParam(Param);
+            ctlOrder1.GetChat().SetStyleParam(Param);
+            ctlResampling1.GetChat().SetStyleParam(Param);
 
             // The second-plane charts are styled only when more than one plane is configured.
             if (balanceData.FirstSetup.BalanceCount > 1)
             {
-                ((Chat)ctlResampling2.GetChat()).SetStyleParam(Param);
-                ((Chat)ctlOrder2.GetChat()).SetStyleParam(Param);
+                ctlResampling2.GetChat().SetStyleParam(Param);
+                ctlOrder2.GetChat().SetStyleParam(Param);
             }
         }
 
@@ -186,7 +186,7 @@ namespace ViewControl.Views
             // plane 1 uses SignalFirst and plane 2 uses SignalSecond.
             for (int i = 0; group != null && i < balanceData.FirstSetup.BalanceCount; i++)
             {
-                Algorithm.Signal sig = (Algorithm.Signal)group.GetBodeSignal(balanceData.AlgName, i);
+                Algorithm.Signal sig = group.GetBodeSignal(balanceData.AlgName, i);
 
                 if (sig != null)
                 {

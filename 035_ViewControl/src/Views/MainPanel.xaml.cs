@@ -203,7 +203,7 @@ namespace ViewControl.Views
         {
             if (balanceData != null)
             {
-                string serialNumber = (string)e.datachangesignal.GetSerialNumber();
+                string serialNumber = e.datachangesignal.GetSerialNumber();
                 if (serialNumber == balanceData.FirstSetup.CanSpeedSignalSerial)
                 {
                     balanceData.InitData.CanUnit = e.datachangesignal.GetUnit();
@@ -595,7 +595,7 @@ namespace ViewControl.Views
         /// </summary>
         private void SetUnit()
         {
-            Signal speed = (Signal)balanceData.FirstSetup.CanSpeedSignal;
+            Signal speed = balanceData.FirstSetup.CanSpeedSignal;
             if (speed != null)
             {
                 balanceData.InitData.CanUnit = speed.GetUnit();
@@ -604,7 +604,7 @@ namespace ViewControl.Views
                 balanceData.Weight2.CanUnit = balanceData.InitData.CanUnit;
             }
 
-            speed = (Signal)balanceData.FirstSetup.TimeSerialSignal1;
+            speed = balanceData.FirstSetup.TimeSerialSignal1;
             if (speed != null)
             {
                 balanceData.InitData.TimeUnit1 = speed.GetUnit();
@@ -612,7 +612,7 @@ namespace ViewControl.Views
                 balanceData.Weight1.TimeUnit1 = balanceData.InitData.TimeUnit1;
                 balanceData.Weight2.TimeUnit1 = balanceData.InitData.TimeUnit1;
             }
-            speed = (Signal)balanceData.FirstSetup.TimeSerialSignal2;
+            speed = balanceData.FirstSetup.TimeSerialSignal2;
             if (speed != null)
             {
                 balanceData.InitData.TimeUnit2 = speed.GetUnit();
@@ -853,7 +853,7 @@ namespace ViewControl.Views
                 return;
             Param = param;
             this.Background = FenbeVel.ElriTix.GetColorBrush(param.ClrChartPanel);
-            SolidColorBrush Brush = (SolidColorBrush)FenbeVel.ElriTix.GetColorBrush(param.ClrXAxis);
+            SolidColorBrush Brush = FenbeVel.ElriTix.GetColorBrush(param.ClrXAxis);
 			this.ResetForeground(this, Brush);
 			this.SetValue(Control.ForegroundProperty, Brush);
             if (trialSteps == null)

@@ -276,7 +276,7 @@ namespace ViewControl.Views
 
                 if (sampleFreq < balanceWeight.CanSpeed1 * 64f / 60)
                 {
-                    balanceWeight.CanMessage = (string)MultiLanguage.GetText(3316);
+                    balanceWeight.CanMessage = MultiLanguage.GetText(3316);
                 }
                 else
                 {
@@ -299,7 +299,7 @@ namespace ViewControl.Views
 
                 if (sampleFreq < balanceWeight.CanSpeed2 * 64f / 60)
                 {
-                    balanceWeight.CanMessage2 = (string)MultiLanguage.GetText(3316);
+                    balanceWeight.CanMessage2 = MultiLanguage.GetText(3316);
                 }
                 else
                 {

@@ -195,7 +195,7 @@ namespace ViewControl.Views
                     source.RemoveAt(i);
                 }
             }
-            string str = (string)MultiLanguage.GetText(3299);
+            string str = MultiLanguage.GetText(3299);
             // Groups are renamed after every resize so the 1-based numbering stays continuous. For
             // example, with 3 groups the format text is filled with 1, 2 and 3.
             for (int i = 0; i < source.Count; i++)
