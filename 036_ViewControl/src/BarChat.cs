@@ -205,7 +205,7 @@ namespace ViewControl
             }
 
             // The bar colour follows the alarm state of the main value only.
-            m_Brush = (SolidBrush)AlarmModel.GetBrush(m_dValue);
+            m_Brush = AlarmModel.GetBrush(m_dValue);
         }
 
         public void SetMaxCoordValue(double dValue)

@@ -345,7 +345,7 @@ namespace ViewControl
             m_bRefresChat = false;
             foreach (BarChat chat in m_Controllers)
             {
-                UnRegisterSignal((Signal)chat.Signal);
+                UnRegisterSignal(chat.Signal);
             }
         }
         #endregion
@@ -387,13 +387,13 @@ namespace ViewControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void signal_EventSignalNameChanged(object sender, SignalInfoChangeEventArgs e)
         {
-            BarChat chat = this.m_Controllers.Where(s => s.Signal != null && ((Signal)s.Signal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+            BarChat chat = this.m_Controllers.Where(s => s.Signal != null && s.Signal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
             if (chat == null)
             {
                 return;
             }
             chat.SignalName = e.datachangesignal.GetName();
-            ((Control)this.m_Parent).Invalidate();
+            this.m_Parent.Invalidate();
         }
         #endregion
 
@@ -418,7 +418,7 @@ namespace ViewControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void signal_EventSignalSerialChanged(object sender, SignalInfoChangeEventArgs e)
         {
-            BarChat chat = this.m_Controllers.Where(s => s.Signal != null && ((Signal)s.Signal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+            BarChat chat = this.m_Controllers.Where(s => s.Signal != null && s.Signal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
             if (chat != null)
             {
                 chat.SerialNumber = e.datachangesignal.GetSerialNumber();
@@ -468,7 +468,7 @@ namespace ViewControl
                     List<SignalInfo> listSignal = new List<SignalInfo>();
                     foreach (BarChat m_Controller in m_Controllers)
                     {
-                        SignalInfo info = new SignalInfo((Signal)m_Controller.Signal);
+                        SignalInfo info = new SignalInfo(m_Controller.Signal);
                         info.RunSerialNumber = m_Controller.RunSerialNumber;
                         listSignal.Add(info);
                     }
@@ -665,7 +665,7 @@ namespace ViewControl
                     {
                         // Signals that already have a bar are skipped, so the same signal never
                         // gets two bars.
-                        foreach (Signal signal in dictSignals.Keys.Except(m_Controllers.Select(t => (Signal)t.Signal)))
+                        foreach (Signal signal in dictSignals.Keys.Except(m_Controllers.Select(t => t.Signal)))
                         {
                             BarChat chat = AddController(signal.GetName(), signal.GetSerialNumber(), dictSignals[signal], signal.GetMaxCoordValue(), signal.GetMinCoordValue(), signal);
                             if (chat != null)
@@ -761,7 +761,7 @@ namespace ViewControl
             }
             foreach (BarChat chat in m_Controllers)
             {
-                Signal signal = (Signal)chat.Signal;
+                Signal signal = chat.Signal;
                 if (signal.IsTimeSerial())
                 {
                     float[] fData = new float[1];
@@ -778,7 +778,7 @@ namespace ViewControl
                     chat.SetValue(signal.GetLastStatBufferValue(), 0.0);
                 }
             }
-            ((Control)this.m_Parent).Invalidate();
+            this.m_Parent.Invalidate();
             // The flag is cleared only after the redraw request, so the next data event schedules
             // another refresh.
             m_bRefresChat = false;
@@ -816,7 +816,7 @@ namespace ViewControl
             node.AppendChild(ChatElement);
             for (int i = 0; i < m_Controllers.Count; i++)
             {
-                Signal signal = (Signal)m_Controllers[i].Signal;
+                Signal signal = m_Controllers[i].Signal;
                 XmlElement LineElement = node.OwnerDocument.CreateElement("LineController");
                 XmlElement SignalNumElement = node.OwnerDocument.CreateElement("AxisDataCondition");
                 XmlAttribute attribute = node.OwnerDocument.CreateAttribute("AxisType");
@@ -827,7 +827,7 @@ namespace ViewControl
                 // the active run, so the layout reloads against recorded data.
                 if (replaceInfo.NeedSaveAssicateSignalInfo && m_Controllers[i].RunSerialNumber == "OnLineRunSerialNumber" && signal.AssicateSignal != null)
                 {
-                    SignalNumElement.AddChild("SerialNumber", ((Signal)signal.AssicateSignal).GetSerialNumber());
+                    SignalNumElement.AddChild("SerialNumber", signal.AssicateSignal.GetSerialNumber());
                     SignalNumElement.AddChild("RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                 }
                 else
@@ -915,7 +915,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    Signal signal = (Signal)findSignal.FindSignal(sRunSerialNumber, nSignalType, sSerialNumber);
+                    Signal signal = findSignal.FindSignal(sRunSerialNumber, nSignalType, sSerialNumber);
                     // Stored signals that can no longer be found are skipped, so the restored grid
                     // may have fewer bars than were saved.
                     if (signal == null)
@@ -1253,7 +1253,7 @@ namespace ViewControl
                     break;
                 }
             }
-            ((Control)this.m_Parent).Invalidate();
+            this.m_Parent.Invalidate();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1276,7 +1276,7 @@ namespace ViewControl
             }
             float[] data = null;
             float[] xPosData = null;
-            Signal signal = (Signal)chat.Signal;
+            Signal signal = chat.Signal;
             // The cursor position is turned into a sample offset: 1000 Hz at 2.5 s gives offset
             // 2500.
             long nInstantOffset = (long)(signal.GetSampleFreq() * m_nPosAfter);
@@ -1298,7 +1298,7 @@ namespace ViewControl
                     // near the beginning.
                     int nReadCount = (int)(signal.GetSampleFreq() * m_IntervalTime);
                     long nStart = (nInstantOffset - nReadCount > 0L) ? nInstantOffset - nReadCount : 0L;
-                    long nReadBytes = signal.ReadSerialDataFromFile(nInstantIndex, nStart, (long)nReadCount, ref data, ref xPosData, false);
+                    long nReadBytes = signal.ReadSerialDataFromFile(nInstantIndex, nStart, nReadCount, ref data, ref xPosData, false);
                     if (nReadBytes > 0L)
                     {
                         // The value is computed from the samples actually returned, which can be

@@ -256,9 +256,9 @@ namespace ViewControl
 
             Controller.GetNewDrawBarGraph().SetDrawGraphType((int)m_BarType);
             Controller.GetNewDrawBarGraph().SetStyle(m_CurrentStyle);
-            Controller.GetNewDrawBarGraph().SetAlarmModel((AlarmModel)Controller.GetAlarmModel());
+            Controller.GetNewDrawBarGraph().SetAlarmModel(Controller.GetAlarmModel());
             Controller.GetNewDrawBarGraph().HWnd = m_pWnd;
-            ((AlarmModel)Controller.GetAlarmModel()).CopyData(m_AlarmModel);
+            Controller.GetAlarmModel().CopyData(m_AlarmModel);
 
             m_Controllers.Add(Controller);
 
@@ -524,7 +524,7 @@ namespace ViewControl
             // The bar is matched through its attached signal, which already carries the new serial
             // number. The new number is then stored so later lookups by m_SerialNumber still find
             // this bar.
-            NewBarChat Controller = m_Controllers.Where(s => s.GetNewGetBarSignalValue().m_SelectSignal != null && ((Signal)s.GetNewGetBarSignalValue().m_SelectSignal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+            NewBarChat Controller = m_Controllers.Where(s => s.GetNewGetBarSignalValue().m_SelectSignal != null && s.GetNewGetBarSignalValue().m_SelectSignal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
             if (Controller != null)
             {
                 Controller.GetNewGetBarSignalValue().m_SerialNumber = e.datachangesignal.GetSerialNumber();
@@ -534,7 +534,7 @@ namespace ViewControl
         void signal_EventSignalNameChanged(object sender, SignalInfoChangeEventArgs e)
         {
             // A renamed signal updates its bar's label and repaints.
-            NewBarChat Controller = m_Controllers.Where(s => s.GetNewGetBarSignalValue().m_SelectSignal != null && ((Signal)s.GetNewGetBarSignalValue().m_SelectSignal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+            NewBarChat Controller = m_Controllers.Where(s => s.GetNewGetBarSignalValue().m_SelectSignal != null && s.GetNewGetBarSignalValue().m_SelectSignal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
 
             if (Controller != null)
             {
@@ -725,18 +725,18 @@ namespace ViewControl
                             // The requested area is capped at the size of the control's container,
                             // and then split evenly between the cells. For example, a width of
                             // 1000 with 3 columns gives cells of 333.
-                            if (rect.Width > ((Control)m_Parent.Parent).Width)
+                            if (rect.Width > m_Parent.Parent.Width)
                             {
-                                nWidth = ((Control)m_Parent.Parent).Width;
+                                nWidth = m_Parent.Parent.Width;
                             }
                             else
                             {
                                 nWidth = rect.Width;
                             }
 
-                            if (rect.Height > ((Control)m_Parent.Parent).Height)
+                            if (rect.Height > m_Parent.Parent.Height)
                             {
-                                nHeight = ((Control)m_Parent.Parent).Height;
+                                nHeight = m_Parent.Parent.Height;
                             }
                             else
                             {
@@ -781,7 +781,7 @@ namespace ViewControl
                         {
                             NewBarChat newBarChat = null;
                             //遍历查找缺少的
-                            foreach (Signal signal in barSignals.Keys.Except(m_Controllers.Select(t => (Signal)t.GetNewGetBarSignalValue().m_SelectSignal)))
+                            foreach (Signal signal in barSignals.Keys.Except(m_Controllers.Select(t => t.GetNewGetBarSignalValue().m_SelectSignal)))
                             {
                                 newBarChat = AddController(signal.GetName(), signal.GetSerialNumber(), barSignals[signal], signal.GetMaxCoordValue(), signal.GetMinCoordValue(), signal);
                                 if (newBarChat == null) continue;
@@ -827,18 +827,18 @@ namespace ViewControl
                         {
                             int nWidth = 0; int nHeight = 0;
 
-                            if (m_nWidth * m_nXSize > ((Control)m_Parent.Parent).Width)
+                            if (m_nWidth * m_nXSize > m_Parent.Parent.Width)
                             {
-                                nWidth = ((Control)m_Parent.Parent).Width;
+                                nWidth = m_Parent.Parent.Width;
                             }
                             else
                             {
                                 nWidth = m_nWidth * m_nXSize;
                             }
 
-                            if (m_nHeight * m_nYSize > ((Control)m_Parent.Parent).Height)
+                            if (m_nHeight * m_nYSize > m_Parent.Parent.Height)
                             {
-                                nHeight = ((Control)m_Parent.Parent).Height;
+                                nHeight = m_Parent.Parent.Height;
                             }
                             else
                             {
@@ -961,7 +961,7 @@ namespace ViewControl
                         m_AlarmModel.UpAlarm1 = (bool)cmd.m_wParam;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).UpAlarm1 = m_AlarmModel.UpAlarm1;
+                            Controller.GetAlarmModel().UpAlarm1 = m_AlarmModel.UpAlarm1;
                         }
                     }
                     break;
@@ -973,14 +973,14 @@ namespace ViewControl
                         m_AlarmModel.BrushForUpValue1 = brush;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).BrushForUpValue1 = brush;
+                            Controller.GetAlarmModel().BrushForUpValue1 = brush;
                         }
 
                         double dTempValue = (double)cmd.m_lParam;
                         m_AlarmModel.UpValue1 = dTempValue;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).UpValue1 = dTempValue;
+                            Controller.GetAlarmModel().UpValue1 = dTempValue;
                         }
                     }
                     break;
@@ -989,7 +989,7 @@ namespace ViewControl
                         m_AlarmModel.UpAlarm2 = (bool)cmd.m_wParam;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).UpAlarm2 = m_AlarmModel.UpAlarm2;
+                            Controller.GetAlarmModel().UpAlarm2 = m_AlarmModel.UpAlarm2;
                         }
                     }
                     break;
@@ -1000,14 +1000,14 @@ namespace ViewControl
                         m_AlarmModel.BrushForUpValue2 = brush;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).BrushForUpValue2 = brush;
+                            Controller.GetAlarmModel().BrushForUpValue2 = brush;
                         }
 
                         double dTempValue = (double)cmd.m_lParam;
                         m_AlarmModel.UpValue2 = dTempValue;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).UpValue2 = dTempValue;
+                            Controller.GetAlarmModel().UpValue2 = dTempValue;
                         }
                     }
                     break;
@@ -1018,7 +1018,7 @@ namespace ViewControl
                         m_AlarmModel.BrushForNomalValue = brush;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).BrushForNomalValue = brush;
+                            Controller.GetAlarmModel().BrushForNomalValue = brush;
                         }
 
                         if (m_isAnalysisChat)
@@ -1032,7 +1032,7 @@ namespace ViewControl
                         m_AlarmModel.LowAlarm2 = (bool)cmd.m_wParam;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).LowAlarm2 = m_AlarmModel.LowAlarm2;
+                            Controller.GetAlarmModel().LowAlarm2 = m_AlarmModel.LowAlarm2;
                         }
                     }
                     break;
@@ -1043,14 +1043,14 @@ namespace ViewControl
                         m_AlarmModel.BrushForLowValue2 = brush;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).BrushForLowValue2 = brush;
+                            Controller.GetAlarmModel().BrushForLowValue2 = brush;
                         }
 
                         double dTempValue = (double)cmd.m_lParam;
                         m_AlarmModel.LowValue2 = dTempValue;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).LowValue2 = dTempValue;
+                            Controller.GetAlarmModel().LowValue2 = dTempValue;
                         }
                     }
                     break;
@@ -1059,7 +1059,7 @@ namespace ViewControl
                         m_AlarmModel.LowAlarm1 = (bool)cmd.m_wParam;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).LowAlarm1 = m_AlarmModel.LowAlarm1;
+                            Controller.GetAlarmModel().LowAlarm1 = m_AlarmModel.LowAlarm1;
                         }
                     }
                     break;
@@ -1070,14 +1070,14 @@ namespace ViewControl
                         m_AlarmModel.BrushForLowValue1 = brush;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).BrushForLowValue1 = brush;
+                            Controller.GetAlarmModel().BrushForLowValue1 = brush;
                         }
 
                         double dTempValue = (double)cmd.m_lParam;
                         m_AlarmModel.LowValue1 = dTempValue;
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            ((AlarmModel)Controller.GetAlarmModel()).LowValue1 = dTempValue;
+                            Controller.GetAlarmModel().LowValue1 = dTempValue;
                         }
                     }
                     break;
@@ -1103,9 +1103,9 @@ namespace ViewControl
 
                         foreach (NewBarChat Controller in m_Controllers)
                         {
-                            data.Add(new SignalInfo((Signal)Controller.GetNewGetBarSignalValue().m_SelectSignal)
+                            data.Add(new SignalInfo(Controller.GetNewGetBarSignalValue().m_SelectSignal)
                             {
-                                RunSerialNumber = (string)Controller.GetNewGetBarSignalValue().m_RunSerialNumber
+                                RunSerialNumber = Controller.GetNewGetBarSignalValue().m_RunSerialNumber
                             });
                         }
 
@@ -1264,7 +1264,7 @@ namespace ViewControl
                 attrEx.Value = "Y";
                 axisDataCondition.Attributes.Append(attrEx);
 
-                Signal selectSignal = (Signal)this.m_Controllers[i].GetNewGetBarSignalValue().m_SelectSignal;
+                Signal selectSignal = this.m_Controllers[i].GetNewGetBarSignalValue().m_SelectSignal;
 
                 ObdeVio.ExtFun.AddChild(axisDataCondition, "SignalType", selectSignal.GetSignalType());
 
@@ -1423,7 +1423,7 @@ namespace ViewControl
         {
             if (m_Parent != null)
             {
-                ((Control)m_Parent).Invalidate();
+                m_Parent.Invalidate();
             }
         }
 
@@ -1438,7 +1438,7 @@ namespace ViewControl
 
             m_Controllers.ForEach(delegate(NewBarChat F)
             {
-                UnRegisterSignal((Signal)F.GetNewGetBarSignalValue().m_SelectSignal);
+                UnRegisterSignal(F.GetNewGetBarSignalValue().m_SelectSignal);
             });
 
             if (m_BaseDrawScrollBar != null)

@@ -270,11 +270,11 @@ namespace ViewControl
             {
                 m_dMinValue = dMaxCoordValue;
             }
-            m_dValue = (double)dTempVal;
+            m_dValue = dTempVal;
             // The minimum marker is taken from the clamped second value, the same one the
             // comparison below uses. CalHeight clamps the marker height back into
             // range when it computes it.
-            m_CurrentObjValue2 = (double)dTempVal2;
+            m_CurrentObjValue2 = dTempVal2;
             if (m_dValue > m_dMaxValue)
             {
                 m_dMaxValue = m_dValue;
@@ -454,7 +454,7 @@ namespace ViewControl
             // whatever width is left over.
             fLength = m_BackGround.Right;
             fSizeFHeight = size.Height + 1;
-            m_UintRect = new RectangleF(fLength - fSizeFHeight, (float)m_BackGround.Y, fSizeFHeight, (float)m_BackGround.Height);
+            m_UintRect = new RectangleF(fLength - fSizeFHeight, m_BackGround.Y, fSizeFHeight, m_BackGround.Height);
             if (IsShowUnit)
             {
                 fLength = m_UintRect.X;
@@ -465,7 +465,7 @@ namespace ViewControl
             // has at least 3 entries.
             size = MeasureString(m_ScaleString[0], m_Font);
             fSizeFHeight = size.Height + 1;
-            m_SVRect = new RectangleF(fLength - fSizeFHeight, (float)m_BackGround.Y, fSizeFHeight, (float)m_BackGround.Height);
+            m_SVRect = new RectangleF(fLength - fSizeFHeight, m_BackGround.Y, fSizeFHeight, m_BackGround.Height);
             if (m_IsShowAxis)
             {
                 fLength = m_SVRect.X;
@@ -476,11 +476,11 @@ namespace ViewControl
             // offset.
             if (m_BackGround.Height > 20)
             {
-                m_ScaleRect = new RectangleF(fLength - 6f, (float)(m_BackGround.Y + 10), 6f, (float)(m_BackGround.Height - 20));
+                m_ScaleRect = new RectangleF(fLength - 6f, m_BackGround.Y + 10, 6f, m_BackGround.Height - 20);
             }
             else
             {
-                m_ScaleRect = new RectangleF(fLength - 6f, (float)(m_BackGround.Y + 10), 6f, (float)m_BackGround.Height);
+                m_ScaleRect = new RectangleF(fLength - 6f, m_BackGround.Y + 10, 6f, m_BackGround.Height);
             }
             if (m_IsShowAxis)
             {
@@ -498,7 +498,7 @@ namespace ViewControl
             {
                 fLength = m_AxisRect.X;
             }
-            m_LineRect = new RectangleF((float)m_BackGround.X, m_ScaleRect.Y, fLength - m_BackGround.X, m_ScaleRect.Height);
+            m_LineRect = new RectangleF(m_BackGround.X, m_ScaleRect.Y, fLength - m_BackGround.X, m_ScaleRect.Height);
 
             CalHeight();
         }

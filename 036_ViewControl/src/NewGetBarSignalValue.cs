@@ -32,7 +32,7 @@ namespace ViewControl
         {
             float[] data = null;
             float[] fTime = null;
-            Algorithm.Signal SignalObj = (Algorithm.Signal)m_SelectSignal;
+            Algorithm.Signal SignalObj = m_SelectSignal;
             // Converts the time offset into a sample position by scaling it with the sample
             // frequency, e.g. 2.5 times 1000 gives 2500.
             long llInstantPos_In_Pos = (long)(m_nPosAfter * SignalObj.GetSampleFreq());
