@@ -666,7 +666,7 @@ namespace MilaRix
             }
             for (int i = 0; i < m_Ribbon.Tabs.Count; ++i)
             {
-                var item = m_Ribbon.Tabs[i] as RibbonTabItem;
+                var item = m_Ribbon.Tabs[i];
                 MenuInfo info = item.Tag as MenuInfo;
                 if (info == null)
                 {
