@@ -201,7 +201,7 @@ namespace ViewControl
             {
                 return false;
             }
-            fltAverages = allValues / (float)nTestCount;
+            fltAverages = allValues / nTestCount;
             m_StruCalcInfo.fltStrainAVE = RountToInt(fltAverages);
             float fltTmp = fltAverages;
             if (fltTmp <= AlgorithmCal.EPSINON && fltTmp >= -AlgorithmCal.EPSINON)

@@ -303,7 +303,7 @@ namespace ViewControl
                         float[] fMeasureValues = m_ControlsManage.GetData(item1.m_nTestingChanMap[j], startPos, 1, false);
                         if (fMeasureValues!=null && fMeasureValues.Length > 0)
                         {
-                            m_ListStruBindBeltTestingInfo[i].m_ListBeltTestIndo[j].fltMeasureValue = (float)fMeasureValues[0];
+                            m_ListStruBindBeltTestingInfo[i].m_ListBeltTestIndo[j].fltMeasureValue = fMeasureValues[0];
                         }
                     }
 
