@@ -86,7 +86,7 @@ namespace MilaRix
             {
                 // The button's current checked state is inverted, so a click toggles sampling on
                 // or off.
-                SetSampleStatus(!(bool)m_StartButtton.IsChecked);
+                SetSampleStatus(!m_StartButtton.IsChecked);
             }
         }
 
