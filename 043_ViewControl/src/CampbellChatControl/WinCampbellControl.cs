@@ -373,7 +373,7 @@ namespace CampbellChatControl
         {
             get
             {
-                return (int)this.WindChartStyle.UpOrder;
+                return this.WindChartStyle.UpOrder;
             }
             set
             {
