@@ -260,7 +260,7 @@ namespace ParamSetup
             {
                 return;
             }
-            string _ChnName = (string)tb.Text;
+            string _ChnName = tb.Text;
             WPFChannel channel = tb.DataContext as WPFChannel;
             // The name box binds one-way, so the typed text reaches the channel only here, and
             // only when it differs from the stored name; an unchanged name sends nothing to the

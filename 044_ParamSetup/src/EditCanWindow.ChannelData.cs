@@ -61,7 +61,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void tbStartPosion_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strText = (string)tbStartPosion.Text;
+            string strText = tbStartPosion.Text;
             WPFChannel currentEditChannel = this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex];
             int newStartPoit = 0;
             bool ret = false;
@@ -157,7 +157,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void tbLength_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strText = (string)tbLength.Text;
+            string strText = tbLength.Text;
             int digit = 0;
             WPFChannel curEditChannel = this.m_WPFMessage.LstChannel[dgChnlst.SelectedIndex];
             bool ret = false;
@@ -243,7 +243,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void tbCoefficient_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strText = (string)tbCoefficient.Text;
+            string strText = tbCoefficient.Text;
             float digit = 0.0f;
             // Empty text shows an error but the box is not reset, so it stays empty until a valid
             // number is entered.
@@ -294,7 +294,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void tbOffset_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strText = (string)tbOffset.Text;
+            string strText = tbOffset.Text;
             float digit = 0.0f;
             if (string.IsNullOrEmpty(strText))
             {
@@ -386,7 +386,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void tbMaxValue_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strText = (string)tbMaxValue.Text;
+            string strText = tbMaxValue.Text;
             float digit = 0.0f;
             if (string.IsNullOrEmpty(strText))
             {

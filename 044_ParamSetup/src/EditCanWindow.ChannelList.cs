@@ -107,7 +107,7 @@ namespace ParamSetup
                 IDs.Add(1);
                 IDs.Add(2);
                 List<Signal> signals = new List<Signal>();
-                ((ILookupSignal)m_MainController.GetOnlineQuery()).FindSignal(IDs, ref signals, true, false);
+                m_MainController.GetOnlineQuery().FindSignal(IDs, ref signals, true, false);
 
                 chn.AllTimeSignal = signals;
 
@@ -254,7 +254,7 @@ namespace ParamSetup
             tbCoefficient.Text = m_SelectedChannel.Coefficient.ToString();
             tbOffset.Text = m_SelectedChannel.Offset.ToString();
 
-            cbValueType.SelectedIndex = (int)m_SelectedChannel.ValueType;
+            cbValueType.SelectedIndex = m_SelectedChannel.ValueType;
             SetOutputVisible();
 
             if (m_WPFMessage.IsRx)

@@ -190,10 +190,10 @@ namespace ParamSetup
             {
                 return;
             }
-            m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].ChnUnit = (string)(cbChannelUnit.Text);
+            m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].ChnUnit = cbChannelUnit.Text;
             m_WPFMessage.LstChannel[dgChnlst.SelectedIndex].ModifyCANSignalParam(ChannelParamType.Channel_Unit);
             ChangeChannelInfo();
-            ShowChannels[dgChnlst.SelectedIndex].Unit = (string)cbChannelUnit.Text;
+            ShowChannels[dgChnlst.SelectedIndex].Unit = cbChannelUnit.Text;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace ParamSetup
                 var channel = m_WPFMessage.LstChannel[dgChnlst.SelectedIndex];
 
                 // 无符号数的情况
-                if ((chnDataType)channel.DataType == chnDataType.Unsigned)
+                if (channel.DataType == chnDataType.Unsigned)
                 {
                     numBits = channel.DataLength;
 
@@ -92,7 +92,7 @@ namespace ParamSetup
                     }
                 }
                 // 有符号数的情况
-                else if ((chnDataType) channel.DataType == chnDataType.Signed)
+                else if (channel.DataType == chnDataType.Signed)
                 {
                     numBits = channel.DataLength;
                     // Symmetric range: for 8 bits this gives -127..127, so the two's-complement

@@ -88,7 +88,7 @@ namespace ParamSetup {
             ChannelSets = new ObservableCollection<WPFChannelSet>();
             // Both lists are bound once to the same collection instances, which are later cleared
             // and refilled but never replaced.
-            lbChnlst.ItemsSource = ((System.Collections.IEnumerable)(ChannelSets));
+            lbChnlst.ItemsSource = ChannelSets;
             dgChnlst.ItemsSource = ShowChannels;
             this.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(EditCounterWindow_MouseLeftButtonDown);
         }

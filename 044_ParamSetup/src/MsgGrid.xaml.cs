@@ -55,7 +55,7 @@ namespace ParamSetup
 
         private void datagrid_UnloadingRow(object sender, DataGridRowEventArgs e)
         {
-            var dg = (DataGridRow)e.Row;
+            var dg = e.Row;
             if (this.m_lstRow.Contains(dg))
             {
                 this.m_lstRow.Remove(dg);
@@ -301,7 +301,7 @@ namespace ParamSetup
             }
 
             // Refreshes the view so cells that bind ShowID are regenerated after the text changes.
-            CollectionView cvs = (CollectionView)this.datagrid.Items;
+            CollectionView cvs = this.datagrid.Items;
             cvs.Refresh();
         }
 
@@ -511,7 +511,7 @@ namespace ParamSetup
 
             // Refreshes the view before the editor opens so the grid shows current values
             // underneath the modal dialog.
-            CollectionView cv = (CollectionView)this.datagrid.Items;
+            CollectionView cv = this.datagrid.Items;
             cv.Refresh();
             editorWin.SetParam(item, item.m_HardwareInfo, this.m_IsHex);
             editorWin.Owner = Application.Current.MainWindow;
@@ -576,7 +576,7 @@ namespace ParamSetup
         {
             this.m_CANView.InitUI(false);
 
-            System.Windows.Data.CollectionView cv = (System.Windows.Data.CollectionView)this.datagrid.Items;
+            System.Windows.Data.CollectionView cv = this.datagrid.Items;
             cv.Refresh();
         }
     }

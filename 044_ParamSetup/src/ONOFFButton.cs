@@ -120,7 +120,7 @@ namespace ParamSetup
         {
             // Assumes m_HardwareInfo is a HardwareInfo; any other type leaves this null and the
             // next line throws.
-            HardwareInfo hardwareInfo = wpfChannel.m_WPFMessage.m_HardwareInfo as HardwareInfo;
+            HardwareInfo hardwareInfo = wpfChannel.m_WPFMessage.m_HardwareInfo;
 			ChangeChannel.ChangeChannelInfo(hardwareInfo.m_MainController, hardwareInfo.m_HardWareCtrl, hardwareInfo.m_HardChannel);
         }
         #endregion

@@ -98,7 +98,7 @@ namespace ParamSetup
                 case ChannelParamType.Channel_TimeSignalType:
                     // TimeSignal must be set before either time-signal case runs. The class never
                     // assigns it itself.
-                    m_CANSignalParam.m_nSignalType = (int)this.TimeSignal.GetSignalType();
+                    m_CANSignalParam.m_nSignalType = this.TimeSignal.GetSignalType();
                     break;
                 case ChannelParamType.Channel_TimeSignalSerialNumber:
                      m_CANSignalParam.m_SignalSerial = this.TimeSignal.GetSerialNumber();
@@ -448,7 +448,7 @@ namespace ParamSetup
             // its own.
             result.ShowID = Convert.ToString(message.ID, 16).ToUpper() + "h";
             result.IsAuto = false;
-            result.ForeBrush = (Brush)WPFChannel.GetParamColor(SignalParam.m_Color);
+            result.ForeBrush = WPFChannel.GetParamColor(SignalParam.m_Color);
             result.ValueType = SignalParam.m_nValueType;
             result.OutputValue = SignalParam.m_nOutputValue;
             result.AllPosion = new List<int>();

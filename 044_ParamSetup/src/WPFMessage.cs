@@ -192,7 +192,7 @@ namespace ParamSetup
                 m_ID = value;
                 // Keeps the hex text in step with the new ID without raising HexaId notification.
                 // ShowID gets decimal text here.
-                m_HexId = Convert.ToString((long)value, 16);
+                m_HexId = Convert.ToString(value, 16);
                 m_ShowID = value.ToString();
                 OnPropertyChanged("ID");
                 OnPropertyChanged("ShowID");
@@ -311,10 +311,10 @@ namespace ParamSetup
             newMessage.m_CANMessageParam = param;
             newMessage.ID = param.m_nMsgID;
             // Lowercase hex without a prefix, e.g. ID 26 gives "1a".
-            newMessage.HexaId = Convert.ToString((long)param.m_nMsgID, 16);
+            newMessage.HexaId = Convert.ToString(param.m_nMsgID, 16);
             // Assigning ID above set ShowID to decimal text, so this must come after it. Uppercase
             // hex with an "h" suffix, e.g. ID 26 gives "1Ah".
-            newMessage.ShowID = Convert.ToString((long)param.m_nMsgID, 16).ToUpper() + "h";
+            newMessage.ShowID = Convert.ToString(param.m_nMsgID, 16).ToUpper() + "h";
             // A raw message type of 0 marks a receive message. Any other value is treated as
             // transmit.
             newMessage.IsRx = param.m_nMsgType == 0 ? true : false;

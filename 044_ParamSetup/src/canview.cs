@@ -543,7 +543,7 @@ namespace ParamSetup
             m_MachineId = int.Parse(strTag.Split(',')[0]);
             m_ChnId = int.Parse(strTag.Split(',')[1]);
 
-            List<Channel.HardChannel> pHardChannels = ((Channel.GroupChannelManage)(m_MainController.GetOnLineGroupChannelManage())).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CAN_CHANNEL_STYLE);
+            List<Channel.HardChannel> pHardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.CAN_CHANNEL_STYLE);
 
             // The channel list is fetched again and searched by both ids; if nothing matches, the
             // previous m_HardChannel stays selected.
