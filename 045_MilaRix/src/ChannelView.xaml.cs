@@ -212,7 +212,7 @@ namespace MilaRix
                 WPFChannelInfo inf = null;
                 foreach (var item in chnList)
                 {
-                    var sglList = (anim as AnalysisTime).GetSignalsBaseHardChannel(item);
+                    var sglList = anim.GetSignalsBaseHardChannel(item);
                     foreach (var sItem  in sglList)
                     {
                         inf = WPFChannelInfo.CreateWPFChannelInfo(iRun, item, sItem,m_HardWareCtrl);
@@ -400,7 +400,7 @@ namespace MilaRix
             // it.
             bool isExit = false;
             HardChannel hChn = channel.m_HardChannel;
-            List<ShowParamInfo> lstParam = m_HardWareCtrl.GetShowParamList((int)hChn.m_nInstrumentType, (int)hChn.m_nInterfaceType, (int)hChn.MeasureType);
+            List<ShowParamInfo> lstParam = m_HardWareCtrl.GetShowParamList(hChn.m_nInstrumentType, hChn.m_nInterfaceType, hChn.MeasureType);
 
             foreach (var item in lstParam)
             {
