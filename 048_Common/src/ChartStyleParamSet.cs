@@ -554,7 +554,7 @@ namespace Common
 
             // The color element must carry a "Value" attribute; other attribute names are not
             // read.
-            xa = (XmlAttribute)temp.Attributes["Value"];
+            xa = temp.Attributes["Value"];
             if (xa == null)
                 return false;
 
@@ -594,13 +594,13 @@ namespace Common
             if (temp == null)
                 return false;
 
-            xa = (XmlAttribute)temp.Attributes["FontName"];
+            xa = temp.Attributes["FontName"];
             if (xa == null)
                 strFontName = "";
             else
                 strFontName = xa.Value;
 
-            xa = (XmlAttribute)temp.Attributes["Size"];
+            xa = temp.Attributes["Size"];
             if (xa == null)
                 return false;
 
@@ -608,13 +608,13 @@ namespace Common
             if (!float.TryParse(xa.Value, out fSize))
                 return false;
 
-            xa = (XmlAttribute)temp.Attributes["Bold"];
+            xa = temp.Attributes["Bold"];
             if (xa != null)
                 bool.TryParse(xa.Value, out bBold);
             if (bBold == true)
                 style += 1;
 
-            xa = (XmlAttribute)temp.Attributes["Italic"];
+            xa = temp.Attributes["Italic"];
             if (xa != null)
                 bool.TryParse(xa.Value, out bItalic);
             if (bItalic == true)
@@ -649,7 +649,7 @@ namespace Common
             if (temp == null)
                 return false;
 
-            xa = (XmlAttribute)temp.Attributes["Value"];
+            xa = temp.Attributes["Value"];
             if (xa == null)
                 return false;
 
@@ -683,7 +683,7 @@ namespace Common
             if (temp == null)
                 return false;
 
-            xa = (XmlAttribute)temp.Attributes["Value"];
+            xa = temp.Attributes["Value"];
             if (xa == null)
                 return false;
 
@@ -716,7 +716,7 @@ namespace Common
             if (temp == null)
                 return;
 
-            xa = (XmlAttribute)temp.Attributes[attname];
+            xa = temp.Attributes[attname];
 
             if (xa == null)
             {

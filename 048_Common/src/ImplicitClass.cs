@@ -128,20 +128,20 @@ namespace Common
             m_ModuleType = moduleType;
 
             //节点ID
-            XmlNode id = (XmlNode)node.Attributes.GetNamedItem(XML_ID);
+            XmlNode id = node.Attributes.GetNamedItem(XML_ID);
             if (id != null)
-                m_ID = (string)id.InnerText;
+                m_ID = id.InnerText;
             else
                 return false;
 
             //节点名称
-            XmlNode namekey = (XmlNode)node.Attributes.GetNamedItem(XML_NAMEKEY);
+            XmlNode namekey = node.Attributes.GetNamedItem(XML_NAMEKEY);
             if (namekey != null)
             {
                 int key;
                 // Only a numeric namekey is looked up in the language table; any other text leaves
                 // the name empty, and it is not used as a literal name.
-                if (Int32.TryParse((string)namekey.InnerText, out key))
+                if (Int32.TryParse(namekey.InnerText, out key))
                 {
                     m_Name = ObdeVio.MultiLanguage.GetText(key);
                 }
@@ -156,10 +156,10 @@ namespace Common
             m_ImageType = IMAGE_TYPE_THEME;  //不存在该节点时，默认值为0
 
             //子节点-图标信息
-            XmlNode image = (XmlNode)node.SelectSingleNode(XML_IMAGE);
+            XmlNode image = node.SelectSingleNode(XML_IMAGE);
             if (image != null)
             {
-                XmlNode imageType = (XmlNode)image.Attributes.GetNamedItem(XML_TYPE);
+                XmlNode imageType = image.Attributes.GetNamedItem(XML_TYPE);
                 if (imageType != null)
                 {
                     int type;
@@ -171,16 +171,16 @@ namespace Common
                     }
                 }
 
-                XmlNode imanageSource = (XmlNode)image.Attributes.GetNamedItem(XML_IMANGESOURCE); //Normal
+                XmlNode imanageSource = image.Attributes.GetNamedItem(XML_IMANGESOURCE); //Normal
                 if (imanageSource != null)
                 {
-                    m_ShowImage = (string)imanageSource.InnerText;
+                    m_ShowImage = imanageSource.InnerText;
                 }
 
-                XmlNode imanageUnSource = (XmlNode)image.Attributes.GetNamedItem(XML_UNIMAGESOURCE); //UnNormal
+                XmlNode imanageUnSource = image.Attributes.GetNamedItem(XML_UNIMAGESOURCE); //UnNormal
                 if (imanageUnSource != null)
                 {
-                    m_ShowUnImage = (string)imanageUnSource.InnerText;
+                    m_ShowUnImage = imanageUnSource.InnerText;
                 }
             }//end it(image....
 
@@ -188,16 +188,16 @@ namespace Common
             XmlNode tip = node.SelectSingleNode(XML_TIP);
             if (tip != null)
             {
-                XmlNode type = (XmlNode)tip.Attributes.GetNamedItem(XML_TYPE);
+                XmlNode type = tip.Attributes.GetNamedItem(XML_TYPE);
                 if (type != null)
                 {
-                    m_TipType = (string)type.InnerText;
+                    m_TipType = type.InnerText;
                 }
 
-                XmlNode tipTitle = (XmlNode)tip.Attributes.GetNamedItem(XML_TIPTITLE);
+                XmlNode tipTitle = tip.Attributes.GetNamedItem(XML_TIPTITLE);
                 if (tipTitle != null)
                 {
-                    m_TipTitle = (string)tipTitle.InnerText;
+                    m_TipTitle = tipTitle.InnerText;
                     int titleId;
                     // A numeric title is treated as a language key and replaced by its text;
                     // non-numeric text is shown as written. For example "1203" becomes the text
@@ -211,7 +211,7 @@ namespace Common
                 XmlNode tipContent = tip.Attributes.GetNamedItem(XML_TIPCONTENT);
                 if (tipContent != null)
                 {
-                    m_TipContent = (string)tipContent.InnerText;
+                    m_TipContent = tipContent.InnerText;
                     int contentId;
                     // Same rule as the title: numeric content is a language key, anything else is
                     // literal text.
@@ -224,7 +224,7 @@ namespace Common
                 XmlNode tipUri = tip.Attributes.GetNamedItem(XML_TIPHELPURI);
                 if (tipUri != null)
                 {
-                    m_TipHelpUri = (string)tipUri.InnerText;
+                    m_TipHelpUri = tipUri.InnerText;
                 }
             }//end if (tip != null)
 

@@ -40,7 +40,7 @@ namespace Common
         {
             get         {                 
                 if (m_Image == null)
-                    m_Image = (BitmapImage)DHNode.LoadBitmap(1, m_ImageName);
+                    m_Image = DHNode.LoadBitmap(1, m_ImageName);
 
                 return m_Image;
             }
