@@ -201,16 +201,16 @@ namespace ProjectChat
                 || contentInfo.Count <= 0
                 || (styleParam != null
                     && displayInfo.backColor == style.ClrInfoTitleBack
-                    && (object)displayInfo.font == (object)style.FontInfoTitle
+                    && displayInfo.font == style.FontInfoTitle
                     && displayInfo.titleColor == style.ClrInfoTitle
                     && styleParam.ClrInfoBack == style.ClrInfoBack
-                    && (object)styleParam.FontInfo == (object)style.FontInfo
+                    && styleParam.FontInfo == style.FontInfo
                     && styleParam.ClrInfo == style.ClrInfo);
             if (!unchanged)
             {
                 displayInfo.titleColor = style.ClrInfoTitle;
                 displayInfo.backColor = style.ClrInfoTitleBack;
-                displayInfo.font = (Font)style.FontInfoTitle;
+                displayInfo.font = style.FontInfoTitle;
 
                 foreach (DisplayInfo item in contentInfo.Values)
                 {
@@ -221,7 +221,7 @@ namespace ProjectChat
                         continue;
                     }
                     item.titleColor = style.ClrInfo;
-                    item.font = (Font)style.FontInfo;
+                    item.font = style.FontInfo;
                     item.backColor = Color.FromArgb(128, style.ClrInfoBack.R, style.ClrInfoBack.G, style.ClrInfoBack.B);
                 }
                 DisplayRefresh();
@@ -242,7 +242,7 @@ namespace ProjectChat
             {
                 displayInfo.titleColor = styleParam.ClrInfoTitle;
                 displayInfo.backColor = styleParam.ClrInfoTitleBack;
-                displayInfo.font = (Font)styleParam.FontInfoTitle;
+                displayInfo.font = styleParam.FontInfoTitle;
                 contentInfo.Add(titleKey, displayInfo);
             }
             bool flag7 = string.IsNullOrEmpty(titleName);
@@ -287,7 +287,7 @@ namespace ProjectChat
                 return;
             }
             item.titleInfo = titleInfo;
-            item.font = (Font)styleParam.FontInfo;
+            item.font = styleParam.FontInfo;
             item.valueInfo = valueInfo;
             item.titleColor = styleParam.ClrInfo;
             item.fontColor = valueColor;

@@ -27,7 +27,7 @@ namespace ProjectChat
         public ProjectGroup GetProjectControl(string resourcePath, bool IsRunInWord)
         {
             ProjectPluginInterface pProjectPlugin = null;
-            pProjectPlugin = (ProjectPluginInterface)GetPluginInterfacec(resourcePath, "ProjectModel.ProjectPlugin");
+            pProjectPlugin = GetPluginInterfacec(resourcePath, "ProjectModel.ProjectPlugin");
 
             ProjectGroup pProjectGroup = null;
             // A missing plugin file yields null rather than an exception, so callers must check
@@ -37,8 +37,8 @@ namespace ProjectChat
                 return pProjectGroup;
             }
 
-            pProjectGroup = (ProjectGroup)pProjectPlugin.CreateProjectGroup((Display.Chat)parentChat);
-            Algorithm.PluginInfo pPluginInfo = (Algorithm.PluginInfo)pProjectPlugin.GetPluginInfo();
+            pProjectGroup = pProjectPlugin.CreateProjectGroup(parentChat);
+            Algorithm.PluginInfo pPluginInfo = pProjectPlugin.GetPluginInfo();
 
             // The validation result is written back onto the plugin info, so later readers of that
             // object see it.
