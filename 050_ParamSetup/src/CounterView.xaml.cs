@@ -144,7 +144,7 @@ namespace ParamSetup
             // collections are emptied. This also runs when ch_PropertyChanged rebuilds after a
             // sensor type change.
             DisposeChannels();
-            List<HardChannel> hardChannels = ((Channel.GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
+            List<HardChannel> hardChannels = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
             spGroup.Visibility = Visibility.Collapsed;
             if (hardChannels == null || hardChannels.Count == 0)
                 return;
@@ -179,10 +179,10 @@ namespace ParamSetup
                             WPFPluse pulseChannel;
                             // A signal with no group is skipped. It never gets a row or a property
                             // handler, and RefreshChat never updates it.
-                            Group group=((Analysis)m_AnalysisTime).FindGroup(signal.GetSignalType(),signal.GetSerialNumber());
+                            Group group= m_AnalysisTime.FindGroup(signal.GetSignalType(),signal.GetSerialNumber());
                             if(group==null)
                                 continue;
-                            pulseChannel = (WPFPluse)WPFPluse.CreateWPFChannel(m_MainController, hardChannel, signal, group);
+                            pulseChannel = WPFPluse.CreateWPFChannel(m_MainController, hardChannel, signal, group);
                             channels.Add(pulseChannel);
                             Channels.Add(pulseChannel);
                             AddPropertyChangedEvent(pulseChannel);
@@ -296,7 +296,7 @@ namespace ParamSetup
         void ch_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             WPFPluse chData = sender as WPFPluse;
-            string proName = e.PropertyName as string;
+            string proName = e.PropertyName;
             if (proName == "SignalStatus")
             {
                 // A SignalStatus of 1 turns the channel on; any other value turns it off.
@@ -311,7 +311,7 @@ namespace ParamSetup
                     // A sensor type change stops sampling, writes parameter 207 with the mapped
                     // type, rebuilds every row and restarts sampling. Any exception is shown to the
                     // user, and the tip is always hidden and sampling restarted in finally.
-                    m_HardWareCtrl.ModifyParam(chData.m_HardChannel as HardChannel, 207, ParamSetupCommon.SensorTypeHelper.GetSensorType(chData.SensorType).ToString(), true, true);
+                    m_HardWareCtrl.ModifyParam(chData.m_HardChannel, 207, ParamSetupCommon.SensorTypeHelper.GetSensorType(chData.SensorType).ToString(), true, true);
                     m_MainController.ShowTip(ObdeVio.MultiLanguage.GetText(21830), false);
                     InitChannel();
                 }
@@ -412,7 +412,7 @@ namespace ParamSetup
             // Only the Reset item does anything here.
             if (source != menuReset)
                 return;
-            List<HardChannel> hchns=((Channel.GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
+            List<HardChannel> hchns= m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(Channel.CHANNEL_STYLE.EXTRA_PLUS_CHANNEL_STYLE);
             if (hchns == null || hchns.Count <= 0)
                 return;
             m_MainController.StopSample(false);
@@ -518,7 +518,7 @@ namespace ParamSetup
                         // created are listed. curRennelia stays null if the clicked channel gets
                         // none.
                         bool create = ParamSetupCommon.Rennelia.WPFRennelia.CreateWPFRennelia(m_MainController, m_AnalysisTime,
-                        chan.m_HardChannel as HardChannel, chan.Signal, out rennelia);
+                        chan.m_HardChannel, chan.Signal, out rennelia);
                         if (create)
                         {
                             if (chan == chData)

@@ -103,7 +103,7 @@ namespace ParamSetup
             hardChannel.Save(xmlElement);
             // The clone keeps the original name and description so CancelHard can put them back
             // even after the live signal was renamed.
-            BackupSignal = (Signal)Channel.Signal.Clone(null);
+            BackupSignal = Channel.Signal.Clone(null);
             m_MainController = maincontroller;
             m_HardWareCtrl = HardWareCtrl;
             // Every ModifyParam call below addresses the hardware through this key, so it must be
@@ -138,9 +138,9 @@ namespace ParamSetup
             cbResetWhenStartMeasure.IsChecked = m_HardWareCtrl.GetParamValue(hardChannel, (int)HardParamID.InitReset) == "1";
             cbCanResetWhenMeasure.IsChecked = m_IsCanResetWhenMeasure;
             Speed_PosVisible();
-            InitCommonSetup(FilterParamInfos(m_HardWareCtrl.GetShowParamList((int)hardChannel.m_nInstrumentType,
-                                                                             (int)hardChannel.m_nInterfaceType,
-                                                                             (int)hardChannel.MeasureType)));
+            InitCommonSetup(FilterParamInfos(m_HardWareCtrl.GetShowParamList(hardChannel.m_nInstrumentType,
+                                                                             hardChannel.m_nInterfaceType,
+                                                                             hardChannel.MeasureType)));
             SetResetButtonEnable();
             AddEvent();
         }
@@ -429,7 +429,7 @@ namespace ParamSetup
             if (txtTransFactor.Text.EndsWith("."))
                 return;
             double fltTransFactor;
-            if (!double.TryParse((string)txtTransFactor.Text, out fltTransFactor))
+            if (!double.TryParse(txtTransFactor.Text, out fltTransFactor))
                 return;
             // A zero factor is never written. Any text that does not parse is ignored as well, and
             // the box keeps whatever was typed.
@@ -437,7 +437,7 @@ namespace ParamSetup
                 return;
             // A change smaller than 1e-10 counts as no change, so no stop, write and restart cycle
             // runs.
-            if (Math.Abs(((Channel.BaseChannel)channel.m_HardChannel).m_fltTransFactor - fltTransFactor) < 1e-10)
+            if (Math.Abs(channel.m_HardChannel.m_fltTransFactor - fltTransFactor) < 1e-10)
             {
                 return;
             }
@@ -464,11 +464,11 @@ namespace ParamSetup
             if (txtZeroValue.Text.EndsWith("."))
                 return;
             float fltZeroValue;
-            if (!float.TryParse((string)txtZeroValue.Text, out fltZeroValue))
+            if (!float.TryParse(txtZeroValue.Text, out fltZeroValue))
                 return;
             // The zero value is kept only in PulseCounterChnParam. A channel whose measure info is
             // of another type has no value to compare against here.
-            PulseCounterChnParam param = ((HardChannel)channel.m_HardChannel).m_MeasureInfo as PulseCounterChnParam;
+            PulseCounterChnParam param = channel.m_HardChannel.m_MeasureInfo as PulseCounterChnParam;
             if (Math.Abs(param.m_fltZeroValue - fltZeroValue) < 1e-10)
             {
                 return;
@@ -558,7 +558,7 @@ namespace ParamSetup
             if (txtvalue == txtBox.Text) return;
 
             m_MainController.StopSample(false);
-            m_HardWareCtrl.ModifyParam(m_ChannelInfo, showParamInfo.ShowParamID, (string)txtBox.Text, showParamInfo.IsNeedHardSet, true);
+            m_HardWareCtrl.ModifyParam(m_ChannelInfo, showParamInfo.ShowParamID, txtBox.Text, showParamInfo.IsNeedHardSet, true);
 
             InitParam();
             m_MainController.ScopSample();
