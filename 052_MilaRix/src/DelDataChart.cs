@@ -147,7 +147,7 @@ namespace MilaRix
             {return false;}
 
             Display.Position position = (Display.Position)gets.m_wParam;
-            double currenttime =(double) position.ScreenStartTime;
+            double currenttime = position.ScreenStartTime;
             PreviewControl.CursorInfo cursor = GetCursorData();
 
             int begin0 = (int)cursor.nLeft1;
