@@ -211,7 +211,7 @@ namespace DemarcateChat
                         if (dicParam.ContainsKey(signal))
                         {
                             
-                            CalibrateParam calibrateParam = ((BaseChannel)dicParam[signal]).m_CalibrateParam;
+                            CalibrateParam calibrateParam = dicParam[signal].m_CalibrateParam;
                             calibrateParam.m_bCalibrate = true;
                             
                             calibrateParam.m_bUseResult = true;
@@ -261,7 +261,7 @@ namespace DemarcateChat
             // effect only if the copies are applied later.
             foreach (var signal in this.dicParam.Keys)
             {
-                ((BaseChannel)this.dicParam[signal]).m_CalibrateParam.m_bUseResult = false;
+                this.dicParam[signal].m_CalibrateParam.m_bUseResult = false;
             }
         }
 #endregion
@@ -276,7 +276,7 @@ namespace DemarcateChat
             // change the stored coefficients.
             if (this.dicParam.ContainsKey(siganl))
             {
-                ((BaseChannel)this.dicParam[siganl]).m_CalibrateParam.m_fltCalCoef = fltCoiefs;
+                this.dicParam[siganl].m_CalibrateParam.m_fltCalCoef = fltCoiefs;
             }
         }
         /// <summary>
@@ -306,7 +306,7 @@ namespace DemarcateChat
                         calParam.m_bCalibrate = true;
                         // Order 0 is set before a fit exists, and the real order is written when
                         // results are applied.
-                        calParam.m_nCalPower = (byte)0;
+                        calParam.m_nCalPower = 0;
                         // 设置系数类型为多点校准
                         signal.SetParamValue("UseCoiefType", (int)Define.E_CalCoefType.COEF_BY_FIT);
 

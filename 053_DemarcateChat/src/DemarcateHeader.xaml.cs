@@ -665,11 +665,11 @@ namespace DemarcateChat
             {
                 // This may be called from a non-UI thread, so the button change is marshalled to
                 // the dispatcher.
-                btnGetValue.Dispatcher.Invoke((Action)(() =>
+                btnGetValue.Dispatcher.Invoke(() =>
                 {
                     if (btnGetValue.IsEnabled == false)
                         btnGetValue.IsEnabled = true;
-                }));
+                });
                 
             }
         }

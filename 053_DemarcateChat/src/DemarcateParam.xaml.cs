@@ -167,7 +167,7 @@ namespace DemarcateChat
                 }
                 else if (temp.IsShowCoief()
                     && !temp.m_bTEDSSensor
-                    && m_MainController.GetHardWareCtrl().IsSupportEditSensorCoief((int)temp.m_nInstrumentType))
+                    && m_MainController.GetHardWareCtrl().IsSupportEditSensorCoief(temp.m_nInstrumentType))
                 {
                     IsContain = true;
                 }

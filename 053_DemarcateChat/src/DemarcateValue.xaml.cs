@@ -350,7 +350,7 @@ namespace DemarcateChat
                         {
                             for (int j = 0; j < tx.fltResult.Length; j++)
                             {
-                                tx.fltResult[j] = this.m_WPFDemarcateParam.StepValue * (float)(i - 1);
+                                tx.fltResult[j] = this.m_WPFDemarcateParam.StepValue * (i - 1);
                             }
                         }
 
@@ -390,7 +390,7 @@ namespace DemarcateChat
                                     {
                                         for (int j = 0; j < tx.fltResult.Length; j++)
                                         {
-                                            tx.fltResult[j] = this.m_WPFDemarcateParam.StepValue * (float)(n - 1);
+                                            tx.fltResult[j] = this.m_WPFDemarcateParam.StepValue * (n - 1);
                                         }
                                     }
                                     else if (s == this.fanXingCheng)
@@ -479,7 +479,7 @@ namespace DemarcateChat
             {
                 if (_measureParam.fltResult[i].HasValue)
                 {
-                    mCalibrateValue.fltMeasureValue = (float)_measureParam.fltResult[i].Value;
+                    mCalibrateValue.fltMeasureValue = _measureParam.fltResult[i].Value;
                 }
             }
 

@@ -26,7 +26,7 @@ namespace ViewControl
 
 			DemarcateChat.DemarcateView demarcateView = new DemarcateChat.DemarcateView();
 			// The view must implement IParamControl or this cast throws.
-			paramControl = (IParamControl)demarcateView;
+			paramControl = demarcateView;
 			Display.DisplayFacade display = new Display.DisplayFacade();
 			// The chart is created on the control's window handle, which creates the handle if it
 			// does not exist yet, and it draws inside the control's chart rectangle.
