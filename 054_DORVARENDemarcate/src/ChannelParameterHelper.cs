@@ -78,7 +78,7 @@ namespace DORVAREN.Demarcate
                         element.WriteValue("Group", channelGroup.GetChannelGroupID());
                         element.WriteValue("Machine", channel.m_nMachineID);
                         element.WriteValue("Channel", channel.m_nMacChnID);
-                        element.WriteValue("Type", (int)channel.ChannelType);
+                        element.WriteValue("Type", channel.ChannelType);
                         measureTypes.AppendChild(element);
                     }
                 }

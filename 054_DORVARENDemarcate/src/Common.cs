@@ -42,7 +42,7 @@ namespace DORVAREN.Demarcate
         {
             // Copying to a local first means a handler removed after the null check cannot cause a
             // null call.
-            PropertyChangedEventHandler eh = this.PropertyChanged as PropertyChangedEventHandler;
+            PropertyChangedEventHandler eh = this.PropertyChanged;
             if (eh != null)
             {
                 eh(this, new PropertyChangedEventArgs(propertyName));
@@ -82,7 +82,7 @@ namespace DORVAREN.Demarcate
 
         protected virtual void OnPropertyChanged(string propertyName)
         {
-            PropertyChangedEventHandler eh = this.PropertyChanged as PropertyChangedEventHandler;
+            PropertyChangedEventHandler eh = this.PropertyChanged;
             if (eh != null)
             {
                 eh(this, new PropertyChangedEventArgs(propertyName));

@@ -170,7 +170,7 @@ namespace DORVAREN.Demarcate
         {
 
             GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (CurrentDemarcateItem.MeasureType.Count < 1 || CurrentDemarcateItem.MeasureType.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (CurrentDemarcateItem.MeasureType.Count < 1 || CurrentDemarcateItem.MeasureType.Contains((MEASURE_TYPE)e.MeasureType))).ToList();
         }
         /// <summary>
         /// 是否已经下载过参数
@@ -354,12 +354,12 @@ namespace DORVAREN.Demarcate
         {
 
             GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || ((BaseChannel)e).MeasureType == measureType)).ToList();
+            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || e.MeasureType == measureType)).ToList();
         }
         public List<HardChannel> UsefullChannels(List<MEASURE_TYPE> measureTypes)
         {
             GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return groupChannelManage.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)e.MeasureType))).ToList();
         }
         /// <summary>
         /// Group id -1 means all online channels. An unknown group id yields an empty list, not
@@ -376,7 +376,7 @@ namespace DORVAREN.Demarcate
             {
                 return new List<HardChannel>();
             }
-            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || ((BaseChannel)e).MeasureType == measureType)).ToList();
+            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureType < 0 || e.MeasureType == measureType)).ToList();
         }
         public List<HardChannel> UsefullChannels(List<MEASURE_TYPE> measureTypes, int chnGroupId)
         {
@@ -389,7 +389,7 @@ namespace DORVAREN.Demarcate
             {
                 return new List<HardChannel>();
             }
-            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return group.GetChannelBaseChannelStyle(CHANNEL_STYLE.ANALOG_CHANNEL_STYLE).Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)e.MeasureType))).ToList();
         }
         public List<HardChannel> UsefullChannels(int measureType, int chnGroupId, DemarcateScope eScope)
         {
@@ -412,7 +412,7 @@ namespace DORVAREN.Demarcate
             if (chnGroupId == -1)
             {
                 GroupChannelManage groupChannelManage = Instance.SysMainController.GetOnLineGroupChannelManage();
-                return groupChannelManage.GetFirstLevelAmpChannel().Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+                return groupChannelManage.GetFirstLevelAmpChannel().Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)e.MeasureType))).ToList();
             }
             ChannelGroup group = ReadChannelGroup(chnGroupId);
             if (group == null)
@@ -420,7 +420,7 @@ namespace DORVAREN.Demarcate
                 return new List<HardChannel>();
             }
             List<HardChannel> lstAmpChn = group.GetFirstLevelAmpChannel();
-            return lstAmpChn.Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)((BaseChannel)e).MeasureType))).ToList();
+            return lstAmpChn.Where(e => e.IsChannelUsed() && (measureTypes.Count < 1 || measureTypes.Contains((MEASURE_TYPE)e.MeasureType))).ToList();
         }
         /// <summary>
         /// 获取所有通道组

@@ -75,7 +75,7 @@ namespace DORVAREN.Demarcate
 			{
 				// The uint cast keeps addresses with the high bit set positive. For example, -1
 				// becomes 4294967295 instead of a negative long.
-				AnglientIpAddressTextBox.Text = TransIPAddress((long)(uint)bps);
+				AnglientIpAddressTextBox.Text = TransIPAddress((uint)bps);
 				IsMuteUsedCheckBox.Checked = DemarcateEnv.Instance.HardWare.IsUseMultimeter();
 				if (IsMuteUsedCheckBox.Checked)
 				{
@@ -83,7 +83,7 @@ namespace DORVAREN.Demarcate
 					// entry is shown both as a COM port and as an address.
 					string portname = string.Format("COM{0}", comportlist[0] + 1);
 					MutePortCombobox.Text = portname;
-					MutePortTextBox.Text = TransIPAddress((long)(uint)comportlist[0]);
+					MutePortTextBox.Text = TransIPAddress((uint)comportlist[0]);
 				}
 			}
 			// This runs last so that enabled and visible states follow the selection loaded above.

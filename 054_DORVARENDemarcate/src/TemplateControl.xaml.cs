@@ -216,7 +216,7 @@ namespace DORVAREN.Demarcate
             else
             {
                 this.parameterControlContainer.Visibility = Visibility.Visible;
-                this.parameterControlContainer.Child = m_demarcateTemplate.ParameterControl as System.Windows.Forms.Control;
+                this.parameterControlContainer.Child = m_demarcateTemplate.ParameterControl;
                 m_demarcateTemplate.ParameterControl.ParameterDownloaded += new EventHandler(OnParameterDownloadCompleted);
                 m_demarcateTemplate.ParameterControl.ParameterChanged += new EventHandler(OnDecmarcatedParameterChanged);
                 this.parameterControlContainer.Height = m_demarcateTemplate.ParameterControl.Height;

@@ -130,16 +130,16 @@ namespace DORVAREN.Demarcate.AntiFilter
                 float average = 0;
                 for (int j = 0; j < validaSize; j++)
                 {
-                    average += (float)measureValues[j];
+                    average += measureValues[j];
                 }
-                average /= (float)validaSize;
+                average /= validaSize;
 
                 // Despite the name this ends up as the RMS of the AC part (square root of mean
                 // squared deviation), and that RMS is what is reported.
                 float varianve = 0;
                 for (int k = 0; k < validaSize; k++)
                 {
-                    float residualError = (float)measureValues[k] - average;
+                    float residualError = measureValues[k] - average;
                     varianve += residualError * residualError;
                 }
                 varianve /= validaSize;

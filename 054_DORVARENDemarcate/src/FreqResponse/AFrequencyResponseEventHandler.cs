@@ -105,7 +105,7 @@ namespace DORVAREN.Demarcate.FreqResponse
             float sampleFrequency = DemarcateEnv.Instance.HardWare.GetSampleFreq();
             // Whole samples per source period times AverageBatch. For example, 1000 Hz / 30 Hz
             // truncates to 33, and 33 × 100 = 3300 values.
-            int batchCount = (int)(sampleFrequency / (float)DemarcatingStandardValue) * CurrentDemarcateItem.AverageBatch;
+            int batchCount = (int)(sampleFrequency / DemarcatingStandardValue) * CurrentDemarcateItem.AverageBatch;
             MeasureValueBuffer buffer = m_DataBuffer[serialNumber];
             // Nothing is computed until a full batch exists; the newest batchCount values are
             // used.

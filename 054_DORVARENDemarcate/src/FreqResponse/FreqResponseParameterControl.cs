@@ -88,7 +88,7 @@ namespace DORVAREN.Demarcate.FreqResponse
                 return;
             }
             //输入方式
-            BindCombobox(cbInputMode, lstHardChannel[0],  (int)ChnIdxDef.CHNINDEX_INPUT_TYPE);
+            BindCombobox(cbInputMode, lstHardChannel[0], ChnIdxDef.CHNINDEX_INPUT_TYPE);
             if (m_LowerFreqParameter != null && !string.IsNullOrEmpty(m_LowerFreqParameter.InputMode))
             {
                 // The saved text replaces the selection made by the binding.
@@ -96,14 +96,14 @@ namespace DORVAREN.Demarcate.FreqResponse
             }
 
             //量程
-            BindCombobox(cbFullScope, lstHardChannel[0],  (int)ChnIdxDef.CHNINDEX_SCOPE_VALUE);
+            BindCombobox(cbFullScope, lstHardChannel[0], ChnIdxDef.CHNINDEX_SCOPE_VALUE);
             if (m_LowerFreqParameter != null && !string.IsNullOrEmpty(m_LowerFreqParameter.ScopeRange))
             {
                 cbFullScope.Text = m_LowerFreqParameter.ScopeRange;
             }
 
             //抗混叠
-            BindCombobox(cbAntiFilter, lstHardChannel[0],  (int)ChnIdxDef.CHNINDEX_ANTI_ALIASEMENT);
+            BindCombobox(cbAntiFilter, lstHardChannel[0], ChnIdxDef.CHNINDEX_ANTI_ALIASEMENT);
             if (m_LowerFreqParameter != null && !string.IsNullOrEmpty(m_LowerFreqParameter.AntiFilter))
             {
                 cbAntiFilter.Text = m_LowerFreqParameter.AntiFilter;
@@ -133,13 +133,13 @@ namespace DORVAREN.Demarcate.FreqResponse
             }
 
             //输入方式
-            ModifyParameter(cbInputMode, (int)ChnIdxDef.CHNINDEX_INPUT_TYPE, lstShowInfo);
+            ModifyParameter(cbInputMode, ChnIdxDef.CHNINDEX_INPUT_TYPE, lstShowInfo);
 
             //量程
-            ModifyParameter(cbFullScope, (int)ChnIdxDef.CHNINDEX_SCOPE_VALUE, lstShowInfo);
+            ModifyParameter(cbFullScope, ChnIdxDef.CHNINDEX_SCOPE_VALUE, lstShowInfo);
 
             //抗混叠
-            ModifyParameter(cbAntiFilter, (int)ChnIdxDef.CHNINDEX_ANTI_ALIASEMENT, lstShowInfo);
+            ModifyParameter(cbAntiFilter, ChnIdxDef.CHNINDEX_ANTI_ALIASEMENT, lstShowInfo);
 
             //设置到硬件
             DemarcateEnv.Instance.HardWare.SetupHardWare(SelectedChannel);

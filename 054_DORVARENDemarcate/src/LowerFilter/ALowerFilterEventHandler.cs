@@ -131,14 +131,14 @@ namespace DORVAREN.Demarcate.LowerFilter
             bool isUpperFrequencyNeedHardSet = false;
             foreach(Channel.ShowParamInfo paramInfo in lists)
             {
-                if (paramInfo.ShowParamID == (int)EParameterID.PAM_UPPER_FREQ)
+                if (paramInfo.ShowParamID == EParameterID.PAM_UPPER_FREQ)
                 {
                     isUpperFrequencyNeedHardSet = paramInfo.IsNeedHardSet;
                     break;
                 }
             }
             //设置上限频率
-            DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannel, (int)EParameterID.PAM_UPPER_FREQ, 
+            DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannel, EParameterID.PAM_UPPER_FREQ, 
                 upperFrequency, isUpperFrequencyNeedHardSet, true);
             StartSample();
 

@@ -86,7 +86,7 @@ namespace DORVAREN.Demarcate.LowerFilter
 
             // nRowIndex-3 and nRowIndex-2 are the two rows just written, e.g. starting at row 5,
             // rows 5 and 6 get the font, columns 1 to 11.
-            excelFile.SetFontStyle(nRowIndex-3, 1, HorizontalAlignment.Center, VerAlignment.Center, nRowIndex-2, 11, (int)ColorEnum.Black, 10, "", false, true);
+            excelFile.SetFontStyle(nRowIndex-3, 1, HorizontalAlignment.Center, VerAlignment.Center, nRowIndex-2, 11, ColorEnum.Black, 10, "", false, true);
         }
     }
 }

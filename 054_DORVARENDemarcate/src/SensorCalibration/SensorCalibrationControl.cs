@@ -93,7 +93,7 @@ namespace DORVAREN.Demarcate.SensorCalibration
                 string selectedBridge = cbBridgeType.SelectedItem as string;
                 if (bridges.ContainsKey(selectedBridge))
                 {
-                    ModifyParameter(bridges[selectedBridge].InnerName, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(bridges[selectedBridge].InnerName, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
             }
             else
@@ -102,20 +102,20 @@ namespace DORVAREN.Demarcate.SensorCalibration
                 // bridge.
                 if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeQuarter)
                 {
-                    ModifyParameter(DemarcateEnv.BridgeQuarter, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(DemarcateEnv.BridgeQuarter, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
                 else if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeHalf)
                 {
-                    ModifyParameter(DemarcateEnv.BridgeHalf, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(DemarcateEnv.BridgeHalf, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
                 else
                 {
-                    ModifyParameter(DemarcateEnv.BridgeFull, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(DemarcateEnv.BridgeFull, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
             }
-            ModifyParameter(cbBridgeVoltage.Text, (int)DemarcatingParameterType.DT_BRIDGE_VOLTAGE, defaultShowParams);
-            ModifyParameter(cbAntiFilter, (int)DemarcatingParameterType.DT_FILTER_BANDWIDTH, defaultShowParams);
-            ModifyParameter(cbInputType, (int)DemarcatingParameterType.DT_INPUT_METHOD, defaultShowParams);
+            ModifyParameter(cbBridgeVoltage.Text, DemarcatingParameterType.DT_BRIDGE_VOLTAGE, defaultShowParams);
+            ModifyParameter(cbAntiFilter, DemarcatingParameterType.DT_FILTER_BANDWIDTH, defaultShowParams);
+            ModifyParameter(cbInputType, DemarcatingParameterType.DT_INPUT_METHOD, defaultShowParams);
 
             // The bridge, voltage, filter and input type changes above only take effect on the
             // device once SetupHardWare runs, so it must follow every ModifyParameter call.
@@ -214,19 +214,19 @@ namespace DORVAREN.Demarcate.SensorCalibration
 
             // Each Bind call fills the option list first; setting Text afterwards selects the
             // saved entry only if it is among those options.
-            BindCombobox(cbInputType, channels[0], (int)DemarcatingParameterType.DT_INPUT_METHOD);
+            BindCombobox(cbInputType, channels[0], DemarcatingParameterType.DT_INPUT_METHOD);
             if (m_SensorCalibrationParameter != null && !string.IsNullOrEmpty(m_SensorCalibrationParameter.InputType))
             {
                 cbInputType.Text = m_SensorCalibrationParameter.InputType;
             }
 
-            BindCombobox(cbAntiFilter, channels[0], (int)DemarcatingParameterType.DT_FILTER_BANDWIDTH);
+            BindCombobox(cbAntiFilter, channels[0], DemarcatingParameterType.DT_FILTER_BANDWIDTH);
             if (m_SensorCalibrationParameter != null && !string.IsNullOrEmpty(m_SensorCalibrationParameter.AntiFilter))
             {
                 cbAntiFilter.Text = m_SensorCalibrationParameter.AntiFilter;
             }
 
-            BindCombobox(cbBridgeVoltage, channels[0], (int)DemarcatingParameterType.DT_BRIDGE_VOLTAGE);
+            BindCombobox(cbBridgeVoltage, channels[0], DemarcatingParameterType.DT_BRIDGE_VOLTAGE);
             if (m_SensorCalibrationParameter != null && !string.IsNullOrEmpty(m_SensorCalibrationParameter.BridgeVoltage))
             {
                 cbBridgeVoltage.Text = m_SensorCalibrationParameter.BridgeVoltage;
@@ -608,15 +608,15 @@ namespace DORVAREN.Demarcate.SensorCalibration
             {
                 if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeQuarter)
                 {
-                    ModifyParameter(DemarcateEnv.BridgeQuarter, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(DemarcateEnv.BridgeQuarter, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
                 else if (cbBridgeType.SelectedItem.ToString() == DemarcateEnv.StringBridgeHalf)
                 {
-                    ModifyParameter(DemarcateEnv.BridgeHalf, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(DemarcateEnv.BridgeHalf, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
                 else
                 {
-                    ModifyParameter(DemarcateEnv.BridgeFull, (int)DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
+                    ModifyParameter(DemarcateEnv.BridgeFull, DemarcatingParameterType.DT_BRIDGE_TYPE, defaultShowParams);
                 }
             }
 

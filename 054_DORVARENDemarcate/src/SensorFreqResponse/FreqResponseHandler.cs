@@ -184,7 +184,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
             base.Stop();
             // After stopping, the source is left at the reference frequency with a 10 mV output.
             SwitchSignalSource((int)DemarcateFixedValue, 10);
-            SwitchSignalSource((int)m_DefaultFreq, 10);
+            SwitchSignalSource(m_DefaultFreq, 10);
         }
         /// <summary>
         /// 信号量数据变化事件
@@ -210,7 +210,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
             {
                 //完成标定 还原发生设置
                 SwitchSignalSource((int)DemarcateFixedValue, 10);
-                SwitchSignalSource((int)m_DefaultFreq, 10);
+                SwitchSignalSource(m_DefaultFreq, 10);
                 OnDemarcated(EventArgs.Empty);
                 this.Reset();
                 return;
@@ -232,7 +232,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
                     System.Windows.MessageBox.Show(ObdeVio.MultiLanguage.GetText(35737));
                     SwitchSignalSource((int)DemarcateFixedValue, 10);
                 }
-                SwitchSignalSource((int)m_DefaultFreq, 10);
+                SwitchSignalSource(m_DefaultFreq, 10);
                 OnDemarcated(EventArgs.Empty);
                 this.Reset();
                 return;
@@ -338,7 +338,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
             {
                 ParamCommonControl.SignalSourceParam param = CurrentDemarcateItem.ChnSignal;
                 param.Breadth = fOutVoltage;
-                param.Frequency = (float)nFrequency;
+                param.Frequency = nFrequency;
             }
             //设置采样频率
             int nBatch = (int)(m_fltSampleFrequency * ExtendParameter.RefPeriodicity / m_currentFixed) / 2;
@@ -489,7 +489,7 @@ namespace DORVAREN.Demarcate.SensorFreqResponse
             // Scales the output by target/measured, then by the step percentage; for example,
             // target 1, measured 0.5 and step 0.8 give ×2 then ×0.8.
             m_inputVoltage *= cos;
-            m_inputVoltage *= (float)m_prepPercent[prepIndex];
+            m_inputVoltage *= m_prepPercent[prepIndex];
 
             // Converged when the correction is within Precision percent and the full-scale step is
             // in use; for example, cos 1.004 gives 0.4 %.

@@ -109,7 +109,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
                     {
                         // Relative error against the standard, e.g. reading 1010 with standard
                         // 1000 gives 0.01. A standard of zero would divide by zero.
-                        float yc = (measureValue - DemarcatingStandardValue) / (float)DemarcatingStandardValue;
+                        float yc = (measureValue - DemarcatingStandardValue) / DemarcatingStandardValue;
                         string strResult = Math.Abs(yc) <= this.Precision ? ObdeVio.MultiLanguage.GetText(35535) : ObdeVio.MultiLanguage.GetText(35536);
                         this.DataGrid.Rows[i].Cells[3].Value = strResult;
                         if (Math.Abs(yc) > this.Precision)

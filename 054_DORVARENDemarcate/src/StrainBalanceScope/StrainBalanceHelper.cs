@@ -260,21 +260,21 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
 
 
                             DataGrid.Rows.Add(chnName, range.Scope.ScopeVal);
-                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[(int)COL_INPUT_STRAINGUAGE].Value = standard;
+                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[COL_INPUT_STRAINGUAGE].Value = standard;
                             DataGrid.Rows[DataGrid.Rows.Count - 1].Tag = channel;
 
                             DataGrid.Rows.Add(chnName, range.Scope.ScopeVal);
-                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[(int)COL_INPUT_STRAINGUAGE].Value = standard * -1;
+                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[COL_INPUT_STRAINGUAGE].Value = standard * -1;
                             DataGrid.Rows[DataGrid.Rows.Count - 1].Tag = channel;
                         }
 
                         // The scope cells are merged over one range's rows. A range with no
                         // standards gives an end index that is before its start.
-                        DataGrid.AddMergeColumn((int)COL_SCOPE, rowStart, DataGrid.Rows.Count - 1);
+                        DataGrid.AddMergeColumn(COL_SCOPE, rowStart, DataGrid.Rows.Count - 1);
                     }
 
                     // The channel name is merged over all of that channel's range rows.
-                    DataGrid.AddMergeColumn((int)COL_CHANNEL_NAME, chnRowStart, DataGrid.Rows.Count - 1);
+                    DataGrid.AddMergeColumn(COL_CHANNEL_NAME, chnRowStart, DataGrid.Rows.Count - 1);
                 }
             }
             DataGrid.ResizeColumn();
@@ -399,11 +399,11 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
                         foreach (int standard in range.Standards)
                         {
                             DataGrid.Rows.Add(chnName, range.Scope.ScopeVal);
-                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[(int)COL_INPUT_STRAINGUAGE].Value = standard;
+                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[COL_INPUT_STRAINGUAGE].Value = standard;
                             DataGrid.Rows[DataGrid.Rows.Count - 1].Tag = channel;
 
                             DataGrid.Rows.Add(chnName, range.Scope.ScopeVal);
-                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[(int)COL_INPUT_STRAINGUAGE].Value = standard * -1;
+                            DataGrid.Rows[DataGrid.Rows.Count - 1].Cells[COL_INPUT_STRAINGUAGE].Value = standard * -1;
                             DataGrid.Rows[DataGrid.Rows.Count - 1].Tag = channel;
                         }
 

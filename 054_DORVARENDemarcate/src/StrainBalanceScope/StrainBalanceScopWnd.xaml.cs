@@ -208,7 +208,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             // Reads the gain list of the first useful channel only, and throws when there are no
             // useful channels.
             List<HardChannel> channels = DemarcateEnv.Instance.UsefullChannels();
-            List<string> scopeArray = DemarcateEnv.Instance.GetParamSelectValue(channels[0], (int)AmpParamEnum.APM_GAIN);
+            List<string> scopeArray = DemarcateEnv.Instance.GetParamSelectValue(channels[0], AmpParamEnum.APM_GAIN);
             for (int i = 0; i < scopeArray.Count; i++)
             {
                 if (scope == Convert.ToInt32(scopeArray[i]))
@@ -231,7 +231,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
             this.txtTemplateName.Text = this.m_sTemplateName;
 
             List<HardChannel> usefulChannels = DemarcateEnv.Instance.UsefullChannels();
-            List<string> scopeArray = DemarcateEnv.Instance.GetParamSelectValue(usefulChannels[0], (int)AmpParamEnum.APM_GAIN);
+            List<string> scopeArray = DemarcateEnv.Instance.GetParamSelectValue(usefulChannels[0], AmpParamEnum.APM_GAIN);
             DataGridViewCheckBoxColumn chkColumn = new DataGridViewCheckBoxColumn();
             chkColumn.HeaderText = MultiLanguage.GetText(35488);
             chkColumn.Width = 60;

@@ -445,7 +445,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
                                 // The error is relative to the full-scale reading, so 1 / 1000
                                 // shows as 0.1 after the ×100. A full-scale reading that rounds to
                                 // 0 makes this infinite or NaN.
-                                float relativeError = (float)error / (float)Convert.ToInt32(measureValue);           
+                                float relativeError = error / (float)Convert.ToInt32(measureValue);           
 
                                 int column2 = m_decmarcateStatus.IsNegative ? 9 : 4;
                                 DataGrid.Rows[i].Cells[column2].Value

@@ -410,7 +410,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
         /// </summary>
         public override ADemarcateParameterControl ParameterControl
         {
-            get { return m_ParameterCtrl as ADemarcateParameterControl; }
+            get { return m_ParameterCtrl; }
         }
         #endregion    
         /// <summary>

@@ -79,7 +79,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             // 暂时不考虑采集方式的设置
             cbSampleMode.Enabled = false;
             // 采样频率
-            float[] arrSampleFreq = DemarcateEnv.Instance.HardWare.GetSampleFreqList(collectMode) as float[];
+            float[] arrSampleFreq = DemarcateEnv.Instance.HardWare.GetSampleFreqList(collectMode);
             // The raw frequencies are kept in Tag because the items hold formatted text. Download
             // reads the value back by the same index, so the items and the array must stay in the
             // same order.

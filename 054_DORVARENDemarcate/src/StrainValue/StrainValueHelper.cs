@@ -431,7 +431,7 @@ namespace DORVAREN.Demarcate.StrainValue
             }
 
 
-            if (listMachineChn[0].MeasureType == (int)eMeasureType.eMT_STRAIN)//应变
+            if (listMachineChn[0].MeasureType == eMeasureType.eMT_STRAIN)//应变
             {
                 StrainParam strainParam = listMachineChn[0].m_MeasureInfo as StrainParam;
                 BRIDGE_TYPE type = strainParam.GetBridgeType();

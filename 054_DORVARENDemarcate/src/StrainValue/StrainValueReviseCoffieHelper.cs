@@ -36,7 +36,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 return new List<string>() ;
             }
 
-            List<string> scopes = DemarcateEnv.Instance.GetParamSelectValue(targets[0], (int)FineTuneName.STRAIN);
+            List<string> scopes = DemarcateEnv.Instance.GetParamSelectValue(targets[0], FineTuneName.STRAIN);
             return scopes;
         }
 
@@ -84,7 +84,7 @@ namespace DORVAREN.Demarcate.StrainValue
                 string scope = scopes[i];
                 // Each range must be selected on the device first; the factors read next belong to
                 // whichever range is active.
-                DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannels, (int)FineTuneName.STRAIN, scope, false, true);
+                DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannels, FineTuneName.STRAIN, scope, false, true);
                 List<Channel_Key_Value> readCoffie = new List<Channel_Key_Value>() ;
                 foreach (Channel_Key chnKey in SelectedChannels)
                 {
@@ -156,7 +156,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     // For example "1000με√" becomes "1000", the range text passed to the device.
                     string modifiedScope = columnToChange.HeaderText.Replace("√",string.Empty).Replace(UNIT_NAME,string.Empty);
                     // The range is selected before its factors are written, as in the read path.
-                    DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannels, (int)FineTuneName.STRAIN, modifiedScope, false, true);
+                    DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannels, FineTuneName.STRAIN, modifiedScope, false, true);
                     DemarcateEnv.Instance.HardWare.ChangeAcqFullCoief(modifiedCurColumn);
                 }
             }
@@ -301,7 +301,7 @@ namespace DORVAREN.Demarcate.StrainValue
             DemarcateEnv.Instance.SysMainController.StopSample(false);
             // The chosen range is selected on the device before writing, so the factors go to that
             // range.
-            DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannels, (int)FineTuneName.STRAIN, sScope, false, true);
+            DemarcateEnv.Instance.HardWare.ModifyParam(SelectedChannels, FineTuneName.STRAIN, sScope, false, true);
             List<Channel_Key_Value> writeBuf = new List<Channel_Key_Value>();
             for (int row = 0; row < grid.Rows.Count; row++)
             {

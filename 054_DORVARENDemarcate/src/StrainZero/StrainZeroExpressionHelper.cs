@@ -82,7 +82,7 @@ namespace DORVAREN.Demarcate.StrainZero
             // channel name and a value in the fixed columns.
             for (int a = 0; a < DataGrid.Rows.Count; a++)
             {
-                DataGridViewRow featherRow = (DataGridViewRow)DataGrid.Rows[a];
+                DataGridViewRow featherRow = DataGrid.Rows[a];
                 DemarcateInfo info = new DemarcateInfo();
                 for (int c = 0; c < featherRow.Cells.Count; c++)
                 {

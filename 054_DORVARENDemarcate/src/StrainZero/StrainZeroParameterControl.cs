@@ -32,7 +32,7 @@ namespace DORVAREN.Demarcate.StrainZero
         {
             int tmId = 0, acqGroupId = 0;
             DemarcateEnv.Instance.GetDefaultInstrumentInfo(out tmId, out acqGroupId);
-            List<ShowParamInfo> showParams = DemarcateEnv.Instance.GetShowParamList(tmId, acqGroupId, (byte)AnalysisType.AT_STRAIN);
+            List<ShowParamInfo> showParams = DemarcateEnv.Instance.GetShowParamList(tmId, acqGroupId, AnalysisType.AT_STRAIN);
 
             // Sampling is stopped before the frequency and channel parameters are changed. It is
             // restarted by ForceScopeSample only after SetupHardWare has applied them all.
@@ -232,7 +232,7 @@ namespace DORVAREN.Demarcate.StrainZero
             this.cbMeasureType.Items.Add(ObdeVio.MultiLanguage.GetText(35543));
             this.cbMeasureType.SelectedIndex = 0;
 
-            List<HardChannel> strainChannels = DemarcateEnv.Instance.UsefullChannels((byte)AnalysisType.AT_STRAIN);
+            List<HardChannel> strainChannels = DemarcateEnv.Instance.UsefullChannels(AnalysisType.AT_STRAIN);
 
             if (strainChannels.Count < 1)
             {

@@ -56,7 +56,7 @@ namespace DORVAREN.Demarcate.UpperFreq
 
         private void OnSampleFrequenceChanged(object sender, StrainNonlinear.SelectedSampleFrequenceChangedEventArgs e)
         {
-            m_selectedFrequence = (float)e.SampleFrequence;
+            m_selectedFrequence = e.SampleFrequence;
         }
 
         private void OnDecmarcated(object sender, EventArgs e)
@@ -189,18 +189,18 @@ namespace DORVAREN.Demarcate.UpperFreq
                         foreach (int freq in freqGroup.Standards)
                         {
                             string sInputFreq = DemarcateEnv.Instance.ToFrequenceString(freq);
-                            this.DataGrid.Rows.Add(new object[] { sChnName, (string)freqGroup.Scope, sInputFreq, inputVoltage });
+                            this.DataGrid.Rows.Add(new object[] { sChnName, freqGroup.Scope, sInputFreq, inputVoltage });
                             // Each row's Tag holds the channel key so results can be written back
                             // to the matching channel's rows.
                             this.DataGrid.Rows[this.DataGrid.Rows.Count - 1].Tag = chnKey;
                         }
                         // Merges the upper frequency cell over every frequency row of this group;
                         // the end index is the last row added.
-                        this.DataGrid.AddMergeColumn((int)COL_UPPER_FREQ, nGroupStart, this.DataGrid.Rows.Count - 1);
+                        this.DataGrid.AddMergeColumn(COL_UPPER_FREQ, nGroupStart, this.DataGrid.Rows.Count - 1);
                     }
                     // Merges the channel name over all of this channel's frequency rows, but not
                     // over its statistic rows.
-                    this.DataGrid.AddMergeColumn((int)COL_CHN_NAME, nOffsetStart, this.DataGrid.Rows.Count - 1);
+                    this.DataGrid.AddMergeColumn(COL_CHN_NAME, nOffsetStart, this.DataGrid.Rows.Count - 1);
 
                     //加载最大最小值统计
                     if (showStat)
@@ -224,7 +224,7 @@ namespace DORVAREN.Demarcate.UpperFreq
             }
             // The input voltage column is merged over the whole grid, with the row count as the
             // end.
-            this.DataGrid.AddMergeColumn((int)COL_INPUT_VOLTAGE, 0, this.DataGrid.Rows.Count);
+            this.DataGrid.AddMergeColumn(COL_INPUT_VOLTAGE, 0, this.DataGrid.Rows.Count);
             this.DataGrid.ResizeColumn();
         }
 
@@ -262,7 +262,7 @@ namespace DORVAREN.Demarcate.UpperFreq
             bool? bRet = wnd.ShowDialog();
             if (bRet.HasValue && bRet.Value)
             {
-                reader.SaveTemplate(nInstrumentType, ItemName, wnd.TemplateName, wnd.ShowStat, wnd.MeasureRanges, (ExtendTemplateParameter)wnd.ExtendParameter);
+                reader.SaveTemplate(nInstrumentType, ItemName, wnd.TemplateName, wnd.ShowStat, wnd.MeasureRanges, wnd.ExtendParameter);
                 // After saving, the new extension parameters go to the handler and the current
                 // item at once.
                 this.m_eventHandler.ExtendParameter = wnd.ExtendParameter;

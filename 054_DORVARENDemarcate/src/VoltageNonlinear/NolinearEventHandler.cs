@@ -116,7 +116,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
 
 				if (CurrentDemarcateItem.Opsonic)
 				{
-					int checkType = (int)DemarcateScope == 0 ? 1 : 2;
+					int checkType = DemarcateScope == 0 ? 1 : 2;
 					DemarcateEnv.Instance.HardWare.SelectAutoCheckType(true, checkType, SelectedChannel);
 				}
 				StartSample();

@@ -160,7 +160,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
                 && lstChannels != null
                 && lstChannels.Count > 0)
             {
-                string sScope = DemarcateEnv.Instance.GetParamValue(lstChannels[0], (int)ChannelPropertyName.StrainType);
+                string sScope = DemarcateEnv.Instance.GetParamValue(lstChannels[0], ChannelPropertyName.StrainType);
                 // An unparseable range gives 0, which yields six zero standards.
                 int nScope = sScope.ToInt32(0);
                 // Six points, 0 to full range in fifths: a range of 10 gives 0, 2, 4, 6, 8, 10.
@@ -195,7 +195,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
             if (lstChannel != null && lstChannel.Count > 0)
             {
                 //通道量程参数为string类型
-                string sScope = DemarcateEnv.Instance.GetParamValue(lstChannel[0], (int)ChannelPropertyName.StrainType);
+                string sScope = DemarcateEnv.Instance.GetParamValue(lstChannel[0], ChannelPropertyName.StrainType);
                 //以首个可用通道的量程作为标定量程
                 this.m_nScope = sScope.ToInt32(0);
                 m_eventHandler.GridHelper.DemarcatingScope = m_nScope;

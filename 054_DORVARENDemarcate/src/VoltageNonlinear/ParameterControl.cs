@@ -90,19 +90,19 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
             }
 
                                                 
-            BindCombobox(cbInputType, usefullHardChannels[0], (int)EParameterID.PAM_HP_PGA);
+            BindCombobox(cbInputType, usefullHardChannels[0], EParameterID.PAM_HP_PGA);
             if (m_parameter != null && !string.IsNullOrEmpty(m_parameter.InputMode))
             {
                 cbInputType.Text = m_parameter.InputMode;
             }
 
-            BindCombobox(cbUpperFreqs, usefullHardChannels[0], (int)EParameterID.PAM_UPPER_FREQ);
+            BindCombobox(cbUpperFreqs, usefullHardChannels[0], EParameterID.PAM_UPPER_FREQ);
             if (m_parameter != null && !string.IsNullOrEmpty(m_parameter.UpperFreq))
             {
                 cbUpperFreqs.Text = m_parameter.UpperFreq;
             }
 
-            BindCombobox(cbScope, usefullHardChannels[0], (int)EParameterID.PAM_VOLT_RANGE);
+            BindCombobox(cbScope, usefullHardChannels[0], EParameterID.PAM_VOLT_RANGE);
             if (m_parameter != null && !string.IsNullOrEmpty(m_parameter.Scope))
             {
                 cbScope.Text = m_parameter.Scope;
@@ -128,9 +128,9 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
                 DemarcateEnv.Instance.HardWare.ChangeSampleFreq(sampleFrequency);
             }
 
-            ModifyParameter(cbInputType, (int)EParameterID.PAM_HP_PGA, paramInfo);
-            ModifyParameter(cbUpperFreqs, (int)EParameterID.PAM_UPPER_FREQ, paramInfo);
-            ModifyParameter(cbScope, (int)EParameterID.PAM_VOLT_RANGE, paramInfo);
+            ModifyParameter(cbInputType, EParameterID.PAM_HP_PGA, paramInfo);
+            ModifyParameter(cbUpperFreqs, EParameterID.PAM_UPPER_FREQ, paramInfo);
+            ModifyParameter(cbScope, EParameterID.PAM_VOLT_RANGE, paramInfo);
 
 
             DemarcateEnv.Instance.HardWare.SetupHardWare(SelectedChannel);

@@ -72,7 +72,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             if (CurrentDemarcateItem.Opsonic)
             {
                 // Auto-check type 1 is used when DemarcateScope is 0, otherwise 2.
-                int chktype = (int)DemarcateScope == 0 ? 1 : 2;
+                int chktype = DemarcateScope == 0 ? 1 : 2;
                 foreach (KeyValuePair<string, Algorithm.Signal> kvp in m_selectedSignals)
                 {
                     Algorithm.Signal signal = kvp.Value;
@@ -100,7 +100,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             int i, pos;
             // Sums squared deviations over the last AverageBatch samples and divides by that same
             // count, then rounds to 3 decimals.
-            for (i = measurevalues.Count - CurrentDemarcateItem.AverageBatch, pos = (int)measurevalues.Count - 1; pos >= i; pos--)
+            for (i = measurevalues.Count - CurrentDemarcateItem.AverageBatch, pos = measurevalues.Count - 1; pos >= i; pos--)
             {
                 val += (measurevalues[pos] - dataBuffer.AverageValue) * (measurevalues[pos] - dataBuffer.AverageValue);
             }
@@ -198,7 +198,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             {
                 // Statistics use only the newest validaSize samples; AC takes the RMS value and DC
                 // the mean.
-                m_CalStatInfo.CalStat((long)(valueBuffer.MeasureValues.Count - validaSize), (long)(valueBuffer.MeasureValues.Count - 1), valueBuffer.MeasureValues.ToArray());
+                m_CalStatInfo.CalStat(valueBuffer.MeasureValues.Count - validaSize, valueBuffer.MeasureValues.Count - 1, valueBuffer.MeasureValues.ToArray());
                 if (CurrentDemarcateItem.UseAC)
                 {
                     valueBuffer.AverageValue = m_CalStatInfo.m_fltValueVir;

@@ -125,7 +125,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             
             if (result != null && result == true)
             {
-                vet = vvtw.ExtendTemplate as VoltageExtendTemplate;
+                vet = vvtw.ExtendTemplate;
                 gh.SaveTemplate(ver, ItemName, vvtw.TemplateName, vvtw.ShowStat, vvtw.MeasureRanges, vet);
                 m_sTemplateName = vvtw.TemplateName;
                 m_eventHandler.ExtendTemplate = vvtw.ExtendTemplate;

@@ -488,7 +488,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
 						new FormulaParameter("@MeasureZero", m_zeroResult_show),
 						new FormulaParameter("@RevisoryStandard", m_revisoryValue_show),
 						new FormulaParameter("@StandardZero", m_tolerance_show),
-						new FormulaParameter("@DemarcatingScope", (float)DemarcatingScope));
+						new FormulaParameter("@DemarcatingScope", DemarcatingScope));
 				}
 				IsLegal = Math.Abs(fltError) <= Precision;
 				revisoryStandard = (float)Math.Round(revisoryStandard, ResultPrecision);

@@ -249,7 +249,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                         // of its range. For example, range 1000 rejects anything below 50. Zero is
                         // exempt.
                         if (standard != 0 && SignalSourceHelper.GetSignalSourceType() == SignalSourceType.Inside
-                            && (double)measureRange.Scope * 0.05 > standard)
+                            && measureRange.Scope * 0.05 > standard)
                         {
                             string stat = string.Format(ObdeVio.MultiLanguage.GetText(35749));
                             System.Windows.MessageBox.Show(stat, ObdeVio.MultiLanguage.GetText(35333), MessageBoxButton.OK, MessageBoxImage.Information);
