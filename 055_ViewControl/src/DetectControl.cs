@@ -539,7 +539,7 @@ namespace ViewControl
             {
                 foreach (SignalInfo tmpsignalinfo in lstsigninfo)
                 {
-                    if (signainfo.RunSerialNumber == (string)tmpsignalinfo.RunSerialNumber)
+                    if (signainfo.RunSerialNumber == tmpsignalinfo.RunSerialNumber)
                     {
                         bHave = true;
                         break;
@@ -564,7 +564,7 @@ namespace ViewControl
             }
             if (actioncode == 3)
             {
-                if (!GetAddLineInfo(signal, (string)signainfo.RunSerialNumber, out lineinfo))
+                if (!GetAddLineInfo(signal, signainfo.RunSerialNumber, out lineinfo))
                 {
                     return;
                 }
@@ -844,7 +844,7 @@ namespace ViewControl
                 if (lstsignaInfo.Count > 0)
                 {
                     Signal signal = (Signal)m_OnlineSignalQuery.FindSignal(lstsignaInfo[0].SignalType, (string)lstsignaInfo[0].SerialNumber);
-                    if (GetDataRange((string)lstsignaInfo[0].RunSerialNumber, signal , out instant, out start, out end))
+                    if (GetDataRange(lstsignaInfo[0].RunSerialNumber, signal , out instant, out start, out end))
                     {
                         PreviewInfo previewinfo = new PreviewInfo();//初始化信息
                         previewinfo.InstantIndex = instant;
@@ -1528,7 +1528,7 @@ namespace ViewControl
             // Only signals of run type 1 are looked up. FindAllUseChn uses the same type, so both
             // lists hold the same kind of channel.
             lstSignalSN.Add(1);
-            if ((string)lstsignainfo[0].RunSerialNumber == "OnLineRunSerialNumber")
+            if (lstsignainfo[0].RunSerialNumber == "OnLineRunSerialNumber")
             {
                 Signal oSignal = (Signal)m_OnlineSignalQuery.FindSignal(lstsignainfo[0].SignalType, (string)lstsignainfo[0].SerialNumber);
                 m_OnlineSignalQuery.FindSignal(lstSignalSN, ref lstYSignal, true, false);
@@ -1541,7 +1541,7 @@ namespace ViewControl
             }
             else
             {
-                m_Project.FindRunSignal((string)lstsignainfo[0].RunSerialNumber, lstSignalSN, ref lstYSignal, true, false);
+                m_Project.FindRunSignal(lstsignainfo[0].RunSerialNumber, lstSignalSN, ref lstYSignal, true, false);
             }
             if (lstYSignal.Count == 0)
             {
@@ -1581,11 +1581,11 @@ namespace ViewControl
                 nFactCount = 0;
                 if (bHaveRealData == true)
                 {
-                    nFactCount = rSignal.ReadSerialDataFromBuffer(nBlockIndex, screenstart + startTime, (long)count, ref dtbfArray, ref timeArray, false);
+                    nFactCount = rSignal.ReadSerialDataFromBuffer(nBlockIndex, screenstart + startTime, count, ref dtbfArray, ref timeArray, false);
                 }
                 else
                 {
-                    nFactCount = rSignal.ReadSerialDataFromFile(nBlockIndex, screenstart + startTime, (long)count, ref dtbfArray, ref timeArray, false);
+                    nFactCount = rSignal.ReadSerialDataFromFile(nBlockIndex, screenstart + startTime, count, ref dtbfArray, ref timeArray, false);
                 }
                 timeArray = null;
                 // If nothing was read, the cell is left as it was. The next line reads element 0,
