@@ -60,7 +60,7 @@ using System.Collections.Generic;
         {
             DetectSignal detectSignal = new DetectSignal();
             detectSignal.m_airParam = airParam;
-            int signalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME;
+            int signalType = SIGNAL_TYPE.SIGNAL_TYPE_TIME;
             int instantCount = 0;
 
             string suffixName = "";
@@ -71,7 +71,7 @@ using System.Collections.Generic;
             string xUnit = sourceSignal.GetXUnit();
             if (detectSignal.m_airParam.SignalType == (int)AirconditionParam.SIGNAL_TYPE.SIGNAL_FREQUENCE)
             {
-                signalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_FFT;
+                signalType = SIGNAL_TYPE.SIGNAL_TYPE_FFT;
                 instantCount = 1;
                 suffixName += "_FFT";
                 xUnit = "Hz";
@@ -731,7 +731,7 @@ using System.Collections.Generic;
                             // should be whole from truncating one line short. GetPeakListValue and
                             // GetMaxScreenSize use the same formula, so all three must change
                             // together.
-                            int nDataCount = (int)((double)analysisBlockSize / 2.56 + 1e-6) + 1;
+                            int nDataCount = (int)(analysisBlockSize / 2.56 + 1e-6) + 1;
                             //求取最大值序列
                             int nPeakCount = GetPeakListPos(nDataCount, aAmp, ref lstPeakPos, ref APeakData);
                             /// -----------------------------------------------------------------------
@@ -811,7 +811,7 @@ using System.Collections.Generic;
             }
             //取出复数
             #region 频幅修正
-            int nGezhiCount = (int)FFT.GetSeparateCount(fltSampleFreq, base.GetAnalysisBlockSize(), 0.1f);
+            int nGezhiCount = FFT.GetSeparateCount(fltSampleFreq, base.GetAnalysisBlockSize(), 0.1f);
             m_FFT.SetGeZhiCount(nGezhiCount, true);
             // 获取数据
             m_FFT.GetSpec(aSpec);
@@ -879,8 +879,8 @@ using System.Collections.Generic;
             fltPrevValue = pY[0];
             for (int k = 1; k < nDataCount; k++)
             {
-                double fltValue1 = (double)(pY[k - 1]);
-                fltCurrValue = (double)(pY[k]);
+                double fltValue1 = pY[k - 1];
+                fltCurrValue = pY[k];
 
                 if (fltPrevValue > fltCurrValue)
                 {
@@ -902,7 +902,7 @@ using System.Collections.Generic;
                         else
                         {
                             lPeakPos[nPeakCount] = k - 1;
-                            fltPeakData[nPeakCount] = (double)(pY[k - 1]);
+                            fltPeakData[nPeakCount] = pY[k - 1];
                             nPeakCount++;
                             if (nPeakCount == listCount)//空间是否存满
                             {
@@ -989,7 +989,7 @@ using System.Collections.Generic;
             int analysisBlockSize = GetAnalysisBlockSize();
             // This must match the line count used in DealDataAndSaveToBuffer. A peak index at or
             // beyond it yields an empty cell.
-            int nDataCount = (int)((double)analysisBlockSize / 2.56 + 1e-6) + 1;
+            int nDataCount = (int)(analysisBlockSize / 2.56 + 1e-6) + 1;
             if (DataPos >= nDataCount)
             {
                 return result;
@@ -1016,7 +1016,7 @@ using System.Collections.Generic;
             {
                 // This is the spectral line count rather than the analysis block size. For
                 // example, a block of 2048 gives 800 + 1 = 801 points on screen.
-                return (int)((double)GetAnalysisBlockSize() / 2.56 + 1e-6) + 1;
+                return (int)(GetAnalysisBlockSize() / 2.56 + 1e-6) + 1;
             }
         }
         ///-----------------------------------------------------------
@@ -1042,7 +1042,7 @@ using System.Collections.Generic;
             for (long i = 0; i < count; i++)
             {
                 // Line i lies at i * fs / N Hz, the same spacing used for the peak labels.
-                lstXData[i] = (float)(((i) * fltSampleFreq)/analysisBlockSize);
+                lstXData[i] = ((i) * fltSampleFreq) / analysisBlockSize;
             }
             return count;
         }
