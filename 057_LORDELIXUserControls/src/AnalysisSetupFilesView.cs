@@ -106,7 +106,7 @@ namespace LORDELIX.UserControls
         #region 初始化
         private void InitBrush()
         {
-            projectFileImage = (Brush)ImageNameDefine.GetConfigBrush("projectfile.jpg");
+            projectFileImage = ImageNameDefine.GetConfigBrush("projectfile.jpg");
             testFileImage = ImageNameDefine.GetConfigBrush("testfile.JPG");
         }
 
@@ -392,7 +392,7 @@ namespace LORDELIX.UserControls
                 return;
             // The project that is currently open cannot be deleted. It is matched by an exact,
             // case-sensitive path compare.
-            string strProjectPath = ((Algorithm.IProject)mainController.GetIProject()).GetProjectInfo().strProjectPath;
+            string strProjectPath = mainController.GetIProject().GetProjectInfo().strProjectPath;
             if (strProjectPath == file.FileInfo.FullName)
             {
                 DHMsgBox.Show(1021);

@@ -179,8 +179,8 @@ namespace LORDELIX.UserControls
             // Scaling is relative to the last size, not the original one. For example, going from
             // 800 wide to 1000 gives kx = 1.25, and a panel at Left 200 moves to 250. Rounding
             // happens again on every resize, so small drift can build up over many resizes.
-            float kx = (float)w / (float)m_LastWidth;
-            float ky = (float)h / (float)m_LastHeight;
+            float kx = w / (float)m_LastWidth;
+            float ky = h / (float)m_LastHeight;
             SetScaling(kx, ky);
             // Record the new size only after scaling, so the next resize computes its ratio from
             // this size.
@@ -309,7 +309,7 @@ namespace LORDELIX.UserControls
                     {
                         continue;
                     }
-                    chat.LoadLayOut(nodeChat, (int)(m_SplitContainerLayout.Height), (int)(m_SplitContainerLayout.Width));
+                    chat.LoadLayOut(nodeChat, m_SplitContainerLayout.Height, m_SplitContainerLayout.Width);
                 }
                 m_ChatManage.RefreshTreeAndParamUI();
                 if (xml_width != 0 && xml_height != 0)
@@ -318,8 +318,8 @@ namespace LORDELIX.UserControls
                     // This rescales them from the saved size to the current size, e.g. saved at
                     // 1600 and now 800 gives 0.5. A saved size of zero skips scaling rather than
                     // dividing by it.
-                    float scalx = (float)m_LastWidth / (float)xml_width;
-                    float scaly = (float)m_LastHeight / (float)xml_height;
+                    float scalx = m_LastWidth / (float)xml_width;
+                    float scaly = m_LastHeight / (float)xml_height;
                     SetScaling(scalx, scaly);
                 }
                 m_ChatManage.EventChangedStyle();
@@ -362,7 +362,7 @@ namespace LORDELIX.UserControls
         public XmlElement Save()
         {
             // With no current layout name, the recorder layout is saved and returned.
-            string curLayoutname = (string)m_ViewFormLayOut.GetLayOutName();
+            string curLayoutname = m_ViewFormLayOut.GetLayOutName();
             if (string.IsNullOrEmpty(curLayoutname))
             {
                 curLayoutname = LAYOUT_RECORDER;
@@ -379,7 +379,7 @@ namespace LORDELIX.UserControls
             // Set before loading, so observers see the flag while panels are being created.
             IsLoadLayOut = true;
             m_ViewFormLayOut.UpdateLayoutToNode(parentnode);
-            ForceLoadLayOut((string)m_ViewFormLayOut.GetLayOutName());
+            ForceLoadLayOut(m_ViewFormLayOut.GetLayOutName());
         }
 
         /// <summary>
@@ -398,7 +398,7 @@ namespace LORDELIX.UserControls
                 {
                     // If the preview cannot restore its saved state, it falls back to its default
                     // signal.
-                    if (!(m_ChatManage.GetPreViewControl() as PreviewControl._PreviewControl).GetDataPreview().LoadLayOut(nodeTemp,
+                    if (!m_ChatManage.GetPreViewControl().GetDataPreview().LoadLayOut(nodeTemp,
                         m_SplitContainerLayout.Height,
                         m_SplitContainerLayout.Width))
                     {
@@ -447,7 +447,7 @@ namespace LORDELIX.UserControls
                 XmlDocument doc = Utility.NewXmlDoc("ProjectLayOut", out nodeCommon);
                 //保存实时PRE的状态信息
                 ReplaceOnlineSignalInfo replaceOnlineInfo = new ReplaceOnlineSignalInfo();
-                (m_ChatManage.GetPreViewControl() as PreviewControl._PreviewControl).GetDataPreview().SaveLayOut(nodeCommon,
+                m_ChatManage.GetPreViewControl().GetDataPreview().SaveLayOut(nodeCommon,
                     m_SplitContainerLayout.Height,
                     m_SplitContainerLayout.Width,
                     replaceOnlineInfo);

@@ -20,7 +20,7 @@ namespace LORDELIX.UserControls {
             // Only the top strip, 20 pixels tall across the window's Width, starts a drag; clicks
             // lower in the grid fall through. DragMove must run while the left button is held,
             // which this handler guarantees.
-            System.Windows.Rect dragArea = new System.Windows.Rect(((double)(0)), ((double)(0)), this.Width, ((double)(20)));
+            System.Windows.Rect dragArea = new System.Windows.Rect(0, 0, this.Width, 20);
             if(dragArea.Contains(e.GetPosition(this)))
                 this.DragMove();
         }

@@ -23,7 +23,7 @@ namespace LORDELIX.UserControls
         {
             if (baseControl == null)
                 return;
-            m_Controls.Remove(baseControl as IOrientation);
+            m_Controls.Remove(baseControl);
             m_SplitContainerLayout.Controls.Remove(baseControl);
             IParamControl param;
             if (m_dicParamControl.TryGetValue(baseControl, out param))

@@ -255,7 +255,7 @@ namespace LORDELIX.UserControls
         /// <returns></returns>
         public DataPreview GetDataPreView()
         {
-            return (DataPreview)m_PreviewControl.GetDataPreview();
+            return m_PreviewControl.GetDataPreview();
         }
 
         /// <summary>
@@ -502,7 +502,7 @@ namespace LORDELIX.UserControls
         /// </summary>
         public void DataPreViewLoadDefaultSignal()
         {
-            DataPreview datapreview = (DataPreview)m_PreviewControl.GetDataPreview();
+            DataPreview datapreview = m_PreviewControl.GetDataPreview();
             try
             {
                 List<SignalInfo> lstSignal = m_TreeViewController.GetSupportSignalInfo(datapreview);
@@ -584,7 +584,7 @@ namespace LORDELIX.UserControls
             IParamControl paramControl;
             // Creates a view without adding it to the layout; the parameter panel is disposed
             // straight away, so the caller receives only the chart control.
-            CreateViewPanel((IDataPreview)m_PreviewControl.GetDataPreview(), controlGuid, false, new List<string>(),
+            CreateViewPanel(m_PreviewControl.GetDataPreview(), controlGuid, false, new List<string>(),
                  m_SplitContainerLayout.Width, m_SplitContainerLayout.Height, out baseControl, out paramControl,
                 out isExist);
             paramControl.DisposeControl();
@@ -971,7 +971,7 @@ namespace LORDELIX.UserControls
             if (m_IsAnalysis)
             {
                 DataPreview dataPreview = m_PreviewControl.GetDataPreview();
-                baseControl.SetTimeArea((PreviewInfo)dataPreview.GetTimeArea());
+                baseControl.SetTimeArea(dataPreview.GetTimeArea());
             }
             if (bProjectChat && !string.IsNullOrEmpty(projectSerialNo))
             {
@@ -1049,7 +1049,7 @@ namespace LORDELIX.UserControls
         /// <param name="param">对应的参数调节面板</param>
         private void AddPanel(ViewControl.CommonControl baseControl, IParamControl param)
         {
-            m_Controls.Add((IOrientation)baseControl);
+            m_Controls.Add(baseControl);
             m_SplitContainerLayout.Controls.Add(baseControl);
             m_dicParamControl[baseControl] = param;
         }
@@ -1222,7 +1222,7 @@ namespace LORDELIX.UserControls
                 // The checkbox Uid carries the chart type, so SyncCheckBoxClick can update that
                 // type's flag. The handler is removed before being added so that repeat calls do
                 // not subscribe it twice.
-                param.GetViewSyncCheckBox().Uid = (string)baseControl.GetChartType();
+                param.GetViewSyncCheckBox().Uid = baseControl.GetChartType();
                 param.GetViewSyncCheckBox().Click -= SyncCheckBoxClick;
                 param.GetViewSyncCheckBox().Click += SyncCheckBoxClick;
             }
@@ -1268,7 +1268,7 @@ namespace LORDELIX.UserControls
                 return false;
             }
 
-            key = (string)baseControl.GetChartType();
+            key = baseControl.GetChartType();
             // Sync is per chart type and starts off the first time a type is queried.
             if (!m_DicSyncView.ContainsKey(key))
             {

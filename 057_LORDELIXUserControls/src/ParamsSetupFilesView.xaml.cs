@@ -125,8 +125,8 @@ namespace LORDELIX.UserControls
         public ParamsSetupFilesView()
         {
             InitializeComponent();
-            xmlBrush = (Brush)ImageNameDefine.GetConfigBrush("Animationparamfile.jpg");
-            excelBrush = (Brush)ImageNameDefine.GetConfigBrush("AnimationParamExcel.JPG");
+            xmlBrush = ImageNameDefine.GetConfigBrush("Animationparamfile.jpg");
+            excelBrush = ImageNameDefine.GetConfigBrush("AnimationParamExcel.JPG");
             SetDisplay();
         }
 

@@ -209,7 +209,7 @@ namespace LORDELIX.UserControls
             string date = DateTime.Now.ToString();
             #endregion
 
-            Font titleFont = new Font("Microsoft YaHei", (float)8, System.Drawing.FontStyle.Regular);
+            Font titleFont = new Font("Microsoft YaHei", 8, System.Drawing.FontStyle.Regular);
             // The line height is measured with the panel's screen graphics so it matches how the
             // preview is displayed.
             Graphics g = Graphics.FromHwnd(this.panelPrint.Handle);

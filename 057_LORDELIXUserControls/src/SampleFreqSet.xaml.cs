@@ -44,7 +44,7 @@ namespace LORDELIX.UserControls
         /// </summary>
         private bool isFirst;
 
-        string InputStr = ObdeVio.MultiLanguage.GetText(1759) as string;
+        string InputStr = ObdeVio.MultiLanguage.GetText(1759);
 
         public SampleFreqSet()
         {
@@ -155,7 +155,7 @@ namespace LORDELIX.UserControls
         private void AddPanel()
         {
             grid1.Children.Clear();
-            var panel = (StackPanel)m_AnalogSetupHelper.GetPanel(false);
+            var panel = m_AnalogSetupHelper.GetPanel(false);
             grid1.Children.Add(panel);
         }
 
@@ -234,7 +234,7 @@ namespace LORDELIX.UserControls
             {
                 teamName = new List<MapTeam>();
             }
-            string strTeamName = ObdeVio.MultiLanguage.GetText(7308) as string;
+            string strTeamName = ObdeVio.MultiLanguage.GetText(7308);
             foreach (int teamId in dic.Keys)
             {
                 // Teams without channel groups get no button.
@@ -421,7 +421,7 @@ namespace LORDELIX.UserControls
         /// <param name="e"></param>
         private void txtProjName_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string strProjName = txtProjName.Text as string;
+            string strProjName = txtProjName.Text;
             // An invalid name is ignored without feedback. The box keeps the typed text, but the
             // stored ProjectName stays the last valid value.
             if (!FenbeVel.WpfExtFun.CheckNameValid(strProjName))
@@ -444,7 +444,7 @@ namespace LORDELIX.UserControls
             {
                 return;
             }
-            string strRunName = txtRunName.Text as string;
+            string strRunName = txtRunName.Text;
             if (!FenbeVel.WpfExtFun.CheckNameValid(strRunName))
             {
                 return;
@@ -564,7 +564,7 @@ namespace LORDELIX.UserControls
                 return;
             }
 
-            curPathName = textBox.Text as string;
+            curPathName = textBox.Text;
 
             if (curPathName == null)
             {
@@ -704,7 +704,7 @@ namespace LORDELIX.UserControls
             toolTipBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             StackPanel toolTipPanel = new StackPanel();
             TextBlock infoElement = new TextBlock();
-            infoElement.Text = ObdeVio.MultiLanguage.GetText(1708) as string;
+            infoElement.Text = ObdeVio.MultiLanguage.GetText(1708);
             infoElement.Margin = new Thickness(0,0,0,7);
             infoElement.FontSize = 13;
             infoElement.FontWeight = FontWeights.Bold;

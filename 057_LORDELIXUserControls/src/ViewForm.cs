@@ -123,7 +123,7 @@ namespace LORDELIX.UserControls
         {
             m_IsAnalysis = bAnalysis;
             m_MainController = maincontroller; 
-            ((IHardWareCtrl)(maincontroller.GetHardWareCtrl())).EventParamChange += new EventHandler<EventArgs>(ViewForm_EventParamChange);
+            maincontroller.GetHardWareCtrl().EventParamChange += new EventHandler<EventArgs>(ViewForm_EventParamChange);
             maincontroller.GetHardWareCtrl().EventParamChanged += new EventHandler<EventArgs>(ViewForm_EventParamChanged);
             // Both setup panels are created only online, and only once; they depend on
             // m_MainController and m_IsAnalysis being set above.
@@ -692,7 +692,7 @@ namespace LORDELIX.UserControls
                 {
                     return;
                 }
-                IProject project = (IProject)m_MainController.GetIProject();
+                IProject project = m_MainController.GetIProject();
 
                 if (project == null) return;
 
@@ -709,7 +709,7 @@ namespace LORDELIX.UserControls
 
                 // The analysis is fetched by a fixed ID; the cast throws if it is not an Analysis,
                 // and a null result skips the output.
-                Analysis analysis = (Analysis)project.GetAnalysis(runinfo.RunSerialNumber, "437EBEBE-DD9B-4F54-96AC-752878ED376B");//GPSAnalysisID
+                Analysis analysis = project.GetAnalysis(runinfo.RunSerialNumber, "437EBEBE-DD9B-4F54-96AC-752878ED376B");//GPSAnalysisID
                 if (analysis is AnalysisTime)
                 {
                     GPSGroup groupGPS = null;
@@ -780,7 +780,7 @@ namespace LORDELIX.UserControls
             Algorithm.RunInfo runinfosource = m_MainController.GetIProject().GetActiveRunInfo();
             string strID = runinfosource.RunSerialNumber;
 
-            serialNum = (XmlNode)ConditionNode.SelectSingleNode("SerialNumber");
+            serialNum = ConditionNode.SelectSingleNode("SerialNumber");
             type = ConditionNode.SelectSingleNode("SignalType");
             if (serialNum != null && type != null && !string.IsNullOrEmpty(serialNum.InnerText))
             {
@@ -790,7 +790,7 @@ namespace LORDELIX.UserControls
                     // The signal is looked up in the run named by the saved condition; its
                     // associated signal's serial number replaces the saved one, and the saved
                     // value stays when there is no match.
-                    matchSignal = m_MainController.FindSignal((string)rnum_node.InnerText, intType, (string)serialNum.InnerText);
+                    matchSignal = m_MainController.FindSignal(rnum_node.InnerText, intType, serialNum.InnerText);
                     if (matchSignal != null && matchSignal.AssicateSignal != null)
                     {
                         serialNum.InnerText = matchSignal.AssicateSignal.GetSerialNumber();
@@ -799,8 +799,8 @@ namespace LORDELIX.UserControls
             }
 
             //尝试获取RH差分的源信号
-            XmlNode rh_source_signal_type = (XmlNode)ConditionNode.SelectSingleNode("SourceSignalType");
-            XmlNode rh_source_signal_serial_num = (XmlNode)ConditionNode.SelectSingleNode("SourceSignalSerialNumber");
+            XmlNode rh_source_signal_type = ConditionNode.SelectSingleNode("SourceSignalType");
+            XmlNode rh_source_signal_serial_num = ConditionNode.SelectSingleNode("SourceSignalSerialNumber");
 
             if (rh_source_signal_type != null && rh_source_signal_serial_num != null && !string.IsNullOrEmpty(rh_source_signal_serial_num.InnerText))
             {
@@ -809,7 +809,7 @@ namespace LORDELIX.UserControls
                 {
                     // Same replacement for the source signal of an RH difference, when the
                     // condition carries one.
-                    Signal sourceSignal = ((IFindSignal)m_MainController).FindSignal((string)rnum_node.InnerText, nSourceType, (string)rh_source_signal_serial_num.InnerText);
+                    Signal sourceSignal = m_MainController.FindSignal(rnum_node.InnerText, nSourceType, rh_source_signal_serial_num.InnerText);
                     if (sourceSignal != null && sourceSignal.AssicateSignal != null)
                     {
                         rh_source_signal_serial_num.InnerText = sourceSignal.AssicateSignal.GetSerialNumber();
@@ -887,7 +887,7 @@ namespace LORDELIX.UserControls
         /// <returns></returns>
         public DataPreview GetDataPreview()
         {
-            return (DataPreview)m_ChatsManage.GetDataPreView();
+            return m_ChatsManage.GetDataPreView();
         }
         #endregion
 
@@ -898,7 +898,7 @@ namespace LORDELIX.UserControls
         /// <returns></returns>
         public PreviewControl._PreviewControl GetPreviewControl()
         {
-            return (PreviewControl._PreviewControl)m_ChatsManage.GetPreViewControl();
+            return m_ChatsManage.GetPreViewControl();
         }
         #endregion
 
@@ -1225,7 +1225,7 @@ namespace LORDELIX.UserControls
                             {
                                 continue;
                             }
-                            string strRunSerialNumber = ((IProject)m_MainController.GetIProject()).GetActiveRunInfo().RunSerialNumber;
+                            string strRunSerialNumber = m_MainController.GetIProject().GetActiveRunInfo().RunSerialNumber;
                             XmlAttribute serialAttr = info.Attributes["SignalSerialNumber"];
                             XmlAttribute typeAttr = info.Attributes["SignalType"];
                             if (serialAttr != null && typeAttr != null && !string.IsNullOrEmpty(serialAttr.InnerText))
@@ -1233,7 +1233,7 @@ namespace LORDELIX.UserControls
                                 int nSignalType = 0;
                                 if (int.TryParse(typeAttr.InnerText, out nSignalType))
                                 {
-                                    Signal signal = ((IFindSignal)m_MainController).FindSignal(runAttr.InnerText, nSignalType, serialAttr.InnerText);
+                                    Signal signal = m_MainController.FindSignal(runAttr.InnerText, nSignalType, serialAttr.InnerText);
                                     if (signal != null && signal.AssicateSignal != null)
                                     {
                                         serialAttr.InnerText = signal.AssicateSignal.GetSerialNumber();
@@ -1255,7 +1255,7 @@ namespace LORDELIX.UserControls
                     m_bLoad = true;
                     for (i = 0; i < nodeList.Count; i++)
                     {
-                        if (!this.ParseAndReplaceSignal((XmlNode)nodeList[i]))
+                        if (!this.ParseAndReplaceSignal(nodeList[i]))
                         {
                             continue;
                         }
@@ -1268,7 +1268,7 @@ namespace LORDELIX.UserControls
                     m_bLoad = true;
                     for (j = 0; j < nodeList.Count; j++)
                     {
-                        if (!this.ParseAndReplaceSignal((XmlNode)nodeList[j]))
+                        if (!this.ParseAndReplaceSignal(nodeList[j]))
                         {
                             continue;
                         }
@@ -1308,7 +1308,7 @@ namespace LORDELIX.UserControls
         private void btnPointEdit_Click(object sender, RoutedEventArgs e)
         {
             IOnLineQuery onlineQuery = m_MainController.GetOnlineQuery();
-            IProject project = (IProject)m_MainController.GetIProject();
+            IProject project = m_MainController.GetIProject();
             ILookupSignal look = null;
             if (!m_IsAnalysis)
             {
@@ -1318,7 +1318,7 @@ namespace LORDELIX.UserControls
             else
             {
                 // 如果是离线，查询工程的活动运行体上的信号
-                look = (ILookupSignal)project.GetActiveIRun();
+                look = project.GetActiveIRun();
             }
 
             // Offline, the cast assumes the active run implements ILookupSignal; with no active

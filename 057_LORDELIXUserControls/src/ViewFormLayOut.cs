@@ -176,11 +176,11 @@ namespace LORDELIX.UserControls
             }
             // Holds a single panel's layout under a "Layout" root, separate from the named
             // dictionary.
-            m_LastPanelLayout = (XmlElement)new XmlDocument().CreateElement("Layout");
+            m_LastPanelLayout = new XmlDocument().CreateElement("Layout");
             m_LastPanelLayout.SetAttribute(XML_LAYOUTTYPE, m_LayoutName);
             m_LastPanelLayout.SetAttribute(XML_HEIGHT, m_SplitContainerLayout.Height.ToString());
             m_LastPanelLayout.SetAttribute(XML_WIDTH, m_SplitContainerLayout.Width.ToString());
-            XmlElement ele = (XmlElement)m_LastPanelLayout.OwnerDocument.CreateElement("Panel");
+            XmlElement ele = m_LastPanelLayout.OwnerDocument.CreateElement("Panel");
             Display.ReplaceOnlineSignalInfo replacexmlnode = new Display.ReplaceOnlineSignalInfo();
             baseControl.SaveLayOut(ele, m_SplitContainerLayout.Height, m_SplitContainerLayout.Width,replacexmlnode);
             m_LastPanelLayout.AppendChild(ele);
@@ -247,7 +247,7 @@ namespace LORDELIX.UserControls
                 {
                     continue;
                 }
-                XmlElement savenode = (XmlElement)node.OwnerDocument.CreateElement("Panel");
+                XmlElement savenode = node.OwnerDocument.CreateElement("Panel");
                 Display.ReplaceOnlineSignalInfo replacexmlnode = new Display.ReplaceOnlineSignalInfo();
                 comcontrol.SaveLayOut(savenode, m_SplitContainerLayout.Height, m_SplitContainerLayout.Width, replacexmlnode);
                 node.AppendChild(savenode);
@@ -256,10 +256,10 @@ namespace LORDELIX.UserControls
                 // Positions are fractions of the container, e.g. a chart at Left 200 in a 800-wide
                 // container gives 0.25; a zero-sized container yields infinity or NaN rather than
                 // an exception.
-                pos[0] = (float)comcontrol.Left / (float)m_SplitContainerLayout.Width;
-                pos[1] = (float)comcontrol.Top / (float)m_SplitContainerLayout.Height;
-                pos[2] = (float)comcontrol.Width / (float)m_SplitContainerLayout.Width;
-                pos[3] = (float)comcontrol.Height / (float)m_SplitContainerLayout.Height;
+                pos[0] = comcontrol.Left / (float)m_SplitContainerLayout.Width;
+                pos[1] = comcontrol.Top / (float)m_SplitContainerLayout.Height;
+                pos[2] = comcontrol.Width / (float)m_SplitContainerLayout.Width;
+                pos[3] = comcontrol.Height / (float)m_SplitContainerLayout.Height;
                 lstFloat.Add(pos);
             }
 
