@@ -169,11 +169,11 @@ namespace TallaVio
             geometryModel3D.Material = material;
             geometryModel3D.BackMaterial = material4Back;
             //以下仅仅为了生成材质坐标点集合
-            ID3DataPoint p1 = (ID3DataPoint)new D3DataPoint(0.0, 0.0, basevalue);
+            ID3DataPoint p1 = new D3DataPoint(0.0, 0.0, basevalue);
             Point3D po1 = TransformToPoint3D(p1);
-            ID3DataPoint p2 = (ID3DataPoint)new D3DataPoint(0.0, 0.0, zmax);
+            ID3DataPoint p2 = new D3DataPoint(0.0, 0.0, zmax);
             Point3D po2 = TransformToPoint3D(p2);
-            ID3DataPoint p3 = (ID3DataPoint)new D3DataPoint(0.0, 0.0, zmin);
+            ID3DataPoint p3 = new D3DataPoint(0.0, 0.0, zmin);
             Point3D po3 = TransformToPoint3D(p3);
             List<Point> textureCoordinates = CalculateTextureCoordinates(points, po1.Z, po2.Z, po3.Z);
             meshGeo.TextureCoordinates.Clear();
