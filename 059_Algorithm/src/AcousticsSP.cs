@@ -728,7 +728,7 @@ public static void SPMeterWeighting(double[] SPNBS, int nfft, float fs, WIN_TYPE
             for (int i = 0; i < nHalf; i++)
             {
                 // This uses the same spacing of fs / nFFTSize as the spectrum lines.
-                xdata[i] = (float)(fs / nFFTSize * i);
+                xdata[i] = fs / nFFTSize * i;
             }
             return xdata;
         }

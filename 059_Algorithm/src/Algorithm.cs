@@ -60,8 +60,8 @@ namespace Algorithm
 				float im = m_pSptrumInput[i].im;
 				// Conjugate of the input spectrum times the output spectrum: re = Or*Ir + Oi*Ii,
 				// im = Oi*Ir - Or*Ii. Swapping the operands would flip the sign of the phase.
-				m_pCorSptrum[i].re = (float)(m_pSptrumOutput[i].re * re + m_pSptrumOutput[i].im * im);
-				m_pCorSptrum[i].im = (float)(m_pSptrumOutput[i].im * re - m_pSptrumOutput[i].re * im);
+				m_pCorSptrum[i].re = m_pSptrumOutput[i].re * re + m_pSptrumOutput[i].im * im;
+				m_pCorSptrum[i].im = m_pSptrumOutput[i].im * re - m_pSptrumOutput[i].re * im;
 			}
 			return true;
 		}
@@ -108,14 +108,14 @@ namespace Algorithm
 			// fills bins 1..3 and 7..5.
 			for (int i = 1; i < (m_nDataCount + 1) / 2; i++)
 			{
-				aInputAutoSptrum[i] = (float)(m_pSptrumInput[i].re * m_pSptrumInput[i].re + m_pSptrumInput[i].im * m_pSptrumInput[i].im);
+				aInputAutoSptrum[i] = m_pSptrumInput[i].re * m_pSptrumInput[i].re + m_pSptrumInput[i].im * m_pSptrumInput[i].im;
 				aInputAutoSptrum[m_nDataCount - i] = aInputAutoSptrum[i];
 			}
 			if (m_nDataCount % 2 == 0)
 			{
 				// For even n the Nyquist bin gets only its real part squared. For odd n no such
 				// bin exists and this step is skipped.
-				aInputAutoSptrum[m_nDataCount / 2] = (float)(m_pSptrumInput[m_nDataCount / 2].re * m_pSptrumInput[m_nDataCount / 2].re);
+				aInputAutoSptrum[m_nDataCount / 2] = m_pSptrumInput[m_nDataCount / 2].re * m_pSptrumInput[m_nDataCount / 2].re;
 			}
 			// Bin 0 takes the value of bin 1 instead of the DC power, and it is written last so
 			// that bin 1 is already set.
@@ -144,12 +144,12 @@ namespace Algorithm
 			}
 			for (int i = 1; i < (m_nDataCount + 1) / 2; i++)
 			{
-				aOutputAutoSptrum[i] = (float)(m_pSptrumOutput[i].re * m_pSptrumOutput[i].re + m_pSptrumOutput[i].im * m_pSptrumOutput[i].im);
+				aOutputAutoSptrum[i] = m_pSptrumOutput[i].re * m_pSptrumOutput[i].re + m_pSptrumOutput[i].im * m_pSptrumOutput[i].im;
 				aOutputAutoSptrum[m_nDataCount - i] = aOutputAutoSptrum[i];
 			}
 			if (m_nDataCount % 2 == 0)
 			{
-				aOutputAutoSptrum[m_nDataCount / 2] = (float)(m_pSptrumOutput[m_nDataCount / 2].re * m_pSptrumOutput[m_nDataCount / 2].re);
+				aOutputAutoSptrum[m_nDataCount / 2] = m_pSptrumOutput[m_nDataCount / 2].re * m_pSptrumOutput[m_nDataCount / 2].re;
 			}
 			aOutputAutoSptrum[0] = aOutputAutoSptrum[1];
 			return true;
@@ -203,14 +203,14 @@ namespace Algorithm
 			}
 			// The first two and last two points use one-sided weights. Each row of weights sums to
 			// its divisor (70 or 35), which keeps a constant signal unchanged.
-			aDst[0] = (float)(((double)aSrc[0] * 69d + (double)aSrc[1] * 4d - (double)aSrc[2] * 6d + (double)aSrc[3] * 4d - (double)aSrc[4]) / 70d);
-			aDst[1] = (float)(((double)aSrc[0] * 2d + (double)aSrc[1] * 27d + (double)aSrc[2] * 12d - (double)aSrc[3] * 8d + (double)aSrc[4] * 2d) / 35d);
+			aDst[0] = (float)((aSrc[0] * 69d + aSrc[1] * 4d - aSrc[2] * 6d + aSrc[3] * 4d - aSrc[4]) / 70d);
+			aDst[1] = (float)((aSrc[0] * 2d + aSrc[1] * 27d + aSrc[2] * 12d - aSrc[3] * 8d + aSrc[4] * 2d) / 35d);
 			for (int c = 2; c <= a - 3; c++)
 			{
-				aDst[c] = (float)(((double)aSrc[c - 2] * -3d + (double)aSrc[c - 1] * 12d + (double)aSrc[c] * 17d + (double)aSrc[c + 1] * 12d - (double)aSrc[c + 2] * 3d) / 35d);
+				aDst[c] = (float)((aSrc[c - 2] * -3d + aSrc[c - 1] * 12d + aSrc[c] * 17d + aSrc[c + 1] * 12d - aSrc[c + 2] * 3d) / 35d);
 			}
-			aDst[a - 2] = (float)(((double)aSrc[a - 5] * 2d - (double)aSrc[a - 4] * 8d + (double)aSrc[a - 3] * 12d + (double)aSrc[a - 2] * 27d + (double)aSrc[a - 1] * 2d) / 35d);
-			aDst[a - 1] = (float)((-(double)aSrc[a - 5] + (double)aSrc[a - 4] * 4d - (double)aSrc[a - 3] * 6d + (double)aSrc[a - 2] * 4d + (double)aSrc[a - 1] * 69d) / 70d);
+			aDst[a - 2] = (float)((aSrc[a - 5] * 2d - aSrc[a - 4] * 8d + aSrc[a - 3] * 12d + aSrc[a - 2] * 27d + aSrc[a - 1] * 2d) / 35d);
+			aDst[a - 1] = (float)((-(double)aSrc[a - 5] + aSrc[a - 4] * 4d - aSrc[a - 3] * 6d + aSrc[a - 2] * 4d + aSrc[a - 1] * 69d) / 70d);
 			return true;
 		}
 	}

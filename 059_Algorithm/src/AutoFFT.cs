@@ -38,7 +38,7 @@ namespace Algorithm
             // fill 7..5.
             for (int i = 1; i < (m_nDataCount + 1) / 2; i++)
             {
-                aAutoSptrum[i] = (float)(m_aplxData[i].re * m_aplxData[i].re + m_aplxData[i].im * m_aplxData[i].im);
+                aAutoSptrum[i] = m_aplxData[i].re * m_aplxData[i].re + m_aplxData[i].im * m_aplxData[i].im;
                 aAutoSptrum[m_nDataCount - i] = aAutoSptrum[i];
             }
 
@@ -46,7 +46,7 @@ namespace Algorithm
             // part is squared.
             if (m_nDataCount % 2 == 0)
             {
-                aAutoSptrum[m_nDataCount / 2] = (float)(m_aplxData[m_nDataCount / 2].re * m_aplxData[m_nDataCount / 2].re);
+                aAutoSptrum[m_nDataCount / 2] = m_aplxData[m_nDataCount / 2].re * m_aplxData[m_nDataCount / 2].re;
             }
 
             // Bin 0 copies bin 1 instead of the DC term; with a count of 1 the loop never runs,

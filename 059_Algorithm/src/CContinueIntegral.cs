@@ -52,7 +52,7 @@ namespace Algorithm
             this.m_bFirstInput = true;
             this.m_bFirstInput1 = true;
             this.m_nFilterNum = 0;
-            this.m_dSampleFreq = (double)dSampleFreq;
+            this.m_dSampleFreq = dSampleFreq;
             if (this.m_dSampleFreq == 0.0)
             {
                 return 0;

@@ -251,7 +251,7 @@ namespace Algorithm
             {
                 // Phase in degrees, in the range -180 to 180, taken from atan2 of the averaged
                 // imaginary and real parts.
-                ppha[i] = (float)(Math.Atan2((double)m_pbuffer[i].im, (double)m_pbuffer[i].re) * 180.0f / Math.PI);
+                ppha[i] = (float)(Math.Atan2(m_pbuffer[i].im, m_pbuffer[i].re) * 180.0f / Math.PI);
             }
         }
 

@@ -222,7 +222,7 @@ namespace Algorithm
 				m_fltValueVir = 1e-20f;
 			}
 			// Uses the RMS, not the guarded deviation; a zero RMS is floored at the same small limit.
-			m_fltValueCrest = (float)((m_fltValueMax - m_fltValueMin) / Math.Max(m_fltValueVir1, 1e-20f) / 2f);
+			m_fltValueCrest = (m_fltValueMax - m_fltValueMin) / Math.Max(m_fltValueVir1, 1e-20f) / 2f;
 		}
 		// 波形因子 脉冲因子
 		void CalValueFormPlus(long nStart, long nEnd, float[] data)
@@ -511,7 +511,7 @@ namespace Algorithm
 				// bins, folded back into [0, Count) by keeping only the fractional part, then
 				// mirrored above half. E.g. Count=1000, Pos-nStart=101 gives 0.101 for m5=1 and
 				// 0.202 for m5=2.
-				double m3 = (double)(m5 * (Pos - 1 - nStart) + 1) / (double)Count;
+				double m3 = (m5 * (Pos - 1 - nStart) + 1) / (double)Count;
 				double m4 = m3 - (long)m3;
 				if (m4 > 0.5)
 				{

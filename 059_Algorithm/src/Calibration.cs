@@ -210,7 +210,7 @@ namespace Algorithm
             // > 0, so it becomes -1e-8.
             if (Math.Abs(m_fltSlope) < 1e-8)
             {
-                if (m_fltSlope > (float)0)         // 防止分母为零
+                if (m_fltSlope > 0)         // 防止分母为零
                     fltSlope = 1e-8f;
                 else
                     fltSlope = -1e-8f;

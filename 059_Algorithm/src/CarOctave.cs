@@ -126,7 +126,7 @@ namespace Algorithm
 
             // The value -20000 marks the end of the data for callers that scan until they reach
             // it, rather than using the returned length.
-            xdata[m_nOctaveNum] = (float)-20000;
+            xdata[m_nOctaveNum] = -20000;
 
             return m_nOctaveNum + 1;
         }

@@ -239,7 +239,7 @@ namespace Algorithm
                 // infinity.
                 if (Math.Abs(pFFTReal[i]) > 1.0E-020)
                 {
-                    pImag[i] = (float)Math.Atan2((double)pFFTImag[i], (double)pFFTReal[i]);
+                    pImag[i] = (float)Math.Atan2(pFFTImag[i], pFFTReal[i]);
                 }
                 else
                 {
@@ -255,7 +255,7 @@ namespace Algorithm
 
             for (i = 0; i < N; i++)
             {
-                pReal[i] = (float)Math.Log((double)pReal[i]);
+                pReal[i] = (float)Math.Log(pReal[i]);
             }
 
             // Unlike DHRCEPS, no rescaling is applied here, so the output keeps the raw inverse
@@ -325,7 +325,7 @@ namespace Algorithm
             {
                 // The real part of the spectrum is a log magnitude, so Exp recovers the magnitude.
                 // The imaginary part is the unwrapped phase.
-                pReal[i] = (float)Math.Exp((double)pFFTReal[i]);
+                pReal[i] = (float)Math.Exp(pFFTReal[i]);
                 pImag[i] = pFFTImag[i];
             }
 
@@ -334,9 +334,9 @@ namespace Algorithm
 
             for (i = 0; i < N; i++)
             {
-                dblTemp = Math.Tan((double)pImag[i]);
+                dblTemp = Math.Tan(pImag[i]);
 
-                dblCos = Math.Cos((double)pImag[i]);
+                dblCos = Math.Cos(pImag[i]);
 
                 // The sign of cos picks the quadrant, because tan alone loses it. A cosine that is
                 // only slightly positive, below 1e-7, is counted as negative.

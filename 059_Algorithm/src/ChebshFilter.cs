@@ -200,8 +200,8 @@ namespace Algorithm
                     {
                         // Dividing coefficient i by om1^i rescales s to s/om1, which moves the
                         // cutoff to om1.
-                        d[i] = d[i] / Math.Pow(om1, (double)i);
-                        c[i] = c[i] / Math.Pow(om1, (double)i);
+                        d[i] = d[i] / Math.Pow(om1, i);
+                        c[i] = c[i] / Math.Pow(om1, i);
                     }
                     break;
                 case 3:
@@ -233,15 +233,15 @@ namespace Algorithm
                     {
                         // The substitution s -> (s^2 + om0)/(bw*s) is multiplied through by
                         // (bw*s)^nn. Each term is then expanded binomially into powers nn+i-2k.
-                        s = d[i] * Math.Pow(bw, (double)(nn - i));
-                        t = c[i] * Math.Pow(bw, (double)(nn - i));
+                        s = d[i] * Math.Pow(bw, nn - i);
+                        t = c[i] * Math.Pow(bw, nn - i);
                         for (k = 0; k <= i; k++)
                         {
                             idx = nn + i - 2 * k;
                             // combin(i,i) equals i!, so coef is the binomial coefficient C(i,k).
                             coef = combin(i, i) / (combin(k, k) * combin(i - k, i - k));
-                            u[idx] += s * Math.Pow(om0, (double)k) * coef;
-                            u[len + idx] += t * Math.Pow(om0, (double)k) * coef;
+                            u[idx] += s * Math.Pow(om0, k) * coef;
+                            u[len + idx] += t * Math.Pow(om0, k) * coef;
                         }
                     }
                     for (i = 0; i <= ln; i++)

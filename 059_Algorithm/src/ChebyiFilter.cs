@@ -20,7 +20,7 @@ namespace Algorithm
             // cosh1 is not shown here; it feeds the scaling a, which every later step uses.
             a = att / Math.Cosh(ln * cosh1(ws));
             pi = 4 * Math.Atan(1);
-            r1 = Math.Pow((1 + Math.Sqrt(1 + a * a)) / a, (1.0 / (double)ln));
+            r1 = Math.Pow((1 + Math.Sqrt(1 + a * a)) / a, (1.0 / ln));
             // Pole angle is (2(k+1)-1)π/(2ln); for ln=4, k=0 it is π/8.
             p2 = 0.5 * (1.0 / r1 - r1) * Math.Sin((2 * (k + 1) - 1) * pi / (2 * ln));
             p1 = 0.5 * (1.0 / r1 + r1) * Math.Cos((2 * (k + 1) - 1) * pi / (2 * ln));

@@ -11,9 +11,9 @@ namespace Algorithm
 			double pi = 4.0 * Math.Atan(1.0);
 			// att is the stopband attenuation ratio, must be >= 1 or the square root is NaN; e =
 			// (att + sqrt(att^2-1))^(1/ln), e.g. att=1 gives e=1.
-			double e = Math.Pow(att + Math.Sqrt(att * att - 1.0), 1.0 / (double)ln);
+			double e = Math.Pow(att + Math.Sqrt(att * att - 1.0), 1.0 / ln);
 			// Pole angle (2k+1)·pi/(2·ln) for zero-based section k, k from 0 to about ln/2.
-			double angle = (double)(2 * (k + 1) - 1) * pi / (double)(2 * ln);
+			double angle = (2 * (k + 1) - 1) * pi / (2 * ln);
 			double f = 0.5 * (1.0 / e - e) * Math.Sin(angle);
 			double h = 0.5 * (1.0 / e + e) * Math.Cos(angle);
 			double re = ws * f / (f * f + h * h);

@@ -55,9 +55,9 @@ namespace Algorithm
             if (m_bAmpPha == false)
             {
                 for (i = 0; i < m_nDataCount; i++)
-                    aAverageData[i].re = (float)m_aReAverageData[i];
+                    aAverageData[i].re = m_aReAverageData[i];
                 for (i = 0; i < m_nDataCount; i++)
-                    aAverageData[i].im = (float)m_aImAverageData[i];
+                    aAverageData[i].im = m_aImAverageData[i];
             }
             else
             {
@@ -91,7 +91,7 @@ namespace Algorithm
             else
             {
                 for (i = 0; i < m_nDataCount; i++)
-                    fltAmp[i] = (float)m_aReAverageData[i];
+                    fltAmp[i] = m_aReAverageData[i];
             }
 
             return true;
@@ -112,7 +112,7 @@ namespace Algorithm
             if (m_bAmpPha == false)
             {
                 for (i = 0; i < m_nDataCount; i++)
-                    fltImg[i] = (float)m_aImAverageData[i];
+                    fltImg[i] = m_aImAverageData[i];
             }
             else
             {
@@ -138,7 +138,7 @@ namespace Algorithm
             if (m_bAmpPha == false)
             {
                 for (i = 0; i < m_nDataCount; i++)
-                    fltReal[i] = (float)m_aReAverageData[i];
+                    fltReal[i] = m_aReAverageData[i];
             }
             else
             {
@@ -169,7 +169,7 @@ namespace Algorithm
             else
             {
                 for (i = 0; i < m_nDataCount; i++)
-                    aPhase[i] = (float)m_aImAverageData[i];
+                    aPhase[i] = m_aImAverageData[i];
             }
 
             // Bin 0 is forced to zero phase and bins above the midpoint are set to the negated
@@ -258,8 +258,8 @@ namespace Algorithm
                             // Running mean update. It equals the sum divided by n without keeping
                             // the sum, so the count must match the number of frames already
                             // averaged.
-                            m_aReAverageData[i] += (aCompData[i].re - m_aReAverageData[i]) / (float)(m_nAverageCountFinsihed + 1);
-                            m_aImAverageData[i] += (aCompData[i].im - m_aImAverageData[i]) / (float)(m_nAverageCountFinsihed + 1);
+                            m_aReAverageData[i] += (aCompData[i].re - m_aReAverageData[i]) / (m_nAverageCountFinsihed + 1);
+                            m_aImAverageData[i] += (aCompData[i].im - m_aImAverageData[i]) / (m_nAverageCountFinsihed + 1);
                         }
                     }
 

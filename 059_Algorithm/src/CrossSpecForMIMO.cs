@@ -190,7 +190,7 @@ namespace Algorithm
             m_pdatatmp[0].im = 0.0f;
 
             // With no averaging, each block replaces the stored spectrum outright.
-            if ((int)m_nAvetype == (int)AVERAGE_TYPE.AVERAGE_MODE_NONE)
+            if (m_nAvetype == (int)AVERAGE_TYPE.AVERAGE_MODE_NONE)
             {
                 for (int k = 0; k < m_nfft; k++)
                 {

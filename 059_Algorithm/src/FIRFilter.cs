@@ -117,13 +117,13 @@ namespace Algorithm
 
             // The step is pi/N radians per sample, so point j sits at omega = j*pi/N; with N =
             // 512, point 256 is pi/2.
-            tempOmega = Math.PI / (double)m_nfreqPoints;
+            tempOmega = Math.PI / m_nfreqPoints;
             Array.Clear(tempResReal, 0, m_nfreqPoints);
             Array.Clear(tempResImag, 0, m_nfreqPoints);
 
             // With m_dfN as the sampling rate, point j maps to j*fs/(2N); fs = 1000 and N = 500
             // give 1 Hz per point.
-            tempFre = 0.5 * m_dfN / (double)m_nfreqPoints;
+            tempFre = 0.5 * m_dfN / m_nfreqPoints;
             for (j = 0; j < m_nfreqPoints; j++)
             {
                 // Only the first m_order entries of m_pCoeffic are used, so the array must hold at

@@ -52,7 +52,7 @@ namespace Algorithm
             for (i = 0; i < nDataNum; i++)
             {
                 // T - I - R is the force-balance error at each sample. Balanced waves give 0.
-                pfRerr[i] = (Single)(pTdata[i] - pIdata[i] - pRdata[i]);
+                pfRerr[i] = pTdata[i] - pIdata[i] - pRdata[i];
                 fAverage += pfRerr[i];
             }
 
@@ -274,7 +274,7 @@ namespace Algorithm
 
             for (int n = 1; n < nDataNum; ++n)//[IN][OUT]
             {
-                f2 = (Single)(pInData[n]); 
+                f2 = pInData[n]; 
                 // Trapezoid rule: each step adds (f1 + f2) / 2 * dt, where dt = 1 / m_fSampleFreq.
                 // At 1 MHz, samples 2 and 4 add 3e-6. Element 0 always stays at 0.
                 pOutData[n] = pOutData[n - 1] + (f1 + f2) / fFreq;

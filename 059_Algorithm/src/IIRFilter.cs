@@ -82,7 +82,7 @@ namespace Algorithm
 			
 			// Bin spacing from 0 up to Nyquist, e.g. fs=1000 and 2048 points give about 0.244 Hz,
 			// so the last point falls just below 500 Hz.
-			df = 0.5 * m_dfN / (double)m_nfreqPoints;
+			df = 0.5 * m_dfN / m_nfreqPoints;
 			// The denominator goes first. Both coefficient arrays need at least m_nKsection+1
 			// entries.
 			freqrespone(m_pDenominator, m_pNumerator, m_nfreqPoints, ref hreal, ref himag, nKection, nKection);
@@ -103,7 +103,7 @@ namespace Algorithm
 			for (i = 0; i < m_nfreqPoints; i++)
 			{
 			m_pAmple[i] = Math.Sqrt(hreal[i] * hreal[i] + himag[i] * himag[i]);
-			m_pFreq[i] = df * (double)i;
+			m_pFreq[i] = df * i;
 			}
 			
 			{
@@ -167,7 +167,7 @@ m_nfreqPoints-1 )*/
 			double[] realpart, imagepart, denreal, denimag, denominator;
 			
 			// pi/n, so wt steps from 0 up to just below pi across the n points.
-			s = 4.0 * Math.Atan(1.0) / (double)n;
+			s = 4.0 * Math.Atan(1.0) / n;
 			realpart = new double[n];
 			imagepart = new double[n];
 			denreal = new double[n];

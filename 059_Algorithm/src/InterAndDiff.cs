@@ -74,7 +74,7 @@ namespace Algorithm
             //对幅值进行缩放
             for (int i = 0; i < nDataCount; i++)
             {
-                aDesData[i] = (float)(aDesData[i] * zoom);
+                aDesData[i] = aDesData[i] * zoom;
             }
             return true;
         }
@@ -122,7 +122,7 @@ namespace Algorithm
             aDesData[nDataCount - 2] = 0;
             for (int i = 0; i < nDataCount; i++)            //对所有数据进行缩放处理
             {
-                aDesData[i] = (float)(aDesData[i] * zoom);
+                aDesData[i] = aDesData[i] * zoom;
             }
             return true;
         }

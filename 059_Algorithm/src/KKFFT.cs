@@ -188,12 +188,12 @@ namespace Algorithm
 
             // Rounds log2(n) to the nearest integer. The stages below assume n is an exact power
             // of two; for n = 8, k = 3.
-            k=(Int32)(Math.Log((double)n)/Math.Log(2.0)+0.5);  
+            k=(Int32)(Math.Log(n) /Math.Log(2.0)+0.5);  
             
             for( i=0; i<n; i++ )
             {
-                pr1[i] = (double)pr[i];
-                pi1[i] = (double)pi[i];
+                pr1[i] = pr[i];
+                pi1[i] = pi[i];
             }
 
             // Bit-reversal permutation over k bits. For n = 8, index 1 (001) takes the input at 4

@@ -177,7 +177,7 @@ namespace Algorithm
                     {
                         if (i != temp)
                         {
-                            pH[i] = Math.Sin((float)(i - temp) * fc1 * PI) / (PI * (float)(i - temp));
+                            pH[i] = Math.Sin((i - temp) * fc1 * PI) / (PI * (i - temp));
                         }
                         else
                         {
@@ -192,7 +192,7 @@ namespace Algorithm
                         {
                             // sin((i-m)*PI) is zero for integer offsets, so high-pass is the delta
                             // minus the low-pass at fc1.
-                            pH[i] = (Math.Sin((float)((i - temp)) * PI) - Math.Sin((float)(i - temp) * fc1 * PI)) / (PI * (float)((i - temp)));
+                            pH[i] = (Math.Sin((i - temp) * PI) - Math.Sin((i - temp) * fc1 * PI)) / (PI * (i - temp));
                         }
                         else
                         {
@@ -205,7 +205,7 @@ namespace Algorithm
                     {
                         if (i != temp)
                         {
-                            pH[i] = (Math.Sin((float)(i - temp) * fc2 * PI) - Math.Sin((float)(i - temp) * fc1 * PI)) / (PI * (float)(i - temp));
+                            pH[i] = (Math.Sin((i - temp) * fc2 * PI) - Math.Sin((i - temp) * fc1 * PI)) / (PI * (i - temp));
                         }
                         else
                         {
@@ -220,7 +220,7 @@ namespace Algorithm
                         {
                             // Band-stop is the low-pass at fc1 plus the high-pass at fc2, and the
                             // centre tap is 1 - (fc2 - fc1).
-                            pH[i] = (Math.Sin((float)(i - temp) * fc1 * PI) - Math.Sin((float)(i - temp) * fc2 * PI) + Math.Sin((float)(i - temp) * PI)) / (PI * (float)(i - temp));
+                            pH[i] = (Math.Sin((i - temp) * fc1 * PI) - Math.Sin((i - temp) * fc2 * PI) + Math.Sin((i - temp) * PI)) / (PI * (i - temp));
                         }
                         else
                         {

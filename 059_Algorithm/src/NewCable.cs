@@ -394,7 +394,7 @@ namespace Algorithm
                     m_nbefpos = 1;
                 }
 
-                fltRatio = (float)m_nbefpos / (float)m_nbefbefpos;
+                fltRatio = m_nbefpos / (float)m_nbefbefpos;
                 if (fltRatio > 1.5)
                 {
                     m_nMaxPos = m_nbefbefpos;

@@ -638,9 +638,9 @@ namespace Algorithm
                 cVar = (double)(pDoub[0] * nInputData[i] + Zstart[0]);
                 for (j = 1; j < nOrder; j++)
                 {
-                    Zstart[j - 1] = (double)(pDoub[j] * nInputData[i] + Zstart[j]);
+                    Zstart[j - 1] = pDoub[j] * nInputData[i] + Zstart[j];
                 }
-                Zstart[nOrder - 1] = (double)(pDoub[nOrder] * nInputData[i]);
+                Zstart[nOrder - 1] = pDoub[nOrder] * nInputData[i];
                 nInputData[i] = cVar;
             }
         }

@@ -252,7 +252,7 @@ namespace Algorithm
                         // No guard for a zero denominator here: if every excitation at this line
                         // is exactly zero, the result is NaN. Unlike DH_MMIF, there is no
                         // threshold.
-                        fltMIF[ir * Nfreq + i] = (double)(modenum / modeden); // MIF matrix    : Nresp * Nfreq
+                        fltMIF[ir * Nfreq + i] = modenum / modeden; // MIF matrix    : Nresp * Nfreq
                     }
                 }
                 return true;
@@ -311,7 +311,7 @@ namespace Algorithm
                         // divided, so an all-zero FRF gives 0 instead of NaN.
                         if (modeden < 1.0E-20) continue;
 
-                        fltMMIF[i] += (double)(modenum / modeden); // 把 frf column 全部加起來(Nexc)
+                        fltMMIF[i] += modenum / modeden; // 把 frf column 全部加起來(Nexc)
                     }
                     fltMMIF[i] += 0.0;  // MMIF matrix    : 1 * Nfreq
                 }
@@ -731,7 +731,7 @@ namespace Algorithm
 
                         // uacc1 and uacc2 are the real and imaginary parts of the Hermitian inner
                         // product, so this is |<a,b>|² / (|a|²|b|²), which falls in [0,1].
-                        mac[i * Nm + j] = mac[j * Nm + i] = (double)((uacc1 * uacc1 + uacc2 * uacc2) / uacc3 / uacc4);
+                        mac[i * Nm + j] = mac[j * Nm + i] = (uacc1 * uacc1 + uacc2 * uacc2) / uacc3 / uacc4;
                     }
                 }
             }
@@ -772,8 +772,8 @@ namespace Algorithm
 
                         // This matrix is not symmetric: entry (i,j) is the energy of shape i over
                         // shape j, and (j,i) is its reciprocal.
-                        msf[i * Nm + j] = (double)(uacc3 / uacc4);
-                        msf[j * Nm + i] = (double)(uacc4 / uacc3);
+                        msf[i * Nm + j] = uacc3 / uacc4;
+                        msf[j * Nm + i] = uacc4 / uacc3;
                     }
                 }
             }
@@ -917,7 +917,7 @@ namespace Algorithm
                             V += prodv;
                         }
                         // An all-zero FRF at this line gives 0/0, which is NaN.
-                        fltMIF[i * Nff + j] = (double)(V / D); // MIF matrix    : Nii * Nff
+                        fltMIF[i * Nff + j] = V / D; // MIF matrix    : Nii * Nff
                     }
                 }
                 return true;
@@ -947,7 +947,7 @@ namespace Algorithm
                         for (L = 0; L < Nii; L++)
                         {
                             ai = L * Noo * Nff + k * Nff + j;
-                            V += (double)Hij[ai].re;
+                            V += Hij[ai].re;
                         }
                     }
                     for (k = 0; k < Noo; k++)
@@ -955,7 +955,7 @@ namespace Algorithm
                         for (L = 0; L < Nii; L++)
                         {
                             ai = L * Noo * Nff + k * Nff + j;
-                            D += (double)Hij[ai].im;
+                            D += Hij[ai].im;
                         }
                     }
                     fitsum[j] = V * V + D * D;

@@ -405,7 +405,7 @@ namespace Algorithm
             // pydata2 receives one fitted value per entry of pxdata2, so it must be at least as
             // long as pxdata2.
             fitPoly.SetData(pxdata1, pydata1, fCount);
-            fitPoly = (Polynomial)(fitPoly.GetPoly());//获取拟合多项式
+            fitPoly = fitPoly.GetPoly();//获取拟合多项式
             //计算曲线
             for (im = 0; im < pxdata2.Length; im++)
             {

@@ -125,7 +125,7 @@ namespace Algorithm
             for (i = 0; i < m_nDataCount; i++)
             {
                 // aAverageData must hold at least m_nDataCount items; it is not checked here.
-                aAverageData[i] = (float)m_aReAverageData[i];
+                aAverageData[i] = m_aReAverageData[i];
             }
             return (true);
         }  

@@ -48,7 +48,7 @@ namespace Algorithm
             m_wintype = winType;
             // rsp is scaled by 1e-6 here; every level is then taken relative to the square of this
             // value.
-            m_rsp = (double)(rsp * 1e-6);
+            m_rsp = rsp * 1e-6;
             m_T0 = T0;
             m_pSPNBS = new float[m_nhalfnfft];
             m_pf = null;

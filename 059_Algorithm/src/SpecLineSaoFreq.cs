@@ -1066,7 +1066,7 @@ namespace Algorithm
                 // 200 steps, 10 Hz maps to ln(2)*200 = 138.6, which truncates to 138.
                 double dblDelta = 1d / m_nSpecCount;
                 double dblBefBefLog = Math.Log(fBefBefSpeed);
-                double dblStartLog = Math.Log((double)m_freqStart);
+                double dblStartLog = Math.Log(m_freqStart);
                 double dblBefLog = Math.Log((double)fBefSpeed);
                 int nStartPos = (int)((dblBefBefLog - dblStartLog) * m_nSpecCount);
                 int nEndPos = (int)((dblBefLog - dblStartLog) * m_nSpecCount);

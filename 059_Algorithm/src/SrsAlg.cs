@@ -112,7 +112,7 @@ namespace Algorithm
 
             /* Compute the mean value */
             for (int i = 0; i < m_nFFTBlockSize; i++)
-                fltAverage += (float)fltTimeData[i];
+                fltAverage += fltTimeData[i];
             fltAverage /= m_nFFTBlockSize;
 
             /* Remove mean value and apply window */

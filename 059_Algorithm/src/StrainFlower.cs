@@ -139,7 +139,7 @@ namespace Algorithm
                     }
                     break;
                 case STRAINFLOWER_TYPE_EQUIANGLE: // 等角
-                    sqrt3 = (float)Math.Sqrt((double)3);
+                    sqrt3 = (float)Math.Sqrt(3);
                     for (i = 0; i < nDataCount; i++)
                     {
                         // A is the mean of the three gauges, and C scaled by 1/sqrt3 follows from
@@ -169,7 +169,7 @@ namespace Algorithm
                     break;
 
                 case STRAINFLOWER_TYPE_SECTOR: // 放射型　
-                    sqrt3 = (float)Math.Sqrt((double)3);
+                    sqrt3 = (float)Math.Sqrt(3);
 
                     for (i = 0; i < nDataCount; i++)
                     {
@@ -220,7 +220,7 @@ namespace Algorithm
             // gives Q1 = 36263.7.
             strainFlowerResult.Q1 = (fltE*A/(1 - fltU) + fltE*tempA/(1 + fltU))/1000;
             strainFlowerResult.Q2 = (fltE*A/(1 - fltU) - fltE*tempA/(1 + fltU))/1000;
-            strainFlowerResult.Diagonal = (float)Math.Max(Math.Abs(A + C), Math.Abs(A - C));
+            strainFlowerResult.Diagonal = Math.Max(Math.Abs(A + C), Math.Abs(A - C));
             strainFlowerResult.E1 = A + tempA;
             strainFlowerResult.E2 = A - tempA;
             strainFlowerResult.S1 = GetS1(strainFlowerResult.Q1, strainFlowerResult.Q2);

@@ -158,8 +158,8 @@ namespace Algorithm
 
             for (int i = 0; i < nDataCount; i++)
             {
-                pUpBaoLuo[i] = (float)pUpBaoLuo[i] + fAver;
-                pDnBaoLuo[i] = (float)pDnBaoLuo[i] + fAver;
+                pUpBaoLuo[i] = pUpBaoLuo[i] + fAver;
+                pDnBaoLuo[i] = pDnBaoLuo[i] + fAver;
             }
 
             ////////////////////////////////////////////////////////////////////////
@@ -435,7 +435,7 @@ namespace Algorithm
             for (int i = 0; i < nDataCount; i++)
             {
                 // x = i / fs × nEnlarge. With fs=100 and nEnlarge=2, sample 50 lands at 1.0.
-                pXdata[i] = (float)(i) / fSample * nEnlarge;
+                pXdata[i] = i / fSample * nEnlarge;
             }
         }
 

@@ -45,8 +45,8 @@ namespace Algorithm
 				return false;
 			}
 			int length = fltWinCoef.Length;
-			int start = (int)((double)length * fPara1);
-			int end = (int)((double)length * fPara2);
+			int start = (int)(length * fPara1);
+			int end = (int)(length * fPara2);
 			int step = 0;
 			bool result = true;
 			int i;
@@ -77,7 +77,7 @@ namespace Algorithm
 					{
 						// For even lengths the samples sit at odd multiples of 1/length. For
 						// length 4 this gives 0.25, 0.75, 0.75, 0.25 before scaling.
-						fltWinCoef[i - 1] = (float)(2 * i - 1) / (float)length * scale;
+						fltWinCoef[i - 1] = (2 * i - 1) / (float)length * scale;
 						fltWinCoef[length - i] = fltWinCoef[i - 1];
 					}
 				}
@@ -85,7 +85,7 @@ namespace Algorithm
 				{
 					for (i = 1; i <= length / 2 + 1; i++)
 					{
-						fltWinCoef[i - 1] = (float)(2 * i) / (float)(length + 1) * scale;
+						fltWinCoef[i - 1] = 2 * i / (float)(length + 1) * scale;
 						fltWinCoef[length - i] = fltWinCoef[i - 1];
 					}
 				}
@@ -100,9 +100,9 @@ namespace Algorithm
 				int p;
 				for (p = 0; p < half; p++)
 				{
-					double x = (double)p + 0.5 * (double)(1 - odd);
+					double x = p + 0.5 * (1 - odd);
 					x = 4.0 * x * x;
-					double arg = fPara1 * Math.Sqrt(1.0 - x / (double)denominator);
+					double arg = fPara1 * Math.Sqrt(1.0 - x / denominator);
 					fltWinCoef[p] = (float)Math.Abs(WindowCoef.BesselFuction(arg) / bessel);
 				}
 				for (p = length - 1; p > length - half - 1; p--)
@@ -142,7 +142,7 @@ namespace Algorithm
 				{
 					return false;
 				}
-				double duration = (double)(end - start) / fltSampleFrequency;
+				double duration = (end - start) / fltSampleFrequency;
 				for (i = 0; i < start; i++)
 				{
 					fltWinCoef[i] = 0f;
@@ -152,7 +152,7 @@ namespace Algorithm
 					// Each value is 10^(fltExp*step/(end-start)), because
 					// duration*fltSampleFrequency equals end-start. So the window starts at 1, and
 					// with the default -3 it falls toward 0.001 at end.
-					fltWinCoef[i] = (float)Math.Exp((double)fltExp / duration * Math.Log(10.0) * (double)step / fltSampleFrequency);
+					fltWinCoef[i] = (float)Math.Exp((double)fltExp / duration * Math.Log(10.0) * step / fltSampleFrequency);
 					step++;
 				}
 				for (i = end; i < length; i++)
@@ -218,7 +218,7 @@ namespace Algorithm
 				int half = length / 2;
 				for (int j = 0; j < half; j++)
 				{
-					double x = (double)(half - 1 - j) / (double)(length - 1);
+					double x = (half - 1 - j) / (double)(length - 1);
 					fltWinCoef[half - 1 - j] = (float)(a0 - a1 * Math.Cos(6.283185307179586 * x) + a2 * Math.Cos(12.566370614359172 * x) - a3 * Math.Cos(18.84955592153876 * x) + a4 * Math.Cos(25.132741228718345 * x));
 					fltWinCoef[half + j] = fltWinCoef[half - 1 - j];
 				}
@@ -230,7 +230,7 @@ namespace Algorithm
 				int half = (length + 1) / 2;
 				for (int j = 0; j < half; j++)
 				{
-					double x = (double)(half - 1 - j) / (double)(length - 1);
+					double x = (half - 1 - j) / (double)(length - 1);
 					fltWinCoef[half - 1 - j] = (float)(a0 - a1 * Math.Cos(6.283185307179586 * x) + a2 * Math.Cos(12.566370614359172 * x) - a3 * Math.Cos(18.84955592153876 * x) + a4 * Math.Cos(25.132741228718345 * x));
 					fltWinCoef[half - 1 + j] = fltWinCoef[half - 1 - j];
 				}
@@ -255,7 +255,7 @@ namespace Algorithm
 			while (term > epsilon)
 			{
 				power *= half;
-				factorial *= (double)k;
+				factorial *= k;
 				term = WindowCoef.sqr(power / factorial);
 				sum += term;
 				k++;
