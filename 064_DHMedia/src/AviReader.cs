@@ -30,7 +30,7 @@ namespace DHMedia
         public void Open(string fileName)
         {
             // OF_READ 为 0
-            if (AviFil32.AVIFileOpen(out m_File, fileName, (AviFil32.OpenMode)0, IntPtr.Zero) != 0)
+            if (AviFil32.AVIFileOpen(out m_File, fileName, 0, IntPtr.Zero) != 0)
                 throw new InvalidOperationException("AVIFileOpen failed: " + fileName);
             if (AVIFileGetStream(m_File, out m_Stream, AviFil32.Mmio4CC("vids"), 0) != 0)
             {

@@ -89,7 +89,7 @@ namespace DHMedia
             image.Source = renderTargetBitmap;
 
             BmpBitmapEncoder encoder = new BmpBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)renderTargetBitmap));
+            encoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
             using (MemoryStream stream = new MemoryStream())
             {
                 encoder.Save(stream);
