@@ -631,7 +631,7 @@ namespace GalnoDor
         private bool IsFeachUIFilterCondition(SignalInfo info, bool isAnalysisTimeSignal)
         {
             //将需要检查的signalinfo转化为signal
-            Signal item = ((Algorithm.IFindSignal)m_MainControl).FindSignal(info.RunSerialNumber, info.SignalType, info.SerialNumber);
+            Signal item = m_MainControl.FindSignal(info.RunSerialNumber, info.SignalType, info.SerialNumber);
             // The signal is looked up on the main controller, which must also implement
             // Algorithm.IFindSignal or the cast throws; a signal it cannot find is hidden, and
             // m_FilterSetting must be set before any lookup succeeds.

@@ -184,7 +184,7 @@ namespace GalnoDor
                 }
             }
             // A sort type of 0 means name order. Any other value keeps query order.
-            if ((int)m_TreeParam.SortType == 0)
+            if (m_TreeParam.SortType == 0)
             {
                 this.Sort(lstItemData);
             }

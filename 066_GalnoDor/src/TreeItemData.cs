@@ -225,7 +225,7 @@ namespace GalnoDor
                 {
                     _isExpand = value;
                     //更新根结点及在线，离线数据
-                    if ((int)NodeType == (int)TreeItemType.Project
+                    if (NodeType == (int)TreeItemType.Project
                         || NodeType == TreeItemType.RunInfo
                         || NodeType == TreeItemType.OnlineInfo)
                     {
