@@ -407,9 +407,9 @@ namespace WelviRex
                 m_ChannelInfo.m_sername = serverName;
                 m_ChannelInfo.m_username = username;
                 m_ChannelInfo.m_password = password;
-                m_ChannelInfo.m_tranType = (UInt16)3;
-                m_ChannelInfo.m_playstart = (UInt16)1;
-                m_ChannelInfo.m_ch = (byte)channel;
+                m_ChannelInfo.m_tranType = 3;
+                m_ChannelInfo.m_playstart = 1;
+                m_ChannelInfo.m_ch = channel;
                 m_ChannelInfo.m_hVideohWnd = IntPtr.Zero;
                 m_ChannelInfo.m_hChMsgWnd = IntPtr.Zero;
                 m_ChannelInfo.m_nChmsgid = 0;
