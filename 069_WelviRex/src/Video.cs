@@ -81,7 +81,7 @@ namespace WelviRex
         {
             IDHCamera camera = null;
 
-            camera = (IDHCamera)Video.FindVideoSource(driveID);
+            camera = Video.FindVideoSource(driveID);
 
             // An unknown ID or a disabled camera is ignored without any error.
             if (camera != null && camera.IsEnable)
