@@ -111,12 +111,12 @@ namespace JalneTec.Wpf3D.Core
       while (count-- > 0)
       {
         // Nulls are matched by reference so the comparer is never called with a null item.
-        if (((Object)item) == null)
+        if (item == null)
         {
-          if (((Object)m_array[count]) == null)
+          if (m_array[count] == null)
             return true;
         }
-        else if (((Object)m_array[count]) != null && c.Equals(m_array[count], item))
+        else if (m_array[count] != null && c.Equals(m_array[count], item))
         {
           return true;
         }
@@ -215,7 +215,7 @@ namespace JalneTec.Wpf3D.Core
     {
       // Shrinks only when less than 90 percent of the buffer is used. Example: with a length of 8,
       // the threshold is 7, so 6 items trim to 6 slots.
-      int threshold = (int)(((double)m_array.Length) * 0.9);
+      int threshold = (int)(m_array.Length * 0.9);
       if (m_size < threshold)
       {
         var newArray = new T[m_size];

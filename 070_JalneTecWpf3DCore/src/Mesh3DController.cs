@@ -2089,8 +2089,8 @@ namespace JalneTec.Wpf3D.Core
                     // 25.63, so the interval stays between 40 / 25.63 = 1.56 ms and 40 * 25.63 =
                     // 1025 ms. The clamp runs after the change test, so pushing past a bound
                     // leaves the value on that bound and notifies again.
-                    double maxValue = defaultAnimationSeconds * Math.Pow(animationDiv, (double)8);
-                    double minValue = defaultAnimationSeconds / Math.Pow(animationDiv, (double)8);
+                    double maxValue = defaultAnimationSeconds * Math.Pow(animationDiv, 8);
+                    double minValue = defaultAnimationSeconds / Math.Pow(animationDiv, 8);
 
                     if (animationSeconds <= minValue)
                         animationSeconds = minValue;
@@ -2123,15 +2123,15 @@ namespace JalneTec.Wpf3D.Core
 
         private void InitializeSpeedCommands()
         {
-            accelerateCommand = new RelayCommand((Action)delegate
+            accelerateCommand = new RelayCommand(delegate
             {
                 AnimationSeconds = AnimationSeconds / animationDiv;
             });
-            decelerateCommand = new RelayCommand((Action)delegate
+            decelerateCommand = new RelayCommand(delegate
             {
                 AnimationSeconds = AnimationSeconds * animationDiv;
             });
-            defaultSpeedCommand = new RelayCommand((Action)delegate
+            defaultSpeedCommand = new RelayCommand(delegate
             {
                 AnimationSeconds = defaultAnimationSeconds;
             });
@@ -2156,15 +2156,15 @@ namespace JalneTec.Wpf3D.Core
 
         private void InitializeRotateCommands()
         {
-            rotateLeftCommand = new RelayCommand((Action)delegate
+            rotateLeftCommand = new RelayCommand(delegate
             {
                 RotateLeft();
             });
-            rotateRightCommand = new RelayCommand((Action)delegate
+            rotateRightCommand = new RelayCommand(delegate
             {
                 RotateRight();
             });
-            stopRotateCommand = new RelayCommand((Action)delegate
+            stopRotateCommand = new RelayCommand(delegate
             {
                 // Speed 1 stops rotation through Rotate; it does nothing if the speed is already
                 // 1.
@@ -2185,8 +2185,8 @@ namespace JalneTec.Wpf3D.Core
                     // Clamped to eight doublings or halvings from the default: 1 * 2^8 = 256 at
                     // most and 1 / 256 at least. Values at or beyond a bound are pulled back onto
                     // it, and Rotate still runs.
-                    double maxValue = defaultRotateSpeed * Math.Pow(rotateDiv, (double)8);
-                    double minValue = defaultRotateSpeed / Math.Pow(rotateDiv, (double)8);
+                    double maxValue = defaultRotateSpeed * Math.Pow(rotateDiv, 8);
+                    double minValue = defaultRotateSpeed / Math.Pow(rotateDiv, 8);
 
                     if (rotateSpeed <= minValue)
                         rotateSpeed = minValue;
@@ -2325,13 +2325,13 @@ namespace JalneTec.Wpf3D.Core
 
         private void InitializeAmplitudeCommands()
         {
-            downAmplitudeCommand = new RelayCommand((Action)delegate
+            downAmplitudeCommand = new RelayCommand(delegate
             {
                 // No bound: repeated halving drives amplitude toward zero, which the contour
                 // division by amplitude cannot take.
                 Amplitude = Amplitude / 2;
             });
-            upAmplitudeCommand = new RelayCommand((Action)delegate
+            upAmplitudeCommand = new RelayCommand(delegate
             {
                 Amplitude = Amplitude * 2;
             });

@@ -84,7 +84,7 @@ namespace JalneTec.Wpf3D.Core
 
             XmlNode visibleNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.Mesh3D.Visible, null );
             // Written as "True" or "False", the form bool.Parse accepts.
-            visibleNode.InnerText = ((Boolean)meshDomain.Visible).ToString();
+            visibleNode.InnerText = meshDomain.Visible.ToString();
             meshNode.AppendChild(visibleNode);
 
             // Sub-sections go in a fixed order: face, line, vertex, node index, measure index,
@@ -244,7 +244,7 @@ namespace JalneTec.Wpf3D.Core
                     vertexNode.AppendChild(idNode);
 
                     XmlNode visibleNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.VertexLayer.Visible, null );
-                    visibleNode.InnerText = ((Boolean)item.Visible).ToString();
+                    visibleNode.InnerText = item.Visible.ToString();
                     vertexNode.AppendChild( visibleNode );
                     
                     XmlNode formulaNode = doc.CreateNode( XmlNodeType.Element, Model3DFileLabels.VertexLayer.Formula, null );

@@ -80,7 +80,7 @@ namespace JalneTec.Wpf3D.Core
                 else
                 {
                     // The cast always succeeds here, since concreteChild is already a T.
-                    foundChild = concreteChild as T;
+                    foundChild = concreteChild;
                     break;
                 }
             }

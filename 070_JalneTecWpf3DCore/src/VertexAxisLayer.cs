@@ -174,7 +174,7 @@ namespace JalneTec.Wpf3D.Core
             task.Visuals = this.visualList;
             // Build2's result is cast with "as", so a result that is not a Visual3D becomes null,
             // and Show then skips attaching it.
-            Visual3D va = task.Build2() as Visual3D;
+            Visual3D va = task.Build2();
             return va;
         }
         /// <summary>
