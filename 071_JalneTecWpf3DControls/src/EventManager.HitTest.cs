@@ -89,7 +89,7 @@ namespace JalneTec.Wpf3D.Controls
         private static bool GetHitTestInfo<T>(HitTestResult result, ref MeshObserverVisual3D mesh, ref int vertexIndex1, ref int vertexIndex2, ref int vertexIndex3) where T : MeshObserverVisual3D
         {
             RayMeshGeometry3DHitTestResult rayHit = result as RayMeshGeometry3DHitTestResult;
-            T layer = rayHit == null ? null : FindLayer<T>(rayHit.VisualHit as Visual3D);
+            T layer = rayHit == null ? null : FindLayer<T>(rayHit.VisualHit);
             if (layer == null)
                 return false;
             mesh = layer;
@@ -106,7 +106,7 @@ namespace JalneTec.Wpf3D.Controls
             VisualTreeHelper.HitTest(vp, null, r =>
             {
                 RayMeshGeometry3DHitTestResult rayHit = r as RayMeshGeometry3DHitTestResult;
-                layer = rayHit == null ? null : FindLayer<T>(rayHit.VisualHit as Visual3D);
+                layer = rayHit == null ? null : FindLayer<T>(rayHit.VisualHit);
                 if (layer == null)
                     return HitTestResultBehavior.Continue;
                 found = rayHit;
