@@ -667,11 +667,11 @@ namespace ViewControl
             PointF[] points1 = new PointF[4];
             points[1].X = x + m_nCharWidth * 21 / 20f;
             points[1].Y = m_nTop + m_nCharWidth;
-            points[0].X = (float)(x + m_nCharWidth);
+            points[0].X = x + m_nCharWidth;
             points[0].Y = m_nTop + m_nCharWidth * 19 / 20f;
             points[2].X = x + m_nCharWidth * 21 / 20f;
             points[2].Y = m_nTop + m_nCharWidth * 9 / 5f;
-            points[3].X = (float)(x + m_nCharWidth);
+            points[3].X = x + m_nCharWidth;
             points[3].Y = m_nTop + m_nCharWidth * 37 / 20f;
             points[4].X = x + m_nCharWidth * 9 / 10f;
             points[4].Y = m_nTop + m_nCharWidth * 17 / 10f;
@@ -714,16 +714,16 @@ namespace ViewControl
             PointF[] points1 = new PointF[4];
             points[1].X = x + m_nCharWidth / 10f;
             points[1].Y = m_nTop + m_nCharWidth * 21 / 20f;
-            points[0].X = (float)x;
+            points[0].X = x;
             points[0].Y = m_nTop + m_nCharWidth * 19 / 20f;
-            points[3].X = (float)x;
+            points[3].X = x;
             points[3].Y = m_nTop + m_nCharWidth * 37 / 20f;
             points[2].X = x + m_nCharWidth / 10f;
             points[2].Y = m_nTop + m_nCharWidth * 17 / 10f;
             points[4].X = x - m_nCharWidth / 20f;
             points[4].Y = m_nTop + m_nCharWidth * 9 / 5f;
             points[5].X = x - m_nCharWidth / 20f;
-            points[5].Y = (float)(m_nTop + m_nCharWidth);
+            points[5].Y = m_nTop + m_nCharWidth;
             g.FillPolygon(m_Brush, points);
             points1[0] = points[0];
             points1[1] = points[3];
@@ -737,9 +737,9 @@ namespace ViewControl
             PointF[] points1 = new PointF[4];
             points[1].X = x + m_nCharWidth / 10f;
             points[1].Y = m_nTop + m_nCharWidth / 5f;
-            points[0].X = (float)x;
+            points[0].X = x;
             points[0].Y = m_nTop + m_nCharWidth / 20f;
-            points[3].X = (float)x;
+            points[3].X = x;
             points[3].Y = m_nTop + m_nCharWidth * 19 / 20f;
             points[2].X = x + m_nCharWidth / 10f;
             points[2].Y = m_nTop + m_nCharWidth * 17 / 20f;
@@ -788,7 +788,7 @@ namespace ViewControl
             // The numeric point sits at the baseline, from 17/10 to 19/10 of the width down, level
             // with the bottom segment.
             PointF[] points = new PointF[4];
-            points[0].X = (float)(x + m_nCharWidth / 10);
+            points[0].X = x + m_nCharWidth / 10;
             points[0].Y = m_nTop + m_nCharWidth * 17 / 10f;
             points[1].X = x + m_nCharWidth * 3 / 10f;
             points[1].Y = m_nTop + m_nCharWidth * 17 / 10f;

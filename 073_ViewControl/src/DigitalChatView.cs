@@ -44,9 +44,9 @@ namespace ViewControl
         bool isForWord;
         public bool m_IsSupportAudioAlarm;
         IMainController m_MainController;
-        static readonly string ZhengDirection = (string)ObdeVio.MultiLanguage.GetText(275);
+        static readonly string ZhengDirection = ObdeVio.MultiLanguage.GetText(275);
         static readonly string NiDirection = ObdeVio.MultiLanguage.GetText(276);
-        static readonly string NoBalance = (string)ObdeVio.MultiLanguage.GetText(7336);
+        static readonly string NoBalance = ObdeVio.MultiLanguage.GetText(7336);
         //构造函数
         public DigitalChatView(IntPtr hWnd, int width, int height, bool isForWord = false)
         {
@@ -66,7 +66,7 @@ namespace ViewControl
         public void Init(IMainController main)
         {
             m_MainController = main;
-            m_IsSupportAudioAlarm = (string)main.GetQuery().GetDataValue("IsSupportAudioAlarm") == "1";
+            m_IsSupportAudioAlarm = main.GetQuery().GetDataValue("IsSupportAudioAlarm") == "1";
             if (m_isAnalysisChat)
                 return;
             main.GetHardWareCtrl().ZeroValueChange += new EventHandler<EventArgs>(DigitalChatView_ZeroValueChange);
@@ -95,9 +95,9 @@ namespace ViewControl
                 IRun run = project.GetActiveIRun();
                 if (run == null)
                     return true;
-                return run.IsChnBalance((string)signal.GetMachineIP(), signal.GetChannelGroupID(), signal.GetChannelID());
+                return run.IsChnBalance(signal.GetMachineIP(), signal.GetChannelGroupID(), signal.GetChannelID());
             }
-            return project.IsOnlineChnBalance((string)signal.GetMachineIP(), signal.GetChannelGroupID(), signal.GetChannelID());
+            return project.IsOnlineChnBalance(signal.GetMachineIP(), signal.GetChannelGroupID(), signal.GetChannelID());
         }
         private void ResetRowAndColumn()
         {
@@ -157,7 +157,7 @@ namespace ViewControl
         {
             BaseControl bcParent = m_Parent as BaseControl;
             ResetRowAndColumn();
-            OperateControlSize sizeProcesser = (OperateControlSize)bcParent.ControlMoveProcesser;
+            OperateControlSize sizeProcesser = bcParent.ControlMoveProcesser;
             // The sizes are clamped to the control's minimum. The height minimum excludes the
             // title bar because the cells sit below it.
             if (m_nWidth < sizeProcesser.MinWidth)
@@ -197,7 +197,7 @@ namespace ViewControl
             }
             else
             {
-                chat.SingleDiscription = (string)signal.GetSignalDetail();
+                chat.SingleDiscription = signal.GetSignalDetail();
             }
             chat.IsShowUnit = m_bShowUnit;
             chat.IsShowDiscription = m_aShowDiscription;
@@ -223,7 +223,7 @@ namespace ViewControl
         private void DeleteController(Signal signal)
         {
             UnRegisterSignal(signal);
-            DigitalChat chat = m_Controllers.Find(F => F.SerialNumber == (string)signal.GetSerialNumber());
+            DigitalChat chat = m_Controllers.Find(F => F.SerialNumber == signal.GetSerialNumber());
             // The shared character width is reset to 0 on all cells before removal, so the
             // remaining cells can settle on a new common width.
             MinCharWidthChanged(0);
@@ -272,26 +272,26 @@ namespace ViewControl
         {
             // Matching is done on the signal's current serial number, so the cell's stored
             // SerialNumber is brought back in line with it.
-            DigitalChat chat = m_Controllers.Where(s => (s.Signal != null) && ((string)s.Signal.GetSerialNumber() == (string)e.datachangesignal.GetSerialNumber())).FirstOrDefault();
+            DigitalChat chat = m_Controllers.Where(s => (s.Signal != null) && (s.Signal.GetSerialNumber() == e.datachangesignal.GetSerialNumber())).FirstOrDefault();
             if (chat == null)
                 return;
-            chat.SerialNumber = (string)e.datachangesignal.GetSerialNumber();
+            chat.SerialNumber = e.datachangesignal.GetSerialNumber();
         }
         void signal_EventSignalNameChanged(object sender, SignalInfoChangeEventArgs e)
         {
-            DigitalChat chat = m_Controllers.Where(s => (s.Signal != null) && ((string)s.Signal.GetSerialNumber() == (string)e.datachangesignal.GetSerialNumber())).FirstOrDefault();
+            DigitalChat chat = m_Controllers.Where(s => (s.Signal != null) && (s.Signal.GetSerialNumber() == e.datachangesignal.GetSerialNumber())).FirstOrDefault();
             if (chat == null)
                 return;
-            chat.SignalName = (string)e.datachangesignal.GetName();
+            chat.SignalName = e.datachangesignal.GetName();
             m_Parent.Invalidate();
         }
         void UnitChanged(object sender, SignalInfoChangeEventArgs e)
         {
             // Block-serial signals never update a cell's unit here.
-            DigitalChat chat = m_Controllers.Find(F => F.SerialNumber == (string)e.datachangesignal.GetSerialNumber() && !e.datachangesignal.IsBlcokSerial());
+            DigitalChat chat = m_Controllers.Find(F => F.SerialNumber == e.datachangesignal.GetSerialNumber() && !e.datachangesignal.IsBlcokSerial());
             if (chat == null)
                 return;
-            chat.SignalUnit = (string)e.datachangesignal.GetUnit();
+            chat.SignalUnit = e.datachangesignal.GetUnit();
         }
         private void SignalDeleted(object sender, SignalEventArgs e)
         {
@@ -445,8 +445,8 @@ namespace ViewControl
                     if (cmd.m_wParam is Signal)
                     {
                         Signal s = (Signal)cmd.m_wParam;
-                        DigitalChat chat = AddController((string)s.GetName(),
-                            (string)s.GetUnit(), (string)s.GetSerialNumber(), (string)cmd.m_lParam, s.GetSignalType(), s);
+                        DigitalChat chat = AddController(s.GetName(),
+                            s.GetUnit(), s.GetSerialNumber(), (string)cmd.m_lParam, s.GetSignalType(), s);
                         SetValue(chat);
                     }
                     break;
@@ -463,8 +463,8 @@ namespace ViewControl
                             // creates no duplicate cells.
                             foreach (var item in runSerialNumberMap.Keys.Except(m_Controllers.Select(t => t.Signal)))
                             {
-                                DigitalChat chat = AddController((string)item.GetName(),
-                                (string)item.GetUnit(), (string)item.GetSerialNumber(), runSerialNumberMap[item], item.GetSignalType(), item);
+                                DigitalChat chat = AddController(item.GetName(),
+                                item.GetUnit(), item.GetSerialNumber(), runSerialNumberMap[item], item.GetSignalType(), item);
                                 SetValue(chat);
                             }
                         }
@@ -682,7 +682,7 @@ namespace ViewControl
                 {
                     // Bus-signal values are formatted by signal name with the cell's decimal
                     // count.
-                    string valueSrt = CANSignal.GetCanSiganlDisplayString((string)s.GetName(), value, chat.DotLen);
+                    string valueSrt = CANSignal.GetCanSiganlDisplayString(s.GetName(), value, chat.DotLen);
                     chat.SetValue(valueSrt);
                 }
                 else
@@ -779,7 +779,7 @@ namespace ViewControl
         public void UpdateDataSource(object sender, DataChangedEventArgs args)
         {
             Signal signal = args.datachangesignal;
-            DigitalChat chat = m_Controllers.Find(F => F.SerialNumber == (string)signal.GetSerialNumber() && !signal.IsBlcokSerial());
+            DigitalChat chat = m_Controllers.Find(F => F.SerialNumber == signal.GetSerialNumber() && !signal.IsBlcokSerial());
             if (chat == null)
             {
                 return;
@@ -856,8 +856,8 @@ namespace ViewControl
             node.AppendChild(middleData);
             for (int i = 0; i < m_Controllers.Count; i++)
             {
-                XmlElement chartAxisNode = (XmlElement)node.OwnerDocument.CreateElement("LineController");
-                XmlElement axis = (XmlElement)node.OwnerDocument.CreateElement("AxisDataCondition");
+                XmlElement chartAxisNode = node.OwnerDocument.CreateElement("LineController");
+                XmlElement axis = node.OwnerDocument.CreateElement("AxisDataCondition");
                 XmlAttribute attri = node.OwnerDocument.CreateAttribute("AxisType");
                 attri.Value = "Y";
                 axis.Attributes.Append(attri);
@@ -880,7 +880,7 @@ namespace ViewControl
                 ObdeVio.ExtFun.AddChild(axis, "SignalName", m_Controllers[i].SignalName);
                 ObdeVio.ExtFun.AddChild(axis, "SignalUnit", m_Controllers[i].SignalUnit);
                 chartAxisNode.AppendChild(axis);
-                XmlElement lineSourceDataY = (XmlElement)node.OwnerDocument.CreateElement("LayOutData");
+                XmlElement lineSourceDataY = node.OwnerDocument.CreateElement("LayOutData");
                 ObdeVio.ExtFun.AddChild(lineSourceDataY, "LineSourceDataY", m_Controllers[i].GetValue());
                 chartAxisNode.AppendChild(lineSourceDataY);
                 node.AppendChild(chartAxisNode);
@@ -928,13 +928,13 @@ namespace ViewControl
             AlarmModel.LoadLayOut(chartNode);
             foreach (XmlNode axis in chatnode.SelectNodes("LineController"))
             {
-                XmlNode axisDataCoditionNode = (XmlNode)axis.SelectSingleNode("AxisDataCondition");
+                XmlNode axisDataCoditionNode = axis.SelectSingleNode("AxisDataCondition");
                 ObdeVio.ExtFun.GetValue(axisDataCoditionNode, "SignalName", ref signalName);
                 ObdeVio.ExtFun.GetValue(axisDataCoditionNode, "SignalUnit", ref signalUnit);
                 ObdeVio.ExtFun.GetValue(axisDataCoditionNode, "SerialNumber", ref serialNumber);
                 ObdeVio.ExtFun.GetValue(axisDataCoditionNode, "SignalType", ref signalType);
                 ObdeVio.ExtFun.GetValue(axisDataCoditionNode, "RunSerialNumber", ref runSerialNumber);
-                XmlNode layoutDataNode = (XmlNode)axis.SelectSingleNode("LayOutData");
+                XmlNode layoutDataNode = axis.SelectSingleNode("LayOutData");
                 string unit = string.Empty;
                 ObdeVio.ExtFun.GetValue(layoutDataNode, "LineSourceDataY", ref unit);
                 double decimalValues;
@@ -963,7 +963,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    Signal signal = (Signal)findSignal.FindSignal(runSerialNumber, signalType, serialNumber);
+                    Signal signal = findSignal.FindSignal(runSerialNumber, signalType, serialNumber);
                     if (signal == null)
                     {
                         continue;

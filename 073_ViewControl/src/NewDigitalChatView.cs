@@ -123,7 +123,7 @@ namespace ViewControl
             c.GetNewGetDigitalSignalValue().SetPosAfter(m_nPosAfter);
             c.GetNewGetDigitalSignalValue().SetInstantIndex(m_nInstantIndex);
             //设置报警模型参数
-            ((AlarmModel)c.GetAlarmModel()).CopyData(m_AlarmModel);
+            c.GetAlarmModel().CopyData(m_AlarmModel);
 
             c.SetSupportAudioAlarm(m_bIsSupportAudioAlarm);
 
@@ -164,7 +164,7 @@ namespace ViewControl
             {
                 // Zeroing can change a channel's balance state, so the state is recomputed before
                 // the values are fetched again.
-                m_Controllers[i].GetNewGetDigitalSignalValue().SetIsBalance(IsBalance((Signal)m_Controllers[i].GetNewGetDigitalSignalValue().m_SelectSignal));
+                m_Controllers[i].GetNewGetDigitalSignalValue().SetIsBalance(IsBalance(m_Controllers[i].GetNewGetDigitalSignalValue().m_SelectSignal));
             }
             GetNewData();
         }
@@ -460,7 +460,7 @@ namespace ViewControl
             // Matching uses the serial number of the bound signal. Readouts without a signal are
             // skipped, and only the first match is updated.
             NewDigitalChat c = m_Controllers.Where(f => f.GetNewGetDigitalSignalValue().m_SelectSignal != null
-                && ((Signal)f.GetNewGetDigitalSignalValue().m_SelectSignal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+                && f.GetNewGetDigitalSignalValue().m_SelectSignal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
             if (c == null)
             {
                 return;
@@ -474,27 +474,27 @@ namespace ViewControl
         {
             // Matching here uses the stored serial-number string instead of the bound signal.
             // Block-serial signals are ignored.
-            NewDigitalChat c = m_Controllers.Find(F => (string)F.GetNewGetDigitalSignalValue().m_SerialNumber == e.datachangesignal.GetSerialNumber() && !e.datachangesignal.IsBlcokSerial());
+            NewDigitalChat c = m_Controllers.Find(F => F.GetNewGetDigitalSignalValue().m_SerialNumber == e.datachangesignal.GetSerialNumber() && !e.datachangesignal.IsBlcokSerial());
             if (c != null)
             {
-                c.GetNewDrawDigitalGraph().SignalUnit = (string)e.datachangesignal.GetUnit();
+                c.GetNewDrawDigitalGraph().SignalUnit = e.datachangesignal.GetUnit();
             }
         }
 
         //信号序列号发生改变后重置信号数据源
         private void Signal_EventSignalSerialChanged(object sender, SignalInfoChangeEventArgs e)
         {
-            NewDigitalChat s = m_Controllers.Where(F => F.GetNewGetDigitalSignalValue().m_SelectSignal != null && ((Signal)F.GetNewGetDigitalSignalValue().m_SelectSignal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+            NewDigitalChat s = m_Controllers.Where(F => F.GetNewGetDigitalSignalValue().m_SelectSignal != null && F.GetNewGetDigitalSignalValue().m_SelectSignal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
             if (s != null)
             {
-                s.GetNewGetDigitalSignalValue().m_SerialNumber = (string)e.datachangesignal.GetSerialNumber();
+                s.GetNewGetDigitalSignalValue().m_SerialNumber = e.datachangesignal.GetSerialNumber();
             }
         }
 
         //信号名称发生改变后重置绘图标题
         private void Signal_EventSignalNameChanged(object sender, SignalInfoChangeEventArgs e)
         {
-            NewDigitalChat s = m_Controllers.Where(F => F.GetNewGetDigitalSignalValue().m_SelectSignal != null && ((Signal)F.GetNewGetDigitalSignalValue().m_SelectSignal).GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
+            NewDigitalChat s = m_Controllers.Where(F => F.GetNewGetDigitalSignalValue().m_SelectSignal != null && F.GetNewGetDigitalSignalValue().m_SelectSignal.GetSerialNumber() == e.datachangesignal.GetSerialNumber()).FirstOrDefault();
             if (s == null)
             {
                 return;
@@ -513,7 +513,7 @@ namespace ViewControl
             {
                 return;
             }
-            ViewUtil.SetSignalOff((string)m_Controllers[0].GetNewGetDigitalSignalValue().m_RunSerialNumber, e.datachangesignal, m_pWnd);
+            ViewUtil.SetSignalOff(m_Controllers[0].GetNewGetDigitalSignalValue().m_RunSerialNumber, e.datachangesignal, m_pWnd);
         }
 
         //通道关闭时删除所对应的数字显示
@@ -531,7 +531,7 @@ namespace ViewControl
             {
                 return;
             }
-            NewDigitalChat c = m_Controllers.Find(F => (string)F.GetNewGetDigitalSignalValue().m_SerialNumber == e.datachangesignal.GetSerialNumber() && !e.datachangesignal.IsBlcokSerial());
+            NewDigitalChat c = m_Controllers.Find(F => F.GetNewGetDigitalSignalValue().m_SerialNumber == e.datachangesignal.GetSerialNumber() && !e.datachangesignal.IsBlcokSerial());
             if (c == null)
             {
                 return;
@@ -729,7 +729,7 @@ namespace ViewControl
                         // create duplicates. When false, the given signals are removed.
                         if ((bool)(cmd.m_lParam))
                         {
-                            foreach (Signal s in signals.Keys.Except(m_Controllers.Select(F => (Signal)F.GetNewGetDigitalSignalValue().m_SelectSignal)))
+                            foreach (Signal s in signals.Keys.Except(m_Controllers.Select(F => F.GetNewGetDigitalSignalValue().m_SelectSignal)))
                             {
                                 NewDigitalChat chat = AddController(s.GetName(), s.GetUnit(), s.GetSerialNumber(), signals[s], s.GetSignalType(), s);
                                 SetValue(chat);
@@ -881,7 +881,7 @@ namespace ViewControl
                         m_AlarmModel.UpAlarm1 = (bool)cmd.m_wParam;
                         for (int i = 0; i < m_Controllers.Count; i++)
                         {
-                            ((AlarmModel)m_Controllers[i].GetAlarmModel()).UpAlarm1 = m_AlarmModel.UpAlarm1;
+                            m_Controllers[i].GetAlarmModel().UpAlarm1 = m_AlarmModel.UpAlarm1;
                         }
                     }
                     break;
@@ -893,12 +893,12 @@ namespace ViewControl
                         m_AlarmModel.BrushForUpValue1 = new SolidBrush(Color.FromArgb((int)cmd.m_wParam));
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).BrushForUpValue1 = m_AlarmModel.BrushForUpValue1;
+                            digChat.GetAlarmModel().BrushForUpValue1 = m_AlarmModel.BrushForUpValue1;
                         }
                         m_AlarmModel.UpValue1 = (double)(cmd.m_lParam);
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).UpValue1 = m_AlarmModel.UpValue1;
+                            digChat.GetAlarmModel().UpValue1 = m_AlarmModel.UpValue1;
                         }
                         ResetValue();
                     }
@@ -908,7 +908,7 @@ namespace ViewControl
                         m_AlarmModel.UpAlarm2 = (bool)cmd.m_wParam;
                         for (int i = 0; i < m_Controllers.Count; i++)
                         {
-                            ((AlarmModel)m_Controllers[i].GetAlarmModel()).UpAlarm2 = m_AlarmModel.UpAlarm2;
+                            m_Controllers[i].GetAlarmModel().UpAlarm2 = m_AlarmModel.UpAlarm2;
                         }
                     }
                     break;
@@ -917,12 +917,12 @@ namespace ViewControl
                         m_AlarmModel.BrushForUpValue2 = new SolidBrush(Color.FromArgb((int)cmd.m_wParam));
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).BrushForUpValue2 = m_AlarmModel.BrushForUpValue2;
+                            digChat.GetAlarmModel().BrushForUpValue2 = m_AlarmModel.BrushForUpValue2;
                         }
                         m_AlarmModel.UpValue2 = (double)(cmd.m_lParam);
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).UpValue2 = m_AlarmModel.UpValue2;
+                            digChat.GetAlarmModel().UpValue2 = m_AlarmModel.UpValue2;
                         }
                         ResetValue();
                     }
@@ -932,7 +932,7 @@ namespace ViewControl
                         m_AlarmModel.BrushForNomalValue = new SolidBrush(Color.FromArgb((int)cmd.m_wParam));
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).BrushForNomalValue = m_AlarmModel.BrushForNomalValue;
+                            digChat.GetAlarmModel().BrushForNomalValue = m_AlarmModel.BrushForNomalValue;
                         }
                         ResetValue();
                     }
@@ -942,7 +942,7 @@ namespace ViewControl
                         m_AlarmModel.LowAlarm2 = (bool)cmd.m_wParam;
                         for (int i = 0; i < m_Controllers.Count; i++)
                         {
-                            ((AlarmModel)m_Controllers[i].GetAlarmModel()).LowAlarm2 = m_AlarmModel.LowAlarm2;
+                            m_Controllers[i].GetAlarmModel().LowAlarm2 = m_AlarmModel.LowAlarm2;
                         }
                     }
                     break;
@@ -951,12 +951,12 @@ namespace ViewControl
                         m_AlarmModel.BrushForLowValue2 = new SolidBrush(Color.FromArgb((int)cmd.m_wParam));
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).BrushForLowValue2 = m_AlarmModel.BrushForLowValue2;
+                            digChat.GetAlarmModel().BrushForLowValue2 = m_AlarmModel.BrushForLowValue2;
                         }
                         m_AlarmModel.LowValue2 = (double)cmd.m_lParam;
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).LowValue2 = m_AlarmModel.LowValue2;
+                            digChat.GetAlarmModel().LowValue2 = m_AlarmModel.LowValue2;
                         }
                         ResetValue();
                     }
@@ -966,7 +966,7 @@ namespace ViewControl
                         m_AlarmModel.LowAlarm1 = (bool)cmd.m_wParam;
                         for (int i = 0; i < m_Controllers.Count; i++)
                         {
-                            ((AlarmModel)m_Controllers[i].GetAlarmModel()).LowAlarm1 = m_AlarmModel.LowAlarm1;
+                            m_Controllers[i].GetAlarmModel().LowAlarm1 = m_AlarmModel.LowAlarm1;
                         }
                     }
                     break;
@@ -975,12 +975,12 @@ namespace ViewControl
                         m_AlarmModel.BrushForLowValue1 = new SolidBrush(Color.FromArgb((int)cmd.m_wParam));
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).BrushForLowValue1 = m_AlarmModel.BrushForLowValue1;
+                            digChat.GetAlarmModel().BrushForLowValue1 = m_AlarmModel.BrushForLowValue1;
                         }
                         m_AlarmModel.LowValue1 = (double)cmd.m_lParam;
                         foreach (NewDigitalChat digChat in m_Controllers)
                         {
-                            ((AlarmModel)digChat.GetAlarmModel()).LowValue1 = m_AlarmModel.LowValue1;
+                            digChat.GetAlarmModel().LowValue1 = m_AlarmModel.LowValue1;
                         }
                         ResetValue();
                     }
@@ -1002,7 +1002,7 @@ namespace ViewControl
             foreach (NewDigitalChat c in m_Controllers)
             {
                 c.GetNewGetDigitalSignalValue().GetDataFromSignal();
-                string value = (string)c.GetNewGetDigitalSignalValue().GetStrCurrentValue();
+                string value = c.GetNewGetDigitalSignalValue().GetStrCurrentValue();
                 if (value == null)
                 {
                     continue;
@@ -1047,7 +1047,7 @@ namespace ViewControl
             m_bRefresChat = false;
             foreach (NewDigitalChat c in m_Controllers)
             {
-                UnRegisterSignal((Signal)c.GetNewGetDigitalSignalValue().m_SelectSignal);
+                UnRegisterSignal(c.GetNewGetDigitalSignalValue().m_SelectSignal);
             }
             if (m_BaseDrawScrollBar != null)
             {
@@ -1065,7 +1065,7 @@ namespace ViewControl
             // Lookup uses the signal's serial number. An unknown signal leaves the list unchanged,
             // because Remove(null) finds nothing.
             UnRegisterSignal(signal);
-            NewDigitalChat c=m_Controllers.Find(F=>(string)F.GetNewGetDigitalSignalValue().m_SerialNumber==signal.GetSerialNumber());
+            NewDigitalChat c=m_Controllers.Find(F=> F.GetNewGetDigitalSignalValue().m_SerialNumber == signal.GetSerialNumber());
             m_Controllers.Remove(c);
             if (m_Controllers.Count == 0)
             {
@@ -1239,8 +1239,8 @@ namespace ViewControl
                         List<SignalInfo> s = new List<SignalInfo>();
                         foreach (NewDigitalChat c in m_Controllers)
                         {
-                            SignalInfo signalInfo = new SignalInfo((Signal)c.GetNewGetDigitalSignalValue().m_SelectSignal);
-                            signalInfo.RunSerialNumber = (string)c.GetNewGetDigitalSignalValue().m_RunSerialNumber;
+                            SignalInfo signalInfo = new SignalInfo(c.GetNewGetDigitalSignalValue().m_SelectSignal);
+                            signalInfo.RunSerialNumber = c.GetNewGetDigitalSignalValue().m_RunSerialNumber;
                             s.Add(signalInfo);
                         }
                         cmd.m_wParam = s;
@@ -1376,7 +1376,7 @@ namespace ViewControl
             for (int i = 0; i < m_Controllers.Count; i++)
             {
                 NewDigitalChat chat = m_Controllers[i];
-                Signal selectSignal = (Signal)chat.GetNewGetDigitalSignalValue().m_SelectSignal;
+                Signal selectSignal = chat.GetNewGetDigitalSignalValue().m_SelectSignal;
 
                 XmlElement lineController = doc.CreateElement("LineController");
                 XmlElement axisData = doc.CreateElement("AxisDataCondition");
@@ -1388,10 +1388,10 @@ namespace ViewControl
                 // An online readout with an associated signal is saved under that signal and the
                 // active run, so the layout reopens against recorded data.
                 if (replaceInfo.NeedSaveAssicateSignalInfo
-                    && (string)chat.GetNewGetDigitalSignalValue().m_RunSerialNumber == "OnLineRunSerialNumber"
+                    && chat.GetNewGetDigitalSignalValue().m_RunSerialNumber == "OnLineRunSerialNumber"
                     && selectSignal.AssicateSignal != null)
                 {
-                    ObdeVio.ExtFun.AddChild(axisData, "SerialNumber", ((Signal)selectSignal.AssicateSignal).GetSerialNumber());
+                    ObdeVio.ExtFun.AddChild(axisData, "SerialNumber", selectSignal.AssicateSignal.GetSerialNumber());
                     ObdeVio.ExtFun.AddChild(axisData, "RunSerialNumber", replaceInfo.ActiveRunSerialNumber);
                 }
                 else
@@ -1505,7 +1505,7 @@ namespace ViewControl
                 }
 
                 // Channels whose signal no longer exists are skipped instead of shown empty.
-                Signal signal = (Signal)findsignal.FindSignal(runSerialNumber, signalType, serialNumber);
+                Signal signal = findsignal.FindSignal(runSerialNumber, signalType, serialNumber);
                 if (signal == null)
                 {
                     continue;

@@ -12,9 +12,9 @@ namespace ViewControl
         /// stay visible.
         /// </summary>
         private const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.ffffff";
-        private static readonly string ZhengDirection = (string) ObdeVio.MultiLanguage.GetText(275);
-        private static readonly string NiDirection = (string) ObdeVio.MultiLanguage.GetText(276);
-        private static readonly string NoBalance = (string) ObdeVio.MultiLanguage.GetText(7336);
+        private static readonly string ZhengDirection = ObdeVio.MultiLanguage.GetText(275);
+        private static readonly string NiDirection = ObdeVio.MultiLanguage.GetText(276);
+        private static readonly string NoBalance = ObdeVio.MultiLanguage.GetText(7336);
         private bool m_bIsBalance;
         private int m_nXCalType;
         private int m_MaxStrLength;
@@ -90,7 +90,7 @@ namespace ViewControl
         {
             float[] data = null;
             float[] times = null;
-            var signal = (Signal) m_SelectSignal;
+            var signal = m_SelectSignal;
             // m_nPosAfter is a position in seconds; multiplying by the sample rate gives a sample
             // index. For example, 2.5 s at 1000 Hz gives sample 2500.
             long curPos = (long) (m_nPosAfter*signal.GetSampleFreq());
