@@ -143,7 +143,7 @@ namespace ParamSetup
             // InitParam found or created.
             BackupSignal = channel.Signal.Clone(null);
             BackupParam = channel.Clone();
-            BackupOutTrigParam = channel.m_OutTrigParam.Clone() as OutTrigParam;
+            BackupOutTrigParam = channel.m_OutTrigParam.Clone();
         }
 
         /// <summary>

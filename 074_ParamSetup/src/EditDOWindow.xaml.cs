@@ -106,7 +106,7 @@ namespace ParamSetup
             List<int> requireSignal = new List<int> { 1, 6, 7, 9, 2, 55, 150 };
             List<Algorithm.Signal> lstSignal = new List<Algorithm.Signal>();
             List<Algorithm.Signal> lstAllSignal = new List<Algorithm.Signal>();
-            ILookupSignal iOnline = (ILookupSignal)m_MainController.GetOnlineQuery();
+            ILookupSignal iOnline = m_MainController.GetOnlineQuery();
             iOnline.FindSignal(requireSignal, ref lstSignal, true, false);//获得数字DI通道||模拟没处理
             for (int i = 0; i < lstSignal.Count; i++)
             {
@@ -200,7 +200,7 @@ namespace ParamSetup
             this.cbTrigMode.SelectedIndex = channel.Trigmode;
             this.cbOutputtype.SelectedIndex = channel.OutputType;
             // May return null. RefreshUIByChangeSignal then shows the numeric trigger level box.
-            Algorithm.Signal signal = ((ILookupSignal)m_MainController.GetOnlineQuery()).FindSignal(channel.SignalType, channel.SignalSerial);
+            Algorithm.Signal signal = m_MainController.GetOnlineQuery().FindSignal(channel.SignalType, channel.SignalSerial);
             cbChannel.SelectedItem = signal;
             // IsChangeChn is left false, so loading a channel never resets its trigger level.
             RefreshUIByChangeSignal(signal);
