@@ -287,7 +287,7 @@ namespace Display
 
             // The cast throws if the query returns a buffer of a different type; a null result
             // just leaves the condition without a buffer.
-            m_DataBuffer = (DataBuffer)query.GetDataBuffer(m_nSourceSignalType, m_strSourceSignalSerialNumber);
+            m_DataBuffer = query.GetDataBuffer(m_nSourceSignalType, m_strSourceSignalSerialNumber);
 
             m_strName = query.GetName(m_nSourceSignalType, m_strSourceSignalSerialNumber);
             m_strDetail = query.GetSignalDetail(m_nSourceSignalType, m_strSourceSignalSerialNumber);

@@ -202,7 +202,7 @@ namespace Display
                     // When the online signal has an associated signal, its serial number is stored
                     // so that the saved document points into the recorded run written on the line
                     // above.
-                    node.AddChild(SERIALNUMBER, ((Signal)oSignal.AssicateSignal).GetSerialNumber());
+                    node.AddChild(SERIALNUMBER, oSignal.AssicateSignal.GetSerialNumber());
                 }
                 else
                     node.AddChild(SERIALNUMBER, m_strSerialNumber);
@@ -215,7 +215,7 @@ namespace Display
                 Signal oSourceSig = replaceInfo.SignalQuery.FindSignal(m_strRunSerialNumber, m_nSourceSignalType, m_strSourceSignalSerialNumber);
                 if (oSourceSig != null && oSourceSig.AssicateSignal != null)
                 {
-                    node.AddChild(SOURCESIGNALNUMBER, ((Signal)oSourceSig.AssicateSignal).GetSerialNumber());
+                    node.AddChild(SOURCESIGNALNUMBER, oSourceSig.AssicateSignal.GetSerialNumber());
                 }
                 else
                     node.AddChild(SOURCESIGNALNUMBER, m_strSourceSignalSerialNumber);
@@ -226,7 +226,7 @@ namespace Display
                 Signal oSecSignal = replaceInfo.SignalQuery.FindSignal(m_strRunSerialNumber, m_nSecondSignalType, m_strSecondSerialNumber);
                 if (oSecSignal != null && oSecSignal.AssicateSignal != null)
                 {
-                    node.AddChild(SECSERIALNUMBER, ((Signal)oSecSignal.AssicateSignal).GetSerialNumber());
+                    node.AddChild(SECSERIALNUMBER, oSecSignal.AssicateSignal.GetSerialNumber());
                 }
                 else
                     node.AddChild(SECSERIALNUMBER, m_strSecondSerialNumber);

@@ -123,7 +123,7 @@ namespace Display
 
                 // The cast assumes GetTimeArea returns a PreviewInfo; any other type throws
                 // InvalidCastException.
-                PreviewInfo pi = (PreviewInfo)preview.GetTimeArea();
+                PreviewInfo pi = preview.GetTimeArea();
 
                 u1 = pi.InstantIndex;
                 t1 = pi.StartTime;

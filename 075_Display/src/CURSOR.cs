@@ -90,7 +90,7 @@ namespace Display
 
             for (int i = 0; i < this.m_lstCursorValue.Count; i++)
             {
-                cursor = (CursorValue)this.m_lstCursorValue[i].Clone();
+                cursor = this.m_lstCursorValue[i].Clone();
 
                 // Null clones are skipped, so the copy can end up with fewer cursors than the
                 // original.
@@ -1151,7 +1151,7 @@ namespace Display
             // marks.
             for (i = 0; i < cursor.m_lstMarkedCursorValue.Count; i++)
             {
-                cur = (CursorValue)cursor.m_lstMarkedCursorValue[i].Clone();
+                cur = cursor.m_lstMarkedCursorValue[i].Clone();
                 m_lstMarkedCursorValue.Add(cur);
             }
 

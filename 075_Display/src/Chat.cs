@@ -210,7 +210,7 @@ namespace Display
             {
                 // Returns only what the handler returns; with several handlers attached, only the
                 // last one's result counts.
-                if (ChatMaxMinChanged(this, new ChatMaxMinEventArgs((Algorithm.PreviewInfo)info)) == true)
+                if (ChatMaxMinChanged(this, new ChatMaxMinEventArgs(info)) == true)
                     return true;
                 else
                     return false;

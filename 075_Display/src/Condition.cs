@@ -538,7 +538,7 @@ namespace Display {
 
             // Copies ViewDefine.StatItemName.Length items, so both stat arrays must have at least
             // that many elements or Array.Copy throws.
-            Array.Copy(condition.m_bStatItem, m_bStatItem, (int)ViewDefine.StatItemName.Length);
+            Array.Copy(condition.m_bStatItem, m_bStatItem, ViewDefine.StatItemName.Length);
         }
         public Condition Clone()
         {
@@ -546,9 +546,9 @@ namespace Display {
             // stat array are replaced by copies; this keeps edits to the clone from reaching the
             // original.
             Condition condition = (Condition)this.MemberwiseClone();
-            condition.m_Cursor = (CURSOR)m_Cursor.Clone();
+            condition.m_Cursor = m_Cursor.Clone();
 
-            condition.m_Scale = (Scale)m_Scale.Clone();
+            condition.m_Scale = m_Scale.Clone();
             condition.m_CycleMachine = (CycleMachine)m_CycleMachine.Clone();
 
             // Gives the clone its own array, so changing the clone's stat items does not change

@@ -132,7 +132,7 @@ namespace Display
             }
 
             //按差值的数量级得到刻度，再进行细分
-            dbTenth = Math.Pow(10.0, (double)GetScaleEntries(dbEpsilon));
+            dbTenth = Math.Pow(10.0, GetScaleEntries(dbEpsilon));
             // Example: span 35 gives magnitude 1, tick 10, 3 ticks in the span, so the tick is
             // refined to 4.
             ModifyPrecision(dbEpsilon, ref dbTenth);
@@ -142,15 +142,15 @@ namespace Display
             // The cast truncates toward zero, so for negative quotients nTemp is above dbTemp and
             // is stepped down to get the floor. Example: -3.5 becomes -3, then -4.
             nTemp = (long)dbTemp;
-            if (dbTemp != (double)nTemp)
+            if (dbTemp != nTemp)
             {
-                if ((double)nTemp > dbTemp)
+                if (nTemp > dbTemp)
                 {
                     nTemp--;
                 }
 
                 // A value already on a tick boundary keeps its exact original value.
-                dbMin = ((double)nTemp) * dbTenth;
+                dbMin = nTemp * dbTenth;
             }
 
             //最大值向上取整到刻度
@@ -158,16 +158,16 @@ namespace Display
             // For positive quotients truncation lands below, so it is stepped up to get the
             // ceiling. Example: 3.2 becomes 3, then 4.
             nTemp = (long)dbTemp;
-            if (dbTemp != (double)nTemp)
+            if (dbTemp != nTemp)
             {
-                if ((double)nTemp < dbTemp)
+                if (nTemp < dbTemp)
                 {
                     nTemp++;
                 }
 
                 // Example: max 37 with tick 4 gives a quotient of 9.25, rounded up to 10, so max
                 // becomes 40.
-                dbMax = ((double)nTemp) * dbTenth;
+                dbMax = nTemp * dbTenth;
             }
 
             return dbTenth;
@@ -234,7 +234,7 @@ namespace Display
             j = -10; //最小的数量级
 
             //查找满足10^j <= dbData < 10^(j+1)的j
-            while (dbData < Math.Pow(10.0, (double)j) || dbData >= Math.Pow(10.0, (double)(j + 1)))
+            while (dbData < Math.Pow(10.0, j) || dbData >= Math.Pow(10.0, j + 1))
             {
                 j++;
                 // The search stops at 101 for huge inputs, so the result never exceeds 101.

@@ -138,7 +138,7 @@ namespace Display
         SCALE_TYPE_CURVE = SCALE_TYPE_AUTO, //随曲线自动刻度(098)
         A_COEF = SCALE_TYPE_AUTO,          //自动刻度(035 动平衡)
         EMD = SCALE_TYPE_AUTO,             //FFT线的Y轴(087；088 FFTAgent同处为SCALE_TYPE_AUTO)
-        SCALE_DB = (int)AXIS_X_TYPE.AXIS_XTYPE_LOG, //087由X轴类型查询(QUERY_ID.OPERATE_QUERY_XTYPE)读到的对数轴(同088)
+        SCALE_DB = AXIS_X_TYPE.AXIS_XTYPE_LOG, //087由X轴类型查询(QUERY_ID.OPERATE_QUERY_XTYPE)读到的对数轴(同088)
         SCALE_LINER = SCALE_TYPE_AUTO, LINE_SCALE = SCALE_TYPE_AUTO, E_XSCALE_DATA = SCALE_TYPE_AUTO, //随数据自动刻度(114 模态分析所用的名称，同115处的SCALE_TYPE_AUTO)
     }
 

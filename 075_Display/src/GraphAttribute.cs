@@ -380,7 +380,7 @@ namespace Display
         {
             // The font becomes a child element whose name is strNodeName, with Name, Size and
             // Style attributes. LoadFont looks for exactly these names.
-            XmlElement CoordXFont = (XmlElement)node.OwnerDocument.CreateElement(strNodeName);
+            XmlElement CoordXFont = node.OwnerDocument.CreateElement(strNodeName);
             CoordXFont.SetAttribute("Name", Name);
             CoordXFont.SetAttribute("Size", Size);
             CoordXFont.SetAttribute("Style", Style);
@@ -408,7 +408,7 @@ namespace Display
             {
                 if (null != stNodeStyle.Attributes.GetNamedItem("Name"))
                 {
-                    strFontName = (string)stNodeStyle.Attributes.GetNamedItem("Name").InnerText;
+                    strFontName = stNodeStyle.Attributes.GetNamedItem("Name").InnerText;
                 }
                 if (null != stNodeStyle.Attributes.GetNamedItem("Size"))
                 {
@@ -416,7 +416,7 @@ namespace Display
                     // Size is written with float.ToString in the current culture and read back
                     // with float.TryParse in the current culture. A file carried between cultures
                     // with different decimal separators can fall back to 9.
-                    if (!float.TryParse((string)Att.InnerText, out flFontSize))
+                    if (!float.TryParse(Att.InnerText, out flFontSize))
                     {
                         flFontSize = 9;
                     }

@@ -65,7 +65,7 @@ namespace Display
                 m_nTotalLine = 0;
                 // The default unit comes from the localized text table, so it follows the
                 // interface language rather than a fixed string.
-                m_DBRefMeterage = (string)MultiLanguage.GetText(2205); //默认采用米
+                m_DBRefMeterage = MultiLanguage.GetText(2205); //默认采用米
                 // 0.0078125 is 1/128 exactly.
                 m_dbAutoScaleCoief = 0.0078125; //1/128
                 m_dbNormValue = 1;
@@ -582,7 +582,7 @@ namespace Display
             // uses.
             if (string.IsNullOrEmpty(m_DBRefMeterage))
             {
-                m_DBRefMeterage = (string)MultiLanguage.GetText(2205); //默认采用米
+                m_DBRefMeterage = MultiLanguage.GetText(2205); //默认采用米
             }
             ObdeVio.ExtFun.GetValue(node, XML_AUTOSACLECOIEF, ref m_dbAutoScaleCoief);
             ObdeVio.ExtFun.GetValue(node, ("TrigZero"), ref m_bShowTrigZero);

@@ -95,15 +95,15 @@ namespace Display
 
             if (bAllDataReceive || m_YAxisDataCondition.IsStatSerial())
             {
-                interval = (long)this.m_Position.ScreenDataCount;
+                interval = this.m_Position.ScreenDataCount;
                 // Rounds down to a whole screen, e.g. DataLastPos 2500 with 1000 points per screen
                 // gives 2000. A ScreenDataCount of 0 throws DivideByZeroException.
-                beginTimePoint = (long)(DataLastPos / interval) * interval;
+                beginTimePoint = DataLastPos / interval * interval;
 
                 // With continuous sampling the start is not clamped to BlockMaxShowSize.
                 if (m_YAxisDataCondition.m_bContinueSample)
                 {
-                    m_Position.ScreenStartTime = (double)(beginTimePoint / m_YAxisDataCondition.m_fltSampleFreq);
+                    m_Position.ScreenStartTime = beginTimePoint / m_YAxisDataCondition.m_fltSampleFreq;
                     return;
                 }
 
@@ -119,11 +119,11 @@ namespace Display
                     if (beginTimePoint <= 0)
                     {
                         beginTimePoint = 0;
-                        m_Position.ScreenTime = (double)(m_Position.BlockMaxShowSize / m_YAxisDataCondition.m_fltSampleFreq);
+                        m_Position.ScreenTime = m_Position.BlockMaxShowSize / m_YAxisDataCondition.m_fltSampleFreq;
                     }
                 }
 
-                m_Position.ScreenStartTime = (double)(beginTimePoint / m_YAxisDataCondition.m_fltSampleFreq);
+                m_Position.ScreenStartTime = beginTimePoint / m_YAxisDataCondition.m_fltSampleFreq;
                 return;
             }
 
@@ -167,7 +167,7 @@ namespace Display
                 }
             }
 
-            m_Position.ScreenStartTime = (double)(beginTimePoint / m_YAxisDataCondition.m_fltSampleFreq);
+            m_Position.ScreenStartTime = beginTimePoint / m_YAxisDataCondition.m_fltSampleFreq;
         }
         #endregion
 
@@ -213,7 +213,7 @@ namespace Display
 
             // The X and Y axes share one element name and are told apart by the AxisType
             // attribute, which Load reads back.
-            newNode = (XmlElement)node.OwnerDocument.CreateElement("AxisDataCondition");
+            newNode = node.OwnerDocument.CreateElement("AxisDataCondition");
             newNode.SetAttribute("AxisType", "X");
             m_XAxisDataCondition.Save(newNode, replaceInfo, bWordSave);
             node.AppendChild(newNode);
