@@ -86,7 +86,7 @@ namespace ViewControl
                 {
                     ContextMenuStrip popMenu = new ContextMenuStrip();
                     m_ViewPopMenu = popMenu;
-                    (m_ViewPopMenu as ContextMenuStrip).MouseDown += ContextMenus_MouseUp;
+                    m_ViewPopMenu.MouseDown += ContextMenus_MouseUp;
                     SetMenuForExport(10005, "10505", ToBmpInWord);
                 }
 
