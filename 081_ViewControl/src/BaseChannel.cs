@@ -258,7 +258,7 @@ namespace ViewControl
         /// </summary>
         public string GetSampleTime(long pos)
         {
-            var second = (float)pos / (float)this.GetSampleFreq();
+            var second = pos / (float)this.GetSampleFreq();
 
             var startSampleTime = m_Signal.GetStartSampleTime(0);
 
@@ -297,7 +297,7 @@ namespace ViewControl
         /// </summary>
         public float GetTotalTime()
         {
-            return (float)this.m_Signal.GetTotalDataCount() / (float)this.m_Signal.GetSampleFreq();
+            return this.m_Signal.GetTotalDataCount() / (float)this.m_Signal.GetSampleFreq();
         }
 
         /// <summary>

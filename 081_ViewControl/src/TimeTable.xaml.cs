@@ -15,7 +15,7 @@ namespace ViewControl
         public TimeTable()
         {
             InitializeComponent();
-            m_Panel.Controls.Add((System.Windows.Forms.Control)m_MsGrid);
+            m_Panel.Controls.Add(m_MsGrid);
         }
 
         public override void SetParam(IMainController mainController, LoadExperimentParam loadParam, bool isAnalysis)
