@@ -887,11 +887,11 @@ namespace ExportData
 
             if (m_ExportParam.m_IsHorizionExport)
             {
-                nCount = (int)(lCount / (long)HORIZ_MAX_COUNT);
+                nCount = (int)(lCount / HORIZ_MAX_COUNT);
             }
             else
             {
-                nCount = (int)(lCount / (long)ROW_MAX_COUNT);
+                nCount = (int)(lCount / ROW_MAX_COUNT);
             }
 
             nCount += 3;
@@ -1651,7 +1651,7 @@ namespace ExportData
                                     {
                                         // Event positions are in samples, so the point's time is
                                         // multiplied back by the rate before comparing.
-                                        return SignalAttri.IsValueEqual((double)F.m_nEventPos, xData[i] * samplefreq);
+                                        return SignalAttri.IsValueEqual(F.m_nEventPos, xData[i] * samplefreq);
                                     };
                                 }
 
@@ -1909,7 +1909,7 @@ namespace ExportData
                                 {
                                     match = delegate(SampleEvent F)
                                     {
-                                        return SignalAttri.IsValueEqual((double)F.m_nEventPos, xData[i] * samplefreq);
+                                        return SignalAttri.IsValueEqual(F.m_nEventPos, xData[i] * samplefreq);
                                     };
                                 }
 
@@ -2727,7 +2727,7 @@ namespace ExportData
                 long nStartPos = (long)(sig.GetSampleFreq() * m_StartTime);
                 for (int j = 1; j <= nCalcTimes; j++)
                 {
-                    DisplayProcessBar((int)(((float)(j - 1) / (float)nCalcTimes) * 100), string.Format(MultiLanguage.GetText(4111), sig.GetName()));
+                    DisplayProcessBar((int)(((j - 1) / (float)nCalcTimes) * 100), string.Format(MultiLanguage.GetText(4111), sig.GetName()));
                     int nAmount;
                     if (j == nCalcTimes)
                     {
@@ -3160,7 +3160,7 @@ namespace ExportData
                         {
                             strName = m_Signals[i].GetName();
                         }
-                        DisplayProcessBar((int)(((float)(i + 0)) / (float)(lstFile.Count) * 100), (string.Format(MultiLanguage.GetText(4109), strName)));
+                        DisplayProcessBar((int)((i + 0) / (float)(lstFile.Count) * 100), (string.Format(MultiLanguage.GetText(4109), strName)));
 
                         string destName = Path.Combine(m_FileName, Path.GetFileNameWithoutExtension(lstFile[i]) + m_FileExt);
 

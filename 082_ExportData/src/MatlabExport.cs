@@ -433,7 +433,7 @@ namespace ExportData
                 }
 
                 List<Algorithm.DATAPOS> posData;
-                int readCount = (int)signal.ReadSerialDataFromFileEx(instantIndex, nStartPos, (long)nCount, out posData, ref yBuffer, ref xBuffer, true);
+                int readCount = (int)signal.ReadSerialDataFromFileEx(instantIndex, nStartPos, nCount, out posData, ref yBuffer, ref xBuffer, true);
 
                 // BlockCopy counts bytes, so element offsets and counts are multiplied by 8, the
                 // size of a double.

@@ -33,7 +33,7 @@ namespace ExportData
             sw.WriteLine("Recording date     : {0}", timeStart.ToString("yyyy-M-dd,  HH:mm:ss").Replace("-", "/"));
             sw.WriteLine("Block length       : {0}", signal.GetSampleBlockSize());
             // Delta is the sample interval in seconds; a rate of 1000 gives 0.001 sec.
-            sw.WriteLine("Delta              : {0} sec.", (float)1 / signal.GetSampleFreq());
+            sw.WriteLine("Delta              : {0} sec.", 1 / signal.GetSampleFreq());
 
             // In one-file mode the header lists every exported signal in m_Signals; otherwise it
             // describes only the given signal as channel 0.

@@ -24,7 +24,7 @@ namespace ExportData
         {
             Signal signalBase = m_Signals[0];
             int emptyCount = 0;
-            int dataLen = (int)(100 / m_SignalCount);//计算每个信号的进度范围
+            int dataLen = 100 / m_SignalCount;//计算每个信号的进度范围
             int maxDataCount, subDataCount;
             GetInfo(signalBase, m_Signals.Count, dataCount, out maxDataCount, out subDataCount);//计算当前要读取的数据的长度及每次导出的典型长度
             StreamWriter swData = null;
@@ -240,7 +240,7 @@ namespace ExportData
             List<double[]> lstTimeData_zwj = new List<double[]>();
             List<double[]> lstTimeData_zxz = new List<double[]>();
             long realReadCount = 0;
-            int dataLen = (int)(100 / m_SignalCount);
+            int dataLen = 100 / m_SignalCount;
             // The dataCount argument is replaced by the sample count of the time range, and the +1
             // includes both endpoints. For example, 1000 Hz from 0 s to 2 s gives 2001 samples.
             dataCount = (long)(m_Signals[0].GetSampleFreq() * (m_EndTime - m_StartTime)) + 1;

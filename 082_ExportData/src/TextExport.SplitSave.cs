@@ -106,7 +106,7 @@ namespace ExportData
                 // blocks reset the bar and advance it per block below.
                 if (blockCount == 1)
                 {
-                    DisplayProcessBar(progress, (string)signal.GetName());
+                    DisplayProcessBar(progress, signal.GetName());
                 }
                 else
                 {
@@ -241,7 +241,7 @@ namespace ExportData
                             }
                             WritePVData2File(streamWriter3, data, times, signal, statPosition3, false);
                         }
-                        DisplayProcessBar((int)((double)(i - 1) / (double)blockCount * 100d), signal.GetName());
+                        DisplayProcessBar((int)((i - 1) / (double)blockCount * 100d), signal.GetName());
                     }
                     // Statistics are written back into the header reserved by BuildTextHeader, so
                     // this must run before the writers are closed.

@@ -296,12 +296,12 @@ namespace ExportData
                 if (m_ExportParam.IsRelativeTime == true)
                 {
                     nDataAxisDataType = 20;
-                    txtName = (string)ObdeVio.MultiLanguage.GetText(4095);
+                    txtName = ObdeVio.MultiLanguage.GetText(4095);
                 }
                 else
                 {
                     nDataAxisDataType = 17;
-                    txtName = (string)ObdeVio.MultiLanguage.GetText(4096);
+                    txtName = ObdeVio.MultiLanguage.GetText(4096);
                 }
             }
             else
@@ -314,7 +314,7 @@ namespace ExportData
             uffWriter.SetAxisDataType(nDataAxisDataType, 0);
             uffWriter.SetLabel(txtName, 0);
             ////abscissa unit
-            string uName = GetUnit((string)signal.GetXUnit());
+            string uName = GetUnit(signal.GetXUnit());
             uffWriter.SetUnitsLabel(uName, 0);
 
             //ordinate   bit type
@@ -323,7 +323,7 @@ namespace ExportData
             //ordinate  label
             uffWriter.SetLabel(signal.GetName(), 1);
             //// amplitude unit
-            string Aunit = GetUnit((string)signal.GetUnit());
+            string Aunit = GetUnit(signal.GetUnit());
             uffWriter.SetUnitsLabel(Aunit, 1);
 
             // channel   label
@@ -682,12 +682,12 @@ namespace ExportData
                 if (m_ExportParam.IsRelativeTime == true)
                 {
                     nAxisDataType = 20;
-                    txtName = (string)ObdeVio.MultiLanguage.GetText(4095);
+                    txtName = ObdeVio.MultiLanguage.GetText(4095);
                 }
                 else
                 {
                     nAxisDataType = 17;
-                    txtName = (string)ObdeVio.MultiLanguage.GetText(4096);
+                    txtName = ObdeVio.MultiLanguage.GetText(4096);
                 }
             }
             else
@@ -708,7 +708,7 @@ namespace ExportData
             //ordinate  label
             uffWriter.SetLabel(signal.GetName(), 1);
             //// amplitude unit
-            string Aunit = GetUnit((string)signal.GetUnit());
+            string Aunit = GetUnit(signal.GetUnit());
             uffWriter.SetUnitsLabel(Aunit, 1);
 
             // channel   label

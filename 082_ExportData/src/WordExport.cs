@@ -106,7 +106,7 @@ namespace ExportData
 			sp.SetStyle(CHART_STYLE.WHITE, true);
 			spWhite = sp.GetStyle();
             baseControl = comControl as ViewControl.BaseControl;
-            chat = (Chat)baseControl.GetChat();
+            chat = baseControl.GetChat();
             progID = baseControl.GetProgID();
             title = chat.m_strTitle;
             spCurrent = chat.GetSytleParam();
@@ -531,7 +531,7 @@ namespace ExportData
             // Selection toggling does not apply to XYRecorder charts, so both overloads return at
             // once for them.
             if ((m_ChatShortName == "XYRecorder")) return;
-            SignalInfo si = new SignalInfo((Signal)null);
+            SignalInfo si = new SignalInfo(null);
             si.RunSerialNumber = runSN;
             si.SerialNumber = signalSN;
             // The signal type is taken from the first export signal, so all signals are expected
