@@ -44,7 +44,7 @@ namespace ExportDataPlugin
             if (m_bDispose && m_disposeControl != null)
                 m_disposeControl.Dispose();
 
-            ((System.Windows.Interop.HwndHost)windowsFormsHost).Dispose();
+            windowsFormsHost.Dispose();
         }
         #endregion
 

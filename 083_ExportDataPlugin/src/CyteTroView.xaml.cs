@@ -208,7 +208,7 @@ namespace ExportDataPlugin
                     {
                         // The "all runs" entry is excluded, so two real runs must be checked to
                         // pass the check below.
-                        lstCombineRun.Add((string)v.RunSerial);
+                        lstCombineRun.Add(v.RunSerial);
                     }
                 }
                 if (lstCombineRun.Count <= 1)
@@ -617,7 +617,7 @@ namespace ExportDataPlugin
                 return;
             }
 
-            PreviewInfo prevInfo = (PreviewInfo)m_DataPreview.GetTimeArea();
+            PreviewInfo prevInfo = m_DataPreview.GetTimeArea();
             int nInstantIndex = prevInfo.InstantIndex;
             double startPos = prevInfo.StartTime;
             double endPos = prevInfo.EndTime;

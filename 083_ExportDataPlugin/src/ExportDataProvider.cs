@@ -303,7 +303,7 @@ namespace ExportDataPlugin
                     return tempdata;
                 }
                 float samplefreq = signal.GetSampleFreq();
-                float[] magdata = (float[])complexSignal.CalMag(fftdata, samplefreq, blocksize, (int)specttype, (int)(WIN_TYPE)wintype);
+                float[] magdata = complexSignal.CalMag(fftdata, samplefreq, blocksize, (int)specttype, (int)(WIN_TYPE)wintype);
 
                 // Only the first half-length part of the computed magnitudes is copied, matching
                 // the pair count.
@@ -325,7 +325,7 @@ namespace ExportDataPlugin
                     return tempdata;
                 }
                 float samplefreq = signal.GetSampleFreq();
-                float[] magdata = (float[])complexAveSignal.CalMag(fftdata, samplefreq, blocksize,
+                float[] magdata = complexAveSignal.CalMag(fftdata, samplefreq, blocksize,
                                  (AVERAGE_TYPE)avetype, (int)specttype, (int)(WIN_TYPE)wintype);
 
                 Array.Copy(magdata, 0, tempdata, 0, tempdata.Length);
@@ -352,8 +352,8 @@ namespace ExportDataPlugin
             // length.
             if (lstPos.Count == 1)
             {
-                pdata = Array.ConvertAll<float, double>((float[])lstYData[0], (float C) => { return (double)C; });
-                pXdata = Array.ConvertAll<float, double>((float[])lstXData[0], (float C) => { return (double)C; });
+                pdata = Array.ConvertAll<float, double>(lstYData[0], (float C) => { return (double)C; });
+                pXdata = Array.ConvertAll<float, double>(lstXData[0], (float C) => { return (double)C; });
             }
             else
             {
