@@ -98,7 +98,7 @@ namespace ExportDatas
             string file = m_FileName;
             if (idx > 0)
             {
-                file = Path.Combine(Path.GetDirectoryName(file), string.Format("{0}({1}{2}){3}", Path.GetFileNameWithoutExtension(file), MultiLanguage.GetText((int)IDS.IDS_ExportSplit), idx, Path.GetExtension(file)));
+                file = Path.Combine(Path.GetDirectoryName(file), string.Format("{0}({1}{2}){3}", Path.GetFileNameWithoutExtension(file), MultiLanguage.GetText(IDS.IDS_ExportSplit), idx, Path.GetExtension(file)));
             }
             if (File.Exists(file))
             {
@@ -180,7 +180,7 @@ namespace ExportDatas
             }//else end
             xData = null;
             yData = null;
-            ProgressBarUtil.DisplayProcessBar(step, MultiLanguage.GetText((int)(IDS.IDS_Exporting)));
+            ProgressBarUtil.DisplayProcessBar(step, MultiLanguage.GetText(IDS.IDS_Exporting));
         }
 
         /// <summary>

@@ -31,21 +31,21 @@ namespace ExportDatas
             int noData = 0;
             int step = 100 / m_SignalCount;
             List<string> noDataTable = new List<string>();
-            string key = MultiLanguage.GetText((int)IDS.IDS_DataSn);
+            string key = MultiLanguage.GetText(IDS.IDS_DataSn);
             string tm = "";
-            string value = MultiLanguage.GetText((int)IDS.IDS_AccessValue);
+            string value = MultiLanguage.GetText(IDS.IDS_AccessValue);
             string header = "";
             // Temporary text files go to the user's temp folder and are named after each table.
             string path = Path.GetTempPath();
             string file = m_FileName;
-            string mav_peak_path = MultiLanguage.GetText((int)IDS.IDS_ChouDianAve);
+            string mav_peak_path = MultiLanguage.GetText(IDS.IDS_ChouDianAve);
             if (m_ExportParam.IsRelativeTime)
             {
-                tm = MultiLanguage.GetText((int)IDS.IDS_RxTime);
+                tm = MultiLanguage.GetText(IDS.IDS_RxTime);
             }
             else
             {
-                tm = MultiLanguage.GetText((int)IDS.IDS_SpaceTime);
+                tm = MultiLanguage.GetText(IDS.IDS_SpaceTime);
             }
             // The column names must match the CSV rows from WriteData; key also serves as the
             // primary-key column.

@@ -177,7 +177,7 @@ namespace ExportDatas
                         }
                         // Progress is reported as blocks finished before this one. For example,
                         // block 3 of 4 shows 50%.
-                        ProgressBarUtil.DisplayProcessBar((int)(((double)(nFile - 1) / (double)nFileCount) * 100), MultiLanguage.GetText(4086));//导出数据
+                        ProgressBarUtil.DisplayProcessBar((int)(((nFile - 1) / (double)nFileCount) * 100), MultiLanguage.GetText(4086));//导出数据
                     }
                 }
 

@@ -189,7 +189,7 @@ namespace ExportDatas
                         yDesData = null;
                         xDesData = null;
 
-                        ProgressBarUtil.DisplayProcessBar((int)(((double)(nFile - 1) / (double)nFileCount) * 100), F.GetName());
+                        ProgressBarUtil.DisplayProcessBar((int)(((nFile - 1) / (double)nFileCount) * 100), F.GetName());
                     }
                     //关闭文件
                     CloseStream(stream);

@@ -118,9 +118,9 @@ namespace ExportDatas
 
             int saveCount = 0;
             if (m_ExportParam.m_IsHorizionExport)
-                saveCount = (int)(dataCount / chouDianCount / (long)COLUMN_MAX_COUNT);
+                saveCount = (int)(dataCount / chouDianCount / COLUMN_MAX_COUNT);
             else
-                saveCount = (int)(dataCount / chouDianCount / (long)ROW_MAX_COUNT);
+                saveCount = (int)(dataCount / chouDianCount / ROW_MAX_COUNT);
             // Three sheets are added on top of the full-sheet quotient. Two cover the sheets
             // OutHorizSignalData skips, and one holds the partial remainder. Example: 40000
             // columns gives 40000 / 16383 = 2, plus 3 makes 5.

@@ -67,7 +67,7 @@ namespace ExportDatas
                 {
                     len = (long)Math.Ceiling(sgn.GetSampleFreq() * (m_EndTime - m_StartTime)) + 1;
                 }
-                ProgressBarUtil.DisplayProcessBar((int)(((float)i / (float)m_Signals.Count) * 100), string.Format(ObdeVio.MultiLanguage.GetText(4109), sgn.GetName()));
+                ProgressBarUtil.DisplayProcessBar((int)((i / (float)m_Signals.Count) * 100), string.Format(ObdeVio.MultiLanguage.GetText(4109), sgn.GetName()));
 
                 if (m_ExportParam.m_IsHorizionExport)
                 {

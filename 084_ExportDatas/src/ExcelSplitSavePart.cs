@@ -271,7 +271,7 @@ namespace ExportDatas
                     if (minCount != 0)
                     {
                         // Progress is the share of sheets done so far: sheet 3 of 10 shows 20%.
-                        ProgressBarUtil.DisplayProcessBar((int)(((double)(i - 1) / (double)columnCount) * 100), ObdeVio.MultiLanguage.GetText(4086));
+                        ProgressBarUtil.DisplayProcessBar((int)(((i - 1) / (double)columnCount) * 100), ObdeVio.MultiLanguage.GetText(4086));
                         sgnlist.Add(signal);
                         SaveHorzData(sgnlist, minCount, startPos, tmpDatas[0], tmpTimeDatas, ref count, ref orderIdx, ref oneRow, ref totalWriterrows);
 
@@ -499,7 +499,7 @@ namespace ExportDatas
                             {
                                 title = m_Signals[i].GetName();
                             }
-                            ProgressBarUtil.DisplayProcessBar((int)(((float)i / (float)textSaveFilePath.Count) * 100), string.Format(ObdeVio.MultiLanguage.GetText(4109), title));
+                            ProgressBarUtil.DisplayProcessBar((int)((i / (float)textSaveFilePath.Count) * 100), string.Format(ObdeVio.MultiLanguage.GetText(4109), title));
                             textPath = Path.Combine(m_FileName, Path.GetFileNameWithoutExtension(oneSrcFile) + m_FileExt);
                             ExcelSave.TextSaveAsExcel(oneSrcFile, textPath, colArrArr);
                         }
@@ -686,7 +686,7 @@ namespace ExportDatas
                         }
                         if (minCount != 0)
                         {
-                            ProgressBarUtil.DisplayProcessBar((int)(((double)(i1 - 1) / (double)totalBlockNum) * 100), mysgn.GetName());
+                            ProgressBarUtil.DisplayProcessBar((int)(((i1 - 1) / (double)totalBlockNum) * 100), mysgn.GetName());
                             SaveVertData(signalArray, minCount, tmpTimeStartPos, timedatas[0], datas, ref rowCount, ref oneRow);//按时间顺序保存Signals
                             WriteToExcel(ref oneRow);
                         }

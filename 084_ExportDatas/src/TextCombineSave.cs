@@ -224,7 +224,7 @@ namespace ExportDatas
 
                             // The progress bar only moves when source data is written, and it
                             // shows the share of blocks already finished.
-                            ProgressBarUtil.DisplayProcessBar((int)((partNumber - 1) / (double)blockCount * 100.0), MultiLanguage.GetText((int)IDS.IDS_Exporting));
+                            ProgressBarUtil.DisplayProcessBar((int)((partNumber - 1) / (double)blockCount * 100.0), MultiLanguage.GetText(IDS.IDS_Exporting));
                         }
                     }//for end                   
 
@@ -243,7 +243,7 @@ namespace ExportDatas
                     ObdeVio.CommonIniFile commonFile = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
                     // An END trailer is added only when IsSingleExtraTrig is 1 in the hardware
                     // configuration file.
-                    bool bExtraTrigSign = (int)commonFile.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
+                    bool bExtraTrigSign = commonFile.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
                     if (bExtraTrigSign)
                     {
                         sw.WriteLine("");
@@ -400,7 +400,7 @@ namespace ExportDatas
                             fullData = null;
                             yData = null;
                         }
-                        ProgressBarUtil.DisplayProcessBar((int)((partNumber - 1) / (double)blockCount * 100.0), MultiLanguage.GetText((int)IDS.IDS_Exporting));
+                        ProgressBarUtil.DisplayProcessBar((int)((partNumber - 1) / (double)blockCount * 100.0), MultiLanguage.GetText(IDS.IDS_Exporting));
                     }
                 }//for end                   
 
@@ -413,7 +413,7 @@ namespace ExportDatas
                     }
                 }
                 ObdeVio.CommonIniFile commonFile = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-                bool bExtraTrigSign = (int)commonFile.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
+                bool bExtraTrigSign = commonFile.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
                 if (bExtraTrigSign)
                 {
                     sw.WriteLine("");

@@ -28,7 +28,7 @@ namespace ExportDatas
             // later exports.
             if (string.IsNullOrEmpty(m_ExportParam.CreateExportDir))
             {
-                m_FileName = FenbeVel.WpfUtil.FolderBrowser((int)ObdeVio.eLanguageID.DATAEXPORT_PATH, "");
+                m_FileName = FenbeVel.WpfUtil.FolderBrowser(ObdeVio.eLanguageID.DATAEXPORT_PATH, "");
                 m_ExportParam.CreateExportDir = m_FileName;
             }
             else
@@ -36,12 +36,12 @@ namespace ExportDatas
                 m_FileName = m_ExportParam.CreateExportDir;
             }
 
-            var dlg = new FenbeVel.DHFileName((int)ObdeVio.eLanguageID.EXPORTWAVFORMAT)
+            var dlg = new FenbeVel.DHFileName(ObdeVio.eLanguageID.EXPORTWAVFORMAT)
             {
                 Owner = System.Windows.Application.Current.MainWindow,
-                Title = ObdeVio.MultiLanguage.GetText((int)ObdeVio.eLanguageID.EXPORTWAV_PROPERTY)
+                Title = ObdeVio.MultiLanguage.GetText(ObdeVio.eLanguageID.EXPORTWAV_PROPERTY)
             };
-            dlg.LabelName = ObdeVio.MultiLanguage.GetText((int)ObdeVio.eLanguageID.EXPORTWAV_NAME);
+            dlg.LabelName = ObdeVio.MultiLanguage.GetText(ObdeVio.eLanguageID.EXPORTWAV_NAME);
 
             dlg.ShowDialog();
             // A cancelled name dialog leaves m_FileName empty.
@@ -61,7 +61,7 @@ namespace ExportDatas
 
             m_FileDT = DateTime.Now.ToString("yyyyMMddHHmmss");
 
-            m_FileExt = ObdeVio.MultiLanguage.GetText((int)ObdeVio.eLanguageID.EXPORTWAVFORMAT); //后缀
+            m_FileExt = ObdeVio.MultiLanguage.GetText(ObdeVio.eLanguageID.EXPORTWAVFORMAT); //后缀
             // The extension is cut from the localized format text, from the last "." onward. A
             // closing ")" is then stripped, as in "(*.wav)".
             m_FileExt = m_FileExt.Substring(m_FileExt.LastIndexOf("."));

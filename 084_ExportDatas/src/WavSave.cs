@@ -113,7 +113,7 @@ namespace ExportDatas
                         break;
                     }
 
-                    ProgressBarUtil.DisplayProcessBar((int)((float)nSigIndex / (float)m_Signals.Count * 100), 
+                    ProgressBarUtil.DisplayProcessBar((int)(nSigIndex / (float)m_Signals.Count * 100), 
                         string.Format(MultiLanguage.GetText(4118), m_Signals[nSigIndex].GetName()));
 
                     // 生成文件名
@@ -354,7 +354,7 @@ namespace ExportDatas
             char[] data = new char[4] { 'd', 'a', 't', 'a' };
             short nFormatTag = 1;
             int nFormatChunkLength = 0x10;
-            int nFilelength = (int)0;
+            int nFilelength = 0;
             short nBlockAlign = 0;
             
             // Block align is one sample's bytes times the channel count; only mono 24-bit is

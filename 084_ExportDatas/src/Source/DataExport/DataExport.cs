@@ -48,7 +48,7 @@ namespace ExportDatas.Source.DataExport
         /// Slice length for the MATLAB writers, 1048576 points, so each slice buffer holds 8 MB of
         /// doubles. The slice loops also divide by the literal 1048576, so the two must stay equal.
         /// </summary>
-        protected const int DataCountEachTime = (int)(1024 * 1024);
+        protected const int DataCountEachTime = 1024 * 1024;
 
         protected const string TEMPLATEFILEPATH = "WordTemplate.docx";
 
