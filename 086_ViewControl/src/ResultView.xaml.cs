@@ -33,7 +33,7 @@ namespace ViewControl
             m_lstDHAlgorithm = new List<DHAlgorithm>();
             m_lstSelSignal = new List<Node>();
             m_RecorderChart = recorderchart;
-            (m_RecorderChart as System.Windows.Forms.Control).Dock = DockStyle.Fill;
+            m_RecorderChart.Dock = DockStyle.Fill;
             m_WinFormPanel.Controls.Add(m_RecorderChart);
             this.Loaded += ResultView_Loaded;
         }
