@@ -1017,7 +1017,7 @@ namespace ViewControl
             {
                 return false;
             }
-            int nSeparateCount = Algorithm.FFT.GetSeparateCount(fltSampleFreq, GetAnalysisBlockSize(), (float)m_FFTAlgParam.m_fltGeZhi);
+            int nSeparateCount = Algorithm.FFT.GetSeparateCount(fltSampleFreq, GetAnalysisBlockSize(), m_FFTAlgParam.m_fltGeZhi);
             m_FFT.SetGeZhiCount(nSeparateCount, (m_FFTAlgParam.m_fltGeZhi == 0.0) ? false : true);
             // The complex spectrum is copied out only when the caller's buffer matches the block
             // length; otherwise only the FFT's own state is updated.
@@ -1135,13 +1135,13 @@ namespace ViewControl
                         }
                         return (int)nBlockSize;
                     }
-                    return (int)1024;
+                    return 1024;
                 }
                 return (int)m_FFTSel.m_fltValue;
             }
             else
             {
-                return (int)m_FFTSel.m_nAnalysisBlockSize;
+                return m_FFTSel.m_nAnalysisBlockSize;
             }
         }
 

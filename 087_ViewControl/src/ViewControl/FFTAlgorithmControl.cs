@@ -578,7 +578,7 @@ namespace ViewControl
             {
                 // The count is read from the first algorithm only, on the assumption that all FFTs
                 // in the group average in step.
-                return ((Average)(m_FFTGroup.Algorithms[0] as FFTAlgorithm).m_CplxAverage).GetAverageCount();
+                return (m_FFTGroup.Algorithms[0] as FFTAlgorithm).m_CplxAverage.GetAverageCount();
             }
             return 0;
         }
@@ -937,7 +937,7 @@ namespace ViewControl
 
                 for (int i = 0; i < lstFFTAlgorithm.Count; i++)
                 {
-                    (lstFFTAlgorithm[i] as FFTAlgorithm).EventAverageCountChanged -= new EventHandler<EventArgs>(_FFTAlgorithm_EventAverageCountChanged);
+                    lstFFTAlgorithm[i].EventAverageCountChanged -= new EventHandler<EventArgs>(_FFTAlgorithm_EventAverageCountChanged);
                     m_FFTGroup.Algorithms.Remove(lstFFTAlgorithm[i]);
                 }
                 lstFFTAlgorithm.Clear();
@@ -1174,7 +1174,7 @@ namespace ViewControl
             {
                 return chatParam.DesSignals[0].GetColor();
             }
-            return (int)Color.Red.ToArgb();
+            return Color.Red.ToArgb();
         }
 
         public void SetColor(string strSignalSerial, int color)
@@ -1323,13 +1323,13 @@ namespace ViewControl
                     {
                         bThePrm = true;
                         // The parameter "Type" always reports 0 for this control.
-                        Value = (int)0; //FFT?????
+                        Value = 0; //FFT?????
                         break;
                     }
                 case "SpectrumType":
                     {
                         bThePrm = true;
-                        Value = (int)m_FFTAlgParam.m_nSpectrumType;
+                        Value = m_FFTAlgParam.m_nSpectrumType;
                         break;
                     }
                 case "WinType":
@@ -1341,7 +1341,7 @@ namespace ViewControl
                 case "GeZhi":
                     {
                         bThePrm = true;
-                        Value = (float)m_FFTAlgParam.m_fltGeZhi;
+                        Value = m_FFTAlgParam.m_fltGeZhi;
                         break;
                     }
             }

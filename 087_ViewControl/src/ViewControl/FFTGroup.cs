@@ -204,7 +204,7 @@ namespace ViewControl
                 FFTAlgorithm fft = m_Algorithms[i] as FFTAlgorithm;
                 if (fft == null)
                     continue;
-                ((FFTAlgorithm)fft).SetSpectrumType(nSpectrumType);
+                fft.SetSpectrumType(nSpectrumType);
             }
         }
 
@@ -221,7 +221,7 @@ namespace ViewControl
                 FFTAlgorithm fft = m_Algorithms[i] as FFTAlgorithm;
                 if (fft == null)
                     continue;
-                ((FFTAlgorithm)fft).SetWindowType(winType);
+                fft.SetWindowType(winType);
             }
         }
         public int GetAnalysisBlockSize()
