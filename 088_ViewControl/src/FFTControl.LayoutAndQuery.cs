@@ -115,7 +115,7 @@ namespace ViewControl
             // The chart is sent the algorithm settings and the plot rectangle only after every
             // curve exists.
             m_Chat.SendCmd((int)DispCmd.SET_FFT_ALGPARAM, null);
-            ExtFun.SendCmd(m_Chat, (int)DispCmd.SET_RECTCHART, (object)GetChartRect(), (object)null);
+            ExtFun.SendCmd(m_Chat, (int)DispCmd.SET_RECTCHART, GetChartRect(), null);
 
             return true;
         }
@@ -380,7 +380,7 @@ namespace ViewControl
             {
                 // Each x value is the bin index times the bin width, so bin 6 at about 0.977 Hz
                 // per bin gives about 5.86 Hz.
-                lstXData[iData] = (float)((iStart + iData) * fltCoef);
+                lstXData[iData] = (iStart + iData) * fltCoef;
 
             }
 

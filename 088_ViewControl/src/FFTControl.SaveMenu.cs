@@ -144,7 +144,7 @@ namespace ViewControl
             // The export runs in every case, including output type 5 and failed queries, using
             // whatever fields were filled above.
             Export oExport = new Export();
-            oExport.OutPut(pExportParam, muOutput, this, (IProject)null);
+            oExport.OutPut(pExportParam, muOutput, this, null);
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace ViewControl
                 object tmp_Object = null;
                 if (Array.Exists(m_SelSignalSerial, new Predicate<string>(delegate(string strSerial)
                 {
-                    return strSerial == (string)signainfo.RunSerialNumber;
+                    return strSerial == signainfo.RunSerialNumber;
                 })) == true)
                 {
                     tmp_Cmd = 113;
@@ -138,8 +138,8 @@ namespace ViewControl
                     //判断是否一样，如果一不样则重加，
                     FFTAgent tmp_FFTAgent = new FFTAgent();
                     tmp_FFTAgent.m_bBufferRead = true;
-                    tmp_FFTAgent.m_strYRunSerialNumber = (string)signainfo.RunSerialNumber;
-                    tmp_FFTAgent.m_strYRunName = (string)signainfo.RunName;
+                    tmp_FFTAgent.m_strYRunSerialNumber = signainfo.RunSerialNumber;
+                    tmp_FFTAgent.m_strYRunName = signainfo.RunName;
 
                     tmp_FFTAgent.m_SourceSignal = tmp_Signal;
 
@@ -169,7 +169,7 @@ namespace ViewControl
                     // sampling, the live feed updates the line.
                     if (!m_MainController.IsSampling())
                     {
-                        if ((string)signainfo.RunSerialNumber == "OnLineRunSerialNumber")
+                        if (signainfo.RunSerialNumber == "OnLineRunSerialNumber")
                             CalRealData(tmp_Signal);
                     }
 
@@ -201,8 +201,8 @@ namespace ViewControl
 
                         FFTAgent tmp_FFTAgent = new FFTAgent();
                         tmp_FFTAgent.m_bBufferRead = true;
-                        tmp_FFTAgent.m_strYRunSerialNumber = (string)item.RunSerialNumber;
-                        tmp_FFTAgent.m_strYRunName = (string)item.RunName;
+                        tmp_FFTAgent.m_strYRunSerialNumber = item.RunSerialNumber;
+                        tmp_FFTAgent.m_strYRunName = item.RunName;
 
                         tmp_FFTAgent.m_SourceSignal = tmp_Signal;
 
@@ -230,7 +230,7 @@ namespace ViewControl
                 {
                     Signal signal = tmpNeedCalRealSignals[i];
                     String serialname = tmpNeedCalRealSignalsSerial[i];
-                    if ((string)serialname == "OnLineRunSerialNumber")
+                    if (serialname == "OnLineRunSerialNumber")
                     {
                         if (!m_MainController.IsSampling())
                             CalRealData(signal);
@@ -316,7 +316,7 @@ namespace ViewControl
             foreach (Signal tmpSignal in m_lstSignal)
             {
                 if (tmpSignal == null) continue;
-                m_SelSignalSerial[tmp_Index] = (string)GetRunSerialNumber(tmpSignal);
+                m_SelSignalSerial[tmp_Index] = GetRunSerialNumber(tmpSignal);
                 tmp_Index++;
             }
             return m_SelSignalSerial;
@@ -338,7 +338,7 @@ namespace ViewControl
             {
                 foreach (Signal item in m_lstSignal)
                 {
-                    if ((string)GetRunSerialNumber(item) == (string)GetRunSerialNumber(e.datachangesignal))
+                    if (GetRunSerialNumber(item) == GetRunSerialNumber(e.datachangesignal))
                     {
                         // The removal happens only if some entry shares the run serial, but it
                         // removes the event's own signal object.
@@ -359,8 +359,8 @@ namespace ViewControl
 
             UnRegisterSignal(e.datachangesignal);
             // The chart removes lines by run serial, so only that field is filled in.
-            SignalInfo tmp_SignalInfo = new SignalInfo((Signal)null);
-            tmp_SignalInfo.RunSerialNumber = (string)GetRunSerialNumber(e.datachangesignal);
+            SignalInfo tmp_SignalInfo = new SignalInfo(null);
+            tmp_SignalInfo.RunSerialNumber = GetRunSerialNumber(e.datachangesignal);
             ExtFun.SendCmd(m_Chat, 113, tmp_SignalInfo, null);
             ExtFun.SendCmd(m_Chat, 139, null, null);
         }

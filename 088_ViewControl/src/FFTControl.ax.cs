@@ -80,7 +80,7 @@ public partial class FFTControlAx: AxCtrl
 			
 			// The chart is created on this control's window handle and client area, so it must
 			// exist before SetupForWord receives it.
-			chat = (Chat)displayFacade.CreateCommonChat(this.Handle, this.ClientRectangle); 
+			chat = displayFacade.CreateCommonChat(this.Handle, this.ClientRectangle); 
 
 			axFFTResult.Parent = this;
 			axFFTResult.SetupForWord(this.Width, this.Height, base.XmlData, "FFT", chat, layoutXmldata, this.IsBigData, null, 2200);

@@ -271,7 +271,7 @@ namespace ViewControl
 
             if (isChange)
             {
-                ExtFun.SendCmd((Chat)m_Chat, (int)DisplayCommand.COMMAND_MEASURE_DISPLAY_CHANGE, average, value);
+                ExtFun.SendCmd(m_Chat, (int)DisplayCommand.COMMAND_MEASURE_DISPLAY_CHANGE, average, value);
             }
 
             if (isValid)
@@ -313,7 +313,7 @@ namespace ViewControl
             // reports the user's choice.
             if (m_FFTAlgParam.m_WindowParam.m_nWinType == WIN_TYPE.WIN_TYPE_FLATTOP)
             {
-                winParam = (WindowParam)m_FFTAlgParam.m_WindowParam.Clone();
+                winParam = m_FFTAlgParam.m_WindowParam.Clone();
                 winParam.m_nWinType = WIN_TYPE.WIN_TYPE_HANNING;
             }
             else

@@ -533,7 +533,7 @@ namespace ViewControl
                 // With sync on, the value goes to every sibling in the host container that has the
                 // same chart type, including this chart. Each one's m_bSendSyncView is cleared
                 // afterwards. Every handler below follows this same pattern.
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -603,7 +603,7 @@ namespace ViewControl
             var viewSync = this.GetViewSyncCheckBox().IsChecked;
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -800,7 +800,7 @@ namespace ViewControl
             var viewSync = this.GetViewSyncCheckBox().IsChecked;
             if (viewSync.Value)
             {
-                IEnumerator enumer =((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -837,7 +837,7 @@ namespace ViewControl
             var viewSync = this.GetViewSyncCheckBox().IsChecked;
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -871,7 +871,7 @@ namespace ViewControl
             var viewSync = this.GetViewSyncCheckBox().IsChecked;
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -890,7 +890,7 @@ namespace ViewControl
             }
             else
             {
-                (fftControl as FFTControl).SetAnalysisBlockSize(AnalysisCount[index]);
+                fftControl.SetAnalysisBlockSize(AnalysisCount[index]);
             }
 
             // The block size changes Δf, so the header and the data-sufficiency warning are
@@ -913,7 +913,7 @@ namespace ViewControl
             var viewSync = this.GetViewSyncCheckBox().IsChecked;
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -955,7 +955,7 @@ namespace ViewControl
 
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -999,7 +999,7 @@ namespace ViewControl
 
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
@@ -1059,7 +1059,7 @@ namespace ViewControl
 
             if (viewSync.Value)
             {
-                IEnumerator enumer = ((System.Windows.Forms.Layout.ArrangedElementCollection)((FFTControl)this.fftControl).Parent.Controls).GetEnumerator();
+                IEnumerator enumer = this.fftControl.Parent.Controls.GetEnumerator();
                 try
                 {
                     while (enumer.MoveNext())
