@@ -259,7 +259,7 @@ namespace FlowDesigner
                 if (m_adorner != null)
                 {
                     AdornerLayer layer = AdornerLayer.GetAdornerLayer(Canvas);
-                    layer.Remove((Adorner)m_adorner);
+                    layer.Remove(m_adorner);
                 }
             }
         }
@@ -292,7 +292,7 @@ namespace FlowDesigner
                 if (m_adorner != null)
                 {
                     AdornerLayer layer = AdornerLayer.GetAdornerLayer(Canvas);
-                    layer.Remove((Adorner)m_adorner);
+                    layer.Remove(m_adorner);
                 }
 
                 // Cleared after each drop so the next unrelated drop is ignored.
