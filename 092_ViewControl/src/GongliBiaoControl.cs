@@ -328,11 +328,11 @@ namespace ViewControl
             // Dispatcher.
             if (gongliBiaoView != null)
             {
-                gongliBiaoView.Dispatcher.Invoke((Action)(() => {
+                gongliBiaoView.Dispatcher.Invoke(() => {
                     gongliBiaoView.SetGongliBiaoAttribute(true);
 
                     gongliBiaoView.SetGongliBiaoDemo(true);
-                }));
+                });
             }
 
             return base.EndSample();
@@ -2246,7 +2246,7 @@ namespace ViewControl
             // a mileage.
             this.m_bSetYellowPos = true;
 
-            double dbLine = (double)nBack1;
+            double dbLine = nBack1;
             // The end is one past the right cursor's result, so the preview range is never empty,
             // even when both cursors map to the same second.
             double dbZoomMax = (double)nBack2 + 1;
