@@ -114,7 +114,7 @@ namespace ViewControl
                     {
                         bRet = true;
                         Signal signal_ = cmd.m_wParam as Signal;
-                        string runserial = ((object)cmd.m_lParam).ToString();
+                        string runserial = cmd.m_lParam.ToString();
                         if (m_lstRunSerialNum.Count == 0)
                         {
                             lstSignalInfo.Clear();
@@ -131,7 +131,7 @@ namespace ViewControl
                         RemoveControler(signal_);
                     }
                     break;
-                case (int)OPERATE_ID.OPERATE_DEL_ALLLINE://移除所有控制器//移除所有卫星
+                case OPERATE_ID.OPERATE_DEL_ALLLINE://移除所有控制器//移除所有卫星
                     bRet = true;
                     RemoveAllController();
                     break;

@@ -62,7 +62,7 @@ namespace ViewControl
             lstAllSignal = new List<Signal>();
 
             List<int> query = new List<int>();
-            query.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_GPS);
+            query.Add(SIGNAL_TYPE.SIGNAL_TYPE_GPS);
             ILookupSignal lookupSignal = null;
             // Analysis mode searches the active run, online mode the live signal query; a null
             // source leaves the list empty.

@@ -549,7 +549,7 @@ namespace ViewControl
             // the sample rate: position 2.5 at rate 10 reads from sample 25. The first max value
             // read is taken as latitude, then longitude. If either read is empty, the marker stays
             // where it is.
-            wpfSignal.LatSignal.ReadStatDataFromFile(0, (Int64)(m_PreviewInfo.YellowLinePos * wpfSignal.LatSignal.GetSampleFreq()), (Int64)10000, out maxVal, out minVal, out amp);
+            wpfSignal.LatSignal.ReadStatDataFromFile(0, (Int64)(m_PreviewInfo.YellowLinePos * wpfSignal.LatSignal.GetSampleFreq()), 10000, out maxVal, out minVal, out amp);
             if (maxVal != null && maxVal.Length > 0)
             {
                 val1 =maxVal[0];
@@ -558,7 +558,7 @@ namespace ViewControl
             {
                 return;
             }
-            wpfSignal.LngSignal.ReadStatDataFromFile(0, (Int64)(m_PreviewInfo.YellowLinePos * wpfSignal.LngSignal.GetSampleFreq()), (Int64)10000, out maxVal, out minVal, out amp);
+            wpfSignal.LngSignal.ReadStatDataFromFile(0, (Int64)(m_PreviewInfo.YellowLinePos * wpfSignal.LngSignal.GetSampleFreq()), 10000, out maxVal, out minVal, out amp);
             if (maxVal != null && maxVal.Length > 0)
             {
                 val2 = maxVal[0];
