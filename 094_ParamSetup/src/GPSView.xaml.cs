@@ -271,7 +271,7 @@ namespace ParamSetup
         {
             for (int i = 0; i < Channels.Count; ++i)
             {
-                if (((HardChannel)(Channels[i].m_HardChannel)).IsNeedGPSStopSample())
+                if (Channels[i].m_HardChannel.IsNeedGPSStopSample())
                     return true;
             }
             return false;
@@ -376,7 +376,7 @@ namespace ParamSetup
         private void RegsiterSignal()
         {
             for (int i = 0; i < Channels.Count; ++i)
-                (Channels[i].Signal as Signal).EventDataChanged += new System.EventHandler<DataChangedEventArgs>(GPSView_EventDataChanged);
+                Channels[i].Signal.EventDataChanged += new System.EventHandler<DataChangedEventArgs>(GPSView_EventDataChanged);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace ParamSetup
         private void UnRegisterSignal()
         {
             for (int i = 0; i < Channels.Count; ++i)
-                (Channels[i].Signal as Signal).EventDataChanged -= new System.EventHandler<DataChangedEventArgs>(GPSView_EventDataChanged);
+                Channels[i].Signal.EventDataChanged -= new System.EventHandler<DataChangedEventArgs>(GPSView_EventDataChanged);
         }
 
         /// <summary>
@@ -470,31 +470,31 @@ namespace ParamSetup
             switch (name)
             {
                 case "ChannelName":
-                    (owner.Signal as Signal).ChangeSignalName(owner.ChannelName);
+                    owner.Signal.ChangeSignalName(owner.ChannelName);
                     break;
                 case "SignalStatus":
                     // A row status of 0 sets signal status 2, and any other value sets signal
                     // status 0.
                     if (owner.SignalStatus == 0)
                     {
-                        (owner.Signal as Signal).SetSignalStatus(2);
+                        owner.Signal.SetSignalStatus(2);
                     }
                     else
                     {
-                        (owner.Signal as Signal).SetSignalStatus(0);
+                        owner.Signal.SetSignalStatus(0);
                     }
                     break;
                 case "Color":
-                    (owner.Signal as Signal).SetColor(owner.Color.ToArgb());
+                    owner.Signal.SetColor(owner.Color.ToArgb());
                     break;
                 case "ValueUnit"://单位
-                    (owner.Signal as Signal).SetUnit(owner.ValueUnit);
+                    owner.Signal.SetUnit(owner.ValueUnit);
                     break;
                 // Both bounds are written together whenever either one changes, so MaxValue and
                 // MinValue must both have a value at that point.
                 case "MaxValue":
                 case "MinValue":
-                    (owner.Signal as Signal).SetMaxMinCoordValue(owner.MaxValue.Value, owner.MinValue.Value);
+                    owner.Signal.SetMaxMinCoordValue(owner.MaxValue.Value, owner.MinValue.Value);
                     break;
             }
         }
@@ -516,7 +516,7 @@ namespace ParamSetup
             // change; the signal check only guards this direct call.
             ch.Color = ElriTix.GetColor(ch.Color);
             if (ch.Signal != null)
-                (ch.Signal as Signal).SetColor(ch.Color.ToArgb());
+                ch.Signal.SetColor(ch.Color.ToArgb());
         }
         /// <summary>
         /// 弹出菜单点击事件
@@ -762,7 +762,7 @@ namespace ParamSetup
             if (_GroupType == GroupType.MacType)
             {
                 var Query = from s in Channels
-                            group s by ((BaseChannel)s.m_HardChannel).m_nMachineID into t
+                            group s by s.m_HardChannel.m_nMachineID into t
                             orderby t.Key
                             select t;
 
@@ -785,7 +785,7 @@ namespace ParamSetup
             else if (_GroupType == GroupType.MeasureType)
             {
                 var Query = from s in Channels
-                            group s by ((WPFChannel)s).GPSTypeStr into t
+                            group s by s.GPSTypeStr into t
                             orderby t.Key
                             select t;
 
