@@ -188,55 +188,55 @@ namespace Channel
             xmlNodeEle.InnerText = m_nChnID.ToString();
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_WIZARDMODELIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_WIZARDMODELIST);
             xmlNodeEle.InnerText = m_strWizardModeList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_FTYPELIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_FTYPELIST);
             xmlNodeEle.InnerText = m_strFTYPEList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_BYPLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_BYPLIST);
             xmlNodeEle.InnerText = m_strBYPList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_CPLLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_CPLLIST);
             xmlNodeEle.InnerText = m_strCPLList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_PRGLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_PRGLIST);
             xmlNodeEle.InnerText = m_strPRGList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_REQLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_REQLIST);
             xmlNodeEle.InnerText = m_strREQList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_IEPELIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_IEPELIST);
             xmlNodeEle.InnerText = m_strIEPEList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_CHGCONVLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_CHGCONVLIST);
             xmlNodeEle.InnerText = m_strCHGCONVList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_BALMODELIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_BALMODELIST);
             xmlNodeEle.InnerText = m_strBalModeList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_BALRANGELIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_BALRANGELIST);
             xmlNodeEle.InnerText = m_strBalRangeList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_SUPRANGELIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_SUPRANGELIST);
             xmlNodeEle.InnerText = m_strSupRangeList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_CHARGERESETLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_CHARGERESETLIST);
             xmlNodeEle.InnerText = m_strChargeResetList;
             node.AppendChild(xmlNodeEle);
 
-            xmlNodeEle = (XmlElement)node.OwnerDocument.CreateElement(XML_INPUTCONFIGLIST);
+            xmlNodeEle = node.OwnerDocument.CreateElement(XML_INPUTCONFIGLIST);
             xmlNodeEle.InnerText = m_strInputConfigList;
             node.AppendChild(xmlNodeEle);
         }

@@ -30,7 +30,7 @@ namespace Channel
         public static ChannelBaseParam28000 CreateParam(int nCardType, int nMeasureType)
         {
             if (nCardType == (int)CARD_TYPE_28000.CARD_TYPE_28314)
-                return nMeasureType == (int)CARD_MEASURE_TYPE_28000.CARD_MEASURE_TYPE_IEPE ? (ChannelBaseParam28000)new ChannelParam28314I() : new ChannelParam28314C();
+                return nMeasureType == (int)CARD_MEASURE_TYPE_28000.CARD_MEASURE_TYPE_IEPE ? new ChannelParam28314I() : new ChannelParam28314C();
             if (nMeasureType == (int)CARD_MEASURE_TYPE_28000.CARD_MEASURE_TYPE_CURRENT)
                 return new ChannelParam28144I();
             return new ChannelParam28144V();

@@ -27,13 +27,13 @@ namespace Channel
             // name, not position, so this order only shapes the file.
             base.Save(node);
 
-            XmlElement xe = (XmlElement)doc.CreateElement(XML_CHGCONV);
+            XmlElement xe = doc.CreateElement(XML_CHGCONV);
             // Single.ToString() and TryParse both use the current culture, so a file saved under a
             // comma-decimal culture can read back differently under another culture.
             xe.InnerText = m_fltCHGCONV.ToString();         // 取值
             node.AppendChild(xe);             // 通道参数
 
-            xe = (XmlElement)doc.CreateElement(XML_CHARGERESET);
+            xe = doc.CreateElement(XML_CHARGERESET);
             xe.InnerText = m_strChargeReset;         // 取值
             node.AppendChild(xe);
         }
@@ -109,7 +109,7 @@ namespace Channel
             xe.InnerText = m_fltEXC.ToString();
             node.AppendChild(xe);
 
-            xe = (XmlElement)doc.CreateElement(XML_BALMODE);
+            xe = doc.CreateElement(XML_BALMODE);
             xe.InnerText = m_strBalMode;
             node.AppendChild(xe);
 
@@ -117,7 +117,7 @@ namespace Channel
             xe.InnerText = m_strSupOrBalRange;
             node.AppendChild(xe);
 
-            xe = (XmlElement)doc.CreateElement(XML_SUPORBALVALUE);
+            xe = doc.CreateElement(XML_SUPORBALVALUE);
             xe.InnerText = m_fltSupOrBalValue.ToString();
             node.AppendChild(xe);
 

@@ -102,7 +102,7 @@ namespace Channel
             eleSub.InnerText = m_fltModulus.ToString();
             node.AppendChild(eleSub);
 
-            eleSub = (XmlElement)node.OwnerDocument.CreateElement(XML_ACTUALVOLTAGE);
+            eleSub = node.OwnerDocument.CreateElement(XML_ACTUALVOLTAGE);
             eleSub.InnerText = m_fltActualVoltage.ToString();
             node.AppendChild(eleSub);
 

@@ -84,39 +84,39 @@ namespace Channel
             XmlElement xmlElement;
 
             //save TimeType
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(TIMETYPE));
+            xmlElement = node.OwnerDocument.CreateElement(TIMETYPE);
             xmlElement.InnerText = m_nTimeType.ToString();
             node.AppendChild(xmlElement);
 
             //save trigger time
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(TRIGTIME));
+            xmlElement = node.OwnerDocument.CreateElement(TRIGTIME);
             // Written with the current culture; Load reads TrigTimeBinary, written next, to
             // restore the exact value.
             xmlElement.InnerText = m_TrigTime.ToString();
             node.AppendChild(xmlElement);
 
             //save trigger time as binary
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(TRIGTIMELONG));
+            xmlElement = node.OwnerDocument.CreateElement(TRIGTIMELONG);
             xmlElement.InnerText = m_TrigTime.ToBinary().ToString();
             node.AppendChild(xmlElement);
 
             //save trigger condition
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(CYCTRIG));
+            xmlElement = node.OwnerDocument.CreateElement(CYCTRIG);
             xmlElement.InnerText = m_bCycTrig.ToString();
             node.AppendChild(xmlElement);
 
             //save ValueType
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(VALUETYPE));
+            xmlElement = node.OwnerDocument.CreateElement(VALUETYPE);
             xmlElement.InnerText = m_nValueType.ToString();
             node.AppendChild(xmlElement);
             
             //save value
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(VALUE));
+            xmlElement = node.OwnerDocument.CreateElement(VALUE);
             xmlElement.InnerText = m_fltValue.ToString();
             node.AppendChild(xmlElement);
 
             //save use ab time value
-            xmlElement = (XmlElement)(node.OwnerDocument.CreateElement(XML_USETIMEVALUE));
+            xmlElement = node.OwnerDocument.CreateElement(XML_USETIMEVALUE);
             xmlElement.InnerText = m_bUseAbTime ? 1.ToString() : 0.ToString();
             node.AppendChild(xmlElement);
         }

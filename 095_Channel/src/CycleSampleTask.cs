@@ -79,23 +79,23 @@ namespace Channel
         {
             XmlElement nodeValue;
 
-            nodeValue = (XmlElement)node.OwnerDocument.CreateElement(XML_TRIGTIME);
+            nodeValue = node.OwnerDocument.CreateElement(XML_TRIGTIME);
             // ToBinary keeps the DateTimeKind along with the ticks, so FromBinary in SetValue
             // restores a local or UTC time as it was saved.
             nodeValue.InnerText = m_TrigTime.ToBinary().ToString();
             node.AppendChild(nodeValue);
 
-            nodeValue = (XmlElement)node.OwnerDocument.CreateElement(XML_CYCVALUE);
+            nodeValue = node.OwnerDocument.CreateElement(XML_CYCVALUE);
             // float.ToString uses the current culture, so a value such as 2.5 may be written as
             // "2,5" and read back by TryParse only under the same culture.
             nodeValue.InnerText = m_fltCycValue.ToString();
             node.AppendChild(nodeValue);
       
-            nodeValue = (XmlElement)node.OwnerDocument.CreateElement(XML_TIME);
+            nodeValue = node.OwnerDocument.CreateElement(XML_TIME);
             nodeValue.InnerText = m_fltTime.ToString();
             node.AppendChild(nodeValue);
 
-            nodeValue = (XmlElement)node.OwnerDocument.CreateElement(XML_TRIGCOUNT);
+            nodeValue = node.OwnerDocument.CreateElement(XML_TRIGCOUNT);
             nodeValue.InnerText = m_nTrigCount.ToString();
             node.AppendChild(nodeValue);
         }

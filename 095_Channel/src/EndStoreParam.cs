@@ -76,7 +76,7 @@ namespace Channel
 
             result.m_TimeCondition = m_TimeCondition.Clone();
 
-            result.m_TimeSignalCondition = (TimeSignalCondition)m_TimeSignalCondition.Clone();
+            result.m_TimeSignalCondition = m_TimeSignalCondition.Clone();
 
             result.m_lstSignalTrig = new List<LevelTrigCondition>();
             result.m_InputTrigSignal = new List<IOInputTrigCondition>();
@@ -86,17 +86,17 @@ namespace Channel
 
             foreach (LevelTrigCondition condition in m_lstSignalTrig)
             {
-                result.m_lstSignalTrig.Add((LevelTrigCondition)condition.Clone());
+                result.m_lstSignalTrig.Add(condition.Clone());
             }
 
             foreach (IOInputTrigCondition condition in m_InputTrigSignal)
             {
-                result.m_InputTrigSignal.Add((IOInputTrigCondition)condition.Clone());
+                result.m_InputTrigSignal.Add(condition.Clone());
             }
 
             foreach (TimeCondition condition in m_TeamTimeCondition)
             {
-                result.m_TeamTimeCondition.Add((TimeCondition)condition.Clone());
+                result.m_TeamTimeCondition.Add(condition.Clone());
             }
 
             return result;

@@ -90,7 +90,7 @@ namespace Channel
             }
 
             float nBaseSample = m_lstGroupChannel[0].GetSampleFrequency();
-            int nInstrumentType = (int)m_lstGroupChannel[0].GetInstrumentType();
+            int nInstrumentType = m_lstGroupChannel[0].GetInstrumentType();
             int nCount = 0;
             float nGroupSample;
 
@@ -101,7 +101,7 @@ namespace Channel
                 if (nGroupSample > nBaseSample)
                 {
                     nBaseSample = nGroupSample;
-                    nInstrumentType = (int)m_lstGroupChannel[nCount].GetInstrumentType();
+                    nInstrumentType = m_lstGroupChannel[nCount].GetInstrumentType();
                 }
                 nCount++;
             }

@@ -69,22 +69,22 @@ namespace Channel
             // size is compared only when group 0's sample mode is 1. Later groups' modes are never
             // compared.
             nSampleMode = m_lstGroupChannel[0].GetSampleParam().m_nSampleMode;
-            nSampleBlockSize = ((SampleParam)m_lstGroupChannel[0].GetSampleParam()).m_nSampleBlockSize;
-            fltFreq = ((SampleParam)m_lstGroupChannel[0].GetSampleParam()).GetSampleFreq();
+            nSampleBlockSize = m_lstGroupChannel[0].GetSampleParam().m_nSampleBlockSize;
+            fltFreq = m_lstGroupChannel[0].GetSampleParam().GetSampleFreq();
             if (m_lstGroupChannel.Count == 1)
             {
                 return bSame;
             }
             for (i = 1; i < m_lstGroupChannel.Count; i++)
             {
-                if (Math.Abs(((SampleParam)m_lstGroupChannel[i].GetSampleParam()).GetSampleFreq() - fltFreq) > 0.1f)
+                if (Math.Abs(m_lstGroupChannel[i].GetSampleParam().GetSampleFreq() - fltFreq) > 0.1f)
                 {
                     bSame = false;
                     break;
                 }
                 if (nSampleMode == 1)
                 {
-                    if (((SampleParam)m_lstGroupChannel[i].GetSampleParam()).m_nSampleBlockSize != nSampleBlockSize)
+                    if (m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize != nSampleBlockSize)
                     {
                         bSame = false;
                         break;
@@ -105,7 +105,7 @@ namespace Channel
             int i;
             for (i = 0; i < m_lstGroupChannel.Count; i++)
             {
-                if (((SampleParam)m_lstGroupChannel[i].GetSampleParam()).GetSampleFreq() > fltMaxContinueFreq)
+                if (m_lstGroupChannel[i].GetSampleParam().GetSampleFreq() > fltMaxContinueFreq)
                 {
                     return false;
                 }
@@ -166,12 +166,12 @@ namespace Channel
             {
                 return 1000;
             }
-            fltMaxSampleFreq = ((SampleParam)m_lstGroupChannel[0].GetSampleParam()).GetSampleFreq();
+            fltMaxSampleFreq = m_lstGroupChannel[0].GetSampleParam().GetSampleFreq();
             for (i = 0; i < m_lstGroupChannel.Count; i++)
             {
-                if (((SampleParam)m_lstGroupChannel[i].GetSampleParam()).GetSampleFreq() > fltMaxSampleFreq)
+                if (m_lstGroupChannel[i].GetSampleParam().GetSampleFreq() > fltMaxSampleFreq)
                 {
-                    fltMaxSampleFreq = ((SampleParam)m_lstGroupChannel[i].GetSampleParam()).GetSampleFreq();
+                    fltMaxSampleFreq = m_lstGroupChannel[i].GetSampleParam().GetSampleFreq();
                 }
             }
             return fltMaxSampleFreq;
@@ -187,7 +187,7 @@ namespace Channel
             {
                 // This is an exact float comparison, with no tolerance, unlike IsAllGroupSameFreq.
                 // An empty output list returns true.
-                if (((SampleParam)m_lstOutDataSourceChnGroup[i].GetSampleParam()).GetSampleFreq() != fltFreq)
+                if (m_lstOutDataSourceChnGroup[i].GetSampleParam().GetSampleFreq() != fltFreq)
                 {
                     return false;
                 }

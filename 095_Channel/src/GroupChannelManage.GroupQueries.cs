@@ -116,7 +116,7 @@ namespace Channel
             {
                 return 1000;
             }
-            return (float)1000;
+            return 1000;
         }
 
         public SampleParam GetSampleParam()

@@ -283,7 +283,7 @@ namespace Channel
             {
                 group.m_lstOutDataSourceChnGroup.Add(chnGroup.Clone());
             }
-            group.m_SoftSampleParam = (SoftSampleParam)m_SoftSampleParam.Clone();
+            group.m_SoftSampleParam = m_SoftSampleParam.Clone();
             return group;
         }
         /// <summary>

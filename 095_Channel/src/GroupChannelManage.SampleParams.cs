@@ -20,13 +20,13 @@ namespace Channel
             {
                 // The window length is block size divided by frequency in seconds; 1000 samples at
                 // 500 Hz gives 2.0 s. A zero frequency gives infinity or NaN for that group.
-                double dltValue =((double)m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize / (double)m_lstGroupChannel[i].GetSampleParam().GetSampleFreq());
+                double dltValue =(m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize / (double)m_lstGroupChannel[i].GetSampleParam().GetSampleFreq());
                 // Strict greater-than keeps the first group on ties, so a later group with an
                 // equal window never replaces it.
                 if (dltValue > dltValueMax)
                 {
                     fltSampleFreq = m_lstGroupChannel[i].GetSampleParam().GetSampleFreq();
-                    nInstantCount= (int)(m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize);
+                    nInstantCount= m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize;
                     dltValueMax = dltValue;
                 }
             }
@@ -34,11 +34,11 @@ namespace Channel
             // window over both lists. With no groups at all, both outputs stay 0.
             for (int i = 0; i < m_lstOutDataSourceChnGroup.Count; ++i)
             {
-                double dltValue = ((double)((SampleParam)(m_lstOutDataSourceChnGroup[i].GetSampleParam())).m_nSampleBlockSize / (double)(m_lstOutDataSourceChnGroup[i].GetSampleParam().GetSampleFreq()));
+                double dltValue = (m_lstOutDataSourceChnGroup[i].GetSampleParam().m_nSampleBlockSize / (double)(m_lstOutDataSourceChnGroup[i].GetSampleParam().GetSampleFreq()));
                 if (dltValue > dltValueMax)
                 {
                     fltSampleFreq = m_lstOutDataSourceChnGroup[i].GetSampleParam().GetSampleFreq();
-                    nInstantCount = (int)(m_lstOutDataSourceChnGroup[i].GetSampleParam().m_nSampleBlockSize);
+                    nInstantCount = m_lstOutDataSourceChnGroup[i].GetSampleParam().m_nSampleBlockSize;
                     dltValueMax = dltValue;
                 }
             }
@@ -115,8 +115,8 @@ namespace Channel
 
             for (int i = 0; i < m_lstGroupChannel.Count; i++)
             {
-                if (((SampleParam)m_lstGroupChannel[i].GetSampleParam()).m_nSampleBlockSize  > nResult)
-                    nResult =  ((SampleParam)m_lstGroupChannel[i].GetSampleParam()).m_nSampleBlockSize ;
+                if (m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize  > nResult)
+                    nResult = m_lstGroupChannel[i].GetSampleParam().m_nSampleBlockSize ;
             }
             // Starting from the largest main group block size, the output groups can only raise
             // the result; with no groups of either kind the result is 0.
@@ -128,9 +128,9 @@ namespace Channel
             {
                 for (int i = 0; i < m_lstOutDataSourceChnGroup.Count; i++)
                 {
-                    if (((SampleParam)m_lstOutDataSourceChnGroup[i].GetSampleParam()).m_nSampleBlockSize > nResult)
+                    if (m_lstOutDataSourceChnGroup[i].GetSampleParam().m_nSampleBlockSize > nResult)
                     {
-                        nResult = ((SampleParam)m_lstOutDataSourceChnGroup[i].GetSampleParam()).m_nSampleBlockSize;
+                        nResult = m_lstOutDataSourceChnGroup[i].GetSampleParam().m_nSampleBlockSize;
                     }
                 }
               }
@@ -164,7 +164,7 @@ namespace Channel
                 ChannelGroup singleGroup = lstGroup[i];
                 // The parameter object is changed and then set back with true, so each group goes
                 // through the same path as a full update.
-                SampleParam param = (SampleParam)singleGroup.GetSampleParam();
+                SampleParam param = singleGroup.GetSampleParam();
                 param.m_nSampleMode = (byte)nSampleMode;
                 singleGroup.SetSampleParam(param, true);
             }
@@ -180,7 +180,7 @@ namespace Channel
             for (int i = 0; i < lstGroup.Count; i++)
             {
                 ChannelGroup singleGroup = lstGroup[i];
-                SampleParam param = (SampleParam)singleGroup.GetSampleParam();
+                SampleParam param = singleGroup.GetSampleParam();
                 param.m_nExtraTrigType = (byte)nExtraTrigTtype;
                 singleGroup.SetSampleParam(param, true);
             }
@@ -271,7 +271,7 @@ namespace Channel
             }
             // The first group in the team stands for the whole team, which assumes every group in
             // a team shares one parameter set.
-            return (SampleParam)lstGroup[0].GetSampleParam() ;
+            return lstGroup[0].GetSampleParam();
         }
 
         /// <summary>
@@ -288,9 +288,9 @@ namespace Channel
                 // Teams with no groups are skipped; if no team has groups, the result is 0.
                 if(lstGroup.Count == 0)
                     continue;
-                if (((SampleParam)lstGroup[0].GetSampleParam()).GetSampleFreq() > fltFreq)
+                if (lstGroup[0].GetSampleParam().GetSampleFreq() > fltFreq)
                 {
-                    fltFreq = ((SampleParam)lstGroup[0].GetSampleParam()).GetSampleFreq();
+                    fltFreq = lstGroup[0].GetSampleParam().GetSampleFreq();
                 }
             }
             return fltFreq;

@@ -18,7 +18,7 @@ namespace Channel
             int recordLength = 0;
             // The buffer starts with a 16-bit group count. A count of zero or less loads no
             // groups, and the sorting and parameter checks still run.
-            Int16 m_nGroupCount = (Int16)Marshal.ReadInt16(point, recordLength);//共几个组：附带的推算组和一路下载一个chn到全内存的条件组
+            Int16 m_nGroupCount = Marshal.ReadInt16(point, recordLength);//共几个组：附带的推算组和一路下载一个chn到全内存的条件组
             // Each group record is a 4-byte length followed by that many bytes of group data, so
             // after the read the offset points at the data. With two groups of 100 and 60 bytes,
             // the offsets are 2, 6, 110, 114 and end at 174.
@@ -92,7 +92,7 @@ namespace Channel
                     // Channel triggers go into both lists, with a separate clone in the Valrolor list
                     // so that changing one list's entry does not change the other.
                     lstTrigCondition.Add(trigCondition);
-                    lstValrolorTrigCondition.Add((LevelTrigCondition)trigCondition.Clone());
+                    lstValrolorTrigCondition.Add(trigCondition.Clone());
                 }
             }
 
@@ -129,7 +129,7 @@ namespace Channel
 
                         // IO output triggers go only into the Valrolor list. Each IO channel adds one
                         // condition for every enabled entry in its m_TrigParam.
-                        lstValrolorTrigCondition.Add((LevelTrigCondition)outTrigCondition.Clone());
+                        lstValrolorTrigCondition.Add(outTrigCondition.Clone());
                     }
                 }
             }
@@ -311,22 +311,22 @@ namespace Channel
         public string ConvertAllChannelGroupToXML()
         {
             XmlDocument xmlDoc = new XmlDocument();
-            XmlElement object_node = (XmlElement)xmlDoc.CreateElement(GROUPCHANNELMANAGE);
+            XmlElement object_node = xmlDoc.CreateElement(GROUPCHANNELMANAGE);
             for (int i = 0; i < m_lstGroupChannel.Count; i++ )
             {
-                XmlElement group_node = (XmlElement)xmlDoc.CreateElement("GroupChannel");
+                XmlElement group_node = xmlDoc.CreateElement("GroupChannel");
                 m_lstGroupChannel[i].Save(group_node);
                 object_node.AppendChild(group_node);
             }
             for (int i = 0; i < m_lstNotAssicateInstrChnGroup.Count; i++)
             {
-                XmlElement group_node = (XmlElement)xmlDoc.CreateElement("NotAssicateInstrGroupChannel");
+                XmlElement group_node = xmlDoc.CreateElement("NotAssicateInstrGroupChannel");
                 m_lstNotAssicateInstrChnGroup[i].Save(group_node);
                 object_node.AppendChild(group_node);
             }
             for (int i = 0; i < m_lstOutDataSourceChnGroup.Count; i++)
             {
-                XmlElement group_node = (XmlElement)xmlDoc.CreateElement("OutDataSourceInstrGroupChannel");
+                XmlElement group_node = xmlDoc.CreateElement("OutDataSourceInstrGroupChannel");
                 m_lstOutDataSourceChnGroup[i].Save(group_node);
                 object_node.AppendChild(group_node);
             }

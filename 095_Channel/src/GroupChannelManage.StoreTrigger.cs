@@ -308,7 +308,7 @@ namespace Channel
             N = m_SoftSampleParam.GetInstantCount(teamID, triggerType, fltSampleFreq);
             // The cast throws InvalidCastException if the condition for this team is not a
             // TimeCondition.
-            TimeCondition moogcondition = (TimeCondition)(this.m_SoftSampleParam.m_StopStoreParam.GetTeamCondition(teamID));
+            TimeCondition moogcondition = this.m_SoftSampleParam.m_StopStoreParam.GetTeamCondition(teamID);
             // The previous value type is needed to read the existing m_fltTime values before they
             // are rewritten in nValueType.
             int nDataType = m_SoftSampleParam.m_StopStoreParam.GetValueType(moogcondition, triggerType);
@@ -468,7 +468,7 @@ namespace Channel
 
             for (i = 0; i < this.m_lstGroupChannel.Count; i++)
             {
-                chnGroup = (ChannelGroup)m_lstGroupChannel[i];
+                chnGroup = m_lstGroupChannel[i];
                 nSaveBytes += chnGroup.GetOneDataBytes();
             }
             // The result is never below 1, even with no groups or with groups that report zero
@@ -488,12 +488,12 @@ namespace Channel
 
             for (i = 0; i < m_lstGroupChannel.Count; i++)
             {
-                chnGroup = (ChannelGroup)m_lstGroupChannel[i];
+                chnGroup = m_lstGroupChannel[i];
 
                 // The sum is bytes per sample times sample frequency for each group. For example,
                 // 4 bytes at 1000 Hz plus 2 bytes at 500 Hz gives 5000. The total is truncated to
                 // int, so any fractional bytes are dropped.
-                dblBytes += (double)chnGroup.GetOneDataBytes() * (double)(((SampleParam)chnGroup.m_SampleParam).GetSampleFreq());
+                dblBytes += chnGroup.GetOneDataBytes() * (double)(chnGroup.m_SampleParam.GetSampleFreq());
             }
             return (int)dblBytes;
         }
@@ -505,7 +505,7 @@ namespace Channel
             bool bExistClient = false;
             for (int i = 0; i < this.m_lstGroupChannel.Count; i++)
             {
-                if (((ChannelGroup)this.m_lstGroupChannel[i]).IsOperateClient())
+                if (this.m_lstGroupChannel[i].IsOperateClient())
                 {
                     bExistClient = true;
                     break;
@@ -519,7 +519,7 @@ namespace Channel
 
             for (int i = 0; i < this.m_lstGroupChannel.Count; i++)
             {
-                ChannelGroup ch = (ChannelGroup)this.m_lstGroupChannel[i];
+                ChannelGroup ch = this.m_lstGroupChannel[i];
                 int nType = ch.GetInstrumentType();
                 // Only groups that report a need for reback data are listed, by group ID. The list
                 // may be empty.

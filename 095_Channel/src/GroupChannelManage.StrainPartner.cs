@@ -213,7 +213,7 @@ namespace Channel
                     nSendBlockSaizeMinute = 1 * 1024 * i;
                     i++;
 
-                    if (((float)nSendBlockSaizeMinute / (float)nMaxSampleRate) >= 100f)
+                    if ((nSendBlockSaizeMinute / (float)nMaxSampleRate) >= 100f)
                     {
                         bFound = true;
                         break;

@@ -365,27 +365,27 @@ namespace Channel
         /// </summary>
         public bool Save(XmlElement node)
         {
-            XmlElement child = (XmlElement)node.OwnerDocument.CreateElement("SoftSampleParam");
+            XmlElement child = node.OwnerDocument.CreateElement("SoftSampleParam");
             m_SoftSampleParam.Save(child);
             node.AppendChild(child);
 
             for (int i = 0; i < m_lstGroupChannel.Count; i++)
             {
-                child = (XmlElement)node.OwnerDocument.CreateElement("GroupChannel");
+                child = node.OwnerDocument.CreateElement("GroupChannel");
                 m_lstGroupChannel[i].Save(child);
                 node.AppendChild(child);
             }
 
             for (int i = 0; i < m_lstNotAssicateInstrChnGroup.Count; i++)
             {
-                child = (XmlElement)node.OwnerDocument.CreateElement("NotAssicateInstrGroupChannel");
+                child = node.OwnerDocument.CreateElement("NotAssicateInstrGroupChannel");
                 m_lstNotAssicateInstrChnGroup[i].Save(child);
                 node.AppendChild(child);
             }
 
             for (int i = 0; i < m_lstOutDataSourceChnGroup.Count; i++)
             {
-                child = (XmlElement)node.OwnerDocument.CreateElement("OutDataSourceInstrGroupChannel");
+                child = node.OwnerDocument.CreateElement("OutDataSourceInstrGroupChannel");
                 m_lstOutDataSourceChnGroup[i].Save(child);
                 node.AppendChild(child);
             }
@@ -420,7 +420,7 @@ namespace Channel
 
             try
             {
-                doc = (XmlDocument)ObdeVio.ExtFun.ToXmlDoc(strXML);
+                doc = ObdeVio.ExtFun.ToXmlDoc(strXML);
                 root = doc.SelectSingleNode(GROUPCHANNELMANAGE);
             }
             catch
@@ -452,7 +452,7 @@ namespace Channel
 
             try
             {
-                doc = (XmlDocument)ObdeVio.ExtFun.ToXmlDoc(strXML);
+                doc = ObdeVio.ExtFun.ToXmlDoc(strXML);
                 root = doc.SelectSingleNode(GROUPCHANNELMANAGE);
             }
             catch

@@ -89,7 +89,7 @@ namespace Channel
 
                 for (int i = 0; i < nodelist.Count; i++)
                 {
-                    SetValue(xmlNode.ChildNodes[i], ((XmlNodeList)nodelist)[i].Name, ((XmlNodeList)nodelist)[i].InnerText);
+                    SetValue(xmlNode.ChildNodes[i], nodelist[i].Name, nodelist[i].InnerText);
                 }
         }
 
@@ -142,7 +142,7 @@ namespace Channel
                 // Each channel is wrapped in the element name Load looks for, so a saved list
                 // reads back one channel per element. The node passed in must belong to a
                 // document, because OwnerDocument is used to create the elements.
-                chaNode = (XmlElement)node.OwnerDocument.CreateElement(XML_CHANNELINFO28000);
+                chaNode = node.OwnerDocument.CreateElement(XML_CHANNELINFO28000);
                 m_lstChn[i].Save(chaNode);
                 node.AppendChild(chaNode);
             }

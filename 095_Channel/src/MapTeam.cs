@@ -90,20 +90,20 @@ namespace Channel
             XmlElement xmlChid;
             string str;
 
-            xmlChid = (XmlElement)node.OwnerDocument.CreateElement(XML_TEAMID);
+            xmlChid = node.OwnerDocument.CreateElement(XML_TEAMID);
             xmlChid.InnerText = m_TeamID.ToString();
             node.AppendChild(xmlChid);
 
-            xmlChid = (XmlElement)node.OwnerDocument.CreateElement(XML_TEAMNAME);
+            xmlChid = node.OwnerDocument.CreateElement(XML_TEAMNAME);
             xmlChid.InnerText = m_TeamName;
             node.AppendChild(xmlChid);
 
             //子元素 存Map信息
-            xmlChid = (XmlElement)node.OwnerDocument.CreateElement(XML_TEAM_MACCOUNT);
+            xmlChid = node.OwnerDocument.CreateElement(XML_TEAM_MACCOUNT);
             xmlChid.InnerText = m_Count.ToString();
             node.AppendChild(xmlChid);
 
-            xmlChid = (XmlElement)node.OwnerDocument.CreateElement(XML_TEAM_MACID);
+            xmlChid = node.OwnerDocument.CreateElement(XML_TEAM_MACID);
 
             str = "";
             // Writes only the first m_Count ids, e.g. count 3 with ids 5, 7, 9 gives "5,7,9" with

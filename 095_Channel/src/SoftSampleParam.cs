@@ -223,7 +223,7 @@ namespace Channel
             }
 
             //更新终止参数
-            m_StopStoreParam.SetValueType((TimeCondition)m_StopStoreParam.GetTeamCondition(teamID),
+            m_StopStoreParam.SetValueType(m_StopStoreParam.GetTeamCondition(teamID),
                 (int)ENUM_NEXT_TRIG_CONDITION.BLOCK_COUNT_TERMINAL,
                 sampleparam.m_nBlockType);
             //支持类型转换
@@ -1045,7 +1045,7 @@ namespace Channel
             long nCount = 0;
             // Reads the block length from the team's stop condition, converted to points for the
             // given trigger type.
-            TimeCondition cond = (TimeCondition)m_StopStoreParam.GetTeamCondition(teamID);
+            TimeCondition cond = m_StopStoreParam.GetTeamCondition(teamID);
             nCount = m_StopStoreParam.TransDataTypeToCount(cond, triggerType, fltSampleFreq);
 
             return nCount;
@@ -1057,7 +1057,7 @@ namespace Channel
         public bool SetInstantCount(int teamID, int triggerType, float fltSampleFreq, long nCount)
         {
             bool bSetValue = false;
-            TimeCondition cond = (TimeCondition)m_StopStoreParam.GetTeamCondition(teamID);
+            TimeCondition cond = m_StopStoreParam.GetTeamCondition(teamID);
 
             float fltValue = m_StopStoreParam.TransDataTypeToValue(
                 cond, triggerType, fltSampleFreq, nCount);
@@ -1093,7 +1093,7 @@ namespace Channel
             CycleSampleTask newTask = new CycleSampleTask();
 
             // A new task starts from the current team-0 stop value and the start cycle value.
-            newTask.m_fltTime = m_StopStoreParam.GetCycStopStoreParamValue((TimeCondition)m_StopStoreParam.GetTeamCondition(0),
+            newTask.m_fltTime = m_StopStoreParam.GetCycStopStoreParamValue(m_StopStoreParam.GetTeamCondition(0),
             m_StartStoreParam.GetTeamTrigType(0));
             newTask.m_fltCycValue = m_StartStoreParam.m_TimeCondition.GetValue();
 
@@ -1111,7 +1111,7 @@ namespace Channel
         public void ChangeCycleSampleTaskInfoCyc(int triggerType, CycleSampleTask task, float fltSampleFreq, float fltCycInfo)
         {
             //采样块的点数
-            long nSampleCount = m_StopStoreParam.TransDataTypeToCount((TimeCondition)m_StopStoreParam.GetTeamCondition(0),
+            long nSampleCount = m_StopStoreParam.TransDataTypeToCount(m_StopStoreParam.GetTeamCondition(0),
              triggerType, fltSampleFreq, task.m_fltTime);
 
             //周期的点数
@@ -1127,7 +1127,7 @@ namespace Channel
             //周期不大于采样块的话，采样块修正为周期的一半
             if (nCycCount <= nSampleCount)
             {
-                task.m_fltTime = m_StopStoreParam.TransDataTypeToValue((TimeCondition)m_StopStoreParam.GetTeamCondition(0),
+                task.m_fltTime = m_StopStoreParam.TransDataTypeToValue(m_StopStoreParam.GetTeamCondition(0),
                 triggerType, fltSampleFreq, nCycCount / 2);
             }
         }
@@ -1169,7 +1169,7 @@ namespace Channel
                     m_lstCycSample[iLoop].m_fltCycValue);
 
                 //修改时间参数
-                long nTimeCount = m_StopStoreParam.TransDataTypeToCount((TimeCondition)m_StopStoreParam.GetTeamCondition(0),
+                long nTimeCount = m_StopStoreParam.TransDataTypeToCount(m_StopStoreParam.GetTeamCondition(0),
                 triggerType, fltSampleFreq,
                 m_lstCycSample[iLoop].m_fltTime);
                 // The same block-shorter-than-cycle rule applies to every task. bEditCyc true
@@ -1185,7 +1185,7 @@ namespace Channel
                     }
                     else
                     {
-                        m_lstCycSample[iLoop].m_fltTime = m_StopStoreParam.TransDataTypeToValue((TimeCondition)m_StopStoreParam.GetTeamCondition(0),
+                        m_lstCycSample[iLoop].m_fltTime = m_StopStoreParam.TransDataTypeToValue(m_StopStoreParam.GetTeamCondition(0),
                             triggerType, fltSampleFreq,
                             nCycCount / 2);
                     }
@@ -1221,7 +1221,7 @@ namespace Channel
             param.m_lstCycSample = new List<CycleSampleTask>();
             for (int iLoop = 0; iLoop < m_lstCycSample.Count; iLoop++)
             {
-                param.m_lstCycSample.Add((CycleSampleTask)this.m_lstCycSample[iLoop].Clone());
+                param.m_lstCycSample.Add(this.m_lstCycSample[iLoop].Clone());
             }
 
             param.m_lstUseNegativeDelay = new List<bool>();
@@ -1241,7 +1241,7 @@ namespace Channel
             {
                 param.m_lstDelayValue.Add(m_lstDelayValue[iLoop]);
             }
-            param.m_StartStoreParam = (StartStoreParam)(m_StartStoreParam.Clone());
+            param.m_StartStoreParam = m_StartStoreParam.Clone();
             param.m_StopStoreParam = m_StopStoreParam.Clone();
 
             return param;

@@ -108,7 +108,7 @@ namespace Channel
             //首末触发
             startParam.m_ExtraCondition = this.m_ExtraCondition.Clone();    
 
-            startParam.m_SignalCondition = (SignalConditon)this.m_SignalCondition.Clone();      
+            startParam.m_SignalCondition = this.m_SignalCondition.Clone();      
 
             startParam.m_ValrolorTrigCondition = this.m_ValrolorTrigCondition.Clone();
 
@@ -122,19 +122,19 @@ namespace Channel
             startParam.m_lstSignalTrig = new List<LevelTrigCondition>();
             foreach (LevelTrigCondition sgnCondition in this.m_lstSignalTrig)
             {
-                startParam.m_lstSignalTrig.Add((LevelTrigCondition)sgnCondition.Clone());
+                startParam.m_lstSignalTrig.Add(sgnCondition.Clone());
             }
 
             startParam.m_IOOutputSignalTrig = new List<IOOutputBindTrigChnCondition>();
             for(int j = 0; j < m_IOOutputSignalTrig.Count;++j)
             {
-                startParam.m_IOOutputSignalTrig.Add((IOOutputBindTrigChnCondition)m_IOOutputSignalTrig[j].Clone());
+                startParam.m_IOOutputSignalTrig.Add(m_IOOutputSignalTrig[j].Clone());
             }
 
             startParam.m_IOInputSignalTrig = new List<IOInputTrigCondition>();
             for (int i = 0; i < this.m_IOInputSignalTrig.Count; ++i)
             {
-                startParam.m_IOInputSignalTrig.Add((IOInputTrigCondition)this.m_IOInputSignalTrig[i].Clone());
+                startParam.m_IOInputSignalTrig.Add(this.m_IOInputSignalTrig[i].Clone());
             }          
 
             return startParam;
@@ -146,7 +146,7 @@ namespace Channel
 
             // Elements are appended in a fixed order, but Load matches them by name, so their
             // order matters only among repeated elements of the same kind.
-            trigType_node = ((XmlDocument)node.OwnerDocument).CreateElement(TRIGGERTYPE);
+            trigType_node = node.OwnerDocument.CreateElement(TRIGGERTYPE);
             trigType_node.InnerText = this.m_TriggerType.ToString();
             node.AppendChild(trigType_node);
 
@@ -154,36 +154,36 @@ namespace Channel
             trigType_node.InnerText = this.m_DeltaTime.ToString();
             node.AppendChild(trigType_node);
 
-            trigType_node = ((XmlDocument)node.OwnerDocument).CreateElement("TimeCondition");
+            trigType_node = node.OwnerDocument.CreateElement("TimeCondition");
             this.m_TimeCondition.Save(trigType_node);
             node.AppendChild(trigType_node);
 
-            trigType_node = (XmlElement)node.OwnerDocument.CreateElement("ExtraCondition");
+            trigType_node = node.OwnerDocument.CreateElement("ExtraCondition");
             this.m_ExtraCondition.Save(trigType_node);
             node.AppendChild(trigType_node);
 
             // The flag is stored as 1 or 0 rather than as True or False, which matches the
             // equality test in SetValue.
             int isOutTrigByMacValue = m_IsOutTrigByMac ? 1 : 0;
-            trigType_node = ((XmlDocument)node.OwnerDocument).CreateElement(XML_OUTTRIG_BYMAC);
+            trigType_node = node.OwnerDocument.CreateElement(XML_OUTTRIG_BYMAC);
             trigType_node.InnerText = isOutTrigByMacValue.ToString();
             node.AppendChild(trigType_node);
 
-            trigType_node = (XmlElement)node.OwnerDocument.CreateElement("ValrolorTrigCondition");
+            trigType_node = node.OwnerDocument.CreateElement("ValrolorTrigCondition");
             this.m_ValrolorTrigCondition.Save(trigType_node);
             node.AppendChild(trigType_node);
 
             XmlElement level_node;
             for (int i = 0; i < this.m_lstSignalTrig.Count; i++)
             {
-                level_node = (XmlElement)node.OwnerDocument.CreateElement("LevelTrigCondition");
+                level_node = node.OwnerDocument.CreateElement("LevelTrigCondition");
                 this.m_lstSignalTrig[i].Save(level_node);
                 node.AppendChild(level_node);
             }
 
             for (int i = 0; i < this.m_IOOutputSignalTrig.Count; i++)
             {
-                level_node = (XmlElement)node.OwnerDocument.CreateElement("IOOutputTrigCondition");
+                level_node = node.OwnerDocument.CreateElement("IOOutputTrigCondition");
                 this.m_IOOutputSignalTrig[i].Save(level_node);
 
                 node.AppendChild(level_node);
@@ -191,7 +191,7 @@ namespace Channel
 
             for (int i = 0; i < this.m_IOInputSignalTrig.Count; i++)
             {
-                level_node = (XmlElement)node.OwnerDocument.CreateElement("IOInputTrigCondition");
+                level_node = node.OwnerDocument.CreateElement("IOInputTrigCondition");
                 this.m_IOInputSignalTrig[i].Save(level_node);
 
                 node.AppendChild(level_node);
@@ -202,7 +202,7 @@ namespace Channel
             // index is carried only by their position.
             for (int i = 0; i < m_lstTeamTrigType.Count; i++)
             {
-                trigType_node = (XmlElement)node.OwnerDocument.CreateElement(GROUP_TRIGGERTYPE);
+                trigType_node = node.OwnerDocument.CreateElement(GROUP_TRIGGERTYPE);
                 trigType_node.InnerText = m_lstTeamTrigType[i].ToString();
                 node.AppendChild(trigType_node);
             }

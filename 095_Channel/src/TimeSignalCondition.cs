@@ -14,10 +14,10 @@ namespace Channel
         public void Save(XmlElement node)
         {
             // Node must belong to a document, because OwnerDocument creates the children.
-            XmlElement child = (XmlElement)node.OwnerDocument.CreateElement(VALUETYPE);
+            XmlElement child = node.OwnerDocument.CreateElement(VALUETYPE);
             child.InnerText = m_nValueType.ToString();
             node.AppendChild(child);
-            child = (XmlElement)node.OwnerDocument.CreateElement(VALUE);
+            child = node.OwnerDocument.CreateElement(VALUE);
             child.InnerText = m_fltValue.ToString();
             node.AppendChild(child);
         }
@@ -30,7 +30,7 @@ namespace Channel
         }
         public Single GetValue()
         {
-            return (Single)m_fltValue;
+            return m_fltValue;
         }
         public void SetValue(Single value)
         {
@@ -87,7 +87,7 @@ namespace Channel
         public Int64 GetStopCount(Int64 startpos, Single sampleFreq)
         {
             Int64 stopcount;
-            stopcount = (Int64)GetSecondeDot(sampleFreq, m_fltValue) + startpos;
+            stopcount = GetSecondeDot(sampleFreq, m_fltValue) + startpos;
             // A negative startpos or value can make the sum negative, and it is clamped to zero.
             if (stopcount < 0)
             {
@@ -110,7 +110,7 @@ namespace Channel
             {
                 if (delayCount > nDelayCount)
                     nDelayCount = delayCount;
-                stopcount = (Int64)nDelayCount + startpos - delayCount;
+                stopcount = nDelayCount + startpos - delayCount;
                 if (stopcount < 0)
                 {
                     stopcount = 0;
@@ -118,7 +118,7 @@ namespace Channel
             }
             else
             {
-                stopcount = (Int64)nDelayCount + startpos + delayCount;
+                stopcount = nDelayCount + startpos + delayCount;
             }
             return stopcount;
         }
