@@ -112,7 +112,7 @@ namespace LorveRa
                                             case 0://延迟触发
                                                 {
                                                     m_InstrumentManage.ChangeSampleMode(3);
-                                                    m_InstrumentManage.ChangeExtraTrigType((int)m_SoftSampleParam.GetExtraType(0));
+                                                    m_InstrumentManage.ChangeExtraTrigType(m_SoftSampleParam.GetExtraType(0));
                                                     break;
                                                 }
                                             // Other stop types than 0 and 2 leave the sample mode

@@ -244,7 +244,7 @@ namespace LorveRa
 			// When the control mode is 0 and the system parameter keeps the same state as the
 			// client, pause, trigger and stop stay as computed; only sampling and the
 			// store-related buttons are disabled.
-			if (m_MainControl.GetCSControlMode() == 0 && ((DHSystemParam)m_MainControl.GetSystemParam()).KeepSameAsClient)
+			if (m_MainControl.GetCSControlMode() == 0 && m_MainControl.GetSystemParam().KeepSameAsClient)
 			{
 				m_SampleStatus.m_IsEnable = false;
 				m_ValrolorSnapStatus.m_IsEnable = false;
@@ -413,7 +413,7 @@ namespace LorveRa
 				return;
 			}
 			m_PauseStatus.m_IsVisible = true;
-			SampleParam sampleParam = (SampleParam)m_InstrumentManage.GetSampleParam();
+			SampleParam sampleParam = m_InstrumentManage.GetSampleParam();
 			switch (sampleParam.m_nSampleMode)
 			{
 			// In record mode pause only becomes usable once a trigger has occurred; the toggled
@@ -454,7 +454,7 @@ namespace LorveRa
 			m_TrigStatus.m_IsEnable = false;
 			m_TrigStatus.m_IsSwitch = false;
 			m_TrigStatus.m_IsVisible = false;
-			SampleParam sampleParam = (SampleParam)m_InstrumentManage.GetSampleParam();
+			SampleParam sampleParam = m_InstrumentManage.GetSampleParam();
 			// The manual trigger button is shown only in trigger mode with a hand trigger
 			// available, and hidden when no channel group exists.
 			if (MODE_TYPE.MODE_TYPE_TRIGER == sampleParam.m_nSampleMode)
@@ -489,7 +489,7 @@ namespace LorveRa
 			}
 			else
 			{
-				SampleParam sampleParam = (SampleParam)m_InstrumentManage.GetSampleParam();
+				SampleParam sampleParam = m_InstrumentManage.GetSampleParam();
 				if (MODE_TYPE.MODE_TYPE_TRIGER != sampleParam.m_nSampleMode)
 				{
 					m_StopStatus.m_IsSwitch = false;

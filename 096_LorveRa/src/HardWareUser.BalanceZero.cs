@@ -170,7 +170,7 @@ namespace LorveRa
                 }
 
                 // 获取通道
-                if (m_OnlineGroupChannelManage.GetChannel((Channel.Channel_Key)lstChannelKeyValue[i], out channelGroup, out channel))
+                if (m_OnlineGroupChannelManage.GetChannel(lstChannelKeyValue[i], out channelGroup, out channel))
                 {
                     if (channel.GetSampleRate() != status || channel.m_bChanUsedFlag != (lstChannelKeyValue[i].m_nValue3 == 1))
                     {

@@ -497,7 +497,7 @@ namespace LorveRa
             {
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(strData);
-                temp = (XmlNode)doc.SelectSingleNode("GroupChannelManage");
+                temp = doc.SelectSingleNode("GroupChannelManage");
             }
             catch (Exception)
             {

@@ -107,9 +107,9 @@ namespace LorveRa
 
             //判断是否是联通
             if (channel.m_bAssicateInstrument == false)
-                m_HardWareControl.GetNotAssicateChnParamValue(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, nParamShowID, out strValue);
+                m_HardWareControl.GetNotAssicateChnParamValue(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle, channel.m_nChannelID, channel.m_nCellID, nParamShowID, out strValue);
             else
-                m_HardWareControl.GetParamValue(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, nParamShowID, out strValue);
+                m_HardWareControl.GetParamValue(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle, channel.m_nChannelID, channel.m_nCellID, nParamShowID, out strValue);
 
             return strValue;
         }
@@ -141,9 +141,9 @@ namespace LorveRa
                 // Channels not associated with an instrument are queried through a separate
                 // hardware call that takes the same arguments.
                 if (channel.m_bAssicateInstrument)
-                    m_HardWareControl.GetParamSelectValue(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, nParamShowID, out strValue);
+                    m_HardWareControl.GetParamSelectValue(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle, channel.m_nChannelID, channel.m_nCellID, nParamShowID, out strValue);
                 else
-                    m_HardWareControl.GetNotAssicateChnParamSelectValue(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, nParamShowID, out strValue);
+                    m_HardWareControl.GetNotAssicateChnParamSelectValue(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle, channel.m_nChannelID, channel.m_nCellID, nParamShowID, out strValue);
 
                 string[] strValues;
                 // A null or empty reply yields an empty list rather than one empty entry.

@@ -391,8 +391,8 @@ namespace LorveRa
 
             string strChnParam = (string)channel.DownChannel();
             int nRet = 0;
-            m_HardWareControl.SetChannel(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle,
-                (int)channel.m_nChannelID, (int)channel.m_nCellID, strChnParam, out nRet);
+            m_HardWareControl.SetChannel(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle,
+                channel.m_nChannelID, channel.m_nCellID, strChnParam, out nRet);
 
             #endregion
         }
@@ -408,7 +408,7 @@ namespace LorveRa
             if (m_bUseBinary)
             {
                 int nRet = 0;
-                m_HardWareControl.GetChannelFromBinary(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, m_BinaryPoint.ToInt32(), out nRet);
+                m_HardWareControl.GetChannelFromBinary(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle, channel.m_nChannelID, channel.m_nCellID, m_BinaryPoint.ToInt32(), out nRet);
                 // A returned length of 0 means there is no binary data, and the channel is left as
                 // it was.
                 if (nRet == 0)
@@ -420,7 +420,7 @@ namespace LorveRa
             {
                 int nRet;
                 string strChnParam;
-                m_HardWareControl.GetChannel(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle, (int)channel.m_nChannelID, (int)channel.m_nCellID, out strChnParam, out nRet);
+                m_HardWareControl.GetChannel(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle, channel.m_nChannelID, channel.m_nCellID, out strChnParam, out nRet);
                 channel.ParseXML(strChnParam);
             }
             #endregion

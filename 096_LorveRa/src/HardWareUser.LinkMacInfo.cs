@@ -424,7 +424,7 @@ namespace LorveRa
             if (IsSupportHighSpeedSample())
                 ChangeStartStopRule(0);
             //更新一下EID与仪器通道的对应关系
-            List<Channel_Key> lstMacs = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle((Channel.CHANNEL_STYLE)0);
+            List<Channel_Key> lstMacs = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(0);
             UpdateChnInfoFromEID(lstMacs);
             FireParamChanged();
             EnterPrePareSample();
@@ -466,7 +466,7 @@ namespace LorveRa
             if (IsSupportHighSpeedSample())
                 ChangeStartStopRule(0);
             //更新一下EID与仪器通道的对应关系
-            List<Channel_Key> lstMacs = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle((Channel.CHANNEL_STYLE)0);
+            List<Channel_Key> lstMacs = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(0);
             UpdateChnInfoFromEID(lstMacs);
             FireParamChanged();
             EnterPrePareSample();
@@ -494,7 +494,7 @@ namespace LorveRa
             if (IsSupportHighSpeedSample())
                 ChangeStartStopRule(0);
             //更新一下EID与仪器通道的对应关系
-            List<Channel_Key> lstMacs = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle((Channel.CHANNEL_STYLE)0);
+            List<Channel_Key> lstMacs = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle(0);
             UpdateChnInfoFromEID(lstMacs);
             FireParamChanged();
             EnterPrePareSample();

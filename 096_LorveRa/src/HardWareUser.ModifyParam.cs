@@ -825,7 +825,7 @@ namespace LorveRa
                 // with the XML the hardware returns.
                 m_HardWareControl.SetOutChannel(strDesXML, strData, out nErrType);
 
-                m_HardWareControl.GetOutDataChannel(tempChannel.m_nChannelGroupID, tempChannel.m_strMachineIP, (int)tempChannel.m_nChannelStyle, (int)tempChannel.m_nChannelID, (int)tempChannel.m_nCellID, out strData, out nErrType);
+                m_HardWareControl.GetOutDataChannel(tempChannel.m_nChannelGroupID, tempChannel.m_strMachineIP, tempChannel.m_nChannelStyle, tempChannel.m_nChannelID, tempChannel.m_nCellID, out strData, out nErrType);
 
                 tempChannel.ParseXML(strData);
 
@@ -932,8 +932,8 @@ namespace LorveRa
                 string strXML;
 
                 //获取改变通道参数后的通道信息
-                m_HardWareControl.GetNotAssicateChannel(channel.m_nChannelGroupID, channel.m_strMachineIP, (int)channel.m_nChannelStyle
-                    , (int)channel.m_nChannelID, (int)channel.m_nCellID, out strXML, out nErr);
+                m_HardWareControl.GetNotAssicateChannel(channel.m_nChannelGroupID, channel.m_strMachineIP, channel.m_nChannelStyle
+                    , channel.m_nChannelID, channel.m_nCellID, out strXML, out nErr);
 
                 channel.ParseXML(strXML);
             }

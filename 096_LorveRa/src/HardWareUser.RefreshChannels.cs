@@ -77,7 +77,7 @@ namespace LorveRa
             CreateAllSignal();
             // The hardware-style channels are collected only after CreateAllSignal, so the list
             // reflects the channel set rebuilt after the port change.
-            List<Channel_Key> chnsNeedGetAbnormalAttribute = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle((CHANNEL_STYLE)(int)(CHANNEL_STYLE_MAIN)emMainChannelStyle.CHANNEL_STYLE_MAIN_HARDWARE);
+            List<Channel_Key> chnsNeedGetAbnormalAttribute = m_OnlineGroupChannelManage.GetChannelKeyBaseChannelStyle((int)(CHANNEL_STYLE_MAIN)emMainChannelStyle.CHANNEL_STYLE_MAIN_HARDWARE);
             UpdateChnInfoFromEID(chnsNeedGetAbnormalAttribute);
             // The refresh steps above still run when the hardware reports failure; only the return
             // value depends on iRet.
@@ -267,13 +267,13 @@ namespace LorveRa
             List<Channel_Key> lstChn = new List<Channel_Key>();
             for (int i = 0; i < lstEid.Count; i++)
             {
-                if (m_OnlineGroupChannelManage.GetChannel(lstEid[i] as Channel_Key, out ChannelGroup ownGroup, out HardChannel chn) == false)
+                if (m_OnlineGroupChannelManage.GetChannel(lstEid[i], out ChannelGroup ownGroup, out HardChannel chn) == false)
                     continue;
 
                 UpdateChn(true, chn, ownGroup);
 
                 // Only keys that resolve to a known channel are passed to UpdateEIDInfoFromChn.
-                lstChn.Add((Channel_Key)lstEid[i]);
+                lstChn.Add(lstEid[i]);
             }
             FireParamChanged();
             UpdateEIDInfoFromChn(lstChn);

@@ -153,7 +153,7 @@ namespace LorveRa
                 Algorithm.ProcessStoreData.ReadBytesFromPointer(oPointer, 0, vByte, 0, e.nBufferCount);
                 oSampleData.m_SampleData = vByte;
                 if (null == m_StartSampleParam.m_ActiveAnalysisTime)
-                    m_OnlineSensor.SaveLostData((Analysis)null, oSampleData);
+                    m_OnlineSensor.SaveLostData(null, oSampleData);
                 else
                     m_OnlineSensor.SaveLostData(m_StartSampleParam.m_ActiveAnalysisTime, oSampleData);
                 return;
@@ -294,7 +294,7 @@ namespace LorveRa
             pPointer = (IntPtr)e.varSampleData;
             vSampleData.m_SampleData = new byte[vSampleData.m_nTotalBytesCount];
             Algorithm.ProcessStoreData.ReadBytesFromPointer(pPointer, 0, vSampleData.m_SampleData, 0, vSampleData.m_nTotalBytesCount);
-            strError = (string)m_OnlineSensor.SaveMachineData(vSampleData, true);
+            strError = m_OnlineSensor.SaveMachineData(vSampleData, true);
             DealSaveException(strError);
             // Clears the record after the save call.
             vSampleData.Clear();

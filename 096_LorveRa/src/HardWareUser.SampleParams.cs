@@ -31,7 +31,7 @@ namespace LorveRa
             List<ChannelGroup> list = this.m_OnlineGroupChannelManage.GetTeamGroup(nTeamID);
             if (list.Count > 0)
             {
-                frequency = ((SampleParam)list[0].GetSampleParam()).GetSampleFreq();
+                frequency = list[0].GetSampleParam().GetSampleFreq();
             }
             return frequency;
         }
@@ -104,7 +104,7 @@ namespace LorveRa
             List<ChannelGroup> list = this.m_OnlineGroupChannelManage.GetTeamGroup(nTeamID);
             if (list.Count > 0)
             {
-                frequency = ((SampleParam)list[0].GetSampleParam()).m_nFrequencyMode;
+                frequency = list[0].GetSampleParam().m_nFrequencyMode;
             }
             return frequency;
         }
@@ -114,7 +114,7 @@ namespace LorveRa
         {
             if (this.IsControlNeedDeal())
             {
-                SampleParam sampleParam = (SampleParam)this.m_OnlineGroupChannelManage.GetSampleParam(nTeamID);
+                SampleParam sampleParam = this.m_OnlineGroupChannelManage.GetSampleParam(nTeamID);
                 sampleParam.m_nFrequencyMode = (byte) nFreqMode;
                 this.m_OnlineGroupChannelManage.UpdateTeamSampleParam(nTeamID, sampleParam);
                 // -1 checks the whole configuration, not just this team.
@@ -442,7 +442,7 @@ namespace LorveRa
         
         private SampleParam GetSampleParam()
         {
-            return (SampleParam) this.m_OnlineGroupChannelManage.GetSampleParam();
+            return this.m_OnlineGroupChannelManage.GetSampleParam();
         }
 
         

@@ -45,7 +45,7 @@ namespace LorveRa
                     // so a reader can turn its position back into wall-clock time.
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
-                    traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     traceEvt.m_bStart = true;
                     traceEvt.m_nEventPos = nPos;
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
@@ -62,7 +62,7 @@ namespace LorveRa
                     traceEvt = new SampleEvent();
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
-                    traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     // For these statuses the group ID carries start (1) or stop (any other value).
                     traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
                     if (traceEvt.m_bStart)
@@ -79,7 +79,7 @@ namespace LorveRa
                     traceEvt = new SampleEvent();
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
-                    traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
                     if (traceEvt.m_bStart)
                         traceEvt.m_nEventPos = nPos;
@@ -103,7 +103,7 @@ namespace LorveRa
                     traceEvt = new SampleEvent();
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
-                    traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     traceEvt.m_bStart = true;
                     traceEvt.m_nEventPos = nPos;
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
@@ -126,7 +126,7 @@ namespace LorveRa
                     traceEvt = new SampleEvent();
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
-                    traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
                     if (traceEvt.m_bStart)
                         traceEvt.m_nEventPos = nPos;
@@ -142,7 +142,7 @@ namespace LorveRa
                     traceEvt = new SampleEvent();
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
-                    traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     traceEvt.m_bStart = true;
                     traceEvt.m_nEventPos = nPos;
                     traceEvt.m_SurveyIndex = key.m_nMacChnID;
@@ -160,7 +160,7 @@ namespace LorveRa
                         traceEvt = new SampleEvent();
                         traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                         traceEvt.m_bManual = false;
-                        traceEvt.m_DateTime = DateTime.FromBinary(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                        traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                         traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
                         if (traceEvt.m_bStart)
                             traceEvt.m_nEventPos = nPos;

@@ -116,7 +116,7 @@ namespace LorveRa
                         // checked.
                         if (!m_bOnlineRebackData)
                         {
-                            int nMsgID = (int)(sampleData.m_nMessageID);
+                            int nMsgID = sampleData.m_nMessageID;
                             switch (nMsgID)
                             {
                                 case 1:
@@ -155,7 +155,7 @@ namespace LorveRa
                                 }
                             }
 
-                            strExceptionInfo = (string)m_OnlineSensor.SaveMachineData(sampleData, bCheckRate);
+                            strExceptionInfo = m_OnlineSensor.SaveMachineData(sampleData, bCheckRate);
                             // The end flag is tested after the block is written, so the end block
                             // itself is still stored.
                             if (sampleData.IsEndData())
@@ -203,16 +203,16 @@ namespace LorveRa
                 poSampleFreq = m_OnlineSensor.m_AnalysisTime.m_fltSampleFreq;
             }
 
-            if ((m_StartSampleParam.m_datacollect != null) && ((CDataCollect)m_StartSampleParam.m_datacollect).IsExistData())
+            if ((m_StartSampleParam.m_datacollect != null) && m_StartSampleParam.m_datacollect.IsExistData())
             {
                 List<DATAPOS> poDataPos = null;
-                if (((CDataCollect)m_StartSampleParam.m_datacollect).GetExistDataInfo(poSampleFreq, 0L, nbegpos, out poDataPos))
+                if (m_StartSampleParam.m_datacollect.GetExistDataInfo(poSampleFreq, 0L, nbegpos, out poDataPos))
                 {
                     // The stored count becomes the end of the last existing segment, its position
                     // plus its per-segment count, replacing the save count taken above.
                     nbegpos = poDataPos[poDataPos.Count - 1].nPerDataCount + poDataPos[poDataPos.Count - 1].nTotalDataPos;
                 }
-                ((CDataCollect)m_StartSampleParam.m_datacollect).SetTotalDataCount(poSampleFreq, nbegpos);
+                m_StartSampleParam.m_datacollect.SetTotalDataCount(poSampleFreq, nbegpos);
             }
 
             if (!m_CheckSampleStatus.IsExceptStop() && m_bWriteEvent && (m_StartSampleParam.m_EventCollect != null) && (m_StartSampleParam.m_Trig != null))
@@ -223,9 +223,9 @@ namespace LorveRa
                 // progress, or when the Valrolor save status is on.
                 if (!m_bJudgeTrig)
                 {
-                    bAddEvent = ((CDataCollect)m_StartSampleParam.m_datacollect).IsExistData();
+                    bAddEvent = m_StartSampleParam.m_datacollect.IsExistData();
                 }
-                else if (((CDataCollect)m_StartSampleParam.m_datacollect).IsContinueSample())
+                else if (m_StartSampleParam.m_datacollect.IsContinueSample())
                 {
                     if (m_CheckSampleStatus.m_bValrolorTrig)
                     {
@@ -241,7 +241,7 @@ namespace LorveRa
                 {
                     // The stop event is stamped with the sampling start time taken from the
                     // collector, and it sits at the last written sample, nbegpos - 1.
-                    DateTime dtStart = Convert.ToDateTime(((CDataCollect)m_StartSampleParam.m_datacollect).GetStartSample(0));
+                    DateTime dtStart = Convert.ToDateTime(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     m_StartSampleParam.m_EventCollect.AddEvent(new SampleEvent
                     {
                         m_nEventPos = (nbegpos - 1),

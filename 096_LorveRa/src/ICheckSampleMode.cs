@@ -154,7 +154,7 @@ namespace LorveRa
 
                 // The first group's parameters stand for the whole team and are then written back
                 // to every group of that team.
-                var param = (SampleParam)teamGroupList[0].GetSampleParam();
+                var param = teamGroupList[0].GetSampleParam();
                 // The 10 is only a starting value; the out parameter overwrites it before it is
                 // compared.
                 float fMinSampleFreq = 10;

@@ -488,7 +488,7 @@ namespace LorveRa
                 List<ChannelGroup> lstG = m_InstrumentManage.GetTeamGroup(lstTeamID[n]);
                 for (int nG = 0; nG < lstG.Count; nG++)
                 {
-                    SampleParam spCurrent = (SampleParam)(lstG[nG].GetSampleParam());
+                    SampleParam spCurrent = lstG[nG].GetSampleParam();
                     // Directly exchanged frequency mode has a floor of 1280 Hz, and other modes
                     // have a floor of 1000 Hz. Only rates below the floor are raised. The team
                     // given by nTeam is skipped, and -1 checks every team.
@@ -1062,7 +1062,7 @@ namespace LorveRa
                 {
                     continue;
                 }
-                SampleParam spCurrent = (SampleParam)lstG[0].GetSampleParam();
+                SampleParam spCurrent = lstG[0].GetSampleParam();
                 spCurrent.m_nSampleMode = (int)EnumSampleMode.Continue;
                 m_InstrumentManage.UpdateTeamSampleParam(lstTeamID[n], spCurrent);
 

@@ -45,7 +45,7 @@ namespace LorveRa
         bool IsMustInstantSample()
         {
             bool bMust = false;
-            SampleParam sampleparam = (SampleParam)m_InstrumentManage.GetSampleParam();
+            SampleParam sampleparam = m_InstrumentManage.GetSampleParam();
             float fLimit;
             m_HardWareControl.GetMaxContinueSampleFeq(out fLimit);
             if (sampleparam.GetSampleFreq() > fLimit)
@@ -56,7 +56,7 @@ namespace LorveRa
         }
         void ChangeAllGroupSampleModeInstant()
         {
-            SampleParam tSampleParam = (SampleParam)m_InstrumentManage.GetSampleParam();
+            SampleParam tSampleParam = m_InstrumentManage.GetSampleParam();
             // Mode 1 is instant. The early return avoids pushing an unchanged sample parameter
             // back to the instrument.
             bool bEqualInstant = (tSampleParam.m_nSampleMode == 1);
@@ -173,7 +173,7 @@ namespace LorveRa
             // The result is not used, so this call has no effect on the settings below.
             m_HardWareCtrl.GetMapTeamID();
             bool bMustInstant = false;
-            Channel.SampleParam tSampleParam = (Channel.SampleParam)m_InstrumentManage.GetSampleParam();
+            Channel.SampleParam tSampleParam = m_InstrumentManage.GetSampleParam();
             // Mode 2 is continuous. The parameter is always written back, even when the rate is
             // left unchanged.
             tSampleParam.m_nSampleMode = 2;

@@ -38,7 +38,7 @@ namespace LorveRa
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SampleStatusInfo()
         {
-            m_ChannelKey = new Channel_Key((HardChannel)null);
+            m_ChannelKey = new Channel_Key(null);
         }
 
         /// <summary>
