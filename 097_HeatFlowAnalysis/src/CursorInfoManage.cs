@@ -1010,7 +1010,7 @@ namespace HeatFlowAnalysis
             // Progress percentage is done over needed. For example, 3 of 4 channels gives 75. The
             // value is read without a lock, so a slightly stale figure can be shown.
             string strShow = string.Format(ObdeVio.MultiLanguage.GetText(18136), 
-                (((float)this.m_nCalCount) / ((float)this.m_nNeedCalCount)) * 100f);
+                (this.m_nCalCount / ((float)this.m_nNeedCalCount)) * 100f);
             if (this.m_Process != null)
             {
                 // This runs on a worker thread. The progress window belongs to its own STA thread,

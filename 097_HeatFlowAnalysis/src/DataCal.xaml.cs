@@ -913,13 +913,13 @@ namespace HeatFlowAnalysis
             {
                 return false;
             }
-            List<Group> lstAlgGroup = analysis.FindGroup((int)GROUPTYPE.ALGORITHM_GROUP);
+            List<Group> lstAlgGroup = analysis.FindGroup(GROUPTYPE.ALGORITHM_GROUP);
             Group algGroup = null;
             // An algorithm group is created on demand, so a run with none still gets one heat-flow
             // algorithm per signal.
             if (lstAlgGroup.Count == 0)
             {
-                algGroup = analysis.CreateGroup((int)GROUPTYPE.ALGORITHM_GROUP);
+                algGroup = analysis.CreateGroup(GROUPTYPE.ALGORITHM_GROUP);
             }
             else
             {
@@ -934,7 +934,7 @@ namespace HeatFlowAnalysis
             {
                 // When no heat-flow algorithm yet uses this signal as its source, one is created
                 // and linked. Its first output becomes the heat signal.
-                alg = algGroup.CreateDHAlgorithm((int)ALGORITHMID.ALGORITHMID_HeatFlow);
+                alg = algGroup.CreateDHAlgorithm(ALGORITHMID.ALGORITHMID_HeatFlow);
                 List<Signal> lstDesSignal = alg.LinkSignal(new Signal[] { signal });
                 if (lstDesSignal.Count > 0)
                 {
@@ -2807,7 +2807,7 @@ namespace HeatFlowAnalysis
             {
                 return;
             }
-            preview.SetCommond((int)(QUERYCOMMAND.COMMAND_SETSPLITDISPLAYSTATUS), cbSplitDisplay.IsChecked.Value);
+            preview.SetCommond(QUERYCOMMAND.COMMAND_SETSPLITDISPLAYSTATUS, cbSplitDisplay.IsChecked.Value);
         }
         #endregion
 

@@ -170,7 +170,7 @@ namespace HeatFlowAnalysis
             // Applied after CreateViewPanel's global style, so a style set through SetChartStyle
             // before Init wins. If none was set, styleParamter is null.
             m_RecorderChart.GetChat().SetStyleParam(styleParamter);
-            previewControl.SetAllControl(new List<Algorithm.IOrientation> { (Algorithm.IOrientation)m_RecorderChart });
+            previewControl.SetAllControl(new List<Algorithm.IOrientation> { m_RecorderChart });
             recorderWindowFormHost.Child = m_RecorderChart;
             paramControl.SetChat(m_RecorderChart.GetChat(), m_RecorderChart);
             UserControl paramView = paramControl as UserControl;
@@ -205,7 +205,7 @@ namespace HeatFlowAnalysis
         {
             if (RecorderDataPreview != null)
             {
-                ((ViewControl.CommonControl)RecorderDataPreview).SetTimeArea(e.m_PreviewInfo);
+                RecorderDataPreview.SetTimeArea(e.m_PreviewInfo);
                 previewControl.UpdataArea();
                 return true;
             }

@@ -289,7 +289,7 @@ namespace HeatFlowAnalysis
             // The SEC2AMP flag and the machine and channel IDs together select the matching sensor
             // entry.
             MeasureTempChanInfo info = _TemperatureSensorData.GetFeachInfo(
-                timesignal.GetSignalType() == (int)HeatFlowSignalType.SEC2AMP,
+                timesignal.GetSignalType() == HeatFlowSignalType.SEC2AMP,
                 timesignal.GetMachineID(), timesignal.GetMacChnID());
             return info;
         }
@@ -304,7 +304,7 @@ namespace HeatFlowAnalysis
                 out _TemperatureSensorData,
                 out _PressSensorData);
             MeasureTempChanInfo info = _PressSensorData.GetFeachInfo(
-                timesignal.GetSignalType() == (int)HeatFlowSignalType.SEC2AMP,
+                timesignal.GetSignalType() == HeatFlowSignalType.SEC2AMP,
                 timesignal.GetMachineID(), timesignal.GetMacChnID());
             return info;
         }
@@ -521,7 +521,7 @@ namespace HeatFlowAnalysis
         public void StartThread()
         {
             // The thread body receives this instance as its argument.
-            m_Thread.Start((object)this);
+            m_Thread.Start(this);
         }
 
         /// <summary>

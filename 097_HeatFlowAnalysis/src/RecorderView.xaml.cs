@@ -204,7 +204,7 @@ namespace HeatFlowAnalysis
 
             ViewControlParam controlParam = new ViewControlParam();
             // The chart is limited to heat-type signals only.
-            controlParam.SupportSignalType = new int[]{(int)IMAGESIGNALTYPE.Heat};
+            controlParam.SupportSignalType = new int[]{ IMAGESIGNALTYPE.Heat };
             m_RecorderChart.SetChartParam(controlParam);
         }
         #endregion

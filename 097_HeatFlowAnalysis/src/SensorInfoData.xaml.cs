@@ -176,7 +176,7 @@ namespace HeatFlowAnalysis
             }
 
             // Declining the confirmation also throws the edits away.
-            if (!(bool)DHMsgBox.Show(16147, DHMsgBoxIcon.Question))
+            if (!DHMsgBox.Show(16147, DHMsgBoxIcon.Question))
             {
                 btnReset_Click(null, null);
                 return;
@@ -257,7 +257,7 @@ namespace HeatFlowAnalysis
             // silently lost when the panel closes.
             if (bkSIs.Count > 0)
             {
-                if ((bool)DHMsgBox.Show(16150, DHMsgBoxIcon.Question))
+                if (DHMsgBox.Show(16150, DHMsgBoxIcon.Question))
                 {
                     btnSave_Click(null, null);
                 }

@@ -144,16 +144,16 @@ namespace HeatFlowAnalysis
                 // is blank.
                 string[] _header = new string[6 + _len];
 
-                _header[0] = ObdeVio.MultiLanguage.GetText((int)TextResID.IDS_WpfDataInfo_ChnName);
-                _header[1] = ObdeVio.MultiLanguage.GetText((int)TextResID.IDS_WpfDataInfo_Description);
+                _header[0] = ObdeVio.MultiLanguage.GetText(TextResID.IDS_WpfDataInfo_ChnName);
+                _header[1] = ObdeVio.MultiLanguage.GetText(TextResID.IDS_WpfDataInfo_Description);
 
                 for (int i = 0; i < _len; i++)
                 {
                     _header[2 + i] = string.Format(m_MeasureForceModel.m_lstSelRun[i].Name);
                 }
-                _header[2 + _len] = ObdeVio.MultiLanguage.GetText((int)TextResID.IDS_WpfDataInfo_AvgValue);
-                _header[3 + _len] = ObdeVio.MultiLanguage.GetText((int)TextResID.IDS_WpfDataInfo_VirValue);
-                _header[4 + _len] = ObdeVio.MultiLanguage.GetText((int)TextResID.IDS_WpfDataInfo_CalValue);
+                _header[2 + _len] = ObdeVio.MultiLanguage.GetText(TextResID.IDS_WpfDataInfo_AvgValue);
+                _header[3 + _len] = ObdeVio.MultiLanguage.GetText(TextResID.IDS_WpfDataInfo_VirValue);
+                _header[4 + _len] = ObdeVio.MultiLanguage.GetText(TextResID.IDS_WpfDataInfo_CalValue);
 
                 int r = lsInfo.Count + 1;
                 int c = _header.Length;

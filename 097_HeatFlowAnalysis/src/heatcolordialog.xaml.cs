@@ -90,7 +90,7 @@ namespace HeatFlowAnalysis
             IndexRoutedEventArgs arg = e as IndexRoutedEventArgs;
             if (arg != null)
             {
-                this.SelectedLineType = (int)arg.Index;
+                this.SelectedLineType = arg.Index;
             }
         }
 
@@ -104,7 +104,7 @@ namespace HeatFlowAnalysis
             IndexRoutedEventArgs arg = e as IndexRoutedEventArgs;
             if (arg != null)
             {
-                this.SelectedLineWeight = (int)arg.Index;
+                this.SelectedLineWeight = arg.Index;
             }
         }
     }
