@@ -453,7 +453,7 @@ namespace MilaRix
                 (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME 
             };
             List<Algorithm.Signal> SignalList = new List<Algorithm.Signal>();
-            (m_MainController.GetOnlineQuery() as ILookupSignal).FindSignal(lstChnStyle, ref SignalList, true, false);
+            m_MainController.GetOnlineQuery().FindSignal(lstChnStyle, ref SignalList, true, false);
 
             if (SignalList.Count == 0)
                 return;

@@ -71,7 +71,7 @@ namespace MilaRix
             sig.GetAttri().m_StateValid = 0;
             sig.SetMacAndChnID(0, 0, 0, 0, 0);
             sig.SetMaxMinCoordValue(10000, -10000);
-            sig.SetSignalType((int)SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP);
+            sig.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP);
             sig.SetSampleFreq(1, 1);
             // Creates a small starting buffer; points are written into it later by index in
             // AddXYPointItem.
@@ -92,7 +92,7 @@ namespace MilaRix
         }
         public void SetMaxMinX(double _xMax,double _xMin)
         {
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, _xMin, _xMax);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_COORDINATE_EDIT_X_MAXMIN, _xMin, _xMax);
             xMax = _xMax;
             xMin = _xMin;
         }
