@@ -5,8 +5,8 @@ namespace ZaldeRia {
     /// </summary>
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("7C7252D0-5329-44F2-9762-B91072CBB210")]
-    [global::System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4096)))]
-    [global::System.Runtime.InteropServices.InterfaceTypeAttribute(((short)(2)))]
+    [global::System.Runtime.InteropServices.TypeLibTypeAttribute(4096)]
+    [global::System.Runtime.InteropServices.InterfaceTypeAttribute(2)]
     public interface _IRenbeToEvents {
 
         /// <summary>

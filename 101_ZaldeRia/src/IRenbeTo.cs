@@ -9,7 +9,7 @@ namespace ZaldeRia {
     /// is called.
     /// </summary>
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(4288)]
     [Guid("8FC9217C-AFF1-49F3-A858-A0E474935F42")]
     public interface IRenbeTo {
         

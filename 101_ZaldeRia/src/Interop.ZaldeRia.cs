@@ -55,7 +55,7 @@ namespace ZaldeRia {
             // the exception reaches the add caller before any field changes, and the next add
             // retries.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpguid1, out tmp);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tmp));
+            m_ConnectionPoint = tmp;
             // A fresh list goes with each new connection point, so helpers from a released
             // connection are never unadvised against a new one.
             m_aEventSinkHelpers = new System.Collections.ArrayList();

@@ -10,7 +10,7 @@ namespace ZaldeRia {
     }
     
     [ComVisible(false)]
-    [TypeLibType((short)16)]
+    [TypeLibType(16)]
     [ComEventInterface(typeof(_IRenbeToEvents), typeof(_IRenbeToEvents_EventProvider))]
     public interface _IRenbeToEvents_Event {
         event _IRenbeToEvents_StatusChangeEventHandler StatusChange;
