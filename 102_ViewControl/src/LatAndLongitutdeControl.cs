@@ -241,9 +241,9 @@ namespace ViewControl
                 if (lineinfo.origin.m_Position.ScreenDataCount > MiddleData.m_nXYAllMaxCount)
                 {
                     lineinfo.origin.m_Position.ScreenTime
-                        = (double)(MiddleData.m_nXYAllMaxCount / lineadapter.m_YSignal.GetSampleFreq());
+                        = MiddleData.m_nXYAllMaxCount / lineadapter.m_YSignal.GetSampleFreq();
                     lineinfo.origin.m_Position.ScreenDataCount
-                        = (long)MiddleData.m_nXYAllMaxCount;
+                        = MiddleData.m_nXYAllMaxCount;
                 }
             }
             else//监测视图最大显示范围默认为（开窗点数65536*2）
@@ -251,8 +251,8 @@ namespace ViewControl
                 // Monitoring charts start at the last recorded time and show m_nDataCount points;
                 // at 1000 Hz, 131072 points span about 131 s.
                 lineinfo.origin.m_Position.ScreenStartTime = m_dbLastTime;
-                lineinfo.origin.m_Position.ScreenDataCount = (long)(m_nDataCount);
-                lineinfo.origin.m_Position.ScreenTime = (double)(m_nDataCount / lineadapter.m_YSignal.GetSampleFreq());
+                lineinfo.origin.m_Position.ScreenDataCount = m_nDataCount;
+                lineinfo.origin.m_Position.ScreenTime = m_nDataCount / lineadapter.m_YSignal.GetSampleFreq();
             }
             return true;
         }
