@@ -523,7 +523,7 @@ namespace ViewControl
             }
 
             //小于最外层Canvas
-            var temppant = m_Parent.Parent as System.Windows.Forms.Control;
+            var temppant = m_Parent.Parent;
             if (temppant == null) return;
             if (pantWidth > temppant.Width)
                 pantWidth = temppant.Width;
