@@ -195,7 +195,7 @@ namespace ViewControl
             float frequency = m_MainController.GetHardWareCtrl().GetSampleFreq();
             Algorithm.IRun run = m_MainController.GetIProject().GetActiveIRun();
 
-            Algorithm.CDataCollect collect = (Algorithm.CDataCollect)run.GetSampleDataCollect();
+            Algorithm.CDataCollect collect = run.GetSampleDataCollect();
             long dataCount = collect.GetTotalDataCount(frequency);
 
             if (continuousStore)

@@ -68,7 +68,7 @@ namespace ViewControl
             }
 
             baseControl.GetChat().SetStyleParam(this.m_MainController.GetChartStyle().GetStyle());
-            paramcontrol.SetChat(((CommonControl)baseControl).GetChat(), baseControl);
+            paramcontrol.SetChat(baseControl.GetChat(), baseControl);
             baseControl.InitControl(false);
             
             baseControl.GetChat().ChatMaxMinChanged += new Func<object, Display.ChatMaxMinEventArgs, bool>(m_RecorderChart.SetPreViewMaxMin);
