@@ -300,7 +300,7 @@ namespace ViewControl
                 sw.Write(m_StrFormat, "");
                 for (int i = 0; i < lstChannel.Count; i++)
                 {
-                    BaseChannel item = (BaseChannel)lstChannel[i];
+                    BaseChannel item = lstChannel[i];
                     sw.Write(m_StrFormat, item.DisplayName);
                 }
                 sw.WriteLine();
@@ -308,7 +308,7 @@ namespace ViewControl
 
                 for (int i = 0; i < lstChannel.Count; i++)
                 {
-                    BaseChannel item = (BaseChannel)lstChannel[i];
+                    BaseChannel item = lstChannel[i];
                     sw.Write(m_StrFormat, item.ChannelUnit);
                 }
 
