@@ -441,7 +441,7 @@ namespace ViewControl
             List<Signal> signals = new List<Signal>();
             List<int> channelTypes = new List<int>()
             {
-                (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME							/*时域*/
+                SIGNAL_TYPE.SIGNAL_TYPE_TIME							/*时域*/
             };
 
             m_OnlineSignalQuery.FindSignal(channelTypes, ref signals, true, false);
