@@ -144,7 +144,7 @@ namespace ViewControl
             ContextMenuStrip menuOption = new ContextMenuStrip();
             m_ViewPopMenu = menuOption;
 
-            ToolStripMenuItem itemDel = new ToolStripMenuItem(ObdeVio.MultiLanguage.GetText((int)LangID.Str_ExashState_DelCurrent));
+            ToolStripMenuItem itemDel = new ToolStripMenuItem(ObdeVio.MultiLanguage.GetText(LangID.Str_ExashState_DelCurrent));
             itemDel.Click += PopMenuItemDeleteCurrentClick;
             m_ViewPopMenu.Items.Add(itemDel);
         }
