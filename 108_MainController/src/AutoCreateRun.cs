@@ -44,7 +44,7 @@ namespace MainController
             // skipped unless automatic run generation is enabled.
             m_MainControl.StopSample(false);
 
-            ProjectRunParam param = m_MainControl.GetProjectRunParam() as ProjectRunParam;
+            ProjectRunParam param = m_MainControl.GetProjectRunParam();
             if (!param.IsAutoGenerateRun)
             {
                 return;

@@ -175,13 +175,13 @@ namespace MainController
             // types the package type, not the user's ini value, decides the snapshot flag.
             if ((string)GetSoftType(m_SoftInfo) == "PlaneSoft")
             {
-                if ((string)m_SoftInfo.PackageType == "MTSPackage")
+                if (m_SoftInfo.PackageType == "MTSPackage")
                 {
                     iniFile.WriteString("SystemParameter", "NTPSync", "0");
                     iniFile.WriteString("SystemParameter", "MTS", "1");
                     iniFile.WriteString("SystemParameter", "OutDataSource0", "0");
                 }
-                else if ((string)m_SoftInfo.PackageType == "ValrolorPackage")
+                else if (m_SoftInfo.PackageType == "ValrolorPackage")
                 {
                     iniFile.WriteString("SystemParameter", "NTPSync", "1");
                     iniFile.WriteString("SystemParameter", "MTS", "0");
@@ -195,11 +195,11 @@ namespace MainController
             }
             else if ((string)GetSoftType(m_SoftInfo) == "TeacherStudentSoft")
             {
-                if ((string)m_SoftInfo.PackageType == "TeacherPackage")
+                if (m_SoftInfo.PackageType == "TeacherPackage")
                 {
                     iniFile.WriteString("SystemParameter", "IsSupportUserMgr", "1");
                 }
-                else if ((string)m_SoftInfo.PackageType == "StudentPackage")
+                else if (m_SoftInfo.PackageType == "StudentPackage")
                 {
                     iniFile.WriteString("SystemParameter", "IsSupportUserMgr", "0");
                 }

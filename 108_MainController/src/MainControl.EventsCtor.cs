@@ -132,7 +132,7 @@ namespace MainController
                 case "PluginPrjChatType":
                     // Both chart types go to the same chart manager with the same guid; this case
                     // differs from the one above only by an explicit cast.
-                    oPluginInfo = (Algorithm.PluginInfo)m_ChatPluginManage.GetPluginInfo(plugguid);
+                    oPluginInfo = m_ChatPluginManage.GetPluginInfo(plugguid);
                     break;
                 default:
                     oPluginInfo = null;

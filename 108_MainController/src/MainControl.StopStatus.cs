@@ -126,7 +126,7 @@ namespace MainController
                             long len;
                             float fTemperature;
                             state._run.m_SampleDataCollect.GetKeepSampleInfo(out bSampled, out len, out fTemperature);
-                            lstReback = ((GroupChannelManage)(state._run.GetChannelGroupManage())).GetNeedRebackDataMachineInfo(len);
+                            lstReback = state._run.GetChannelGroupManage().GetNeedRebackDataMachineInfo(len);
 
                             if (lstReback.Count != 0)
                             {

@@ -200,7 +200,7 @@ namespace MainController
                 HardChannel tempChannel = hardChannels[i];
                 // Channels with no stored entry for this machine and channel ID are skipped. Only
                 // channels known in sisTempInfo can report a change.
-                MeasureTempChanInfo info = sisTempInfo.GetFeachInfo(isNiChannel, tempChannel.m_nMachineID, (int)tempChannel.m_nMacChnID);
+                MeasureTempChanInfo info = sisTempInfo.GetFeachInfo(isNiChannel, tempChannel.m_nMachineID, tempChannel.m_nMacChnID);
                 if (info != null)
                 {
                     string measureName = IniCfgQuery.GetMeasureTypeName((int)tempChannel.MeasureType);
@@ -234,7 +234,7 @@ namespace MainController
                 HardChannel pressChannel = hardChannels[i];
                 // The same lookup as for temperature channels, but against the pressure list. It
                 // reuses the MeasureTempChanInfo type.
-                MeasureTempChanInfo info = sisPressInfo.GetFeachInfo(isNiChannel, pressChannel.m_nMachineID, (int)pressChannel.m_nMacChnID);
+                MeasureTempChanInfo info = sisPressInfo.GetFeachInfo(isNiChannel, pressChannel.m_nMachineID, pressChannel.m_nMacChnID);
                 if (info != null)
                 {
                     string measureName = IniCfgQuery.GetMeasureTypeName((int)pressChannel.MeasureType);

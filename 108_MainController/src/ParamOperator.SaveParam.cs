@@ -36,7 +36,7 @@ namespace MainController
 
             foreach (HardChannel channel in listChannels)
             {
-                int nMeasureType = (int)channel.MeasureType;
+                int nMeasureType = channel.MeasureType;
                 List<ShowParamInfo> listParams;
                 if (dicMeasure.ContainsKey(nMeasureType))
                 {
@@ -47,7 +47,7 @@ namespace MainController
                     // Only the first channel of each measurement kind reaches this branch. Its
                     // ShowCoief and IsStrainMeter flags fix the column layout for every later
                     // channel of that kind, because later channels reuse the cached list.
-                    listParams = hardWareCtrl.GetShowParamList(channel.m_nInstrumentType, channel.m_nInterfaceType, (int)channel.MeasureType);
+                    listParams = hardWareCtrl.GetShowParamList(channel.m_nInstrumentType, channel.m_nInterfaceType, channel.MeasureType);
                     if (listParams == null || listParams.Count == 0)
                     {
                         // This list is not cached. The next channel of the same kind queries the

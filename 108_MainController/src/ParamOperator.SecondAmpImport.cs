@@ -273,8 +273,8 @@ namespace MainController
                             // nor an IEPE channel. The check uses MeasureType as it stands after
                             // the possible change above.
                             bool isShow = m_HardwareUser.IsShowParamList(
-                                (int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType,
-                                (int)hardChannel.MeasureType, 35);
+                                hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType,
+                                hardChannel.MeasureType, 35);
                             List<string> bridgevalues =
                                 m_HardwareUser.GetParamSelectValue(hardChannel, 35);
 
@@ -301,8 +301,8 @@ namespace MainController
                                 }
                             }
                             bool bShowParam = m_HardwareUser.IsShowParamList(
-                                (int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType,
-                                (int)hardChannel.MeasureType, 12);
+                                hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType,
+                                hardChannel.MeasureType, 12);
                             // The input mode is applied only if the row is flagged IsReadChnParam,
                             // has a non-empty mode that differs from the current one, and its work
                             // type is not the one given by text 18115.
@@ -374,8 +374,8 @@ namespace MainController
                                 }
                             }
                             bool bShowUpFrq = m_HardwareUser.IsShowParamList(
-                                (int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType,
-                                (int)hardChannel.MeasureType, 11);
+                                hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType,
+                                hardChannel.MeasureType, 11);
                             List<string> vhgValues =
                                 m_HardwareUser.GetParamSelectValue(hardChannel, 11);
 
@@ -629,8 +629,8 @@ namespace MainController
                                 }
                             }
                             bool bShowParam = m_HardwareUser.IsShowParamList(
-                                (int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType,
-                                (int)hardChannel.MeasureType, 12);
+                                hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType,
+                                hardChannel.MeasureType, 12);
                             // Unlike the pressure loop, the input mode is written only when a list
                             // of choices exists. It is written as given, with no Press_IEPE
                             // remapping.
@@ -687,8 +687,8 @@ namespace MainController
                                 }
                             }
                             bool bShowDndFrq = m_HardwareUser.IsShowParamList(
-                                (int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType,
-                                (int)hardChannel.MeasureType, 11);
+                                hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType,
+                                hardChannel.MeasureType, 11);
                             List<string> vhgValues = m_HardwareUser.GetParamSelectValue(hardChannel,
                                 11);
                             if (bShowDndFrq && vhgValues != null && vhgValues.Count > 0 && chnInfo.IsReadChnParam &&
@@ -712,8 +712,8 @@ namespace MainController
                             // current measure type and the row gives a value different from the
                             // current one.
                             bool bIntegral = m_HardwareUser.IsShowParamList(
-                               (int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType,
-                               (int)hardChannel.MeasureType, 8);
+                               hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType,
+                               hardChannel.MeasureType, 8);
 
                             if (bIntegral
                                 && chnInfo.IsReadChnParam &&

@@ -100,7 +100,7 @@ namespace MainController
                                 // The pressure sheet holds this type, so it is looked up in
                                 // lstPressInfo even though the type is handled apart from the
                                 // bridge types.
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstPressInfo, false, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstPressInfo, false, channel.m_nMachineID, channel.m_nMacChnID);
                                 if (info == null)
                                 {
                                     // A channel with no sheet entry is reported with 1-based
@@ -126,7 +126,7 @@ namespace MainController
                         case 18:
                         case 157:
                             {
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstPressInfo, false, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstPressInfo, false, channel.m_nMachineID, channel.m_nMacChnID);
                                 // The cast gives null when the measure info is another type; the
                                 // slope and intercept from the sheet are then left as read.
                                 PressChnParam pressParam = channel.m_MeasureInfo as PressChnParam;
@@ -154,7 +154,7 @@ namespace MainController
                             }
                         case 20:
                             {
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, false, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, false, channel.m_nMachineID, channel.m_nMacChnID);
                                 // When this is null the initial voltage, resistance and lead
                                 // values keep what the sheet held.
                                 ResistanceHeatChnParam resistanceParam = channel.m_MeasureInfo as ResistanceHeatChnParam;
@@ -183,7 +183,7 @@ namespace MainController
                             }
                         case 35:
                             {
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, false, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, false, channel.m_nMachineID, channel.m_nMacChnID);
                                 if (info == null)
                                 {
                                     Sb.Append(string.Format("{0}-{1} ", channel.m_nMachineID + 1, channel.m_nMacChnID + 1));
@@ -205,7 +205,7 @@ namespace MainController
                             {
                                 // Output-channel types look up with true and the other types with
                                 // false, matching the list each channel was taken from.
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, true, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, true, channel.m_nMachineID, channel.m_nMacChnID);
                                 OutMeasureChnParam outParam = channel.m_MeasureInfo as OutMeasureChnParam;
                                 if (info == null)
                                 {
@@ -235,7 +235,7 @@ namespace MainController
                         case 155:
                         case 156:
                             {
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstPressInfo, true, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstPressInfo, true, channel.m_nMachineID, channel.m_nMacChnID);
                                 OutMeasureChnParam outParam = channel.m_MeasureInfo as OutMeasureChnParam;
                                 if (info == null)
                                 {
@@ -259,7 +259,7 @@ namespace MainController
                             }
                         case 154:
                             {
-                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, true, channel.m_nMachineID, (int)channel.m_nMacChnID);
+                                MeasureTempChanInfo info = SecondAmpExtension.GetFeachInfo(lstTempInfo, true, channel.m_nMachineID, channel.m_nMacChnID);
                                 OutMeasureChnParam outParam = channel.m_MeasureInfo as OutMeasureChnParam;
                                 if (info == null)
                                 {
@@ -344,7 +344,7 @@ namespace MainController
                 {
                     folder = HeatFlowParamHelper.SecondAmpExcelFilePath;
                 }
-                filePath = (string)FenbeVel.WpfUtil.FolderBrowser(18174, folder, false);
+                filePath = FenbeVel.WpfUtil.FolderBrowser(18174, folder, false);
 
                 if (!string.IsNullOrEmpty(filePath))
                 {

@@ -218,11 +218,11 @@ namespace MainController
             try
             {
                 XmlDocument doc = new System.Xml.XmlDocument();
-                XmlElement root = (XmlElement)doc.CreateElement("AutoCheck");
+                XmlElement root = doc.CreateElement("AutoCheck");
                 foreach (KeyValuePair<Channel_Key, List<Channel_Key>> node in m_DicChannekStatus)
                 {
                     if (node.Value.Count == 0) continue;
-                    XmlElement nodeInstrument = (XmlElement)((System.Xml.XmlDocument)root.OwnerDocument).CreateElement("Instrument");
+                    XmlElement nodeInstrument = root.OwnerDocument.CreateElement("Instrument");
                     XmlAttribute attrIP = doc.CreateAttribute("IP");
                     attrIP.Value = node.Key.m_strIP;
                     nodeInstrument.SetAttributeNode(attrIP);
@@ -232,7 +232,7 @@ namespace MainController
                     root.AppendChild(nodeInstrument);
                     for (int i = 0; i < node.Value.Count; i++)
                     {
-                        XmlElement nodePanel = (XmlElement)((XmlDocument)nodeInstrument.OwnerDocument).CreateElement("Channel");
+                        XmlElement nodePanel = nodeInstrument.OwnerDocument.CreateElement("Channel");
                         node.Value[i].SaveKeytoNode(nodePanel);
                         nodeInstrument.AppendChild(nodePanel);
                     }
@@ -339,9 +339,9 @@ namespace MainController
             try
             {
                 XmlDocument doc = new System.Xml.XmlDocument();
-                XmlElement root = (XmlElement)doc.CreateElement("Param");
+                XmlElement root = doc.CreateElement("Param");
 
-                elt = (XmlElement)root.OwnerDocument.CreateElement("DataFileOption");
+                elt = root.OwnerDocument.CreateElement("DataFileOption");
                 if (AuthQuery.Validate(new Guid("E9279C3D-6BA5-4268-ABDD-17B59A15A9A4")))
                 {
                     List<CameraInfo> lst = WelviRex.Video.GetListCamera();

@@ -162,7 +162,7 @@ namespace MainController
             {
                 return false;
             }
-            docNode = (XmlNode)Utility.GetXmlNode(path, "JalneTec");
+            docNode = Utility.GetXmlNode(path, "JalneTec");
             if (docNode == null)
             {
                 return false;
