@@ -36,7 +36,7 @@ namespace ViewControl
             baseControl.Size = new System.Drawing.Size(650, 450);
             // InitParam must run after InitBaseControl, because it copies m_DataPreView and the
             // controller into the panel.
-            base.InitBaseControl((CommonControl)baseControl, (IParamControl)paramControl, new MaterialChat(), projectParam, node, isProjectChat);
+            base.InitBaseControl(baseControl, paramControl, new MaterialChat(), projectParam, node, isProjectChat);
             bc.InitParam();
         }
     }

@@ -33,7 +33,7 @@ namespace ViewControl
 					cmd.m_wParam = true;
 					break;
 				case (int)Command_ID.ID_VIEW_QUERY_SIGNALINFOLIST:
-					QueryCommand qcmd = (QueryCommand)cmd;
+					QueryCommand qcmd = cmd;
 					List<Algorithm.SignalInfo> infoList = new List<Algorithm.SignalInfo>();
 					// Answers with a single-entry list pairing the last selected signal with its
 					// serial number.

@@ -67,22 +67,22 @@ namespace ViewControl.Views
         }
         private void SetDisplay()
         {
-            _lLoad = (string)ObdeVio.MultiLanguage.GetText(5107);
+            _lLoad = ObdeVio.MultiLanguage.GetText(5107);
             _lChange = ObdeVio.MultiLanguage.GetText(5108);
-            _lStress = (string)ObdeVio.MultiLanguage.GetText(5109);
-            _lVChange = (string)ObdeVio.MultiLanguage.GetText(5110);
-            _lHChange = (string)ObdeVio.MultiLanguage.GetText(5111);
+            _lStress = ObdeVio.MultiLanguage.GetText(5109);
+            _lVChange = ObdeVio.MultiLanguage.GetText(5110);
+            _lHChange = ObdeVio.MultiLanguage.GetText(5111);
             _lBSB = ObdeVio.MultiLanguage.GetText(5130);
-            _lElasticity = (string)ObdeVio.MultiLanguage.GetText(5131);
-            _lSuccumb = (string)ObdeVio.MultiLanguage.GetText(5132);
+            _lElasticity = ObdeVio.MultiLanguage.GetText(5131);
+            _lSuccumb = ObdeVio.MultiLanguage.GetText(5132);
             _lMax = ObdeVio.MultiLanguage.GetText(5133);
-            _pullFaceTypes = ((string)ObdeVio.MultiLanguage.GetText(5114)).Split(';');
-            _bendFaceTypes = ((string)ObdeVio.MultiLanguage.GetText(5115)).Split(';');
+            _pullFaceTypes = ObdeVio.MultiLanguage.GetText(5114).Split(';');
+            _bendFaceTypes = ObdeVio.MultiLanguage.GetText(5115).Split(';');
             // Text IDs 5116 through 5129 become _lParamStr[0..13], the labels that the formula
             // text indexes by position.
             for (int i = 5116; i < 5130; i++)
             {
-                _lParamStr.Add((string)ObdeVio.MultiLanguage.GetText(i));
+                _lParamStr.Add(ObdeVio.MultiLanguage.GetText(i));
             }
         }
         private void GetChartUnit(out string XAxieText, out string YAxieText)
@@ -505,7 +505,7 @@ namespace ViewControl.Views
                 return;
 
             float signalFreq = _trialInfo.ChannelFirst.GetSampleFreq();
-            PreviewInfo timeArea = (PreviewInfo)m_DataPreView.GetTimeArea();
+            PreviewInfo timeArea = m_DataPreView.GetTimeArea();
             double timeAreaBegin = timeArea.StartTime;
             double timeAreaEnd = timeArea.EndTime;
             long indexBegin = (long)(timeAreaBegin * signalFreq);
@@ -576,7 +576,7 @@ namespace ViewControl.Views
                 case TrialType.Pull:
                 case TrialType.Press:
                 case TrialType.Bend:
-                    strUnitValue = (string)ObdeVio.MultiLanguage.GetText(5139);
+                    strUnitValue = ObdeVio.MultiLanguage.GetText(5139);
                     strUnitChange = "N";
                     break;
                 case TrialType.Elas:
@@ -607,7 +607,7 @@ namespace ViewControl.Views
                 results = m_AllPoints;
             }
             if (results.Count == 0)
-                return (string)ObdeVio.MultiLanguage.GetText(5140);
+                return ObdeVio.MultiLanguage.GetText(5140);
 
             try
             {
@@ -615,9 +615,9 @@ namespace ViewControl.Views
 
                 MSOffice.MSExcel.Create(false);
                 if (isRelative)
-                    MSOffice.MSExcel.SetCellValue(1, 1, (string)ObdeVio.MultiLanguage.GetText(186));
+                    MSOffice.MSExcel.SetCellValue(1, 1, ObdeVio.MultiLanguage.GetText(186));
                 else
-                    MSOffice.MSExcel.SetCellValue(1, 1, (string)ObdeVio.MultiLanguage.GetText(187));
+                    MSOffice.MSExcel.SetCellValue(1, 1, ObdeVio.MultiLanguage.GetText(187));
 
                 MSOffice.MSExcel.SetCellValue(1, 2, xyView.YAxieText);
                 MSOffice.MSExcel.SetCellValue(1, 3, xyView.XAxieText);
@@ -739,12 +739,12 @@ namespace ViewControl.Views
                 }
                 if (nbStart.Value < min)
                 {
-                    FenbeVel.WpfUtil.WinMsgBox(string.Format((string)ObdeVio.MultiLanguage.GetText(18514), min), DHMsgBoxIcon.Warning);
+                    FenbeVel.WpfUtil.WinMsgBox(string.Format(ObdeVio.MultiLanguage.GetText(18514), min), DHMsgBoxIcon.Warning);
                     return;
                 }
                 if (nbEnd.Value > cropEnd)
                 {
-                    FenbeVel.WpfUtil.WinMsgBox(string.Format((string)ObdeVio.MultiLanguage.GetText(18513), cropEnd), DHMsgBoxIcon.Warning);
+                    FenbeVel.WpfUtil.WinMsgBox(string.Format(ObdeVio.MultiLanguage.GetText(18513), cropEnd), DHMsgBoxIcon.Warning);
                     return;
                 }
             }
