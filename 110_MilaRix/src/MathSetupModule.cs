@@ -242,7 +242,7 @@ namespace MilaRix
                             // The run object serves as the signal source itself; if it does not
                             // implement ILookupSignal, the cast gives null and the form is not set
                             // up.
-                            iLookupSignal = iRun as ILookupSignal;
+                            iLookupSignal = iRun;
                         }
                     }
                     else
