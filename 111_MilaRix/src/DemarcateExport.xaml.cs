@@ -146,10 +146,10 @@ namespace MilaRix
             // arrives on another thread, the whole handler is queued there.
             if (!CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                     {
                         MainWindow_MacLinkChanged(sender, e);
-                    }));
+                    });
                 return;
             }
             else

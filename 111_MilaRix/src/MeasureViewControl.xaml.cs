@@ -259,7 +259,7 @@ namespace MilaRix
         {
             if (!CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() => { DealNewMacLink(); }));
+                Dispatcher.BeginInvoke(() => { DealNewMacLink(); });
                 return;
             }
             DealNewMacLink();
@@ -307,7 +307,7 @@ namespace MilaRix
         {
             if (!Dispatcher.CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() => { ProcessParamChanged(); }));
+                Dispatcher.BeginInvoke(() => { ProcessParamChanged(); });
             }
             else
             {
@@ -331,7 +331,7 @@ namespace MilaRix
         {
             if (!Dispatcher.CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() => { StopScopeSample(); }));
+                Dispatcher.BeginInvoke(() => { StopScopeSample(); });
                 return;
             }
             StopScopeSample();
@@ -431,7 +431,7 @@ namespace MilaRix
                         // Invoke is synchronous, so m_LastShowTime below is stamped only after
                         // subscribers have handled EventSampleStatusChanged.
                         if (!Dispatcher.CheckAccess())
-                            Dispatcher.Invoke((Action)(() => { FreshSampleButtonsStatus(); }));
+                            Dispatcher.Invoke(() => { FreshSampleButtonsStatus(); });
                         else
                             FreshSampleButtonsStatus();
                         m_LastShowTime = System.DateTime.Now;
@@ -540,10 +540,10 @@ namespace MilaRix
             m_MainController.GetMeasureLayoutInfo().IsNeedSaveMeasureLayout = false;
             if (!CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                 {
                     PrePareSampleOrCal("OnLineRunSerialNumber");
-                }));
+                });
             }
             else
             {
@@ -555,10 +555,10 @@ namespace MilaRix
         {
             if (!CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                 {
                     StopSample();
-                }));
+                });
             }
             else
             {
@@ -581,10 +581,10 @@ namespace MilaRix
         {
             if (!CheckAccess())
             {
-                Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     EndStoreSample(e.m_strRunSerial, true);
-                }));
+                });
             }
             else
             {
@@ -1147,7 +1147,7 @@ namespace MilaRix
             List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             run.FindSignal(selectCondition, ref signalList);
             // The export goes into a single text file without a time column.
-            signalList.ForEach(F => { userSel.m_SaveSignal.Add((F as Signal)); });
+            signalList.ForEach(F => { userSel.m_SaveSignal.Add(F); });
 
             try
             {
@@ -1218,10 +1218,10 @@ namespace MilaRix
             {
                 // Invoke is synchronous, so the panels are prepared before the event source
                 // continues.
-                Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     PrePareSampleOrCal(e.RunsSerial[0]);
-                }));
+                });
                 return;
             }
             PrePareSampleOrCal(e.RunsSerial[0]);
@@ -1234,10 +1234,10 @@ namespace MilaRix
 
             if (!CheckAccess())
             {
-                Dispatcher.Invoke((Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     StopSampleOrCal();
-                }));
+                });
                 return;
             }
             StopSampleOrCal();
@@ -1247,10 +1247,10 @@ namespace MilaRix
         {
             // Always marshals through Invoke, even on the UI thread. EndStoreSample then refreshes
             // without exporting.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 EndStoreSample(e.m_strRunSerial, false);
-            }));
+            });
         }
 
         private void CreateSampleFreqImageButton()
@@ -1589,7 +1589,7 @@ namespace MilaRix
         {
             if (!CheckAccess())
             {
-                Dispatcher.BeginInvoke((Action)(() => { LostDataRebackEnd(); }));
+                Dispatcher.BeginInvoke(() => { LostDataRebackEnd(); });
                 return;
             }
             LostDataRebackEnd();

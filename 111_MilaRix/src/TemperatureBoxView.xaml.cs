@@ -145,7 +145,7 @@ namespace MilaRix
         protected override void RefreshDatas()
         {
 
-            string showstring = m_MainController.GetHardWareCtrl().GetRS422ShowData((int)m_HardChannel.MeasureType);
+            string showstring = m_MainController.GetHardWareCtrl().GetRS422ShowData(m_HardChannel.MeasureType);
 
             Console.WriteLine("TemperatureBox:" + m_HardChannel.MeasureType + showstring);
             

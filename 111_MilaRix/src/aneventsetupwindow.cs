@@ -41,7 +41,7 @@ namespace MilaRix
             //得到IRun的结构
             float fltSampleFreq = m_Project.GetSampleFreq(m_Project.GetActiveRunInfo().RunSerialNumber);      //采样频率      
             EventCollect eventCollect = m_Project.GetActiveIRun().GetEventCollect();
-            CDataCollect dataCollect = (CDataCollect)m_Project.GetActiveIRun().GetSampleDataCollect();
+            CDataCollect dataCollect = m_Project.GetActiveIRun().GetSampleDataCollect();
             long time=dataCollect.GetStartSample(0);
             
             DateTime startTime = DateTime.FromBinary(time);

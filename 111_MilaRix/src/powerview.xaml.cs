@@ -79,7 +79,7 @@ namespace MilaRix
         protected override void RefreshDatas()
         {
             base.RefreshDatas();
-            string valuse = m_MainController.GetHardWareCtrl().GetRS422ShowData((int)m_HardChannel.MeasureType);
+            string valuse = m_MainController.GetHardWareCtrl().GetRS422ShowData(m_HardChannel.MeasureType);
             int number = m_HardChannel.MeasureType == 129?6:8;
             if (!string.IsNullOrEmpty(valuse))
             {

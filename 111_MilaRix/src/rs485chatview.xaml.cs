@@ -31,15 +31,15 @@ namespace MilaRix
             m_ListRS485ViewBase = new List<RS485ViewBase>();
             // Each child view must derive from RS485ViewBase, or these casts throw while the panel
             // is being built.
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucTemperBoxOne);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucTemperBoxTwo);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucElecControlTwo);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucElecControlOne);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucColdWaterEquip);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucYanwuBox);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucU8555PControl);
-            m_ListRS485ViewBase.Add((RS485ViewBase)ucPBZ40Control);
-            m_ListRS485ViewBase.Add((RS485ViewBase)uc15PROSColdWaterEquip);
+            m_ListRS485ViewBase.Add(ucTemperBoxOne);
+            m_ListRS485ViewBase.Add(ucTemperBoxTwo);
+            m_ListRS485ViewBase.Add(ucElecControlTwo);
+            m_ListRS485ViewBase.Add(ucElecControlOne);
+            m_ListRS485ViewBase.Add(ucColdWaterEquip);
+            m_ListRS485ViewBase.Add(ucYanwuBox);
+            m_ListRS485ViewBase.Add(ucU8555PControl);
+            m_ListRS485ViewBase.Add(ucPBZ40Control);
+            m_ListRS485ViewBase.Add(uc15PROSColdWaterEquip);
         }
         /// <summary>
         /// Must run before ResetParam, Refresh or Dispose, because they all use m_MainController.
@@ -158,7 +158,7 @@ namespace MilaRix
             foreach (var item in listhardchannl)
             {
                 // Every USART channel must be a BaseChannel. Any other type throws here.
-                int measuretype = ((BaseChannel)item).MeasureType;
+                int measuretype = item.MeasureType;
                 string detailname = item.GetDetail();
                 // Falls back to the channel name when the channel has no detail text.
                 if (string.IsNullOrEmpty(detailname))
@@ -240,7 +240,7 @@ namespace MilaRix
                 // measuretype holds the last channel's value.
                 foreach (var item in listhardchannl)
                 {
-                    measuretype = ((BaseChannel)item).MeasureType;
+                    measuretype = item.MeasureType;
                     if (measuretype > 0)
                     {
                         break;
