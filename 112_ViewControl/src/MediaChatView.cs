@@ -46,11 +46,11 @@ namespace ViewControl
             PointF pos = new PointF(0, 0);
             // Each stream gets an equal slice of the parent width using integer division, e.g.
             // 1000 px over 3 streams gives 333 px each and leaves 1 px unused at the right.
-            SizeF imageSize = new SizeF((float)(((Control)m_Parent).Width / videoes.Count), (float)m_Parent.Height);
+            SizeF imageSize = new SizeF(m_Parent.Width / videoes.Count, m_Parent.Height);
             foreach (var v in videoes)
             {
                 RectangleF view;
-                Bitmap image = (Bitmap)v.GetImage();
+                Bitmap image = v.GetImage();
                 // A stream without an image ends the pass, so streams to its right are not drawn
                 // this frame and the area stays cleared.
                 if (image == null)
@@ -178,41 +178,39 @@ namespace ViewControl
             XmlElement signalElement = null;
             // The stream count is written first, then one LineController per stream, in the same
             // order as the list.
-            XmlElement eData = (XmlElement)node.OwnerDocument.CreateElement("MiddleData");
+            XmlElement eData = node.OwnerDocument.CreateElement("MiddleData");
             ObdeVio.ExtFun.AddChild(eData, "TotalLine", videoes.Count);
             node.AppendChild(eData);
 
             for (int i = 0; i < videoes.Count; i++)
             {
-                eLineController = (XmlElement)node.OwnerDocument.CreateElement("LineController");
+                eLineController = node.OwnerDocument.CreateElement("LineController");
                 signalElement =
-                    (XmlElement)node.OwnerDocument.CreateElement("AxisDataCondition");
+                    node.OwnerDocument.CreateElement("AxisDataCondition");
 
-                XmlAttribute axisType = (XmlAttribute)node.OwnerDocument.CreateAttribute("AxisType");
+                XmlAttribute axisType = node.OwnerDocument.CreateAttribute("AxisType");
                 axisType.Value = "Y";
                 signalElement.Attributes.Append(axisType);
 
                 //保存曲线使用的数据
                 ObdeVio.ExtFun.AddChild(signalElement, "SignalType",
-                                ((Signal) (videoes[i]).ChatSignal).GetSignalType());
+                                (videoes[i]).ChatSignal.GetSignalType());
 
                 //保存该曲线名称
                 if (replaceInfo != null && replaceInfo.NeedSaveAssicateSignalInfo &&
                     videoes[i].RunSerialNumber == "OnLineRunSerialNumber" &&
-                    ((Signal) (videoes[i]).ChatSignal).AssicateSignal != null)
+                    (videoes[i]).ChatSignal.AssicateSignal != null)
                 {
                     ObdeVio.ExtFun.AddChild(signalElement, "SerialNumber",
-                                    ((Signal)
-                                     ((Signal)
-                                      (videoes[i]).ChatSignal)
-                                        .AssicateSignal).GetSerialNumber());
+                                      (videoes[i]).ChatSignal
+                                        .AssicateSignal.GetSerialNumber());
                     ObdeVio.ExtFun.AddChild(signalElement, "RunSerialNumber",
                                     replaceInfo.ActiveRunSerialNumber);
                 }
                 else
                 {
                     ObdeVio.ExtFun.AddChild(signalElement, "SerialNumber",
-                                    ((Signal) (videoes[i]).ChatSignal)
+                                    (videoes[i]).ChatSignal
                                         .GetSerialNumber());
                     ObdeVio.ExtFun.AddChild(signalElement, "RunSerialNumber",
                                     videoes[i].RunSerialNumber);
@@ -234,7 +232,7 @@ namespace ViewControl
 
             foreach (XmlNode n in node.SelectNodes("LineController"))
             {
-                var sigNode = (XmlNode)n.SelectSingleNode("AxisDataCondition");
+                var sigNode = n.SelectSingleNode("AxisDataCondition");
 
                 // These variables are declared outside the loop, so a field missing from one node
                 // keeps the value read for the previous node.
@@ -246,7 +244,7 @@ namespace ViewControl
 
                 // Streams whose signal cannot be found are skipped without error, so a restored
                 // layout may show fewer streams than were saved.
-                Signal signal = (Signal)findsignal.FindSignal(runSerial, type, serial);
+                Signal signal = findsignal.FindSignal(runSerial, type, serial);
 
                 if (signal != null)
                     AddController(signal, runSerial);
@@ -300,7 +298,7 @@ namespace ViewControl
             m_Parent.Height = singleChartHeight;
             var baseCtl = m_Parent as BaseControl;
             if (baseCtl == null) return;
-            ((OperateControlSize)baseCtl.ControlMoveProcesser).MinWidth = minChartWidth * videoes.Count;
+            baseCtl.ControlMoveProcesser.MinWidth = minChartWidth * videoes.Count;
             baseCtl.ControlMoveProcesser.MinHeight = minChartHeight;
         }
 
@@ -404,11 +402,11 @@ namespace ViewControl
                 return;
             // Slice sizes are clamped to at least 320x240, the same minimum that AutoSize enforces
             // on the parent.
-            singleChartHeight = ((Control)m_Parent).Height;
+            singleChartHeight = m_Parent.Height;
             if (singleChartHeight < minChartHeight)
                 singleChartHeight = minChartHeight;
 
-            singleChartWidth = ((Control)m_Parent).Width / videoes.Count;
+            singleChartWidth = m_Parent.Width / videoes.Count;
             if (singleChartWidth < minChartWidth)
                 singleChartWidth = minChartWidth;
         }

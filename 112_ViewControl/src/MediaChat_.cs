@@ -226,7 +226,7 @@ namespace ViewControl
             }
             else if (camera != null)
             {
-                return (Bitmap)camera.LiveImageCopy;
+                return camera.LiveImageCopy;
             }
             return null;
         }
@@ -394,7 +394,7 @@ namespace ViewControl
                 // is the next file's frame 0.
                 if (frameIndex >= i && frameIndex < i + media.Length)
                 {
-                    System.Drawing.Bitmap bmp = (System.Drawing.Bitmap)media.GetFrame(frameIndex - i);
+                    System.Drawing.Bitmap bmp = media.GetFrame(frameIndex - i);
                     return bmp;
                 }
 

@@ -18,7 +18,7 @@ namespace ViewControl
         public MediaView()
         {
             InitializeComponent();
-            tbFPSTitle.Text = (string)ObdeVio.MultiLanguage.GetText(7909);
+            tbFPSTitle.Text = ObdeVio.MultiLanguage.GetText(7909);
             // Shows the current frame rate until the chat reports a change.
             tbFPSValue.Text = WelviRex.Video.FrameRate.ToString();
         }
