@@ -400,15 +400,15 @@ namespace ViewControl
 		/// </summary>
 		public void DrawMeterView(float fValue, float wordspaceMaxSinValue, float wordspaceMinSinValue, bool bCollapseLast = false, bool bGlassEffect = true)
 		{
-			PointF centerPoint = new PointF((float)(clientRect.X + clientRect.Width / 2), (float)(clientRect.Y + clientRect.Height / 2));
+			PointF centerPoint = new PointF(clientRect.X + clientRect.Width / 2, clientRect.Y + clientRect.Height / 2);
 			float rl;
 			if (clientRect.Width >= clientRect.Height)
 			{
-				rl = (float)(clientRect.Height / 2 - marginWidth);
+				rl = clientRect.Height / 2 - marginWidth;
 			}
 			else
 			{
-				rl = (float)(clientRect.Width / 2 - marginWidth);
+				rl = clientRect.Width / 2 - marginWidth;
 			}
 			DrawMeterView(fValue, centerPoint, rl, wordspaceMaxSinValue, wordspaceMinSinValue, bCollapseLast, bGlassEffect);
 		}

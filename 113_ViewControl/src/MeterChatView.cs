@@ -498,26 +498,26 @@ namespace ViewControl
                     cmd.m_wParam = this.AlarmModel.UpValue1;
                     // Alarm colours are reported as ARGB integers. The cast assumes each alarm
                     // brush is a SolidBrush, which holds for every brush this view sets.
-                    cmd.m_lParam = ((SolidBrush)this.AlarmModel.BrushForUpValue1).Color.ToArgb();
+                    cmd.m_lParam = this.AlarmModel.BrushForUpValue1.Color.ToArgb();
                     break;
                 case QueryCommand.OperateID.OverstepBoundaryParam1234:
                     cmd.m_wParam = this.AlarmModel.UpAlarm2;
                     break;
                 case QueryCommand.OperateID.Boundary1311:
                     cmd.m_wParam = this.AlarmModel.UpValue2;
-                    cmd.m_lParam = ((SolidBrush)this.AlarmModel.BrushForUpValue2).Color.ToArgb();
+                    cmd.m_lParam = this.AlarmModel.BrushForUpValue2.Color.ToArgb();
                     break;
                 case QueryCommand.OperateID.NormalParam1216:
                     // The normal range has no threshold, so only its colour carries information.
                     cmd.m_wParam = 0;
-                    cmd.m_lParam = ((SolidBrush)this.AlarmModel.BrushForNomalValue).Color.ToArgb();
+                    cmd.m_lParam = this.AlarmModel.BrushForNomalValue.Color.ToArgb();
                     break;
                 case QueryCommand.OperateID.OverstepBoundaryParam1236:
                     cmd.m_wParam = this.AlarmModel.LowAlarm2;
                     break;
                 case QueryCommand.OperateID.Boundary1313:
                     cmd.m_wParam = this.AlarmModel.LowValue2;
-                    cmd.m_lParam = ((SolidBrush)this.AlarmModel.BrushForLowValue2).Color.ToArgb();
+                    cmd.m_lParam = this.AlarmModel.BrushForLowValue2.Color.ToArgb();
                     break;
 
                 case QueryCommand.OperateID.OverstepBoundaryParam1237:
@@ -525,7 +525,7 @@ namespace ViewControl
                     break;
                 case QueryCommand.OperateID.Boundary1314:
                     cmd.m_wParam = this.AlarmModel.LowValue1;
-                    cmd.m_lParam = ((SolidBrush)this.AlarmModel.BrushForLowValue1).Color.ToArgb();
+                    cmd.m_lParam = this.AlarmModel.BrushForLowValue1.Color.ToArgb();
                     break;
                 #endregion
             }

@@ -29,10 +29,10 @@ namespace Display
         /// </summary>
         public enum METER_TYPE
         {
-            NORMAL = (int)ViewControl.METERTYPE.METER_ANGLE_90,
-            KNOB = (int)ViewControl.METERTYPE.METER_ANGLE_180,
-            FORK_METER = (int)ViewControl.METERTYPE.METER_ANGLE_270,
-            NORMAL_2 = (int)ViewControl.METERTYPE.METER_ANGLE_360,
+            NORMAL = ViewControl.METERTYPE.METER_ANGLE_90,
+            KNOB = ViewControl.METERTYPE.METER_ANGLE_180,
+            FORK_METER = ViewControl.METERTYPE.METER_ANGLE_270,
+            NORMAL_2 = ViewControl.METERTYPE.METER_ANGLE_360,
         }
     }
 }
@@ -107,10 +107,10 @@ namespace ViewControl
         /// </summary>
         public enum MeterKind
         {
-            QUARTERR = (int)METERTYPE.METER_ANGLE_90,
-            HALFR = (int)METERTYPE.METER_ANGLE_180,
-            THREEQUARTERR = (int)METERTYPE.METER_ANGLE_270,
-            ALLR = (int)METERTYPE.METER_ANGLE_360,
+            QUARTERR = METERTYPE.METER_ANGLE_90,
+            HALFR = METERTYPE.METER_ANGLE_180,
+            THREEQUARTERR = METERTYPE.METER_ANGLE_270,
+            ALLR = METERTYPE.METER_ANGLE_360,
         }
     }
 
@@ -119,10 +119,10 @@ namespace ViewControl
     /// </summary>
     enum StatType
     {
-        INSTANT = (int)QueryCommand.KeySidUnsid.NotSelectOnly,
-        AVE = (int)QueryCommand.KeySidUnsid.Numerical,
-        MAX = (int)QueryCommand.KeySidUnsid.Max,
-        MIN = (int)QueryCommand.KeySidUnsid.Min,
+        INSTANT = QueryCommand.KeySidUnsid.NotSelectOnly,
+        AVE = QueryCommand.KeySidUnsid.Numerical,
+        MAX = QueryCommand.KeySidUnsid.Max,
+        MIN = QueryCommand.KeySidUnsid.Min,
     }
 
     /// <summary>

@@ -468,9 +468,9 @@ namespace ViewControl
                     {
                         if (cmd.m_wParam is Signal)
                         {
-                            Signal signal = (Signal)(Object)cmd.m_wParam;
+                            Signal signal = (Signal)cmd.m_wParam;
 
-                            NewMeterChat chat = AddController(signal.GetName(), signal.GetUnit(), signal.GetSerialNumber(), (string)(Object)cmd.m_lParam, signal.GetSignalType(), signal.GetMaxCoordValue(), signal.GetMinCoordValue(), signal);
+                            NewMeterChat chat = AddController(signal.GetName(), signal.GetUnit(), signal.GetSerialNumber(), (string)cmd.m_lParam, signal.GetSignalType(), signal.GetMaxCoordValue(), signal.GetMinCoordValue(), signal);
 
                             SetValue(chat);
                         }
@@ -478,7 +478,7 @@ namespace ViewControl
                     break;
                 case (int)DefaultGlobalValue.CommandID.DELETE:
                     {
-                        DeleteController((Signal)(Object)cmd.m_wParam);
+                        DeleteController((Signal)cmd.m_wParam);
                     }
                     break;
                 case (int)DefaultGlobalValue.CommandID.CHANGECHATSIZE:
@@ -488,7 +488,7 @@ namespace ViewControl
                         // cells.
                         if (cmd.m_wParam is Rectangle && m_XSize > 0)
                         {
-                            Rectangle rect = (Rectangle)(Object)cmd.m_wParam;
+                            Rectangle rect = (Rectangle)cmd.m_wParam;
                             int width = (rect.Width > m_Parent.Parent.Width) ?
                                 m_Parent.Parent.Width : rect.Width;
                             int height = (rect.Height > m_Parent.Parent.Height) ?
@@ -505,7 +505,7 @@ namespace ViewControl
                     break;
                 case (int)DefaultGlobalValue.CommandID.ADDALLLINECHART:
                     {
-                        bool addAll = (bool)(Object)cmd.m_lParam;
+                        bool addAll = (bool)cmd.m_lParam;
                         var dic = cmd.m_wParam as Dictionary<Signal, string>;
                         if (addAll)
                         {
@@ -565,12 +565,12 @@ namespace ViewControl
                     break;
                 case (int)DefaultGlobalValue.CommandID.METERCHATCAPVISIBLE:
                     {
-                        SetUnitShow((bool)(Object)cmd.m_wParam);
+                        SetUnitShow((bool)cmd.m_wParam);
                     }
                     break;
                 case (int)DefaultGlobalValue.CommandID.CHANGEMETERTYPE:
                     {
-                        SetMeterType((int)(Object)cmd.m_wParam);
+                        SetMeterType((int)cmd.m_wParam);
                     }
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWMAXMINVALUE:
@@ -578,7 +578,7 @@ namespace ViewControl
 
                         if (cmd.m_wParam is bool)
                         {
-                            SetMaxMinShow((bool)(Object)cmd.m_wParam);
+                            SetMaxMinShow((bool)cmd.m_wParam);
                         }
                     }
                     break;
@@ -587,14 +587,14 @@ namespace ViewControl
 
                         if (cmd.m_wParam is int && cmd.m_lParam is double)
                         {
-                            m_StatType = (int)(Object)cmd.m_wParam;
+                            m_StatType = (int)cmd.m_wParam;
 
                             m_Controllers.ForEach(F => F.GetNewGetMeterSignalValue().SetStatType(m_StatType));
                             // double.MinValue means that no interval was given, so the existing
                             // interval time stays unchanged.
-                            if ((double)(Object)cmd.m_lParam != double.MinValue)
+                            if ((double)cmd.m_lParam != double.MinValue)
                             {
-                                m_IntervalTime = (double)(Object)cmd.m_lParam;
+                                m_IntervalTime = (double)cmd.m_lParam;
                                 m_Controllers.ForEach(F => F.GetNewGetMeterSignalValue().SetIntervalTime(m_IntervalTime));
                             }
                             
@@ -613,7 +613,7 @@ namespace ViewControl
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWANALYSISCHAT:
                     {
-                        var args= (AnchorPointEventArgs)(Object)cmd.m_wParam;
+                        var args= (AnchorPointEventArgs)cmd.m_wParam;
                         m_PosAfter = args.m_pos;
                         m_Instantindex = args.m_nIntantIndex;
                         foreach (var analysis in m_Controllers)
@@ -629,12 +629,12 @@ namespace ViewControl
                     break;
                 case (int)DefaultGlobalValue.CommandID.ANALYSISGETDATAByTLPART:  //区间间隔时间
                     {
-                        m_StatTL = (int)(Object)cmd.m_wParam;              
+                        m_StatTL = (int)cmd.m_wParam;              
                     }
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWCHATMAXMINVALUE:
                     {
-                        m_ShowMaxMinArea = (bool)(Object)cmd.m_wParam;
+                        m_ShowMaxMinArea = (bool)cmd.m_wParam;
                     }
                     break;
                 case (int)DefaultGlobalValue.CommandID.SETMAXMINLIMITVALUE:
@@ -651,7 +651,7 @@ namespace ViewControl
                         }
                         else if (cmd.m_wParam is double)
                         {
-                            SetMaxCoordValue((double)(Object)cmd.m_wParam);
+                            SetMaxCoordValue((double)cmd.m_wParam);
                         }
 
                         if (cmd.m_lParam is string)
@@ -663,23 +663,23 @@ namespace ViewControl
                         }
                         else if (cmd.m_lParam is double)
                         {
-                            SetMinCoordValue((double)(Object)cmd.m_lParam);
+                            SetMinCoordValue((double)cmd.m_lParam);
                         }
                     }
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWUPALARM1:
-                    m_AlarmModel.UpAlarm1 = (bool)(Object)cmd.m_wParam;
+                    m_AlarmModel.UpAlarm1 = (bool)cmd.m_wParam;
                     m_Controllers.ForEach(F => F.GetAlarmModel().UpAlarm1 = m_AlarmModel.UpAlarm1);
                     break;
                 case (int)DefaultGlobalValue.CommandID.SETUP1COLOR:
-                    int upClr = (int)(Object)cmd.m_wParam;
+                    int upClr = (int)cmd.m_wParam;
 
                     // All gauges share this one brush instance with the view model.
                     SolidBrush upBrush = new SolidBrush(Color.FromArgb(upClr));
                     m_AlarmModel.BrushForUpValue1 = upBrush;
                     m_Controllers.ForEach(F => F.GetAlarmModel().BrushForUpValue1 = upBrush);
 
-                    double upY = (double)(Object)cmd.m_lParam;
+                    double upY = (double)cmd.m_lParam;
                     m_AlarmModel.UpValue1 = upY;
                     m_Controllers.ForEach(F => F.GetAlarmModel().UpValue1 = upY);
                     // In analysis mode the gauges are redrawn with their current value so the new
@@ -687,59 +687,59 @@ namespace ViewControl
                     ResetValue();
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWUPALARM2:
-                    m_AlarmModel.UpAlarm2 = (bool)(Object)cmd.m_wParam;
+                    m_AlarmModel.UpAlarm2 = (bool)cmd.m_wParam;
                     m_Controllers.ForEach(F => F.GetAlarmModel().UpAlarm2 = m_AlarmModel.UpAlarm2);
                   
                     break;
                 case (int)DefaultGlobalValue.CommandID.SETUP2COLOR:
-                    int up2Clr = (int)(Object)cmd.m_wParam;
+                    int up2Clr = (int)cmd.m_wParam;
                     SolidBrush up2Brush = new SolidBrush(Color.FromArgb(up2Clr));
                     m_AlarmModel.BrushForUpValue2 = up2Brush;
                     m_Controllers.ForEach(F => F.GetAlarmModel().BrushForUpValue2 = up2Brush);
 
-                    double up2Y = (double)(Object)cmd.m_lParam;
+                    double up2Y = (double)cmd.m_lParam;
                     m_AlarmModel.UpValue2 = up2Y;
                     m_Controllers.ForEach(F => F.GetAlarmModel().UpValue2 = up2Y);
                     ResetValue();
                     break;
                 case (int)DefaultGlobalValue.CommandID.SETLINECOLOR:
-                    int normalClr = (int)(Object)cmd.m_wParam;
+                    int normalClr = (int)cmd.m_wParam;
                     SolidBrush normalBrush = new SolidBrush(Color.FromArgb(normalClr));
                     m_AlarmModel.BrushForNomalValue = normalBrush;
                     m_Controllers.ForEach(F => F.GetAlarmModel().BrushForNomalValue = normalBrush);
                     ResetValue();
                     break;
                 case (int)DefaultGlobalValue.CommandID.SETLOW2COLOR:
-                    int low2Clr = (int)(Object)cmd.m_wParam;
+                    int low2Clr = (int)cmd.m_wParam;
 
                     SolidBrush low2Brush = new SolidBrush(Color.FromArgb(low2Clr));
                     m_AlarmModel.BrushForLowValue2 = low2Brush;
                     m_Controllers.ForEach(F => F.GetAlarmModel().BrushForLowValue2 = low2Brush);
 
-                    double low2Y = (double)(Object)cmd.m_lParam;
+                    double low2Y = (double)cmd.m_lParam;
                     m_AlarmModel.LowValue2 = low2Y;
                     m_Controllers.ForEach(F => F.GetAlarmModel().LowValue2 = low2Y);
                     ResetValue();
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWLOW2ALARM:
-                    m_AlarmModel.LowAlarm2 = (bool)(Object)cmd.m_wParam;
+                    m_AlarmModel.LowAlarm2 = (bool)cmd.m_wParam;
                     m_Controllers.ForEach(F => F.GetAlarmModel().LowAlarm2 = m_AlarmModel.LowAlarm2);
                
                     break;
                 case (int)DefaultGlobalValue.CommandID.SETLOW1COLOR:
-                    int low1Clr = (int)(Object)cmd.m_wParam;
+                    int low1Clr = (int)cmd.m_wParam;
 
                     SolidBrush low1Brush = new SolidBrush(Color.FromArgb(low1Clr));
                     m_AlarmModel.BrushForLowValue1 = low1Brush;
                     m_Controllers.ForEach(F => F.GetAlarmModel().BrushForLowValue1 = low1Brush);
 
-                    double low1Y = (double)(Object)cmd.m_lParam;
+                    double low1Y = (double)cmd.m_lParam;
                     m_AlarmModel.LowValue1 = low1Y;
                     m_Controllers.ForEach(F => F.GetAlarmModel().LowValue1 = low1Y);
                     ResetValue();
                     break;
                 case (int)DefaultGlobalValue.CommandID.SHOWLOW1ALARM:
-                    m_AlarmModel.LowAlarm1 = (bool)(Object)cmd.m_wParam;
+                    m_AlarmModel.LowAlarm1 = (bool)cmd.m_wParam;
                     m_Controllers.ForEach(F => F.GetAlarmModel().LowAlarm1 = m_AlarmModel.LowAlarm1);           
                     break;
                 case (int)DefaultGlobalValue.CommandID.INITCHATDATA:
@@ -796,7 +796,7 @@ namespace ViewControl
                     {
                         // 'C' asks for the column limit, returned with 8 in the lParam; any other
                         // request returns the grid size and pixel extent.
-                        if ((cmd.m_wParam != null) && ('C' == (char)(Object)cmd.m_wParam))
+                        if ((cmd.m_wParam != null) && ('C' == (char)cmd.m_wParam))
                         {
                             cmd.m_wParam = m_Vertical;
                             cmd.m_lParam = 8;
