@@ -58,8 +58,8 @@ namespace ModalAnalysis
                 chat.m_bSampling = false;  // 采样标志
                 chat.m_nMaxLineCount = 16;
                 chat.SetAutoScaleCoief(autoScaleCoief); //设置 动态自适应大小系数 2017年6月14日 #CS-2017-06-001#
-                ((Chat)chat).ChatMaxMinChanged += control.SetPreViewMaxMin;
-                ((Chat)chat).AnchorPointChanged += control.SetPreViewAnchorPoint;
+                chat.ChatMaxMinChanged += control.SetPreViewMaxMin;
+                chat.AnchorPointChanged += control.SetPreViewAnchorPoint;
                 // The main controller is set before SetChat so that the chart can reach
                 // cursor-point data as soon as it is attached.
                 control.SetMainController(MAGlobal.ST.MainController);   /// 为图顺控件设置主控制器，以获取光标点数据等数据
@@ -366,7 +366,7 @@ namespace ModalAnalysis
             QueryCommand command = new QueryCommand(46);
             command.m_wParam = null;
             command.m_lParam = null;
-            if (((Chat)chat).Query(command))
+            if (chat.Query(command))
             {
                 // Query 46 returns the top in m_wParam and the bottom in m_lParam.
                 double bottom = (double)command.m_lParam;

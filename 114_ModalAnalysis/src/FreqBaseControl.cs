@@ -331,7 +331,7 @@ namespace ModalAnalysis
                     item = m_ViewPopMenu.Items[m_ViewPopMenu.Items.Count - 1] as ToolStripMenuItem;
                     if (item != null && item.DropDownItems.Count > 0)
                     {
-                        (item.DropDownItems[(int)yCoordType] as ToolStripMenuItem).Checked = false;
+                        (item.DropDownItems[yCoordType] as ToolStripMenuItem).Checked = false;
                         if (yCoordType == 1)
                         {
                             LogCoord_Click(item.DropDownItems[yCoordType], null);

@@ -106,7 +106,7 @@ namespace ModalAnalysis
 
         public void RefreshParam()
         {
-            (freqControl as CommonControl).GetChat().ReSetStyleParam();
+            freqControl.GetChat().ReSetStyleParam();
         }
         #endregion
 

@@ -245,7 +245,7 @@ namespace ModalAnalysis
 				// 401 spectral lines.
 				resData.DataCount = (int)(ModelData.ST.BlockSize / 2.56f + 1);
 				ControlHelper.GetCurrentTunnelData(CurrentFile, CurrentFile.Tunnels, ModelData.ST.Dataposition.BlockIndex,
-									(long)0, resData.DataCount, out xData, out yData);
+									0, resData.DataCount, out xData, out yData);
 				ModelData.ST.SourceXData = xData;
 				ModelData.ST.SourceYData = yData;
 				tempXData = xData;
@@ -307,7 +307,7 @@ namespace ModalAnalysis
 				dcomplex[] imgData = null;
 				//获取计算需要的数据
 				CurrentFile.GetBlockData(String.Empty, ModelData.ST.Dataposition.BlockIndex,
-										(long)0, resourceData.DataCount - 1, false, out resourceData.Xdata, out imgData);
+										0, resourceData.DataCount - 1, false, out resourceData.Xdata, out imgData);
 			}
 		}
 

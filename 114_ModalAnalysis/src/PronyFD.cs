@@ -33,7 +33,7 @@ namespace ModalAnalysis
 
             Algorithm.PRONYFD.SetParams(ref nError, resource.FitNum, resource.DataCount,
                 resource.OrderCount, resource.FreqResolution, resource.IsFreqOffset,
-                (double)resource.FreqOffsetCount, resource.RefNo);
+                resource.FreqOffsetCount, resource.RefNo);
             // A zero error code is treated as failure here, so a zero nError means the parameters
             // were rejected and the caller gets a default result.
             if (nError == 0)

@@ -91,7 +91,7 @@ namespace ModalAnalysis
             if (x != null)
             {
                 // Draw temp cursor.
-                double xv = (double)tempIndex / (double)x.Length * ChartWidth + chartMargin.Left;
+                double xv = tempIndex / (double)x.Length * ChartWidth + chartMargin.Left;
                 Point p0 = new Point(xv, chartMargin.Top);
                 Point p1 = new Point(xv, this.ActualHeight - chartMargin.Bottom);
 
@@ -116,7 +116,7 @@ namespace ModalAnalysis
             {
                 for (int i = 0; i < indexSet.Count; i++)
                 {
-                    double xv = (double)indexSet[i] / (double)x.Length * ChartWidth + chartMargin.Left;
+                    double xv = indexSet[i] / (double)x.Length * ChartWidth + chartMargin.Left;
                     Point p0 = new Point(xv, chartMargin.Top);
                     Point p1 = new Point(xv, this.ActualHeight - chartMargin.Bottom);
 

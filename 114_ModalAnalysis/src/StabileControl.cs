@@ -449,7 +449,7 @@ namespace ModalAnalysis
                 // Visible rows are capped at MaxRowCount. When fewer orders remain from rowIndex
                 // upward, the remaining rows spread out to fill the plot height.
                 int lineCount = ((this.orderCount - this.rowIndex) > this.MaxRowCount) ? this.MaxRowCount : (this.orderCount - this.rowIndex);
-                float distance = ((float)(bottom - top)) / (float)lineCount;
+                float distance = (bottom - top) / (float)lineCount;
                 for (int i = 0; i < orderPosition.Length; i++)
                 {
                     // Labels count up from OrderCount, so row 0 is the lowest order and sits at
@@ -461,7 +461,7 @@ namespace ModalAnalysis
                     // to rowIndex + lineCount - 1 fall inside the plot. With a 500-pixel plot and
                     // 25 visible rows, distance is 20: row rowIndex ends at the bottom and row
                     // rowIndex + 24 ends 480 pixels higher.
-                    orderPosition[i].rectF.Y = (float)bottom - (i - rowIndex) * distance - sf.Height;
+                    orderPosition[i].rectF.Y = bottom - (i - rowIndex) * distance - sf.Height;
                     orderPosition[i].rectF.Width = sf.Width;
                     orderPosition[i].rectF.Height = sf.Height;
                     orderPosition[i].brush = new System.Drawing.SolidBrush(m_Chat.GetSytleParam().ClrTitle);

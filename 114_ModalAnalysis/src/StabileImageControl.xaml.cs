@@ -345,7 +345,7 @@ namespace ModalAnalysis
         private void GetCalData()
         {
             ControlHelper.GetSelectRangeData(this.CurrentDataFile);
-            this.Dispatcher.BeginInvoke((System.Action)(() =>
+            this.Dispatcher.BeginInvoke(() =>
                 {
                     if (ModelData.ST.SourceXData != null && ModelData.ST.SourceXData.Length > 0)
                     {
@@ -359,7 +359,7 @@ namespace ModalAnalysis
                         this.tbFreqEnd.Text = "0";
                         this.tbLintCount.Text = "0";
                     }
-                }));
+                });
         }
 
 

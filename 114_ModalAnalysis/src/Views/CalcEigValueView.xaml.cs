@@ -179,13 +179,13 @@ namespace ModalAnalysis.Views
             if (model == null) return;
             // Invoke blocks until the overlay shows and the grid is disabled, so the selection
             // cannot change while the calculation reads the model.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 ccLoading.Visibility = Visibility.Visible;
                 dgMeaserInfo.IsEnabled = false;
-            }));
+            });
             bool ok = model.CalcEigValue();
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 ccLoading.Visibility = Visibility.Collapsed;
                 dgMeaserInfo.IsEnabled = true;
@@ -202,7 +202,7 @@ namespace ModalAnalysis.Views
                     FenbeVel.DHMsgBox.Show(ObdeVio.MultiLanguage.GetText(19565), 
                        FenbeVel.DHMsgBoxIcon.Information, null);
                 }
-            }));
+            });
         }
 
         private void CreateFFTCurves()
