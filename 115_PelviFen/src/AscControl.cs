@@ -156,8 +156,8 @@ namespace PelviFen
         public void ClearChart()
         {
             // The cast picks the SignalInfo overload of ChangeSelectLine.
-            this.freqMag.ChangeSelectLine((SignalInfo)null);
-            this.freqPhase.ChangeSelectLine((SignalInfo)null);
+            this.freqMag.ChangeSelectLine(null);
+            this.freqPhase.ChangeSelectLine(null);
         }
 
         /// <summary>

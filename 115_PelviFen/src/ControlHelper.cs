@@ -285,7 +285,7 @@ namespace PelviFen
             // cast straight to double below.
             xCmd.m_wParam = null; // 最大值
             xCmd.m_lParam = null; // 最小值
-            if (((Chat)chat).Query(xCmd))
+            if (chat.Query(xCmd))
             {
                 // x轴最小值
                 double xMin = (double)xCmd.m_lParam;

@@ -239,7 +239,7 @@ namespace PelviFen
                 // other modes use the data set by SetHelpData.
                 xTempData = new float[sourceSignals[0].GetBlockBufferBlockSize()];
                 yTempData = new float[sourceSignals[0].GetBlockBufferBlockSize()];
-                sourceSignals[0].ReadBlockDataFromBuffer(0, 0, (int)sourceSignals[0].GetBlockBufferBlockSize(), ref yTempData, ref xTempData);
+                sourceSignals[0].ReadBlockDataFromBuffer(0, 0, sourceSignals[0].GetBlockBufferBlockSize(), ref yTempData, ref xTempData);
             }
             else
             {

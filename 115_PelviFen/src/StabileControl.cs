@@ -401,7 +401,7 @@ namespace PelviFen
             right = area.GetFGraphRight();
             // Visible rows are the smaller of MaxRowCount and the orders from rowIndex upward.
             int rowCount = (orderCount - rowIndex) > MaxRowCount ? MaxRowCount : (orderCount - rowIndex);
-            float yGap = ((float)(bottom - top) / (float)rowCount);
+            float yGap = ((bottom - top) / (float)rowCount);
             for (int i = 0; i < orderPosition.Length; i++)
             {
                 orderPosition[i].text = (OrderCount + i).ToString();
@@ -425,7 +425,7 @@ namespace PelviFen
                 
                 // Integer division picks the order row of value i; columnCount values share one
                 // row.
-                row =(int)(i/columnCount);
+                row = i / columnCount;
                 if (row < orderPosition.Length && !string.IsNullOrEmpty(stableContent[i].status)
                     && !stableContent[i].status.Equals("--"))
                 {
