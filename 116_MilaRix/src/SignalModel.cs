@@ -276,7 +276,7 @@ namespace MilaRix
                 {
                     // A new coordinate system changes which directions are valid, so the direction
                     // list, the direction and its name are all refreshed for bound views.
-                    m_Signal.SetCoordinate((int)value);
+                    m_Signal.SetCoordinate(value);
                     OnPropertyChanged("Coordinate");
                     OnPropertyChanged("Directions");
                     OnPropertyChanged("Direction");
