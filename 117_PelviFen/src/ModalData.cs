@@ -299,7 +299,7 @@ namespace PelviFen
                     if (type == 26)
                     {
                         float[] xArray = null;
-                        bridge.CalXData(0, (long)bridge.GetAnalysisBlockSize(), ref xArray);
+                        bridge.CalXData(0, bridge.GetAnalysisBlockSize(), ref xArray);
                         byte[] buff = new byte[signalSize[i]];
                         file.Seek(offset, SeekOrigin.Begin);
                         int ret = file.Read(buff, 0, signalSize[i]);
@@ -312,7 +312,7 @@ namespace PelviFen
                         // added with an empty buffer.
                         if (ret == bridge.GetAnalysisBlockSize() * 2)
                         {
-                            bridge.SaveBlockDataToBuffer(0, (int)bridge.GetAnalysisBlockSize(), fFrf, xArray, true, false);
+                            bridge.SaveBlockDataToBuffer(0, bridge.GetAnalysisBlockSize(), fFrf, xArray, true, false);
                         }
                     }
                     Data.Signals.Add(bridge);
@@ -400,7 +400,7 @@ namespace PelviFen
                         lenArray[i] = (int)(Data.Signals[i].GetTotalDataCount() * 4);
                     else
                     {
-                        lenArray[i] = (int)(Data.Signals[i].GetAnalysisBlockSize() * 4 * 2);
+                        lenArray[i] = Data.Signals[i].GetAnalysisBlockSize() * 4 * 2;
                     }
                 }
 
@@ -436,7 +436,7 @@ namespace PelviFen
                     }
                     else //saveFrf
                     {
-                        signal.ReadBlockDataFromBuffer(0, 0, (int)signal.GetAnalysisBlockSize(), ref yArray, ref xArray);
+                        signal.ReadBlockDataFromBuffer(0, 0, signal.GetAnalysisBlockSize(), ref yArray, ref xArray);
 
                         yPtr = new byte[yArray.Length * 4];
                         Buffer.BlockCopy(yArray, 0, yPtr, 0, yArray.Length * 4);
@@ -531,9 +531,9 @@ namespace PelviFen
                     float[] xArray = null;
                     // Only the last block is kept. For example, with 5 blocks, index 4 is read.
                     // When ret is 0, the buffer stays empty.
-                    int ret = signal.ReadBlockDataFromFile((int)(blockCount - 1), 0, (int)signal.GetAnalysisBlockSize(), ref yArray, ref xArray);
+                    int ret = signal.ReadBlockDataFromFile((int)(blockCount - 1), 0, signal.GetAnalysisBlockSize(), ref yArray, ref xArray);
                     if (ret != 0)
-                        modalSignal.SaveBlockDataToBuffer(0, (int)signal.GetAnalysisBlockSize(), yArray, xArray, true, false);
+                        modalSignal.SaveBlockDataToBuffer(0, signal.GetAnalysisBlockSize(), yArray, xArray, true, false);
                 }
                 return modalSignal;
             }

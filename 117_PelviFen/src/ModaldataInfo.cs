@@ -50,12 +50,12 @@ namespace PelviFen
                 return 0;
             }
 
-             long ptTotalDataCount = ((Algorithm.Signal)signal).GetTotalDataCount();
+             long ptTotalDataCount = signal.GetTotalDataCount();
             
              yData  = null;
              xData  = null;
             
-            return (signal as Algorithm.Signal).ReadSerialDataFromFile(0, 0, ptTotalDataCount, ref yData, ref xData, needX);
+            return signal.ReadSerialDataFromFile(0, 0, ptTotalDataCount, ref yData, ref xData, needX);
 
         }
         /// <summary>
@@ -73,7 +73,7 @@ namespace PelviFen
             yData = null;
             xData = null;
 
-            return (signal as Algorithm.Signal).ReadSerialDataFromFile(0, startIndex, count, ref yData, ref xData, needX);
+            return signal.ReadSerialDataFromFile(0, startIndex, count, ref yData, ref xData, needX);
 
         }
   
@@ -93,7 +93,7 @@ namespace PelviFen
             xData = null;
             yData = null;
 
-            return signal.ReadBlockDataFromBuffer(0, 0, (int)signal.GetAnalysisBlockSize(), ref yData, ref xData);
+            return signal.ReadBlockDataFromBuffer(0, 0, signal.GetAnalysisBlockSize(), ref yData, ref xData);
         }
         public static int ReadBlockSignalData(Algorithm.Signal signal, int start, int count, out float[] yData, out float[] xData)
         {
