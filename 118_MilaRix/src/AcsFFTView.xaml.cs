@@ -121,7 +121,7 @@ namespace MilaRix
         /// </summary>
         void ClearChart()
         {
-            m_SerialOrFFTDataChart.AddLine( (Signal[])null );
+            m_SerialOrFFTDataChart.AddLine(null);
         }
 
         /// <summary>
