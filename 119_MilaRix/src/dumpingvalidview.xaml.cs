@@ -74,7 +74,7 @@ namespace MilaRix
         private void ClearChart()
         {
             // Null signals and null arrays clear both the curve and the helper line.
-            ControlHelper.AddLineForHelpLine(m_dampValidationChart, null, (float[])null, (float[])null);
+            ControlHelper.AddLineForHelpLine(m_dampValidationChart, null, null, null);
         }
         private void DrawDampValidation(Algorithm.Signal signal, float[] x, float[] y)
         {

@@ -95,7 +95,7 @@ namespace MilaRix
 
         private void ClearChart()
         {
-            m_SerialOrFFTDataChart.AddLine((Algorithm.Signal[])null);
+            m_SerialOrFFTDataChart.AddLine(null);
         }
 
         public void Release()
