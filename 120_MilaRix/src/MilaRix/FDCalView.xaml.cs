@@ -39,9 +39,9 @@ namespace MilaRix
             // The validators cap the entries at the current order count and fit count, so a value
             // can only be lowered here.
             var vInner = WpfExtFun.RuleValidatorBinding(nbFreqInnerOrder, "Interval");
-            vInner.dtIntervalMaximum =(decimal)method.ResourceData.OrderCount;
+            vInner.dtIntervalMaximum = method.ResourceData.OrderCount;
             var vgroup = WpfExtFun.RuleValidatorBinding(nbLineCount, "Interval");
-            vgroup.dtIntervalMaximum =(decimal)method.ResourceData.FitNum;
+            vgroup.dtIntervalMaximum = method.ResourceData.FitNum;
 
             ModalResourceData data = method.ResourceData;
             this.txtStartFreq.Text = ExtFun.ToString(data.StartFreq, 3, "f");

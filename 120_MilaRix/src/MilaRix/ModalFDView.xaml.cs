@@ -248,7 +248,7 @@ namespace MilaRix
                 // band. The line count is the block size divided by 2.56, plus 1; a block of 1024
                 // gives 401 lines.
                 uResourceData.DataCount = (int)(dataSource[0].AnalysisBlockSize / 2.56f + 1);               
-                Util.GetAllBlockData(dataSource, 0, (int)uResourceData.DataCount, out xData, out yData);
+                Util.GetAllBlockData(dataSource, 0, uResourceData.DataCount, out xData, out yData);
             }
             tempXData = xData.ToDouble();
             tempYData = yData;

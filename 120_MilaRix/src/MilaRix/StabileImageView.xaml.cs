@@ -560,7 +560,7 @@ namespace MilaRix
                 this.PolylScfc();
                 for (int i = 0; i < this.ModeCollection.Count; i++)
                 {
-                    this.ModeParam.Add(this.ModeCollection[i].Clone() as ModeEntity);
+                    this.ModeParam.Add(this.ModeCollection[i].Clone());
                 }
                 this.dgModelParam.ItemsSource = null;
                 this.dgModelParam.ItemsSource = this.ModeParam;
