@@ -150,7 +150,7 @@ namespace ViewControl
 			var nodeLineDataLayout = node.OwnerDocument.CreateElement("LayOutData");
 
 			// LineSourceDataY is always written as 0 and is not read back by LoadLayOut.
-			ObdeVio.ExtFun.AddChild(nodeLineDataLayout, "LineSourceDataY", (int) 0);
+			ObdeVio.ExtFun.AddChild(nodeLineDataLayout, "LineSourceDataY", 0);
 			nodeLineController.AppendChild(nodeLineDataLayout);
 			node.AppendChild(nodeLineController);
 			ObdeVio.ExtFun.AddChild(node, "DispalyMode", (int)this.m_DispalyMode);
