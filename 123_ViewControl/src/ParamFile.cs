@@ -322,7 +322,7 @@ namespace ViewControl
 
         public UserControl GetParamControl()
         {
-            return this as UserControl;
+            return this;
         }
 
         public void SetChat(Display.Chat chat, CommonControl control)
