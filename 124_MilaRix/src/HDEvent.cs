@@ -6,9 +6,9 @@ namespace MilaRix
     /// </summary>
     public enum HDEvent
     {
-        NoError = (int)ResultType.Success,
-        NoDataExport = (int)ResultType.DataEmpty,
-        NotEnoughDiskSpace = (int)ResultType.DataTooMuch,
-        ExportDataAscError = (int)ResultType.Failed,
+        NoError = ResultType.Success,
+        NoDataExport = ResultType.DataEmpty,
+        NotEnoughDiskSpace = ResultType.DataTooMuch,
+        ExportDataAscError = ResultType.Failed,
     }
 }
