@@ -32,14 +32,14 @@ namespace ZalneBex
             m_SignalAttri = new AveCountAttri();
             // The header takes its signal type from the attribute, so both must be set together
             // and in this order.
-            m_SignalAttri.m_SignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT;
+            m_SignalAttri.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
 
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;
 
             // A statistics-type buffer, so data is kept per statistic and not as raw samples.
-            m_DataBuffer = new DataBuffer((int)DataBuffer.STAT_DATA);
+            m_DataBuffer = new DataBuffer(DataBuffer.STAT_DATA);
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace ZalneBex
             }
             //获取实时数据的序列类型，若是频谱数据则取模转换为幅频数据
             int serialType = signal.GetDataBuffer().GetSerialType();
-            if (serialType == (int)DataBuffer.COMPLEX_SERIAL_TYPE)
+            if (serialType == DataBuffer.COMPLEX_SERIAL_TYPE)
             {
                 // FFT buffers hold interleaved real and imaginary pairs; for example, 8 floats
                 // give 4 magnitudes.

@@ -224,7 +224,7 @@ namespace ZalneBex
             }
             int sizeOfData = 4;
             byte[] buffData;
-            readCount = dataOperator.ReadStatData(dataIndex, (long)pos, readCount, out buffData);
+            readCount = dataOperator.ReadStatData(dataIndex, pos, readCount, out buffData);
             if (readCount == 0 || buffData.Length != readCount * sizeOfData)
             {
                 yData = new float[0];

@@ -238,7 +238,7 @@ namespace ZalneBex
 
                         string strPrefix = strOldSignalName.Substring(0, nIndex);
                         string strSurfix = strOldSignalName.Substring(nIndex + strNewChnName.Length);
-                        string strReplaceChnName = DelUseLessInfo(((SignalEventArgs)e).datachangesignal.GetName());
+                        string strReplaceChnName = DelUseLessInfo(e.datachangesignal.GetName());
                         string strNewSignalName = strPrefix + strReplaceChnName + strSurfix;
                         this.m_DesSignals[i].ChangeSignalName(strNewSignalName);
                     }
@@ -1994,12 +1994,12 @@ namespace ZalneBex
                         string[] t = SignalUnit.Split('/');
                         string strRepond = t[1];
                         string strRef = t[0];
-                        if (((SignalEventArgs)e).datachangesignal.IsModalRef())
+                        if (e.datachangesignal.IsModalRef())
                         {
                             //激励
                             if (e.strData.Equals(strRepond))
                             {
-                                Signal.SetUnit(strRef + "/" + ((SignalEventArgs)e).datachangesignal.GetUnit());
+                                Signal.SetUnit(strRef + "/" + e.datachangesignal.GetUnit());
                             }
                         }
                         else
@@ -2007,19 +2007,19 @@ namespace ZalneBex
                             //响应
                             if (e.strData.Equals(strRef))
                             {
-                                Signal.SetUnit(((SignalEventArgs)e).datachangesignal.GetUnit() + "/" + strRepond);
+                                Signal.SetUnit(e.datachangesignal.GetUnit() + "/" + strRepond);
                             }
                         }
                     }
                     else if (Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE)
                     {
                         //("m/s^2")(kg))
-                        if (!((SignalEventArgs)e).datachangesignal.IsModalRef())
+                        if (!e.datachangesignal.IsModalRef())
                         {
                             //响应
                             if (e.strData.Equals(SignalUnit))
                             {
-                                Signal.SetUnit(((SignalEventArgs)e).datachangesignal.GetUnit());
+                                Signal.SetUnit(e.datachangesignal.GetUnit());
                             }
                         }
                     }
@@ -2036,12 +2036,12 @@ namespace ZalneBex
                             continue;
                         }
                         string strRef = arryUni[0], strRepond = arryUni[1];
-                        if (((SignalEventArgs)e).datachangesignal.IsModalRef())
+                        if (e.datachangesignal.IsModalRef())
                         {
                             //激励
                             if (e.strData.Equals(strRef))
                             {
-                                Signal.SetUnit(GetCpsdUnit(((SignalEventArgs)e).datachangesignal.GetUnit(), strRepond));
+                                Signal.SetUnit(GetCpsdUnit(e.datachangesignal.GetUnit(), strRepond));
                             }
                         }
                         else
@@ -2049,7 +2049,7 @@ namespace ZalneBex
                             //响应
                             if (e.strData.Equals(strRepond))
                             {
-                                Signal.SetUnit(GetCpsdUnit(strRef, ((SignalEventArgs)e).datachangesignal.GetUnit()));
+                                Signal.SetUnit(GetCpsdUnit(strRef, e.datachangesignal.GetUnit()));
                             }
                         }
                     }
@@ -2068,7 +2068,7 @@ namespace ZalneBex
         /// </summary>
         private void signal_WindowChanged(object sender, WindowChangedEventArgs e)
         {
-            if (this.IsExistSourceSignal(e.datachangesignal as Signal))
+            if (this.IsExistSourceSignal(e.datachangesignal))
             {
                 this.AllParamSignalFileReset();
             }

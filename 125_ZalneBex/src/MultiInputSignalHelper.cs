@@ -289,9 +289,9 @@ namespace ZalneBex
                             MIMOTRFArithmetic.GetMIMOTRFDATA2(timeData, compHResult, lohHResult, ref H1Result[0]);
                             // The transfer data is interleaved re/im, so its stride is twice
                             // AnalysisSize; the coherence and pulse results use AnalysisSize.
-                            SetFRFData(blkIndex, (int)SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER, GetTransferData(H1Result), true);
-                            SetFRFData(blkIndex, (int)SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE, compHResult, false);
-                            SetFRFData(blkIndex, (int)SIGNAL_TYPE.SIGNAL_TYPE_PULSE, lohHResult, false);
+                            SetFRFData(blkIndex, SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER, GetTransferData(H1Result), true);
+                            SetFRFData(blkIndex, SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE, compHResult, false);
+                            SetFRFData(blkIndex, SIGNAL_TYPE.SIGNAL_TYPE_PULSE, lohHResult, false);
                         }
                     }
                 }
@@ -364,13 +364,13 @@ namespace ZalneBex
                     // else here removes entries.
                     switch (nSignalType)
                     {
-                        case (int)SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER:
+                        case SIGNAL_TYPE.SIGNAL_TYPE_TRANSFER:
                             m_TransferDataList.Add(data);
                             break;
-                        case (int)SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE:
+                        case SIGNAL_TYPE.SIGNAL_TYPE_COHERENCE:
                             m_CoheDataList.Add(data);
                             break;
-                        case (int)SIGNAL_TYPE.SIGNAL_TYPE_PULSE:
+                        case SIGNAL_TYPE.SIGNAL_TYPE_PULSE:
                             m_PulseDataList.Add(data);
                             break;
                         default:

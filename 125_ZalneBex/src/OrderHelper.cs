@@ -18,7 +18,7 @@ namespace ZalneBex
         /// </summary>
         private static Func<Signal, bool> sts = (s) =>
         {
-            return s.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME;
+            return s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME;
         };
 
 
@@ -56,7 +56,7 @@ namespace ZalneBex
             Signal fullCycleSignal = null;
             // A full-cycle signal is used directly; otherwise the first full-cycle signal among
             // its targets is used, and 0 is returned if there is none.
-            if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
+            if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
             {
                 fullCycleSignal = signal;
             }
@@ -89,7 +89,7 @@ namespace ZalneBex
         {
             float result = 0f;
             Signal fullCycleSignal = null;
-            if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
+            if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_FULLCYCLE_TIME)
             {
                 fullCycleSignal = signal;
             }

@@ -11,7 +11,7 @@ namespace ZalneBex
             m_Header = new TransferHeader();
             m_SignalAttri = new TransferAttri();
             m_DataBuffer = new DataBuffer(1);
-            m_Header.m_SignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_PULSE;
+            m_Header.m_SignalType = SIGNAL_TYPE.SIGNAL_TYPE_PULSE;
             m_SignalAttri.m_SignalType = m_Header.m_SignalType;
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;

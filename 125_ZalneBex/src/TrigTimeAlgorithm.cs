@@ -52,8 +52,8 @@ namespace ZalneBex
             m_strTrigFileSuffix = ".trig";
             m_AlgorithmType = (int)ENUM_ALGORITHM_TYPE.N_TRIG_ALGORITHM;
 
-            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME);
-            m_ExistSignalTypes.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME);
+            m_ExistSignalTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT);
 
             m_MultiInputSignalHelper.ProjectPath = m_AlgDir;
             m_MultiInputSignalHelper.ProjectName = "MIMODATA";
@@ -116,7 +116,7 @@ namespace ZalneBex
         {
             foreach (Signal signal in DesSignals)
             {
-                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
+                if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
                 {
                     return signal as AveCountSignal;
                 }
@@ -500,7 +500,7 @@ namespace ZalneBex
             TrigTimeSignal trigSignal = null;
             foreach (Signal signal in DesSignals)
             {
-                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
+                if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                 {
                     trigSignal = signal as TrigTimeSignal;
                     if (trigSignal == null)
@@ -536,7 +536,7 @@ namespace ZalneBex
             TrigTimeSignal trigSignal = null;
             foreach (Signal signal in DesSignals)
             {
-                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
+                if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                 {
                     trigSignal = signal as TrigTimeSignal;
                     if (trigSignal == null)
@@ -948,10 +948,10 @@ namespace ZalneBex
             Signal signal = null;
             switch (type)
             {
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME:
+                case SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME:
                     signal = CreateTrigTimeSignal(null);
                     break;
-                case (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT:
+                case SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT:
                     signal = CreateAveCountSignal();
                     break;
             }
@@ -1215,7 +1215,7 @@ namespace ZalneBex
             Int64 nBlockCount = 0;
             foreach (Signal signal in m_DesSignals)
             {
-                if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
+                if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                 {
                     nBlockCount = signal.GetBlockCount();
                 }
@@ -1224,7 +1224,7 @@ namespace ZalneBex
             {
                 foreach (Signal signal in m_DesSignals)
                 {
-                    if (signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
+                    if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
                     {
                         TrigTimeSignal trigsignal = signal as TrigTimeSignal;
                         int nReadPoints = trigsignal.GetAnalysisBlockSize();
@@ -1462,7 +1462,7 @@ namespace ZalneBex
         protected override void InitAttriAndHeader(Signal basesignal)
         {
             base.InitAttriAndHeader(basesignal);
-            if (basesignal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
+            if (basesignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME)
             {
                 TrigTimeSignal signal = basesignal as TrigTimeSignal;
                 signal.GetTrigTimeAttri().m_nOverlap = m_TrigAlgParam.m_nOverlap;
@@ -1471,7 +1471,7 @@ namespace ZalneBex
                 signal.SetAnalysisBlockSize(m_nAnalysisSize);
                
             }
-            if (basesignal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
+            if (basesignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
             {
                 AveCountSignal signal = basesignal as AveCountSignal;
                 if (signal != null)
@@ -1674,7 +1674,7 @@ namespace ZalneBex
             List<TrigTimeSignal> lstSignals = new List<TrigTimeSignal>();
             foreach (Signal item in DesSignals)
             {
-                if (item.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME && !item.IsModalRef())
+                if (item.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME && !item.IsModalRef())
                 {
                     TrigTimeSignal forOutput = item as TrigTimeSignal;
                     if (forOutput != null)
@@ -1695,7 +1695,7 @@ namespace ZalneBex
             List<TrigTimeSignal> lstSignals = new List<TrigTimeSignal>();
             foreach (Signal item in DesSignals)
             {
-                if (item.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME && item.IsModalRef())
+                if (item.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TRIG_TIME && item.IsModalRef())
                 {
                     TrigTimeSignal forOutput = item as TrigTimeSignal;
                     if (forOutput != null)
@@ -1819,7 +1819,7 @@ namespace ZalneBex
                         break;
                     }
 
-                    if (item.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
+                    if (item.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_AVECOUNT)
                     {
                         continue;
                     }

@@ -161,7 +161,7 @@ namespace Algorithm
             element = node.OwnerDocument.CreateElement(XML_EXPVALUE);
             // The number is written with the current culture format, and float.TryParse reads it
             // with the current culture too; a file moved between cultures may load 0.
-            element.InnerText = ((float)m_ExpValue).ToString();
+            element.InnerText = m_ExpValue.ToString();
             node.AppendChild(element);
 
             element = node.OwnerDocument.CreateElement(ISAVERAGE);
