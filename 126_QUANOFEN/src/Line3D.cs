@@ -97,7 +97,7 @@ namespace QUANOFEN
         }
     }
 
-    public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(double), typeof(Line3D), new UIPropertyMetadata((double)1.0, new PropertyChangedCallback(PropertyChanged), null, true));
+    public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(double), typeof(Line3D), new UIPropertyMetadata(1.0, new PropertyChangedCallback(PropertyChanged), null, true));
     public double Thickness
     {
         get

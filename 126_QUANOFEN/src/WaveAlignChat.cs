@@ -288,7 +288,7 @@ namespace QUANOFEN
             {
                 // 标记横坐标
                 Point xPoint = new Point(this.originPoint.X + xIncreament * i, this.originPoint.Y);
-                double proportion = (double)i / (double)(numGrids - 1);
+                double proportion = i / (double)(numGrids - 1);
                 String text;
                 if (0 < waves.Count)
                 {
