@@ -18,7 +18,7 @@ namespace BRARENIA
             // title offsets, so they keep a steady on-screen size.
             unitLength = trackball.Scale.ScaleX / depth;
 
-            var oTrans2D = this.modelData.TransformToAncestor(model) as GeneralTransform3DTo2D;
+            var oTrans2D = this.modelData.TransformToAncestor(model);
             Point3D transView = trackball.Transform3D.Transform(camera.Position);
             int newXSide = 1;
             int newYSide = 1;
@@ -167,7 +167,7 @@ namespace BRARENIA
         }
         void SetNewPos(FrameworkElement target, Point3D origin,bool isAllowShow=false )
         {
-            GeneralTransform3DTo2D trans = modelData.TransformToAncestor(gridParent) as GeneralTransform3DTo2D;
+            GeneralTransform3DTo2D trans = modelData.TransformToAncestor(gridParent);
             Point pos = trans.Transform(origin);
             // The 30-pixel shift roughly centres the element on the projected point.
             Canvas.SetLeft(target, pos.X - 30);
@@ -218,7 +218,7 @@ namespace BRARENIA
         void ResetRefPos()
         {
             GeneralTransform3DTo2D trans;
-            trans = axesRef.TransformToAncestor(bdRef) as GeneralTransform3DTo2D;
+            trans = axesRef.TransformToAncestor(bdRef);
             foreach (var item in this.canvsRef.Children)
             {
                 var ele = item as FrameworkElement;
@@ -231,7 +231,7 @@ namespace BRARENIA
         void ResetViewsPos()
         {
             GeneralTransform3DTo2D trans2D;
-            trans2D = this.modelData.TransformToAncestor(gridParent) as GeneralTransform3DTo2D;
+            trans2D = this.modelData.TransformToAncestor(gridParent);
             foreach (ObservePoint item in observePoints)
             {
                 // The data index is shifted by the visible window. A negative result means the

@@ -151,7 +151,7 @@ namespace BRARENIA
                     // A value outside [StartCanvs, MaxX) is dropped silently and no exception is
                     // raised. Because MinX is checked against the current MaxX, widening both
                     // limits may need MaxX to be set first.
-                    if (value >= (double)StartCanvs && value < MaxX)
+                    if (value >= StartCanvs && value < MaxX)
                         _minX = value;
 
                 }
@@ -167,7 +167,7 @@ namespace BRARENIA
                 {
                     // A value outside (MinX, EndCanvs] is dropped silently. Narrowing both limits
                     // may need MinX to be set first.
-                    if (value > MinX && value <= (double)EndCanvs)
+                    if (value > MinX && value <= EndCanvs)
                         _maxX = value;
                 }
             }

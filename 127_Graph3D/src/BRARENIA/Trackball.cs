@@ -141,7 +141,7 @@ namespace BRARENIA
         {
             // The handler is removed before it is added so repeated presses never attach it twice.
             _container.MouseMove -= new MouseEventHandler(_container_MouseMove);
-            Mouse.Capture((IInputElement)Container, CaptureMode.Element);
+            Mouse.Capture(Container, CaptureMode.Element);
             _prePosition2D = e.GetPosition(Container);
             // Resets the drag origin so a new drag starts from the press point, not from where the
             // last drag ended.
@@ -155,7 +155,7 @@ namespace BRARENIA
         /// </summary>
         private void _container_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            Mouse.Capture((IInputElement)Container, CaptureMode.None);
+            Mouse.Capture(Container, CaptureMode.None);
         }
 
         private void _container_MouseMove(object sender, MouseEventArgs e)

@@ -858,9 +858,9 @@ namespace BRARENIA
                 this.m_VerticalSliceControl.GetBackColor = m_StyleParam.ClrChartPanel;
                 this.m_VerticalSliceControl.GetLabelColor = m_StyleParam.ClrXAxis;
                 this.m_VerticalSliceControl.GetGridColor = m_StyleParam.ClrGrid;
-                ((ThreeDGraph.FontSpec)(m_VerticalSliceControl.GetGraphPane().XAxis.Title.FontSpec)).FontColor = m_StyleParam.ClrXAxis;
+                m_VerticalSliceControl.GetGraphPane().XAxis.Title.FontSpec.FontColor = m_StyleParam.ClrXAxis;
                 this.m_VerticalSliceControl.GetGraphPane().XAxis.Scale.FontSpec.FontColor = m_StyleParam.ClrXAxis;
-                ((ThreeDGraph.FontSpec)(m_VerticalSliceControl.GetGraphPane().YAxis.Title.FontSpec)).FontColor = m_StyleParam.ClrXAxis;
+                m_VerticalSliceControl.GetGraphPane().YAxis.Title.FontSpec.FontColor = m_StyleParam.ClrXAxis;
                 this.m_VerticalSliceControl.Invalidate();
             }
             this.m_CommonPreview.GetChat().SetStyleParam(m_StyleParam);

@@ -24,35 +24,35 @@ namespace BRARENIA
                 // The index shifts by viewXCount - XDataCount so a stored column index follows the
                 // data as the window scrolls; a negative result means the point has scrolled out
                 // of the data and its readout is left as is.
-                index = (int)mvPoint.XIndex + viewXCount - XDataCount;
+                index = mvPoint.XIndex + viewXCount - XDataCount;
                 if (index >= 0)
                 {
-                    Point3D mvPoint3D = dataPoint3Ds[(int)mvPoint.YIndex][index];
+                    Point3D mvPoint3D = dataPoint3Ds[mvPoint.YIndex][index];
                     //更新浮动数据
                     txtInfo.Text = string.Format(InfoFormat, ObdeVio.ExtFun.ToStringEx(mvPoint3D.Y, YDigits, "f"), ObdeVio.ExtFun.ToStringEx(mvPoint3D.X, XDigits, "f"), ObdeVio.ExtFun.ToStringEx(mvPoint3D.Z, ZDigits, "f"));
                     // The Z value is normalised into 0..1 between MinZ and MaxZ to pick the colour
                     // from the fill gradient; if MaxZ equals MinZ the division has no finite
                     // result.
-                    txtInfo.Foreground = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((mvPoint3D.Z - MinZ) / (MaxZ - MinZ))));
+                    txtInfo.Foreground = new SolidColorBrush(modelData.Fill.GetColor((float)((mvPoint3D.Z - MinZ) / (MaxZ - MinZ))));
                 }
             }
             foreach (ObservePoint ops in observePoints)
             {
                 // Each pinned marker uses the same shift as the hover point, so markers stay on
                 // the sample they were placed on rather than on a fixed screen column.
-                index = (int)ops.XIndex + viewXCount - XDataCount;
+                index = ops.XIndex + viewXCount - XDataCount;
                 if (index < 0)
                 {
                     continue;
                 }
-                Point3D ps3 = dataPoint3Ds[(int)ops.YIndex][index];
+                Point3D ps3 = dataPoint3Ds[ops.YIndex][index];
                 ops.XValue = ps3.X;
                 ops.YValue = ps3.Y;
                 ops.ZValue = ps3.Z;
                 // This also overwrites the hover readout, so after the loop txtInfo shows the last
                 // marker's values.
                 ops.Info = txtInfo.Text = string.Format(InfoFormat, ObdeVio.ExtFun.ToStringEx(ps3.Y, YDigits, "f"), ObdeVio.ExtFun.ToStringEx(ps3.X, XDigits, "f"), ObdeVio.ExtFun.ToStringEx(ps3.Z, ZDigits, "f"));
-                ops.ForeBrush = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((ops.ZValue - MinZ) / (MaxZ - MinZ))));
+                ops.ForeBrush = new SolidColorBrush(modelData.Fill.GetColor((float)((ops.ZValue - MinZ) / (MaxZ - MinZ))));
             }
         }
 
@@ -268,7 +268,7 @@ namespace BRARENIA
             #endregion
 
             //在2D中显示鼠标位置坐标
-            GeneralTransform3DTo2D transform3DTo2D = (GeneralTransform3DTo2D)modelData.TransformToAncestor(ccView3D);
+            GeneralTransform3DTo2D transform3DTo2D = modelData.TransformToAncestor(ccView3D);
             Point view2DPoint = transform3DTo2D.Transform(hitPoint);
 
             #region 添加光标
@@ -280,7 +280,7 @@ namespace BRARENIA
 
                 observePoints.Add(new ObservePoint
                 {
-                    ForeBrush = new SolidColorBrush(((FillMaterial)modelData.Fill).GetColor((float)((realPz - MinZ) / (MaxZ - MinZ)))),
+                    ForeBrush = new SolidColorBrush(modelData.Fill.GetColor((float)((realPz - MinZ) / (MaxZ - MinZ)))),
                     LeftOffset = view2DPoint.X,
                     TopOffset = view2DPoint.Y,
                     XValue = xy.X,
@@ -313,7 +313,7 @@ namespace BRARENIA
 
         private void EditYArea(Point3D hitPoint3D, string value)
         {
-            GeneralTransform3DTo2D transform3DTo2D = (GeneralTransform3DTo2D)modelData.TransformToAncestor(ccView3D);
+            GeneralTransform3DTo2D transform3DTo2D = modelData.TransformToAncestor(ccView3D);
             Point editP = transform3DTo2D.Transform(hitPoint3D);
 
             // A hit in the upper half edits MaxY, the lower half MinY; the box is raised 30 units
