@@ -51,7 +51,7 @@ namespace FenbeVel
         private void CommonButton_Loaded(object sender, RoutedEventArgs e)
         {
             this.Loaded -= new RoutedEventHandler(CommonButton_Loaded);
-            ControlTemplate t = this.Template as ControlTemplate;
+            ControlTemplate t = this.Template;
             if (t != null)
             {
                 // The template must name a Shape "btnShape" and a FrameworkElement "btnText" for

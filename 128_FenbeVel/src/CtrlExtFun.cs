@@ -95,7 +95,7 @@ namespace FenbeVel
             }
             if (selectValue != null)
             {
-                control.SelectedValue = (object)selectValue;
+                control.SelectedValue = selectValue;
                 // If selectValue matches no item's SelectedValuePath value, SelectedValue stays
                 // null and the first item is selected instead.
                 if (control.SelectedValue == null && control.Items.Count > 0)

@@ -34,7 +34,7 @@ namespace FenbeVel
             DHMsgBox msgBox = new DHMsgBox();
             // The cast expects a value. Common returns true, false, or a non-null DialogResult
             // because "No" is never shown from here.
-            return (bool)Common(msgBox, text, caption, window, button, autoClose, countDown).Value;
+            return Common(msgBox, text, caption, window, button, autoClose, countDown).Value;
             
         }
 

@@ -967,7 +967,7 @@ namespace FenbeVel
              dataGridCell.GetType().GetProperty("RowDataItem", BindingFlags.NonPublic | BindingFlags.Instance);
 
             DataGrid dataGrid =
-            (DataGrid)GetDataGridFromChild(dataGridCell);
+            GetDataGridFromChild(dataGridCell);
 
             return
              dataGrid.Items.IndexOf(rowDataItemPropertyInfo.GetValue(dataGridCell, null));

@@ -82,7 +82,7 @@ namespace FenbeVel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Brush GetConfigBrush(string image)
         {
-            BitmapImage bitmapImage = (BitmapImage)GetConfigImageSource(image);
+            BitmapImage bitmapImage = GetConfigImageSource(image);
             if (bitmapImage == null)
             {
                 return null;

@@ -384,7 +384,7 @@ namespace FenbeVel
                 this.SelectedItems.Add(item);
                 // IndexOf is taken against Items at the time of the change, so the stored indexes
                 // stay aligned with SelectedItems position by position.
-                if (this.SelectedIndexes != null) this.SelectedIndexes.Add((this as System.Windows.Controls.ItemsControl).Items.IndexOf(item));
+                if (this.SelectedIndexes != null) this.SelectedIndexes.Add(this.Items.IndexOf(item));
             }
             // Re-hooks containers and refreshes the joined text after every selection change.
             LoadSelectedItems();

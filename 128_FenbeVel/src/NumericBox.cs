@@ -69,7 +69,7 @@ namespace FenbeVel
                 // Enter commits the typed text to Value, which clamps and reformats it. Text that
                 // does not parse leaves Value as it was, and the key is not marked handled.
                 case Key.Return:
-                    if (double.TryParse((string)this.Text, out d))
+                    if (double.TryParse(this.Text, out d))
                     {
                         this.SetValue(NumericBox.ValueProperty, d);
                     }
@@ -167,7 +167,7 @@ namespace FenbeVel
         void NumericBox_LostFocus(object sender, RoutedEventArgs e)
         {
             // Text that does not parse on losing focus leaves Value unchanged.
-            if (double.TryParse((string)this.Text, out d))
+            if (double.TryParse(this.Text, out d))
             {
                 this.SetValue(NumericBox.ValueProperty, d);
             }

@@ -627,11 +627,11 @@ namespace FenbeVel
                         // The allowed range is 20 to 2000 inclusive.
                         if (Order < 20)
                         {
-                            str = (string)MultiLanguage.GetText(18522);
+                            str = MultiLanguage.GetText(18522);
                         }
                         else if (Order > 2000)
                         {
-                            str = (string)MultiLanguage.GetText(18522);
+                            str = MultiLanguage.GetText(18522);
                         }
                         break;
                     case EXP:
@@ -740,14 +740,14 @@ namespace FenbeVel
                         // passes.
                         if (FunK == 0)
                         {
-                            str = (string)MultiLanguage.GetText(18517);
+                            str = MultiLanguage.GetText(18517);
                         }
                         break;
                     case CHOUDIAN:
                         // The allowed range is 1 to 1000000 inclusive.
                         if (ChouDian < 1 || ChouDian > 1000000)
                         {
-                            str = (string)MultiLanguage.GetText(18515);
+                            str = MultiLanguage.GetText(18515);
                         }
                         break;
                     // The order check wins over the reference check. If CheckMin is both above
@@ -809,11 +809,11 @@ namespace FenbeVel
                         // to double for the 0.01 comparison.
                         if (ReSampleSampleFreq < 0.01)
                         {
-                            str = (string)MultiLanguage.GetText(18512);
+                            str = MultiLanguage.GetText(18512);
                         }
                         else if (ReSampleSampleFreq > 100000000)
                         {
-                            str = (string)MultiLanguage.GetText(18512);
+                            str = MultiLanguage.GetText(18512);
                         }
                         break;
                     // A negative outer diameter reports the generic number text before the
@@ -864,43 +864,43 @@ namespace FenbeVel
                     case STANDARDCOUNT:
                         if (StandardCount < 1)
                         {
-                            str = (string)MultiLanguage.GetText(18511);
+                            str = MultiLanguage.GetText(18511);
                         }
                         else if (StandardCount > 20)
                         {
-                            str = (string)MultiLanguage.GetText(18511);
+                            str = MultiLanguage.GetText(18511);
                         }
                         break;
                     case EXPVALUE:
                         if (ExpValue < 2)
                         {
-                            str = (string)MultiLanguage.GetText(18510);
+                            str = MultiLanguage.GetText(18510);
                         }
                         break;
                     case DIFFERCOIEF:
                         if (DifferCoief < 0)
                         {
-                            str = (string)MultiLanguage.GetText(18509);
+                            str = MultiLanguage.GetText(18509);
                         }
                         break;
                     case YBHGROUPCOUNT:
                         if (YbhGroupCount < 1)
                         {
-                            str = (string)MultiLanguage.GetText(18508);
+                            str = MultiLanguage.GetText(18508);
                         }
                         else if (YbhGroupCount > 10)
                         {
-                            str = (string)MultiLanguage.GetText(18508);
+                            str = MultiLanguage.GetText(18508);
                         }
                         break;
                     case PERCENT:
                         if (Percent < 0)
                         {
-                            str = (string)MultiLanguage.GetText(18507);
+                            str = MultiLanguage.GetText(18507);
                         }
                         else if (Percent > 100)
                         {
-                            str = (string)MultiLanguage.GetText(18507);
+                            str = MultiLanguage.GetText(18507);
                         }
                         break;
                     case SAMPLEINTERVAL:
@@ -913,11 +913,11 @@ namespace FenbeVel
                     case PORT:
                         if (Port <= 0)
                         {
-                            str = (string)MultiLanguage.GetText(18506);
+                            str = MultiLanguage.GetText(18506);
                         }
                         else if (Port > 65535)
                         {
-                            str = (string)MultiLanguage.GetText(18506);
+                            str = MultiLanguage.GetText(18506);
                         }
                         break;
                 }

@@ -93,9 +93,9 @@ namespace FenbeVel
         /// <returns>修正後的顏色</returns>
         public static System.Windows.Media.Color ChangeColor(System.Windows.Media.Color color, float correctionFactor)
         {
-            float red = (float)color.R;
-            float green = (float)color.G;
-            float blue = (float)color.B;
+            float red = color.R;
+            float green = color.G;
+            float blue = color.B;
 
             // A negative factor darkens by scaling toward 0, e.g. -0.25 on R=200 gives
             // 200*0.75=150. A positive factor lightens toward 255, e.g. 0.5 on R=100 gives
