@@ -31,7 +31,7 @@ namespace MSOffice
             {
                 if (m_Sheet == null)
                 {
-                    m_App = new Excel.Application() as Excel._Application;
+                    m_App = new Excel.Application();
                     m_App.Visible = false;
                     m_App.DisplayAlerts = false;
                     m_Book = File.Exists(m_FileName) ? m_App.Workbooks.Open(m_FileName) : m_App.Workbooks.Add(Missing.Value);

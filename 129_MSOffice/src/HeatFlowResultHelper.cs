@@ -41,7 +41,7 @@ namespace MSOffice
                 foreach (var heatFlow in sisHeatFlow)
                 {
                     // Null entries make the cast give null and are skipped without taking a row.
-                    CalcResult calcRes = heatFlow as CalcResult;
+                    CalcResult calcRes = heatFlow;
                     if (calcRes == null)
                     {
                         continue;
@@ -108,7 +108,7 @@ namespace MSOffice
                 nCurrRow = 3;
                 foreach (var press in sisPress)
                 {
-                    CalcResult calcRes = press as CalcResult;
+                    CalcResult calcRes = press;
                     if (calcRes == null)
                     {
                         continue;
@@ -211,7 +211,7 @@ namespace MSOffice
                     int nCurrRow = 0;
                     foreach (var heatFlow in sisHeatFlow)
                     {
-                        CalcResult calcRes = heatFlow as CalcResult;
+                        CalcResult calcRes = heatFlow;
                         if (calcRes == null)
                         {
                             continue;
@@ -313,7 +313,7 @@ namespace MSOffice
                     int nCurrRow = 0;
                     foreach (var press in sisPress)
                     {
-                        CalcResult calcRes = press as CalcResult;
+                        CalcResult calcRes = press;
                         if (calcRes == null)
                         {
                             continue;

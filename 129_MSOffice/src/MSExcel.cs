@@ -51,7 +51,7 @@ namespace MSOffice
             {
                 // A started instance is hidden and has alerts turned off, so SaveAs overwrites
                 // files and Close raises no prompts.
-                app = new Excel.Application() as Excel._Application;
+                app = new Excel.Application();
                 app.Visible = false;
                 app.DisplayAlerts = false;
             }
@@ -555,7 +555,7 @@ namespace MSOffice
                             .Select(F => new XY()
                             {
                                 ID = i++,
-                                X = (int)F.ID,
+                                X = F.ID,
                                 Y = F.X.ToFloat(),
                             }).ToList();
                         resultPoints.Add(points);
