@@ -138,13 +138,13 @@ namespace ViewControl
         /// </summary>
         protected void DrawRect(Graphics g)
         {
-            float width = (float)m_BackGround.Width;
-            float height = (float)m_BackGround.Height;
+            float width = m_BackGround.Width;
+            float height = m_BackGround.Height;
 
             Brush brush = this.m_SelectedBorderBrush;
 
             Pen pen = new Pen(brush, 2.0f);
-            g.DrawRectangle(pen, (float)m_BackGround.X, (float)m_BackGround.Y, width, height);
+            g.DrawRectangle(pen, m_BackGround.X, m_BackGround.Y, width, height);
             pen.Dispose();
         }
 

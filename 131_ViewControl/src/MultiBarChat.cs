@@ -670,7 +670,7 @@ namespace ViewControl
         {
             if (m_Parent != null)
             {
-                return ((Control)(m_Parent as MultiBarControl)).Width;
+                return (m_Parent as MultiBarControl).Width;
             }
             return 100;
         }
@@ -679,7 +679,7 @@ namespace ViewControl
         {
             if (m_Parent != null)
             {
-                return ((Control)(m_Parent as MultiBarControl)).Height;
+                return (m_Parent as MultiBarControl).Height;
             }
             return 100;
         }
@@ -755,7 +755,7 @@ namespace ViewControl
                             rect.X = fXAxis;
                             rect.Y = (int)fItemYAxis;
                             lstRect[l] = rect;
-                            fItemYAxis += (float)rect.Height;
+                            fItemYAxis += rect.Height;
                             if (l != lstRect.Count - 1)
                             {
                                 fItemYAxis += 5;
@@ -1103,7 +1103,7 @@ namespace ViewControl
         {
             // Asks for signals of type 1 only. The result fills the list passed in.
             List<int> lstType = new List<int>() { 1 };
-            ((ILookupSignal)m_IOnLineQuery).FindSignal(lstType, ref lstSignal, true, false);
+            m_IOnLineQuery.FindSignal(lstType, ref lstSignal, true, false);
         }
 
         /// <summary>

@@ -248,7 +248,7 @@ namespace ViewControl
             // or no signal is found.
             List<int> InstantIndexs = new List<int>() { 1};
             List<Signal> signals = new List<Signal>();
-            (run as ILookupSignal).FindSignal(InstantIndexs, ref signals, true, false);
+            run.FindSignal(InstantIndexs, ref signals, true, false);
             if (signals.Count == 0)
             {
                 return;
