@@ -141,8 +141,8 @@ namespace MilaRix
             // to 1000 gives kx = 1.25, and a chart at Left 200 moves to 250.
             if (m_LastWidth != 0 && m_LastHeight != 0)
             {
-                float kx = (float)new_panelWidth / (float)m_LastWidth;
-                float ky = (float)new_panelHeight / (float)m_LastHeight;
+                float kx = new_panelWidth / (float)m_LastWidth;
+                float ky = new_panelHeight / (float)m_LastHeight;
                 // The stored size is updated before scaling, so each resize applies only the ratio
                 // since the previous one.
                 m_LastWidth = m_SplitContainerLayout.Width;
@@ -704,7 +704,7 @@ namespace MilaRix
                 case LAYOUT_DIGITAL_FUNC:
                     {
                         List<int> lstSignalType = new List<int>();
-                        lstSignalType.Add((int)ESignalType.SIGNAL_FUN_FFT);
+                        lstSignalType.Add(ESignalType.SIGNAL_FUN_FFT);
 
                         var tmp = m_ChatManage.GetSupportSignal(lstSignalType, out runSerialNumber, out runName);
                         findSignal.AddRange(tmp);
@@ -720,7 +720,7 @@ namespace MilaRix
                 case LAYOUT_SPECTRUM://ZPOWARMS_LINE RMS
                     {
                         List<int> types = new List<int>();
-                        types.Add((int)ESignalType.SIGNAL_CEQ_ZPOWERRMS_LINE);
+                        types.Add(ESignalType.SIGNAL_CEQ_ZPOWERRMS_LINE);
 
                         var tmp = m_ChatManage.GetSupportSignal(types, out runSerialNumber, out runName);
                         if (tmp.Count <= 0)
@@ -792,7 +792,7 @@ namespace MilaRix
                         // after the other slots are filled.
                         lst2.RemoveAll(delegate(Signal item)
                         {
-                            return item.GetSignalType() != (int)ESignalType.SIGNAL_CEQ_NSCOH2_LINE;
+                            return item.GetSignalType() != ESignalType.SIGNAL_CEQ_NSCOH2_LINE;
                         });
                         if (lst2.Count > 0)
                         {
@@ -810,7 +810,7 @@ namespace MilaRix
                 case LAYOUT_SAO:
 
                     List<int> types_SAO = new List<int>();
-                    types_SAO.Add((int)ESignalType.SIGNAL_CEQ_SAOFREQALL);
+                    types_SAO.Add(ESignalType.SIGNAL_CEQ_SAOFREQALL);
 
                     var tmpSAO = m_ChatManage.GetSupportSignal(types_SAO, out runSerialNumber, out runName);
                     if (tmpSAO.Count <= 0)
@@ -828,7 +828,7 @@ namespace MilaRix
                     // FFT signals.
                     for (int i = 0; i < lstSaoSrc.Count; i++)
                     {
-                        if (lstSaoSrc[i].GetSignalType() == (int)ESignalType.SIGNAL_CEQ_SAOFREQACP)
+                        if (lstSaoSrc[i].GetSignalType() == ESignalType.SIGNAL_CEQ_SAOFREQACP)
                         {
                             sigAcp = lstSaoSrc[i];
                             break;
@@ -837,7 +837,7 @@ namespace MilaRix
 
                     lstSaoSrc.RemoveAll(delegate(Signal item)
                     {
-                        return item.GetSignalType() != (int)ESignalType.SIGNAL_FUN_FFT;
+                        return item.GetSignalType() != ESignalType.SIGNAL_FUN_FFT;
                     });
 
                     if (lstSaoSrc.Count > 0)
@@ -865,11 +865,11 @@ namespace MilaRix
                 // signal. An SRSF signal is preferred, otherwise the first supported one is used.
                 case LAYOUT_SRS://冲击谱
                     List<int> types_SRS = new List<int>();
-                    types_SRS.Add((int)ESignalType.SIGNAL_CEQ_SRSALL);
-                    types_SRS.Add((int)ESignalType.SIGNAL_CEQ_SRSACP);
-                    types_SRS.Add((int)ESignalType.SIGNAL_CEQ_SRSNS);
-                    types_SRS.Add((int)ESignalType.SIGNAL_CEQ_SRS);
-                    types_SRS.Add((int)ESignalType.SIGNAL_CEQ_SRSF);
+                    types_SRS.Add(ESignalType.SIGNAL_CEQ_SRSALL);
+                    types_SRS.Add(ESignalType.SIGNAL_CEQ_SRSACP);
+                    types_SRS.Add(ESignalType.SIGNAL_CEQ_SRSNS);
+                    types_SRS.Add(ESignalType.SIGNAL_CEQ_SRS);
+                    types_SRS.Add(ESignalType.SIGNAL_CEQ_SRSF);
 
                     var tmpSRS = m_ChatManage.GetSupportSignal(types_SRS, out runSerialNumber, out runName);
                     if (tmpSRS.Count <= 0)
@@ -881,7 +881,7 @@ namespace MilaRix
                     bool bFind2 = false;
                     for (int i = 0; i < tmpSRS.Count; i++)//优先根据冲击反应谱筛选信号
                     {
-                        if (tmpSRS[i].GetSignalType() == (int)ESignalType.SIGNAL_CEQ_SRSF)
+                        if (tmpSRS[i].GetSignalType() == ESignalType.SIGNAL_CEQ_SRSF)
                         {
                             sigSRSF = tmpSRS[i];
                             bFind2 = true;

@@ -180,9 +180,9 @@ namespace MilaRix
             ChartWindow chartWindow = null;
             // A chart counts as being in its own window only when it sits on a Panel whose Tag is
             // a WindowsFormsHost parented by a ChartWindow. Anything else returns null.
-            if (((Control)commonControl).Parent is System.Windows.Forms.Panel)
+            if (commonControl.Parent is System.Windows.Forms.Panel)
             {
-                var panel = ((Control)commonControl).Parent as System.Windows.Forms.Panel;
+                var panel = commonControl.Parent as System.Windows.Forms.Panel;
                 if (panel != null && panel.Tag is WindowsFormsHost)
                 {
                     var wfh = panel.Tag as WindowsFormsHost;

@@ -194,7 +194,7 @@ namespace MilaRix
         {
             MenuButton menuButton = new MenuButton();
             menuButton.Content = strContent;
-            menuButton.ImageSource = (ImageSource)DHNode.LoadBitmap(2, image);
+            menuButton.ImageSource = DHNode.LoadBitmap(2, image);
             menuButton.Style = ResourceMgr.m_DHMenuButtonStyle;
             menuButton.Click += ChartButton_Click;
             return menuButton;
