@@ -9,8 +9,8 @@ namespace Algorithm
         public static bool ValidationSignalType(Signal signal)
         {
             int iSignalType = signal.GetSignalType();
-            return (iSignalType == (int)SignalType.VibAcc) || (iSignalType == (int)SignalType.VibVel) || (iSignalType == (int)SignalType.Torque)
-                || (iSignalType == (int)SignalType.Speed) || (iSignalType == (int)SignalType.ShaftSpeed) || (iSignalType == (int)SignalType.CombustionSignal);
+            return (iSignalType == SignalType.VibAcc) || (iSignalType == SignalType.VibVel) || (iSignalType == SignalType.Torque)
+                || (iSignalType == SignalType.Speed) || (iSignalType == SignalType.ShaftSpeed) || (iSignalType == SignalType.CombustionSignal);
         }
 
         /// <summary>

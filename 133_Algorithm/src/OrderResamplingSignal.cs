@@ -90,11 +90,11 @@ namespace Algorithm
             if (PositionList.Count > blockIndex)
             {
                 OrderPostion postion = PositionList[blockIndex];
-                time = (float)postion.Postion / GetSampleFreq();
+                time = postion.Postion / GetSampleFreq();
             }
             else
             {
-                time = (float)PositionList[PositionList.Count - 1].Postion / GetSampleFreq();
+                time = PositionList[PositionList.Count - 1].Postion / GetSampleFreq();
             }
             return time;
         }
@@ -218,7 +218,7 @@ namespace Algorithm
                 lstXData = new float[nCount];
             for (long index = 0; index < nCount; index++)
             {
-                lstXData[index] = ((float)(iStart + index)) * delta;
+                lstXData[index] = (iStart + index) * delta;
             }
             return nCount;
         }
@@ -305,7 +305,7 @@ namespace Algorithm
             float[] buf = new float[length];
             // The order is orderIndex/cycCount. For example, index 4 with a cycle count of 8 is
             // order 0.5. Each sample advances by alpha/(2 × upper limit) cycles.
-            float alpha = (float)nOrderIndex / (float)cycCount;
+            float alpha = nOrderIndex / (float)cycCount;
             float divorder = nOrderUp * 2;
             for (int i = 0; i < length; i++)
             {
@@ -460,7 +460,7 @@ namespace Algorithm
             // Out-of-range indexes give 0 s rather than throwing. Unlike GetBlockDataTime, the
             // index is not clamped to the last block.
             if (PositionList.Count <= blockIndex || blockIndex < 0) return 0.0f;
-            return (float)PositionList[blockIndex].Postion/ GetSampleFreq();
+            return PositionList[blockIndex].Postion / GetSampleFreq();
         }
         /// <summary>
         /// 获取第块下标处的转速，块下标参数可能超过块长度,或小于0

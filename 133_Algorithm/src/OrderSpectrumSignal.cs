@@ -19,8 +19,8 @@ namespace Algorithm
         {
             m_SignalAttri = new OrderSignalAttri();
             m_Header = new OrderBodeHeader();
-            m_SignalAttri.m_SignalType = (int)SignalType.OrderSpectrumSignal;
-            m_Header.m_SignalType = (int)SignalType.OrderSpectrumSignal;
+            m_SignalAttri.m_SignalType = SignalType.OrderSpectrumSignal;
+            m_Header.m_SignalType = SignalType.OrderSpectrumSignal;
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;//阶比需要存储数据
             m_SignalAttri.m_MaxScaleValue = 20000;

@@ -19,7 +19,7 @@ namespace Algorithm
             // 64.
             int blockSize = OrderAlgParam.OrderUpLimit * OrderAlgParam.OrderResolution * 2;
 
-            ((MultProcessData)m_BlockProcess).SetPos(0, resultParam.Postion);
+            m_BlockProcess.SetPos(0, resultParam.Postion);
             m_BlockProcess.SetWrapInfo(blockSize, 0, 1, true);
 
             MiddleParam = resultParam;

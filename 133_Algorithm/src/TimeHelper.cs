@@ -77,7 +77,7 @@ namespace Algorithm
             // and at least as many algorithms as signals.
             m_Signals = signals;
             m_Algorithm = algs;
-            ((MultProcessData)m_BlockProcess).SetSourceSignal(signals);
+            m_BlockProcess.SetSourceSignal(signals);
             DesignFilter();
         }
 
@@ -111,7 +111,7 @@ namespace Algorithm
             // Window length is OrderUpLimit * OrderResolution * 2 * nStep plus the 500 offset
             // points, rounded up to a whole sample.
             double dCurrentDataCount = OrderAlgParam.OrderUpLimit * OrderAlgParam.OrderResolution * 2 * resultParam.nStep+ 500;
-            ((MultProcessData)m_BlockProcess).SetPos(0, resultParam.Postion);
+            m_BlockProcess.SetPos(0, resultParam.Postion);
             m_BlockProcess.SetWrapInfo((int)(dCurrentDataCount == (int)dCurrentDataCount ? dCurrentDataCount : dCurrentDataCount + 1), 0, 1, true);
             MiddleParam = resultParam;
         }
