@@ -636,7 +636,7 @@ namespace ParamSetup
                 wpfni.m_ChannelInfo.m_nSensorType = wpfni.SensorType;
 
                 NI_Machine_ID.Add(wpfni.m_HardChannel.m_nMachineID);
-                NI_Mac_chn_ID.Add((int)wpfni.m_HardChannel.m_nMacChnID);
+                NI_Mac_chn_ID.Add(wpfni.m_HardChannel.m_nMacChnID);
                 NI_PFI_IDs.Add(wpfni.m_ChannelInfo.m_nPFIID);
             }
             // Every channel's fields must be copied into m_ChannelInfo above before this call
@@ -839,13 +839,13 @@ namespace ParamSetup
         {
             // This relies on the header template layout: the Grid's child 0 is the Label and child
             // 1 is the Popup.
-            Popup popup = ((((sender as Label).Parent) as Grid).Children[1] as Popup) as Popup;
+            Popup popup = (((sender as Label).Parent) as Grid).Children[1] as Popup;
             popup.IsOpen = !popup.IsOpen;
         }
 
         public void Label_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            Popup popup = ((((sender as Label).Parent) as Grid).Children[1] as Popup) as Popup;
+            Popup popup = (((sender as Label).Parent) as Grid).Children[1] as Popup;
             if (!popup.IsOpen)
                 popup.IsOpen = true;
         }
