@@ -1467,8 +1467,8 @@ namespace ViewControl
                 // Each handle gets the same window settings on both channels: true for one side,
                 // false for the other.
                 AlgoPtr[i] = Arithmetic.InitArithmetic(-1, (int)ExportArithmeticType.Cross, processDataLength, nAveType, nTransType);
-                Arithmetic.InitWinType(AlgoPtr[i], true, winType, (float)0, (float)1, sampleFreq, (float)2);
-                Arithmetic.InitWinType(AlgoPtr[i], false, winType, (float)0, (float)1, sampleFreq, (float)2);
+                Arithmetic.InitWinType(AlgoPtr[i], true, winType, 0, 1, sampleFreq, 2);
+                Arithmetic.InitWinType(AlgoPtr[i], false, winType, 0, 1, sampleFreq, 2);
             }
             return AlgoPtr;
         }
@@ -1790,7 +1790,7 @@ namespace ViewControl
             for (int i = 0; i < len; i++)
             {
                 // Bin i lies at i * fs / N. For example, at 2048 Hz with N = 1024, bin 3 is 6 Hz.
-                ret[i] = (float)((fs / (float)nFFTSize) * i);
+                ret[i] = (fs / nFFTSize) * i;
             }
             return ret;
         }
@@ -1804,7 +1804,7 @@ namespace ViewControl
 
         private double GetDF(float fs, int nFFTSize)
         {
-            return (double)fs / (double)nFFTSize;
+            return (double)fs / nFFTSize;
         }
 
     }
