@@ -548,7 +548,7 @@ namespace ViewControl
             m_OctaveGroup.Algorithms.Remove(alg);
             UnRegisterSignal(e.datachangesignal);
 
-            SignalInfo info = new SignalInfo((Signal)null);
+            SignalInfo info = new SignalInfo(null);
             info.SerialNumber = e.datachangesignal.GetSerialNumber();
             ExtFun.SendCmd(m_Chat, 113, info, null);
             ExtFun.SendCmd(m_Chat, 139, null, null);
@@ -940,7 +940,7 @@ namespace ViewControl
             {
                 if (octavealg.DesSignals.Count > 0)
                 {
-                    return (int)octavealg.DesSignals[0].GetMeasureType();
+                    return octavealg.DesSignals[0].GetMeasureType();
                 }
             }
 
