@@ -26,9 +26,9 @@ namespace ViewControl
             // through the out parameters.
             paramControl = new OctaveView();
             baseControl = new OctaveControl();
-            ((Control)baseControl).Size = new Size(nWidth / 2, (nHeight * 2) / 5);
+            baseControl.Size = new Size(nWidth / 2, (nHeight * 2) / 5);
             DisplayFacade df = new DisplayFacade();
-            Chat chat = df.CreateCommonChat(((Control)baseControl).Handle, baseControl.GetChartRect());
+            Chat chat = df.CreateCommonChat(baseControl.Handle, baseControl.GetChartRect());
             df = null;
             base.InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);
         }

@@ -623,7 +623,7 @@ namespace ViewControl
 
             UnRegisterSignal(e.datachangesignal);
 
-            SignalInfo signalinfo = new SignalInfo((Signal)null);
+            SignalInfo signalinfo = new SignalInfo(null);
             signalinfo.SerialNumber = e.datachangesignal.GetSerialNumber();
             ExtFun.SendCmd(m_Chat, 113, signalinfo, null);
             ExtFun.SendCmd(m_Chat, 139, null, null);

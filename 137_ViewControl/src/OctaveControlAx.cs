@@ -51,7 +51,7 @@ namespace ViewControl
                 Display.DisplayFacade facade = new Display.DisplayFacade();
                 // The chart must be created against this control's handle and client area before
                 // the form is set up, because SetupForWord receives it.
-                chat = (Chat)facade.CreateCommonChat(this.Handle, this.ClientRectangle);
+                chat = facade.CreateCommonChat(this.Handle, this.ClientRectangle);
                 frm.Parent = this;
                 frm.SetupForWord(Width, Height, XmlData, "Octave", chat, xmlpath, IsBigData, null, 2301);
                 frm.AddMenuOfSaveLayout(SaveLayout_Click);
@@ -114,15 +114,15 @@ namespace Display
 
             addline.condition.m_Cursor.ChangeCursorType(m_CursorType);
 
-            addline.condition.m_YSignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
-            addline.origin.m_YAxisDataCondition.m_nSignalType = (int)SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
+            addline.condition.m_YSignalType = SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
+            addline.origin.m_YAxisDataCondition.m_nSignalType = SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE;
             addline.condition.m_YDataType = (int)LINE_DATA_TYPE.LINETYPEConnect;
 
             addline.origin.m_YAxisDataCondition.m_strRunSerialNumber = m_strYRunSerialNumber;
             addline.origin.m_YAxisDataCondition.m_strRunName = m_strYRunName;
 
             CommonDefine.InitOriginCondition(addline.origin, addline.condition, m_iSignalInfoQuery,
-                (int)SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE, m_SourceSignal.GetSignalType(), m_SourceSignal.GetSerialNumber(),false);
+                SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE, m_SourceSignal.GetSignalType(), m_SourceSignal.GetSerialNumber(),false);
             return true;
         }
     }
