@@ -10,8 +10,8 @@ namespace OfficeReport.Excel.Wizards
         /// </summary>
         public ExcelVersionInfo()
         {
-            LastEdited = (uint)5;
-            LowestEdited = (uint)4;
+            LastEdited = 5;
+            LowestEdited = 4;
         }
 
         uint lastEdited;
