@@ -193,7 +193,7 @@ namespace Display
                 if (m_Chat.Query(queryCommand))
                 {
                     SCALE_TYPE scaletype = (SCALE_TYPE)queryCommand.m_wParam;
-                    if (scaletype != (SCALE_TYPE)0)
+                    if (scaletype != 0)
                     {
                         Command leftButtonCommand = new Command(111);
                         leftButtonCommand.m_wParam = (SCALE_TYPE)0;
@@ -211,7 +211,7 @@ namespace Display
                 if (m_Chat.Query(queryCommand1))
                 {
                     SCALE_TYPE scaletype = (SCALE_TYPE)queryCommand1.m_wParam;
-                    if (scaletype != (SCALE_TYPE)0)
+                    if (scaletype != 0)
                     {
                         Command leftbuttonCommand = new Command(112);
                         leftbuttonCommand.m_wParam = (SCALE_TYPE)0;

@@ -33,7 +33,7 @@ namespace Display
                 return false;
             }
 
-            Control pControl = Control.FromHandle(pWnd) as Control;
+            Control pControl = Control.FromHandle(pWnd);
             if (null == pControl)
             {
                 return false;

@@ -261,7 +261,7 @@ namespace Display
                 }
 
                 FenbeVel.DoubleBox XEdit = new FenbeVel.DoubleBox(ptBox, m_dbMax.ToString(), null);
-                ((System.Windows.Forms.Form)XEdit).ShowDialog();
+                XEdit.ShowDialog();
 
                 if ((XEdit.Value != m_dbMax) && (XEdit.Value > m_dbMin))
                 {
@@ -273,7 +273,7 @@ namespace Display
                     Deal(false);
                 }
 
-                ((System.ComponentModel.Component)XEdit).Dispose();
+                XEdit.Dispose();
                 XEdit = null;
                 return true;
             }
@@ -287,7 +287,7 @@ namespace Display
                 }
 
                 FenbeVel.DoubleBox MinEdit = new FenbeVel.DoubleBox(ptBox, m_dbMin.ToString(), null);
-                ((System.Windows.Forms.Form)MinEdit).ShowDialog();
+                MinEdit.ShowDialog();
 
                 if ((MinEdit.Value != m_dbMin) && (MinEdit.Value < m_dbMax))
                 {
@@ -299,7 +299,7 @@ namespace Display
                     Deal(false);
                 }
 
-                ((System.ComponentModel.Component)MinEdit).Dispose();
+                MinEdit.Dispose();
                 MinEdit = null;
                 return true;
             }

@@ -373,8 +373,8 @@ namespace Display
 
             // Stores the offset from m_ipPelsValue as a fraction of the chart area. For example,
             // with NoteArea.X = 150, m_ipPelsValue.X = 100 and a width of 500, x is 0.1.
-            m_ActiveNote.m_dpRelative.x = (double)(m_ActiveNote.m_NoteArea.X - m_ActiveNote.m_ipPelsValue.X)/(double)m_lineArea.m_SingleRect.Width;
-            m_ActiveNote.m_dpRelative.y = (double)(m_ActiveNote.m_NoteArea.Y - m_ActiveNote.m_ipPelsValue.Y) / (double)m_lineArea.m_SingleRect.Height;
+            m_ActiveNote.m_dpRelative.x = (double)(m_ActiveNote.m_NoteArea.X - m_ActiveNote.m_ipPelsValue.X)/ m_lineArea.m_SingleRect.Width;
+            m_ActiveNote.m_dpRelative.y = (double)(m_ActiveNote.m_NoteArea.Y - m_ActiveNote.m_ipPelsValue.Y) / m_lineArea.m_SingleRect.Height;
 
             ctl.Invalidate();
 

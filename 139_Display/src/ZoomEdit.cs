@@ -71,7 +71,7 @@ namespace Display
             // A zero handle skips the repaint; otherwise the refresh erases the rubber-band
             // rectangle drawn while zooming.
             if (pWnd != IntPtr.Zero) {
-                Control pParent = (Control)Control.FromHandle(pWnd);
+                Control pParent = Control.FromHandle(pWnd);
                 pParent.Refresh();
             }
             return true;
