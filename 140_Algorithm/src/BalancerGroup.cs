@@ -215,7 +215,7 @@ namespace Algorithm
          public override void SaveGroup(XmlElement node)
          {
              //分析组属性处理
-             XmlElement orderElement = (XmlElement)node.OwnerDocument.CreateElement("OrderGroup");
+             XmlElement orderElement = node.OwnerDocument.CreateElement("OrderGroup");
              node.AppendChild(orderElement);
              orderParam.Save(orderElement);
              base.SaveGroup(node);

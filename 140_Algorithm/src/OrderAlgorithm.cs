@@ -196,7 +196,7 @@ namespace Algorithm
       
         public override void SaveAlgorithm(XmlElement node)
         {
-            XmlElement orderNode = (XmlElement)node.OwnerDocument.CreateElement("OrderAlgorithmParam");
+            XmlElement orderNode = node.OwnerDocument.CreateElement("OrderAlgorithmParam");
             node.AppendChild(orderNode);
             ObdeVio.ExtFun.AddChild(orderNode, "ResampFileName", resamplingFileName);
             ObdeVio.ExtFun.AddChild(orderNode, "FftFileName", fftFileName);
@@ -238,7 +238,7 @@ namespace Algorithm
             cloneAlg.speedfilesuffix = speedfilesuffix;
             cloneAlg.resamplefilesuffix = resamplefilesuffix;
 
-            cloneAlg.OrderParam = (OrderAlgorithmParam)OrderParam.Clone();
+            cloneAlg.OrderParam = OrderParam.Clone();
             cloneAlg.PrepareAlgModule(false, true);
             cloneAlg.CreateOrOpenFile(strDirectory, bNew);
 
@@ -284,7 +284,7 @@ namespace Algorithm
         protected override void signal_EventSignalSerialChanged(object sender, SignalInfoChangeEventArgs e)
         {
             string strnewSerial = e.strData;
-            Signal signal = ((SignalEventArgs)e).datachangesignal;
+            Signal signal = e.datachangesignal;
             signal.GetSerialNumber();
         }
         #endregion
@@ -805,10 +805,10 @@ namespace Algorithm
             // the signal's header type.
             internalInfoEx.SetSignalHeaderSize(1, Marshal.SizeOf(signal.GetHeaderType()), bCorectSaveFlag);
 
-            headBytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(internalInfoEx);
+            headBytes = ObjectBytesMutualConvert.ObjectToBytes(internalInfoEx);
             dataOperator.WriteHeadData(0, headBytes, 0, headBytes.Length);
 
-            bytes = (byte[])ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
+            bytes = ObjectBytesMutualConvert.ObjectToBytes(signal.GetHeader());
             // The signal header is written directly after the file head information.
             dataOperator.WriteHeadData(headBytes.Length, bytes, 0, bytes.Length);
         }
@@ -852,7 +852,7 @@ namespace Algorithm
             //如果参考状态正常
             if (DesSignals.Count <= 0 || algorithmHelper == null) { return; }
             // An analysis model value of zero stops all processing of incoming data.
-            if ((int)algorithmHelper.resultParam.AnalysisModel == 0) { return; }
+            if (algorithmHelper.resultParam.AnalysisModel == 0) { return; }
             if (Pause) { return; }
             // All source signals must share one sample frequency before blocks from them are
             // combined.

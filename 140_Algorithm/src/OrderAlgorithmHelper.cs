@@ -269,7 +269,7 @@ namespace Algorithm
                 count = (int)lastCount;
             }
 
-            if (signal.ReadSerialDataFromBuffer(signal.GetBufferIntantIndex(), start, (long)count, ref yData, ref xData, true) == 0)
+            if (signal.ReadSerialDataFromBuffer(signal.GetBufferIntantIndex(), start, count, ref yData, ref xData, true) == 0)
             {
                 return false;
             }

@@ -290,7 +290,7 @@ namespace Algorithm
                             // and Stop; any other text, including "0", gives None. Save writes the
                             // enum's integer value, so these codes must match SpeedStatus's
                             // numeric values for a save and load to return the same state.
-                            this.canSpeedStatus = ((string)xnode.InnerText).Equals("1") ? SpeedStatus.Acceleration : ((string)xnode.InnerText).Equals("2") ? SpeedStatus.Deceleration : ((string)xnode.InnerText).Equals("3") ? SpeedStatus.Stop : SpeedStatus.None;
+                            this.canSpeedStatus = xnode.InnerText.Equals("1") ? SpeedStatus.Acceleration : xnode.InnerText.Equals("2") ? SpeedStatus.Deceleration : xnode.InnerText.Equals("3") ? SpeedStatus.Stop : SpeedStatus.None;
                             break;
                         case "CanSpeedSpan":
                             // When parsing fails, float.TryParse sets the field to 0, so malformed
@@ -308,24 +308,24 @@ namespace Algorithm
                         case "IsCanAnalysis":
                             // bool.TryParse accepts "True" or "False" in any letter case and sets
                             // false for anything else.
-                            bool.TryParse((string)xnode.InnerText, out this.isCananalysis);
+                            bool.TryParse(xnode.InnerText, out this.isCananalysis);
                             break;
                         case "IsTimeAnalysis":
-                            bool.TryParse((string)xnode.InnerText, out this.isTimeAnalysis);
+                            bool.TryParse(xnode.InnerText, out this.isTimeAnalysis);
                             break;
                         case "OrderUpLimit":
                             // When parsing fails, int.TryParse sets the field to 0, so a decimal
                             // text such as "2.5" gives 0.
-                            int.TryParse((string)xnode.InnerText, out this.orderUpLimit);
+                            int.TryParse(xnode.InnerText, out this.orderUpLimit);
                             break;
                         case "OrderResolution":
                             int.TryParse(xnode.InnerText, out this.orderResolution);
                             break;
                         case "TimeSpan":
-                            float.TryParse((string)xnode.InnerText, out this.timeSpan);
+                            float.TryParse(xnode.InnerText, out this.timeSpan);
                             break;
                         case "ThresholdValue":
-                            float.TryParse((string)xnode.InnerText, out this.thresholdValue);
+                            float.TryParse(xnode.InnerText, out this.thresholdValue);
                             break;
                         case "CanSignal":
                             // The signal identifiers are taken as raw text with no trimming, so
@@ -342,7 +342,7 @@ namespace Algorithm
                             // This flag is read through the ObdeVio extension rather than
                             // bool.TryParse, so the texts it accepts may differ from those
                             // accepted for IsCanAnalysis.
-                            IsUseCanValue = ((string)xnode.InnerText).ToBool();
+                            IsUseCanValue = xnode.InnerText.ToBool();
                             break;
                         case "CanValue":
                             CanValue = xnode.InnerText.ToFloat();

@@ -292,7 +292,7 @@ namespace Algorithm
             phaseSignal = signal;
             // Only one phase channel is kept, and setting it replaces the old one in every unit;
             // null is stored as an empty string.
-            this.orderParam.PhaseSignal = signal == null ? string.Empty : (string)signal.GetSerialNumber();
+            this.orderParam.PhaseSignal = signal == null ? string.Empty : signal.GetSerialNumber();
         }
         /// <summary>
         /// 设置选择的信号
@@ -301,7 +301,7 @@ namespace Algorithm
         {
             // Selecting a signal that already has a unit removes that unit, so calling this twice
             // with one signal adds and then removes it.
-            DHAlgorithm alg = (DHAlgorithm)FindAlgBaseSourceSignal(signal);
+            DHAlgorithm alg = FindAlgBaseSourceSignal(signal);
 
             if (alg != null)
             {
@@ -344,7 +344,7 @@ namespace Algorithm
             orderAlg.LinkSourceSignal(signal);
             // Each unit gets its own copy, so later changes to one unit do not reach the group or
             // the other units; the group setters push each change to every unit.
-            orderAlg.OrderParam = (OrderAlgorithmParam)this.orderParam.Clone();
+            orderAlg.OrderParam = this.orderParam.Clone();
             orderAlg.SetCanvSignal(canSignal);
             orderAlg.SetPhaseSignal(phaseSignal);
         }
@@ -397,7 +397,7 @@ namespace Algorithm
 
         public string GetCanChannel()
         {
-            return (string)orderParam.CanvSignal;
+            return orderParam.CanvSignal;
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ namespace Algorithm
             DealCanEvent(true);
 
             // Only the serial number is stored, so a null channel is saved as an empty string.
-            this.orderParam.CanvSignal = signal == null ? string.Empty : (string)signal.GetSerialNumber();
+            this.orderParam.CanvSignal = signal == null ? string.Empty : signal.GetSerialNumber();
         }
 
         private void DealCanEvent(bool isAdd)
@@ -466,7 +466,7 @@ namespace Algorithm
             {
                 // The clone gets its own copy of the settings so that changes to it do not reach
                 // this group.
-                dstGroup.orderParam = (OrderAlgorithmParam)orderParam.Clone();
+                dstGroup.orderParam = orderParam.Clone();
                 return dstGroup;
             }
             return null;

@@ -100,7 +100,7 @@ namespace Algorithm
         {
             // Writes the order settings as one child element, then the shared settings beside it.
             // Loading matches tags by name, so their order here does not matter.
-            XmlElement   elem = (XmlElement)node.OwnerDocument.CreateElement(orderSignalAttri);
+            XmlElement   elem = node.OwnerDocument.CreateElement(orderSignalAttri);
 
             ExtFun.AddChild(elem, "OrderTimeLimit", OrderUpLimit);
 

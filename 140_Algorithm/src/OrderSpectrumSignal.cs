@@ -200,7 +200,7 @@ namespace Algorithm
             for (int i = 0; i < nPointCount; i++)
             {
                 // Amplitude is the complex magnitude, the square root of re² + im².
-                fValue[i] = (float)Math.Sqrt(Math.Pow((double)lstData[i].im, 2.0) + Math.Pow((double)lstData[i].re, 2.0));
+                fValue[i] = (float)Math.Sqrt(Math.Pow(lstData[i].im, 2.0) + Math.Pow(lstData[i].re, 2.0));
             }
             // The output array is reused when it is large enough and replaced otherwise; iStart +
             // nCount must not exceed nPointCount or Array.Copy throws.
@@ -211,7 +211,7 @@ namespace Algorithm
             Array.Copy(fValue, iStart, lstYData, 0, nCount);
             fValue = null;
             lstData = null;
-            this.CalXData(iStart, (long)nCount, ref lstXData);
+            this.CalXData(iStart, nCount, ref lstXData);
             // Remembers the block that was read so that ORDER_CURRENTCANV reports the speed for
             // that block.
             this.lastBlockIndex = nBlockIndex;
