@@ -206,14 +206,14 @@ namespace ViewControl
                             IRunEx runEx = lookupSignal as IRunEx;
 
                             manage = runEx.GetChannelGroupManage();
-                            time = (runEx as IRun).GetITimeAnalysis() as Algorithm.AnalysisTime;
+                            time = runEx.GetITimeAnalysis() as Algorithm.AnalysisTime;
                         }
                     }
                 }
 
                 if (manage != null && time != null)
                 {
-                    List<Channel.HardChannel> items = manage.GetChannelBaseChannelStyle((Channel.CHANNEL_STYLE)0);
+                    List<Channel.HardChannel> items = manage.GetChannelBaseChannelStyle(0);
                     if (items != null && items.Count > 0)
                     {
                         foreach (Channel.HardChannel channel in items)
