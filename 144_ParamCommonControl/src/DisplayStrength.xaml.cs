@@ -400,7 +400,7 @@ namespace ParamCommonControl
             byte[] data = BitConverter.GetBytes(lastValue);
             byte low = data[0];   //获取低位 byte
 
-            this.m_SignalStrength = GetSignalStrength((int)low);
+            this.m_SignalStrength = GetSignalStrength(low);
             SetSignalStrength(this.m_SignalStrength);
 
             if (Refresh != null)

@@ -132,7 +132,7 @@ namespace ParamCommonControl
             // 2, not 4.
             tmp.NumDefaultLength = nbNum.Value.ToString().Length;
             tmp.StartNum =(int) nbNum.Value;
-            tmp.StoreValue = (float)(int)nbNum.Value;
+            tmp.StoreValue = (int)nbNum.Value;
             tmp.TimeStrFormat = cbxTime.Text;
             // Marks the name as set by the user.
             tmp.IsUserChangeTestName = true;

@@ -60,7 +60,7 @@ namespace ParamCommonControl
             bool bn = false;
             m_lstIOInStep.ForEach(ioSignal =>
             {
-                IOChnAttri attr = ((IOBaseSignal)ioSignal).GetIOAttri();
+                IOChnAttri attr = ioSignal.GetIOAttri();
 
                 ///判断是否已经被使用过
                 bn = m_lstUsedSignal.Where(s =>  s.m_IOIndex == ioSignal.GetDataIndex()

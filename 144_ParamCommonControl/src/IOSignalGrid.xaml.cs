@@ -183,7 +183,7 @@ namespace ParamCommonControl
                 // A null selection, as when the combo's list is rebuilt, is not propagated.
                 if (comboBox.SelectedValue == null)
                     return;
-                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(comboBox as DependencyObject);
+                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(comboBox);
                 if (null != row)
                 {
                     if (row.Item != null && row.Item is IOSpectrumSignal)
@@ -211,7 +211,7 @@ namespace ParamCommonControl
             {
                 if (comboBox.SelectedValue == null)
                     return;
-                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(comboBox as DependencyObject);
+                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(comboBox);
                 if (null != row)
                 {
                     if (row.Item != null && row.Item is IOSpectrumSignal)
@@ -240,7 +240,7 @@ namespace ParamCommonControl
             {
                 if (comboBox.SelectedValue == null)
                     return;
-                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(comboBox as DependencyObject);
+                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(comboBox);
                 if (null != row)
                 {
                     if (row.Item != null && row.Item is IOSpectrumSignal)
@@ -287,7 +287,7 @@ namespace ParamCommonControl
                 // then converts the text from percent.
                 if (selectedItem.Text == null)
                     return;
-                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(selectedItem as DependencyObject);
+                DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(selectedItem);
                 if (null != row)
                 {
                     if (row.Item != null && row.Item is IOSpectrumSignal)
@@ -320,7 +320,7 @@ namespace ParamCommonControl
             TextBlock selectedItem = sender as TextBlock;
             if (selectedItem == null)
                 return;
-            DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(selectedItem as DependencyObject);
+            DataGridRow row = VisualTreeTool.GetParentElement<DataGridRow>(selectedItem);
             if (null != row)
             {
                 if (row.Item != null && row.Item is IOSpectrumSignal)

@@ -126,8 +126,8 @@ namespace ParamCommonControl
 
             TextBlock textBlock = CreateTextBlock(isOutPut ? ObdeVio.MultiLanguage.GetText(5231 ) : ObdeVio.MultiLanguage.GetText(5230 ));
             grid.Children.Add(textBlock);
-            textBlock.SetValue(Grid.ColumnProperty, (int)0);
-            textBlock.SetValue(Grid.RowProperty, (int)0);
+            textBlock.SetValue(Grid.ColumnProperty, 0);
+            textBlock.SetValue(Grid.RowProperty, 0);
 
             return grid;
         }

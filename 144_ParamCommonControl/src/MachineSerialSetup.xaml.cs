@@ -173,8 +173,8 @@ namespace ParamCommonControl
 
             // Both casts assume every Channel_Key_Value returned by the controller is also a
             // Channel_Key; any other type throws an InvalidCastException here.
-            this.MachineId = ((Channel_Key)chn).m_nMachineID.ToString();
-            this.IPAddress = ((Channel_Key)chn).m_strIP;
+            this.MachineId = chn.m_nMachineID.ToString();
+            this.IPAddress = chn.m_strIP;
             this.SerialNo = chn.m_strInfo;
             // Every row starts unselected, so nothing is written until the user picks rows.
             this.IsUse = 0;

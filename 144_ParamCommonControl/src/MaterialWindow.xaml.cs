@@ -410,7 +410,7 @@ namespace ParamCommonControl
                 Command item3 = new Command(178, 0, false);
                 prevSNLine.commonPreview.GetChat().ReceiveOperateID(item3);
                 //调整坐标系
-                item3 = new Command(103, 0, (int)1);
+                item3 = new Command(103, 0, 1);
                 prevSNLine.commonPreview.GetChat().ReceiveOperateID(item3);
                 item3 = new Command(111);                               //XY同时对数显示
                 item3.m_wParam = SCALE_TYPE.BOTH_LOGARITHM;
@@ -505,7 +505,7 @@ namespace ParamCommonControl
                 Command item3 = new Command(178, 0, false);
                 this.prevENLine.commonPreview.GetChat().ReceiveOperateID(item3);
                 //调整坐标系
-                item3 = new Command(103, 0, (int)1);
+                item3 = new Command(103, 0, 1);
                 prevENLine.commonPreview.GetChat().ReceiveOperateID(item3);
                 item3 = new Command(111);                               //XY同时对数显示
                 item3.m_wParam = SCALE_TYPE.BOTH_LOGARITHM;

@@ -314,7 +314,7 @@ namespace ParamCommonControl
             // Appends without clearing, so repeated calls can add duplicates.
             if (channelType == ChannelType.AnalogChannel)
             {
-                lstHard.AddRange(chnMgr.GetChannelBaseChannelStyle((CHANNEL_STYLE)ChannelStyleTime));
+                lstHard.AddRange(chnMgr.GetChannelBaseChannelStyle(ChannelStyleTime));
             }
             else if (channelType == ChannelType.OutChannel)
             {

@@ -139,7 +139,7 @@ namespace ParamCommonControl
                 return;
             }
             List<Signal> signals = new List<Signal>();
-            ((ILookupSignal)onLineQuery).FindSignal(lstOutPutSignalId, ref signals, true, false);
+            onLineQuery.FindSignal(lstOutPutSignalId, ref signals, true, false);
             if (signals == null || signals.Count == 0)
             {
                 return;

@@ -330,9 +330,9 @@ namespace ParamCommonControl
                     //显示是根据配置文件的显示项
 
 
-                    List<ShowParamInfo> lstShowParam = m_IHardWareCtrl.GetShowParamList((int)m_HardChannel.m_nInstrumentType,
-                        (int)m_HardChannel.m_nInterfaceType,
-                        (int)m_HardChannel.MeasureType);
+                    List<ShowParamInfo> lstShowParam = m_IHardWareCtrl.GetShowParamList(m_HardChannel.m_nInstrumentType,
+                        m_HardChannel.m_nInterfaceType,
+                        m_HardChannel.MeasureType);
                     if (lstShowParam != null && lstShowParam.Count > 0)
                     {
                         foreach (ShowParamInfo shInfo in lstShowParam)
@@ -912,7 +912,7 @@ namespace ParamCommonControl
                 this.PianYi = hardChnAttri.m_OffsetCoief;
                 // Ids of the configured display parameters. Input mode (12), low frequency (11),
                 // upper frequency (10) and anti-alias filter (14) are filled only when listed.
-                var lstInfo = this.m_IHardWareCtrl.GetShowParamList((int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType, (int)hardChannel.MeasureType).Select(s => s.ShowParamID).ToList();
+                var lstInfo = this.m_IHardWareCtrl.GetShowParamList(hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType, hardChannel.MeasureType).Select(s => s.ShowParamID).ToList();
 
                 //未显示参数
                 this.ChannelNumber = hardChannel.GetChannelName();
@@ -1062,7 +1062,7 @@ namespace ParamCommonControl
             }
 
             //颜色
-            int signalColor = (int)signal.GetColor();
+            int signalColor = signal.GetColor();
             // The signal color is a packed ARGB int, split into channels so it can become a WPF
             // color.
             System.Drawing.Color drawcolor = System.Drawing.Color.FromArgb(signalColor);

@@ -89,7 +89,7 @@ namespace ParamCommonControl
 
             Channel.HardChannel hardChannel = m_CloneChannelInfo.m_HardChannel;
 
-            List<ShowParamInfo> showList = m_IHardWareCtrl.GetShowParamList((int)hardChannel.m_nInstrumentType, (int)hardChannel.m_nInterfaceType, (int)hardChannel.MeasureType);
+            List<ShowParamInfo> showList = m_IHardWareCtrl.GetShowParamList(hardChannel.m_nInstrumentType, hardChannel.m_nInterfaceType, hardChannel.MeasureType);
 
             if (!(showList == null || showList.Count == 0))
             {
@@ -640,7 +640,7 @@ namespace ParamCommonControl
             {
                 ifType = channelGroup.GetInterfaceType();
             }
-            float capacitorCoef = m_IHardWareCtrl.GetCapacitorTypeCoief((int)hardChnl.m_nInstrumentType, ifType, hardChnl.ChannelType);
+            float capacitorCoef = m_IHardWareCtrl.GetCapacitorTypeCoief(hardChnl.m_nInstrumentType, ifType, hardChnl.ChannelType);
 
             // DicParamInfoAndValue holds only parameters the user actually changed, one entry per
             // ID with the last value winning; an empty dictionary leaves every device parameter as
@@ -698,7 +698,7 @@ namespace ParamCommonControl
                 ifType = channelGroup.GetInterfaceType();
             }
 
-            float capacitorCoef = m_IHardWareCtrl.GetCapacitorTypeCoief((int)hardChnl.m_nInstrumentType, ifType, hardChnl.ChannelType);
+            float capacitorCoef = m_IHardWareCtrl.GetCapacitorTypeCoief(hardChnl.m_nInstrumentType, ifType, hardChnl.ChannelType);
             hardChnl.ModifyEngiUnit(paramVal, capacitorCoef);
 
             Signal signal = info.Signal;

@@ -482,7 +482,7 @@ namespace ParamCommonControl
                 bool bret = RebackData();
                 if (!bret)
                 {
-                    CDataCollect collectData = (CDataCollect)currentRun.GetSampleDataCollect();
+                    CDataCollect collectData = currentRun.GetSampleDataCollect();
                     long datacount = collectData.GetTotalDataCount(currentRun.GetChannelGroupManage().GetSampleFreq());
                     if (datacount != 0)
                     {

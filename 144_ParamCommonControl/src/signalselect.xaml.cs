@@ -354,7 +354,7 @@ namespace ParamCommonControl
                 List<Channel.HardChannel> assistHardChannelList;
                 // The card's channel count for this instrument type tells GetMacCardAssChannel
                 // which channels count as auxiliary.
-                int nameCount = m_SignalSourceParam.m_HardWareUser.GetMacCardChnCount((int)hardChannel.m_nInstrumentType);
+                int nameCount = m_SignalSourceParam.m_HardWareUser.GetMacCardChnCount(hardChannel.m_nInstrumentType);
                 m_SignalSourceParam.m_ChannelGroup.GetMacCardAssChannel(hardChannel, nameCount, out assistHardChannelList);
                 if(assistHardChannelList !=null && assistHardChannelList.Count > 0)
                 {

@@ -1105,7 +1105,7 @@ namespace ParamCommonControl
             List<HardChannel> channels = GetAnalogHardChannel();
             foreach (HardChannel item in channels)
             {
-                if (id == ((BaseChannel)item).m_nChannelID)
+                if (id == item.m_nChannelID)
                 {
                     break;
                 }

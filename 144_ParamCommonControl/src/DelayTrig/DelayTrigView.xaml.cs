@@ -105,7 +105,7 @@ namespace ParamCommonControl.DelayTrig
             if (rb.TabIndex == 0)//choose minus
             {
                 string strNegBitmap = ObdeVio.MultiLanguage.LanguageType + "\\NegativePost.png";
-                postImage.Source = (ImageSource)DHNode.LoadBitmap(1, strNegBitmap);
+                postImage.Source = DHNode.LoadBitmap(1, strNegBitmap);
 
                 //不告诉硬件是正向延迟触发还是负向延迟触发
                 //备注：由于硬件只关心衍生延迟触发，所以硬件的 Start 和 Stop 其实是正反向
@@ -114,7 +114,7 @@ namespace ParamCommonControl.DelayTrig
             else//choose add
             {
                 string strPosBitmap = ObdeVio.MultiLanguage.LanguageType + "\\PositivePost.png";
-                postImage.Source = (ImageSource)DHNode.LoadBitmap(1, strPosBitmap);
+                postImage.Source = DHNode.LoadBitmap(1, strPosBitmap);
 
                 //不告诉硬件是正向延迟触发还是负向延迟触发
             }
@@ -178,13 +178,13 @@ namespace ParamCommonControl.DelayTrig
                 //设置正负延迟状态
                 rbMinusDelay.IsChecked = true;
                 string strNegBitmap = ObdeVio.MultiLanguage.LanguageType + "\\NegativePost.png";
-                postImage.Source = (ImageSource)DHNode.LoadBitmap(1, strNegBitmap);
+                postImage.Source = DHNode.LoadBitmap(1, strNegBitmap);
             }
             else
             {
                 rbAddDelay.IsChecked = true;
                 string strPosBitmap = ObdeVio.MultiLanguage.LanguageType + "\\PositivePost.png";
-                postImage.Source = (ImageSource)DHNode.LoadBitmap(1, strPosBitmap);
+                postImage.Source = DHNode.LoadBitmap(1, strPosBitmap);
             }
 
             tbDelayValue.Text = m_InstrumentManage.GetDelayDataValue(nTeamId).ToString();

@@ -137,7 +137,7 @@ namespace ParamCommonControl.IOTrig
                 // Finds the measured channel that the condition's m_AnalogChn points to. When
                 // nothing matches, FirstOrDefault gives null and the label falls back to "select
                 // channel".
-                timeSignal = timeSignals.Where(s => ioOutputTrigCondition.m_AnalogChn.IsSame(((HardWareSignal)s).GetChannelKey())).FirstOrDefault();
+                timeSignal = timeSignals.Where(s => ioOutputTrigCondition.m_AnalogChn.IsSame(s.GetChannelKey())).FirstOrDefault();
             }
 
             string timeSignalStr = "";
@@ -336,7 +336,7 @@ namespace ParamCommonControl.IOTrig
                     // Identity is the pair (channel key, data index), the same pair the used-check
                     // above compares.
                     ioInputTrigCondition.m_IOIndex = ioSignal.GetDataIndex();
-                    ioInputTrigCondition.m_IOChn = ((HardWareSignal)ioSignal).GetChannelKey();
+                    ioInputTrigCondition.m_IOChn = ioSignal.GetChannelKey();
                     // New triggers default to m_bTrigOutOne = true.
                     ioInputTrigCondition.m_bTrigOutOne = true;
                     break;

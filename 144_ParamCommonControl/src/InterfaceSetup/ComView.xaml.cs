@@ -76,7 +76,7 @@ namespace ParamCommonControl.InterfaceSetup
             string Imagepath = Channel.IniCfgQuery.GetInstrumentImage(nInstrumentType);
             // One image is loaded per rebuild and shared by every item, since all items belong to
             // the same instrument type.
-            image = (ImageSource)global::Common.DHNode.LoadBitmap(1,Imagepath);
+            image = global::Common.DHNode.LoadBitmap(1, Imagepath);
 
             List<Channel_Key_Value> ExistChannelKeys = m_HardWareCtrl.GetExistLinkMacInfo(GetCurrentGroupConfigInstrumentType(), GetCurrentGroupConfigInterfaceType());
             foreach (Channel_Key_Value item in ExistChannelKeys)

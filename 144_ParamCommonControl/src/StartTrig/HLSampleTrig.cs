@@ -56,8 +56,8 @@ namespace ParamCommonControl.StartTrig
         /// </summary>
         protected override List<int> GetConsiderSignalType()
         {
-            return new List<int>() { (Int32)SIGNAL_TYPE.E_SIGNAL_ONLY_ONE_BIT,
-            (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUT};
+            return new List<int>() { SIGNAL_TYPE.E_SIGNAL_ONLY_ONE_BIT,
+            SIGNAL_TYPE.E_SIGNAL_OUTPUT};
         }
 
         /// <summary>

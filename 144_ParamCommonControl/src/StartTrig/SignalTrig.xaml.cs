@@ -80,7 +80,7 @@ namespace ParamCommonControl.StartTrig
 
         protected virtual List<int> GetConsiderSignalType()
         {
-            return new List<int>() { (int)SIGNAL_TYPE.E_SIGNAL_ONLY_ONE_BIT };
+            return new List<int>() { SIGNAL_TYPE.E_SIGNAL_ONLY_ONE_BIT };
         }
 
         /// <summary>
@@ -538,8 +538,8 @@ namespace ParamCommonControl.StartTrig
                     Single singnalLevel = Single.MaxValue;
                     Single dbValue = 0.0f;
                     Int32 trigType = 0;
-                    if (signal.GetSignalType() == (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUT
-                        || signal.GetSignalType() == (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUTGROUP)
+                    if (signal.GetSignalType() == SIGNAL_TYPE.E_SIGNAL_OUTPUT
+                        || signal.GetSignalType() == SIGNAL_TYPE.E_SIGNAL_OUTPUTGROUP)
                     {
                         // Output signals default to Out_Down polarity when no condition overrides
                         // it.
@@ -568,7 +568,7 @@ namespace ParamCommonControl.StartTrig
                     if (isHave)
                     {
                         Boolean isChged = false;
-                        if (signal.GetSignalType() == (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUT)
+                        if (signal.GetSignalType() == SIGNAL_TYPE.E_SIGNAL_OUTPUT)
                         {
                             var outTrigParamInfo = SignalTrigHelper.GetOutTrigParam(hardChannel, signal);
                             if (outTrigParamInfo == null)
@@ -601,7 +601,7 @@ namespace ParamCommonControl.StartTrig
                         // A signal with no condition but with a trigger still on is queued with
                         // the trigger off, so removed conditions reach the hardware.
                         Boolean isNormal = false;
-                        if (signal.GetSignalType() == (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUT)
+                        if (signal.GetSignalType() == SIGNAL_TYPE.E_SIGNAL_OUTPUT)
                         {
                             var outTrigParamInfo = SignalTrigHelper.GetOutTrigParam(hardChannel, signal);
                             if (outTrigParamInfo != null&&outTrigParamInfo.m_bTrigger)

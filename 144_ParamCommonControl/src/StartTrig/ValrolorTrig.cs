@@ -62,10 +62,10 @@ namespace ParamCommonControl.StartTrig
         /// </summary>
         protected override List<int> GetConsiderSignalType()
         {
-            return new List<int>() { (Int32)SIGNAL_TYPE.E_SIGNAL_ONLY_ONE_BIT,
-            (Int32)SIGNAL_TYPE.E_SIGNAL_DIGITALGROUP,
-            (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUTGROUP,
-            (Int32)SIGNAL_TYPE.E_SIGNAL_OUTPUT};
+            return new List<int>() { SIGNAL_TYPE.E_SIGNAL_ONLY_ONE_BIT,
+            SIGNAL_TYPE.E_SIGNAL_DIGITALGROUP,
+            SIGNAL_TYPE.E_SIGNAL_OUTPUTGROUP,
+            SIGNAL_TYPE.E_SIGNAL_OUTPUT};
         }
 
         /// <summary>
