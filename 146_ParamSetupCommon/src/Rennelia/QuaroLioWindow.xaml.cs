@@ -491,9 +491,9 @@ namespace ParamSetupCommon.Rennelia
 
             // Rebuilds the dynamic hardware parameter rows for this instrument, interface and
             // measure type, filtered by sensor type.
-            InitCommonSetup(FilterParamInfos(m_HardWareCtrl.GetShowParamList((int)this.m_HardChannel.m_nInstrumentType,
-                                                                             (int)this.m_HardChannel.m_nInterfaceType,
-                                                                             (int)this.m_HardChannel.MeasureType)));
+            InitCommonSetup(FilterParamInfos(m_HardWareCtrl.GetShowParamList(this.m_HardChannel.m_nInstrumentType,
+                                                                             this.m_HardChannel.m_nInterfaceType,
+                                                                             this.m_HardChannel.MeasureType)));
 
             AddEvent();
         }

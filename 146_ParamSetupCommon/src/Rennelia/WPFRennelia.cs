@@ -633,7 +633,7 @@ namespace ParamSetupCommon.Rennelia
 
 
             MeasureType = Channel.IniCfgQuery.GetMeasureTypeName(
-                   (int)m_HardChannel.MeasureType);
+                   m_HardChannel.MeasureType);
 
             ChannelName = signal.GetName();
 
@@ -651,10 +651,10 @@ namespace ParamSetupCommon.Rennelia
             if (_SensorTypeEnum == SensorTypeEnum.Rennelia)
             {
                 Meterage = Channel.IniCfgQuery.
-                            GetMeasureMeterageName((int)m_HardChannel.m_nMeterageType);
+                            GetMeasureMeterageName(m_HardChannel.m_nMeterageType);
 
                 MeterageList = Channel.IniCfgQuery.GetMeterageByMeasureType(
-                            (int)m_HardChannel.MeasureType);
+                            m_HardChannel.MeasureType);
             }
             else
             {
