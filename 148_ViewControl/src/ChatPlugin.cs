@@ -44,7 +44,7 @@ namespace ViewControl
             PathTrack3DChat paramChart = new PathTrack3DChat();
             paramChart.VM = viewModel;
             // Called only after both out parameters are assigned.
-            InitBaseControl(baseControl, paramControl as IParamControl, paramChart, projectParam, node, isProjectChat); //设置baseControl基本信息(图表类型),并将共有参数与paramControl进行关联
+            InitBaseControl(baseControl, paramControl, paramChart, projectParam, node, isProjectChat); //设置baseControl基本信息(图表类型),并将共有参数与paramControl进行关联
         }
     }
 }
