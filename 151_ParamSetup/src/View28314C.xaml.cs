@@ -35,7 +35,7 @@ namespace ParamSetup
             {
                 // The factory result is cast with as; an entry that is not a WpfChannel28314C is
                 // added as null.
-                WpfChannel28314C wpftmp = WpfChannel28314C.CreateWpfBaseChannelInfo(chninfo, _ChannelParamList) as WpfChannel28314C;
+                WpfChannel28314C wpftmp = WpfChannel28314C.CreateWpfBaseChannelInfo(chninfo, _ChannelParamList);
                 this.ShowChannels.Add(wpftmp);
             }
 
