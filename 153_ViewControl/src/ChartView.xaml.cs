@@ -247,7 +247,7 @@ namespace ViewControl
                 m_Signal.SaveSerialDataToBuffer(0, 1, data.Count, data.ToArray(), 0, false);
             m_Signal.FireDataChangedEvent(false);
             // With a sample rate of 1, the x range equals the value count; 50 values give 0 to 50.
-            SetXCoorMinMax(0, (float)data.Count / m_Signal.GetSampleFreq());
+            SetXCoorMinMax(0, data.Count / m_Signal.GetSampleFreq());
         }
 
         public void ClearChat()

@@ -110,7 +110,7 @@ namespace ViewControl
                     var sis = new List<SignalInfo>();
                     var list = m_MainPanel.GetSelectSignal();
                     // SerialNumber and RunSerialNumber both take the signal's serial number.
-                    list.ForEach(F => sis.Add(new SignalInfo((Signal)null) { SerialNumber = F.GetSerialNumber(), RunSerialNumber = F.GetSerialNumber() }));
+                    list.ForEach(F => sis.Add(new SignalInfo(null) { SerialNumber = F.GetSerialNumber(), RunSerialNumber = F.GetSerialNumber() }));
                     querycmd.m_wParam = sis;
                     bFlag = true;
                     break;
