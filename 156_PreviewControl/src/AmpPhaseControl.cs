@@ -143,7 +143,7 @@ namespace PreviewControl
             m_scaleColor = GetDefaultTextColor();
             m_textBrush = new System.Drawing.SolidBrush(GetDefaultTextColor());
             // Grid lines are white dashes over the light steel blue background.
-            m_pengrid = new System.Drawing.Pen((System.Drawing.Brush)new System.Drawing.SolidBrush(MakeColor(255, 255, 255)), 1);
+            m_pengrid = new System.Drawing.Pen(new System.Drawing.SolidBrush(MakeColor(255, 255, 255)), 1);
             SetDashStyle(m_pengrid, DashStyle.Dash);
             SetDashOffset(m_pengrid, 300);
             m_Bitmap = null;
@@ -459,7 +459,7 @@ namespace PreviewControl
                             ResetGraphicsTransform(graphics);
 
                             DrawText(graphics, m_dbMinX.ToString(), font, m_textBrush, m_left, m_clienty + m_top + 5);//最小值
-                            graphics.DrawString(m_ZengYi, font, (System.Drawing.Brush)new System.Drawing.SolidBrush(m_AmpColor), 5, 20);
+                            graphics.DrawString(m_ZengYi, font, new System.Drawing.SolidBrush(m_AmpColor), 5, 20);
                             DrawText(graphics, m_XiangWei, font, new System.Drawing.SolidBrush(m_PhaseColor), 5, 2);
                             DrawText(graphics, m_Freq, font, m_textBrush, m_left + m_clientx / 2, m_clienty + m_top + 20);
 

@@ -23,7 +23,7 @@ namespace PreviewControl
             // Returns false when the visible-signal query fails or yields no list, the same as
             // when the signal is simply not shown.
             bool result = false;
-            if (!ExtFun.QueryCmd(m_Chat, m_QueyCmd, (int)QUERY_ID.OPERATE_QUERY_SIGNAL, null, null))
+            if (!ExtFun.QueryCmd(m_Chat, m_QueyCmd, QUERY_ID.OPERATE_QUERY_SIGNAL, null, null))
                 return result;
             List<SignalInfo> tempListSignal = m_QueyCmd.m_wParam as List<SignalInfo>;
             if (tempListSignal == null)
@@ -65,11 +65,11 @@ namespace PreviewControl
             // Otherwise the line is added next to the existing ones.
             if (needDelAll)
             {
-                ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_ADD_LINE_EX, lineinfo, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADD_LINE_EX, lineinfo, null);
             }
             else
             {
-                ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_ADD_LINE, lineinfo, null);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADD_LINE, lineinfo, null);
             }
 
             return true;
@@ -93,7 +93,7 @@ namespace PreviewControl
             curcursor.SetDefaultCursorPos((int)cursorinfo.nLeft1, (int)cursorinfo.nRight1, (int)cursorinfo.nLeft2, (int)cursorinfo.nRight2);
             curcursor.SetSelectCursorPos((int)cursorinfo.nSelectLeft1, (int)cursorinfo.nSelectRight1, (int)cursorinfo.nSelectLeft2, (int)cursorinfo.nSelectRight2);
 
-            ExtFun.SendCmd(chat, (int)OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, curcursor, null);
+            ExtFun.SendCmd(chat, OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, curcursor, null);
         }
 
         public static void ChangeSingleLineCursorSelectPos(Chat chat, string strSerialNumber, CursorInfo cursorinfo)
@@ -109,7 +109,7 @@ namespace PreviewControl
 
             // The serial number travels as the second command parameter and picks the single line
             // the cursor change applies to.
-            ExtFun.SendCmd(chat, (int)OPERATE_ID.OPERATE_CHANGE_SINGLE_CURSORVALUE, curcursor, strSerialNumber);
+            ExtFun.SendCmd(chat, OPERATE_ID.OPERATE_CHANGE_SINGLE_CURSORVALUE, curcursor, strSerialNumber);
         }
 
         public bool ShowMultiLine(List<Signal> lstSignal, List<CursorInfo> lstcursorinfo, List<string> lstRunName = null)
@@ -143,7 +143,7 @@ namespace PreviewControl
             {
                 // The true argument is passed along with the whole batch in one command, not one
                 // command per line.
-                ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_PROCESS_MORELINE, addLineInfoList, true);
+                ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_PROCESS_MORELINE, addLineInfoList, true);
                 result = true;
             }
 
@@ -165,7 +165,7 @@ namespace PreviewControl
                 return;
 
             // The line is identified by a SignalInfo built from the signal.
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_DELETE_LINE_EX, new SignalInfo(signal), null);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DELETE_LINE_EX, new SignalInfo(signal), null);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace PreviewControl
         /// </summary>
         public void DelAllLine()
         {
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_DEL_ALLLINE, null, null);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_DEL_ALLLINE, null, null);
         }
         #endregion
 
@@ -261,7 +261,7 @@ namespace PreviewControl
                 return false;
             }
 
-            QueryCommand qry = new QueryCommand((int)QUERY_ID.OPERATE_QUERY_POSITION);
+            QueryCommand qry = new QueryCommand(QUERY_ID.OPERATE_QUERY_POSITION);
             if (!dpChat.Query(qry))
             {
                 return false;
@@ -277,7 +277,7 @@ namespace PreviewControl
 
             // The same query object is reused for the second query by switching its operation id,
             // so m_wParam now holds the cursor rather than the Position.
-            qry.m_OperateID = (int)QUERY_ID.OPERATE_GET_CURSORVALUE;
+            qry.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
 
             if (!dpChat.Query(qry))
             {
@@ -321,7 +321,7 @@ namespace PreviewControl
         public static List<SignalInfo> GetChatShowInfo(Chat chat)
         {
             // On a failed query an empty list is returned rather than null.
-            QueryCommand qry = new QueryCommand((int)QUERY_ID.OPERATE_QUERY_SIGNAL);
+            QueryCommand qry = new QueryCommand(QUERY_ID.OPERATE_QUERY_SIGNAL);
             if (!chat.Query(qry))
             {
                 return new List<SignalInfo>();

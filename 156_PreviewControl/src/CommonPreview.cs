@@ -121,7 +121,7 @@ namespace PreviewControl
             // Nulls are skipped here too, so a list of only nulls yields an empty info list, and
             // OPERATE_ADDL_MORE_LINE is still sent with it.
             List<AddLineInfo> infos = GetAddLineInfos(lstSignal, bReadBuffer);
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_ADDL_MORE_LINE, infos);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_ADDL_MORE_LINE, infos);
 
             // The cached bitmap is dropped so the next paint rebuilds it from the new lines rather
             // than showing the old curves.
@@ -166,11 +166,11 @@ namespace PreviewControl
         void m_oldSignal_CoordinateChanged(object sender, SignalEventArgs e)
         {
             Command cmd = new Command(
-                (int)OPERATE_ID.OPERATE_COORDINATE_EDIT_Y_MAXMIN);
+                OPERATE_ID.OPERATE_COORDINATE_EDIT_Y_MAXMIN);
             // The chart is sent the signal's current min and max coordinates as its new range, in
             // wParam and lParam.
-            cmd.m_wParam = (double)e.datachangesignal.GetMinCoordValue();
-            cmd.m_lParam = (double)e.datachangesignal.GetMaxCoordValue();
+            cmd.m_wParam = e.datachangesignal.GetMinCoordValue();
+            cmd.m_lParam = e.datachangesignal.GetMaxCoordValue();
             m_Chat.ReceiveOperateID(cmd);
         }
 
@@ -244,7 +244,7 @@ namespace PreviewControl
             CreateBitmap();
 
             Region old = e.Graphics.Clip;
-            Graphics pmpGraphics = (Graphics)Graphics.FromImage(ControlBitmap);
+            Graphics pmpGraphics = Graphics.FromImage(ControlBitmap);
             // The bitmap graphics is clipped to the invalidated region, so only that area is
             // redrawn into the cached bitmap.
             pmpGraphics.IntersectClip(old);
@@ -309,7 +309,7 @@ namespace PreviewControl
 
             //如果允许显示右键菜单，则设置特征值右键菜单
             if (ExtFun.QueryCmd(m_Chat, m_QueyCmd,
-                (int)QUERY_ID.OPERATE_QUERY_ISINLINEAREA,
+                QUERY_ID.OPERATE_QUERY_ISINLINEAREA,
                 e.Location))
             {
                 // A successful query alone is not enough; wParam must also be the boolean true.
@@ -362,7 +362,7 @@ namespace PreviewControl
             info = new CursorInfo();
             info.cursortype = 0;
 
-            QueryCommand query = new QueryCommand((int)QUERY_ID.OPERATE_QUERY_ACTIVELINE_SIGNAL);
+            QueryCommand query = new QueryCommand(QUERY_ID.OPERATE_QUERY_ACTIVELINE_SIGNAL);
             // Both queries reuse one command object; a failure in either returns false, with
             // cursortype left at 0.
             if (!chat.Query(query))
@@ -370,7 +370,7 @@ namespace PreviewControl
                 return false;
             }
 
-            query.m_OperateID = (int)QUERY_ID.OPERATE_GET_CURSORVALUE;
+            query.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
             if (!chat.Query(query))
             {
                 return false;
@@ -438,7 +438,7 @@ namespace PreviewControl
             // the int cast.
             cursor.SetDefaultCursorPos((int)cursorinfo.nLeft1, (int)cursorinfo.nRight1, (int)cursorinfo.nLeft2, (int)cursorinfo.nRight2);
             cursor.SetSelectCursorPos((int)cursorinfo.nSelectLeft1, (int)cursorinfo.nSelectRight1, (int)cursorinfo.nSelectLeft2, (int)cursorinfo.nSelectRight2);
-            ExtFun.SendCmd(m_Chat, (int)OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, cursor);
+            ExtFun.SendCmd(m_Chat, OPERATE_ID.OPERATE_CHANGE_CURSORVALUE, cursor);
         }
     }
 }

@@ -537,10 +537,10 @@ namespace PreviewControl
         /// <param name="wParam"></param>
         public void SetCommond(int oid, object wParam = null)
         {
-            Command command = new Command((int)oid);
+            Command command = new Command(oid);
             command.m_wParam = wParam;
             // When the chart has no chat, the command is silently dropped.
-            Chat display = (Chat)commonPreview.GetChat();
+            Chat display = commonPreview.GetChat();
             if (display != null)
                 display.ReceiveOperateID(command);
         }

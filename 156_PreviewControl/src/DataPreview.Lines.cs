@@ -232,7 +232,7 @@ namespace PreviewControl
             long nBegin = 0;
 
             m_signal.GetAllDataInfo(out m_lstSaveDataInfo);
-            m_signal.GetNoDataInfo((long)0, (long)nTotalDataAllChannel,  out m_lstNoDataInfo);
+            m_signal.GetNoDataInfo(0, nTotalDataAllChannel,  out m_lstNoDataInfo);
             m_nStartNoDataCount = 0;
             m_starttime = DateTime.FromBinary(GetSignalStartSampleTime(m_signal, 0));
             // A gap at position 0 is trimmed off, so the preview starts at the first recorded

@@ -64,7 +64,7 @@ namespace PreviewControl
                     // Flip the Y axis so waveform points with larger Y values draw higher up: y
                     // maps to (panel height - y). For a 100-pixel panel, a point at Y=0 lands on
                     // the bottom row.
-                    Matrix o = new Matrix(1f, 0f, 0f, -1f, 0f, (float)DataPanel.ClientRectangle.Height);
+                    Matrix o = new Matrix(1f, 0f, 0f, -1f, 0f, DataPanel.ClientRectangle.Height);
                     g.Transform = o;
 
                     #region 画无信号的区域
@@ -146,7 +146,7 @@ namespace PreviewControl
 
             // 绘制刻度线
             float yellowLine = GetPelsPosFromValue(m_userYellowLine);
-            e.Graphics.DrawLine(m_borderPen, yellowLine, 0f, yellowLine, (float)DataPanel.ClientRectangle.Height);
+            e.Graphics.DrawLine(m_borderPen, yellowLine, 0f, yellowLine, DataPanel.ClientRectangle.Height);
 
             if (y > 0)
             {

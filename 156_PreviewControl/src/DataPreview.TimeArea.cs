@@ -234,7 +234,7 @@ namespace PreviewControl
             layoutNode.AppendChild(subnode);
 
             subnode = node.OwnerDocument.CreateElement(XML_SIGNAL_SERIALNUMBER);
-            subnode.InnerText = (String)m_signal.GetSerialNumber();
+            subnode.InnerText = m_signal.GetSerialNumber();
             layoutNode.AppendChild(subnode);
 
             subnode = node.OwnerDocument.CreateElement(XML_INSTANTINDEX);
@@ -301,11 +301,11 @@ namespace PreviewControl
             {
                 return false;
             }
-            m_strRunSerialNumber = (String)RunSerialNode.InnerText;
+            m_strRunSerialNumber = RunSerialNode.InnerText;
             int.TryParse(SignalTypeNode.InnerText, out nSignalType);
             strSerialNumber = SerialNumberNode.InnerText;
 
-            signal = (Signal)m_FindSignal.FindSignal(m_strRunSerialNumber, nSignalType, strSerialNumber);
+            signal = m_FindSignal.FindSignal(m_strRunSerialNumber, nSignalType, strSerialNumber);
             if (signal == null)
             {
                 return false;
@@ -336,9 +336,9 @@ namespace PreviewControl
             double endtime = 0f;
             double pos = 0f;
             int.TryParse(InstantIndexNode.InnerText, out nIntantIndex);
-            double.TryParse((String)(BeginTimeNode.InnerText), out usebegintime);
-            double.TryParse((String)(EndTimeNode.InnerText), out endtime);
-            double.TryParse((String)(YellowNode.InnerText), out pos);
+            double.TryParse(BeginTimeNode.InnerText, out usebegintime);
+            double.TryParse(EndTimeNode.InnerText, out endtime);
+            double.TryParse(YellowNode.InnerText, out pos);
             // A zero-width stored window, including one where both times failed to parse and
             // stayed 0, falls back to the whole signal range.
             if (Math.Abs(endtime - usebegintime) <1e-10)
@@ -356,7 +356,7 @@ namespace PreviewControl
         {
             Signal pSignal = null;
             m_strRunSerialNumber = signainfo.RunSerialNumber;
-            pSignal = (Signal)m_FindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
+            pSignal = m_FindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             SetSignal(pSignal, false);
 
         }
@@ -371,7 +371,7 @@ namespace PreviewControl
         {
             Signal pSignal = null;
             m_strRunSerialNumber = signainfo.RunSerialNumber;
-            pSignal = (Signal)m_FindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
+            pSignal = m_FindSignal.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             SetSignal(pSignal,true);
         }
     }

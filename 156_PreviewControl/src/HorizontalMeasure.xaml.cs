@@ -26,7 +26,7 @@ namespace PreviewControl
             InitializeComponent();
             // Read after InitializeComponent, since the resource is defined in the XAML.
             lightGreen = (SolidColorBrush)FindResource("lightGreen");
-            midStr = (string)ObdeVio.MultiLanguage.GetText(427);
+            midStr = ObdeVio.MultiLanguage.GetText(427);
         }
         #region 自定义属性接口
 

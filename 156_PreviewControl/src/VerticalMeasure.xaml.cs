@@ -171,7 +171,7 @@ namespace PreviewControl
         public double LeftFloor
         {
             get { return (double)this.GetValue(VerticalMeasure.LeftFloorProperty); }
-            set { this.SetValue(VerticalMeasure.LeftFloorProperty, (object)value); }
+            set { this.SetValue(VerticalMeasure.LeftFloorProperty, value); }
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace PreviewControl
         public double LeftRMS
         {
             get { return (double)this.GetValue(VerticalMeasure.LeftRMSProperty); }
-            set { this.SetValue(VerticalMeasure.LeftRMSProperty, (object)value); }
+            set { this.SetValue(VerticalMeasure.LeftRMSProperty, value); }
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace PreviewControl
         public string EUnit
         {
             get { return (string)this.GetValue(VerticalMeasure.EUnitProperty); }
-            set { this.SetValue(VerticalMeasure.EUnitProperty, (object)value); }
+            set { this.SetValue(VerticalMeasure.EUnitProperty, value); }
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace PreviewControl
         public double Floor
         {
             get { return (double)this.GetValue(VerticalMeasure.FloorProperty); }
-            set { this.SetValue(VerticalMeasure.FloorProperty, (object)value); }
+            set { this.SetValue(VerticalMeasure.FloorProperty, value); }
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace PreviewControl
         public double Ceiling
         {
             get { return (double)this.GetValue(VerticalMeasure.CeilingProperty); }
-            set { this.SetValue(VerticalMeasure.CeilingProperty, (object)value); }
+            set { this.SetValue(VerticalMeasure.CeilingProperty, value); }
         }
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace PreviewControl
             // The band is drawn from its clamped bottom position upward, so height and position
             // must both be final at this point.
             verticalMeasure.bdBottom.Height = height;
-            verticalMeasure.bdBottom.SetValue(Canvas.BottomProperty, (object) position);
+            verticalMeasure.bdBottom.SetValue(Canvas.BottomProperty, position);
 
             // The top overlay flags a Ceiling above the visible maximum, which the trimmed band
             // cannot show on its own.
@@ -430,7 +430,7 @@ namespace PreviewControl
                     averagePosition = verticalMeasure.CHeight;
                 else if (averagePosition < 0)
                     averagePosition = 0;
-                verticalMeasure.bdAvg.SetValue(Canvas.BottomProperty, (object) averagePosition);
+                verticalMeasure.bdAvg.SetValue(Canvas.BottomProperty, averagePosition);
 
                 if (verticalMeasure.IsMainLeft)
                 {
@@ -455,7 +455,7 @@ namespace PreviewControl
                     virtualPosition = verticalMeasure.CHeight;
                 else if (virtualPosition < 0)
                     virtualPosition = 0;
-                verticalMeasure.bdRMS.SetValue(Canvas.BottomProperty, (object) virtualPosition);
+                verticalMeasure.bdRMS.SetValue(Canvas.BottomProperty, virtualPosition);
 
                 if (verticalMeasure.IsMainLeft)
                 {

@@ -41,7 +41,7 @@ namespace PreviewControl
             DisplayFacade facade = new DisplayFacade();
             // Reading Handle forces the window handle to exist, which the chart is created
             // against. The chart is sized to the client area at construction time.
-            m_Chat = (Chat)facade.CreateXYChat(Handle, this.ClientRectangle);
+            m_Chat = facade.CreateXYChat(Handle, this.ClientRectangle);
             m_Chat.m_Parent = this;
             Command cmd = new Command(179);
             cmd.m_wParam = true;

@@ -271,7 +271,7 @@ namespace PreviewControl.Source.CustomControls
             pi.EndTime = endSecond;
             pi.YellowLinePos = m_dp.GetYellowLinePos();
 
-            (m_dp as ViewControl.CommonControl).SetTimeArea(pi);
+            m_dp.SetTimeArea(pi);
         }
 
         private void OK_Click(object sender, RoutedEventArgs e)
