@@ -61,9 +61,9 @@ namespace Project
                     Signal sl = Signals[j];
                     int nSignalType = sl.GetSignalType();
 
-                    ExtFun.AddParamValue(sb, chnName, (string)hc.GetChannelName());
-                    ExtFun.AddParamValue(sb, sigName, (string)sl.GetName());
-                    ExtFun.AddParamValue(sb, Standard, (string)sl.GetSignalDetail());
+                    ExtFun.AddParamValue(sb, chnName, hc.GetChannelName());
+                    ExtFun.AddParamValue(sb, sigName, sl.GetName());
+                    ExtFun.AddParamValue(sb, Standard, sl.GetSignalDetail());
 
                     if (ParamVisiblity.IsMeterageVisible(nSignalType))
                     {
@@ -71,7 +71,7 @@ namespace Project
                     }
                     if (ParamVisiblity.IsUnitVisible(sl))
                     {
-                        ExtFun.AddParamValue(sb, CHORIG, (string)hc.GetFactUnit());
+                        ExtFun.AddParamValue(sb, CHORIG, hc.GetFactUnit());
                     }
 
                     // Only one coefficient line is written: type 1 gives the point coefficient,
@@ -85,7 +85,7 @@ namespace Project
                         }
                         else if (hc.m_nUseCoiefType == 2)
                         {
-                            ExtFun.AddParamValue(sb, calibrate, (string)hc.m_CalibrateParam.GetDetail());
+                            ExtFun.AddParamValue(sb, calibrate, hc.m_CalibrateParam.GetDetail());
                         }
                         else
                         {
@@ -144,13 +144,13 @@ namespace Project
 
                     // Hardware display settings are looked up by instrument, interface and measure
                     // type, so channels of one kind share the same list.
-                    List<ShowParamInfo> showList = m_HardWareCtrl.GetShowParamList((int)hc.m_nInstrumentType, (int)hc.m_nInterfaceType, (int)hc.MeasureType);
+                    List<ShowParamInfo> showList = m_HardWareCtrl.GetShowParamList(hc.m_nInstrumentType, hc.m_nInterfaceType, hc.MeasureType);
                     if (showList != null && showList.Count > 0)
                     {
                         foreach (ShowParamInfo info in showList)
                         {
                             string val = GetSelectVal(hc, info.ShowParamID);
-                            ExtFun.AddParamValue(sb, (string)info.ShowParamName, val);
+                            ExtFun.AddParamValue(sb, info.ShowParamName, val);
                         }
                     }
 
@@ -175,11 +175,11 @@ namespace Project
             // analysis time and other IDs are read from the channel itself.
             if (m_AnalysisTime.IsOnLine)
             {
-                ret = (string)m_HardWareCtrl.GetParamValue(hardChannel, ShowParamID);
+                ret = m_HardWareCtrl.GetParamValue(hardChannel, ShowParamID);
             }
             else if (ShowParamID == 15)
             {
-                ret = (string)m_AnalysisTime.GetRepairChnName(hardChannel);
+                ret = m_AnalysisTime.GetRepairChnName(hardChannel);
             }
             else
             {
@@ -222,9 +222,9 @@ namespace Project
                     // Names are joined with ", "; when nothing resolves, the result is empty
                     // instead of the raw list.
                     if (mname == "")
-                        mname = (string)sgn.GetName();
+                        mname = sgn.GetName();
                     else
-                        mname = mname + ", " + (string)sgn.GetName();
+                        mname = mname + ", " + sgn.GetName();
                 }
             }
             return mname;

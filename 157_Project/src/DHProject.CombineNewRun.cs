@@ -44,7 +44,7 @@ namespace Project
                     if (DHProject.IsSameFilePath(strRunPath, run1.GetRunPath()))
                     {
                         string strExistRunName = run1.GetRunInfo().Name;
-                        string str1 = string.Format(MultiLanguage.GetText(31241), (object)strExistRunName);
+                        string str1 = string.Format(MultiLanguage.GetText(31241), strExistRunName);
                         DHMsgBox.Show(str1, MessageBoxIcon.Exclamation, "");
                         return false;
                     }
@@ -216,7 +216,7 @@ namespace Project
                 if (DHProject.IsSameFilePath(strNewRunPath, run.GetRunPath()))
                 {
                     string strExistRunName = run.GetRunInfo().Name;
-                    string str1 = string.Format(MultiLanguage.GetText(31241), (object)strExistRunName);
+                    string str1 = string.Format(MultiLanguage.GetText(31241), strExistRunName);
                     DHMsgBox.Show(str1, MessageBoxIcon.Exclamation, "");
                     return false;
                 }

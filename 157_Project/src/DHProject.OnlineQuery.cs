@@ -16,7 +16,7 @@ namespace Project
     {
         public bool IsExistNoDataRange(string strRunSerialNumber)
         {
-            Run run = GetRun(strRunSerialNumber) as Run;
+            Run run = GetRun(strRunSerialNumber);
             if (run == null)
             {
                 return false;
@@ -25,7 +25,7 @@ namespace Project
         }
         public bool IsIgnoreNoDataRange(string strRunSerialNumber)
         {
-            Run run = GetRun(strRunSerialNumber) as Run;
+            Run run = GetRun(strRunSerialNumber);
             // A missing run counts as "ignore", so callers see no gap to act on.
             if (run == null)
             {
@@ -36,7 +36,7 @@ namespace Project
         public bool ChangeIgnoreNoDataRange(string strRunSerialNumber, bool bIgnore)
         {
             Run run = null;
-            run = GetRun(strRunSerialNumber) as Run;
+            run = GetRun(strRunSerialNumber);
             if (run == null)
             {
                 return false;
@@ -55,14 +55,14 @@ namespace Project
         public Group CreatePrjGroup(int type)
         {
             Run run = null;
-            run = GetActiveRun() as Run;
+            run = GetActiveRun();
             // A group is only created when a project is open and it has an active run. Otherwise
             // the result is null.
             if (IsOpenProject())
             {
                 if (run != null)
                 {
-                    return run.CreatePrjGroup(type) as Group;
+                    return run.CreatePrjGroup(type);
                 }
             }
             return null;
@@ -85,7 +85,7 @@ namespace Project
             {
                 m_MainController.StopSample(false);
                 // 停止测量任务
-                Run run = GetRun(strRunSerialNumber) as Run;
+                Run run = GetRun(strRunSerialNumber);
                 if (run == null)
                 {
                     return false;
@@ -329,7 +329,7 @@ namespace Project
             }
             else
             {
-                ProjectRunParam runParam = m_MainController.GetProjectRunParam() as ProjectRunParam;
+                ProjectRunParam runParam = m_MainController.GetProjectRunParam();
                 strProjectDir = runParam.CreateProjectDir;
             }
             // -1 is returned when no drive can be worked out from the project directory.
@@ -349,7 +349,7 @@ namespace Project
         /// </summary>
         public void CheckActiveRunValid()
         {
-            Run runActive = GetActiveRun() as Run;
+            Run runActive = GetActiveRun();
             if (runActive == null)
             {
                 return;

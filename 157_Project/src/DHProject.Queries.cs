@@ -94,7 +94,7 @@ namespace Project
             {
                 // The cast assumes GetRunQuery() returns a ProjectRunParam whenever
                 // IsOpenProject() is false; another type throws InvalidCastException.
-                ProjectRunParam runParam = (ProjectRunParam)this.m_MainController.GetProjectRunParam();
+                ProjectRunParam runParam = this.m_MainController.GetProjectRunParam();
                 strRunDir = runParam.CreateProjectDir;
             }
             string strRunFilePath = Path.Combine(strRunDir, runName);
@@ -357,7 +357,7 @@ namespace Project
             // than a run; a run cannot be looked up under this name.
             if (strRunSerialNumber == "PrjRunSerialNumber")
             {
-                ((Analysis)this.m_MultiRunAnalysisManage.MultiRunAnalysis).FindSignal(lstSignalID, ref lstSignal, isIncludePrjSignal, bFindInside);
+                this.m_MultiRunAnalysisManage.MultiRunAnalysis.FindSignal(lstSignalID, ref lstSignal, isIncludePrjSignal, bFindInside);
             }
             else
             {
@@ -398,7 +398,7 @@ namespace Project
             for (int i = 0; i < this.m_Runs.Count; i++)
                 this.m_Runs[i].FindSignal(lstSignalID, ref lstSignal, false, bFindInside);
             if (isIncludePrjSignal)
-                ((Analysis)this.m_MultiRunAnalysisManage.MultiRunAnalysis).FindSignal(lstSignalID, ref lstSignal, isIncludePrjSignal, bFindInside);
+                this.m_MultiRunAnalysisManage.MultiRunAnalysis.FindSignal(lstSignalID, ref lstSignal, isIncludePrjSignal, bFindInside);
             if (lstSignal != null)
                 lstSignal.Sort(new Comparison<Signal>(Signal.SortSignal));
         }

@@ -116,7 +116,7 @@ namespace Project
         /// <param name="runPath"></param>
         protected void ChangeDefaultRunName(string runPath)
         {
-            ProjectRunParam param = (ProjectRunParam)m_MainController.GetProjectRunParam();
+            ProjectRunParam param = m_MainController.GetProjectRunParam();
             // While the default run name is in use, its value is kept as configured.
             if (param.IsAutoCreateRun)
             {
@@ -205,7 +205,7 @@ namespace Project
                 }
                 // The new run is built from the active run's analysis and channel group settings.
                 // The active run itself is left unchanged.
-                Run run = NewRun(strCurRunPath, (IAnalysisManage)activeRun.GetAnalysisManage(), activeRun.GetChannelGroupManage(), false, false, true);
+                Run run = NewRun(strCurRunPath, activeRun.GetAnalysisManage(), activeRun.GetChannelGroupManage(), false, false, true);
                 if (run == null)
                 {
                     return false;

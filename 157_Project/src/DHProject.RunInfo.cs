@@ -162,7 +162,7 @@ namespace Project
             }
             // The cast assumes the run's channel group manager is a GroupChannelManage; any other
             // implementation throws InvalidCastException.
-            GroupChannelManage cm = (GroupChannelManage)r.GetChannelGroupManage();
+            GroupChannelManage cm = r.GetChannelGroupManage();
             return cm.GetSampleFreq();
         }
         public void PrePareSample(float fltSampleFreq, bool bKeepSample, long lastSaveCount)
@@ -176,7 +176,7 @@ namespace Project
                 return;
             }
             bool bNeedQuickSave = false;
-            GroupChannelManage cm = (GroupChannelManage)r.GetChannelGroupManage();
+            GroupChannelManage cm = r.GetChannelGroupManage();
             // The run's own auto-store setting takes precedence. Otherwise quick save is needed
             // only when the online group auto-stores and samples continuously.
             if (cm.IsAutoStore())

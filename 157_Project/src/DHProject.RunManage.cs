@@ -45,7 +45,7 @@ namespace Project
 			m_MainController.StopSample();
 			string strOldDataFilePath = "";
 			long nAutoSampleInterval = 0;
-			if (!((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).GetOldRunInfo(strOldRunPath, out strOldDataFilePath, out nAutoSampleInterval))
+			if (!m_MainController.GetHardWareCtrl().GetOldRunInfo(strOldRunPath, out strOldDataFilePath, out nAutoSampleInterval))
 			{
 				return false;
 			}
@@ -84,8 +84,8 @@ namespace Project
 			Run activeRun = GetActiveRun();
 			activeRun.GetChannelGroupManage().SetDataFileInfo(strOldDataFilePath, true, m_MainController.GetHardWareCtrl().IsUseGrouping());
 
-			((Algorithm.IAnalysisManage)activeRun.GetAnalysisManage()).ClearAnalysis();
-			Algorithm.AnalysisTime analysisTime = (Algorithm.AnalysisTime)activeRun.GetTimeAnalysis();
+			activeRun.GetAnalysisManage().ClearAnalysis();
+			Algorithm.AnalysisTime analysisTime = activeRun.GetTimeAnalysis();
 			analysisTime.CreateAllSignal(activeRun.GetChannelGroupManage());
 
 			activeRun.PrePareSample(null, null, false, false, 0);
@@ -93,10 +93,10 @@ namespace Project
 			//Convert old seconds since 1970 to dotnet tick,so can save run file report to access
 			nAutoSampleInterval = nAutoSampleInterval * 10000000L + 621355968000000000L;
 			activeRun.m_SampleDataCollect.SetStartSample(0, nAutoSampleInterval, true);
-			((Algorithm.Analysis)activeRun.GetTimeAnalysis()).SetSampleTime(nAutoSampleInterval);
+			activeRun.GetTimeAnalysis().SetSampleTime(nAutoSampleInterval);
 
 			activeRun.SaveRun(true);
-			List<Channel.Channel_Key_Value> lstKeyValue = analysisTime.GetAllGroupFileInfo((Channel.GroupChannelManage)activeRun.GetChannelGroupManage());
+			List<Channel.Channel_Key_Value> lstKeyValue = analysisTime.GetAllGroupFileInfo(activeRun.GetChannelGroupManage());
 			// The run created above served only to write the channel layout and file info used by
 			// the conversion; it is saved, its group file list is read, and only then is it
 			// dropped from the project before the converted files are written.
@@ -104,7 +104,7 @@ namespace Project
 
 			// On a failed conversion the sampling state is still restored by ScopSample, which
 			// balances the StopSample call above.
-			if (!((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).ConvertOldDataToNewFile(lstKeyValue))
+			if (!m_MainController.GetHardWareCtrl().ConvertOldDataToNewFile(lstKeyValue))
 			{
 				m_MainController.ScopSample();
 				return false;
@@ -298,7 +298,7 @@ namespace Project
 
 			System.Xml.XmlElement elem = null;
 			ObdeVio.Utility.NewXmlDoc("Clone", out elem);
-			System.Xml.XmlElement analysisElem = (System.Xml.XmlElement)elem.OwnerDocument.CreateElement("Analysis");
+			System.Xml.XmlElement analysisElem = elem.OwnerDocument.CreateElement("Analysis");
 			// The source analysis is serialized once and the same element is loaded into every
 			// matching run.
 			if (!analysis.SaveAnaLysis(analysisElem))
@@ -316,7 +316,7 @@ namespace Project
 					continue;
 				}
 
-				Channel.GroupChannelManage grpMn=(Channel.GroupChannelManage)run.GetChannelGroupManage();
+				Channel.GroupChannelManage grpMn= run.GetChannelGroupManage();
 				// Only runs whose channel groups report the same parameters (result 1) take the
 				// cloned settings; runs without an analysis of that type are skipped.
 				if (grpMn.IsKeepContinueSameParam(m_Runs[nIndex].GetChannelGroupManage(), false, out strBuilder) == 1)
@@ -416,7 +416,7 @@ namespace Project
 
 			if (ActiveRunChanged != null)
 			{
-				ActiveRunChanged(this, new Algorithm.EventActiveRunArgs((Algorithm.IRun)null));
+				ActiveRunChanged(this, new Algorithm.EventActiveRunArgs(null));
 			}
 
 			return true;

@@ -123,7 +123,7 @@ namespace Project
                 // the disk check, so a run refused for lack of space is still left on disk.
                 pmPrimaryRun.PrePareSample(null, null, false, false, 0);
                 pmPrimaryRun.m_SampleDataCollect.SetStartSample(0, tmSample, true);
-                ((Analysis)pmPrimaryRun.GetTimeAnalysis()).SetSampleTime(tmSample);
+                pmPrimaryRun.GetTimeAnalysis().SetSampleTime(tmSample);
 
                 pmPrimaryRun.SaveRun();
 
@@ -168,7 +168,7 @@ namespace Project
             pmRun.GetChannelGroupManage().LoadAndCreateChannelGroup(strGroupInfoXML, true, false);
 
             pmRun.GetAnalysisManage().ClearAnalysis();
-            AnalysisTime analysisTime = (AnalysisTime)pmRun.GetTimeAnalysis();
+            AnalysisTime analysisTime = pmRun.GetTimeAnalysis();
             analysisTime.CreateAllSignal(pmRun.GetChannelGroupManage());
 
             pmRun.PrePareSample(null, null, false, false, 0);
@@ -176,7 +176,7 @@ namespace Project
             // 修改开始采样时间
             tmSample = tmSample * TimeSpan.TicksPerSecond + 621355968000000000L;
             pmRun.m_SampleDataCollect.SetStartSample(0, tmSample, true);
-            ((Analysis)pmRun.GetTimeAnalysis()).SetSampleTime(tmSample);
+            pmRun.GetTimeAnalysis().SetSampleTime(tmSample);
             pmRun.SaveRun();
             pmRun.CloseRun();
 
@@ -354,7 +354,7 @@ namespace Project
                 return false;
 
             pmPrimaryRun.m_SampleDataCollect.SetStartSample(0, time, true);
-            ((Analysis)pmPrimaryRun.GetTimeAnalysis()).SetSampleTime(time);
+            pmPrimaryRun.GetTimeAnalysis().SetSampleTime(time);
             pmPrimaryRun.SaveRun();
             return true;
         }

@@ -185,7 +185,7 @@ namespace Project
                     continue;
                 }
 
-                TimeAlgorithm timeAlgorithm = (TimeAlgorithm)timeGroup.FindTimeAlgorithm(conditionTemp.m_AnalogChn.m_nChannelID);
+                TimeAlgorithm timeAlgorithm = timeGroup.FindTimeAlgorithm(conditionTemp.m_AnalogChn.m_nChannelID);
 
                 if (timeAlgorithm == null)
                 {

@@ -23,7 +23,7 @@ namespace Project
                 {
                     m_TrigBase.WaitTrigTip();
                     m_TrigBase.AddNoDataSection(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0));
-                    m_TrigBase.StopTrig(_sampleData, (int)_sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), true, null);
+                    m_TrigBase.StopTrig(_sampleData, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), true, null);
                     return;
                 }
 
@@ -40,12 +40,12 @@ namespace Project
                         sb.Append(m_TrigBase.m_TriggerCount + 1);
                         sb.Append(m_TrigBase.l_TRIG_2);
                         string strTrigInfo = sb.ToString();
-                        m_TrigBase.AddStartTrigEventInfo((int)_sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), true, strTrigInfo);
+                        m_TrigBase.AddStartTrigEventInfo(_sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), true, strTrigInfo);
                         // The stop position is computed only on the first block after the trigger,
                         // while the pending flag is still set, so it never moves while storing
                         // continues.
                         m_StopTrigCount = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetStopCount(m_TrigBase.m_TriggerParam.m_StopStoreParam.GetTeamCondition(0), m_TrigBase.m_TriggerParam.GetStartTrigType(0), _sampleData.GetStartPos(0),
-                                m_TrigBase.m_SampleFrequency, m_TrigBase.m_dataCollect, (int)_sampleData.m_nTrigBlockIndex);
+                                m_TrigBase.m_SampleFrequency, m_TrigBase.m_dataCollect, _sampleData.m_nTrigBlockIndex);
                     }
                     CheckStop(_sampleData);
                 }
@@ -53,7 +53,7 @@ namespace Project
                 {
                     m_TrigBase.WaitTrigTip();
                     m_TrigBase.AddNoDataSection(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0));
-                    m_TrigBase.StopTrig(_sampleData, (int)_sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), true, null);
+                    m_TrigBase.StopTrig(_sampleData, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), true, null);
                 }
             }
         }
@@ -70,7 +70,7 @@ namespace Project
                 {
                     int nCount = (int)(_sampleData.GetStartPos(0) + _sampleData.GetPerChnCount(0) - m_StopTrigCount);
                     m_TrigBase.AddNoDataSection(m_StopTrigCount, nCount);
-                    m_TrigBase.StopTrig(_sampleData, (int)_sampleData.m_nTrigBlockIndex, m_StopTrigCount, false, (string)m_TrigBase.GetTimeStopInfo(m_TrigBase.m_GroupChannelManage.m_SoftSampleParam.GetStartTrigType(0)));
+                    m_TrigBase.StopTrig(_sampleData, _sampleData.m_nTrigBlockIndex, m_StopTrigCount, false, m_TrigBase.GetTimeStopInfo(m_TrigBase.m_GroupChannelManage.m_SoftSampleParam.GetStartTrigType(0)));
                     // Clearing the trigger makes later blocks take the waiting branch until the
                     // next manual start.
                     m_TrigBase.ChangeTrigger(false);

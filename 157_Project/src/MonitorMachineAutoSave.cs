@@ -82,7 +82,7 @@ namespace Project
             // Auto work is off when the system parameter disables it or when the query value
             // "UserStop" is exactly "1". Any other value, including a missing one, allows
             // checking.
-            bool isUserStop = (string)m_MainControl.GetQuery().GetDataValue("UserStop") == "1";
+            bool isUserStop = m_MainControl.GetQuery().GetDataValue("UserStop") == "1";
             DHSystemParam systemParam = m_MainControl.GetSystemParam();
 
             if (!systemParam.m_IsSoftWareStartAutoWork || isUserStop)
@@ -103,7 +103,7 @@ namespace Project
             int autoWorkType = 1;
 
             {
-                string strMaxMachineCount = (string)m_MainControl.GetQuery().GetDataValue("MaxMachineCount");
+                string strMaxMachineCount = m_MainControl.GetQuery().GetDataValue("MaxMachineCount");
                 int maxMachineCount = 0;
                 // For each numeric setting, a missing, unparsable, zero or negative value keeps
                 // the field's default.
@@ -118,7 +118,7 @@ namespace Project
 
             {
 
-                string strCheckTime = (string)m_MainControl.GetQuery().GetDataValue("CheckTime");
+                string strCheckTime = m_MainControl.GetQuery().GetDataValue("CheckTime");
                 int checkTime;
                 if (!string.IsNullOrEmpty(strCheckTime) && int.TryParse(strCheckTime, out checkTime))
                 {
@@ -132,7 +132,7 @@ namespace Project
 
             //---MaxLinkCount
             {
-                string strMaxLinkCount = (string)m_MainControl.GetQuery().GetDataValue("MaxLinkCount");
+                string strMaxLinkCount = m_MainControl.GetQuery().GetDataValue("MaxLinkCount");
                 int maxLinkCount = 0;
                 if (!string.IsNullOrEmpty(strMaxLinkCount) && int.TryParse(strMaxLinkCount, out maxLinkCount))
                 {
@@ -144,7 +144,7 @@ namespace Project
             }
 
             {
-                string strDB = (string)m_MainControl.GetQuery().GetDataValue("AutoWorkType");
+                string strDB = m_MainControl.GetQuery().GetDataValue("AutoWorkType");
                 int res;
                 if (!string.IsNullOrEmpty(strDB) && int.TryParse(strDB, out res) && res >= 0)
                 {
@@ -154,7 +154,7 @@ namespace Project
             }
 
             {//---MaxRepeatCount
-                string strMaxRepeatCount = (string)m_MainControl.GetQuery().GetDataValue("MaxRepeatCount");
+                string strMaxRepeatCount = m_MainControl.GetQuery().GetDataValue("MaxRepeatCount");
                 int maxRepeatCount;
                 if (!string.IsNullOrEmpty(strMaxRepeatCount) && int.TryParse(strMaxRepeatCount, out maxRepeatCount))
                 {
@@ -175,7 +175,7 @@ namespace Project
             }
 
             {//---is receive mac reconnect
-                string strIsReceiveMacReconnect = (string)m_MainControl.GetQuery().GetDataValue("IsReceiveMacReconnect");
+                string strIsReceiveMacReconnect = m_MainControl.GetQuery().GetDataValue("IsReceiveMacReconnect");
                 // IsReceiveMacReconnect is enabled only by exactly "1". An unparsable value keeps
                 // false.
                 if (!string.IsNullOrEmpty(strIsReceiveMacReconnect))
@@ -226,7 +226,7 @@ namespace Project
             // seconds.
             int seconds = (int)(m_AutoLinkSpanTime * 3600);
 
-            TimeSpan waitedTimeSpan = new TimeSpan(0, 0, (int)seconds);
+            TimeSpan waitedTimeSpan = new TimeSpan(0, 0, seconds);
             return waitedTimeSpan;
         }
         /// <summary>
@@ -676,7 +676,7 @@ namespace Project
                 }
             }
 
-            string isNeedMonitorBalanceCfg = (string)m_MainControl.GetQuery().GetDataValue("MonitorNeedBalance");
+            string isNeedMonitorBalanceCfg = m_MainControl.GetQuery().GetDataValue("MonitorNeedBalance");
             if (isNeedMonitorBalanceCfg == "1")
             {
                 // Sampling is stopped before balancing and zeroing, which act on all channels.

@@ -80,7 +80,7 @@ namespace Project
         {
             PassParam param = new PassParam();
             param.query = m_Project.m_Query;
-            Run rn = (Run)m_Project.GetActiveRun();
+            Run rn = m_Project.GetActiveRun();
             // With no active run the query alone is passed and both collections stay unset.
             if (rn != null)
             {

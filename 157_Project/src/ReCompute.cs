@@ -190,7 +190,7 @@ namespace Project
                     DHReadInstantSampleData instantdata = new DHReadInstantSampleData();
                     InitReadSampleData(instantdata);
                     instantdata.m_bNeedReadOtherTypeData = true;
-                    int nDataSize = ((SampleParam)grouplst[0].GetSampleParam()).m_nSampleBlockSize;
+                    int nDataSize = grouplst[0].GetSampleParam().m_nSampleBlockSize;
                     double freq = grouplst[0].GetSampleParam().GetSampleFreq();
                     // Duration of one transient block in seconds, block size divided by sample
                     // rate. Example: 4096 samples at 1024 Hz gives 4 s.
@@ -206,7 +206,7 @@ namespace Project
                     List<List<ChannelGroup>> grouplstlst = groupmanage.GetAllInstantSameFreqGroup();
                     for (int i = 0; i < grouplstlst.Count; i++)
                     {
-                        int nDataSize = ((SampleParam)grouplstlst[i][0].GetSampleParam()).m_nSampleBlockSize;
+                        int nDataSize = grouplstlst[i][0].GetSampleParam().m_nSampleBlockSize;
                         double freq = grouplstlst[i][0].GetSampleParam().GetSampleFreq();
                         DHReadInstantSampleData instantdata = new DHReadInstantSampleData();
                         InitReadSampleData(instantdata);
@@ -236,7 +236,7 @@ namespace Project
                 {
                     OutReadSerialSampleData outdata = new OutReadSerialSampleData();
                     InitReadSampleData(outdata);
-                    long nExistDataCount = (long)m_computerun.GetTimeAnalysis().
+                    long nExistDataCount = m_computerun.GetTimeAnalysis().
                         GetOutDataTotalDataCount(serialgrouplst[0]);
                     // Duration of the externally sourced data in seconds, stored sample count
                     // divided by the first group's sample rate. Example: 10000 samples at 100 Hz
@@ -248,7 +248,7 @@ namespace Project
                 {
                     OutReadInstantSampleData instantout = new OutReadInstantSampleData();
                     InitReadSampleData(instantout);
-                    long nExistDataCount = (long)m_computerun.GetTimeAnalysis().
+                    long nExistDataCount = m_computerun.GetTimeAnalysis().
                         GetOutDataTotalDataCount(serialgrouplst[0]);
                     instantout.PrepareRead(false, serialgrouplst, 0, nExistDataCount / serialgrouplst[0].GetSampleParam().GetSampleFreq(), m_nBlockIndex, m_bAllInstantData);
                     readdata.Add(instantout);

@@ -53,7 +53,7 @@ namespace Project
             m_SourceComputInfo.lstExistDataInfo.Add(dPos);
 
             // Kept as a copy so that each later capture can start again from the same span.
-            m_bakComputInfo = (Compute_INFO)m_SourceComputInfo.Clone();
+            m_bakComputInfo = m_SourceComputInfo.Clone();
             
             if (bAllInstant)
             {

@@ -42,7 +42,7 @@ namespace Project
             //Prepare to find the original number
             m_SourceComputInfo = new Compute_INFO();
             
-            ((CDataCollect)m_SampleDataCollect).GetExistDataInfo(lstGroup[0].GetSampleParam().GetSampleFreq(), nSourceStartPos, nSourceCount, out m_SourceComputInfo.lstExistDataInfo);
+            m_SampleDataCollect.GetExistDataInfo(lstGroup[0].GetSampleParam().GetSampleFreq(), nSourceStartPos, nSourceCount, out m_SourceComputInfo.lstExistDataInfo);
             m_nExistReadCount = 0;
             m_nTotalNeedReadCount = 0;
             

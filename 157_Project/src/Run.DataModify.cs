@@ -32,7 +32,7 @@ namespace Project
                 return;
             }
             
-            AnalysisTime timeAnalysis = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime timeAnalysis = GetTimeAnalysis();
 
             List<int> Lsttype = new List<int>();
             Lsttype.Add((int)(AnalysisType.EAT_AOSorDO));
@@ -75,7 +75,7 @@ namespace Project
                    float[] tdata=null;
                    float[] valueex=null;
 
-                   long readcount = aa.ReadSerialDataFromFile((int)0, nPos, framecount, ref tdata, ref valueex, false);
+                   long readcount = aa.ReadSerialDataFromFile(0, nPos, framecount, ref tdata, ref valueex, false);
 
                    double sum = 0;
                    for (int j = 0; j < readcount; ++j)
@@ -116,7 +116,7 @@ namespace Project
         /// <param name="lstTransFactor"></param>
         public void MoidfyTransFactor(List<int> lstMachineId, List<int> lstChannelId, List<double> lstTransFactor)
         {
-            AnalysisTime analysisTime = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime analysisTime = GetTimeAnalysis();
             List<HardChannel> chns = m_InstruementManage.GetShowAnalogChannels();
             if (analysisTime == null || chns.Count == 0)
                 return;
@@ -253,7 +253,7 @@ namespace Project
         {
             desSignal = null;
             GroupChannelManage manage = GetChannelGroupManage();
-            AnalysisTime timeAnalysis = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime timeAnalysis = GetTimeAnalysis();
             if (timeAnalysis == null)
             {
                 return false;
@@ -291,7 +291,7 @@ namespace Project
         {
 
             GroupChannelManage manage = GetChannelGroupManage();
-            AnalysisTime timeAnalysis = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime timeAnalysis = GetTimeAnalysis();
             if (timeAnalysis == null)
             {
                 return false;
@@ -308,7 +308,7 @@ namespace Project
         /// <returns></returns>
         public bool ClearOutSignalData(Signal signal)
         {
-            AnalysisTime timeAnalysis = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime timeAnalysis = GetTimeAnalysis();
             if (timeAnalysis == null)
             {
                 return false;
@@ -326,7 +326,7 @@ namespace Project
         /// <returns></returns>
         public bool WriteOutSignalData(Signal signal, int nBlockIndex, long lPos, int nPerChnCount, byte[] data)
         {
-            AnalysisTime timeAnalysis = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime timeAnalysis = GetTimeAnalysis();
             if (timeAnalysis != null)
             {
                 WriteOutData(timeAnalysis, signal.GetChannelGroupID(), nBlockIndex, lPos, nPerChnCount, data);
@@ -346,7 +346,7 @@ namespace Project
         /// <returns>Y轴数据</returns>
         public int ReadAllData(out List<string> lstSignalName, out List<float[]> desData, out double[] xData)
         {
-            AnalysisTime timeAnalysis = (AnalysisTime)GetTimeAnalysis();
+            AnalysisTime timeAnalysis = GetTimeAnalysis();
             // The out parameters are set to empty values before the null check, so callers never
             // receive null.
             xData = new double[0];

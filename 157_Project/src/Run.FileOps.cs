@@ -40,28 +40,28 @@ namespace Project
 
                 ndRun = xmldoc.CreateElement(Run.RUN);
                 xmldoc.AppendChild(ndRun);
-                ndTemp = (XmlElement)xmldoc.CreateElement(RUNNAME);
+                ndTemp = xmldoc.CreateElement(RUNNAME);
                 ndTemp.InnerText = m_RunName;
                 ndRun.AppendChild(ndTemp);
 
-                ndTemp = (XmlElement)xmldoc.CreateElement(SHOWNAME);
+                ndTemp = xmldoc.CreateElement(SHOWNAME);
                 ndTemp.InnerText = m_ShowName;
                 ndRun.AppendChild(ndTemp);
 
-                ndTemp = (XmlElement)xmldoc.CreateElement(REBACKNAME);
+                ndTemp = xmldoc.CreateElement(REBACKNAME);
                 ndTemp.InnerText = m_RebackName;
                 ndRun.AppendChild(ndTemp);
 
-                ndTemp = (XmlElement)xmldoc.CreateElement(RUNSERIALNUMBER);
+                ndTemp = xmldoc.CreateElement(RUNSERIALNUMBER);
                 ndTemp.InnerText = m_RunSerialNumber;
                 ndRun.AppendChild(ndTemp);
 
-                ndTemp = (XmlElement)xmldoc.CreateElement(ACTIVE);
+                ndTemp = xmldoc.CreateElement(ACTIVE);
                 ndTemp.InnerText = m_IsActive.ToString();
                 ndRun.AppendChild(ndTemp);
 
                 //write instrument manage data
-                ndTemp = (XmlElement)xmldoc.CreateElement("GroupChannelManage");
+                ndTemp = xmldoc.CreateElement("GroupChannelManage");
                 m_InstruementManage.Save(ndTemp);
                 ndRun.AppendChild(ndTemp);
 
@@ -293,7 +293,7 @@ namespace Project
             {
                 return false;
             }
-            sp = (SampleParam)this.m_InstruementManage.GetSampleParam();
+            sp = this.m_InstruementManage.GetSampleParam();
             // The old rate is kept to turn existing point counts back into seconds before
             // rescaling.
             float oldFreq = sp.GetSampleFreq();

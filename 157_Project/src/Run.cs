@@ -440,7 +440,7 @@ namespace Project
                     // against 100 KB gives 0.4. A zero-length backup makes the ratio infinity or
                     // NaN, so no restore happens. When there is no backup yet, the current file is
                     // copied to make one.
-                    if ((float)fileLength / (float)fileLengthbak < 0.5f)
+                    if (fileLength / (float)fileLengthbak < 0.5f)
                     {
                         FileInfo TempFi = new FileInfo(path);
                         string errPath = path + "error";

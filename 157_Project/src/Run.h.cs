@@ -562,14 +562,14 @@ namespace Project
 		{
             if (m_AnalysisManage == null) return null;
             // Unlike GetTimeAnalysis, this cast throws if the analysis has another type.
-            return (Algorithm.Analysis)m_AnalysisManage.FindAnalysis("437EBEBE-DD9B-4F54-96AC-752878ED376B");
+            return m_AnalysisManage.FindAnalysis("437EBEBE-DD9B-4F54-96AC-752878ED376B");
         }
         public Algorithm.Analysis GetAnalysis(string type)
         {
             if (m_AnalysisManage == null) return null;
             // A group's serial number (AnalysisCfg.xml) finds the analysis that lists that group.
             AnalysisInfo owner = m_AnalysisManage.GetAnalysisInfo().Find(I => m_AnalysisManage.FindAnalysis(I.MethodType).m_AlgorithmQuery.GetGroupInfo().Exists(G => G.m_strSerialNumber == type));
-            return (Algorithm.Analysis)m_AnalysisManage.FindAnalysis(owner == null ? type : owner.MethodType);
+            return m_AnalysisManage.FindAnalysis(owner == null ? type : owner.MethodType);
         }
 
         public bool IsModify()

@@ -123,7 +123,7 @@ namespace Project
         {
             // Only group 0 decides whether negative delay is used, and it decides for every group.
             bool bNeg = m_TrigBase.m_GroupChannelManage.m_SoftSampleParam.IsUseNegativeDelay(0);    //以第一组为基准
-            TimeCondition stopstorecondition = (TimeCondition)m_TrigBase.m_TriggerParam.m_StopStoreParam.GetTeamCondition(0);
+            TimeCondition stopstorecondition = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetTeamCondition(0);
 
             int nDelayCount = m_nDelayCount;
             // Positive delay uses its own count, not the pre-trigger count.

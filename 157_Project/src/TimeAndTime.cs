@@ -35,7 +35,7 @@ namespace Project {
                     // The stop point is derived from the first stop time condition and the
                     // computed start point, so it has to be worked out after m_StartPos.
                     m_StopTrigCount = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetStopCount(
-                        (TimeCondition)m_TrigBase.m_TriggerParam.m_StopStoreParam.GetTeamCondition(0), 
+                        m_TrigBase.m_TriggerParam.m_StopStoreParam.GetTeamCondition(0), 
                         m_TrigBase.m_GroupChannelManage.m_SoftSampleParam.GetStartTrigType(0), 
                         m_StartPos, m_TrigBase.m_SampleFrequency, 
                         m_TrigBase.m_dataCollect, _sampleData.m_nTrigBlockIndex);

@@ -496,7 +496,7 @@ namespace Project
 			{
 				return;
 			}
-			m_TrigBase.StopTrig(_sampleData, _sampleData.m_nTrigBlockIndex, (long)m_StopTrigCount, false, GetTimeStopInfoEx());
+			m_TrigBase.StopTrig(_sampleData, _sampleData.m_nTrigBlockIndex, m_StopTrigCount, false, GetTimeStopInfoEx());
 			m_TrigBase.ChangeTrigger(false);
 			m_bSaveData = false;
 			if (m_TrigBase.m_MaxTriggerCount != 0 && m_TrigBase.m_TriggerCount >= m_TrigBase.m_MaxTriggerCount)
@@ -695,10 +695,10 @@ namespace Project
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected float GetStopStoreParamValue()
 		{
-			EndStoreParam endType = (EndStoreParam)m_TrigBase.m_TriggerParam.m_StopStoreParam;
+			EndStoreParam endType = m_TrigBase.m_TriggerParam.m_StopStoreParam;
 			
 			int iTeamType = m_TrigBase.m_TriggerParam.m_StartStoreParam.GetTeamTrigType(0);
-			float time = endType.GetCycStopStoreParamValue((TimeCondition)endType.GetTeamCondition(0), iTeamType);
+			float time = endType.GetCycStopStoreParamValue(endType.GetTeamCondition(0), iTeamType);
             return time;
 		}
 
@@ -709,9 +709,9 @@ namespace Project
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected long GetStopStoreBlockSize()
 		{
-			EndStoreParam endType = (EndStoreParam)m_TrigBase.m_TriggerParam.m_StopStoreParam;
+			EndStoreParam endType = m_TrigBase.m_TriggerParam.m_StopStoreParam;
 			int iTeamType=m_TrigBase.m_TriggerParam.m_StartStoreParam.GetTeamTrigType(0);
-			long size = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetCycStopStoreBlockSize((TimeCondition)endType.GetTeamCondition(0), iTeamType, m_TrigBase.m_SampleFrequency);
+			long size = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetCycStopStoreBlockSize(endType.GetTeamCondition(0), iTeamType, m_TrigBase.m_SampleFrequency);
 			return size;
 		}
 
@@ -723,9 +723,9 @@ namespace Project
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected long GetStopStoreSecondeDot(float fltValue)
 		{
-			EndStoreParam endType = (EndStoreParam)m_TrigBase.m_TriggerParam.m_StopStoreParam;
+			EndStoreParam endType = m_TrigBase.m_TriggerParam.m_StopStoreParam;
 			int iTeamType = m_TrigBase.m_TriggerParam.m_StartStoreParam.GetTeamTrigType(0);
-			long size = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetCycStopStoreSecondeDot((TimeCondition)endType.GetTeamCondition(0), iTeamType, m_TrigBase.m_SampleFrequency, fltValue);
+			long size = m_TrigBase.m_TriggerParam.m_StopStoreParam.GetCycStopStoreSecondeDot(endType.GetTeamCondition(0), iTeamType, m_TrigBase.m_SampleFrequency, fltValue);
 			return size;
 		}
 
@@ -736,7 +736,7 @@ namespace Project
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected string GetStopStoreStringBytype()
 		{
-			EndStoreParam endType = (EndStoreParam)m_TrigBase.m_TriggerParam.m_StopStoreParam;
+			EndStoreParam endType = m_TrigBase.m_TriggerParam.m_StopStoreParam;
 
 			int iTeamType = m_TrigBase.m_TriggerParam.m_StartStoreParam.GetTeamTrigType(0);
 

@@ -78,7 +78,7 @@ namespace Project
             m_EventCollect = condition.Collect;
 
             m_HardWareCtrl = condition.HardWareCtrl;
-            SampleParam param = (SampleParam)condition.Groupmanage.GetSampleParam();
+            SampleParam param = condition.Groupmanage.GetSampleParam();
             m_SampleFrequency = param.GetSampleFreq();
 
             m_TriggerParam = condition.Groupmanage.m_SoftSampleParam;
@@ -94,7 +94,7 @@ namespace Project
 
             m_MaxTriggerCount = m_TriggerParam.m_nTrigCount;
             //是否允许多次触发
-            if (!(bool)condition.Groupmanage.m_SoftSampleParam.m_bAllowMultiTrig)
+            if (!condition.Groupmanage.m_SoftSampleParam.m_bAllowMultiTrig)
             {
                 m_MaxTriggerCount = 1;
             }
@@ -195,7 +195,7 @@ namespace Project
         }
         public void StoreDataTip()
         {
-            String str = (String)MultiLanguage.GetText(1767);
+            String str = MultiLanguage.GetText(1767);
             ShowTip(STORE_TIP, str);
         }
         public void StoreDelayTip()

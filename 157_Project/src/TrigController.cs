@@ -64,7 +64,7 @@ namespace Project
             // skip for mode 1.
             if (groupmanage != null)
             {
-                m_nSampleMode = (int)groupmanage.GetSampleParam().m_nSampleMode;
+                m_nSampleMode = groupmanage.GetSampleParam().m_nSampleMode;
             }
         }
 

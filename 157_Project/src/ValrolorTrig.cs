@@ -73,7 +73,7 @@ namespace Project
                         // buffering and no position update.
                         if (m_TrigBase.m_HardWareCtrl.GetCSControlType() != 1)
                         {
-                            m_TrigBase.m_AnalysisTime.SaveAnalogRebackData(_sampleData.m_nChannelGroupID, 0, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData as byte[]);
+                            m_TrigBase.m_AnalysisTime.SaveAnalogRebackData(_sampleData.m_nChannelGroupID, 0, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData);
                             return;
                         }
 
@@ -83,7 +83,7 @@ namespace Project
                             return;
 
                         PickSaveData currentSaveData = m_DicGroup[_sampleData.m_nChannelGroupID];
-                        currentSaveData.AddMachineData(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData as byte[]);
+                        currentSaveData.AddMachineData(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData);
 
                         List<DATAPOS> DataPosList;
                         // Returning here leaves the data in the buffer, so it can be picked up on
@@ -112,7 +112,7 @@ namespace Project
                     {
                         if (m_TrigBase.m_HardWareCtrl.GetCSControlType() != 1)
                         {
-                            m_TrigBase.m_AnalysisTime.SaveOutDataSouceData(_sampleData.m_nChannelGroupID, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData as byte[]);
+                            m_TrigBase.m_AnalysisTime.SaveOutDataSouceData(_sampleData.m_nChannelGroupID, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData);
                             return;
                         }
 
@@ -121,7 +121,7 @@ namespace Project
 
                         List<DATAPOS> OutDataSourceDataPosList;
                         PickSaveData currentSaveData = m_DicOutDatagroup[_sampleData.m_nChannelGroupID];
-                        currentSaveData.AddMachineData(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData as byte[]);
+                        currentSaveData.AddMachineData(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData);
                         if (!currentSaveData.GetValidDataList(m_nKnownSaveStatusDataCount, out OutDataSourceDataPosList))
                             return;
                         for (int i = 0; i < OutDataSourceDataPosList.Count; i++)
@@ -140,7 +140,7 @@ namespace Project
                     {
                         if (m_TrigBase.m_HardWareCtrl.GetCSControlType() != 1)
                         {
-                            m_TrigBase.m_AnalysisTime.SaveValrolorIOSourceData(_sampleData.m_nChannelGroupID, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData as byte[]);
+                            m_TrigBase.m_AnalysisTime.SaveValrolorIOSourceData(_sampleData.m_nChannelGroupID, _sampleData.m_nTrigBlockIndex, _sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData);
                             return;
                         }
 
@@ -149,7 +149,7 @@ namespace Project
 
                         List<DATAPOS> IOSourceDataPosList;
                         PickSaveData currentSaveData = m_DicOutDatagroup[_sampleData.m_nChannelGroupID];
-                        currentSaveData.AddMachineData(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData as byte[]);
+                        currentSaveData.AddMachineData(_sampleData.GetStartPos(0), _sampleData.GetPerChnCount(0), _sampleData.m_SampleData);
                         if (!currentSaveData.GetValidDataList(m_nKnownSaveStatusDataCount, out IOSourceDataPosList))
                             return;
                         for (int i = 0; i < IOSourceDataPosList.Count; i++)

@@ -83,7 +83,7 @@ namespace Project
                                             _sampleData.m_SampleData, nVOffset, timegroup.GetOneDataBytes(), lstTrigInfo[i].triggerValue, bHigh, ref nIndex);
                     if (true == bRes)
                     {
-                        trigLevel = (float)lstTrigInfo[i].triggerLevel;
+                        trigLevel = lstTrigInfo[i].triggerLevel;
                         // nIndex is relative to nOffset, so the block start position is added to
                         // make the position absolute.
                         nTrigPos = nIndex + _sampleData.GetStartPos(nOffset);

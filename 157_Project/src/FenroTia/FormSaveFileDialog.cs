@@ -38,7 +38,7 @@ namespace FenroTia
                     EventHandler value2 = (EventHandler)System.Delegate.Combine(eventHandler2, value);
                     eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.clickEventHandler, value2, eventHandler2);
                 }
-                while ((object)eventHandler != (object)eventHandler2);
+                while (eventHandler != (object)eventHandler2);
             }
             // Same compare-and-retry loop as add, so concurrent removals don't lose each other.
             remove
@@ -51,7 +51,7 @@ namespace FenroTia
                     EventHandler value2 = (EventHandler)System.Delegate.Remove(eventHandler2, value);
                     eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.clickEventHandler, value2, eventHandler2);
                 }
-                while ((object)eventHandler != (object)eventHandler2);
+                while (eventHandler != (object)eventHandler2);
             }
         }
 
