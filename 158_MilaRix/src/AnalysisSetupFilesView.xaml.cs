@@ -950,7 +950,7 @@ namespace MilaRix
                      {
                         // The start time is stored in DateTime binary form.
                         DateTime dateTime = DateTime.FromBinary(signal.GetStartSampleTime(0));
-                         var attri = signal.GetTimeAttri() as TimeChnAttri;
+                         var attri = signal.GetTimeAttri();
                          float freq = signal.GetSampleFreq();
                          double length = signal.GetTotalDataCount() / freq;
                          // The time format always writes the dot, so a whole number of seconds
@@ -974,7 +974,7 @@ namespace MilaRix
                              m_AnalysisTime = info.mAnalysisTime,
                              m_IHardWareCtrl = mainController.GetHardWareCtrl(),
                              m_HardChannel = GetChannelFromDic(info.mDic, signal),
-                             TransFactor =(float) GetChannelFromDic(info.mDic, signal).m_fltTransFactor
+                             TransFactor = GetChannelFromDic(info.mDic, signal).m_fltTransFactor
                          };
                         WPFChannelInfoes.Add(item);
                      
