@@ -34,7 +34,7 @@ namespace ViewControl
             {
                 case (int)Display.CommandID.CI_ADJUSTTIMEBASE:
                     {
-                        Display.BaseLineController lineController = GetActiveLine() as Display.BaseLineController;
+                        Display.BaseLineController lineController = GetActiveLine();
                         IRun run = aControl.GetCurrentRun();
                         if (lineController != null)
                         {
@@ -189,14 +189,13 @@ namespace ViewControl
                                         if (signal != null)
                                         {
                                             //添加击倒
-                                            Algorithm.DHAlgorithm knockedAlg = (Algorithm.DHAlgorithm)group.FindAlgBaseSourceSignal(signal);
+                                            Algorithm.DHAlgorithm knockedAlg = group.FindAlgBaseSourceSignal(signal);
                                             // An algorithm is created and linked only when the
                                             // group has none for this signal yet, so repeating the
                                             // command reuses the existing one.
                                             if (knockedAlg == null)
                                             {
-                                                knockedAlg = group.CreateDHAlgorithm(KNOCKEDDOWN_GROUP) as
-                                                    Algorithm.DHAlgorithm;
+                                                knockedAlg = group.CreateDHAlgorithm(KNOCKEDDOWN_GROUP);
                                                 knockedAlg.LinkSignal(new Algorithm.Signal[] { signal });
                                             }
                                             long val;

@@ -63,7 +63,7 @@ namespace ViewControl
                 // list order; LoadParam pairs them by position, so this order must be kept.
                 foreach (RecorderChatParam runInfo in this.recorderParam)
                 {
-                    groupElement = (XmlElement)xmlDoc.CreateElement(XML_GROUP);
+                    groupElement = xmlDoc.CreateElement(XML_GROUP);
                     groupElement.SetAttribute("name", runInfo.runName);
 
                     List<long> cursorX = runInfo.saveCursor;
@@ -84,7 +84,7 @@ namespace ViewControl
                 //第二步，单位刻度
                 foreach (RecorderChatParam runInfo in this.recorderParam)
                 {
-                    groupElement = (XmlElement)xmlDoc.CreateElement(XML_POINTGROUP);
+                    groupElement = xmlDoc.CreateElement(XML_POINTGROUP);
                     groupElement.SetAttribute("name", runInfo.runName);
                     // Only the scale group carries the serial number; LoadParam reads it from
                     // there to decide whether a channel is kept.
@@ -95,7 +95,7 @@ namespace ViewControl
                         foreach (double valx in pointX)
                         {
                             XmlElement valElem;
-                            valElem = (XmlElement)groupElement.OwnerDocument.CreateElement(XML_GROUPVAL);
+                            valElem = groupElement.OwnerDocument.CreateElement(XML_GROUPVAL);
                             // The value is written with the current culture, so a file saved under
                             // one decimal separator may not parse back under another.
                             valElem.SetAttribute("value", valx.ToString());

@@ -398,7 +398,7 @@ namespace ViewControl
                 Position position = (Position)m_QueyCmd.m_wParam;
                 if (position != null)
                 {
-                    Algorithm.PreviewInfo ptInfo = (Algorithm.PreviewInfo)this.m_DataPreView.GetTimeArea();
+                    Algorithm.PreviewInfo ptInfo = this.m_DataPreView.GetTimeArea();
                     exportUserSelTmpParam.m_nInstantIndex = ptInfo.InstantIndex;
                     exportUserSelTmpParam.m_dbBeginTime = ptInfo.StartTime;
                     exportUserSelTmpParam.m_dbEndTime = ptInfo.EndTime;

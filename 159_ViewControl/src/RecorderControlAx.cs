@@ -48,7 +48,7 @@ namespace ViewControl
             rec.Parent = this;
             DisplayFacade CManager = new DisplayFacade();
             // The chart draws onto this control's own window handle and client area.
-            chat = CManager.CreateCommonChat(this.Handle, ClientRectangle) as Chat;
+            chat = CManager.CreateCommonChat(this.Handle, ClientRectangle);
             rec.SetupForWord(this.Width, Height, XmlData, "Recorder", chat, filename, IsBigData, null, 2622);
             rec.AddMenuOfSaveLayout(new System.EventHandler(this.SaveLayout_Click));
         }

@@ -415,7 +415,7 @@ namespace ViewControl
         {
             TakeDataWindow takeDataWindow = new TakeDataWindow(this.chat);
 
-            takeDataWindow.Owner = (Window)Application.Current.MainWindow;
+            takeDataWindow.Owner = Application.Current.MainWindow;
             // ShowDialog blocks until the window closes. Owner keeps the window above the main
             // window.
             takeDataWindow.ShowDialog();
