@@ -421,7 +421,7 @@ namespace CommonReport
                     if (results != null)
                     {
                         List<Signal> lstRelativeSignal = new List<Signal>();
-                        List<int> powerInfo = new List<int>() { (int)SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER };
+                        List<int> powerInfo = new List<int>() { SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER };
                         run.FindSignal(powerInfo, ref lstRelativeSignal, true);
                         // A run with no power-type signals gets no columns, but its column block
                         // stays reserved because j still advances.
@@ -558,7 +558,7 @@ namespace CommonReport
                             }
                             MSExcel.SetCellValue(4 + i, j * 9 + 6, 2);                          //设计寿命
                             MSExcel.SetCellValidation(4 + i, j * 9 + 6, "1,2,3,4,5", true);
-                            MSExcel.SetCellValue(4 + i, j * 9 + 7, (double)1.05);               //设计安全系数
+                            MSExcel.SetCellValue(4 + i, j * 9 + 7, 1.05);               //设计安全系数
                             MSExcel.SetCellValidation(4 + i, j * 9 + 7, "1.05,1.2");
 
                             string strAC = "";
@@ -2348,7 +2348,7 @@ namespace CommonReport
                     if (retCnt > 1)
                     {
                         var columnName = new List<string>();
-                        var columnHead = signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_REMAINSTRESS ? MultiLanguage.GetText(20028) : MultiLanguage.GetText(20027);
+                        var columnHead = signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_REMAINSTRESS ? MultiLanguage.GetText(20028) : MultiLanguage.GetText(20027);
                         columnName.Add(columnHead); //应力值
                         columnName.Add(MultiLanguage.GetText(20029)); //频次
                         columnName.Add(MultiLanguage.GetText(20030)); //频率
@@ -2456,7 +2456,7 @@ namespace CommonReport
 
                     List<Signal> lstSignal = new List<Signal>();
                     List<int> typeInfo = new List<int>();
-                    typeInfo.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER);
+                    typeInfo.Add(SIGNAL_TYPE.SIGNAL_TYPE_SHAFTPOWER);
                     iRun.FindSignal(typeInfo, ref lstSignal, true);
                     if (lstSignal.Count == 0)
                     {
@@ -2593,7 +2593,7 @@ namespace CommonReport
 
                     float[] xdata = null;
                     float[] ydata = null;
-                    signal.ReadSerialDataFromFile(0, startIndex, (long)tmpReadCount, ref xdata, ref ydata, true);
+                    signal.ReadSerialDataFromFile(0, startIndex, tmpReadCount, ref xdata, ref ydata, true);
                     if (xdata != null && ydata != null && xdata.Length > 0 && xdata.Length == ydata.Length)
                     {
                         var rowStart = 2;
@@ -2679,7 +2679,7 @@ namespace CommonReport
 
                     float[] xdata = null;
                     float[] ydata = null;
-                    signal.ReadSerialDataFromFile(0, startIndex, (long)tmpReadCount, ref xdata, ref ydata, true);
+                    signal.ReadSerialDataFromFile(0, startIndex, tmpReadCount, ref xdata, ref ydata, true);
                     if (xdata != null && ydata != null && xdata.Length > 0 && xdata.Length == ydata.Length)
                     {
                         for (int j = 0; j < xdata.Length; j++)
@@ -2803,7 +2803,7 @@ namespace CommonReport
 
                     double[] xdata = null;
                     double[] ydata = null;
-                    signal.ReadSerialDataFromFile(0, startIndex, (long)tmpReadCount, ref xdata, ref ydata, true);
+                    signal.ReadSerialDataFromFile(0, startIndex, tmpReadCount, ref xdata, ref ydata, true);
                     if (xdata != null && xdata.Length > 0)
                     {
                         matwriter.Add(xdata.Length, xdata);
@@ -2909,7 +2909,7 @@ namespace CommonReport
 
                         float[] xdata = null;
                         float[] ydata = null;
-                        var realReadCount = signal.ReadSerialDataFromFile(0, startIndex, (long)tmpRead, ref xdata, ref ydata, true);
+                        var realReadCount = signal.ReadSerialDataFromFile(0, startIndex, tmpRead, ref xdata, ref ydata, true);
                         lstRealCount.Add(new Tuple<int, float[]>((int)realReadCount, xdata));
                         // The time column comes from the signal that returned the most samples;
                         // shorter signals leave empty cells.
@@ -3030,7 +3030,7 @@ namespace CommonReport
 
                     float[] xdata = null;
                     float[] ydata = null;
-                    var realReadCount = signal.ReadSerialDataFromFile(0, startIndex, (long)tmpRead, ref xdata, ref ydata, true);
+                    var realReadCount = signal.ReadSerialDataFromFile(0, startIndex, tmpRead, ref xdata, ref ydata, true);
                     lstRealCount.Add(new Tuple<int, float[]>((int)realReadCount, xdata));
                     if (realReadCount > maxRealCount)
                     {
@@ -3193,7 +3193,7 @@ namespace CommonReport
 
                         double[] xdata = null;
                         double[] ydata = null;
-                        lstSignal[k].ReadSerialDataFromFile(0, startIndex, (long)tmpReadCount, ref xdata, ref ydata, true);
+                        lstSignal[k].ReadSerialDataFromFile(0, startIndex, tmpReadCount, ref xdata, ref ydata, true);
                         if (xdata != null && xdata.Length > 0)
                         {
                             realCount += xdata.Length;
@@ -3942,7 +3942,7 @@ namespace CommonReport
                 }
 
                 m_Excel.AddRow(excelRowsSet);
-                DisplayProcessBar((int)((float)i / (float)scrSheetCount * 100), MultiLanguage.GetText(4087));
+                DisplayProcessBar((int)(i / (float)scrSheetCount * 100), MultiLanguage.GetText(4087));
             }
         }
 

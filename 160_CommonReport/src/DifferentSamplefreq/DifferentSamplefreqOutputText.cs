@@ -263,7 +263,7 @@ namespace CommonReport.DifferentSamplefreq
                 for (int k = 0; k < aryValue.Length; k ++ )
                 {
                     int idex = 0;
-                    String strtt = s0.GetValueTime(lstSuper, startCount, (double)aryValue[k], 0, out idex).ToString(strTimeFmtString);
+                    String strtt = s0.GetValueTime(lstSuper, startCount, aryValue[k], 0, out idex).ToString(strTimeFmtString);
                     sw.Write(m_Fmt, strtt.PadRight(25, ' '));
                     for (int ss = 0; ss < Signallst.Count; ss++)
                     {
@@ -360,7 +360,7 @@ namespace CommonReport.DifferentSamplefreq
                 {
                     perEachTime = 1024;
                 }
-                readTimes = (int)(dataCount / (int)perEachTime + 1);
+                readTimes = (int)(dataCount / perEachTime + 1);
             }
         }
         /// <summary>

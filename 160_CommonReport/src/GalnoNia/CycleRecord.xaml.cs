@@ -33,7 +33,7 @@ namespace CommonReport.GalnoNia
             // Unsubscribing first keeps repeated SetParam calls from attaching the handler twice.
             RemoveEvent();
             m_DataPreview = dataPreview;
-            var lstInputType = new List<int> {(int) SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE};
+            var lstInputType = new List<int> { SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE };
             List<Signal> lstActiveRunSignal = new List<Signal>();
             _IProject.FindActiveRunSignal(lstInputType,ref lstActiveRunSignal, true,false);
 
@@ -46,11 +46,11 @@ namespace CommonReport.GalnoNia
             {//通过输入估算信号，确定输出估算信号与置0信号
                 var lstDesSignals = activeRunSignal.GetDesSignals();
                 if (lstDesSignals == null || lstDesSignals.Count == 0) continue;
-                var desSignal = lstDesSignals.Where(s => s.GetSignalType() == (int) SIGNAL_TYPE.SIGNAL_TYPE_SPEED).FirstOrDefault();
+                var desSignal = lstDesSignals.Where(s => s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_SPEED).FirstOrDefault();
                 if (desSignal==null) continue;
                 var lstSrcSignals = activeRunSignal.GetSourceSignals();
                 if (lstSrcSignals == null || lstSrcSignals.Count == 0) continue;
-                var srcSignal = lstSrcSignals.Where(s => s.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_TIME).FirstOrDefault();
+                var srcSignal = lstSrcSignals.Where(s => s.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TIME).FirstOrDefault();
                 lstOutPutSignals.Add(desSignal);
                 lstSourceSignals.Add(srcSignal);
             }

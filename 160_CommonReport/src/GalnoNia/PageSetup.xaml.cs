@@ -237,7 +237,7 @@ namespace CommonReport.GalnoNia
                         item.GetGraphAttribute().SetLineColor(Color.Black);
                     }
                 }
-                ((CommonChart)this.m_CommonChart).ForcePaintBitmap();
+                this.m_CommonChart.ForcePaintBitmap();
                 foreach (int item in lstInfo)
                 {
                     ViewControl.ExtFun.SendCmd(mainChat, 129, item, false);

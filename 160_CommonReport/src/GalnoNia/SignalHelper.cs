@@ -185,16 +185,16 @@ namespace CommonReport.GalnoNia
                         switch (fullCycleEnum)
                         {
                             case FullCycleEnum.TopValue:
-                                yValue = (float)fullCycleResult.m_TopValueDirect;
+                                yValue = fullCycleResult.m_TopValueDirect;
                                 break;
                             case FullCycleEnum.WorkPosition:
-                                yValue = (float)fullCycleResult.m_WorkPosition;
+                                yValue = fullCycleResult.m_WorkPosition;
                                 break;
                             case FullCycleEnum.JianXi:
-                                yValue = (float)fullCycleResult.m_JianXi;
+                                yValue = fullCycleResult.m_JianXi;
                                 break;
                             case FullCycleEnum.Rennelia:
-                                yValue = (float)fullCycleResult.m_RenneliaValue;
+                                yValue = fullCycleResult.m_RenneliaValue;
                                 break;
                         }
 

@@ -30,7 +30,7 @@ namespace CommonReport.Lorravio
             }
 
             // 创建画笔和刷子
-            Pen pen = new Pen(this.m_Graph.GetLineColor(), (float)this.m_Graph.m_BoldLine);
+            Pen pen = new Pen(this.m_Graph.GetLineColor(), this.m_Graph.m_BoldLine);
             SolidBrush tmpBrush = new SolidBrush(m_Graph.GetLineColor());
 
             // 依次绘制矩形

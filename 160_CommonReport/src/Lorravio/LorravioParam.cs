@@ -153,7 +153,7 @@ namespace CommonReport.Lorravio
             // The interval list runs from m_StartTime to m_EndTime with the end time added as a
             // final, possibly shorter, step; for example 00:00 to 00:25 with a 10-minute interval
             // gives 00:00, 00:10, 00:20, 00:25.
-            return GetTime(m_StartTime, m_EndTime, (long)GetTimeIntervalSecond());
+            return GetTime(m_StartTime, m_EndTime, GetTimeIntervalSecond());
         }
 
         // 获得时间刻度的秒数
@@ -165,7 +165,7 @@ namespace CommonReport.Lorravio
         // 获得时间刻度的时间列表，间隔是m_TimeScale
         public List<DateTime> GetTimeScaleDateList()
         {
-            return GetTime(m_StartTime, m_EndTime, (long)GetTimeScaleSecond());
+            return GetTime(m_StartTime, m_EndTime, GetTimeScaleSecond());
         }
 
         // 获得全方向的最大峰值速度

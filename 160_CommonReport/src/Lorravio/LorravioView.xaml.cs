@@ -137,7 +137,7 @@ namespace CommonReport.Lorravio
             List<int> signalIdList = new List<int> { 1 };
             List<Signal> signalList = new List<Signal>();
 
-            ((ILookupSignal)m_Project.GetActiveIRun()).FindSignal(signalIdList, ref signalList, true, false);
+            m_Project.GetActiveIRun().FindSignal(signalIdList, ref signalList, true, false);
 
             m_LorravioParam.WpfSignals.Clear();
 

@@ -215,8 +215,8 @@ namespace CommonReport.Pcb
 
             //获取粒微移
             List<int> typeChannel = new List<int> { 1 };
-            ((ILookupSignal)iRun).FindSignal(typeChannel, ref liSignals, false, false);
-            ((ILookupSignal)iRun).FindSignal(typeChannel, ref weiYiSignals, false, false);
+            iRun.FindSignal(typeChannel, ref liSignals, false, false);
+            iRun.FindSignal(typeChannel, ref weiYiSignals, false, false);
 
             //根据分析获取信号,若黑匣子报告，则需要通过分析算法获取信号
             FillSignalByAnalysisMath(iRun);
@@ -776,7 +776,7 @@ namespace CommonReport.Pcb
             info.EndTime = dataPreview.UserEndTime;
             info.YellowLinePos = dataPreview.GetYellowLinePos();
 
-            ((ViewControl.CommonControl)m_CommonChart).SetTimeArea(info);
+            m_CommonChart.SetTimeArea(info);
 
             ExtFun.SendCmd(chat, 111, SCALE_TYPE.SCALE_TYPE_DEFAULT, null);
 
@@ -787,7 +787,7 @@ namespace CommonReport.Pcb
                 File.Delete(imgName);
             }
             
-            ((ViewControl.CommonControl)m_CommonChart).ExportImage.Save(imgName);
+            m_CommonChart.ExportImage.Save(imgName);
         }
 
         private void CreateXYCommonChartImg(XYCommonChart chart,string pcbImg)
@@ -798,9 +798,9 @@ namespace CommonReport.Pcb
                 File.Delete(pcbImg);
             }
 
-            ((ViewControl.CommonControl)chart).ForcePaintBitmap();
+            chart.ForcePaintBitmap();
 
-            ((ViewControl.CommonControl)chart).ExportImage.Save(pcbImg);
+            chart.ExportImage.Save(pcbImg);
 
         }
 

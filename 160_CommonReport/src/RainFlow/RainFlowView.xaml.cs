@@ -38,8 +38,8 @@ namespace CommonReport.RainFlow
             txtYellowLinePos.Text = m_DataPreview.GetSignalStartTime().ToString();
             //显示找到活动的应力通道
             List<int> lstInputTypes = new List<int>();
-            lstInputTypes.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_REMAINSTRESS);
-            lstInputTypes.Add((int)SIGNAL_TYPE.SIGNAL_TYPE_TORQUE);
+            lstInputTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_REMAINSTRESS);
+            lstInputTypes.Add(SIGNAL_TYPE.SIGNAL_TYPE_TORQUE);
             List<Signal> lstActiveRunSignal = new List<Signal>();
             _IProject.FindActiveRunSignal(lstInputTypes, ref lstActiveRunSignal, true, false);
             foreach (var columnSignalId in lstActiveRunSignal)

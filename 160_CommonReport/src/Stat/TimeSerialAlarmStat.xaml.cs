@@ -114,7 +114,7 @@ namespace CommonReport.Stat
             ClearTable();
             // These three headers are the name column plus the two value columns that each row in
             // dicValue fills.
-            lstColumnName.Add(ObdeVio.MultiLanguage.GetText((int)ObdeVio.GlobalStruct.TXT.TXT_PHENOMENON_NAME));
+            lstColumnName.Add(ObdeVio.MultiLanguage.GetText(ObdeVio.GlobalStruct.TXT.TXT_PHENOMENON_NAME));
             lstColumnName.Add(ObdeVio.MultiLanguage.GetText((int)ObdeVio.GlobalStruct.MenuType.MENU_TIME_TRIG_TIME));
             lstColumnName.Add(ObdeVio.MultiLanguage.GetText((int)ObdeVio.GlobalStruct.MenuType.MENU_TIME_TRIG_DATA));
            
