@@ -303,7 +303,7 @@ namespace MilaRix
 
             // Absolute end position of the newest synchronised block: its start index plus its
             // sample count. Recording it tells the processor where the next call should resume.
-            long currentTotalIndex = dataPosList[dataPosList.Count - 1].nTotalDataPos + (long)(dataPosList[dataPosList.Count - 1].nPerDataCount);
+            long currentTotalIndex = dataPosList[dataPosList.Count - 1].nTotalDataPos + dataPosList[dataPosList.Count - 1].nPerDataCount;
             m_ProcessData.SetPosCount(nDatasetLengh, currentTotalIndex);
 
             // For one second after the excitation changes, incoming data is read but not used, so
