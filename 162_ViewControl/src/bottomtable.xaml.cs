@@ -180,9 +180,9 @@ namespace ViewControl
 
             float freq = m_MainController.GetHardWareCtrl().GetSampleFreq();
             IRun run = m_MainController.GetIProject().GetActiveIRun();
-            long totalcount = ((Algorithm.CDataCollect)run.GetSampleDataCollect()).GetTotalDataCount(freq);
+            long totalcount = run.GetSampleDataCollect().GetTotalDataCount(freq);
             List<DATAPOS> lstDatapos;
-            bool result = ((Algorithm.CDataCollect)run.GetSampleDataCollect()).GetExistDataInfo(freq, 0, totalcount, out lstDatapos);
+            bool result = run.GetSampleDataCollect().GetExistDataInfo(freq, 0, totalcount, out lstDatapos);
             if (result && totalcount > 0 && lstDatapos.Count > 0)
             {
                 for (int i = 0; i < lstDatapos.Count; i++)
@@ -208,10 +208,10 @@ namespace ViewControl
             GroupChannelManage groupChannelManage = m_MainController.GetOnLineGroupChannelManage();
             float freq = m_MainController.GetHardWareCtrl().GetSampleFreq();
             IRun run = m_MainController.GetIProject().GetActiveIRun();
-            long totalcount = ((Algorithm.CDataCollect)run.GetSampleDataCollect()).GetTotalDataCount(freq);
+            long totalcount = run.GetSampleDataCollect().GetTotalDataCount(freq);
             List<DATAPOS> lstDatapos;
             // Only data past the last processed position is asked for.
-            bool result = ((Algorithm.CDataCollect)run.GetSampleDataCollect()).GetExistDataInfo(freq, m_CurrentDataPos, totalcount - m_CurrentDataPos, out lstDatapos);
+            bool result = run.GetSampleDataCollect().GetExistDataInfo(freq, m_CurrentDataPos, totalcount - m_CurrentDataPos, out lstDatapos);
             if (result && totalcount > 0 && lstDatapos.Count > 0)
             {
                 for (int i = 0; i < lstDatapos.Count; i++)
