@@ -297,7 +297,7 @@ namespace RunGongliLine
 
                 IntPtr mileagePtr = Marshal.AllocHGlobal(nMileageSize);
                 byte[] dataBuffer = new byte[nMileageSize];
-                int nReadSize = m_DataOperator.ReadFileData((long)lfileseek, nDataLength, dataBuffer, 0);
+                int nReadSize = m_DataOperator.ReadFileData(lfileseek, nDataLength, dataBuffer, 0);
                 // A read of zero bytes leaves mileageData unchanged, yet the method still returns
                 // true.
                 if (nReadSize > 0)
@@ -422,7 +422,7 @@ namespace RunGongliLine
                 {
                     Trace.WriteLine("DataQueue Count = " + lineData.m_realTimeDataQueue.Count);
                     realTimeSpeedData realData = lineData.m_realTimeDataQueue.Dequeue();
-                    int nAveNum = (int)(realData.m_lstSpeedDataOnce.Count);
+                    int nAveNum = realData.m_lstSpeedDataOnce.Count;
                     double dbAveSpeed = 0;
                     double dbSumMileage = 0;
                     double dbfSpeed = 0;
