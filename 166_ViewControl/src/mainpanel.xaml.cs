@@ -132,7 +132,7 @@ namespace ViewControl
             Signal signal = m_SelectPWMParam.m_Signal;
             SignalAttri daqChnInfo = signal.GetAttri();
             float dutyValue;
-            m_IWriteIO.GetPWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, (int)daqChnInfo.m_MacChnID, out dutyValue);
+            m_IWriteIO.GetPWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, daqChnInfo.m_MacChnID, out dutyValue);
             tbDutyRatio.Text = dutyValue.ToString();
 
             foreach (WpfGear item in m_SelectChnGear.m_GearItems)
@@ -195,7 +195,7 @@ namespace ViewControl
                 Signal signal = m_SelectPWMParam.m_Signal;
                 SignalAttri daqChnInfo = signal.GetAttri();
                 float dutyValue;
-                m_IWriteIO.GetPWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, (int)daqChnInfo.m_MacChnID, out dutyValue);
+                m_IWriteIO.GetPWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, daqChnInfo.m_MacChnID, out dutyValue);
                 tbDutyRatio.Text = dutyValue.ToString();
             }));
         }
@@ -620,7 +620,7 @@ namespace ViewControl
 
             if (m_IWriteIO != null)
             {
-                isOK = m_IWriteIO.WritePWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, (int)daqChnInfo.m_MacChnID, val);
+                isOK = m_IWriteIO.WritePWMChnDutyValue(daqChnInfo.m_MachineID, daqChnInfo.m_MachineIP, daqChnInfo.m_MacChnID, val);
             }
 
             return isOK;
