@@ -71,12 +71,12 @@ namespace ParamSetup
             PWMChnParam chnInfo = m_WpfParam.m_HardChannel.m_MeasureInfo as PWMChnParam;
             foreach (IOChnAlarmInfo alarmInfo in chnInfo.m_lstAlarmInfo)
             {
-                if (alarmInfo.m_nSignalType == (int)SIGNAL_TYPE.SIGNAL_BINARY)
+                if (alarmInfo.m_nSignalType == SIGNAL_TYPE.SIGNAL_BINARY)
                 {
                     // The selectable list is fetched again for each entry, so a signal already
                     // added for an earlier entry is left out, and a duplicate saved entry is not
                     // added twice.
-                    List<Signal> IOsignals = GetCanSelectSignals((int)SIGNAL_TYPE.SIGNAL_BINARY, m_IOItems);
+                    List<Signal> IOsignals = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_BINARY, m_IOItems);
                     Signal signal = null;
                     foreach (Signal iSignal in IOsignals)
                     {
@@ -97,7 +97,7 @@ namespace ParamSetup
                 }
                 else
                 {
-                    List<Signal> analogsignals = GetCanSelectSignals((int)SIGNAL_TYPE.SIGNAL_ANALOG, m_AnalogItems);
+                    List<Signal> analogsignals = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_ANALOG, m_AnalogItems);
                     Signal signal = null;
                     foreach (Signal iSignal in analogsignals)
                     {
@@ -134,7 +134,7 @@ namespace ParamSetup
             List<Signal> signals = new List<Signal>();
             m_ILookupSignal.FindSignal(signalTypes, ref signals, true, false);
             List<Signal> canSelectSignals = new List<Signal>();
-            if (signalType == (int)SIGNAL_TYPE.SIGNAL_BINARY)
+            if (signalType == SIGNAL_TYPE.SIGNAL_BINARY)
             {
                 List<HardChannel> IOHardChnnel = this.m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CIRCUIT_IO);
                 foreach (HardChannel channel in IOHardChnnel)
@@ -150,7 +150,7 @@ namespace ParamSetup
                                 IOBaseSignal baseSignal = signal as IOBaseSignal;
                                 // Output IO signals are left out, so only input signals can be
                                 // used for alarms.
-                                if ((baseSignal != null) && (signalType == (int)SIGNAL_TYPE.SIGNAL_BINARY) && baseSignal.IsOutSignal())
+                                if ((baseSignal != null) && (signalType == SIGNAL_TYPE.SIGNAL_BINARY) && baseSignal.IsOutSignal())
                                 {
                                     continue;
                                 }
@@ -248,7 +248,7 @@ namespace ParamSetup
             // The row's current signal goes first, because GetCanSelectSignals leaves out signals
             // already used by any row, this row included.
             IOSignal.Add((cmb.DataContext as WpfChannel).SelectSignal);
-            IOSignal.AddRange(GetCanSelectSignals((int)SIGNAL_TYPE.SIGNAL_BINARY, m_IOItems));
+            IOSignal.AddRange(GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_BINARY, m_IOItems));
             cmb.ItemsSource = IOSignal;
         }
 
@@ -261,7 +261,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void btnIOChannelAdd_Click(object sender, RoutedEventArgs e)
         {
-            List<Signal> IOSignal = GetCanSelectSignals((int)SIGNAL_TYPE.SIGNAL_BINARY, m_IOItems);
+            List<Signal> IOSignal = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_BINARY, m_IOItems);
 
             if (IOSignal.Count == 0)
             {
@@ -310,7 +310,7 @@ namespace ParamSetup
 
             List<Signal> analogSignal = new List<Signal>();
             analogSignal.Add((cmb.DataContext as WpfChannel).SelectSignal);
-            analogSignal.AddRange(GetCanSelectSignals((int)SIGNAL_TYPE.SIGNAL_ANALOG, m_AnalogItems));
+            analogSignal.AddRange(GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_ANALOG, m_AnalogItems));
             cmb.ItemsSource = analogSignal;
         }
 
@@ -323,7 +323,7 @@ namespace ParamSetup
         /// <param name="e"></param>
         private void btnAnalogChannelAdd_Click(object sender, RoutedEventArgs e)
         {
-            List<Signal> analogSignals = GetCanSelectSignals((int)SIGNAL_TYPE.SIGNAL_ANALOG, m_AnalogItems);
+            List<Signal> analogSignals = GetCanSelectSignals(SIGNAL_TYPE.SIGNAL_ANALOG, m_AnalogItems);
 
             if (analogSignals.Count == 0)
             {
@@ -383,7 +383,7 @@ namespace ParamSetup
             {
                 WpfIO wpfIO = wpfChannel as WpfIO;
                 IOChnAlarmInfo alarminfo = new IOChnAlarmInfo();
-                alarminfo.m_nSignalType = (int)wpfIO.SelectSignal.GetSignalType();
+                alarminfo.m_nSignalType = wpfIO.SelectSignal.GetSignalType();
                 alarminfo.m_nChannelID = wpfIO.SelectSignal.GetChannelID();
                 alarminfo.m_SignalSerial = wpfIO.SelectSignal.GetSerialNumber();
                 // The stored value follows the displayed text, so the texts must match the ones

@@ -75,7 +75,7 @@ namespace ParamSetup
 
     class WpfIO : WpfChannel 
     {
-        public const int SignalType =  (int)SIGNAL_TYPE.SIGNAL_BINARY;
+        public const int SignalType = SIGNAL_TYPE.SIGNAL_BINARY;
 
         private string _AlarmType;
         public string AlarmType
@@ -141,7 +141,7 @@ namespace ParamSetup
                 OnPropertyChanged("AveCount");
             }
         }
-        public const int SignalType = (int)SIGNAL_TYPE.SIGNAL_ANALOG;
+        public const int SignalType = SIGNAL_TYPE.SIGNAL_ANALOG;
         public const int MaxCount = 100000;
 
         private float _DownLimit;
