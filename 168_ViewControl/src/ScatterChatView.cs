@@ -237,15 +237,15 @@ namespace ViewControl
             }
             // FromHandle returns null when the handle belongs to no Windows Forms control, and
             // then nothing is redrawn.
-            System.Windows.Forms.Control control = Control.FromHandle((IntPtr)this.m_hWnd);
+            System.Windows.Forms.Control control = Control.FromHandle(this.m_hWnd);
             if (control != null)
             {
                 if (control.InvokeRequired == true)
                 {
-                    control.Invoke((Action)(() =>
+                    control.Invoke(() =>
                     {
                         control.Refresh();
-                    }));
+                    });
                 }
                 else
                 {

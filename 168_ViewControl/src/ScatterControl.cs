@@ -155,7 +155,7 @@ namespace ViewControl
             }
             else
             {
-                string[] AllSerail = (string[])m_SelSignalSerial;
+                string[] AllSerail = m_SelSignalSerial;
 
                 int removeIndex = -1;
                 if (AllSerail != null)
@@ -227,7 +227,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    SignalInfo beremove = m_lstSignalInfo[(int)removeIndex];
+                    SignalInfo beremove = m_lstSignalInfo[removeIndex];
                     m_lstSignalInfo.RemoveAt(removeIndex);
                     // Element 0 is read after the removal, which is fine because removeIndex is at
                     // least 1 here.
@@ -249,7 +249,7 @@ namespace ViewControl
             }
             else
             {
-                string[] AllSerail = (string[])m_SelSignalSerial;
+                string[] AllSerail = m_SelSignalSerial;
 
                 int removeIndex = -1;
                 if (AllSerail != null)
@@ -311,7 +311,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    SignalInfo beremove = m_lstSignalInfo[(int)removeIndex];
+                    SignalInfo beremove = m_lstSignalInfo[removeIndex];
                     m_lstSignalInfo.RemoveAt(removeIndex);
                     ExtFun.SendCmd(m_Chat, (int)DisplayCommand.DH_CMD_CLOSE_LINEPAIR, beremove, m_lstSignalInfo[0]);
 
@@ -332,7 +332,7 @@ namespace ViewControl
             }
             else
             {
-                string[] AllSerail = (string[])m_SelSignalSerial;
+                string[] AllSerail = m_SelSignalSerial;
 
                 int removeIndex = -1;
                 if (AllSerail != null)
@@ -361,7 +361,7 @@ namespace ViewControl
                         if (m_lstSignalInfo.Count > 15)
                         {
                             SignalInfo removesignalinfo;
-                            removesignalinfo = m_lstSignalInfo[(int)m_lstSignalInfo.Count - 1];
+                            removesignalinfo = m_lstSignalInfo[m_lstSignalInfo.Count - 1];
                             m_lstSignalInfo.RemoveAt(m_lstSignalInfo.Count - 1);
                             ExtFun.SendCmd(m_Chat, (int)DisplayCommand.DH_CMD_CLOSE_LINEPAIR, m_lstSignalInfo[m_lstSignalInfo.Count - 1], removesignalinfo);
                         }
@@ -379,9 +379,9 @@ namespace ViewControl
                 {
                     // Removing a lone signal, or a trailing X that has no Y yet, touches no drawn
                     // line, so no close or add commands are sent.
-                    if (m_lstSignalInfo.Count == 1 || ((m_lstSignalInfo.Count % 2 == 1) && (((int)removeIndex == (m_lstSignalInfo.Count - 1)))))
+                    if (m_lstSignalInfo.Count == 1 || ((m_lstSignalInfo.Count % 2 == 1) && ((removeIndex == (m_lstSignalInfo.Count - 1)))))
                     {
-                        m_lstSignalInfo.RemoveAt((int)removeIndex);
+                        m_lstSignalInfo.RemoveAt(removeIndex);
                     }
                     else
                     {
@@ -389,20 +389,20 @@ namespace ViewControl
                         List<SignalInfo> lsttemp = new List<SignalInfo>();
                         // Every signal from the removed one to the end is collected, because
                         // removing it shifts all later pairings by one position.
-                        for (i = (int)removeIndex; i < m_lstSignalInfo.Count; i++)
+                        for (i = removeIndex; i < m_lstSignalInfo.Count; i++)
                         {
                             lsttemp.Add(m_lstSignalInfo[i]);
                         }
 
-                        m_lstSignalInfo.RemoveAt((int)removeIndex);
+                        m_lstSignalInfo.RemoveAt(removeIndex);
                         ExtFun.SendCmd(m_Chat, (int)DisplayCommand.DH_CMD_CLOSE_AFFILIATED_LINE, lsttemp, null);
 
-                        int addindex = (int)removeIndex;
+                        int addindex = removeIndex;
                         // The rebuild starts at the even index of the pair that held the removed
                         // signal. For example, removing index 3 rebuilds from 2, so 2-3 and 4-5
                         // are paired again.
-                        if ((int)removeIndex % 2 != 0)
-                            addindex = (int)removeIndex - 1;
+                        if (removeIndex % 2 != 0)
+                            addindex = removeIndex - 1;
                         if (m_lstSignalInfo.Count - addindex > 1)
                         {
                             List<AddLineInfo> lstLineinfo = new List<AddLineInfo>();
@@ -445,7 +445,7 @@ namespace ViewControl
 
             // 28800 seconds is the screen time used when the chat is not an analysis chat or there
             // is no preview. Analysis chats use the preview's own time span.
-            double screentime = (double)28800;
+            double screentime = 28800;
             if (m_Chat.m_isAnalysisChat)
             {
                 if (m_DataPreView != null)
@@ -634,7 +634,7 @@ namespace ViewControl
             ContextMenuStrip cm = new ContextMenuStrip();
             m_ViewPopMenu = cm;
             //追加功能菜单
-            SetMenuForCursorType((int)((int)CURSOR_TYPE_MENU.MENU_XW_CROSS | (int)CURSOR_TYPE_MENU.MENU_BOX), "10300,10301");
+            SetMenuForCursorType((int)CURSOR_TYPE_MENU.MENU_XW_CROSS | (int)CURSOR_TYPE_MENU.MENU_BOX, "10300,10301");
             if (m_IsRunInWord || m_IsAnalysis)
             {
                 SetMenuForExport((int)EXPORT_TYPE_MENU.MENU_PNG, "10505", ToBmpInWord);
@@ -881,7 +881,7 @@ namespace ViewControl
 
             // The pen is not disposed. The line width follows the chat's bold grid style and the
             // pattern is 3 on, 3 off.
-            Pen pen = new Pen(Color.Red, (float)sp.BoldGrid);
+            Pen pen = new Pen(Color.Red, sp.BoldGrid);
 
             pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
             pen.DashPattern = new float[] { 3, 3 };
@@ -898,8 +898,8 @@ namespace ViewControl
                 Point first = points[0];
                 Point second = points[1];
 
-                PointF f = new PointF((float)first.X, (float)first.Y);
-                PointF s = new PointF((float)second.X, (float)second.Y);
+                PointF f = new PointF(first.X, first.Y);
+                PointF s = new PointF(second.X, second.Y);
                 g.DrawLine(pen, f, s);
             }
         }

@@ -135,7 +135,7 @@ namespace ViewControl
     {
         public override void DrawLine(Graphics graph)
         {
-            Pen pen = new Pen(m_Graph.GetLineColor(), (float)(m_Graph.m_BoldLine));
+            Pen pen = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
             SolidBrush brush = new SolidBrush(m_Graph.GetLineColor());
 
             // Direction mode fills a polygon instead of dots and returns before the empty-data
@@ -172,7 +172,7 @@ namespace ViewControl
             Color colFocus = m_Graph.GetLineColor();
             // Inverted RGB with the same alpha, e.g. (10, 200, 30) becomes (245, 55, 225).
             Color colDraw = Color.FromArgb(colFocus.A, 255 - m_Graph.GetLineColor().R, 255 - m_Graph.GetLineColor().G, 255 - m_Graph.GetLineColor().B);
-            Pen penFocus = new Pen(colDraw, (float)(m_Graph.m_BoldLine));
+            Pen penFocus = new Pen(colDraw, m_Graph.m_BoldLine);
             Point[] pPointList = m_PelsPosition.m_aLinePelsData;
             int i = 0;
 
