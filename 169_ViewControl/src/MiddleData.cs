@@ -456,7 +456,7 @@ namespace ViewControl
                 // Type 0 is the line reference. Outside the X range from Points[0] to Points[1],
                 // both deltas show as "---". This indexes Points[1], so the line needs at least
                 // two points.
-                if ((int)m_SeaRouteXYRecorderParam.m_ReferenceType == 0)
+                if (m_SeaRouteXYRecorderParam.m_ReferenceType == 0)
                 {
                     if (cursor.GetActiveCoordValue().x < m_SeaRouteXYRecorderParam.m_ReferenceLine.Points[0].x || cursor.GetActiveCoordValue().x > m_SeaRouteXYRecorderParam.m_ReferenceLine.Points[1].x)
                     {

@@ -306,7 +306,7 @@ namespace ViewControl
                     // or returns no lines, the track stays empty.
                     for (int i = 0; i < refLines[0].Points.Count; ++i)
                     {
-                        m_SeaRouteXYRecorderParam.m_ReferenceLine.Points.Add((DbPOS)(refLines[0].Points[i]));
+                        m_SeaRouteXYRecorderParam.m_ReferenceLine.Points.Add(refLines[0].Points[i]);
                     }
                 }
             }
