@@ -787,28 +787,28 @@ namespace MilaRix
 
         private void StopToolButton_Click(object sender, RoutedEventArgs e)
         {
-            this.m_StartBtn.Dispatcher.Invoke((Action)(() =>
+            this.m_StartBtn.Dispatcher.Invoke(() =>
             {
                 this.m_StartBtn.Visibility = System.Windows.Visibility.Visible;
-            }));
+            });
 
-            this.m_StopBtn.Dispatcher.Invoke((Action)(() =>
+            this.m_StopBtn.Dispatcher.Invoke(() =>
             {
                 this.m_StopBtn.Visibility = System.Windows.Visibility.Collapsed;
-            }));
+            });
 
             m_MainController.StopSample(false);
             m_MainController.GetHardWareCtrl().StopSignalSource();
 
-            this.m_SaveBtn.Dispatcher.Invoke((Action)(() =>
+            this.m_SaveBtn.Dispatcher.Invoke(() =>
             {
                 this.m_SaveBtn.IsEnabled = true;
-            }));
+            });
 
-            this.m_OutputBtn.Dispatcher.Invoke((Action)(() =>
+            this.m_OutputBtn.Dispatcher.Invoke(() =>
             {
                 this.m_OutputBtn.IsEnabled = true;
-            }));
+            });
 
             m_MainController.HideTip();
         }
