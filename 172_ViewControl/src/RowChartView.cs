@@ -370,7 +370,7 @@ namespace ViewControl
             for (int i = 0; i < nAnalysisBlockSize; i++)
             {
                 // X values are seconds from block start, e.g. sample 500 at 1000 Hz gives 0.5.
-                fltXData[i] = (float)i / fltSampleFreq;
+                fltXData[i] = i / fltSampleFreq;
             }
         }
 

@@ -164,7 +164,7 @@ namespace ViewControl
             if (m_IsAnalysis)
             {
                 IRun run = m_Project.GetActiveIRun();
-                signalQuery = run as ILookupSignal;
+                signalQuery = run;
             }
             else
             {

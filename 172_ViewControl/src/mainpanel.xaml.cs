@@ -189,7 +189,7 @@ namespace ViewControl
             List<Signal> signallst = new List<Signal>();
             if (strRunSerialNumber == "OnLineRunSerialNumber")
             {
-                ((ILookupSignal)m_MainController.GetOnlineQuery()).FindSignal(lst, ref signallst, true, false);
+                m_MainController.GetOnlineQuery().FindSignal(lst, ref signallst, true, false);
             }
             else
             {
