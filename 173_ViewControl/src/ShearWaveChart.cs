@@ -87,7 +87,7 @@ namespace ViewControl
             CursorInfo m_CursorInfo = default(CursorInfo);
             GetCursorData(out m_CursorInfo);
             QueryCommand queryChatInfo = new QueryCommand(QUERY_ID.OPERATE_QUERY_ALLINE_EXISTDATA);
-            bool ret = (bool)(GetChat().Query(queryChatInfo));
+            bool ret = GetChat().Query(queryChatInfo);
             // Cursor moves are ignored until the chart reports that a result can be saved.
             if (ret == false)
             {
