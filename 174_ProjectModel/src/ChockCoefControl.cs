@@ -68,16 +68,16 @@ namespace ProjectModel
 
             // A result of -1 marks a coefficient not yet calculated and is shown as "--" instead
             // of a number.
-            if ((dumpSignal.GetDumpAttri() as ShockCoefAttri).CalResult == -1)
+            if (dumpSignal.GetDumpAttri().CalResult == -1)
             {
                 direction = "--";
             }
             else
             {
-                dValue = (dumpSignal.GetDumpAttri() as ShockCoefAttri).CalResult;
+                dValue = dumpSignal.GetDumpAttri().CalResult;
                 // Digits sets the decimal places of the "n" format, so 1.23456 with Digits 2 shows
                 // as "1.23", with group separators for large values.
-                direction = dValue.ToString("n" + ((dumpSignal.GetDumpAttri() as ShockCoefAttri).Digits).ToString());
+                direction = dValue.ToString("n" + (dumpSignal.GetDumpAttri().Digits).ToString());
             }
 
             // The stored colour is an ARGB integer, so its alpha byte is kept.

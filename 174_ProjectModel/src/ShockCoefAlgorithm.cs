@@ -51,7 +51,7 @@ namespace ProjectModel
             XmlElement shockCoefParam_node = null;
             
             {
-                shockCoefParam_node = (XmlElement)node.OwnerDocument.CreateElement("ShockCoefParam");
+                shockCoefParam_node = node.OwnerDocument.CreateElement("ShockCoefParam");
                 node.AppendChild(shockCoefParam_node);
             }
 
@@ -123,7 +123,7 @@ namespace ProjectModel
 
                     // Assumes a signal of type 802 exists among the outputs; if not, newSignal is
                     // null and the exception is swallowed below, so nothing is published.
-                    ShockCoefAttri attri = (ShockCoefAttri)newSignal.GetDumpAttri();
+                    ShockCoefAttri attri = newSignal.GetDumpAttri();
                     attri.CalResult = fltResult;
                     attri.Digits = (int)queryCommand.m_wParam;
 
@@ -344,7 +344,7 @@ namespace ProjectModel
             {
                 newSignal = CreateDumpSignal(sourcesignal);
             }
-            ((SignalAttri)newSignal.GetAttri()).m_IsRealTime = true;
+            newSignal.GetAttri().m_IsRealTime = true;
             newSignal.SetSignalStatus(0);
             if (!sourcesignal.IsSignalValid())
             {
@@ -380,7 +380,7 @@ namespace ProjectModel
         {
             // Matches on the attribute's m_SignalType, so only a signal created with the matching
             // type is returned; null if none.
-            Signal newSignal = DesSignals.Find(delegate (Signal F) { return (F is ShockCoefSignal && ((F as ShockCoefSignal).GetDumpAttri() as SignalAttri).m_SignalType == nType); });
+            Signal newSignal = DesSignals.Find(delegate (Signal F) { return (F is ShockCoefSignal && (F as ShockCoefSignal).GetDumpAttri().m_SignalType == nType); });
 
             return newSignal as ShockCoefSignal;
 

@@ -34,7 +34,7 @@ namespace ProjectModel
             base.SaveSignalAttri(node);
             // An empty ShockCoefParam element is written, while CalResult is added directly under
             // the signal node, where LoadSignalAttri reads it.
-            XmlElement ShockCoefchildnode = (node.OwnerDocument.CreateElement("ShockCoefParam")) as XmlElement;
+            XmlElement ShockCoefchildnode = node.OwnerDocument.CreateElement("ShockCoefParam");
             node.AppendChild(ShockCoefchildnode);
             ExtFun.AddChild(node, "CalResult", calResult);
         }
