@@ -46,9 +46,9 @@ namespace ParamSetup
 		private void GridMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			Grid grid = sender as Grid;
-			((UIElement)((UIElementCollection)grid.Children)[0]).Visibility = Visibility.Collapsed;
-			((UIElement)((UIElementCollection)grid.Children)[1]).Visibility = Visibility.Visible;
-			((UIElement)((UIElementCollection)grid.Children)[1]).Focus();
+			grid.Children[0].Visibility = Visibility.Collapsed;
+			grid.Children[1].Visibility = Visibility.Visible;
+			grid.Children[1].Focus();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -58,7 +58,7 @@ namespace ParamSetup
 			if (frameworkElement != null)
 			{
 				Grid grid = frameworkElement.Parent as Grid;
-				((UIElementCollection)grid.Children)[0].Visibility = Visibility.Visible;
+				grid.Children[0].Visibility = Visibility.Visible;
 				frameworkElement.Visibility = Visibility.Collapsed;
 			}
 		}
@@ -148,7 +148,7 @@ namespace ParamSetup
 			WPFCustomChannel wPFCustomChannel = (sender as ComboBox).SelectedItem as WPFCustomChannel;
 			if (wPFCustomChannel != null)
 			{
-				string factUnit = (string)(this.tbXUnit.Text = wPFCustomChannel.FactUnit);
+				string factUnit = this.tbXUnit.Text = wPFCustomChannel.FactUnit;
 				this.tbYUnit.Text = factUnit;
 			}
 		}

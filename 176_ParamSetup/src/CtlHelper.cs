@@ -22,9 +22,9 @@ namespace ParamSetup
 
                 if (grid != null)
                 {
-                    ((UIElement)grid.Children[0]).Visibility = Visibility.Collapsed;
-                    ((UIElement)grid.Children[1]).Visibility = Visibility.Visible;
-                    ((UIElement)grid.Children[1]).Focus();
+                    grid.Children[0].Visibility = Visibility.Collapsed;
+                    grid.Children[1].Visibility = Visibility.Visible;
+                    grid.Children[1].Focus();
                  }
             }
 		}
@@ -37,12 +37,12 @@ namespace ParamSetup
             TextBox textBox = sender as TextBox;
             if (sender != null)
             {
-                if ((object)textBox != null)
+                if (textBox != null)
                 {
                     // The text box must sit directly inside that Grid.
                     Grid grid = textBox.Parent as Grid;
-                    ((UIElement)grid.Children[0]).Visibility = Visibility.Visible;
-                    ((UIElement)grid.Children[1]).Visibility = Visibility.Collapsed;
+                    grid.Children[0].Visibility = Visibility.Visible;
+                    grid.Children[1].Visibility = Visibility.Collapsed;
                 }
             }
 

@@ -253,7 +253,7 @@ namespace ParamSetup
                         Param.Signal.SetColor(nColor);
                     }
                 }
-                (m_MainController as IMainController).StopSample(false);
+                m_MainController.StopSample(false);
                 //此处还原真正装置的通道类型
                 hard.Load(xmlElement, true);
                 // Loading the XML only changes the channel object; this call hands the restored
@@ -263,7 +263,7 @@ namespace ParamSetup
                 // edits use the reverted state.
                 Param.m_HardChannel = hard;
                 //此处恢复最近一次扫描
-                (m_MainController as IMainController).ScopSample();
+                m_MainController.ScopSample();
             }
         }
 
@@ -637,7 +637,7 @@ namespace ParamSetup
             {
                 return;
             }
-            var chn = (WPFCustomChannel)Param.CustomSignal;
+            var chn = Param.CustomSignal;
             this.tbMeasureType.Text = chn.MeasureType;
             this.tbMeasure.Text = chn.Meterage;
             this.tbFactUnit.Text = chn.FactUnit;

@@ -130,7 +130,7 @@ namespace ParamSetup
                         Signal rsm = m_AnalysisTime.GetSignalBaseHardChannel(hc);
                         if (rsm == null)
                             continue;
-                        SignalSourceParam chn = (SignalSourceParam)m_SignalSourceHelper.CreateSignalSourceParam(rsm, hc, cg);
+                        SignalSourceParam chn = m_SignalSourceHelper.CreateSignalSourceParam(rsm, hc, cg);
 
                         Channels.Add(chn);
                         ShowChannels.Add(chn);
@@ -226,7 +226,7 @@ namespace ParamSetup
                             chn.SignalStatus = 1;
                             chn.IsSave = true;
                             chn.IsAll = false;
-                            ck_list.Add(new Channel_Key(chn.m_HardChannel as HardChannel));
+                            ck_list.Add(new Channel_Key(chn.m_HardChannel));
                         }
                         // Sampling is stopped before the used flags change on the hardware and
                         // resumed afterwards, so the flags are never switched while sampling runs.
@@ -243,7 +243,7 @@ namespace ParamSetup
                             chn.SignalStatus = 0;
                             chn.IsSave = false;
                             chn.IsAll = false;
-                            ck_list.Add(new Channel_Key(chn.m_HardChannel as HardChannel));
+                            ck_list.Add(new Channel_Key(chn.m_HardChannel));
                         }
                         m_SignalSourceHelper.StopSample(false);
                         m_HardWareCtrl.ChangeChannelUsedFlag(ck_list, false);
@@ -291,7 +291,7 @@ namespace ParamSetup
         private void tbColor_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             TextBlock tb = sender as TextBlock;
-            SignalSourceParam sp = (tb as FrameworkElement).DataContext as SignalSourceParam;
+            SignalSourceParam sp = tb.DataContext as SignalSourceParam;
             
             // The dialog result is always stored on the row, and the signal's colour is updated
             // only when the row has a Signal.
@@ -357,7 +357,7 @@ namespace ParamSetup
             // never holds two editors.
             if (grid.Children.Count >= 2)
             {
-                var item = grid.Children[1] as UIElement;
+                var item = grid.Children[1];
                 if (item is IHide)
                 {
                     IHide iHide = item as IHide;
