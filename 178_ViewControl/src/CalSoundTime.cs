@@ -28,7 +28,7 @@ namespace ViewControl
                     continue;
                 }
 
-                calibration.CalCalibrationInfo((int)CALIBRATION_TYPE.Least, 1, (int)count, lstValue, lstTime);
+                calibration.CalCalibrationInfo((int)CALIBRATION_TYPE.Least, 1, count, lstValue, lstTime);
                 var slant = calibration.m_fCoefficient[1];
                 if (slant == 0)
                 {
