@@ -172,7 +172,7 @@ namespace ProjectModel
         {
             // Only the first line's area and colour position and colour all three strings.
             List<BaseLineController> lstLine =
-                ((m_Chat as CommonChat) as BaseChat).GetAllLineController();
+                (m_Chat as CommonChat).GetAllLineController();
             if (lstLine.Count == 0)
             {
                 return;

@@ -710,7 +710,7 @@ namespace ProjectModel
         private static void ShowZoomInOut(CommonControl commonControl, bool isShow)
         {
             Chat chat = commonControl.GetChat();
-            ((Display.BaseChat)(chat as Display.CommonChat)).GetMiddleData().m_bHaveZoomInOutBtn = isShow;
+            (chat as Display.CommonChat).GetMiddleData().m_bHaveZoomInOutBtn = isShow;
         }
 
         private static void ChangeScaleType(CommonControl commonControl, SCALE_TYPE scaleType)
