@@ -156,7 +156,7 @@ namespace ProjectModel
                 queryCommand.m_OperateID = QUERY_ID.OPERATE_GET_CURSORVALUE;
                 chat.Query(queryCommand);
 
-                CURSOR curso1 = (CURSOR)(object)queryCommand.m_wParam;
+                CURSOR curso1 = (CURSOR)queryCommand.m_wParam;
                 // Cursor positions are sample indices; the absolute difference makes the result
                 // independent of which cursor is left. Example: cursors at 1200 and 200 give delt
                 // 1000.

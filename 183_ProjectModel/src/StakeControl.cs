@@ -29,15 +29,15 @@ namespace ProjectModel
             StakeSignal signal = e.datachangesignal as StakeSignal;
             if (signal == null)
                 return;
-            stakeParam = ((StakeAttri)signal.GetStakeAttri()).stakeParam;
+            stakeParam = signal.GetStakeAttri().stakeParam;
             // Title shows the input setting: wave speed in m/s when IsWaveSpeed, otherwise pile
             // length in m.
             Title = String.Format("{0}({1})", ObdeVio.MultiLanguage.GetText(StakeDefine.GroupName), (stakeParam.IsWaveSpeed ? (ObdeVio.MultiLanguage.GetText(StakeDefine.WareSpeed) + stakeParam.WaveSpeedValue.ToString()+"m/s" ): (ObdeVio.MultiLanguage.GetText(StakeDefine.StakeLength)+stakeParam.WaveLengthValue.ToString()+"m" )));
             // The label names the computed quantity, the opposite of the input: length when wave
             // speed was given, wave speed otherwise.
-            string shortname = (string)(signal.GetName()) + (stakeParam.IsWaveSpeed ? ObdeVio.MultiLanguage.GetText(StakeDefine.StakeLength) : ObdeVio.MultiLanguage.GetText(StakeDefine.WareSpeed));
+            string shortname = signal.GetName() + (stakeParam.IsWaveSpeed ? ObdeVio.MultiLanguage.GetText(StakeDefine.StakeLength) : ObdeVio.MultiLanguage.GetText(StakeDefine.WareSpeed));
           
-            float result = ((StakeAttri)signal.GetStakeAttri()).CalResult;
+            float result = signal.GetStakeAttri().CalResult;
             string resultstr = "--";
             // A result of exactly -1 is shown as "--".
             if (result != -1f)

@@ -72,7 +72,7 @@ namespace ProjectModel
 
         public override void SaveSignalAttri(XmlElement node)
         {
-            XmlElement param = (XmlElement)node.OwnerDocument.CreateElement("StakeParam");
+            XmlElement param = node.OwnerDocument.CreateElement("StakeParam");
             stakeParam.SaveAlgParamEx(param);
             node.AppendChild(param);
 

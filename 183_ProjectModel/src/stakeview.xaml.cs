@@ -99,7 +99,7 @@ namespace ProjectModel
                 return;
             }
 
-            string name = rd.Name as string;
+            string name = rd.Name;
             // Which button fired is found by its XAML name, so renaming either control breaks this
             // dispatch.
             if (name == "radWaveSpeed")
