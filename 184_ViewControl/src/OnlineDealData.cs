@@ -27,7 +27,7 @@ namespace ViewControl
                     {
                         bSuccess = true;
                         val = m_YData[0];
-                        pos = (long)(bufNum - 1);
+                        pos = bufNum - 1;
                     }
                 }
             }

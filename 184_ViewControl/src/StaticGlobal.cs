@@ -281,7 +281,7 @@ namespace ViewControl
                 return;
             }
 
-            if (SupportSignalType.Contains((int)SignalTypeDefine.SIGNAL_TYPE_ANALOG))
+            if (SupportSignalType.Contains(SignalTypeDefine.SIGNAL_TYPE_ANALOG))
             {
                 List<HardChannel> lstChannels = m_MainController.GetOnLineGroupChannelManage().GetShowAnalogChannels();
                 Algorithm.AnalysisTime analyse = m_MainController.GetOnlineAnalysisTime() as Algorithm.AnalysisTime;
@@ -323,7 +323,7 @@ namespace ViewControl
             }
             {
                 List<int> lstSupportSignalType = new List<int>(SupportSignalType);
-                lstSupportSignalType.Remove((int)SignalTypeDefine.SIGNAL_TYPE_ANALOG);
+                lstSupportSignalType.Remove(SignalTypeDefine.SIGNAL_TYPE_ANALOG);
                 if (lstSupportSignalType.Count > 0)
                 {
                     List<Algorithm.Signal> lst = new List<Algorithm.Signal>();
