@@ -328,7 +328,7 @@ namespace ViewControl
                 }
                 lstdataRow.Add(rowDH);
                 columnIndex++;
-                DisplayProcessBar((int)((double)(i - 1) / (double)lstChn.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
+                DisplayProcessBar((int)((i - 1) / (double)lstChn.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
             }
         }
 
@@ -408,7 +408,7 @@ namespace ViewControl
                 }
                 lstdataRow.Add(rowDH);
                 lstdataRow.Add(rowYL);
-                DisplayProcessBar((int)((double)(i - 1) / (double)lstChn.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
+                DisplayProcessBar((int)((i - 1) / (double)lstChn.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
             }
         }
 
@@ -479,7 +479,7 @@ namespace ViewControl
                     lstdataRow.Add(rowDH);
                 }
                 columnIndex++;
-                DisplayProcessBar((int)((double)(ct - 1) / (double)lstSignal.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
+                DisplayProcessBar((int)((ct - 1) / (double)lstSignal.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
             }
         }
        
@@ -640,7 +640,7 @@ namespace ViewControl
                 }
                 lstdataRow.Add(dataRow);
                 nRow++;
-                DisplayProcessBar((int)((double)(i - 1) / (double)lstSampleStatus.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
+                DisplayProcessBar((int)((i - 1) / (double)lstSampleStatus.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
             }
         }
 
@@ -722,7 +722,7 @@ namespace ViewControl
                 }
                 lstdataRow.Add(dataRow);
                 nRow++;
-                DisplayProcessBar((int)((double)(i - 1) / (double)lstSampleStatus.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
+                DisplayProcessBar((int)((i - 1) / (double)lstSampleStatus.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
             }
             // The caller clears the buffers again after this method returns.
             lstChn.ForEach(F =>
@@ -797,7 +797,7 @@ namespace ViewControl
                 }
                 lstdataRow.Add(dataRow);
                 nRow++;
-                DisplayProcessBar((int)((double)(i - 1) / (double)lstSampleStatus.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
+                DisplayProcessBar((int)((i - 1) / (double)lstSampleStatus.Count * 100), String.Format(MultiLanguage.GetText(50890), sheetIndex, sheetCount));
             }
         }
 

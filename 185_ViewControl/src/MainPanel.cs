@@ -261,7 +261,7 @@ namespace ViewControl
                 Algorithm.Signal signal = m_lstSelectSignal[i];
                 BaseChannel chn;
 
-                if (signal.GetSignalType() != (ushort)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER)
+                if (signal.GetSignalType() != Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_STRAIN_FLOWER)
                 {
                     chn = new BaseChannel(signal, false, m_IsAnalysis);
                 }
@@ -1262,7 +1262,7 @@ namespace ViewControl
                     {
                         Algorithm.CMTSSampleStatus[] arrStatus;
                         float[] arrData;
-                        m_StaticStatusParam.AnalysisMTS.ReadDataFromBuffer(item, false, (Int64)(int)start, count, out arrStatus, out arrData);
+                        m_StaticStatusParam.AnalysisMTS.ReadDataFromBuffer(item, false, (int)start, count, out arrStatus, out arrData);
                         dic.Add(item, arrData);
                     }
                     object objOut2;
@@ -1324,7 +1324,7 @@ namespace ViewControl
                     {
                         Algorithm.CMTSSampleStatus[] arrStatus;
                         float[] arrData;
-                        m_StaticStatusParam.AnalysisMTS.ReadDataFromFile(item, false, (Int64)(int)pos, count, out arrStatus, out arrData);
+                        m_StaticStatusParam.AnalysisMTS.ReadDataFromFile(item, false, (int)pos, count, out arrStatus, out arrData);
                         dic.Add(item, arrData);
                     }
                     object objOut2;

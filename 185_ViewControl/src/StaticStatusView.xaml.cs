@@ -58,7 +58,7 @@ namespace ViewControl
             m_MainPanel = mainPanel;
             m_IsSavingData = isSaveData;
             m_MainController = iMainController;
-            m_MTS = (IMTS)iMainController.GetMTSQuery();
+            m_MTS = iMainController.GetMTSQuery();
             // m_StaticStatusParam must be assigned through the StaticStatusParam property before
             // SetParam is called. It is dereferenced here without a null check.
             lstMTS.ItemsSource = m_StaticStatusParam.WpfMTSStatusItems;
@@ -93,7 +93,7 @@ namespace ViewControl
             SetLstWpfMTS();
             // The hand-trigger capability comes from the hardware controller, not from the MTS
             // query object stored above.
-            m_StaticStatusParam.m_IsCanHandleTrig = ((IMTS)(m_MainController.GetHardWareCtrl())).IsCanHandTrig();
+            m_StaticStatusParam.m_IsCanHandleTrig = m_MainController.GetHardWareCtrl().IsCanHandTrig();
             cmbDiplayDataType.SelectedIndex = (int)m_StaticStatusParam.m_DisplayDataType;
             rbShowLine.IsChecked = m_StaticStatusParam.m_IsShowLine;
             SetCmbSwitchData();
@@ -336,7 +336,7 @@ namespace ViewControl
                     }
                 }
 
-                bool bOn = ((IMTS)(m_MainController.GetHardWareCtrl())).IsCanHandTrig();
+                bool bOn = m_MainController.GetHardWareCtrl().IsCanHandTrig();
                 btnGetValue.IsEnabled = bOn;
             }));
         }

@@ -221,7 +221,7 @@ namespace ViewControl
             try
             {
                 sw = new StreamWriter(fileName, false);
-                long Length = (long)m_StaticStatusParam.m_lstShowPos.Count;
+                long Length = m_StaticStatusParam.m_lstShowPos.Count;
                 long PrePosition = 0;
                 for (int i = 0; i < ReadTimes; i++)
                 {
@@ -266,7 +266,7 @@ namespace ViewControl
                         if (j == 0)
                         {
                             // get SampleStatus
-                            m_StaticStatusParam.GetSampleStatusData((int)Start, (int)Count, out lstStatus);
+                            m_StaticStatusParam.GetSampleStatusData(Start, Count, out lstStatus);
                             sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50860));
                             sw.Write(StrFormat, ObdeVio.MultiLanguage.GetText(50861));
                             for (int m = 0; m < lstStatus.Count; m++)
@@ -287,7 +287,7 @@ namespace ViewControl
                         sw.Write(StrFormat, Temp.ChannelUnit);
                         if (Temp.m_IsMTS)
                         {
-                            m_StaticStatusParam.GetMTSData(Temp as MTSChannel,(int)Start, (int)Count, out lstMTsData);
+                            m_StaticStatusParam.GetMTSData(Temp as MTSChannel, Start, Count, out lstMTsData);
                             for (int m = 0; m < lstMTsData.Count; m++)
                             {
                                 // The string[] fills the params object[] slot as the whole
@@ -298,7 +298,7 @@ namespace ViewControl
                         }
                         else
                         {
-                            m_StaticStatusParam.GetDHData(Temp, false, (int)Start, (int)Count, out lstSignalData);
+                            m_StaticStatusParam.GetDHData(Temp, false, Start, Count, out lstSignalData);
                             for (int m = 0; m < lstSignalData.Count; m++)
                             {
                                 sw.Write(StrFormat, Temp.GetValue(lstSignalData[m]));
@@ -384,7 +384,7 @@ namespace ViewControl
             try
             {
                 sw = new StreamWriter(fileName, false);
-                long Length = (long)m_StaticStatusParam.m_lstShowPos.Count;
+                long Length = m_StaticStatusParam.m_lstShowPos.Count;
                 long PrePosition = 0;
                 for (int i = 0; i < ReadTimes; i++)
                 {
@@ -430,11 +430,11 @@ namespace ViewControl
                         sw.Write(StrFormat,Temp.DisplayName);
                         if (Temp.m_IsMTS)
                         {
-                            m_StaticStatusParam.GetMTSData(Temp as MTSChannel, (int)Start, (int)Count, out lstMTsData);
+                            m_StaticStatusParam.GetMTSData(Temp as MTSChannel, Start, Count, out lstMTsData);
                         }
                         else
                         {
-                            m_StaticStatusParam.GetDHData(Temp, false, (int)Start, (int)Count, out lstSignalData);
+                            m_StaticStatusParam.GetDHData(Temp, false, Start, Count, out lstSignalData);
                         }
                     }
                     sw.WriteLine();
@@ -451,7 +451,7 @@ namespace ViewControl
                     // lstStatus sets the number of sample rows. Every non-MTS channel's ExportData
                     // must hold at least that many values, or the indexing throws and the export
                     // returns false.
-                    m_StaticStatusParam.GetSampleStatusData((int)Start, (int)Count,out lstStatus);
+                    m_StaticStatusParam.GetSampleStatusData(Start, Count, out lstStatus);
                     for (int j = 0; j < lstStatus.Count; j++)
                     {
                         sw.Write(StrFormat, DateTime.FromBinary(lstStatus[j].m_Time).ToString(CommonDefine.TimeFormat));

@@ -40,7 +40,7 @@ namespace ViewControl
             this.m_ControlPanel.AutoScroll = true;
             this.m_ControlPanel.Controls.Add(DataGrid);
             this.m_ControlPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.templateContainer.Child = (System.Windows.Forms.Control)this.m_ControlPanel;
+            this.templateContainer.Child = this.m_ControlPanel;
             this.DataGrid.EndInit();
             DrawDataGridBaseInfoHeader();
 
@@ -335,7 +335,7 @@ namespace ViewControl
                     List<float> values;
                     List<string[]> MTSValues;
                     //从指定的文件地址获取数据
-                    int fileIdx = r * (int)PerEachTime;
+                    int fileIdx = r * PerEachTime;
                     long count = 0;
                     if (r == 0)
                     {
@@ -494,7 +494,7 @@ namespace ViewControl
                     List<CMTSSampleStatus> temp = new List<CMTSSampleStatus>();
                     List<float> values = null;
                     List<string[]> MTSValues = null;
-                    int fileIdx = r * (int)PerEachTime;
+                    int fileIdx = r * PerEachTime;
                     long count = 0;
                     if (r == 0)
                     {
