@@ -588,7 +588,7 @@ namespace ViewControl
             // null. Callers check for null.
             if (nStart >= 0 && nCount > 0)
             {
-                nReadedCount = m_Siganl.ReadSerialDataFromFile((int)m_InstantIndex, nStart, nCount, ref lstYData, ref lstXData, needX);
+                nReadedCount = m_Siganl.ReadSerialDataFromFile(m_InstantIndex, nStart, nCount, ref lstYData, ref lstXData, needX);
             }
             return nReadedCount;
         }
