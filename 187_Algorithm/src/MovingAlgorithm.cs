@@ -171,7 +171,7 @@ namespace Algorithm
             {
                 desSignal = this.CreateSignal(sourcesignal);
             }
-            ((SignalAttri)desSignal.GetAttri()).m_IsRealTime = true;
+            desSignal.GetAttri().m_IsRealTime = true;
             desSignal.SetSignalStatus(0);
             if (!sourcesignal.IsSignalValid())
             {
@@ -191,7 +191,7 @@ namespace Algorithm
             {
                 return;
             }
-            ((StockWaveAttri)stockSignal.GetStockWaveAttri()).stockWaveParam = (StockWaveParam)stockParam.Clone();
+            stockSignal.GetStockWaveAttri().stockWaveParam = stockParam.Clone();
             // Block size in samples is pulse width times 2.4, read as milliseconds, times the
             // sample rate; e.g. 10 ms at 1000 Hz gives 24 samples, and the cast cuts any fraction
             // toward zero.
@@ -341,7 +341,7 @@ namespace Algorithm
             public bool MatchesSignalType(Signal info)
             {
                 // Signals of any other class never match, whatever their type number.
-                return (info is StockMoveSignal && (((SignalAttri)(info as StockMoveSignal).GetStockWaveAttri()).m_SignalType == nType));
+                return (info is StockMoveSignal && ((info as StockMoveSignal).GetStockWaveAttri().m_SignalType == nType));
             }
         }
     }

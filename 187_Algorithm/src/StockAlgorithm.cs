@@ -24,7 +24,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Signal CreateSignal(int type)
         {
-            return CreateSignal((Signal)null);
+            return CreateSignal(null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -188,7 +188,7 @@ namespace Algorithm
             // Display limits are the acceleration widened by the offset percentages. For example,
             // acceleration 100, UpOffset 20 and DownOffset 10 give a top of 120 and a bottom of
             // -110.
-            stockSignal.UpdateMaxMinCoordValue(this.stockWaveParam.Acceleration * (1f + (((float)this.stockWaveParam.UpOffset) / 100f)), this.stockWaveParam.Acceleration * (-1f - (((float)this.stockWaveParam.DownOffset) / 100f)));
+            stockSignal.UpdateMaxMinCoordValue(this.stockWaveParam.Acceleration * (1f + (this.stockWaveParam.UpOffset / 100f)), this.stockWaveParam.Acceleration * (-1f - (this.stockWaveParam.DownOffset / 100f)));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -308,7 +308,7 @@ namespace Algorithm
             while (start < end)
             {
                 length = signal.ReadSerialDataFromFile(nInstantIndex, start,
-                    (long)(int)(start + 1000L > end ? end - start : 1000L), ref lstData, ref lstAuxData, false);
+                    (int)(start + 1000L > end ? end - start : 1000L), ref lstData, ref lstAuxData, false);
 
                 if (length != 0L)
                 {

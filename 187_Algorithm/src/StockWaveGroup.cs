@@ -40,7 +40,7 @@ namespace Algorithm
         {
             // Settings sit in a "StockWaveGroup" child element; when it is absent, stockParam
             // keeps its current values.
-            XmlNode stockNode = (XmlNode)node.SelectSingleNode("StockWaveGroup");
+            XmlNode stockNode = node.SelectSingleNode("StockWaveGroup");
             if (stockNode != null)
             {
                 // stockParam is never assigned in this class, so it must be set before loading or
@@ -52,7 +52,7 @@ namespace Algorithm
 
         public override void SaveGroup(XmlElement node)
         {
-            XmlElement stockNode = (XmlElement)node.OwnerDocument.CreateElement("StockWaveGroup");
+            XmlElement stockNode = node.OwnerDocument.CreateElement("StockWaveGroup");
             stockParam.SaveSignalParam(stockNode);
             node.AppendChild(stockNode);
             base.SaveGroup(node);

@@ -18,7 +18,7 @@ namespace Algorithm
         {
             if (node == null) return;
 
-            var element = (XmlNode)node.SelectSingleNode("StockWaveParam");
+            var element = node.SelectSingleNode("StockWaveParam");
             if (true)
             {
                 string value = string.Empty;
@@ -49,7 +49,7 @@ namespace Algorithm
             if (node == null) return;
             // Each call appends a new StockWaveParam child, so saving twice into one node yields
             // duplicates.
-            var element = (XmlElement)node.OwnerDocument.CreateElement("StockWaveParam");
+            var element = node.OwnerDocument.CreateElement("StockWaveParam");
             node.AppendChild(element);
             if (true)
             {
