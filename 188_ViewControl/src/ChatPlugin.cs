@@ -28,7 +28,7 @@ namespace ViewControl
             DisplayFacade df = new DisplayFacade();
             // The chart needs the control's handle and chart rectangle, so it is created only
             // after the control has been sized.
-            Display.Chat chat = (Display.Chat)df.CreateCommonChat(baseControl.Handle, baseControl.GetChartRect());
+            Display.Chat chat = df.CreateCommonChat(baseControl.Handle, baseControl.GetChartRect());
             df = null;
             
             InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);

@@ -50,7 +50,7 @@ namespace ViewControl
             m_SelSignalSerial = new string[1];
             if (currentSignal != null)
             {
-                m_SelSignalSerial[0] = ((SignalAttri)currentSignal.GetAttri()).m_SerialNumber;
+                m_SelSignalSerial[0] = currentSignal.GetAttri().m_SerialNumber;
             }
             return m_SelSignalSerial;
         }
@@ -89,7 +89,7 @@ namespace ViewControl
             }
 
             curSignalInfo = signainfo;
-            currentSignal = ((IFindSignal)(m_SignalQuery)).FindSignal((string)(((SignalInfo)signainfo).RunSerialNumber), ((SignalInfo)signainfo).SignalType, (string)(((SignalInfo)signainfo).SerialNumber));
+            currentSignal = m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
 
             // When the same signal is picked again by a normal selection rather than the arrow
             // keys, it is deselected and its algorithms are torn down. Arrow-key navigation keeps
@@ -123,7 +123,7 @@ namespace ViewControl
                 // works if the parameter really holds a float. The value in ms times 2.4 / 1000
                 // gives the X extent in seconds.
                 lineAgent.setPositionInfo(m_IsAnalysis, 0, 0.0, (float)pulseWidth * 2.4 / 1000, 0.0);
-                lineAgent.m_strYRunSerialNumber = (string)signainfo.RunSerialNumber;
+                lineAgent.m_strYRunSerialNumber = signainfo.RunSerialNumber;
                 lineAgent.m_YSignal = stockSignal;
 
                 AddLineInfo lineInfo;
@@ -225,22 +225,22 @@ namespace ViewControl
             }
 
             stockParam.stockAlgorithm = stockParam.stockGroup.CreateStockAlgorithm();
-            Signal stockSignal = (Signal)stockParam.stockAlgorithm.LinkSourceSignal(signal);
+            Signal stockSignal = stockParam.stockAlgorithm.LinkSourceSignal(signal);
 
             if (stockParam.moveAlgorithm != null)
             {
                 stockParam.moveAlgorithm.DelAlgorithm();
             }
-            stockParam.moveAlgorithm = (MovingAlgorithm)stockParam.stockGroup.CreateMoveAlgorithm();
-            Signal moveSignal = (Signal)stockParam.moveAlgorithm.LinkSourceSignal(stockSignal);
+            stockParam.moveAlgorithm = stockParam.stockGroup.CreateMoveAlgorithm();
+            Signal moveSignal = stockParam.moveAlgorithm.LinkSourceSignal(stockSignal);
 
             // The name, color and serial number are copied from the source signal so the derived
             // line looks like the original. After that, the serial number is overwritten with the
             // online tag used by ChangeSelectLine.
             moveSignal.EventDataChanged += UpdateDataSource;
-            moveSignal.ChangeSignalName((string)signal.GetName());
+            moveSignal.ChangeSignalName(signal.GetName());
             moveSignal.SetColor(signal.GetColor());
-            moveSignal.SetSerialNumber((string)signal.GetSerialNumber());
+            moveSignal.SetSerialNumber(signal.GetSerialNumber());
 
             signal.EventSignalNameChanged += SignalNameChanged;
             signal.EventBaseChanged += SourceSignalBaseChanged;
@@ -267,7 +267,7 @@ namespace ViewControl
 
             for (int i = 0; i < stockParam.moveAlgorithm.DesSignals.Count; i++)
             {
-                stockParam.moveAlgorithm.DesSignals[i].ChangeSignalName((string)e.datachangesignal.GetName());
+                stockParam.moveAlgorithm.DesSignals[i].ChangeSignalName(e.datachangesignal.GetName());
             }
         }
 
@@ -350,10 +350,10 @@ namespace ViewControl
 
             // A selection record is built for the neighbouring line. It keeps the current run
             // serial number, so the arrow keys only step within the same run.
-            SignalInfo info = new SignalInfo((Signal)null);
-            info.SerialNumber = (string)signals[0].GetSerialNumber();
+            SignalInfo info = new SignalInfo(null);
+            info.SerialNumber = signals[0].GetSerialNumber();
             info.SignalType = signals[0].GetSignalType();
-            info.RunSerialNumber = (string)curSignalInfo.RunSerialNumber;
+            info.RunSerialNumber = curSignalInfo.RunSerialNumber;
 
             // The flag tells ChangeSelectLine that this selection came from the arrow keys. It is
             // cleared right after the call.
@@ -537,7 +537,7 @@ namespace ViewControl
             // no node and returns false.
             if (stockParam != null && currentSignal != null)
             {
-                XmlElement newNode = (XmlElement)node.OwnerDocument.CreateElement("StockControlParam");
+                XmlElement newNode = node.OwnerDocument.CreateElement("StockControlParam");
 
                 ObdeVio.ExtFun.AddChild(newNode, "OffsetType", offsetIndex);
                 ObdeVio.ExtFun.AddChild(newNode, "StockControlType", (int)StockWaveType);
@@ -601,7 +601,7 @@ namespace ViewControl
 
         public override Bitmap PrintBitmap(Graphics g, Size preSize)
         {
-            Bitmap bmp = (Bitmap)base.PrintBitmap(g, preSize);
+            Bitmap bmp = base.PrintBitmap(g, preSize);
             CalAndDrawOffset(g, true);
             return bmp;
         }
@@ -628,8 +628,8 @@ namespace ViewControl
         private void ResetDisplay()
         {
             this.SetDisplayInfo(ObdeVio.MultiLanguage.GetText(3053), Acceleration);
-            this.SetDisplayInfo((string)ObdeVio.MultiLanguage.GetText(3054), PluaseWidth);
-            this.SetDisplayInfo((string)ObdeVio.MultiLanguage.GetText(3055), speedChangeRate);
+            this.SetDisplayInfo(ObdeVio.MultiLanguage.GetText(3054), PluaseWidth);
+            this.SetDisplayInfo(ObdeVio.MultiLanguage.GetText(3055), speedChangeRate);
 
             if (stockParamControl.Visible)
             {
@@ -648,7 +648,7 @@ namespace ViewControl
                 // line's position info, so the three must change together.
                 MinV = PluaseWidth * 2.4 / 1000;
 
-                ExtFun.SendCmd((Chat)(m_Chat), 118, MaxV, MinV);
+                ExtFun.SendCmd(m_Chat, 118, MaxV, MinV);
             }
         }
         private void SetDisplayInfo(string title, float value)
@@ -659,7 +659,7 @@ namespace ViewControl
             }
 
             // Values are shown with two decimals, in the current signal's color.
-            stockParamControl.UpdateDisplay(title, value.ToString("f2"), Color.FromArgb(((Signal)currentSignal).GetColor()));
+            stockParamControl.UpdateDisplay(title, value.ToString("f2"), Color.FromArgb(currentSignal.GetColor()));
         }
         private void CalAndDrawOffset(Graphics g, Boolean isPrint)
         {
@@ -673,7 +673,7 @@ namespace ViewControl
         // 采样频率确定其数据点个数
         private void GetOffsetData(out int pulseDataCount, out float[] offsetData)
         {
-            pulseDataCount = (int)StockAlgorithmCal.CalPulseDataCount(currentSignal.GetSampleFreq(), PluaseWidth);
+            pulseDataCount = StockAlgorithmCal.CalPulseDataCount(currentSignal.GetSampleFreq(), PluaseWidth);
             if (pulseDataCount != 0)
             {
                 // Twice the pulse point count, because the upper and lower tolerance curves are
@@ -724,7 +724,7 @@ namespace ViewControl
             Point[] pos1;
             Point[] pos;
             pos = null;
-            ExtFun.QueryCmd((Chat)(m_Chat), m_QueyCmd, 37, xArray, yArray);
+            ExtFun.QueryCmd(m_Chat, m_QueyCmd, 37, xArray, yArray);
             if (m_QueyCmd.m_wParam != null)
             {
                 pos1 = m_QueyCmd.m_wParam as Point[];
@@ -761,14 +761,14 @@ namespace ViewControl
 
             // The chart converts the pixel delta since the last point into a sample shift and a
             // value shift. originPoint then advances, so each move applies only its own increment.
-            if (ExtFun.QueryCmd((Chat)(m_Chat), m_QueyCmd, 36, originPoint, p))
+            if (ExtFun.QueryCmd(m_Chat, m_QueyCmd, 36, originPoint, p))
             {
                 int xMarginValue;
                 float yMarginValue;
                 xMarginValue = (int)m_QueyCmd.m_wParam;
                 yMarginValue = (float)m_QueyCmd.m_lParam;
                 stockParam.moveAlgorithm.MoveLine(xMarginValue, yMarginValue);
-                ExtFun.SendCmd((Chat)(m_Chat), 164, null, null);
+                ExtFun.SendCmd(m_Chat, 164, null, null);
                 originPoint = p;
             }
         }

@@ -49,7 +49,7 @@ namespace ViewControl
             Display.DisplayFacade df = new DisplayFacade();
             // The chart draws straight onto this control's window handle, so the handle must
             // already exist here.
-            chat = (Chat)df.CreateCommonChat(this.Handle, this.ClientRectangle);
+            chat = df.CreateCommonChat(this.Handle, this.ClientRectangle);
             df = null;
 
             StockWaveControl control = new StockWaveControl();

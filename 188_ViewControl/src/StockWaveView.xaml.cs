@@ -58,10 +58,10 @@ namespace ViewControl
         public StockWaveView()
         {
             this.InitializeComponent();
-            this.offset = new string[3] { "GB/T 14123-93", "GJB150.18-86", (string)ObdeVio.MultiLanguage.GetText(2359) };
+            this.offset = new string[3] { "GB/T 14123-93", "GJB150.18-86", ObdeVio.MultiLanguage.GetText(2359) };
             pluseData = new Dictionary<string, StockWaveType>();
-            this.pluse = new string[4] {(string)ObdeVio.MultiLanguage.GetText(2360),
-                                        (string)ObdeVio.MultiLanguage.GetText(2361),
+            this.pluse = new string[4] {ObdeVio.MultiLanguage.GetText(2360),
+                                        ObdeVio.MultiLanguage.GetText(2361),
                                         ObdeVio.MultiLanguage.GetText(2362),
                                         ObdeVio.MultiLanguage.GetText(2363)};
             // The keys are the localized display texts of pluse. The dictionary throws if two of
