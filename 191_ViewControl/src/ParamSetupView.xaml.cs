@@ -372,7 +372,7 @@ namespace ViewControl
             string filePath = "";
             // SaveFile reports the chosen path through the callback; if the dialog is cancelled,
             // filePath stays empty and nothing is written.
-            FenbeVel.WpfUtil.SaveFile(3284, ObdeVio.ValteRio.Desktop, (Action<string>)((string A) => { filePath = A; }), 4066, false);
+            FenbeVel.WpfUtil.SaveFile(3284, ObdeVio.ValteRio.Desktop, (string A) => { filePath = A; }, 4066, false);
             if (false == string.IsNullOrEmpty(filePath))
             {
                 SaveStrainParam(filePath);
@@ -474,7 +474,7 @@ namespace ViewControl
         private void btnLoadSaveParam_Click(object sender, RoutedEventArgs e)
         {
             string filePath = "";
-            FenbeVel.WpfUtil.SaveFile(3284, ObdeVio.ValteRio.Desktop, (Action<string>)((string A) => { filePath = A; }), 4066, false);
+            FenbeVel.WpfUtil.SaveFile(3284, ObdeVio.ValteRio.Desktop, (string A) => { filePath = A; }, 4066, false);
             if (false == string.IsNullOrEmpty(filePath))
             {
                 this.SaveLoadParam(filePath);
