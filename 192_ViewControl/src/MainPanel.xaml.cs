@@ -189,7 +189,7 @@ namespace ViewControl
                         // One hardware read per distinct machine channel returns a packed word.
                         // Each output's bit is taken from it; for example, value 0b0101 with nBit
                         // 2 gives 1.
-                        bool b = m_MainController.GetHardWareCtrl().GetCurIOValue(sig.GetAttri().m_MachineID, sig.GetAttri().m_MachineIP, (int)sig.GetAttri().m_MacChnID, out value);
+                        bool b = m_MainController.GetHardWareCtrl().GetCurIOValue(sig.GetAttri().m_MachineID, sig.GetAttri().m_MachineIP, sig.GetAttri().m_MacChnID, out value);
                         if (b)
                         {
                             foreach (WpfChannel chan in m_SwitchCliqueModel.IOChnParamItems)
@@ -432,8 +432,8 @@ namespace ViewControl
                 // intended state.
                 m_WriteIO.WriteIOChnOutputValue(signal.GetAttri().m_MachineID,
                     signal.GetAttri().m_MachineIP,
-                    (int)signal.GetAttri().m_MacChnID,
-                    (int)signal.GetAttri().m_MacCellID,
+                    signal.GetAttri().m_MacChnID,
+                    signal.GetAttri().m_MacCellID,
                     value);
             }
         }
@@ -495,7 +495,7 @@ namespace ViewControl
                 float curVal = wpfChanel.GetIOValue();
                 int nCurValue;
                 bool b = m_MainController.GetHardWareCtrl().GetCurIOValue(signal.GetAttri().m_MachineID,
-                    signal.GetAttri().m_MachineIP, (int)signal.GetAttri().m_MacChnID, out nCurValue);
+                    signal.GetAttri().m_MachineIP, signal.GetAttri().m_MacChnID, out nCurValue);
                 if (b)
                 {
                     int nbit = signal.GetDataIndex();

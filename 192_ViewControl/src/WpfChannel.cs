@@ -230,7 +230,7 @@ namespace ViewControl
                 return;
             }
             object pVal;
-            (SelectSignal as Algorithm.Signal).GetParamValue("GetIOAlarmStatus", null, out pVal);
+            SelectSignal.GetParamValue("GetIOAlarmStatus", null, out pVal);
             // This cast assumes GetIOAlarmStatus always yields a bool; a null or another type
             // throws.
             bool bAlarm = (bool)pVal;
