@@ -155,7 +155,7 @@ namespace ViewControl
             // The name is written but LoadLayOut does not read it; the signal is found by run
             // serial, type and serial number only.
             element.AddChild(XML_SIGNALNAME, m_SignalInfo.Name);
-            element.AddChild(XML_SIGNALTYPE, (object)m_SignalInfo.SignalType);
+            element.AddChild(XML_SIGNALTYPE, m_SignalInfo.SignalType);
 
             element.AddChild(XML_SIGNALSERIALNUM, m_SignalInfo.SerialNumber);
 
@@ -176,7 +176,7 @@ namespace ViewControl
             node.GetValue(XML_RUNSERIALNUM, ref rSerialNumber);
 
             // The cast throws if FindSignal returns an object that is not a Signal.
-            signal = (Signal)findsignal.FindSignal(rSerialNumber, type, serialNumber);
+            signal = findsignal.FindSignal(rSerialNumber, type, serialNumber);
             runSerial = rSerialNumber;
         }
 

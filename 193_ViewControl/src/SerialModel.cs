@@ -420,8 +420,8 @@ namespace ViewControl
                 ref yData, ref xData, true);
             ProtectDeal(ref xData, ref yData);
 
-            xDoubleData = (double[])GetDoubleData(xData);
-            yDoubleData = (double[])GetDoubleData(yData);
+            xDoubleData = GetDoubleData(xData);
+            yDoubleData = GetDoubleData(yData);
             return Count;
         }
         /// <summary>
@@ -443,8 +443,8 @@ namespace ViewControl
 
             ProtectDeal(ref xData, ref yData);
 
-            xDoubleData = (double[])GetDoubleData(xData);
-            yDoubleData = (double[])GetDoubleData(yData);
+            xDoubleData = GetDoubleData(xData);
+            yDoubleData = GetDoubleData(yData);
             return count;
         }
         /// <summary>

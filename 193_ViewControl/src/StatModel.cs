@@ -103,7 +103,7 @@ namespace ViewControl
         protected override string GetYData(double val)
         {
             int index = CarOctave.GetShakeFeeling(val);
-            return (string)MultiLanguage.GetText(index);
+            return MultiLanguage.GetText(index);
         }
     }
 

@@ -99,7 +99,7 @@ namespace ViewControl
             // check, which is harmless because removing an absent handler does nothing.
             if (m_isAnalysisChat == false)
             {
-                ((Common.IHardWareCtrl)main.GetHardWareCtrl()).ZeroValueChange += new EventHandler<EventArgs>(TableChat_ZeroValueChange);
+                main.GetHardWareCtrl().ZeroValueChange += new EventHandler<EventArgs>(TableChat_ZeroValueChange);
             }
         }
 
@@ -114,7 +114,7 @@ namespace ViewControl
             {
                 TimeSerialModel serialModel = lstSignal[i] as TimeSerialModel;
 
-                serialModel.SetBalance(IsBalance((Signal)serialModel.GetSignal()));
+                serialModel.SetBalance(IsBalance(serialModel.GetSignal()));
             }
 
             RefreshControl();
@@ -140,7 +140,7 @@ namespace ViewControl
             {
                 return true;
             }
-            IProject project = m_MainController.GetIProject() as IProject;
+            IProject project = m_MainController.GetIProject();
 
             if (project.IsSupportBalanceReresultDisplay(signal.GetInstrumentType()) == false)
             {
@@ -383,7 +383,7 @@ namespace ViewControl
                 m_BaseDraw.Dispose();
             }
 
-            ((Common.IHardWareCtrl)m_MainController.GetHardWareCtrl()).ZeroValueChange -= new EventHandler<EventArgs>(TableChat_ZeroValueChange);
+            m_MainController.GetHardWareCtrl().ZeroValueChange -= new EventHandler<EventArgs>(TableChat_ZeroValueChange);
         }
 
         private void ResetParam()
@@ -437,7 +437,7 @@ namespace ViewControl
         {
             if (m_lstSignalModel.Count != 0)
             {
-                Signal signal = (Signal)m_lstSignalModel[0].GetSignal();
+                Signal signal = m_lstSignalModel[0].GetSignal();
                 if (signal.GetSignalType() == 40)
                 {
                     return signal;
@@ -707,7 +707,7 @@ namespace ViewControl
 
             foreach (var item in m_lstSignalModel)
             {
-                if ((Algorithm.Signal)item.GetSignal() == signal)
+                if (item.GetSignal() == signal)
                 {
                     bRet = true;
                 }
@@ -793,7 +793,7 @@ namespace ViewControl
             // existing model is removed first, so the table never mixes kinds.
             if (m_lstSignalModel.Count > 0)
             {
-                Signal lastSignal = (Signal)m_lstSignalModel[0].GetSignal();
+                Signal lastSignal = m_lstSignalModel[0].GetSignal();
                 bool bLastIsTime = lastSignal.IsTimeSerial();
                 bool bIsStat = lastSignal.IsStatSerial();
                 int lastSignalType = lastSignal.GetSignalType();
@@ -1031,7 +1031,7 @@ namespace ViewControl
                     // list whenever the new signal's family differs from the first signal's.
                     foreach (ListData item in m_lstSignalModel)
                     {                        
-                        Signal signal = (Signal)item.GetSignal();
+                        Signal signal = item.GetSignal();
                         row.AddCell(GetSignalInfo(signal), contentColor);
                     }
 
@@ -1281,7 +1281,7 @@ namespace ViewControl
                     continue;
                 }
 
-                Signal signal = (Signal)m_lstSignalModel[i].GetSignal();
+                Signal signal = m_lstSignalModel[i].GetSignal();
                 row1.AddCell(GetSignalInfo(signal), contentColor);
             }
 
@@ -1384,7 +1384,7 @@ namespace ViewControl
                 return;
             }
 
-            Algorithm.Signal srcSignal = (Algorithm.Signal)signalModel.GetSignal();
+            Algorithm.Signal srcSignal = signalModel.GetSignal();
             UnRegisterSignalEvent(srcSignal);
 
             signalModel.Dispose();
@@ -1529,7 +1529,7 @@ namespace ViewControl
         private void SaveCustomLayOut(XmlElement node)
         {
             XmlElement tableNode;
-            tableNode = node.OwnerDocument.CreateElement("TableParam") as XmlElement;
+            tableNode = node.OwnerDocument.CreateElement("TableParam");
             m_TableParam.SaveLayOut(tableNode);
             node.AppendChild(tableNode);
 
@@ -1537,7 +1537,7 @@ namespace ViewControl
             // returns early.
             if (m_lstSignalModel.Count > 0)
             {
-                tableNode = (node.OwnerDocument.CreateElement("BaseModels")) as XmlElement;
+                tableNode = node.OwnerDocument.CreateElement("BaseModels");
             }
             else
             {
@@ -1549,7 +1549,7 @@ namespace ViewControl
 
             foreach (var item in m_lstSignalModel)
             {
-                XmlElement itemNode = (signalNode.OwnerDocument.CreateElement("BaseModel")) as XmlElement;
+                XmlElement itemNode = signalNode.OwnerDocument.CreateElement("BaseModel");
 
                 item.SaveLayOut(itemNode);
 
@@ -1560,7 +1560,7 @@ namespace ViewControl
         private void SaveWordLayOut(XmlElement node)
         {
             XmlElement tableNode;
-            tableNode = node.OwnerDocument.CreateElement(XML_TABLEDATA) as XmlElement;
+            tableNode = node.OwnerDocument.CreateElement(XML_TABLEDATA);
 
             node.AppendChild(tableNode);
 
@@ -1568,14 +1568,14 @@ namespace ViewControl
             for (int i = 0; i < m_lstRow.Count; i++)
             {
                 TableRow item = m_lstRow[i];
-                rowNode = (node.OwnerDocument.CreateElement("TableRow")) as XmlElement;
+                rowNode = node.OwnerDocument.CreateElement("TableRow");
                 
                 item.SaveLayOut(rowNode);
 
                 tableNode.AppendChild(rowNode);
             }
 
-            tableNode = node.OwnerDocument.CreateElement("DrawParam") as XmlElement;
+            tableNode = node.OwnerDocument.CreateElement("DrawParam");
 
             node.AppendChild(tableNode);
             m_DrawParam.SaveLayOut(tableNode);
@@ -1616,7 +1616,7 @@ namespace ViewControl
 
             for (int i = 0; i < nodelist.Count; i++)
             {
-                XmlNode nl = nodelist[i] as XmlNode;
+                XmlNode nl = nodelist[i];
 
                 Algorithm.Signal signal;
                 string strrunSerial;

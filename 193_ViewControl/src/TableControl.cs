@@ -72,7 +72,7 @@ namespace ViewControl
             Algorithm.PreviewInfo preViewInfo = null;
             if (this.m_DataPreView != null)
             {
-                preViewInfo = (Algorithm.PreviewInfo)this.m_DataPreView.GetTimeArea();
+                preViewInfo = this.m_DataPreView.GetTimeArea();
             }
             return preViewInfo;
         }

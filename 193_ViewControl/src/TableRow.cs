@@ -108,7 +108,7 @@ namespace ViewControl
         {
             foreach (TableCell tableCell in m_lstCell)
             {
-                XmlElement tableCellElement = (XmlElement)element.OwnerDocument.CreateElement(TableCell.XML_TABLECELL);
+                XmlElement tableCellElement = element.OwnerDocument.CreateElement(TableCell.XML_TABLECELL);
                 element.AppendChild(tableCellElement);
 
                 tableCell.SaveLayOut(tableCellElement);
@@ -123,7 +123,7 @@ namespace ViewControl
         {
             TableRow tableRow = new TableRow();
 
-            XmlNodeList tableCellList = (XmlNodeList)node.SelectNodes(TableCell.XML_TABLECELL);
+            XmlNodeList tableCellList = node.SelectNodes(TableCell.XML_TABLECELL);
 
             if (tableCellList != null)
             {

@@ -150,9 +150,9 @@ namespace ViewControl
 			Graphics graphics = Graphics.FromImage(this.m_TopButton);
 			graphics.Clear(ScrollBarDefine.m_Color);
 			graphics.DrawRectangle(ScrollBarDefine.m_Pen, 0, 0, width, height);
-			PointF pointF = new PointF(3f, (float)(height - 4));
-			PointF pointF2 = new PointF((float)(width - 3), (float)(height - 4));
-			PointF pointF3 = new PointF((float)width * 0.5f, 1f);
+			PointF pointF = new PointF(3f, height - 4);
+			PointF pointF2 = new PointF(width - 3, height - 4);
+			PointF pointF3 = new PointF(width * 0.5f, 1f);
 			GraphicsPath graphicsPath = new GraphicsPath();
 			graphicsPath.Reset();
 			graphicsPath.AddLine(pointF, pointF2);
@@ -176,8 +176,8 @@ namespace ViewControl
 			graphics.Clear(ScrollBarDefine.m_Color);
 			graphics.DrawRectangle(ScrollBarDefine.m_Pen, 0, 0, width, height);
 			PointF pointF = new PointF(3f, 4f);
-			PointF pointF2 = new PointF((float)(width - 3), 4f);
-			PointF pointF3 = new PointF((float)width * 0.5f, (float)(height - 1));
+			PointF pointF2 = new PointF(width - 3, 4f);
+			PointF pointF3 = new PointF(width * 0.5f, height - 1);
 			GraphicsPath graphicsPath = new GraphicsPath();
 			graphicsPath.AddLine(pointF, pointF2);
 			graphicsPath.AddLine(pointF2, pointF3);
