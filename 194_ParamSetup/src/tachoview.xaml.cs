@@ -384,7 +384,7 @@ namespace ParamSetup
         {
             WPFRennelia waveChn = PasteChannel;
             //初始化要粘贴的参数默认值
-            List<ShowParamInfo> lstShowParam = m_HardWareCtrl.GetShowParamList( (int)( (BaseChannel)waveChn.m_HardChannel ).m_nInstrumentType, (int)( (BaseChannel)waveChn.m_HardChannel ).m_nInterfaceType, (int)( (BaseChannel)waveChn.m_HardChannel ).MeasureType );
+            List<ShowParamInfo> lstShowParam = m_HardWareCtrl.GetShowParamList(waveChn.m_HardChannel.m_nInstrumentType, waveChn.m_HardChannel.m_nInterfaceType, waveChn.m_HardChannel.MeasureType);
 
             // Dialog slots 1 and 5 are filled from the channel itself, the unit and the Meterage.
             // The remaining slots 0, 2, 3 and 4 are mapped from the show-parameter IDs 4, 5, 12
@@ -559,7 +559,7 @@ namespace ParamSetup
                             {
                                 count = (int)endPos;
                             }
-                            signal.ReadSerialDataFromBuffer(0, endPos - count, (long)count, ref values, ref times, false);
+                            signal.ReadSerialDataFromBuffer(0, endPos - count, count, ref values, ref times, false);
                         }
                     }
                     else
@@ -667,7 +667,7 @@ namespace ParamSetup
             // Existing channels are disposed and unsubscribed before the list is rebuilt, so
             // calling this again, as the SensorType change does, does not stack handlers.
             DisposeChannels();
-            System.Collections.Generic.List<HardChannel> lstHardChannel = ((GroupChannelManage)m_MainController.GetOnLineGroupChannelManage()).GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_WAVE);
+            System.Collections.Generic.List<HardChannel> lstHardChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.CHANNEL_STYLE_WAVE);
             foreach (HardChannel hardChannel in lstHardChannel)
             {
                 RenneliaChnParam renneliaParam = hardChannel.m_MeasureInfo as RenneliaChnParam;
@@ -675,7 +675,7 @@ namespace ParamSetup
                 {
                     continue;
                 }
-                if (((SignalBaseParam)renneliaParam).m_IsSwitchRenneliaToTorque)
+                if (renneliaParam.m_IsSwitchRenneliaToTorque)
                 {
                     sensorTypeColumn.Width = new DataGridLength(140);
                     break;
