@@ -550,13 +550,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).IsAutoZAxis;
+                return CurrentChart.IsAutoZAxis;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).IsAutoZAxis = value;
+                    CurrentChart.IsAutoZAxis = value;
             }
         }
         public bool IsInputZ
@@ -564,13 +564,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).IsInputZ;
+                return CurrentChart.IsInputZ;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).IsInputZ = value;
+                    CurrentChart.IsInputZ = value;
             }
         }
 
@@ -586,13 +586,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).XSelectIndex;
+                return CurrentChart.XSelectIndex;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).XSelectIndex = value;
+                    CurrentChart.XSelectIndex = value;
             }
         }
 
@@ -606,13 +606,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).YSelectIndex;
+                return CurrentChart.YSelectIndex;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).YSelectIndex = value;
+                    CurrentChart.YSelectIndex = value;
             }
         }
 
@@ -621,13 +621,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).ManualMinX;
+                return CurrentChart.ManualMinX;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).ManualMinX = value;
+                    CurrentChart.ManualMinX = value;
             }
         }
 
@@ -636,13 +636,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).ManualMaxX;
+                return CurrentChart.ManualMaxX;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).ManualMaxX = value;
+                    CurrentChart.ManualMaxX = value;
             }
         }
 
@@ -651,13 +651,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).ManualMinZ;
+                return CurrentChart.ManualMinZ;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).ManualMinZ = value;
+                    CurrentChart.ManualMinZ = value;
             }
         }
 
@@ -666,13 +666,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).ManualMaxZ;
+                return CurrentChart.ManualMaxZ;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).ManualMaxZ = value;
+                    CurrentChart.ManualMaxZ = value;
             }
         }
 
@@ -681,13 +681,13 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).ManualMinY;
+                return CurrentChart.ManualMinY;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 if (this.CurrentChart != null)
-                    ((BRARENIA.I3DView)CurrentChart).ManualMinY = value;
+                    CurrentChart.ManualMinY = value;
             }
         }
 
@@ -696,7 +696,7 @@ namespace ViewControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return ((BRARENIA.I3DView)CurrentChart).ManualMaxY;
+                return CurrentChart.ManualMaxY;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
@@ -854,26 +854,26 @@ namespace ViewControl
             {
                 case 51:
                     string unit = chartSignal.GetUnit();
-                    CurrentChart.ZAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(2499), chartSignal.GetUnit());
-                    CurrentChart.YAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(2463), unit);
-                    CurrentChart.XAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(2464), unit);
-                    CurrentChart.InfoFormat = ((string)ObdeVio.MultiLanguage.GetText(2465)).Replace("{Unit}", unit);
+                    CurrentChart.ZAxisTitle = string.Format(ObdeVio.MultiLanguage.GetText(2499), chartSignal.GetUnit());
+                    CurrentChart.YAxisTitle = string.Format(ObdeVio.MultiLanguage.GetText(2463), unit);
+                    CurrentChart.XAxisTitle = string.Format(ObdeVio.MultiLanguage.GetText(2464), unit);
+                    CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(2465).Replace("{Unit}", unit);
                     break;
                 case 110:
-                    CurrentChart.ZAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(2499), chartSignal.GetUnit());
-                    CurrentChart.XAxisTitle = (string)ObdeVio.MultiLanguage.GetText(2480);
-                    CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(2481);
-                    CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(2482);
+                    CurrentChart.ZAxisTitle = string.Format(ObdeVio.MultiLanguage.GetText(2499), chartSignal.GetUnit());
+                    CurrentChart.XAxisTitle = ObdeVio.MultiLanguage.GetText(2480);
+                    CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(2481);
+                    CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(2482);
                     break;
                 case 184:
-                    SetTitle(2456, (F) => CurrentChart.XAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2454, (F) => CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2458, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2456, (F) => CurrentChart.XAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2454, (F) => CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2458, (F) => CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(F));
                     break;
                 case 39:
-                    SetTitle(2456, (F) => CurrentChart.XAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2459, (F) => CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2461, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2456, (F) => CurrentChart.XAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2459, (F) => CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2461, (F) => CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(F));
                     break;
                 default:
                     SetTitle();
@@ -891,38 +891,38 @@ namespace ViewControl
                 titleID = 2455;
             else
                 titleID = 2456;
-            SetTitle(titleID,(F)=> CurrentChart.XAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
+            SetTitle(titleID,(F)=> CurrentChart.XAxisTitle = ObdeVio.MultiLanguage.GetText(F));
             
             if (Time == 1)
             {
                 if (XAxisType == AXISSHOW_X_TYPE.Rotate)
                 {
-                    SetTitle(2456, (F) => CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2448, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2456, (F) => CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2448, (F) => CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(F));
                 }
                 else
                 {
-                    SetTitle(2454, (F) => CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2457, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2454, (F) => CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2457, (F) => CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(F));
                 }
             }
             else
             {
                 if (XAxisType == AXISSHOW_X_TYPE.Rotate)
                 {
-                    SetTitle(2456, (F) => CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2450, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2456, (F) => CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2450, (F) => CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(F));
                 }
                 else
                 {
-                    SetTitle(2454, (F) => CurrentChart.YAxisTitle = (string)ObdeVio.MultiLanguage.GetText(F));
-                    SetTitle(2449, (F) => CurrentChart.InfoFormat = (string)ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2454, (F) => CurrentChart.YAxisTitle = ObdeVio.MultiLanguage.GetText(F));
+                    SetTitle(2449, (F) => CurrentChart.InfoFormat = ObdeVio.MultiLanguage.GetText(F));
                 }
             }
             if (Linear == Display.AXIS_Y_TYPE.AXIS_YTYPE_DB)
-                SetTitle(2499, (F) => CurrentChart.ZAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(F), "dB"));
+                SetTitle(2499, (F) => CurrentChart.ZAxisTitle = string.Format(ObdeVio.MultiLanguage.GetText(F), "dB"));
             else
-                SetTitle(2499, (F) => CurrentChart.ZAxisTitle = string.Format((string)ObdeVio.MultiLanguage.GetText(F), this.chartSignal.GetUnit()));
+                SetTitle(2499, (F) => CurrentChart.ZAxisTitle = string.Format(ObdeVio.MultiLanguage.GetText(F), this.chartSignal.GetUnit()));
         }
 
 

@@ -149,11 +149,11 @@ namespace ViewControl
                     // The command text selects the action: BMP saves a picture, AVI adds a frame,
                     // BKPIC sets the background picture file, BKTRP sets the chart opacity in
                     // quarter steps.
-                    if (((object)cmd.m_wParam).ToString() == "BMP")
+                    if (cmd.m_wParam.ToString() == "BMP")
                     {
-                        FenbeVel.WpfUtil.ExportToPicture((FrameworkElement)((ThreeDControl)m_Parent).GetCurrentPanel(), true);
+                        FenbeVel.WpfUtil.ExportToPicture(((ThreeDControl)m_Parent).GetCurrentPanel(), true);
                     }
-                    else if (((object)cmd.m_wParam).ToString() == "AVI")
+                    else if (cmd.m_wParam.ToString() == "AVI")
                     {
                         // The file name is asked for only once, before the first frame, while no
                         // recording is running.
@@ -163,11 +163,11 @@ namespace ViewControl
                         }
                         avi.Save(cmd.m_lParam as CheckBox, ((ThreeDControl)m_Parent).GetCurrentPanel());
                     }
-                    else if (((object)cmd.m_wParam).ToString() == "BKPIC")
+                    else if (cmd.m_wParam.ToString() == "BKPIC")
                     {
-                        ((ThreeDControl)m_Parent).SetBackPic(((object)cmd.m_lParam).ToString());
+                        ((ThreeDControl)m_Parent).SetBackPic(cmd.m_lParam.ToString());
                     }
-                    else if (((object)cmd.m_wParam).ToString() == "BKTRP")
+                    else if (cmd.m_wParam.ToString() == "BKTRP")
                     {
                         ((ThreeDControl)m_Parent).SetOpacity(0.25 * (int)cmd.m_lParam);
                     }

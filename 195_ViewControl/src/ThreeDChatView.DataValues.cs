@@ -28,7 +28,7 @@ namespace ViewControl
 
             chat.AllFreqs = xData.ToList();
 
-            ((BRARENIA.I3DView)chat.CurrentChart).XDataCount = yCnt;
+            chat.CurrentChart.XDataCount = yCnt;
             chat.SelectSignalType = 51;
             for (int j = 0; j < yCnt; j++)
             {
@@ -98,7 +98,7 @@ namespace ViewControl
                 {
                     // The row start in the flat block is r * colCount. For example, colCount 64
                     // and r 2 start at 128.
-                    int idx = (int)(r * colCount);
+                    int idx = r * colCount;
 
                     xForStorage[c] = yData[idx + c];
                     // The column index is used as the x position of each point.
@@ -179,7 +179,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    Signal speed = signal.AssicateSignal as Signal;
+                    Signal speed = signal.AssicateSignal;
 
                     if (speed != null && m_IsYSelfDefine)
                     {
@@ -245,7 +245,7 @@ namespace ViewControl
 
             for (int i = 0; i < controls.Count; i++)
             {
-                s = controls[i].ChatSignal as Signal;
+                s = controls[i].ChatSignal;
                 if (s != null)
                 {
                     s.ResetBuffer();
@@ -380,7 +380,7 @@ namespace ViewControl
                 FFTSignal fftSignal = s as FFTSignal;
                 if (fftSignal != null)
                 {
-                    chat.SpectrumType = ((FFTAttri)fftSignal.GetFFTAttri()).m_FFTAlgParam.m_nSpectrumType;
+                    chat.SpectrumType = fftSignal.GetFFTAttri().m_FFTAlgParam.m_nSpectrumType;
                 }
             }
 

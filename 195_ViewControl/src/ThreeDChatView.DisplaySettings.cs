@@ -235,7 +235,7 @@ namespace ViewControl
             this.maxLineCount = this.lineCount;
             this.controls.ForEach(delegate(ThreeDChat a)
             {
-                a.LineCount = (int)((double)this.lineCount / (double)this.controls.Count);
+                a.LineCount = (int)(this.lineCount / (double)this.controls.Count);
             });
             // The parent is redrawn only when it is a ThreeDControl.
             ThreeDControl parent = this.m_Parent as ThreeDControl;

@@ -65,7 +65,7 @@ namespace ViewControl
             {
                 // This cast assumes the style's background brush is a SolidColorBrush. Any other
                 // brush type throws InvalidCastException here.
-                p.SetBackGround((System.Windows.Media.SolidColorBrush)(FenbeVel.ElriTix.GetColorBrush(m_CurrentStyle.ClrChartPanel)));
+                p.SetBackGround(FenbeVel.ElriTix.GetColorBrush(m_CurrentStyle.ClrChartPanel));
             }
             controls.ForEach(F => { F.SetStyle(m_CurrentStyle); });//<remarks>UserDefined成员--所有图形根据m_CurrentStyle重置</remarks>
         }

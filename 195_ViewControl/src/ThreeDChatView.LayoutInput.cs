@@ -97,7 +97,7 @@ namespace ViewControl
                 ObdeVio.ExtFun.AddChild(linecontrol, "SignalName", controls[i].ChatSignal.GetName());
                 // The cast needs every entry in controls to be a ThreeDChat, because the overlap
                 // size is read only from that type.
-                ObdeVio.ExtFun.AddChild(linecontrol, "Overlap", ((ThreeDChat)controls[i]).Overlap);
+                ObdeVio.ExtFun.AddChild(linecontrol, "Overlap", controls[i].Overlap);
                 ObdeVio.ExtFun.AddChild(linecontrol, "SampleFreq", controls[i].ChatSignal.GetSampleFreq());
                 ObdeVio.ExtFun.AddChild(linecontrol, "AnalysisBlockSize", controls[i].ChatSignal.GetAnalysisBlockSize());
                 ObdeVio.ExtFun.AddChild(linecontrol, "IsAutoZAxis", controls[i].IsAutoZAxis);
@@ -158,7 +158,7 @@ namespace ViewControl
             int displaytype = 0;
 
             // Every view-level setting comes from the single MiddleData element.
-            nodeLayOut = (XmlNode)chatnode["MiddleData"];
+            nodeLayOut = chatnode["MiddleData"];
             int axistype = 0;
             ObdeVio.ExtFun.GetValue(nodeLayOut, "LL", ref axistype);
             m_nZType = (AXIS_Y_TYPE)axistype;
@@ -185,7 +185,7 @@ namespace ViewControl
             {
                 if (tagsignals.Length == 3 && findSignal != null)
                 {
-                    speedSignal = (Signal)findSignal.FindSignal(tagsignals[0], Convert.ToInt32(tagsignals[1]), tagsignals[2]);
+                    speedSignal = findSignal.FindSignal(tagsignals[0], Convert.ToInt32(tagsignals[1]), tagsignals[2]);
                 }
             }
 
@@ -210,7 +210,7 @@ namespace ViewControl
             // controls.
             foreach (XmlNode nodechild in chatnode.SelectNodes("LineController"))
             {
-                XmlNode subnodechild = (XmlNode)nodechild["AxisDataCondition"];
+                XmlNode subnodechild = nodechild["AxisDataCondition"];
                 ObdeVio.ExtFun.GetValue(subnodechild, "SerialNumber", ref serialnumber);
                 ObdeVio.ExtFun.GetValue(subnodechild, "SignalType", ref signaltype);
                 ObdeVio.ExtFun.GetValue(subnodechild, "SignalUnit", ref unit);
@@ -235,7 +235,7 @@ namespace ViewControl
                 ObdeVio.ExtFun.GetValue(subnodechild, "HorizonSliceYMax", ref m_HorizonSliceYMax);
                 m_HorizonSliceCursorPos.Load(subnodechild);
                 ObdeVio.ExtFun.GetValue(subnodechild, "StatInfo", ref m_StatInfo);
-                nodeLayOut = (XmlNode)nodechild["LayOutData"];
+                nodeLayOut = nodechild["LayOutData"];
                 ObdeVio.ExtFun.GetValue(nodeLayOut, "UV", ref uv);
                 ObdeVio.ExtFun.GetValue(nodeLayOut, "LV", ref lv);
                 Signal signal = null;
@@ -254,7 +254,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    signal = (Signal)findSignal.FindSignal(runserialnumber, signaltype, serialnumber);
+                    signal = findSignal.FindSignal(runserialnumber, signaltype, serialnumber);
                 }
                 // A line whose signal cannot be found is dropped, and the remaining lines still
                 // load. The view can end up with fewer lines than TotalLine.

@@ -169,7 +169,7 @@ namespace ViewControl
             // ChangeParam.
             if (this.controls.Count == 0)
             {
-                this.lineCount = ((I3DView) item.CurrentChart).MaxXCount;
+                this.lineCount = item.CurrentChart.MaxXCount;
                 this.maxLineCount = this.lineCount;
             }
             this.ChangeParam(item);
@@ -233,11 +233,11 @@ namespace ViewControl
             chat.ManualMinY = this.m_manualMinY;
             chat.ManualMaxY = this.m_manualMaxY;
             chat.SetStyle(this.m_CurrentStyle);
-            ((I3DView) chat.CurrentChart).AllowMaxCountChanged += new RoutedEventHandler(this.XYZ_AllowMaxCountChanged);
-            ((I3DView) chat.CurrentChart).MouseDownEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseDownEvent);
-            ((I3DView) chat.CurrentChart).MouseMoveEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseMoveEvent);
-            ((I3DView) chat.CurrentChart).MouseUpEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseUpEvent);
-            ((I3DView) chat.CurrentChart).KeyDownEvent += new Action<KeyEventArgs>(this.CurrentChart_KeyDownEvent);
+            chat.CurrentChart.AllowMaxCountChanged += new RoutedEventHandler(this.XYZ_AllowMaxCountChanged);
+            chat.CurrentChart.MouseDownEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseDownEvent);
+            chat.CurrentChart.MouseMoveEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseMoveEvent);
+            chat.CurrentChart.MouseUpEvent += new Action<MouseEventArgs>(this.CurrentChart_MouseUpEvent);
+            chat.CurrentChart.KeyDownEvent += new Action<KeyEventArgs>(this.CurrentChart_KeyDownEvent);
             chat.UpValue = (float) chat.ChatSignal.GetMaxCoordValue();
             chat.LowValue = (float) chat.ChatSignal.GetMinCoordValue();
             // m_Parent is assumed to be a ThreeDControl here; any other parent type makes this
@@ -292,16 +292,16 @@ namespace ViewControl
                 return;
             }
             parent.ResetBackground();
-            UniformGrid grid = (UniformGrid) parent.GetCurrentPanel();
+            UniformGrid grid = parent.GetCurrentPanel();
             if (isAdded)
             {
                 // The chart's user control must be a grid child to be shown; DeleteController
                 // removes the same element through ResetRows.
-                grid.Children.Add(((I3DView) chat.CurrentChart).GetUserControl());
+                grid.Children.Add(chat.CurrentChart.GetUserControl());
             }
             else
             {
-                grid.Children.Remove(((I3DView) chat.CurrentChart).GetUserControl());
+                grid.Children.Remove(chat.CurrentChart.GetUserControl());
             }
             // The grid uses one row for up to two charts and two rows for three or more. For
             // example, with 3 charts the UniformGrid lays them out 2 by 2.

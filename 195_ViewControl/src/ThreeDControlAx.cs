@@ -32,7 +32,7 @@ namespace ViewControl
             btn.Height =  25;
             btn.Width = 105;
             btn.Click += new EventHandler(btn_Click);
-            btn.Text = MultiLanguage.GetText(4439) as string;
+            btn.Text = MultiLanguage.GetText(4439);
             this.Controls.Add(btn);
 
             btn.Hide();  
@@ -60,13 +60,13 @@ namespace ViewControl
             {
                 tm.Stop();
                 b = true;
-                btn.Text = MultiLanguage.GetText(4093) as string; 
+                btn.Text = MultiLanguage.GetText(4093); 
             }
             else
             {
                 tm.Start();
                 b = false;
-                btn.Text = MultiLanguage.GetText(4439) as string;
+                btn.Text = MultiLanguage.GetText(4439);
             }  
         }
 
@@ -104,7 +104,7 @@ namespace ViewControl
             var ctrl = new ThreeDControl();
             chat = new ThreeDChatView(true);
             ctrl.Parent = this;
-            ctrl.SetupForWord((int)this.Width, (int)this.Height, this.XmlData, "ThreeD", chat, str, this.IsBigData, "//LineSourceDataY", 0);
+            ctrl.SetupForWord(this.Width, this.Height, this.XmlData, "ThreeD", chat, str, this.IsBigData, "//LineSourceDataY", 0);
             // Only large data sets are played back on the timer, so only they get the pause
             // button.
             if (this.IsBigData)

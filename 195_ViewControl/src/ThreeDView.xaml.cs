@@ -34,7 +34,7 @@ namespace ViewControl
             ParamControlUtil.InitDBMeterage(cmbDBRefMeterage);
             // The text under id 2498 is split on commas and parsed into floats, but the list is
             // only local and is dropped when the constructor ends; an empty text returns early.
-            string viewParam = MultiLanguage.GetText(2498) as string;
+            string viewParam = MultiLanguage.GetText(2498);
             if (string.IsNullOrEmpty(viewParam))
                 return;
             string[] strs = viewParam.Split(',');
@@ -191,7 +191,7 @@ namespace ViewControl
             string fileFolder = "";
 
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
-            dialog.Description = (string)MultiLanguage.GetText(4048);
+            dialog.Description = MultiLanguage.GetText(4048);
             dialog.SelectedPath = ValteRio.Desktop;
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -381,7 +381,7 @@ namespace ViewControl
             tbDbTitle.Visibility = dbGrid.Visibility = GetVisibility(cb_ZType.SelectedIndex == 2);
 
             // Log is hidden when the display type's integer value is 0.
-            logCmbItem.Visibility = (int)disType == 0 ? Visibility.Collapsed : Visibility.Visible;
+            logCmbItem.Visibility = disType == 0 ? Visibility.Collapsed : Visibility.Visible;
             // Query 66: true means a time Y axis. False selects the speed axis and restores the
             // speed signal from query 65, falling back to the first entry.
             ExtFun.QueryCmd(chat, qCmd, 66);
@@ -491,7 +491,7 @@ namespace ViewControl
                 {
                     // Same check as above, but through a ThreeDChat cast; the cast throws if the
                     // first element is not a ThreeDChat.
-                    if (((ThreeDChat)chat.GetThreeDChats()[0]).ChatSignal.GetSignalType() == 39)
+                    if (chat.GetThreeDChats()[0].ChatSignal.GetSignalType() == 39)
                     {
                         isVisible = false;
                     }
@@ -600,7 +600,7 @@ namespace ViewControl
         private void AxisType_Checked(object sender, RoutedEventArgs e)
         {
             RadioButton rb = sender as RadioButton;
-            string sTag = (string)rb.Name;
+            string sTag = rb.Name;
             // The style number is taken from the button name, so b3D0 to b3D3 send "0" to "3".
             // Renaming these buttons changes what is sent.
             string sType = sTag.Replace("b3D", "");
