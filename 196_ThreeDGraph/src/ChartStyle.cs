@@ -968,7 +968,7 @@ namespace ThreeDGraph
                     stringFormat.Alignment = StringAlignment.Far;
 
                     ts = g.MeasureString(value.ToString(), TickFont);
-                    v = new Point3((float)points[0].X, value, points[0].Z, points[0].W, 0);
+                    v = new Point3(points[0].X, value, points[0].Z, points[0].W, 0);
                     v.Transform(m, m_WaterFallControl, this);
                     // Text is right-aligned with Far, so adding the text width moves it to start
                     // at the tick point instead of ending there.
@@ -984,7 +984,7 @@ namespace ThreeDGraph
                 float m_setZValue = SetDigital(value, ZDigital);//按小数设置
                 stringFormat.Alignment = StringAlignment.Far;
 
-                v = new Point3((float)points[2].X, points[2].Y, value, points[2].W, 0);
+                v = new Point3(points[2].X, points[2].Y, value, points[2].W, 0);
                 v.Transform(m, m_WaterFallControl, this);
                 g.DrawString(m_setZValue.ToString(), TickFont, brush, new PointF(v.X, v.Y - ts.Height / 2), stringFormat);
             }
@@ -1011,7 +1011,7 @@ namespace ThreeDGraph
             g.TranslateTransform(xUnitPoints[1].X, xUnitPoints[1].Y);
             g.RotateTransform(angle);
 
-            g.DrawString(XUnit, LabelFont, brush, new PointF(0f, (float)(-LabelFont.Height)), stringFormat);
+            g.DrawString(XUnit, LabelFont, brush, new PointF(0f, -LabelFont.Height), stringFormat);
             g.Restore(state);
             #endregion
 
@@ -1032,7 +1032,7 @@ namespace ThreeDGraph
             state = g.Save();
             g.TranslateTransform(yUnitPoints[1].X, yUnitPoints[1].Y);
             g.RotateTransform(angle);
-            g.DrawString(YUnit, LabelFont, brush, new PointF(0f, (float)(-LabelFont.Height)), stringFormat);
+            g.DrawString(YUnit, LabelFont, brush, new PointF(0f, -LabelFont.Height), stringFormat);
             g.Restore(state);
             #endregion
 
@@ -1298,7 +1298,7 @@ namespace ThreeDGraph
                     stringFormat.Alignment = StringAlignment.Far;
 
                     ts = g.MeasureString(yValue.ToString(), TickFont);
-                    v = new Point3((float)points[0].X, yValue, points[0].Z, points[0].W, 0);
+                    v = new Point3(points[0].X, yValue, points[0].Z, points[0].W, 0);
                     v.LogTransform(m, m_WaterFallControl, this);
                     g.DrawString(m_setYValue.ToString(), TickFont, brush, new PointF(v.X + ts.Width, v.Y - ts.Height / 2), stringFormat);
                 }
@@ -1327,7 +1327,7 @@ namespace ThreeDGraph
                     value = ZMax;
                     zValue = SetDigital(value, ZDigital);//按小数设置
                     stringFormat.Alignment = StringAlignment.Far;
-                    v = new Point3((float)points[2].X, points[2].Y, value, points[2].W, 0);
+                    v = new Point3(points[2].X, points[2].Y, value, points[2].W, 0);
                     v.LogTransform(m, m_WaterFallControl, this);
                     g.DrawString(zValue.ToString(), TickFont, brush, new PointF(v.X, v.Y - ts.Height / 2), stringFormat);
                     break;
@@ -1341,7 +1341,7 @@ namespace ThreeDGraph
                 zValue = value;
                 stringFormat.Alignment = StringAlignment.Far;
                 points = CoordinatesOfChartBox();
-                v = new Point3((float)points[2].X, points[2].Y, value, points[2].W, 0);
+                v = new Point3(points[2].X, points[2].Y, value, points[2].W, 0);
 
                 v.LogTransform(m, m_WaterFallControl, this);
                 // A decade label that would fall within one text height of the ZMax label is
@@ -1378,7 +1378,7 @@ namespace ThreeDGraph
             g.TranslateTransform(xUnitPoints[1].X, xUnitPoints[1].Y);
             g.RotateTransform(angle);
 
-            g.DrawString(XUnit, LabelFont, brush, new PointF(0f, (float)(-LabelFont.Height)), stringFormat);
+            g.DrawString(XUnit, LabelFont, brush, new PointF(0f, -LabelFont.Height), stringFormat);
             g.Restore(state);
             #endregion
 
@@ -1399,7 +1399,7 @@ namespace ThreeDGraph
             state = g.Save();
             g.TranslateTransform(yUnitPoints[1].X, yUnitPoints[1].Y);
             g.RotateTransform(angle);
-            g.DrawString(YUnit, LabelFont, brush, new PointF(0f, (float)(-LabelFont.Height)), stringFormat);
+            g.DrawString(YUnit, LabelFont, brush, new PointF(0f, -LabelFont.Height), stringFormat);
             g.Restore(state);
             #endregion
 
@@ -1433,7 +1433,7 @@ namespace ThreeDGraph
             stringFormat.Alignment = StringAlignment.Center;
             SetDigital(ZMax, ZDigital);//按小数设置
             stringFormat.Alignment = StringAlignment.Far;
-            Point3 v = new Point3((float)points[2].X, points[2].Y, ZMax, points[2].W, 0);
+            Point3 v = new Point3(points[2].X, points[2].Y, ZMax, points[2].W, 0);
             v.LogTransform(m, m_WaterFallControl, this);
             return v.Y;
         }

@@ -170,8 +170,8 @@ namespace ThreeDGraph
 
                         if (j < pNew.Length - 1)
                         {
-                            pointsLinePen[j] = new System.Drawing.PointF((float)pNew[j].X,
-                                (float)pNew[j].Y);
+                            pointsLinePen[j] = new System.Drawing.PointF(pNew[j].X,
+                                pNew[j].Y);
                         }
                     }
                 }
@@ -184,8 +184,8 @@ namespace ThreeDGraph
                         pNew[j].Index = pointsClone[i][j].Index;
                         if (j < pNew.Length - 1)
                         {
-                            pointsLinePen[j] = new System.Drawing.PointF((float)pNew[j].X,
-                                (float)pNew[j].Y);
+                            pointsLinePen[j] = new System.Drawing.PointF(pNew[j].X,
+                                pNew[j].Y);
                         }
                     }
                 }
@@ -223,8 +223,8 @@ namespace ThreeDGraph
                         Single val = (Single)(cs.SetDigital(pointsClone[i][xspoints[0].Length - 2].W,
                             cs.YDigital));
                         g.DrawString(val.ToString(), MyLabelFont, MyLabelBrush,
-                            (Single)xspoints[i][xspoints[0].Length - 1].X,
-                            (Single)xspoints[i][xspoints[0].Length - 1].Y);
+                            xspoints[i][xspoints[0].Length - 1].X,
+                            xspoints[i][xspoints[0].Length - 1].Y);
                         pvious = i;
                     }
                 }
