@@ -25,7 +25,7 @@ namespace ViewControl
             baseControl = new TimeDumpControl();
             paramControl = new TimeDumpView();
             DisplayFacade df = new DisplayFacade();
-            Chat chat = (Chat)df.CreateCommonChat(baseControl.Handle, baseControl.GetChartRect());
+            Chat chat = df.CreateCommonChat(baseControl.Handle, baseControl.GetChartRect());
             InitBaseControl(baseControl, paramControl, chat, projectParam, node, isProjectChat);
         }
     }

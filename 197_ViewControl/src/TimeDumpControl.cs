@@ -153,7 +153,7 @@ namespace ViewControl
         /// <returns></returns>
         public override Bitmap PrintBitmap(Graphics g, Size preSize)
         {
-            var result = (Bitmap)base.PrintBitmap(g, preSize);
+            var result = base.PrintBitmap(g, preSize);
             
             this.CalScreenPoint(g, true);
             
@@ -277,7 +277,7 @@ namespace ViewControl
 
             float[] xOrigin = null;
             float[] zOrigin = null; 
-            signal.ReadSerialDataFromBuffer(pos.BlockIndex, pos.ScreenStartPos + start, (long)count, ref zOrigin, ref xOrigin, true);
+            signal.ReadSerialDataFromBuffer(pos.BlockIndex, pos.ScreenStartPos + start, count, ref zOrigin, ref xOrigin, true);
 
             // The envelope arrays are sized from zOrigin, so a read that leaves zOrigin null fails
             // here, before the length check below.
@@ -601,7 +601,7 @@ namespace ViewControl
                 Position curPos = (Position)cmd.m_wParam;
                 if (curPos != null)
                 {
-                    PreviewInfo pvInfo = (PreviewInfo)m_DataPreView.GetTimeArea();
+                    PreviewInfo pvInfo = m_DataPreView.GetTimeArea();
                     selParam.m_nInstantIndex = pvInfo.InstantIndex;
                     selParam.m_dbBeginTime = pvInfo.StartTime;
                     selParam.m_dbEndTime = pvInfo.EndTime;

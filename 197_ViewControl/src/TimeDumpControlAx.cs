@@ -45,7 +45,7 @@ namespace ViewControl
             TimeDumpControl c = new TimeDumpControl();
 
             DisplayFacade chatFacade = new DisplayFacade();//创建聊天窗口门面
-            chat = (Chat)chatFacade.CreateCommonChat(this.Handle, this.ClientRectangle);//创建聊天窗口
+            chat = chatFacade.CreateCommonChat(this.Handle, this.ClientRectangle);//创建聊天窗口
             chatFacade = null;
 
             c.Parent = this;

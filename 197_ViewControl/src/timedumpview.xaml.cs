@@ -166,7 +166,7 @@ namespace ViewControl {
             TabItem ti = new TabItem();
             // The child's Tag becomes the tab header.
             ti.Header = control.Tag;
-            ti.Content = (object)control;
+            ti.Content = control;
             // The lookup key is the literal text shown, and if no resource matches it the as cast
             // yields a null style.
             ti.Style = (Application.Current.Resources["{StaticResource DHTabItemViewStyle}"] as System.Windows.Style);
