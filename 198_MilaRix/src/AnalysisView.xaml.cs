@@ -499,7 +499,7 @@ namespace MilaRix
                 xCoord[i] = i * step;
             }
 
-            m_Signal.SaveBlockDataToBuffer(0, (int)blockCount, ConvertComplexToFloat(data, blockCount), xCoord, false,
+            m_Signal.SaveBlockDataToBuffer(0, blockCount, ConvertComplexToFloat(data, blockCount), xCoord, false,
                                            false);
             m_Signal.FireDataChangedEvent(false);
         }

@@ -120,7 +120,7 @@ namespace MilaRix
                 // Reads the field, not SelectedSignal, so it shows the last value stored or pulled
                 // in by a read. The object cast forces a reference null check, bypassing any ==
                 // overload on Signal.
-                if ((object)selectedSignal == null)
+                if (selectedSignal == null)
                     return "Null";
                 else
                     return selectedSignal.GetName();
