@@ -81,7 +81,7 @@ namespace ViewControl
 			{
 				return;
 			}
-			double minWidth = allWidth / ((double)(columns.Count - FixedColumnCount));
+			double minWidth = allWidth / (columns.Count - FixedColumnCount);
 			if (minWidth < ColumnMinWidth)
 			{
 				return;

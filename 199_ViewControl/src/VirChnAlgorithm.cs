@@ -165,7 +165,7 @@ namespace ViewControl
             signal.SetMacAndChnID(0,0,0,0,0);//设备号
             signal.SetColor(System.Drawing.Color.Red.ToArgb());
             signal.SetMaxMinCoordValue(10000, -10000);//设置最大最小坐标值
-            signal.SetSignalType((int)SIGNALTYPE.SIGNALTYPE_VIRCHN);
+            signal.SetSignalType(SIGNALTYPE.SIGNALTYPE_VIRCHN);
             signal.SetSampleFreq(1, 1);//设置采样频率
             signal.SetDataBuffer(new DataBuffer(2));
 
