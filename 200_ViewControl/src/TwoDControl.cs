@@ -176,7 +176,7 @@ namespace ViewControl
             Position pos = (Position)m_QueyCmd.m_wParam;
             if (pos != null)
             {
-                PreviewInfo previewInfo = (PreviewInfo)m_DataPreView.GetTimeArea();
+                PreviewInfo previewInfo = m_DataPreView.GetTimeArea();
                 nInstantIndex = previewInfo.InstantIndex;
             }
 
@@ -244,7 +244,7 @@ namespace ViewControl
                     float[] xData = pController.GetLineCoordData().m_aXLineCoordData;
                     float[] yData = pController.GetLineCoordData().m_aYLineCoordData;
 
-                    Signal signal = (Signal)pController.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
+                    Signal signal = pController.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
 
                     if (xData == null || yData == null)
                     {
@@ -497,7 +497,7 @@ namespace ViewControl
                         // In folder mode each file is named after its signal, so two curves whose
                         // signals share a name map to the same path and the later one replaces the
                         // earlier file.
-                        string temp = (string)pController.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal.GetName();
+                        string temp = pController.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal.GetName();
 
                         string strTemPath = "";
                         if (outPutType == 0)
@@ -621,7 +621,7 @@ namespace ViewControl
                 File.Delete(fileName);
             }
 
-            String Name = (string)signal.GetName();
+            String Name = signal.GetName();
 
             //修改文件操作方式
             try
@@ -788,7 +788,7 @@ namespace ViewControl
                 // the base class.
                 case TITLE:
                     {
-                        node.InnerText = ((Chat)this.GetChat()).m_strTitle;
+                        node.InnerText = this.GetChat().m_strTitle;
                         return;
                     }
             }
@@ -808,7 +808,7 @@ namespace ViewControl
                 // key registered in the constructor.
                 case TITLE:
                     {
-                        ((Chat)this.GetChat()).m_strTitle = node.InnerText;
+                        this.GetChat().m_strTitle = node.InnerText;
                         return;
                     }
             }
