@@ -36,7 +36,7 @@ namespace MilaRix
 
             // The coordinate range is fixed at ±10000 regardless of the source signal's range.
             bSignal.SetMaxMinCoordValue(10000, -10000);
-            bSignal.SetSignalType((short)SIGNAL_TYPE.SIGNAL_TYPE_FFT);
+            bSignal.SetSignalType(SIGNAL_TYPE.SIGNAL_TYPE_FFT);
             bSignal.SetSampleFreq(sourceSignal.GetSampleFreq(), 1);
 
             bSignal.SetDataBuffer(new DataBuffer(1));

@@ -271,7 +271,7 @@ namespace MilaRix
             }
 
             // Time of the last sample is (N-1)/fs. Example: 1001 points at 100 Hz gives 10 s.
-            return (float)(totalDataCount - 1) / m_Signal.GetSampleFreq();
+            return (totalDataCount - 1) / m_Signal.GetSampleFreq();
         }
 
         public override void SaveLayOut(XmlElement element)
