@@ -338,13 +338,13 @@ namespace ViewControl
         {             
             // Invoke marshals to the UI thread and blocks the caller until the refresh has
             // finished.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 if (m_RecorderChart != null)
                 {
                     m_RecorderChart.RefreshChat();
                 }
-            }));
+            });
         }
 
         public void Dispose()
