@@ -180,11 +180,11 @@ namespace ParamSetup
                 ch.FullRand = item.m_fltFullValue.ToString();
                 ch.SignalDetail = signal.GetSignalDetail();
                 ch.SignalStatus = item.IsChannelUsed() ? 1 : 0;
-                ch.InputFrame = ObdeVio.ExtFun.ToInt((string)m_Hardctrl.GetParamValue(item, 93));
+                ch.InputFrame = ObdeVio.ExtFun.ToInt(m_Hardctrl.GetParamValue(item, 93));
 
                 // Parameter 92 is read as "width*height"; a value without '*' sets only the width,
                 // and the height keeps its default.
-                string[] strcomarr = ((string)m_Hardctrl.GetParamValue(item, 92)).Split('*');
+                string[] strcomarr = m_Hardctrl.GetParamValue(item, 92).Split('*');
                 if (strcomarr != null && strcomarr.Length > 0)
                 {
                     ch.InputWidth = ObdeVio.ExtFun.ToInt(strcomarr[0]);
@@ -194,7 +194,7 @@ namespace ParamSetup
                     }
                 }
 
-                ch.CompressType = m_Hardctrl.GetParamValue(item, 94) as string;
+                ch.CompressType = m_Hardctrl.GetParamValue(item, 94);
                 ch.StoreStatus = signal.IsStoreData();
                 ch.MeterageList = Channel.IniCfgQuery.GetMeterageByMeasureType(item.MeasureType);
                 ch.Meterage = Channel.IniCfgQuery.GetMeasureMeterageName(item.m_nMeterageType);
@@ -387,7 +387,7 @@ namespace ParamSetup
                 if (null != tb.Tag)
                 {
                     List<Channel_Key> notassicateChannellist = new List<Channel_Key>();
-                    WPFChannel ch = (tb as FrameworkElement).Tag as WPFChannel;
+                    WPFChannel ch = tb.Tag as WPFChannel;
                     // IsAll is flipped, the status and save flag are toggled, then IsAll is
                     // flipped back, so while SignalStatus changes IsAll is the opposite of its
                     // starting value; when it starts false this suppresses the per-channel handler
@@ -414,7 +414,7 @@ namespace ParamSetup
             {
                 if (null != tb.Tag)
                 {
-                    WPFChannel ch = (tb as FrameworkElement).Tag as WPFChannel;
+                    WPFChannel ch = tb.Tag as WPFChannel;
 
                     // Recording can only be toggled on a channel that is switched on; clicking an
                     // off channel forces the store flag to false without writing it to the signal.

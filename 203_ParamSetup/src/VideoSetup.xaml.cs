@@ -55,7 +55,7 @@ namespace ParamSetup
 
                 // The setter uses the new value without a null check, so assigning null throws
                 // here.
-                tbTitle.Text = (string)MultiLanguage.GetText(150) + selectedChannel.ChannelName;
+                tbTitle.Text = MultiLanguage.GetText(150) + selectedChannel.ChannelName;
                 tbChannelName.Text = selectedChannel.ChannelName;
                 AddEvent();
             }
@@ -208,7 +208,7 @@ namespace ParamSetup
                 {
                     selectedChannel.CompressType = compressType;
                     SetChannel(94, selectedChannel.CompressType, false);
-                    videoAttr = (VideoChnAttri)(selectedChannel.Signal as VideoSignal).GetVideoAttri();
+                    videoAttr = (selectedChannel.Signal as VideoSignal).GetVideoAttri();
                     if (videoAttr != null)
                     {
                         videoAttr.m_strCompress = selectedChannel.CompressType;
@@ -233,7 +233,7 @@ namespace ParamSetup
                 // unchanged.
                 if (param != null && param.m_nType == 2)
                 {
-                    if (!DHMsgBox.Show((string)MultiLanguage.GetText(3403), FenbeVel.DHMsgBoxIcon.Error, null, false, 9))
+                    if (!DHMsgBox.Show(MultiLanguage.GetText(3403), FenbeVel.DHMsgBoxIcon.Error, null, false, 9))
                     {
                         // The handler is detached while the index is restored, so putting back the
                         // previous selection does not re-enter this method and show the prompt
@@ -257,7 +257,7 @@ namespace ParamSetup
                         selectedChannel.InputWidth = rateParams[0].ToInt();
                         selectedChannel.InputHeight = rateParams[1].ToInt();
                         SetChannel(92, selectedChannel.InputWidth.ToString() + "*" + selectedChannel.InputHeight.ToString(), true);
-                        videoAttr = (VideoChnAttri)(selectedChannel.Signal as VideoSignal).GetVideoAttri();
+                        videoAttr = (selectedChannel.Signal as VideoSignal).GetVideoAttri();
                         if (videoAttr != null)
                         {
                             videoAttr.m_nWidth = selectedChannel.InputWidth;
@@ -277,7 +277,7 @@ namespace ParamSetup
                 string frameStr = cbbFrame.Items[cbbFrame.SelectedIndex].ToString();
                 selectedChannel.InputFrame = frameStr.ToInt();
                 SetChannel(93, selectedChannel.InputFrame.ToString(), true);  // 修改帧率参数
-                VideoChnAttri videoAttr = (VideoChnAttri)(selectedChannel.Signal as VideoSignal).GetVideoAttri();
+                VideoChnAttri videoAttr = (selectedChannel.Signal as VideoSignal).GetVideoAttri();
                 if (videoAttr != null)
                 {
                     videoAttr.m_nFrameRate = selectedChannel.InputFrame;
@@ -358,7 +358,7 @@ namespace ParamSetup
                 }
                 else
                 {
-                    WpfUtil.WinMsgBox(string.Format((string)MultiLanguage.GetText(7915), compress[i]), FenbeVel.DHMsgBoxIcon.Warning);
+                    WpfUtil.WinMsgBox(string.Format(MultiLanguage.GetText(7915), compress[i]), FenbeVel.DHMsgBoxIcon.Warning);
                 }
                 i++;
             }
@@ -386,8 +386,8 @@ namespace ParamSetup
         /// </summary>
         private void InitParam()
         {
-            List<ShowParamInfo> showParamList = selectedChannel.m_HardWareUser.GetShowParamList((int)selectedChannel.m_HardChannel.m_nInstrumentType,
-                    (int)selectedChannel.m_HardChannel.m_nInterfaceType, (int)selectedChannel.m_HardChannel.MeasureType);
+            List<ShowParamInfo> showParamList = selectedChannel.m_HardWareUser.GetShowParamList(selectedChannel.m_HardChannel.m_nInstrumentType,
+                    selectedChannel.m_HardChannel.m_nInterfaceType, selectedChannel.m_HardChannel.MeasureType);
             if (showParamList == null)
             {
                 return;
