@@ -625,8 +625,8 @@ namespace Display
 			else
 				nLine = nTotalLine / nColumnCount + 1;	// 多出来1列
 
-			dWidth = (double)nWidth/(double)nColumnCount;
-			dHeight = (double)nHeight/(double)nLine;
+			dWidth = nWidth / (double)nColumnCount;
+			dHeight = nHeight / (double)nLine;
 
 			// Row and column of this chart come from nVertical, not nColumnCount, so index 3 with
 			// nVertical 2 sits in row 1, column 1.

@@ -32,21 +32,21 @@ namespace Display
             }
             if (m_MiddleData.m_bSameYCoord)
             {
-                x = m_LineArea.m_FltPoint.X - 2 * ((Rectangle)m_PelsPosition.m_vecYCoordPels[0]).Width;
+                x = m_LineArea.m_FltPoint.X - 2 * m_PelsPosition.m_vecYCoordPels[0].Width;
             }
             else
             {
                 // Separate Y scales sit side by side, so the button clears all of them plus one
                 // more width, e.g. 3 lines at width 40 gives 160 pixels left.
-                x = m_LineArea.m_FltPoint.X - (m_MiddleData.m_nTotalLine + 1) * ((Rectangle)m_PelsPosition.m_vecYCoordPels[0]).Width;
+                x = m_LineArea.m_FltPoint.X - (m_MiddleData.m_nTotalLine + 1) * m_PelsPosition.m_vecYCoordPels[0].Width;
             }
             // Detached lines override both cases above and use the two-width offset.
             if (m_MiddleData.m_bLineDetach)
             {
-                x = m_LineArea.m_FltPoint.X - 2 * ((Rectangle)m_PelsPosition.m_vecYCoordPels[0]).Width;
+                x = m_LineArea.m_FltPoint.X - 2 * m_PelsPosition.m_vecYCoordPels[0].Width;
             }
             int y = m_LineArea.m_FltPoint.Y + 3;
-            int nOffset = ((Rectangle)m_PelsPosition.m_vecYCoordPels[0]).Width;
+            int nOffset = m_PelsPosition.m_vecYCoordPels[0].Width;
             // Extra 4-pixel gap from the scales; the button is 20 pixels high, 3 below the top.
             x = x - 4;
             m_PelsPosition.m_rtLineMoveUp = new Rectangle(x, y, nOffset,20);
@@ -62,7 +62,7 @@ namespace Display
             {
                 return;
             }
-            nOffset = ((Rectangle)m_PelsPosition.m_vecYCoordPels[0]).Width;
+            nOffset = m_PelsPosition.m_vecYCoordPels[0].Width;
             if (m_MiddleData.m_bSameYCoord)
             {
                 x = m_LineArea.m_FltPoint.X-2*nOffset;
@@ -73,7 +73,7 @@ namespace Display
             }
             if (m_MiddleData.m_bLineDetach)
             {
-                x = m_LineArea.m_FltPoint.X - 2 * ((Rectangle)m_PelsPosition.m_vecYCoordPels[0]).Width;
+                x = m_LineArea.m_FltPoint.X - 2 * m_PelsPosition.m_vecYCoordPels[0].Width;
             }
             x = x - 4;
             m_PelsPosition.m_rtLineMoveDown = new Rectangle(x, y, nOffset, 20);

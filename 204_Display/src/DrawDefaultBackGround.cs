@@ -83,7 +83,7 @@ namespace Display
                 Brush bshText = new SolidBrush(m_ColorStyle.ClrTitle);
 
                 SizeF size = g.MeasureString(strText, fontText);
-                Rectangle rt = ((Control)m_Chat.m_Parent).ClientRectangle;
+                Rectangle rt = m_Chat.m_Parent.ClientRectangle;
 
                 // The title is centered on the parent's client width, not on the chart rectangle,
                 // and sits at a fixed 6 px from the top.

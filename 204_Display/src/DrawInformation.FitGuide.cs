@@ -15,7 +15,7 @@ namespace Display
 			// GetHicon creates an unmanaged icon handle, and Icon.FromHandle wraps it without
 			// taking ownership.
 			IntPtr ptr = bitMap.GetHicon();
-			return (Icon)Icon.FromHandle(ptr);
+			return Icon.FromHandle(ptr);
 		}
 
 		/// <summary>

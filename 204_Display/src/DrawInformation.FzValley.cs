@@ -190,7 +190,7 @@ namespace Display
                 // The number is centred horizontally over the point and sits just above the top of
                 // the cross. For example, a label 12 pixels high at y = 100 is drawn at y = 100 -
                 // 12 - 5 = 83.
-                graph.DrawString(strCoord, new Font("微软雅黑", (float)8.0), brush, (float)(nLineLeft - size.Width / 2), (float)(nLineTop - size.Height - GoldTagSize));
+                graph.DrawString(strCoord, new Font("微软雅黑", (float)8.0), brush, nLineLeft - size.Width / 2, nLineTop - size.Height - GoldTagSize);
                 ++nIndex;
             }
             pen.Dispose();

@@ -305,7 +305,7 @@ namespace Display
                 graph.Transform = matrixOrg;
 
                 // The Y text uses the current line colour, so it matches the trace it labels.
-                graph.DrawString(strTemp, m_Graph.m_lfUnitY, new System.Drawing.SolidBrush(m_Graph.GetLineColor()), (float)xMove, (float)yMove);
+                graph.DrawString(strTemp, m_Graph.m_lfUnitY, new System.Drawing.SolidBrush(m_Graph.GetLineColor()), xMove, yMove);
 
                 graph.Transform = matrixBak;
             }

@@ -382,7 +382,7 @@ namespace Display
             // Starts at index 1, so the first stat entry is never drawn in the custom panel.
             while (iterator < num)
             {
-                String strValue = (String)string.Format("{0:s}", m_PelsPosition.m_vecStatValue[(iterator)]);
+                String strValue = string.Format("{0:s}", m_PelsPosition.m_vecStatValue[(iterator)]);
                 int seperator = strValue.IndexOf(':');//获取分隔符所在的冒号
 
                 if (seperator <= 0)
@@ -392,7 +392,7 @@ namespace Display
                 }
                 else
                 {
-                    String str = (String)strValue.Substring(0, seperator + 1);
+                    String str = strValue.Substring(0, seperator + 1);
 
                     SizeF size = graph.MeasureString(str, m_Graph.m_lfStat);//获取"paraName:"的长度
 

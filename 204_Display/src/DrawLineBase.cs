@@ -272,7 +272,7 @@ namespace Display
 			if (isSelectLineOrSignlePoint)
 			{
 				drawBrush = new SolidBrush(Color.Red);
-				drawPen = new Pen(drawBrush, (float)graphAttri.m_SelectBoldLine);
+				drawPen = new Pen(drawBrush, graphAttri.m_SelectBoldLine);
 				return;
 			}
 			if (DrawLineBase.IsColorEqualEmpty(lineArea.m_SharpColor))

@@ -23,13 +23,13 @@ namespace Display
             // The area is split into ten steps, so five rings reach the edge; for width 200, dx is
             // 20 and the outer ring is 198 wide.
             float dx = (x - y) / 10F;                                               //计算圆的轴水平方向的间距
-            float dy = (float)(bottom - top) / 10F;                               //计算圆的轴竖直方向的间距
+            float dy = (bottom - top) / 10F;                               //计算圆的轴竖直方向的间距
             pen = new Pen(m_DrawXGrid.m_Graph.m_clrGrid, m_DrawXGrid.m_Graph.m_BoldGrid);
             // Style 0 keeps a solid pen; higher values use a custom dash pattern.
             if (m_DrawXGrid.m_Graph.m_LineStyleGrid > 0)    //设置线标的点画样式
             {
                 LineStyle lineStyle = new LineStyle();
-                pen.DashPattern = (float[])lineStyle.GetLineStyle(m_DrawXGrid.m_Graph.m_LineStyleGrid);
+                pen.DashPattern = lineStyle.GetLineStyle(m_DrawXGrid.m_Graph.m_LineStyleGrid);
                 pen.DashStyle = DashStyle.Custom;
             }
             int n = 5;

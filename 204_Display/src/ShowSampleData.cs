@@ -50,7 +50,7 @@ namespace Display
 				{
 					LineStyle styleInfo = new LineStyle();
 					linePen.DashStyle = DashStyle.Custom;
-					linePen.DashPattern = (float[])styleInfo.GetLineStyle(m_GraphAttribute.m_LineStyle);
+					linePen.DashPattern = styleInfo.GetLineStyle(m_GraphAttribute.m_LineStyle);
 				}
 
 				// With a title, m_SampleDataPels is refilled in place. Without one, it refers to
