@@ -113,7 +113,7 @@ namespace Display
                         // The line area is cast to SingleLineArea here and for every calculator
                         // after the switch, so a line whose area is of another type throws
                         // InvalidCastException.
-                        sid.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+                        sid.m_LineArea = singleline.GetLineArea();
                         g = sid;
                     }
                     break;
@@ -145,7 +145,7 @@ namespace Display
                             else
                             {
                                 CalLinePels_Octave octave = new CalLinePels_Octave();
-                                octave.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+                                octave.m_LineArea = singleline.GetLineArea();
                                 g = octave;
                             }
                             break;
@@ -157,7 +157,7 @@ namespace Display
                     if (z.m_YSignalType == 806)
                     {
                         CalStockLinePels st = new CalStockLinePels();
-                        st.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+                        st.m_LineArea = singleline.GetLineArea();
                         st.m_position = singleline.GetOriginDataCondition().m_Position;
                         g = st;
                     }
@@ -179,7 +179,7 @@ namespace Display
             g.m_Condition = singleline.GetCondition();
             g.m_PelsPosition = singleline.GetPelsPosition();
             g.m_LineCoordData = singleline.GetLineCoordData();
-            g.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            g.m_LineArea = singleline.GetLineArea();
             g.m_MiddleData = this.m_MiddleData;
             return g;
         }
@@ -205,12 +205,12 @@ namespace Display
         {
             ControlMove g = new ControlMove();
             g.SetCondition(singleline.GetCondition());
-            g.SetSingleLineArea((SingleLineArea)singleline.GetLineArea());
+            g.SetSingleLineArea(singleline.GetLineArea());
             g.SetPelsPosition(singleline.GetPelsPosition());
             g.SetChat(m_Chat);
             // The direct cast throws if the draw graph is of another type; a null draw graph is
             // allowed and only leaves the draw information unset.
-            DrawGraph draw = (DrawGraph)singleline.GetDrawGraph();
+            DrawGraph draw = singleline.GetDrawGraph();
             if (draw != null)
             {
                 g.SetDrawInformation(draw.m_DrawInformation);
@@ -238,7 +238,7 @@ namespace Display
             ShowEventMarkInfoRespond g = new ShowEventMarkInfoRespond(m_Chat.m_Parent);
             g.SetPelsPosition(singleline.GetPelsPosition());
             g.SetCondition(singleline.GetCondition());
-            g.SetSingleLineArea((SingleLineArea)singleline.GetLineArea());
+            g.SetSingleLineArea(singleline.GetLineArea());
             // The middle data is passed on from the builder, so the builder's own m_MiddleData
             // must be set before CreateModel is called.
             g.m_MiddleData = this.m_MiddleData;

@@ -40,7 +40,7 @@ namespace Display
             m_CalCoordData.m_AxisDataCondition = singleline.GetOriginDataCondition().m_YAxisDataCondition;
             // The cast throws InvalidCastException if the line's coordinate data is not a
             // LineCoordData.
-            m_CalCoordData.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+            m_CalCoordData.m_LineCoordData = singleline.GetLineCoordData();
 
             return m_CalCoordData;
         }

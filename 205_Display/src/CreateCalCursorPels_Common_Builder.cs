@@ -11,7 +11,7 @@ namespace Display
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override CalCursorPels CreateModel(BaseLineController singleline)
         {
-            Condition condition = (Condition)singleline.GetCondition();
+            Condition condition = singleline.GetCondition();
             CalCursorPels cursorPels = null;
             bool useValrolorData = false;
             int measureType = singleline.GetOriginDataCondition().m_YAxisDataCondition.m_nMeasureType;
@@ -82,7 +82,7 @@ namespace Display
                 {
                     CalDBLCursorPels dblPels = new CalDBLCursorPels();
                     cursorPels = dblPels;
-                    dblPels.SetHarmonicCount(((Condition)singleline.GetCondition()).m_nHarmonicCount);
+                    dblPels.SetHarmonicCount(singleline.GetCondition().m_nHarmonicCount);
                     dblPels.m_MiddleData = this.m_MiddleData;
                     break;
                 }
@@ -90,21 +90,21 @@ namespace Display
                 {
                     CalNegativeCursorPels negativePels = new CalNegativeCursorPels();
                     cursorPels = negativePels;
-                    ((CalSingleCursorPels)negativePels).m_MiddleData = this.m_MiddleData;
+                    negativePels.m_MiddleData = this.m_MiddleData;
                     break;
                 }
                 case CURSOR_TYPE.CURSOR_TYPE_PEAK:
                 {
                     CalPeakCursorPels peakPels = new CalPeakCursorPels();
                     cursorPels = peakPels;
-                    ((CalSingleCursorPels)peakPels).m_MiddleData = this.m_MiddleData;
-                    ((CalCursorPels)peakPels).m_LineArea = (SingleLineArea)singleline.GetLineArea();
+                    peakPels.m_MiddleData = this.m_MiddleData;
+                    peakPels.m_LineArea = singleline.GetLineArea();
                     break;
                 }
                 case CURSOR_TYPE.CURSOR_TYPE_SIDEFREQ:
                 {
                     // The side frequency count is set when the model is created.
-                    int nSideFreqCount = ((Condition)singleline.GetCondition()).m_nSideFreqCount;
+                    int nSideFreqCount = singleline.GetCondition().m_nSideFreqCount;
                     CalSideFreqCursorPels sideFreqPels = new CalSideFreqCursorPels() { m_nMaxSideCount = nSideFreqCount, m_nSideCount = nSideFreqCount };
                     sideFreqPels.m_MiddleData = this.m_MiddleData;
                     cursorPels = sideFreqPels;
@@ -124,18 +124,18 @@ namespace Display
             if (cursorPels == null)
                 return cursorPels;
 
-            cursorPels.m_bUseDelta = ((Condition)singleline.GetCondition()).IsCanUseDelta();
+            cursorPels.m_bUseDelta = singleline.GetCondition().IsCanUseDelta();
             // Valrolor data needs both a Valrolor measure type and a condition that allows delta, so it is
             // never on without delta.
-            cursorPels.m_bUseValrolorData = useValrolorData && ((Condition)singleline.GetCondition()).IsCanUseDelta();
+            cursorPels.m_bUseValrolorData = useValrolorData && singleline.GetCondition().IsCanUseDelta();
             cursorPels.m_Chat = this.m_Chat;
-            cursorPels.m_Condition = (Condition)singleline.GetCondition();
+            cursorPels.m_Condition = singleline.GetCondition();
             cursorPels.m_CalXPels = singleline.GetCalXPels();
             cursorPels.m_CalYPels = singleline.GetCalYPels();
-            cursorPels.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-            cursorPels.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
-            cursorPels.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-            cursorPels.m_Cursor = (CURSOR)singleline.GetCursor();
+            cursorPels.m_LineArea = singleline.GetLineArea();
+            cursorPels.m_LineCoordData = singleline.GetLineCoordData();
+            cursorPels.m_PelsPosition = singleline.GetPelsPosition();
+            cursorPels.m_Cursor = singleline.GetCursor();
             return cursorPels;
         }
     }

@@ -8,7 +8,7 @@ namespace Display
         /// </summary>
         public override CalDelta CreateModel(BaseLineController singleline)
         {
-            Condition condition = (Condition)singleline.GetCondition();
+            Condition condition = singleline.GetCondition();
             CalDelta calDelta = null;
             // Only data types 0, 1 and 2 assign calDelta; any other value leaves it null, and the
             // assignment after the switch then throws NullReferenceException.
@@ -88,7 +88,7 @@ namespace Display
                             // The order delta is the only frequency-domain variant given the
                             // line's Condition.
                             CalDelta_Order calDeltaOrder = new CalDelta_Order();
-                            calDeltaOrder.m_condition = (Condition)singleline.GetCondition();
+                            calDeltaOrder.m_condition = singleline.GetCondition();
                             calDelta = calDeltaOrder;
                             break;
                         default:

@@ -43,7 +43,7 @@ namespace Display
             tmpCalFit.m_LineArea = singleline.GetLineArea();
 
             // 2设置绘图偏移区
-            tmpCalFit.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            tmpCalFit.m_PelsPosition = singleline.GetPelsPosition();
 
             return tmpCalFit;
         }

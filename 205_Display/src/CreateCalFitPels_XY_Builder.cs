@@ -7,8 +7,8 @@ namespace Display
 		{
 			// Fit-to-view works on this line's area and pixel position only.
 			CalFit_XY p = new CalFit_XY();
-			p.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-			p.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+			p.m_LineArea = singleline.GetLineArea();
+			p.m_PelsPosition = singleline.GetPelsPosition();
 			return p;
 		}
 	}

@@ -16,7 +16,7 @@ namespace Display
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override CalFzList CreateModel(BaseLineController line)
         {
-            Condition con = (Condition)line.GetCondition();
+            Condition con = line.GetCondition();
             bool b = con.m_bFzList;
             bool bActive = con.m_bActiveLine;
             bool b2 = m_MiddleData.m_bLineDetach;
@@ -43,7 +43,7 @@ namespace Display
             //定位线
             if (calPaintFz != null)
             {
-                calPaintFz.m_Information = (Information)line.GetInformation();
+                calPaintFz.m_Information = line.GetInformation();
                 calPaintFz.m_LineCoordData = line.GetLineCoordData();
                 // The level value is set last, after information and coordinate data are attached.
                 calPaintFz.SetFz(con.m_nFz);

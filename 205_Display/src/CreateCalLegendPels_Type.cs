@@ -49,10 +49,10 @@ namespace Display
             }
             
             // 设置自身绘图区
-            tmpCalLegendPels.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            tmpCalLegendPels.m_LineArea = singleline.GetLineArea();
             
             // 设置绘图偏移区
-            tmpCalLegendPels.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            tmpCalLegendPels.m_PelsPosition = singleline.GetPelsPosition();
 
             // The casts above throw if the line returns an area or position of another type.
             return tmpCalLegendPels;

@@ -17,7 +17,7 @@ namespace Display
 			{
 				otherSortData=new CalLegendPels_Common();
 			}
-			otherSortData.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+			otherSortData.m_LineArea = singleline.GetLineArea();
 			otherSortData.m_PelsPosition = singleline.GetPelsPosition();
 			return otherSortData;
 		}

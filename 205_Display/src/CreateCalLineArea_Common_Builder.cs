@@ -5,7 +5,7 @@ namespace Display
         public override CalLineArea CreateModel(BaseLineController singleline)
         {
             CalLineArea calLineArea = null;
-            Condition condition = (Condition)singleline.GetCondition();
+            Condition condition = singleline.GetCondition();
             // Detached lines choose between SameX, Bode and Self; otherwise the choice is between
             // a shared Y scale and a per-line Y scale.
             bool bLineDetach = m_MiddleData.m_bLineDetach;                    //线分离，一个线绘图区域分成两边平行画
@@ -47,10 +47,10 @@ namespace Display
             }
             // These fields are set for every variant after the branch, so a new variant needs no
             // extra wiring here.
-            calLineArea.m_Condition = (Condition)singleline.GetCondition();
+            calLineArea.m_Condition = singleline.GetCondition();
             calLineArea.m_GraphAttribute = singleline.GetGraphAttribute();
-            calLineArea.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-            calLineArea.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();                      //屏幕上绘图区的大小位置;
+            calLineArea.m_LineArea = singleline.GetLineArea();
+            calLineArea.m_PelsPosition = singleline.GetPelsPosition();                      //屏幕上绘图区的大小位置;
             // This sets m_MiddleData for every branch, including the common area, which the
             // branches above leave unset.
             calLineArea.m_MiddleData = m_MiddleData;

@@ -17,13 +17,13 @@ namespace Display
             {
                 calLineArea = new CalLineArea_Square();
             }
-            calLineArea.m_Condition = (Condition)singleline.GetCondition();
-            calLineArea.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            calLineArea.m_Condition = singleline.GetCondition();
+            calLineArea.m_LineArea = singleline.GetLineArea();
             calLineArea.m_PelsPosition = singleline.GetPelsPosition();
             // m_MiddleData is assigned to every area type, so the cast assignment above repeats it
             // for the detached case.
             calLineArea.m_MiddleData = m_MiddleData;
-            calLineArea.m_GraphAttribute = (GraphAttribute)singleline.GetGraphAttribute();
+            calLineArea.m_GraphAttribute = singleline.GetGraphAttribute();
             calLineArea.m_hWnd = m_hWnd;
             return calLineArea;
         }

@@ -10,11 +10,11 @@ namespace Display
 		public override CalLinePels CreateModel(BaseLineController singleline)
 		{
 			CalLinePels model = new CalPolarLinePels();
-			model.m_LineCoordData = ((LineCoordData)singleline.GetLineCoordData());
-			model.m_LineArea = ((SingleLineArea)singleline.GetLineArea());
-			model.m_CalYPels = ((CalYPels)singleline.GetCalYPels());
+			model.m_LineCoordData = singleline.GetLineCoordData();
+			model.m_LineArea = singleline.GetLineArea();
+			model.m_CalYPels = singleline.GetCalYPels();
 			model.m_CalXPels = singleline.GetCalXPels();
-			model.m_Condition = ((Condition)singleline.GetCondition());
+			model.m_Condition = singleline.GetCondition();
 			model.m_MiddleData = m_MiddleData;
 			model.m_PelsPosition = singleline.GetPelsPosition();
 			return model;

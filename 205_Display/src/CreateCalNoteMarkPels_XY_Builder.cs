@@ -13,10 +13,10 @@ namespace Display
             g.m_LineCoordData = singleline.GetLineCoordData();
             g.m_lstNote = singleline.GetNoteList();
             // Only the position is taken from the origin data condition.
-            g.m_Position = ((OriginDataCondition)singleline.GetOriginDataCondition()).m_Position;
-            g.m_Condition = (Condition)singleline.GetCondition();
-            g.m_CalXPels = (CalXPels)singleline.GetCalXPels();
-            g.m_CalYPels = (CalYPels)singleline.GetCalYPels();
+            g.m_Position = singleline.GetOriginDataCondition().m_Position;
+            g.m_Condition = singleline.GetCondition();
+            g.m_CalXPels = singleline.GetCalXPels();
+            g.m_CalYPels = singleline.GetCalYPels();
             g.m_hWnd = m_Hwnd;            
 
             return g;

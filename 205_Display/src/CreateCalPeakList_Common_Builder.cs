@@ -10,7 +10,7 @@ namespace Display
     {
         public override CalPeakList CreateModel(BaseLineController singleline)
         {
-            Condition condition = (Condition)singleline.GetCondition();
+            Condition condition = singleline.GetCondition();
             bool bPeakList = condition.m_bPeakList;
             bool bZoom = condition.m_bActiveLine;
             bool bDetach = m_MiddleData.m_bLineDetach;
@@ -26,8 +26,8 @@ namespace Display
 
             if (cal != null)
             {
-                cal.m_Information = (Information)singleline.GetInformation();
-                cal.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+                cal.m_Information = singleline.GetInformation();
+                cal.m_LineCoordData = singleline.GetLineCoordData();
                 cal.SetPeakListCount(condition.m_nPeakCount);
                 cal.SetCursor(condition.m_Cursor);
                 // Count, cursor, information and coordinates must all be set before CalList runs,
@@ -43,7 +43,7 @@ namespace Display
         {
             CalPeakList cal = null;
 
-            int type = ((Condition)line.GetCondition()).m_YSignalType;
+            int type = line.GetCondition().m_YSignalType;
             // Signal types 15, 60 and 61 get the density calculator; other types pick octave or
             // plain by the octave check.
             switch (type)

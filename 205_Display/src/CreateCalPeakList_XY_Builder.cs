@@ -12,7 +12,7 @@ namespace Display
 
         public override CalPeakList CreateModel(BaseLineController singleline)
         {
-            return (CalPeakList)null;
+            return null;
         }
     }
 

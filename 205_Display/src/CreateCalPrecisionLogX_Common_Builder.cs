@@ -30,8 +30,8 @@ namespace Display
                 precisionLogX = saoAmp;
             }
 
-            precisionLogX.m_Information = (Information)singleline.GetInformation();
-            precisionLogX.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+            precisionLogX.m_Information = singleline.GetInformation();
+            precisionLogX.m_LineCoordData = singleline.GetLineCoordData();
             precisionLogX.m_Scale = (singleline.GetCondition()).m_Scale;
             return precisionLogX;
         }

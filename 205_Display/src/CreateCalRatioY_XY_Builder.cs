@@ -21,8 +21,8 @@ namespace Display
 			}
 			dataRatioy.m_Information = singleline.GetInformation();
 			// The line area must be a SingleLineArea, or the cast throws InvalidCastException.
-			dataRatioy.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-			dataRatioy.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+			dataRatioy.m_LineArea = singleline.GetLineArea();
+			dataRatioy.m_PelsPosition = singleline.GetPelsPosition();
 			return dataRatioy;
 		}
 	}

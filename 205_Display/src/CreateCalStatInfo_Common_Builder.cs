@@ -18,7 +18,7 @@ namespace Display
             bool bLineDetach;
             bool bIsAbleExport;
 
-            m_Condition = (Condition)singleline.GetCondition();
+            m_Condition = singleline.GetCondition();
             bEnableControl = m_Condition.m_bActiveLine;
             bLineDetach = m_MiddleData.m_bLineDetach;
             bIsAbleExport = false;
@@ -49,11 +49,11 @@ namespace Display
             // through unchanged.
             if (null != calStat)
             {
-                calStat.m_Information = (Information)singleline.GetInformation();
-                calStat.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+                calStat.m_Information = singleline.GetInformation();
+                calStat.m_LineCoordData = singleline.GetLineCoordData();
                 calStat.m_Condition = singleline.GetCondition();
                 calStat.m_MiddleData = m_MiddleData;
-                calStat.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+                calStat.m_PelsPosition = singleline.GetPelsPosition();
             }
 
             return calStat;

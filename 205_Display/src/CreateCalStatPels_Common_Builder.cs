@@ -14,13 +14,13 @@ namespace Display
         public override CalStatPels CreateModel( BaseLineController singleline )
         {
             CalStatPels value = null;
-            Condition condition = singleline.GetCondition() as Condition;
+            Condition condition = singleline.GetCondition();
             // In detached mode every line gets an overlay; otherwise only the active line does, so
             // callers must accept a null result.
             if( m_MiddleData.m_bLineDetach || condition.m_bActiveLine )
             {
                 value = new CalStatPels();
-                value.m_LineArea = singleline.GetLineArea() as SingleLineArea ;
+                value.m_LineArea = singleline.GetLineArea() ;
                 value.m_hWnd = m_hWnd;
             }
             else
@@ -28,10 +28,10 @@ namespace Display
                 return null;
             }
             value.m_MiddleData = m_MiddleData;
-            value.m_Graph = singleline.GetGraphAttribute() as GraphAttribute;
+            value.m_Graph = singleline.GetGraphAttribute();
             value.m_Information = singleline.GetInformation();
             value.m_PelsPosition = singleline.GetPelsPosition();
-            value.m_Condition = singleline.GetCondition() as Condition;
+            value.m_Condition = singleline.GetCondition();
 
             return value;
         }

@@ -35,18 +35,18 @@ namespace Display
 
             // The calculator shares the line's condition, information, graph, area, pixel position
             // and origin objects with this line rather than holding its own copies.
-            calUnitPels.m_Condition = (Condition)singleline.GetCondition();
+            calUnitPels.m_Condition = singleline.GetCondition();
             {
-                calUnitPels.m_Information = (Information)singleline.GetInformation();
-                calUnitPels.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-                calUnitPels.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+                calUnitPels.m_Information = singleline.GetInformation();
+                calUnitPels.m_Graph = singleline.GetGraphAttribute();
+                calUnitPels.m_LineArea = singleline.GetLineArea();
             }
             {
                 calUnitPels.m_PelsPosition = singleline.GetPelsPosition();
                 // The middle data is the builder's shared instance, so every line built here sees
                 // the same settings.
                 calUnitPels.m_MiddleData = m_MiddleData;
-                calUnitPels.m_OriginData = (OriginDataCondition)singleline.GetOriginDataCondition();
+                calUnitPels.m_OriginData = singleline.GetOriginDataCondition();
             }
 
             return calUnitPels;

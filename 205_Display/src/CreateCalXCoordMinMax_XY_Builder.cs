@@ -12,7 +12,7 @@ namespace Display
             
             GetCoordMinMax getcoordminmax = null;
             Information info = singleline.GetInformation();
-            SCALE_TYPE XAxisValueScaleType = ((Condition)singleline.GetCondition()).m_Scale.m_nXScaleType;
+            SCALE_TYPE XAxisValueScaleType = singleline.GetCondition().m_Scale.m_nXScaleType;
             switch (XAxisValueScaleType)
             {
                 case (SCALE_TYPE.SCALE_TYPE_DEFAULT):
@@ -25,7 +25,7 @@ namespace Display
                     {
                         // Outside VA mode, signal type 26 is the only default-scale case with its
                         // own calculator.
-                        if (((Condition)singleline.GetCondition()).m_YSignalType == 26)
+                        if (singleline.GetCondition().m_YSignalType == 26)
                         {
                             getcoordminmax = new CalXCoordMinMax_Default_Trans_XY();
                         }   
@@ -66,7 +66,7 @@ namespace Display
             // Every branch assigns a calculator, so these fields are always set. The scale and the
             // condition come from the same line condition.
             getcoordminmax.m_OriginDataCondition = singleline.GetOriginDataCondition();
-            getcoordminmax.m_Scale = ((Condition)singleline.GetCondition()).m_Scale;
+            getcoordminmax.m_Scale = singleline.GetCondition().m_Scale;
             getcoordminmax.m_Condition = singleline.GetCondition();
             getcoordminmax.m_LineCoordData = singleline.GetLineCoordData();
             getcoordminmax.m_MiddleData = m_MiddleData;

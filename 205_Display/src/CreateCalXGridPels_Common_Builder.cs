@@ -14,7 +14,7 @@ namespace Display
 		{
 			CalXGridPels calgrid = null;
 
-			Condition condition = (Condition)singleline.GetCondition();
+			Condition condition = singleline.GetCondition();
 
             //点有关数据		
 			switch(condition.m_YSignalType)
@@ -35,7 +35,7 @@ namespace Display
 						// The cycle grid reads the shared middle data and the line's X pixel
 						// calculator, so m_MiddleData must be set on the builder before this call.
 						calgrid_cyc.m_MiddleData = m_MiddleData;
-						calgrid_cyc.m_CalXPels = (CalXPels)singleline.GetCalXPels();
+						calgrid_cyc.m_CalXPels = singleline.GetCalXPels();
 						calgrid = calgrid_cyc;
 					}
 					break;
@@ -64,8 +64,8 @@ namespace Display
 			}
 
 			//表格有关数据
-			calgrid.m_Information = (Information)singleline.GetInformation();
-			calgrid.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+			calgrid.m_Information = singleline.GetInformation();
+			calgrid.m_LineArea = singleline.GetLineArea();
 			calgrid.m_PelsPosition = singleline.GetPelsPosition();
 
 			return calgrid;

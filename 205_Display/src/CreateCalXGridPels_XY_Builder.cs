@@ -11,8 +11,8 @@ namespace Display
 			Display.CalXGridPels_Histogram hModel;
 			Display.CalXGridPels_Octave oModel;
 
-			int yType = ((Display.Condition)(singleline.GetCondition())).m_YSignalType;
-			Display.AXIS_X_TYPE axisXType = ((Display.Condition)(singleline.GetCondition())).m_nXType;
+			int yType = singleline.GetCondition().m_YSignalType;
+			Display.AXIS_X_TYPE axisXType = singleline.GetCondition().m_nXType;
 			switch (yType)
 			{
 				// These signal types always get the histogram grid, whatever the X axis type; only
@@ -45,10 +45,10 @@ namespace Display
 					}
 					break;
 				default:
-					if (Algorithm.SIGNAL_TYPE.IsOctaveSignal(((Display.Condition)(singleline.GetCondition())).m_YSignalType))
+					if (Algorithm.SIGNAL_TYPE.IsOctaveSignal(singleline.GetCondition().m_YSignalType))
 					{
 						oModel = new Display.CalXGridPels_Octave();
-						oModel.m_LineCoordData = ((Display.LineCoordData)singleline.GetLineCoordData());
+						oModel.m_LineCoordData = singleline.GetLineCoordData();
 						model = oModel;
 					}
 					else
@@ -72,7 +72,7 @@ namespace Display
 
 			// Set after the switch so every branch, including the octave and histogram models,
 			// gets the same shared inputs.
-			model.m_Information = ((Information)singleline.GetInformation());
+			model.m_Information = singleline.GetInformation();
 			model.m_LineArea = singleline.GetLineArea();
 			model.m_PelsPosition = singleline.GetPelsPosition();
 			return model;

@@ -159,10 +159,10 @@ namespace Display
 			// Every calculator chosen above must derive from CalPels, or the casts below throw
 			// InvalidCastException.
 			xxp.m_CalDataPos = calpos;
-			((CalPels)xxp).m_LineArea = singleline.GetLineArea();
-            ((CalPels)xxp).m_Information = singleline.GetInformation();
-            ((CalPels)xxp).m_Scale = singleline.GetCondition().m_Scale;
-            ((CalPels)xxp).m_LineCoordData = singleline.GetLineCoordData();
+			xxp.m_LineArea = singleline.GetLineArea();
+            xxp.m_Information = singleline.GetInformation();
+            xxp.m_Scale = singleline.GetCondition().m_Scale;
+            xxp.m_LineCoordData = singleline.GetLineCoordData();
 
             return xxp;
         }

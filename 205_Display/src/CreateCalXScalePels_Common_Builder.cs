@@ -17,7 +17,7 @@ namespace Display
 		{
 			CalXScalePels calscale = null;
 
-			Condition condition = (Condition)singleline.GetCondition();
+			Condition condition = singleline.GetCondition();
 
 			//点有关数据
 			switch(condition.m_YSignalType)
@@ -60,8 +60,8 @@ namespace Display
 
 			//表格有关数据
 			calscale.m_PelsPosition = singleline.GetPelsPosition();
-			calscale.m_Information = (Information)singleline.GetInformation();
-			calscale.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+			calscale.m_Information = singleline.GetInformation();
+			calscale.m_SingleLineArea = singleline.GetLineArea();
 			{
 				//计算方法
 				CalScaleMethod calscalemethod = null;

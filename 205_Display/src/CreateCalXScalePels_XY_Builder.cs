@@ -58,10 +58,10 @@ namespace Display
                 cccalscalemode = new CalScaleMethodX_Lin();
             }
 
-            ((CalScalePels)p).m_PelsPosition = singleline.GetPelsPosition();
-            ((CalScalePels)p).m_SingleLineArea = singleline.GetLineArea();
-            ((CalScalePels)p).m_CalScaleMethod = cccalscalemode;
-            ((CalScalePels)p).m_Information = singleline.GetInformation();
+            p.m_PelsPosition = singleline.GetPelsPosition();
+            p.m_SingleLineArea = singleline.GetLineArea();
+            p.m_CalScaleMethod = cccalscalemode;
+            p.m_Information = singleline.GetInformation();
             // The result is cast to CalScalePels for the shared fields, so every branch must
             // create a subclass of it or the cast throws.
             return p;

@@ -8,13 +8,13 @@ namespace Display
 			// Polar lines always use the automatic polar Y range.
 			CalYCoordMinMax model = new CalYCoordMinMax_Auto_Polar();
 			
-			model.m_OriginDataCondition = ((OriginDataCondition)singleline.GetOriginDataCondition());
+			model.m_OriginDataCondition = singleline.GetOriginDataCondition();
 
 			// Scale is copied now, separately from the condition reference stored below.
-			model.m_Scale = ((Condition)singleline.GetCondition()).m_Scale;
-			model.m_LineCoordData = ((LineCoordData)singleline.GetLineCoordData());
-			model.m_PelsPosition = ((PelsPosition)singleline.GetPelsPosition());
-			model.m_Condition = ((Condition)singleline.GetCondition());
+			model.m_Scale = singleline.GetCondition().m_Scale;
+			model.m_LineCoordData = singleline.GetLineCoordData();
+			model.m_PelsPosition = singleline.GetPelsPosition();
+			model.m_Condition = singleline.GetCondition();
 			model.m_MiddleData = m_MiddleData;
 			return model;
 		}

@@ -50,12 +50,12 @@ namespace Display
                     calYCoordMinMax = new CalYCoordMinMax_Fixed();
                     break;
             }
-            ((GetCoordMinMax)calYCoordMinMax).m_OriginDataCondition = singleline.GetOriginDataCondition();
-            ((GetCoordMinMax)calYCoordMinMax).m_Scale = singleline.GetCondition().m_Scale;
-            ((GetCoordMinMax)calYCoordMinMax).m_Condition = singleline.GetCondition();
-            ((GetCoordMinMax)calYCoordMinMax).m_LineCoordData = singleline.GetLineCoordData();
+            calYCoordMinMax.m_OriginDataCondition = singleline.GetOriginDataCondition();
+            calYCoordMinMax.m_Scale = singleline.GetCondition().m_Scale;
+            calYCoordMinMax.m_Condition = singleline.GetCondition();
+            calYCoordMinMax.m_LineCoordData = singleline.GetLineCoordData();
             calYCoordMinMax.m_PelsPosition = singleline.GetPelsPosition();
-            ((GetCoordMinMax)calYCoordMinMax).m_MiddleData = m_MiddleData;
+            calYCoordMinMax.m_MiddleData = m_MiddleData;
             return calYCoordMinMax;
         }
     }

@@ -37,9 +37,9 @@ namespace Display
             }
             // These fields are set after the branch, so both grid kinds always receive the same
             // information, position and area.
-            m_YGridPels.m_Information = (Information)singleline.GetInformation();
+            m_YGridPels.m_Information = singleline.GetInformation();
             m_YGridPels.m_PelsPosition = singleline.GetPelsPosition();
-            m_YGridPels.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            m_YGridPels.m_LineArea = singleline.GetLineArea();
 
             return m_YGridPels;
         }

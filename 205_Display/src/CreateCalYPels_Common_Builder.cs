@@ -51,10 +51,10 @@ namespace Display
                     break;
             }
 
-            ((CalPels)cypReturn).m_LineCoordData = (LineCoordData)line.GetLineCoordData();
-            ((CalPels)cypReturn).m_Information = (Information)line.GetInformation();
-            ((CalPels)cypReturn).m_LineArea = line.GetLineArea();
-            ((CalPels)cypReturn).m_Scale = ((Condition)line.GetCondition()).m_Scale;
+            cypReturn.m_LineCoordData = line.GetLineCoordData();
+            cypReturn.m_Information = line.GetInformation();
+            cypReturn.m_LineArea = line.GetLineArea();
+            cypReturn.m_Scale = line.GetCondition().m_Scale;
 
             return cypReturn;
         }

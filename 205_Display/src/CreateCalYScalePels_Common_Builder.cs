@@ -37,9 +37,9 @@ namespace Display
                 // in both branches.
                 m_YScalePels = new CalYScalePels_Common();
                 m_YScalePels.m_CalScaleMethod = m_ScaleMethod;
-                m_YScalePels.m_Information = (Information)singleline.GetInformation();
-                m_YScalePels.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-                m_YScalePels.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+                m_YScalePels.m_Information = singleline.GetInformation();
+                m_YScalePels.m_PelsPosition = singleline.GetPelsPosition();
+                m_YScalePels.m_SingleLineArea = singleline.GetLineArea();
                 
             }
             else
@@ -48,9 +48,9 @@ namespace Display
 
                 m_YScalePels = new CalYScalePels_Common();
                 m_YScalePels.m_CalScaleMethod = m_ScaleMethod;
-                m_YScalePels.m_Information = (Information)singleline.GetInformation();
-                m_YScalePels.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-                m_YScalePels.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+                m_YScalePels.m_Information = singleline.GetInformation();
+                m_YScalePels.m_PelsPosition = singleline.GetPelsPosition();
+                m_YScalePels.m_SingleLineArea = singleline.GetLineArea();
                
             }
 

@@ -8,7 +8,7 @@ namespace Display
             CalScaleMethod calMethod = null;
             // Only log Y axes get the log scale method; linear and any other Y type, dB included,
             // fall back to linear.
-            if (((Condition)singleline.GetCondition()).m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
+            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 calMethod = new CalScaleMethodY_Log();
             }
@@ -19,7 +19,7 @@ namespace Display
 
             o.m_CalScaleMethod = calMethod;
             // The as casts leave fields null on a type mismatch instead of throwing here.
-            o.m_PelsPosition = singleline.GetPelsPosition() as PelsPosition;
+            o.m_PelsPosition = singleline.GetPelsPosition();
             o.m_SingleLineArea = singleline.GetLineArea();
             o.m_Information = singleline.GetInformation();
             return o;

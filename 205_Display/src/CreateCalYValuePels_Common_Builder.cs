@@ -29,7 +29,7 @@ namespace Display
             }
 
             // Every model chosen above must derive from CalValuePels, or this cast throws.
-            CalValuePels values = (CalValuePels)model;
+            CalValuePels values = model;
             values.m_Graph = singleline.GetGraphAttribute();
             values.m_Scale = singleline.GetCondition().m_Scale;
             values.m_LineArea = singleline.GetLineArea();

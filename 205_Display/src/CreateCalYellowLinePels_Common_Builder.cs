@@ -14,7 +14,7 @@ namespace Display
                 return null;
             } // end_if
 
-            Condition condition = (Condition)singleline.GetCondition();
+            Condition condition = singleline.GetCondition();
             int type = condition.m_YDataType;
 
             // Only Y data types 0 and 2 get a calculator; any other type leaves it null, so
@@ -35,9 +35,9 @@ namespace Display
                 // Fields are filled only when a calculator was created, which avoids dereferencing
                 // null for unsupported types.
                 cal.m_CalXPels = singleline.GetPelsDataOffer().m_CalXPels;
-                cal.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-                cal.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
-                cal.m_Origin = (OriginDataCondition)singleline.GetOriginDataCondition();
+                cal.m_PelsPosition = singleline.GetPelsPosition();
+                cal.m_LineCoordData = singleline.GetLineCoordData();
+                cal.m_Origin = singleline.GetOriginDataCondition();
                 cal.m_MiddleData = m_MiddleData;
             } // end_if
 

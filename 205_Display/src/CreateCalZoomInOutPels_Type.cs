@@ -37,10 +37,10 @@ namespace Display
             tmpCalZoomInOutPels = new CalZoomInOut_Common();
 
             // 设置自身绘图区
-            tmpCalZoomInOutPels.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            tmpCalZoomInOutPels.m_LineArea = singleline.GetLineArea();
 
             // 设置绘图偏移区
-            tmpCalZoomInOutPels.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            tmpCalZoomInOutPels.m_PelsPosition = singleline.GetPelsPosition();
 
             return tmpCalZoomInOutPels;
         }

@@ -7,8 +7,8 @@ namespace Display
 		{
 			// Each call returns a new zoom model bound to this line's area and pixel position.
 			CalZoomInOut_XY p = new CalZoomInOut_XY();
-			p.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-			p.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+			p.m_LineArea = singleline.GetLineArea();
+			p.m_PelsPosition = singleline.GetPelsPosition();
 			return p;
 		}
 

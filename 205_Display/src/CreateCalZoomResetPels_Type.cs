@@ -39,10 +39,10 @@ namespace Display
             tmpCalZoomReset = new CalZoomReset_Common();
 
             // 1设置自身绘图区
-            tmpCalZoomReset.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            tmpCalZoomReset.m_LineArea = singleline.GetLineArea();
 
             // 2设置绘图偏移区
-            tmpCalZoomReset.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            tmpCalZoomReset.m_PelsPosition = singleline.GetPelsPosition();
 
             return tmpCalZoomReset;
         }

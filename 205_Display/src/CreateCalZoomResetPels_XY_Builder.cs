@@ -9,7 +9,7 @@ namespace Display
 			// SingleLineArea.
 			CalZoomReset_XY z = new CalZoomReset_XY();
 			z.m_LineArea = singleline.GetLineArea();
-			z.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+			z.m_PelsPosition = singleline.GetPelsPosition();
 			return z;
 		}
 	}

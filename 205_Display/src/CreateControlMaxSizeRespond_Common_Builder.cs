@@ -13,9 +13,9 @@ namespace Display
         {
             ControlMaxSizeRespond controlMaxSizeRespond = new ControlMaxSizeRespond();
             // 指定自身绘图区
-            controlMaxSizeRespond.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+            controlMaxSizeRespond.m_LineArea = singleline.GetLineArea();
             // 绘图
-            controlMaxSizeRespond.m_DrawInformation = ((DrawGraph)singleline.GetDrawGraph()).m_DrawInformation;
+            controlMaxSizeRespond.m_DrawInformation = singleline.GetDrawGraph().m_DrawInformation;
             // 设置句柄
             controlMaxSizeRespond.m_hWnd = m_hWnd;
             // 设置父控件

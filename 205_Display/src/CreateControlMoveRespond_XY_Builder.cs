@@ -15,7 +15,7 @@ namespace Display
             controlMove.SetSingleLineArea(singleline.GetLineArea());
             controlMove.SetPelsPosition(singleline.GetPelsPosition());
             controlMove.SetChat(m_Chat);
-            DrawGraph dg = (DrawGraph)singleline.GetDrawGraph();
+            DrawGraph dg = singleline.GetDrawGraph();
             // Draw information is copied only when the curve has a draw graph, so the handler may
             // run without it.
             if(dg != null)

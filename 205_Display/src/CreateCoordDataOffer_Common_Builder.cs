@@ -27,10 +27,10 @@ namespace Display
         {
             CoordDataOffer m_CoordDataOffer;
 
-            Condition m_Condition = (Condition)singlelinecontroller.GetCondition();
+            Condition m_Condition = singlelinecontroller.GetCondition();
             // The measure type comes from the Y axis data condition of the origin data, not from
             // the line condition.
-            int m_nMeasureType = ((OriginDataCondition)singlelinecontroller.GetOriginDataCondition()).m_YAxisDataCondition.m_nMeasureType;
+            int m_nMeasureType = singlelinecontroller.GetOriginDataCondition().m_YAxisDataCondition.m_nMeasureType;
             m_CoordDataOffer = null;
             // The data source is chosen first by Y data type. Values 0, 1 and 2 each map to a
             // family of offers.
@@ -95,8 +95,8 @@ namespace Display
             // picked.
             m_CoordDataOffer.m_OriginDataCondition = singlelinecontroller.GetOriginDataCondition();
             m_CoordDataOffer.m_LineCoordData = singlelinecontroller.GetLineCoordData();
-            m_CoordDataOffer.m_PelsPosition = (PelsPosition)singlelinecontroller.GetPelsPosition();
-            m_CoordDataOffer.m_Condition = (Condition)singlelinecontroller.GetCondition();
+            m_CoordDataOffer.m_PelsPosition = singlelinecontroller.GetPelsPosition();
+            m_CoordDataOffer.m_Condition = singlelinecontroller.GetCondition();
             return m_CoordDataOffer;
         }
     }

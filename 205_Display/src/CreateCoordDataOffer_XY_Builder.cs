@@ -42,9 +42,9 @@ namespace Display
             // Any Y data type outside the three cases leaves coord null, so this line throws.
             coord.m_Condition = singlelinecontroller.GetCondition();
             // These casts throw if the line returns other concrete types.
-            coord.m_OriginDataCondition = (OriginDataCondition)singlelinecontroller.GetOriginDataCondition();
-            coord.m_LineCoordData = (LineCoordData)singlelinecontroller.GetLineCoordData();
-            coord.m_PelsPosition = (PelsPosition)singlelinecontroller.GetPelsPosition();
+            coord.m_OriginDataCondition = singlelinecontroller.GetOriginDataCondition();
+            coord.m_LineCoordData = singlelinecontroller.GetLineCoordData();
+            coord.m_PelsPosition = singlelinecontroller.GetPelsPosition();
             return coord;
         }
 

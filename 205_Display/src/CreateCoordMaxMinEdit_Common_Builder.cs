@@ -7,24 +7,24 @@ namespace Display
         public override IRespond CreateModel(BaseLineController singleline)
         {
             bool sampleX = true;
-            int type = ((Condition)singleline.GetCondition()).m_YDataType;
+            int type = singleline.GetCondition().m_YDataType;
             // Y data type 0 turns off editing of the sample X range; every other type keeps it on.
             if (type == 0)
                 sampleX = false;
 
             CoordMaxMinEdit respond = new CoordMaxMinEdit();
             respond.m_bSampleXEdit = sampleX;
-            respond.SetCondition((Condition)singleline.GetCondition());
-            respond.SetSingleLineArea((SingleLineArea)singleline.GetLineArea());
+            respond.SetCondition(singleline.GetCondition());
+            respond.SetSingleLineArea(singleline.GetLineArea());
             respond.SetViewController(m_Chat);
-            respond.SetOriginDataCondition((OriginDataCondition)singleline.GetOriginDataCondition());
-            respond.SetLineCoordData((LineCoordData)singleline.GetLineCoordData());
+            respond.SetOriginDataCondition(singleline.GetOriginDataCondition());
+            respond.SetLineCoordData(singleline.GetLineCoordData());
 
-            DrawGraph draw = (DrawGraph)singleline.GetDrawGraph();
+            DrawGraph draw = singleline.GetDrawGraph();
             // The drawing coordinate is set only when a graph exists; without one the editor is
             // returned without it.
             if (draw != null)
-                respond.SetDrawCoordinate((IDrawCoordinate)draw.GetDrawCoordinate());
+                respond.SetDrawCoordinate(draw.GetDrawCoordinate());
 
             return respond;
         } // end_fun

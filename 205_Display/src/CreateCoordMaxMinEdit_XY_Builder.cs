@@ -19,20 +19,20 @@ namespace Display
             CoordMaxMinEdit respond = new CoordMaxMinEdit();
             // This builder always enables editing of the sample X range.
             respond.m_bSampleXEdit = true;
-            respond.SetCondition((Condition)line.GetCondition());
-            respond.SetSingleLineArea((SingleLineArea)line.GetLineArea());
+            respond.SetCondition(line.GetCondition());
+            respond.SetSingleLineArea(line.GetLineArea());
             // The view controller is the builder's own m_Chat, which must be set before
             // CreateModel is called or the editor gets null.
             respond.SetViewController(m_Chat);
-            respond.SetOriginDataCondition((OriginDataCondition)line.GetOriginDataCondition());
-            respond.SetLineCoordData((LineCoordData)line.GetLineCoordData()); 
+            respond.SetOriginDataCondition(line.GetOriginDataCondition());
+            respond.SetLineCoordData(line.GetLineCoordData()); 
 
             // A line without a draw graph still gets an editor, only without drawing coordinates.
-            if ((DrawGraph)line.GetDrawGraph() != null)
+            if (line.GetDrawGraph() != null)
             {
                 //画图等信息
 
-                respond.SetDrawCoordinate(((DrawGraph)line.GetDrawGraph()).GetDrawCoordinate());
+                respond.SetDrawCoordinate(line.GetDrawGraph().GetDrawCoordinate());
               
             }
 

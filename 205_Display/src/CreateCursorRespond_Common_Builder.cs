@@ -16,13 +16,13 @@ namespace Display
 		public override IRespond CreateModel(BaseLineController singleline)
 		{
 			CursorRespond cursorRespond = new CursorRespond();
-			cursorRespond.SetCondition((Condition)singleline.GetCondition());
+			cursorRespond.SetCondition(singleline.GetCondition());
 			cursorRespond.SetPelsPosition(singleline.GetPelsPosition());
-			cursorRespond.SetLineArea((SingleLineArea)singleline.GetLineArea());
+			cursorRespond.SetLineArea(singleline.GetLineArea());
 			cursorRespond.SetParent(m_Chat);
             cursorRespond.m_bIsXYRecorder = false;
 			{
-				DrawGraph drawgraph = (DrawGraph)singleline.GetDrawGraph();
+				DrawGraph drawgraph = singleline.GetDrawGraph();
 				// A line with no draw graph gets a cursor handler with no draw cursor set.
 				if(drawgraph != null)
 				{

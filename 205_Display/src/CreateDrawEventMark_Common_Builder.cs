@@ -13,10 +13,10 @@ namespace Display
             DrawEventMark_Base eventmark = null;
             DrawEventMark_Impl event_impl = null;
 
-            bool bEvent = ((Condition)singleline.GetCondition()).m_bShowEventMark;
+            bool bEvent = singleline.GetCondition().m_bShowEventMark;
             if (bEvent == true)
             {
-                bool bActive = ((Condition)singleline.GetCondition()).m_bActiveLine;
+                bool bActive = singleline.GetCondition().m_bActiveLine;
                 if (m_MiddleData.m_bLineDetach == true || bActive == true)
                 {
                     event_impl = new DrawEventMark_Impl();
@@ -29,8 +29,8 @@ namespace Display
             {
                 // Position and area are set only on a created mark, so a null result is never
                 // touched.
-                eventmark.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-                eventmark.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+                eventmark.m_PelsPosition = singleline.GetPelsPosition();
+                eventmark.m_SingleLineArea = singleline.GetLineArea();
             } // end_if
 
             return eventmark;

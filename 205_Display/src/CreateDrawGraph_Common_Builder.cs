@@ -9,7 +9,7 @@ namespace Display
 		public override DrawGraph CreateModel(BaseLineController singleline)
 		{
 			DrawGraph model = new DrawGraph();
-			model.m_LineArea = (SingleLineArea)singleline.GetLineArea();
+			model.m_LineArea = singleline.GetLineArea();
 			model.m_Condition = singleline.GetCondition();
 			model.m_PelsPosition = singleline.GetPelsPosition();
 			model.m_hWnd = m_hWnd;

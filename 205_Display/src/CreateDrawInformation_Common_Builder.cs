@@ -15,9 +15,9 @@ namespace Display
             // index-aligned.
             foreach (BaseLineController baseLine in m_listController)
             {
-                drawInformation.m_lstOrigin.Add((OriginDataCondition)baseLine.GetOriginDataCondition());
-                drawInformation.m_lstGraphAttri.Add((GraphAttribute)baseLine.GetGraphAttribute());
-                drawInformation.m_lstInformation.Add((Information)baseLine.GetInformation());
+                drawInformation.m_lstOrigin.Add(baseLine.GetOriginDataCondition());
+                drawInformation.m_lstGraphAttri.Add(baseLine.GetGraphAttribute());
+                drawInformation.m_lstInformation.Add(baseLine.GetInformation());
             }
 
             bool bLineDetach;//两条相关联的线是否分离
@@ -59,11 +59,11 @@ namespace Display
                 drawInformation.m_bDrawYUnit = false;
             }
 
-            drawInformation.m_Information = (Information)singleline.GetInformation();
-            drawInformation.SetGraphAttribute((GraphAttribute)singleline.GetGraphAttribute());
-            drawInformation.SetPelsPosition((PelsPosition)singleline.GetPelsPosition());
-            drawInformation.SetLineArea((SingleLineArea)singleline.GetLineArea());
-            drawInformation.SetCondition((Condition)singleline.GetCondition());
+            drawInformation.m_Information = singleline.GetInformation();
+            drawInformation.SetGraphAttribute(singleline.GetGraphAttribute());
+            drawInformation.SetPelsPosition(singleline.GetPelsPosition());
+            drawInformation.SetLineArea(singleline.GetLineArea());
+            drawInformation.SetCondition(singleline.GetCondition());
             drawInformation.SetMiddleData(m_MiddleData);
             return drawInformation;
         }

@@ -7,7 +7,7 @@ namespace Display
     {
         public override IDrawLine CreateModel(BaseLineController singleline)
         {
-            Condition o = (Condition)singleline.GetCondition();
+            Condition o = singleline.GetCondition();
 
             DrawLineBase g = null;
             // Any other draw type returns null, so callers must handle a missing drawer.
@@ -15,9 +15,9 @@ namespace Display
                 return null;
             g = new DrawLine_Polar();
 
-            g.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
-            g.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-            g.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            g.m_SingleLineArea = singleline.GetLineArea();
+            g.m_Graph = singleline.GetGraphAttribute();
+            g.m_PelsPosition = singleline.GetPelsPosition();
             g.m_MiddleData = m_MiddleData;
             return g;
         }

@@ -13,7 +13,7 @@ namespace Display
         {
             DrawNoteMark_General value = new DrawNoteMark_General();
 
-            value.m_Graph = singleline.GetGraphAttribute() as GraphAttribute;
+            value.m_Graph = singleline.GetGraphAttribute();
 
             value.m_lstNoteMark = singleline.GetNoteList();
 
@@ -21,7 +21,7 @@ namespace Display
             // position.
             value.m_position = singleline.GetOriginDataCondition().m_Position;
 
-            value.m_SingleLineArea = singleline.GetLineArea() as SingleLineArea;
+            value.m_SingleLineArea = singleline.GetLineArea();
 
             return value;
         }

@@ -14,8 +14,8 @@ namespace Display
             DrawNoteMark_General g = new DrawNoteMark_General();
             g.m_lstNoteMark = singleline.GetNoteList();
             g.m_position = singleline.GetOriginDataCondition().m_Position;
-            g.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
-            g.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
+            g.m_SingleLineArea = singleline.GetLineArea();
+            g.m_Graph = singleline.GetGraphAttribute();
             return g;
         }
     }

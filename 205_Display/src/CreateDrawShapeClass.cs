@@ -41,13 +41,13 @@ public class CreateDrawYCoordValue_XY_Builder:ICreateDrawYCoordValue_Builder
             else
             {
                 // With a shared Y axis only the active line draws values; the others get null.
-                if(!((Condition)singleline.GetCondition()).m_bActiveLine)
+                if(!singleline.GetCondition().m_bActiveLine)
                     return null;
                 model = new DrawCoordValueY();
             }
         }
 		model.m_PelsPosition=singleline.GetPelsPosition();
-		model.m_SingleLineArea=(SingleLineArea)singleline.GetLineArea();
+		model.m_SingleLineArea= singleline.GetLineArea();
 		model.m_Graph=singleline.GetGraphAttribute();
 
 		model.m_MiddleData=m_MiddleData;
@@ -75,13 +75,13 @@ public class CreateDrawYCoordScale_XY_Builder: ICreateDrawYCoordScale_Builder
 		}
 		else
 		{
-			if (!((Condition)(singleline.GetCondition())).m_bActiveLine)
+			if (!singleline.GetCondition().m_bActiveLine)
 				return null;
             model=new DrawCoordScaleY();
 		}
-		model.m_Graph = (GraphAttribute)(singleline.GetGraphAttribute());
-		model.m_PelsPosition = (PelsPosition)(singleline.GetPelsPosition());
-		model.m_SingleLineArea = (SingleLineArea)(singleline.GetLineArea());
+		model.m_Graph = singleline.GetGraphAttribute();
+		model.m_PelsPosition = singleline.GetPelsPosition();
+		model.m_SingleLineArea = singleline.GetLineArea();
 		//--20131209-------
 
 		return model;

@@ -14,8 +14,8 @@ namespace Display
         {
             DrawCoordAxisX xCoord = new DrawCoordAxisX();
             {
-                xCoord.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-                xCoord.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+                xCoord.m_Graph = singleline.GetGraphAttribute();
+                xCoord.m_SingleLineArea = singleline.GetLineArea();
             }
 
             return xCoord;

@@ -16,9 +16,9 @@ namespace Display
             DrawCoordScaleX g = null;
             g = new DrawCoordScaleX();
 
-            g.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
-            g.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-            g.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            g.m_SingleLineArea = singleline.GetLineArea();
+            g.m_Graph = singleline.GetGraphAttribute();
+            g.m_PelsPosition = singleline.GetPelsPosition();
             return g;
         }
     }

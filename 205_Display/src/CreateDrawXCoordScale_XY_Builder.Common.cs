@@ -12,13 +12,13 @@ namespace Display
         {
             // Same rule as the value drawer: shared charts draw the scale for the active line
             // only.
-            if ( m_MiddleData.m_bLineDetach == false && ((Condition)(singleline.GetCondition())).m_bActiveLine == false)
+            if ( m_MiddleData.m_bLineDetach == false && singleline.GetCondition().m_bActiveLine == false)
                 return null;
 
             DrawCoordScaleX draw = new DrawCoordScaleX();
             draw.m_Graph = singleline.GetGraphAttribute();
-            draw.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-            draw.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+            draw.m_PelsPosition = singleline.GetPelsPosition();
+            draw.m_SingleLineArea = singleline.GetLineArea();
             return draw;
         }
     }

@@ -12,14 +12,14 @@ namespace Display
         {
             // Skipped only when lines share the chart and this one is inactive; in detached mode
             // every line draws its own values.
-            if (m_MiddleData.m_bLineDetach == false && ((Condition)singleline.GetCondition()).m_bActiveLine == false)
+            if (m_MiddleData.m_bLineDetach == false && singleline.GetCondition().m_bActiveLine == false)
                 return null;
 
             DrawCoordValueX draw = new DrawCoordValueX();
             draw.m_MiddleData = m_MiddleData;
-            draw.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-            draw.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-            draw.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+            draw.m_Graph = singleline.GetGraphAttribute();
+            draw.m_PelsPosition = singleline.GetPelsPosition();
+            draw.m_SingleLineArea = singleline.GetLineArea();
             return draw;
         }
     }

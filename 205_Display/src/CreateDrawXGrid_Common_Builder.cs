@@ -6,7 +6,7 @@ namespace Display
         {
             DrawGridX o = null;
             bool bLineDetach = m_MiddleData.m_bLineDetach;
-            Condition g = singleline.GetCondition() as Condition;
+            Condition g = singleline.GetCondition();
             // Detached lines always get a grid; attached lines get one only when active, otherwise
             // null is returned.
             if (bLineDetach)
@@ -22,9 +22,9 @@ namespace Display
             }
             if (o != null)
             {
-                o.m_Graph = singleline.GetGraphAttribute() as GraphAttribute;
-                o.m_PelsPosition = singleline.GetPelsPosition() as PelsPosition;
-                o.m_SingleLineArea = singleline.GetLineArea() as SingleLineArea;
+                o.m_Graph = singleline.GetGraphAttribute();
+                o.m_PelsPosition = singleline.GetPelsPosition();
+                o.m_SingleLineArea = singleline.GetLineArea();
             }
             return o;
         }

@@ -18,9 +18,9 @@ namespace Display
             // This check only matters if a branch ever leaves o null.
             if (o != null)
             {
-                o.m_Graph = singleline.GetGraphAttribute() as GraphAttribute;
-                o.m_PelsPosition = singleline.GetPelsPosition() as PelsPosition;
-                o.m_SingleLineArea = singleline.GetLineArea() as SingleLineArea;
+                o.m_Graph = singleline.GetGraphAttribute();
+                o.m_PelsPosition = singleline.GetPelsPosition();
+                o.m_SingleLineArea = singleline.GetLineArea();
             }
             return o;
         }

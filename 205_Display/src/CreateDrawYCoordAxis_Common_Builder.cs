@@ -8,8 +8,8 @@ namespace Display
 		public override DrawCoordAxisBase CreateModel(BaseLineController singleline)
 		{
 			DrawCoordAxisY axisY = new DrawCoordAxisY();
-			axisY.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-			axisY.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+			axisY.m_Graph = singleline.GetGraphAttribute();
+			axisY.m_SingleLineArea = singleline.GetLineArea();
 			return axisY;
 		}
 	}

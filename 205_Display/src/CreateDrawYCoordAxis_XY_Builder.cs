@@ -9,8 +9,8 @@ namespace Display
         public override DrawCoordAxisBase CreateModel(BaseLineController singleline)
         {
             DrawCoordAxisBase drawCoordAxisY = new DrawCoordAxisY();
-            drawCoordAxisY.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-            drawCoordAxisY.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+            drawCoordAxisY.m_Graph = singleline.GetGraphAttribute();
+            drawCoordAxisY.m_SingleLineArea = singleline.GetLineArea();
             return drawCoordAxisY;
         }
     }

@@ -25,7 +25,7 @@ namespace Display
                 scale.m_PelsPosition = singleline.GetPelsPosition();
                 // The line area is cast to SingleLineArea, so a line returning another area type
                 // throws here.
-                scale.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+                scale.m_SingleLineArea = singleline.GetLineArea();
                 return scale;
             }
 

@@ -51,8 +51,8 @@ namespace Display
             if (m_DrawGridY != null)
             {
                 m_DrawGridY.m_PelsPosition = singleline.GetPelsPosition();
-                m_DrawGridY.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-                m_DrawGridY.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
+                m_DrawGridY.m_Graph = singleline.GetGraphAttribute();
+                m_DrawGridY.m_SingleLineArea = singleline.GetLineArea();
 
             }
 

@@ -24,7 +24,7 @@ namespace Display
             {
                 drawYGrid = new DrawGridY_Common();
             }
-            else if (((Condition)line.GetCondition()).m_bActiveLine)
+            else if (line.GetCondition().m_bActiveLine)
             {
                 //线段XY
                 drawYGrid = new DrawGridY_Common();
@@ -32,9 +32,9 @@ namespace Display
             // A null result means this curve draws no Y grid.
             if (drawYGrid!=null)
             {
-                drawYGrid.m_Graph = (GraphAttribute)line.GetGraphAttribute();
-                drawYGrid.m_PelsPosition = (PelsPosition)line.GetPelsPosition();
-                drawYGrid.m_SingleLineArea = (SingleLineArea)line.GetLineArea();
+                drawYGrid.m_Graph = line.GetGraphAttribute();
+                drawYGrid.m_PelsPosition = line.GetPelsPosition();
+                drawYGrid.m_SingleLineArea = line.GetLineArea();
             }
 
             return drawYGrid;

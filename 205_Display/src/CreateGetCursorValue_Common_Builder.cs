@@ -82,7 +82,7 @@ namespace Display
                             cYGetStringValue = CreateGetYStringValue(singleline);
                             // The explicit cast yields null when no calculator is attached. The
                             // null check then leaves the model's own default in place.
-                            CalSideFreqCursorPels cPels = (CalSideFreqCursorPels)(((PelsDataOffer)singleline.GetPelsDataOffer()).m_CalCursorPels);
+                            CalSideFreqCursorPels cPels = (CalSideFreqCursorPels)(singleline.GetPelsDataOffer().m_CalCursorPels);
                             if (null != cPels)
                             {
                                 cValue.m_CalSideCursor = cPels;
@@ -147,7 +147,7 @@ namespace Display
                             cYGetStringValue = CreateGetYStringValue(singleline);
                             // The line index must be a valid position in m_vecLine, or the lookup
                             // below throws. Only the line for this area is added.
-                            int nIndex = ((SingleLineArea)singleline.GetLineArea()).GetLineIndex();
+                            int nIndex = singleline.GetLineArea().GetLineIndex();
                             // The Y formatter passed here comes from this line, not from the
                             // indexed entry.
                             cBodeValue.AddCondition(m_vecLine[nIndex].GetGraphAttribute(), m_vecLine[nIndex].GetCondition()
@@ -166,7 +166,7 @@ namespace Display
                                     cYGetStringValue = CreateGetYStringValue(singleline);
                                     // With split lines only the line drawn in this area is added
                                     // to the mark readout.
-                                    int nIndex = ((SingleLineArea)singleline.GetLineArea()).GetLineIndex();
+                                    int nIndex = singleline.GetLineArea().GetLineIndex();
                                     cMarkValue.AddCondition(m_vecLine[nIndex].GetGraphAttribute(), m_vecLine[nIndex].GetCondition()
                                         , m_vecLine[nIndex].GetOriginDataCondition().m_Position, CreateGetYStringValue(m_vecLine[nIndex]));
                                     cTempValue = cMarkValue;
@@ -228,7 +228,7 @@ namespace Display
                                 GetCursorValue_Mark_Single cMarkValue = new GetCursorValue_Mark_Single();
                                 cXGetStringValue = CreateGetXStringValue(singleline);
                                 cYGetStringValue = CreateGetYStringValue(singleline);
-                                int nIndex = ((SingleLineArea)singleline.GetLineArea()).GetLineIndex();
+                                int nIndex = singleline.GetLineArea().GetLineIndex();
                                 cMarkValue.AddCondition(m_vecLine[nIndex].GetGraphAttribute(), m_vecLine[nIndex].GetCondition()
                                     , m_vecLine[nIndex].GetOriginDataCondition().m_Position, CreateGetYStringValue(singleline));
                                 cTempValue = cMarkValue;
@@ -256,7 +256,7 @@ namespace Display
                             GetCursorValue_Single cSingleValue = new GetCursorValue_Single();
                             cXGetStringValue = CreateGetXStringValue(singleline);
                             cYGetStringValue = CreateGetYStringValue(singleline);
-                            int nIndex = ((SingleLineArea)singleline.GetLineArea()).GetLineIndex();
+                            int nIndex = singleline.GetLineArea().GetLineIndex();
                             cSingleValue.AddCondition(m_vecLine[nIndex].GetGraphAttribute(), m_vecLine[nIndex].GetCondition()
                                 , m_vecLine[nIndex].GetOriginDataCondition().m_Position, CreateGetYStringValue(singleline));
                             cTempValue = cSingleValue;

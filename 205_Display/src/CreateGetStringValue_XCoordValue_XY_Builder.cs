@@ -12,7 +12,7 @@ namespace Display
             if (MiddleData.m_bVATest == true)
             {
                 GetStringValue_VA o1 = new GetStringValue_VA();
-                o1.m_Condition = (singleline.GetOriginDataCondition() as OriginDataCondition).m_XAxisDataCondition;
+                o1.m_Condition = singleline.GetOriginDataCondition().m_XAxisDataCondition;
                 return o1;
             }
             // Every other case uses the common X value text.

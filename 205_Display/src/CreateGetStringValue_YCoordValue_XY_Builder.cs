@@ -18,7 +18,7 @@ namespace Display
                 getyvalue = getyvalue_VA;
                 // The cast assumes the line's origin condition is an OriginDataCondition; any
                 // other type throws here.
-                getyvalue_VA.m_Condition = ((OriginDataCondition)singleline.GetOriginDataCondition()).m_YAxisDataCondition;
+                getyvalue_VA.m_Condition = singleline.GetOriginDataCondition().m_YAxisDataCondition;
             }
             else
             {

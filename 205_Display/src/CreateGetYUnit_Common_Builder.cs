@@ -5,7 +5,7 @@ namespace Display
         public override GetUnit CreateModel(BaseLineController singleline)
         {
             GetUnit o = null;
-            Condition g = singleline.GetCondition() as Condition;
+            Condition g = singleline.GetCondition();
             int nDataType = g.m_YSignalType;
             // Signal type 15 gets the plain base unit object.
             if (nDataType == 15)
@@ -54,9 +54,9 @@ namespace Display
             }
             // Every branch sets o, so this dereference is reached with a non-null object; g itself
             // must be a Condition.
-            o.m_Condition = singleline.GetCondition() as Condition;
-            o.m_Information = singleline.GetInformation() as Information;
-            o.m_OriDataCondition = singleline.GetOriginDataCondition() as OriginDataCondition;
+            o.m_Condition = singleline.GetCondition();
+            o.m_Information = singleline.GetInformation();
+            o.m_OriDataCondition = singleline.GetOriginDataCondition();
             return o;
         }
     }

@@ -9,12 +9,12 @@ namespace Display
         public override IMatchCondition CreateModel(BaseLineController singleLineController)
         {
             MatchCondition_Base matchCondition = null;
-            Condition condition = (Condition)singleLineController.GetCondition();
+            Condition condition = singleLineController.GetCondition();
             matchCondition = new MatchCondition_Base();
-            matchCondition.m_Condition = (Condition)singleLineController.GetCondition();
+            matchCondition.m_Condition = singleLineController.GetCondition();
             matchCondition.m_LineArea = singleLineController.GetLineArea();
 
-            matchCondition.m_OriginDataCondition = (OriginDataCondition)singleLineController.GetOriginDataCondition();
+            matchCondition.m_OriginDataCondition = singleLineController.GetOriginDataCondition();
             return matchCondition;
         }
     }

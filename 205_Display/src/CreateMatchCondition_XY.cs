@@ -11,8 +11,8 @@ namespace Display
             MatchCondition_XY matchCondition = null;
 
             matchCondition = new MatchCondition_XY();
-            Condition condition = (Condition)singleLineController.GetCondition();
-            matchCondition.m_Condition = (Condition)singleLineController.GetCondition();
+            Condition condition = singleLineController.GetCondition();
+            matchCondition.m_Condition = singleLineController.GetCondition();
             matchCondition.m_LineArea = singleLineController.GetLineArea();
             matchCondition.m_OriginDataCondition = singleLineController.GetOriginDataCondition();
             return matchCondition;

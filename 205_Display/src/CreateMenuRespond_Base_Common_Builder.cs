@@ -12,8 +12,8 @@ namespace Display
             MenuRespond_Base respond = new MenuRespond_Base();
             // The draw information, line area and chat are all handed over before the handler is
             // returned.
-            respond.SetDrawInfromation((IDrawInformation)singleline.GetDrawGraph().m_DrawInformation);
-            respond.SetLineArea((SingleLineArea)singleline.GetLineArea());
+            respond.SetDrawInfromation(singleline.GetDrawGraph().m_DrawInformation);
+            respond.SetLineArea(singleline.GetLineArea());
             respond.SetChat(m_Chat);
 
             return respond;

@@ -10,9 +10,9 @@ namespace Display
 		{
 			NoteMarkRespond respond = new NoteMarkRespond();
 			respond.SetChat(m_Chat);
-			respond.SetCondition((Condition)singleline.GetCondition());
-			respond.SetLineArea((SingleLineArea)singleline.GetLineArea());
-			respond.SetNoteMark(((PelsPosition)singleline.GetPelsPosition()).m_lstNoteMark);
+			respond.SetCondition(singleline.GetCondition());
+			respond.SetLineArea(singleline.GetLineArea());
+			respond.SetNoteMark(singleline.GetPelsPosition().m_lstNoteMark);
 			respond.SetCanEdit = false;
 			// Subscribes the respond to note deletion; each call adds another handler to the line.
 			singleline.EventDelNote += respond.SetRichBoxVisible;

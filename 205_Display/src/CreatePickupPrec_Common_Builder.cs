@@ -29,7 +29,7 @@ namespace Display
             PickupY yh;
 
             //////X坐标//////
-            Condition con = (Condition)line.GetCondition();
+            Condition con = line.GetCondition();
             AXIS_X_TYPE XType = con.m_nXType;
             AXIS_Y_TYPE YType = con.m_nYType;
             //基本信息定义
@@ -47,7 +47,7 @@ namespace Display
                     {
                         PickupX_Cyc cx = new PickupX_Cyc();
                         //循环坐标
-                        cx.m_LineData = (LineCoordData)line.GetLineCoordData();
+                        cx.m_LineData = line.GetLineCoordData();
                         cx.m_MiddleData = this.m_MiddleData;
                         //条件
                         cx.m_Condition = con;
@@ -61,8 +61,8 @@ namespace Display
                         // used.
                         PickupX_VA_Lin cx = new PickupX_VA_Lin();
                         cx.m_MiddleData = this.m_MiddleData;
-                        cx.m_LineArea = (SingleLineArea)line.GetLineArea();//区域
-                        cx.m_CalXPels = (CalXPels)line.GetCalXPels(); //X坐标计算
+                        cx.m_LineArea = line.GetLineArea();//区域
+                        cx.m_CalXPels = line.GetCalXPels(); //X坐标计算
                         cx.m_OriginDataCondition = line.GetOriginDataCondition();  //源数据条件
 
                         x = cx;
@@ -101,7 +101,7 @@ namespace Display
                         yh = new PickupY_VA_Lin();
 
                         PickupY_VA_Lin cyh = (PickupY_VA_Lin)yh;
-                        cyh.m_OriginDataCondition = (OriginDataCondition)line.GetOriginDataCondition();
+                        cyh.m_OriginDataCondition = line.GetOriginDataCondition();
                         yh = cyh;
 
                     }
@@ -127,16 +127,16 @@ namespace Display
             }
 
             //基本信息
-            x.m_Information = (Information)line.GetInformation();
+            x.m_Information = line.GetInformation();
             // These shared fields are set after both switches so every pickup variant gets them no
             // matter which branch built it.
-            x.m_PelsPosition = (PelsPosition)line.GetPelsPosition();
+            x.m_PelsPosition = line.GetPelsPosition();
             x.m_Scale = line.GetCondition().m_Scale;
-            yh.m_Information = (Information)line.GetInformation();
-            yh.m_PelsPosition = (PelsPosition)line.GetPelsPosition();
+            yh.m_Information = line.GetInformation();
+            yh.m_PelsPosition = line.GetPelsPosition();
             // The X pickup reads the scale without a cast while the Y pickup casts to Condition;
             // both read the same condition object from the line.
-            yh.m_Scale = ((Condition)line.GetCondition()).m_Scale;
+            yh.m_Scale = line.GetCondition().m_Scale;
 
             ////////////返回///////////////////////
             ppReturn.m_PickupX = x;

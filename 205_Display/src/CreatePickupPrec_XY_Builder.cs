@@ -8,7 +8,7 @@ namespace Display
 
             PickupX t_X = null;
             PickupY t_Y = null;
-            Condition nCondition = (Condition)singleline.GetCondition();
+            Condition nCondition = singleline.GetCondition();
             AXIS_X_TYPE xtype = nCondition.m_nXType;
             AXIS_Y_TYPE ytype = nCondition.m_nYType;
 
@@ -27,10 +27,10 @@ namespace Display
                     {
                         PickupX_VA_Lin t_tmpX = new PickupX_VA_Lin();
                         t_tmpX.m_MiddleData = m_MiddleData;
-                        t_tmpX.m_OriginDataCondition = (OriginDataCondition)singleline.GetOriginDataCondition();
+                        t_tmpX.m_OriginDataCondition = singleline.GetOriginDataCondition();
                         t_tmpX.m_LineArea = singleline.GetLineArea();
                         t_tmpX.m_CalXPels = 
-                            (CalXPels)singleline.GetCalXPels();
+                            singleline.GetCalXPels();
                         t_X = t_tmpX;
                     }
                     else
@@ -42,7 +42,7 @@ namespace Display
 
             // This wiring applies to every X variant, so it runs after the switch.
             t_X.m_Information = singleline.GetInformation();
-            t_X.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            t_X.m_PelsPosition = singleline.GetPelsPosition();
             t_X.m_Scale = singleline.GetCondition().m_Scale;
             g.m_PickupX = t_X;
 
@@ -60,7 +60,7 @@ namespace Display
                     if (MiddleData.m_bVATest)
                     {
                         PickupY_VA_Lin t_tmpY = new PickupY_VA_Lin();
-                        t_tmpY.m_OriginDataCondition = (OriginDataCondition)singleline.GetOriginDataCondition();
+                        t_tmpY.m_OriginDataCondition = singleline.GetOriginDataCondition();
                         t_Y = t_tmpY;
                     }
                     else
@@ -71,8 +71,8 @@ namespace Display
             }
 
             // Both pick-ups share the same pixel position and scale, so X and Y stay consistent.
-            t_Y.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
-            t_Y.m_Information = (Information)singleline.GetInformation();
+            t_Y.m_PelsPosition = singleline.GetPelsPosition();
+            t_Y.m_Information = singleline.GetInformation();
             t_Y.m_Scale = singleline.GetCondition().m_Scale;
             g.m_PickupY = t_Y;
 

@@ -17,11 +17,11 @@ namespace Display
 		public override ProcessCoordEdit CreateModel(BaseLineController singleline)
 		{
 			ProcessCoordEdit prccoord = null;
-			Condition condition = (Condition)singleline.GetCondition();
+			Condition condition = singleline.GetCondition();
 
 			// The cast assumes the line's origin condition is an OriginDataCondition. Any other
 			// type throws InvalidCastException.
-			OriginDataCondition origin = (OriginDataCondition)singleline.GetOriginDataCondition();
+			OriginDataCondition origin = singleline.GetOriginDataCondition();
 			switch(condition.m_YDataType)
 			{
 				case 0: //时间波形
@@ -121,8 +121,8 @@ namespace Display
 
 			//公共属性
 			prccoord.m_chat = m_chat;
-			prccoord.m_OriginDataCondition = (OriginDataCondition)singleline.GetOriginDataCondition();
-			prccoord.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+			prccoord.m_OriginDataCondition = singleline.GetOriginDataCondition();
+			prccoord.m_LineCoordData = singleline.GetLineCoordData();
 			return prccoord;
 		}
 	}

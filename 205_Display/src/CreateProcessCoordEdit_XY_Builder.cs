@@ -13,9 +13,9 @@ namespace Display
         {
             PrcCoordEdit_XY prcCoordEdit_XY = new PrcCoordEdit_XY();
             prcCoordEdit_XY.m_Condition = singleline.GetCondition();
-            ((ProcessCoordEdit)prcCoordEdit_XY).m_chat = m_chat;
-            ((ProcessCoordEdit)prcCoordEdit_XY).m_OriginDataCondition = singleline.GetOriginDataCondition();
-            ((ProcessCoordEdit)prcCoordEdit_XY).m_LineCoordData = singleline.GetLineCoordData();
+            prcCoordEdit_XY.m_chat = m_chat;
+            prcCoordEdit_XY.m_OriginDataCondition = singleline.GetOriginDataCondition();
+            prcCoordEdit_XY.m_LineCoordData = singleline.GetLineCoordData();
             prcCoordEdit_XY.m_MiddleData = m_MiddleData;
             return prcCoordEdit_XY;
         }

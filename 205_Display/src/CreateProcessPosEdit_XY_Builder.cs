@@ -6,7 +6,7 @@ namespace Display
         public override ProcessPosEdit CreateModel(BaseLineController singleline)
         {
             ProcessPosEdit g = null;
-            Condition nCondition = (Condition)singleline.GetCondition();
+            Condition nCondition = singleline.GetCondition();
             int yType = nCondition.m_YDataType;
             // Y data type 1 selects the analysis editor. Types 0 and 2 share the XY editor, and
             // only that editor receives the middle data.
@@ -31,7 +31,7 @@ namespace Display
             g.m_chat = m_chat;
             g.m_OriginDataCondition = singleline.GetOriginDataCondition();
             g.m_Condition = singleline.GetCondition();
-            g.m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
+            g.m_LineCoordData = singleline.GetLineCoordData();
 
             return g;
         }

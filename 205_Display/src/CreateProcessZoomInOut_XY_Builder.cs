@@ -12,10 +12,10 @@ namespace Display
             PrcZoomInOut_XY zoom = null;
             zoom = new PrcZoomInOut_XY();
             zoom.m_Chat = m_Chat;
-            zoom.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            zoom.m_PelsPosition = singleline.GetPelsPosition();
             // The zoom uses the display condition's scale but also keeps the origin data
             // condition.
-            zoom.m_Scale = ((Condition)singleline.GetCondition()).m_Scale;
+            zoom.m_Scale = singleline.GetCondition().m_Scale;
             zoom.m_OriginDataCondition = singleline.GetOriginDataCondition();
           
             return zoom;

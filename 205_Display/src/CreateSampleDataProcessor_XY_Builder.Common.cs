@@ -8,7 +8,7 @@ namespace Display
         {
             SampleDataProcessor create = null;
 
-            Condition condition = (Condition)singleline.GetCondition();
+            Condition condition = singleline.GetCondition();
 
             // Y data types 0 and 2 share the XY processors; type 1 uses the analysis processor.
             switch (condition.m_YDataType)
@@ -41,7 +41,7 @@ namespace Display
             // condition.
             ChangeMaxMinCoordValue change =null;
             change =  new ChangeMaxMinCoordValue_XY();
-            change.m_Scale = ((Condition)singleline.GetCondition()).m_Scale;
+            change.m_Scale = singleline.GetCondition().m_Scale;
             change.m_MiddleData = m_MiddleData;
 
             // Any other Y data type leaves create null, so these assignments throw.

@@ -21,7 +21,7 @@ public class CreateShowSampleData_XY_Builder:ICreateShowSampleData_Builder
 		else
 		{
 			ShowSampleData_XY model2 = new ShowSampleData_XY();
-			model2.m_Condition = (Condition)(singleline.GetCondition());
+			model2.m_Condition = singleline.GetCondition();
 			model = model2;
 		}
 	    // These are the line's own objects, so the drawer sees later changes the controller makes

@@ -12,7 +12,7 @@ public class CreateSingleLineDP_XY_Builder:ICreateSingleLineDP_Builder
 		SingleLineDP_Impl model=new SingleLineDP_XY();
 		model.m_LineCoordData = singleline.GetLineCoordData();
 		model.m_OriginDataCondition=singleline.GetOriginDataCondition();
-		model.m_Scale = ((Condition)(singleline.GetCondition())).m_Scale;
+		model.m_Scale = singleline.GetCondition().m_Scale;
 
 		return model;
 	}

@@ -27,13 +27,13 @@ namespace Display
       
             CalXBaseLine m_CalXBaseLine = new CalXBaseLine();
 
-            m_CalXBaseLine.m_Information = (Information)singleline.GetInformation();
+            m_CalXBaseLine.m_Information = singleline.GetInformation();
             // The X baseline stores the line area as returned, without a cast. The Y baseline
             // below needs a SingleLineArea.
             m_CalXBaseLine.m_LineArea = singleline.GetLineArea();
             // The pixel position marks the coordinate area that is recognised on screen. The cast
             // throws if the object is not a PelsPosition.
-            m_CalXBaseLine.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();//添加识别的坐标区值
+            m_CalXBaseLine.m_PelsPosition = singleline.GetPelsPosition();//添加识别的坐标区值
           
 
             return m_CalXBaseLine;
@@ -48,10 +48,10 @@ namespace Display
            
             CalYBaseLine m_CircClalYBaseLine = new CalYBaseLine();
 
-            m_CircClalYBaseLine.m_Information = (Information)singleline.GetInformation();
+            m_CircClalYBaseLine.m_Information = singleline.GetInformation();
             // The cast throws InvalidCastException if the line area is not a SingleLineArea.
-            m_CircClalYBaseLine.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-            m_CircClalYBaseLine.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            m_CircClalYBaseLine.m_LineArea = singleline.GetLineArea();
+            m_CircClalYBaseLine.m_PelsPosition = singleline.GetPelsPosition();
 
             return m_CircClalYBaseLine;
         }

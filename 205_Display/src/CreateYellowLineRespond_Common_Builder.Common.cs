@@ -21,9 +21,9 @@ namespace Display
             // the cursor tracks that line only.
             create.SetCondtion(singleline.GetCondition());
             create.SetLineArea(singleline.GetLineArea());
-            create.SetPelsPosition((PelsPosition)singleline.GetPelsPosition());
+            create.SetPelsPosition(singleline.GetPelsPosition());
             create.SetLineCoordData(singleline.GetLineCoordData());
-            create.m_Origin= (OriginDataCondition)singleline.GetOriginDataCondition();
+            create.m_Origin= singleline.GetOriginDataCondition();
             return create;
         }
     }

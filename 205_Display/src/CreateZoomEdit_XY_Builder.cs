@@ -15,10 +15,10 @@ namespace Display
             {
                 pZoomEdit = new ZoomEdit();
             }
-            ((ZoomBaseEdit)pZoomEdit).SetLineArea((SingleLineArea)singleline.GetLineArea());
+            pZoomEdit.SetLineArea(singleline.GetLineArea());
             pZoomEdit.SetViewController(m_Chat);
             pZoomEdit.m_MiddleData = m_MiddleData;
-            pZoomEdit.m_Condition = (Condition)singleline.GetCondition();
+            pZoomEdit.m_Condition = singleline.GetCondition();
             // Marks the editor as working on an XY chart.
             pZoomEdit.m_bXY = true;
             return pZoomEdit;

@@ -12,7 +12,7 @@ namespace Display
             zoomInOutEdit.SetChat(m_Chat);
             zoomInOutEdit.SetMiddleData(this.m_MiddleData);
             // The line's draw graph is cast to DrawGraph to reach its draw information.
-            zoomInOutEdit.SetDrawInfromation(((DrawGraph)singleline.GetDrawGraph()).m_DrawInformation);
+            zoomInOutEdit.SetDrawInfromation(singleline.GetDrawGraph().m_DrawInformation);
             zoomInOutEdit.SetLineCoordData(singleline.GetLineCoordData());
             return zoomInOutEdit;
         }

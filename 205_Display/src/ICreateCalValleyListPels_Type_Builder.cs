@@ -27,7 +27,7 @@ namespace Display
             GetStringValue valleyListGetStringValue = new GetStringValue_YDefault();
             CalValleyListPels valleyListModel = null;
 
-            Condition condition = singleline.GetCondition() as Condition ;
+            Condition condition = singleline.GetCondition() ;
             bool bMultiLine = m_MiddleData.m_bLineDetach ;
             bool bActiveLine = condition.m_bActiveLine ;
             bool bValley = condition.m_bValleyList;
@@ -53,12 +53,12 @@ namespace Display
                 return null;
             }
             
-            valleyListModel.m_PelsPosition = singleline.GetPelsPosition() as PelsPosition;
-            valleyListModel.m_Information = singleline.GetInformation() as Information;
-            valleyListModel.m_GraphAttri = singleline.GetGraphAttribute() as GraphAttribute;
-            valleyListModel.m_Condition = singleline.GetCondition() as Condition;
-            valleyListModel.m_LineCoordData = singleline.GetLineCoordData() as LineCoordData;
-            valleyListModel.m_CalXPels = singleline.GetCalXPels() as CalXPels;
+            valleyListModel.m_PelsPosition = singleline.GetPelsPosition();
+            valleyListModel.m_Information = singleline.GetInformation();
+            valleyListModel.m_GraphAttri = singleline.GetGraphAttribute();
+            valleyListModel.m_Condition = singleline.GetCondition();
+            valleyListModel.m_LineCoordData = singleline.GetLineCoordData();
+            valleyListModel.m_CalXPels = singleline.GetCalXPels();
             valleyListModel.m_CalYPels = singleline.GetCalYPels();
             valleyListModel.m_GetXStringValue = valleyListGetStringValue;
             // Runs after all the references are set, so it receives the model with every field

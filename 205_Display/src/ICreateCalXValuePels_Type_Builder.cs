@@ -30,7 +30,7 @@ namespace Display
             CalXValuePels calXValueTemp_Common = null ;
             CalXValuePels_Octave calXValueTemp_Octave = null ;
             CalXValuePels_Density calXValueTemp_Density = null ;
-            Condition condition = singleline.GetCondition() as Condition ;
+            Condition condition = singleline.GetCondition() ;
 
             switch ( condition.m_YSignalType )
             {
@@ -53,7 +53,7 @@ namespace Display
                     calXValueTemp_Density = new CalXValuePels_Density();
                     // The density converter is given the condition as soon as it is created; the
                     // same condition is assigned again below for all types.
-                    calXValueTemp_Density.m_Condition = singleline.GetCondition() as Condition;
+                    calXValueTemp_Density.m_Condition = singleline.GetCondition();
                     calXValueTemp_Common = calXValueTemp_Density;
                     break;
                 }
@@ -71,7 +71,7 @@ namespace Display
                         calXValueTemp_Octave = new CalXValuePels_Octave();
                         // The octave converter gets the line coordinate data right away; it is
                         // assigned again below, so both refer to the same source.
-                        calXValueTemp_Octave.m_LineCoordData = singleline.GetLineCoordData() as LineCoordData;
+                        calXValueTemp_Octave.m_LineCoordData = singleline.GetLineCoordData();
                         calXValueTemp_Common = calXValueTemp_Octave;
                     }
                     else if ( MiddleData.m_bVATest == false )
@@ -88,13 +88,13 @@ namespace Display
 
             // Every branch of the switch assigns a converter, so this shared setup never sees a
             // null model.
-            calXValueTemp_Common.m_Graph = singleline.GetGraphAttribute() as GraphAttribute ;
-            calXValueTemp_Common.m_Scale = ( singleline.GetCondition() as Condition ).m_Scale ;
-            calXValueTemp_Common.m_LineArea = singleline.GetLineArea() as SingleLineArea;
+            calXValueTemp_Common.m_Graph = singleline.GetGraphAttribute() ;
+            calXValueTemp_Common.m_Scale =  singleline.GetCondition() .m_Scale ;
+            calXValueTemp_Common.m_LineArea = singleline.GetLineArea();
             calXValueTemp_Common.m_MiddleData = m_MiddleData;
-            calXValueTemp_Common.m_PelsPosition = singleline.GetPelsPosition() as PelsPosition;
-            calXValueTemp_Common.m_Condition = singleline.GetCondition() as Condition;
-            calXValueTemp_Common.m_LineCoordData = singleline.GetLineCoordData() as LineCoordData;
+            calXValueTemp_Common.m_PelsPosition = singleline.GetPelsPosition();
+            calXValueTemp_Common.m_Condition = singleline.GetCondition();
+            calXValueTemp_Common.m_LineCoordData = singleline.GetLineCoordData();
             calXValueTemp_Common.m_hWnd = m_hWnd ;
 			return calXValueTemp_Common ;
         }

@@ -33,10 +33,10 @@ namespace Display
 		public override IDrawCursor CreateModel(BaseLineController singleline)
 		{
 			DrawCursorBase drawcursorbase = null;
-			Condition condition = (Condition)singleline.GetCondition();
+			Condition condition = singleline.GetCondition();
 			Boolean bLineDetach = m_MiddleData.m_bLineDetach;
 			// The cast throws if m_Cursor is not a CURSOR.
-			switch(((CURSOR)condition.m_Cursor).GetCursorType()){
+			switch(condition.m_Cursor.GetCursorType()){
 				case CURSOR_TYPE.CURSOR_TYPE_SINGLE:
 					// Detached lines always use the full renderer; attached lines use the full one
 					// only when active.
@@ -63,7 +63,7 @@ namespace Display
                     }
 					// The direct cast throws if the calculator is not a CalDBLCursorPels; only a
 					// null one is skipped.
-					CalCursorPels harmonicPels = ((PelsDataOffer)singleline.GetPelsDataOffer()).m_CalCursorPels;
+					CalCursorPels harmonicPels = singleline.GetPelsDataOffer().m_CalCursorPels;
 					CalDBLCursorPels cdPels = (CalDBLCursorPels)harmonicPels;
 					// With no calculator, the harmonic renderer keeps its default m_CursorPels.
 					if(cdPels != null){
@@ -108,7 +108,7 @@ namespace Display
                     // Side-frequency cursors ignore detached and active state and always use the
                     // same renderer.
                     DrawCursor_SideFreq drawcursor_SideFreq = new DrawCursor_SideFreq();
-                    CalCursorPels cPels = ((PelsDataOffer)singleline.GetPelsDataOffer()).m_CalCursorPels;
+                    CalCursorPels cPels = singleline.GetPelsDataOffer().m_CalCursorPels;
                     // Throws if the calculator is another CalCursorPels subtype; null is allowed.
                     CalSideFreqCursorPels sidefreqcPels = (CalSideFreqCursorPels)cPels;
                     if (sidefreqcPels != null)
@@ -125,9 +125,9 @@ namespace Display
 			// them.
 			if (drawcursorbase != null){
 				drawcursorbase.m_MiddleData = m_MiddleData;
-				drawcursorbase.m_SingleLineArea = (SingleLineArea)singleline.GetLineArea();
-				drawcursorbase.m_Graph = (GraphAttribute)singleline.GetGraphAttribute();
-				drawcursorbase.m_Cursor = (CURSOR)singleline.GetCursor();
+				drawcursorbase.m_SingleLineArea = singleline.GetLineArea();
+				drawcursorbase.m_Graph = singleline.GetGraphAttribute();
+				drawcursorbase.m_Cursor = singleline.GetCursor();
 			}
             return drawcursorbase;
 		}

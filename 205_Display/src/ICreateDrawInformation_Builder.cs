@@ -43,7 +43,7 @@ namespace Display
 			// When lines are detached every line keeps its default flags; only attached lines are
 			// trimmed by active state.
 			if(!bLineDetach){//不解除
-				Boolean bActiveLine = ((Condition)singleline.GetCondition()).m_bActiveLine;
+				Boolean bActiveLine = singleline.GetCondition().m_bActiveLine;
 				// An inactive attached line hides cursor value, max/min, X unit, state, peak and
 				// Fz so only the active line shows them.
 				if(!bActiveLine){
@@ -65,11 +65,11 @@ namespace Display
 
 			// These casts throw InvalidCastException if the controller returns other concrete
 			// types.
-			g.m_Information = (Information)singleline.GetInformation();
+			g.m_Information = singleline.GetInformation();
 			g.SetGraphAttribute(singleline.GetGraphAttribute());
-			g.SetPelsPosition((PelsPosition)singleline.GetPelsPosition());
-			g.SetLineArea((SingleLineArea)singleline.GetLineArea());
-			g.SetCondition((Condition)singleline.GetCondition());
+			g.SetPelsPosition(singleline.GetPelsPosition());
+			g.SetLineArea(singleline.GetLineArea());
+			g.SetCondition(singleline.GetCondition());
 		    
             // Overlay gets the shared view state, so later changes to m_MiddleData are seen by it.
             g.SetMiddleData(m_MiddleData);

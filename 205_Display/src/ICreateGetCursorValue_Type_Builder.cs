@@ -85,7 +85,7 @@ namespace Display
         protected GetStringValue CreateGetXStringValue(BaseLineController LineController)
         {
 
-            Condition condition = (Condition)LineController.GetCondition();
+            Condition condition = LineController.GetCondition();
             GetStringValue GetStringValue = null;
             if (MiddleData.m_bVATest)
             {
@@ -114,13 +114,13 @@ namespace Display
                         case 61:
                             // The density formatter needs the line coordinate data and scale.
                             GetStringValue_Density clGetStringValueDensity_X = new GetStringValue_Density();
-                            clGetStringValueDensity_X.m_LineCoordData = (LineCoordData)LineController.GetLineCoordData();
+                            clGetStringValueDensity_X.m_LineCoordData = LineController.GetLineCoordData();
                             clGetStringValueDensity_X.m_Scale = LineController.GetCondition().m_Scale;
                             GetStringValue = clGetStringValueDensity_X;
                             break;
                         case 38:
                             GetStringValue_Cyc clGetStringValue_Cyc = new GetStringValue_Cyc();
-                            clGetStringValue_Cyc.m_Condition = (Condition)LineController.GetCondition();
+                            clGetStringValue_Cyc.m_Condition = LineController.GetCondition();
                             clGetStringValue_Cyc.m_LineData = LineController.GetLineCoordData();
                             clGetStringValue_Cyc.m_MiddleData = m_MiddleData;
                             GetStringValue = clGetStringValue_Cyc;
@@ -150,9 +150,9 @@ namespace Display
                     }
 
                     // Cycle, absolute time and GPS time all use the absolute cursor formatter.
-                    if (((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER
-                        || ((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE
-                        || ((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS)
+                    if (LineController.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER
+                        || LineController.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE
+                        || LineController.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS)
                     {
                         // Without continuous sampling, the trigger-based absolute formatter is
                         // used, and it needs m_MiddleData instead of the display condition.
@@ -168,13 +168,13 @@ namespace Display
                             GetStringValue_Absolute_Cursor absolute_Cursor = new GetStringValue_Absolute_Cursor();
                             GetStringValue = absolute_Cursor;
                             absolute_Cursor.SetOriginDataCondition(LineController.GetOriginDataCondition());
-                            absolute_Cursor.SetCondition((Condition)LineController.GetCondition());
+                            absolute_Cursor.SetCondition(LineController.GetCondition());
                         }
                     }
-                    else if (((Condition)LineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY)
+                    else if (LineController.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_RELATIVELY)
                     {
                         GetStringValue_Cursor_Relatively getStringValue_Cursor_Relatively = new GetStringValue_Cursor_Relatively();
-                        getStringValue_Cursor_Relatively.SetCondition((Condition)LineController.GetCondition());
+                        getStringValue_Cursor_Relatively.SetCondition(LineController.GetCondition());
                         GetStringValue = getStringValue_Cursor_Relatively;
                     }
                     else

@@ -24,7 +24,7 @@ namespace Display
         public override GetStringValue CreateModel( BaseLineController singleline )
         {
             GetStringValue getstringvalue = null ;
-            Condition condition = singleline.GetCondition() as Condition ;
+            Condition condition = singleline.GetCondition() ;
             AXIS_Y_TYPE nDispType = condition.m_nYType ;
             // A MANT axis always gets the exponent formatter and skips the origin data lookup
             // entirely.
@@ -34,7 +34,7 @@ namespace Display
                 return getstringvalue ;
             }
 
-            OriginDataCondition cond = singleline.GetOriginDataCondition() as OriginDataCondition ;
+            OriginDataCondition cond = singleline.GetOriginDataCondition() ;
 
             int nMeasureType = cond.m_YAxisDataCondition.m_nMeasureType ;
 

@@ -11,7 +11,7 @@ namespace Display
             // m_MiddleData, so the two can differ.
             if (MiddleData.m_bVATest == true)
             {
-                CURSOR_TYPE cursorType = ((CURSOR)singleline.GetCursor()).GetCursorType();
+                CURSOR_TYPE cursorType = singleline.GetCursor().GetCursorType();
                 // In VA mode any cursor type except no-cursor gets a reader; outside VA mode only
                 // the label cursor does.
                 if (cursorType != CURSOR_TYPE.CURSOR_TYPE_NONE)
@@ -40,7 +40,7 @@ namespace Display
             }
             else
             {
-                CURSOR_TYPE cursorType = ((CURSOR)singleline.GetCursor()).GetCursorType();
+                CURSOR_TYPE cursorType = singleline.GetCursor().GetCursorType();
                 if (cursorType == CURSOR_TYPE.CURSOR_TYPE_LABEL)
                 {
                     CAL_TYPE_X calType = singleline.GetCondition().m_nXCalType;
@@ -56,8 +56,8 @@ namespace Display
                             // With detached lines only the line at this area's index is
                             // registered, so the reader shows just that one line; the index must
                             // lie inside m_vecLine.
-                            int measureIndex = ((SingleLineArea)singleline.GetLineArea()).GetLineIndex();
-                            ((GetCursorValue_MoreLine)tempValue).AddCondition(m_vecLine[measureIndex].GetGraphAttribute(), m_vecLine[measureIndex].GetCondition(),
+                            int measureIndex = singleline.GetLineArea().GetLineIndex();
+                            tempValue.AddCondition(m_vecLine[measureIndex].GetGraphAttribute(), m_vecLine[measureIndex].GetCondition(),
                                 m_vecLine[measureIndex].GetOriginDataCondition().m_Position, CreateGetYStringValue(m_vecLine[measureIndex]));
                             retModel = tempValue;
                         }
@@ -68,13 +68,13 @@ namespace Display
                             transit = new GetStringValue_Self();
                             // These setters run again in the shared finishing step below with the
                             // same values, so the later call decides the final state.
-                            tempValue.SetCondition(singleline.GetCondition() as Condition);
+                            tempValue.SetCondition(singleline.GetCondition());
                             tempValue.SetGraphAttribute(singleline.GetGraphAttribute());
                             tempValue.SetGetStringValueX(axis);
                             tempValue.SetGetStringValueY(transit);
                             foreach (BaseLineController singleLinein in m_vecLine)
                             {
-                                ((GetCursorValue_MoreLine)tempValue).AddCondition(singleLinein.GetGraphAttribute(), singleLinein.GetCondition(),
+                                tempValue.AddCondition(singleLinein.GetGraphAttribute(), singleLinein.GetCondition(),
                                     singleLinein.GetOriginDataCondition().m_Position, CreateGetYStringValue(singleLinein));
                             }
                             retModel = tempValue;
@@ -87,7 +87,7 @@ namespace Display
                             GetCursorValue_XYRecorder temp = new GetCursorValue_XYRecorder();
                             axis = new GetStringValue_Self();
                             transit = new GetStringValue_Self();
-                            int measureIndex = ((SingleLineArea)singleline.GetLineArea()).GetLineIndex();
+                            int measureIndex = singleline.GetLineArea().GetLineIndex();
                             temp.AddCondition(m_vecLine[measureIndex].GetGraphAttribute(), m_vecLine[measureIndex].GetCondition(),
                                 m_vecLine[measureIndex].GetOriginDataCondition().m_Position, CreateGetYStringValue(m_vecLine[measureIndex]));
                             retModel = temp;
@@ -119,7 +119,7 @@ namespace Display
             // cursor reader.
             if (retModel != null)
             {
-                retModel.SetCondition(singleline.GetCondition() as Condition);
+                retModel.SetCondition(singleline.GetCondition());
                 retModel.SetGraphAttribute(singleline.GetGraphAttribute());
                 retModel.SetGetStringValueX(axis);
                 retModel.SetGetStringValueY(transit);
@@ -167,8 +167,8 @@ namespace Display
             retModel.m_Information = singleline.GetInformation();
             retModel.m_Graph = singleline.GetGraphAttribute();
             // These casts throw if the line returns a different area or pixel-position type.
-            retModel.m_LineArea = (SingleLineArea)singleline.GetLineArea();
-            retModel.m_PelsPosition = (PelsPosition)singleline.GetPelsPosition();
+            retModel.m_LineArea = singleline.GetLineArea();
+            retModel.m_PelsPosition = singleline.GetPelsPosition();
             retModel.m_MiddleData = m_MiddleData;
             retModel.m_OriginData = singleline.GetOriginDataCondition();
             return retModel;
@@ -244,10 +244,10 @@ namespace Display
                     break;
             }
 
-            ((CalCoordData)retModel).m_AxisDataCondition = singleline.GetOriginDataCondition().m_XAxisDataCondition;
-            ((CalCoordData)retModel).m_Position = singleline.GetOriginDataCondition().m_Position;
-            ((CalCoordData)retModel).m_LineCoordData = (LineCoordData)singleline.GetLineCoordData();
-            ((CalCoordData)retModel).m_Chat = m_Chat;
+            retModel.m_AxisDataCondition = singleline.GetOriginDataCondition().m_XAxisDataCondition;
+            retModel.m_Position = singleline.GetOriginDataCondition().m_Position;
+            retModel.m_LineCoordData = singleline.GetLineCoordData();
+            retModel.m_Chat = m_Chat;
             return retModel;
         }
 
