@@ -1675,7 +1675,7 @@ namespace ViewControl
                         // The time and run statistics are not part of the flag array. They are
                         // queried one by one, and each query overwrites m_QueyCmd. That is why
                         // bDisplayStats is copied out first.
-                        if (val == (int)STATVAL.STAT_TIME_CHECKED)
+                        if (val == STATVAL.STAT_TIME_CHECKED)
                         {
                             ExtFun.QueryCmd(m_Chat,
                                 m_QueyCmd,
@@ -1684,7 +1684,7 @@ namespace ViewControl
                                 null);
                             item.Checked = (bool)m_QueyCmd.m_wParam;
                         }
-                        else if (val == (int)COMPARESTATVAL.STAT_RUNTHREETOTEN)
+                        else if (val == COMPARESTATVAL.STAT_RUNTHREETOTEN)
                         {
                             ExtFun.QueryCmd(m_Chat,
                                 m_QueyCmd,
@@ -1762,14 +1762,14 @@ namespace ViewControl
             // The handler runs before the menu toggles the check, so the new state is the inverse
             // of the current Checked value.
             bool bCheck = !item.Checked;
-            if (tag == (int)STATVAL.STAT_TIME_CHECKED)
+            if (tag == STATVAL.STAT_TIME_CHECKED)
             {
                 ExtFun.SendCmd(m_Chat,
                         (int)Command_ID.ID_VIEW_SET_TIMESTAT_CHECKED,
                         bCheck,
                         null);
             }
-            else if (tag == (int)COMPARESTATVAL.STAT_RUNTHREETOTEN)
+            else if (tag == COMPARESTATVAL.STAT_RUNTHREETOTEN)
             {
                 ExtFun.SendCmd(m_Chat,
                        (int)Command_ID.ID_VIEW_SET_RUNTOSTAT_CHECKED,

@@ -177,7 +177,7 @@ namespace ViewControl
                 }
                 else
                 {
-                    sampleGap = (long)last.nPerDataCount;
+                    sampleGap = last.nPerDataCount;
                 }
                 // The position is clamped so a buffer that has shrunk or restarted still lets the
                 // next check pass.

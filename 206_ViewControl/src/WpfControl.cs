@@ -484,7 +484,7 @@ namespace ViewControl
                     g.DrawImage(bmp1,
                                 0,
                                 0,
-                                new RectangleF((float)0, (float)25, (float)bmp.Width, (float)(bmp.Height)),
+                                new RectangleF(0, 25, bmp.Width, bmp.Height),
                                 GraphicsUnit.Pixel);
                     System.Drawing.Brush border = this.GetBorerBrush();
                     System.Drawing.Pen pen = new System.Drawing.Pen(border, 2.5F);
