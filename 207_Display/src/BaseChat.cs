@@ -298,13 +298,13 @@ namespace Display
 
                 m_lstSingleLineController[i].GetNoteList().Clear();
 
-                if (((LineCoordData)m_lstSingleLineController[i].GetLineCoordData()).m_lstEventInfo != null)
+                if (m_lstSingleLineController[i].GetLineCoordData().m_lstEventInfo != null)
                 {
-                    ((LineCoordData)m_lstSingleLineController[i].GetLineCoordData()).m_lstEventInfo.Clear();
+                    m_lstSingleLineController[i].GetLineCoordData().m_lstEventInfo.Clear();
                 }
 
-                ((PelsPosition)m_lstSingleLineController[i].GetPelsPosition()).m_lstEventPos.Clear();
-                ((LineCoordData)m_lstSingleLineController[i].GetLineCoordData()).ResetData();
+                m_lstSingleLineController[i].GetPelsPosition().m_lstEventPos.Clear();
+                m_lstSingleLineController[i].GetLineCoordData().ResetData();
                 m_lstSingleLineController[i].m_SampleDataProcessor.Reset(0);
             }
 
@@ -390,7 +390,7 @@ namespace Display
                     //实时采集数据获取的时间数据需要重新计算范?
                     if (origin.m_YAxisDataCondition.m_bContinueSample)
                     {
-                        Condition condition = (Condition)m_lstSingleLineController[i].GetCondition();
+                        Condition condition = m_lstSingleLineController[i].GetCondition();
                         if (condition.m_YDataType == 0 && !bAllReceive)
                         {
                             // Normal Y data that is still arriving follows the computed live
@@ -435,13 +435,13 @@ namespace Display
                     // call below still expects GetLineCoordData to be non-null.
                     if (m_lstSingleLineController[i].GetLineCoordData() != null
                         && m_lstSingleLineController[i].GetPelsPosition() != null
-                        && ((LineCoordData)m_lstSingleLineController[i].GetLineCoordData()).m_lstEventInfo != null
-                        && ((PelsPosition)m_lstSingleLineController[i].GetPelsPosition()).m_lstEventPos != null)
+                        && m_lstSingleLineController[i].GetLineCoordData().m_lstEventInfo != null
+                        && m_lstSingleLineController[i].GetPelsPosition().m_lstEventPos != null)
                     {
-                        ((LineCoordData)m_lstSingleLineController[i].GetLineCoordData()).m_lstEventInfo.Clear();
-                        ((PelsPosition)m_lstSingleLineController[i].GetPelsPosition()).m_lstEventPos.Clear();
+                        m_lstSingleLineController[i].GetLineCoordData().m_lstEventInfo.Clear();
+                        m_lstSingleLineController[i].GetPelsPosition().m_lstEventPos.Clear();
                     }
-                    ((LineCoordData)m_lstSingleLineController[i].GetLineCoordData()).ResetData();
+                    m_lstSingleLineController[i].GetLineCoordData().ResetData();
                     m_lstSingleLineController[i].m_SampleDataProcessor.Reset(0);
                 }
 
@@ -620,7 +620,7 @@ namespace Display
             {
                 // Input goes first to each line's general handler. The first line that consumes
                 // the click stops all further processing.
-                OperateRespond Single = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond Single = m_lstSingleLineController[index].GetOperateRespond();
                 if (Single == null)
                 {
                     continue;
@@ -635,11 +635,11 @@ namespace Display
             //1.判断是否有单线被激活selectZoom
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                if (!((Condition)m_lstSingleLineController[index].GetCondition()).m_bActiveLine)
+                if (!m_lstSingleLineController[index].GetCondition().m_bActiveLine)
                 {
                     continue;
                 }
-                OperateRespond OperateSingle = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond OperateSingle = m_lstSingleLineController[index].GetOperateRespond();
                 if (OperateSingle != null && OperateSingle.LButtonDown_CurosorDeal(point, pWnd))//游标时间的设置
                 {
                     return true;
@@ -652,11 +652,11 @@ namespace Display
             //激活线的游标
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                if (!((Condition)m_lstSingleLineController[index].GetCondition()).m_bActiveLine)
+                if (!m_lstSingleLineController[index].GetCondition().m_bActiveLine)
                 {
                     continue;
                 }
-                OperateRespond OperateSingle = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond OperateSingle = m_lstSingleLineController[index].GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -670,7 +670,7 @@ namespace Display
             //光标的左键按?
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond Single = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond Single = m_lstSingleLineController[index].GetOperateRespond();
                 if (Single == null)
                 {
                     continue;
@@ -688,7 +688,7 @@ namespace Display
             // As a last step, cursor handling is offered to every line, active or not.
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond Single = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond Single = m_lstSingleLineController[index].GetOperateRespond();
                 if (Single != null && Single.LButtonDown_CurosorDeal(point, pWnd))
                 {
                     return true;
@@ -709,7 +709,7 @@ namespace Display
         {
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond OperateSingle = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond OperateSingle = m_lstSingleLineController[index].GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -733,7 +733,7 @@ namespace Display
         {
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond OperateSingle = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond OperateSingle = m_lstSingleLineController[index].GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -759,7 +759,7 @@ namespace Display
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
                 BaseLineController SingleController = m_lstSingleLineController[index];
-                OperateRespond OperateSingle = (OperateRespond)SingleController.GetOperateRespond();
+                OperateRespond OperateSingle = SingleController.GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -783,7 +783,7 @@ namespace Display
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
                 BaseLineController SingleController = m_lstSingleLineController[index];
-                OperateRespond Single = (OperateRespond)SingleController.GetOperateRespond();
+                OperateRespond Single = SingleController.GetOperateRespond();
                 if (Single == null)
                 {
                     continue;
@@ -796,7 +796,7 @@ namespace Display
 
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond Single = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond Single = m_lstSingleLineController[index].GetOperateRespond();
                 if (Single == null)
                 {
                     continue;
@@ -835,7 +835,7 @@ namespace Display
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
                 BaseLineController SingleController = m_lstSingleLineController[index];
-                OperateRespond Single = (OperateRespond)SingleController.GetOperateRespond();
+                OperateRespond Single = SingleController.GetOperateRespond();
                 if (Single == null)
                 {
                     continue;
@@ -858,7 +858,7 @@ namespace Display
         {
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond OperateSingle = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond OperateSingle = m_lstSingleLineController[index].GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -874,7 +874,7 @@ namespace Display
 
             for (int index = 0; index < m_lstSingleLineController.Count; index++)
             {
-                OperateRespond OperateSingle = (OperateRespond)m_lstSingleLineController[index].GetOperateRespond();
+                OperateRespond OperateSingle = m_lstSingleLineController[index].GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -893,7 +893,7 @@ namespace Display
         {
             foreach (BaseLineController SingleController in m_lstSingleLineController)
             {
-                OperateRespond OperateSingle = (OperateRespond)SingleController.GetOperateRespond();
+                OperateRespond OperateSingle = SingleController.GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;
@@ -908,7 +908,7 @@ namespace Display
 
             foreach (BaseLineController SingleController in m_lstSingleLineController)
             {
-                OperateRespond OperateSingle = (OperateRespond)SingleController.GetOperateRespond();
+                OperateRespond OperateSingle = SingleController.GetOperateRespond();
                 if (OperateSingle == null)
                 {
                     continue;

@@ -128,8 +128,8 @@ namespace Display
         {
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                Signal signal1 = ((OriginDataCondition)
-                    m_lstSingleLineController[i].GetOriginDataCondition()).
+                Signal signal1 =
+                    m_lstSingleLineController[i].GetOriginDataCondition().
                     m_XAxisDataCondition.ChatSignal;
 
                 Signal signalSecond = m_lstSingleLineController[i].
@@ -162,20 +162,20 @@ namespace Display
         {
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                Signal signalFirst = ((OriginDataCondition)
-                    m_lstSingleLineController[i].GetOriginDataCondition()).
+                Signal signalFirst =
+                    m_lstSingleLineController[i].GetOriginDataCondition().
                     m_XAxisDataCondition.ChatSignal;
 
-                Signal signalSecond = ((OriginDataCondition)
-                    m_lstSingleLineController[i].GetOriginDataCondition()).
+                Signal signalSecond =
+                    m_lstSingleLineController[i].GetOriginDataCondition().
                     m_YAxisDataCondition.ChatSignal;
 
                 if (signalFirst != null)
                 {
                     if (signalFirst.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_SharpRenderType =
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_SharpRenderType =
                             sharpRenderType;
                         continue;
                     }
@@ -185,8 +185,8 @@ namespace Display
                 {
                     if (signalSecond.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_SharpRenderType =
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_SharpRenderType =
                             sharpRenderType;
                         continue;
                     }
@@ -198,8 +198,8 @@ namespace Display
         {
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                Signal signal1 = ((OriginDataCondition)
-                    m_lstSingleLineController[i].GetOriginDataCondition()).
+                Signal signal1 =
+                    m_lstSingleLineController[i].GetOriginDataCondition().
                     m_XAxisDataCondition.ChatSignal;
 
                 Signal signalSecond = m_lstSingleLineController[i].
@@ -209,8 +209,8 @@ namespace Display
                 {
                     if (signal1.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_SharpSize = sharpSize;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_SharpSize = sharpSize;
                         continue;
                     }
                 }
@@ -219,8 +219,8 @@ namespace Display
                 {
                     if (signalSecond.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_SharpSize = sharpSize;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_SharpSize = sharpSize;
                         continue;
                     }
                 }
@@ -242,8 +242,8 @@ namespace Display
                 {
                     if (signalFirst.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_SharpColor = sharpColor;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_SharpColor = sharpColor;
                         continue;
                     }              
                 }
@@ -252,8 +252,8 @@ namespace Display
                 {
                     if (signalSecond.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_SharpColor = sharpColor;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_SharpColor = sharpColor;
                         continue;
                     }
                 }
@@ -275,8 +275,8 @@ namespace Display
                 {
                     if (signalFirst.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_IsDrawSharp = isDrawSharp;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_IsDrawSharp = isDrawSharp;
                         continue;
                     }
                 }
@@ -285,8 +285,8 @@ namespace Display
                 {
                     if (signalSecond.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_IsDrawSharp = isDrawSharp;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_IsDrawSharp = isDrawSharp;
                         continue;
                     }
                 }
@@ -298,20 +298,20 @@ namespace Display
         {
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                Signal signalX = ((OriginDataCondition)
-                    m_lstSingleLineController[i].GetOriginDataCondition()).
+                Signal signalX =
+                    m_lstSingleLineController[i].GetOriginDataCondition().
                     m_XAxisDataCondition.ChatSignal;
 
-                Signal signalY = ((OriginDataCondition)
-                    m_lstSingleLineController[i].GetOriginDataCondition()).
+                Signal signalY =
+                    m_lstSingleLineController[i].GetOriginDataCondition().
                     m_YAxisDataCondition.ChatSignal;
 
                 if (signalX != null)
                 {
                     if (signalX.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_IsDrawLine = isDrawLine;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_IsDrawLine = isDrawLine;
                         continue;
                     }
                 }
@@ -320,8 +320,8 @@ namespace Display
                 {
                     if (signalY.GetSerialNumber() == serialNumber)
                     {
-                        ((SingleLineArea)m_lstSingleLineController[i].
-                            GetLineArea()).m_IsDrawLine = isDrawLine;
+                        m_lstSingleLineController[i].
+                            GetLineArea().m_IsDrawLine = isDrawLine;
                         continue;
                     }
                 }
@@ -342,8 +342,8 @@ namespace Display
             UnRegisterSignal(origin);
 
             Signal x = origin.m_XAxisDataCondition.ChatSignal;
-            Signal y = origin.m_YAxisDataCondition.ChatSignal as Signal;
-            Signal y_sec = origin.m_YAxisDataCondition.ChatSecondSignal as Signal;
+            Signal y = origin.m_YAxisDataCondition.ChatSignal;
+            Signal y_sec = origin.m_YAxisDataCondition.ChatSecondSignal;
 
             if (x != null)
             {
@@ -506,8 +506,8 @@ namespace Display
         public void UnRegisterSignal(OriginDataCondition origin)
         {
             Signal x = origin.m_XAxisDataCondition.ChatSignal;
-            Signal y = origin.m_YAxisDataCondition.ChatSignal as Signal;
-            Signal y_sec = origin.m_YAxisDataCondition.ChatSecondSignal as Signal;
+            Signal y = origin.m_YAxisDataCondition.ChatSignal;
+            Signal y_sec = origin.m_YAxisDataCondition.ChatSecondSignal;
 
             if (x != null)
             {
@@ -629,8 +629,8 @@ namespace Display
             AxisDataCondition XAxisChangedAfter = null;;
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                XAxisChangedAfter = ((OriginDataCondition)m_lstSingleLineController[i].
-                    GetOriginDataCondition()).m_YAxisDataCondition;
+                XAxisChangedAfter = m_lstSingleLineController[i].
+                    GetOriginDataCondition().m_YAxisDataCondition;
                 
                 if (e.strData == XAxisChangedAfter.m_strSerialNumber)
                 {
@@ -647,13 +647,13 @@ namespace Display
             AxisDataCondition YAxisChangedAfter = null;;
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                YAxisChangedAfter = ((OriginDataCondition)m_lstSingleLineController[i].
-                    GetOriginDataCondition()).m_XAxisDataCondition;
+                YAxisChangedAfter = m_lstSingleLineController[i].
+                    GetOriginDataCondition().m_XAxisDataCondition;
 
                 if (e.strData == YAxisChangedAfter.m_strSerialNumber)
                 {
                     YAxisChangedAfter.m_strSerialNumber = 
-                        (string)e.datachangesignal.GetSerialNumber();
+                        e.datachangesignal.GetSerialNumber();
                 }
             }
         }
@@ -702,7 +702,7 @@ namespace Display
             //删除与失效的信号相关的线路
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                if (((OriginDataCondition)(m_lstSingleLineController[i].GetOriginDataCondition())).
+                if (m_lstSingleLineController[i].GetOriginDataCondition().
                     IsExistSignal(e.datachangesignal) &&
                     !e.datachangesignal.IsSignalStatusON())
                 {
@@ -731,8 +731,8 @@ namespace Display
 
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                baseLineController = (BaseLineController)m_lstSingleLineController[i];
-                if (((OriginDataCondition)(baseLineController.GetOriginDataCondition())).
+                baseLineController = m_lstSingleLineController[i];
+                if (baseLineController.GetOriginDataCondition().
                     IsExistSignal(e.datachangesignal))
                 {
                     // The whole list is scanned again for every line that uses the signal, and
@@ -744,7 +744,7 @@ namespace Display
                     int j = 0;
                     for (; j < m_lstSingleLineController.Count; j++)
                     {
-                        if (((OriginDataCondition)(m_lstSingleLineController[j].GetOriginDataCondition())).
+                        if (m_lstSingleLineController[j].GetOriginDataCondition().
                             IsExistSignal(e.datachangesignal))
                         {
                             lstDelBase.Add(m_lstSingleLineController[j]);
@@ -814,7 +814,7 @@ namespace Display
 
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                origin = (OriginDataCondition)m_lstSingleLineController[i].GetOriginDataCondition();
+                origin = m_lstSingleLineController[i].GetOriginDataCondition();
 
                 y = origin.m_YAxisDataCondition;
                 // The Y axis is checked first. A line that shows the same signal on both axes is
@@ -871,7 +871,7 @@ namespace Display
                             lstSignal[i].SetColor(
                                 datachangesignal.GetColor());
                             lstSignal[i].SetUnit(
-                                (string)datachangesignal.GetUnit());
+                                datachangesignal.GetUnit());
                         }
                         continue;
                     }
@@ -895,7 +895,7 @@ namespace Display
 
             for (int i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                origin = (OriginDataCondition)m_lstSingleLineController[i].GetOriginDataCondition();
+                origin = m_lstSingleLineController[i].GetOriginDataCondition();
                 // 修改与其相关的线路坐标(x坐标信号分析）
                 x = origin.m_XAxisDataCondition;
                 if (x.IsSameSignal(changesignal))
@@ -931,7 +931,7 @@ namespace Display
             AxisDataCondition y;
 
             singleline.GetGraphAttribute();
-            origin = (OriginDataCondition)singleline.GetOriginDataCondition();
+            origin = singleline.GetOriginDataCondition();
             y = origin.m_YAxisDataCondition;
 
             //给Y轴赋值
@@ -990,7 +990,7 @@ namespace Display
             AxisDataCondition y;
 
             singleline.GetGraphAttribute();
-            origin = (OriginDataCondition)singleline.GetOriginDataCondition();
+            origin = singleline.GetOriginDataCondition();
             y = origin.m_YAxisDataCondition;
 
             //给Y轴赋值
@@ -1060,7 +1060,7 @@ namespace Display
             int totalNum;
             bool bret = false;
 
-            UnRegisterSignal((OriginDataCondition)singleline.GetOriginDataCondition());
+            UnRegisterSignal(singleline.GetOriginDataCondition());
             // The line is removed from the list before the remaining lines are renumbered, so the
             // indices after this point stay contiguous from 0. Example: deleting index 1 of 4
             // lines leaves indices 0, 1, 2, and m_nTotalLine becomes 3.
@@ -1073,7 +1073,7 @@ namespace Display
             {
                 m_lstSingleLineController[i].SetLineIndex(i);
                 // Handlers are shared per signal, so the remaining lines attach them again.
-                RegisterSignal((OriginDataCondition)m_lstSingleLineController[i].GetOriginDataCondition());
+                RegisterSignal(m_lstSingleLineController[i].GetOriginDataCondition());
             }
 
             //是否还有激活的线
@@ -1082,7 +1082,7 @@ namespace Display
             // found here, and the first remaining line takes its place.
             for (i = 0; i < totalNum; i++)
             {
-                if ((((Condition)(m_lstSingleLineController[i].GetCondition()))).m_bActiveLine == true)
+                if (m_lstSingleLineController[i].GetCondition().m_bActiveLine == true)
                 {
                     bret = true;
                     break;
@@ -1091,14 +1091,14 @@ namespace Display
             //将激活的线为null的那一条线用第一条线代替
             if (bret == false && m_lstSingleLineController.Count != 0)//激活的区域为null，线还有
             {
-                ((Condition)(m_lstSingleLineController[0].GetCondition())).m_bActiveLine = true;
+                m_lstSingleLineController[0].GetCondition().m_bActiveLine = true;
             }
 
             // The cloned condition of the removed line is kept so that InitLine can seed a new
             // line from it through UseLastCondition when no active line exists. The clone is taken
             // before m_OperateRespond is disposed below.
             m_LastDelCondition =
-                ((Condition)(singleline.GetCondition())).Clone();
+                singleline.GetCondition().Clone();
 
             singleline.m_OperateRespond.Dispose();
 
@@ -1128,7 +1128,7 @@ namespace Display
 
             singleline = m_lstSingleLineController[nLineIndex];
 
-            this.DelLine((BaseLineController)singleline);
+            this.DelLine(singleline);
             // DelLine above has already called DelOutSignal for this line. This second call
             // removes at most one more output signal that has the same serial number.
             DelOutSignal(singleline);
@@ -1141,7 +1141,7 @@ namespace Display
             AxisDataCondition condition;
             string serialnumber;
 
-            condition = ((OriginDataCondition)line.GetOriginDataCondition()).
+            condition = line.GetOriginDataCondition().
                 m_YAxisDataCondition;
 
             // The serial number is taken from the direct signal when one exists, and from the
@@ -1203,7 +1203,7 @@ namespace Display
             singleline.GetCondition().m_Scale.m_nYScaleType = condition.m_Scale.m_nYScaleType;
             singleline.GetCondition().m_Scale.m_nXScaleType = condition.m_Scale.m_nXScaleType;
             singleline.SetLineColor(System.Drawing.Color.FromArgb(origin.m_YAxisDataCondition.m_nColor));
-            OriginDataCondition o = (OriginDataCondition)singleline.GetOriginDataCondition();
+            OriginDataCondition o = singleline.GetOriginDataCondition();
             o.CopyData(origin);
             singleline.GetCondition().CopyData(condition);
             singleline.GetCondition().m_Cursor.UseCursorPos(condition.m_Cursor);
@@ -1220,7 +1220,7 @@ namespace Display
             }
 
             singleline.GetCondition().m_Cursor.UseSelectPos(condition.m_Cursor);
-            ((SingleLineArea)singleline.GetLineArea()).m_rtClientRect = m_ClientRect;
+            singleline.GetLineArea().m_rtClientRect = m_ClientRect;
             m_MiddleData.m_bHaveZoomInOutBtn = condition.m_bShowXZoomEdit;
             singleline.GetCondition().m_bShowXZoomEdit = condition.m_bShowXZoomEdit;
             singleline.GetPelsPosition().m_bShowZoomX = condition.m_bShowXZoomEdit;
@@ -1240,7 +1240,7 @@ namespace Display
 
             for (i = 0; i < m_lstSingleLineController.Count; i++)
             {
-                if (((Condition)(m_lstSingleLineController[i].GetCondition())).
+                if (m_lstSingleLineController[i].GetCondition().
                     m_bActiveLine == true)
                 {
                     return m_lstSingleLineController[i];

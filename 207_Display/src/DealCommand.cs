@@ -79,7 +79,7 @@ namespace Display
                         // for example, 0.5 s at 2000 Hz is 1000 points. The cast truncates toward
                         // zero.
                         m_lstSingleLineController[i].GetLineCoordData().m_Position.ScreenDataCount 
-                            = (int)((changeArgs.m_PreviewInfo.EndTime - changeArgs.m_PreviewInfo.StartTime) * ((OriginDataCondition)m_lstSingleLineController[i].GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq);
+                            = (int)((changeArgs.m_PreviewInfo.EndTime - changeArgs.m_PreviewInfo.StartTime) * m_lstSingleLineController[i].GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq);
                         // A short window or a low sample rate can truncate to 0, so the count is
                         // held to at least 1 point.
                         if(m_lstSingleLineController[i].GetLineCoordData().m_Position.ScreenDataCount<1)
@@ -479,7 +479,7 @@ namespace Display
                         // This case writes the smoothing settings directly and never calls
                         // ReceiveOperate, so it never sets bNeedUpdate.
                         AxisDataCondition xadc = blc.GetOriginDataCondition().m_XAxisDataCondition;
-                        AxisDataCondition yadc = ((OriginDataCondition)blc.GetOriginDataCondition()).m_YAxisDataCondition;
+                        AxisDataCondition yadc = blc.GetOriginDataCondition().m_YAxisDataCondition;
                         List<List<Tuple<bool, int, int>>> listList = cmd.m_lParam as List<List<Tuple<bool, int, int>>>;
                         // A missing list, or one too short to cover this curve's index, clears
                         // smoothing on both axes.

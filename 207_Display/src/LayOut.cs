@@ -175,14 +175,14 @@ namespace Display
 
 			LayOutDataForWord layoutData = this.CreateLayOutDataForWord();
 
-            XmlElement nodeSave = (XmlElement)node.OwnerDocument.CreateElement("MiddleData");
+            XmlElement nodeSave = node.OwnerDocument.CreateElement("MiddleData");
             m_MiddleData.Save(nodeSave);
             node.AppendChild(nodeSave);
 
 			XmlElement lineNode;
 			for (int i = 0; i < m_lstSingleLineController.Count; i++)
 			{
-				lineNode = (XmlElement)node.OwnerDocument.CreateElement("LineController");
+				lineNode = node.OwnerDocument.CreateElement("LineController");
 				node.AppendChild(lineNode);
 
                 // 保存主控件用
@@ -196,7 +196,7 @@ namespace Display
 				// LayOutData is written only on request, and the loader treats it as optional.
 				if (bSaveData == true)
 				{
-					XmlElement wordSave = (XmlElement)lineNode.OwnerDocument.CreateElement("LayOutData");
+					XmlElement wordSave = lineNode.OwnerDocument.CreateElement("LayOutData");
 
 					// The shared layoutData object is refilled from the current curve before each
 					// Save, so nothing carries over between curves.

@@ -149,7 +149,7 @@ namespace Display
             }
 
             OriginDataCondition originCondition = control.GetOriginDataCondition();
-            LineCoordData linecoordData = control.GetLineCoordData() as LineCoordData;
+            LineCoordData linecoordData = control.GetLineCoordData();
             info.m_nLineIndex = control.GetLineArea().GetLineIndex();
             info.m_nSignalType = axiscondition.m_nSignalType;
             info.m_nBlockIndex = linecoordData.m_Position.BlockIndex;

@@ -38,7 +38,7 @@ namespace Display
                 if (m_lstSingleLineController[i].GetCondition().m_YSignalType == 40)
                 {
 
-                    ((Condition)m_lstSingleLineController[i].GetCondition()).m_CycleMachine.m_nShowOrderIndex = orderIndex;
+                    m_lstSingleLineController[i].GetCondition().m_CycleMachine.m_nShowOrderIndex = orderIndex;
 
                 }
             }
@@ -57,7 +57,7 @@ namespace Display
                 // Hours become seconds before both the sample count and the stored span, e.g. 2 h
                 // gives 7200 s, which at 100 Hz gives 720000 samples.
                 value *= 3600;
-                iPosCount = (long)(value * ((OriginDataCondition)line.GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq);
+                iPosCount = (long)(value * line.GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq);
                 fltStartTime = value;
             } else if (unit == ObdeVio.MultiLanguage.GetText(3303))
             {
@@ -68,13 +68,13 @@ namespace Display
             }
             else if (unit == ObdeVio.MultiLanguage.GetText(3304))
             {
-                iPosCount = (long)(value * ((OriginDataCondition)line.GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq);
+                iPosCount = (long)(value * line.GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq);
                 fltStartTime = value;
             }
             else if (unit == ObdeVio.MultiLanguage.GetText(3305))
             {
                 value *= 60;
-                iPosCount = (long)(value * ((OriginDataCondition)line.GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq);
+                iPosCount = (long)(value * line.GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq);
                 fltStartTime = value;
             }
             else
@@ -86,9 +86,9 @@ namespace Display
             // Store the value after conversion, so the hour and minute units keep the span in
             // seconds.
             line.GetCondition().m_nRefreshSpan = value;
-            ((Condition)line.GetCondition()).m_sRefreshUnit = unit;
+            line.GetCondition().m_sRefreshUnit = unit;
             line.GetOriginDataCondition().m_Position.ScreenDataCount = iPosCount;
-            ((OriginDataCondition)line.GetOriginDataCondition()).m_Position.ScreenTime = fltStartTime;
+            line.GetOriginDataCondition().m_Position.ScreenTime = fltStartTime;
 
         }
     }

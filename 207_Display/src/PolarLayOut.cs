@@ -24,8 +24,8 @@ namespace Display
             {
                 // Y data loads from the condition's Y axis and X data from its X axis. The cast
                 // requires the line's origin data condition to be an OriginDataCondition.
-                _layoutData.LoadData(pLayOutDataNode, ((OriginDataCondition)line.GetOriginDataCondition()).m_YAxisDataCondition);
-                _layoutData.LoadXData(pLayOutDataNode, ((OriginDataCondition)line.GetOriginDataCondition()).m_XAxisDataCondition);
+                _layoutData.LoadData(pLayOutDataNode, line.GetOriginDataCondition().m_YAxisDataCondition);
+                _layoutData.LoadXData(pLayOutDataNode, line.GetOriginDataCondition().m_XAxisDataCondition);
             }
         }
 

@@ -24,13 +24,13 @@ namespace Display
 					// here, unlike in the Z check.
 					if (m_lstSingleLineController.Count > 0)
 					{
-						bResult = ((OriginDataCondition)m_lstSingleLineController[0].GetOriginDataCondition()).m_YAxisDataCondition.GetParamValue("ORDER_UPLIMIT", out querycmd.m_wParam);
+						bResult = m_lstSingleLineController[0].GetOriginDataCondition().m_YAxisDataCondition.GetParamValue("ORDER_UPLIMIT", out querycmd.m_wParam);
 					}
 					break;
 				case QUERY_ID.OPERATE_QUERY_ORDERCYCLECOUNT:
 					if (m_lstSingleLineController.Count > 0)
 					{
-						bResult = ((OriginDataCondition)m_lstSingleLineController[0].GetOriginDataCondition()).m_YAxisDataCondition.GetParamValue("ORDER_RESOLUTION", out querycmd.m_wParam);
+						bResult = m_lstSingleLineController[0].GetOriginDataCondition().m_YAxisDataCondition.GetParamValue("ORDER_RESOLUTION", out querycmd.m_wParam);
 					}
 					break;
 				case QUERY_ID.OPERATE_QUERY_REFRESHUNIT:
@@ -64,7 +64,7 @@ namespace Display
 			else
 			{
 				// Z availability comes from the pixel position of the first line only.
-				return (m_lstSingleLineController[0].GetPelsPosition() as PelsPosition).m_bZAvailability;
+				return m_lstSingleLineController[0].GetPelsPosition().m_bZAvailability;
 			}
 		}
 	}

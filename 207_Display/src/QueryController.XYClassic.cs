@@ -35,7 +35,7 @@ namespace Display
                             if (lc.GetCondition().m_bActiveLine)
                             {
                                 bResult = true;
-                                drawType = ((Condition)lc.GetCondition()).m_nDrawType;
+                                drawType = lc.GetCondition().m_nDrawType;
                                 break;
                             }
                         }
@@ -68,7 +68,7 @@ namespace Display
                             if (lc.GetCondition().m_bActiveLine)
                             {
                                 bResult = true;
-                                nLineCount = (int)((OriginDataCondition)lc.GetOriginDataCondition()).m_Position.ScreenDataCount;
+                                nLineCount = (int)lc.GetOriginDataCondition().m_Position.ScreenDataCount;
                                 break;
                             }
                         }
@@ -84,7 +84,7 @@ namespace Display
                             bResult = false;
                             break;
                         }
-                        float fltSampleFreq = ((OriginDataCondition)m_lstSingleLineController[0].GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq;
+                        float fltSampleFreq = m_lstSingleLineController[0].GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq;
                         int nLineIndex = querycmd.m_nLineIndex;
                         // Example: 2.0 s to 3.5 s at 1000 Hz gives positions 2000 and 3500, so
                         // 1500 samples are read.
@@ -104,8 +104,8 @@ namespace Display
                         {
                             if (lc.GetCondition().m_bActiveLine)
                             {
-                                ((OriginDataCondition)lc.GetOriginDataCondition()).m_XAxisDataCondition.GetSerialDataFromFile(nLineIndex, lStartPos, nDataCount, ref Xaxis, ref Temp, false);
-                                ((OriginDataCondition)lc.GetOriginDataCondition()).m_YAxisDataCondition.GetSerialDataFromFile(nLineIndex, lStartPos, nDataCount, ref Yaxis, ref Temp, false);
+                                lc.GetOriginDataCondition().m_XAxisDataCondition.GetSerialDataFromFile(nLineIndex, lStartPos, nDataCount, ref Xaxis, ref Temp, false);
+                                lc.GetOriginDataCondition().m_YAxisDataCondition.GetSerialDataFromFile(nLineIndex, lStartPos, nDataCount, ref Yaxis, ref Temp, false);
                                 // Only the first active line is exported, so each list holds at
                                 // most one array.
                                 lstXData.Add(Xaxis);
@@ -127,7 +127,7 @@ namespace Display
                             if (lc.GetCondition().m_bActiveLine)
                             {
                                 bResult = true;
-                                bStatType = ((Condition)lc.GetCondition()).m_nStatType;
+                                bStatType = lc.GetCondition().m_nStatType;
                                 break;
                             }
                         }
@@ -143,7 +143,7 @@ namespace Display
                             if (lc.GetCondition().m_bActiveLine)
                             {
                                 bResult = true;
-                                spanRefresh = ((Condition)lc.GetCondition()).m_dbStatSpace;
+                                spanRefresh = lc.GetCondition().m_dbStatSpace;
                                 break;
                             }
                         }
@@ -159,7 +159,7 @@ namespace Display
                             bResult = false;
                             break;
                         }
-                        float fltSampleFreq = ((OriginDataCondition)m_lstSingleLineController[0].GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq;
+                        float fltSampleFreq = m_lstSingleLineController[0].GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq;
                         int LineIndex = querycmd.m_nLineIndex;
                         long startpos = (long)((double)querycmd.m_wParam * fltSampleFreq);
                         long Dataspan = (long)((double)querycmd.m_lParam * fltSampleFreq);
@@ -174,8 +174,8 @@ namespace Display
                             {
                                 float[] Xaxis, Xaxis1, Yaxis, Yaxis1;
                                 List<float[]> orbitX, orbitY;
-                                lc.GetOriginDataCondition().m_XAxisDataCondition.GetStatDataFromFile(LineIndex, startpos, (long)Plotspan, out Xaxis1, out Xaxis, out orbitX);
-                                ((OriginDataCondition)lc.GetOriginDataCondition()).m_YAxisDataCondition.GetStatDataFromFile(LineIndex, startpos, (long)Plotspan, out Yaxis1, out Yaxis, out orbitY);
+                                lc.GetOriginDataCondition().m_XAxisDataCondition.GetStatDataFromFile(LineIndex, startpos, Plotspan, out Xaxis1, out Xaxis, out orbitX);
+                                lc.GetOriginDataCondition().m_YAxisDataCondition.GetStatDataFromFile(LineIndex, startpos, Plotspan, out Yaxis1, out Yaxis, out orbitY);
                                 // Each dictionary maps the second statistic output to the first;
                                 // only one active line is added, so there is never a duplicate
                                 // key.
@@ -224,7 +224,7 @@ namespace Display
                     {
                         if (!lc.GetCondition().m_bActiveLine)
                             continue;
-                        Scale scale = ((Condition)lc.GetCondition()).m_Scale;
+                        Scale scale = lc.GetCondition().m_Scale;
                         bool bMax = querycmd.m_OperateID == QUERY_ID.OPERATE_QUERY_XY_MAXSCALE;
                         querycmd.m_wParam = bMax ? scale.m_dbSingleMaxX : scale.m_dbSingleMinX;
                         querycmd.m_lParam = bMax ? scale.m_dbSingleMaxY : scale.m_dbSingleMinY;

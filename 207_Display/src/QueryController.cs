@@ -59,7 +59,7 @@ namespace Display
                             AxisDataCondition axisinfo = onelinecontroller.GetOriginDataCondition().m_XAxisDataCondition;
                             if (axisinfo.IsSignalExist())
                             {
-                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo(null);
                                 myinfo.SignalType = axisinfo.m_nSignalType;
                                 myinfo.RunSerialNumber = axisinfo.m_strRunSerialNumber;
                                 myinfo.SerialNumber = axisinfo.m_strSerialNumber;
@@ -69,7 +69,7 @@ namespace Display
                             axisinfo = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition;
                             if (axisinfo.IsSignalExist())
                             {
-                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo(null);
                                 myinfo.SignalType = axisinfo.m_nSignalType;
                                 myinfo.RunSerialNumber = axisinfo.m_strRunSerialNumber;
                                 myinfo.SerialNumber = axisinfo.m_strSerialNumber;
@@ -94,7 +94,7 @@ namespace Display
                             AxisDataCondition axisinfo = onelinecontroller.GetOriginDataCondition().m_XAxisDataCondition;
                             if (axisinfo.IsSignalExist())
                             {
-                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo(null);
                                 myinfo.SignalType = axisinfo.m_nSignalType;
                                 myinfo.RunSerialNumber = axisinfo.m_strRunSerialNumber;
                                 myinfo.SerialNumber = axisinfo.m_strSerialNumber;
@@ -103,7 +103,7 @@ namespace Display
                             axisinfo = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition;
                             if (axisinfo.IsSignalExist())
                             {
-                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo(null);
                                 myinfo.SignalType = axisinfo.m_nSignalType;
                                 myinfo.RunSerialNumber = axisinfo.m_strRunSerialNumber;
                                 myinfo.SerialNumber = axisinfo.m_strSerialNumber;
@@ -118,7 +118,7 @@ namespace Display
                     }
                     break;
                 case 2:
-                    querycmd.m_wParam = (object)m_MiddleData.m_nVertical;
+                    querycmd.m_wParam = m_MiddleData.m_nVertical;
                     bRet = true;
                     break;
                 case 3:
@@ -132,7 +132,7 @@ namespace Display
                         bool bContains = false;
                         if (!m_MiddleData.m_bLineDetach)
                         {
-                            SingleLineArea lineArea = (SingleLineArea)m_lstSingleLineController[0].GetLineArea();
+                            SingleLineArea lineArea = m_lstSingleLineController[0].GetLineArea();
                             Rectangle rect = new Rectangle(lineArea.m_FltPoint.X, lineArea.m_FltPoint.Y, lineArea.GetGraphWidth(), lineArea.GetGraphHeight());
                             bContains = rect.Contains((Point)querycmd.m_wParam);
                         }
@@ -144,12 +144,12 @@ namespace Display
                                 // still runs to the end, so bContains stays true.
                                 if (bContains)
                                     continue;
-                                SingleLineArea lineArea = (SingleLineArea)m_lstSingleLineController[i].GetLineArea();
+                                SingleLineArea lineArea = m_lstSingleLineController[i].GetLineArea();
                                 Rectangle rect = new Rectangle(lineArea.m_FltPoint.X, lineArea.m_FltPoint.Y, lineArea.GetGraphWidth(), lineArea.GetGraphHeight());
                                 bContains = rect.Contains((Point)querycmd.m_wParam);
                             }
                         }
-                        querycmd.m_wParam = (object)bContains;
+                        querycmd.m_wParam = bContains;
                     }
                     break;
                 case 4:
@@ -162,7 +162,7 @@ namespace Display
                             if (!onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            aStatItem = ((Condition)onelinecontroller.GetCondition()).m_bStatItem;
+                            aStatItem = onelinecontroller.GetCondition().m_bStatItem;
                             break;
                         }
                         querycmd.m_wParam = aStatItem;
@@ -200,7 +200,7 @@ namespace Display
                             AxisDataCondition axisinfo = onelinecontroller.GetOriginDataCondition().m_XAxisDataCondition;
                             if (axisinfo.m_strSourceSignalSerialNumber != "")
                             {
-                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo(null);
                                 myinfo.SignalType = axisinfo.m_nSourceSignalType;
                                 myinfo.RunSerialNumber = axisinfo.m_strRunSerialNumber;
                                 myinfo.SerialNumber = axisinfo.m_strSourceSignalSerialNumber;
@@ -209,7 +209,7 @@ namespace Display
                             axisinfo = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition;
                             if (axisinfo.m_strSourceSignalSerialNumber != "")
                             {
-                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                                Algorithm.SignalInfo myinfo = new Algorithm.SignalInfo(null);
                                 myinfo.SignalType = axisinfo.m_nSourceSignalType;
                                 myinfo.RunSerialNumber = axisinfo.m_strRunSerialNumber;
                                 myinfo.SerialNumber = axisinfo.m_strSourceSignalSerialNumber;
@@ -223,7 +223,7 @@ namespace Display
                     {
                         // If the chosen line has no source signal, the returned info keeps its
                         // default fields. bRet is still true because a line was found.
-                        Algorithm.SignalInfo sourceinfo = new Algorithm.SignalInfo((Algorithm.Signal)null);
+                        Algorithm.SignalInfo sourceinfo = new Algorithm.SignalInfo(null);
                         foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                         {
                             // Same line-selection rule as the other per-line queries: first active
@@ -256,7 +256,7 @@ namespace Display
                             scaleType = onelinecontroller.GetCondition().m_Scale.m_nYScaleType;
                             break;
                         }
-                        querycmd.m_wParam = (object)scaleType;
+                        querycmd.m_wParam = scaleType;
                     }
                     break;
                 case 9:
@@ -270,7 +270,7 @@ namespace Display
                             scaleType = onelinecontroller.GetCondition().m_Scale.m_nXScaleType;
                             break;
                         }
-                        querycmd.m_wParam = (object)scaleType;
+                        querycmd.m_wParam = scaleType;
                     }
                     break;
                 case 10:
@@ -278,11 +278,11 @@ namespace Display
                     bRet = true;
                     break;
                 case 11:
-                    querycmd.m_wParam = (object)m_MiddleData.m_bSameYCoord;
+                    querycmd.m_wParam = m_MiddleData.m_bSameYCoord;
                     bRet = true;
                     break;
                 case 12:
-                    querycmd.m_wParam = (object)m_MiddleData.m_bSameXCoord;
+                    querycmd.m_wParam = m_MiddleData.m_bSameXCoord;
                     bRet = true;
                     break;
                 case 13:
@@ -293,10 +293,10 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            nXType = (int)((Condition)onelinecontroller.GetCondition()).m_nXType;
+                            nXType = (int)onelinecontroller.GetCondition().m_nXType;
                             break;
                         }
-                        querycmd.m_wParam = (object)nXType;
+                        querycmd.m_wParam = nXType;
                     }
                     break;
                 case 14:
@@ -307,10 +307,10 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            nYType = (int)((Condition)onelinecontroller.GetCondition()).m_nYType;
+                            nYType = (int)onelinecontroller.GetCondition().m_nYType;
                             break;
                         }
-                        querycmd.m_wParam = (object)nYType;
+                        querycmd.m_wParam = nYType;
                     }
                     break;
                 case 15:
@@ -321,10 +321,10 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            nXCalType = (int)((Condition)onelinecontroller.GetCondition()).m_nXCalType;
+                            nXCalType = (int)onelinecontroller.GetCondition().m_nXCalType;
                             break;
                         }
-                        querycmd.m_wParam = (object)nXCalType;
+                        querycmd.m_wParam = nXCalType;
                     }
                     break;
                 case 16:
@@ -335,10 +335,10 @@ namespace Display
                             if (!linecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            xEditType = ((Condition)linecontroller.GetCondition()).m_nXEditType;
+                            xEditType = linecontroller.GetCondition().m_nXEditType;
                             break;
                         }
-                        querycmd.m_wParam = (object)xEditType;
+                        querycmd.m_wParam = xEditType;
                     }
                     break;
                 case 17:
@@ -352,7 +352,7 @@ namespace Display
                             nYCalType = (int)onelinecontroller.GetCondition().m_nYCalType;
                             break;
                         }
-                        querycmd.m_wParam = (object)nYCalType;
+                        querycmd.m_wParam = nYCalType;
                     }
                     break;
                 case 18:
@@ -363,10 +363,10 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            nCursorType = (int)((CURSOR)onelinecontroller.GetCursor()).GetCursorType();
+                            nCursorType = (int)onelinecontroller.GetCursor().GetCursorType();
                             break;
                         }
-                        querycmd.m_wParam = (object)nCursorType;
+                        querycmd.m_wParam = nCursorType;
                     }
                     break;
                 case 19:
@@ -377,7 +377,7 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            cursor = (CURSOR)onelinecontroller.GetCursor();
+                            cursor = onelinecontroller.GetCursor();
                             break;
                         }
                         querycmd.m_wParam = cursor;
@@ -394,7 +394,7 @@ namespace Display
                             nDigitsX = onelinecontroller.GetCondition().m_nDigitsX;
                             break;
                         }
-                        querycmd.m_wParam = (object)nDigitsX;
+                        querycmd.m_wParam = nDigitsX;
                     }
                     break;
                 case 21:
@@ -405,15 +405,15 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            nDigitsY = ((Condition)onelinecontroller.GetCondition()).m_nDigitsY;
+                            nDigitsY = onelinecontroller.GetCondition().m_nDigitsY;
                             break;
                         }
-                        querycmd.m_wParam = (object)nDigitsY;
+                        querycmd.m_wParam = nDigitsY;
                     }
                     break;
                 case 22:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_dbNormValue;
+                    querycmd.m_wParam = m_MiddleData.m_dbNormValue;
                     break;
                 case 23:
                     {
@@ -428,7 +428,7 @@ namespace Display
                             dbDelta = onelinecontroller.GetLineCoordData().m_dbDelta;
                             break;
                         }
-                        querycmd.m_wParam = (object)dbDelta;
+                        querycmd.m_wParam = dbDelta;
                     }
                     break;
                 case 24:
@@ -441,10 +441,10 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            bShowEventMark = ((Condition)onelinecontroller.GetCondition()).m_bShowEventMark;
+                            bShowEventMark = onelinecontroller.GetCondition().m_bShowEventMark;
                             break;
                         }
-                        querycmd.m_wParam = (object)bShowEventMark;
+                        querycmd.m_wParam = bShowEventMark;
                     }
                     break;
                 case 25:
@@ -455,10 +455,10 @@ namespace Display
                             if (lineIndex != -1 ? onelinecontroller.GetLineArea().GetLineIndex() != lineIndex : !onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            bGrid = ((Condition)onelinecontroller.GetCondition()).m_bGrid;
+                            bGrid = onelinecontroller.GetCondition().m_bGrid;
                             break;
                         }
-                        querycmd.m_wParam = (object)bGrid;
+                        querycmd.m_wParam = bGrid;
                     }
                     break;
                 case 26:
@@ -469,10 +469,10 @@ namespace Display
                             if (!onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            bPeakList = ((Condition)onelinecontroller.GetCondition()).m_bPeakList;
+                            bPeakList = onelinecontroller.GetCondition().m_bPeakList;
                             break;
                         }
-                        querycmd.m_wParam = (object)bPeakList;
+                        querycmd.m_wParam = bPeakList;
                     }
                     break;
                 case 27:
@@ -486,7 +486,7 @@ namespace Display
                             nPeakCount = onelinecontroller.GetCondition().m_nPeakCount;
                             break;
                         }
-                        querycmd.m_wParam = (object)nPeakCount;
+                        querycmd.m_wParam = nPeakCount;
                     }
                     break;
                 case 31:
@@ -500,7 +500,7 @@ namespace Display
                             fSampleFreq = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq;
                             break;
                         }
-                        querycmd.m_wParam = (object)fSampleFreq;
+                        querycmd.m_wParam = fSampleFreq;
                     }
                     break;
                 // There is no break here, so with several active lines the position of the last
@@ -532,26 +532,26 @@ namespace Display
                             // below, because each type is stored through a different method.
                             signal.SetSampleFreq(origin.m_YAxisDataCondition.m_fltSampleFreq, 1);
                             signal.SetAnalysisBlockSize(nBlockSize);
-                            signal.SetDataBuffer(new Algorithm.DataBuffer(((Condition)onelinecontroller.GetCondition()).m_YDataType));
-                            ((Algorithm.SignalAttri)signal.GetAttri()).m_IsRealTime = true;
+                            signal.SetDataBuffer(new Algorithm.DataBuffer(onelinecontroller.GetCondition().m_YDataType));
+                            signal.GetAttri().m_IsRealTime = true;
                             signal.SetSignalType(onelinecontroller.GetCondition().m_YSignalType);
                             signal.ChangeSignalName(origin.m_YAxisDataCondition.m_strName);
-                            ((Algorithm.SignalAttri)signal.GetAttri()).m_DataUnit = origin.m_YAxisDataCondition.m_strUnit;
+                            signal.GetAttri().m_DataUnit = origin.m_YAxisDataCondition.m_strUnit;
 
                             float[] aXData = null;
                             float[] aYData = null;
-                            int nDataType = ((Condition)onelinecontroller.GetCondition()).m_YDataType;
+                            int nDataType = onelinecontroller.GetCondition().m_YDataType;
                             // Type 0 stores the visible serial range starting at ScreenStartPos.
                             // The count written is what GetData actually returned, which may be
                             // less than ScreenDataCount.
                             if (nDataType == 0)
                             {
-                                long nCount = onelinecontroller.GetCoordDataOffer().m_CalCoordDataY.GetData(nBlockIndex, nStartPos, (long)nDataCount, ref aYData, ref aXData, false, false);
+                                long nCount = onelinecontroller.GetCoordDataOffer().m_CalCoordDataY.GetData(nBlockIndex, nStartPos, nDataCount, ref aYData, ref aXData, false, false);
                                 signal.SaveSerialDataToBuffer(nBlockIndex, nStartPos, (int)nCount, aYData, 0, true);
                             }
                             else if (nDataType == 2)
                             {
-                                long nCount = onelinecontroller.GetCoordDataOffer().m_CalCoordDataY.GetData(nBlockIndex, nStartPos, (long)nDataCount, ref aYData, ref aXData, true, false);
+                                long nCount = onelinecontroller.GetCoordDataOffer().m_CalCoordDataY.GetData(nBlockIndex, nStartPos, nDataCount, ref aYData, ref aXData, true, false);
                                 for (int i = 0; i < nCount; i++)
                                 {
                                     signal.SaveStatDataToBuffer(nBlockIndex, 0, aYData[i], aXData[i], null, true);
@@ -580,12 +580,12 @@ namespace Display
                         Point ptEnd = (Point)querycmd.m_lParam;
                         long nStartPos = line.GetPelsDataOffer().m_CalXPels.GetDataPositionFromPels(ptStart.X, ptStart.Y);
                         long nEndPos = line.GetPelsDataOffer().m_CalXPels.GetDataPositionFromPels(ptEnd.X, ptEnd.Y);
-                        querycmd.m_wParam = (object)(int)(nEndPos - nStartPos);
+                        querycmd.m_wParam = (int)(nEndPos - nStartPos);
                         double dbStartY = 0d;
                         double dbEndY = 0d;
                         line.GetPelsDataOffer().m_CalYPels.GetValueFromPels(ptStart.Y, out dbStartY);
                         line.GetPelsDataOffer().m_CalYPels.GetValueFromPels(ptEnd.Y, out dbEndY);
-                        querycmd.m_lParam = (object)(float)(dbEndY - dbStartY);
+                        querycmd.m_lParam = (float)(dbEndY - dbStartY);
                     }
                     break;
                 // Maps data arrays to screen points using the first line's scales. bRet stays
@@ -611,7 +611,7 @@ namespace Display
                         bRet = true;
                         bool bOnLine = false;
                         Point ptMouse = (Point)querycmd.m_wParam;
-                        Point[] aLinePels = ((PelsPosition)m_lstSingleLineController[0].GetPelsPosition()).m_aLinePelsData;
+                        Point[] aLinePels = m_lstSingleLineController[0].GetPelsPosition().m_aLinePelsData;
                         // AddLines needs at least one point, so a line with no pixel data simply
                         // reports false.
                         if (aLinePels != null && aLinePels.Length > 0)
@@ -625,7 +625,7 @@ namespace Display
                             path.AddLines(aPoints);
                             bOnLine = path.IsOutlineVisible(ptMouse, new Pen(Color.Black, 6f));
                         }
-                        querycmd.m_wParam = (object)bOnLine;
+                        querycmd.m_wParam = bOnLine;
                     }
                     break;
                 // Here lineIndex is a position in the controller list, not the area's line index
@@ -633,14 +633,14 @@ namespace Display
                 case 39:
                     if (lineIndex >= 0 && lineIndex < m_lstSingleLineController.Count)
                     {
-                        GraphAttribute attribute = (GraphAttribute)m_lstSingleLineController[lineIndex].GetGraphAttribute();
-                        querycmd.m_wParam = (object)attribute.GetLineColor();
-                        int m_nLineStyle = (int)attribute.m_LineStyle;
-                        int m_nBoldLine = (int)attribute.m_BoldLine;
+                        GraphAttribute attribute = m_lstSingleLineController[lineIndex].GetGraphAttribute();
+                        querycmd.m_wParam = attribute.GetLineColor();
+                        int m_nLineStyle = attribute.m_LineStyle;
+                        int m_nBoldLine = attribute.m_BoldLine;
                         // Packs the line style and bold width into one int as style * 10 + bold.
                         // For example, style 2 with bold 3 gives 23. Decoding with / 10 and % 10
                         // only works while the bold value stays below 10.
-                        querycmd.m_lParam = (object)(m_nLineStyle * 10 + m_nBoldLine);
+                        querycmd.m_lParam = m_nLineStyle * 10 + m_nBoldLine;
                         bRet = true;
                     }
                     break;
@@ -661,7 +661,7 @@ namespace Display
                             // The bool in m_wParam picks the note type: true asks about type 1,
                             // false about type 0. On return m_wParam is replaced by whether an
                             // active note of that type exists.
-                            Algorithm.NOTE_TYPE noteType = (bool)querycmd.m_wParam ? (Algorithm.NOTE_TYPE)1 : (Algorithm.NOTE_TYPE)0;
+                            Algorithm.NOTE_TYPE noteType = (bool)querycmd.m_wParam ? (Algorithm.NOTE_TYPE)1 : 0;
                             foreach (Algorithm.NoteMark note in noteLine.GetNoteList())
                             {
                                 if (note.m_bActive && note.m_NoteType == noteType)
@@ -670,7 +670,7 @@ namespace Display
                                     break;
                                 }
                             }
-                            querycmd.m_wParam = (object)((object)findNote != null);
+                            querycmd.m_wParam = findNote != null;
                         }
                     }
                     break;
@@ -686,7 +686,7 @@ namespace Display
                         }
                         if (line != null)
                         {
-                            querycmd.m_wParam = (object)line.GetCondition().m_nSideFreqCount;
+                            querycmd.m_wParam = line.GetCondition().m_nSideFreqCount;
                             bRet = true;
                         }
                     }
@@ -706,7 +706,7 @@ namespace Display
                             bRet = true;
                             // m_wParam is only overwritten when a line matches. Otherwise the
                             // caller's input is left in place with bRet false.
-                            querycmd.m_wParam = (object)((Condition)line.GetCondition()).m_nHarmonicCount;
+                            querycmd.m_wParam = line.GetCondition().m_nHarmonicCount;
                         }
                     }
                     break;
@@ -723,10 +723,10 @@ namespace Display
                                 continue;
                             // If the pixel cannot be converted, m_wParam keeps the pixel input and
                             // bRet stays false.
-                            if (((CalXPels)linecontroller.GetCalXPels()).GetXValueFromPels(xPos, out dbX))
+                            if (linecontroller.GetCalXPels().GetXValueFromPels(xPos, out dbX))
                             {
                                 bRet = true;
-                                querycmd.m_wParam = (object)dbX;
+                                querycmd.m_wParam = dbX;
                             }
                             break;
                         }
@@ -740,10 +740,10 @@ namespace Display
                         {
                             if (linecontroller.GetLineArea().GetLineIndex() != lineIndex)
                                 continue;
-                            if (((CalYPels)linecontroller.GetCalYPels()).GetValueFromPels(yPos, out dbY))
+                            if (linecontroller.GetCalYPels().GetValueFromPels(yPos, out dbY))
                             {
                                 bRet = true;
-                                querycmd.m_wParam = (object)dbY;
+                                querycmd.m_wParam = dbY;
                             }
                             break;
                         }
@@ -756,8 +756,8 @@ namespace Display
                     }
                     // The single-view Y range comes from the first line's scale only: minimum in
                     // m_wParam, maximum in m_lParam.
-                    querycmd.m_wParam = (object)((Condition)m_lstSingleLineController[0].GetCondition()).m_Scale.m_dbSingleMinY;
-                    querycmd.m_lParam = (object)((Condition)m_lstSingleLineController[0].GetCondition()).m_Scale.m_dbSingleMaxY;
+                    querycmd.m_wParam = m_lstSingleLineController[0].GetCondition().m_Scale.m_dbSingleMinY;
+                    querycmd.m_lParam = m_lstSingleLineController[0].GetCondition().m_Scale.m_dbSingleMaxY;
                     bRet = true;
                     break;
                 case 47:
@@ -765,8 +765,8 @@ namespace Display
                     {
                         break;
                     }
-                    querycmd.m_wParam = (object)((Condition)m_lstSingleLineController[0].GetCondition()).m_Scale.m_dbSingleMinX;
-                    querycmd.m_lParam = (object)((Condition)m_lstSingleLineController[0].GetCondition()).m_Scale.m_dbSingleMaxX;
+                    querycmd.m_wParam = m_lstSingleLineController[0].GetCondition().m_Scale.m_dbSingleMinX;
+                    querycmd.m_lParam = m_lstSingleLineController[0].GetCondition().m_Scale.m_dbSingleMaxX;
                     bRet = true;
                     break;
                 case 48:
@@ -778,11 +778,11 @@ namespace Display
                     // there is none, bRet stays false and m_wParam is unchanged.
                     foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                     {
-                        int nSignalType = ((Condition)onelinecontroller.GetCondition()).m_YSignalType;
+                        int nSignalType = onelinecontroller.GetCondition().m_YSignalType;
                         if (nSignalType == 40 || nSignalType == 38)
                         {
                             bRet = true;
-                            querycmd.m_wParam = (object)((Condition)onelinecontroller.GetCondition()).m_CycleMachine.m_nShowOrderIndex;
+                            querycmd.m_wParam = onelinecontroller.GetCondition().m_CycleMachine.m_nShowOrderIndex;
                             break;
                         }
                     }
@@ -790,11 +790,11 @@ namespace Display
                 case 76:
                     foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                     {
-                        int nSignalType = ((Condition)onelinecontroller.GetCondition()).m_YSignalType;
+                        int nSignalType = onelinecontroller.GetCondition().m_YSignalType;
                         if (nSignalType == 40 || nSignalType == 38)
                         {
                             bRet = true;
-                            querycmd.m_wParam = (object)((Condition)onelinecontroller.GetCondition()).m_CycleMachine.m_nOrderUp;
+                            querycmd.m_wParam = onelinecontroller.GetCondition().m_CycleMachine.m_nOrderUp;
                             break;
                         }
                     }
@@ -802,11 +802,11 @@ namespace Display
                 case 77:
                     foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                     {
-                        int nSignalType = ((Condition)onelinecontroller.GetCondition()).m_YSignalType;
+                        int nSignalType = onelinecontroller.GetCondition().m_YSignalType;
                         if (nSignalType == 40 || nSignalType == 38)
                         {
                             bRet = true;
-                            querycmd.m_wParam = (object)((Condition)onelinecontroller.GetCondition()).m_CycleMachine.m_nCyclesNormal;
+                            querycmd.m_wParam = onelinecontroller.GetCondition().m_CycleMachine.m_nCyclesNormal;
                             break;
                         }
                     }
@@ -821,11 +821,11 @@ namespace Display
                                 continue;
                             bRet = true;
                             nSignalType = onelinecontroller.GetCondition().m_YSignalType;
-                            nDataType = ((Condition)onelinecontroller.GetCondition()).m_YDataType;
+                            nDataType = onelinecontroller.GetCondition().m_YDataType;
                             break;
                         }
-                        querycmd.m_wParam = (object)nSignalType;
-                        querycmd.m_lParam = (object)nDataType;
+                        querycmd.m_wParam = nSignalType;
+                        querycmd.m_lParam = nDataType;
                     }
                     break;
                 case 84:
@@ -863,8 +863,8 @@ namespace Display
                                 continue;
                             // A bold width of 0 gives a radius of 0, and that line can never be
                             // hit.
-                            int nRadius = ((GraphAttribute)onelinecontroller.GetGraphAttribute()).m_BoldLine * 3;
-                            Point[] aLinePels = ((PelsPosition)onelinecontroller.GetPelsPosition()).m_aLinePelsData;
+                            int nRadius = onelinecontroller.GetGraphAttribute().m_BoldLine * 3;
+                            Point[] aLinePels = onelinecontroller.GetPelsPosition().m_aLinePelsData;
                             if (aLinePels == null || aLinePels.Length == 0)
                                 continue;
                             for (int i = 0; i < aLinePels.Length; i++)
@@ -881,7 +881,7 @@ namespace Display
                                 break;
                         }
                         bRet = true;
-                        querycmd.m_wParam = (object)bNearLine;
+                        querycmd.m_wParam = bNearLine;
                     }
                     break;
                 case 87:
@@ -890,7 +890,7 @@ namespace Display
                         if (onelinecontroller == null)
                             continue;
                         bRet = true;
-                        querycmd.m_wParam = (object)((GraphAttribute)onelinecontroller.GetGraphAttribute()).m_BoldLine;
+                        querycmd.m_wParam = onelinecontroller.GetGraphAttribute().m_BoldLine;
                         break;
                     }
                     break;
@@ -934,7 +934,7 @@ namespace Display
                         // True when any line with Y data type 0 is not continuously sampled.
                         foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                         {
-                            if (((Condition)onelinecontroller.GetCondition()).m_YDataType != 0)
+                            if (onelinecontroller.GetCondition().m_YDataType != 0)
                                 continue;
                             if (onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition.m_bContinueSample)
                                 continue;
@@ -942,20 +942,20 @@ namespace Display
                             break;
                         }
                         bRet = true;
-                        querycmd.m_wParam = (object)bNotContinue;
+                        querycmd.m_wParam = bNotContinue;
                     }
                     break;
                 case 91:
                     bRet = true;
-                    querycmd.m_wParam = (object)this.m_MiddleData.m_bShowTrigZero;
+                    querycmd.m_wParam = this.m_MiddleData.m_bShowTrigZero;
                     break;
                 case 92:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bLegend;
+                    querycmd.m_wParam = m_MiddleData.m_bLegend;
                     break;
                 case 93:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bShowRunName;
+                    querycmd.m_wParam = m_MiddleData.m_bShowRunName;
                     break;
                 case 94:
                     {
@@ -972,27 +972,27 @@ namespace Display
                     break;
                 case 95:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bShowDetail;
+                    querycmd.m_wParam = m_MiddleData.m_bShowDetail;
                     break;
                 case 96:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bShowUnit;
+                    querycmd.m_wParam = m_MiddleData.m_bShowUnit;
                     break;
                 case 97:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bShowZeroScale;
+                    querycmd.m_wParam = m_MiddleData.m_bShowZeroScale;
                     break;
                 case 98:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bShowYellowLine;
+                    querycmd.m_wParam = m_MiddleData.m_bShowYellowLine;
                     break;
                 case 99:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bXYLoadAllData;
+                    querycmd.m_wParam = m_MiddleData.m_bXYLoadAllData;
                     break;
                 case 100:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bContinueDraw;
+                    querycmd.m_wParam = m_MiddleData.m_bContinueDraw;
                     break;
                 // bRet is always true here. m_wParam is set to true only when an active line's Y
                 // signal has type 100, and otherwise keeps whatever the caller passed in.
@@ -1005,13 +1005,13 @@ namespace Display
                         AxisDataCondition axisinfo = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition;
                         if (axisinfo.IsSignalExist() && axisinfo.ChatSignal.GetSignalType() == 100)
                         {
-                            querycmd.m_wParam = (object)true;
+                            querycmd.m_wParam = true;
                         }
                     }
                     break;
                 case 102:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bDrawRefSpec;
+                    querycmd.m_wParam = m_MiddleData.m_bDrawRefSpec;
                     break;
                 case 103:
                     bRet = true;
@@ -1031,12 +1031,12 @@ namespace Display
                                 break;
                             }
                         }
-                        querycmd.m_wParam = (object)bHasData;
+                        querycmd.m_wParam = bHasData;
                     }
                     break;
                 case 105:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_DrawThresHoldValue;
+                    querycmd.m_wParam = m_MiddleData.m_DrawThresHoldValue;
                     break;
                 case 106:
                     bRet = true;
@@ -1055,13 +1055,13 @@ namespace Display
                         int nSignalType = (int)querycmd.m_wParam;
                         for (int i = 0; i < m_lstSingleLineController.Count; i++)
                         {
-                            if (((Condition)m_lstSingleLineController[i].GetCondition()).m_YSignalType == nSignalType)
+                            if (m_lstSingleLineController[i].GetCondition().m_YSignalType == nSignalType)
                             {
                                 bExist = true;
                                 break;
                             }
                         }
-                        querycmd.m_wParam = (object)bExist;
+                        querycmd.m_wParam = bExist;
                     }
                     break;
                 // Collects the live signal objects behind all lines, Y axis before X axis for each
@@ -1074,12 +1074,12 @@ namespace Display
                         foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                         {
                             Algorithm.Signal signal = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
-                            if ((object)signal != null)
+                            if (signal != null)
                             {
                                 lstSignal.Add(signal);
                             }
                             signal = onelinecontroller.GetOriginDataCondition().m_XAxisDataCondition.ChatSignal;
-                            if ((object)signal != null)
+                            if (signal != null)
                             {
                                 lstSignal.Add(signal);
                             }
@@ -1094,29 +1094,29 @@ namespace Display
                         foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                         {
                             Algorithm.Signal signal = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
-                            if ((object)signal == null)
+                            if (signal == null)
                                 continue;
                             object objValue;
                             // A signal without the ExistGPS parameter leaves the flag unchanged.
                             // The loop stops at the first true, so a later false cannot overwrite
                             // it.
-                            if (signal.GetParamValue("ExistGPS", (object)null, out objValue))
+                            if (signal.GetParamValue("ExistGPS", null, out objValue))
                             {
                                 bExistGPS = (bool)objValue;
                             }
                             if (bExistGPS)
                                 break;
                         }
-                        querycmd.m_wParam = (object)bExistGPS;
+                        querycmd.m_wParam = bExistGPS;
                     }
                     break;
                 case 111:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bMarkCursor;
+                    querycmd.m_wParam = m_MiddleData.m_bMarkCursor;
                     break;
                 case 112:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_DrawReferenceLine;
+                    querycmd.m_wParam = m_MiddleData.m_DrawReferenceLine;
                     break;
                 case 113:
                     bRet = true;
@@ -1125,7 +1125,7 @@ namespace Display
                     // without touching the chart's own settings.
                     for (int i = 0; i < m_MiddleData.m_ReferenceLineInfo.Count; i++)
                     {
-                        lstReferenceLine.Add((ReferenceLine)m_MiddleData.m_ReferenceLineInfo[i].Clone());
+                        lstReferenceLine.Add(m_MiddleData.m_ReferenceLineInfo[i].Clone());
                     }
                     querycmd.m_wParam = lstReferenceLine;
                     break;
@@ -1140,7 +1140,7 @@ namespace Display
                             bFzList = onelinecontroller.GetCondition().m_bFzList;
                             break;
                         }
-                        querycmd.m_wParam = (object)bFzList;
+                        querycmd.m_wParam = bFzList;
                     }
                     break;
                 case 115:
@@ -1151,19 +1151,19 @@ namespace Display
                             if (!onelinecontroller.GetCondition().m_bActiveLine)
                                 continue;
                             bRet = true;
-                            fFz = ((Condition)onelinecontroller.GetCondition()).m_nFz;
+                            fFz = onelinecontroller.GetCondition().m_nFz;
                             break;
                         }
-                        querycmd.m_wParam = (object)fFz;
+                        querycmd.m_wParam = fFz;
                     }
                     break;
                 case 116:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bGuideline;
+                    querycmd.m_wParam = m_MiddleData.m_bGuideline;
                     break;
                 case 121:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bExportStatInfo;
+                    querycmd.m_wParam = m_MiddleData.m_bExportStatInfo;
                     break;
                 case 122:
                     {
@@ -1176,7 +1176,7 @@ namespace Display
                             bValleyList = onelinecontroller.GetCondition().m_bValleyList;
                             break;
                         }
-                        querycmd.m_wParam = (object)bValleyList;
+                        querycmd.m_wParam = bValleyList;
                     }
                     break;
                 case 123:
@@ -1190,7 +1190,7 @@ namespace Display
                             nValleyCount = onelinecontroller.GetCondition().m_nValleyCount;
                             break;
                         }
-                        querycmd.m_wParam = (object)nValleyCount;
+                        querycmd.m_wParam = nValleyCount;
                     }
                     break;
                 case 124:
@@ -1203,10 +1203,10 @@ namespace Display
                         {
                             if (lineIndex != -1 ? linecontroller.GetLineArea().GetLineIndex() != lineIndex : !linecontroller.GetCondition().m_bActiveLine)
                                 continue;
-                            nFFTWeight = ((Condition)linecontroller.GetCondition()).m_nFFTWeight;
+                            nFFTWeight = linecontroller.GetCondition().m_nFFTWeight;
                             break;
                         }
-                        querycmd.m_wParam = (object)nFFTWeight;
+                        querycmd.m_wParam = nFFTWeight;
                     }
                     break;
                 case 125:
@@ -1216,7 +1216,7 @@ namespace Display
                         foreach (BaseLineController onelinecontroller in m_lstSingleLineController)
                         {
                             Algorithm.Signal signal = onelinecontroller.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
-                            if ((object)signal == null)
+                            if (signal == null)
                                 continue;
                             int nSignalType = signal.GetSignalType();
                             // True when any line's Y signal has type 180, 182 or 183. Lines
@@ -1228,12 +1228,12 @@ namespace Display
                             if (bFind)
                                 break;
                         }
-                        querycmd.m_wParam = (object)bFind;
+                        querycmd.m_wParam = bFind;
                     }
                     break;
                 case 128:
                     bRet = true;
-                    querycmd.m_wParam = (object)m_MiddleData.m_bXYSelRangeData;
+                    querycmd.m_wParam = m_MiddleData.m_bXYSelRangeData;
                     break;
             }
             return bRet;
@@ -1298,7 +1298,7 @@ namespace Display
             // instead, so callers must check Count before indexing.
             List<float[]> list = new List<float[]>(3);
 
-            BaseLineController line = m_lstSingleLineController.Find(L => { return ((Condition)L.GetCondition()).m_bActiveLine; });
+            BaseLineController line = m_lstSingleLineController.Find(L => { return L.GetCondition().m_bActiveLine; });
             if (line != null)
             {
                 // The cursor positions may come in either order. Swapping them lets the inclusive

@@ -117,7 +117,7 @@ namespace Display
                 OriginDataCondition originDataCondition = this.m_SingleLineController.GetOriginDataCondition();   //获取条件
                 if (condition.m_YDataType == 2)
                 {
-                    Algorithm.Signal axis = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition.ChatSignal;                     //获取轴的数据
+                    Algorithm.Signal axis = m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;                     //获取轴的数据
 
                     //获取X轴数据
                     LineCoordData xLineCoordData = m_SingleLineController.GetLineCoordData();
@@ -178,7 +178,7 @@ namespace Display
                     //start
                     RSD_PROCESS stRsProcess = RSD_PROCESS.NONE_PROCESS;
                     PelsDataOffer pelsOffer = m_SingleLineController.GetPelsDataOffer();    //数据处理模块
-                    DrawGraph drawGraph = (DrawGraph)(m_SingleLineController.GetDrawGraph());   //绘制模块
+                    DrawGraph drawGraph = m_SingleLineController.GetDrawGraph();   //绘制模块
                     // New points are stored before the range check, so they are kept whether this
                     // pass draws them or hands over a rescale.
                     xLineCoordData.AddLineData(statData2, statData1, false, null, null);        //增加显示数据

@@ -12,15 +12,15 @@ namespace Display
         public override RSD_PROCESS ProcessSampleData()
         {
             RSD_PROCESS process = RSD_PROCESS.NONE_PROCESS;
-            BaseLineController lineController = (BaseLineController) this.m_SingleLineController;
-            OriginDataCondition originDataCondition = (OriginDataCondition) lineController.GetOriginDataCondition();
+            BaseLineController lineController = this.m_SingleLineController;
+            OriginDataCondition originDataCondition = lineController.GetOriginDataCondition();
             AxisDataCondition axisDataCondition = originDataCondition.m_YAxisDataCondition;
             LineCoordData lineCoordData = this.m_SingleLineController.GetLineCoordData();
-            Position position = (Position) originDataCondition.m_Position;
+            Position position = originDataCondition.m_Position;
 
             // Direction mode on a non-frequency X axis is handled entirely by ProcessDirection;
             // nothing below runs.
-            if ((((Condition) lineController.GetCondition()).m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_FREQUENCY) && ((PelsPosition) lineController.GetPelsPosition()).m_bDirection)
+            if ((lineController.GetCondition().m_nXCalType != CAL_TYPE_X.CAL_TYPE_X_FREQUENCY) && lineController.GetPelsPosition().m_bDirection)
             {
                 return this.ProcessDirection();
             }
@@ -36,7 +36,7 @@ namespace Display
             long readCount = 0L;
             bool readData = false;
 
-            if (((Condition) lineController.GetCondition()).m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_FREQUENCY)
+            if (lineController.GetCondition().m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_FREQUENCY)
             {
                 if (statData.nSaveIndex > screenEndPos)
                 {
@@ -82,9 +82,9 @@ namespace Display
 
             float[] fArray = null;
             float[] pfSecondAxisData = null;
-            CoordDataOffer coordDataOffer = (CoordDataOffer) lineController.GetCoordDataOffer();
-            PelsDataOffer pelsDataOffer = (PelsDataOffer) lineController.GetPelsDataOffer();
-            DrawGraph graph = (DrawGraph) lineController.GetDrawGraph();
+            CoordDataOffer coordDataOffer = lineController.GetCoordDataOffer();
+            PelsDataOffer pelsDataOffer = lineController.GetPelsDataOffer();
+            DrawGraph graph = lineController.GetDrawGraph();
             int oldLength = lineCoordData.Length;
 
             // On a failed read nothing is appended, so the line stays unchanged.
@@ -98,7 +98,7 @@ namespace Display
             bool changeMaxMinCoord = false;
             // A range change asks for a full pixel recalculation instead of drawing only the new
             // points.
-            if (((ChangeMaxMinCoordValue) this.m_ChangeMaxMin).IsChangeMaxMinValue(null, fArray))
+            if (this.m_ChangeMaxMin.IsChangeMaxMinValue(null, fArray))
             {
                 changeMaxMinCoord = true;
                 process = RSD_PROCESS.PELS_PROCESS;
@@ -123,7 +123,7 @@ namespace Display
             // coordinates.
             pelsDataOffer.CalSamplePelsData(oldLength, pfSecondAxisData, fArray, out coprocessorPoints);
 
-            PelsPosition pelsPosition = (PelsPosition) lineController.GetPelsPosition();
+            PelsPosition pelsPosition = lineController.GetPelsPosition();
             lineController.GetStatInfo_Second();
             pelsPosition.AddLinePelsData(coprocessorPoints);
 

@@ -58,7 +58,7 @@ namespace Display
             nInstantIndex = lastStatClsCfg.instantIndex;
             // The end position is in samples, for example 10 s at 1000 Hz gives 10000.
             statEndPos = (long)(lastStatClsCfg.time * ODataCondition.m_YAxisDataCondition.m_fltSampleFreq);
-            nSignalType = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition.m_nSignalType;
+            nSignalType = m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.m_nSignalType;
             if (nSignalType == SIGNAL_TYPE_RENNELIA_BODE && m_SingleLineController.GetCondition().IsBodeShowRenneliaValue() == true)
             {
                 // The bode rennelia view uses a fixed window of 86400 seconds, one day, so it

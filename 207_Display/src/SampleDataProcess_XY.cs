@@ -44,7 +44,7 @@ namespace Display
             RSD_PROCESS type = RSD_PROCESS.NONE_PROCESS;
 
             //冻结状态时不处理
-            if (((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition.m_bFreeze)
+            if (m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.m_bFreeze)
             {
                 return type;
             }
@@ -52,12 +52,12 @@ namespace Display
             try
             {
                 #region 局部变量
-                Position position = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_Position;      //显示参数
-                Condition condition = (Condition)m_SingleLineController.GetCondition();
-                AxisDataCondition xAxis = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_XAxisDataCondition;
-                AxisDataCondition yAxis = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition;
-                LineCoordData pLineData = (LineCoordData)m_SingleLineController.GetLineCoordData();
-                OriginDataCondition pOriginDataCondition = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();     //数据状态
+                Position position = m_SingleLineController.GetOriginDataCondition().m_Position;      //显示参数
+                Condition condition = m_SingleLineController.GetCondition();
+                AxisDataCondition xAxis = m_SingleLineController.GetOriginDataCondition().m_XAxisDataCondition;
+                AxisDataCondition yAxis = m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition;
+                LineCoordData pLineData = m_SingleLineController.GetLineCoordData();
+                OriginDataCondition pOriginDataCondition = m_SingleLineController.GetOriginDataCondition();     //数据状态
                 PelsPosition Pposition = m_SingleLineController.GetPelsPosition();  //数据位置对象
                 #endregion
 
@@ -66,16 +66,16 @@ namespace Display
                 if ((condition.m_XDataType == 0 && condition.m_YDataType == 0) || condition.m_XDataType != condition.m_YDataType)
                 {
                     #region 开始计算数据跨度----计算数据的历史状态
-                    double dblSampleFreq = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq;   //采样频率
+                    double dblSampleFreq = m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq;   //采样频率
                     //经验值取最小的系列为可到达位置
                     long lngCnt = Math.Min(GetEndPos(xAxis), GetEndPos(yAxis));
-                    int nStatType = ((Condition)m_SingleLineController.GetCondition()).m_nStatType;	        //统计类型
+                    int nStatType = m_SingleLineController.GetCondition().m_nStatType;	        //统计类型
                     #endregion
 
                     if (nStatType != -1)
                     {
                         #region 统计数据
-                        int nDrawLen = (int)(((Condition)m_SingleLineController.GetCondition()).m_dbStatSpace * dblSampleFreq);	        //统计单位长度
+                        int nDrawLen = (int)(m_SingleLineController.GetCondition().m_dbStatSpace * dblSampleFreq);	        //统计单位长度
                         if (nDrawLen > 1)
                         {
                             // The window scrolls only once the acquired data has run more than one
@@ -143,14 +143,14 @@ namespace Display
                         }
                         int nAddLen = (int)(lngCnt - m_nLastPos);        //当前数据增加个数
 
-                        CoordDataOffer cCoordDataOffer = (CoordDataOffer)m_SingleLineController.GetCoordDataOffer();
-                        PelsDataOffer cPelsDataOffer = (PelsDataOffer)m_SingleLineController.GetPelsDataOffer();
-                        DrawGraph cDrawGraph = (DrawGraph)m_SingleLineController.GetDrawGraph();
+                        CoordDataOffer cCoordDataOffer = m_SingleLineController.GetCoordDataOffer();
+                        PelsDataOffer cPelsDataOffer = m_SingleLineController.GetPelsDataOffer();
+                        DrawGraph cDrawGraph = m_SingleLineController.GetDrawGraph();
 
                         float[] pFltXData = null;		    //X坐标值临时内存
                         float[] pFloatYData = null;		    //Y坐标值(主)临时内存
                         float[] pFltTimeData = null;	    //时间值临时内存
-                        List<Algorithm.DATAPOS> list_dataPos = cCoordDataOffer.GetYCoordData(nBlockIndex, m_nLastPos, (long)nAddLen, ref pFloatYData, ref pFltXData, ref pFltTimeData);//坐标系返回的点
+                        List<Algorithm.DATAPOS> list_dataPos = cCoordDataOffer.GetYCoordData(nBlockIndex, m_nLastPos, nAddLen, ref pFloatYData, ref pFltXData, ref pFltTimeData);//坐标系返回的点
                         if (list_dataPos.Count == 0)
                         {
                             return type;
@@ -161,7 +161,7 @@ namespace Display
                         int nCntLen = 0;        //当前Curitem数据个数
                         if (m_MiddleData.m_bCursorArrow && pOriginDataCondition.m_YAxisDataCondition.ChatSecondSignal != null)
                         {
-                            nCntLen = (int)pOriginDataCondition.m_YAxisDataCondition.ChatSecondSignal.ReadSerialDataFromBuffer(nBlockIndex, m_nLastPos, (long)nAddLen, ref pFltCurItemData, ref pFltCurItemTemp, false);
+                            nCntLen = (int)pOriginDataCondition.m_YAxisDataCondition.ChatSecondSignal.ReadSerialDataFromBuffer(nBlockIndex, m_nLastPos, nAddLen, ref pFltCurItemData, ref pFltCurItemTemp, false);
                             //保证读写安全
                             if (nCntLen <= list_dataPos.Count)
                             {
@@ -261,7 +261,7 @@ namespace Display
                 {
                     #region 两个坐标轴同为统计数据
                     long lngTotalLen = Math.Min(GetEndPos(xAxis), GetEndPos(yAxis));
-                    double dblSampleFreq = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq;   //采样频率
+                    double dblSampleFreq = m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq;   //采样频率
                     pOriginDataCondition.m_Position.BlockIndex = pOriginDataCondition.m_YAxisDataCondition.GetBufferInstantIndex();
                     int nBlockIndex = pOriginDataCondition.m_Position.BlockIndex;
                     //没有新的数据
@@ -274,13 +274,13 @@ namespace Display
                     int nScreenLen = (int)(pOriginDataCondition.m_Position.ScreenTime * dblSampleFreq);
 
                     CoordDataOffer cCoordDataOffer = m_SingleLineController.GetCoordDataOffer();
-                    PelsDataOffer cPelsDataOffer = (PelsDataOffer)m_SingleLineController.GetPelsDataOffer();
+                    PelsDataOffer cPelsDataOffer = m_SingleLineController.GetPelsDataOffer();
                     DrawGraph cDrawGraph = m_SingleLineController.GetDrawGraph();
 
                     float[] pFltXData = null;		    //X坐标值临时内存
                     float[] pFloatYData = null;		    //Y坐标值(主)临时内存
                     float[] pFltTimeData = null;	    //时间值临时内存
-                    List<Algorithm.DATAPOS> list_dataPos = cCoordDataOffer.GetYCoordData(nBlockIndex, m_nLastPos, (long)nAddLen, ref pFloatYData, ref pFltXData, ref pFltTimeData);//坐标系返回的点
+                    List<Algorithm.DATAPOS> list_dataPos = cCoordDataOffer.GetYCoordData(nBlockIndex, m_nLastPos, nAddLen, ref pFloatYData, ref pFltXData, ref pFltTimeData);//坐标系返回的点
                     // An empty time array means no statistics records arrived in this cycle.
                     if (pFltTimeData.Length == 0)
                     {
@@ -346,10 +346,10 @@ namespace Display
             #region 重置光标值
             // A normal cursor is moved to the newest stored point in each cycle. Other cursor
             // types keep their position.
-            CURSOR cursor = ((Condition)m_SingleLineController.GetCondition()).m_Cursor;
+            CURSOR cursor = m_SingleLineController.GetCondition().m_Cursor;
             if (cursor.GetCursorType() == CURSOR_TYPE.CURSOR_TYPE_SINGLE)
             {
-                cursor.SetActiveCursorPos(((LineCoordData)m_SingleLineController.GetLineCoordData()).Length - 1);
+                cursor.SetActiveCursorPos(m_SingleLineController.GetLineCoordData().Length - 1);
                 // The result is raised to at least CURSOR_PPROCESS so the cursor repaints, but a
                 // higher level such as a full pixel redraw is kept.
                 if (type < RSD_PROCESS.CURSOR_PPROCESS)
@@ -385,7 +385,7 @@ namespace Display
         /// </summary>
         protected void SetStartPos(long startPos, double freq)
         {
-            Position position = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_Position;
+            Position position = m_SingleLineController.GetOriginDataCondition().m_Position;
             position.ScreenStartPos = startPos;
             position.ScreenStartTime = startPos / freq;
         }

@@ -31,7 +31,7 @@ namespace Display
         public override bool Reset(long nDataPos)
         {
             //开始复位
-            OriginDataCondition originDataCondition = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition originDataCondition = m_SingleLineController.GetOriginDataCondition();
 
             // The reset window starts at the Y-axis signal's checked start time. DealReset also
             // takes its latest time from m_YAxisDataCondition.
@@ -41,7 +41,7 @@ namespace Display
 
             if (m_SingleLineController != null)
             {
-                PelsPosition pos = (PelsPosition)m_SingleLineController.GetPelsPosition();
+                PelsPosition pos = m_SingleLineController.GetPelsPosition();
 
                 if ((pos.m_aLinePelsData != null) && (pos.m_aLinePelsData.Length > 0))
                 {
@@ -69,7 +69,7 @@ namespace Display
 
         private RSD_PROCESS DealReset(float startTime,ref double time)
         {
-            OriginDataCondition originDataCondition = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition originDataCondition = m_SingleLineController.GetOriginDataCondition();
 
             AxisDataCondition realAxisDataCondition_X = originDataCondition.m_YAxisDataCondition;
 
@@ -108,7 +108,7 @@ namespace Display
             RSD_PROCESS res = RSD_PROCESS.NONE_PROCESS;
             try
             {
-                Condition tyCondition = (Condition)m_SingleLineController.GetCondition();
+                Condition tyCondition = m_SingleLineController.GetCondition();
 
                 Algorithm.Signal axis_Y;
                 Algorithm.Signal axis_X;
@@ -117,7 +117,7 @@ namespace Display
                 axis_Y = this.m_SingleLineController.GetOriginDataCondition().m_XAxisDataCondition.ChatSignal;
                 axis_X = this.m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
 
-                LineCoordData new_line = (LineCoordData)m_SingleLineController.GetLineCoordData();
+                LineCoordData new_line = m_SingleLineController.GetLineCoordData();
                 OriginDataCondition originDataCondition = m_SingleLineController.GetOriginDataCondition();
                 PelsPosition pelsPosition = m_SingleLineController.GetPelsPosition();
 

@@ -11,7 +11,7 @@ namespace Display
             RSD_PROCESS res = RSD_PROCESS.NONE_PROCESS;
             if (IsDeal())
             {
-                OriginDataCondition originDataCondition = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+                OriginDataCondition originDataCondition = m_SingleLineController.GetOriginDataCondition();
                 AxisDataCondition realAxisDataCondition = originDataCondition.m_YAxisDataCondition;
 
                 // While frozen, new blocks are ignored so the displayed block stays fixed.

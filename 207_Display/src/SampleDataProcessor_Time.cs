@@ -17,7 +17,7 @@ namespace Display
             process = RSD_PROCESS.NONE_PROCESS;
 
             //1、获取Sample的数据条件
-            OriginDataCondition origin = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition origin = m_SingleLineController.GetOriginDataCondition();
 
             // A frozen Y axis takes no new samples and reports no work.
             if (origin.m_YAxisDataCondition.m_bFreeze)
@@ -70,7 +70,7 @@ namespace Display
         {
             RSD_PROCESS process = RSD_PROCESS.NONE_PROCESS;
 
-            OriginDataCondition origin = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition origin = m_SingleLineController.GetOriginDataCondition();
 
             LineCoordData lineinfo = m_SingleLineController.GetLineCoordData();
 
@@ -166,13 +166,13 @@ namespace Display
         {
             RSD_PROCESS process = RSD_PROCESS.NONE_PROCESS;
 
-            OriginDataCondition origin = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition origin = m_SingleLineController.GetOriginDataCondition();
 
             LineCoordData lineinfo = m_SingleLineController.GetLineCoordData();
 
             AxisDataCondition aDataCondition = origin.m_YAxisDataCondition;
 
-            int measureType = ((OriginDataCondition)m_SingleLineController.GetOriginDataCondition()).m_YAxisDataCondition.m_nMeasureType;
+            int measureType = m_SingleLineController.GetOriginDataCondition().m_YAxisDataCondition.m_nMeasureType;
 
             if (!aDataCondition.IsTimeSerial())
             {
@@ -303,7 +303,7 @@ namespace Display
         {
             RSD_PROCESS process = RSD_PROCESS.NONE_PROCESS;
 
-            OriginDataCondition origin = (OriginDataCondition)m_SingleLineController.GetOriginDataCondition();
+            OriginDataCondition origin = m_SingleLineController.GetOriginDataCondition();
 
             LineCoordData lineinfo = m_SingleLineController.GetLineCoordData();
 

@@ -197,7 +197,7 @@ namespace Display
                         // spreading the fingers narrows the range. For example, a 100-unit range
                         // with the span going from 50 to 100 pixels becomes 50 units. A current
                         // span of zero divides by zero.
-                        double dRange = (dXMax - dXMin) * ((double)iLastDX / (double)iCurrentDX);
+                        double dRange = (dXMax - dXMin) * (iLastDX / (double)iCurrentDX);
                         double dRatio = 0.5;
 
                         dXMin = dCenterX - dRatio * dRange;
@@ -222,7 +222,7 @@ namespace Display
 
                         double dYMin = m_Condition.m_Scale.m_dbSingleMinY;
                         double dYMax = m_Condition.m_Scale.m_dbSingleMaxY;
-                        double dRange = (dYMax - dYMin) * ((double)iLastDY / (double)iCurrentDY);
+                        double dRange = (dYMax - dYMin) * (iLastDY / (double)iCurrentDY);
                         double dRatio = 0.5;
 
                         // The Y branch puts (1 - dRatio) below the centre and dRatio above. That
@@ -271,7 +271,7 @@ namespace Display
                     // rectangle, and the width of the range is kept. For example, with a range of
                     // 10, a start value of 50, and the pointer 25% of the way across, the new
                     // minimum is 47.5.
-                    dXMin = dStartX - dRange * ((double)(ptLocation.X - m_SingleLineArea.m_SingleRect.Left) / (double)m_SingleLineArea.m_SingleRect.Width);
+                    dXMin = dStartX - dRange * ((ptLocation.X - m_SingleLineArea.m_SingleRect.Left) / (double)m_SingleLineArea.m_SingleRect.Width);
                     dXMax = dXMin + dRange;
 
                     if (m_SingleLineDP != null)
@@ -290,7 +290,7 @@ namespace Display
 
                     // Y pixels grow downward, so the fraction is measured up from the bottom of
                     // the rectangle before placing the start value.
-                    dYMin = dStartY - dRange * ((double)(m_SingleLineArea.m_SingleRect.Bottom - ptLocation.Y) / (double)m_SingleLineArea.m_SingleRect.Height);
+                    dYMin = dStartY - dRange * ((m_SingleLineArea.m_SingleRect.Bottom - ptLocation.Y) / (double)m_SingleLineArea.m_SingleRect.Height);
                     dYMax = dYMin + dRange;
 
                     if (m_SingleLineDP != null)

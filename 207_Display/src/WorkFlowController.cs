@@ -156,7 +156,7 @@ namespace Display
                     if(!single.GetCondition().m_bActiveLine)
                         continue;
                     // This cast assumes every line area is a SingleLineArea.
-                    offset = ((SingleLineArea)single.GetLineArea()).m_nLineMoveOffset;
+                    offset = single.GetLineArea().m_nLineMoveOffset;
                 }
             }
             foreach (BaseLineController other in m_lstSingleLineController)
@@ -815,10 +815,10 @@ namespace Display
             Rectangle rtSingleArea = new Rectangle(0, 0, 0, 0);
             foreach (BaseLineController single in m_lstSingleLineController)
             {
-                if (((SingleLineArea)single.GetLineArea()).GetLineIndex() != nSendDirect)
+                if (single.GetLineArea().GetLineIndex() != nSendDirect)
                     continue;
 
-                rtSingleArea = ((SingleLineArea)single.GetLineArea()).m_SingleRect;
+                rtSingleArea = single.GetLineArea().m_SingleRect;
                 break;
             }
             // The blank area starts at the bottom-left of the chosen curve's cell and extends to
@@ -870,7 +870,7 @@ namespace Display
             int nCount = 0;
             foreach (BaseLineController single in m_lstSingleLineController)
             {
-                if (((Condition)single.GetCondition()).m_bActiveLine)
+                if (single.GetCondition().m_bActiveLine)
                     break;
                 nCount++;
             }
@@ -900,7 +900,7 @@ namespace Display
             {
                 // The result is true as soon as any curve has Y data type 1, and false for an
                 // empty list.
-                if (((Condition)m_lstSingleLineController[nCount].GetCondition()).m_YDataType != 1)
+                if (m_lstSingleLineController[nCount].GetCondition().m_YDataType != 1)
                     continue;
                 return true;
             }
@@ -922,7 +922,7 @@ namespace Display
                     // no over-limit marks from an earlier pass.
                     single.GetPelsPosition().m_lstOverLimitPels.Clear();
                     single.GetPelsPosition().m_lstOverLimitClr.Clear();
-                    Signal chatSingal = (Signal)single.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
+                    Signal chatSingal = single.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
                     if (chatSingal != null && chatSingal.GetSignalType() == 144)
                     {
                         object objColor = null;
@@ -970,7 +970,7 @@ namespace Display
                 {
                     single.GetPelsPosition().m_lstOverLimitPels.Clear();
                     single.GetPelsPosition().m_lstOverLimitClr.Clear();
-                    Signal chatSingal = (Signal)single.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
+                    Signal chatSingal = single.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
                     if (chatSingal == null || chatSingal.GetSignalType() != 144)
                         continue;
 
@@ -1014,7 +1014,7 @@ namespace Display
                 // if its own parameters were missing or mismatched.
                 foreach (BaseLineController otherLine in m_lstSingleLineController)
                 {
-                    Signal chatSingalTemp = (Signal)otherLine.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
+                    Signal chatSingalTemp = otherLine.GetOriginDataCondition().m_YAxisDataCondition.ChatSignal;
                     if (chatSingalTemp == null || chatSingalTemp.GetSignalType() != 144)
                         continue;
 

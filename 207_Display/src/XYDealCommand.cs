@@ -89,7 +89,7 @@ namespace Display
                     // data position.
                     for (i = 0; i < m_lstSingleLineController.Count; i++)
                     {
-                        tmpCursor = (CURSOR)m_lstSingleLineController[i].GetCursor();
+                        tmpCursor = m_lstSingleLineController[i].GetCursor();
                         tmpCursor.SetActiveCursorPos(nDataPosition);
                     }
                     e = true;
@@ -97,7 +97,7 @@ namespace Display
                 case XYCMD_NONE:
                     break;
                 case XYCMD_PREVPOINT:
-                    tmpCursor = (CURSOR)m_lstSingleLineController[0].GetCursor();
+                    tmpCursor = m_lstSingleLineController[0].GetCursor();
                     p = tmpCursor.GetActiveCursorPos();
                     // Stepping back is driven by line 0's cursor and stops at index 0.
                     p--;
@@ -106,7 +106,7 @@ namespace Display
                     FireNewYellowPoint(p, m_lstSingleLineController[0]);
                     for (j = 0; j < m_lstSingleLineController.Count; j++)
                     {
-                        tmpCursor = (CURSOR)m_lstSingleLineController[j].GetCursor();
+                        tmpCursor = m_lstSingleLineController[j].GetCursor();
                         pp = p;
                         // Lines can hold fewer points than line 0; the index is clamped to each
                         // line's last point, e.g. p=50 on a 40-point line gives 39.
@@ -117,7 +117,7 @@ namespace Display
                     e = true;
                     break;
                 case XYCMD_NEXTPOINT:
-                    cursor = (CURSOR)m_lstSingleLineController[0].GetCursor();
+                    cursor = m_lstSingleLineController[0].GetCursor();
                     p = cursor.GetActiveCursorPos();
                     p++;
                     // Clamp to line 0's last point, then to 0, so an empty line 0 (length 0,
@@ -129,7 +129,7 @@ namespace Display
                     FireNewYellowPoint(p, m_lstSingleLineController[0]);
                     for (j = 0; j < m_lstSingleLineController.Count; j++)
                     {
-                        cursor = (CURSOR)m_lstSingleLineController[j].GetCursor();
+                        cursor = m_lstSingleLineController[j].GetCursor();
                         pp = p;
                         if (pp >= m_lstSingleLineController[j].GetLineCoordData().Length)
                             pp = m_lstSingleLineController[j].GetLineCoordData().Length - 1;
@@ -150,7 +150,7 @@ namespace Display
                     for (i = 0; i < m_lstSingleLineController.Count; i++)
                     {
                         tmpPosition = m_lstSingleLineController[i].GetLineCoordData().m_Position;
-                        fSample = ((OriginDataCondition)m_lstSingleLineController[i].GetOriginDataCondition()).m_YAxisDataCondition.m_fltSampleFreq;
+                        fSample = m_lstSingleLineController[i].GetOriginDataCondition().m_YAxisDataCondition.m_fltSampleFreq;
                         // In load-all or selected-range mode the span comes from end minus start,
                         // e.g. 2 to 7 s at 1000 Hz gives 5 s and 5000 samples, capped at
                         // m_nXYAllMaxCount.
@@ -161,7 +161,7 @@ namespace Display
                             tmpPosition.ScreenDataCount = (long)(tmpPosition.ScreenTime * fSample);
                             if (tmpPosition.ScreenDataCount > MiddleData.m_nXYAllMaxCount)
                             {
-                                tmpPosition.ScreenTime = (double)(MiddleData.m_nXYAllMaxCount / fSample);
+                                tmpPosition.ScreenTime = MiddleData.m_nXYAllMaxCount / fSample;
                                 tmpPosition.ScreenDataCount = MiddleData.m_nXYAllMaxCount;
                             }
                         }
@@ -171,7 +171,7 @@ namespace Display
                             // Hz gives 2 s.
                             tmpPosition.ScreenStartTime = x;
                             tmpPosition.ScreenDataCount = nCount;
-                            tmpPosition.ScreenTime = (double)(nCount / fSample);
+                            tmpPosition.ScreenTime = nCount / fSample;
                         }
                     }
                     e = true;
@@ -188,21 +188,21 @@ namespace Display
         {
             LineCoordData tmpLineCoordData;
             float[] pfltXValues;
-            if (((Condition)linecontrol.GetCondition()).m_YDataType == 1)
+            if (linecontrol.GetCondition().m_YDataType == 1)
                 return;
             if (m_Chat.m_bSampling)
                 return;
             if (!m_MiddleData.m_bXYSelRangeData)
                 return;
-            tmpLineCoordData = (LineCoordData)linecontrol.GetLineCoordData();
+            tmpLineCoordData = linecontrol.GetLineCoordData();
             pfltXValues = tmpLineCoordData.m_aZLineCoordData;
             if (pfltXValues == null)
                 return;
             if (pfltXValues.Length <= nDataPos)
                 return;
-            if (((Condition)linecontrol.GetCondition()).m_nStatType != -1)
+            if (linecontrol.GetCondition().m_nStatType != -1)
                 return;
-            m_Chat.FireAnchorPointChanged(tmpLineCoordData.m_Position.BlockIndex, (double)pfltXValues[nDataPos]);
+            m_Chat.FireAnchorPointChanged(tmpLineCoordData.m_Position.BlockIndex, pfltXValues[nDataPos]);
         }
     }
 }

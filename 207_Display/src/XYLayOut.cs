@@ -22,8 +22,8 @@ namespace Display
             {
                 // Y data goes through the Y-axis condition and X data through the X-axis
                 // condition; the condition must be an OriginDataCondition or this throws.
-                _layoutData.LoadData(layOutDataNode, (line.GetOriginDataCondition() as OriginDataCondition).m_YAxisDataCondition);
-                _layoutData.LoadXData(layOutDataNode, (line.GetOriginDataCondition() as OriginDataCondition).m_XAxisDataCondition);
+                _layoutData.LoadData(layOutDataNode, line.GetOriginDataCondition().m_YAxisDataCondition);
+                _layoutData.LoadXData(layOutDataNode, line.GetOriginDataCondition().m_XAxisDataCondition);
             }
         }
         protected override LayOutDataForWord CreateLayOutDataForWord()

@@ -56,10 +56,10 @@ namespace Display
 						{
 							// Data type 1 is read as a whole block from offset 0 up to the block's
 							// maximum show size, so the screen start position is not used here.
-							long blockMaxCount = (long)m_LineCoordData.m_Position.BlockMaxShowSize;
+							long blockMaxCount = m_LineCoordData.m_Position.BlockMaxShowSize;
 							m_CoordDataOffer.m_CalCoordDataY.GetBlockData((int)m_DataBlockIndex, 0, (int)blockMaxCount, out yBuf, out xBuf, true);
 						}
-						XmlElement eYBufferData = (XmlElement)node.OwnerDocument.CreateElement(YBufferData);
+						XmlElement eYBufferData = node.OwnerDocument.CreateElement(YBufferData);
 						SaveData(eYBufferData, "LineSourceDataX", xBuf);
 						SaveData(eYBufferData, "LineSourceDataY", yBuf);
 						node.AppendChild(eYBufferData);
@@ -93,10 +93,10 @@ namespace Display
 						}
 						else if (nDataType == 1)
 						{
-							long blockMaxCount = (long)m_LineCoordData.m_Position.BlockMaxShowSize;
+							long blockMaxCount = m_LineCoordData.m_Position.BlockMaxShowSize;
 							m_CoordDataOffer.m_CalCoordDataX.GetBlockData((int)m_DataBlockIndex, 0, (int)blockMaxCount, out yBuf, out xBuf, true);
 						}
-						XmlElement eXBufferData = (XmlElement)node.OwnerDocument.CreateElement(XBufferData);
+						XmlElement eXBufferData = node.OwnerDocument.CreateElement(XBufferData);
 						SaveData(eXBufferData, "LineSourceDataX", xBuf);
 						SaveData(eXBufferData, "LineSourceDataY", yBuf);
 						node.AppendChild(eXBufferData);

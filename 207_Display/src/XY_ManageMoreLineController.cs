@@ -140,7 +140,7 @@ namespace Display
 			while( enumerator.MoveNext() )
 			{
 				BaseLineController cur = enumerator.Current;
-				OriginDataCondition orig = (OriginDataCondition)cur.GetOriginDataCondition();
+				OriginDataCondition orig = cur.GetOriginDataCondition();
 				AxisDataCondition xCondition = orig.m_XAxisDataCondition;
 				AxisDataCondition yCondition = orig.m_YAxisDataCondition;
 				// A line matches if its X axis is the given X signal or is derived from it (source
@@ -172,7 +172,7 @@ namespace Display
                 {
                     if (m_lstSingleLineController[lineIndex - 1 - orgIdx].GetCondition().m_bActiveLine == false)
                     {
-                       UnRegisterSignal((OriginDataCondition)m_lstSingleLineController[lineIndex - 1 - orgIdx].GetOriginDataCondition());
+                       UnRegisterSignal(m_lstSingleLineController[lineIndex - 1 - orgIdx].GetOriginDataCondition());
                        m_lstSingleLineController[lineIndex - 1 - orgIdx].m_OperateRespond.Dispose();
                        m_lstSingleLineController.RemoveAt(lineIndex - 1 - orgIdx);
                        break;
@@ -245,7 +245,7 @@ namespace Display
 			if( m_MiddleData.m_XYPairType != 1 )
 				return bRet;
 
-            singleline.SetLineColor(Color.FromArgb(((OriginDataCondition)singleline.GetOriginDataCondition()).m_XAxisDataCondition.GetColor()));
+            singleline.SetLineColor(Color.FromArgb(singleline.GetOriginDataCondition().m_XAxisDataCondition.GetColor()));
 			return bRet;
 		}
         protected bool AddLines(List<AddLineInfo> lstParam)
@@ -284,7 +284,7 @@ namespace Display
             for (int i = 0; i < m_lstSingleLineController.Count; ++i)
             {
                 BaseLineController cur = m_lstSingleLineController[i];
-                OriginDataCondition orig = (OriginDataCondition)cur.GetOriginDataCondition();
+                OriginDataCondition orig = cur.GetOriginDataCondition();
                 // A line is cleared if either its X or its Y serial number appears in lstInfo. The
                 // Y check runs only when X does not match, so a line is added at most once.
                 SignalInfo xInfo = lstInfo.Find((SignalInfo info) => info.SerialNumber == orig.m_XAxisDataCondition.m_strSerialNumber);
