@@ -31,14 +31,14 @@ namespace Display
                 // Custom dash needs an explicit pattern. Style 0 or below keeps the pen's default
                 // solid line.
                 pen1.DashStyle = DashStyle.Custom;
-                pen1.DashPattern = (float[])ls1.GetLineStyle(m_Graph.m_LineStyleCursor1);
+                pen1.DashPattern = ls1.GetLineStyle(m_Graph.m_LineStyleCursor1);
             }
             pen2 = new Pen(m_Graph.m_clrCursor2, m_Graph.m_BoldCursor2);
             if (m_Graph.m_LineStyleCursor2 > 0)
             {
                 ls2 = new LineStyle();
                 pen2.DashStyle = DashStyle.Custom;
-                pen2.DashPattern = (float[])ls2.GetLineStyle(m_Graph.m_LineStyleCursor2);
+                pen2.DashPattern = ls2.GetLineStyle(m_Graph.m_LineStyleCursor2);
             }
             nType = m_Cursor.GetCursorType();
             // For these types DrawCursorTitle puts a tag at the graph top, so the line starts one
@@ -453,7 +453,7 @@ namespace Display
                 pen = new Pen(m_Graph.m_clrCursor1, m_Graph.m_BoldCursor1);
                 ls1 = new LineStyle();
                 pen.DashStyle = DashStyle.Custom;
-                pen.DashPattern = (float[])ls1.GetLineStyle(m_Graph.m_LineStyleCursor1);
+                pen.DashPattern = ls1.GetLineStyle(m_Graph.m_LineStyleCursor1);
             }
             else pen = new Pen(m_Graph.m_clrCursor1, m_Graph.m_BoldCursor1);
             y1 = m_SingleLineArea.GetFGraphTop();

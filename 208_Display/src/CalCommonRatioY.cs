@@ -53,7 +53,7 @@ namespace Display
         private double GetPtPDistanceY(int nHeight, double dbMax, double dbMin, int nPrecision)
         {
             double dbMeanWidth, dbRet;
-            double dbPre = Math.Pow(10.0, (double)(nPrecision));
+            double dbPre = Math.Pow(10.0, nPrecision);
 
             dbMeanWidth = dbMax - dbMin;
 

@@ -355,7 +355,7 @@ namespace Display
 				}
 				else
 				{
-					m_Cursor.SetActiveCursorPos((long)(nLineCoordCount - 1));
+					m_Cursor.SetActiveCursorPos(nLineCoordCount - 1);
 				}
 
 				FireCursorPosChange();

@@ -54,7 +54,7 @@ namespace Display
 
 			// Each band gets an equal share of the graph width, e.g. 600 pixels over 30 bands
 			// gives 20 pixels per band.
-			graphletpix = (double)m_LineArea.GetGraphWidth() / (double)count;
+			graphletpix = m_LineArea.GetGraphWidth() / (double)count;
 
 			Algorithm.DPOS tempvalue = new Algorithm.DPOS();
 

@@ -13,8 +13,8 @@ namespace Display
 				return 1.0;
 			}
 			double currentSf = this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
-			long sampleFreq = (long) this.m_OriginDataCondition.m_Position.BlockSize;
-			return (currentSf / ((double) sampleFreq));
+			long sampleFreq = this.m_OriginDataCondition.m_Position.BlockSize;
+			return (currentSf / sampleFreq);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Display
 			}
 			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
-				double multilpe = (double) (360f / ((float) this.m_Condition.m_nPulse));
+				double multilpe = (double) (360f / this.m_Condition.m_nPulse);
 				return multilpe;
 			}
 			double currentSf = this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;

@@ -43,8 +43,8 @@ namespace Display
 				nCalHeight += 1;
 			}
 			//
-			double fSingleLineWidth = (double)(nLineWidth) / (double)(nCalWidth);
-			double fSingleLineHeight = (double)(nLinheHeight) / (double)(nCalHeight);
+			double fSingleLineWidth = nLineWidth / (double)(nCalWidth);
+			double fSingleLineHeight = nLinheHeight / (double)(nCalHeight);
 			if (m_MiddleData.m_bCustomElec)
 			{
 				// With custom elec every tile is 120 pixels narrower, so the grid leaves a strip
@@ -75,7 +75,7 @@ namespace Display
 			int nHeigthTop = base.GetGraphTopHeight_SameX();
 			// Top and bottom axis heights are taken out once, so plot heights stay equal and only
 			// the edge tiles grow.
-			fSingleLineHeight = (double)(nLinheHeight - nHeigthBottom - nHeigthTop) / (double)(nCalHeight);
+			fSingleLineHeight = (nLinheHeight - nHeigthBottom - nHeigthTop) / (double)(nCalHeight);
 			rtSingleLineArea.X = m_LineArea.m_rtClientRect.X + (int)(nRow * fSingleLineWidth);
 			rtSingleLineArea.Y = m_LineArea.m_rtClientRect.Y + (int)(nColumn * fSingleLineHeight) + nHeigthTop;
 			rtSingleLineArea.Width = (int)(fSingleLineWidth);

@@ -49,7 +49,7 @@ namespace Display
         /// 以显示区域长度/(最大值-最小值)=每单位值显示距离实现
         private double GetPtPDistanceY(int nHeight, double dbMax, double dbMin, int nPrecision)
         {
-            double dbPre = Math.Pow(10.0, (double)nPrecision);
+            double dbPre = Math.Pow(10.0, nPrecision);
             double dbMintmp = dbMin;
             double dbMaxtmp = dbMax;
 

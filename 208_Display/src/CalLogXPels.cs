@@ -22,18 +22,18 @@ namespace Display
 
             // The axis cannot start below 10 to the power m_nSinglePrecisionLogX, so the minimum
             // is raised to that floor; a zero or negative minimum would make the log undefined.
-            double dbAxisLimitLoc = Math.Pow((double)10, m_Information.m_nSinglePrecisionLogX);
+            double dbAxisLimitLoc = Math.Pow(10, m_Information.m_nSinglePrecisionLogX);
 
             if (dbXMin < dbAxisLimitLoc)
             {
                 dbXMin = dbAxisLimitLoc;
             }
 
-            int nAxisLeft = (int)m_LineArea.GetFGraphLeft();
+            int nAxisLeft = m_LineArea.GetFGraphLeft();
 
             // Inverse of the log mapping: with a minimum of 10 and a ratio of 100 pixels per
             // decade, 200 pixels right of the left edge gives 10 * 10^2 = 1000.
-            double dbData = dbXMin * Math.Pow((double)10, ((nXPels - nAxisLeft) / m_Information.m_dbSingleRatioX));
+            double dbData = dbXMin * Math.Pow(10, ((nXPels - nAxisLeft) / m_Information.m_dbSingleRatioX));
 
             long nPos = m_LineCoordData.GetLogNearPos(dbData);
 
@@ -52,7 +52,7 @@ namespace Display
             double dbAxisLimitLoc;
             int nScreenPos1;
 
-            dbAxisLimitLoc = Math.Pow((double)10, m_Information.m_nSinglePrecisionLogX);
+            dbAxisLimitLoc = Math.Pow(10, m_Information.m_nSinglePrecisionLogX);
 
             if (m_dbMinX < dbAxisLimitLoc)
                 m_dbMinX = dbAxisLimitLoc;
@@ -64,7 +64,7 @@ namespace Display
             if (dbLimitLoc < dbAxisLimitLoc)
                 dbLimitLoc = dbAxisLimitLoc;
 
-            nScreenPos1 = GetLogScreenPosition((long)m_LineArea.GetFGraphLeft(), dbLimitLoc, m_Information.m_dbSingleRatioX, m_dbMinX);
+            nScreenPos1 = GetLogScreenPosition(m_LineArea.GetFGraphLeft(), dbLimitLoc, m_Information.m_dbSingleRatioX, m_dbMinX);
 
             // The computed pixel is passed by ref so the base class can adjust it to the plot
             // boundary.

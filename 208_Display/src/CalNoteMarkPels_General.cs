@@ -112,8 +112,8 @@ namespace Display
                     else
                     {
                         // A new note starts 5 pixels right of and below its point.
-                        note.m_NoteArea = new RectangleF((float)(note.m_ipPelsValue.X + 5),
-                            (float)(note.m_ipPelsValue.Y + 5), note.m_bSize.Width, note.m_bSize.Height);
+                        note.m_NoteArea = new RectangleF(note.m_ipPelsValue.X + 5,
+                            note.m_ipPelsValue.Y + 5, note.m_bSize.Width, note.m_bSize.Height);
                         for (iCount = 0; iCount < m_lstNote.Count; iCount++)
                         {
                             if (!m_lstNote[iCount].m_bLocation)
@@ -133,9 +133,9 @@ namespace Display
                         // later calls treat it as a located note and keep it at the same relative
                         // place.
                         note.m_dpRelative.x = (double)(note.m_NoteArea.X - note.m_ipPelsValue.X)
-                            / (double)m_LineArea.m_SingleRect.Width;
+                            / m_LineArea.m_SingleRect.Width;
                         note.m_dpRelative.y = (double)(note.m_NoteArea.Y - note.m_ipPelsValue.Y) 
-                            / (double)m_LineArea.m_SingleRect.Height;
+                            / m_LineArea.m_SingleRect.Height;
                         note.m_bLocation = true;
                     }
                 }

@@ -51,7 +51,7 @@ namespace Display
             {
                 return;
             }
-            m_Cal.Delta = (double)(m_LineCoordData.m_dbDelta);
+            m_Cal.Delta = m_LineCoordData.m_dbDelta;
             
             //峰峰值、峰值系数等需要统计整条
             nNumber--;

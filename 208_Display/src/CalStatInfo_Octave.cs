@@ -42,7 +42,7 @@ namespace Display
             {
                 return;
             }
-            m_Cal.Delta = (double)(m_LineCoordData.m_dbDelta);
+            m_Cal.Delta = m_LineCoordData.m_dbDelta;
             nOctaveDataCount = m_LineCoordData.GetOctaveInvalidDataCount();
  
             // Only the leading Length - invalid-count values are copied, so with 33 points and 3

@@ -43,7 +43,7 @@ namespace Display
             {
                 return;
             }
-            m_Cal.Delta = (double)(m_LineCoordData.m_dbDelta);
+            m_Cal.Delta = m_LineCoordData.m_dbDelta;
             nOctaveDataCount = m_LineCoordData.GetOctaveInvalidDataCount();
 
             // The trailing invalid octave bands are dropped, as in CalStatInfo_Octave.

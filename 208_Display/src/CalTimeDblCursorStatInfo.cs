@@ -50,7 +50,7 @@ namespace Display
             {
                 return;
             }
-            m_Cal.Delta = (double)(m_LineCoordData.m_dbDelta);
+            m_Cal.Delta = m_LineCoordData.m_dbDelta;
             m_Condition.m_Cursor.GetCursorCount();
             nStart = m_Condition.m_Cursor.GetCursorPos(0);
             nEnd = m_Condition.m_Cursor.GetCursorPos(1);

@@ -58,7 +58,7 @@ namespace Display
                 for (long i = 0; i < iLength; i++)
                 {
                     double dCoordX2 = dCoordX + m_LineCoordData.m_dbDelta * i;
-                    lstPoint.Add(new Point((int)m_CalXPels.GetXAxisScreenPosition(dCoordX2), (int)m_CalYPels.GetYAxisScreenPosition((double)m_LineCoordData.m_aValrolorYLineCoordData[i])));
+                    lstPoint.Add(new Point(m_CalXPels.GetXAxisScreenPosition(dCoordX2), m_CalYPels.GetYAxisScreenPosition(m_LineCoordData.m_aValrolorYLineCoordData[i])));
                 }
                 m_PelsPosition.m_aLinePelsData = lstPoint.ToArray();
                 return;
@@ -100,9 +100,9 @@ namespace Display
 
                 double dCoordXPos = dCoordX + m_LineCoordData.m_dbDelta * iBeginPosition;
                 Gpos.x = dCoordXPos;
-                Gpos.y = (double)m_LineCoordData.m_aValrolorYLineCoordData[iBeginPosition];
+                Gpos.y = m_LineCoordData.m_aValrolorYLineCoordData[iBeginPosition];
                 Lpos.x = dCoordXPos;
-                Lpos.y = (double)m_LineCoordData.m_aValrolorYLineCoordData[iBeginPosition];
+                Lpos.y = m_LineCoordData.m_aValrolorYLineCoordData[iBeginPosition];
                 long iGposIndex = iBeginPosition;
                 long iLposIndex = iBeginPosition;
 
@@ -112,13 +112,13 @@ namespace Display
                     if (m_LineCoordData.m_aValrolorYLineCoordData[k] > Gpos.y)
                     {
                         Gpos.x = dCoordXPos;
-                        Gpos.y = (double)m_LineCoordData.m_aValrolorYLineCoordData[k];
+                        Gpos.y = m_LineCoordData.m_aValrolorYLineCoordData[k];
                         iGposIndex = k;
                     }
                     if (m_LineCoordData.m_aValrolorYLineCoordData[k] < Lpos.y)
                     {
                         Lpos.x = dCoordXPos;
-                        Lpos.y = (double)m_LineCoordData.m_aValrolorYLineCoordData[k];
+                        Lpos.y = m_LineCoordData.m_aValrolorYLineCoordData[k];
                         iLposIndex = k;
                     }
                     dCoordXPos += m_LineCoordData.m_dbDelta;
@@ -127,13 +127,13 @@ namespace Display
                 //按时间先后加入低点和高点
                 if (iLposIndex <= iGposIndex)
                 {
-                    lstPoint.Add(new Point((int)m_CalXPels.GetXAxisScreenPosition(Lpos.x), (int)m_CalYPels.GetYAxisScreenPosition(Lpos.y)));
-                    lstPoint.Add(new Point((int)m_CalXPels.GetXAxisScreenPosition(Gpos.x), (int)m_CalYPels.GetYAxisScreenPosition(Gpos.y)));
+                    lstPoint.Add(new Point(m_CalXPels.GetXAxisScreenPosition(Lpos.x), m_CalYPels.GetYAxisScreenPosition(Lpos.y)));
+                    lstPoint.Add(new Point(m_CalXPels.GetXAxisScreenPosition(Gpos.x), m_CalYPels.GetYAxisScreenPosition(Gpos.y)));
                 }
                 else
                 {
-                    lstPoint.Add(new Point((int)m_CalXPels.GetXAxisScreenPosition(Gpos.x), (int)m_CalYPels.GetYAxisScreenPosition(Gpos.y)));
-                    lstPoint.Add(new Point((int)m_CalXPels.GetXAxisScreenPosition(Lpos.x), (int)m_CalYPels.GetYAxisScreenPosition(Lpos.y)));
+                    lstPoint.Add(new Point(m_CalXPels.GetXAxisScreenPosition(Gpos.x), m_CalYPels.GetYAxisScreenPosition(Gpos.y)));
+                    lstPoint.Add(new Point(m_CalXPels.GetXAxisScreenPosition(Lpos.x), m_CalYPels.GetYAxisScreenPosition(Lpos.y)));
                 }
             }
             m_PelsPosition.m_aLinePelsData = lstPoint.ToArray();

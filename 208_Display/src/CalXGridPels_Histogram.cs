@@ -24,7 +24,7 @@ namespace Display
             }
 
             int nLineWidth = m_LineArea.GetGraphWidth();
-            float blockWidth = (float)nLineWidth / (float)nTotal;
+            float blockWidth = nLineWidth / (float)nTotal;
             if (blockWidth < 20)
             {
                 return;

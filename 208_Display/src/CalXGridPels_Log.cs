@@ -25,14 +25,14 @@ namespace Display
 			double last = this.m_PelsPosition.m_aCoordScaleX[count - 1];
 			int startEntry = DisplayCommon.GetScaleEntries(first);
 			int endEntry = DisplayCommon.GetScaleEntries(last);
-			double startValue = Math.Pow(10.0, (double)startEntry);
+			double startValue = Math.Pow(10.0, startEntry);
 			// Matches the clamp applied to the Y scale so that decade positions are measured from
 			// a value that is never below the first whole decade.
 			first = (first < startValue) ? startValue : first;
 			double ratio = this.m_Information.m_dbSingleRatioX;
 			for (int entry = startEntry; entry <= endEntry; entry++)
 			{
-				double decade = Math.Pow(10.0, (double)entry);
+				double decade = Math.Pow(10.0, entry);
 				// Pixel offset is ratio times decades from first; e.g. ratio 100, decade 100,
 				// first 10 gives left+100.
 				int decadeX = left + (int)(ratio * Math.Log10(decade / first));

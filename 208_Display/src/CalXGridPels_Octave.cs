@@ -19,7 +19,7 @@ namespace Display
             int nCount = 1;
             int nLineWidth = m_LineArea.GetGraphWidth();
             int nCounts = m_LineCoordData.Length;
-            float blockWidth = (float)nLineWidth / (float)nCounts;
+            float blockWidth = nLineWidth / (float)nCounts;
 
             // Bands narrower than 20 px would crowd the plot, so no lines are drawn.
             if (blockWidth < 20)

@@ -15,7 +15,7 @@ namespace Display
 
             // A ScreenDataCount of zero gives an infinite slot width in float division rather than
             // an exception.
-            fltDisp = ((float)m_LineArea.GetGraphWidth()) / (float)nRet;
+            fltDisp = m_LineArea.GetGraphWidth() / (float)nRet;
 
             nSaveValue = m_LineArea.GetFGraphLeft();
 
@@ -35,7 +35,7 @@ namespace Display
                 return 0;
 
             int nAxisLeft = m_LineArea.GetFGraphLeft();
-            float fltDisp = ((float)m_LineArea.GetGraphWidth()) / ((float)nDataSize);
+            float fltDisp = m_LineArea.GetGraphWidth() / ((float)nDataSize);
 
             int nPos;
             int nNextPos;
@@ -49,7 +49,7 @@ namespace Display
                 // outside every slot returns 0.
                 if (nXPels >= nPos && nXPels < nNextPos)
                 {
-                    nRet = (long)i;
+                    nRet = i;
                     break;
                 }
             }

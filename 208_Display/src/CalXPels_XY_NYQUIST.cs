@@ -46,7 +46,7 @@ namespace Display
 
                 if (nSave <= 3)
                 {
-                    nRet = (long)i;
+                    nRet = i;
                     break;
                 }
             }

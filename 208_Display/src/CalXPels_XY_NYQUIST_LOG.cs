@@ -48,7 +48,7 @@ namespace Display
 
                 if (nSave <= 3)
                 {
-                    nRet = (long)i;
+                    nRet = i;
                     break;
                 }
             }

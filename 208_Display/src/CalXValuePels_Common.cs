@@ -117,7 +117,7 @@ namespace Display
                 }
 
                 dbValue = m_PelsPosition.m_aCoordScaleX[index];
-                str = (string)(m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0));
+                str = m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0);
 
                 vData.Add(str);
 
@@ -181,7 +181,7 @@ namespace Display
             dbValue = m_Scale.m_dbSingleMinX;
             // The first label shows m_dbSingleMinX rather than m_aCoordScaleX[0], though its
             // position is the first scale pixel.
-            str = (string)(m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0));
+            str = m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0);
 
             vData.Add(str);
 
@@ -206,7 +206,7 @@ namespace Display
                 }
 
                 dbValue = m_PelsPosition.m_aCoordScaleX[index];
-                str = (string)(m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0));
+                str = m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0);
 
                 vData.Add(str);
 
@@ -218,7 +218,7 @@ namespace Display
             //求数据显示最右侧点位坐标
             dbValue = m_Scale.m_dbSingleMaxX;
             // The last label shows m_dbSingleMaxX at the last scale pixel.
-            str = (string)(m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0));
+            str = m_GetStringValue.GetValue(dbValue, m_Condition.m_nDigitsX, 0);
 
             vData.Add(str);
 

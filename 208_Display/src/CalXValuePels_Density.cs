@@ -58,7 +58,7 @@ namespace Display
             string strData = string.Empty;
             for (int i = 0; i < nCount; i++)
             {
-                strData = (string)m_GetStringValue.GetValue(m_LineCoordData.GetXData(i), m_Condition.m_nDigitsX, 0);
+                strData = m_GetStringValue.GetValue(m_LineCoordData.GetXData(i), m_Condition.m_nDigitsX, 0);
                 vData.Add(strData);
                 Point point = Point.Empty;
                 point.X = (int)(m_LineArea.GetFGraphLeft() + fDelta * i);

@@ -42,7 +42,7 @@ namespace Display
             int nLineMaxWidth = m_LineArea.GetFGraphRight() - m_LineArea.GetFGraphLeft() + 1;
             // Each band gets an equal slot and its label is centred in it. With 301 pixels and 10
             // bands, band 0 centres at left + 15.
-            float fInterval = (float)nLineMaxWidth / (float)nXSize;
+            float fInterval = nLineMaxWidth / (float)nXSize;
             // Labels start 4 pixels below the plot bottom.
             int nYPos = m_LineArea.GetFGraphBottom() + 4;
 

@@ -63,7 +63,7 @@ namespace Display
                         int nDataCount = AssociateData.Length;
                         if (m_Condition.m_IsZoomFFTAverage == 1)
                         {
-                            float[] resAxis = (float[])m_ComplexAveMag.CalMag(dataComplex, minunits, nDataCount,
+                            float[] resAxis = m_ComplexAveMag.CalMag(dataComplex, minunits, nDataCount,
                                                                      m_Condition.m_AVERAGE_TYPE,
                                                                      (int)m_Condition.m_SpectrumType,
                                                                      m_Condition.m_nWinType);
@@ -93,13 +93,13 @@ namespace Display
                     }
                     else if (m_Condition.m_YSignalType == 12)
                     {
-                        float[] resValue = (float[])m_ComplexAveMag.CalMag(dataComplex, minunits, nLength, m_Condition.m_AVERAGE_TYPE,
+                        float[] resValue = m_ComplexAveMag.CalMag(dataComplex, minunits, nLength, m_Condition.m_AVERAGE_TYPE,
                                                                            (int)m_Condition.m_SpectrumType, m_Condition.m_nWinType);
                         Array.Copy(resValue, 0, resData, 0, resData.Length);
                     }
                     else
                     {
-                        float[] resValue = (float[])m_ComplexRealMag.CalMag(dataComplex, minunits, nLength, (int)m_Condition.m_SpectrumType,
+                        float[] resValue = m_ComplexRealMag.CalMag(dataComplex, minunits, nLength, (int)m_Condition.m_SpectrumType,
                                                                             m_Condition.m_nWinType);
                         Array.Copy(resValue, 0, resData, 0, resData.Length);
                     }

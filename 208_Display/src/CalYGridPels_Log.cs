@@ -32,7 +32,7 @@ namespace Display
             double fHighValue = m_PelsPosition.m_aCoordScaleY[nYScaleLevel - 1];
             int nSL = DisplayCommon.GetScaleEntries(fLowYValue);
             int nEL = DisplayCommon.GetScaleEntries(fHighValue);
-            double fScale = Math.Pow(10, (double)nSL);
+            double fScale = Math.Pow(10, nSL);
             // Raising the low value to 10^nSL puts the first decade exactly on the bottom edge,
             // e.g. low 10^2 gives nPixelHeight equal to the bottom.
             if (fLowYValue < fScale)
@@ -43,7 +43,7 @@ namespace Display
 
             for (int nEntries = nSL; nEntries <= nEL; nEntries++)
             {
-                double fGridValue = Math.Pow(10, (double)nEntries);
+                double fGridValue = Math.Pow(10, nEntries);
                 Point GridPoint = Point.Empty;
                 // Height is pixels-per-decade times decades above the low value; 100 over a low of
                 // 10 with 50 px per decade sits 50 px above the bottom.

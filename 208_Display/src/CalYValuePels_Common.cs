@@ -78,8 +78,8 @@ namespace Display
             // Width and height of the measured text are swapped, so the label box is sized for
             // text drawn rotated a quarter turn, and it ends flush against the left of the scale
             // point.
-            rect.X = (int)((float)ipPos.X - sizeF.Height);
-            rect.Y = (int)((float)ipPos.Y - sizeF.Width / 2f);
+            rect.X = (int)(ipPos.X - sizeF.Height);
+            rect.Y = (int)(ipPos.Y - sizeF.Width / 2f);
             rect.Height = (int)sizeF.Width;
             rect.Width = (int)sizeF.Height;
             // Mode 1 (the maximum) puts the box just below the point, -1 (the minimum) puts it
@@ -93,7 +93,7 @@ namespace Display
             {
                 if (bigorsmall == -1)
                 {
-                    rect.Y = (int)((float)ipPos.Y - sizeF.Width);
+                    rect.Y = (int)(ipPos.Y - sizeF.Width);
                 }
             }
         }

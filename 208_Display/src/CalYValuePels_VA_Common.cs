@@ -74,7 +74,7 @@ namespace Display
 
                 for (i = 0; i < nCenter; i += 1)
                 {
-                    str = (string)m_GetStringValue.GetValue(m_PelsPosition.m_aCoordScaleY[i], m_Condition.m_nDigitsY, 0L);
+                    str = m_GetStringValue.GetValue(m_PelsPosition.m_aCoordScaleY[i], m_Condition.m_nDigitsY, 0L);
                     vData.Add(str);
                     CalScaleValueRect(graph, str, m_PelsPosition.m_aCoordScalePelsY[i], 0, out rect);
                     vRect.Add(rect);
@@ -90,7 +90,7 @@ namespace Display
 
             for (i = 0; i < nCenter; i += 1)
             {
-                str = (string)m_GetStringValue.GetValue(m_PelsPosition.m_aCoordScaleY[i], m_Condition.m_nDigitsY, 0L);
+                str = m_GetStringValue.GetValue(m_PelsPosition.m_aCoordScaleY[i], m_Condition.m_nDigitsY, 0L);
 
                 // Index 0 is checked against the next two steps and the last against the previous
                 // two, which is safe because at least three ticks remain here.

@@ -46,7 +46,7 @@ namespace Display
             // 4. 设置屏幕起始位置和数据个数
             m_OriginDataCondition.m_Position.ScreenStartPos = dbDataCount;
             // The screen data count follows the Y array length, not the X count returned above.
-            m_OriginDataCondition.m_Position.ScreenDataCount = (long)m_LineCoordData.m_aYLineCoordData.Length;
+            m_OriginDataCondition.m_Position.ScreenDataCount = m_LineCoordData.m_aYLineCoordData.Length;
 
             // 5. 设置绘制数据信息：优先使用X轴的数据，其次使用Y轴的数据
             List<DATAPOS> ddX = m_OriginDataCondition.m_XAxisDataCondition.GetDrawDataInfo();
@@ -100,12 +100,12 @@ namespace Display
 
             // If a position or the cut index cannot be read, the method returns early and
             // m_CutPointIndex keeps its previous value.
-            if (m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("Pos", (object)dbStartTime, out object objStartPos) == false)
+            if (m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("Pos", dbStartTime, out object objStartPos) == false)
             {
                 return;
             }
 
-            if (m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("Pos", (object)dbEndStartTime, out object objEndPos) == false)
+            if (m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("Pos", dbEndStartTime, out object objEndPos) == false)
             {
                 return;
             }

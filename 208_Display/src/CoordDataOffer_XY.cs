@@ -499,9 +499,9 @@ namespace Display
             // than y, it is zero-padded to y's length so that SyncData can index it by the y
             // segments.
             if (m_MiddleData.m_bCursorArrow == true &&
-                ((Signal)m_OriginDataCondition.m_YAxisDataCondition.ChatSecondSignal) != null)
+                m_OriginDataCondition.m_YAxisDataCondition.ChatSecondSignal != null)
             {
-                nTimeData = (int) ((Signal) m_OriginDataCondition.m_YAxisDataCondition.ChatSecondSignal).ReadSerialDataFromFile(nBlockIndex,
+                nTimeData = (int)m_OriginDataCondition.m_YAxisDataCondition.ChatSecondSignal.ReadSerialDataFromFile(nBlockIndex,
                     nStartPos, nDataCount,
                     ref m_LineCoordData.m_aTimeData, ref flttime, false);
 

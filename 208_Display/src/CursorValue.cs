@@ -40,7 +40,7 @@ namespace Display
             x = m_Condition.m_Cursor.GetCursorPos(0) + m_Position.ScreenStartPos;
 
             s = "X: ";
-            s += (string)m_GetStringX.GetValue(y, m_Condition.m_nDigitsX, x);//CURSORING, 2015/9/29
+            s += m_GetStringX.GetValue(y, m_Condition.m_nDigitsX, x);//CURSORING, 2015/9/29
             veCursorValue.Add(s);
             m_graphAttribute.m_lstClrCursorValue.Add(base.GetXLineColor());
 
@@ -53,7 +53,7 @@ namespace Display
                 double temp = m_lstCondition[t2].m_Cursor.GetCoordValue(0).y;
                 // Every Y line uses the primary condition's digit count, not the digit count of
                 // its own entry.
-                string strTemp = (string)m_lstGetYValue[t2].GetValue(temp, m_Condition.m_nDigitsY, 0);//CURSORING, 2015/9/29
+                string strTemp = m_lstGetYValue[t2].GetValue(temp, m_Condition.m_nDigitsY, 0);//CURSORING, 2015/9/29
                 s += strTemp;
 
                 veCursorValue.Add(s);
@@ -121,7 +121,7 @@ namespace Display
 
             w = "X: ";
             s = "";
-            s = (string)m_GetStringX.GetValue(x, m_Condition.m_nDigitsX, nPos);//CURSORING, 2015/9/29
+            s = m_GetStringX.GetValue(x, m_Condition.m_nDigitsX, nPos);//CURSORING, 2015/9/29
 
             w += s;
             veCursorValue.Add(w);
@@ -132,7 +132,7 @@ namespace Display
             // one entry.
             y = m_lstCondition[0].m_Cursor.GetCoordValue(0).y;
 
-            s = (string)m_lstGetYValue[0].GetValue(y, m_Condition.m_nDigitsY, 0);//CURSORING, 2015/9/29
+            s = m_lstGetYValue[0].GetValue(y, m_Condition.m_nDigitsY, 0);//CURSORING, 2015/9/29
 
             w += s;
             veCursorValue.Add(w);
@@ -202,13 +202,13 @@ namespace Display
 
             s = "X: ";
             p = "";
-            p = (string)m_GetStringX.GetValue(x, m_Condition.m_nDigitsX, nPos);
+            p = m_GetStringX.GetValue(x, m_Condition.m_nDigitsX, nPos);
             s += p;
             veCursorValue.Add(s);
             m_graphAttribute.m_lstClrCursorValue.Add(base.GetXLineColor());
 
             s = "Y: ";
-            p = (string)m_GetStringY.GetValue(y, m_Condition.m_nDigitsY, 0);
+            p = m_GetStringY.GetValue(y, m_Condition.m_nDigitsY, 0);
 
             s += p;
             veCursorValue.Add(s);

@@ -26,7 +26,7 @@ namespace Display
             {
                 if (m_SingleLineArea != null)
                 {
-                    pen = new Pen(m_Graph.m_clrAxis, (float)(m_Graph.m_BoldAxis));
+                    pen = new Pen(m_Graph.m_clrAxis, m_Graph.m_BoldAxis);
                 }
                 else
                 {
@@ -75,7 +75,7 @@ namespace Display
             {
                 if (m_SingleLineArea != null)
                 {
-                    pen = new Pen(m_Graph.m_clrAxis, (float)(m_Graph.m_BoldAxis));
+                    pen = new Pen(m_Graph.m_clrAxis, m_Graph.m_BoldAxis);
                     if (m_Graph.m_LineStyleAxis > 0)
                     {
                         lineStyle = new LineStyle();

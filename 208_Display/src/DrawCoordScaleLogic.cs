@@ -19,7 +19,7 @@ namespace Display
             {
                 if (m_PelsPosition.m_aCoordScalePelsX.Count != 0)
                 {
-                    Pen axisPen = new Pen(m_Graph.m_clrScale, (float)(m_Graph.m_BoldScale));
+                    Pen axisPen = new Pen(m_Graph.m_clrScale, m_Graph.m_BoldScale);
                     int nX, nY;
 
                     Point pt = new Point();
@@ -65,7 +65,7 @@ namespace Display
             {
                 if (m_PelsPosition.m_aCoordScalePelsY.Count != 0)
                 {
-                    Pen axisPen = new Pen(m_Graph.m_clrScale, (float)(m_Graph.m_BoldScale));
+                    Pen axisPen = new Pen(m_Graph.m_clrScale, m_Graph.m_BoldScale);
 
                     int nX, nY;
 

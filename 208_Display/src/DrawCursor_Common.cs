@@ -88,7 +88,7 @@ namespace Display{
             // m_CursorPels is not null-checked here, so callers must set it before drawing.
             if (m_CursorPels.Count == 0)
                 return;
-            Pen pen = new Pen(m_Graph.m_clrCursor1, (float)m_Graph.m_nCursorWidth);
+            Pen pen = new Pen(m_Graph.m_clrCursor1, m_Graph.m_nCursorWidth);
             pen.DashStyle = (DashStyle)m_Graph.m_nCursorStyle;
             // The horizontal stroke spans 18 px; the cross runs from 4 px up-left to 5 px
             // down-right of the point, so it sits slightly off centre.

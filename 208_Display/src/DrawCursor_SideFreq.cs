@@ -38,7 +38,7 @@ namespace Display{
             // Only the point array is checked; m_CalCursorPels itself must already be set.
             if (m_CalCursorPels.m_aSidePels == null)
                 return;
-            Pen pen = new Pen(Color.FromArgb(128, m_Graph.m_clrCursor1), (float)m_Graph.m_nCursorWidth);
+            Pen pen = new Pen(Color.FromArgb(128, m_Graph.m_clrCursor1), m_Graph.m_nCursorWidth);
             int top = m_SingleLineArea.GetFGraphTop();
             int bottom = m_SingleLineArea.GetFGraphBottom();
             Brush textBrush = new SolidBrush(Color.Black);
@@ -60,11 +60,11 @@ namespace Display{
                 // The same half-transparent cursor colour is used for the shaded box and the line.
                 Brush backBrush = new SolidBrush(Color.FromArgb(128, m_Graph.m_clrCursor1));
                 float x = m_CalCursorPels.m_aSidePels[i].X;
-                rect.Location = new PointF(x - rect.Width / 2f, (float)top);
+                rect.Location = new PointF(x - rect.Width / 2f, top);
                 g.FillRectangle(backBrush, rect);
 
                 string text = (i >= half) ? rightText : leftText;
-                g.DrawString(text, noteFont, textBrush, x - g.MeasureString(text, noteFont).Width * 2f / 3f, (float)top);
+                g.DrawString(text, noteFont, textBrush, x - g.MeasureString(text, noteFont).Width * 2f / 3f, top);
 
                 Matrix matrix = new Matrix();
                 // The shift lowers the index to the bottom of the label, so the small digit lines
@@ -78,12 +78,12 @@ namespace Display{
                     text = (i - half + 1).ToString();
                 else
                     text = Math.Abs(i - half).ToString();
-                g.DrawString(text, indexFont, textBrush, x, (float)top);
+                g.DrawString(text, indexFont, textBrush, x, top);
                 // The old transform is put back so later labels and lines are not shifted.
                 g.Transform = oldTransform;
 
                 // The line starts under the label box so it does not cross the text.
-                g.DrawLine(pen, x, top + rect.Height, x, (float)bottom);
+                g.DrawLine(pen, x, top + rect.Height, x, bottom);
             }
         }
         #endregion

@@ -18,7 +18,7 @@ namespace Display
             LineStyle lineStyle = new LineStyle();
             nGraphY0 = m_SingleLineArea.GetFGraphTop();
             nGraphY1 = m_SingleLineArea.GetFGraphBottom();
-            penSolid = new Pen(m_Graph.m_clrGrid, (float)m_Graph.m_BoldGrid);
+            penSolid = new Pen(m_Graph.m_clrGrid, m_Graph.m_BoldGrid);
             // Zero or less keeps the solid pen; a positive style switches to a custom dash
             // pattern.
             if (m_Graph.m_LineStyleGrid > 0)

@@ -22,7 +22,7 @@ namespace Display
 
             nX1 = m_SingleLineArea.GetFGraphRight();
             nX0 = m_SingleLineArea.GetFGraphLeft();
-            pen = new Pen(m_Graph.m_clrGrid, (float)m_Graph.m_BoldGrid);
+            pen = new Pen(m_Graph.m_clrGrid, m_Graph.m_BoldGrid);
             if (m_Graph.m_LineStyleGrid > 0)
             {
                 pen.DashStyle = DashStyle.Custom;
@@ -87,7 +87,7 @@ namespace Display
             for (int j = 0; j < 2; j++)
             {
                 if (j == 0)
-                    penSolid[j] = new Pen(m_Graph.m_clrGrid, (float)m_Graph.m_BoldGrid);
+                    penSolid[j] = new Pen(m_Graph.m_clrGrid, m_Graph.m_BoldGrid);
                 else
                 {
                     // The minor colour moves the background one third toward (181,185,188); a
@@ -95,7 +95,7 @@ namespace Display
                     penSolid[j] = new Pen(Color.FromArgb(m_Graph.m_clrViewBack.R + (181 - m_Graph.m_clrViewBack.R) / 3,
                         m_Graph.m_clrViewBack.G + (185 - m_Graph.m_clrViewBack.G) / 3,
     m_Graph.m_clrViewBack.B + (188 - m_Graph.m_clrViewBack.B) / 3),
-                        (float)m_Graph.m_BoldGrid);
+                        m_Graph.m_BoldGrid);
                 }
 
                 if (m_Graph.m_LineStyleGrid > 0)

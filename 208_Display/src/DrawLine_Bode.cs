@@ -17,7 +17,7 @@ namespace Display
         /// </summary>
         public override void DrawLine(Graphics graph)
         {
-            Pen   pen  = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            Pen   pen  = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
 
             // The reference line is drawn before the null check, so it appears even when there is
             // no curve data.

@@ -22,7 +22,7 @@ namespace Display
         /// </summary>
         public override void DrawLine(Graphics graph)
         {
-            Pen penLine = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            Pen penLine = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
 
             if (m_PelsPosition.m_aLinePelsData == null)
                 return;

@@ -22,7 +22,7 @@ namespace Display
 		{
             // Pen width comes from m_BoldLine, and the same width is used for the inverse-colour
             // pen so cursor segments match the normal line thickness.
-            Pen pen = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            Pen pen = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
             SolidBrush brush = new SolidBrush(m_Graph.GetLineColor());
 
             //绘制参考线;
@@ -69,7 +69,7 @@ namespace Display
             // The inverse colour keeps the alpha and flips each RGB channel, e.g. (200, 30, 0)
             // becomes (55, 225, 255).
             Color subColor = Color.FromArgb(lineColor.A, 255 - m_Graph.GetLineColor().R, 255 - m_Graph.GetLineColor().G, 255 - m_Graph.GetLineColor().B);
-            Pen blackPen = new Pen(subColor, (float)m_Graph.m_BoldLine);
+            Pen blackPen = new Pen(subColor, m_Graph.m_BoldLine);
 
             Point[] Point_Data = m_PelsPosition.m_aLinePelsData;
             List<int> noDataPos = m_PelsPosition.m_lstPelsNoDataPos;

@@ -48,7 +48,7 @@ namespace Display
 
             myPen = new Pen( m_Graph.GetLineColor( ) );
             inverserPen = InverserPen( m_Graph.GetLineColor( ) );
-            myBrush = ( Brush )( new SolidBrush( Color.FromArgb( 128, m_Graph.GetLineColor( ) ) ) );
+            myBrush = new SolidBrush(Color.FromArgb(128, m_Graph.GetLineColor()));
             inverserBrush = InverserBrush( m_Graph.GetLineColor( ) );
 
             bottom = m_SingleLineArea.GetFGraphBottom( );

@@ -40,7 +40,7 @@ namespace Display
             {
                 myLineStyle = new LineStyle( );
                 myPen.DashStyle = DashStyle.Custom;
-                myPen.DashPattern = ( float[] ) myLineStyle.GetLineStyle( m_Graph.m_LineStyle );
+                myPen.DashPattern = myLineStyle.GetLineStyle(m_Graph.m_LineStyle);
             }
 
             bottom = m_SingleLineArea.GetFGraphBottom( );

@@ -66,7 +66,7 @@ namespace Display
             {
                 myLineStyle = new LineStyle( );
                 pen.DashStyle = DashStyle.Custom;
-                pen.DashPattern = ( float[] ) myLineStyle.GetLineStyle( this.m_Graph.m_LineStyle );
+                pen.DashPattern = myLineStyle.GetLineStyle(this.m_Graph.m_LineStyle);
             }
             boldPen = new Pen( this.m_Graph.m_clrAxis );
             backBrush = new SolidBrush( Color.FromArgb( 128, this.m_Graph.m_clrNoteBack ) );

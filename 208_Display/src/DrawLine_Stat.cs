@@ -17,7 +17,7 @@ namespace Display
             SolidBrush brush = null;
 
             // create a pen
-            linePen = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            linePen = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
             brush = new SolidBrush(m_Graph.GetLineColor());
             base.DrawReferenceLine(graph);
             // In direction mode only the mark is drawn, and the method returns before the pen is

@@ -15,7 +15,7 @@ namespace Display
         {
             Pen linePen = null;
             // initialize the pen
-            linePen = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            linePen = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
             Point[] linePels = m_PelsPosition.m_aLinePelsData;
             DrawDesultoryLine(graph, linePen, linePels, false, false);
 

@@ -14,7 +14,7 @@ namespace Display
         {
             Pen linePen = null;
 
-            linePen = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            linePen = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
             Point[] linePels = m_PelsPosition.m_aLinePelsData;
             // In the XY view the base curve is split at cut points instead of being reduced per
             // column, because consecutive points need not advance in X.
@@ -35,7 +35,7 @@ namespace Display
                 // The shared pen is changed to red with the selection width, and it stays that way
                 // for every later selected run.
                 linePen.Color = Color.Red;
-                linePen.Width = (float)m_Graph.m_SelectBoldLine;
+                linePen.Width = m_Graph.m_SelectBoldLine;
                 // Selected runs are also split at cut points, using the same global cut indices as
                 // the base curve.
                 DrawDesultoryLine(graph, linePen, aDrawLoopPels.ToArray(), true, true);

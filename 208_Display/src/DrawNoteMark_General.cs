@@ -87,7 +87,7 @@ namespace Display
                 g.DrawLine(p_axisPen, new Point(nMark.m_ipPelsValue.X - 6, nMark.m_ipPelsValue.Y),
                     new Point(nMark.m_ipPelsValue.X + 6, nMark.m_ipPelsValue.Y));
                 //画线
-                g.DrawLine(p_axisPen, (float)nMark.m_ipPelsValue.X, (float)nMark.m_ipPelsValue.Y,
+                g.DrawLine(p_axisPen, nMark.m_ipPelsValue.X, nMark.m_ipPelsValue.Y,
                     currentStrSize.X, currentStrSize.Y);
                 //画标注框
                 g.FillRectangle(m_pBrush, currentStrSize);

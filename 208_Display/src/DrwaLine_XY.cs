@@ -18,7 +18,7 @@ namespace Display
         /// <param name="graph">图形对象</param>
         public override void DrawLine(Graphics graph)
         {
-            Pen pen = new Pen(m_Graph.GetLineColor(), (float)m_Graph.m_BoldLine);
+            Pen pen = new Pen(m_Graph.GetLineColor(), m_Graph.m_BoldLine);
 
             //绘制参考线
             DrawReferenceLine(graph);
@@ -54,7 +54,7 @@ namespace Display
             Color lineColor = m_Graph.GetLineColor();
 
             Color subColor = Color.FromArgb(lineColor.A, 255 - m_Graph.GetLineColor().R, 255 - m_Graph.GetLineColor().G, 255 - m_Graph.GetLineColor().B);
-            Pen blackPen = new Pen(subColor, (float)m_Graph.m_BoldLine);
+            Pen blackPen = new Pen(subColor, m_Graph.m_BoldLine);
 
             Point[] Point_Data = m_PelsPosition.m_aLinePelsData;
 

@@ -45,7 +45,7 @@ namespace Display
 			DateTime PosTime = BaseTime.AddSeconds(dbValue);
 			strDisplay = PosTime.ToString("HH:mm:ss");
 			//显示毫秒 com.
-			fltSec = (float)(PosTime.Millisecond) / 1000.0f;
+			fltSec = PosTime.Millisecond / 1000.0f;
 
 			if (fltSec > 0)		//大于0时候才显示毫秒 com.
 			{

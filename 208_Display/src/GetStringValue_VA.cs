@@ -9,7 +9,7 @@ namespace Display
             // A digit count stored on the signal as "YDigitalCount" replaces the caller's nDigits,
             // but only when it is an int.
             object digitalObj;
-            ((Algorithm.Signal)m_Condition.ChatSignal).GetParamValue("YDigitalCount", "", out digitalObj);
+            m_Condition.ChatSignal.GetParamValue("YDigitalCount", "", out digitalObj);
             if (digitalObj is int)
             {
                 nDigits = (int)digitalObj;

@@ -15,7 +15,7 @@ namespace Display
 			double max = m_Scale.m_dbSingleMaxY;
 			int precision = m_Information.m_nSinglePrecisionLogY;
 			int maxEntries = DisplayCommon.GetScaleEntries(max);
-			double lowest = Math.Pow(10.0, (double)precision);
+			double lowest = Math.Pow(10.0, precision);
 			// Clamp the bottom to 10^precision so the log scale never starts at zero or a negative
 			// value.
 			min = (min < lowest) ? lowest : min;

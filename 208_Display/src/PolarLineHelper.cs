@@ -190,12 +190,12 @@ namespace Display
                 }
                 else
                 {
-                    descOrigin.X = (float)(aimPos.X);
+                    descOrigin.X = aimPos.X;
                 }
             }
             else
             {
-                descOrigin.X = (float)(aimPos.X);
+                descOrigin.X = aimPos.X;
             }
 
             //竖直方向越界判断

@@ -21,8 +21,8 @@ namespace Display
 			// rate, e.g. 4 pulses gives 90 degrees, and at 1000 Hz the divisor is 90000.
 			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
-				dXEndValue /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
-				xValueFromPels /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
+				dXEndValue /= (360f / this.m_Condition.m_nPulse) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
+				xValueFromPels /= (360f / this.m_Condition.m_nPulse) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
 			}
 			// Rejects a zero-width, reversed or negative-end range before any position is changed,
 			// so a failed zoom leaves the window as it was.
@@ -71,8 +71,8 @@ namespace Display
 			bool bEndValid = this.m_CalXPels.GetXValueFromPels(nEndPos, out dXEndValue);
 			if (this.m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_RPM)
 			{
-				dXEndValue /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
-				xValueFromPels /= (360f / ((float) this.m_Condition.m_nPulse)) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
+				dXEndValue /= (360f / this.m_Condition.m_nPulse) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
+				xValueFromPels /= (360f / this.m_Condition.m_nPulse) * this.m_OriginDataCondition.m_YAxisDataCondition.m_fltSampleFreq;
 			}
 			if ((Math.Abs((double)(dXEndValue - xValueFromPels)) < 1E-10) || (dXEndValue < xValueFromPels))
 			{

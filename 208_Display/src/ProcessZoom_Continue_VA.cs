@@ -23,7 +23,7 @@ namespace Display
             // The marker is updated even when the base zoom fails, using whatever ScreenStartTime
             // is then current.
             bool flag = base.LocalZoom(nBeginPos, nEndPos);
-            if (this.m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("Pos", (object) this.m_OriginDataCondition.m_Position.ScreenStartTime, out obj2))
+            if (this.m_OriginDataCondition.m_YAxisDataCondition.GetParamValue("Pos", this.m_OriginDataCondition.m_Position.ScreenStartTime, out obj2))
             {
                 // The unboxing cast requires GetParamValue to return a boxed long; any other type
                 // throws InvalidCastException.

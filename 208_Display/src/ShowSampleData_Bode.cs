@@ -41,7 +41,7 @@ namespace Display
             {
                 lineStyle = new LineStyle();
                 pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
-                pen.DashPattern = (float[])lineStyle.GetLineStyle(m_GraphAttribute.m_LineStyle);
+                pen.DashPattern = lineStyle.GetLineStyle(m_GraphAttribute.m_LineStyle);
             }
 
             base.ConvertPoints(aLinePels, ref m_SampleDataPels);

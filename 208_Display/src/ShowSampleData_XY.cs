@@ -22,14 +22,14 @@ namespace Display
                 e.Dispose();
                 return;
             }
-            Pen g = new Pen(m_GraphAttribute.GetLineColor(), (float)m_GraphAttribute.m_nLineWidth);
+            Pen g = new Pen(m_GraphAttribute.GetLineColor(), m_GraphAttribute.m_nLineWidth);
             // A style above zero replaces the solid pen with the custom dash pattern from
             // LineStyle.
             if (m_GraphAttribute.m_LineStyle > 0)
             {
                 LineStyle o = new LineStyle();
                 g.DashStyle = DashStyle.Custom;
-                g.DashPattern = (float[])o.GetLineStyle(m_GraphAttribute.m_LineStyle);
+                g.DashPattern = o.GetLineStyle(m_GraphAttribute.m_LineStyle);
             }
             // Points are converted into the reused m_SampleDataPels buffer, and that buffer, not
             // the input, is drawn.
