@@ -199,7 +199,7 @@ namespace ViewControl
             {
                 // The whole mask goes to D1's machine, channel and cell, so every output is
                 // assumed to sit on that same device.
-                m_WriteIO.WriteIOChnOutputValue(m_WaterGasModel.D1.GetAttri().m_MachineID, m_WaterGasModel.D1.GetAttri().m_MachineIP, (int)m_WaterGasModel.D1.GetAttri().m_MacChnID, (int)(m_WaterGasModel.D1.GetAttri().m_MacCellID), nIOOnLength);
+                m_WriteIO.WriteIOChnOutputValue(m_WaterGasModel.D1.GetAttri().m_MachineID, m_WaterGasModel.D1.GetAttri().m_MachineIP, m_WaterGasModel.D1.GetAttri().m_MacChnID, m_WaterGasModel.D1.GetAttri().m_MacCellID, nIOOnLength);
             }
         }
 
@@ -257,7 +257,7 @@ namespace ViewControl
             nIOOnLength &= 0xFF;
             if (m_WriteIO != null)
             {
-                m_WriteIO.WriteIOChnOutputValue(signal.GetAttri().m_MachineID, signal.GetAttri().m_MachineIP, (int)signal.GetAttri().m_MacChnID, (int)(signal.GetAttri().m_MacCellID), nIOOnLength);
+                m_WriteIO.WriteIOChnOutputValue(signal.GetAttri().m_MachineID, signal.GetAttri().m_MachineIP, signal.GetAttri().m_MacChnID, signal.GetAttri().m_MacCellID, nIOOnLength);
             }
         }
 
@@ -526,8 +526,8 @@ namespace ViewControl
                 m_WriteIO.WriteIOChnOutputValue(
                     m_WaterGasModel.D1.GetAttri().m_MachineID,
                     m_WaterGasModel.D1.GetAttri().m_MachineIP,
-                    (int)m_WaterGasModel.D1.GetAttri().m_MacChnID,
-                    (int)(m_WaterGasModel.D1.GetAttri().m_MacCellID),
+                    m_WaterGasModel.D1.GetAttri().m_MacChnID,
+                    m_WaterGasModel.D1.GetAttri().m_MacCellID,
                     nIOOnLength);
             }
         }
