@@ -203,7 +203,7 @@ namespace ViewControl
             if (m_WriteIO != null)
             {
                 m_WriteIO.WriteIOChnOutputValue(m_WaterPressModel.D1.GetAttri().m_MachineID, m_WaterPressModel.D1.GetAttri().m_MachineIP,
-                    (int)m_WaterPressModel.D1.GetAttri().m_MacChnID, (int)m_WaterPressModel.D1.GetAttri().m_MacCellID, data);
+                    m_WaterPressModel.D1.GetAttri().m_MacChnID, m_WaterPressModel.D1.GetAttri().m_MacCellID, data);
             }
         }
 
@@ -258,7 +258,7 @@ namespace ViewControl
             if (m_WriteIO != null)
             {
                 m_WriteIO.WriteIOChnOutputValue(signal.GetAttri().m_MachineID, signal.GetAttri().m_MachineIP,
-                    (int)signal.GetAttri().m_MacChnID, (int)signal.GetAttri().m_MacCellID, dataValue);
+                    signal.GetAttri().m_MacChnID, signal.GetAttri().m_MacCellID, dataValue);
             }
         }
 
@@ -548,7 +548,7 @@ namespace ViewControl
                 if (bFirst)
                 {
                     m_WriteIO.WriteIOChnOutputValue(m_WaterPressModel.D1.GetAttri().m_MachineID, m_WaterPressModel.D1.GetAttri().m_MachineIP,
-                    (int)m_WaterPressModel.D1.GetAttri().m_MacChnID, (int)m_WaterPressModel.D1.GetAttri().m_MacCellID, data);
+                    m_WaterPressModel.D1.GetAttri().m_MacChnID, m_WaterPressModel.D1.GetAttri().m_MacCellID, data);
                 }
             }
 
@@ -619,7 +619,7 @@ namespace ViewControl
             if (m_WriteIO != null)
             {
                 m_WriteIO.WriteIOChnOutputValue(m_WaterPressModel.D1.GetAttri().m_MachineID, m_WaterPressModel.D1.GetAttri().m_MachineIP,
-                    (int)m_WaterPressModel.D1.GetAttri().m_MacChnID, (int)m_WaterPressModel.D1.GetAttri().m_MacCellID, data);
+                    m_WaterPressModel.D1.GetAttri().m_MacChnID, m_WaterPressModel.D1.GetAttri().m_MacCellID, data);
             }
         }
 
