@@ -231,7 +231,7 @@ namespace ViewControl
                     // blocks of 209715 gives 3 reads of 209715, 209715 and 80570.
                     if (i == readTimes)
                     {
-                        cnt = lTempLen - (long)(readTimes - 1) * perEachTime;
+                        cnt = lTempLen - (readTimes - 1) * perEachTime;
                     }
                     else
                     {
@@ -254,7 +254,7 @@ namespace ViewControl
                     m_CurrentSignal.m_lastXdata = m_CurrentSignal.XData[m_CurrentSignal.XData.Length - 1];
                     m_CurrentSignal.m_lastYdata = m_CurrentSignal.YData[m_CurrentSignal.YData.Length - 1];
 
-                    ProgressBar.DisplayProcessBar((int)((double)(i - 1) / (double)readTimes * 100), MultiLanguage.GetText("TXT_WEAPON_STARTCAL"));
+                    ProgressBar.DisplayProcessBar((int)((i - 1) / (double)readTimes * 100), MultiLanguage.GetText("TXT_WEAPON_STARTCAL"));
                 }
 
                 // The filter is re-armed with the sample rate before each integration, so E1 and
@@ -270,7 +270,7 @@ namespace ViewControl
 
                     if (i == readTimes)
                     {
-                        cnt = lTempLen - (long)(readTimes - 1) * perEachTime;
+                        cnt = lTempLen - (readTimes - 1) * perEachTime;
                     }
                     else
                     {
@@ -283,7 +283,7 @@ namespace ViewControl
                     //开始积分
                     m_CalResult.Integral(m_VoltageSignal.YData, m_CurrentSignal.YData, true);
 
-                    ProgressBar.DisplayProcessBar((int)((double)(i - 1) / (double)readTimes * 100), MultiLanguage.GetText("TXT_WEAPON_E1"));
+                    ProgressBar.DisplayProcessBar((int)((i - 1) / (double)readTimes * 100), MultiLanguage.GetText("TXT_WEAPON_E1"));
                 }
                 m_fltE1 = m_CalResult.m_fltE1;
 
@@ -304,7 +304,7 @@ namespace ViewControl
 
                     if (i == readTimes)
                     {
-                        cnt = lTempLen - (long)(readTimes - 1) * perEachTime;
+                        cnt = lTempLen - (readTimes - 1) * perEachTime;
                     }
                     else
                     {
@@ -317,7 +317,7 @@ namespace ViewControl
                     //开始积分
                     m_CalResult.Integral(m_VoltageSignal.YData, m_CurrentSignal.YData, false);
 
-                    ProgressBar.DisplayProcessBar((int)((double)(i - 1) / (double)readTimes * 100), MultiLanguage.GetText("TXT_WEAPON_E2"));
+                    ProgressBar.DisplayProcessBar((int)((i - 1) / (double)readTimes * 100), MultiLanguage.GetText("TXT_WEAPON_E2"));
                 }
                 m_fltE2 = m_CalResult.m_fltE2;
 
@@ -346,7 +346,7 @@ namespace ViewControl
         {
             if (isCal && m_CurrentSignal.YData[0] != 0.0 && m_CurrentSignal.m_lastYdata != 0.0)
             {
-                m_CalResult.m_fltSlope = ((double)m_VoltageSignal.YData[0] / (double)m_CurrentSignal.YData[0] -
+                m_CalResult.m_fltSlope = (m_VoltageSignal.YData[0] / m_CurrentSignal.YData[0] -
                     m_VoltageSignal.m_lastYdata / m_CurrentSignal.m_lastYdata) / (m_VoltageSignal.XData[0] - m_VoltageSignal.m_lastXdata);
 
                     if (!m_CalResult.m_bCalStart)
@@ -399,8 +399,8 @@ namespace ViewControl
                     {
                         continue;
                     }
-                    m_CalResult.m_fltSlope = ((double)m_VoltageSignal.YData[i + 1] / (double)m_CurrentSignal.YData[i + 1] -
-                        (double)m_VoltageSignal.YData[i] / (double)m_CurrentSignal.YData[i]) / (m_VoltageSignal.XData[i + 1] - m_VoltageSignal.XData[i]);
+                    m_CalResult.m_fltSlope = (m_VoltageSignal.YData[i + 1] / m_CurrentSignal.YData[i + 1] -
+                        m_VoltageSignal.YData[i] / m_CurrentSignal.YData[i]) / (m_VoltageSignal.XData[i + 1] - m_VoltageSignal.XData[i]);
 
                     if (!m_CalResult.m_bCalStart)
                     {
