@@ -83,7 +83,7 @@ namespace ViewControl
             // Queried in this order; the listed IDs are the only signals a row can pick.
             List<int> listSigID = new List<int>() { 32, 174, 1 };
 
-            ILookupSignal query = (ILookupSignal)m_MainController.GetOnlineQuery();
+            ILookupSignal query = m_MainController.GetOnlineQuery();
             query.FindSignal(listSigID, ref listSignals, true, false);
 
             return listSignals;

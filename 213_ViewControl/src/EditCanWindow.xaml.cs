@@ -483,7 +483,7 @@ namespace ViewControl
                 if (!hasID)
                 {
                     m_WPFMessage.ID = uID;
-                    m_WPFMessage.HexaId = Convert.ToString((long)uID, 16);
+                    m_WPFMessage.HexaId = Convert.ToString(uID, 16);
                     if (m_IsHex)
                     {
                         m_WPFMessage.ShowID = m_WPFMessage.HexaId.ToUpper() + "h";
@@ -706,7 +706,7 @@ namespace ViewControl
             {
                 List<int> signalTypes = new List<int>() { 32 };
                 List<Signal> timeSignals = new List<Signal>();
-                ((ILookupSignal)m_MainController.GetOnlineQuery()).FindSignal(signalTypes, ref timeSignals, true, false);
+                m_MainController.GetOnlineQuery().FindSignal(signalTypes, ref timeSignals, true, false);
                 newChannel.AllTimeSignal = timeSignals;
                 if (timeSignals.Count > 0)
                 {

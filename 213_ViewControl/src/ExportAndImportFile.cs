@@ -308,7 +308,7 @@ namespace ViewControl
                 // RS485 signals are matched by name alone; other signals must also match the
                 // channel ID as text, so the same signal name on different channels stays
                 // distinct.
-                if (item.m_Signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_RS422)
+                if (item.m_Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_RS422)
                 {
                     if (item.m_Signal.GetName() == singalname)
                     {
@@ -341,7 +341,7 @@ namespace ViewControl
             {
                 // Only digital signals qualify; the first match in acquisition, CAN, RS485 order
                 // wins.
-                if (item.m_Signal.GetName() == singalname && item.m_Signal.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
+                if (item.m_Signal.GetName() == singalname && item.m_Signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
                 {
                     result = item;
                     break;
@@ -359,7 +359,7 @@ namespace ViewControl
 
             //采集卡通道
 
-            var listHardChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle((CHANNEL_STYLE)CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);//采集卡
+            var listHardChannel = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);//采集卡
 
 
             foreach (HardChannel item in listHardChannel)

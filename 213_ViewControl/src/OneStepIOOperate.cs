@@ -149,7 +149,7 @@ namespace ViewControl
                         continue;
                     }
 
-                    if (ss.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
+                    if (ss.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
                     {
                         // Digital signals must equal the threshold; other signals must strictly
                         // exceed it.
@@ -190,7 +190,7 @@ namespace ViewControl
                 }
                 else if (item.SelectSignal.GetSerialNumber() == ss.GetSerialNumber() && !item.IsContinue)//同时满足条件 子循环条件
                 {
-                    if (ss.GetSignalType() == (int)SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
+                    if (ss.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_DIGITAL)
                     {
                         if (BaseParamOperate.GetLastData(ss) == item.WPFValue)
                         {

@@ -282,7 +282,7 @@ namespace ViewControl
                 // Shows only messages that are not receive messages and that belong to the
                 // selected machine and channel ID.
                 if (item.IsRx == false && item.MachineID == m_MachineId
-                    &&(item.m_HardwareInfo.m_HardChannel as BaseChannel).m_nChannelID == (m_HardChannel as BaseChannel).m_nChannelID)
+                    &&item.m_HardwareInfo.m_HardChannel.m_nChannelID == m_HardChannel.m_nChannelID)
                 {
                     m_ShowObsWPFMessage.Add(item);
                 }
