@@ -144,10 +144,10 @@ namespace ViewControl
             bool isSuccess = false;
             try
             {
-                this.Dispatcher.BeginInvoke((Action)(() =>
+                this.Dispatcher.BeginInvoke(() =>
                 {
                     StartAnimationFun(31440);
-                }));
+                });
                 isSuccess = m_Alg.CalWheelSpaceData();
 
             }
@@ -159,7 +159,7 @@ namespace ViewControl
             {
                 // Runs in finally so the animation always stops and a result message is always
                 // shown, even after an exception.
-                this.Dispatcher.BeginInvoke((Action)(() =>
+                this.Dispatcher.BeginInvoke(() =>
                 {
                     StopAnimationFun();
                     if (isSuccess)
@@ -170,7 +170,7 @@ namespace ViewControl
                     {
                         DHMsgBox.Show(31451, DHMsgBoxIcon.Error);
                     }
-                }));
+                });
             }
         }
 
