@@ -1290,11 +1290,11 @@ namespace ViewControl
             if (xData.Length < 2 || yData.Length < xData.Length)
                 return;
 
-            packageData.m_Point[0].X = (float)line.GetPelsDataOffer().m_CalXPels.GetXAxisScreenPosition(xData[0]);
-            packageData.m_Point[0].Y = (float)line.GetPelsDataOffer().m_CalYPels.GetYAxisScreenPosition(yData[0]);
+            packageData.m_Point[0].X = line.GetPelsDataOffer().m_CalXPels.GetXAxisScreenPosition(xData[0]);
+            packageData.m_Point[0].Y = line.GetPelsDataOffer().m_CalYPels.GetYAxisScreenPosition(yData[0]);
 
-            packageData.m_Point[1].X = (float)line.GetPelsDataOffer().m_CalXPels.GetXAxisScreenPosition(xData[xData.Length - 1]);
-            packageData.m_Point[1].Y = (float)line.GetPelsDataOffer().m_CalYPels.GetYAxisScreenPosition(yData[xData.Length - 1]);
+            packageData.m_Point[1].X = line.GetPelsDataOffer().m_CalXPels.GetXAxisScreenPosition(xData[xData.Length - 1]);
+            packageData.m_Point[1].Y = line.GetPelsDataOffer().m_CalYPels.GetYAxisScreenPosition(yData[xData.Length - 1]);
         }
         /// <summary>
         /// Returns the first line marked active, or null if the chart is not an XYChat or has no
