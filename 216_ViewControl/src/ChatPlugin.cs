@@ -27,7 +27,7 @@ namespace ViewControl
             XYRecorderControl recordCtl = new XYRecorderControl();
             baseControl = recordCtl;
             // Starts at half the given width and two fifths of the height.
-            baseControl.Size = new Size(nWidth / 2, (int)(nHeight  * 2 / 5));
+            baseControl.Size = new Size(nWidth / 2, nHeight * 2 / 5);
             DisplayFacade df = new DisplayFacade();
             // The chat draws into the control's handle, so the control must exist before this
             // call.

@@ -485,7 +485,7 @@ namespace ViewControl
 
                 for (int index = 0; index < m_lstTransferSignalInfo.Count; ++index)
                 {
-                    if ((String)m_lstTransferSignalInfo[index].SerialNumber == strSerialNumber)
+                    if (m_lstTransferSignalInfo[index].SerialNumber == strSerialNumber)
                     {
                         m_lstTransferSignalInfo.RemoveAt(index);
                         break;
@@ -522,7 +522,7 @@ namespace ViewControl
 
         public void GetSelRangePreviewTime(out double start, out double end, out int dataCount)
         {
-            PreviewInfo timeArea = (PreviewInfo)m_DataPreView.GetTimeArea();
+            PreviewInfo timeArea = m_DataPreView.GetTimeArea();
 
             start = timeArea.StartTime;
             end = timeArea.EndTime;
@@ -531,7 +531,7 @@ namespace ViewControl
 
         public void GetYellowLinePreviewTime(out double start, out double end, out int dataCount)
         {
-            PreviewInfo timeArea = (PreviewInfo)m_DataPreView.GetTimeArea();
+            PreviewInfo timeArea = m_DataPreView.GetTimeArea();
 
             start = timeArea.YellowLinePos;
             end = timeArea.EndTime;
@@ -631,7 +631,7 @@ namespace ViewControl
             }
             else
             {
-                timeArea = (PreviewInfo)m_DataPreView.GetTimeArea();
+                timeArea = m_DataPreView.GetTimeArea();
 
                 if (IsSelRangeData())
                 {
@@ -678,11 +678,11 @@ namespace ViewControl
 
             adLineAgent.InitTimeSerialInfo(m_DataPreView, null, m_IsAnalysis);
 
-            adLineAgent.m_strXRunSerialNumber = (String)signalinfo1.RunSerialNumber;
+            adLineAgent.m_strXRunSerialNumber = signalinfo1.RunSerialNumber;
 
             adLineAgent.m_XSignal = (Signal)m_SignalQuery.FindSignal((String)signalinfo1.RunSerialNumber, signalinfo1.SignalType, (String)signalinfo1.SerialNumber);
 
-            adLineAgent.m_strYRunSerialNumber = (String)signalinfo2.RunSerialNumber;
+            adLineAgent.m_strYRunSerialNumber = signalinfo2.RunSerialNumber;
 
             adLineAgent.m_YSignal = m_SignalQuery.FindSignal((String)signalinfo2.RunSerialNumber, signalinfo2.SignalType, (String)signalinfo2.SerialNumber);
 
@@ -747,7 +747,7 @@ namespace ViewControl
                 isSelectStress = (bool)queryCmd.m_wParam;
             }
 
-            PreviewInfo junk = (PreviewInfo)m_DataPreView.GetTimeArea();
+            PreviewInfo junk = m_DataPreView.GetTimeArea();
 
             double start;
             double end;
@@ -773,7 +773,7 @@ namespace ViewControl
             if (lineinfo.origin.m_Position.ScreenDataCount > MiddleData.m_nXYAllMaxCount)
             {
                 lineinfo.origin.m_Position.ScreenTime = MiddleData.m_nXYAllMaxCount / adLineAgent.m_YSignal.GetSampleFreq();
-                lineinfo.origin.m_Position.ScreenDataCount = (long)MiddleData.m_nXYAllMaxCount;
+                lineinfo.origin.m_Position.ScreenDataCount = MiddleData.m_nXYAllMaxCount;
             }
 
             // Without a stress selection, the window instead starts at the yellow line and covers
@@ -850,7 +850,7 @@ namespace ViewControl
             double end;
             m_DataPreView.GetAllTimeArea(out fileIndex, out start, out end);
 
-            PreviewInfo junk = (PreviewInfo)m_DataPreView.GetTimeArea();
+            PreviewInfo junk = m_DataPreView.GetTimeArea();
 
             // Y-type signals show the whole recorded span, with the yellow line at 0.
             if (isYSignal)
@@ -1025,7 +1025,7 @@ namespace ViewControl
         {
             for (int i = 0; i < m_lstSignalInfo.Count; i++)
             {
-                if (e.strData == (String)m_lstSignalInfo[i].SerialNumber)
+                if (e.strData == m_lstSignalInfo[i].SerialNumber)
                 {
                     m_lstSignalInfo[i].SerialNumber = e.strData;
                 }
@@ -1056,7 +1056,7 @@ namespace ViewControl
 
             for (int i = 0; i < m_lstSignalInfo.Count; i++)
             {
-                if (e.datachangesignal.GetSerialNumber() == (String)m_lstSignalInfo[i].SerialNumber)
+                if (e.datachangesignal.GetSerialNumber() == m_lstSignalInfo[i].SerialNumber)
                 {
                     m_lstSignalInfo.RemoveAt(i);
                     break;
@@ -1181,12 +1181,12 @@ namespace ViewControl
             bool find = false;
             foreach (SignalInfo info in lstSIgnal)
             {
-                if (isEqual && signalType.Contains((int)info.SignalType))
+                if (isEqual && signalType.Contains(info.SignalType))
                 {
                     find = true;
                     break;
                 }
-                if (!isEqual && !signalType.Contains((int)info.SignalType))
+                if (!isEqual && !signalType.Contains(info.SignalType))
                 {
                     find = true;
                     break;
@@ -1283,8 +1283,8 @@ namespace ViewControl
 
             foreach (BaseLineController lineController in allLinesController)
             {
-                curController = (OriginDataCondition)lineController.GetOriginDataCondition();
-                sX = (Signal)curController.m_XAxisDataCondition.ChatSignal;
+                curController = lineController.GetOriginDataCondition();
+                sX = curController.m_XAxisDataCondition.ChatSignal;
                 sY = curController.m_YAxisDataCondition.ChatSignal;
 
                 allSelectedSignalToSave = new List<Signal>();
@@ -1305,7 +1305,7 @@ namespace ViewControl
                     expParamEx.m_ExteriorSetFileName = System.IO.Path.Combine(fileName, allName + ".txt");
                 }
 
-                timeArea = (PreviewInfo)m_DataPreView.GetTimeArea();
+                timeArea = m_DataPreView.GetTimeArea();
 
                 expParamEx.m_nInstantIndex = timeArea.InstantIndex;
                 expParamEx.m_dbBeginTime = timeArea.StartTime;

@@ -57,7 +57,7 @@ namespace ViewControl
 
             XYRecorderControl mserControl = new XYRecorderControl();
             DisplayFacade df = new DisplayFacade();
-            chat = df.CreateXYChat(this.Handle, this.ClientRectangle) as Chat;
+            chat = df.CreateXYChat(this.Handle, this.ClientRectangle);
             mserControl.Parent = this;
 
             mserControl.SetupForWord(this.Width, this.Height, this.XmlData,
