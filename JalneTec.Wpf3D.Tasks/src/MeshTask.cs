@@ -142,7 +142,7 @@ namespace JalneTec.Wpf3D.Tasks
             Position3D position;
             if (!positionCache.TryGetValue(id, out position) && Domain.PositionDict != null)
                 Domain.PositionDict.TryGetValue(id, out position);
-            return position == null ? (Point3D?)null : position.Point3D;
+            return position == null ? null : position.Point3D;
         }
 
         private Dictionary<string, Position3D> positionCache;
