@@ -113,9 +113,7 @@ namespace ProjectChat
             // Only a UserControl parent is refreshed. For any other parent the key release does
             // nothing more.
             UserControl parent = this.Parent as UserControl;
-            bool flag = parent == null;
-            bool flag2 = flag;
-            if (flag2)
+            if (parent == null)
             {
                 return;
             }
@@ -126,8 +124,7 @@ namespace ProjectChat
         {
             // The panel is shown only in the paired (double) cursor mode and only when it holds a reading besides
             // the title row. Any other cursor type hides it.
-            bool flag = type == CURSOR_TYPE.CURSOR_TYPE_DOUBLE && contentInfo.Count > 1;
-            if (flag)
+            if (type == CURSOR_TYPE.CURSOR_TYPE_DOUBLE && contentInfo.Count > 1)
             {
                 this.Visible = true;
             }
@@ -140,13 +137,9 @@ namespace ProjectChat
         protected override void OnPaint(PaintEventArgs e)
         {
             List<DisplayInfo> itemInfoList = GetDisplayInfo();
-            bool flag3 = itemInfoList.Count > 0;
-            bool flag4 = flag3;
-            if (flag4)
+            if (itemInfoList.Count > 0)
             {
-                bool flag = drawContent == null;
-                bool flag2 = flag;
-                if (flag2)
+                if (drawContent == null)
                 {
                     drawContent = new DrawContent();
                 }
@@ -154,23 +147,17 @@ namespace ProjectChat
                 // sized. Changing Height or Width here raises SizeChanged, which can move the
                 // panel.
                 drawContent.GetMaxWidth(e.Graphics, itemInfoList);
-                bool flag5 = this.Height != drawContent.MaxHeight;
-                bool flag6 = flag5;
-                if (flag6)
+                if (this.Height != drawContent.MaxHeight)
                 {
                     this.Height = drawContent.MaxHeight;
                 }
-                bool flag7 = this.Width != drawContent.MaxWidth;
-                bool flag8 = flag7;
-                if (flag8)
+                if (this.Width != drawContent.MaxWidth)
                 {
                     this.Width = drawContent.MaxWidth;
                 }
                 // The buffer is reused while its size matches the client area. Otherwise the old
                 // bitmap is disposed and a new one made.
-                bool flag11 = curBitmap == null || curBitmap.Width != this.ClientRectangle.Width || curBitmap.Height != this.ClientRectangle.Height;
-                bool flag12 = flag11;
-                if (flag12)
+                if (curBitmap == null || curBitmap.Width != this.ClientRectangle.Width || curBitmap.Height != this.ClientRectangle.Height)
                 {
                     if (curBitmap != null)
                     {
@@ -236,30 +223,22 @@ namespace ProjectChat
             // The title row is added once, under the fixed key "TitleKey", before the first
             // reading. This needs styleParam to be set already, which UpdateDisplay checks before
             // calling here.
-            bool flag3 = displayInfo != null && !contentInfo.ContainsKey(titleKey);
-            bool flag4 = flag3;
-            if (flag4)
+            if (displayInfo != null && !contentInfo.ContainsKey(titleKey))
             {
                 displayInfo.titleColor = styleParam.ClrInfoTitle;
                 displayInfo.backColor = styleParam.ClrInfoTitleBack;
                 displayInfo.font = styleParam.FontInfoTitle;
                 contentInfo.Add(titleKey, displayInfo);
             }
-            bool flag7 = string.IsNullOrEmpty(titleName);
-            bool flag8 = flag7;
-            if (flag8)
+            if (string.IsNullOrEmpty(titleName))
             {
                 return;
             }
-            bool flag5 = item == null;
-            bool flag6 = flag5;
-            if (flag6)
+            if (item == null)
             {
                 return;
             }
-            bool flag9 = string.IsNullOrEmpty(item.titleInfo);
-            bool flag10 = flag9;
-            if (flag10)
+            if (string.IsNullOrEmpty(item.titleInfo))
             {
                 return;
             }
@@ -280,9 +259,7 @@ namespace ProjectChat
             DisplayInfo item = new DisplayInfo();
             // Without a style nothing is added and the call is silently dropped, so SetStyle must
             // run before any UpdateDisplay.
-            bool flag = styleParam == null;
-            bool flag2 = flag;
-            if (flag2)
+            if (styleParam == null)
             {
                 return;
             }
@@ -311,27 +288,21 @@ namespace ProjectChat
                 contentInfo.Clear();
                 for (int i = 0; i < key.Length; i++)
                 {
-                    bool flag = title.Contains(key[i]);
-                    bool flag2 = flag;
-                    if (!flag2)
+                    if (!title.Contains(key[i]))
                     {
                         contentInfo.Add(key[i], disInfo[i]);
                     }
                 }
                 // Count > 1 means at least one reading besides the title row. If only the title,
                 // or nothing, is left, the panel is hidden.
-                bool flag3 = contentInfo.Count > 1;
-                bool flag4 = !flag3;
-                if (flag4)
+                if (contentInfo.Count <= 1)
                 {
                     Visible = false;
                 }
             }
             finally
             {
-                bool flag5 = lockTaken;
-                bool flag6 = flag5;
-                if (flag6)
+                if (lockTaken)
                 {
                     System.Threading.Monitor.Exit(locker);
                 }
@@ -348,9 +319,7 @@ namespace ProjectChat
                 System.Threading.Monitor.Enter(locker, ref lockTaken);
                 // An existing title name is replaced in place, so each name holds at most one
                 // reading.
-                bool flag = !contentInfo.ContainsKey(titleName);
-                bool flag2 = flag;
-                if (flag2)
+                if (!contentInfo.ContainsKey(titleName))
                 {
                     contentInfo.Add(titleName, item);
                 }
@@ -361,9 +330,7 @@ namespace ProjectChat
             }
             finally
             {
-                bool flag3 = lockTaken;
-                bool flag4 = flag3;
-                if (flag4)
+                if (lockTaken)
                 {
                     System.Threading.Monitor.Exit(locker);
                 }
@@ -371,17 +338,14 @@ namespace ProjectChat
 
             // The title row itself is one entry in contentInfo, so a count of 1 means no readings
             // yet. The panel then stays as it is and is never made visible for a title alone.
-            bool flag5 = contentInfo.Count <= 1;
-            bool flag6 = flag5;
-            if (flag6)
+            if (contentInfo.Count <= 1)
             {
                 return;
             }
             // The Visible change must run on the UI thread. From a worker thread, Invoke blocks
             // until the UI thread applies it.
             bool isInvoke = !InvokeRequired;
-            bool flag7 = isInvoke;
-            if (flag7)
+            if (isInvoke)
             {
                 this.Visible = (contentInfo.Count > 1);
                 return;
@@ -397,8 +361,7 @@ namespace ProjectChat
             // Callers may be on any thread. Invalidate is run through a blocking Invoke when off
             // the UI thread.
             bool isInvoke = !InvokeRequired;
-            bool flag = isInvoke;
-            if (flag)
+            if (isInvoke)
             {
                 Invalidate();
                 return;
