@@ -29,8 +29,7 @@ namespace Algorithm
             string sConnection = param.ToString();
             // Also stores the string in the helper; Init below must come after it, because it
             // builds its connection from that stored value.
-            bool result = SqlDataBaseHelper.Current.CheckConnection(sConnection);
-            if (!result)
+            if (!SqlDataBaseHelper.Current.CheckConnection(sConnection))
                 return false;
             //数据库连接成功，进行其他初始化工作
             SqlDataBaseHelper.Current.Init();
