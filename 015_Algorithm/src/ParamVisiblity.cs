@@ -13,8 +13,7 @@ namespace Algorithm
         public static bool IsMeterageVisible(int siganlType)
         {
             bool result = true;
-            bool flag = siganlType == 57 || siganlType == 56 || siganlType == 55 || siganlType == 33 || siganlType == 74;
-            if (flag)
+            if (siganlType == 57 || siganlType == 56 || siganlType == 55 || siganlType == 33 || siganlType == 74)
             {
                 result = false;
             }
@@ -32,8 +31,7 @@ namespace Algorithm
             int signalType = signal.GetSignalType();
             bool isVisible = true;
             // Same types as IsMeterageVisible minus 33, which is decided by its parameter below.
-            bool flag = signalType == 57 || signalType == 56 || signalType == 55 || signalType == 74;
-            if (flag)
+            if (signalType == 57 || signalType == 56 || signalType == 55 || signalType == 74)
             {
                 isVisible = false;
             }
@@ -55,8 +53,7 @@ namespace Algorithm
         public static bool IsColorVisible(int siganlType)
         {
             bool result = true;
-            bool flag = siganlType == 57 || siganlType == 56;
-            if (flag)
+            if (siganlType == 57 || siganlType == 56)
             {
                 result = false;
             }
@@ -71,9 +68,8 @@ namespace Algorithm
         public static bool IsPianYiVisible(int siganlType)
         {
             bool result = true;
-            bool flag = siganlType == 36 || siganlType == 18 || siganlType == 33 || siganlType == 32
-                || siganlType == 55 || siganlType == 57 || siganlType == 56;
-            if (flag)
+            if (siganlType == 36 || siganlType == 18 || siganlType == 33 || siganlType == 32
+                || siganlType == 55 || siganlType == 57 || siganlType == 56)
             {
                 result = false;
             }
