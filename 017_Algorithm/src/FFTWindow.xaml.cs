@@ -104,8 +104,7 @@ namespace Algorithm
         private bool IsSupportDoubleAmp(CommonIniFile m_IniFile)
         {
             // A missing key reads as 0, so the option defaults to off.
-            bool result = (m_IniFile.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0) ? true : false;
-            return result;
+            return (m_IniFile.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0) ? true : false;
         }
 
         /// <summary>
@@ -115,8 +114,7 @@ namespace Algorithm
         /// <returns></returns>
         private bool IsSupportFFTWeight(CommonIniFile m_IniFile)
         {
-            bool result =(m_IniFile.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) != 0) ? true : false;
-            return result;
+            return (m_IniFile.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) != 0) ? true : false;
         }
 
         private bool IsCaldarioFFTLine(CommonIniFile m_IniFile)
