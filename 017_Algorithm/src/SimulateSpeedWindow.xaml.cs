@@ -102,8 +102,7 @@ namespace Algorithm
 
         private bool IsValidHandler(Signal signal)
         {
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
