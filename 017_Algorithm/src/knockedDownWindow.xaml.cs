@@ -157,8 +157,7 @@ namespace Algorithm
 
         public bool IsNeedSet()
         {
-            bool b = false;
-            return b;
+            return false;
         }
 
         public void Dispose()
