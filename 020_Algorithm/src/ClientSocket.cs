@@ -48,8 +48,7 @@ namespace Algorithm
                     var b = false;
                     // IsConnect reports through b whether equipment info is wanted. That info is
                     // sent before the queued data in the same pass.
-                    bool result = IsConnect(ref b);
-                    if (result)
+                    if (IsConnect(ref b))
                     {
                         if (b)
                         {
