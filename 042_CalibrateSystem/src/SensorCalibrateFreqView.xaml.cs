@@ -292,8 +292,7 @@ namespace CalibrateSystem
             m_SensorType.GetCalibrateFreq().AutoProduce();
             if (!m_SensorType.GetCalibrateFreq().IsExistRefFreq(m_RefFreq))
             {
-                bool b = FenbeVel.DHMsgBox.Show(40512, FenbeVel.DHMsgBoxIcon.Question, null, false, 9);
-                if (b == true)
+                if (FenbeVel.DHMsgBox.Show(40512, FenbeVel.DHMsgBoxIcon.Question, null, false, 9))
                 {
                     m_SensorType.GetCalibrateFreq().AddRefFreq(m_RefFreq);
                 }
