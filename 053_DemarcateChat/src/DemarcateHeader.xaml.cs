@@ -775,8 +775,7 @@ namespace DemarcateChat
             }
 
 
-            bool result = SetDemarcating();
-            if (result)
+            if (SetDemarcating())
             {
                 //未标校完
                 DemarcateInfoes[Demarcating].DemarcateState = DemarcateState.Demarcating;
