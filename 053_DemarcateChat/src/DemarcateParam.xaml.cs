@@ -266,8 +266,7 @@ namespace DemarcateChat
             {
                 // Duplicate signals are detected by serial number; a duplicate returns null and is
                 // not backed up again.
-                bool flag = lstWPFChannel.Where(s => s.Signal.GetSerialNumber() == signal.GetSerialNumber()).Count() > 0;
-                if (flag)
+                if (lstWPFChannel.Where(s => s.Signal.GetSerialNumber() == signal.GetSerialNumber()).Count() > 0)
                 {
                     return null;
                 }
