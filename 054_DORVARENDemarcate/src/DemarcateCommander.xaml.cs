@@ -294,8 +294,7 @@ namespace DORVAREN.Demarcate {
 			fileDlg.Filter = ObdeVio.MultiLanguage.GetText(50302);
 			fileDlg.Title = ObdeVio.MultiLanguage.GetText(50303);
 			if (fileDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
-				bool result = SensorCalibrationExport.LoadExcelData(fileDlg.FileName);
-				if (result) {
+				if (SensorCalibrationExport.LoadExcelData(fileDlg.FileName)) {
 					DHMsgBox.Show(30931, DHMsgBoxIcon.Information);
 				}
 				else {
