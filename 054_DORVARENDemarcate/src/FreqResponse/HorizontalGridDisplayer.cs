@@ -255,8 +255,7 @@ namespace DORVAREN.Demarcate.FreqResponse
 
                         // Pass when |dB| is at most Precision; a NaN result fails because every
                         // comparison with NaN is false.
-                        bool result = Math.Abs(resultData) <= Precision;
-                        if (result)
+                        if (Math.Abs(resultData) <= Precision)
                         {
                             row.Cells[COLUMN_RESULT].Value = MultiLanguage.GetText(35311);
                             row.Cells[COLUMN_RESULT].Style.ForeColor = Color.Black;
