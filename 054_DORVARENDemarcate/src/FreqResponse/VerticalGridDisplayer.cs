@@ -183,8 +183,7 @@ namespace DORVAREN.Demarcate.FreqResponse
 
                     float resultData = 20f * (float)Math.Log10(second / first);
                     DataGrid.Rows[i].Cells[channelIndex].Value = string.Format("{0:F" + errorPrecision + "}", resultData);
-                    bool result = Math.Abs(resultData) <= Precision;
-                    if (result)
+                    if (Math.Abs(resultData) <= Precision)
                     {
                         DataGrid.Rows[i].Cells[channelIndex].Style.ForeColor = Color.Black;
                         DataGrid.Rows[i].Cells[channelIndex].Style.BackColor = Color.White;
