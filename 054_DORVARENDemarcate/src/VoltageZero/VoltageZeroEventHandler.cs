@@ -234,8 +234,7 @@ namespace DORVAREN.Demarcate.VoltageZero
                 float currentValue = Convert.ToSingle(current);
                 float delta = currentValue - lastValue;
                 row.Cells[4].Value = string.Format("{0:F" + ResultPrecision + "}", delta); // 计算变化量
-                bool flag = Math.Abs(delta) <= Precision;
-                if (flag)
+                if (Math.Abs(delta) <= Precision)
                 {
                     row.Cells[5].Value = MultiLanguage.GetText(35311);
                     row.Cells[5].Style.ForeColor = Color.Black;
