@@ -189,8 +189,7 @@ namespace Algorithm
                 double dblLpCenterTotal;
                 AcousticsSP spobj2 = new AcousticsSP();
                 spobj2.SetParams(fs, nFFTSize, nOverlap, nWinType, nAveType, 125);
-                bool b = spobj2.SPAnalysis(pTimeData, 0, fs / 2.56, out pLp, out dblLpTotal, out dblLpCenterTotal);
-                if (!b)
+                if (!spobj2.SPAnalysis(pTimeData, 0, fs / 2.56, out pLp, out dblLpTotal, out dblLpCenterTotal))
                     return fltLp;
                 double[] p2 = null;
                 spobj2.SPMeterWeighting(pLp, nOctaveType, nWeightType, ndnpos, nuppos, RSP, out p2, out dblLpTotal, out dblLpCenterTotal);
@@ -290,8 +289,7 @@ namespace Algorithm
                     obj[i].SetParams(fs, lenNFFT, nOverlap, winType, aveType, 125);
                     // TotalSPL and BandTotalSPL are reused as scratch outputs here. Their final
                     // values are recomputed after the loop.
-                    bool b = obj[i].SPAnalysis(signal[i], 0, fs / 2.56, out LpPerPoint, out TotalSPL, out BandTotalSPL);
-                    if (!b)
+                    if (!obj[i].SPAnalysis(signal[i], 0, fs / 2.56, out LpPerPoint, out TotalSPL, out BandTotalSPL))
                     {
                         // A point whose analysis fails adds nothing, yet the division by numPoints
                         // below still counts it. This lowers the mean.
@@ -334,7 +332,7 @@ namespace Algorithm
                     pFreq = null;
                     Lptmp2 = null;
 
-                    bool b = obj[i].SPAnalysis(signal[i],
+                    if (!obj[i].SPAnalysis(signal[i],
                                         fs,
                                         lenNFFT,
                                         winType,
@@ -347,8 +345,7 @@ namespace Algorithm
                                         out pFreq,
                                         out TotalSPL,
                                         out BandTotalSPL,
-                                        out spRef);
-                    if (!b)
+                                        out spRef))
                     {
                         continue;
                     }
@@ -553,8 +550,7 @@ namespace Algorithm
                     Lptmp2 = null;
                     obj[i] = new AcousticsSP();
                     obj[i].SetParams(fs, lenNFFT, nOverlap, winType, aveType, 125);
-                    bool b = obj[i].SPAnalysis(signal[i], 0, fs / 2.56, out LpPerPoint, out TotalSPL, out BandTotalSPL);
-                    if (!b)
+                    if (!obj[i].SPAnalysis(signal[i], 0, fs / 2.56, out LpPerPoint, out TotalSPL, out BandTotalSPL))
                     {
                         continue;
                     }
@@ -595,7 +591,7 @@ namespace Algorithm
                     pFreq = null;
                     Lptmp2 = null;
 
-                    bool b = obj[i].SPAnalysis(signal[i],
+                    if (!obj[i].SPAnalysis(signal[i],
                                         fs,
                                         lenNFFT,
                                         winType,
@@ -608,8 +604,7 @@ namespace Algorithm
                                         out pFreq,
                                         out TotalSPL,
                                         out BandTotalSPL,
-                                        out spRef);
-                    if (!b)
+                                        out spRef))
                     {
                         continue;
                     }
@@ -916,13 +911,12 @@ namespace Algorithm
                     return false;
                 }
                 obj.SetParams(fs, lenNFFT, nOverlap, winType, aveType, 125);
-                bool b = obj.SPAnalysis(signal,
+                if (!obj.SPAnalysis(signal,
                                         0,
                                         fs / 2.56,
                                         out Lptemp,
                                         out TotalSPL,
-                                        out BandTotalSPL);
-                if (!b)
+                                        out BandTotalSPL))
                 {
                     return true;
                 }
@@ -937,7 +931,7 @@ namespace Algorithm
                 double[] pFreq = null;
                 AcousticsSP spRef = null;
 
-                bool b = obj.SPAnalysis(signal,
+                if (!obj.SPAnalysis(signal,
                                         fs,
                                         lenNFFT,
                                         winType,
@@ -950,8 +944,7 @@ namespace Algorithm
                                         out pFreq,
                                         out TotalSPL,
                                         out BandTotalSPL,
-                                        out spRef);
-                if (!b)
+                                        out spRef))
                 {
                     return true;
                 }
@@ -1491,8 +1484,7 @@ namespace Algorithm
                 }
 
                 Lw = null;
-                bool b = AcousticsSI.SIAnalysis(fs, nFFTSize, nWinType, naveType, noverlap, dbdistance, tempsignal1, tempsignal2, out Lw);
-                if (!b)
+                if (!AcousticsSI.SIAnalysis(fs, nFFTSize, nWinType, naveType, noverlap, dbdistance, tempsignal1, tempsignal2, out Lw))
                 {
                     continue;
                 }
