@@ -117,8 +117,7 @@ namespace JalneTec.Wpf3D.Controls
                 viewportManager.SnapshotHoveredVertexSelected(targetMesh, args);
                 return;
             }
-            var result3 = GetSelectedVertexHitTestInfo(filterResult, ref targetMesh, ref vertexIndex1, ref vertexIndex2, ref vertexIndex3);
-            if (result3)
+            if (GetSelectedVertexHitTestInfo(filterResult, ref targetMesh, ref vertexIndex1, ref vertexIndex2, ref vertexIndex3))
             {
                 if (viewportManager != null && viewportManager.SnapshotSelectedVertexSelected != null)
                 {
