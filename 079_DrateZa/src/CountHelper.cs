@@ -157,8 +157,7 @@ namespace DrateZa
             // Adds a small bias before truncating, so values such as 99.99999 that float error
             // left just under an integer still count as 100. Negative values truncate toward zero.
             val += 0.0001f;
-            int result = (int)val;
-            return result;
+            return (int)val;
         }
     }
 }
