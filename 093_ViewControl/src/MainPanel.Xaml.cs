@@ -416,8 +416,7 @@ namespace ViewControl
             for (int i = 0; i < totalCount;i++)
             {
                 // The first failed file ends the loop; later files are not imported.
-                bool result = GMaps.Instance.ImportFromGMDB(fullNames[i]);
-                if (!result)
+                if (!GMaps.Instance.ImportFromGMDB(fullNames[i]))
                 {
                     break;
                 }
