@@ -226,8 +226,7 @@ namespace ParamSetup
 
             // Each user change is sent to the hardware at once, and the result is reported in a
             // message box.
-            bool result = m_HardWareCtrl.SwitchGPSSystem(m_DicGpsType[cmbDingWeiType.SelectedIndex]);
-            if(!result)
+            if(!m_HardWareCtrl.SwitchGPSSystem(m_DicGpsType[cmbDingWeiType.SelectedIndex]))
                 DHMsgBox.Show(MultiLanguage.GetText(7535), FenbeVel.DHMsgBoxIcon.Error);
             else
                 DHMsgBox.Show(MultiLanguage.GetText(7534), DHMsgBoxIcon.Information);
