@@ -79,8 +79,7 @@ namespace Channel
             // The channel is null whenever the group lookup fails. When the group is found, the
             // result and the channel come from the group's own search.
             channel = null;
-            bool b = GetOutDataGroupChannel(channelinfo.m_nChannelGroupID, channelinfo.m_strIP, out channelgroup);
-            if (!b)
+            if (!GetOutDataGroupChannel(channelinfo.m_nChannelGroupID, channelinfo.m_strIP, out channelgroup))
             {
                 return false;
             }
@@ -105,8 +104,7 @@ namespace Channel
         {
             // Same pattern as the external-data lookup, but over the unassociated groups.
             channel = null;
-            bool b = GetNotAsscateGroupChannel(channelinfo.m_nChannelGroupID, channelinfo.m_strIP, out channelgroup);
-            if (!b)
+            if (!GetNotAsscateGroupChannel(channelinfo.m_nChannelGroupID, channelinfo.m_strIP, out channelgroup))
             {
                 return false;
             }
@@ -176,8 +174,7 @@ namespace Channel
         {
             // Channel stays null when no group matches both the id and the IP.
             channel = null;
-            bool b = GetGroupChannel(channelinfo.m_nChannelGroupID,channelinfo.m_strIP, out channelgroup);
-            if (!b)
+            if (!GetGroupChannel(channelinfo.m_nChannelGroupID,channelinfo.m_strIP, out channelgroup))
             {
                 return false;
             }
