@@ -295,8 +295,7 @@ namespace LorveRa
 			m_ValrolorHighStoreStatus.m_IsVisible = false;
 			// High store is also shown without the trigger flag when high/low sampling is
 			// supported and the sample parameters use the high sampling frequency.
-			bool flag = m_bValrolorTrig || (m_bSupportHLSample && m_InstrumentManage.GetSampleParam().m_IsUseHighSampleFreq);
-			if (flag && m_bSampling && !m_bScopeSample && m_CSControlType == 1)
+			if ((m_bValrolorTrig || (m_bSupportHLSample && m_InstrumentManage.GetSampleParam().m_IsUseHighSampleFreq)) && m_bSampling && !m_bScopeSample && m_CSControlType == 1)
 			{
 				m_ValrolorHighStoreStatus.m_IsVisible = true;
 			}
