@@ -416,8 +416,7 @@ namespace HeatFlowAnalysis
                             Algorithm.Signal _Signal = selectSignal[i];
                             CursorInfo info = cursorInfo[i];
                             Display.AddLineInfo aionfo;
-                            bool result = GetAddLineInfo(_Signal, runName[i], info, out aionfo);
-                            if (result)
+                            if (GetAddLineInfo(_Signal, runName[i], info, out aionfo))
                             {
                                 lstAddInfo.Add(aionfo);
                             }
