@@ -176,8 +176,7 @@ namespace MainController
                     // Rows whose machine and channel ids do not match an output data channel are
                     // skipped. feachIndex indexes hardChannelList, which lines up with the two id
                     // lists because they were built in the same order.
-                    bool flag = MSOffice.SecondAmpExtension.GetFeachIndex(item, true, lstMachineId, lstChannelId, out feachIndex);
-                    if (flag == false) { continue; }
+                    if (!MSOffice.SecondAmpExtension.GetFeachIndex(item, true, lstMachineId, lstChannelId, out feachIndex)) { continue; }
                     HardChannel hardChannel = hardChannelList[feachIndex];
                     ChannelInfo channelInfo = null;
 
