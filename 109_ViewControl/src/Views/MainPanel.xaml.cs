@@ -729,8 +729,7 @@ namespace ViewControl.Views
             double min = ObdeVio.ExtFun.Round(ObdeVio.ExtFun.ToDouble(minValue.ToString()), 3);
 
             // IsChecked.Value throws if the check box is in the indeterminate (null) state.
-            bool b = cbRange.IsChecked.Value;
-            if (b)
+            if (cbRange.IsChecked.Value)
             {
                 if (nbEnd.Value < nbStart.Value)
                 {
