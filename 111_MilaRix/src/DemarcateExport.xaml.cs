@@ -417,8 +417,7 @@ namespace MilaRix
             // acquisition entries. Duplicate signal names would make m_listSingal.Add throw.
             foreach (var item in listHardChannel)
             {
-                bool flag = item.IsAnalogChn();
-                if (flag)
+                if (item.IsAnalogChn())
                 {
                     DemarcateParam signal;
                     Algorithm.Signal singal = m_AnalysisTime.GetSignalBaseHardChannel(item);
