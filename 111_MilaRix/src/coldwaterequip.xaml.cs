@@ -90,8 +90,7 @@ namespace MilaRix
         /// </summary>
         private void btnStart_Click(object sender, RoutedEventArgs e)
         {
-            bool result = SendStart();
-            if (result)
+            if (SendStart())
             {
                 AddSignalEvent();
                 IsStart = true;
@@ -102,8 +101,7 @@ namespace MilaRix
 
         private void btnStop_Click(object sender, RoutedEventArgs e)
         {
-            bool result = SendStop();
-            if (result)
+            if (SendStop())
             {
                 IsStart = false;
                 btnStart.IsEnabled = true;
