@@ -203,8 +203,7 @@ namespace ModalAnalysis.Views
         private void getVecButton_Click(object sender, RoutedEventArgs e)
         {
             // A failure is reported with a message; nothing else changes here.
-            bool result = this.EFDDModel.TryGetVec();
-            if(!result)
+            if(!this.EFDDModel.TryGetVec())
             {
                 DHMsgBox.Show(ObdeVio.MultiLanguage.GetText(19572));
             }
