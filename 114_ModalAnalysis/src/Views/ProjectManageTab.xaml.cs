@@ -86,8 +86,7 @@ namespace ModalAnalysis.Views
 
         public bool OpenProject(string fileName)
         { 
-            bool result = projectManage.OpenProject(fileName);
-            return result;
+            return projectManage.OpenProject(fileName);
         }
 
         private void RenameProject(object sender, RoutedEventArgs e)
