@@ -1139,8 +1139,7 @@ namespace MSOffice
             }
             // Only initial pressure and initial resistance are written here. The lead-resistance
             // column is left alone.
-            bool result = FillInitPressAndInitResis(mtcis, filePath, false);
-            return result;
+            return FillInitPressAndInitResis(mtcis, filePath, false);
         }
 
         //给初始压力 初始电阻赋值
