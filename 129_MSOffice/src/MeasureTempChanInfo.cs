@@ -589,8 +589,7 @@ namespace MSOffice
             // Only PFI names convert. Any other name, or an empty one, returns "".
             if (string.IsNullOrEmpty(blowUpChannelName) || !blowUpChannelName.Contains(PFI)) return "";
             int i, j;
-            bool b = GetMachineIdChannelId(blowUpChannelName, out i, out j);
-            if (b)
+            if (GetMachineIdChannelId(blowUpChannelName, out i, out j))
             {
                 // This is the inverse of GetBlowUpChannelNameByRepairId. For example, "PFI2-1"
                 // gives 2*4+1 = 9.
