@@ -1112,8 +1112,7 @@ namespace ParamCommonControl
             {
                 return false;
             }
-            bool b = IsSameDataType(lstSignal);
-            return b && lstSignal[0].GetDataType() == dataType;
+            return IsSameDataType(lstSignal) && lstSignal[0].GetDataType() == dataType;
         }
 
         void IsShowChnName()
