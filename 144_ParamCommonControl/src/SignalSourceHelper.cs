@@ -634,8 +634,7 @@ namespace ParamCommonControl
                 return;
             }
 
-            bool b = !this.m_IsExistNewSignalSource;
-            if (b)
+            if (!this.m_IsExistNewSignalSource)
             {
                
                 this.m_MainController.StopSample(false);
@@ -657,8 +656,7 @@ namespace ParamCommonControl
                 return;
             }
 
-            bool b = !this.m_IsExistNewSignalSource;
-            if (b)
+            if (!this.m_IsExistNewSignalSource)
             {   
                 this.m_MainController.ScopSample();
                
