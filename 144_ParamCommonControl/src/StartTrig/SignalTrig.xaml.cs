@@ -680,8 +680,7 @@ namespace ParamCommonControl.StartTrig
             foreach (HardWareSignal timeSignal in lstHardWareSignal)
             {
                 // A signal is free when no stored condition matches it.
-                Boolean b = lstLevelTrigCondition.Where(s => SignalTrigHelper.IsSame(s, timeSignal)).Count() > 0;
-                if (!b)
+                if (lstLevelTrigCondition.Where(s => SignalTrigHelper.IsSame(s, timeSignal)).Count() <= 0)
                 {
                     result = true;
 
