@@ -556,8 +556,7 @@ namespace ParamSetupCommon.Rennelia
             }
             if (ch != null)
             {
-                bool b = ch.SetParam(mainController, m_AnalysisTime, hard, signal);
-                return b;
+                return ch.SetParam(mainController, m_AnalysisTime, hard, signal);
             }
             return false;
         }
