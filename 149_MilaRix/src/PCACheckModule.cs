@@ -88,8 +88,7 @@ namespace MilaRix
 
         protected override bool OnProcessToolButton(DHControlInfo info)
         {
-            bool result = false;
-            return result;
+            return false;
         }
         protected override void OnUpdateToolButtonStatus(DHControlInfo info)
         {
