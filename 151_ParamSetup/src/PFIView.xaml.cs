@@ -400,8 +400,7 @@ namespace ParamSetup
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
             string strEx;
-            bool flag = FillPluse(out strEx);
-            if (flag == true)
+            if (FillPluse(out strEx))
             {
                 FenbeVel.WpfUtil.WinMsgBox(16193, FenbeVel.DHMsgBoxIcon.Information);
                 return;
