@@ -19,8 +19,7 @@ namespace Project
         {
             // While data is played back, the active run may change only when no sampling runs;
             // otherwise the switch is always allowed.
-            bool b = IsRebackData;
-            if (!b || !m_MainController.IsSampling())
+            if (!IsRebackData || !m_MainController.IsSampling())
             {
                 Run r = GetRun(strRunSerialNumber);
                 if (r != null)
