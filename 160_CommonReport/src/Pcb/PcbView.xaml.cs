@@ -812,8 +812,7 @@ namespace CommonReport.Pcb
             {
                 int deviceId;
                 int recordId;
-                bool flag = run.GetInstrumentInfo(out recordId, out deviceId);
-                if (flag)
+                if (run.GetInstrumentInfo(out recordId, out deviceId))
                 {
                     instrumentName = IniCfgQuery.GetInstrumentName(recordId, deviceId);
                 }
