@@ -1215,8 +1215,7 @@ namespace CommonReport
         {
             FillMaxMinValueAndTimeCommon(sourceSignal, instantIndex, yellowLine, startTime, endTime, ref chnInfo.m_Self, false);
             Signal differSignal;
-            bool result = GetDifferSignal(sourceSignal, lstDic, out differSignal);
-            if (result)
+            if (GetDifferSignal(sourceSignal, lstDic, out differSignal))
             {
                 FillMaxMinValueAndTimeCommon(differSignal, instantIndex, yellowLine, startTime, endTime, ref chnInfo.m_Differ, false);
             }
@@ -1294,8 +1293,7 @@ namespace CommonReport
     double m_dbStartTime, double m_dbEndTime, double time, ref ValueAndTime valueAndTime)
         {
             Signal differSignal = null;
-            bool result = GetDifferSignal(signal, lstDic, out differSignal);
-            if (!result) return;
+            if (!GetDifferSignal(signal, lstDic, out differSignal)) return;
 
             //使用时间时，尽可能落到差值的时间周期里
             var digits = Signal.GetXDigitalCount(differSignal);
