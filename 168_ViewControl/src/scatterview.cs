@@ -489,8 +489,7 @@ namespace ViewControl
                 return;
             }
 
-            bool result = WpfUtil.WinMsgBox(3812, DHMsgBoxIcon.Information);
-            if (result)
+            if (WpfUtil.WinMsgBox(3812, DHMsgBoxIcon.Information))
             {
                 this.DelData(findpoints);
 
