@@ -781,8 +781,7 @@ namespace MilaRix
                 return;
             }
 
-            var result = DHMsgBox.Show(19464, DHMsgBoxIcon.Question, null, false, 9);
-            if (result)
+            if (DHMsgBox.Show(19464, DHMsgBoxIcon.Question, null, false, 9))
             {
                 // Only the file is saved; the mode list argument is not read by SaveParamFile.
                 SaveParamFile(this.SourceParams, this.SelectedSourceParamFile);
