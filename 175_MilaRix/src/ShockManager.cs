@@ -449,8 +449,7 @@ namespace MilaRix
                             string channelName;
                             int sensorId;
                             PositionInfo posInfo;
-                            bool result = WpfSensorParam.LoadLayOut(sensorParamNode, out channelName, out sensorId, out posInfo);
-                            if (result)
+                            if (WpfSensorParam.LoadLayOut(sensorParamNode, out channelName, out sensorId, out posInfo))
                             {
                                 lstChannelName.Add(channelName);
                                 lstSensorId.Add(sensorId);
