@@ -663,8 +663,7 @@ namespace ViewControl
         public void DeleteLayOutFile()
         {
             string filePath;
-            bool result = GetLayOutFilePath(0, out filePath);
-            if (!result)
+            if (!GetLayOutFilePath(0, out filePath))
             {
                 return;
             }
@@ -676,8 +675,7 @@ namespace ViewControl
         public void DeleteAllRecords()
         {
             string filePath;
-            bool result = GetLayOutFilePath(0, out filePath);
-            if (!result)
+            if (!GetLayOutFilePath(0, out filePath))
             {
                 return;
             }
@@ -689,8 +687,7 @@ namespace ViewControl
         public void DeleteRecords(List<long> lstTimeBinary)
         {
             string filePath;
-            bool result = GetLayOutFilePath(0, out filePath);
-            if (!result)
+            if (!GetLayOutFilePath(0, out filePath))
             {
                 return;
             }
@@ -754,8 +751,7 @@ namespace ViewControl
         public void ChangeGongKuangName(long AbsoluteTimeBinary, string gongKuangName)
         {
             string filePath;
-            bool result = GetLayOutFilePath(0, out filePath);
-            if (!result)
+            if (!GetLayOutFilePath(0, out filePath))
             {
                 return;
             }
@@ -1177,8 +1173,7 @@ namespace ViewControl
             // Settings are saved before the handlers are removed, and only if the run folder still
             // exists.
             string filePath = "";
-            bool result1 = GetLayOutFilePath(3, out filePath);
-            if(result1)
+            if(GetLayOutFilePath(3, out filePath))
             {
                 SaveParamFile(filePath, m_DigitalCount, this.m_DataTakenWay, m_ValueType, m_DataTakenInterval, IsSetDataTakenTimes, m_DataTakenTimes, m_AveDataTakenInterval, (int)m_DisplayDataType,
                    m_IsUseDemarcateLibWay, (int)m_DemarcateLibWay, m_MainPanel.GetTopTable().GetBalacenResult(), m_IsAutoGetValue);
