@@ -189,8 +189,7 @@ namespace ViewControl
                         // One hardware read per distinct machine channel returns a packed word.
                         // Each output's bit is taken from it; for example, value 0b0101 with nBit
                         // 2 gives 1.
-                        bool b = m_MainController.GetHardWareCtrl().GetCurIOValue(sig.GetAttri().m_MachineID, sig.GetAttri().m_MachineIP, sig.GetAttri().m_MacChnID, out value);
-                        if (b)
+                        if (m_MainController.GetHardWareCtrl().GetCurIOValue(sig.GetAttri().m_MachineID, sig.GetAttri().m_MachineIP, sig.GetAttri().m_MacChnID, out value))
                         {
                             foreach (WpfChannel chan in m_SwitchCliqueModel.IOChnParamItems)
                             {
