@@ -175,8 +175,7 @@ namespace Display
             float fCompressBaseValue = 0f;
 
             xCoordScale = 0;
-            bool b = m_OriginDataCondition.m_XAxisDataCondition.GetParamValue("XYRecorderXAutoScaleCoief", "", out dbCompressBaseValue);
-            if (b)
+            if (m_OriginDataCondition.m_XAxisDataCondition.GetParamValue("XYRecorderXAutoScaleCoief", "", out dbCompressBaseValue))
             {
                 // This cast assumes the property is stored as a float and throws otherwise.
                 fCompressBaseValue = (float)dbCompressBaseValue;
