@@ -427,8 +427,7 @@ namespace ViewControl
 
             // Zero means no new block is available, so the amplitude and mean values stay as they
             // were.
-            int num = m_BlockProcess.ProcessData();
-            if (num == 0)
+            if (m_BlockProcess.ProcessData() == 0)
             {
                 return;
             }
