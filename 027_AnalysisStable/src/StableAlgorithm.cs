@@ -551,8 +551,7 @@ namespace AnalysisStable
                     // Reads up to one day of stat points per output, e.g. 86,400 at a rate of 1
                     // per second.
                     Int64 count = (Int64)(signal.GetSampleFreq() * 24 * 3600);
-                    Int64 result = signal.ReadStatDataFromFile(0, start, count, out xAxisTime, out aidData, out min);
-                    if (result > 0)
+                    if (signal.ReadStatDataFromFile(0, start, count, out xAxisTime, out aidData, out min) > 0)
                     {
                         for (int j = 0; j < aidData.Length; ++j)
                         {
