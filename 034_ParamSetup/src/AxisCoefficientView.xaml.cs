@@ -772,8 +772,7 @@ namespace ParamSetup
 
         private void btnDownload_Click(object sender, RoutedEventArgs e)
         {
-            MessageBoxResult result = MessageBox.Show("是否确定下传参数？", "提示", MessageBoxButton.YesNo);
-            if (result == MessageBoxResult.Yes)
+            if (MessageBox.Show("是否确定下传参数？", "提示", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 ModifyParam();
             }
