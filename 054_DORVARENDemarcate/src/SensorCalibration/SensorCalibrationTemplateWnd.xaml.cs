@@ -288,8 +288,7 @@ namespace DORVAREN.Demarcate.SensorCalibration
             if (e.Key == Key.Escape)
             {
                 //是否退出？
-                MessageBoxResult result = MessageBox.Show(ObdeVio.MultiLanguage.GetText(35706), ObdeVio.MultiLanguage.GetText(35333), MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
-                if (result == MessageBoxResult.OK)
+                if (MessageBox.Show(ObdeVio.MultiLanguage.GetText(35706), ObdeVio.MultiLanguage.GetText(35333), MessageBoxButton.OKCancel, MessageBoxImage.Asterisk) == MessageBoxResult.OK)
                 {
                     // Escape closes without setting DialogResult or removing handlers, unlike the
                     // cancel button.
