@@ -73,8 +73,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
             if (_extendParameter.Standards.Count > 0 && !_extendParameter.Standards.Contains(0))
             {
 
-                MessageBoxResult result = MessageBox.Show(ObdeVio.MultiLanguage.GetText(35623), ObdeVio.MultiLanguage.GetText(35624), MessageBoxButton.YesNo, MessageBoxImage.Question);
-                if (result == MessageBoxResult.Yes)
+                if (MessageBox.Show(ObdeVio.MultiLanguage.GetText(35623), ObdeVio.MultiLanguage.GetText(35624), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     _extendParameter.Standards.Insert(0, 0);
                 }
