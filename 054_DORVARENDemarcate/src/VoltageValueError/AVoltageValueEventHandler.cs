@@ -104,8 +104,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             {
                 val += (measurevalues[pos] - dataBuffer.AverageValue) * (measurevalues[pos] - dataBuffer.AverageValue);
             }
-            double result = Math.Sqrt(val / CurrentDemarcateItem.AverageBatch);
-            return Math.Round(result, 3);
+            return Math.Round(Math.Sqrt(val / CurrentDemarcateItem.AverageBatch), 3);
         }
         protected override string ReadTestName()
         {
