@@ -269,8 +269,7 @@ namespace ViewControl.Views
                 // applies the new ID, resets the valid signals and clears the records.
                 if (m_DetectManage.LstPreviewRecord.Count > 0)
                 {//有预览数据
-                    DialogResult result = System.Windows.Forms.MessageBox.Show(ObdeVio.MultiLanguage.GetText(32795), ObdeVio.MultiLanguage.GetText(32794), MessageBoxButtons.OKCancel);
-                    if (result == DialogResult.OK)
+                    if (System.Windows.Forms.MessageBox.Show(ObdeVio.MultiLanguage.GetText(32795), ObdeVio.MultiLanguage.GetText(32794), MessageBoxButtons.OKCancel) == DialogResult.OK)
                     {//清除记录
                         m_DetectManage.AirParam.DetectFuncID = nFuncID;
                         m_DetectManage.InitAllValidSignal(false);
