@@ -107,8 +107,7 @@ namespace JalneTec.Wpf3D.Controls
                 return;
             }
 
-            var result2 = GetHoveredVertexHitTestInfo(filterResult,ref targetMesh, ref vertexIndex1, ref vertexIndex2, ref vertexIndex3);
-            if (result2 && viewportManager != null && viewportManager.SnapshotHoveredVertexSelected != null)
+            if (GetHoveredVertexHitTestInfo(filterResult,ref targetMesh, ref vertexIndex1, ref vertexIndex2, ref vertexIndex3) && viewportManager != null && viewportManager.SnapshotHoveredVertexSelected != null)
             {
                 RayGeometryEventArgs args = new RayGeometryEventArgs();
                 args.VertexIndex1 = vertexIndex1;
@@ -144,8 +143,7 @@ namespace JalneTec.Wpf3D.Controls
             int vertexIndex2 = 0;
             int vertexIndex3 = 0;
 
-            var result1 = GetVertexHitTestInfo(helixView.Viewport, pp, ref targetMesh, ref vertexIndex1, ref vertexIndex2, ref vertexIndex3);
-            if (result1 && viewportManager != null && viewportManager.VertexHovered != null)
+            if (GetVertexHitTestInfo(helixView.Viewport, pp, ref targetMesh, ref vertexIndex1, ref vertexIndex2, ref vertexIndex3) && viewportManager != null && viewportManager.VertexHovered != null)
             {
                 RayGeometryEventArgs args = new RayGeometryEventArgs();
                 args.VertexIndex1 = vertexIndex1;
