@@ -378,8 +378,7 @@ namespace ViewControl
             var type = signal.GetMeasureType();
             // Both NTP server and client measurements store timestamps and are shown as dates
             // rather than numbers.
-            var result = type == (int)MeasureType.EMT_NTP_SERVER || type == (int)MeasureType.EMT_NTP_CLIENT;
-            return result;
+            return type == (int)MeasureType.EMT_NTP_SERVER || type == (int)MeasureType.EMT_NTP_CLIENT;
         }
 
         /// <summary>
