@@ -1829,8 +1829,7 @@ namespace HeatFlowAnalysis
                 HFGlobal.MainCtrl.HideTip();
                 if (success)
                 {
-                    MessageBoxResult result = System.Windows.MessageBox.Show(MultiLanguage.GetText(18192), MultiLanguage.GetText(18193), MessageBoxButton.YesNo);
-                    if (result == MessageBoxResult.Yes)
+                    if (System.Windows.MessageBox.Show(MultiLanguage.GetText(18192), MultiLanguage.GetText(18193), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
                         // Opens the saved file with its default application when the user agrees.
                         System.Diagnostics.Process.Start(fileName);
