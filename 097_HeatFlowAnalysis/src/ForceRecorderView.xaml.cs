@@ -310,8 +310,7 @@ namespace HeatFlowAnalysis
                 HFGlobal.MainCtrl.HideTip();
                 if (saved)
                 {
-                    MessageBoxResult result = MessageBox.Show(ObdeVio.MultiLanguage.GetText(18192), ObdeVio.MultiLanguage.GetText(18193), MessageBoxButton.YesNo);
-                    if (result == MessageBoxResult.Yes)
+                    if (MessageBox.Show(ObdeVio.MultiLanguage.GetText(18192), ObdeVio.MultiLanguage.GetText(18193), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
                         // Opens the file with whatever program the shell associates with its
                         // extension.
