@@ -256,8 +256,7 @@ namespace MilaRix
                 // The name is read once to test membership and again to assign it, so both reads
                 // must return the same value.
                 string current = ModelService.ST.ModalData.GetCurSelModalDataName(ModelService.ST.ModelParam.MeasureForceType);
-                var result = m_ViewModel.Files.FirstOrDefault(r => r == current);
-                if (!string.IsNullOrWhiteSpace(result))
+                if (!string.IsNullOrWhiteSpace(m_ViewModel.Files.FirstOrDefault(r => r == current)))
                 {
                     m_ViewModel.SelectedFile = ModelService.ST.ModalData.GetCurSelModalDataName(ModelService.ST.ModelParam.MeasureForceType);
                 }
