@@ -142,8 +142,7 @@ namespace MilaRix
         private void btnFilefolder_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.FolderBrowserDialog folderBrowserDialig = new System.Windows.Forms.FolderBrowserDialog();
-            System.Windows.Forms.DialogResult result = folderBrowserDialig.ShowDialog();
-            if (result == System.Windows.Forms.DialogResult.OK)
+            if (folderBrowserDialig.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 string FileFolder = folderBrowserDialig.SelectedPath;
                 // Written to the settings directly, because setting Text here does not raise
