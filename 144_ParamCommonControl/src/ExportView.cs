@@ -2262,8 +2262,7 @@ namespace ParamCommonControl
                     CheckBox item = listSignal.Items[i] as CheckBox;
                     if( item != null )
                     { 
-                        bool b = item.IsChecked.Value;
-                        if (b && item.Tag is Signal)
+                        if (item.IsChecked.Value && item.Tag is Signal)
                         {
                             lstSignal.Add( item.Tag as Signal );
                         }
