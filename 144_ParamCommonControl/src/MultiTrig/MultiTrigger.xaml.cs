@@ -110,8 +110,7 @@ namespace ParamCommonControl.MultiTrig
             // The stored flag is compared with the checkbox first, so a click that ends in the
             // same state raises no change event.
             bool bChecked = cbIsMoreTrig.IsChecked.Value;
-            bool b = m_InstrumentManage.m_SoftSampleParam.m_bAllowMultiTrig;
-            if (b != bChecked)
+            if (m_InstrumentManage.m_SoftSampleParam.m_bAllowMultiTrig != bChecked)
             {
                 m_InstrumentManage.SetAllowMultiTrig(bChecked);
                 this.OnParamChangedEvent(ParamChangedType.StoreRuleTriggerChanged, sender as FrameworkElement);
