@@ -1455,8 +1455,7 @@ namespace ParamCommonControl
             bool isSuccess = true;
             foreach (DataReback cl in m_Machines)
             {
-                bool result = m_mainControl.GetHardWareCtrl().FormatDisk(cl.IPAddress, cl.MachineID);
-                if( !result )
+                if( !m_mainControl.GetHardWareCtrl().FormatDisk(cl.IPAddress, cl.MachineID) )
                 {
                     isSuccess = false;
                 }
