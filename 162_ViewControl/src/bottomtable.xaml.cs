@@ -182,8 +182,7 @@ namespace ViewControl
             IRun run = m_MainController.GetIProject().GetActiveIRun();
             long totalcount = run.GetSampleDataCollect().GetTotalDataCount(freq);
             List<DATAPOS> lstDatapos;
-            bool result = run.GetSampleDataCollect().GetExistDataInfo(freq, 0, totalcount, out lstDatapos);
-            if (result && totalcount > 0 && lstDatapos.Count > 0)
+            if (run.GetSampleDataCollect().GetExistDataInfo(freq, 0, totalcount, out lstDatapos) && totalcount > 0 && lstDatapos.Count > 0)
             {
                 for (int i = 0; i < lstDatapos.Count; i++)
                 {
@@ -211,8 +210,7 @@ namespace ViewControl
             long totalcount = run.GetSampleDataCollect().GetTotalDataCount(freq);
             List<DATAPOS> lstDatapos;
             // Only data past the last processed position is asked for.
-            bool result = run.GetSampleDataCollect().GetExistDataInfo(freq, m_CurrentDataPos, totalcount - m_CurrentDataPos, out lstDatapos);
-            if (result && totalcount > 0 && lstDatapos.Count > 0)
+            if (run.GetSampleDataCollect().GetExistDataInfo(freq, m_CurrentDataPos, totalcount - m_CurrentDataPos, out lstDatapos) && totalcount > 0 && lstDatapos.Count > 0)
             {
                 for (int i = 0; i < lstDatapos.Count; i++)
                 {
