@@ -45,8 +45,7 @@ namespace ViewControl
         public override Algorithm.DHAlgorithm CreateDHAlgorithm(int t)
         {
             Algorithm.DHAlgorithm algorithm = null;
-            int num = t;
-            if (num == 1)
+            if (t == 1)
             {
                 algorithm = this.CreateShearWaveSpeedAlogrithm();
             }
