@@ -245,8 +245,7 @@ namespace MilaRix
         private void CalResult()
         {
             string errorMessage;
-            bool result = m_ShockManager.CalResult(out errorMessage);
-            if (result == false)
+            if (!m_ShockManager.CalResult(out errorMessage))
             {
                 System.Windows.MessageBox.Show(errorMessage);
             }
