@@ -11,8 +11,7 @@ namespace Display
             long datacount = m_LineCoordData.m_Position.ScreenDataCount;
             // When the visible count equals order-up times cycles, the window covers the full
             // order range 0..order-up.
-            int num = m_Condition.m_CycleMachine.m_nOrderUp * m_Condition.m_CycleMachine.m_nCyclesNormal;
-            if (datacount != num)
+            if (datacount != m_Condition.m_CycleMachine.m_nOrderUp * m_Condition.m_CycleMachine.m_nCyclesNormal)
             {
                 if (m_LineCoordData.Length >= 2)
                 {
