@@ -170,8 +170,7 @@ namespace CommonReport.Octave
                     object wightTypeObject = null;
                     // Signals whose WeightType cannot be read are ignored; LINEAR counts as
                     // unweighted and every other weight type as weighted.
-                    bool result = oneVoiceSignal.GetParamValue("WeightType", null, out wightTypeObject);
-                    if (result)
+                    if (oneVoiceSignal.GetParamValue("WeightType", null, out wightTypeObject))
                     {
                         if ((Algorithm.WEIGHT_TYPE)wightTypeObject == Algorithm.WEIGHT_TYPE.WEIGHT_TYPE_NONE)
                         {
