@@ -76,7 +76,7 @@ namespace Algorithm
     }
 
     /// <summary>
-    /// 声强组的编辑区：宿主(SIView)以 SIProxy 为数据上下文；输出按钮(同 SEGroupEditView 的)请宿主显示输出项
+    /// 声强组的编辑区：宿主(StrengthView)以 SIProxy 为数据上下文；输出按钮(同 SEGroupEditView 的)请宿主显示输出项
     /// </summary>
     public class SIGroupEditView : UserControl
     {

@@ -7,7 +7,7 @@ using CommonInterface;
 namespace Algorithm
 {
     /// <summary>
-    /// SIView.xaml 的交互逻辑
+    /// StrengthView.xaml 的交互逻辑
     /// </summary>
     public partial class StrengthView : UserControl
     {
