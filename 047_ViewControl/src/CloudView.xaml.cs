@@ -11,7 +11,7 @@ using FenbeVel;
 namespace ViewControl
 {
     /// <summary>
-    /// Cloud3DView.xaml 的交互逻辑
+    /// CloudView.xaml 的交互逻辑
     /// </summary>
     public partial class CloudView : UserControl, IParamControl
     {
