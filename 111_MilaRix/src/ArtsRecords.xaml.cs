@@ -10,7 +10,7 @@ using FenbeVel;
 namespace MilaRix
 {
     /// <summary>
-    /// ArtsRecordsWindow.xaml 的交互逻辑
+    /// ArtsRecords.xaml 的交互逻辑
     /// </summary>
     public partial class ArtsRecords : DHWindow
     {
