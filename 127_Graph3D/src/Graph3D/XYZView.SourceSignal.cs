@@ -5,7 +5,7 @@ using Algorithm;
 namespace BRARENIA
 {
     /// <summary>
-    /// Plot3DView.xaml 的交互逻辑
+    /// XYZView.xaml 的交互逻辑
     /// </summary>
     public partial class XYZView : UserControl,I3DView 
     {
