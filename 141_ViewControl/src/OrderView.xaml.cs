@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace ViewControl
 {
     /// <summary>
-    /// orderview.xaml 的交互逻辑
+    /// OrderView.xaml 的交互逻辑
     /// </summary>
     public partial class OrderView : UserControl, IParamControl
     {
