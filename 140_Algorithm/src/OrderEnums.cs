@@ -1,5 +1,5 @@
 // Written from its callers (OrderAlgorithmParam, OrderAlgorithmHelper, OrderGroup, AnalysisOrder's PhasePanel):
-// the order library of AnalysisMultiOrder (133, IterationBase.cs) holds enums of these names, but its
+// the order library of AnalysisMultiOrder (133, OrderEnums.cs) holds enums of these names, but its
 // SpeedStatus numbers Down 1 and Up 2, where this library's saved settings read 1 as acceleration.
 namespace Algorithm
 {
