@@ -170,7 +170,7 @@ namespace ParamSetup
             tabMachine.Items.Add(tiAll);
 
             string ChannelString;
-            if (IniCfgQuery.IsExistControl((int)m_lstWPFChannel[0].m_HardChannel.m_nInstrumentType))
+            if (IniCfgQuery.IsExistControl(m_lstWPFChannel[0].m_HardChannel.m_nInstrumentType))
             {
                 ChannelString = MultiLanguage.GetText(7358);
             }

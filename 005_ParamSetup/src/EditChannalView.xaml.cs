@@ -371,10 +371,10 @@ namespace ParamSetup
             //量纲combobox
             cbMeterage.Items.Clear();
             cbMeterage.Items.AddRange(this.channel.MeterageList);
-            cbMeterage.Text = Channel.IniCfgQuery.GetMeasureMeterageName((int)this.channel.m_HardChannel.m_nMeterageType);
+            cbMeterage.Text = Channel.IniCfgQuery.GetMeasureMeterageName(this.channel.m_HardChannel.m_nMeterageType);
             //单位combobox 
             cbUnit.Items.Clear();
-            cbUnit.Items.AddRange(Channel.IniCfgQuery.GetUnitByMeterage((int)hardChannel.m_nMeterageType));
+            cbUnit.Items.AddRange(Channel.IniCfgQuery.GetUnitByMeterage(hardChannel.m_nMeterageType));
             string strselectunit = channel.m_HardChannel.GetFactUnit();
             this.cbUnit.Text = strselectunit;
 

@@ -32,7 +32,7 @@ namespace ParamSetup
             if (paramId == (int)I3000SetupParamID.幅值量程)
             {
                 // 测量模式为通道独立控制，量程通过初始化文件获取
-                lstSelectVal = IniCfgQuery.GetMeterageByMeasureType((int)hardChannel.MeasureType);
+                lstSelectVal = IniCfgQuery.GetMeterageByMeasureType(hardChannel.MeasureType);
             }
             else
             {

@@ -1278,7 +1278,7 @@ namespace ParamSetup
         /// </summary>
         private void SetBridgeWay(List<ParamGroupChannelMgr> lstMgr)
         {
-            bool isBridgeFeedback = IniCfgQuery.IsBridgeFeedback((int)m_HardChannel.m_nInstrumentType);
+            bool isBridgeFeedback = IniCfgQuery.IsBridgeFeedback(m_HardChannel.m_nInstrumentType);
             if (m_HardChannel.IsExistBridgeVoltage())
             {
                 List<string> lstBridgeWay = ParamHelper.GetItems(m_HardChannel,m_HardWareCtrl,28,lstMgr);
@@ -1867,7 +1867,7 @@ namespace ParamSetup
             IsFullRandVisible = m_HardChannel.IsShowFullValue();
 			//测量模式
             this.MeasureTypeList = ParamHelper.GetItems(m_HardChannel, m_HardWareCtrl, 4, lstMgr);
-            this.MeasureType = IniCfgQuery.GetMeasureTypeName((int)m_HardChannel.MeasureType);
+            this.MeasureType = IniCfgQuery.GetMeasureTypeName(m_HardChannel.MeasureType);
             this.MeterageList = ParamHelper.GetItems(m_HardChannel, m_HardWareCtrl, 80, lstMgr);
             this.Meterage = IniCfgQuery.GetMeasureMeterageName(m_HardChannel.m_nMeterageType);
             //量程
