@@ -72,9 +72,9 @@ namespace Algorithm
 				result = new JUMPDATA[i];
 				for (int k = 0; k < dataCount; k++)
 				{
-					samplePos = dataPos + (long)k;
+					samplePos = dataPos + k;
 					// These samples belong to blocks already emitted, so they are skipped.
-					if (samplePos <= m_OnceJumpData.Pos - (long)m_nJumpCount)
+					if (samplePos <= m_OnceJumpData.Pos - m_nJumpCount)
 					{
 						continue;
 					}
@@ -93,7 +93,7 @@ namespace Algorithm
 						j++;
 						// The new block starts with the sample that closed the previous one, so
 						// that sample seeds Max and Min and is not lost.
-						m_OnceJumpData.Pos = samplePos / (long)m_nJumpCount * (long)m_nJumpCount + (long)m_nJumpCount - 1L;
+						m_OnceJumpData.Pos = samplePos / m_nJumpCount * m_nJumpCount + m_nJumpCount - 1L;
 						m_OnceJumpData.Max = fltData[k + offset];
 						m_OnceJumpData.Min = fltData[k + offset];
 						blockClosed = false;

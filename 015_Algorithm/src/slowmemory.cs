@@ -171,11 +171,11 @@ namespace Algorithm
          { 
              // Leaves all three values unchanged when the position is already aligned, so callers
              // must start addressBytes at 0.
-             if ((nSeekPos % (Int64)IMapFactory.m_Partitionsize) == 0) 
+             if ((nSeekPos % IMapFactory.m_Partitionsize) == 0) 
              { 
                  return; 
              } 
-             Int64 nPartition = nSeekPos / (Int64)IMapFactory.m_Partitionsize;
+             Int64 nPartition = nSeekPos / IMapFactory.m_Partitionsize;
              Int64 nPartitionAdd = nPartition * IMapFactory.m_Partitionsize;
              // For partition 65536 and seek 70000: the view starts at 65536, addressBytes is 4464
              // and the size grows by 4464.
