@@ -148,7 +148,7 @@ namespace Algorithm
             // Reset through the property so the previous signal is unsubscribed even when no new
             // one is found.
             CurDesSignal = null;
-            sourceSIgnal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            sourceSIgnal = mathLeftView.GetListBoxCurrentSelectSignal();
             m_AESaveSetAlgorithm = m_AESaveSetGroup.FindAlgBaseSourceSignal(sourceSIgnal) as AESaveSetAlgorithm;
             if (m_AESaveSetAlgorithm != null && m_AESaveSetAlgorithm.DesSignals != null)
             {

@@ -445,7 +445,7 @@ namespace Algorithm
             nbCount.ValueChanged -= new RoutedEventHandler(nbCount_ValueChanged);
             nbLow.ValueChanged -= new RoutedEventHandler(nbLow_ValueChanged);
             nbLow.LostFocus -= new RoutedEventHandler(nbLow_LostFocus);
-            ((UIElement)nbUp).LostFocus -= new RoutedEventHandler(nbLow_LostFocus);
+            nbUp.LostFocus -= new RoutedEventHandler(nbLow_LostFocus);
 
             uiDensityType.SelectionChanged -= new SelectionChangedEventHandler(cbmChuang_SelectionChanged);
 

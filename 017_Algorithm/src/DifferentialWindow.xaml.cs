@@ -264,7 +264,7 @@ namespace Algorithm
             // also unhooks the old signal's event.
             m_curDhAlg = null;
             CurDesSignal = null;
-            Signal selectSignal = (Signal)this.mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal selectSignal = this.mathLeftView.GetListBoxCurrentSelectSignal();
             m_curDhAlg = m_DifferentialGroup.FindAlgBaseSourceSignal(selectSignal) as DifferentialAlgorithm;
 			if (m_curDhAlg == null )
 				return CurDesSignal;

@@ -248,7 +248,7 @@ namespace Algorithm
         /// <returns></returns>
         private Signal GetDesSignal()
         {
-            Signal source = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal source = this.mathLeftView.GetListBoxCurrentSelectSignal();
             this.lsDes = m_EnvelopeGroup.GetDesSignalBySource(source);
             if (this.lsDes == null || this.lsDes.Count == 0)
             {

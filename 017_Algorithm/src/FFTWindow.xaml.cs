@@ -652,7 +652,7 @@ namespace Algorithm
             // null. Clamping keeps m_desSignalIndex between 0 and count - 1 whenever the algorithm
             // has destination signals.
             this.CurDesSignal = null;
-            sig = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            sig = this.mathLeftView.GetListBoxCurrentSelectSignal();
             alg = this.m_fftGroup.FindAlgBaseSourceSignal(sig);
             count = 0;
             if (alg != null)
@@ -682,7 +682,7 @@ namespace Algorithm
             FFTAlgorithm desAlg = null;
             string str = null;
             this.mathLeftView.Refresh();
-            sig = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            sig = this.mathLeftView.GetListBoxCurrentSelectSignal();
             alg = this.m_fftGroup.FindAlgBaseSourceSignal(sig);
             count = 0;
             // ShowOutPut uses the CurDesSignal set by GetDesSignal (through the validation
@@ -755,7 +755,7 @@ namespace Algorithm
         {
             // This keeps the color block in step when the shown signal's color is changed
             // somewhere else.
-            this.mathLeftView.ColorBlock.Background = (System.Windows.Media.Brush)FenbeVel.ElriTix.GetColorBrush(e.datachangesignal.GetColor());
+            this.mathLeftView.ColorBlock.Background = FenbeVel.ElriTix.GetColorBrush(e.datachangesignal.GetColor());
         }
 
         /// <summary>
@@ -1061,7 +1061,7 @@ namespace Algorithm
         {
             Signal sig=null;
             float sampFreq=0;
-            sig = this.mathLeftView.GetOneSignal() as Signal;
+            sig = this.mathLeftView.GetOneSignal();
             if (sig == null) 
             {
                 return;

@@ -341,7 +341,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void tbFreqCount_LostFocus(object sender, RoutedEventArgs e)
         {
-            string text = (string)(tbFreqCount.Text);
+            string text = tbFreqCount.Text;
             int nresult = 0;
             // Non-numeric or negative input puts the last accepted count back in the box and
             // changes nothing else.

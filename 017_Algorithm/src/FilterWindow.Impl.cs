@@ -154,7 +154,7 @@ namespace Algorithm
             // instead of keeping the previous signal.
             m_curSignal = null;
             m_CurAlgorithm = null;
-            Signal source = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal source = mathLeftView.GetListBoxCurrentSelectSignal();
             m_CurAlgorithm = m_filterGroup.FindAlgBaseSourceSignal(source);
             if (m_CurAlgorithm != null)
             {

@@ -113,7 +113,7 @@ namespace Algorithm
 
         private string GetSignalName(int signaltype, string strSourceName)
         {
-            string strSignalType = (string)this.m_AlgorithmQuery.GetSignalTypeName(signaltype);
+            string strSignalType = this.m_AlgorithmQuery.GetSignalTypeName(signaltype);
             string strAlgName = "";
             string strName = strSourceName + strAlgName + strSignalType;
             return strName;

@@ -367,7 +367,7 @@ namespace Algorithm
             // Clearing first detaches the colour handler; the target is then the first output of
             // the algorithm fed by the selected signal, or stays null when there is none.
             CurDesSignal = null;
-            Signal signal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal signal = mathLeftView.GetListBoxCurrentSelectSignal();
             DHAlgorithm algorithm = m_FreqDatasClearGroup.FindAlgBaseSourceSignal(signal);
             if (algorithm == null)
             { return CurDesSignal; }

@@ -187,7 +187,7 @@ namespace Algorithm
             // algorithm, or an algorithm with no output, leaves both null instead of stale.
             m_curDhAlg = null;
             CurDesSignal = null;
-            Signal curSelectSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal curSelectSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             m_curDhAlg = m_FreqDomainDifferentialGroup.FindAlgBaseSourceSignal(curSelectSignal) as FreqDomainDifferentialAlgorithm;
             if (m_curDhAlg != null)
             {

@@ -139,7 +139,7 @@ namespace Algorithm
         /// </summary>
         private void SetFreScreenValue(int count)
         {
-            Signal signal = (Signal)mathLeftView.GetOneSignal();
+            Signal signal = mathLeftView.GetOneSignal();
             if (signal != null)
             {
                 float sampleFreq = signal.GetSampleFreq();
@@ -274,7 +274,7 @@ namespace Algorithm
 
             // The results shown are those produced for the source selected in the left list.
             // Paging walks through lsDes for that source.
-            Signal souSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal souSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             lsDes = this.m_HPGroup.GetDesSignalBySource2(souSignal);
             if (lsDes == null)
             {

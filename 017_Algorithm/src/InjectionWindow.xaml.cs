@@ -174,7 +174,7 @@ namespace Algorithm
             // linked to the selected source, and the old subscription is released even when
             // nothing is found.
             CurDesSignal = null;
-            var alga = (Signal)m_MathLeftView.GetListBoxCurrentSelectSignal();
+            var alga = m_MathLeftView.GetListBoxCurrentSelectSignal();
 
             var alg = m_InjectionGroup.FindAlgBaseSourceSignal(alga) as InjectionAlogrithm;
             if (alg == null)

@@ -182,7 +182,7 @@ namespace Algorithm
             integralAlgorithm.m_FileSuffix= m_FileSuffix;
             // The parameters are cloned so the copy's filter settings can change without affecting
             // this instance.
-            integralAlgorithm.m_IntergralAlgParam = (IntergralAlgParam)m_IntergralAlgParam.Clone();
+            integralAlgorithm.m_IntergralAlgParam = m_IntergralAlgParam.Clone();
             // The clone's filters must be configured before its file is opened.
             integralAlgorithm.PrepareAlgModule(bDelFileData: false, bResetSignal: true);
             integralAlgorithm.CreateOrOpenFile(strDirectory, bNew);
@@ -386,7 +386,7 @@ namespace Algorithm
                     // If nothing is stored, the count still advances to the end of this block so
                     // online status stays in step.
                     long nCount = nDataPos + nBlockCount;
-                    if (((Signal)integralSignal).IsStoreData())
+                    if (integralSignal.IsStoreData())
                     {
                         // Data is written to file before the coefficient is applied, so the file
                         // holds the unscaled integral while the buffer and listeners get the
@@ -426,7 +426,7 @@ namespace Algorithm
         {
             // Jump markers are taken from the scaled data, since the buffer already has the
             // coefficient applied.
-            JUMPDATA[] lstJumpData = ((PickupJumpData)signal.GetJumpData()).PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
+            JUMPDATA[] lstJumpData = signal.GetJumpData().PickJumpData(nInstantIndex, nPos, nDataCount, lstBuffer, 0, signal.GetSampleFreq());
             if (lstJumpData == null)
             {
                 return;

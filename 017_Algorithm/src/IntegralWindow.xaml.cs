@@ -220,7 +220,7 @@ namespace Algorithm
             sv = new SignalValidation(m_IntegralGroup);
             sv.m_GetDesSignal = new GetDesSignal(this.GetDesSignal);
             mathLeftView.InitSignals(m_IntegralGroup, m_ilookupSignal, sv, m_IsConsiderLink, ItemTypeEnum.CheckBox, true);
-            Signal aSingnal = (Signal)(mathLeftView.GetOneSignal());
+            Signal aSingnal = mathLeftView.GetOneSignal();
 
             // The validator gets the sample rate of the first listed signal. With no signal it
             // keeps its previous value.
@@ -363,7 +363,7 @@ namespace Algorithm
         /// </summary>
         private void ckBoxSmooth_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            m_IntegralGroup.SetIsSmooth((bool)ckBoxSmooth.IsChecked.Value);
+            m_IntegralGroup.SetIsSmooth(ckBoxSmooth.IsChecked.Value);
             ShowText();
             // Writing the box from code would raise DownFreqChange and push the value back into
             // the group. The handler is unhooked for this write and hooked again right after.

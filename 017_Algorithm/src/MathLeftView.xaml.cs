@@ -789,7 +789,7 @@ namespace Algorithm
         {
             // Committing an empty unit box clears the unit. In all-signals mode it clears it on
             // every result signal, unless their units differ and the box was simply left empty.
-            string unitStr = (string)txtUnit.Text ;
+            string unitStr = txtUnit.Text ;
 
             if (m_bCkAllSignalChecked && group != null)
             {

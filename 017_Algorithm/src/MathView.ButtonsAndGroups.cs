@@ -245,7 +245,7 @@ namespace Algorithm
             }
             else if (this.ListCollectionView.Count == 2)
             {
-                ((UIElement)this.btnMoveUp).IsEnabled = true;
+                this.btnMoveUp.IsEnabled = true;
             }
 
             // Refresh makes the grid pick up the row added to Groups and the changed button state.

@@ -330,7 +330,7 @@ namespace Algorithm
         /// </summary>
         void cmbOverlap_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strCon = (string)uiOverLap.Text; 
+            string strCon = uiOverLap.Text; 
             int overLap;
             if (int.TryParse(strCon, out overLap))
             {
@@ -491,7 +491,7 @@ namespace Algorithm
         private Signal GetDesSignal()
         {
             CurDesSignal = null;
-            Signal sourceSignal = (Signal)mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal sourceSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             if (sourceSignal == null) return CurDesSignal;
             var alg = m_OctaveGroup.FindAlgBaseSourceSignal(sourceSignal);
             if (alg == null) return CurDesSignal;//对方没有。
@@ -639,7 +639,7 @@ namespace Algorithm
         {
             // Changing the end index can change what the group reports back, so the controls are
             // rebuilt.
-            this.m_OctaveGroup.SetEndFreqIndex((int)uiEndWidth.SelectedIndex);
+            this.m_OctaveGroup.SetEndFreqIndex(uiEndWidth.SelectedIndex);
             ReInitOctave();
         }
 
@@ -662,7 +662,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void uiOctave_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int index =(int) uiOctave.SelectedIndex;
+            int index = uiOctave.SelectedIndex;
             this.m_OctaveGroup.SetOctaveType((OCTAVE_TYPE)index);
             ReInitOctave();
         }

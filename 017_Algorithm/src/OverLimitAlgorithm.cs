@@ -380,7 +380,7 @@ namespace Algorithm
                             {
                                 long nTotalDataPos = list[j].nTotalDataPos;
                                 int nPerDataCount = (int)list[j].nPerDataCount;
-                                long nUntrimmedEnd = nTotalDataPos + (long)nPerDataCount;
+                                long nUntrimmedEnd = nTotalDataPos + nPerDataCount;
                                 bool bSave = false;
                                 // Chunks wholly past the lead-in are saved as they are. A chunk
                                 // straddling it is trimmed: chunk at 400 with 200 samples and a
@@ -392,13 +392,13 @@ namespace Algorithm
                                 }
                                 else
                                 {
-                                    long nChunkEnd = nTotalDataPos + (long)nPerDataCount;
-                                    if (nChunkEnd > (long)startCalPos)
+                                    long nChunkEnd = nTotalDataPos + nPerDataCount;
+                                    if (nChunkEnd > startCalPos)
                                     {
                                         bSave = true;
-                                        nOffset += (int)((long)startCalPos - nTotalDataPos);
-                                        nTotalDataPos = (long)startCalPos;
-                                        nPerDataCount = (int)(nChunkEnd - (long)startCalPos);
+                                        nOffset += (int)(startCalPos - nTotalDataPos);
+                                        nTotalDataPos = startCalPos;
+                                        nPerDataCount = (int)(nChunkEnd - startCalPos);
                                     }
                                 }
                                 // Chunks wholly inside the lead-in are skipped here; those samples
@@ -462,7 +462,7 @@ namespace Algorithm
         {
             float[] lstYData = null;
             float[] lstXData = null;
-            sourcesignal.ReadSerialDataFromFile(nInstantIndex, 0L, (long)allNeedCount, ref lstYData, ref lstXData, false);
+            sourcesignal.ReadSerialDataFromFile(nInstantIndex, 0L, allNeedCount, ref lstYData, ref lstXData, false);
             if (lstYData.Length == allNeedCount)
             {
                 this.m_AveValue = lstYData.Average();
@@ -472,7 +472,7 @@ namespace Algorithm
                 }
                 // The lead-in itself is saved from position 0 with the new baseline removed, so
                 // the output starts at sample 0 like the source.
-                this.SaveData(signal, nInstantIndex, 0L, allNeedCount, lstYData, 0, (long)allNeedCount);
+                this.SaveData(signal, nInstantIndex, 0L, allNeedCount, lstYData, 0, allNeedCount);
                 this.m_IsCalAveValue = true;
             }
         }

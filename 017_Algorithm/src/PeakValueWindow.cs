@@ -292,7 +292,7 @@ namespace Algorithm
         /// <returns></returns>
         private Signal GetDesSignal()
         {
-            Signal signal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal signal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             // The list is kept in a field because showperback and the navigation buttons depend on
             // the same list that this call picked from.

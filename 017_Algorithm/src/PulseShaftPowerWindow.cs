@@ -205,7 +205,7 @@ namespace Algorithm
             // Reset first so that a selected signal with no algorithm, or with an empty
             // DesSignals, clears the preview instead of showing the previous curve.
             CurDesSignal = null;
-            Signal pulseSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal pulseSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             DHAlgorithm outputAlg = m_Group.FindAlgBaseSourceSignal(pulseSignal);
             if (outputAlg != null)
             {
@@ -440,7 +440,7 @@ namespace Algorithm
         {
             // Fired when the output signal's settings change elsewhere. It keeps the colour block
             // in step with that signal's colour.
-            mathLeftView.ColorBlock.Background = ElriTix.GetColorBrush(e.datachangesignal.GetColor()) as Brush;
+            mathLeftView.ColorBlock.Background = ElriTix.GetColorBrush(e.datachangesignal.GetColor());
         }
 
         /// <summary>

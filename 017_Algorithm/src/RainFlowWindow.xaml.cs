@@ -461,7 +461,7 @@ namespace Algorithm
         private Signal GetDesSignal()
         {
             // 获得目前信号
-            DHAlgorithm alg = m_RainStreamGroup.FindAlgBaseSourceSignal((Signal)mathLeftView.GetListBoxCurrentSelectSignal()) as DHAlgorithm;
+            DHAlgorithm alg = m_RainStreamGroup.FindAlgBaseSourceSignal(mathLeftView.GetListBoxCurrentSelectSignal());
 
             // When no channel is selected, or the algorithm has no outputs, the current output is
             // cleared. This also unhooks the previous signal.

@@ -132,7 +132,7 @@ namespace Algorithm
             // Assigning null first unsubscribes the previous signal, so the result is null when
             // nothing is selected or no output exists.
             CurDesSignal = null;
-            Signal source = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal source = mathLeftView.GetListBoxCurrentSelectSignal();
             DHAlgorithm g = this.reSampleGroup.FindAlgBaseSourceSignal(source);
             if (null != g)
             {

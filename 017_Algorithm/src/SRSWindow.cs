@@ -510,7 +510,7 @@ namespace Algorithm
             Signal currentselectsignal;
             DHAlgorithm m_alg = null;
 
-            currentselectsignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            currentselectsignal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             // lsDes is kept for showperback, which uses its count to decide whether the prev/next
             // arrows are shown and enabled.

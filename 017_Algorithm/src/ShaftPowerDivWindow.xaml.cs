@@ -166,7 +166,7 @@ namespace Algorithm
             // Reset first so that when the selected input has no algorithm or no outputs, the old
             // subscription is dropped and the preview gets null.
             CurDesSignal = null;
-            Signal InputSignal = (Signal)this.mathLeftView.GetListBoxCurrentSelectSignal();
+            Signal InputSignal = this.mathLeftView.GetListBoxCurrentSelectSignal();
 
             DHAlgorithm dhAlg = m_Group.FindAlgBaseSourceSignal(InputSignal);
             if (dhAlg != null && dhAlg.DesSignals != null)

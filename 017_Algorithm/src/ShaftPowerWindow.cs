@@ -180,7 +180,7 @@ namespace Algorithm
             //清空必须在该函数中才有效
             CurDesSignal = null;
 
-            Signal shaftSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal shaftSignal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             DHAlgorithm dhAlg = m_Group.FindAlgBaseSourceSignal(shaftSignal);
 

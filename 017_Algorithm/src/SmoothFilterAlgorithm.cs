@@ -15,7 +15,7 @@ namespace Algorithm
         /// <summary>
         /// 支持的信号类型
         /// </summary>
-        public static int[] SupportSignalType = new int[] { (int)ObdeVio.SignalTypeFlag.TC_MIN };
+        public static int[] SupportSignalType = new int[] { ObdeVio.SignalTypeFlag.TC_MIN };
         /// <summary>
         /// 算法参数
         /// </summary>
@@ -34,7 +34,7 @@ namespace Algorithm
         {
             m_FileName = Guid.NewGuid().ToString();
             m_FileSuffix = ".smoothfliter";
-            base.m_AlgorithmType = (int)ObdeVio.AlgorithmTypeFlag.ALG_SmoothFilter;
+            base.m_AlgorithmType = ObdeVio.AlgorithmTypeFlag.ALG_SmoothFilter;
             m_SmoothParam = new SmoothFilterParam();
             m_ExistSignalTypes.AddRange(SupportSignalType);
         }

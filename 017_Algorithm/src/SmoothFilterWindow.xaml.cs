@@ -196,7 +196,7 @@ namespace Algorithm
             // selection.
             CurDesSignal = null;
 
-            Signal listBoxSignal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal listBoxSignal = this.mathLeftView.GetListBoxCurrentSelectSignal();
             alg = m_SmoothFilterGroup.FindAlgBaseSourceSignal(listBoxSignal);
 
             // A selection with no matching algorithm, or an algorithm with no output signal,

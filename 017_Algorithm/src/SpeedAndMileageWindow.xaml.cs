@@ -265,7 +265,7 @@ namespace Algorithm
             // Going through the property, not the field, unhooks EventBaseChanged from the
             // previous target before it is replaced.
             CurDesSignal = null;
-            Signal _Signal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal _Signal = mathLeftView.GetListBoxCurrentSelectSignal();
 
             if (null != _Signal)
             {

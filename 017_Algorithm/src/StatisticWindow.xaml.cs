@@ -207,11 +207,11 @@ namespace Algorithm
             nbSecond.Value = ObdeVio.ExtFun.ToDouble(ObdeVio.ExtFun.Round(m_StatGroup.GetSecond(), 4).ToString());
             uiCbmDataBlock.Text = m_StatGroup.m_nBlockSize.ToString();
             uicmbOverLap.Text = m_StatGroup.GetOverlap().ToString();
-            nbInterval.Value = (double)m_StatGroup.GetInterval();
+            nbInterval.Value = m_StatGroup.GetInterval();
             nbFreqUp.Value = ObdeVio.ExtFun.ToDouble(m_StatGroup.GetEndFreq());
             nbFreqDown.Value = ObdeVio.ExtFun.ToDouble(m_StatGroup.GetStartFreq());
 
-            nbOctaveNum.Value = (double)m_StatGroup.GetOctCount();
+            nbOctaveNum.Value = m_StatGroup.GetOctCount();
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Algorithm
             {
                 nbFreqDown.Value = ObdeVio.ExtFun.ToDouble(m_StatGroup.GetStartFreq());
                 nbFreqUp.Value = ObdeVio.ExtFun.ToDouble(m_StatGroup.GetEndFreq());
-                nbOctaveNum.Value = (double)m_StatGroup.GetOctCount();
+                nbOctaveNum.Value = m_StatGroup.GetOctCount();
 
                 // Index 0 of m_RenneliaSignals is always the "None" placeholder added in
                 // GetAllRenneliaSignals, so a missing speed signal selects it.
@@ -420,7 +420,7 @@ namespace Algorithm
         {
             m_curDesSignal = null;
 
-            Signal tmpSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal tmpSignal = mathLeftView.GetListBoxCurrentSelectSignal();
             DHAlgorithm _dhAlg = m_StatGroup.FindAlgBaseSourceSignal(tmpSignal);
             if (_dhAlg != null)
             {
@@ -487,7 +487,7 @@ namespace Algorithm
             DelEvent();
             mathLeftView.Refresh();
 
-            Signal tmpSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;  //获取当前选择的选择
+            Signal tmpSignal = mathLeftView.GetListBoxCurrentSelectSignal();  //获取当前选择的选择
             DHAlgorithm _dhAlg = m_StatGroup.FindAlgBaseSourceSignal(tmpSignal);
 
             // This relies on m_curDesSignal having been set through GetDesSignal for the algorithm
@@ -643,7 +643,7 @@ namespace Algorithm
         /// <param name="e"></param>
         private void uiCbmDataBlock_LostFocus(object sender, RoutedEventArgs e)
         {
-            string _value = (string)uiCbmDataBlock.Text;
+            string _value = uiCbmDataBlock.Text;
 
             if (string.IsNullOrEmpty(_value))
             {

@@ -316,7 +316,7 @@ namespace Algorithm
 
         private void SetFreScreenValue(int count)
         {
-            Signal signal = (Signal)this.mathLeftView.GetOneSignal();
+            Signal signal = this.mathLeftView.GetOneSignal();
             // With no signal available, the resolution text keeps its previous value.
             if (null == signal)
             {

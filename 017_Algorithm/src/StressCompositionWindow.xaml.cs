@@ -400,12 +400,12 @@ namespace Algorithm
         }
         private void nbSecondPoint_ValueChanged(object sender, RoutedEventArgs e)
         {
-            string l_SecondPoint = ((TextBox)nbSecondPoint).Text; //从当前的从控件中取数据
+            string l_SecondPoint = nbSecondPoint.Text; //从当前的从控件中取数据
             int l_Result = -1;
             if (!int.TryParse(l_SecondPoint, out l_Result) || l_Result <= 0)
             {
                 RemoveEvent();
-                ((TextBox)nbSecondPoint).Text = m_Group.GetSecondValue().ToString();
+                nbSecondPoint.Text = m_Group.GetSecondValue().ToString();
                 AddEvent();
                 return;
             }

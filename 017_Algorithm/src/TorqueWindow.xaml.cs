@@ -112,7 +112,7 @@ namespace Algorithm
             // Clearing first also unsubscribes the old destination signal. If no algorithm or
             // destination exists, the preview is given null.
             CurDesSignal = null;
-            Signal signal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal signal = this.mathLeftView.GetListBoxCurrentSelectSignal();
             // This is the first destination signal of the algorithm built on the selected source
             // signal. Any other destination signals are ignored.
             DHAlgorithm alg = torqueGroup.FindAlgBaseSourceSignal(signal);    //初试目的信号列表

@@ -323,7 +323,7 @@ namespace Algorithm
             // is read afterwards, because Refresh may have changed the group. With no destination
             // signal, the title is blanked.
             m_curSignal = null;
-            Signal signal = this.mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+            Signal signal = this.mathLeftView.GetListBoxCurrentSelectSignal();
             if (signal != null)
             {
                 // Selecting a signal marks the group for recalculation on the next timer tick.

@@ -194,7 +194,7 @@ namespace Algorithm
     [MethodImpl(MethodImplOptions.NoInlining)]
     Signal GetDesSignal()
     {
-      Signal SourceSignal = mathLeftView.GetListBoxCurrentSelectSignal() as Signal;
+      Signal SourceSignal = mathLeftView.GetListBoxCurrentSelectSignal();
 
       //获取当前源信号的所有目标信号
       lsDes = m_CepstrumGroup.GetDesSignalBySource(SourceSignal);

@@ -54,7 +54,7 @@ namespace Algorithm
 
         private void EventSignalInfoChangeByOtherPath(object sender, SignalEventArgs e)
         {
-            this.mathLeftView.ColorBlock.Background = (Brush)ElriTix.GetColorBrush(e.datachangesignal.GetColor());
+            this.mathLeftView.ColorBlock.Background = ElriTix.GetColorBrush(e.datachangesignal.GetColor());
         }
 
         public void SetGroupParam()

@@ -73,7 +73,7 @@ namespace Algorithm.YBH
             if (m_lstSelect.Count > 0)
                 return;
 
-            string strFind = txtSearch.Text as string;
+            string strFind = txtSearch.Text;
             int index = 0;
             for (; index < m_Items.Count; index++)
             {
