@@ -135,7 +135,7 @@ namespace Algorithm
                 orderGroup = null;
             }
 
-            ((ItemsControl)listInputChannel).ItemsSource = null;
+            listInputChannel.ItemsSource = null;
             CtrlExtFun.BindData<List<SChannel>>(listInputChannel, sourceChannel, string.Empty, null, null);
         }
 
