@@ -822,7 +822,7 @@ namespace Algorithm
 
             windowParam.m_fltStartWinWidth = (float)(dataRedPos < dataBluePos ? dataRedPos : dataBluePos) / blockSize;
             windowParam.m_fltEndWinWidth = (float)(dataBluePos > dataRedPos ? dataBluePos : dataRedPos) / blockSize;
-            nbWidthValue.Value = (double)100;
+            nbWidthValue.Value = 100;
         }
         #endregion
 

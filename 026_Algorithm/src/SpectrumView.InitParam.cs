@@ -139,7 +139,7 @@ namespace Algorithm
                 if (trigTimeAlg.IsDblClickDelData())
                 {
                     ApplyIsEnabled(nbPPPercent, true);
-                    nbPPPercent.Value = (double)ReadPPPercent(trigTimeAlg);
+                    nbPPPercent.Value = ReadPPPercent(trigTimeAlg);
                 }
                 else
                 {
@@ -154,8 +154,8 @@ namespace Algorithm
             // Runs after trigTimeAlg is assigned above, since the check box visibility depends on
             // the trigger signal and store type.
             SetSaveBlockDataVisibility();
-            ApplyVisibility(btnClearData, ((Group)m_SpectrumGroup).IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
-            ApplyVisibility(btnCopyParamToAllTest, ((Group)m_SpectrumGroup).IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
+            ApplyVisibility(btnClearData, m_SpectrumGroup.IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
+            ApplyVisibility(btnCopyParamToAllTest, m_SpectrumGroup.IsOnLine() ? Visibility.Collapsed : Visibility.Visible);
             ApplyVisibility(btnCopyParamToAllTest, Visibility.Collapsed);      // 暂时不用
             AddEvent();
         }

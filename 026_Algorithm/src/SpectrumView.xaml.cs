@@ -145,7 +145,7 @@ namespace Algorithm
         /// </summary>
         private void cmbOverlap_LostFocus(object sender, RoutedEventArgs e)
         {
-            string strVal = (string)cmbOverlap.Text;
+            string strVal = cmbOverlap.Text;
             int intVal;
             // Overlap is accepted only as a whole number from 0 to 99, so 100 percent overlap is
             // impossible; empty, non-numeric or out-of-range text reverts the box to the group's
