@@ -236,7 +236,7 @@ namespace ParamSetup
             SignalDetail = Signal.GetSignalDetail();
 
             // The meterage name is looked up by the channel's meterage type, cast to int.
-            Meterage = IniCfgQuery.GetMeasureMeterageName((int)m_HardChannel.m_nMeterageType);
+            Meterage = IniCfgQuery.GetMeasureMeterageName(m_HardChannel.m_nMeterageType);
 
         }
     }
