@@ -182,7 +182,7 @@ namespace ViewControl
         {
             // Only non-negative whole numbers no higher than the current upper speed are accepted,
             // so the lower limit can never pass the upper one.
-            string nSpeed = ((TextBox)txtLowSpeed).Text;
+            string nSpeed = txtLowSpeed.Text;
             int speed;
             if (string.IsNullOrEmpty(nSpeed) || !int.TryParse(nSpeed, out speed))
             {
@@ -215,7 +215,7 @@ namespace ViewControl
 
         void txtSpeedUp_ValueChanged(object sender, RoutedEventArgs e)
         {
-            string nSpeed = ((TextBox)txtSpeedUp).Text;
+            string nSpeed = txtSpeedUp.Text;
             int speed;
             if (string.IsNullOrEmpty(nSpeed) || !int.TryParse(nSpeed, out speed))
             {
