@@ -436,7 +436,7 @@ namespace ParamSetup
             // rebuilt as a WPF colour, with alpha kept.
             System.Drawing.Color color = System.Drawing.Color.FromArgb(intColor);
             Color = System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
-            MeterageList = Channel.IniCfgQuery.GetMeterageByMeasureType((int)m_HardChannel.MeasureType);
+            MeterageList = Channel.IniCfgQuery.GetMeterageByMeasureType(m_HardChannel.MeasureType);
             Meterage = Channel.IniCfgQuery.GetMeasureMeterageName(m_HardChannel.m_nMeterageType);
         }
         /// <summary>
