@@ -553,7 +553,7 @@ namespace ViewControl
             int actioncode;
             Display.AddLineInfo lineinfo;
             Object param;
-            Signal signal = (Signal)m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
+            Signal signal = m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             actioncode = 3;
             // Command 113 is used instead of 3 only when the run is not yet drawn and the signal
             // serial is among the selected ones. Command 113 takes the SignalInfo itself, while
@@ -595,7 +595,7 @@ namespace ViewControl
             {
                 foreach (SignalInfo oSignalInfo in lstsignainfo)
                 {
-                    Signal oSignal = (Signal)m_SignalQuery.FindSignal(oSignalInfo.RunSerialNumber, oSignalInfo.SignalType, oSignalInfo.SerialNumber);
+                    Signal oSignal = m_SignalQuery.FindSignal(oSignalInfo.RunSerialNumber, oSignalInfo.SignalType, oSignalInfo.SerialNumber);
                     AddLineInfo oAddInfo;
                     if (GetAddLineInfo(oSignal, oSignalInfo.RunSerialNumber, out oAddInfo))
                     {
@@ -843,7 +843,7 @@ namespace ViewControl
             {
                 if (lstsignaInfo.Count > 0)
                 {
-                    Signal signal = (Signal)m_OnlineSignalQuery.FindSignal(lstsignaInfo[0].SignalType, (string)lstsignaInfo[0].SerialNumber);
+                    Signal signal = m_OnlineSignalQuery.FindSignal(lstsignaInfo[0].SignalType, lstsignaInfo[0].SerialNumber);
                     if (GetDataRange(lstsignaInfo[0].RunSerialNumber, signal , out instant, out start, out end))
                     {
                         PreviewInfo previewinfo = new PreviewInfo();//初始化信息
@@ -1530,7 +1530,7 @@ namespace ViewControl
             lstSignalSN.Add(1);
             if (lstsignainfo[0].RunSerialNumber == "OnLineRunSerialNumber")
             {
-                Signal oSignal = (Signal)m_OnlineSignalQuery.FindSignal(lstsignainfo[0].SignalType, (string)lstsignainfo[0].SerialNumber);
+                Signal oSignal = m_OnlineSignalQuery.FindSignal(lstsignainfo[0].SignalType, lstsignainfo[0].SerialNumber);
                 m_OnlineSignalQuery.FindSignal(lstSignalSN, ref lstYSignal, true, false);
                 // Data is read from the live buffer only for an online run whose first signal has
                 // no associated signal. Every other case reads from the file.
