@@ -434,7 +434,7 @@ namespace LORDELIX.UserControls
         public bool NewProject()
         {
             bool isNewPrj = false;
-            Algorithm.IProject IIPrj = (Algorithm.IProject)this.m_MainControlQuery.GetIProject();
+            Algorithm.IProject IIPrj = this.m_MainControlQuery.GetIProject();
             string strProjectPath = IIPrj.GetUseSelectProjectPath(m_ProjectParam.CreateProjectDir);
             if (string.IsNullOrEmpty(strProjectPath))
                 return false;
@@ -806,7 +806,7 @@ namespace LORDELIX.UserControls
                     AChInfo.ChannelNumber = aChnAttri.GetChannelName();
                     AChInfo.Tag = AChannel.GetSignalDetail();
                     AChInfo.StrMeasureType = Channel.IniCfgQuery.GetMeasureTypeName(aChnAttri.m_MeasureType);
-                    AChInfo.Meterage = Channel.IniCfgQuery.GetMeasureMeterageName((int)aChnAttri.m_MeterageType);
+                    AChInfo.Meterage = Channel.IniCfgQuery.GetMeasureMeterageName(aChnAttri.m_MeterageType);
                     AChInfo.Unit = AChannel.GetUnit();
                     AChInfo.SampleFrequency = (ObdeVio.ExtFun.FreqFormat(AChannel.GetSampleFreq())) + "Hz";
                     AChInfo.StartTime = AnalysisStartTime.ToString("yyyy-MM-dd HH:mm:ss");

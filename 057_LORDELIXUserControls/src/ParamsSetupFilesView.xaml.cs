@@ -176,12 +176,12 @@ namespace LORDELIX.UserControls
             // reset to false; DefaultView_Loaded later restores the value held in _isAnalysis.
             DirectoryRecord.IsAnylsis = true;
             m_MainControlQuery = query;
-            m_SystemParam = (DHSystemParam)m_MainControlQuery.GetSystemParam();
-            m_ProjectParam = (ProjectRunParam)m_MainControlQuery.GetProjectRunParam();
+            m_SystemParam = m_MainControlQuery.GetSystemParam();
+            m_ProjectParam = m_MainControlQuery.GetProjectRunParam();
             // SetQuery must run before the control is loaded and before any click on a view
             // button. m_ProjectParam decides whether the tree opens CreateParamDir, and
             // btnFormat_Click and InitFileViewType dereference m_SystemParam without a null check.
-            leftTreeView.SetParam((ProjectRunParam)m_MainControlQuery.GetProjectRunParam(), (ExportParam)m_MainControlQuery.GetExportParam());
+            leftTreeView.SetParam(m_MainControlQuery.GetProjectRunParam(), m_MainControlQuery.GetExportParam());
             DirectoryRecord.IsAnylsis = false;
         }
 
