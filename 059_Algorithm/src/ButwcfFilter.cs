@@ -152,7 +152,7 @@ namespace Algorithm
       Array.Clear(c, 0, ln);
       d[0] = 1.0;
       c[0] = 1.0;
-      double dFromMiddle = (double)k - (double)(l + 1) / 2.0;
+      double dFromMiddle = k - (l + 1) / 2.0;
       // The middle section of an odd order is the real pole, first-order s + 1.
       if (dFromMiddle == 0.0)
       {
@@ -162,7 +162,7 @@ namespace Algorithm
       {
         // This is the conjugate pole pair s² − 2cos((2k + l − 1)π/2l)s + 1. For l = 3, k = 1:
         // cos(4π/6) = −0.5, which gives s² + s + 1.
-        c[1] = -2.0 * Math.Cos((double)(2 * k + l - 1) * dPi / (double)(2 * l));
+        c[1] = -2.0 * Math.Cos((2 * k + l - 1) * dPi / (2 * l));
         c[2] = 1.0;
       }
       return nResult;

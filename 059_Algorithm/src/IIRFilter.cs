@@ -189,14 +189,14 @@ m_nfreqPoints-1 )*/
 				himag[i] = 0.0;
 				for (k = 0; k < nb + 1; k++)
 				{
-					realpart[i] += b[k] * Math.Cos((double)k * wt);
-					imagepart[i] -= b[k] * Math.Sin((double)k * wt);
+					realpart[i] += b[k] * Math.Cos(k * wt);
+					imagepart[i] -= b[k] * Math.Sin(k * wt);
 				}
 				
 				for (k = 0; k < na + 1; k ++)
 				{
-					denreal[i] += a[k] * Math.Cos((double)k * wt);
-					denimag[i] -= a[k] * Math.Sin((double)k * wt);
+					denreal[i] += a[k] * Math.Cos(k * wt);
+					denimag[i] -= a[k] * Math.Sin(k * wt);
 				}
 				// The squared magnitude of A. Dividing B times conj(A) by it gives B/A.
 				denominator[i] = denreal[i] * denreal[i] + denimag[i] * denimag[i];
