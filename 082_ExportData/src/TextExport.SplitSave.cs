@@ -169,7 +169,7 @@ namespace ExportData
                         else
                         {
                             object nameList;
-                            signal.GetParamValue("SignalNameList", (object)null, out nameList);
+                            signal.GetParamValue("SignalNameList", null, out nameList);
                             signalNames = (string[])nameList;
                             validDataCount = data.Length / 3;
                         }
@@ -356,14 +356,14 @@ namespace ExportData
                         }
                         else if (m_ExportParam.IsRelativeTime)
                         {
-                            sw.Write(m_Fmt, (object)ObdeVio.ExtFun.Round(xData[positions[i]], timeDigits));
+                            sw.Write(m_Fmt, ObdeVio.ExtFun.Round(xData[positions[i]], timeDigits));
                         }
                         else
                         {
                             sw.Write(m_Fmt, signal.GetValueTime(superAddInfo, startSampleTime, xData[positions[i]], timeMode, out superAddIndex, 0L).ToString(timeFormat));
                         }
                     }
-                    sw.WriteLine(m_Fmt2, (object)ObdeVio.ExtFun.Round(values[i], valueDigits));
+                    sw.WriteLine(m_Fmt2, ObdeVio.ExtFun.Round(values[i], valueDigits));
                 }
             }
         }
