@@ -151,7 +151,7 @@ namespace ExportDatas
         { 
             string desc = signal.GetSignalDetail();
             if (string.IsNullOrEmpty(desc))
-                desc = ObdeVio.MultiLanguage.GetText((int)ObdeVio.eLanguageID.EXPORT_UFFDESCRIPTION);
+                desc = ObdeVio.MultiLanguage.GetText(ObdeVio.eLanguageID.EXPORT_UFFDESCRIPTION);
             return desc;
         }
 
