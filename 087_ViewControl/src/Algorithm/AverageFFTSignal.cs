@@ -15,7 +15,7 @@ namespace Algorithm
         {
             m_SignalAttri = new FFTAttri();
             m_Header = new FFTHeader();
-            m_SignalAttri.m_SignalType = (int)Algorithm.SignalType.AVERGAEFFT;
+            m_SignalAttri.m_SignalType = Algorithm.SignalType.AVERGAEFFT;
             m_Header.m_SignalType = m_SignalAttri.m_SignalType;
             m_SignalAttri.m_IsInside = false;
             m_SignalAttri.m_IsStoreData = true;

@@ -26,7 +26,7 @@ namespace Display
             }
             addline.condition.m_Scale.m_nYScaleType = SCALE_TYPE.EMD;                             //FFT窗口题目和坐标都设为dB   
             addline.condition.m_Scale.m_nXScaleType = this.m_nXScaleType;           //FFTX轴从键盘修改   
-            addline.condition.m_YSignalType = (int)Algorithm.SignalType.FFT;
+            addline.condition.m_YSignalType = Algorithm.SignalType.FFT;
             // Y data type is fixed at 1 regardless of the source signal type.
             addline.condition.m_YDataType = 1;
             addline.condition.m_Cursor.ChangeCursorType(this.m_CursorType);
@@ -38,7 +38,7 @@ namespace Display
 
             addline.origin.m_YAxisDataCondition.m_strSourceSignalSerialNumber = m_SourceSignal.GetSerialNumber();
             addline.origin.m_YAxisDataCondition.m_nSourceSignalType = m_SourceSignal.GetSignalType();
-            addline.origin.m_YAxisDataCondition.m_nSignalType = (int)Algorithm.SignalType.FFT;
+            addline.origin.m_YAxisDataCondition.m_nSignalType = Algorithm.SignalType.FFT;
             addline.origin.m_YAxisDataCondition.SignalQuery = this.m_iSignalInfoQuery;
             addline.origin.m_YAxisDataCondition.m_bBufferRead = this.m_bBufferRead; 
 
@@ -50,7 +50,7 @@ namespace Display
             addline.condition.m_nDigitsX = this.m_nXDigits;
             addline.condition.m_nDigitsY = this.m_nYDigits;
             // Called last so the common initialisation sees all fields already filled in.
-            CommonDefine.InitOriginCondition(addline.origin,addline.condition,  m_iSignalInfoQuery, (int)Algorithm.SignalType.FFT, m_SourceSignal.GetSignalType(), m_SourceSignal.GetSerialNumber(), false);
+            CommonDefine.InitOriginCondition(addline.origin,addline.condition,  m_iSignalInfoQuery, Algorithm.SignalType.FFT, m_SourceSignal.GetSignalType(), m_SourceSignal.GetSerialNumber(), false);
             return true;
         }
     }
