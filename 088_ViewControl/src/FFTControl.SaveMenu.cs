@@ -170,7 +170,7 @@ namespace ViewControl
                 case "AvgType":
                     // Any average type other than NONE turns averaging on and then sets the type.
                     // NONE only turns averaging off and leaves the previous average type in place.
-                    if ((Algorithm.AVERAGE_TYPE)Algorithm.AVERAGE_TYPE.AVERAGE_MODE_NONE != (Algorithm.AVERAGE_TYPE)value)
+                    if (Algorithm.AVERAGE_TYPE.AVERAGE_MODE_NONE != (Algorithm.AVERAGE_TYPE)value)
                     {
                         SetCalAverage(true);
                         SetAverageType((Algorithm.AVERAGE_TYPE)value);

@@ -385,7 +385,7 @@ namespace ViewControl
             while (etr.MoveNext())
             {
                 SignalInfo tp_SignalInfo = etr.Current;
-                Signal tmpSignal = (Signal)m_SignalQuery.FindSignal(tp_SignalInfo.RunSerialNumber, tp_SignalInfo.SignalType, tp_SignalInfo.SerialNumber);
+                Signal tmpSignal = m_SignalQuery.FindSignal(tp_SignalInfo.RunSerialNumber, tp_SignalInfo.SignalType, tp_SignalInfo.SerialNumber);
                 if (tmpSignal != null)
                 {
                     m_lstSignal.Add(tmpSignal);
