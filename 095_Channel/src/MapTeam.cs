@@ -63,7 +63,7 @@ namespace Channel
 
             // Returns false with an empty list when there is no Root element; Team children are
             // read in document order.
-            XmlDocument doc = (XmlDocument)ExtFun.ToXmlDoc(strXML);
+            XmlDocument doc = ExtFun.ToXmlDoc(strXML);
 
             XmlNode root = doc.SelectSingleNode("Root");
             doc = null;

@@ -95,7 +95,7 @@ namespace Channel
         {
             lstChnKey = new List<ShowParamInfo>();
 
-            XmlDocument doc = (XmlDocument)ExtFun.ToXmlDoc(strXML);
+            XmlDocument doc = ExtFun.ToXmlDoc(strXML);
             XmlNode xml = doc.SelectSingleNode("Root");
             if (xml == null)
             {
