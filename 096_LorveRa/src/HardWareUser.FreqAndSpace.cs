@@ -129,11 +129,11 @@ namespace LorveRa
             }
             else if (nParamShowID == 80)
             {
-                lstValue = IniCfgQuery.GetMeterageByMeasureType((int)channel.MeasureType);
+                lstValue = IniCfgQuery.GetMeterageByMeasureType(channel.MeasureType);
             }
             else if (nParamShowID == 7)
             {
-                lstValue = IniCfgQuery.GetUnitByMeterage((int)channel.m_nMeterageType);
+                lstValue = IniCfgQuery.GetUnitByMeterage(channel.m_nMeterageType);
             }
             else
             {
