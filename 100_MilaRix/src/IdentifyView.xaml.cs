@@ -450,7 +450,7 @@ namespace MilaRix
             // Only time signals are searched for reference and response signals.
             List<int> lstChnStyle = new List<int>()
             {
-                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME 
+                Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME 
             };
             List<Algorithm.Signal> SignalList = new List<Algorithm.Signal>();
             m_MainController.GetOnlineQuery().FindSignal(lstChnStyle, ref SignalList, true, false);

@@ -229,7 +229,7 @@ namespace MilaRix
 
         private void DrawXYPoint(Graphics g, XYPointItem freqPointItem, ref List<PointF> lstPoint)
         {
-            QueryCommand cmd = new QueryCommand((int)Display.QUERY_ID.OPERATE_QUERY_PELS);
+            QueryCommand cmd = new QueryCommand(Display.QUERY_ID.OPERATE_QUERY_PELS);
             // One data-space point is sent for conversion; anything other than exactly one
             // returned point is skipped, so no marker is drawn for it.
             cmd.m_wParam = new float[1] { freqPointItem.XValue };
@@ -274,7 +274,7 @@ namespace MilaRix
 
         private void DrawZero(Graphics g)
         {
-            QueryCommand cmd = new QueryCommand((int)Display.QUERY_ID.OPERATE_QUERY_PELS);
+            QueryCommand cmd = new QueryCommand(Display.QUERY_ID.OPERATE_QUERY_PELS);
             // The zero line runs from xMin to xMax at Y = 0, so SetMaxMinX must be called before
             // painting or the line spans 0 to 0.
             cmd.m_wParam = new float[2] { (float)xMin,(float)xMax };
