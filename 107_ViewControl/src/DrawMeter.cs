@@ -342,7 +342,7 @@ namespace ViewControl
                 tupleList.Add(new Tuple<string, SizeF>(sam, size));
             }
 
-            float fdeltaAngle1 = (float)sweepAngle / (float)(labelCount - 1);
+            float fdeltaAngle1 = (float)sweepAngle / (labelCount - 1);
 
             // Label density is picked from the room on the label circle: every label when wide
             // enough, every second plus the middle when moderately narrow, else only the ends and

@@ -61,13 +61,13 @@ namespace ViewControl
             XmlAttribute attrLevel = node.Attributes[Xml_Level];
             if(attrLevel!=null)
             {
-                Level =(float) ObdeVio.ExtFun.ToFloat(attrLevel.Value);
+                Level = ObdeVio.ExtFun.ToFloat(attrLevel.Value);
             }
 
             XmlAttribute attrValue = node.Attributes[Xml_Value];
             if (attrValue != null)
             {
-                Value = (float)ObdeVio.ExtFun.ToFloat(attrValue.Value);
+                Value = ObdeVio.ExtFun.ToFloat(attrValue.Value);
             }
         }
     }
