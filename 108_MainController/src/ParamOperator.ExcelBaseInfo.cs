@@ -203,7 +203,7 @@ namespace MainController
                 MeasureTempChanInfo info = sisTempInfo.GetFeachInfo(isNiChannel, tempChannel.m_nMachineID, tempChannel.m_nMacChnID);
                 if (info != null)
                 {
-                    string measureName = IniCfgQuery.GetMeasureTypeName((int)tempChannel.MeasureType);
+                    string measureName = IniCfgQuery.GetMeasureTypeName(tempChannel.MeasureType);
                     //如果测量方式不相同则发生改变
                     if (measureName != info.MeasureName)
                     {
@@ -237,7 +237,7 @@ namespace MainController
                 MeasureTempChanInfo info = sisPressInfo.GetFeachInfo(isNiChannel, pressChannel.m_nMachineID, pressChannel.m_nMacChnID);
                 if (info != null)
                 {
-                    string measureName = IniCfgQuery.GetMeasureTypeName((int)pressChannel.MeasureType);
+                    string measureName = IniCfgQuery.GetMeasureTypeName(pressChannel.MeasureType);
                     //如果测量方式不相同则发生改变
                     if (measureName != info.MeasureName)
                     {
