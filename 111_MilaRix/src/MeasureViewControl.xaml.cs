@@ -101,8 +101,8 @@ namespace MilaRix
 
             //有关联关系的波形
             List<int> selectCondition = new List<int>() { 
-                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME,
-                (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT,
+                Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME,
+                Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT,
                 33,
                 55,
                 32};
@@ -1109,7 +1109,7 @@ namespace MilaRix
             userSel.m_dbEndTime = dbEndTime;
 
             List<Signal> TimeSignalList = new List<Signal>();
-            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
+            List<int> selectCondition = new List<int>() { Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             run.FindSignal(selectCondition, ref TimeSignalList);
             TimeSignalList.ForEach(F => { userSel.m_SaveSignal.Add(F); });
 
@@ -1144,7 +1144,7 @@ namespace MilaRix
             userSel.m_dbEndTime = dbEndTime;
 
             List<Signal> signalList = new List<Signal>();
-            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
+            List<int> selectCondition = new List<int>() { Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME };
             run.FindSignal(selectCondition, ref signalList);
             // The export goes into a single text file without a time column.
             signalList.ForEach(F => { userSel.m_SaveSignal.Add(F); });
@@ -1189,7 +1189,7 @@ namespace MilaRix
 
 
             List<Signal> signalList = new List<Signal>();
-            List<int> selectCondition = new List<int>() { (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME, (int)Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT };
+            List<int> selectCondition = new List<int>() { Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_TIME, Algorithm.SIGNAL_TYPE.SIGNAL_TYPE_FFT };
             run.FindSignal(selectCondition, ref signalList);
             signalList.ForEach(F => { userSel.m_SaveSignal.Add(F); });
 
