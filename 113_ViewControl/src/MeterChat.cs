@@ -183,7 +183,7 @@ namespace ViewControl
 				brush3.Dispose();
 				g.ResetTransform();
 			}
-			float unitAngle = (float)sweepAngle / (float)(labelCount - 1);
+			float unitAngle = (float)sweepAngle / (labelCount - 1);
 			// When any alarm is on, the whole band is first painted in the normal colour, then low
 			// and high bands are drawn over it. The level 2 bands are drawn before level 1, so
 			// level 1 covers the overlapping part.
@@ -220,11 +220,11 @@ namespace ViewControl
 					Color.FromArgb(45, 88, 122);
 				}
 				g.FillRectangle(new SolidBrush(color), new RectangleF(new PointF(-1f, (scaleRadius - 1f) * -1f), new SizeF(1f, tickLength)));
-				g.RotateTransform((float)sweepAngle / ((float)(labelCount - 1) * 5f));
+				g.RotateTransform(sweepAngle / ((labelCount - 1) * 5f));
 			}
 			g.ResetTransform();
 			float labelValue = (float)minCoordValue;
-			float labelStep = (float)(maxCoordValue - minCoordValue) / (float)(labelCount - 1);
+			float labelStep = (float)(maxCoordValue - minCoordValue) / (labelCount - 1);
 			g.TranslateTransform(centerPoint.X, centerPoint.Y);
 			int shownLabelCount = labelCount;
 			if (bCollapseLast)
@@ -268,8 +268,8 @@ namespace ViewControl
 					// The angle starts 90° before pieStartAngle because the rotated coordinate
 					// system used for the ticks puts zero at the top; the label is then centred on
 					// that point.
-					float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)k * labelAngle))) - list[k].Item2.Width / 2f;
-					float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)k * labelAngle))) - list[k].Item2.Height / 2f;
+					float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * (pieStartAngle - 90.0 + (double)(k * labelAngle))) - list[k].Item2.Width / 2f;
+					float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * (pieStartAngle - 90.0 + (double)(k * labelAngle))) - list[k].Item2.Height / 2f;
 					DrawString(list[k].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(labelX, labelY));
 				}
 			}
@@ -280,8 +280,8 @@ namespace ViewControl
 				{
 					if (l % labelInterval == 0 || l == list.Count / 2)
 					{
-						float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)l * labelAngle))) - list[l].Item2.Width / 2f;
-						float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)l * labelAngle))) - list[l].Item2.Height / 2f;
+						float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * (pieStartAngle - 90.0 + (double)(l * labelAngle))) - list[l].Item2.Width / 2f;
+						float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * (pieStartAngle - 90.0 + (double)(l * labelAngle))) - list[l].Item2.Height / 2f;
 						DrawString(list[l].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(labelX, labelY));
 					}
 				}
@@ -298,8 +298,8 @@ namespace ViewControl
 						{
 							break;
 						}
-						float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)m * labelAngle))) - list[m].Item2.Width / 2f;
-						float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * ((double)pieStartAngle - 90.0 + (double)((float)m * labelAngle))) - list[m].Item2.Height / 2f;
+						float labelX = (0f - (scaleRadius - 25f)) * (float)Math.Sin((Math.PI / 180.0) * (pieStartAngle - 90.0 + (double)(m * labelAngle))) - list[m].Item2.Width / 2f;
+						float labelY = (scaleRadius - 25f) * (float)Math.Cos((Math.PI / 180.0) * (pieStartAngle - 90.0 + (double)(m * labelAngle))) - list[m].Item2.Height / 2f;
 						DrawString(list[m].Item1, legendFont.OriginalFontName, 9f, color, colorStyle.FontXAxis, new PointF(labelX, labelY));
 					}
 				}
@@ -312,7 +312,7 @@ namespace ViewControl
 			{
 				maxCoordValue = minCoordValue + 1.0;
 			}
-			float valueStep = (float)(maxCoordValue - minCoordValue) / (float)(labelCount - 1);
+			float valueStep = (float)(maxCoordValue - minCoordValue) / (labelCount - 1);
 			if (valueStep == 0f)
 			{
 				valueStep = 1f;
@@ -323,8 +323,8 @@ namespace ViewControl
 			// = 10, unitAngle = 30, so a value of 50 gives 5*30 + 360 - 150 = 360, the pointer straight
 			// up.
 			float valueAngle = (float)(((double)fValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
-			float maxValueAngle = (float)(((double)maxValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
-			float minValueAngle = (float)(((double)minValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
+			float maxValueAngle = (float)((maxValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
+			float minValueAngle = (float)((minValue - minCoordValue) / (double)valueStep) * unitAngle + 360f - halfSweep;
 			// Out-of-range values are pinned to the ends of the scale so the pointer never leaves
 			// the arc.
 			if ((double)fValue > maxCoordValue)
@@ -333,7 +333,7 @@ namespace ViewControl
 			}
 			else if ((double)fValue < minCoordValue)
 			{
-				valueAngle = (float)(-sweepAngle / 2);
+				valueAngle = -sweepAngle / 2;
 			}
 			if (maxValue > maxCoordValue)
 			{
@@ -341,7 +341,7 @@ namespace ViewControl
 			}
 			else if (maxValue < minCoordValue)
 			{
-				maxValueAngle = (float)(-sweepAngle / 2);
+				maxValueAngle = -sweepAngle / 2;
 			}
 			if (minValue > maxCoordValue)
 			{
@@ -349,16 +349,16 @@ namespace ViewControl
 			}
 			else if (minValue < minCoordValue)
 			{
-				minValueAngle = (float)(-sweepAngle / 2);
+				minValueAngle = -sweepAngle / 2;
 			}
 			if (IsShowMaxMinValue)
 			{
 				// Pointers take the doubled centre because DrawLineWithArrow halves the point
 				// before translating.
-				DrawLineWithArrow(maxValueAngle + (float)offsetPointerAngle, 5f, scaleRadius, Color.Gold, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
-				DrawLineWithArrow(minValueAngle + (float)offsetPointerAngle, 5f, scaleRadius, Color.Gold, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
+				DrawLineWithArrow(maxValueAngle + offsetPointerAngle, 5f, scaleRadius, Color.Gold, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
+				DrawLineWithArrow(minValueAngle + offsetPointerAngle, 5f, scaleRadius, Color.Gold, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
 			}
-			DrawLineWithArrowAndShadow(valueAngle + (float)offsetPointerAngle, 5f, scaleRadius, Color.Red, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
+			DrawLineWithArrowAndShadow(valueAngle + offsetPointerAngle, 5f, scaleRadius, Color.Red, scaleRadius - 12f, new PointF(centerPoint.X * 2f, centerPoint.Y * 2f));
 			solidBrush.Dispose();
 		}
 
@@ -459,15 +459,15 @@ namespace ViewControl
             offsetPointerAngle = 0;
 			// The quarter dial's centre sits near the bottom edge, so the radius is limited by the
 			// width divided by √2 and by the height less a margin.
-			float dialRadius = (float)(clientRect.Width - marginWidth) / (float)Math.Sqrt(2.0);
-			if (dialRadius >= (float)(clientRect.Height - 20 - clientRect.Height / 8))
+			float dialRadius = (clientRect.Width - marginWidth) / (float)Math.Sqrt(2.0);
+			if (dialRadius >= clientRect.Height - 20 - clientRect.Height / 8)
 			{
 				dialRadius = clientRect.Height - 20 - clientRect.Height / 8;
 			}
 			circleCenterWidth = (int)dialRadius / 15;
 			// Center Y is placed so that the unused height is split evenly above and below the
 			// radius.
-			PointF centerPoint = new PointF(clientRect.X + clientRect.Width / 2, (float)clientRect.Y + ((float)clientRect.Height - (float)(clientRect.Height - dialRadius) / 2f));
+			PointF centerPoint = new PointF(clientRect.X + clientRect.Width / 2, clientRect.Y + (clientRect.Height - (float)(clientRect.Height - dialRadius) / 2f));
 			DrawMeterView(fValue, centerPoint, dialRadius, wordspaceMaxSinValue, wordspaceMinSinValue, false, false);
 		}
 
@@ -527,8 +527,8 @@ namespace ViewControl
 			}
 			PointF[] points = new PointF[3]
 			{
-				new PointF((float)hubRadius * -0.6f, (float)hubRadius * 1.8f),
-				new PointF((float)hubRadius * 0.6f, (float)hubRadius * 1.8f),
+				new PointF(hubRadius * -0.6f, hubRadius * 1.8f),
+				new PointF(hubRadius * 0.6f, hubRadius * 1.8f),
 				new PointF(0f, 0f - lineLength)
 			};
 			SolidBrush solidBrush = new SolidBrush(pColor);

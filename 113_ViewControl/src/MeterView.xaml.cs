@@ -203,7 +203,7 @@ namespace ViewControl
             string strName = (sender as RadioButton).Name;
             // The type number is the suffix of the button name: bMeterType3 sends 3. Renaming a
             // button changes the value sent.
-            ExtFun.SendCmd(chat, (int)Def.Cmd.SET_METER_TYPE, (int)ObdeVio.ExtFun.ToInt(strName.Replace(@"bMeterType", "")), null);
+            ExtFun.SendCmd(chat, (int)Def.Cmd.SET_METER_TYPE, ObdeVio.ExtFun.ToInt(strName.Replace(@"bMeterType", "")), null);
         }
 
         public void AddChildControl(System.Windows.Controls.UserControl control)
