@@ -468,7 +468,7 @@ namespace ModalAnalysis
         /// <param name="o"></param>
         private void SetCalResult(object o)
         {
-            this.Dispatcher.Invoke((System.Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 if (this.flag == 0)
                 {
@@ -491,7 +491,7 @@ namespace ModalAnalysis
                 }
                 this.stabControl.Invalidate();
                 HiddenContent(flag > 10 || flag < -20);
-            }));
+            });
         }
 
         /// <summary>

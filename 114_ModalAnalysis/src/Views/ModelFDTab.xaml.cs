@@ -58,7 +58,7 @@ namespace ModalAnalysis.Views
             {
                 // Marshalled to the UI thread because the file event may come from another thread
                 // and the views are WPF controls.
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     // Set so DisplayView does not re-run the check setup that SetCheckItem has
                     // just done.
@@ -82,7 +82,7 @@ namespace ModalAnalysis.Views
                     if (this.IsSelected)
                         this.DisplayView();
 
-                }));
+                });
             }
         }
 
