@@ -46,9 +46,9 @@ namespace MilaRix
             ModalResourceData data = method.ResourceData;
             this.txtStartFreq.Text = ExtFun.ToString(data.StartFreq, 3, "f");
             this.txtEndFreq.Text = ExtFun.ToString(data.EndFreq, 3, "f");
-            this.nbLineCount.Value = (double)data.FitNum;
-            this.nbFreqInnerOrder.Value =(double)data.OrderCount;
-            this.nbFreqOuterOrder.Value = (double)data.AddMode;
+            this.nbLineCount.Value = data.FitNum;
+            this.nbFreqInnerOrder.Value =data.OrderCount;
+            this.nbFreqOuterOrder.Value = data.AddMode;
             // The outer order only applies to the Poly method, so it stays disabled for every
             // other method.
             this.nbFreqOuterOrder.IsEnabled = Util.IsPoly;

@@ -132,7 +132,7 @@ namespace MilaRix
 
         public void RefreshParam()
         {
-            ((ViewControl.CommonControl)freqControl).GetChat().ReSetStyleParam();
+            freqControl.GetChat().ReSetStyleParam();
         }
         /// <summary>
         /// Rebinds the grid and selects the first row, which raises SelectionChanged and therefore
