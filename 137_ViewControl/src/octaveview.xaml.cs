@@ -253,7 +253,7 @@ namespace ViewControl
         //Foucus发生 
         private void cmbOverlap_LostFocus(object sender, RoutedEventArgs e)
         {
-            string str = (string)cmbx_Overlap.Text;
+            string str = cmbx_Overlap.Text;
             int value = 0;
             if (String.IsNullOrEmpty(str) || !int.TryParse(str, out value) || value < 0 || value > 99)
             {
@@ -665,7 +665,7 @@ namespace ViewControl
                     }
                     else
                     {
-                        (o as OctaveControl).SetOctaveType((int)uiOctaveType.SelectedIndex);
+                        (o as OctaveControl).SetOctaveType(uiOctaveType.SelectedIndex);
                         o.GetChat().m_bSendSyncView = false; ;
                     }
 
@@ -673,7 +673,7 @@ namespace ViewControl
             }
             else
             {
-                octControl.SetOctaveType((int)uiOctaveType.SelectedIndex);
+                octControl.SetOctaveType(uiOctaveType.SelectedIndex);
             }
 
             ReInitOctave();
