@@ -192,7 +192,7 @@ namespace ParamCommonControl
             // Converts the stored int ARGB colour into a WPF colour, keeping alpha.
             System.Drawing.Color color = System.Drawing.Color.FromArgb(signal.GetColor());
             ch.Color = Color.FromArgb(color.A, color.R, color.G, color.B);
-            ch.MeasureType = Channel.IniCfgQuery.GetMeasureTypeName((int)hard.MeasureType);
+            ch.MeasureType = Channel.IniCfgQuery.GetMeasureTypeName(hard.MeasureType);
 
             ch.SignalSerialNum = m_HardWareCtrl.GetParamValue(hard, 53);
 

@@ -532,8 +532,8 @@ namespace ParamCommonControl
             cmbSweptWay.DataContext = CurrentParam;
 
             cmbChn.ItemsSource = CurrentParam.WPFChannelList;
-            ((TextBox)txtA).Text = CurrentParam.A.ToString();
-            ((TextBox)txtB).Text = CurrentParam.B.ToString();
+            txtA.Text = CurrentParam.A.ToString();
+            txtB.Text = CurrentParam.B.ToString();
 
             // With no custom signal chosen, the channel combo and X unit text keep their previous
             // contents.
@@ -598,21 +598,21 @@ namespace ParamCommonControl
         private void HideAllParamUI()
         {
             this.comBoType.Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtBreadth).Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtPhasic).Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtFreq).Visibility = Visibility.Collapsed;
+            this.txtBreadth.Visibility = Visibility.Collapsed;
+            this.txtPhasic.Visibility = Visibility.Collapsed;
+            this.txtFreq.Visibility = Visibility.Collapsed;
 
-            ((UIElement)this.txtStartFreq).Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtEndFreq).Visibility = Visibility.Collapsed;
+            this.txtStartFreq.Visibility = Visibility.Collapsed;
+            this.txtEndFreq.Visibility = Visibility.Collapsed;
             this.comBoSweptType.Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtSweptRate).Visibility = Visibility.Collapsed;
+            this.txtSweptRate.Visibility = Visibility.Collapsed;
 
-            ((UIElement)this.txtPeriod).Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtHoldSpace).Visibility = Visibility.Collapsed;
+            this.txtPeriod.Visibility = Visibility.Collapsed;
+            this.txtHoldSpace.Visibility = Visibility.Collapsed;
             this.itemDisk1.Visibility = Visibility.Collapsed;
             this.itemsFeedBack.Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtUpTime).Visibility = Visibility.Collapsed;
-            ((UIElement)this.txtDownTime).Visibility = Visibility.Collapsed;
+            this.txtUpTime.Visibility = Visibility.Collapsed;
+            this.txtDownTime.Visibility = Visibility.Collapsed;
             this.customGrid.Visibility = Visibility.Collapsed;
         }
 
@@ -633,7 +633,7 @@ namespace ParamCommonControl
             {
                 case (int)WareType.Noise:     /*幅值 */
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPhasic).Visibility = ((UIElement)this.txtFreq).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPhasic.Visibility = this.txtFreq.Visibility = Visibility.Visible;
 
                         // The feedback panel appears only when the helper reports feedback
                         // support, and only for these two wave types.
@@ -645,12 +645,12 @@ namespace ParamCommonControl
                     break;
                 case (int)WareType.Triangular: /*幅值 */
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPhasic).Visibility = ((UIElement)this.txtFreq).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPhasic.Visibility = this.txtFreq.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.Sweet:     /* 扫频, 按线性、对数不同显示起止频率、速率*/
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtStartFreq).Visibility = ((UIElement)this.txtEndFreq).Visibility = this.comBoSweptType.Visibility = ((UIElement)this.txtSweptRate).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtStartFreq.Visibility = this.txtEndFreq.Visibility = this.comBoSweptType.Visibility = this.txtSweptRate.Visibility = Visibility.Visible;
                         if (SignalSourceHelper.m_bSupportFeadBack)
                         {
                             this.itemsFeedBack.Visibility = Visibility.Visible;
@@ -659,17 +659,17 @@ namespace ParamCommonControl
                     break;
                 case (int)WareType.Square:    /* 方波：幅值、周期 */
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPeriod).Visibility = ((UIElement)this.txtHoldSpace).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPeriod.Visibility = this.txtHoldSpace.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.Pulsewide: /* 脉宽调制波: 幅值、频率、周期 */
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPeriod).Visibility = ((UIElement)this.txtHoldSpace).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPeriod.Visibility = this.txtHoldSpace.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.Sinsweet: /* 正弦信号: 幅值、频率、间隔 */
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPeriod).Visibility = ((UIElement)this.txtFreq).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPeriod.Visibility = this.txtFreq.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.Disk:      /*磁盘波形*/
@@ -679,22 +679,22 @@ namespace ParamCommonControl
                     break;
                 case (int)WareType.Coscosine: /*正余弦*/
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPeriod).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPeriod.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.W_Rectangle: /*脉冲串*/
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtPeriod).Visibility = ((UIElement)this.txtHoldSpace).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtPeriod.Visibility = this.txtHoldSpace.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.RECTANGLE_AM: /*方波幅度调制*/
                     {
-                       ((UIElement)txtPeriod).Visibility = ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtUpTime).Visibility = ((UIElement)this.txtDownTime).Visibility = Visibility.Visible;
+                       txtPeriod.Visibility = this.txtBreadth.Visibility = this.txtUpTime.Visibility = this.txtDownTime.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.WOBBLE_LOG_NOISE: /*对数扫频噪声发生器*/
                     {
-                        ((UIElement)this.txtBreadth).Visibility = ((UIElement)this.txtStartFreq).Visibility = ((UIElement)this.txtEndFreq).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = this.txtStartFreq.Visibility = this.txtEndFreq.Visibility = Visibility.Visible;
                     }
                     break;
                 case (int)WareType.CUSTOM: /*自定义*/
@@ -705,7 +705,7 @@ namespace ParamCommonControl
                 // Any unlisted wave type shows only the amplitude box.
                 default:        /*默认先显示幅值 虽然代码默认改为噪声发生器*/
                     {
-                        ((UIElement)this.txtBreadth).Visibility = Visibility.Visible;
+                        this.txtBreadth.Visibility = Visibility.Visible;
                     }
                     break;
             }

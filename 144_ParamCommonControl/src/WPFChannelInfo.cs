@@ -1021,8 +1021,8 @@ namespace ParamCommonControl
             }
             //当前测量类型的可显示的单位和单位对应的ID
 
-            this.MeterageList = Channel.IniCfgQuery.GetMeterageByMeasureType((int)hardChannel.MeasureType);
-            this.MeterageIDList = Channel.IniCfgQuery.GetMeterageIDByMeasureType((int)hardChannel.MeasureType);
+            this.MeterageList = Channel.IniCfgQuery.GetMeterageByMeasureType(hardChannel.MeasureType);
+            this.MeterageIDList = Channel.IniCfgQuery.GetMeterageIDByMeasureType(hardChannel.MeasureType);
             this.MeterageID = hardChannel.m_nMeterageType;
 
             if (hardChannel.IsExtraSpeedAsChn())

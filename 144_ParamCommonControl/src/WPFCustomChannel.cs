@@ -224,7 +224,7 @@ namespace ParamCommonControl
                 this.Signal = signal;
             }
             ChannelName = signal.GetName();
-            this.MeasureType = Channel.IniCfgQuery.GetMeasureTypeName((int)m_HardChannel.MeasureType);
+            this.MeasureType = Channel.IniCfgQuery.GetMeasureTypeName(m_HardChannel.MeasureType);
             this.Meterage = Channel.IniCfgQuery.GetMeasureMeterageName(m_HardChannel.m_nMeterageType);
             this.FactUnit = m_HardChannel.GetFactUnit();
 
