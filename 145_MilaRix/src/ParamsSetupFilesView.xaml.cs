@@ -708,16 +708,16 @@ namespace MilaRix
             {
                 wpFiles.Visibility = Visibility.Visible;
                 lvFiles.Visibility = Visibility.Hidden;
-                ((DHImageButton)btnFormat).IsSelected = true;
-                ((DHImageButton)btnFormat2).IsSelected = false;
+                btnFormat.IsSelected = true;
+                btnFormat2.IsSelected = false;
                 isRadio = false;
             }
             else
             {
                 wpFiles.Visibility = Visibility.Hidden;
                 lvFiles.Visibility = Visibility.Visible;
-                ((DHImageButton)btnFormat).IsSelected = false;
-                ((DHImageButton)btnFormat2).IsSelected = true;
+                btnFormat.IsSelected = false;
+                btnFormat2.IsSelected = true;
             }
 
             // true means list view. The choice is kept in the system parameters and restored by
