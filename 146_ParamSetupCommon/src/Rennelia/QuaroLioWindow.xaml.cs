@@ -462,7 +462,7 @@ namespace ParamSetupCommon.Rennelia
             else
             {
                 cbUnit.IsEnabled = true;
-                FenbeVel.WpfExtFun.AddRange(cbUnit.Items, Channel.IniCfgQuery.GetUnitByMeterage((int)this.m_HardChannel.m_nMeterageType));
+                FenbeVel.WpfExtFun.AddRange(cbUnit.Items, Channel.IniCfgQuery.GetUnitByMeterage(this.m_HardChannel.m_nMeterageType));
                 //模拟通道的转速单位可能发生变化
                 cbUnit.Text = m_Channel.Signal.GetUnit();
             }
