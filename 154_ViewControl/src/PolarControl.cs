@@ -53,7 +53,7 @@ namespace ViewControl
             if (m_SignalQuery == null || m_SelSignalSerial == null)
                 return;
 
-            Signal xSignal = m_SignalQuery.FindSignal(signainfo.RunSerialNumber, (int)signainfo.SignalType, signainfo.SerialNumber);
+            Signal xSignal = m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
 
             // A serial number already in the selection marks that line; any other adds a new line.
             bool rest = Array.Exists(m_SelSignalSerial, (F => F == signainfo.SerialNumber));
