@@ -42,7 +42,7 @@ namespace PreviewControl
                 int nBlockSize = ReadSampleBlockSize(m_signal);
                 // The end time is the time of the last sample in a block, e.g. 1001 samples at
                 // 1000 Hz end at 1.0 s.
-                m_SignalEndTime = ((double)(nBlockSize - 1)) / ((double)ReadSampleFreq(m_signal));
+                m_SignalEndTime = (nBlockSize - 1) / ((double)ReadSampleFreq(m_signal));
                 m_SignalStartTime = 0.0;
                 // An instant index past the current count starts again at the first instant and
                 // forces the time area to be reapplied.
@@ -235,7 +235,7 @@ namespace PreviewControl
             if (nBlockSize > m_maxdotCount || m_PreViewState == PreViewState.None)
             {
                 m_bSignalDataMax = true;
-                m_TotalCount = (long)nBlockSize;
+                m_TotalCount = nBlockSize;
                 DataPanel.Invalidate();
                 return;
             }
@@ -265,20 +265,20 @@ namespace PreviewControl
             {
                 if (m_signal.IsRealTime())
                 {
-                    nReadCount = m_signal.ReadSerialDataFromBuffer(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, true);
+                    nReadCount = m_signal.ReadSerialDataFromBuffer(nInstantIndex, startpos, _TotalCount, ref dt, ref vt, true);
                 }
                 else
                 {
-                    nReadCount = m_signal.ReadSerialDataFromFile(nInstantIndex, startpos, (long)_TotalCount, ref dt, ref vt, true);
+                    nReadCount = m_signal.ReadSerialDataFromFile(nInstantIndex, startpos, _TotalCount, ref dt, ref vt, true);
                 }
             }
             else if (IsSignalRealTime(m_signal))
             {
-                nReadCount = m_signal.ReadStatDataFromBuffer(nInstantIndex, (float)startpos, (float)_TotalCount, out dt, out vt, out list);
+                nReadCount = m_signal.ReadStatDataFromBuffer(nInstantIndex, startpos, _TotalCount, out dt, out vt, out list);
             }
             else
             {
-                nReadCount = m_signal.ReadStatDataFromFile(nInstantIndex, startpos, (long)_TotalCount, out dt, out vt, out list);
+                nReadCount = m_signal.ReadStatDataFromFile(nInstantIndex, startpos, _TotalCount, out dt, out vt, out list);
             }
             m_TotalCount = nReadCount;
 
@@ -309,7 +309,7 @@ namespace PreviewControl
 
             // Up to two samples per screen dot are drawn as they are, since thinning would not
             // reduce the point count.
-            if (nReadCount <= (long)m_dotCount * 2L)
+            if (nReadCount <= m_dotCount * 2L)
             {
                 m_LineData = new PointF[nReadCount];
                 for (int i = 0; i < nReadCount; i++)
@@ -324,7 +324,7 @@ namespace PreviewControl
             // Thinning: each of m_dotCount buckets covers nReadCount/m_dotCount samples, e.g. 10000
             // samples over 500 dots gives 20 per bucket, and each bucket yields two points, so the
             // output holds m_dotCount * 2 points.
-            double dBucketSize = (double)nReadCount / (double)m_dotCount;
+            double dBucketSize = (double)nReadCount / m_dotCount;
             m_LineData = new PointF[m_dotCount * 2];
             for (int k = 0; k < m_dotCount; k++)
             {
