@@ -67,7 +67,7 @@ namespace Project
 
                     if (ParamVisiblity.IsMeterageVisible(nSignalType))
                     {
-                        ExtFun.AddParamValue(sb, Transmit, (string)IniCfgQuery.GetMeasureMeterageName((int)hc.m_nMeterageType));
+                        ExtFun.AddParamValue(sb, Transmit, IniCfgQuery.GetMeasureMeterageName(hc.m_nMeterageType));
                     }
                     if (ParamVisiblity.IsUnitVisible(sl))
                     {
