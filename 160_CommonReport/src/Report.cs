@@ -3969,7 +3969,7 @@ namespace CommonReport
                     switch (item.Value)
                     {
                         case "喷油压力":
-                            for (int j = 0; j < (int)CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames.Count; j++)
+                            for (int j = 0; j < CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames.Count; j++)
                             {
                                 // Feature values are stored in one flat list per block, so column
                                 // c maps to index c − 2 in the order of m_DicSaveType.
@@ -3978,21 +3978,21 @@ namespace CommonReport
                             colStart += CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames.Count;
                             break;
                         case "驱动电流":
-                            for (int j = 0; j < (int)CommonReport.TorreVia.StruDriveElecParam.DriveElecNames.Count; j++)
+                            for (int j = 0; j < CommonReport.TorreVia.StruDriveElecParam.DriveElecNames.Count; j++)
                             {
                                 AddExcelCell(i + 2, colStart + j, mListEigenValue[i][colStart + j - 2], ref excelRow_inner);
                             }
                             colStart += CommonReport.TorreVia.StruDriveElecParam.DriveElecNames.Count;
                             break;
                         case "针阀升程":
-                            for (int j = 0; j < (int)CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames.Count; j++)
+                            for (int j = 0; j < CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames.Count; j++)
                             {
                                 AddExcelCell(i + 2, colStart + j, mListEigenValue[i][colStart + j - 2], ref excelRow_inner);
                             }
                             colStart += CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames.Count;
                             break;
                         case "喷油速率":
-                            for (int j = 0; j < (int)CommonReport.TorreVia.StrucInjrateVelParam.InjrateVelNames.Count; j++)
+                            for (int j = 0; j < CommonReport.TorreVia.StrucInjrateVelParam.InjrateVelNames.Count; j++)
                             {
                                 AddExcelCell(i + 2, colStart + j, mListEigenValue[i][colStart + j - 2], ref excelRow_inner);
                             }
@@ -4089,28 +4089,28 @@ namespace CommonReport
                 switch (item.Value)
                 {
                     case "喷油压力":
-                        for (int j = 0; j < (int)CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames.Count; j++)
+                        for (int j = 0; j < CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames.Count; j++)
                         {
                             AddExcelCell(1, colStart + j, item.Key.GetName() + "_" + CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames[j], ref headerRow);
                         }
                         colStart += CommonReport.TorreVia.StruInjrateStressParam.InjrateStressNames.Count;
                         break;
                     case "驱动电流":
-                        for (int j = 0; j < (int)CommonReport.TorreVia.StruDriveElecParam.DriveElecNames.Count; j++)
+                        for (int j = 0; j < CommonReport.TorreVia.StruDriveElecParam.DriveElecNames.Count; j++)
                         {
                             AddExcelCell(1, colStart + j, item.Key.GetName() + "_" + CommonReport.TorreVia.StruDriveElecParam.DriveElecNames[j], ref headerRow);
                         }
                         colStart += CommonReport.TorreVia.StruDriveElecParam.DriveElecNames.Count;
                         break;
                     case "针阀升程":
-                        for (int j = 0; j < (int)CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames.Count; j++)
+                        for (int j = 0; j < CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames.Count; j++)
                         {
                             AddExcelCell(1, colStart + j, item.Key.GetName() + "_" + CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames[j], ref headerRow);
                         }
                         colStart += CommonReport.TorreVia.StruZhenFaUpParam.ZhenFaUpNames.Count;
                         break;
                     case "喷油速率":
-                        for (int j = 0; j < (int)CommonReport.TorreVia.StrucInjrateVelParam.InjrateVelNames.Count; j++)
+                        for (int j = 0; j < CommonReport.TorreVia.StrucInjrateVelParam.InjrateVelNames.Count; j++)
                         {
                             AddExcelCell(1, colStart + j, item.Key.GetName() + "_" + CommonReport.TorreVia.StrucInjrateVelParam.InjrateVelNames[j], ref headerRow);
                         }
