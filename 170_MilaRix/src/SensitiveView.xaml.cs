@@ -429,18 +429,18 @@ namespace MilaRix
         {
             // Each box is written through its Dispatcher because this is also called from data
             // events that may not run on the UI thread.
-            this.txtResMage.Dispatcher.Invoke((Action)(() =>
+            this.txtResMage.Dispatcher.Invoke(() =>
            {
                this.txtResMage.Text = mage.ToString();
-           }));
-            this.txtResPhase.Dispatcher.Invoke((Action)(() =>
+           });
+            this.txtResPhase.Dispatcher.Invoke(() =>
           {
               this.txtResPhase.Text = phase.ToString();
-          }));
-            this.txtResSensitive.Dispatcher.Invoke((Action)(() =>
+          });
+            this.txtResSensitive.Dispatcher.Invoke(() =>
            {
                this.txtResSensitive.Text = sensitity.ToString();
-           }));
+           });
         }
         private void ClearShowInfo()
         {
