@@ -144,8 +144,8 @@ namespace ProjectModel
             this.stakeParam.IsWaveSpeed = radWaveSpeed.IsChecked == true ? true : false;
             // A failed parse leaves the value at 0, so an empty or non-numeric box is reported as
             // 0.
-            float.TryParse(txtWaveSpeed.Text as string, out stakeParam.WaveSpeedValue);
-            float.TryParse(txtStakeLength.Text as string, out stakeParam.WaveLengthValue);
+            float.TryParse(txtWaveSpeed.Text, out stakeParam.WaveSpeedValue);
+            float.TryParse(txtStakeLength.Text, out stakeParam.WaveLengthValue);
         }
     }
 }
