@@ -189,7 +189,7 @@ namespace ViewControl
                                 break;
                             if (dataGridColIdx >= DataGrid.Cols) break;
                             DataGrid.set_TextMatrix(dataGridRowIdx, dataGridColIdx, ShowChannels[i].SignalValues[j].Value);
-                            if (ShowChannels[i].SignalValues.Count - j >= (int)BaseTable.MaxColumnCount)
+                            if (ShowChannels[i].SignalValues.Count - j >= BaseTable.MaxColumnCount)
                                 break;
                             dataGridColIdx++;
                         }
@@ -204,7 +204,7 @@ namespace ViewControl
                                 break;
                             if (dataGridColIdx >= DataGrid.Cols) break;
                             DataGrid.set_TextMatrix(dataGridRowIdx, dataGridColIdx, ShowChannels[i].SignalValues[j].Value);
-                            if (ShowChannels[i].SignalValues.Count - j >= (int)BaseTable.MaxColumnCount)
+                            if (ShowChannels[i].SignalValues.Count - j >= BaseTable.MaxColumnCount)
                                 break;
                             dataGridColIdx++;
                         }
@@ -216,7 +216,7 @@ namespace ViewControl
                                 break;
                             if (dataGridColIdx >= DataGrid.Cols) break;
                             DataGrid.set_TextMatrix(dataGridRowIdx, dataGridColIdx, ShowChannels[i].SignalValues[j].Value2);
-                            if (ShowChannels[i].SignalValues.Count - j >= (int)BaseTable.MaxColumnCount)
+                            if (ShowChannels[i].SignalValues.Count - j >= BaseTable.MaxColumnCount)
                                 break;
                             dataGridColIdx++;
                         }
