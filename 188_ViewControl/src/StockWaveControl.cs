@@ -71,7 +71,7 @@ namespace ViewControl
                 // If the chart already shows this signal and no layout reload is in progress, the
                 // existing line is kept rather than rebuilt. The isReload flag forces a rebuild
                 // while a layout is being loaded.
-                if ((string)(((SignalInfo)infoList[0]).SerialNumber) == (string)(((SignalInfo)signainfo).SerialNumber))
+                if (infoList[0].SerialNumber == signainfo.SerialNumber)
                 {
                     if (!isReload)
                     {
