@@ -199,9 +199,9 @@ namespace ViewControl
 			// an extra 18 px reserved at the bottom. The thumb length is the track height times
 			// panel height over content height. For example, a 200 px track, a 100 px panel and
 			// 400 px of rows give a 50 px thumb and a 150 px maximum offset.
-			this.m_TopRect = new RectangleF(panelWidth - (float)this.m_TopButton.Width, 0f, (float)this.m_TopButton.Width, (float)this.m_TopButton.Height);
-			this.m_BottomRect = new RectangleF(this.m_TopRect.Left, panelHeight - squareHeight - (float)this.m_BottomButton.Height, (float)this.m_BottomButton.Width, (float)this.m_BottomButton.Height);
-			this.m_MiddleRect = new RectangleF(panelWidth - (float)this.m_TopButton.Width, (float)this.m_TopButton.Height, (float)this.m_TopButton.Width, panelHeight - squareHeight - (float)this.m_TopButton.Height - (float)this.m_BottomButton.Height);
+			this.m_TopRect = new RectangleF(panelWidth - this.m_TopButton.Width, 0f, this.m_TopButton.Width, this.m_TopButton.Height);
+			this.m_BottomRect = new RectangleF(this.m_TopRect.Left, panelHeight - squareHeight - this.m_BottomButton.Height, this.m_BottomButton.Width, this.m_BottomButton.Height);
+			this.m_MiddleRect = new RectangleF(panelWidth - this.m_TopButton.Width, this.m_TopButton.Height, this.m_TopButton.Width, panelHeight - squareHeight - this.m_TopButton.Height - this.m_BottomButton.Height);
 			float thumbHeight = this.m_MiddleRect.Height * rate;
 			this.m_MaxLength = this.m_MiddleRect.Height - thumbHeight;
 			// A resize or a taller panel can shrink the maximum offset, so the stored thumb offset
@@ -406,7 +406,7 @@ namespace ViewControl
 		{
 			// The offset is kept within 0 and m_MaxLength, so dragging past either end stops the
 			// thumb at the end of the track.
-			float dragLength = this.m_DragLength + (float)delta;
+			float dragLength = this.m_DragLength + delta;
 			if (dragLength < 0f)
 			{
 				dragLength = 0f;
