@@ -41,7 +41,7 @@ namespace ViewControl
                 return;
             }
 
-            Signal tmpSignal = m_SignalQuery.FindSignal((string)signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
+            Signal tmpSignal = m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             if (tmpSignal == null)
             {
                 return;

@@ -632,13 +632,13 @@ namespace ViewControl
                     dict.Remove(lastKey);
                     // Rebinding is required because the dictionary is not an observable
                     // collection, so the ComboBox does not notice Add or Remove.
-                    BindData((ComboBox)m_Order, dict, index, value);
+                    BindData(m_Order, dict, index, value);
                 }
             }
             else if (!dict.ContainsKey(lastKey))
             {
                 dict.Add(lastKey, "Overall");
-                BindData((ComboBox)m_Order, dict, index, value);
+                BindData(m_Order, dict, index, value);
             }
             #endregion
         }
@@ -695,7 +695,7 @@ namespace ViewControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void tbTitle_LostFocus(object sender, RoutedEventArgs e)
         {
-            string value = (string)txtTitle.Text;
+            string value = txtTitle.Text;
 
             // Writes the title and restyles on every commit, even when the text is unchanged.
             chat.m_strTitle = value;
