@@ -104,7 +104,7 @@ namespace Display
 						// DrawLines needs at least two points.
 						if (this.m_PelsPosition.m_ReferenceLinePels[i].Length > 1)
 						{
-							Pen onePen = new Pen(this.m_MiddleData.m_ReferenceLineInfo[i].LineColor, (float)this.m_Graph.m_BoldLine);
+							Pen onePen = new Pen(this.m_MiddleData.m_ReferenceLineInfo[i].LineColor, this.m_Graph.m_BoldLine);
 							if (this.m_Graph.m_LineStyle > 0)
 							{
 								LineStyle lineStyle = new LineStyle();
@@ -315,12 +315,12 @@ namespace Display
 			// The star is laid out on a 135-unit-wide template scaled to sharpSize. With sharpSize
 			// 135 the tips span 130 pixels vertically, and the side points sit 75 above the base.
 			float scale = sharpSize / 135f;
-			PointF pointF3 = new PointF((float)x - 95f * scale / 2f, (float)y + 130f * scale / 2f);
-			PointF pointF = new PointF((float)x, (float)y - 130f * scale / 2f);
-			PointF pointF2 = new PointF((float)x + 95f * scale / 2f, (float)y + 130f * scale / 2f);
-			float y2 = (float)y + 130f * scale / 2f - 75f * scale;
-			PointF pointF4 = new PointF((float)x - 135f * scale / 2f, y2);
-			PointF pointF5 = new PointF((float)x + 135f * scale / 2f, y2);
+			PointF pointF3 = new PointF(x - 95f * scale / 2f, y + 130f * scale / 2f);
+			PointF pointF = new PointF(x, y - 130f * scale / 2f);
+			PointF pointF2 = new PointF(x + 95f * scale / 2f, y + 130f * scale / 2f);
+			float y2 = y + 130f * scale / 2f - 75f * scale;
+			PointF pointF4 = new PointF(x - 135f * scale / 2f, y2);
+			PointF pointF5 = new PointF(x + 135f * scale / 2f, y2);
 			graphicsPath.AddLine(pointF3, pointF);
 			graphicsPath.AddLine(pointF, pointF2);
 			graphicsPath.AddLine(pointF2, pointF4);
@@ -336,9 +336,9 @@ namespace Display
 		{
 			float halfSize = sharpSize / 2f;
 			GraphicsPath graphicsPath = new GraphicsPath();
-			PointF pointF = new PointF((float)x, (float)y - halfSize);
-			PointF pointF2 = new PointF((float)x - halfSize, (float)y + halfSize);
-			PointF pointF3 = new PointF((float)x + halfSize, (float)y + halfSize);
+			PointF pointF = new PointF(x, y - halfSize);
+			PointF pointF2 = new PointF(x - halfSize, y + halfSize);
+			PointF pointF3 = new PointF(x + halfSize, y + halfSize);
 			graphicsPath.AddLine(pointF, pointF2);
 			graphicsPath.AddLine(pointF2, pointF3);
 			graphicsPath.AddLine(pointF3, pointF);
