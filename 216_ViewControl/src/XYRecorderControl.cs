@@ -70,7 +70,7 @@ namespace ViewControl
             }
 
             //先返回当前改变的数据信号
-            Signal signal = (Signal)m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
+            Signal signal = m_SignalQuery.FindSignal(signainfo.RunSerialNumber, signainfo.SignalType, signainfo.SerialNumber);
             if (signal != null)
             {
                 UnRegisSourceSignal(signal);
@@ -110,7 +110,7 @@ namespace ViewControl
             {
                 if (m_SignalQuery != null)
                 {
-                    Signal signalYaxis = (Signal)m_SignalQuery.FindSignal(info.RunSerialNumber, info.SignalType, info.SerialNumber);
+                    Signal signalYaxis = m_SignalQuery.FindSignal(info.RunSerialNumber, info.SignalType, info.SerialNumber);
 
                     if (signalYaxis == null)
                     {
@@ -680,11 +680,11 @@ namespace ViewControl
 
             adLineAgent.m_strXRunSerialNumber = signalinfo1.RunSerialNumber;
 
-            adLineAgent.m_XSignal = (Signal)m_SignalQuery.FindSignal((String)signalinfo1.RunSerialNumber, signalinfo1.SignalType, (String)signalinfo1.SerialNumber);
+            adLineAgent.m_XSignal = m_SignalQuery.FindSignal(signalinfo1.RunSerialNumber, signalinfo1.SignalType, signalinfo1.SerialNumber);
 
             adLineAgent.m_strYRunSerialNumber = signalinfo2.RunSerialNumber;
 
-            adLineAgent.m_YSignal = m_SignalQuery.FindSignal((String)signalinfo2.RunSerialNumber, signalinfo2.SignalType, (String)signalinfo2.SerialNumber);
+            adLineAgent.m_YSignal = m_SignalQuery.FindSignal(signalinfo2.RunSerialNumber, signalinfo2.SignalType, signalinfo2.SerialNumber);
 
             adLineAgent.GetLineCondition(out lineinfo);
 
@@ -995,7 +995,7 @@ namespace ViewControl
             Signal signal = null;
             for (int i = 0; i < m_lstSignalInfo.Count; ++i)
             {
-                signal = (Signal)m_SignalQuery.FindSignal(m_lstSignalInfo[i].RunSerialNumber, m_lstSignalInfo[i].SignalType, m_lstSignalInfo[i].SerialNumber);
+                signal = m_SignalQuery.FindSignal(m_lstSignalInfo[i].RunSerialNumber, m_lstSignalInfo[i].SignalType, m_lstSignalInfo[i].SerialNumber);
 
                 if (signal == null)
                     continue;
@@ -1146,7 +1146,7 @@ namespace ViewControl
 
             for (int i = 0; i < m_lstSignalInfo.Count; ++i)
             {
-                signalof = (Signal)m_SignalQuery.FindSignal(m_lstSignalInfo[i].RunSerialNumber, m_lstSignalInfo[i].SignalType, m_lstSignalInfo[i].SerialNumber);
+                signalof = m_SignalQuery.FindSignal(m_lstSignalInfo[i].RunSerialNumber, m_lstSignalInfo[i].SignalType, m_lstSignalInfo[i].SerialNumber);
 
                 if (signalof == null)
                 {

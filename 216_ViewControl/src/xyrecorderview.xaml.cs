@@ -361,7 +361,7 @@ namespace ViewControl
                 return;
             }
 
-            string str = cmbCount.Text as string;
+            string str = cmbCount.Text;
             if (string.IsNullOrEmpty(str))
             {
                 return;
