@@ -402,7 +402,7 @@ namespace ParamSetup
                 CalibrateValue calibrateValue = new CalibrateValue();
                 // A measured value is copied only if one exists. Otherwise it stays at the
                 // CalibrateValue default.
-                calibrateValue.bCalibrate = info.DemarcateState == DemarcateState.Demarcated ? true : false;
+                calibrateValue.bCalibrate = info.DemarcateState == DemarcateState.Demarcated;
                 calibrateValue.fltStandValue = info.Step;
                 if (info.StepValue != null)
                 {
@@ -615,7 +615,7 @@ namespace ParamSetup
                             // Only the state change is handled. The measured value is copied only
                             // on the transition to Demarcated, so cleared or unconfirmed values
                             // never reach the channel.
-                            dicIdValue[key].bCalibrate = info.DemarcateState == DemarcateState.Demarcated ? true : false;
+                            dicIdValue[key].bCalibrate = info.DemarcateState == DemarcateState.Demarcated;
                             if (info.StepValue != null && info.DemarcateState == DemarcateState.Demarcated)
                             {
                                 dicIdValue[key].fltMeasureValue = (float)info.StepValue.Value;

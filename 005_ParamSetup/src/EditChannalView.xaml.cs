@@ -390,7 +390,7 @@ namespace ParamSetup
             txtSetupParts.Text = channel.SetupParts;
             txtSort.Text = channel.Sort;
             //初始化四种公式参数
-            this.rbTransFactor.IsChecked = channel.m_HardChannel.m_nUseCoiefType == 0 ? true : false;
+            this.rbTransFactor.IsChecked = channel.m_HardChannel.m_nUseCoiefType == 0;
             this.tbTransFactor.Text = this.channel.m_HardChannel.m_fltTransFactor.ToString();
             // For measure type 4 with meterage type 7, the factor unit is the range unit followed
             // by localized text 686. Otherwise it is the electrical unit.
@@ -402,9 +402,9 @@ namespace ParamSetup
             {
                 this.tbTransFactorUnit.Text = channel.m_HardChannel.GetElecUnit();
             }
-            rbCalibrate.IsChecked = (hardChannel.m_nUseCoiefType == 2 ? true : false);
+            rbCalibrate.IsChecked = (hardChannel.m_nUseCoiefType == 2);
             tbCalibrateResult.Text = hardChannel.m_CalibrateParam.GetDetail();
-            rbCalibrateQuotiety.IsChecked = (hardChannel.m_nUseCoiefType == 1 ? true : false);
+            rbCalibrateQuotiety.IsChecked = (hardChannel.m_nUseCoiefType == 1);
             tbCalibrateCoiefResult.Text = CalibrateCoief.GetDetail(hardChannel.m_CalirateCoief.m_dbKCoief, hardChannel.m_CalirateCoief.m_dbBCoief);
             this.m_DemQuView.Init();
             //特殊系数

@@ -99,7 +99,7 @@ namespace ParamSetup
                 bool bshow = true;
                 if (x.Attribute("show") != null)
                 {
-                    bshow = int.Parse(x.Attribute("show").Value) == 1 ? true : false;
+                    bshow = int.Parse(x.Attribute("show").Value) == 1;
                 }
                 XAttribute defaultattr = x.Attribute("default");
                 // A category is listed only if its name is new, its ID is not hidden and show is
