@@ -815,7 +815,7 @@ namespace Algorithm
 
                             // Storage of every output is decided by the first destination signal
                             // only.
-                            bool bWriteData = DesSignals[0].IsStoreData() ? true : false;
+                            bool bWriteData = DesSignals[0].IsStoreData();
                             // x is the block start time in seconds: with a block size of 128 at
                             // 12,800 Hz, block 3 starts at 3 * 128 / 12800 = 0.03 s.
                             float x = 1.0f / GetSampleFreq() * m_nAnalysisBlockSize * nBlockIndex;
