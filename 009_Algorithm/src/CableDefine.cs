@@ -31,7 +31,7 @@ namespace Algorithm
             // Only the value 1 turns this on; a missing key, 0 or any other number leaves it off.
             IsCreateCableSignal = commonIniFile.ReadInt("SystemParameter", "IsCreateCableSignal", 0) == 1? true :false;
 
-            IsFengLingDuBridge = commonIniFile.ReadInt("SystemParameter", "IsFengLingDuBridge", 0) == 1 ? true : false;
+            IsFengLingDuBridge = commonIniFile.ReadInt("SystemParameter", "IsFengLingDuBridge", 0) == 1;
             // The frequency band is read only in this mode; otherwise both limits stay at 0.
             if (IsFengLingDuBridge)
             {
