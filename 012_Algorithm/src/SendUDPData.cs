@@ -334,7 +334,7 @@ namespace Algorithm
             {
                 // Takes the oldest queued packet that matches the next expected serial number; if
                 // one is missing the cycle stops there.
-                PackUDPData resultPack = m_lstPackUDPData.Find(F => (F != null && F.m_PackShujvbianhao == m_SendUDPPackSerialNum[0]) ? true : false);
+                PackUDPData resultPack = m_lstPackUDPData.Find(F => (F != null && F.m_PackShujvbianhao == m_SendUDPPackSerialNum[0]));
                 if (resultPack == null)
                 {
                     break;

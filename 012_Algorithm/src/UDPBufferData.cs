@@ -46,7 +46,7 @@ namespace Algorithm
         {
             lock (m_obj)
             {
-                return m_SendData.Count > 0 ? true : false;
+                return m_SendData.Count > 0;
             }
         }
 
