@@ -333,7 +333,7 @@ namespace Algorithm
 
             // The column header is written only when the file is new, so appending to an existing
             // log does not repeat it.
-            bool isBeginFile = File.Exists(filePath) ? false : true;
+            bool isBeginFile = !File.Exists(filePath);
             try
             {
                 m_LogStream = new StreamWriter(filePath, true);
