@@ -340,12 +340,12 @@ namespace Algorithm
                     int.TryParse(strValue, out val);
                     // Any nonzero integer reads as true, which matches the 1 or 0 that Save
                     // writes.
-                    this.m_EnableHandTrig = val != 0 ? true : false;
+                    this.m_EnableHandTrig = val != 0;
                     break;
 
                 case XML_USE_MTS_SAMPLE_STATUS:
                     int.TryParse(strValue, out val);
-                    this.m_UseMTSSampleStatus = val != 0 ? true : false;
+                    this.m_UseMTSSampleStatus = val != 0;
                     break;
                 case XML_MTS_SIGID:
                     //MTS触发
@@ -369,12 +369,12 @@ namespace Algorithm
 
                 case XML_USE_TRIG_CHAN:
                     int.TryParse(strValue, out val);
-                    this.m_UseTrigChan = val != 0 ? true : false;
+                    this.m_UseTrigChan = val != 0;
                     break;
                 case XML_DEL_MINMAX:
                     int intDel;
                     int.TryParse(strValue, out intDel);
-                    this.m_DelMinMax = intDel != 0 ? true : false;
+                    this.m_DelMinMax = intDel != 0;
                     break;
                 //定时采集
                 case XML_TIME_INTERVAL:
@@ -385,7 +385,7 @@ namespace Algorithm
                     break;
                 case XML_IS_CYCLE:
                     int.TryParse(strValue, out val);
-                    this.m_IsCycle = val != 0 ? true : false;
+                    this.m_IsCycle = val != 0;
                     break;
                 case XML_MTS_FILE_PATH:
                     m_MTSFilePath = strValue;

@@ -43,7 +43,7 @@ namespace Algorithm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsSameSignal(int signalType, string serialNumber)
         {
-            return this.m_SignalAttri.m_SerialNumber == serialNumber ? true : false;
+            return this.m_SignalAttri.m_SerialNumber == serialNumber;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -778,13 +778,13 @@ namespace Algorithm
                 case NEGATIVEDELAY:
                     int nIsPositice = 0;
                     int.TryParse(nodeValue, out nIsPositice);
-                    m_IsPositive = nIsPositice == 1 ? true : false;
+                    m_IsPositive = nIsPositice == 1;
                     break;
                 case INSIDE:
                     int nInside = 0;
                     int.TryParse(nodeValue, out nInside);
 
-                    m_IsInside = (nInside == 1 ? true : false);
+                    m_IsInside = (nInside == 1);
                     break;
                 case STATUS:
                     byte.TryParse(nodeValue, out m_Status);
@@ -792,7 +792,7 @@ namespace Algorithm
                 case STOREDATA:
                     int bStore = 0;
                     int.TryParse(nodeValue, out bStore);
-                    m_IsStoreData = (bStore==1 ? true : false);
+                    m_IsStoreData = (bStore==1);
                     break;
                 case VALID:
                     // The stored validity is ignored on load, so m_StateValid keeps its
@@ -834,7 +834,7 @@ namespace Algorithm
                 case AUTOGETSCALE:
                     int autoGetScale = 0;
                     int.TryParse(nodeValue, out autoGetScale);
-                    m_IsAutoGetScale = autoGetScale == 1 ? true : false;
+                    m_IsAutoGetScale = autoGetScale == 1;
                     break;
                 case MAXSCALEVALUE:
                     double.TryParse(nodeValue, out m_MaxScaleValue);
