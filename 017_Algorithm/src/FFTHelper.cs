@@ -16,9 +16,9 @@ namespace Algorithm
 			CommonIniFile iniFile = new CommonIniFile(ValteRio.HardWareCfgPath);
 			// Only the exact value 1 turns a switch on; a missing key falls back to 0, and any
 			// other number such as 2 or -1 also reads as off.
-			IsExistAveFFTCountSignal = ((ReadIniInt(iniFile, "SystemParameter", "IsExistAveFFTCountSignal", 0) == 1) ? true : false);
-			IsAveFFTCalFrontBlockOnly = ((ReadIniInt(iniFile, "SystemParameter", "IsAveFFTCalFrontBlockOnly", 0) == 1) ? true : false);
-			IsExportFFTAmpValue = ((ReadIniInt(iniFile, "SystemParameter", "IsExportFFTAmpValue", 0) == 1) ? true : false);
+			IsExistAveFFTCountSignal = (ReadIniInt(iniFile, "SystemParameter", "IsExistAveFFTCountSignal", 0) == 1);
+			IsAveFFTCalFrontBlockOnly = (ReadIniInt(iniFile, "SystemParameter", "IsAveFFTCalFrontBlockOnly", 0) == 1);
+			IsExportFFTAmpValue = (ReadIniInt(iniFile, "SystemParameter", "IsExportFFTAmpValue", 0) == 1);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -104,7 +104,7 @@ namespace Algorithm
         private bool IsSupportDoubleAmp(CommonIniFile m_IniFile)
         {
             // A missing key reads as 0, so the option defaults to off.
-            return (m_IniFile.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0) ? true : false;
+            return (m_IniFile.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0);
         }
 
         /// <summary>
@@ -114,12 +114,12 @@ namespace Algorithm
         /// <returns></returns>
         private bool IsSupportFFTWeight(CommonIniFile m_IniFile)
         {
-            return (m_IniFile.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) != 0) ? true : false;
+            return (m_IniFile.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) != 0);
         }
 
         private bool IsCaldarioFFTLine(CommonIniFile m_IniFile)
         {
-            bool result = (m_IniFile.ReadInt("SystemParameter", "IsCaldarioFFTLine", 0) != 0) ? true : false;
+            bool result = (m_IniFile.ReadInt("SystemParameter", "IsCaldarioFFTLine", 0) != 0);
             // Besides returning the setting, this also stores it in m_IsCaldarioFFTLine.
             m_IsCaldarioFFTLine = result; 
             return result;

@@ -213,7 +213,7 @@ namespace Algorithm
                         // value turns the flag off rather than keeping its earlier value. Only the
                         // exact text "1" (after integer parsing) reads as true.
                         int.TryParse(strValue, out tmp);
-                        m_bLargeFFT = tmp == 1 ? true : false;
+                        m_bLargeFFT = tmp == 1;
                         break;
                     case 1:
                         // TryParse writes into the field directly, so unparsable text resets
@@ -233,33 +233,33 @@ namespace Algorithm
                         break;
                     case 4:
                         int.TryParse(strValue, out tmp);
-                        m_bAverage = tmp == 1 ? true : false;
+                        m_bAverage = tmp == 1;
                         break;
                     case 5:
                         int.TryParse(strValue, out tmp);
-                        m_bAmp = tmp == 1 ? true : false;
+                        m_bAmp = tmp == 1;
                         break;
                     case 6:
                         int.TryParse(strValue, out tmp);
-                        m_bComplex = tmp == 1 ? true : false;
+                        m_bComplex = tmp == 1;
                         break;
                     case 7:
                         int.TryParse(strValue, out tmp);
-                        m_bReal = tmp == 1 ? true : false;
+                        m_bReal = tmp == 1;
                         break;
                     case 8:
                         int.TryParse(strValue, out tmp);
-                        m_bImg = tmp == 1 ? true : false;
+                        m_bImg = tmp == 1;
                         break;
                     case 9:
                         int.TryParse(strValue, out tmp);
-                        m_bPhase = tmp == 1 ? true : false;
+                        m_bPhase = tmp == 1;
                         break;
                     case 10:
                         // The lookup index variable is reused as the parse target here; this is
                         // harmless because the switch has already branched on it.
                         int.TryParse(strValue, out ishavenode);
-                        m_IsZoomFFT = ishavenode == 1 ? true : false;
+                        m_IsZoomFFT = ishavenode == 1;
                         break;
                     default:
                         break;

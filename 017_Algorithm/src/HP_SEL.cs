@@ -48,7 +48,7 @@ namespace Algorithm
 			case HP_SEL.AVERAGE:
 				// Only "1" gives true; "0", any other number or unparseable text gives false.
 				int.TryParse(strValue,out temp);
-				this.m_bAverage = temp == 1 ? true : false;
+				this.m_bAverage = temp == 1;
 				break;
 			}
 		}

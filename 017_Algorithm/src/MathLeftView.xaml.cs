@@ -132,7 +132,7 @@ namespace Algorithm
 
             if (group.IsOnLine())
             {
-                IsShowMultiSelect = showMultiSelect == "1" ? true : false;
+                IsShowMultiSelect = showMultiSelect == "1";
             }
             else
             {

@@ -49,7 +49,7 @@ namespace Algorithm.YBData
                 var wpfSignal = new WpfYBDataSignal();
                 // An entry of 0 turns averaging on and any other value turns it off; lstAve is
                 // indexed like selSignals, so it must hold at least as many entries.
-                wpfSignal.IsAvg = (lstAve[counter] == 0) ? true : false;
+                wpfSignal.IsAvg = (lstAve[counter] == 0);
                 wpfSignal.SelectSignal = selSignals[counter];
                 wpfSignal.Header = ObdeVio.MultiLanguage.GetText(selHeaders[counter]);
                 wpfSignal.SelectSignals = lstSelectSignal;

@@ -247,7 +247,7 @@ namespace Algorithm.YBH
             }
             // FeachSignals is never cleared here, so a second call on the same instance also
             // counts groups from earlier calls.
-            return FeachSignals.Count > 0 ? true : false;
+            return FeachSignals.Count > 0;
         }
     }
 
@@ -366,7 +366,7 @@ namespace Algorithm.YBH
                     FeachSignals.Add(lstSignal);
                 }
             }
-            return this.FeachSignals.Count > 0 ? true : false;
+            return this.FeachSignals.Count > 0;
         }
         private static int GetNotNullCount(List<Signal> lstSignal)
         {
