@@ -899,7 +899,7 @@ namespace Algorithm
         {
             FenbeVel.CtrlExtFun.SetControlVisible(orderProxy.CurrentGroup == null, this.rectInit);
             FenbeVel.CtrlExtFun.SetControlEnable(true, btnCreate);
-            FenbeVel.CtrlExtFun.SetControlEnable(orderProxy.CurrentGroup == null ? false : true, btnDelete, btnOutput, cmbGroups);
+            FenbeVel.CtrlExtFun.SetControlEnable(!(orderProxy.CurrentGroup == null), btnDelete, btnOutput, cmbGroups);
         }
 
         private void SetModeControlEnable()
@@ -944,7 +944,7 @@ namespace Algorithm
                     Key = s.GetSerialNumber(),
                     Name = s.GetName(),
                     Signal = s,
-                    IsChecked = needCheck && orderProxy.CurrentGroup != null && orderProxy.CurrentGroup.FindAlgBaseSourceSignal(s) != null ? true : false
+                    IsChecked = needCheck && orderProxy.CurrentGroup != null && orderProxy.CurrentGroup.FindAlgBaseSourceSignal(s) != null
                 };
                 // A SIGNAL_DEGSPEED channel takes the name of the torque signal built on it, when
                 // such a signal exists.

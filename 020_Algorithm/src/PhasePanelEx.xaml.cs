@@ -770,7 +770,7 @@ namespace Algorithm
                     Key = item.GetSerialNumber(),
                     Name = item.GetName(),
                     Signal = item,
-                    IsChecked = needCheck ? (this.orderProxy.CurrentGroup == null || orderProxy.CurrentGroup.FindAlgBaseSourceSignal(item) == null ? false : true) : false
+                    IsChecked = needCheck ? (!(this.orderProxy.CurrentGroup == null || orderProxy.CurrentGroup.FindAlgBaseSourceSignal(item) == null)) : false
                 };
                 if (schannel.IsChecked)
                 {
