@@ -558,7 +558,7 @@ namespace Algorithm
                 int nPro = 1;
                 if(int.TryParse(strPro,out nPro))
                 {
-                    m_bNewCANPackage = (nPro == 1 ? true : false);
+                    m_bNewCANPackage = (nPro == 1);
                 }
             }
             // A value of 1 enables the ID suffix option for CAN output; a missing or invalid value
@@ -570,7 +570,7 @@ namespace Algorithm
                 Int32 nBigger = 0;
                 if(Int32.TryParse(strPro,out nBigger))
                 {
-                    bIDSuffix = (nBigger == 1 ? true : false);
+                    bIDSuffix = (nBigger == 1);
                 }
             }
             m_lststaticbuffer.Clear();
