@@ -403,20 +403,20 @@ namespace ParamSetup
             StatParam MainShaftStatParam = FindbStatParam(SHAFT_TYPE.MainShaft);
             for (int i = 0; i < Enum.GetNames(typeof(SHAFTING_STAT_TYPE)).Length; i++)
             {
-                MainShaftStatParam.CheckItems[i].IsChecked = (m_ShaftingParam.m_Spindle.m_bStat[i] == 1 ? true : false);
+                MainShaftStatParam.CheckItems[i].IsChecked = (m_ShaftingParam.m_Spindle.m_bStat[i] == 1);
             }
 
 
             StatParam OilpumpOneStatParam = FindbStatParam(SHAFT_TYPE.LubricationOilPumpOne);
             for (int i = 0; i < Enum.GetNames(typeof(SHAFTING_STAT_TYPE)).Length; i++)
             {
-                OilpumpOneStatParam.CheckItems[i].IsChecked = (m_ShaftingParam.m_LubricationOilPumpOne.m_bStat[i] == 1 ? true : false);
+                OilpumpOneStatParam.CheckItems[i].IsChecked = (m_ShaftingParam.m_LubricationOilPumpOne.m_bStat[i] == 1);
             }
 
             StatParam OilpumpTwoStatParam = FindbStatParam(SHAFT_TYPE.LubricationOilPumpTwo);
             for (int i = 0; i < Enum.GetNames(typeof(SHAFTING_STAT_TYPE)).Length; i++)
             {
-                OilpumpTwoStatParam.CheckItems[i].IsChecked = (m_ShaftingParam.m_LubricationOilPumpTwo.m_bStat[i] == 1 ? true : false);
+                OilpumpTwoStatParam.CheckItems[i].IsChecked = (m_ShaftingParam.m_LubricationOilPumpTwo.m_bStat[i] == 1);
             }
 
 
