@@ -116,7 +116,7 @@ namespace ViewControl.Views
                 // split their vector.
                 bool a = (balanceData.FirstSetup.BalanceCount == 1 && cbOneFace.Visibility == Visibility.Collapsed) ? true : cbOneFace.Visibility == Visibility.Visible;
                 CtrlExtFun.SetControlEnable(a, txtFace1Angle1, txtFace1Angle2);
-                bool b = cb2Face.Visibility == Visibility.Visible ? true : false;
+                bool b = cb2Face.Visibility == Visibility.Visible;
                 CtrlExtFun.SetControlEnable(b, txtFace2Angle1, txtFace2Angle2);
             }
             else
