@@ -38,7 +38,7 @@ namespace ViewControl
         {
             // Index 0 is "无", and -1 means nothing is selected. The grid is editable only when a
             // strap number from 1 to 10 is chosen.
-            dataGridL.IsReadOnly = cbBaoDaiNum.SelectedIndex < 1 ? true : false;
+            dataGridL.IsReadOnly = cbBaoDaiNum.SelectedIndex < 1;
         }
 
         /// <summary>
