@@ -317,7 +317,7 @@ namespace ParamSetup
             newMessage.ShowID = Convert.ToString(param.m_nMsgID, 16).ToUpper() + "h";
             // A raw message type of 0 marks a receive message. Any other value is treated as
             // transmit.
-            newMessage.IsRx = param.m_nMsgType == 0 ? true : false;
+            newMessage.IsRx = param.m_nMsgType == 0;
             newMessage.MsgName = param.m_cMessage;
             newMessage.messageType = (MessageType)param.m_nType;
             newMessage.DataLength = param.m_nDLC;
