@@ -259,7 +259,7 @@ namespace DemarcateChat
         /// <param name="e"></param>
         void fucTypeCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            this.m_WPFDemarcateParam.IsLine = this.fucTypeCombo.SelectedIndex == 0 ? true : false;
+            this.m_WPFDemarcateParam.IsLine = this.fucTypeCombo.SelectedIndex == 0;
             m_CalibrateControlManager.InitDemarcateResultDataGrid();
             // Switching the function type re-runs the calculation, so the result grid always
             // matches the selected fit.
