@@ -133,7 +133,7 @@ namespace DORVAREN.Demarcate
                 ChannelCheckedItem item0 = listBoxChannels.Items[0] as ChannelCheckedItem;
                 if (item0 != null)
                 {
-                    item0.IsSelect = nCount == listBoxChannels.Items.Count - 1 ? true : false;
+                    item0.IsSelect = nCount == listBoxChannels.Items.Count - 1;
                 }
             }
         }
@@ -377,7 +377,7 @@ namespace DORVAREN.Demarcate
                         nCount++;
                     }
                 }
-                item00.IsSelect = nCount == listBoxChannels.Items.Count - 1 ? true : false;
+                item00.IsSelect = nCount == listBoxChannels.Items.Count - 1;
             }
             m_templateControl.SelectedChannel = SelectedSignal;
             m_templateControl.InitializeTemplate();
@@ -547,7 +547,7 @@ namespace DORVAREN.Demarcate
             // Ignored while the direction picker is hidden, which is the case for items that do
             // not allow switching direction.
             if (cbDirection.Visibility != Visibility.Visible) return;
-            bool ishoz = cbDirection.SelectedIndex == 0 ? true : false;
+            bool ishoz = cbDirection.SelectedIndex == 0;
             DemarcateItem item = cbDemarcateItems.SelectedItem as DemarcateItem;
             if (item == null) return;
             item.IsHorizontalGrid = ishoz;

@@ -76,9 +76,9 @@ namespace DORVAREN.Demarcate
             this.m_standard = Convert.ToSingle(this.txtStandard.Text);
             this.m_chnCode = Convert.ToInt32(this.txtChnCode.Text);
 
-            this.m_isVoltage = (this.ckVoltage.IsChecked != null && (bool)this.ckVoltage.IsChecked) ? true : false;
-            this.m_isPositive = (this.ckPositive.IsChecked != null && (bool)this.ckPositive.IsChecked) ? true : false;
-            this.m_isOutSingle = (this.ckOutSingle.IsChecked != null && (bool)this.ckOutSingle.IsChecked) ? true : false;
+            this.m_isVoltage = (this.ckVoltage.IsChecked != null && (bool)this.ckVoltage.IsChecked);
+            this.m_isPositive = (this.ckPositive.IsChecked != null && (bool)this.ckPositive.IsChecked);
+            this.m_isOutSingle = (this.ckOutSingle.IsChecked != null && (bool)this.ckOutSingle.IsChecked);
 
             // For Voltage, single output wins over the positive flag: any time it is ticked the
             // result is OuterAC. Otherwise Positive picks InnerPositive or InnerNegative.

@@ -341,7 +341,7 @@ namespace DORVAREN.Demarcate.SensorCalibration
             m_LinerMax = DH.StringExtension.ToSingle(tbLinerMax.Text, (float)0.1);
             m_ResponseUp = DH.StringExtension.ToSingle(tbResponseUp.Text, 1);
             m_ResponseLow = DH.StringExtension.ToSingle(tbResponseLow.Text, -3);
-            m_UseLastData = cbUseLastData.IsChecked == true ? true : false;
+            m_UseLastData = cbUseLastData.IsChecked == true;
             // Only checked rows become ranges. Each range holds one standard, the row's
             // coefficient.
             for (int i = 0; i < m_lstSensorCalibrationParam.Count; i++)
@@ -652,7 +652,7 @@ namespace DORVAREN.Demarcate.SensorCalibration
         {
             // cbAllSelect.IsChecked is a nullable bool, so an indeterminate or null state counts
             // as unchecked.
-            bool isSelect = cbAllSelect.IsChecked == true ? true : false;
+            bool isSelect = cbAllSelect.IsChecked == true;
             foreach (SensorCalibrationParam param in m_lstSensorCalibrationParam)
             {
                 param.IsSelect = isSelect;

@@ -65,7 +65,7 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
                 // Zero has no sign, so the sign of the following point decides. Because 0 is
                 // followed by 0 in the list, the first zero counts as negative and the second as
                 // positive. A lone final zero would make the [1] index throw.
-                this.m_negative = this.m_Standards[1] > 0 ? false : true;
+                this.m_negative = !(this.m_Standards[1] > 0);
             }
             this.m_Standards.RemoveAt(0);
             return result;

@@ -74,7 +74,7 @@ namespace DORVAREN.Demarcate.StrainNonlinear
             else if (value == 0)
             {
                 //若为0，根据下一个值来判断
-                this.m_negative = this.m_lstStandards.Count > 1 && this.m_lstStandards[1] > 0 ? false : true;
+                this.m_negative = !(this.m_lstStandards.Count > 1 && this.m_lstStandards[1] > 0);
             }
             
             this.m_lstStandards.RemoveAt(0);

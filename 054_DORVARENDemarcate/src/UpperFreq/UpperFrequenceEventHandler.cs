@@ -199,7 +199,7 @@ namespace DORVAREN.Demarcate.UpperFreq
             string signalId = signal.GetSerialNumber();
             // The first value is kept until ClearDataBuffer or a new run clears it, so every later
             // template step is compared against the first step's amplitude.
-            bool isFirst = m_firstValue.ContainsKey(signalId) ? false : true;
+            bool isFirst = !m_firstValue.ContainsKey(signalId);
             if (!m_firstValue.ContainsKey(signalId))
             {
                 m_firstValue.Add(signalId, measureValue);

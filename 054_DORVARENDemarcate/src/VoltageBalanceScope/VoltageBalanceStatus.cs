@@ -57,7 +57,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
             {
                 // For zero, the sign comes from the next entry; zero pairs with itself, so the
                 // second zero counts as negative. A trailing zero counts as negative.
-                m_negative = m_Standards.Count > 1 && m_Standards[1] > 0 ? false : true;
+                m_negative = !(m_Standards.Count > 1 && m_Standards[1] > 0);
             }
             m_Standards.RemoveAt(0);
 

@@ -39,7 +39,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
         public bool Completed
         {
             // Done when every standard has been read.
-            get { return m_lstStandards.Count < 1 ? true : false; }
+            get { return m_lstStandards.Count < 1; }
         }
 
         public int ReadStandard()
@@ -57,7 +57,7 @@ namespace DORVAREN.Demarcate.VoltageNonlinear
             {
                 // For a zero, the next value decides polarity: a following positive means the
                 // positive pass, otherwise the negative one.
-                m_negative = m_lstStandards.Count > 1 && m_lstStandards[1] > 0 ? false : true;
+                m_negative = !(m_lstStandards.Count > 1 && m_lstStandards[1] > 0);
             }
             m_lstStandards.RemoveAt(0);
             return ret;

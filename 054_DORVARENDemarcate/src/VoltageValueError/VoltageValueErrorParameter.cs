@@ -210,7 +210,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                 // run counts as negative; a final zero keeps the previous sign.
                 if (m_Standards.Count > 1)
                 {
-                    m_negative = m_Standards[1] > 0 ? false : true;
+                    m_negative = !(m_Standards[1] > 0);
                 }
             }
             m_Standards.RemoveAt(0);

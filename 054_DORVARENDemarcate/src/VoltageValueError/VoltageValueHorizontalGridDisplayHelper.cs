@@ -328,7 +328,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
                     else if ((sourceType == SignalSourceType.DH43019 || sourceType == SignalSourceType.DH816) && isContainZeroStandart == false)
                     {
                         error = (fMeasureValue - standardValue) / standardValue;
-                        result = (Math.Abs(error) <= Precision) ? true : false;
+                        result = (Math.Abs(error) <= Precision);
                         decmarcateResult = result ? MultiLanguage.GetText(35311) : MultiLanguage.GetText(35312);
                     }
                     else
