@@ -173,7 +173,7 @@ namespace ParamSetup
                 backTrigParam.m_fltKeepTime = channel.KeepTime;
                 backTrigParam.m_lstAlarmInfo[0].m_fltTriggerLevel = channel.TriggerLevel;
                 // SignalStatus 1 means used; any other value means unused.
-                backTrigParam.m_bUsed = channel.SignalStatus == 1 ? true : false;
+                backTrigParam.m_bUsed = channel.SignalStatus == 1;
                 iochnparam.m_TrigParam.Add(backTrigParam);
             }
             channel.m_OutTrigParam = backTrigParam;

@@ -694,13 +694,13 @@ namespace ParamSetup
                 case ParamType.OutputType:
                     // Only 1 maps to true here and in the next two cases; any other int is stored
                     // as false.
-                    m_OutTrigParam.m_bTrigOutOne = (OutputType == 1 ? true : false);
+                    m_OutTrigParam.m_bTrigOutOne = (OutputType == 1);
                     break;
                 case ParamType.DWCtrlStatus:
-                    m_OutTrigParam.m_DWCtrlStatus = (DWCtrlStatus == 1 ? true : false);
+                    m_OutTrigParam.m_DWCtrlStatus = (DWCtrlStatus == 1);
                     break;
                 case ParamType.SignalStatus:
-                    m_OutTrigParam.m_bUsed = (SignalStatus == 1 ? true : false);
+                    m_OutTrigParam.m_bUsed = (SignalStatus == 1);
                     break;
                 case ParamType.ChannelID:
                     m_OutTrigParam.m_lstAlarmInfo[0].m_nChannelID = ChannelID;
