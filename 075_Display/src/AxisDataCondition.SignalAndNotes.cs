@@ -269,7 +269,7 @@ namespace Display
         //同时加入到实时记录中
         public void AddNote(NoteMark note)
         {
-            bool bRealtimeExist = (m_ChatSignal != null) ? true : false;
+            bool bRealtimeExist = (m_ChatSignal != null);
 
             for (int i = 0; i < m_lstNote.Count; ++i)
             {

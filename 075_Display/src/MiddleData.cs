@@ -190,7 +190,7 @@ namespace Display
             // The default 2097152 is 2 * 1024 * 1024 points.
             m_nXYAllMaxCount = iniFile.ReadInt(("SystemParameter"), ("XYAllMaxCount"), 2097152);
             m_bShowStatSINAD = iniFile.ReadInt(("SystemParameter"), ("ShowSINAD"), 0) != 0;
-            m_bShowStatTowStatDeal = (iniFile.ReadInt(("SystemParameter"), ("ShowTwoStatDeal"), 0)) != 0 ? true : false;
+            m_bShowStatTowStatDeal = (iniFile.ReadInt(("SystemParameter"), ("ShowTwoStatDeal"), 0)) != 0;
             // Two statistic type indexes separated by a comma; a value outside 0..23 or one that
             // is not a number is dropped, so m_TowStat may end up with zero, one or two entries.
             string[] strTowStat = iniFile.ReadString(("SystemParameter"), ("TowStat"), "0,1").Split(new char[] { ',' });
