@@ -109,7 +109,7 @@ namespace ExportDatas
             ObdeVio.CommonIniFile ini = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
             // When the setting is 1 the file starts with a TOP line and an empty line before the
             // header.
-            bool isRemoteGPSTrig = ini.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1 ? true : false;
+            bool isRemoteGPSTrig = ini.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
 
             StreamWriter sw = null;
             sw = InitStreamWriter(fn);
@@ -235,7 +235,7 @@ namespace ExportDatas
                 File.Delete(newFile);
             //独立GPS同步触发增减空行
             ObdeVio.CommonIniFile ini = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            bool isRemoteGPSTrig = ini.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1 ? true : false;
+            bool isRemoteGPSTrig = ini.ReadInt("SystemParameter", "IsSingleExtraTrig", 0) == 1;
 
             StreamWriter sw = null;
             sw = InitStreamWriter(newFile);
