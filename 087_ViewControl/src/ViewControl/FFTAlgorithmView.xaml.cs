@@ -184,7 +184,7 @@ namespace ViewControl
         private bool IsSupportDoubleAmp()
         {
             CommonIniFile hardIni = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            bool bSupportDoubleAmp = (hardIni.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) == 0 ? false : true);
+            bool bSupportDoubleAmp = (!(hardIni.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) == 0));
             return bSupportDoubleAmp;
         }
 
@@ -192,7 +192,7 @@ namespace ViewControl
         private void Init()
         {
             CommonIniFile hardIni = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            m_IsTianjinFFTLine = (hardIni.ReadInt("SystemParameter", "IsTianjinFFTLine", 0) == 0 ? false : true);
+            m_IsTianjinFFTLine = (!(hardIni.ReadInt("SystemParameter", "IsTianjinFFTLine", 0) == 0));
 
 
             m_lstWinTypeItem.Clear();
@@ -387,7 +387,7 @@ namespace ViewControl
             CommonIniFile hardIni = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
             // Unlike the other hardware flags, which accept any nonzero value, this one requires
             // exactly 1.
-            bool bFFTWeight = (hardIni.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) == 1) ? true : false;
+            bool bFFTWeight = (hardIni.ReadInt("SystemParameter", "IsSupportFFTWeight", 0) == 1);
             this.dpFFTWeight.Visibility = bFFTWeight ? Visibility.Visible : Visibility.Collapsed;
         }
 
