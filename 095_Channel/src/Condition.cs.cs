@@ -152,7 +152,7 @@ namespace Channel
                     // time off; Save writes 1 or 0, never True/False.
                     int.TryParse(strValue, out nValue);
 
-                    m_bUseAbTime = (1 == nValue ? true : false);
+                    m_bUseAbTime = (1 == nValue);
                     break;
 
                 // The binary form keeps DateTimeKind and ticks exactly, unlike the

@@ -308,7 +308,7 @@ namespace Channel
                         int.TryParse(strValue, out isOutTrigByMacValue);
                         // Only the exact value 1 enables the flag. A missing, unparsable or other
                         // value yields false when the element is present.
-                        m_IsOutTrigByMac = (isOutTrigByMacValue == 1 ? true : false);
+                        m_IsOutTrigByMac = (isOutTrigByMacValue == 1);
                         return;
                     }
                 case DELTATIME:

@@ -76,7 +76,7 @@ namespace Channel
                         int.TryParse(strValue, out value);
                         // Any value other than exactly 1, including text that fails to parse,
                         // turns jump off.
-                        m_bJump = (value == 1) ? true : false;
+                        m_bJump = (value == 1);
                         break;
                     }
                 case XML_JUMPCOUNT:
