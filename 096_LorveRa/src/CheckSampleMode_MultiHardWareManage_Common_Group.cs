@@ -450,7 +450,7 @@ namespace LorveRa
         {
             int nUseTeam;
             m_HardWareControl.GetUseTeam(out nUseTeam);
-            return (nUseTeam == 1) ? true : false;
+            return (nUseTeam == 1);
         }
 
         /// <summary>

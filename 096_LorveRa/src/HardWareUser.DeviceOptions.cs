@@ -29,7 +29,7 @@ namespace LorveRa
             m_HardWareControl.IsSupportSetupInterface(out nRet);
             // The driver reports through an int out value; only 1 means supported, and any other
             // value counts as false.
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -43,7 +43,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.IsSupportSetupInterfaceEx(instrumentType, interfaceType, out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void SetupInterface(int instrumentType, int interfaceType)
@@ -55,14 +55,14 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.IsSupportShowElec(out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool IsSupportPowerOff()
         {
             int nRet;
             m_HardWareControl.IsSupportPowerOff(out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -70,7 +70,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.PowerOff(out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -78,7 +78,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.IsSupportPowerOffEx(instrumentType, interfaceType, out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -86,7 +86,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.PowerOffEx(instrumentType, interfaceType, out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -94,7 +94,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.IsSupportOffLineSample( out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -102,21 +102,21 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.GetOffLineSampleStatus(out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool IsSupportHighSpeedSample()
         {
             int nRet;
             m_HardWareControl.IsSupportHighSpeedSample( out nRet); 
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool IsHighSpeedSample()
         {
             int nRet;
             m_HardWareControl.GetHighSpeedSampleStatus(out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool SetHighSpeedPath(List<Channel_Key_Value> lstKey)
@@ -124,7 +124,7 @@ namespace LorveRa
             string strChnValue = Channel_Key_Value.ConvertListToXML(lstKey);
             int nRet;
             m_HardWareControl.SetHighSpeedSampleFilePath(strChnValue,out nRet);
-            return (nRet == 1) ? true : false;
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool SetMacGainValue(int nGainValue)
@@ -138,7 +138,7 @@ namespace LorveRa
             int nRet;
             m_HardWareControl.SetDataGain(strSendData, nGainValue, out nRet);
 
-            return nRet == 1 ? true : false;
+            return nRet == 1;
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public int GetMacGainValue()
@@ -165,7 +165,7 @@ namespace LorveRa
             string strSendData = Channel_Key_Value.ConvertListToXML(lstChangeChn);
             int nRet;
             m_HardWareControl.ChangeAcqFullCoief(strSendData, out nRet);
-            return  (nRet == 1 ? true : false);
+            return  (nRet == 1);
             
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -217,7 +217,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.IsSupportNormalSample(out  nRet);
-            return (nRet == 1 ? true : false);
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -277,14 +277,14 @@ namespace LorveRa
             string strSendData = Channel_Key.ConvertToXML(lstChangeChn);
             int nRet;
             m_HardWareControl.IsSupportLeadResistanceTest(strSendData, out nRet);
-            return (nRet == 1 ? true : false);
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool IsSupportModifyCoief()
         {
             int nRet;
             m_HardWareControl.IsSupportModifyCoief(out nRet);
-            return ((nRet == 1) ? true : false);
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public List<Channel_Key_Value> GetChnModifyCoiefInfo(Channel_Key key,int nParamType)
@@ -309,7 +309,7 @@ namespace LorveRa
             string strSendData = Channel_Key_Value.ConvertListToXML(lstCoief);
             int nRet = 0;
             m_HardWareControl.SetChnModifyCoiefInfo(nParamType,strSendData,out nRet);
-            return ((nRet == 1) ? true : false);
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool IsSupportWaveFormVltOnlineChange()
@@ -318,7 +318,7 @@ namespace LorveRa
 
             m_HardWareControl.IsSupportChangeWaveFormVlt(out nRet);
 
-            return ((nRet == 1) ? true : false);
+            return (nRet == 1);
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool ChangeWaveFormVlt(List<Channel_Key_Value> lstVlt)
@@ -332,7 +332,7 @@ namespace LorveRa
             string strSendData = Channel_Key_Value.ConvertListToXML(lstVlt);
             int nRet = 0;
             m_HardWareControl.ChangeWaveFormVlt(strSendData, out nRet);
-            bool bRet = ((nRet == 1) ? true : false);
+            bool bRet = (nRet == 1);
             // The online channel copy changes only after the driver accepts the new levels, so the
             // two cannot drift apart on a failed call. Entries whose group or channel is not
             // found, or whose measurement info is not a WaveChanParam, are skipped quietly.
@@ -368,7 +368,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.IsGPSOutput( out nRet);
-            return nRet == 1 ? true : false;
+            return nRet == 1;
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void SetGPSOutputStatus(bool bOutput)
@@ -394,7 +394,7 @@ namespace LorveRa
         {
             int nRet;
             m_HardWareControl.SetGPSOutputPortAndBoundRate(nPort, nBoundRate, out nRet);
-            return nRet == 1 ? true : false;
+            return nRet == 1;
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool OutputGPSData(byte[] btdata, int nOffset, int nCount)
@@ -414,7 +414,7 @@ namespace LorveRa
             string strData = sb.ToString();
             int nRet;
             m_HardWareControl.OutputGPSData(strData, out nRet);
-            return (nRet == 1 ? true : false);
+            return (nRet == 1);
         }
         #endregion
 
@@ -433,7 +433,7 @@ namespace LorveRa
         {
             int nSupport;
             m_HardWareControl.IsSupportValrolorOutData(out nSupport);
-            return nSupport == 1 ? true : false;
+            return nSupport == 1;
         }
 
         #endregion
@@ -444,7 +444,7 @@ namespace LorveRa
             int nUseOutDataSource;
             m_HardWareControl.GetOutDataSourceStatusEx(nOutDataType,out nUseOutDataSource,out strServerIP,out nPort);
             // Only 1 counts as in use.
-            bUseOutDataSource = nUseOutDataSource == 1 ? true : false;
+            bUseOutDataSource = nUseOutDataSource == 1;
         }
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool SetOutDataSource(int nOutDataType, bool bUseOutDataSource,string strServerIP,int nPort)
@@ -482,7 +482,7 @@ namespace LorveRa
             // the driver result.
             m_CheckSampleStatus.CheckStatus();
             EnterPrePareSample();
-            return (nRet == 1 ? true : false);
+            return (nRet == 1);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

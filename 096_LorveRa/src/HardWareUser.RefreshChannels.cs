@@ -292,7 +292,7 @@ namespace LorveRa
             m_HardWareControl.DownBalanceData(strXml, out len);
             UpdateAllSignal();
             // The hardware must return exactly 1 for success; signals are updated either way.
-            return (1 == len) ? true : false;
+            return (1 == len);
         }
 
         public bool DownZeroData(List<Channel_Key_Value> lstZeroData)
@@ -301,7 +301,7 @@ namespace LorveRa
             int len;
             m_HardWareControl.DownZeroData(strXml, out len);
             UpdateAllSignal();
-            return (1 == len) ? true : false;
+            return (1 == len);
         }
         #endregion
 

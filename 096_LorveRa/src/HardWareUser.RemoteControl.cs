@@ -19,7 +19,7 @@ namespace LorveRa
             int nOut;
             m_HardWareControl.SetValrolorIOProtocol(strDasToLCSXML, strLCStoDasXML, out nOut);
             // Only 1 counts as success; every other value, including error codes, gives false.
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
         /// <summary>
         /// 当前数据输出是否透传
@@ -88,7 +88,7 @@ namespace LorveRa
         {
             int nOut;
             m_HardWareControl.IsConnectOutDataSource(nOutDataType, out nOut);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
         #endregion
 
@@ -100,7 +100,7 @@ namespace LorveRa
         {
             int nOut;
             m_HardWareControl.IsSupportEID(out nOut);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
         /// <summary>
         /// 清除DSC/CS/测试采集硬件子系统
@@ -111,7 +111,7 @@ namespace LorveRa
             // ClearInstrumentFS takes the machine ID before the IP, the reverse of this method's
             // parameter order; the result comes back as a return value, not an out parameter.
             int nOut = m_HardWareControl.ClearInstrumentFS(nMachineID, strMachineIP);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
 
 
@@ -211,7 +211,7 @@ namespace LorveRa
             // Here any nonzero result counts as true, while most other checks in this class
             // require exactly 1; a value such as 2 means present here but would mean false
             // elsewhere.
-            return (nOut == 0) ? false : true;
+            return !(nOut == 0);
         }
         /// <summary>
         /// 获取TeamID
@@ -262,7 +262,7 @@ namespace LorveRa
         {
             int nOut;
             m_HardWareControl.IsControlExistRunName(runName, out nOut);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace LorveRa
             string strXML =Channel.Channel_Key_Value.ConvertListToXML(fileInfo);
             int nOut;
             m_HardWareControl.SendRunDataToClient(nStatus,strXML, out nOut);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
 
     
@@ -308,7 +308,7 @@ namespace LorveRa
             string strChangeXML = Channel.Channel_Key_Value.ConvertListToXML(lstChangeMac);
             int nOut;
             m_HardWareControl.ChangeConvergentCoeff(strChangeXML, out nOut);
-            return (nOut == 1) ? true : false;                
+            return (nOut == 1);                
         }
         /// <summary>
         /// 获取Mac的机箱类型和接口类型
@@ -396,7 +396,7 @@ namespace LorveRa
         {
             int nOut;
             m_HardWareControl.IsAllegroDIO(out nOut);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
 
         public List<Channel.CANMessageParam> GetCanDBCMessageInfo(string strDBCFile)
@@ -430,8 +430,8 @@ namespace LorveRa
             m_HardWareControl.Get8301SignalInfo(out nEnable, out outType, out signalValue, out nOutValue);
             // The enable flag and the call result come back separately: the return value says
             // whether the query succeeded, isOutType says whether the output is enabled.
-            isOutType = (nEnable == 1) ? true : false;
-            return (nOutValue == 1) ? true : false;
+            isOutType = (nEnable == 1);
+            return (nOutValue == 1);
         }
 
         public bool Change8301_3SignalSourceInfo(bool isOutType,
@@ -442,7 +442,7 @@ namespace LorveRa
             // The bool is passed to the control as 1 or 0.
             int nIsTreadWare = (isOutType == true) ? 1 : 0;
             m_HardWareControl.Switch8301Signal(nIsTreadWare, outType, signalValue, out nEnable);
-            return (nEnable == 1) ? true : false;
+            return (nEnable == 1);
         }
 
         /// <summary>
@@ -533,14 +533,14 @@ namespace LorveRa
             m_HardWareControl.IsExistMacSampling(out nIsExist);
             // As with the control-network check, any nonzero value means a machine is sampling,
             // not only 1.
-            return (nIsExist == 0) ? false : true;
+            return !(nIsExist == 0);
         }
 
         public bool IsSupportBalance()
         {
             int nSupport;
             m_HardWareControl.IsSupportBalance(out nSupport);
-            return (nSupport == 0) ? false : true;
+            return !(nSupport == 0);
         }
 
         public bool IsSupportSwitchGPSSystem()
@@ -589,7 +589,7 @@ namespace LorveRa
         {
             int nSupport;
             m_HardWareControl.IsSupportDownOfflineParam(out nSupport);
-            return (nSupport == 1) ? true : false;
+            return (nSupport == 1);
         }
 
         /// <summary>
@@ -601,14 +601,14 @@ namespace LorveRa
         {
             int nOut;
             m_HardWareControl.DownOfflineParamFile(out nOut);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
 
         public bool IsSupportFormatDisk()
         {
             int nSupport;
             m_HardWareControl.IsSupportClearInstrumentFS(out nSupport);
-            return (nSupport == 1) ? true : false;
+            return (nSupport == 1);
         }
 
         public bool FormatDisk(string ip, int macID)
@@ -616,7 +616,7 @@ namespace LorveRa
             // Calls the same ClearInstrumentFS as ClearInstrumentData, so formatting a disk and
             // clearing instrument data do the same thing here.
             int nOut = m_HardWareControl.ClearInstrumentFS(macID, ip);
-            return (nOut == 1) ? true : false;
+            return (nOut == 1);
         }
         public void GetPlaneTrigCondition()
         {
@@ -662,7 +662,7 @@ namespace LorveRa
         {
             int nIsCan = 0;
             m_HardWareControl.IsCanHandTrig(out nIsCan);
-            return (nIsCan == 0) ? false : true;
+            return !(nIsCan == 0);
         }
     }
 }

@@ -57,7 +57,7 @@ namespace LorveRa
             int nIsUseTeam;
             m_HardWareControl.GetUseTeam(out nIsUseTeam);
             // Any nonzero value from the device counts as true.
-            return nIsUseTeam == 0 ? false : true;
+            return !(nIsUseTeam == 0);
         }
 
         public bool IsAllowEndHandTrig()
@@ -88,7 +88,7 @@ namespace LorveRa
             m_HardWareControl.IsSupportSoftExtraTrigInstant(out nValue);
             // Only exactly 1 means supported. IsExistExtraTrigInstant, by contrast, treats any
             // nonzero value as present.
-            return nValue == 1 ? true : false;
+            return nValue == 1;
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace LorveRa
             fltValue = 0;
             int nSave;
             m_HardWareControl.SingleResistanceTest(strChn, out nStatus, out fltValue, out nSave);
-            return nSave == 1 ? true : false;
+            return nSave == 1;
         }
 
 
@@ -157,7 +157,7 @@ namespace LorveRa
             string strChnValue;
             m_HardWareControl.AllChannelResistanceTest(out strChnValue, out nSave);
             Channel_Key_Value.ConvertXMLToString(strChnValue, out lstValue);
-            return nSave == 1 ? true : false;
+            return nSave == 1;
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace LorveRa
             lstValue = new List<Channel_Key_Value>();
             m_HardWareControl.MacAutoCheck(out strChnValue, out nSave);
             Channel_Key_Value.ConvertXMLToString(strChnValue, out lstValue);
-            return nSave == 1 ? true : false;
+            return nSave == 1;
         }
 
 

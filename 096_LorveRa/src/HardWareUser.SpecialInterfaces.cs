@@ -434,7 +434,7 @@ namespace LorveRa
         {
             // Only the value 1 turns the order flag on; any other number leaves it off.
             int nValue = iniFile.ReadInt("SystemParameter", "DHJ1402", 0);
-            m_bOrder = (nValue == 1) ? true : false;
+            m_bOrder = (nValue == 1);
 
             long lDelta;
             // Read as a string and parsed as long because the default, 43200000000, is larger than
@@ -475,9 +475,9 @@ namespace LorveRa
 
             // Any non-zero value turns binary mode on, unlike DHJ1402 and AllowPause, which need
             // exactly 1.
-            m_bUseBinary = (iniFile.ReadInt("SystemParameter", "UseBinary", 0) == 0) ? false : true;
+            m_bUseBinary = !(iniFile.ReadInt("SystemParameter", "UseBinary", 0) == 0);
 
-            m_bSignalTrigUseInstant = (iniFile.ReadInt("SystemParameter", "SignalTrigUseInstantSample", 0) == 0) ? false : true;
+            m_bSignalTrigUseInstant = !(iniFile.ReadInt("SystemParameter", "SignalTrigUseInstantSample", 0) == 0);
 
         }
 

@@ -64,7 +64,7 @@ namespace LorveRa
                     traceEvt.m_bManual = false;
                     traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
                     // For these statuses the group ID carries start (1) or stop (any other value).
-                    traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
+                    traceEvt.m_bStart = (1 == key.m_nChannelGroupID);
                     if (traceEvt.m_bStart)
                         traceEvt.m_nEventPos = nPos;
                     else
@@ -80,7 +80,7 @@ namespace LorveRa
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
                     traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
-                    traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
+                    traceEvt.m_bStart = (1 == key.m_nChannelGroupID);
                     if (traceEvt.m_bStart)
                         traceEvt.m_nEventPos = nPos;
                     else
@@ -127,7 +127,7 @@ namespace LorveRa
                     traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                     traceEvt.m_bManual = false;
                     traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
-                    traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
+                    traceEvt.m_bStart = (1 == key.m_nChannelGroupID);
                     if (traceEvt.m_bStart)
                         traceEvt.m_nEventPos = nPos;
                     else
@@ -161,7 +161,7 @@ namespace LorveRa
                         traceEvt.m_fltSampleFreq = m_OnlineGroupChannelManage.GetSampleFreq();
                         traceEvt.m_bManual = false;
                         traceEvt.m_DateTime = DateTime.FromBinary(m_StartSampleParam.m_datacollect.GetStartSample(0));
-                        traceEvt.m_bStart = ((1 == key.m_nChannelGroupID) ? true : false);
+                        traceEvt.m_bStart = (1 == key.m_nChannelGroupID);
                         if (traceEvt.m_bStart)
                             traceEvt.m_nEventPos = nPos;
                         else

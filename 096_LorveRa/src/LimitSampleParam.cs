@@ -739,7 +739,7 @@ namespace LorveRa
                 // 修改cyc   需要设置反响后的记录长度
                 // 立即采样模式，触发长度--预采样点数   都会超过最大数值
                 m_SoftSampleParam.CheckCycSampleTask(m_SoftSampleParam.GetStartTrigType(0), fltCurrentSampleFreq
-                                                       , (nEditParamType == (int)ID_TIME_TRIG_PARAM.INSTRUMENT_CYC) ? true : false);
+                                                       , (nEditParamType == (int)ID_TIME_TRIG_PARAM.INSTRUMENT_CYC));
 
                 // Turning on cyclic triggering also allows repeated triggers.
                 if (nEditParamType == ID_INSTRUMENT_PARAM.INSTRUMENT_CYC_TRIG)
