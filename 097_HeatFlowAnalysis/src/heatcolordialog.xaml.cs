@@ -35,7 +35,7 @@ namespace HeatFlowAnalysis
             {
 
                 // Index 0 sets the option to checked; any other index clears it.
-                this.IsCurrentChecked = arg.Index == 0 ? true : false;
+                this.IsCurrentChecked = arg.Index == 0;
             }
         }
 
@@ -63,7 +63,7 @@ namespace HeatFlowAnalysis
                 // Index 0 gives a false DialogResult and any other index gives true. If the
                 // argument is not an IndexRoutedEventArgs, the window closes without setting a
                 // result.
-                this.DialogResult = arg.Index == 0 ? false : true;
+                this.DialogResult = !(arg.Index == 0);
             }
             this.Close();
         }
