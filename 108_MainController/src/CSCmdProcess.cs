@@ -76,12 +76,12 @@ namespace MainController
                         // that does not parse as 1, including junk, disables and does not output.
                         int.TryParse(allStr[0], out isEnable);
 
-                        bool isAlllEnable = (isEnable == 1) ? true : false;
+                        bool isAlllEnable = (isEnable == 1);
 
                         int isOut = 0;
                         int.TryParse(allStr[1], out isOut);
 
-                        bool isAlllOut = (isOut == 1) ? true : false;
+                        bool isAlllOut = (isOut == 1);
                         m_HardWareCtrl.UpdateAllGroupChannelFromClient(isAlllEnable, isAlllOut);
                         break;
                     }

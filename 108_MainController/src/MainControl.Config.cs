@@ -209,16 +209,16 @@ namespace MainController
             // search sees the final control type.
             m_SearchInstrument.m_CSControlType = m_CSControlType;
 
-            m_bEVLENORCustom = iniFile.ReadInt("SystemParameter", "ZSYUser", 0) == 1 ? true : false;
-            m_bValrolorSnapShot = iniFile.ReadInt("SystemParameter", "NTPSync", 0) == 1 ? true : false;
-            m_bSupportHLSample = iniFile.ReadInt("SystemParameter", "SupportHLSample", 0) == 1 ? true : false;
+            m_bEVLENORCustom = iniFile.ReadInt("SystemParameter", "ZSYUser", 0) == 1;
+            m_bValrolorSnapShot = iniFile.ReadInt("SystemParameter", "NTPSync", 0) == 1;
+            m_bSupportHLSample = iniFile.ReadInt("SystemParameter", "SupportHLSample", 0) == 1;
             m_NeedSampleTime = iniFile.ReadInt("SystemParameter", "SampleTime", 1800);
 
             m_bUseClock = iniFile.ReadInt("SystemParameter", "UseClock", 1) == 1;
             m_bSendAllData = iniFile.ReadInt("SystemParameter", "ZSYSendAllData", 1) == 1;
             m_NetMBytes = iniFile.ReadInt("SystemParameter", "ZSYNetMBytes", 1);
-            m_bUseGroupAllowInstant = iniFile.ReadInt("SystemParameter", "GroupInstant", 0) == 1 ? true : false;
-            m_bManySampleSelChnShow = iniFile.ReadInt("SystemParameter", "ManySampleSelChnShow", 0) == 1 ? true : false;
+            m_bUseGroupAllowInstant = iniFile.ReadInt("SystemParameter", "GroupInstant", 0) == 1;
+            m_bManySampleSelChnShow = iniFile.ReadInt("SystemParameter", "ManySampleSelChnShow", 0) == 1;
             m_CSSendDataType = iniFile.ReadInt("SystemParameter", "CSSendDataType", 0);
 
             Algorithm.FileProxy.m_NeedJump = iniFile.ReadInt("SystemParameter", "NeedJumpData", 1) == 1;
@@ -237,10 +237,10 @@ namespace MainController
             //允许超载
             m_IsAllowOverload = iniFile.ReadInt("SystemParameter", "AllowOverloadChat", 0) == 1;
 
-            m_IsSecondAmp = iniFile.ReadInt("SystemParameter", "SecondAmp", 0) == 0 ? false : true;
-            m_ShowTeam = iniFile.ReadInt("SystemParameter", "ShowTeam", 0) == 0 ? false : true;
-            m_IsWireless = iniFile.ReadInt("SystemParameter", "Wireless", 0) == 0 ? false : true;
-            m_IsDebug = iniFile.ReadInt("SystemParameter", "Debug", 0) == 0 ? false : true;
+            m_IsSecondAmp = !(iniFile.ReadInt("SystemParameter", "SecondAmp", 0) == 0);
+            m_ShowTeam = !(iniFile.ReadInt("SystemParameter", "ShowTeam", 0) == 0);
+            m_IsWireless = !(iniFile.ReadInt("SystemParameter", "Wireless", 0) == 0);
+            m_IsDebug = !(iniFile.ReadInt("SystemParameter", "Debug", 0) == 0);
             m_PerProcessCount = iniFile.ReadInt("SystemParameter", "ProcessCount", 1024);
 
             m_ChatMaxLineCount = iniFile.ReadInt("SystemParameter", "ChatMaxLineCount", 16);
@@ -257,10 +257,10 @@ namespace MainController
 
             m_IsScrollIntoView = iniFile.ReadInt("SystemParameter", "IsScrollIntoView", 0) == 1;
 
-            Channel.StrainParam.m_b3818YOld = iniFile.ReadInt("SystemParameter", "Old3818Y", 0) == 0 ? false : true;
+            Channel.StrainParam.m_b3818YOld = !(iniFile.ReadInt("SystemParameter", "Old3818Y", 0) == 0);
             LoadMiddleDataConfig(iniFile);
 
-            Channel.StrainParam.m_bUseCoief = iniFile.ReadInt("SystemParameter", "StrainUseCoief", 1) == 1 ? true : false;
+            Channel.StrainParam.m_bUseCoief = iniFile.ReadInt("SystemParameter", "StrainUseCoief", 1) == 1;
             Algorithm.FileProxy.m_MaxBufferSize = iniFile.ReadInt("SystemParameter", "CalMaxBufferSize", 5242880);
 
             Algorithm.SignalAttri.g_bRenneliaKeyPhaseHide = iniFile.ReadInt("SystemParameter", "KeyPhaseHide", 1) == 1;
@@ -322,7 +322,7 @@ namespace MainController
 
             LoadParamConfig(m_ParamOperator, iniFile);
 
-            Channel.EIDAssManage.m_bSupportSort = iniFile.ReadInt("SystemParameter", "SupportSort", 0) == 1 ? true : false;
+            Channel.EIDAssManage.m_bSupportSort = iniFile.ReadInt("SystemParameter", "SupportSort", 0) == 1;
             // Without sort support, IDs 219 and 220 are taken out of the static supported list;
             // List.Remove does nothing if they are already gone.
             if (!Channel.EIDAssManage.m_bSupportSort)
