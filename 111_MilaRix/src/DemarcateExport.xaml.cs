@@ -957,7 +957,7 @@ namespace MilaRix
             if (root.Attributes[Xml_controlTitleSet] != null)
             {
                 value = root.Attributes[Xml_controlTitleSet].InnerText;
-                this.controlTitleSet.IsChecked = value.Equals("0") ? true : false;
+                this.controlTitleSet.IsChecked = value.Equals("0");
             }
 
             if (root.Attributes[Xml_gatherTitle2] != null)

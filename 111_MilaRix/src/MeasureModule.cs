@@ -441,7 +441,7 @@ namespace MilaRix
             String suppportMultiScreen = m_MainController.GetQuery().GetDataValue("MultiScreen");
             int multiScreenValue = 0;
             int.TryParse(suppportMultiScreen, out multiScreenValue);
-            m_bShowMultiScreenButton = (multiScreenValue == 1 ? true : false);
+            m_bShowMultiScreenButton = (multiScreenValue == 1);
 
             m_Timer.Interval = 300;
             m_Timer.Enabled = true;
@@ -1638,7 +1638,7 @@ namespace MilaRix
                     // The two export buttons are exclusive. The standard one needs
                     // MisaLiaTemplate 0 (the default when the key is missing), and the extra one
                     // needs 1. Both also require a MisaLia screw system.
-                    bool bMisaLiaPrint = (iniHardWareCfg.ReadInt("SystemParameter", "MisaLiaTemplate", 0) == 0) ? true : false;
+                    bool bMisaLiaPrint = (iniHardWareCfg.ReadInt("SystemParameter", "MisaLiaTemplate", 0) == 0);
                     iniHardWareCfg = null;
                     if (bMisaLia && bMisaLiaPrint)
                     {
@@ -1688,7 +1688,7 @@ namespace MilaRix
                     }
                     bool bMisaLiaExtra = m_MainController.IsMisaLiaScrew();
                     ObdeVio.CommonIniFile iniHardWareCfgExtra = new ObdeVio.CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-                    bool bMisaLiaPrintExtra = (iniHardWareCfgExtra.ReadInt("SystemParameter", "MisaLiaTemplate", 0) == 1) ? true : false;
+                    bool bMisaLiaPrintExtra = (iniHardWareCfgExtra.ReadInt("SystemParameter", "MisaLiaTemplate", 0) == 1);
                     iniHardWareCfgExtra = null;
                     if (bMisaLiaExtra && bMisaLiaPrintExtra)
                     {
