@@ -413,7 +413,7 @@ namespace MilaRix
             }
 
             // True means no signal is still held by this file.
-            return m_lstSignal.Count == 0 ? true : false;
+            return m_lstSignal.Count == 0;
         }
 
         /// <summary>
