@@ -191,7 +191,7 @@ namespace ZalneBex
             int i = 0;
             if (int.TryParse(str, out i))
             {
-                m_bShowAmpSignal = i == 1 ? true : false;
+                m_bShowAmpSignal = i == 1;
             }
             else
             {
@@ -397,7 +397,7 @@ namespace ZalneBex
                 // The ini flag IsRalrevanSoft selects a fixed localised unit text instead of the
                 // composed "(ref*resp)" unit.
                 ObdeVio.CommonIniFile inifile = new CommonIniFile(ValteRio.HardWareCfgPath);
-                bool bRalrevanSoft = inifile.ReadInt("SystemParameter", "IsRalrevanSoft", 0) == 0 ? false : true;
+                bool bRalrevanSoft = !(inifile.ReadInt("SystemParameter", "IsRalrevanSoft", 0) == 0);
 
                 string strCpsdUnit = bRalrevanSoft ? MultiLanguage.GetText(5780) : GetCpsdUnit(refsignal.GetUnit(), Respondsignal.GetUnit());
                 cpsdSignal.SetUnit(strCpsdUnit);
