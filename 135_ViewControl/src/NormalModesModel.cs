@@ -1375,7 +1375,7 @@ namespace ViewControl
         {
             // True only when the selected curve has amplitude data, the inputs and outputs are set
             // up, and collection is stopped.
-            get { return null != CurrentTransferCurve && null != CurrentTransferCurve.Y ? (statusDamp || !validDamp ? false : true) : false; }
+            get { return null != CurrentTransferCurve && null != CurrentTransferCurve.Y ? (!(statusDamp || !validDamp)) : false; }
         }
 
         /// <summary>
