@@ -59,7 +59,7 @@ namespace Display
             {
                 // Index 0 is taken as accept; any other index cancels. Args of another type leave
                 // DialogResult unset, and Close then reports false to ShowDialog.
-                this.DialogResult = args.Index == 0 ? true : false;
+                this.DialogResult = args.Index == 0;
             }
 
             Close();

@@ -65,7 +65,7 @@ namespace Display
 
         protected override void OnResize(EventArgs e)
         {
-            bool useDate = (m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS) ? true : false;
+            bool useDate = (m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_ABSOLUTE || m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS);
             // Fixing the size here keeps the button inside the form. The form is 190 wide with the
             // date shown (button at 145 + 44) and 150 wide without it (105 + 44).
             this.Width = useDate ? 190 : 150;
