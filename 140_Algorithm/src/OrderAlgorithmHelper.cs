@@ -477,7 +477,7 @@ namespace Algorithm
         {
             int type = signal.GetSignalType();
             return type == 1 || type == 2
-                || type == 6 || type == 7 ? true : false;
+                || type == 6 || type == 7;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
