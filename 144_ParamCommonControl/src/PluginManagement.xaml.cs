@@ -75,7 +75,7 @@ namespace ParamCommonControl
                     {
                         Header = item.Attributes["name"].Value,
                         IsAccredit = item.Attributes["stat"].Value == "-1" ? false : true,
-                        IsChecked = item.Attributes["stat"].Value == "1" ? true : false,
+                        IsChecked = item.Attributes["stat"].Value == "1",
                         IconPath = string.Format(iconType, item.Attributes["icon"].Value),
                         Key = item.Attributes["key"].Value
                     });

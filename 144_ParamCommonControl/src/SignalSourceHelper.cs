@@ -47,11 +47,11 @@ namespace ParamCommonControl
         {
             CommonIniFile ini = new CommonIniFile(ValteRio.HardWareCfgPath);
 
-            m_bSupportFeadBack = ini.ReadInt("SystemParameter", "IsSupportFeadBack", 0) == 0 ? false : true;
+            m_bSupportFeadBack = !(ini.ReadInt("SystemParameter", "IsSupportFeadBack", 0) == 0);
 
-            m_IsAnalogSignalChnVersion = ini.ReadInt("SystemParameter", "AnalogSignalChnVersion", 0) == 1 ? true : false;
+            m_IsAnalogSignalChnVersion = ini.ReadInt("SystemParameter", "AnalogSignalChnVersion", 0) == 1;
 
-            m_IsSignalSourceNeedStartStopSample = ini.ReadInt("SystemParameter", "IsSignalSourceNeedStartStopSample", 1) == 1 ? true : false;
+            m_IsSignalSourceNeedStartStopSample = ini.ReadInt("SystemParameter", "IsSignalSourceNeedStartStopSample", 1) == 1;
 
             ini = null;
         }
@@ -207,7 +207,7 @@ namespace ParamCommonControl
             // their previous values.
             if (m_bSupportFeadBack)
             {
-                ch.FeedBack = m_HardWareCtrl.GetParamValue(hard, 129) == "1" ? true : false;
+                ch.FeedBack = m_HardWareCtrl.GetParamValue(hard, 129) == "1";
                 ch.RefChannel = m_HardWareCtrl.GetParamValue(hard, 15);
                 ch.RefChannels = m_HardWareCtrl.GetParamSelectValue(hard, 15);
                 string strRefValue = m_HardWareCtrl.GetParamValue(hard, 130);
@@ -508,7 +508,7 @@ namespace ParamCommonControl
                     if (!chn.IsAll)
                     {
                         StopSample(false);
-                        m_HardWareCtrl.ChangeChannelUsedFlag(new List<Channel_Key> { new Channel_Key(chn.m_HardChannel) }, chn.SignalStatus == 1 ? true : false);
+                        m_HardWareCtrl.ChangeChannelUsedFlag(new List<Channel_Key> { new Channel_Key(chn.m_HardChannel) }, chn.SignalStatus == 1);
                         ScopeSample();
                     }
                     break;

@@ -157,7 +157,7 @@ namespace ParamCommonControl
             int intValue;
             if (!string.IsNullOrEmpty(str) && int.TryParse(str, out intValue))
             {
-                value = intValue == 1 ? true : false;
+                value = intValue == 1;
             }
 
             return value;
@@ -429,7 +429,7 @@ namespace ParamCommonControl
             }
 
             btnStart.IsEnabled = isCanEdit;
-            btnStart.IsChecked = state == 1 ? true : false;
+            btnStart.IsChecked = state == 1;
 
             string btnInfo = "";
             string toolTip = "";

@@ -255,8 +255,8 @@ namespace ParamCommonControl
             {
                 FontFamily = font.FontFamily.Name,
                 FontSize = font.Size,
-                IsBold = (1 & (int)font.Style) == 1 ? true : false,
-                IsItalic = (2 & (int)font.Style) == 2 ? true : false
+                IsBold = (1 & (int)font.Style) == 1,
+                IsItalic = (2 & (int)font.Style) == 2
             };
         }
 

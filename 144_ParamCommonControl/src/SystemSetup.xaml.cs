@@ -372,7 +372,7 @@ namespace ParamCommonControl
         {
             // Both radio buttons share this handler, so the choice is read from rbUseIP whichever
             // one was clicked.
-            m_bCsUseIP = rbUseIP.IsChecked.Value ? true : false;
+            m_bCsUseIP = rbUseIP.IsChecked.Value;
             InitMultiClientIp();
         }
 

@@ -873,7 +873,7 @@ namespace ParamCommonControl
             CommonIniFile iniFile = new CommonIniFile(ValteRio.HardWareCfgPath);
             // Any nonzero value of IsBetonProject in the hardware config turns on the value editor
             // for analog channels.
-            bool isBetonProject = iniFile.ReadInt("SystemParameter", "IsBetonProject", 0) != 0 ? true : false;
+            bool isBetonProject = iniFile.ReadInt("SystemParameter", "IsBetonProject", 0) != 0;
             if (ChannelType.AnalogChannel == curr)
             {
                 if (isBetonProject)

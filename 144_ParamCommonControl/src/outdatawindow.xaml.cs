@@ -104,7 +104,7 @@ namespace ParamCommonControl
         {
             CommonIniFile configFile = new CommonIniFile(ValteRio.HardWareCfgPath);
             // A value of 1 shows the tab, as does snapshot support. A missing key reads as 0.
-            bool isSupportValrolor = configFile.ReadInt("SystemParameter", "SupportValrolor", 0) == 1 ? true : false;//特别读取
+            bool isSupportValrolor = configFile.ReadInt("SystemParameter", "SupportValrolor", 0) == 1;//特别读取
             if (maincontrol.IsSupportSnapShot() || isSupportValrolor)
             {
                 this.valrolorTabItem.Visibility = System.Windows.Visibility.Visible;
@@ -115,7 +115,7 @@ namespace ParamCommonControl
             }
 
 
-            bool isSupportThird = configFile.ReadInt("SystemParameter", "IsSupportSendDataToThirdParty", 0) == 1 ? true : false;//特别读取
+            bool isSupportThird = configFile.ReadInt("SystemParameter", "IsSupportSendDataToThirdParty", 0) == 1;//特别读取
             if (isSupportThird)
             {
                 this.thirdTabItem.Visibility = Visibility.Visible;

@@ -1061,7 +1061,7 @@ namespace ParamCommonControl
 
             // Index 1 is the high level, index 0 the low level, in the same order as the XAML
             // items and as Init.
-            isOk = item == 1 ? true : false;
+            isOk = item == 1;
 
             if (m_InstrumentManage.GetOutHigh() != isOk)
             {

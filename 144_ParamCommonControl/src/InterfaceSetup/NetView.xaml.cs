@@ -435,7 +435,7 @@ namespace ParamCommonControl.InterfaceSetup
                     IPAddress = chn.m_strIP,
                     IPInfo = chn.m_strIP,
                     ChannelGroupID = chn.m_nChannelGroupID,
-                    Status = chn.m_bStatus == 1 ? true : false,
+                    Status = chn.m_bStatus == 1,
                     Change = true,
                     m_MainController = m_MainController,
                     MacNumbers = MacNO,
