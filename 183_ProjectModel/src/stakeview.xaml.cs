@@ -141,7 +141,7 @@ namespace ProjectModel
 
         private void SetParamValue()
         {
-            this.stakeParam.IsWaveSpeed = radWaveSpeed.IsChecked == true ? true : false;
+            this.stakeParam.IsWaveSpeed = radWaveSpeed.IsChecked == true;
             // A failed parse leaves the value at 0, so an empty or non-numeric box is reported as
             // 0.
             float.TryParse(txtWaveSpeed.Text, out stakeParam.WaveSpeedValue);
