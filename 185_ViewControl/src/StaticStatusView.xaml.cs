@@ -263,7 +263,7 @@ namespace ViewControl
                 m_StaticStatusParam.WpfMTSStatusItems.Add(wpf1);
             }
 
-            (lstMTS.Items[0] as WpfMTSStatus).IsChecked = (count == (m_StaticStatusParam.WpfMTSStatusItems.Count - 1)) ? true : false;
+            (lstMTS.Items[0] as WpfMTSStatus).IsChecked = (count == (m_StaticStatusParam.WpfMTSStatusItems.Count - 1));
 
             if (m_StaticStatusParam.WpfMTSStatusItems.Count == 1)
             {
@@ -610,7 +610,7 @@ namespace ViewControl
                     }
                 }
 
-                (lstMTS.Items[0] as WpfMTSStatus).IsChecked = (count == (m_StaticStatusParam.WpfMTSStatusItems.Count - 1)) ? true : false;
+                (lstMTS.Items[0] as WpfMTSStatus).IsChecked = (count == (m_StaticStatusParam.WpfMTSStatusItems.Count - 1));
             }
 
             m_MainPanel.ResetMTSChannel();
