@@ -124,7 +124,7 @@ namespace ViewControl
                 }
             }
             // Count - 1 excludes the "all" entry itself; e.g. 3 channels with 3 selected ticks it.
-            child.IsChecked = nSelItemCounts == root1.Nodes.Count - 1 ? true : false;
+            child.IsChecked = nSelItemCounts == root1.Nodes.Count - 1;
             m_lstChnItems.Add(root1);
 
             //载荷
@@ -162,7 +162,7 @@ namespace ViewControl
                     root2.Nodes.Add(item);
                 }
             }
-            secondchild.IsChecked = nSelItemCounts == root2.Nodes.Count - 1 ? true : false;
+            secondchild.IsChecked = nSelItemCounts == root2.Nodes.Count - 1;
             m_lstChnItems.Add(root2);
 
             treeView.ItemsSource = m_lstChnItems;
@@ -334,7 +334,7 @@ namespace ViewControl
                 }
                 // An empty group (only the "all" entry) gives used == 0 == Count - 1, so its "all"
                 // box shows as ticked.
-                item.Nodes[0].IsChecked = used == item.Nodes.Count - 1 ? true : false;
+                item.Nodes[0].IsChecked = used == item.Nodes.Count - 1;
             }
         }
 
