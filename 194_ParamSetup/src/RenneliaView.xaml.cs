@@ -838,7 +838,7 @@ namespace ParamSetup
             MenuItem temp = e.OriginalSource as MenuItem;
             // The first menu item enables the channels and any other item disables them. The
             // change applies to all channels, not just the shown or selected ones.
-            bool isChecked = ItemsONOff.Items.IndexOf(temp) == 0 ? true : false;
+            bool isChecked = ItemsONOff.Items.IndexOf(temp) == 0;
             WPFRennelia.ModifyChannelStatus(m_MainController, m_AllChannels, isChecked );
             foreach (WPFRennelia chn in m_AllChannels)
             {
