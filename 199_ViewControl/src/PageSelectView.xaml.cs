@@ -119,7 +119,7 @@ namespace ViewControl
         public bool IsCurrentLastPage
         {
             get {
-                return m_TotalPageCount == GetCurrentPage() ? true : false;
+                return m_TotalPageCount == GetCurrentPage();
             }
         }
 
