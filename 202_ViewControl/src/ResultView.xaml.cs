@@ -131,7 +131,7 @@ namespace ViewControl
             }
             // The all row is ticked only when every signal is selected. With no signals, 0 == 0,
             // so it is ticked.
-            item.IsSelect = m_lstSelSignal.Count == (m_lstChnItems.Count - 1) ? true : false;
+            item.IsSelect = m_lstSelSignal.Count == (m_lstChnItems.Count - 1);
 
             listBoxChannels.ItemsSource = m_lstChnItems;
             listBoxChannels.Items.Refresh();
@@ -280,7 +280,7 @@ namespace ViewControl
 
                 var firstItem1 = listBoxChannels.Items[0] as ChannelCheckedItem;
                 // The all row follows whether every signal is now ticked.
-                firstItem1.IsSelect = m_lstSelSignal.Count == (listBoxChannels.Items.Count - 1) ? true : false;
+                firstItem1.IsSelect = m_lstSelSignal.Count == (listBoxChannels.Items.Count - 1);
             }
             // Sorting by Index means the chart receives lines in list order, not click order.
             m_lstSelSignal.Sort(WPFSIGNALSORT);
