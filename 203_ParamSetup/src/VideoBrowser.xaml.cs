@@ -249,7 +249,7 @@ namespace ParamSetup
                         m_Maincontroller.StopSample(false);
                         List<Channel_Key> notassicateChannellist = new List<Channel_Key>();
                         notassicateChannellist.Add(new Channel_Key(ch.m_HardChannel));
-                        m_Hardctrl.ChangeChannelUsedFlag(notassicateChannellist, (ch.SignalStatus == 1) ? true : false);
+                        m_Hardctrl.ChangeChannelUsedFlag(notassicateChannellist, (ch.SignalStatus == 1));
                         m_Maincontroller.ScopSample();
                     }
                     break;
@@ -401,7 +401,7 @@ namespace ParamSetup
                     m_Maincontroller.StopSample(false);
                     // The flag passed is the new status, so a channel that was on (1) is sent
                     // false.
-                    ch.m_HardWareUser.ChangeNotAssicateChannelUsedFlag(notassicateChannellist, (ch.SignalStatus == 1) ? true : false);
+                    ch.m_HardWareUser.ChangeNotAssicateChannelUsedFlag(notassicateChannellist, (ch.SignalStatus == 1));
                     m_Maincontroller.ScopSample();
                 }
             }
