@@ -826,7 +826,7 @@ namespace ViewControl
                     int istrue = 1;
                     if (Int32.TryParse(data, out istrue))
                     {
-                        isSupport = (istrue == 1) ? true : false;
+                        isSupport = (istrue == 1);
                     }
                 }
             }
