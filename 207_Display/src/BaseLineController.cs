@@ -1495,7 +1495,7 @@ namespace Display
         public void MakePositionSame(Position pos)
         {
             // Y data type 1 is passed as the double flag.
-            bool bDouble = (m_Condition.m_YDataType == 1 ? true : false);
+            bool bDouble = (m_Condition.m_YDataType == 1);
             GetOriginDataCondition().MakePositionSame(pos, bDouble);
         }
 
