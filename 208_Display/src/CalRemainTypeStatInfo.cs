@@ -81,7 +81,7 @@ namespace Display
             m_GetRealCoordData.GetOriginData(0, nNumber, m_LineCoordData.m_aYLineCoordData, pYLineCoordData);
 
             // Octave audio axes set the flag that is passed to the total-value calculation.
-            bPelsStat = (AXIS_Y_TYPE.AXIS_YTYPE_OCTAVE == m_Condition.m_nYType ? true : false);
+            bPelsStat = (AXIS_Y_TYPE.AXIS_YTYPE_OCTAVE == m_Condition.m_nYType);
             
             // The total value is only computed after a method has been set through
             // SetCalTotalValMethord; otherwise it keeps its previous value.
