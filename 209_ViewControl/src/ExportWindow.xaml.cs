@@ -103,7 +103,7 @@ namespace ViewControl
                     if (c.IsSelect) selectCount++;
                 }
                
-                selAllItem.IsSelect = selectCount == listBoxChannels.Items.Count - 1 ? true : false;
+                selAllItem.IsSelect = selectCount == listBoxChannels.Items.Count - 1;
             }
         }
 
@@ -152,7 +152,7 @@ namespace ViewControl
 
                 ChannelCheckedItem allChannelItem = listBoxChannels.Items[0] as ChannelCheckedItem;
                 if (null != allChannelItem)
-                    allChannelItem.IsSelect = nSelectCount == listBoxChannels.Items.Count - 1 ? true : false;
+                    allChannelItem.IsSelect = nSelectCount == listBoxChannels.Items.Count - 1;
             }
         }
 

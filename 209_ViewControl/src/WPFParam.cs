@@ -418,7 +418,7 @@ namespace ViewControl
                     break;
                 case ParamType.OutputType:
                     // Only 1 maps to "trigger output one". Any other value stores false.
-                    m_OutTrigParam.m_bTrigOutOne = OutputType == 1 ? true : false;
+                    m_OutTrigParam.m_bTrigOutOne = OutputType == 1;
                     break;
                 case ParamType.RefChn1:
                     m_OutTrigParam.m_lstAlarmInfo[(int)AlarmCon.Falref].m_nChannelID = RefChn1;
