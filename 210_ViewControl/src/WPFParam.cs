@@ -354,7 +354,7 @@ namespace ViewControl
                 case ParamType.OutputType:
                     // OutputType 1 maps to true, any other value to false, matching the reverse
                     // mapping in RefreshParam.
-                    m_OutTrigParam.m_bTrigOutOne = OutputType == 1 ? true : false;
+                    m_OutTrigParam.m_bTrigOutOne = OutputType == 1;
                     break;
                 case ParamType.RefChn1:
                     m_OutTrigParam.m_lstAlarmInfo[1].m_nChannelID = RefChn1;
