@@ -257,7 +257,7 @@ namespace ViewControl
             // The ID is shown as upper-case hex with an "h" suffix. For example, 0x1A3 is shown as
             // 1A3h.
             wpfmsg.ShowID = Convert.ToString(param.m_nMsgID, 16).ToUpper() + "h";
-            wpfmsg.IsRx = param.m_nMsgType == 0 ? true : false;
+            wpfmsg.IsRx = param.m_nMsgType == 0;
             wpfmsg.MsgName = param.m_cMessage;
             wpfmsg.messageType = (MessageType)param.m_nType;
             wpfmsg.DataLength = param.m_nDLC;
