@@ -214,7 +214,7 @@ namespace ViewControl
             // hides it.
             int value2 = 1;
             ObdeVio.ExtFun.GetValue(node, XML_ISDISPLAY, ref value2);
-            m_IsDisplay = ((value2 == 1) ? true : false);
+            m_IsDisplay = (value2 == 1);
 
             // k and b are only loaded after the colour. If the node lacks them, the current values
             // remain.
