@@ -13,7 +13,7 @@ namespace Algorithm
         public static bool IsMeterageVisible(int siganlType)
         {
             bool result = true;
-            if (siganlType == 57 || siganlType == 56 || siganlType == 55 || siganlType == 33 || siganlType == 74)
+            if (siganlType == SIGNAL_TYPE.SIGNAL_TYPE_AUDIO || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_VIDEO || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_IO || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_GPS || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_OUTDATA)
             {
                 result = false;
             }
@@ -31,11 +31,11 @@ namespace Algorithm
             int signalType = signal.GetSignalType();
             bool isVisible = true;
             // Same types as IsMeterageVisible minus 33, which is decided by its parameter below.
-            if (signalType == 57 || signalType == 56 || signalType == 55 || signalType == 74)
+            if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_AUDIO || signalType == SIGNAL_TYPE.SIGNAL_TYPE_VIDEO || signalType == SIGNAL_TYPE.SIGNAL_TYPE_IO || signalType == SIGNAL_TYPE.SIGNAL_TYPE_OUTDATA)
             {
                 isVisible = false;
             }
-            else if (signalType == 33)
+            else if (signalType == SIGNAL_TYPE.SIGNAL_TYPE_GPS)
             {
                 object unit;
                 if (signal.GetParamValue("IsGpsSpeed", null, out unit) && unit is bool && !(bool)unit)
@@ -53,7 +53,7 @@ namespace Algorithm
         public static bool IsColorVisible(int siganlType)
         {
             bool result = true;
-            if (siganlType == 57 || siganlType == 56)
+            if (siganlType == SIGNAL_TYPE.SIGNAL_TYPE_AUDIO || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_VIDEO)
             {
                 result = false;
             }
@@ -68,8 +68,8 @@ namespace Algorithm
         public static bool IsPianYiVisible(int siganlType)
         {
             bool result = true;
-            if (siganlType == 36 || siganlType == 18 || siganlType == 33 || siganlType == 32
-                || siganlType == 55 || siganlType == 57 || siganlType == 56)
+            if (siganlType == SIGNAL_TYPE.SIGNAL_TYPE_SIGNAL_SOURCE || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_GPS || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_CAN
+                || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_IO || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_AUDIO || siganlType == SIGNAL_TYPE.SIGNAL_TYPE_VIDEO)
             {
                 result = false;
             }
