@@ -430,8 +430,8 @@ namespace Algorithm
         public static int GetXDigitalCount(Signal signal)
         {
             // These signal types always get 12 X-axis digits regardless of sample frequency.
-            if (signal.GetSignalType() == 180 || signal.GetSignalType() == 182 ||
-                signal.GetSignalType() == 183)
+            if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_INSTANT_DEG_S || signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG_S ||
+                signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_TORQUE_DEG)
             {
                 return 12;
             }
