@@ -107,7 +107,7 @@ namespace Algorithm
             string strState = "";
             // Type 16 output carries a DensityStatAttri; its m_nStatType picks one of two title
             // texts, any other output type gets a third.
-            if (CurDesSignal.GetSignalType() == 16)
+            if (CurDesSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_DENSITY_STAT)
             {
                 DensityStatAttri dsa = CurDesSignal.GetAttri() as DensityStatAttri;
                 if (dsa.m_nStatType == 0)
