@@ -181,7 +181,7 @@ namespace Algorithm
                 {
                     if (itemDeal == null)
                         continue;
-                    if (itemDeal.m_SourceSignal.GetSignalType() == 18)
+                    if (itemDeal.m_SourceSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE)
                     {
                         processSignal = itemDeal.m_SourceSignal;
                         // A type-18 signal that is not a time series is still added and still
