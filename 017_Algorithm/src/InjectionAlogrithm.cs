@@ -132,7 +132,7 @@ namespace Algorithm {
 
             // Type 50 inputs go through AddSourceSignal, while other types are appended directly
             // to SourceSignals.
-            if (newSignal.GetSignalType() != 50) {
+            if (newSignal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE) {
                 SourceSignals.Add(newSignal);
             }
             else {
