@@ -118,7 +118,7 @@ namespace Algorithm
             {
                 foreach (Signal signal in sourcereuslts)
                 {
-                    if (signal.GetSignalType() != 50)
+                    if (signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE)
                     {
                         continue;
                     }
