@@ -362,7 +362,7 @@ namespace Algorithm
                     {
                         // Inputs of type 54 are skipped, so only the measured signal must still
                         // exist in the source group.
-                        if (base.Algorithms[i].SourceSignals[j].GetSignalType() == 54)
+                        if (base.Algorithms[i].SourceSignals[j].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS)
                         {
                             continue;
                         }
