@@ -126,7 +126,7 @@ namespace Algorithm
         /// <returns></returns>
         private bool IsValidHandler(Signal signal)
         {
-            if (signal != null && signal.GetSignalType() == 185)
+            if (signal != null && signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_SHAFTPOWER)
             {
                 return true;
             }
