@@ -99,7 +99,7 @@ namespace Algorithm
             foreach (Signal tempSignal in Signals)
             {
                 // Only signals whose type is 1 are offered as trigger channels.
-                if (tempSignal.GetSignalType() != 1)
+                if (tempSignal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     continue;
                 }
