@@ -80,7 +80,7 @@ namespace Algorithm
             // Walks backwards, so the filter list holds signals in reverse order.
             for (int j = listSignal.Count - 1; j >= 0; j--)
             {
-                if (listSignal[j].GetSignalType() != 1)
+                if (listSignal[j].GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     continue;
                 }
@@ -136,7 +136,7 @@ namespace Algorithm
 
             // Null, empty, non-type-1 and non-strain-gauge input is returned as is, so the result
             // may be the same reference as the input.
-            if (signal.GetSignalType() != 1)
+            if (signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
             {
                 return sourceData;
             }
@@ -228,7 +228,7 @@ namespace Algorithm
             // only type-1 signals with meterage type 3 (acceleration) remain.
             for (int j = listSignal.Count - 1; j >= 0; j--)
             {
-                if (listSignal[j].GetSignalType() != 1)
+                if (listSignal[j].GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
                 {
                     lstFilter.Add(listSignal[j]);
                     continue;
