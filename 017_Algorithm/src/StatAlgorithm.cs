@@ -1337,7 +1337,7 @@ namespace Algorithm
                 {
                     // Source signal types 14 and 100 are treated as finished spectrum data. They
                     // take the max-peak and last-point total path below instead of CalStat.
-                    if (SourceSignals[0].GetSignalType() == 14 || SourceSignals[0].GetSignalType() == 100)
+                    if (SourceSignals[0].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE || SourceSignals[0].GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_OCTAVE_SOUND)
                     {
                         isSpectrum = true;
                     }
