@@ -935,7 +935,7 @@ namespace Algorithm
                 return;
             signal.GetAttri().m_IsAutoGetScale = bAutoGetScale;
 
-            if (signal.GetSignalType() == 98)
+            if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_STRESSCOM_FIRST)
             {
                 Signal Xsignal = GetXSignal();
                 Signal ySignal = GetYSignal();
