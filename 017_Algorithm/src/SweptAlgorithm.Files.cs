@@ -112,7 +112,7 @@ namespace Algorithm
             {
                 // Only type 34 signals have their headers written here, although types 34 and 35
                 // are both supported.
-                if (base.DesSignals[num].GetSignalType() != 34)
+                if (base.DesSignals[num].GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP)
                 {
                     continue;
                 }
@@ -181,7 +181,7 @@ namespace Algorithm
             for (int num = 0; num < base.DesSignals.Count; num++)
             {
                 // Reads mirror writes, so they are also limited to type 34 signals.
-                if (base.DesSignals[num].GetSignalType() != 34)
+                if (base.DesSignals[num].GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_SAOAMP)
                 {
                     continue;
                 }
