@@ -94,7 +94,7 @@ namespace Algorithm
             {
                 return flag;
             }
-            if (signal.GetSignalType() != 1)
+            if (signal.GetSignalType() != SIGNAL_TYPE.SIGNAL_TYPE_TIME)
             {
                 flag = true;
                 return flag;
