@@ -159,7 +159,7 @@ namespace Algorithm
             // A source of signal type 17 is read through its own statistics block position and
             // count. All other source types are read from this channel's bytes with X and Y stored
             // per record.
-            if (sourceSignal.GetSignalType() == 17)
+            if (sourceSignal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_STAT)
             {
                 lvalue = ReadAlgStatDataFromFile(sourceSignal, nInstantIndex, iStart, iCount, out lstYData, out lstXData,
                                                   out lstzdata);
