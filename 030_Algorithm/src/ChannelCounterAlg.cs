@@ -65,15 +65,15 @@ namespace Algorithm
                         continue;
 
                     outStat.GetDataBuffer().SetDataType(0);
-                    if (outStat.GetSignalType() == 52)
+                    if (outStat.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION)
                     {
                         outStat.GetCounterAttri().m_nDataIndex = 0;
                     }
-                    else if (outStat.GetSignalType() == 54) //8254
+                    else if (outStat.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS) //8254
                     {
                         outStat.GetCounterAttri().m_nDataIndex = 1;
                     }
-                    else if (outStat.GetSignalType() == 53) //8254负计数
+                    else if (outStat.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER) //8254负计数
                     {
                         outStat.GetCounterAttri().m_nDataIndex = 2;
                     }
