@@ -143,17 +143,17 @@ namespace Algorithm
             {
                 foreach (CounterSignal signal in DesSignals)
                 {
-                    if (signal.GetSignalType() == 52)   //脉冲方向
+                    if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_DIRECTION)   //脉冲方向
                     {
                         dirList.Add(signal);
                     }
 
-                    if (signal.GetSignalType() == 53)   //计数器速度
+                    if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_COUNTER)   //计数器速度
                     {
                         speedList.Add(signal);
                     }
 
-                    if (signal.GetSignalType() == 54)   //位移
+                    if (signal.GetSignalType() == SIGNAL_TYPE.SIGNAL_TYPE_PULSE_POS)   //位移
                     {
                         posList.Add(signal);
                     }
