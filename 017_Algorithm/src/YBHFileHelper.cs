@@ -16,7 +16,7 @@ namespace Algorithm
             //进一步初始化标记;
             CommonIniFile iniHardWare = new CommonIniFile(ValteRio.HardWareCfgPath);
             YBHFileHelper.isForPCB = 0 != iniHardWare.ReadInt("SystemParameter", "IsForPCB", 0);
-            YBHFileHelper.isForFourStrength = !(0 == iniHardWare.ReadInt("SystemParameter", "IsForFourStrength", 0));
+            YBHFileHelper.isForFourStrength = 0 != iniHardWare.ReadInt("SystemParameter", "IsForFourStrength", 0);
             YBHFileHelper.isForMainPowerEstimate = 1 == iniHardWare.ReadInt("SystemParameter", "IsForMainPowerEstimate", 0) ? true : 0 != iniHardWare.ReadInt("SystemParameter", "IsForMainPowerEstimate", 0);
             YBHFileHelper.InitGroupCount();
         }

@@ -899,7 +899,7 @@ namespace Algorithm
         {
             FenbeVel.CtrlExtFun.SetControlVisible(orderProxy.CurrentGroup == null, this.rectInit);
             FenbeVel.CtrlExtFun.SetControlEnable(true, btnCreate);
-            FenbeVel.CtrlExtFun.SetControlEnable(!(orderProxy.CurrentGroup == null), btnDelete, btnOutput, cmbGroups);
+            FenbeVel.CtrlExtFun.SetControlEnable(orderProxy.CurrentGroup != null, btnDelete, btnOutput, cmbGroups);
         }
 
         private void SetModeControlEnable()

@@ -506,7 +506,7 @@ namespace Algorithm
                 int nFilter = 0;
                 if (int.TryParse(str, out nFilter))
                 {
-                    bDownFreq = !(nFilter == 0);
+                    bDownFreq = nFilter != 0;
                 }
             }
             return bDownFreq;

@@ -165,7 +165,7 @@ namespace CalibrateSystem
             }
 
             int nGeZhiCount = Algorithm.FFT.GetSeparateCount(this.m_SampleFreq, this.m_AnalysisBlockSize, this.m_fltGeZhi);
-            this.m_FFT.SetGeZhiCount(nGeZhiCount, !(this.m_fltGeZhi == 0));
+            this.m_FFT.SetGeZhiCount(nGeZhiCount, this.m_fltGeZhi != 0);
 
             this.m_FFT.GetSpec(this.aSpec);
 

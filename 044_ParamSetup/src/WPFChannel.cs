@@ -55,7 +55,7 @@ namespace ParamSetup
                     break;
                 case ChannelParamType.Channel_Status:
                     // Any nonzero status counts as used; only 0 marks the signal unused.
-                    m_CANSignalParam.m_bUsed = (!(this.ChnStatus == 0));
+                    m_CANSignalParam.m_bUsed = (this.ChnStatus != 0);
                     break;
                 case ChannelParamType.Channel_Unit:
                     m_CANSignalParam.m_cUnit = this.ChnUnit;

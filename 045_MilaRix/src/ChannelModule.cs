@@ -174,7 +174,7 @@ namespace MilaRix
             WPFChannelInfo channel = m_ChannelView.GetSelectItem();
             // Any selected row enables the button. Signal-source channels are refused later, in
             // ShowEditWinwodw.
-            bool bEdit =  !(channel == null);
+            bool bEdit =  channel != null;
 
             //更新编辑函数
             btnEdit.IsEnabled = bEdit;

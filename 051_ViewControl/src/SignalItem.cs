@@ -34,7 +34,7 @@ namespace ViewControl
 
         public bool IsExistSignal()
         {
-            return !(m_Signal == null);
+            return m_Signal != null;
         }
     }
 }

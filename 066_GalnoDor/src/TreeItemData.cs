@@ -528,7 +528,7 @@ namespace GalnoDor
         static ConfigHelper()
         {
             CommonIniFile iniFile = new CommonIniFile(ValteRio.HardWareCfgPath);
-            IsSecondAmp = !(iniFile.ReadInt("SystemParameter", "SecondAmp", 0) == 0);
+            IsSecondAmp = iniFile.ReadInt("SystemParameter", "SecondAmp", 0) != 0;
         }
     }
 }

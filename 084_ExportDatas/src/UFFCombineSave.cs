@@ -37,7 +37,7 @@ namespace ExportDatas
                     {
                         break;
                     }
-                    IsAppend = !(i == 1);
+                    IsAppend = i != 1;
                     OutputData(noData, F, IsAppend);
                     i++;
                 }

@@ -183,7 +183,7 @@ namespace Channel
 
                         // A machine channel ID of 0 marks the channel as unused. Any other value
                         // marks it as used.
-                        channel.m_bChanUsedFlag = (!(lstChnStatus[i].m_nMacChnID == 0));
+                        channel.m_bChanUsedFlag = (lstChnStatus[i].m_nMacChnID != 0);
 
                     }
                 }

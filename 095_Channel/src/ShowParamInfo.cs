@@ -164,19 +164,19 @@ namespace Channel
                     int.TryParse(strValue, out iValue);
                     // Any nonzero integer, including negative ones, turns the flag on. For
                     // example, "1", "2" and "-1" all mean true.
-                    CanEditParam = !(iValue == 0);
+                    CanEditParam = iValue != 0;
                     break;
                 case XML_NEEDHARDSET:
                     int.TryParse(strValue, out iValue);
-                    IsNeedHardSet = !(iValue == 0);
+                    IsNeedHardSet = iValue != 0;
                     break;
                 case XML_REFRESH:
                     int.TryParse(strValue, out iValue);
-                    IsRefresh = !(iValue == 0);
+                    IsRefresh = iValue != 0;
                     break;
                 case XML_OPENEDIT:
                     int.TryParse(strValue, out iValue);
-                    IsOpenEdit = !(iValue == 0);
+                    IsOpenEdit = iValue != 0;
                     break;
                 // Unknown element names are skipped, so CategoryName and Description are never
                 // filled from the XML.

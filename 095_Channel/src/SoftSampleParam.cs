@@ -1498,12 +1498,12 @@ namespace Channel
                 case ALLOWMULTITRIG:
                     int nSingleExtraTrig = 0;
                     int.TryParse(strValue, out nSingleExtraTrig);
-                    m_bAllowMultiTrig = (!(nSingleExtraTrig == 0));
+                    m_bAllowMultiTrig = (nSingleExtraTrig != 0);
                     break;
                 case XML_SINGLETRIG:
                     int nSingleTrig = 0;
                     int.TryParse(strValue, out nSingleTrig);
-                    m_bSingleExtraTrig = (!(nSingleTrig == 0));
+                    m_bSingleExtraTrig = (nSingleTrig != 0);
                     break;
 
                 case "CycleSampleInfo":
@@ -1521,7 +1521,7 @@ namespace Channel
                 case STORE_DATA:
                     int nSaveData = 0;
                     int.TryParse(strValue, out nSaveData);
-                    m_bSaveData = (!(nSaveData == 0));
+                    m_bSaveData = (nSaveData != 0);
                     break;
                 case STORETYPE:
                     int.TryParse(strValue, out m_nStoreType);
@@ -1530,7 +1530,7 @@ namespace Channel
                 case AUTOSTORE:
                     int autoStore = 0;
                     int.TryParse(strValue, out autoStore);
-                    m_bAutoStore = (!(autoStore == 0));
+                    m_bAutoStore = (autoStore != 0);
                     break;
 
 
@@ -1538,7 +1538,7 @@ namespace Channel
                     //前置触发 
                     int nNegativeDelay = 0;
                     int.TryParse(strValue, out nNegativeDelay);
-                    m_bUseNegativeDelay = (!(nNegativeDelay == 0));
+                    m_bUseNegativeDelay = (nNegativeDelay != 0);
                     break;
                 // The group entries are appended in document order, so the Nth GroupUseDelayTime
                 // element becomes team N. Save writes them in list order, which keeps the indices
@@ -1547,7 +1547,7 @@ namespace Channel
                     int bnegativeDelay2 = 0;
                     int.TryParse(strValue, out bnegativeDelay2);
 
-                    bool bUseNegativeDelay2 = (!(bnegativeDelay2 == 0));
+                    bool bUseNegativeDelay2 = (bnegativeDelay2 != 0);
                     m_lstUseNegativeDelay.Add(bUseNegativeDelay2);
                     break;
                 case GROUP_DELAYDATATYPE:

@@ -211,7 +211,7 @@ namespace LorveRa
             // Here any nonzero result counts as true, while most other checks in this class
             // require exactly 1; a value such as 2 means present here but would mean false
             // elsewhere.
-            return !(nOut == 0);
+            return nOut != 0;
         }
         /// <summary>
         /// 获取TeamID
@@ -533,14 +533,14 @@ namespace LorveRa
             m_HardWareControl.IsExistMacSampling(out nIsExist);
             // As with the control-network check, any nonzero value means a machine is sampling,
             // not only 1.
-            return !(nIsExist == 0);
+            return nIsExist != 0;
         }
 
         public bool IsSupportBalance()
         {
             int nSupport;
             m_HardWareControl.IsSupportBalance(out nSupport);
-            return !(nSupport == 0);
+            return nSupport != 0;
         }
 
         public bool IsSupportSwitchGPSSystem()
@@ -662,7 +662,7 @@ namespace LorveRa
         {
             int nIsCan = 0;
             m_HardWareControl.IsCanHandTrig(out nIsCan);
-            return !(nIsCan == 0);
+            return nIsCan != 0;
         }
     }
 }

@@ -57,7 +57,7 @@ namespace LorveRa
             int nIsUseTeam;
             m_HardWareControl.GetUseTeam(out nIsUseTeam);
             // Any nonzero value from the device counts as true.
-            return !(nIsUseTeam == 0);
+            return nIsUseTeam != 0;
         }
 
         public bool IsAllowEndHandTrig()

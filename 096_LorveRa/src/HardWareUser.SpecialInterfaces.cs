@@ -475,9 +475,9 @@ namespace LorveRa
 
             // Any non-zero value turns binary mode on, unlike DHJ1402 and AllowPause, which need
             // exactly 1.
-            m_bUseBinary = !(iniFile.ReadInt("SystemParameter", "UseBinary", 0) == 0);
+            m_bUseBinary = iniFile.ReadInt("SystemParameter", "UseBinary", 0) != 0;
 
-            m_bSignalTrigUseInstant = !(iniFile.ReadInt("SystemParameter", "SignalTrigUseInstantSample", 0) == 0);
+            m_bSignalTrigUseInstant = iniFile.ReadInt("SystemParameter", "SignalTrigUseInstantSample", 0) != 0;
 
         }
 

@@ -63,7 +63,7 @@ namespace HeatFlowAnalysis
                 // Index 0 gives a false DialogResult and any other index gives true. If the
                 // argument is not an IndexRoutedEventArgs, the window closes without setting a
                 // result.
-                this.DialogResult = !(arg.Index == 0);
+                this.DialogResult = arg.Index != 0;
             }
             this.Close();
         }

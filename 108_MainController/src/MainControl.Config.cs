@@ -237,10 +237,10 @@ namespace MainController
             //允许超载
             m_IsAllowOverload = iniFile.ReadInt("SystemParameter", "AllowOverloadChat", 0) == 1;
 
-            m_IsSecondAmp = !(iniFile.ReadInt("SystemParameter", "SecondAmp", 0) == 0);
-            m_ShowTeam = !(iniFile.ReadInt("SystemParameter", "ShowTeam", 0) == 0);
-            m_IsWireless = !(iniFile.ReadInt("SystemParameter", "Wireless", 0) == 0);
-            m_IsDebug = !(iniFile.ReadInt("SystemParameter", "Debug", 0) == 0);
+            m_IsSecondAmp = iniFile.ReadInt("SystemParameter", "SecondAmp", 0) != 0;
+            m_ShowTeam = iniFile.ReadInt("SystemParameter", "ShowTeam", 0) != 0;
+            m_IsWireless = iniFile.ReadInt("SystemParameter", "Wireless", 0) != 0;
+            m_IsDebug = iniFile.ReadInt("SystemParameter", "Debug", 0) != 0;
             m_PerProcessCount = iniFile.ReadInt("SystemParameter", "ProcessCount", 1024);
 
             m_ChatMaxLineCount = iniFile.ReadInt("SystemParameter", "ChatMaxLineCount", 16);
@@ -257,7 +257,7 @@ namespace MainController
 
             m_IsScrollIntoView = iniFile.ReadInt("SystemParameter", "IsScrollIntoView", 0) == 1;
 
-            Channel.StrainParam.m_b3818YOld = !(iniFile.ReadInt("SystemParameter", "Old3818Y", 0) == 0);
+            Channel.StrainParam.m_b3818YOld = iniFile.ReadInt("SystemParameter", "Old3818Y", 0) != 0;
             LoadMiddleDataConfig(iniFile);
 
             Channel.StrainParam.m_bUseCoief = iniFile.ReadInt("SystemParameter", "StrainUseCoief", 1) == 1;

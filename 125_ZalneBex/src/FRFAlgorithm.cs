@@ -397,7 +397,7 @@ namespace ZalneBex
                 // The ini flag IsRalrevanSoft selects a fixed localised unit text instead of the
                 // composed "(ref*resp)" unit.
                 ObdeVio.CommonIniFile inifile = new CommonIniFile(ValteRio.HardWareCfgPath);
-                bool bRalrevanSoft = !(inifile.ReadInt("SystemParameter", "IsRalrevanSoft", 0) == 0);
+                bool bRalrevanSoft = inifile.ReadInt("SystemParameter", "IsRalrevanSoft", 0) != 0;
 
                 string strCpsdUnit = bRalrevanSoft ? MultiLanguage.GetText(5780) : GetCpsdUnit(refsignal.GetUnit(), Respondsignal.GetUnit());
                 cpsdSignal.SetUnit(strCpsdUnit);

@@ -978,7 +978,7 @@ namespace ZalneBex
                     {
                         FRFAlgorithm frfAlg = lstAlg[i];
                         ApsSignal apsSginal = frfAlg.GetApsSignal();
-                        apsSginal.GetAttri().m_IsInside = (!(i == 0));
+                        apsSginal.GetAttri().m_IsInside = (i != 0);
                     }
                 }
             }

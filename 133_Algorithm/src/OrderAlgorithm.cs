@@ -1498,7 +1498,7 @@ namespace Algorithm
             // The separation count depends on the sample rate, the block size and GeZhi, so the
             // spectrum has to be read after it is set.
             int nSeparate = FFT.GetSeparateCount(fltSampleFreq, orderParam.AnalysisBlockSize, OrderParam.GeZhi);
-            m_CycleFFT.SetGeZhiCount(nSeparate, !(OrderParam.GeZhi == 0));
+            m_CycleFFT.SetGeZhiCount(nSeparate, OrderParam.GeZhi != 0);
             m_CycleFFT.GetSpec(m_aSpec);
 
             return true;

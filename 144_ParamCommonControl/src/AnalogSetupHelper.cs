@@ -703,7 +703,7 @@ namespace ParamCommonControl
             // Mode 0 checks the sample-frequency button and any other value checks the analysis
             // button. FreqQueryChange writes back the button's TabIndex (0 or 1) as the mode.
             m_RadiobtnSampleFreqInt.IsChecked = (frequencyMode == 0);
-            m_RadiobtnAnalysisFreqInt.IsChecked = !(frequencyMode == 0);
+            m_RadiobtnAnalysisFreqInt.IsChecked = frequencyMode != 0;
 
             // When the allowed mode is 1 or 2, both buttons are hidden, so the mode cannot be
             // switched from this panel.

@@ -2479,7 +2479,7 @@ namespace ParamCommonControl
             // lists appear only when its SystemParameter/IsWuhanDh5905 flag is non-zero and the
             // output type is 0.
             CommonIniFile cp = new CommonIniFile(ValteRio.HardWareCfgPath);
-            bool bIsWuhanDh5905 = !(cp.ReadInt("SystemParameter", "IsWuhanDh5905", 0) == 0);
+            bool bIsWuhanDh5905 = cp.ReadInt("SystemParameter", "IsWuhanDh5905", 0) != 0;
             Visibility res = bIsWuhanDh5905 && m_ExportParam.OutputType == 0 ? Visibility.Visible : Visibility.Collapsed;
             peakListCb.Visibility = res;
             valleyListCb.Visibility = res;

@@ -47,7 +47,7 @@ namespace ParamCommonControl
         {
             CommonIniFile ini = new CommonIniFile(ValteRio.HardWareCfgPath);
 
-            m_bSupportFeadBack = !(ini.ReadInt("SystemParameter", "IsSupportFeadBack", 0) == 0);
+            m_bSupportFeadBack = ini.ReadInt("SystemParameter", "IsSupportFeadBack", 0) != 0;
 
             m_IsAnalogSignalChnVersion = ini.ReadInt("SystemParameter", "AnalogSignalChnVersion", 0) == 1;
 

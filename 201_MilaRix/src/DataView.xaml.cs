@@ -602,7 +602,7 @@ namespace MilaRix
                     }
                     int index = lstRunNameHeader.IndexOf(wpfContent as WpfRunHeader);
                     // Move Left is disabled on the first run header and Move Right on the last.
-                    SetMoveContextMenuEnable(!(index == 0), !(index == lstRunNameHeader.Count - 1));
+                    SetMoveContextMenuEnable(index != 0, index != lstRunNameHeader.Count - 1);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace DORVAREN.Demarcate.VoltageValueError
             // The flag is read once, when the control is built, from the hardware config file. Any
             // nonzero value means true, and a missing key falls back to 0, which means false.
             ObdeVio.CommonIniFile cf=new ObdeVio.CommonIniFile(ValteRio.HardWareCfgPath);
-            this.m_bIs29Pzg = !(cf.ReadInt("SystemParameter", "Is29Pzg", 0) == 0);
+            this.m_bIs29Pzg = cf.ReadInt("SystemParameter", "Is29Pzg", 0) != 0;
         }
 
         /// <summary>

@@ -1018,7 +1018,7 @@ namespace ViewControl
                 return false;
             }
             int nSeparateCount = Algorithm.FFT.GetSeparateCount(fltSampleFreq, GetAnalysisBlockSize(), m_FFTAlgParam.m_fltGeZhi);
-            m_FFT.SetGeZhiCount(nSeparateCount, !(m_FFTAlgParam.m_fltGeZhi == 0.0));
+            m_FFT.SetGeZhiCount(nSeparateCount, m_FFTAlgParam.m_fltGeZhi != 0.0);
             // The complex spectrum is copied out only when the caller's buffer matches the block
             // length; otherwise only the FFT's own state is updated.
             if (aSpec != null && aSpec.Length == _aData.Length)

@@ -184,7 +184,7 @@ namespace ViewControl
         private bool IsSupportDoubleAmp()
         {
             CommonIniFile hardIni = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            bool bSupportDoubleAmp = (!(hardIni.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) == 0));
+            bool bSupportDoubleAmp = (hardIni.ReadInt("SystemParameter", "IsSupportDoubleAmp", 0) != 0);
             return bSupportDoubleAmp;
         }
 
@@ -192,7 +192,7 @@ namespace ViewControl
         private void Init()
         {
             CommonIniFile hardIni = new CommonIniFile(ObdeVio.ValteRio.HardWareCfgPath);
-            m_IsTianjinFFTLine = (!(hardIni.ReadInt("SystemParameter", "IsTianjinFFTLine", 0) == 0));
+            m_IsTianjinFFTLine = (hardIni.ReadInt("SystemParameter", "IsTianjinFFTLine", 0) != 0);
 
 
             m_lstWinTypeItem.Clear();

@@ -78,7 +78,7 @@ namespace Algorithm
                     int.TryParse(strValue, out temp);
                     // Stored as 0 or 1, unlike the bool fields below, which use "True" and
                     // "False".
-                    m_IsAverage = !(temp == 0);
+                    m_IsAverage = temp != 0;
                     break;
                 case OCTAVETYPE:
                     int type;

@@ -31,7 +31,7 @@ namespace ParamCommonControl.StartTrig
             // The hardware config file is read on every text refresh. A missing key reads as 0,
             // which means not a Beton project.
             CommonIniFile hardWare = new CommonIniFile(ValteRio.HardWareCfgPath);
-            bool isBetone = !(hardWare.ReadInt("SystemParameter", "IsBetonProject", 0) == 0);
+            bool isBetone = hardWare.ReadInt("SystemParameter", "IsBetonProject", 0) != 0;
             ChannelType type=  SignalTrigHelper.GetChannelType(this.levelTrigCondition.m_SignalType);
             trigInfo = "";
             // Input channels show the dB level in Beton projects and the same level or
