@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 using ExtFun = ObdeVio.ExtFun;
 
@@ -49,17 +51,26 @@ namespace Algorithm
             ExtFun.GetValue(node, XML_SvrName, ref SvrName);
             ExtFun.GetValue(node, XML_UserName, ref UserName);
             ExtFun.GetValue(node, XML_PassWord, ref PassWord);
+            // A file saved before passwords were protected holds it as typed and keeps it so.
+            try
+            {
+                PassWord = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(PassWord), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+            }
 
         }
         /// <summary>
-        /// Writes one child element per field under the names that LoadAlgParam reads back.
+        /// Writes one child element per field under the names that LoadAlgParam reads back; the
+        /// password is written protected for the current Windows user, so the file does not show it.
         /// </summary>
         public void SaveAlgParam(XmlElement node)
         {
             ExtFun.AddChild(node, XML_DbName, DbName);
             ExtFun.AddChild(node, XML_SvrName, SvrName);
             ExtFun.AddChild(node, XML_UserName, UserName);
-            ExtFun.AddChild(node, XML_PassWord, PassWord);
+            ExtFun.AddChild(node, XML_PassWord, Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(PassWord), null, DataProtectionScope.CurrentUser)));
 
         }
 
