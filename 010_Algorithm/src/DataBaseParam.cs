@@ -1,4 +1,7 @@
+using System;
 using System.Data.SqlClient;
+using System.Security.Cryptography;
+using System.Text;
 using ObdeVio;
 using System.Xml;
 
@@ -62,9 +65,9 @@ namespace Algorithm
             ExtFun.AddChild(element, XML_DBNAME, DbName);
             ExtFun.AddChild(element, XML_SERNAME, SerName);
             ExtFun.AddChild(element, XML_USERNAME, UserName);
-            // The password is written to the layout exactly as entered, alongside the other
-            // fields.
-            ExtFun.AddChild(element, XML_PASSWORD, PassWord);
+            // The password is written protected for the current Windows user, so the layout file
+            // does not show it.
+            ExtFun.AddChild(element, XML_PASSWORD, Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(PassWord), null, DataProtectionScope.CurrentUser)));
         }
         /// <summary>
         /// 加载参数
@@ -78,6 +81,14 @@ namespace Algorithm
             ExtFun.GetValue(element, XML_SERNAME, ref SerName);
             ExtFun.GetValue(element, XML_USERNAME, ref UserName);
             ExtFun.GetValue(element, XML_PASSWORD, ref PassWord);
+            // A layout saved before passwords were protected holds it as typed and keeps it so.
+            try
+            {
+                PassWord = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(PassWord), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

@@ -19,5 +19,22 @@ namespace Tests.AnalysisDataBaseTests
             // 分号在值中被引起来，不能多出关键字
             Assert.Equal("Data Source=db01;Initial Catalog=Test;User ID=u;Password=\"a;b\"", loaded.ToString());
         }
+
+        [Fact]
+        public void LayoutKeepsThePasswordUnreadableAndStillLoadsAPlainOne()
+        {
+            DataBaseParam param = new DataBaseParam { SerName = "db01", DbName = "Test", UserName = "u", PassWord = "secret" };
+            XmlElement node = new XmlDocument().CreateElement(DataBaseParam.XML_DATABASEPARAM);
+            param.SaveLayOut(node);
+            Assert.DoesNotContain("secret", node.OuterXml);
+            DataBaseParam loaded = new DataBaseParam();
+            loaded.LoadLayOut(node);
+            Assert.Equal("secret", loaded.PassWord);
+
+            // 旧布局文件里的密码是原文，仍照原文读出
+            node.SelectSingleNode("PassWord").InnerText = "secret";
+            loaded.LoadLayOut(node);
+            Assert.Equal("secret", loaded.PassWord);
+        }
     }
 }
