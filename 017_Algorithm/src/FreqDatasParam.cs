@@ -97,13 +97,21 @@ namespace Algorithm
             // A missing element leaves the field unchanged, so older files keep the current
             // values.
             if (id != null)
-                int.TryParse(id.InnerText, out this.id);
+            {
+                int nId;
+                int.TryParse(id.InnerText, out nId);
+                ID = nId;
+            }
             XmlNode freqData;
             freqData = node.SelectSingleNode(XML_FREQDATA);
-            // Loading writes the backing fields directly, so no PropertyChanged is raised and
-            // bound views are not told about loaded values; a failed parse sets the field to 0.
+            // Loading goes through the properties, so bound views are told about loaded values; a
+            // failed parse sets the value to 0.
             if (freqData != null)
-                float.TryParse(freqData.InnerText, out this.freqData);
+            {
+                float fltFreqData;
+                float.TryParse(freqData.InnerText, out fltFreqData);
+                FreqData = fltFreqData;
+            }
 
         }
         #endregion
