@@ -110,11 +110,11 @@ namespace Algorithm
 		private void txtTargetPort_LostFocus(object sender, RoutedEventArgs e)
 		{
 			TextBox text = sender as TextBox;
-			if (m_group.GetTargetHostIP() != text.Text)
+			int port;
+			// Text that is not an integer is ignored and the old port stays.
+			if (m_group.GetTargetPort().ToString() != text.Text && int.TryParse(text.Text, out port))
 			{
-				// int.Parse throws FormatException on non-numeric text and OverflowException on
-				// values outside Int32.
-				m_group.SetTargetPort(int.Parse(text.Text));
+				m_group.SetTargetPort(port);
 			}
 		}
 		private void txtTargetPort_KeyDown(object sender, KeyEventArgs e)
