@@ -291,10 +291,10 @@ namespace Algorithm
                     // The scratch buffer is dropped before trimming the file, so the next save
                     // allocates a fresh buffer.
                     m_TmpData = null;
-                    m_FileProxy.ModifyFileLength();
-                    // Fast mode is switched off only after the length is trimmed. Trimming while
+                    // Fast mode is switched off before the length is trimmed. Trimming while
                     // the mapped write is still active would lose the tail.
                     CloseFastSaveData();
+                    m_FileProxy.ModifyFileLength();
                 }
             }
         }
