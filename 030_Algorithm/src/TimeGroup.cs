@@ -344,7 +344,7 @@ namespace Algorithm
                         if (GetMultiFreqChnInfo(out validChnCount, out channelIDs, out validChnSampleRate))
                         {
                             fileChannelCount = validChnCount;
-                            for (int j = 0; j < validChnSampleRate.Length; j++)
+                            for (int j = 0; j < validChnCount; j++)
                             {
                                 // Each valid channel contributes m_nSaveBytes * hardSampleFreq /
                                 // divisor bytes per second. Example: 4 bytes at 10000 Hz with

@@ -39,5 +39,19 @@ namespace Tests.AnalysisTimeTests
             Assert.Equal(400f, y[50], 2);
             Assert.Equal(400f, y[250], 2);
         }
+
+        // A group storing its channels at different rates, the first at half the group's 1000 Hz and the second
+        // switched off: the bytes a second of the run needs count the first channel only.
+        [Fact]
+        public void AChannelSwitchedOffInAMultiRateGroupAddsNoBytesPerSecond()
+        {
+            ChannelGroup group = OnlineChannels.AnalogGroup(1000, 2);
+            group.GetAllChannel()[0].SetSampleRate(2);
+            group.GetAllChannel()[1].m_bChanUsedFlag = false;
+            OnlineChannels run = new OnlineChannels(group, "half", "off");
+
+            // 500 readings of 4 bytes, and 4 bytes for each of the channel's 5 jump blocks
+            Assert.Equal(2020, run.TimeGroup.GetOneSecondNeedSaveBytes());
+        }
     }
 }
