@@ -60,8 +60,8 @@ namespace Algorithm
             // Init does not attach each handler twice.
             DelEvent();
             LoadChannels();
-            AddEvent();
             InitUI();
+            AddEvent();
         }
 
         #region 初始化界面
