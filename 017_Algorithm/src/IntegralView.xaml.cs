@@ -89,12 +89,12 @@ namespace Algorithm
             m_IsConsiderLink = isConsiderLink;
             m_Project = iProject;
             m_IntegralGroup = _gro as IntegralGroup;
-            m_CloneParam = this.m_IntegralGroup.m_IntergralAlgParam.Clone();
             m_ilookupSignal = _ilookupSignal;
             if (null == m_IntegralGroup)
             {
                 return;
             }
+            m_CloneParam = this.m_IntegralGroup.m_IntergralAlgParam.Clone();
             if (null == _ilookupSignal)
             {
                 return;
