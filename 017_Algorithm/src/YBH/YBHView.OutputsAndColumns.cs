@@ -230,9 +230,10 @@ namespace Algorithm.YBH
 
             string str = show.Material;
             bool isShow = true;
-            // A self-defined material keeps the coefficient panel disabled; every other type,
-            // including an empty type, enables it.
-            if (!string.IsNullOrEmpty(str) && string.Equals(str, MaterialInfo.SelfDefine))
+            // Only the self-defined material, or an empty type, enables the coefficient panel,
+            // since a configured material's E and U come from the material settings; the
+            // mixed-material text keeps it disabled too.
+            if (!string.IsNullOrEmpty(str) && !string.Equals(str, MaterialInfo.SelfDefine))
             {
                 isShow = false;
             }
