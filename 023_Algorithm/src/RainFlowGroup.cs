@@ -535,9 +535,12 @@ namespace Algorithm
             {
                 return;
             }
-            // Find returns null when no output has the mean signal type, and the next line then
-            // throws.
+            // Find returns null when no output has the mean signal type, e.g. a two-dimensional count.
             Signal pSignal = pAlg.DesSignals.Find(item =>item.GetSignalType()== SIGNALTYPE.ST_MEAN_SIGNAL_COMMON);
+            if (pSignal == null)
+            {
+                return;
+            }
             int iCount = pSignal.GetAnalysisBlockSize();
             xValue = new float[iCount];
             yValue = new float[iCount];

@@ -91,6 +91,12 @@ namespace Tests.AnalysisRainFlowTests
             // ranges 250 about 225, 150 about 275, 50 about 225 three times, 190 about 155, 50 about 85
             Assert.Equal(new float[] { 1, 1, 0 }, vs.Skip(0 * xCnt).Take(xCnt));
             Assert.Equal(new float[] { 3, 1, 1 }, vs.Skip(1 * xCnt).Take(xCnt));
+
+            // A two-dimensional count has no mean histogram for the window's table: the arrays stay as they were.
+            float[] x = null, y = null;
+            group.GetShowInfo("load", ref x, ref y);
+            Assert.Null(x);
+            Assert.Null(y);
         }
     }
 }
