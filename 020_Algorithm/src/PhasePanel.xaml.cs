@@ -887,8 +887,8 @@ namespace Algorithm
 
             SetFFTInfo();
             // With no rev mode selected, the picture falls back to the group's stored speed
-            // status.
-            this.SetRevPic(this.cmbRevChange.SelectedValue != null ? (SpeedStatus)this.cmbRevChange.SelectedValue : this.orderProxy.CurrentGroup.CanSpeedStatus);
+            // status, or with no group to the default one.
+            this.SetRevPic(this.cmbRevChange.SelectedValue != null ? (SpeedStatus)this.cmbRevChange.SelectedValue : this.orderProxy.CurrentGroup != null ? this.orderProxy.CurrentGroup.CanSpeedStatus : new OrderAlgorithmParam().CanSpeedStatus);
         }
 
         /// <summary>
