@@ -29,9 +29,8 @@ namespace MilaRix
             m_Data = data;
             m_Project = m_MainController.GetIProject();
             
-            // With no active run serial the time box stays empty and editable, and m_StartTime
-            // stays 0.
-            if (m_Project.GetActiveRunInfo().RunSerialNumber == null)
+            // With no active run the time box stays empty and editable, and m_StartTime stays 0.
+            if (m_Project.GetActiveIRun() == null)
             {
                 return;
             }

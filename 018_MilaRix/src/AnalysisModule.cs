@@ -549,8 +549,9 @@ namespace MilaRix
             }
 
             DataPreview pre = m_AnalysisViewControl.GetDataPreview();
-            // Remarks can be added only when the preview is linked to a signal.
-            if (!pre.IsLinkSignal())
+            // Remarks can be added only when the preview is linked to a signal and a run is active
+            // to hold them.
+            if (!pre.IsLinkSignal() || m_Project.GetActiveIRun() == null)
             {
                 return;
             }
