@@ -97,14 +97,14 @@ namespace ViewControl
              {
                  if (allSignals[i].SignalType == 1)
                  {
-                     if (i == allSignals.Count - 1)
-                         sortedList.Add(allSignals.GetRange(startpos, i - startpos + 1));
                      if (currMachineID != allSignals[i].MachineID && currMachineID != -1)
                      {
                          
                          sortedList.Add(allSignals.GetRange(startpos, i - startpos));
                          startpos = i;
                      }
+                     if (i == allSignals.Count - 1)
+                         sortedList.Add(allSignals.GetRange(startpos, i - startpos + 1));
                      currMachineID = allSignals[i].MachineID;
                   }
                  else
@@ -116,13 +116,13 @@ namespace ViewControl
                          startpos = i;
                      }
                     
-                     if (i == allSignals.Count - 1)
-                         sortedList.Add(allSignals.GetRange(startpos, i - startpos + 1));
                      if (currType != allSignals[i].SignalType && currType != -1)
                      {
                          sortedList.Add(allSignals.GetRange(startpos, i - startpos));
                          startpos = i;
                      }
+                     if (i == allSignals.Count - 1)
+                         sortedList.Add(allSignals.GetRange(startpos, i - startpos + 1));
                      currType = allSignals[i].SignalType;
                  }
              }

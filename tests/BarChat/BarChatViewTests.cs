@@ -68,5 +68,27 @@ namespace Tests.BarChatTests
             chat.Query(q);
             Assert.Empty((System.Collections.Generic.List<Algorithm.SignalInfo>)q.m_wParam);
         }
+
+        [Fact]
+        public void SignalsClickedInTurn_AreGroupedIntoOneRunPerMachineOrType()
+        {
+            // the bar control ChatPlugin builds, taken without its constructor (BaseControl makes a WPF object Mono cannot
+            // load); MultiChatManage asks it for the signals at a rotating index
+            Type t = typeof(BarChat::ViewControl.ChatPlugin).Assembly.GetType("ViewControl.BarControl");
+            ViewControl.CommonControl control = (ViewControl.CommonControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t);
+            var signals = new System.Collections.Generic.List<Algorithm.SignalInfo>
+            {
+                new Algorithm.SignalInfo { SignalType = 1, MachineID = 1, SerialNumber = "a" },
+                new Algorithm.SignalInfo { SignalType = 1, MachineID = 2, SerialNumber = "b" },
+            };
+            Assert.Equal(new[] { "a" }, control.GetSelectedSignals(signals, 0).ConvertAll(s => s.SerialNumber));
+            Assert.Equal(new[] { "b" }, control.GetSelectedSignals(signals, 1).ConvertAll(s => s.SerialNumber));
+
+            signals[0].SignalType = 2;
+            signals[1].SignalType = 3;
+            // the empty leading machine run, then one run per type
+            Assert.Equal(new[] { "a" }, control.GetSelectedSignals(signals, 1).ConvertAll(s => s.SerialNumber));
+            Assert.Equal(new[] { "b" }, control.GetSelectedSignals(signals, 2).ConvertAll(s => s.SerialNumber));
+        }
     }
 }
