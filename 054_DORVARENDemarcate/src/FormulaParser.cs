@@ -552,8 +552,27 @@ namespace DORVAREN.Demarcate
                 
             }
 
-            // Addition is done before subtraction, so "1$2+3" evaluates as 1-(2+3) = -4.
+            // Addition and subtraction share one precedence: while both remain, the left-most goes
+            // first, so "1$2+3" is (1-2)+3 = 2 and "$1+2" is 1.
             int nPlus = sInputExpression.IndexOf("+");
+            int nMinus = sInputExpression.IndexOf("$");
+            while (nPlus != -1 && nMinus != -1)
+            {
+                bool bPlus = nPlus < nMinus;
+                CalcPosition calcPos = dicSymbols[bPlus ? nPlus : nMinus];
+                string sFirst = sResults[calcPos.m_nIndex];
+                string sSecond = sResults[calcPos.m_nIndex + 1];
+                float fvalue1 = string.IsNullOrEmpty(sFirst.Trim()) ? 0 : Convert.ToSingle(sFirst);
+                float fvalue2 = Convert.ToSingle(sSecond);
+                float ret = bPlus ? fvalue1 + fvalue2 : fvalue1 - fvalue2;
+                sInputExpression = sInputExpression.Replace(sFirst + (bPlus ? "+" : "$") + sSecond, ret.ToString());
+                sResults = sInputExpression.Split(new char[] { '+', '$', '*', '/' });
+                dicSymbols = DistillSymbol(sInputExpression);
+                nPlus = sInputExpression.IndexOf("+");
+                nMinus = sInputExpression.IndexOf("$");
+            }
+
+            // Then only one kind of + or $ is left.
             while (nPlus != -1)
             {
                 CalcPosition calcPos = dicSymbols[nPlus];
@@ -570,7 +589,7 @@ namespace DORVAREN.Demarcate
                 dicSymbols = DistillSymbol(sInputExpression);
             }
 
-            int nMinus = sInputExpression.IndexOf("$");
+            nMinus = sInputExpression.IndexOf("$");
             while (nMinus != -1)
             {
                 CalcPosition calcPos = dicSymbols[nMinus];

@@ -151,6 +151,15 @@ namespace Tests.DemarcateLibTests
         }
 
         [Fact]
+        public void AdditionAndSubtractionAreEvaluatedLeftToRight()
+        {
+            FormulaParameter[] readings = { new FormulaParameter("@MeasureStandard", 9.75f),
+                new FormulaParameter("@MeasureZero", 0.25f), new FormulaParameter("@RevisoryStandard", 10f) };
+            Assert.Equal(0f, FormulaParser.Execute("@MeasureStandard-@RevisoryStandard+@MeasureZero", readings), 3);
+            Assert.Equal(0.5f, FormulaParser.Execute("-@MeasureStandard+@RevisoryStandard+@MeasureZero", readings), 3);
+        }
+
+        [Fact]
         public void MalformedFormulasAreRejected()
         {
             Assert.True(FormulaParser.ValidataFormula("(@MeasureStandard-@MeasureZero)/@RevisoryStandard"));
