@@ -602,9 +602,9 @@ namespace DORVAREN.Demarcate
                 float ret = fvalue1 - fvalue2;
                 sInputExpression = sInputExpression.Replace(sFirst + "$" + sSecond, ret.ToString());
                 sResults = sInputExpression.Split(new char[] { '+', '$', '*', '/' });
-                // A result such as "-3" splits into two parts on nothing here, so stop once only a
-                // negative number remains.
-                if (sInputExpression.StartsWith("-") && sResults.Length == 2)
+                // A negative result such as "-3" is one part (the '-' is no operator here), so stop
+                // once only a negative number remains.
+                if (sInputExpression.StartsWith("-") && sResults.Length == 1)
                     return;
                 dicSymbols = DistillSymbol(sInputExpression);
                 nMinus = sInputExpression.IndexOf("$");

@@ -157,6 +157,9 @@ namespace Tests.DemarcateLibTests
                 new FormulaParameter("@MeasureZero", 0.25f), new FormulaParameter("@RevisoryStandard", 10f) };
             Assert.Equal(0f, FormulaParser.Execute("@MeasureStandard-@RevisoryStandard+@MeasureZero", readings), 3);
             Assert.Equal(0.5f, FormulaParser.Execute("-@MeasureStandard+@RevisoryStandard+@MeasureZero", readings), 3);
+            // a negative partial result followed by a further subtraction
+            Assert.Equal(-0.5f, FormulaParser.Execute("@MeasureStandard-@RevisoryStandard-@MeasureZero", readings), 3);
+            Assert.Equal(-19.75f, FormulaParser.Execute("-@MeasureStandard-@RevisoryStandard", readings), 3);
         }
 
         [Fact]
