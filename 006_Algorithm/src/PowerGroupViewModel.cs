@@ -129,11 +129,11 @@ namespace Algorithm
                     model.InternalSensorASignal = Find(serialNumbers[i]);
                     model.InternalSensorBSignal = Find(backgroundSerialNumbers[i]);
                 }
-                // int.Parse and double.Parse use the current culture and throw on empty or
-                // malformed entries.
+                // int.Parse throws on an empty or malformed entry. The area is read with a decimal
+                // comma or point, whichever locale saved it, and a malformed one gives 0.
                 model.InternalFace = int.Parse(numbers[i]);
                 model.InternalTestInfo = descriptions[i];
-                model.InternalTestArea = double.Parse(areas[i]);
+                model.InternalTestArea = SPWHelper.ReadNumber(areas[i]);
                 model.InternalSurface = surfaceSets[i];
             }
 

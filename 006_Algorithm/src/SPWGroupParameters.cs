@@ -273,10 +273,10 @@ namespace Algorithm
         /// <summary>
         /// Each element is optional: a missing element leaves the current value, so loading into an
         /// existing group merges rather than resets. A present but unparsable numeric or boolean
-        /// element is not skipped, though. TryParse writes 0 or false into the field through out,
-        /// which replaces the default. Parsing uses the current culture, matching the ToString
-        /// calls in WriteParameters. A file written under a culture with a comma decimal separator
-        /// can therefore read back differently elsewhere.
+        /// element is not skipped, though. It reads as 0 or false, which replaces the default. The
+        /// ToString calls in WriteParameters use the saving machine's current culture, so the
+        /// fractional numbers are read with the current culture or else with a decimal comma or
+        /// point, and a file moved between such locales reads the same values.
         /// </summary>
         public void LoadParameters(System.Xml.XmlNode node)
         {
@@ -302,7 +302,7 @@ namespace Algorithm
             }
             subnode = node.SelectSingleNode(XML_BASESOUNDPOWER);
             if (subnode != null){
-                float.TryParse(subnode.InnerText, out this.BaseSoundPower);       
+                this.BaseSoundPower = (float)SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_ANALYSISBLOCKSIZE);
             if (subnode != null){
@@ -310,7 +310,7 @@ namespace Algorithm
             }
             subnode = node.SelectSingleNode(XML_DISTANCE);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.Distance);
+                this.Distance = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_ISPLUSONLY);
             if (subnode != null){
@@ -318,19 +318,19 @@ namespace Algorithm
             }
             subnode = node.SelectSingleNode(XML_RADIUS);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.Radius);
+                this.Radius = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_SURFACEW);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.SurfaceW);
+                this.SurfaceW = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_SURFACED);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.SurfaceD );
+                this.SurfaceD = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_SURFACEH);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.SurfaceH);
+                this.SurfaceH = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_COUNT1OF5);
             if (subnode != null){
@@ -354,15 +354,15 @@ namespace Algorithm
             }
             subnode = node.SelectSingleNode(XML_OMIGAR);
             if (subnode != null){
-                float.TryParse(subnode.InnerText, out this.OmigaR);
+                this.OmigaR = (float)SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_TIMER);
             if (subnode != null){
-                float.TryParse(subnode.InnerText, out this.TimeR);
+                this.TimeR = (float)SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_VERTICALSPEED);
             if (subnode != null){
-                float.TryParse(subnode.InnerText, out this.VerticalSpeed);
+                this.VerticalSpeed = (float)SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_SPEEDTYPE);
             if (subnode != null){
@@ -425,11 +425,11 @@ namespace Algorithm
             }
             subnode = node.SelectSingleNode(XML_BGNOSIEOFFSETVALUE);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.BgNosieOffsetValue);
+                this.BgNosieOffsetValue = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_BGNOSIEVALUE);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.BgNosieValue);
+                this.BgNosieValue = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_APPLYENVIRONMENTSOUND);
             if (subnode != null){
@@ -441,33 +441,33 @@ namespace Algorithm
             }
             subnode = node.SelectSingleNode(XML_ENVSOUNDOFFSETVALUE);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.EnvSoundOffsetValue);
+                this.EnvSoundOffsetValue = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_MUFFLER);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.Muffler);
+                this.Muffler = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_ROOMW);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.RoomW);
+                this.RoomW = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_ROOMD);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.RoomD);
+                this.RoomD = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_ROOMH);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.RoomH);
+                this.RoomH = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_MODULUS);
             if (subnode != null){
-                double.TryParse(subnode.InnerText, out this.Modulus);
+                this.Modulus = SPWHelper.ReadNumber(subnode.InnerText);
             }
             subnode = node.SelectSingleNode(XML_MIXTIME);
             if (subnode != null){
                 // FJudgeRows is not read here, nor is it written or copied by the other methods,
                 // so its rows last only in memory.
-                double.TryParse(subnode.InnerText, out this.MixTime);
+                this.MixTime = SPWHelper.ReadNumber(subnode.InnerText);
             }
  
         }
@@ -496,8 +496,8 @@ namespace Algorithm
             subnode.InnerText = this.SurfaceOrPathID.ToString();
             node.AppendChild(subnode);
             subnode = node.OwnerDocument.CreateElement(XML_BASESOUNDPOWER);
-            // Written with current-culture ToString and read back with current-culture TryParse. A
-            // float such as 0.1 may not round-trip exactly without the "R" format.
+            // Written with current-culture ToString and read back with SPWHelper.ReadNumber.
+            // A float such as 0.1 may not round-trip exactly without the "R" format.
             subnode.InnerText = this.BaseSoundPower.ToString();
             node.AppendChild(subnode);
 

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 #endregion
 
@@ -214,20 +215,35 @@ namespace Algorithm
         }
 
         /// <summary>
+        ///   Reads a number that a project file holds as the saving machine's current culture wrote
+        ///   it: the current culture first, then a decimal comma or a decimal point, so a file moved
+        ///   between decimal-comma and decimal-point locales reads the same value. Text that is no
+        ///   number gives 0.
+        /// </summary>
+        internal static double ReadNumber(string text)
+        {
+            double value;
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+            {
+                double.TryParse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            }
+            return value;
+        }
+
+        /// <summary>
         ///   返回当前范围面积集合
         /// </summary>
         /// <returns> 范围面积集合 </returns>
         internal static double[] GetAreaSet(SPWGroupParameters parameters)
         {
-            // An unparsable entry ends up as 0, not 1, because TryParse overwrites the initial
-            // value on failure. For example, "2;x;3" gives {2, 0, 3}.
+            // An unparsable entry ends up as 0. For example, "2;x;3" gives {2, 0, 3}. Entries are
+            // read with a decimal comma or point, whichever locale saved them.
             string[] areas = parameters.AreaSet.Split(';');
             var arrays = new double[areas.Length];
             for (int i = 0; i < areas.Length; i++)
             {
                 string area = areas[i];
-                double num = 1;
-                double.TryParse(area, out num);
+                double num = ReadNumber(area);
                 arrays[i] = num;
             }
             return arrays;
@@ -274,8 +290,7 @@ namespace Algorithm
                 // fail to parse add 0, so "1.5;;2" gives 3.5.
                 foreach (string area in areaArray)
                 {
-                    double dd = 1;
-                    double.TryParse(area, out dd);
+                    double dd = ReadNumber(area);
                     value += dd;
                 }
             }

@@ -89,22 +89,21 @@ namespace Algorithm
             switch (strName)
             {
                 case XML_BASESOUND:
-                    // A failed TryParse writes 0 into the field, so a malformed value becomes zero
-                    // instead of keeping the default.
-                    float.TryParse(strValue, out m_fltBaseSoundPress);
+                    // A malformed value becomes zero instead of keeping the default.
+                    m_fltBaseSoundPress = (float)SPWHelper.ReadNumber(strValue);
                     break;
 
                 case XML_BASESTRENG:
-                    float.TryParse(strValue, out m_fltBaseSoundStreng);
+                    m_fltBaseSoundStreng = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_ENVIROTEMPERATURE:
-                    float.TryParse(strValue, out m_fltEnviroTemperature);
+                    m_fltEnviroTemperature = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_ENVIROPRESSURE:
-                    double.TryParse(strValue, out m_dbEnviroPressure);
+                    m_dbEnviroPressure = SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_HUMIDITY:
-                    float.TryParse(strValue, out m_fltHumidity);
+                    m_fltHumidity = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_ANALYSISBLOCKSIZE:
                     int.TryParse(strValue, out m_AnalysisBlockSize);
@@ -115,8 +114,8 @@ namespace Algorithm
         }
 
         /// <summary>
-        /// Values are written with the current culture, so they must be read back with the same
-        /// culture, because TryParse uses the current culture.
+        /// Values are written with the current culture; SetValue reads them with that culture or
+        /// else with a decimal comma or point, so a file moved between such locales reads the same.
         /// </summary>
         public void SaveParam(XmlElement node)
         {

@@ -1,12 +1,16 @@
 extern alias AnalysisAcoustics;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Threading;
+using System.Xml;
 using Algorithm;
 using Xunit;
 using AcousticsAnalysis = AnalysisAcoustics::Algorithm.AnalysisAcoustics;
 using PressureDataProxy = AnalysisAcoustics::Algorithm.PressureDataProxy;
 using SoundPressGroup = AnalysisAcoustics::Algorithm.SoundPressGroup;
 using SPGroupEdit = AnalysisAcoustics::Algorithm.SPGroupEdit;
+using SPWGroup = AnalysisAcoustics::Algorithm.SPWGroup;
 
 namespace Tests.AnalysisAcousticsTests
 {
@@ -61,6 +65,34 @@ namespace Tests.AnalysisAcousticsTests
             SPGroupEdit page = Page(group);
             group.OctaveType = OCTAVE_TYPE.OCTAVE_INVALID;
             Assert.Null(page.OctaveType);
+        }
+
+        // A sound-power group saved where numbers take a decimal comma opens with the same
+        // settings where they take a decimal point.
+        [Fact]
+        public void ASoundPowerGroupSavedWithDecimalCommasOpensWithTheSameSettings()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                SPWGroup group = new SPWGroup();
+                group.Parameters.Radius = 150.5;
+                group.Parameters.Distance = 0.25;
+                XmlElement node = new XmlDocument().CreateElement("Group");
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                group.SaveGroup(node);
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                SPWGroup loaded = new SPWGroup();
+                loaded.LoadGroup(node, Path.Combine(Path.GetTempPath(), "SPWGroupTests"), false, false);
+
+                Assert.Equal(150.5, loaded.Parameters.Radius);
+                Assert.Equal(0.25, loaded.Parameters.Distance);
+                Assert.Equal(1.01325, loaded.Parameters.BasicSoundParameters.m_dbEnviroPressure);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
