@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Algorithm
@@ -211,24 +212,25 @@ namespace Algorithm
             switch (strName)
             {
                 case XML_BASESOUNDPRESS:
-                    // A failed TryParse sets the field to 0, not to its declared default. The same
-                    // holds for every TryParse below.
-                    float.TryParse(strValue, out m_fltBaseSoundPress);
+                    // A malformed value sets the field to 0, not to its declared default. The same
+                    // holds for every number below. Fractions are read with the saving locale's
+                    // decimal comma or point.
+                    m_fltBaseSoundPress = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_HUMIDITY:
-                    float.TryParse(strValue, out m_fltHumidity);
+                    m_fltHumidity = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_ENVIROTEMPERATURE:
-                    float.TryParse(strValue, out m_fltEnviroTemperature);
+                    m_fltEnviroTemperature = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_ENVIROPRESSURE:
-                    double.TryParse(strValue, out m_dbEnviroPressure);
+                    m_dbEnviroPressure = SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_MICROPHONEPOSITION:
-                    float.TryParse(strValue, out m_MicrophonePosition);
+                    m_MicrophonePosition = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_MICROPHONEDISTANCE:
-                    float.TryParse(strValue, out m_MicrophoneDistance);
+                    m_MicrophoneDistance = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_OCTAVETYPE:
                     // int.Parse throws on empty or non-numeric text. The cast accepts any integer,
@@ -245,10 +247,10 @@ namespace Algorithm
                     m_AvgType = (AVERAGE_TYPE)int.Parse(strValue);
                     break;
                 case XML_STARTFREQ:
-                    float.TryParse(strValue, out m_StartFreq);
+                    m_StartFreq = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case XML_ENDFREQ:
-                    float.TryParse(strValue, out m_EndFreq);
+                    m_EndFreq = (float)SPWHelper.ReadNumber(strValue);
                     break;
                 case OCTAVELOWINDEX:
                     int.TryParse(strValue, out m_OctaveLowIndex);
@@ -278,9 +280,9 @@ namespace Algorithm
                 case HCINFO:
                     {
                         string strHc = strValue;
-                        // The expected format is "re,im;" repeated. Empty pieces are skipped, so a
-                        // trailing ';' is fine. A piece without a comma or with a bad number
-                        // throws.
+                        // The expected format is "re,im;" repeated, each number with a decimal
+                        // point. Empty pieces are skipped, so a trailing ';' is fine. A piece
+                        // without a comma or with a bad number throws.
                         string[] strHcInfos = strHc.Split(';');
                         List<fcomplex> fcomplexList = new List<fcomplex>();
                         foreach (string strinfo in strHcInfos)
@@ -289,8 +291,8 @@ namespace Algorithm
                             {
                                 string[] strInfo = strinfo.Split(',');
                                 fcomplex f = new fcomplex();
-                                f.re = float.Parse(strInfo[0]);
-                                f.im = float.Parse(strInfo[1]);
+                                f.re = float.Parse(strInfo[0], CultureInfo.InvariantCulture);
+                                f.im = float.Parse(strInfo[1], CultureInfo.InvariantCulture);
                                 fcomplexList.Add(f);
                             }
                         }
@@ -320,8 +322,8 @@ namespace Algorithm
             {
 
                 el = node.OwnerDocument.CreateElement(XML_BASESOUNDPRESS);
-                // ToString and the later TryParse both use the current culture, so saving and
-                // loading must run under the same number format.
+                // Written with the current culture; SetValue reads a decimal comma or point, so a
+                // file moved between such locales loads the same values.
                 el.InnerText = m_fltBaseSoundPress.ToString();
                 node.AppendChild(el);
 
@@ -409,8 +411,9 @@ namespace Algorithm
                     string strHc = "";
                     foreach (fcomplex f in m_HcYdata)
                     {
-                        // For example, {re=1.5, im=-2} becomes "1.5,-2;".
-                        strHc += f.re + "," + f.im + ";";
+                        // For example, {re=1.5, im=-2} becomes "1.5,-2;". A decimal comma would
+                        // split a number in two, so the numbers are written with a decimal point.
+                        strHc += f.re.ToString(CultureInfo.InvariantCulture) + "," + f.im.ToString(CultureInfo.InvariantCulture) + ";";
                     }
                     el.InnerText = strHc.ToString();
                     node.AppendChild(el); 

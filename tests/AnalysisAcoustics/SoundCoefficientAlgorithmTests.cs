@@ -1,6 +1,10 @@
 extern alias AnalysisAcoustics;
 using System;
+using System.Globalization;
+using System.IO;
 using System.Reflection;
+using System.Threading;
+using System.Xml;
 using Algorithm;
 using Xunit;
 using SoundCoefficientParam = AnalysisAcoustics::Algorithm.SoundCoefficientParam;
@@ -40,6 +44,34 @@ namespace Tests.AnalysisAcousticsTests
             fcomplex sample = SurfaceImpedance(0.5);
             Assert.InRange(sample.re / air.re, 2.99, 3.01);
             Assert.InRange(sample.im / air.re, -0.01, 0.01);
+        }
+
+        // The tube calibration (H_c per line) of a group saved where numbers take a decimal comma
+        // comes back as it was saved.
+        [Fact]
+        public void TheCalibrationOfAGroupSavedWithDecimalCommasComesBackAsSaved()
+        {
+            Type groupType = typeof(SoundPressGroup).Assembly.GetType("Algorithm.SoundCoefficientGroup");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Group group = (Group)Activator.CreateInstance(groupType);
+                fcomplex[] hc = { new fcomplex { re = 1.5f, im = -0.25f } };
+                groupType.GetMethod("SetHcInfo").Invoke(group, new object[] { hc, new float[] { 250 } });
+                XmlElement node = new XmlDocument().CreateElement("Group");
+                group.SaveGroup(node);
+                Group loaded = (Group)Activator.CreateInstance(groupType);
+                loaded.LoadGroup(node, Path.Combine(Path.GetTempPath(), "SoundCoefficientTests"), false, false);
+
+                SoundCoefficientParam param = (SoundCoefficientParam)groupType.GetField("m_Param").GetValue(loaded);
+                Assert.Equal(1.5f, param.m_HcYdata[0].re);
+                Assert.Equal(-0.25f, param.m_HcYdata[0].im);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
