@@ -5,12 +5,6 @@ namespace Algorithm
     /// </summary>
     public class SurfacePathCountProxy : BaseSurfaceProxy
     {
-        /// <summary>
-        /// This radius is held locally and is not written to Group.Parameters, so area calculations
-        /// that read Group.Parameters do not see it.
-        /// </summary>
-        private double radius;
-
         public override void OnInitialization()
         {
             base.OnInitialization();
@@ -19,12 +13,13 @@ namespace Algorithm
 
         public double Radius
         {
-            get { return radius; }
+            get { return Group.Parameters.Radius; }
             set
             {
-                if (radius != value)
+                if (Group.Parameters.Radius != value)
                 {
-                    radius = value;
+                    // Stored in the group before the areas are recalculated from it.
+                    Group.Parameters.Radius = value;
                     UpdateAreaParameters();
                     OnPropertyChanged("Radius");
                 }

@@ -2,11 +2,14 @@ extern alias AnalysisAcoustics;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Xml;
 using Algorithm;
 using Xunit;
 using AcousticsAnalysis = AnalysisAcoustics::Algorithm.AnalysisAcoustics;
+using PowerGroupViewModel = AnalysisAcoustics::Algorithm.PowerGroupViewModel;
+using PreciseAxisPathProxy = AnalysisAcoustics::Algorithm.PreciseAxisPathProxy;
 using PressureDataProxy = AnalysisAcoustics::Algorithm.PressureDataProxy;
 using SoundPressGroup = AnalysisAcoustics::Algorithm.SoundPressGroup;
 using SPGroupEdit = AnalysisAcoustics::Algorithm.SPGroupEdit;
@@ -93,6 +96,21 @@ namespace Tests.AnalysisAcousticsTests
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        // The precise method's axial paths: the radius typed on the page is the group's, and each
+        // path's area is the sphere's 4 pi r^2 shared out, 4 pi (2 m)^2 / 4 paths = 12.566 m^2.
+        [Fact]
+        public void TheAxialPathsRadiusIsTheGroupsAndSetsThePathAreas()
+        {
+            SPWGroup group = new SPWGroup();
+            PowerGroupViewModel model = new PowerGroupViewModel(group);
+            PreciseAxisPathProxy paths = model.Methods[2].Surfaces.OfType<PreciseAxisPathProxy>().Single();
+            paths.PathCount = 4;
+            paths.Radius = 200;
+
+            Assert.Equal(200, group.Parameters.Radius);
+            Assert.Equal(12.566, paths.SurfaceInputs[0].TestArea);
         }
     }
 }
