@@ -263,9 +263,9 @@ namespace Algorithm
                 }
                 
             }
-            // The clone shares the same parameter list object, not a copy, so Set* calls on either
-            // algorithm affect both.
-            clonedAlg.m_lstShakeAlgParam = m_lstShakeAlgParam;
+            // The clone gets a copy of each parameter, so Set* calls on one algorithm leave the
+            // other as it is.
+            clonedAlg.m_lstShakeAlgParam = m_lstShakeAlgParam.ConvertAll(param => param.Clone());
             clonedAlg.m_nAnalysisBlockSize=m_nAnalysisBlockSize;
             clonedAlg.m_AvgType=m_AvgType;
             // The clone keeps the same file names, so it points at the same file names in
