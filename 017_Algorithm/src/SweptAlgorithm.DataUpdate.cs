@@ -476,9 +476,9 @@ namespace Algorithm
             }
             // Runs only after a successful pass; if an early return left renneliaValues unassigned or
             // empty, the indexing here fails and the exception is logged by UpdateDataSource.
-            // GetAnalysisRotateValue hands out the times second and the speeds (in r/min) third, so
-            // renneliaValues holds the times and times the speeds here.
-            CheckDataChange(renneliaValues[0], (times[0] / 60));
+            // GetAnalysisRotateValue hands out the times second and the frequencies (in Hz) third, so
+            // renneliaValues holds the times and times the frequencies here.
+            CheckDataChange(renneliaValues[0], times[0]);
 
         }
     }

@@ -25,6 +25,7 @@ namespace Algorithm
         private bool GetAnalysisRotateValue(Signal tachosignal, out List<float> renneliaValue, out List<float> fltMaxTime, out List<float> fltRenneliaHz)
         {
             bool isBackData = false;
+            bool isPurseRennelia = ZalneBex.AlgoUtil.IsSpeed(tachosignal);
             renneliaValue = new List<float>();
             fltMaxTime = new List<float>();
             fltRenneliaHz = new List<float>();
@@ -67,10 +68,11 @@ namespace Algorithm
 
             fltRenneliaHz.Clear();
             // With back-synchro data the frequency is stored negated, and the values are returned
-            // without scaling.
-            fltRenneliaHz.AddRange(renneliaValue.Select(val => isBackData ? -val : val));
-            if (isBackData) return true;
-            fltRenneliaHz = renneliaValue;
+            // without scaling. A speed rennelia is in r/min, as in GetRotateValue: its Hz is a
+            // sixtieth of it and the speeds are returned as they are.
+            fltRenneliaHz.AddRange(renneliaValue.Select(val => isBackData ? -val : isPurseRennelia ? val / 60 : val));
+            if (isBackData || isPurseRennelia) return true;
+            fltRenneliaHz = renneliaValue.ToList();
             for (int j = 0; j < renneliaValue.Count; j++)
             {
                 // This converts Hz to per-minute speed, so 25 Hz becomes 1500.

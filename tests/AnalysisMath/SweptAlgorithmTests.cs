@@ -1,5 +1,6 @@
 extern alias AnalysisMath;
 using System;
+using System.IO;
 using System.Linq;
 using Algorithm;
 using Xunit;
@@ -23,14 +24,22 @@ namespace Tests.AnalysisMathTests
             return signal;
         }
 
-        [Fact]
-        public void LiveSweepBuildsPeakCurveOverTheSweptLines()
+        // Live, and on a stored run (the algorithm made by its group in the analysis folder, as SweptWindow makes
+        // it): the speed channel in r/min gives the shaft frequency in Hz either way.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SweepBuildsPeakCurveOverTheSweptLines(bool online)
         {
             Signal rennelia = BufferedSignal(SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE);
             Signal source = BufferedSignal(SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE + 1);
 
-            SweptAlgorithm alg = new SweptAlgorithm();
-            alg.SetOnLineStatus(true);
+            AnalysisMath::Algorithm.SweptGroup group = new AnalysisMath::Algorithm.SweptGroup();
+            group.m_AlgorithmQuery = new DHQuery();
+            group.SetOnLineStatus(online);
+            group.InitialGroup();
+            group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            SweptAlgorithm alg = group.CreateSweptAlgorithm();
             alg.LinkRenneliaSignal(rennelia);
             SweptSignal peak = alg.AddInPutSignal(source);
             SweptFreqSignal freq = alg.DesSignals.OfType<SweptFreqSignal>().Single();
@@ -64,7 +73,16 @@ namespace Tests.AnalysisMathTests
                 Assert.InRange(x[i], 19.5f, 24.5f);
                 Assert.InRange(y[i], 1.9f, 2.05f);
             }
-            Assert.Equal(24f, freq.GetLastStatBufferValue(), 3);
+            if (online)
+            {
+                Assert.Equal(24f, freq.GetLastStatBufferValue(), 3);
+                return;
+            }
+            // a stored run's frequency as its reader reads it
+            float[] hz, t;
+            System.Collections.Generic.List<float[]> z;
+            freq.ReadStatDataFromFile(0, 0, 1, out hz, out t, out z);
+            Assert.Equal(24f, hz[0], 3);
         }
     }
 }
