@@ -89,29 +89,11 @@ namespace Tests.AnalysisShakeTests
             Assert.Equal(4f, x[9]);
             Assert.Equal(9, Array.IndexOf(y, y.Take(23).Max()));
             Assert.True(y[9] > 0.7 && y[15] < 0.01);
-        }
 
-        // A copy of the group (as a run's copy is made) has weightings of its own: a weight changed
-        // on the copy leaves the original's algorithm as it was.
-        [Fact]
-        public void AWeightChangedOnACopiedGroupLeavesTheOriginal()
-        {
-            ShakeGroup group = new ShakeGroup();
-            group.m_AlgorithmQuery = new DHQuery();
-            group.InitParam();
-            group.InitialGroup();
-            group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-            var alg = group.CreateShakeAlgorithm();
-            alg.LinkSourceSignal(Enumerable.Range(0, 9).Select(i =>
-            {
-                Signal signal = new Signal();
-                signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
-                signal.SetSampleFreq(1024f);
-                return new ShakeInfo(group, group.GetShakeInfo(i)) { Channel = new SignalChannel { TargetSignal = signal } };
-            }).ToList());
+            // A copy of the group (as a run's copy is made) has weightings of its own: a weight
+            // changed on the copy leaves the original's algorithm as it was.
             float weight = alg.m_lstShakeAlgParam[4].m_fltWeight;
             ShakeGroup copy = (ShakeGroup)group.Clone(null, new PassParam { dictionary = new Dictionary<string, Signal>() }, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), true);
-
             copy.ChangeWeight(4, 0.25f);
             Assert.Equal(0.25f, copy.GetShakeAlg().m_lstShakeAlgParam[4].m_fltWeight);
             Assert.Equal(weight, alg.m_lstShakeAlgParam[4].m_fltWeight);
