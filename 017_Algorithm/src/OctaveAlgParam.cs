@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Algorithm
@@ -159,7 +160,7 @@ namespace Algorithm
         #region 记录恢复参数算子内容
         /// <summary>
         /// Reads values by element name, so element order does not matter and unknown elements are
-        /// ignored. A bad number makes Convert throw.
+        /// ignored. A bad number makes Convert or ReadNumber throw.
         /// </summary>
         public void ReadAlgParam(System.Xml.XmlNode node)
         {
@@ -191,18 +192,16 @@ namespace Algorithm
                         m_CenterFreqNum = Convert.ToInt32(strValue);
                         break;
                     case "StartFreq"://起始频率
-                        // Goes through decimal, which parses the culture-formatted text written by
-                        // Convert.ToString(float).
-                        m_StartFreq = (float)Convert.ToDecimal(strValue);
+                        m_StartFreq = (float)ReadNumber(strValue);
                         break;
                     case "EndFreq"://截止频率
-                        m_EndFreq = (float)Convert.ToDecimal(strValue);
+                        m_EndFreq = (float)ReadNumber(strValue);
                         break;
                     case "IsAverage"://无平均类型
                         m_IsAverage = Convert.ToBoolean(strValue);
                         break;
                     case "ExpValue":
-                        m_ExpValue = (float)Convert.ToDecimal(strValue);
+                        m_ExpValue = (float)ReadNumber(strValue);
                         break;
                     case "AverageType"://平均类型
                         m_AverageType = (AVERAGE_TYPE)Convert.ToInt32(strValue);
@@ -232,7 +231,7 @@ namespace Algorithm
                         m_strDBRefMeterage = strValue;
                         break;
                     case "dDB":
-                        m_dDB = Convert.ToDouble(strValue);
+                        m_dDB = ReadNumber(strValue);
                         break;
                     case "bFreqValueNotAddWeight":
                         m_bFreqValueNotAddWeight = Convert.ToBoolean(strValue);
@@ -247,6 +246,18 @@ namespace Algorithm
                         break;
                 }
             }
+        }
+        /// <summary>
+        /// SaveAlgParam writes numbers with the saving machine's culture, so they are read with the
+        /// current culture or else with a decimal comma or point: a file moved between such locales
+        /// reads the same values.
+        /// </summary>
+        private static double ReadNumber(string strValue)
+        {
+            double value;
+            if (double.TryParse(strValue, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+                return value;
+            return double.Parse(strValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
         public void SaveAlgParam(XmlElement node)
         {
@@ -295,7 +306,7 @@ namespace Algorithm
                     case AlgParamSaveSequence.StartFreq:
                         xmlNodeChild = node.OwnerDocument.CreateElement("StartFreq");
                         // Convert.ToString uses the current culture, so a decimal comma can appear
-                        // in the saved file. ReadAlgParam parses it with the same culture rules.
+                        // in the saved file. ReadAlgParam reads it with either decimal separator.
                         xmlNodeChild.InnerText = Convert.ToString(m_StartFreq);
                         node.AppendChild(xmlNodeChild);
                         break;

@@ -91,6 +91,7 @@ namespace Tests.AnalysisAcousticsTests
                 Assert.Equal(150.5, loaded.Parameters.Radius);
                 Assert.Equal(0.25, loaded.Parameters.Distance);
                 Assert.Equal(1.01325, loaded.Parameters.BasicSoundParameters.m_dbEnviroPressure);
+                Assert.Equal(0.125f, loaded.Parameters.OctaveParameters.m_ExpValue);
             }
             finally
             {
