@@ -136,7 +136,7 @@ namespace Algorithm
             MapParam param = m_Map.oMapParam;
             if (m_Map is FastMemory)
                 ((FastMemory)m_Map).CloseView();
-            m_Map = isFast ? new FastMemory() : new SlowMemory();
+            m_Map = isFast ? new FastMemory { FileViewSize = (uint)dwNumberOfBytesToMap, JumpViewSize = (uint)dwNumberOfBytesToMap } : new SlowMemory();
             m_Map.oMapParam = param;
         }
 
