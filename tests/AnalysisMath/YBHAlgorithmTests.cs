@@ -19,14 +19,17 @@ namespace Tests.AnalysisMathTests
             return signal;
         }
 
-        // A 0°/45°/90° rosette (type DRA, gauge slots 0, 1 and 2) in a live YBH group, as the
-        // view's rows link it: its principal strains come from the three gauge readings.
-        [Fact]
-        public void RectangularRosetteGivesPrincipalStrainsFromItsThreeGauges()
+        // A 0°/45°/90° rosette (type DRA, gauge slots 0, 1 and 2) in a YBH group, live or on a stored
+        // run (its results stored in the group's folder), as the view's rows link it: its principal
+        // strains come from the three gauge readings.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void RectangularRosetteGivesPrincipalStrainsFromItsThreeGauges(bool online)
         {
             YBHGroup group = new YBHGroup();
             group.m_AlgorithmQuery = new DHQuery();
-            group.SetOnLineStatus(true);
+            group.SetOnLineStatus(online);
             group.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
             group.SetYBHType(1);
             YBHAlgorithm alg = group.CreateYBHAlgorithm();
