@@ -18,7 +18,7 @@ namespace Algorithm
         /// </summary>
         public const int InitMaterialId = -2;
         public const int SelfDefineId = -1;
-        public int m_nID;                   // 材料编号
+        public int m_nID = InitMaterialId;  // 材料编号
         public string m_strName;            // 材料名称
         public int m_IsInside;             // 程序缺省引入值为L(左旋)
 
