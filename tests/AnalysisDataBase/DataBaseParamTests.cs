@@ -1,4 +1,5 @@
 extern alias AnalysisDataBase;
+extern alias AnalysisMath;
 using System.Xml;
 using Xunit;
 using DataBaseParam = AnalysisDataBase::Algorithm.DataBaseParam;
@@ -35,6 +36,15 @@ namespace Tests.AnalysisDataBaseTests
             node.SelectSingleNode("PassWord").InnerText = "secret";
             loaded.LoadLayOut(node);
             Assert.Equal("secret", loaded.PassWord);
+
+            // 数学分析的数据库组在工程文件里同样保存密码
+            var math = new AnalysisMath::Algorithm.DataBaseParam { SvrName = "db01", DbName = "Test", UserName = "u", PassWord = "secret" };
+            node = new XmlDocument().CreateElement(AnalysisMath::Algorithm.DataBaseParam.DataBasePARAM);
+            math.SaveAlgParam(node);
+            Assert.DoesNotContain("secret", node.OuterXml);
+            var mathLoaded = new AnalysisMath::Algorithm.DataBaseParam();
+            mathLoaded.LoadAlgParam(node);
+            Assert.Equal("secret", mathLoaded.PassWord);
         }
     }
 }
