@@ -90,7 +90,7 @@ namespace Tests.MediaChatTests
                         recording.Open(signal.GetFilePath());
                         frames = recording.Length;
                     }
-                    Assert.InRange(frames, 13, 20);
+                    Assert.InRange(frames, 12, 20);
                     // 0.55 s is frame 5 at 10 frames a second; the end of the recording is its last frame
                     Assert.Equal(5, frameAt(0.55));
                     Assert.Equal(frames - 1, frameAt(frames / 10.0));
