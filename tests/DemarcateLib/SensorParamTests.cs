@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Threading;
+using System.Xml;
 using DORVAREN.Demarcate.Sensor.Model;
 using Xunit;
 
@@ -54,6 +57,33 @@ namespace Tests.DemarcateLibTests
             Assert.Equal(1, point.Id);
             Assert.Equal(20f, point.G);
             Assert.Equal(196f, point.M, 3);
+        }
+
+        [Fact]
+        public void ASensorSavedWithDecimalCommasLoadsTheSameValuesUnderADecimalPoint()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            XmlDocument doc = new XmlDocument();
+            XmlElement sensorNode = doc.CreateElement("Sensor");
+            XmlElement paramNode = doc.CreateElement("SensorParam");
+            sensorNode.AppendChild(paramNode);
+            MainSensorParam saved = new MainSensorParam();
+            saved.SensorParam.Sensibility = 12.5f;
+            saved.SensorParam.Freq = 0.5f;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                saved.SensorParam.Save(paramNode);
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                MainSensorParam loaded = new MainSensorParam();
+                loaded.Load(sensorNode);
+                Assert.Equal(12.5f, loaded.SensorParam.Sensibility);
+                Assert.Equal(0.5f, loaded.SensorParam.Freq);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

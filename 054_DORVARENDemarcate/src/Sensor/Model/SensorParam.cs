@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using ObdeVio;
 using System.Windows.Forms;
@@ -1377,9 +1378,9 @@ namespace DORVAREN.Demarcate.Sensor.Model
             node.AppendChild(node_item);
 
             node_item = node.OwnerDocument.CreateElement(XML_FREQ);
-            // Floats are written with the current culture's ToString and read back with the
-            // current culture's TryParse. A file saved under a culture that uses a decimal comma
-            // can fail to parse under one that uses a dot. The value then loads as 0.
+            // Floats are written with the current culture's ToString and read back by ReadNumber,
+            // with the current culture or else a decimal comma or point, so a file saved under a
+            // culture that uses a decimal comma loads the same values under one that uses a dot.
             node_item.InnerText = Freq.ToString();
             node.AppendChild(node_item);
 
@@ -1668,6 +1669,21 @@ namespace DORVAREN.Demarcate.Sensor.Model
         }
 
         /// <summary>
+        /// Save writes numbers with the saving machine's culture, so they are read with the current
+        /// culture or else with a decimal comma or point: a file moved between such locales reads
+        /// the same values. Text that is no number gives 0.
+        /// </summary>
+        internal static float ReadNumber(string strValue)
+        {
+            float value;
+            if (!float.TryParse(strValue, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+            {
+                float.TryParse(strValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            }
+            return value;
+        }
+
+        /// <summary>
         /// Maps one XML child element onto one member by its element name. String members go
         /// through their property setters, so they raise change notices. Float members are parsed
         /// into the backing fields directly and raise none. Names that match no case are ignored.
@@ -1694,202 +1710,202 @@ namespace DORVAREN.Demarcate.Sensor.Model
                     Direction = strValue;
                     break;
                 case XML_FREQ:
-                    // float.TryParse writes straight into the backing field, so no change notice
+                    // ReadNumber's value goes straight into the backing field, so no change notice
                     // is raised for numeric fields during Load. Bound views must be refreshed by
-                    // the caller. If the text does not parse, TryParse sets the field to 0, so a
-                    // bad Freq entry replaces the 160 default with 0.
-                    float.TryParse(strValue, out freq);
+                    // the caller. If the text is no number, ReadNumber gives 0, so a bad Freq
+                    // entry replaces the 160 default with 0.
+                    freq = ReadNumber(strValue);
                     break;
                 case XML_SENSIBILITY:
-                    float.TryParse(strValue, out sensibility);
+                    sensibility = ReadNumber(strValue);
                     break;
                 case XML_SENSIUNIT:
                     SensiUnit = strValue;
                     break;
                 case XML_SENSIERROR:
-                    float.TryParse(strValue, out sensiError);
+                    sensiError = ReadNumber(strValue);
                     break;
                 case XML_TRANSVERSESENSI:
-                    float.TryParse(strValue, out transverseSensi);
+                    transverseSensi = ReadNumber(strValue);
                     break;
                 case XML_INCERTITUDE:
-                    float.TryParse(strValue, out incertitude);
+                    incertitude = ReadNumber(strValue);
                     break;
                 case XML_RANGE:
-                    float.TryParse(strValue, out range);
+                    range = ReadNumber(strValue);
                     break;
                 case XML_RANGEUNIT:
                     RangeUnit = strValue;
                     break;
                 case XML_RESOLUTIONRATIO:
-                    float.TryParse(strValue, out resolutionRatio);
+                    resolutionRatio = ReadNumber(strValue);
                     break;
                 case XML_DB:
-                    float.TryParse(strValue, out dB);
+                    dB = ReadNumber(strValue);
                     break;
                 case XML_LINEAL:
-                    float.TryParse(strValue, out lineal);
+                    lineal = ReadNumber(strValue);
                     break;
                 case XML_SHOCKORDER:
-                    float.TryParse(strValue, out shockOrder);
+                    shockOrder = ReadNumber(strValue);
                     break;
                 case XML_X1STARTFREQ:
                     // The axis and band fields X1 to Z4 follow the same pattern: no change notice,
                     // and 0 when the text does not parse. Nothing checks that a start frequency is
                     // below its end frequency.
-                    float.TryParse(strValue, out x1StartFreq);
+                    x1StartFreq = ReadNumber(strValue);
                     break;
                 case XML_X1ENDFREQ:
-                    float.TryParse(strValue, out x1EndFreq);
+                    x1EndFreq = ReadNumber(strValue);
                     break;
                 case XML_X1AMPLITUDEERROR:
-                    float.TryParse(strValue, out x1AmplitudeError);
+                    x1AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_X1PHASEERROR:
-                    float.TryParse(strValue, out x1PhaseError);
+                    x1PhaseError = ReadNumber(strValue);
                     break;
                 case XML_X2STARTFREQ:
-                    float.TryParse(strValue, out x2StartFreq);
+                    x2StartFreq = ReadNumber(strValue);
                     break;
                 case XML_X2ENDFREQ:
-                    float.TryParse(strValue, out x2EndFreq);
+                    x2EndFreq = ReadNumber(strValue);
                     break;
                 case XML_X2AMPLITUDEERROR:
-                    float.TryParse(strValue, out x2AmplitudeError);
+                    x2AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_X2PHASEERROR:
-                    float.TryParse(strValue, out x2PhaseError);
+                    x2PhaseError = ReadNumber(strValue);
                     break;
                 case XML_X3STARTFREQ:
-                    float.TryParse(strValue, out x3StartFreq);
+                    x3StartFreq = ReadNumber(strValue);
                     break;
                 case XML_X3ENDFREQ:
-                    float.TryParse(strValue, out x3EndFreq);
+                    x3EndFreq = ReadNumber(strValue);
                     break;
                 case XML_X3AMPLITUDEERROR:
-                    float.TryParse(strValue, out x3AmplitudeError);
+                    x3AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_X3PHASEERROR:
-                    float.TryParse(strValue, out x3PhaseError);
+                    x3PhaseError = ReadNumber(strValue);
                     break;
                 case XML_X4STARTFREQ:
-                    float.TryParse(strValue, out x4StartFreq);
+                    x4StartFreq = ReadNumber(strValue);
                     break;
                 case XML_X4ENDFREQ:
-                    float.TryParse(strValue, out x4EndFreq);
+                    x4EndFreq = ReadNumber(strValue);
                     break;
                 case XML_X4AMPLITUDEERROR:
-                    float.TryParse(strValue, out x4AmplitudeError);
+                    x4AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_X4PHASEERROR:
-                    float.TryParse(strValue, out x4PhaseError);
+                    x4PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Y1STARTFREQ:
-                    float.TryParse(strValue, out y1StartFreq);
+                    y1StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Y1ENDFREQ:
-                    float.TryParse(strValue, out y1EndFreq);
+                    y1EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Y1AMPLITUDEERROR:
-                    float.TryParse(strValue, out y1AmplitudeError);
+                    y1AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Y1PHASEERROR:
-                    float.TryParse(strValue, out y1PhaseError);
+                    y1PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Y2STARTFREQ:
-                    float.TryParse(strValue, out y2StartFreq);
+                    y2StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Y2ENDFREQ:
-                    float.TryParse(strValue, out y2EndFreq);
+                    y2EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Y2AMPLITUDEERROR:
-                    float.TryParse(strValue, out y2AmplitudeError);
+                    y2AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Y2PHASEERROR:
-                    float.TryParse(strValue, out y2PhaseError);
+                    y2PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Y3STARTFREQ:
-                    float.TryParse(strValue, out y3StartFreq);
+                    y3StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Y3ENDFREQ:
-                    float.TryParse(strValue, out y3EndFreq);
+                    y3EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Y3AMPLITUDEERROR:
-                    float.TryParse(strValue, out y3AmplitudeError);
+                    y3AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Y3PHASEERROR:
-                    float.TryParse(strValue, out y3PhaseError);
+                    y3PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Y4STARTFREQ:
-                    float.TryParse(strValue, out y4StartFreq);
+                    y4StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Y4ENDFREQ:
-                    float.TryParse(strValue, out y4EndFreq);
+                    y4EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Y4AMPLITUDEERROR:
-                    float.TryParse(strValue, out y4AmplitudeError);
+                    y4AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Y4PHASEERROR:
-                    float.TryParse(strValue, out y4PhaseError);
+                    y4PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Z1STARTFREQ:
-                    float.TryParse(strValue, out z1StartFreq);
+                    z1StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Z1ENDFREQ:
-                    float.TryParse(strValue, out z1EndFreq);
+                    z1EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Z1AMPLITUDEERROR:
-                    float.TryParse(strValue, out z1AmplitudeError);
+                    z1AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Z1PHASEERROR:
-                    float.TryParse(strValue, out z1PhaseError);
+                    z1PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Z2STARTFREQ:
-                    float.TryParse(strValue, out z2StartFreq);
+                    z2StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Z2ENDFREQ:
-                    float.TryParse(strValue, out z2EndFreq);
+                    z2EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Z2AMPLITUDEERROR:
-                    float.TryParse(strValue, out z2AmplitudeError);
+                    z2AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Z2PHASEERROR:
-                    float.TryParse(strValue, out z2PhaseError);
+                    z2PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Z3STARTFREQ:
-                    float.TryParse(strValue, out z3StartFreq);
+                    z3StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Z3ENDFREQ:
-                    float.TryParse(strValue, out z3EndFreq);
+                    z3EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Z3AMPLITUDEERROR:
-                    float.TryParse(strValue, out z3AmplitudeError);
+                    z3AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Z3PHASEERROR:
-                    float.TryParse(strValue, out z3PhaseError);
+                    z3PhaseError = ReadNumber(strValue);
                     break;
                 case XML_Z4STARTFREQ:
-                    float.TryParse(strValue, out z4StartFreq);
+                    z4StartFreq = ReadNumber(strValue);
                     break;
                 case XML_Z4ENDFREQ:
-                    float.TryParse(strValue, out z4EndFreq);
+                    z4EndFreq = ReadNumber(strValue);
                     break;
                 case XML_Z4AMPLITUDEERROR:
-                    float.TryParse(strValue, out z4AmplitudeError);
+                    z4AmplitudeError = ReadNumber(strValue);
                     break;
                 case XML_Z4PHASEERROR:
-                    float.TryParse(strValue, out z4PhaseError);
+                    z4PhaseError = ReadNumber(strValue);
                     break;
                 case XML_SENSORQUALITY:
-                    float.TryParse(strValue, out sensorQuality);
+                    sensorQuality = ReadNumber(strValue);
                     break;
                 case XML_LOWTEMPERATURE:
                     // LowTemperature and UpperTemperature are loaded independently. Nothing checks
                     // that low is below upper.
-                    float.TryParse(strValue, out lowTemperature);
+                    lowTemperature = ReadNumber(strValue);
                     break;
                 case XML_UPPERTEMPERATURE:
-                    float.TryParse(strValue, out upperTemperature);
+                    upperTemperature = ReadNumber(strValue);
                     break;
                 case XML_TEMPERATUREUNIT:
                     // The temperature unit is saved and loaded as text next to the two temperature
@@ -1899,7 +1915,7 @@ namespace DORVAREN.Demarcate.Sensor.Model
                 case XML_CALIBRATIONCYCLE:
                     // CalibrationCycle is a float paired with the CalibrationUnit string. The
                     // number has no meaning without that unit.
-                    float.TryParse(strValue, out calibrationCycle);
+                    calibrationCycle = ReadNumber(strValue);
                     break;
                 case XML_CALIBRATIONUNIT:
                     CalibrationUnit = strValue;
