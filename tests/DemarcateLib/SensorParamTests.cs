@@ -66,19 +66,29 @@ namespace Tests.DemarcateLibTests
             XmlDocument doc = new XmlDocument();
             XmlElement sensorNode = doc.CreateElement("Sensor");
             XmlElement paramNode = doc.CreateElement("SensorParam");
+            XmlElement freqNode = doc.CreateElement("CalibrationFreqParam");
+            XmlElement linearNode = doc.CreateElement("LinearAmplitudeParam");
             sensorNode.AppendChild(paramNode);
+            sensorNode.AppendChild(freqNode);
+            sensorNode.AppendChild(linearNode);
             MainSensorParam saved = new MainSensorParam();
             saved.SensorParam.Sensibility = 12.5f;
             saved.SensorParam.Freq = 0.5f;
+            saved.CalibrationFreqParam.StartFreq = 2.5f;
+            saved.LinearAmplitudeParam.MaxG = 1.5f;
             try
             {
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
                 saved.SensorParam.Save(paramNode);
+                saved.CalibrationFreqParam.Save(freqNode);
+                saved.LinearAmplitudeParam.Save(linearNode);
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
                 MainSensorParam loaded = new MainSensorParam();
                 loaded.Load(sensorNode);
                 Assert.Equal(12.5f, loaded.SensorParam.Sensibility);
                 Assert.Equal(0.5f, loaded.SensorParam.Freq);
+                Assert.Equal(2.5f, loaded.CalibrationFreqParam.StartFreq);
+                Assert.Equal(1.5f, loaded.LinearAmplitudeParam.MaxG);
             }
             finally
             {

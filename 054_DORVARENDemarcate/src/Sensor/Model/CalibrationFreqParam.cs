@@ -354,7 +354,7 @@ namespace DORVAREN.Demarcate.Sensor.Model
                     int.TryParse(strValue, out this.freqNum);
                     break;
                 case XML_DEFAULTAMPLITUDE:
-                    float.TryParse(strValue, out this.defaultAmplitude);
+                    this.defaultAmplitude = SensorParam.ReadNumber(strValue);
                     break;
                 case XML_AMPLITUDEUNIT:
                     this.AmplitudeUnit = strValue;
@@ -380,10 +380,10 @@ namespace DORVAREN.Demarcate.Sensor.Model
                     }
                     break;
                 case XML_STARTFREQ:
-                    this.StartFreq = float.Parse(strValue);
+                    this.StartFreq = SensorParam.ReadNumber(strValue);
                     break;
                 case XML_ENDFREQ:
-                    this.EndFreq = float.Parse(strValue);
+                    this.EndFreq = SensorParam.ReadNumber(strValue);
                     break;
                 case XML_AUTOFREQTYPE:
                     this.AutoFreqType = bool.Parse(strValue);

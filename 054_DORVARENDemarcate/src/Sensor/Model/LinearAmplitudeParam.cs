@@ -289,10 +289,10 @@ namespace DORVAREN.Demarcate.Sensor.Model
                     }
                     break;
                 case XML_MAXM:
-                    MaxM = float.Parse(strValue);
+                    MaxM = SensorParam.ReadNumber(strValue);
                     break;
                 case XML_MAXG:
-                    MaxG = float.Parse(strValue);
+                    MaxG = SensorParam.ReadNumber(strValue);
                     break;
             }
         }
