@@ -89,6 +89,8 @@ namespace Tests.DemarcateLibTests
                 Assert.Equal(0.5f, loaded.SensorParam.Freq);
                 Assert.Equal(2.5f, loaded.CalibrationFreqParam.StartFreq);
                 Assert.Equal(1.5f, loaded.LinearAmplitudeParam.MaxG);
+                Assert.Equal(9.8f, loaded.LinearAmplitudeParam.LinearAmplitudeList[0].M);
+                Assert.Equal(1f, loaded.LinearAmplitudeParam.LinearAmplitudeList[0].G);
             }
             finally
             {

@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace DORVAREN.Demarcate.Sensor.Model
 {
@@ -220,12 +221,13 @@ namespace DORVAREN.Demarcate.Sensor.Model
             node.AppendChild(subNode);
 
             subNode = node.OwnerDocument.CreateElement(XML_LINEARAMPLITUDELIST);
-            // Each point is written as "M,G;". For example, two points give "9.8,1;19.6,2;".
+            // Each point is written as "M,G;" with invariant-culture numbers, so a decimal comma
+            // never meets the separator. For example, two points give "9.8,1;19.6,2;".
             // SetValue reads back this same form.
             string subText = "";
             foreach (AmplitudeParam item in LinearAmplitudeList)
             {
-                subText = subText + item.M + "," + item.G + ";";
+                subText = subText + item.M.ToString(CultureInfo.InvariantCulture) + "," + item.G.ToString(CultureInfo.InvariantCulture) + ";";
             }
             subNode.InnerText = subText;
             node.AppendChild(subNode);
@@ -282,8 +284,8 @@ namespace DORVAREN.Demarcate.Sensor.Model
                         }
                         AmplitudeParam param = new AmplitudeParam();
                         param.Id = id;
-                        param.M = float.Parse(item.Split(',')[0]);
-                        param.G = float.Parse(item.Split(',')[1]);
+                        param.M = float.Parse(item.Split(',')[0], CultureInfo.InvariantCulture);
+                        param.G = float.Parse(item.Split(',')[1], CultureInfo.InvariantCulture);
                         LinearAmplitudeList.Add(param);
                         id++;
                     }
