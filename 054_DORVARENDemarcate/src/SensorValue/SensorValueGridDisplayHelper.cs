@@ -148,8 +148,8 @@
         {
           return;
         }
-        // The row is found by the standard now being calibrated. If no row matches, nothing is
-        // written.
+        // The row is found by the frequency and standard now being calibrated. If no row matches,
+        // nothing is written.
         int rowIndex = FindRowIndex(DemarcatingStandard);
         if (rowIndex < 0 || rowIndex > DataGrid.Rows.Count - 1)
         {
@@ -185,8 +185,9 @@
 
       #region 查找行号
       /// <summary>
-      /// Returns the first row whose Tag text equals the standard's ToString() and whose column 1
-      /// parses to the same value, or -1 if there is none.
+      /// Returns the first row of the frequency being calibrated (DemarcatingScope) whose Tag text
+      /// equals the standard's ToString() and whose column 1 parses to the same value, or -1 if
+      /// there is none.
       /// </summary>
       private int FindRowIndex(float fltStandard)
       {
@@ -194,7 +195,7 @@
         for (int i = 0; i < DataGrid.Rows.Count; i++)
         {
           string tag = (string)DataGrid.Rows[i].Tag;
-          if (tag == fltStandard.ToString())
+          if (tag == fltStandard.ToString() && DemarcatingScope.Equals(DataGrid.Rows[i].Cells[COL_REF_FREQUENCY].Value))
           {
             float tmps = 0;
             try
