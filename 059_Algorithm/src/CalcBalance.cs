@@ -600,10 +600,10 @@ namespace Algorithm
                     q.re -= d1;
                     q.im -= d2;
 
-                    mq.re = BalanceData.fltPlaneWeight[J] *
-                    Math.Cos(BalanceData.fltPhaneAngle[J] / 180.0 * Le);
-                    mq.im = BalanceData.fltPlaneWeight[J] *
-                    Math.Sin(BalanceData.fltPhaneAngle[J] / 180.0 * Le);
+                    mq.re = BalanceData.fltPlaneWeight[I] *
+                    Math.Cos(BalanceData.fltPhaneAngle[I] / 180.0 * Le);
+                    mq.im = BalanceData.fltPlaneWeight[I] *
+                    Math.Sin(BalanceData.fltPhaneAngle[I] / 180.0 * Le);
 
                     p = mq.re * mq.re + mq.im * mq.im;
                     d1 = (q.re * mq.re + q.im * mq.im) / p;

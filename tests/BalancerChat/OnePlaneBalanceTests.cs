@@ -3,6 +3,7 @@ extern alias OrderAlgorithm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Numerics;
 using Algorithm;
 using ObdeVio;
 using Tests.AnalysisManageTests;
@@ -64,6 +65,22 @@ namespace Tests.BalancerChatTests
             Assert.Equal(new[] { 39.79, 79.58 }, trialMass.Select(v => Math.Round(v, 2)));
             Assert.Equal(new[] { 0.05, 45 }, new[] { Math.Round(coefAmp, 3), Math.Round(coefPhase, 1) });
             Assert.Equal(new[] { 40, 195.0 }, new[] { Math.Round(mass, 1), Math.Round(angle, 1) });
+        }
+
+        [Fact]
+        public void TwoPlanesWithUnlikeTrialWeightsGiveTheWeightsThatCancelTheVibration()
+        {
+            // a plane's weight moves its own sensor by 1 and the other by 0.5; trials of 10 g at 0° and 20 g at 90°, removed
+            Complex[] original = { 2, new Complex(0, 3) }, trial = { 10, new Complex(0, 20) };
+            Complex[] runs = Enumerable.Range(0, 4).Select(k => original[k % 2] + (k / 2 == k % 2 ? 1 : 0.5) * trial[k / 2]).ToArray();
+            Func<Complex[], float[]> mag = c => c.Select(v => (float)v.Magnitude).ToArray();
+            Func<Complex[], float[]> pha = c => c.Select(v => (float)(v.Phase * 180 / Math.PI)).ToArray();
+            BALDATA data = new BALDATA { fltOriginalMag = mag(original), fltOriginalPha = pha(original), nWeightStatus = new int[2],
+                fltPlaneWeight = mag(trial), fltPhaneAngle = pha(trial), fltPlaneMag = mag(runs), fltPlanePha = pha(runs) };
+            float[] mass = new float[2], angle = new float[2];
+            Assert.True(BalanceHelper.CalcBalancer.DH_BalanceWeight(data, 2, false, mass, angle));
+            Assert.Equal(new[] { 3.333, 143.13, 4.216, 288.43 },
+                new[] { Math.Round(mass[0], 3), Math.Round(angle[0], 2), Math.Round(mass[1], 3), Math.Round(angle[1], 2) });
         }
     }
 }
