@@ -96,12 +96,10 @@ namespace Algorithm
             {
                 f = (int)(m_pos - srcPos);
                 h = nDataCount - f;
-                // The packet lies wholly inside data already seen; position moves to its end and
-                // the cache is emptied.
+                // The packet lies wholly inside data already seen; position and cache stay as they
+                // are.
                 if (h < 0)
                 {
-                    m_pos = srcPos + nDataCount;
-                    m_count = 0;
                     return;
                 }
                 if (h <= nAnalysisBlockSize)//只把没有重复的部分追加
