@@ -134,6 +134,7 @@ namespace Algorithm
             if (!(nDataCount <= 0 || m_MagBinCount < 1 || m_pMagData.Length == 0
                 || m_AveBinCount < 1 || (m_pAveData.Length == 0)))
             {
+                m_TotalDataCount += nDataCount;
                 CalcOneDimensionStatData(m_pMagData, nDataCount, m_MagBinCount, m_fltRangeMax, m_fltRangeMin, ref pTimeMag, ref pProbMag, ref pProbPerMag);
             }
             else
@@ -151,11 +152,8 @@ namespace Algorithm
             {
                 if (pCalData.Length != 0)
                 {
-                    // The total grows on every call and pTime keeps adding, so probabilities are
-                    // cumulative over all blocks since PrepareCal. Both the range and the mean
-                    // pass add nDataCount, so each block counts twice in the total.
-                    m_TotalDataCount += nDataCount;
-
+                    // The total grows once per block and pTime keeps adding, so probabilities are
+                    // cumulative over all blocks since PrepareCal.
                      // Width uses the absolute span, but bins start at minValue. With min 0, max
                      // 10 and 5 bins, the width is 2 and the bins are (0,2], (2,4] ... (8,10].
                      intervalValue = Math.Abs(maxValue - minValue) / binCount;

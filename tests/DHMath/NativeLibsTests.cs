@@ -65,6 +65,7 @@ namespace Tests.DHMathTests
             bins.PrepareCal();
             bins.CalcOneDimensionResult(count, range, mean);
             Assert.Equal(new[] { 0f, 2f }, bins.pTimeMag);
+            Assert.Equal(new[] { 1f }, bins.pProbAve);
         }
 
         [Fact]
