@@ -42,7 +42,7 @@ namespace Algorithm
       dSavedDf1 = m_df1;
       // morderb may rewrite the edge frequencies by reference and returns the order through nOrder.
       nMorderbResult = morderb(ref m_df1, ref m_df2, ref m_df3, ref m_df4, m_dfN, m_dPassFlat, m_dStopAtten, ref nOrder, m_nBand);
-      // For band-stop, the caller's lower edge is kept instead of the one morderb computed.
+      // For band-stop, the caller's lower edge is kept, as morderb also leaves it.
       if (m_nBand == 4)
       {
         m_df1 = dSavedDf1;

@@ -494,7 +494,6 @@ namespace Algorithm
             {
                 h = System.Math.Tan(a * f3 / fs);
                 i = System.Math.Tan(a * f4 / fs);
-                f1 = f2;
                 f2 = f4;
                 k = i - b;
                 j = i * b;
