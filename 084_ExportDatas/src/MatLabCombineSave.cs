@@ -206,10 +206,10 @@ namespace ExportDatas
                 }
             }
 
-            // A cancel removes m_FileName recursively as a directory.
+            // A cancel removes the partly written m_FileName.
             if (ProgressBarUtil.m_IsExportCanceled == true)
             {
-                Directory.Delete(m_FileName, true);
+                File.Delete(m_FileName);
                 return DataExport.DATA_EXPORT_CANCELED;
             }
 
@@ -376,7 +376,7 @@ namespace ExportDatas
 
             if (ProgressBarUtil.m_IsExportCanceled == true)
             {
-                Directory.Delete(m_FileName, true);
+                File.Delete(m_FileName);
                 return DataExport.DATA_EXPORT_CANCELED;
             }
 
@@ -618,7 +618,11 @@ namespace ExportDatas
 
             if (ProgressBarUtil.m_IsExportCanceled == true)
             {
-                Directory.Delete(m_FileName, true);
+                // Every message's file is created, even after a cancel, so each is removed.
+                foreach (string key in SignalList.Keys)
+                {
+                    File.Delete(this.m_FileName.Replace(".mat", key + ".mat"));
+                }
                 return DataExport.DATA_EXPORT_CANCELED;
             }
             if (lstExists.Count == m_SignalCount)
