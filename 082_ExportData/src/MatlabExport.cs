@@ -212,6 +212,8 @@ namespace ExportData
             // One entry is added per signal that produced no data. The entries carry no per-signal
             // index.
             List<bool> noData = new List<bool>(); //下标与信号列表对应
+            // The files written one per signal, the only ones a cancel removes.
+            List<string> files = new List<string>();
 
             // The progress bar is shown only in interactive mode. Auto export runs without UI.
             if (m_UseSelParam.m_IsAutoExport == false)
@@ -247,7 +249,7 @@ namespace ExportData
 
                     MatLabStatInfo info = new MatLabStatInfo();
                     // nStatus keeps only the last signal's result.
-                    nStatus = OutputData(signal, noData, nTotalStep, DataCountEachTime, ref nStartIndex, ref info);
+                    nStatus = OutputData(signal, noData, files, nTotalStep, DataCountEachTime, ref nStartIndex, ref info);
 
                     if (m_UseSelParam.m_IsAutoExport == true)
                     {
@@ -374,8 +376,8 @@ namespace ExportData
                 }
             }
 
-            // On cancel, the shared file is deleted in one-file mode; otherwise everything under
-            // m_FileName is deleted recursively. Status 4 is returned.
+            // On cancel, the shared file is deleted in one-file mode; otherwise each signal file it
+            // wrote is deleted, and other files under m_FileName stay. Status 4 is returned.
             if (m_IsExportCanceled == true)
             {
                 if (m_ExportParam.IsSaveInOneFile)
@@ -384,7 +386,10 @@ namespace ExportData
                 }
                 else
                 {
-                    Directory.Delete(m_FileName, true);
+                    foreach (string file in files)
+                    {
+                        File.Delete(file);
+                    }
                 }
                 return 4;
             }
@@ -457,7 +462,7 @@ namespace ExportData
         /// Writes one signal to its own .mat file in chunks of dataCountEachTime points. It records
         /// the peak value and its time in info, and advances startIndex for overall progress.
         /// </summary>
-        private int OutputData(Signal F, List<bool> noData, int totalStep, int dataCountEachTime, ref int startIndex, ref MatLabStatInfo info)
+        private int OutputData(Signal F, List<bool> noData, List<string> files, int totalStep, int dataCountEachTime, ref int startIndex, ref MatLabStatInfo info)
         {
 
             float sampleFreq = F.GetSampleFreq();
@@ -472,6 +477,7 @@ namespace ExportData
             /// 创建mat文件
             string strFileName = GetFileNameBySignal(F, "");
             MatWriter matWriter = new MatWriter(strFileName, (int)sumBytes, 1, MatArrayType.mxDOUBLE_CLASS);
+            files.Add(strFileName);
 
             try
             {
