@@ -22,6 +22,8 @@ namespace ExportData
             // Integer division: with more than 100 signals each step is 0, and m_SignalCount must
             // not be zero.
             int progress = 100 / m_SignalCount;
+            // The files written for the signals, the only ones a cancel removes.
+            List<string> files = new List<string>();
 
             foreach (Signal signal in m_Signals)
             {
@@ -30,12 +32,15 @@ namespace ExportData
                 global::ExportDataPlugin.StatPosition statPosition2 = new global::ExportDataPlugin.StatPosition();
                 global::ExportDataPlugin.StatPosition statPosition3 = new global::ExportDataPlugin.StatPosition();
                 KeyValueList statValues = new KeyValueList();
-                // Cancellation between signals removes the whole output directory; cancellation
-                // inside the block loop below first closes the open writers and then does the
-                // same.
+                // Cancellation between signals removes the files this export wrote, and other
+                // files under m_FileName stay; cancellation inside the block loop below first
+                // closes the open writers and then does the same.
                 if (m_IsExportCanceled)
                 {
-                    Directory.Delete(m_FileName, true);
+                    foreach (string file in files)
+                    {
+                        File.Delete(file);
+                    }
                     return 4;
                 }
                 string[] signalNames = null;
@@ -53,6 +58,7 @@ namespace ExportData
                 {
                     streamWriter = BuildAscHeader(fileNameBySignal, signal, m_InstantIndex);
                 }
+                files.Add(fileNameBySignal);
                 if (fns != null)
                 {
                     fns.Add(fileNameBySignal);
@@ -71,6 +77,7 @@ namespace ExportData
                     {
                         streamWriter2 = BuildAscHeader(fileNameBySignal, signal, m_InstantIndex);
                     }
+                    files.Add(fileNameBySignal);
                     if (fns != null)
                     {
                         fns.Add(fileNameBySignal);
@@ -88,6 +95,7 @@ namespace ExportData
                     {
                         streamWriter3 = BuildAscHeader(fileNameBySignal, signal, m_InstantIndex);
                     }
+                    files.Add(fileNameBySignal);
                     if (fns != null)
                     {
                         fns.Add(fileNameBySignal);
@@ -121,7 +129,10 @@ namespace ExportData
                             CloseStream(streamWriter);
                             CloseStream(streamWriter2);
                             CloseStream(streamWriter3);
-                            Directory.Delete(m_FileName, true);
+                            foreach (string file in files)
+                            {
+                                File.Delete(file);
+                            }
                             return 4;
                         }
                         long sampleCount;
