@@ -36,6 +36,8 @@ namespace ExportData
             int step = 100 / m_SignalCount;
 
             List<bool> noData = new List<bool>();
+            // The files written one per signal, the only ones a cancel removes.
+            List<string> files = new List<string>();
 
             // 
             // 初始化进度条
@@ -60,7 +62,7 @@ namespace ExportData
                     {
                         result = false;
                     }
-                    OutputData(noData, signal, result);
+                    OutputData(noData, files, signal, result);
                     writeHeader++;
                 }
             }
@@ -72,7 +74,7 @@ namespace ExportData
                     {
                         break;
                     }
-                    OutputData(noData, signal, false);
+                    OutputData(noData, files, signal, false);
                 }
             }
 
@@ -81,9 +83,9 @@ namespace ExportData
             // 
             if (m_IsExportCanceled == true)
             {
-                // On cancel, the shared file is deleted in one-file mode; otherwise the output path
-                // is deleted as a directory together with everything inside it, so no partly
-                // written export is left behind.
+                // On cancel, the shared file is deleted in one-file mode; otherwise each signal file
+                // it wrote is deleted, and other files under m_FileName stay, so no partly written
+                // export is left behind.
                 if (m_ExportParam.IsSaveInOneFile == true)
                 {
                     if (System.IO.File.Exists(m_FileName))
@@ -93,7 +95,10 @@ namespace ExportData
                 }
                 else
                 {
-                    System.IO.Directory.Delete(m_FileName, true);
+                    foreach (string file in files)
+                    {
+                        System.IO.File.Delete(file);
+                    }
                 }
                 return 4;
             }
@@ -447,7 +452,7 @@ namespace ExportData
         #region 时域信号导出  
         // isAppend 是否为追加的数据
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void OutputData(List<bool> noData, Signal F, bool isAppend)
+        private void OutputData(List<bool> noData, List<string> files, Signal F, bool isAppend)
         {
             // 每秒钟的采样个数
             float sampleFreq = F.GetSampleFreq();
@@ -480,6 +485,7 @@ namespace ExportData
             // The header is written once before any chunk, so every WriteData call below only adds
             // data points to the same record.
             exportUff.WriteDataHeader(isAppend);
+            files.Add(fileName);
 
             // 峰值导出
             UFF58 PeakUff = new UFF58();
@@ -489,6 +495,7 @@ namespace ExportData
             {
                 PeakUff = GetNewUff(GetFileNameBySignal(F, "_peak"), F, (int)allOutputDataCount);
                 PeakUff.WriteDataHeader(false);
+                files.Add(GetFileNameBySignal(F, "_peak"));
             }
             // 谷值导出
             UFF58 VallyUff = new UFF58();
@@ -496,6 +503,7 @@ namespace ExportData
             {
                 VallyUff = GetNewUff(GetFileNameBySignal(F, "_vally"), F, (int)allOutputDataCount);
                 VallyUff.WriteDataHeader(false);
+                files.Add(GetFileNameBySignal(F, "_vally"));
             }
 
             // 分块读取数据进行uff导出，数字信号量大
