@@ -28,6 +28,8 @@ namespace ExportDatas
         {
             int res = 0;
             int nStep = 100 / m_SignalCount;
+            // The files written for the channels, the only ones a cancel removes.
+            StrList files = new StrList();
             foreach (Signal F in m_Signals)
             {
                 m_IsFirst = true;
@@ -41,8 +43,12 @@ namespace ExportDatas
 
                 if (ProgressBarUtil.m_IsExportCanceled)
                 {
-                    // The whole output directory is removed on cancel.
-                    Directory.Delete(m_FileName, true);
+                    // The files this export wrote are removed on cancel, and other files under
+                    // m_FileName stay.
+                    foreach (string file in files)
+                    {
+                        File.Delete(file);
+                    }
                     return 4;
                 }
 
@@ -53,12 +59,14 @@ namespace ExportDatas
                 StreamWriter streamVally = null;
 
                 stream = BuildAscHeader(filename, F, m_InstantIndex);
+                files.Add(filename);
                 if (fns != null) fns.Add(filename);
 
                 if (m_ExportParam.IsSaveTopValue)
                 {
                     filename = GetFileNameBySignal(F, "_peak");
                     streamTop = BuildAscHeader(filename, F, m_InstantIndex);
+                    files.Add(filename);
                     if (fns != null) fns.Add(filename);
                 }
 
@@ -66,6 +74,7 @@ namespace ExportDatas
                 {
                     filename = GetFileNameBySignal(F, "_vally");
                     streamVally = BuildAscHeader(filename, F, m_InstantIndex);
+                    files.Add(filename);
                     if (fns != null) fns.Add(filename);
                 }
 
