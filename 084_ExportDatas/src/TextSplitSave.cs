@@ -36,6 +36,8 @@ namespace ExportDatas
             // Integer division: with more than 100 signals each step is 0, and a signal count of
             // zero throws before the loop starts.
             int oneProcessPercent = 100 / m_SignalCount;
+            // The files written for the signals, the only ones a cancel removes.
+            StrList files = new StrList();
             foreach (Algorithm.Signal signal in m_Signals)
             {
                 // Reset per signal so each signal's files get their own first-write handling.
@@ -55,9 +57,12 @@ namespace ExportDatas
 
                 if (ProgressBarUtil.m_IsExportCanceled)
                 {
-                    // A cancel between signals removes the whole export folder, including files
-                    // already finished, and returns 4.
-                    System.IO.Directory.Delete(m_FileName, true);
+                    // A cancel between signals removes the files this export wrote, including files
+                    // already finished, and returns 4; other files under m_FileName stay.
+                    foreach (string file in files)
+                    {
+                        System.IO.File.Delete(file);
+                    }
                     return 4;
                 }
 
@@ -73,6 +78,7 @@ namespace ExportDatas
                 // options are set. Every name created is added to fns when a list is given.
                 swSource = BuildTextHeader(strSignalName, signal, m_InstantIndex, false, out statPostionArray);
                 statPos = statPostionArray[0];
+                files.Add(strSignalName);
                 if (fns != null)
                     fns.Add(strSignalName);
 
@@ -82,6 +88,7 @@ namespace ExportDatas
                     strSignalName = GetFileNameBySignal(signal, "_peak");
                     swPeakSource = BuildTextHeader(strSignalName, signal, m_InstantIndex, true, out statPostionArray);
                     statPosPeak = statPostionArray[0];
+                    files.Add(strSignalName);
                     if (fns != null)
                         fns.Add(strSignalName);
                 }
@@ -92,6 +99,7 @@ namespace ExportDatas
                     strSignalName = GetFileNameBySignal(signal, "_vally");
                     swValleySource = BuildTextHeader(strSignalName, signal, m_InstantIndex, true, out statPostionArray);
                     statPosValley = statPostionArray[0];
+                    files.Add(strSignalName);
                     if (fns != null)
                         fns.Add(strSignalName);
                 }
