@@ -27,6 +27,8 @@ namespace ExportDatas
             int res = 0;
             int nStep = 100 / m_SignalCount;
             List<bool> noData = new List<bool>();
+            // The files written for the channels, the only ones a cancel removes.
+            List<string> files = new List<string>();
             //每个通道单独新建一个文件
             foreach (Signal F in m_Signals)
             {
@@ -35,11 +37,23 @@ namespace ExportDatas
                     break;
                 }
                 OutputData(noData, F, false);
+                files.Add(GetFileNameBySignal(F, "new"));
+                if (m_ExportParam.IsSaveTopValue)
+                {
+                    files.Add(GetFileNameBySignal(F, "_peak"));
+                }
+                if (m_ExportParam.IsSaveLowValue)
+                {
+                    files.Add(GetFileNameBySignal(F, "_vally"));
+                }
             }
 
             if (ProgressBarUtil.m_IsExportCanceled)
             {
-                Directory.Delete(m_FileName, true);
+                foreach (string file in files)
+                {
+                    File.Delete(file);
+                }
                 return 4;
             }
 
