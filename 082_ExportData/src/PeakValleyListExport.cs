@@ -494,9 +494,12 @@ namespace ExportData
                 {
                     if (m_IsExportCanceled)
                     {
-                        // On cancel the whole output folder is deleted, recursively, including
-                        // files already written in this run.
-                        Directory.Delete(m_FileName, true);
+                        // On cancel the files already written in this run are deleted; the other
+                        // files in the output folder, such as the data export itself, stay.
+                        foreach (string file in fns)
+                        {
+                            File.Delete(file);
+                        }
                         break;
                     }
 
