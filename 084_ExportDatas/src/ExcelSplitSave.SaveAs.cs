@@ -281,12 +281,10 @@ namespace ExportDatas
                         sgnlist.Clear();
                         tmpTimeDatas.Clear();
                         tmpDatas.Clear();
-                        // The workbook is closed after each sheet is written.
-                        m_Excel.Close();
                     }
 
                 }
-
+                m_Excel.Close();
 
             }
             catch (Exception ex)
