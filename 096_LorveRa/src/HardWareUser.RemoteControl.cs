@@ -455,8 +455,7 @@ namespace LorveRa
         {
             int nIsSucc = 0;
             bool bRet = false;
-            // The byte count sent is the constant 1, never nSize, and nIsSucc is not read
-            // afterwards, so this method returns false whatever the control reports.
+            // The byte count sent is the constant 1, never nSize; nIsSucc gives the result.
             m_HardWareControl.SendCANDataContainOut(key.m_nChannelGroupID,
                 key.m_strIP,
                 key.m_nChannelID,
@@ -464,6 +463,7 @@ namespace LorveRa
                 (bAssicate == true) ? 1 : 0,
                 1,
                 point.ToInt32(), out nIsSucc);
+            bRet = (nIsSucc == 1);
             return bRet;
         }
 

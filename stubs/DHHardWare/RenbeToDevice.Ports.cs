@@ -1,7 +1,8 @@
-// Part of the device stand-in RenbeToDevice (RenbeToDevice.cs): its I/O, PWM and RS485 ports. It keeps each I/O
+// Part of the device stand-in RenbeToDevice (RenbeToDevice.cs): its I/O, PWM, CAN and RS485 ports. It keeps each I/O
 // port's output word as written (WriteIOChnOutputValue, by group, IP, channel and cell, unmasked) and answers it
-// as the port's current word (GetDIOCurrentStatus), keeps each PWM channel's duty (WritePWMChnDutyValue), and
-// keeps each RS485 command it is sent (RS485AutoControl): the baud and parity command (8, "channel,baud,parity")
+// as the port's current word (GetDIOCurrentStatus), keeps each PWM channel's duty (WritePWMChnDutyValue), keeps
+// each CAN send (SendCANDataContainOut) and answers it sent, and keeps each RS485 command it is sent
+// (RS485AutoControl): the baud and parity command (8, "channel,baud,parity")
 // is set on the serial channel it holds, so the channel read back carries them. Each command is reported done
 // with status 114.
 using System;
@@ -34,6 +35,11 @@ namespace DHHardWare
         public readonly List<Tuple<int, string, string>> m_lstRS485Cmd = new List<Tuple<int, string, string>>();
 
         /// <summary>
+        /// 收到的 CAN 发送（端口、关联标志、个数、数据指针）
+        /// </summary>
+        public readonly List<Tuple<string, int, int, int>> m_lstCANSend = new List<Tuple<string, int, int, int>>();
+
+        /// <summary>
         /// 端口标识：组、IP、通道、单元
         /// </summary>
         public static string Port(int groupChannelID, string strMachineIP, int channelID, int cellID)
@@ -59,6 +65,12 @@ namespace DHHardWare
         public override void WritePWMChnDutyValue(int groupChannelID, string strMachineIP, int channelID, int cellID, float fltValue, out int returnValue)
         {
             m_DicPWMDuty[Port(groupChannelID, strMachineIP, channelID, cellID)] = fltValue;
+            returnValue = 1;
+        }
+
+        public override void SendCANDataContainOut(int groupChannelID, string strMachineIP, int channelID, int cellID, int bAssicate, int count, int point, out int returnValue)
+        {
+            m_lstCANSend.Add(Tuple.Create(Port(groupChannelID, strMachineIP, channelID, cellID), bAssicate, count, point));
             returnValue = 1;
         }
 

@@ -39,6 +39,21 @@ namespace Tests.HardWareUserTests
             Assert.Equal(37.5f, device.m_DicPWMDuty[RenbeToDevice.Port(0, "127.0.0.1", 2, 0)]);
         }
 
+        // The CAN output (CANOutProcess) sends each packed frame through SendCANDataEx; a send the device takes is
+        // reported sent.
+        [Fact]
+        public void ACANFrameTheDeviceTakesIsReportedSent()
+        {
+            RenbeToDevice device = new RenbeToDevice();
+            HardWareUser hardWare = OnlineHardWare.Create(device, new GroupChannelManage());
+            Channel_Key key = new Channel_Key();
+            key.m_strIP = "127.0.0.1";
+            key.m_nChannelID = 4;
+
+            Assert.True(hardWare.SendCANDataEx(key, true, 16, new IntPtr(64)));
+            Assert.Equal(Tuple.Create(RenbeToDevice.Port(0, "127.0.0.1", 4, 0), 1, 1, 64), Assert.Single(device.m_lstCANSend));
+        }
+
         // The RS485 setup window's OK sends its channel's baud and parity as "channel,baud,parity"; the device
         // answers, reports the command done (status 114), and the channel read back from it (as
         // HardWareUser.GetChannelInfo reads it) holds them. HardWareUser's constructor joins the device's StatusChange
