@@ -49,7 +49,7 @@ namespace ViewControl.Views
 
         private void UpdateControls(CalculateMethod method)
         {
-            // Blue is hidden for incidence-transmission and green for three-wave. The red row
+            // Blue is hidden for incidence-transmission and green for incidence-reflect. The red row
             // always shows.
             gridOffsetBlue.Visibility = gridLegendBlue.Visibility = method == CalculateMethod.IncidenceTransmission ? Visibility.Collapsed : Visibility.Visible;
             gridOffsetGreen.Visibility = gridLegendGreen.Visibility = method == CalculateMethod.IncidenceReflect ? Visibility.Collapsed : Visibility.Visible;
