@@ -140,11 +140,14 @@ namespace ExportDatas
 
                 #endregion
             }
-            // On cancel, the whole m_FileName directory is deleted recursively, including files
-            // from signals already written.
+            // On cancel, each signal's file of this export is deleted, including files from signals
+            // already written; other files under m_FileName stay.
             if (ProgressBarUtil.m_IsExportCanceled)
             {
-                Directory.Delete(m_FileName, true);
+                foreach (Algorithm.Signal signal in m_Signals)
+                {
+                    File.Delete(GetFileNameBySignal(signal));
+                }
                 return 4; //用户取消导出
             }
 
@@ -238,7 +241,10 @@ namespace ExportDatas
             }
             if (ProgressBarUtil.m_IsExportCanceled)
             {
-                Directory.Delete(m_FileName, true);
+                foreach (Algorithm.Signal signal in m_Signals)
+                {
+                    File.Delete(GetFileNameBySignal(signal));
+                }
                 return 4; //用户取消导出
             }
 
@@ -339,7 +345,10 @@ namespace ExportDatas
             }
             if (ProgressBarUtil.m_IsExportCanceled)
             {
-                Directory.Delete(m_FileName, true);
+                foreach (Algorithm.Signal signal in m_Signals)
+                {
+                    File.Delete(GetFileNameBySignal(signal));
+                }
                 return 4; //用户取消导出
             }
 
