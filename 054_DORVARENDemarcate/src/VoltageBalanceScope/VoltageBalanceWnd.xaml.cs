@@ -55,6 +55,7 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
             // are.
             MeasureRange<int, float> mr = new MeasureRange<int, float>();
             mr.Scope = 0;
+            arMeasureRanges.Add(mr);
             for (int index = 0; index < m_Grid.Rows.Count; index++)
             {
                 System.Windows.Forms.DataGridViewRow objRow = m_Grid.Rows[index];
@@ -131,7 +132,6 @@ namespace DORVAREN.Demarcate.VoltageBalanceScope
                     return;
                 }
             }
-            arMeasureRanges.Add(mr);
             m_measureRanges = arMeasureRanges;
             m_sTemplateName = txtTemplateName.Text;
             DialogResult = true;
