@@ -711,8 +711,8 @@ namespace DORVAREN.Demarcate.StrainValue
                 ResizeColumnWidth();
             }
             // A range below the maximum standard cannot hold the standards, so its row is
-            // unselected and hidden. Every other row is selected and overwritten with the computed
-            // list.
+            // unselected and hidden. Every other row is shown, selected and overwritten with the
+            // computed list.
             for (int i = 0; i < m_Grid.Rows.Count; i++)
             {
                 DataGridViewRow row = m_Grid.Rows[i];
@@ -724,6 +724,7 @@ namespace DORVAREN.Demarcate.StrainValue
                     continue;
                 }
                 {
+                    row.Visible = true;
                     row.Cells[0].Value = true;
                     row.Cells[2].ReadOnly = true;
                     for (int j = 0; j < stdValueList.Count; j++)
