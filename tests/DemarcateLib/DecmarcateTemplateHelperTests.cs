@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using DORVAREN.Demarcate;
+using DORVAREN.Demarcate.StrainBalanceScope;
+using DORVAREN.Demarcate.StrainValue;
 using DORVAREN.Demarcate.VoltageZero;
 using Xunit;
 
@@ -130,6 +134,64 @@ namespace Tests.DemarcateLibTests
             finally
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = old;
+            }
+        }
+
+        // The main controller of the calibration screen: no channels in use, every other call answered with a default.
+        class Controller : RealProxy
+        {
+            public Controller() : base(typeof(Common.IMainController)) { }
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                object ret = call.MethodName == "GetOnLineGroupChannelManage" ? new Channel.GroupChannelManage() : null;
+                return new ReturnMessage(ret, new object[] { 0, 0 }, 2, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void ABridgeChangeGivesAOneRangeStrainTemplateItsNewRangeValue()
+        {
+            // one range, the second of the ranges the bridge offered, 500; the new bridge offers 200 and 2000
+            DecmarcateTemplateHelper<StrainBalanceRangeValue, int> balances = new DecmarcateTemplateHelper<StrainBalanceRangeValue, int>();
+            balances.ScopeConverter = StrainBanlanceRangeValueConverter.ToStrainBalanceRange;
+            balances.StandardConverter = Convert.ToInt32;
+            MeasureRange<StrainBalanceRangeValue, int> range = new MeasureRange<StrainBalanceRangeValue, int>();
+            range.Scope = new StrainBalanceRangeValue { ScopeVal = 500, ScopeIndex = 1 };
+            range.Standards.Add(100);
+            balances.SaveTemplate(0, "StrainBalanceScope", "balance", false, new List<MeasureRange<StrainBalanceRangeValue, int>> { range });
+            DecmarcateTemplateHelper<StrainRangeValue, int> values = new DecmarcateTemplateHelper<StrainRangeValue, int>();
+            values.ScopeConverter = StrainRangeValueConverter.ToStrainValueRange;
+            values.StandardConverter = Convert.ToInt32;
+            MeasureRange<StrainRangeValue, int> valueRange = new MeasureRange<StrainRangeValue, int>();
+            valueRange.Scope = new StrainRangeValue { ScopeVal = 500, ScopeIndex = 1 };
+            valueRange.Standards.AddRange(new[] { 0, 100 });
+            values.SaveTemplate(0, "StrainValue", "value", false, new List<MeasureRange<StrainRangeValue, int>> { valueRange });
+
+            DemarcateEnv.Instance.SysMainController = (Common.IMainController)new Controller().GetTransparentProxy();
+            try
+            {
+                Func<string, object> make = name => Activator.CreateInstance(typeof(DemarcateItem).Assembly.GetType("DORVAREN.Demarcate." + name), true);
+                Action<object, string, object> set = (o, field, v) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(o, v);
+                ADemarcateHelper balance = (ADemarcateHelper)make("StrainBalanceScope.StrainBalanceHelper");
+                set(balance, "m_eventHandler", make("StrainBalanceScope.StrainBalanceEventHandler"));
+                balance.SelectedChannel = new List<Channel.Channel_Key> { new Channel.Channel_Key() };
+                ADemarcateHelper value = (ADemarcateHelper)make("StrainValue.StrainValueHelper");
+                set(value, "m_strainHandler", make("StrainValue.StrainValueEventSingleHandler"));
+                set(value, "_extendTemplate", make("StrainValue.StrainValueExtendTemplate"));
+                value.CurrentItem = new DemarcateItem();
+                foreach (ADemarcateHelper helper in new[] { balance, value })
+                {
+                    helper.GetType().GetMethod("OnSelectedScopeChanged").Invoke(helper, new object[] { null,
+                        new StrainBalanceScopeControl.ScopeChangedEventArgs { ListScope = new List<string> { "200", "2000" } } });
+                }
+                Assert.Equal(2000, Assert.Single(balances.ReadTemplate(0, "StrainBalanceScope")).Scope.ScopeVal);
+                Assert.Equal(2000, balance.DataGrid.Rows[0].Cells[1].Value);
+                Assert.Equal(2000, Assert.Single(values.ReadTemplate(0, "StrainValue")).Scope.ScopeVal);
+            }
+            finally
+            {
+                DemarcateEnv.Instance.SysMainController = null;
             }
         }
     }

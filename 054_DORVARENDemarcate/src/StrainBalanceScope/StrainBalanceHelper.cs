@@ -333,9 +333,8 @@ namespace DORVAREN.Demarcate.StrainBalanceScope
 
             m_Template = helper.ReadTemplate(machineId, ItemName, ref m_sTemplateName, ref canBatch);
 
-            // The template is only updated when it has more than one range. A single-range
-            // template is left unchanged.
-            if (m_Template != null && m_Template.Count > 1)
+            // The template is updated whenever it has at least one range.
+            if (m_Template != null && m_Template.Count > 0)
             {
                 for (int i = 0; i < m_Template.Count; i++)
                 {

@@ -540,9 +540,9 @@ namespace DORVAREN.Demarcate.StrainValue
             helper.ScopeConverter = StrainRangeValueConverter.ToStrainValueRange;
             helper.StandardConverter = Convert.ToInt32;
             m_Template = helper.ReadTemplate(nMachine, ItemName, ref m_sTemplateName, ref bReverseEnabled);
-            // Scope values are updated only when the template has more than one range. Each range
-            // takes the list entry whose position equals its ScopeIndex.
-            if (m_Template != null && m_Template.Count > 1)
+            // Scope values are updated whenever the template has a range. Each range takes the
+            // list entry whose position equals its ScopeIndex.
+            if (m_Template != null && m_Template.Count > 0)
             {
                 for (int i = 0; i < m_Template.Count; i++)
                 {
