@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using System.Drawing;
 using System.Xml;
 using System.Runtime.CompilerServices;
@@ -509,16 +510,15 @@ namespace Display
             {
                 for (int i = 0; i < m_RefSpec.Count; i++)
                 {
-                    // Numbers are appended with the current culture's formatting, and Load parses
-                    // with the current culture too, so files move between regional settings only
-                    // if the decimal separator does not clash with ','.
-                    temp.Append(m_RefSpec[i].x);
+                    // Numbers are written with a decimal point, and Load parses them the same way,
+                    // so the ',' between fields stays unambiguous under any regional settings.
+                    temp.Append(m_RefSpec[i].x.ToString(CultureInfo.InvariantCulture));
                     temp.Append(",");
-                    temp.Append(m_RefSpec[i].y);
+                    temp.Append(m_RefSpec[i].y.ToString(CultureInfo.InvariantCulture));
                     temp.Append(",");
-                    temp.Append(m_RefSpec[i].fltLowLevel);
+                    temp.Append(m_RefSpec[i].fltLowLevel.ToString(CultureInfo.InvariantCulture));
                     temp.Append(",");
-                    temp.Append(m_RefSpec[i].fltUpLevel);
+                    temp.Append(m_RefSpec[i].fltUpLevel.ToString(CultureInfo.InvariantCulture));
                     if (i != (m_RefSpec.Count - 1))
                     {
                         temp.Append("|");
@@ -534,13 +534,13 @@ namespace Display
             {
                 for (int i = 0; i < m_ThresHoldValue.Count; i++)
                 {
-                    temp.Append(m_ThresHoldValue[i].x);
+                    temp.Append(m_ThresHoldValue[i].x.ToString(CultureInfo.InvariantCulture));
                     temp.Append(",");
-                    temp.Append(m_ThresHoldValue[i].y);
+                    temp.Append(m_ThresHoldValue[i].y.ToString(CultureInfo.InvariantCulture));
                     temp.Append(",");
-                    temp.Append(m_ThresHoldValue[i].fltLowLevel);
+                    temp.Append(m_ThresHoldValue[i].fltLowLevel.ToString(CultureInfo.InvariantCulture));
                     temp.Append(",");
-                    temp.Append(m_ThresHoldValue[i].fltUpLevel);
+                    temp.Append(m_ThresHoldValue[i].fltUpLevel.ToString(CultureInfo.InvariantCulture));
                     if (i != (m_ThresHoldValue.Count - 1))
                     {
                         temp.Append("|");
@@ -622,13 +622,13 @@ namespace Display
                         if (strArray.Length == 4)
                         {
                             RefSpec rTemp = new RefSpec();
-                            if (double.TryParse(strArray[0], out rTemp.x))
+                            if (double.TryParse(strArray[0], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.x))
                             {
-                                if (double.TryParse(strArray[1], out rTemp.y))
+                                if (double.TryParse(strArray[1], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.y))
                                 {
-                                    if (float.TryParse(strArray[2], out rTemp.fltLowLevel))
+                                    if (float.TryParse(strArray[2], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.fltLowLevel))
                                     {
-                                        if (float.TryParse(strArray[3], out rTemp.fltUpLevel))
+                                        if (float.TryParse(strArray[3], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.fltUpLevel))
                                         {
                                             m_RefSpec.Add(rTemp);
                                         }
@@ -655,13 +655,13 @@ namespace Display
                         if (strArrayList.Length == 4)
                         {
                             RefSpec rTemp = new RefSpec();
-                            if (double.TryParse(strArrayList[0], out rTemp.x))
+                            if (double.TryParse(strArrayList[0], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.x))
                             {
-                                if (double.TryParse(strArrayList[1], out rTemp.y))
+                                if (double.TryParse(strArrayList[1], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.y))
                                 {
-                                    if (float.TryParse(strArrayList[2], out rTemp.fltLowLevel))
+                                    if (float.TryParse(strArrayList[2], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.fltLowLevel))
                                     {
-                                        if (float.TryParse(strArrayList[3], out rTemp.fltUpLevel))
+                                        if (float.TryParse(strArrayList[3], NumberStyles.Float, CultureInfo.InvariantCulture, out rTemp.fltUpLevel))
                                         {
                                             m_ThresHoldValue.Add(rTemp);
                                         }
