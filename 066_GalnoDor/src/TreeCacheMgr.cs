@@ -78,10 +78,10 @@ namespace GalnoDor
             {
                 return false;
             }
-            // True only when cached data exists and is non-empty; an empty collection is still
-            // handed back through data but reports false. The refresh flag is not checked here.
+            // True only when cached data exists, is non-empty and the tree is not marked for
+            // refresh; otherwise the data is still handed back but reports false.
             data = treeCache.GetData();
-            if (data == null || data.Count == 0)
+            if (data == null || data.Count == 0 || treeCache.GetRefreshStatus())
             {
                 return false;
             }
