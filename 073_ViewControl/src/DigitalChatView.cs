@@ -13,10 +13,10 @@ namespace ViewControl
     class DigitalChatView : Chat
     {
         /// <summary>
-        /// Elapsed-time format used for NTP time channels. "fff" prints the first three fraction
-        /// digits and "ffffff" the first six, so the millisecond digits appear twice.
+        /// Elapsed-time format used for NTP time channels: the milliseconds, then a further
+        /// field with the nanoseconds within the millisecond.
         /// </summary>
-        const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.ffffff";
+        const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.";
         //统计时间长度
         int statTL;
         //窗口宽度
@@ -562,7 +562,7 @@ namespace ViewControl
                 return ret;
             }
             var dataTime = Signal.ConvertToValrolorTime(values[0]);
-            ret = dataTime.ToString(NtpTimeFormat);
+            ret = dataTime.ToString(NtpTimeFormat) + (dataTime.Ticks % TimeSpan.TicksPerMillisecond * 100).ToString("000000");
             return ret;
         }
 

@@ -8,10 +8,10 @@ namespace ViewControl
     internal class NewGetDigitalSignalValue : BaseGetSignalValue
     {
         /// <summary>
-        /// Milliseconds are followed by a further fractional field, so finer parts of the timestamp
-        /// stay visible.
+        /// Milliseconds are followed by a further fractional field, the nanoseconds within the
+        /// millisecond, so finer parts of the timestamp stay visible.
         /// </summary>
-        private const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.ffffff";
+        private const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.";
         private static readonly string ZhengDirection = ObdeVio.MultiLanguage.GetText(275);
         private static readonly string NiDirection = ObdeVio.MultiLanguage.GetText(276);
         private static readonly string NoBalance = ObdeVio.MultiLanguage.GetText(7336);
@@ -410,7 +410,7 @@ namespace ViewControl
             {
                 //2024-05-20 11:49:42.723.350000 
                 var date = Signal.ConvertToValrolorTime(data[0]);
-                result = date.ToString(format);
+                result = date.ToString(format) + (date.Ticks % TimeSpan.TicksPerMillisecond * 100).ToString("000000");
             }
             else
             {

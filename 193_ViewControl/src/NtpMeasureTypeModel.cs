@@ -9,9 +9,10 @@ namespace ViewControl
   class NtpMeasureTypeModel : TimeSerialModel
   {
     /// <summary>
-    /// Samples are shown as timestamps with milliseconds and a further six fractional digits.
+    /// Samples are shown as timestamps with milliseconds and a further six digits, the
+    /// nanoseconds within the millisecond.
     /// </summary>
-    private const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.ffffff";
+    private const string NtpTimeFormat = "yyyy-MM-dd HH:mm:ss.fff.";
 
     public NtpMeasureTypeModel(Signal signal, string runSerial, int digitalCount,
        PreviewInfo previewInfo, bool isRelative, bool isSFM, int onlineReadCount, bool isStoreData, bool isValrolorCFileSignal, bool isBalance)
@@ -22,7 +23,8 @@ namespace ViewControl
     protected override string GetYData(double val)
     {
       //yData时间格式
-      return Algorithm.Signal.ConvertToValrolorTime(val).ToString(NtpTimeFormat);
+      System.DateTime date = Algorithm.Signal.ConvertToValrolorTime(val);
+      return date.ToString(NtpTimeFormat) + (date.Ticks % System.TimeSpan.TicksPerMillisecond * 100).ToString("000000");
     }
 
     #region 数据读取

@@ -260,9 +260,10 @@ namespace Display
 	{
 		public override string GetValue(double dbValue, int nDigits, long pos)
 		{
-			// The format puts the milliseconds and then six more sub-second digits after the
-			// seconds.
-			return Algorithm.Signal.ConvertToValrolorTime(dbValue).ToString("yyyy-MM-dd HH:mm:ss.fff.ffffff");
+			// The milliseconds follow the seconds, and then six digits of the nanoseconds within
+			// the millisecond.
+			DateTime date = Algorithm.Signal.ConvertToValrolorTime(dbValue);
+			return date.ToString("yyyy-MM-dd HH:mm:ss.fff.") + (date.Ticks % TimeSpan.TicksPerMillisecond * 100).ToString("000000");
 		}
 	}
 

@@ -63,5 +63,16 @@ namespace Tests.DigitalChatTests
 
             Assert.Equal(ObdeVio.MultiLanguage.GetText(7336), Shown(Readout(LiveSignal(data), (int)DigitalChat::ViewControl.ValueType.Max, false)));
         }
+
+        [Fact]
+        public void NtpChannel_ShowsTheMillisecondsThenTheNanosecondsWithinThem()
+        {
+            // the stored value counts microseconds: 0.723350 s
+            Signal signal = LiveSignal(new float[] { 723350f });
+            signal.SetMeasureType(SignalAttri.MEASURE_TYPE_NTP_REFTIME, 0);
+            Assert.EndsWith(".723.350000", Shown(Readout(signal, (int)DigitalChat::ViewControl.ValueType.Instant, true)));
+            // the chart cursor shows it alike
+            Assert.EndsWith(".723.350000", new Display.GetStringValue_NTPTime().GetValue(723350, 0, 0));
+        }
     }
 }
