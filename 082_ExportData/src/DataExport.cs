@@ -772,7 +772,7 @@ namespace ExportData
                 (measureType == (int)MeasureType.SyncTime || measureType == (int)MeasureType.GPSTime))
             {
                 DateTime time_GPS = Signal.ConvertToValrolorTime(data);
-                result = time_GPS.ToString("yyyy-MM-dd HH:mm:ss.fff.ffffff");
+                result = time_GPS.ToString("yyyy-MM-dd HH:mm:ss.fff.") + (time_GPS.Ticks % TimeSpan.TicksPerMillisecond * 100).ToString("000000");
             }
             else
             {

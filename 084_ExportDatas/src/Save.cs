@@ -464,7 +464,8 @@ namespace ExportDatas
             {
                 if (measureType == (int)DATATYPE.TIMEDIGITAL || measureType == (int)DATATYPE.TIMEANALOG)
                 {
-                    val = Signal.ConvertToValrolorTime(data).ToString("yyyy-MM-dd HH:mm:ss.fff.ffffff");
+                    DateTime time = Signal.ConvertToValrolorTime(data);
+                    val = time.ToString("yyyy-MM-dd HH:mm:ss.fff.") + (time.Ticks % TimeSpan.TicksPerMillisecond * 100).ToString("000000");
                     return val;
                 }
             }

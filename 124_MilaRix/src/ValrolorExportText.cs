@@ -390,7 +390,8 @@ namespace MilaRix
                         m_Signals[j].GetMeasureType() == (short)MeaType.MeaType_PBRelAct);
                     if (isTimeSignal)
                     {
-                        sw.Write(m_Fmt, Signal.ConvertToValrolorTime(data[i + dataCount * j]).ToString(@"yyyy-MM-dd HH:mm:ss.fff.ffffff"));
+                        DateTime time = Signal.ConvertToValrolorTime(data[i + dataCount * j]);
+                        sw.Write(m_Fmt, time.ToString(@"yyyy-MM-dd HH:mm:ss.fff.") + (time.Ticks % TimeSpan.TicksPerMillisecond * 100).ToString("000000"));
                     }
                     else
                     {
