@@ -83,7 +83,7 @@ namespace MilaRix
                 if (nRetryCount > 20)
                 {
                     // After the timeout the reference is dropped anyway, so a later
-                    // CreateExportThread starts a new thread.
+                    // CreateExportThread starts a new thread and the old one ends after its cycle.
                     m_SendThread = null;
                     return;
                 }
@@ -170,8 +170,9 @@ namespace MilaRix
         
         protected void DealExportWord()
         {
-            // The loop polls every second. The thread only ends when StopThread sets the flag.
-            while (!m_bThreadStop)
+            // The loop polls every second. The thread ends when StopThread sets the flag or when
+            // it is no longer the export thread.
+            while (!m_bThreadStop && m_SendThread == Thread.CurrentThread)
             {
                 //未采集或导出参数无效时等待
                 if (!m_mainController.IsSampling() ||
@@ -220,7 +221,10 @@ namespace MilaRix
             }//end while
 
             // Clearing the reference is what StopThread waits for.
-            m_SendThread = null;
+            if (m_SendThread == Thread.CurrentThread)
+            {
+                m_SendThread = null;
+            }
         }
 
         protected void CalDataVal()

@@ -1,10 +1,16 @@
 extern alias MeasureModule;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using Xunit;
 using WPFArtsShow = MeasureModule::MilaRix.WPFArtsShow;
 using WPFArtsProcess = MeasureModule::MilaRix.WPFArtsProcess;
+using DemarcateExportExtraHelper = MeasureModule::MilaRix.DemarcateExportExtraHelper;
+using DemarcateExtraParam = MeasureModule::MilaRix.DemarcateExtraParam;
 
 namespace Tests.MeasureModuleTests
 {
@@ -95,6 +101,38 @@ namespace Tests.MeasureModuleTests
             Assert.Null(entry.m_WPFArtsProcess);
 
             Assert.Equal("", new WPFArtsShow { ID = 9, ArtsName = "Empty" }.Save());
+        }
+
+        // Main controller that is not sampling; its first IsSampling answer takes 2.5 s, as a slow export would
+        class Controller : RealProxy
+        {
+            public ConcurrentBag<int> Callers = new ConcurrentBag<int>();
+            int m_nCalls;
+            public Controller() : base(typeof(Common.IMainController)) { }
+            public override IMessage Invoke(IMessage msg)
+            {
+                Callers.Add(Thread.CurrentThread.ManagedThreadId);
+                if (Interlocked.Increment(ref m_nCalls) == 1) Thread.Sleep(2500);
+                return new ReturnMessage(false, null, 0, null, (IMethodCallMessage)msg);
+            }
+        }
+
+        // Sampling stops while the export thread is busy past StopThread's wait, then starts again: only the
+        // new export thread may go on
+        [Fact]
+        public void AnExportThreadLeftBehindByStopEndsWhenSamplingStartsAgain()
+        {
+            Controller controller = new Controller();
+            DemarcateExportExtraHelper helper = new DemarcateExportExtraHelper(new DemarcateExtraParam(), (Common.IMainController)controller.GetTransparentProxy());
+            helper.CreateExportThread();
+            Thread.Sleep(300);
+            helper.StopThread();
+            helper.CreateExportThread();
+            Thread.Sleep(300);
+            controller.Callers = new ConcurrentBag<int>();
+            Thread.Sleep(2200);
+            helper.StopThread();
+            Assert.Single(controller.Callers.Distinct());
         }
     }
 }
