@@ -170,7 +170,7 @@ namespace ViewControl
         /// <summary>
         /// Builds the threshold curve from the configured points plus one point for each measured
         /// level not already configured. The points are sorted by level so the line is drawn in
-        /// order. m_SiganlValue must not be null once there are configured points.
+        /// order. Without a value source only the configured points are drawn.
         /// </summary>
         private void ResetThresholdSignalStatBuffer()
         {
@@ -189,7 +189,7 @@ namespace ViewControl
             List<LevelItem> lstLevelItem = new List<LevelItem>();
             lstLevelItem.AddRange(m_ConfigLevelItem);
 
-            foreach(var item in m_SiganlValue.ValueItems)
+            foreach(var item in m_SiganlValue != null ? m_SiganlValue.ValueItems : new List<ValueItem>())
             {
                 bool isFind = false;
                 foreach(var levelItem in m_ConfigLevelItem)
