@@ -341,9 +341,10 @@ namespace ModalAnalysis
                         xData = LoadData(fileStream, offsetStartIndex, count);
                     }
 
-                    // Non-order layout: y is read starting count bytes after x, so this assumes x
-                    // and y are the same length.
-                    yData = LoadData(fileStream, offsetStartIndex + count, count);
+                    // Non-order layout: time data is saved with an empty x array, so its y starts
+                    // at the requested start; other data reads y count bytes after x, which assumes
+                    // x and y are the same length.
+                    yData = LoadData(fileStream, t.DataType == (int)DisplaySignalType.TIMEDATA ? offsetStartIndex : offsetStartIndex + count, count);
                     returnCount = yData == null ? 0 : yData.Length;
                 }
             }
