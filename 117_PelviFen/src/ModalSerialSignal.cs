@@ -124,5 +124,15 @@ namespace PelviFen
             }
             return false;
         }
+
+        public override bool GetParamValue(string paramName, object param, out object value)
+        {
+            if (paramName == "ModalCoief")
+            {
+                value = m_fltCoief;
+                return true;
+            }
+            return base.GetParamValue(paramName, param, out value);
+        }
     }
 }

@@ -63,5 +63,15 @@ namespace Tests.ModalIDMeasure
             Assert.Null(result.Freq);
             Assert.Null(result.Damp);
         }
+
+        // LineCountView stores the batch coefficient on each time signal of the grid as "ModalCoief"
+        [Fact]
+        public void SignalModel_Coef_ReadsTheStoredCoefficient()
+        {
+            SignalModel model = new SignalModel(new ModalSerialSignal());
+            model.Signal.SetParamValue("ModalCoief", 2.5f);
+
+            Assert.Equal(2.5f, model.Coef);
+        }
     }
 }

@@ -209,7 +209,7 @@ namespace MilaRix
             get
             {
                 object valueObject;
-                m_Signal.GetParamValue("ResNodeDirection", null, out valueObject);
+                m_Signal.GetParamValue("ModalCoief", null, out valueObject);
                 return Convert.ToSingle(valueObject);
             }
         }
