@@ -88,7 +88,7 @@ namespace Display
                 return false;
 
             List<Rectangle> chInfoRt = null;
-            if (m_DrawInformation.GetChInfoLegend(out chInfoRt) && m_DrawInformation != null)
+            if (m_DrawInformation != null && m_DrawInformation.GetChInfoLegend(out chInfoRt))
             {
                 if (m_DrawInformation.m_rtChInfo.Contains(point))
                 {

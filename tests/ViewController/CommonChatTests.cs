@@ -52,5 +52,13 @@ namespace Tests.ViewControllerTests
                 Assert.True(chat.GetMiddleData().m_bSameXCoord);
             }
         }
+
+        [Fact]
+        public void APressOnALineWithoutDrawGraphMovesNoBox()
+        {
+            // the builder leaves the draw information unset when the line has no draw graph
+            IRespond move = new CreateControlMoveRespond_Common_Builder().CreateModel(new BaseLineController());
+            Assert.False(move.LButtonDown(new Point(10, 10), System.IntPtr.Zero));
+        }
     }
 }
