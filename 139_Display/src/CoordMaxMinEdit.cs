@@ -123,7 +123,8 @@ namespace Display
             // the window handle first.
             point = control.PointToScreen(point);
 
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS)
+            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_GPS
+                && (m_nCoordEditType == COORDINATE_EDIT_X_MIN || m_nCoordEditType == COORDINATE_EDIT_X_MAX))
             {
                 Point ptEdit = point;
 
@@ -185,20 +186,20 @@ namespace Display
                     TimeMin = null;
                 }
 
-                // A GPS X axis is handled fully here; a Y-end click reaches this return without
-                // any dialog and leaves the edit type set.
+                // An X end of a GPS X axis is handled fully here; Y ends go on to the number box.
                 return true;
             }
 
-            // Sample-based X, or an absolute-time X end unless m_bSampleXEdit is set, uses the
-            // time editor on the raw axis value.
-            if (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER
-                || ((m_nCoordEditType == COORDINATE_EDIT_X_MIN || m_nCoordEditType == COORDINATE_EDIT_X_MAX)
-                    && m_Condition.m_nXEditType == AXISX_FORMAT_TYPE.FULLTIME && !m_bSampleXEdit))
+            // An X end of a sample-based X axis, or of an absolute-time X axis unless
+            // m_bSampleXEdit is set, uses the time editor on the raw axis value.
+            if ((m_nCoordEditType == COORDINATE_EDIT_X_MIN || m_nCoordEditType == COORDINATE_EDIT_X_MAX)
+                && (m_Condition.m_nXCalType == CAL_TYPE_X.CAL_TYPE_X_TIME_COMPUTER
+                    || (m_Condition.m_nXEditType == AXISX_FORMAT_TYPE.FULLTIME && !m_bSampleXEdit)))
             {
                 // Any clock mode other than 0 disables this editor and the click is not consumed.
                 if (m_OriginDataCondition.m_YAxisDataCondition.m_ClockMode != 0)
                 {
+                    m_nCoordEditType = COORDINATE_EDIT_NONE;
                     return false;
                 }
 
