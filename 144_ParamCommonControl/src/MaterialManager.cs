@@ -297,10 +297,10 @@ namespace ParamCommonControl
                         xe.AppendChild(xn);
                         XmlNode xNodeX = xn.OwnerDocument.CreateElement("x");
                         XmlNode xNodeY = xn.OwnerDocument.CreateElement("y");
-                        // InnerXml parses the text as markup, so a cell value containing '<' or
-                        // '&' will throw an exception or change the structure of the file.
-                        xNodeX.InnerXml = x;
-                        xNodeY.InnerXml = y;
+                        // The values are stored as text, so a cell value containing '<' or '&'
+                        // is escaped and read back unchanged by LoadXYInfo.
+                        xNodeX.InnerText = x;
+                        xNodeY.InnerText = y;
                         xn.AppendChild(xNodeX);
                         xn.AppendChild(xNodeY);
                     }
