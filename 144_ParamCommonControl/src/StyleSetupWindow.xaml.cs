@@ -171,19 +171,22 @@ namespace ParamCommonControl
             }
 
             // Choosing a colour for one of the three info backgrounds pushes its opacity slider to
-            // full (255). The slider's ValueChanged handler then copies the new colour into the
-            // parameter. If the slider is already at maximum, no ValueChanged is raised.
+            // full (255). The slider's handler then copies the new colour into the parameter; it
+            // is called here too, as no ValueChanged is raised when the slider is already at maximum.
             if (currentRect.Name == "cmbTitle")
             {
                 this.OpacityValueLine.Value = this.OpacityValueLine.Maximum;
+                OpacityValueLine_ValueChanged(null, null);
             }
             else if (currentRect.Name == "cmbInfo")
             {
                 this.OpacityValueCusor.Value = this.OpacityValueCusor.Maximum;
+                OpacityValueCusor_ValueChanged(null, null);
             }
             else if (currentRect.Name == "cmbNoteInfo")
             {
                 this.OpacityValueNote.Value = this.OpacityValueNote.Maximum;
+                OpacityValueNote_ValueChanged(null, null);
             }
         }
 
