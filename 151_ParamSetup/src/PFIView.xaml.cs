@@ -439,9 +439,16 @@ namespace ParamSetup
 
         private void cbUsePFI_Unchecked(object sender, RoutedEventArgs e)
         {
-            // Unchecking turns the unit off at once without Refresh; int.Parse throws on a port
-            // that is not a number.
-            m_IPFIControl.SetStatus(false, txtTargetHostIP.Text, int.Parse(txtTargetPort.Text));
+            // Unchecking turns the unit off at once without Refresh; a port that is not a number
+            // is reported and the view shows the unit's state again.
+            int nPort;
+            if (!int.TryParse(txtTargetPort.Text, out nPort))
+            {
+                FenbeVel.DHMsgBox.Show(MultiLanguage.GetText(52587), FenbeVel.DHMsgBoxIcon.Information, null, false, 9);// 设置失败
+                InitUI(false);
+                return;
+            }
+            m_IPFIControl.SetStatus(false, txtTargetHostIP.Text, nPort);
             InitUI(false);
         }
 
