@@ -151,8 +151,8 @@ namespace ParamCommonControl
             }
             /// <summary>
             /// Reads column 1 as x and column 2 as y from row 1 downward, stopping at the first row
-            /// with an empty x. If y is empty, x has already been appended, so x can end up one
-            /// value longer than y. Unlike the text import, no length check is made before storing.
+            /// with an empty x or y. A row is kept only with both, so x and y hold the same count.
+            /// Unlike the text import, no length check is made before storing.
             /// </summary>
             public bool ImportExcelEn(string filename, MaterialEntity material)
             {
@@ -179,12 +179,12 @@ namespace ParamCommonControl
                         {
                             break;
                         }
-                        x+=tempx + ",";
                         tempy=MSExcel.GetCellValue(count,2);
                         if (string.IsNullOrEmpty(tempy))
                         {
                             break;
                         }
+                        x+=tempx + ",";
                         y+=tempy + ",";
                         count++;
                     }
@@ -238,12 +238,12 @@ namespace ParamCommonControl
                         {
                             break;
                         }
-                        x+=tempx + ",";
                         tempy=MSExcel.GetCellValue(count,2);
                         if (string.IsNullOrEmpty(tempy))
                         {
                             break;
                         }
+                        x+=tempx + ",";
                         y+=tempy + ",";
                         count++;
                     }
