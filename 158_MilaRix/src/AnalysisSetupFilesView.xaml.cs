@@ -472,7 +472,11 @@ namespace MilaRix
                 SelectRadioButton = null;
                 ls.RemoveAt(index);
 
-                Directory.Delete(file.DirectoryName, true);
+                // The file's folder goes too, but only once nothing else is left in it.
+                if (Directory.GetFileSystemEntries(file.DirectoryName).Length == 0)
+                {
+                    Directory.Delete(file.DirectoryName, true);
+                }
                 FreshTreeView();
             }
             catch (Exception ex)
