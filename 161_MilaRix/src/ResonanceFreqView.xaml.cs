@@ -359,7 +359,10 @@ namespace MilaRix
                     break;
                 case 2:
                     //切换激励进行扫描
-                    SwitchSignalSource();
+                    if (Status == SensitiveStatus.VirJudge)
+                    {
+                        SwitchSignalSource();
+                    }
                     Status = SensitiveStatus.FFTAnalysise;
                     break;
                 case 3:
