@@ -90,7 +90,7 @@ namespace ViewControl
             m_IsAnalysis = isAnalysis;
             // The handlers are still detached here and while the combo boxes are filled, so
             // neither step can write into a record.
-            m_PageSelectView.SetTotalCount(CommonDefine.TableCount, false);
+            m_PageSelectView.SetTotalCount(CommonDefine.TableCount, true);
             InitControl();
             AddEvent();
         }

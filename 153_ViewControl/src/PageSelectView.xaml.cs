@@ -39,9 +39,9 @@ namespace ViewControl
 
             m_TotalPages = totalPage;
             tbTotalCount.Text = totalPage.ToString();
-            // considerOldPage set to true resets to page 1 rather than keeping the old page, and
+            // considerOldPage set to false resets to page 1 rather than keeping the old page, and
             // so does an empty box.
-            if (System.String.IsNullOrEmpty(tempPage) || considerOldPage)
+            if (System.String.IsNullOrEmpty(tempPage) || !considerOldPage)
             {
                 txtPageIndex.Text = "1";
             }

@@ -525,7 +525,7 @@ namespace ViewControl
 
             m_PageSelectView.Visibility = Visibility.Visible;
             m_PageSelectView.SetMaxColumnCount(m_StaticStatusParam.m_MaxBuffCount);
-            m_PageSelectView.SetTotalCount(count, false);
+            m_PageSelectView.SetTotalCount(count, true);
         }
 
         /// <summary>

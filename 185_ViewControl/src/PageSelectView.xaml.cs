@@ -87,9 +87,9 @@ namespace ViewControl
 
             tbTotalCount.Text = TotalPages.ToString();
 
-            // When the box is empty or considerOldPage is true, the page goes back to 1.
+            // When the box is empty or considerOldPage is false, the page goes back to 1.
             if (string.IsNullOrEmpty(oldText)
-                || considerOldPage)
+                || !considerOldPage)
             {
                 txtPageIndex.Text = "1";                
             }

@@ -81,7 +81,7 @@ namespace ViewControl
             // The bound list stays empty until the page view raises PageIndexChanged.
             listBoxSampleStatus.ItemsSource = SampleStatusItems;
             m_PageSelectView.SetMaxColumnCount(CommonDefine.FilterMaxColumnCount);
-            m_PageSelectView.SetTotalCount(lstSampleStatus.Length, false);
+            m_PageSelectView.SetTotalCount(lstSampleStatus.Length, true);
         }
         private void AddEvent()
         {
