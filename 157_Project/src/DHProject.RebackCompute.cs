@@ -117,8 +117,8 @@ namespace Project
             {
                 return false;
             }
-            // The serial is stored after RebackDataEx returns, and RebackEnd and EndCompute later
-            // read it. RebackDataEx gets the serial as a parameter instead.
+            // RebackDataEx stores the serial before playback starts, so RebackEnd and EndCompute
+            // read this run's serial; it is stored again here once the call returns.
             m_IsRebackData = RebackDataEx(strRunSerialNumber, isRebackSomeChannels, lstRebackChannels);
             m_RebackRunSerial = strRunSerialNumber;
             return m_IsRebackData;
