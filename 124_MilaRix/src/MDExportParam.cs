@@ -305,9 +305,9 @@ namespace MilaRix
     /// MemberwiseClone copies field by field, so the copy shares the same two list instances with
     /// this object. Adding to or removing from a list on either object affects both.
     /// </summary>
-    public Algorithm.ExportParam Clone()
+    public MDExportParam Clone()
     {
-      return (Algorithm.ExportParam)this.MemberwiseClone();
+      return (MDExportParam)this.MemberwiseClone();
     }
 
     private int m_DataStartColumnOrRowIndex;
