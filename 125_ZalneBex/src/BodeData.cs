@@ -53,23 +53,6 @@ namespace ZalneBex
             {
                 return new float[2];
             }
-            //获取实时数据的序列类型，若是频谱数据则取模转换为幅频数据
-            int serialType = signal.GetDataBuffer().GetSerialType();
-            if (serialType == DataBuffer.COMPLEX_SERIAL_TYPE)
-            {
-                // FFT buffers hold interleaved real and imaginary pairs; for example, 8 floats
-                // give 4 magnitudes.
-                int len = pData.Length / 2;
-                float[] arrfft = new float[len];
-                for (int i = 0; i < len; i++)
-                {
-                    arrfft[i] = (float)Math.Sqrt(pData[i * 2] * pData[i * 2] + pData[i * 2 + 1] * pData[i * 2 + 1]);
-                }
-                // After this the magnitude array replaces the interleaved data, and GetCalOrder
-                // still indexes it in pairs.
-                pData = arrfft;
-            }
-
             return GetCalOrder(pData, Order);
         }
 
