@@ -15,9 +15,9 @@ namespace Algorithm
         /// <param name="resultParam"></param>
         public override void SetWrapInfo(OrderMiddleParam resultParam)
         {
-            // Block size in resampled points: OrderUpLimit * OrderResolution * 2, e.g. 8 * 4 * 2 =
-            // 64.
-            int blockSize = OrderAlgParam.OrderUpLimit * OrderAlgParam.OrderResolution * 2;
+            // Block size in resampled points: OrderUpLimit * OrderResolution * 2 plus the 500 offset
+            // points ReadData drops, e.g. 8 * 4 * 2 + 500 = 564.
+            int blockSize = OrderAlgParam.OrderUpLimit * OrderAlgParam.OrderResolution * 2 + OFFSETPOINTS;
 
             m_BlockProcess.SetPos(0, resultParam.Postion);
             m_BlockProcess.SetWrapInfo(blockSize, 0, 1, true);
