@@ -324,14 +324,15 @@ namespace ViewControl
         private void StartDamageExeThread()
         {
             Thread thread = new Thread(StartDamageExe);
+            thread.IsBackground = true;
             thread.Start();
         }
 
         private void StartDamageExe()
         {
-            // The program is started but not waited on, and the monitor thread detects when it is
-            // finished. If the start throws, the event is set at once so EndSample does not wait
-            // on it.
+            // The program is waited on and the event is set when it exits, so EndSample does not
+            // wait forever on a program that ends without its tag file; the monitor thread sets it
+            // as soon as the tag file appears. If the start throws, the event is set at once.
             ProcessStartInfo processStartInfo = new ProcessStartInfo()
             {
                 FileName = m_ConfigHelper.GetDamageExeFilePath(),
@@ -342,7 +343,8 @@ namespace ViewControl
 
             try
             {
-                Process.Start(processStartInfo);
+                Process.Start(processStartInfo).WaitForExit();
+                SetEventIfOpen(m_DamageEvent);
             }
             catch (Exception ex)
             {
@@ -411,6 +413,7 @@ namespace ViewControl
         private void StartStatisticExeThread()
         {
             Thread thread = new Thread(StartStatisticExe);
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -429,7 +432,8 @@ namespace ViewControl
 
             try
             {
-                Process.Start(processStartInfo);
+                Process.Start(processStartInfo).WaitForExit();
+                SetEventIfOpen(m_StatisticEvent);
             }
             catch (Exception ex)
             {
