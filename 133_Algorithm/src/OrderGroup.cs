@@ -1140,7 +1140,7 @@ namespace Algorithm
         /// <summary>
         /// Returns the first source signal whose Resample flag is true and that also carries
         /// CycCount and OrderLimit. When none is found, the out values stay at 8 and 32. The stored
-        /// values must be boxed exactly as bool and byte, since unboxing any other type throws
+        /// values must be boxed exactly as bool and int, since unboxing any other type throws
         /// InvalidCastException.
         /// </summary>
         private bool IsExistSourceSignalResampleData(out byte orderup, out byte cycCount)
@@ -1159,8 +1159,8 @@ namespace Algorithm
                         object value1, value2;
                         if (isResample && signal.GetParamValue("CycCount", null, out value1) && signal.GetParamValue("OrderLimit", null, out value2))
                         {
-                            cycCount = (byte)value1;
-                            orderup = (byte)value2;
+                            cycCount = (byte)(int)value1;
+                            orderup = (byte)(int)value2;
                             return true;
                         }
                     }

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Algorithm;
+using Channel;
 using Xunit;
 using OrderGroup = MultiOrderAlgorithm::Algorithm.OrderGroup;
 using OrderAlgorithm = MultiOrderAlgorithm::Algorithm.OrderAlgorithm;
@@ -22,9 +23,9 @@ namespace Tests.MultiOrderAlgorithmTests
         const float Rpm = 6000f;                 // 100 revolutions a second, one every 100 samples
         const int Samples = 1000;
 
-        static Signal MakeSignal(int type, string serial, int samples, Func<int, float> value)
+        static Signal MakeSignal(int type, string serial, int samples, Func<int, float> value, Signal signal = null)
         {
-            Signal signal = new Signal();
+            signal = signal ?? new Signal();
             signal.SetSignalType(type);
             signal.SetSerialNumber(serial);
             signal.SetDataBuffer(new DataBuffer(DataBuffer.TIME_SERIAL_DATA));
@@ -38,7 +39,7 @@ namespace Tests.MultiOrderAlgorithmTests
             return signal;
         }
 
-        static OrderGroup MakeGroup(out Signal speed, out Signal phase, out Signal vibration, out OrderAlgorithm alg)
+        static OrderGroup MakeGroup(out Signal speed, out Signal phase, out Signal vibration, out OrderAlgorithm alg, Signal source = null)
         {
             AnalysisOrder analysis = new AnalysisOrder();
             analysis.SetDir(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
@@ -51,7 +52,7 @@ namespace Tests.MultiOrderAlgorithmTests
             speed = MakeSignal(SIGNAL_TYPE.SIGNAL_TYPE_ORIGIN_ROTATE_SPEED_VALUE, "speed", 10, i => Rpm);
             phase = MakeSignal(SIGNAL_TYPE.SIGNAL_TYPE_RENNELIA_KEYPHASE, "phase", Samples, i => i % 100 == 50 ? 1f : 0f);
             // a 300 Hz tone: the third order of a shaft at 6000 rpm
-            vibration = MakeSignal(SIGNAL_TYPE.SIGNAL_TYPE_TIME, "vib", Samples, i => (float)Math.Sin(2 * Math.PI * 300 * i / SampleFreq));
+            vibration = MakeSignal(SIGNAL_TYPE.SIGNAL_TYPE_TIME, "vib", Samples, i => (float)Math.Sin(2 * Math.PI * 300 * i / SampleFreq), source);
 
             group.SetRenneliaChannel(speed);
             group.SetPhaseSignal(phase);
@@ -90,6 +91,25 @@ namespace Tests.MultiOrderAlgorithmTests
             }
             Assert.Equal(3 * 4, peak);
             Assert.InRange(best, 0.9, 1.1);     // the unit tone's amplitude
+        }
+
+        // A channel whose data comes already resampled (its resample setting on, 4 orders at 4 lines an order, as the
+        // group): each speed point hands on the next 32-point block, computed as it comes in.
+        [Fact]
+        public void AResampledChannelsBlockIsComputed()
+        {
+            TimeSignal source = new TimeSignal();
+            source.GetTimeAttri().Update(new HardChannel { m_bResample = true, m_OrderUpLimit = 4, m_CycCount = 4 });
+            Signal speed, phase, vibration;
+            OrderAlgorithm alg;
+            OrderGroup group = MakeGroup(out speed, out phase, out vibration, out alg, source);
+            int results = 0;
+            group.SendResultDataToSocketEvent += g => results++;
+
+            group.UpdateDataSource(null, new DataChangedEventArgs(speed));
+            group.UpdateDataSource(null, new DataChangedEventArgs(vibration));
+
+            Assert.Equal(1, results);
         }
     }
 }
