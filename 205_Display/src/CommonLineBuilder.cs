@@ -7,9 +7,9 @@ namespace Display
         {
             CalPrecisionLogY g = null;
             SCALE_TYPE SCALETYPE = singleline.GetCondition().m_Scale.m_nYScaleType;
-            // A precision helper is built only for a decibel Y axis; any other Y type returns
+            // A precision helper is built only for a logarithmic Y axis; any other Y type returns
             // null, and callers must accept a null helper.
-            if (singleline.GetCondition().m_nYType != AXIS_Y_TYPE.AXIS_YTYPE_DB)
+            if (singleline.GetCondition().m_nYType != AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 return g;
             }

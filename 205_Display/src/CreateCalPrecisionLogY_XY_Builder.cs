@@ -14,10 +14,10 @@ namespace Display
             nYScaleType = singleline.GetCondition().m_Scale.m_nYScaleType;
             calPrecisionLogY = null;
 
-            // Only a division-type Y axis gets a calculator; every other Y axis type returns null.
+            // Only a logarithmic Y axis gets a calculator; every other Y axis type returns null.
             switch (singleline.GetCondition().m_nYType)
             {
-                case AXIS_Y_TYPE.AXIS_YTYPE_DB:
+                case AXIS_Y_TYPE.AXIS_YTYPE_LOG:
                     switch (nYScaleType)
                     {
                         // A log-scale Y axis uses the fixed variant; any other scale uses the base

@@ -60,5 +60,14 @@ namespace Tests.ViewControllerTests
             IRespond move = new CreateControlMoveRespond_Common_Builder().CreateModel(new BaseLineController());
             Assert.False(move.LButtonDown(new Point(10, 10), System.IntPtr.Zero));
         }
+
+        [Fact]
+        public void ALogYAxisGetsALogPrecisionHelper()
+        {
+            BaseLineController line = new BaseLineController();
+            line.GetCondition().m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_LOG;
+            Assert.NotNull(new CreateCalPrecisionLogY_Common_Builder().CreateModel(line));
+            Assert.NotNull(new CreateCalPrecisionLogY_XY_Builder().CreateModel(line));
+        }
     }
 }
