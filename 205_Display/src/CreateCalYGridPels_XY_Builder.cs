@@ -4,13 +4,13 @@ namespace Display
     public class CreateCalYGridPels_XY_Builder : ICreateCalYGridPels_Type_Builder
     {
         /// <summary>
-        /// Only LINEAR gets the linear grid calculator; every other Y axis type falls back to the
-        /// logarithmic one.
+        /// Only LOG gets the logarithmic grid calculator; every other Y axis type falls back to the
+        /// linear one.
         /// </summary>
         public override CalYGridPels CreateModel(BaseLineController singleline)
         {
             CalYGridPels pCalGridPels = null;
-            if (singleline.GetCondition().m_nYType == AXIS_Y_TYPE.AXIS_YTYPE_LIN)
+            if (singleline.GetCondition().m_nYType != AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 pCalGridPels = new CalYGridPels_Lin();
             }

@@ -4,7 +4,7 @@ namespace Display
     public class CreateCalYPels_XY_Builder : ICreateCalYPels_Type_Builder
     {
         /// <summary>
-        /// Only LINEAR maps to CalLinearYPels; any other Y type is drawn on a log scale.
+        /// Only LOG maps to CalLogYPels; any other Y type is drawn on a linear scale.
         /// </summary>
         public override CalYPels CreateModel(BaseLineController singleline)
         {
@@ -14,7 +14,7 @@ namespace Display
             Condition pCon = singleline.GetCondition();
             nAxisYType = pCon.m_nYType;
 
-            if (nAxisYType == AXIS_Y_TYPE.AXIS_YTYPE_LIN)
+            if (nAxisYType != AXIS_Y_TYPE.AXIS_YTYPE_LOG)
             {
                 pCalXPels = new CalLinearYPels();
             }

@@ -44,5 +44,15 @@ namespace Tests.ViewControllerTests
                 Assert.Empty(chat.GetAllLineController());
             }
         }
+
+        [Fact]
+        public void ADecibelYAxisIsMappedAndGriddedLinearlyAsItsScale()
+        {
+            BaseLineController line = new BaseLineController();
+            line.GetCondition().m_nYType = AXIS_Y_TYPE.AXIS_YTYPE_DB;
+            Assert.IsType<CalScaleMethodY_Lin>(new CreateCalYScalePels_XY_Builder().CreateModel(line).m_CalScaleMethod);
+            Assert.IsType<CalLinearYPels>(new CreateCalYPels_XY_Builder().CreateModel(line));
+            Assert.IsType<CalYGridPels_Lin>(new CreateCalYGridPels_XY_Builder().CreateModel(line));
+        }
     }
 }
