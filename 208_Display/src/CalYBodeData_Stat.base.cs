@@ -57,7 +57,7 @@ namespace Display
             // Phase unwrapping: a jump above 200 degrees between neighbours is taken as a wrap and
             // shifted by 360 toward the previous point. Each point is compared with the already
             // corrected one before it, so the order matters.
-            if (m_Condition.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_VAR)
+            if (m_Condition.m_nYCalType == SIGNAL_CAL_TYPE.CAL_TYPE_Y_TORSION_TIME)
             {
                 float value;
                 for (int i = 1; i < aCoordData.Length; i ++)

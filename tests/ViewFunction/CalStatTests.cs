@@ -82,5 +82,31 @@ namespace Tests.ViewFunctionTests
             Assert.True(cal.m_Scale.m_dbSingleMinY <= 1.5 && cal.m_Scale.m_dbSingleMaxY >= 7.5);
             Assert.Equal(cal.m_Scale.m_dbSingleMinY, cal.m_Condition.m_Scale.m_dbSingleCoordMinY);
         }
+
+        [Fact]
+        public void BodeStatTorsionPhaseIsUnwrappedAcrossTheWrap()
+        {
+            DataBuffer buffer = new DataBuffer(DataBuffer.STAT_DATA);
+            buffer.SetStatBufferSize(10);
+            float c = (float)System.Math.Cos(System.Math.PI / 18), s = (float)System.Math.Sin(System.Math.PI / 18);
+            buffer.AddStatData(0, 0, 0f, 0.1, new float[] { c, s, 0, 0, 0, 0, 0, 0 });
+            buffer.AddStatData(0, 1, 0f, 0.2, new float[] { c, -s, 0, 0, 0, 0, 0, 0 });
+            AxisDataCondition axis = new AxisDataCondition();
+            axis.SetDataBuffer(buffer);
+            axis.m_bDatabuffer = true;
+            axis.m_fltSampleFreq = 10;
+            CalYBodeData_Stat cal = new CalYBodeData_Stat();
+            cal.m_AxisDataCondition = axis;
+            cal.m_Position = new Position();
+            cal.m_LineCoordData = new LineCoordData();
+            cal.m_Condition = new Condition();
+            cal.m_Condition.m_CycleMachine.m_nOrderUp = 1;
+            cal.m_Condition.m_CycleMachine.m_nCyclesNormal = 1;
+            cal.m_Condition.m_nYCalType = SIGNAL_CAL_TYPE.CAL_TYPE_Y_TORSION_TIME;
+            float[] y = null, x = null;
+            Assert.Equal(2, cal.GetData(0, 0, 10, ref y, ref x, false, false));
+            Assert.Equal(350, y[0], 2);
+            Assert.Equal(370, y[1], 2);
+        }
     }
 }
