@@ -184,7 +184,7 @@ namespace ViewControl
                 DHMsgBox.Show(50552, DHMsgBoxIcon.Information, null, false, 9);
             else
             {
-                DHMsgBox.Show(50552, DHMsgBoxIcon.Information, null, false, 9);
+                DHMsgBox.Show(19411, DHMsgBoxIcon.Error, null, false, 9);
             }
           
         }
