@@ -229,7 +229,7 @@ namespace ViewControl
             }
             else
             {
-                DHMsgBox.Show(50552, DHMsgBoxIcon.Warning, null, false, 9);
+                DHMsgBox.Show(19411, DHMsgBoxIcon.Error, null, false, 9);
             }
         }
     }
