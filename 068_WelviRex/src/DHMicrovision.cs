@@ -230,12 +230,9 @@ namespace WelviRex
 
         public void StopCapture()
         {
-            // StopCapture does nothing unless live video is still running, so stopping the preview
-            // first leaves the writer open and writeable set.
+            // The writer is closed whether or not live video is still running, so a recording
+            // stopped after the preview is still finished.
             if (this.writer == null)
-                return;
-
-            if (!this.wdmiat.LiveVideoRunning)
                 return;
 
             writeable = false;

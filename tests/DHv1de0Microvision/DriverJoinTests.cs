@@ -22,5 +22,18 @@ namespace Tests.DHv1de0MicrovisionTests
                 BindingFlags.Public | BindingFlags.Static | BindingFlags.InvokeMethod, null, driver, new object[] { 12, 640, 480 });
             Assert.Empty(found);
         }
+
+        // A recording stopped after the live preview was stopped must still close its file.
+        [Fact]
+        public void StopCaptureClosesTheWriterAfterTheLivePreviewStopped()
+        {
+            WelviRex.DHMicrovision cam = new WelviRex.DHMicrovision();
+            BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(WelviRex.DHMicrovision).GetField("writer", f).SetValue(cam, new AviWriter());
+            typeof(WelviRex.DHMicrovision).GetField("writeable", f).SetValue(cam, true);
+            cam.StopCapture();
+            Assert.Null(typeof(WelviRex.DHMicrovision).GetField("writer", f).GetValue(cam));
+            Assert.False((bool)typeof(WelviRex.DHMicrovision).GetField("writeable", f).GetValue(cam));
+        }
     }
 }
