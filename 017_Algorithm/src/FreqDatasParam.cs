@@ -1,5 +1,6 @@
 using System.Xml;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace Algorithm
 {
@@ -79,9 +80,8 @@ namespace Algorithm
 
             XmlElement freqData;
             freqData = node.OwnerDocument.CreateElement(XML_FREQDATA);
-            // The value is written with the current culture, so a comma decimal separator can be
-            // saved and then misread under another culture.
-            freqData.InnerText = FreqData.ToString();
+            // The value is written with the invariant culture, the one LoadAlgParam reads it with.
+            freqData.InnerText = FreqData.ToString(CultureInfo.InvariantCulture);
             node.AppendChild(freqData);
 
         }
@@ -109,7 +109,7 @@ namespace Algorithm
             if (freqData != null)
             {
                 float fltFreqData;
-                float.TryParse(freqData.InnerText, out fltFreqData);
+                float.TryParse(freqData.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out fltFreqData);
                 FreqData = fltFreqData;
             }
 

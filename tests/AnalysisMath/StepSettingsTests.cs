@@ -4,6 +4,7 @@ using System.Threading;
 using System.Xml;
 using Xunit;
 using CycleTimesSignal = AnalysisMath::Algorithm.CycleTimesSignal;
+using FreqDatasParam = AnalysisMath::Algorithm.FreqDatasParam;
 using ImpersonateAlgParam = AnalysisMath::Algorithm.ImpersonateAlgParam;
 using PenYouAttri = AnalysisMath::Algorithm.PenYouAttri;
 
@@ -48,6 +49,28 @@ namespace Tests.AnalysisMathTests
             PenYouAttri loaded = (PenYouAttri)new CycleTimesSignal().GetAttri();
             loaded.LoadSignalAttri(node);
             Assert.Equal(60f, loaded.m_PenYouParam.m_StartAngle);
+        }
+
+        // A frequency to clear, 1.5 Hz, saved on a machine with a decimal comma (de-DE) and loaded on one with a point.
+        [Fact]
+        public void ClearedFrequencyComesBackUnderAnotherCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                XmlElement node = new XmlDocument().CreateElement("FreqDatasParam");
+                new FreqDatasParam { FreqData = 1.5f }.SaveParam(node);
+
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                FreqDatasParam loaded = new FreqDatasParam();
+                loaded.LoadAlgParam(node);
+                Assert.Equal(1.5f, loaded.FreqData);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
