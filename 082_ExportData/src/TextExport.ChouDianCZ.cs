@@ -17,7 +17,7 @@ namespace ExportData
         /// <summary>
         /// Method: 畸点测量txt格式化输出
         /// Parameters: @dataCount：导出数据总数；@fns 要导出数据的文件路径
-        /// Returns: 返回0：成功导出数据；返回4：用户终止导出
+        /// Returns: 返回0：成功导出数据；返回3：导出出错；返回4：用户终止导出
         /// Desc: 畸点测量txt格式化输出
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -153,6 +153,7 @@ namespace ExportData
                 }
                 catch (Exception)
                 {
+                    nRet = 3;
                 }
             }
             finally
