@@ -324,11 +324,15 @@ namespace Algorithm
         {
             InitDesSignalOfCurrentRight();
             // When the newly selected source has fewer output signals than the old one, the index
-            // is pulled back to the last valid item. With an empty list this sets it to -1, but
-            // the readers below return early on Count == 0.
+            // is pulled back to the last valid item. With an empty list this gives -1, so the
+            // extra check below brings the index back to 0.
             if (CurrentIndex >= m_DesSignalSOfCurrentRight.Count)
             {
                 CurrentIndex = m_DesSignalSOfCurrentRight.Count - 1;
+            }
+            if (CurrentIndex < 0)
+            {
+                CurrentIndex = 0;
             }
             InitLeftViewText();
             SetChartSignal();
