@@ -22,9 +22,9 @@ namespace Algorithm.YBH
                 List<Signal> lstallSignals = GetLeftRightSignals();
                 for (int i = 0; i < count - oldItemCount; i++)
                 {
-                    // New rows are cloned from the first algorithm in the group, so the group must
-                    // always hold at least one algorithm here.
-                    YBHAlgorithm item = (m_YBHGroup.Algorithms[0] as YBHAlgorithm).Clone();
+                    // New rows are cloned from the first algorithm in the group; when every row was
+                    // deleted, they start from the group's own settings.
+                    YBHAlgorithm item = m_YBHGroup.Algorithms.Count > 0 ? (m_YBHGroup.Algorithms[0] as YBHAlgorithm).Clone() : m_YBHGroup.CreateYBHAlgorithm();
                     List<int> lstSelectIndex = YBHAlgorithm.GetItemIndex(item.GetYBHType());
                     for (int j = 0; j < lstSelectIndex.Count; j++)
                     {
@@ -249,7 +249,7 @@ namespace Algorithm.YBH
                     {
                         continue;
                     }
-                    YBHAlgorithm ybh = (m_YBHGroup.Algorithms[0] as YBHAlgorithm).Clone();
+                    YBHAlgorithm ybh = m_YBHGroup.CreateYBHAlgorithm();
                     ybh.SetYBHType(id[i]);
                     ybh.SetfltECoief(ecoef[i]);
                     ybh.SetfltUCoief(ucoef[i]);
@@ -270,7 +270,7 @@ namespace Algorithm.YBH
                         }
                     }
                 }
-                // Rows cloned here are not added to m_Items in this method; InitLoad is what
+                // Rows created here are not added to m_Items in this method; InitLoad is what
                 // rebuilds the visible rows after loading.
                 InitLoad();
             }
@@ -319,7 +319,7 @@ namespace Algorithm.YBH
                     for (int i = 0; i < lstsignal.Count; i++)
                     {
                         List<Signal> allsignal = lstsignal[i];
-                        YBHAlgorithm ybh = (m_YBHGroup.Algorithms[0] as YBHAlgorithm).Clone();
+                        YBHAlgorithm ybh = m_YBHGroup.CreateYBHAlgorithm();
                         ybh.SetYBHType(item.YBHType);
                         List<int> lstindex = YBHAlgorithm.GetItemIndex(ybh.GetYBHType());
                         #region
