@@ -105,21 +105,23 @@ namespace ViewControl
         /// <param name="value"></param>
         public void RunLeft(int value)
         {
-            // The stopwatch and tick count do not shorten any sub-step; every sub-step still runs
-            // for its full time.
+            // The stopwatch stops once the value passed in has run out; no sub-step starts after
+            // that, and the one running then is cut to the time that was left.
             Stopwatch watch = new Stopwatch();
             watch.Start();
             int leftStartTime = System.Environment.TickCount;
             foreach (WPFWorkFlowChildParam childParam in m_WPFWorkFlowParam.ObsChildWPFWorkFlowParam)
             {
+                if (!watch.IsRunning)
+                {
+                    break;
+                }
                 if (GetChildStepIDEvent != null)
                 {
                     GetChildStepIDEvent(childParam.ChildStepIDName);
                 }
-                // A full pass through the sub-steps is made no matter how small the value passed
-                // in is.
-                Operate(childParam.GetWPFIOWorkSetParam(), childParam.GetWPFCANWorkSetParam(), (GetChildTimeSpan(childParam) * 1000), childParam.ChildStepID);
-                if ((System.Environment.TickCount - leftStartTime) < (value * 1000))
+                Operate(childParam.GetWPFIOWorkSetParam(), childParam.GetWPFCANWorkSetParam(), Math.Max(0, Math.Min(GetChildTimeSpan(childParam) * 1000, (value * 1000) - (System.Environment.TickCount - leftStartTime))), childParam.ChildStepID);
+                if ((System.Environment.TickCount - leftStartTime) >= (value * 1000))
                 {
                     watch.Stop();
                 }
@@ -150,8 +152,8 @@ namespace ViewControl
             WriteLogOperate.WriteLog(string.Format("Time:{0};Step:{1}", DateTime.Now, m_WPFWorkFlowParam.StepID), LogType.ChildStep);
         }
         /// <summary>
-        /// Unlike the main step, IO starts before the CAN command, and the full sub-step time is
-        /// slept with no time taken off for sending.
+        /// Unlike the main step, IO starts before the CAN command, and the wait it is given is
+        /// slept in full with no time taken off for sending.
         /// </summary>
         private void Operate(WPFIOWorkSetParam ioparam, WPFCANWorkSetParam canparam, int waittime, int runid)
         {

@@ -1,7 +1,10 @@
 extern alias WorkFlowChat;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using Algorithm;
 using ObdeVio;
 using ViewControl;
@@ -137,6 +140,46 @@ namespace Tests.WorkFlowChatTests
             Assert.Equal(3f, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", WF.STR_PARAM_DEFINE.STR_TIMEUNIT_MIN, 3f));
             Assert.Equal(2f, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", WF.STR_PARAM_DEFINE.STR_TIMEUNIT_SEC, 1f));
             Assert.Equal(1f, WF.BaseParamOperate.CompareTimeValueMin("NoSuchWorkFlowKey", "h", 1f));
+        }
+
+        /// <summary>The main controller as a step's commands ask it: the device answers every RS485 command at once.</summary>
+        class Controller : RealProxy
+        {
+            EventHandler<EventArgs> m_Answer;
+            object m_HardWare;
+            public Controller(Type type) : base(type) { }
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                object value = null;
+                if (call.MethodName == "GetHardWareCtrl")
+                    value = m_HardWare ?? (m_HardWare = new Controller(typeof(Common.IHardWareCtrl)).GetTransparentProxy());
+                else if (call.MethodName == "add_EventRS485AutoControl")
+                    m_Answer += (EventHandler<EventArgs>)call.Args[0];
+                else if (call.MethodName == "RS485AutoControl")
+                {
+                    m_Answer?.Invoke(this, EventArgs.Empty);
+                    value = true;
+                }
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void LeftOverStepTime_RunsOnlyTheSubStepsThatFitInIt()
+        {
+            // a looping step's time left after its whole passes (1 s here) over two 1 s sub-steps runs the first only
+            WF.WPFWorkFlowParam step = new WF.WPFWorkFlowParam();
+            step.ObsChildWPFWorkFlowParam = new ObservableCollection<WF.WPFWorkFlowChildParam> {
+                new WF.WPFWorkFlowChildParam() { ChildStepID = 1, StepTime = 1 }, new WF.WPFWorkFlowChildParam() { ChildStepID = 2, StepTime = 1 } };
+            WF.ChildStepOperateWorkFlow child = new WF.ChildStepOperateWorkFlow();
+            child.SetBaseChildParam((Common.IMainController)new Controller(typeof(Common.IMainController)).GetTransparentProxy());
+            child.SetWorkParam(step);
+            List<string> run = new List<string>();
+            child.GetChildStepIDEvent += id => run.Add(id);
+
+            child.RunLeft(1);
+            Assert.Equal(new List<string> { "0_1" }, run);
         }
     }
 
