@@ -453,7 +453,7 @@ namespace ViewControl
         public static HardChannel GetRS485HardChannel(string name)
         {
             HardChannel result = null;
-            var ListRS423Card = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE);
+            var ListRS423Card = m_MainController.GetOnLineGroupChannelManage().GetChannelBaseChannelStyle(CHANNEL_STYLE.RS422_CHANNEL_STYLE);
             if (ListRS423Card.Count > 0)
             {
                 foreach (var item in ListRS423Card)

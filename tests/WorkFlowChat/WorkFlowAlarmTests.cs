@@ -147,6 +147,7 @@ namespace Tests.WorkFlowChatTests
         {
             EventHandler<EventArgs> m_Answer;
             object m_HardWare;
+            public Channel.GroupChannelManage m_Online;
             public Controller(Type type) : base(type) { }
             public override IMessage Invoke(IMessage msg)
             {
@@ -154,6 +155,8 @@ namespace Tests.WorkFlowChatTests
                 object value = null;
                 if (call.MethodName == "GetHardWareCtrl")
                     value = m_HardWare ?? (m_HardWare = new Controller(typeof(Common.IHardWareCtrl)).GetTransparentProxy());
+                else if (call.MethodName == "GetOnLineGroupChannelManage")
+                    value = m_Online;
                 else if (call.MethodName == "add_EventRS485AutoControl")
                     m_Answer += (EventHandler<EventArgs>)call.Args[0];
                 else if (call.MethodName == "RS485AutoControl")
@@ -180,6 +183,20 @@ namespace Tests.WorkFlowChatTests
 
             child.RunLeft(1);
             Assert.Equal(new List<string> { "0_1" }, run);
+        }
+
+        [Fact]
+        public void ASavedRS485Row_FindsItsRS422ChannelByName()
+        {
+            // a saved RS485 row names its channel by the RS422 channel's detail, which loading looks up
+            Channel.GroupChannelManage online = new Channel.GroupChannelManage();
+            online.GetAllChannelGroup().Add(Tests.HardChannelTests.ChannelGroupTests.MakeGroup("127.0.0.1", 1, Channel.CHANNEL_STYLE.EXTRA_RENNELIA_CHANNEL_STYLE, Channel.CHANNEL_STYLE.RS422_CHANNEL_STYLE));
+            Channel.HardChannel rs485 = online.GetAllChannelGroup()[0].GetAllChannel()[1];
+            rs485.m_cDetail = "RS485-1";
+            Controller controller = new Controller(typeof(Common.IMainController)) { m_Online = online };
+            new WF.ExportAndImportFile().SetParam((Common.IMainController)controller.GetTransparentProxy());
+
+            Assert.Same(rs485, WF.ExportAndImportFile.GetRS485HardChannel("RS485-1"));
         }
     }
 
