@@ -155,6 +155,10 @@ namespace DemarcateChat
             // Compare against the previous setup before any field is overwritten; IsSameParam
             // reads the old signal list and the old clone.
             bool bSame = this.IsSameParam(_WPFDemarcateParam, _lstSiganl);
+            // Unregister from the previous signals and rows before the list and the table are
+            // replaced, so repeated calls neither leave the handler on them nor attach it twice.
+            this.UnRegisterDataChange();
+            this.UnRegisterDemarcateStateChange();
             this.m_WPFDemarcateParam = _WPFDemarcateParam;
             this.cloneParam = this.m_WPFDemarcateParam.Clone();
             this.m_lstSiganl = _lstSiganl;
@@ -170,11 +174,7 @@ namespace DemarcateChat
                 this.m_CalibrateControlManager.ResetDemarcateInfo();
             }
 
-            // Unregister before registering so that repeated calls never attach the same handler
-            // twice to a signal or to a row.
-            this.UnRegisterDataChange();
             this.RegisterDataChange();
-            this.UnRegisterDemarcateStateChange();
             this.RegisterDemarcateStateChange();
         }
 
