@@ -153,18 +153,18 @@ namespace ViewControl
         private void comAlarmType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBox comBox = sender as ComboBox;
-            // A SelectionChanged that leaves no text, such as one with no item selected, is
-            // ignored so an existing AlarmTypeName is not cleared.
-            if (comBox == null || comBox.DataContext == null || string.IsNullOrEmpty(comBox.Text))
+            // A SelectionChanged that leaves no item selected is ignored so an existing
+            // AlarmTypeName is not cleared.
+            if (comBox == null || comBox.DataContext == null || comBox.SelectedItem == null)
             {
                 return;
             }
 
             // 参数信息
             WPFAlarmParam selectAtuoParam = comBox.DataContext as WPFAlarmParam;
-            // The stored value is the display text, so it must match the STR_PARAM_DEFINE
-            // constants exactly.
-            selectAtuoParam.AlarmTypeName = comBox.Text;
+            // The stored value is the picked item's text (Text still holds the previous pick while
+            // SelectionChanged runs), so it must match the STR_PARAM_DEFINE constants exactly.
+            selectAtuoParam.AlarmTypeName = (comBox.SelectedItem as ComboBoxItem).Content.ToString();
         }
 
         private void tbSetup_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
